@@ -1,0 +1,4 @@
+namespace Prism.Desktop.Graphics;
+
+// The GPU is gone.
+public sealed class GpuLostException(string message) : Exception(message);

@@ -1,0 +1,195 @@
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Core;
+using Vallavan.Folder;
+using Vallavan.Index;
+using Vallavan.Semantics.SemanticAnalysis;
+using Vallavan.Services.WorkspaceQuery;
+using Vallavan.Services.WorkspaceQuery.CodeColoring;
+using Vallavan.Syntax;
+using Vallavan.Syntax.Extensions;
+using Vallavan.Workspace;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics.CodeAnalysis;
+using System.Linq;
+using System.Text.RegularExpressions;
+using CodeFragment = Vallavan.Services.WorkspaceQuery.CodeColoring.Fragment;
+
+namespace Vallavan.Prism;
+
+[AutoOpen]
+public static partial class FindCode
+{
+    public static IEnumerable<Link> FindCodeLinesForObject(NavObject no, FindCode.SourceCache sourceCache, Regex regex, ObjectIndexStore store, WorkspaceSymbolIndex index)
+    {
+        // The empty sequence with Append makes an identity and a join, so every node left to the
+        // default combiners gives no links and parents concatenate their children's results in
+        // order.
+        var superCombiner = SuperCombiner.SuperCombiner<NodePath, IEnumerable<Link>>(
+            NodePath.Top,
+            SeqModule.Empty<Link>(),
+            FuncConvert.FromFunc<IEnumerable<Link>, IEnumerable<Link>, IEnumerable<Link>>(
+                (first, second) => SeqModule.Append(first, second)));
+        var codeCombiners = superCombiner.CodeCombiners;
+        // Every combiner is passed through unchanged except the statement-body one, which is the
+        // only place lines are matched; its place in this argument list must match the
+        // CodeCombiners constructor order.
+        var combiners = new Combiners<NodePath, IEnumerable<Link>>(
+            superCombiner.StmtCombiners,
+            superCombiner.ExpCombiners,
+            new CodeCombiners<NodePath, IEnumerable<Link>>(
+                codeCombiners.fVariableDeclarationEmpty,
+                codeCombiners.fVariableDeclarationSequence,
+                codeCombiners.fVariableDeclaration,
+                codeCombiners.fVariableDeclarations,
+                codeCombiners.fParameterDeclarationEmpty,
+                codeCombiners.fParameterDeclarationSequence,
+                codeCombiners.fParameterDeclaration,
+                FuncConvert.FromFunc<NodePath, FSharpOption<Folded<VariableDeclarations, IEnumerable<Link>>>, Folded<Statement, IEnumerable<Link>>, FSharpList<Position>, IEnumerable<Link>>(
+                    (nodePath, _, stmt, positions) =>
+                    {
+                        // The body text comes from the cache keyed by the object's reference, and
+                        // the positions delimit this procedure's body within it.
+                        var source = sourceCache.Source(no.Reference);
+                        var codeFragment = CodeFragment.OfBody(source, positions);
+                        return findCodeFragmentsLinesInStatement(no, nodePath, codeFragment, regex, index);
+                    }),
+                codeCombiners.fProcedureHeader,
+                codeCombiners.fProcedureDeclarationEmpty,
+                codeCombiners.fProcedureDeclarationSequence,
+                codeCombiners.fProcedureDeclaration,
+                codeCombiners.fEventHeader,
+                codeCombiners.fEventDeclarationEmpty,
+                codeCombiners.fEventDeclarationSequence,
+                codeCombiners.fEventDeclaration,
+                codeCombiners.fCode),
+            superCombiner.PropertyCombiners,
+            superCombiner.FormCombiners,
+            superCombiner.PageCombiners,
+            superCombiner.ReportCombiners,
+            superCombiner.TableCombiners,
+            superCombiner.MenuSuiteCombiners,
+            superCombiner.QueryCombiners,
+            superCombiner.XmlPortCombiners,
+            superCombiner.DataportCombiners,
+            superCombiner.ObjectCombiners);
+        return findCodeLines(no, sourceCache, regex, index, combiners);
+    }
+
+    private static IEnumerable<Link> findCodeLines(NavObject no, SourceCache sourceCache, Regex regex,
+        WorkspaceSymbolIndex index, Combiners<NodePath, IEnumerable<Link>> combiners)
+    {
+        // Documentation-section matches are yielded before code-body matches, so callers see them
+        // first. Both loops are lazy, so nothing is read until the result is enumerated.
+        foreach (var link in FindDocumentationTriggersLinesForObject(sourceCache, regex, no))
+        {
+            yield return link;
+        }
+
+        foreach (var link in foldCodeLinesForObject(no, index, combiners, null))
+        {
+            yield return link;
+        }
+    }
+
+
+    private static IEnumerable<Link> findCodeFragmentsLinesInStatement(NavObject no, NodePath nodePath,
+        Fragment codeFragment, Regex regex, WorkspaceSymbolIndex index)
+    {
+        foreach (var fragmLine in codeFragment.Lines)
+        {
+            if (regex.IsMatch(fragmLine.Text))
+            {
+                // Each match gets a "codeline" identifier whose single position carries the line's
+                // start index; only that index tells matches apart.
+                var identifierId = Identifier.NewId("codeline",
+                    ListModule.OfSeq(new[] { new Position("(codeline)", 0, 0, fragmLine.StartIndex, 0) }));
+                // The link is made from the node path, so it points into the procedure that holds
+                // the matched line.
+                yield return nodePath.Link(identifierId, no.Reference, index, null);
+            }
+        }
+    }
+
+
+    internal static IEnumerable<Link> FindDocumentationTriggersLinesForObject(SourceCache sourceCache, Regex regex, NavObject no)
+    {
+        var source = sourceCache.Source(no.Reference);
+        // An empty position list means the object has no documentation section, and then no links
+        // are produced.
+        var p = no.findIdentifierListStartIndexes(source);
+        if (p.Any())
+        {
+            var cf = CodeFragment.OfBody(source, p);
+            var lines = cf.Lines.ToList();
+            //remove '{}' first and last lines
+            foreach (var fragmLine in
+                     lines.Skip(1).Take(lines.Count - 2))
+            {
+                if (regex.IsMatch(fragmLine.Text))
+                {
+                    var documentationTriggerLink = Link.NewDocumentationTriggerLink(fragmLine.StartIndex);
+                    // A documentation link carries only a start index, so it is made global with
+                    // the object's own reference as its declaration scope.
+                    yield return documentationTriggerLink.Globalize(no.Reference,
+                        ListModule.OfSeq(new[] { DeclarationReference.NewObjectReference(no.Reference) }));
+                }
+            }
+        }
+    }
+
+
+    [Serializable]
+    public partial class SourceCache
+    {
+        internal ObjectStore store;
+        internal FSharpOption<ObjectReference> currentObjectReference;
+        internal string currentSource;
+    }
+
+    /// <summary>
+    /// A search joins a regex line pattern with a predicate that chooses which objects to search.
+    /// </summary>
+    [Serializable]
+    public sealed class CodeSearch
+    {
+        internal string linePattern;
+
+        [System.Diagnostics.CodeAnalysis.DynamicDependency(
+             DynamicallyAccessedMemberTypes.PublicFields | DynamicallyAccessedMemberTypes.NonPublicFields
+                                                | DynamicallyAccessedMemberTypes.PublicProperties |
+                                                DynamicallyAccessedMemberTypes.NonPublicProperties, typeof(CodeSearch))]
+        public CodeSearch(string linePattern, FSharpFunc<ObjectReference, bool> objectScope) =>
+            (this.linePattern, this.objectScope) = (linePattern, objectScope);
+
+        public string LinePattern
+        {
+            [System.Diagnostics.DebuggerNonUserCodeAttribute]
+            get
+            {
+                return this.linePattern;
+            }
+        }
+
+        internal FSharpFunc<ObjectReference, bool> objectScope;
+
+        public FSharpFunc<ObjectReference, bool> ObjectScope
+        {
+            [System.Diagnostics.DebuggerNonUserCodeAttribute]
+            get
+            {
+                return this.objectScope;
+            }
+        }
+
+        /// <summary>
+        /// "%+A" prints the record structurally, including its non-public fields.
+        /// </summary>
+        public override string ToString()
+        {
+            return ExtraTopLevelOperators.PrintFormatToString(
+                    new PrintfFormat<FSharpFunc<CodeSearch, string>, Unit, string, string, CodeSearch>("%+A"))
+                .Invoke(this);
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using Microsoft.FSharp.Core;
+using Microsoft.Msagl.Drawing;
+
+namespace Vallavan.Prism.Msagl
+{
+  [AutoOpen]
+  public static class MsaglActivePatterns
+  {
+    /// <summary>
+    /// ValueSome only when the object implements IViewerNode, for use as an F# active pattern.
+    /// </summary>
+    public static FSharpValueOption<IViewerNode> ViewerNode(
+      IViewerObject viewerObject)
+    {
+      IViewerNode viewerNode = viewerObject as IViewerNode;
+      if (viewerNode != null)
+      {
+        return FSharpValueOption<IViewerNode>.NewValueSome(viewerNode);
+      }
+      else
+        return FSharpValueOption<IViewerNode>.ValueNone;
+    }
+
+    /// <summary>
+    /// ValueSome only when the object implements IViewerEdge.
+    /// </summary>
+    public static FSharpValueOption<IViewerEdge> ViewerEdge(
+      IViewerObject viewerObject)
+    {
+      IViewerEdge viewerEdge = viewerObject as IViewerEdge;
+      if (viewerEdge != null)
+      {
+        return FSharpValueOption<IViewerEdge>.NewValueSome(viewerEdge);
+      }
+      else
+        return FSharpValueOption<IViewerEdge>.ValueNone;
+    }
+  }
+}

@@ -1,0 +1,276 @@
+using Microsoft.FSharp.Core;
+using Vallavan.Graph;
+using Vallavan.Index.Symbol;
+using Vallavan.License;
+using Vallavan.Syntax;
+
+namespace Vallavan.Prism
+{
+    [CompilationMapping(SourceConstructFlags.Module)]
+    [RequireQualifiedAccess]
+    public static partial class SearchMatrix
+    {
+        /// <summary>
+        /// First match wins, and None is null here, so a null result means "no feature". Kinds that
+        /// a label does not support return null on purpose so the lookup stops there instead of
+        /// falling through to the helper chain. Any pair not matched falls through tryEventFeature,
+        /// then tryMemberFeature, then tryElementFeature, and ends as None. The database trigger
+        /// event pair with OutboundProceduralFlowGraph is not tested here; tryEventFeature handles
+        /// it, so moving that branch changes nothing as long as the chain stays intact.
+        /// </summary>
+        public static FSharpOption<SearchFeature> tryFeature(
+            NodeLabel label,
+            SearchKind searchKind) =>
+
+            // ProcedureNode
+            label == NodeLabel.ProcedureNode && searchKind == SearchKind.Usages
+                ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindProcedureUsages, null))
+            : label == NodeLabel.ProcedureNode && searchKind == SearchKind.InboundProceduralFlow
+                ? opp(PrismFeature.FindInboundFlowToProcedure)
+            : label == NodeLabel.ProcedureNode && searchKind == SearchKind.OutboundProceduralFlow
+                ? opp(PrismFeature.FindOutboundFlowFromProcedure)
+            : label == NodeLabel.ProcedureNode && searchKind == SearchKind.InboundProceduralFlowGraph
+                ? opp(PrismFeature.ShowInboundProceduralFlowGraph)
+            : label == NodeLabel.ProcedureNode && searchKind == SearchKind.OutboundProceduralFlowGraph
+                ? opp(PrismFeature.ShowOutboundProceduralFlowGraph)
+
+            // TriggerNode
+            : label == NodeLabel.TriggerNode && searchKind == SearchKind.Usages
+                ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindTriggerUsages, null))
+            : label == NodeLabel.TriggerNode && searchKind == SearchKind.InboundProceduralFlow
+                ? opp(PrismFeature.FindInboundFlowToTrigger)
+            : label == NodeLabel.TriggerNode && searchKind == SearchKind.OutboundProceduralFlow
+                ? opp(PrismFeature.FindOutboundFlowFromTrigger)
+            : label == NodeLabel.TriggerNode && searchKind == SearchKind.InboundProceduralFlowGraph
+                ? opp(PrismFeature.ShowInboundProceduralFlowGraph)
+            : label == NodeLabel.TriggerNode && searchKind == SearchKind.OutboundProceduralFlowGraph
+                ? opp(PrismFeature.ShowOutboundProceduralFlowGraph)
+
+            // ParameterNode
+            : label == NodeLabel.ParameterNode && searchKind == SearchKind.Usages
+                ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindParameterUsages, null))
+            : label == NodeLabel.ParameterNode && searchKind == SearchKind.InboundProceduralFlow
+                ? opq(PrismFeature.FindInboundFlowToParameter)
+            // ParameterNode: OutboundProceduralFlow / graphs not supported
+            : label == NodeLabel.ParameterNode
+               && (searchKind == SearchKind.OutboundProceduralFlow
+                   || searchKind == SearchKind.InboundProceduralFlowGraph
+                   || searchKind == SearchKind.OutboundProceduralFlowGraph)
+                ? null
+
+            // ReturnNode
+            : label == NodeLabel.ReturnNode && searchKind == SearchKind.Usages
+                ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindReturnUsages, null))
+            : label == NodeLabel.ReturnNode && searchKind == SearchKind.InboundProceduralFlow
+                ? opq(PrismFeature.FindInboundFlowToReturn)
+            // ReturnNode: OutboundProceduralFlow / graphs not supported
+            : label == NodeLabel.ReturnNode
+               && (searchKind == SearchKind.OutboundProceduralFlow
+                   || searchKind == SearchKind.InboundProceduralFlowGraph
+                   || searchKind == SearchKind.OutboundProceduralFlowGraph)
+                ? null
+
+            // VariableNode
+            : label == NodeLabel.VariableNode && searchKind == SearchKind.Usages
+                ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindVariableUsages, null))
+            : label == NodeLabel.VariableNode && searchKind == SearchKind.InboundProceduralFlow
+                ? opq(PrismFeature.FindInboundFlowToVariable)
+            // VariableNode: OutboundProceduralFlow / graphs not supported
+            : label == NodeLabel.VariableNode
+               && (searchKind == SearchKind.OutboundProceduralFlow
+                   || searchKind == SearchKind.InboundProceduralFlowGraph
+                   || searchKind == SearchKind.OutboundProceduralFlowGraph)
+                ? null
+
+            // TextConstantNode
+            : label == NodeLabel.TextConstantNode && searchKind == SearchKind.Usages
+                ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindTextConstantUsages, null))
+            : label == NodeLabel.TextConstantNode && searchKind == SearchKind.InboundProceduralFlow
+                ? opq(PrismFeature.FindInboundFlowToTextConstant)
+            // TextConstantNode: OutboundProceduralFlow / graphs not supported
+            : label == NodeLabel.TextConstantNode
+               && (searchKind == SearchKind.OutboundProceduralFlow
+                   || searchKind == SearchKind.InboundProceduralFlowGraph
+                   || searchKind == SearchKind.OutboundProceduralFlowGraph)
+                ? null
+
+            // FieldNode
+            : label == NodeLabel.FieldNode && searchKind == SearchKind.Usages
+                ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindFieldUsages, null))
+            : label == NodeLabel.FieldNode && searchKind == SearchKind.InboundProceduralFlow
+                ? opq(PrismFeature.FindInboundFlowToField)
+            // FieldNode: OutboundProceduralFlow / graphs not supported
+            : label == NodeLabel.FieldNode
+               && (searchKind == SearchKind.OutboundProceduralFlow
+                   || searchKind == SearchKind.InboundProceduralFlowGraph
+                   || searchKind == SearchKind.OutboundProceduralFlowGraph)
+                ? null
+
+            // Object nodes
+            : (label == NodeLabel.TableObjectNode
+               || label == NodeLabel.TableExtensionObjectNode
+               || label == NodeLabel.PageObjectNode
+               || label == NodeLabel.PageExtensionObjectNode
+               || label == NodeLabel.CodeunitObjectNode
+               || label == NodeLabel.ReportObjectNode
+               || label == NodeLabel.ReportExtensionObjectNode
+               || label == NodeLabel.XmlPortObjectNode
+               || label == NodeLabel.QueryObjectNode
+               || label == NodeLabel.EnumObjectNode
+               || label == NodeLabel.EnumExtensionObjectNode
+               || label == NodeLabel.InterfaceObjectNode) && searchKind == SearchKind.Usages
+                ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindObjectUsages, null))
+
+            // Database trigger events
+            : DispatchActivePatterns.__n521f14468765e61801284217(label) && searchKind == SearchKind.Usages
+                ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindDatabaseTriggerEventUsages, null))
+            : DispatchActivePatterns.__n521f14468765e61801284217(label) && searchKind == SearchKind.InboundProceduralFlow
+                ? opp(PrismFeature.FindInboundFlowToDatabaseTriggerEvent)
+            : DispatchActivePatterns.__n521f14468765e61801284217(label) && searchKind == SearchKind.OutboundProceduralFlow
+                ? opp(PrismFeature.FindOutboundFlowFromDatabaseTriggerEvent)
+            : DispatchActivePatterns.__n521f14468765e61801284217(label) && searchKind == SearchKind.InboundProceduralFlowGraph
+                ? opp(PrismFeature.ShowInboundProceduralFlowGraph)
+
+            : tryEventFeature(searchKind, label, default);
+
+        /// <summary>
+        /// Last step of the chain. Every branch here serves Usages only; any other search kind on
+        /// these labels, and any unknown label, yields None.
+        /// </summary>
+        internal static FSharpOption<SearchFeature> tryElementFeature(
+            SearchKind searchKind,
+            NodeLabel label,
+            Microsoft.FSharp.Core.Unit unitVar) =>
+
+            label == NodeLabel.PageViewNode && searchKind == SearchKind.Usages
+                ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindPageViewUsages, null))
+            : label == NodeLabel.AnalysisViewNode && searchKind == SearchKind.Usages
+                ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindAnalysisViewUsages, null))
+            : label == NodeLabel.QueryDataItemNode && searchKind == SearchKind.Usages
+                ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindQueryDataItemUsages, null))
+            : label == NodeLabel.QueryColumnNode && searchKind == SearchKind.Usages
+                ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindQueryColumnUsages, null))
+            : label == NodeLabel.QueryFilterNode && searchKind == SearchKind.Usages
+                ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindQueryFilterUsages, null))
+            : label == NodeLabel.XmlPortTableElementNode && searchKind == SearchKind.Usages
+                ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindXmlPortTableElementUsages, null))
+            : label == NodeLabel.XmlPortTextElementNode && searchKind == SearchKind.Usages
+                ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindXmlPortTextElementUsages, null))
+            : label == NodeLabel.XmlPortTextAttributeNode && searchKind == SearchKind.Usages
+                ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindXmlPortTextAttributeUsages, null))
+            : label == NodeLabel.DotNetTypeNode && searchKind == SearchKind.Usages
+                ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindDotNetTypeUsages, null))
+
+            : default;
+
+        /// <summary>
+        /// Third step. EnumValueNode gets an explicit null for outbound and graph kinds so the
+        /// fall-through to tryElementFeature cannot pick up a later match for it. Labels not
+        /// handled here continue to tryElementFeature.
+        /// </summary>
+        internal static FSharpOption<SearchFeature> tryMemberFeature(
+            SearchKind searchKind,
+            NodeLabel label,
+            Microsoft.FSharp.Core.Unit unitVar) =>
+
+            label == NodeLabel.KeyNode && searchKind == SearchKind.Usages
+                ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindKeyUsages, null))
+            : label == NodeLabel.ReportDataItemNode && searchKind == SearchKind.Usages
+                ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindReportDataItemUsages, null))
+            : label == NodeLabel.ReportColumnNode && searchKind == SearchKind.Usages
+                ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindReportColumnUsages, null))
+            : label == NodeLabel.EnumValueNode && searchKind == SearchKind.Usages
+                ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindEnumValueUsages, null))
+            : label == NodeLabel.EnumValueNode && searchKind == SearchKind.InboundProceduralFlow
+                ? opq(PrismFeature.FindInboundFlowToEnumValue)
+            // (EnumValueNode): OutboundProceduralFlow / graphs not supported
+            : label == NodeLabel.EnumValueNode
+               && (searchKind == SearchKind.OutboundProceduralFlow
+                   || searchKind == SearchKind.InboundProceduralFlowGraph
+                   || searchKind == SearchKind.OutboundProceduralFlowGraph)
+                ? null
+            : NodeLabelActivePatterns.__n4288db4b7bd36facbf3f4d16(label) && searchKind == SearchKind.Usages
+                ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindPageControlUsages, null))
+            : NodeLabelActivePatterns.__n4f249f72c54979f6c61dacb6(label) && searchKind == SearchKind.Usages
+                ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindPageActionUsages, null))
+
+            : tryElementFeature(searchKind, label, default);
+
+        /// <summary>
+        /// Second step of the chain. Its first branch finishes the database trigger event kinds
+        /// begun in tryFeature. Whatever does not match goes on to tryMemberFeature. The unit
+        /// argument is passed as default, which is how F# represents unit, so it carries no value.
+        /// </summary>
+        internal static FSharpOption<SearchFeature> tryEventFeature(
+            SearchKind searchKind,
+            NodeLabel label,
+            Microsoft.FSharp.Core.Unit unitVar) =>
+
+            DispatchActivePatterns.__n521f14468765e61801284217(label) && searchKind == SearchKind.OutboundProceduralFlowGraph
+                ? opp(PrismFeature.ShowOutboundProceduralFlowGraph)
+
+            : DispatchActivePatterns.__n619aeecee18302f56dcc9bfa(label) && searchKind == SearchKind.Usages
+                ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindPageTriggerEventUsages, null))
+            : DispatchActivePatterns.__n619aeecee18302f56dcc9bfa(label) && searchKind == SearchKind.InboundProceduralFlow
+                ? opp(PrismFeature.FindInboundFlowToPageTriggerEvent)
+            : DispatchActivePatterns.__n619aeecee18302f56dcc9bfa(label) && searchKind == SearchKind.OutboundProceduralFlow
+                ? opp(PrismFeature.FindOutboundFlowFromPageTriggerEvent)
+            : DispatchActivePatterns.__n619aeecee18302f56dcc9bfa(label) && searchKind == SearchKind.InboundProceduralFlowGraph
+                ? opp(PrismFeature.ShowInboundProceduralFlowGraph)
+            : DispatchActivePatterns.__n619aeecee18302f56dcc9bfa(label) && searchKind == SearchKind.OutboundProceduralFlowGraph
+                ? opp(PrismFeature.ShowOutboundProceduralFlowGraph)
+
+            : tryMemberFeature(searchKind, label, default);
+    }
+
+    /// <summary>
+    /// AutoOpen lets F# callers use opu without qualifying the module name.
+    /// </summary>
+    [AutoOpen]
+    [CompilationMapping(SourceConstructFlags.Module)]
+    public static class Typex_ObjectSymbolIndexNode
+    {
+        /// <summary>
+        /// Returns None both when the property is absent and when it exists but is not boolean, so
+        /// callers cannot tell those two cases apart. Some(false) means the property is present and
+        /// set to false.
+        /// </summary>
+        [CompilationArgumentCounts(new int[] { 1, 1 })]
+        public static FSharpOption<bool> opu(ObjectSymbolIndexNode @this, string name)
+        {
+            // The F# option comes back as null when the lookup finds nothing, so the next check is
+            // the None test.
+            FSharpOption<PropertySymbolNode<SymbolContext>> opt1 = @this.TryGetProperty(name);
+
+            // A null option is None; reading Value on it would throw, so this must run before the
+            // Value access.
+            if (!(opt1 != null))
+            {
+                // default for FSharpOption<bool> is null, which F# treats as None.
+                return default;
+            }
+            else
+            {
+                var opt1Value = opt1.Value;
+
+                Vallavan.Syntax.Property property = opt1Value.Node;
+
+                // Only the BooleanProperty case carries a bool. Any other property kind under the
+                // same name is treated like a missing property.
+                if (property is Vallavan.Syntax.Property.BooleanProperty booleanProperty)
+                {
+                    var item = booleanProperty.Item;
+
+                    // The boolean value is the second element of the case's tuple payload; the
+                    // first element is not used here.
+                    return FSharpOption<bool>.Some(item.Item2);
+                }
+                else
+                {
+                    // A property of another kind under this name maps to None, not false.
+                    return default;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using System;
+using System.Text.Json;
+using System.Text.Json.Serialization;
+using Microsoft.FSharp.Core;
+
+namespace Vallavan.Prism.Telemetry;
+
+/// <summary>
+/// Exception Json Converter.
+/// </summary>
+[Serializable]
+[Sealed]
+public sealed class ExceptionJsonConverter : JsonConverter<Exception>
+{
+    /// <summary>
+    /// Only the message goes out, so stack traces and inner exceptions never reach the JSON.
+    /// </summary>
+    public override void Write(Utf8JsonWriter writer, Exception value, JsonSerializerOptions _)
+    {
+        writer.WriteStartObject();
+        writer.WriteString("Message", value.Message);
+        writer.WriteEndObject();
+    }
+}

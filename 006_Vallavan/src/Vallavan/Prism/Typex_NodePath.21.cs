@@ -1,0 +1,431 @@
+using System;
+using System.Buffers;
+using System.Collections.Immutable;
+using System.Diagnostics;
+using Vallavan.Folder;
+using Vallavan.Semantics;
+using Vallavan.Syntax;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Core;
+
+namespace Vallavan.Prism
+{
+#pragma warning disable
+  public static partial class Typex_NodePath
+  {
+    /// <summary>
+    /// Closure that captures the searched key. Each Invoke call prefers a match on the item's own
+    /// identifier over its folded properties.
+    /// </summary>
+    [Serializable]
+    internal sealed class bzw : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Identifier, Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>>, FSharpValueOption<SemanticAnalysis.NodePath>>
+    {
+      public int localKey;
+
+      internal bzw(int localKey)
+      {
+        this.localKey = localKey;
+      }
+
+      /// <summary>
+      /// The identifier is checked before the property accumulator. If both match, the identifier's
+      /// location is returned.
+      /// </summary>
+      public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(SemanticAnalysis.NodePath ctx, Identifier aid, Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>> pacc)
+      {
+        FSharpValueOption<SemanticAnalysis.NodePath> k = ipj(localKey, aid, ctx);
+
+        FSharpValueOption<SemanticAnalysis.NodePath> result = pacc.Result;
+
+        // Tag 1 is ValueSome in FSharpValueOption, so a ValueNone identifier result falls through
+        // to the property result.
+        if (k.Tag == 1)
+        {
+
+        }
+        else
+        {
+          return result;
+        }
+
+        return k;
+      }
+    }
+
+    [Serializable]
+    internal sealed class bzx : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Identifier, Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>>, FSharpValueOption<SemanticAnalysis.NodePath>>
+    {
+      public int localKey;
+
+      internal bzx(int localKey)
+      {
+        this.localKey = localKey;
+      }
+
+      /// <summary>
+      /// Same rule as bzw: the identifier result wins, and otherwise the property accumulator's
+      /// result is returned unchanged.
+      /// </summary>
+      public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(SemanticAnalysis.NodePath ctx, Identifier aid, Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>> pacc)
+      {
+        FSharpValueOption<SemanticAnalysis.NodePath> k = ipj(localKey, aid, ctx);
+
+        FSharpValueOption<SemanticAnalysis.NodePath> result = pacc.Result;
+
+        if (k.Tag == 1)
+        {
+
+        }
+        else
+        {
+          return result;
+        }
+
+        return k;
+      }
+    }
+
+    [Serializable]
+    internal sealed class bzy : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Identifier, Folded<PageAction, FSharpValueOption<SemanticAnalysis.NodePath>>, Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>>, FSharpValueOption<SemanticAnalysis.NodePath>>
+    {
+      public int localKey;
+
+      internal bzy(int localKey)
+      {
+        this.localKey = localKey;
+      }
+
+      /// <summary>
+      /// Combines an item's identifier with its action and property accumulators. The earliest
+      /// ValueSome wins.
+      /// </summary>
+      public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(SemanticAnalysis.NodePath ctx, Identifier id, Folded<PageAction, FSharpValueOption<SemanticAnalysis.NodePath>> paacc, Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>> pacc)
+      {
+        FSharpValueOption<SemanticAnalysis.NodePath> pidOpt = ipj(localKey, id, ctx);
+
+        FSharpValueOption<SemanticAnalysis.NodePath> result = paacc.Result;
+
+        FSharpValueOption<SemanticAnalysis.NodePath> k;
+
+        // Identifier first, then the page action result, then properties. Actions come before
+        // properties here, the reverse of the page-level order in cac.
+        if (pidOpt.Tag == 1)
+        {
+          k = pidOpt;
+        }
+        else
+        {
+          k = result;
+        }
+
+        FSharpValueOption<SemanticAnalysis.NodePath> result1 = pacc.Result;
+
+        if (k.Tag == 1)
+        {
+
+        }
+        else
+        {
+          return result1;
+        }
+
+        return k;
+      }
+    }
+
+    [Serializable]
+    internal sealed class bzz : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Identifier, Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>>, FSharpOption<Folded<PageExtensionLayout, FSharpValueOption<SemanticAnalysis.NodePath>>>, ImmutableArray<Position>, FSharpValueOption<SemanticAnalysis.NodePath>>
+    {
+      public int localKey;
+
+      internal bzz(int localKey)
+      {
+        this.localKey = localKey;
+      }
+
+      /// <summary>
+      /// Extension layout step: identifier first, then properties, then the optional extension
+      /// layout.
+      /// </summary>
+      public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(SemanticAnalysis.NodePath ctx, Identifier id, Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>> pacc, FSharpOption<Folded<PageExtensionLayout, FSharpValueOption<SemanticAnalysis.NodePath>>> laccOpt, ImmutableArray<Position> p)
+      {
+        FSharpValueOption<SemanticAnalysis.NodePath> pidOpt = ipj(localKey, id, ctx);
+
+        FSharpValueOption<SemanticAnalysis.NodePath> result = pacc.Result;
+
+        FSharpValueOption<SemanticAnalysis.NodePath> k;
+
+        if (pidOpt.Tag == 1)
+        {
+          k = pidOpt;
+        }
+        else
+        {
+          k = result;
+        }
+
+        // laccOpt is null when the extension layout is None. The result of the identifier and
+        // property steps is then final.
+        if (laccOpt is null) { }
+        else
+        {
+          FSharpOption<Folded<PageExtensionLayout, FSharpValueOption<SemanticAnalysis.NodePath>>> faccOpt = laccOpt;
+
+          Folded<PageExtensionLayout, FSharpValueOption<SemanticAnalysis.NodePath>> facc = faccOpt.Value;
+
+          FSharpValueOption<SemanticAnalysis.NodePath> result1 = facc.Result;
+
+          // A match on the identifier or on a property wins over the extension layout's result.
+          if (k.Tag == 1)
+          {
+
+          }
+          else
+          {
+            return result1;
+          }
+
+          return k;
+        }
+
+        return k;
+      }
+    }
+
+    [Serializable]
+    internal sealed class caa : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Identifier, Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>>, ImmutableArray<Position>, FSharpValueOption<SemanticAnalysis.NodePath>>
+    {
+      public int localKey;
+
+      internal caa(int localKey)
+      {
+        this.localKey = localKey;
+      }
+
+      /// <summary>
+      /// Identifier-then-properties rule for an item that also carries positions. The positions do
+      /// not affect the result.
+      /// </summary>
+      public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(SemanticAnalysis.NodePath ctx, Identifier vid, Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>> pacc, ImmutableArray<Position> p)
+      {
+        FSharpValueOption<SemanticAnalysis.NodePath> k = ipj(localKey, vid, ctx);
+
+        FSharpValueOption<SemanticAnalysis.NodePath> result = pacc.Result;
+
+        if (k.Tag == 1)
+        {
+
+        }
+        else
+        {
+          return result;
+        }
+
+        return k;
+      }
+    }
+
+    [Serializable]
+    internal sealed class cab : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>>, FSharpOption<Folded<PageLayout, FSharpValueOption<SemanticAnalysis.NodePath>>>, FSharpOption<Folded<PageActions, FSharpValueOption<SemanticAnalysis.NodePath>>>, Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<SemanticAnalysis.NodePath>>, FSharpFunc<Identifier, FSharpFunc<ImmutableArray<Position>, FSharpValueOption<SemanticAnalysis.NodePath>>>>
+    {
+      public int localKey;
+
+      internal cab(int localKey)
+      {
+        this.localKey = localKey;
+      }
+
+      /// <summary>
+      /// Curried in two stages: the page-level accumulators are captured here, and the returned
+      /// function later takes the keyword identifier and its positions.
+      /// </summary>
+      public override FSharpFunc<Identifier, FSharpFunc<ImmutableArray<Position>, FSharpValueOption<SemanticAnalysis.NodePath>>> Invoke(SemanticAnalysis.NodePath ctx, Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>> pacc, FSharpOption<Folded<PageLayout, FSharpValueOption<SemanticAnalysis.NodePath>>> placc, FSharpOption<Folded<PageActions, FSharpValueOption<SemanticAnalysis.NodePath>>> paacc, Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<SemanticAnalysis.NodePath>> cacc)
+      {
+        // The same localKey is passed on, so both stages search for the same key.
+        return new cac(localKey, this, ctx, pacc, placc, paacc, cacc);
+      }
+    }
+
+    /// <summary>
+    /// Second stage of cab. It holds the page accumulators and settles a page match when it gets
+    /// the keyword identifier.
+    /// </summary>
+    [Serializable]
+    internal sealed class cac : OptimizedClosures.FSharpFunc<Identifier, ImmutableArray<Position>, FSharpValueOption<SemanticAnalysis.NodePath>>
+    {
+      public int localKey;
+
+      [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+      public cab outer;
+
+      public SemanticAnalysis.NodePath ctx;
+
+      public Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>> pacc;
+
+      public FSharpOption<Folded<PageLayout, FSharpValueOption<SemanticAnalysis.NodePath>>> placc;
+
+      public FSharpOption<Folded<PageActions, FSharpValueOption<SemanticAnalysis.NodePath>>> paacc;
+
+      public Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<SemanticAnalysis.NodePath>> cacc;
+
+      internal cac(int localKey, cab outer, SemanticAnalysis.NodePath ctx, Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>> pacc, FSharpOption<Folded<PageLayout, FSharpValueOption<SemanticAnalysis.NodePath>>> placc, FSharpOption<Folded<PageActions, FSharpValueOption<SemanticAnalysis.NodePath>>> paacc, Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<SemanticAnalysis.NodePath>> cacc)
+      {
+        this.localKey = localKey;
+        this.outer = outer;
+        this.ctx = ctx;
+        this.pacc = pacc;
+        this.placc = placc;
+        this.paacc = paacc;
+        this.cacc = cacc;
+      }
+
+      /// <summary>
+      /// Checks in a fixed order and keeps the first ValueSome (Tag 1): the keyword identifier,
+      /// then properties, then layout, then actions, then the code sections. Swapping steps changes
+      /// which location wins when the key occurs in more than one place.
+      /// </summary>
+      public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(Identifier keywordId, ImmutableArray<Position> p)
+      {
+        // Reads the key from outer rather than this.localKey. Both hold the same value, because
+        // cab passes its own localKey and itself to this constructor.
+        FSharpValueOption<SemanticAnalysis.NodePath> fsharpValueOption = ipj(outer.localKey, keywordId, ctx);
+
+        // Every Result is read before its branch is chosen. Each Folded value has already been
+        // computed, so this only selects among finished results.
+        FSharpValueOption<SemanticAnalysis.NodePath> result = pacc.Result;
+
+        FSharpValueOption<SemanticAnalysis.NodePath> pidOpt;
+
+        if (fsharpValueOption.Tag == 1)
+        {
+          pidOpt = fsharpValueOption;
+        }
+        else
+        {
+          pidOpt = result;
+        }
+
+        FSharpValueOption<SemanticAnalysis.NodePath> k;
+
+        // An absent layout is a null FSharpOption (F# None), so it is skipped and the
+        // property-level result carries forward.
+        if (placc is null)
+        {
+          k = pidOpt;
+        }
+        else
+        {
+          FSharpOption<Folded<PageLayout, FSharpValueOption<SemanticAnalysis.NodePath>>> faccOpt = placc;
+
+          Folded<PageLayout, FSharpValueOption<SemanticAnalysis.NodePath>> facc = faccOpt.Value;
+
+          FSharpValueOption<SemanticAnalysis.NodePath> result1 = facc.Result;
+
+          // A match found earlier takes priority over the layout's result.
+          if (pidOpt.Tag == 1)
+          {
+            k = pidOpt;
+          }
+          else
+          {
+            k = result1;
+          }
+        }
+
+        FSharpValueOption<SemanticAnalysis.NodePath> result2;
+
+        // An absent actions section works like an absent layout and leaves the current candidate
+        // unchanged.
+        if (paacc is null)
+        {
+          result2 = k;
+        }
+        else
+        {
+          FSharpOption<Folded<PageActions, FSharpValueOption<SemanticAnalysis.NodePath>>> faccOpt1 = paacc;
+
+          Folded<PageActions, FSharpValueOption<SemanticAnalysis.NodePath>> facc1 = faccOpt1.Value;
+
+          FSharpValueOption<SemanticAnalysis.NodePath> result3 = facc1.Result;
+
+          if (k.Tag == 1)
+          {
+            result2 = k;
+          }
+          else
+          {
+            result2 = result3;
+          }
+        }
+
+        // The code-section result is the last fallback. When nothing matched earlier, this value
+        // is returned as is, even if it is ValueNone.
+        FSharpValueOption<SemanticAnalysis.NodePath> result4 = cacc.Result;
+
+        if (result2.Tag == 1)
+        {
+
+        }
+        else
+        {
+          return result4;
+        }
+
+        return result2;
+      }
+    }
+
+    /// <summary>
+    /// Page-extension counterpart of cab. It captures the extension layout and actions accumulators
+    /// in place of page ones.
+    /// </summary>
+    [Serializable]
+    internal sealed class cad : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>>, FSharpOption<Folded<PageExtensionLayout, FSharpValueOption<SemanticAnalysis.NodePath>>>, FSharpOption<Folded<PageExtensionActions, FSharpValueOption<SemanticAnalysis.NodePath>>>, Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<SemanticAnalysis.NodePath>>, FSharpFunc<Identifier, FSharpFunc<ImmutableArray<Position>, FSharpValueOption<SemanticAnalysis.NodePath>>>>
+    {
+      public int localKey;
+
+      internal cad(int localKey)
+      {
+        this.localKey = localKey;
+      }
+
+      public override FSharpFunc<Identifier, FSharpFunc<ImmutableArray<Position>, FSharpValueOption<SemanticAnalysis.NodePath>>> Invoke(SemanticAnalysis.NodePath ctx, Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>> pacc, FSharpOption<Folded<PageExtensionLayout, FSharpValueOption<SemanticAnalysis.NodePath>>> pelacc, FSharpOption<Folded<PageExtensionActions, FSharpValueOption<SemanticAnalysis.NodePath>>> peaacc, Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<SemanticAnalysis.NodePath>> cacc)
+      {
+        // The captured accumulators are shared with cae, not copied per call.
+        return new cae(localKey, this, ctx, pacc, pelacc, peaacc, cacc);
+      }
+    }
+
+    [Serializable]
+    internal sealed partial class cae : OptimizedClosures.FSharpFunc<Identifier, ImmutableArray<Position>, FSharpValueOption<SemanticAnalysis.NodePath>>
+    {
+      public int localKey;
+
+      [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+      public cad izh;
+
+      public SemanticAnalysis.NodePath ctx;
+
+      public Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>> pacc;
+
+      public FSharpOption<Folded<PageExtensionLayout, FSharpValueOption<SemanticAnalysis.NodePath>>> pelacc;
+
+      public FSharpOption<Folded<PageExtensionActions, FSharpValueOption<SemanticAnalysis.NodePath>>> peaacc;
+
+      public Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<SemanticAnalysis.NodePath>> cacc;
+
+      internal cae(int localKey, cad outer, SemanticAnalysis.NodePath ctx, Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>> pacc, FSharpOption<Folded<PageExtensionLayout, FSharpValueOption<SemanticAnalysis.NodePath>>> pelacc, FSharpOption<Folded<PageExtensionActions, FSharpValueOption<SemanticAnalysis.NodePath>>> peaacc, Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<SemanticAnalysis.NodePath>> cacc)
+      {
+        this.localKey = localKey;
+        // The field is named izh but holds the creating cad, like outer in cac.
+        izh = outer;
+        this.ctx = ctx;
+        this.pacc = pacc;
+        this.pelacc = pelacc;
+        this.peaacc = peaacc;
+        this.cacc = cacc;
+      }
+    }
+  }
+#pragma warning restore
+}

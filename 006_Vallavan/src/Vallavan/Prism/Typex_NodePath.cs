@@ -1,0 +1,51 @@
+using Microsoft.FSharp.Core;
+using Vallavan.Semantics;
+using Vallavan.Syntax;
+
+namespace Vallavan.Prism;
+
+/// <summary>
+/// Position-based checks for identifier hits.
+/// </summary>
+[AutoOpen]
+[CompilationMapping(SourceConstructFlags.Module)]
+public static partial class Typex_NodePath
+{
+    /// <summary>
+    /// Returns ctx unchanged when the identifier starts exactly at localKey; a span that merely
+    /// contains localKey does not count.
+    /// </summary>
+    internal static FSharpValueOption<SemanticAnalysis.NodePath> ipj(
+        int localKey,
+        Identifier id,
+        SemanticAnalysis.NodePath ctx)
+    {
+        var pos = id.Position;
+        var position = pos;
+        return position.StartIndex == localKey
+            ? FSharpValueOption<SemanticAnalysis.NodePath>.NewValueSome(ctx)
+            : FSharpValueOption<SemanticAnalysis.NodePath>.ValueNone;
+    }
+
+    /// <summary>
+    /// Same start-index test as ipj, for an optional identifier.
+    /// </summary>
+    internal static FSharpValueOption<SemanticAnalysis.NodePath> ipk(
+        int localKey,
+        FSharpOption<Identifier> idOpt,
+        SemanticAnalysis.NodePath ctx)
+    {
+        // FSharpOption None is represented as null, so a missing identifier is reported as no
+        // match rather than dereferenced.
+        if (idOpt == null)
+            return FSharpValueOption<SemanticAnalysis.NodePath>.ValueNone;
+
+        var idOptUnwrap = idOpt;
+        var id = idOptUnwrap.Value;
+        var pos = id.Position;
+        var position = pos;
+        return position.StartIndex == localKey
+            ? FSharpValueOption<SemanticAnalysis.NodePath>.NewValueSome(ctx)
+            : FSharpValueOption<SemanticAnalysis.NodePath>.ValueNone;
+    }
+}

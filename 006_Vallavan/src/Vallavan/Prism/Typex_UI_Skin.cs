@@ -1,0 +1,145 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using System.Windows.Media;
+
+namespace Vallavan.Prism
+{
+    /// <summary>
+    /// Maps skin keys to named XAML styles and colour resources; a key with no mapping throws
+    /// instead of leaving the element unstyled.
+    /// </summary>
+    public static class Typex_UI_Skin
+    {
+        internal static Style LookupStyle(string key)
+        {
+            // The cast and the behaviour on a missing key are left to SkinResources.lookupAs.
+            return SkinResources.lookupAs<Style>(key);
+        }
+
+        public static void ApplySkin(Run @this, Skin.Code.Run key)
+        {
+            switch (key)
+            {
+                case Skin.Code.Run.SingleSpace: @this.Style = LookupStyle("CodeSingleSpaceRunStyle"); return;
+                default: throw new ArgumentOutOfRangeException(nameof(key));
+            }
+        }
+
+        public static void ApplySkin(Run @this, Skin.Header.TextElement key)
+        {
+            switch (key)
+            {
+                // The identifier style is shared with other elements, which is why its key does
+                // not follow the TextElementStyle naming used alongside it.
+                case Skin.Header.TextElement.Identifier: @this.Style = LookupStyle("HeaderIdentifierSharedStyle"); return;
+                case Skin.Header.TextElement.HintName: @this.Style = LookupStyle("HeaderHintNameTextElementStyle"); return;
+                default: throw new ArgumentOutOfRangeException(nameof(key));
+            }
+        }
+
+        public static void ApplySkin(Run @this, Skin.Type.TextElement key)
+        {
+            switch (key)
+            {
+                case Skin.Type.TextElement.ModuleLabel: @this.Style = LookupStyle("TypeModuleLabelTextElementStyle"); return;
+                case Skin.Type.TextElement.Punctuation: @this.Style = LookupStyle("TypePunctuationTextElementStyle"); return;
+                case Skin.Type.TextElement.OptionLiteral: @this.Style = LookupStyle("TypeOptionLiteralTextElementStyle"); return;
+                case Skin.Type.TextElement.Attribute: @this.Style = LookupStyle("TypeAttributeTextElementStyle"); return;
+                case Skin.Type.TextElement.Type: @this.Style = LookupStyle("TypeTypeNameTextElementStyle"); return;
+                case Skin.Type.TextElement.Bracket: @this.Style = LookupStyle("TypeBracketTextElementStyle"); return;
+                case Skin.Type.TextElement.UntranslatedTextLiteral: @this.Style = LookupStyle("TypeUntranslatedTextLiteralTextElementStyle"); return;
+                case Skin.Type.TextElement.TranslatedTextLiteral: @this.Style = LookupStyle("TypeTranslatedTextLiteralTextElementStyle"); return;
+                default: throw new ArgumentOutOfRangeException(nameof(key));
+            }
+        }
+
+        public static void ApplySkin(Run @this, Skin.Misc.TextElement key)
+        {
+            switch (key)
+            {
+                case Skin.Misc.TextElement.PropertyIdentifier: @this.Style = LookupStyle("MiscPropertyIdentifierTextElementStyle"); return;
+                case Skin.Misc.TextElement.ExtendedPropertyIdentifier: @this.Style = LookupStyle("MiscExtendedPropertyIdentifierTextElementStyle"); return;
+                case Skin.Misc.TextElement.LabelPropertyIdentifier: @this.Style = LookupStyle("MiscLabelPropertyIdentifierTextElementStyle"); return;
+                case Skin.Misc.TextElement.DeclarationHeaderSeparator: @this.Style = LookupStyle("MiscDeclarationHeaderSeparatorTextElementStyle"); return;
+                case Skin.Misc.TextElement.DeclarationListSeparator: @this.Style = LookupStyle("MiscDeclarationListSeparatorTextElementStyle"); return;
+                default: throw new ArgumentOutOfRangeException(nameof(key));
+            }
+        }
+
+        public static void ApplySkin(MenuItem @this, Skin.Misc.MenuItem key)
+        {
+            switch (key)
+            {
+                case Skin.Misc.MenuItem.Developer: @this.Style = LookupStyle("MiscDeveloperMenuItemStyle"); return;
+                default: throw new ArgumentOutOfRangeException(nameof(key));
+            }
+        }
+
+        public static void ApplySkin(Border @this, Skin.Type.Border key)
+        {
+            switch (key)
+            {
+                case Skin.Type.Border.Label: @this.Style = LookupStyle("TypeLabelBorderStyle"); return;
+                default: throw new ArgumentOutOfRangeException(nameof(key));
+            }
+        }
+
+        /// <summary>
+        /// Each graph palette can produce both a WPF brush and an MSAGL colour from the same
+        /// resource key, so the two renderings stay in step.
+        /// </summary>
+        public static class TableGraphColorExtensions
+        {
+            public static SolidColorBrush AsWpfBrush(Skin.Graph.Table.Color color)
+            {
+                return SkinResources.lookupAs<SolidColorBrush>(color.ResourceKey);
+            }
+
+            public static Microsoft.Msagl.Drawing.Color AsMsaglColor(Skin.Graph.Table.Color color)
+            {
+                return SkinColors.lookupMsaglColor(color.ResourceKey);
+            }
+        }
+
+        public static class ModuleGraphColorExtensions
+        {
+            public static SolidColorBrush AsWpfBrush(Skin.Graph.Module.Color color)
+            {
+                return SkinResources.lookupAs<SolidColorBrush>(color.ResourceKey);
+            }
+
+            public static Microsoft.Msagl.Drawing.Color AsMsaglColor(Skin.Graph.Module.Color color)
+            {
+                return SkinColors.lookupMsaglColor(color.ResourceKey);
+            }
+        }
+
+        public static class ProceduralGraphColorExtensions
+        {
+            public static SolidColorBrush AsWpfBrush(Skin.Graph.Procedural.Color color)
+            {
+                return SkinResources.lookupAs<SolidColorBrush>(color.ResourceKey);
+            }
+
+            public static Microsoft.Msagl.Drawing.Color AsMsaglColor(Skin.Graph.Procedural.Color color)
+            {
+                return SkinColors.lookupMsaglColor(color.ResourceKey);
+            }
+        }
+
+        public static class GraphColorExtensions
+        {
+            public static SolidColorBrush AsWpfBrush(Skin.Graph.Color color)
+            {
+                return SkinResources.lookupAs<SolidColorBrush>(color.ResourceKey);
+            }
+
+            public static Microsoft.Msagl.Drawing.Color AsMsaglColor(Skin.Graph.Color color)
+            {
+                return SkinColors.lookupMsaglColor(color.ResourceKey);
+            }
+        }
+    }
+}

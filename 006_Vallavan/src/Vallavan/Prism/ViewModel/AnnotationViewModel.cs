@@ -1,0 +1,70 @@
+using System;
+using System.Collections.Immutable;
+using System.Windows;
+using System.Windows.Controls;
+using ALParser.LexYacc;
+using Microsoft.FSharp.Core;
+using Serilog;
+using Vallavan.Mvvm.Inject.Faults;
+using Vallavan.Prism.Command;
+using Vallavan.Prism.View;
+using Vallavan.Prism.ViewModel.ObjectElementViewModel;
+using Vallavan.Semantics;
+using Vallavan.Syntax;
+using Vallavan.Util;
+using static Vallavan.Prism.ViewModel.CommandConditions;
+using static Vallavan.Syntax.Extensions;
+using Window = System.Windows.Window;
+
+#nullable enable
+
+namespace Vallavan.Prism.ViewModel;
+
+[Serializable]
+public sealed partial class AnnotationViewModel : DeclarationLinkableViewModel
+{
+	internal ObjectContextViewModel context;
+	internal Annotation annotation;
+	internal bool isStructured;
+	internal Lazy<UIElement> cache;
+
+	public override bool IsHeader => false;
+
+	public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
+	{
+		var context = replaceContextOpt is { } ctx ? ctx.Value : this.context;
+		var cloned = new AnnotationViewModel(context, this.annotation);
+		cloned.Set(ref cloned.link, this.link, "Link");
+		cloned.Set(ref cloned.staticAnalysis, this.staticAnalysis, "StaticAnalysis");
+		return cloned;
+	}
+
+	/// <summary>
+	/// Annotations have no children, so the outline entry is opened and closed at once.
+	/// </summary>
+	public override void Outline(OutlineWriter writer)
+	{
+		writer.StartWriteOutline(this.context, OutlineDescriptor, this);
+		writer.StopWriteOutline();
+	}
+
+	public bool IsEventPublisher =>
+		this.annotation.IsEventPublisher;
+
+	/// <summary>
+	/// Compared ignoring case, so any casing of EventSubscriber matches.
+	/// </summary>
+	public bool IsEventSubscriber =>
+		string.Equals(this.annotation.Identifier.Name, "EventSubscriber", StringComparison.OrdinalIgnoreCase);
+
+	public Annotation Annotation => this.annotation;
+
+	public UIElement UI => this.cache.Value;
+
+	public bool IsStructured
+	{
+		get { return isStructured; }
+		// Raises a change notification through Set so bound views update.
+		set { Set(ref isStructured, value, "IsStructured"); }
+	}
+}

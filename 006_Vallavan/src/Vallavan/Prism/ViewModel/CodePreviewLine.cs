@@ -1,0 +1,18 @@
+namespace Vallavan.Prism.ViewModel
+{
+    using System;
+    using Microsoft.FSharp.Core;
+
+    /// <summary>
+    /// One line of a code preview, with its line number and whether it is a primary or secondary
+    /// match.
+    /// </summary>
+    [Serializable]
+    public class CodePreviewLine
+    {
+        internal string text;
+        internal int number;
+        internal bool isOtherMatch;
+        internal bool isMatch;
+    }
+}

@@ -1,0 +1,67 @@
+using System;
+using System.Collections.Immutable;
+using System.Windows;
+using System.Windows.Controls;
+using CommunityToolkit.Mvvm.Input;
+using Microsoft.FSharp.Core;
+using Vallavan.Prism.Mvvm.ViewModels.Async;
+using Vallavan.Prism.View;
+using static Vallavan.Prism.ViewModel.CommandConditions;
+using Vallavan.Graph;
+using Vallavan.Index;
+using Vallavan.License;
+using Vallavan.Prism.Command;
+using Vallavan.Prism.ViewModel.ObjectElementViewModel;
+using Vallavan.Semantics;
+using Vallavan.Syntax;
+using Vallavan.Util;
+using Window = System.Windows.Window;
+using Vallavan.Mvvm.Inject.Faults;
+
+#nullable enable
+
+namespace Vallavan.Prism.ViewModel;
+
+[Serializable]
+public sealed partial class DatabaseTriggerEventViewModel : DeclarationLinkableViewModel
+{
+	internal DeclarationReference ownerDeclRef;
+	internal FSharpOption<Identifier> fieldOpt;
+	internal DatabaseTriggerEvent @event;
+	internal ObjectContextViewModel context;
+
+	public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
+	{
+		var context = replaceContextOpt is { } ctx ? ctx.Value : this.context;
+		var cloned = new DatabaseTriggerEventViewModel(context, this.@event, this.ownerDeclRef, this.fieldOpt);
+		cloned.Set(ref cloned.link, this.link, "Link");
+		cloned.Set(ref cloned.staticAnalysis, this.staticAnalysis, "StaticAnalysis");
+		return cloned;
+	}
+
+	/// <summary>
+	/// Wraps the base path in a new lazy value on each read, so the base value is evaluated when
+	/// this one is.
+	/// </summary>
+	public override LazyViewModel VisualNodePath => new(() =>
+	{
+		return base.VisualNodePath.Value;
+	});
+
+	/// <summary>
+	/// After the search runs, the handler refreshes the visual node path so it reflects the result.
+	/// </summary>
+	internal FeatureCommand CreateSearchCommand(NodeLabel nodeLabel, SearchKind searchKind) =>
+		this.DefaultSearchCommand(nodeLabel, searchKind, base.DeclarationReference, null, null).WithHandler(args => { base.RefreshVisualNodePath(args); });
+
+	public IRelayCommand<object?> OpenTriggerEventSubscriberSourceGeneratorCommand
+	{
+		get
+		{
+			// With a field, the scenario targets that field's event element; without one the
+			// element is left empty and the whole event is used.
+			var scenario = EventPublisherScenario.NewDatabaseTriggerEvent(FSharpOption<DatabaseTriggerEvent>.Some(this.@event), this.fieldOpt is {Value: var field} ? FSharpOption<TableEventElement>.Some(TableEventElement.NewField(field.Name)) : null);
+			return EventPublisherCommands.CreateScenarioCommand<object>(this.context, scenario);
+		}
+	}
+}

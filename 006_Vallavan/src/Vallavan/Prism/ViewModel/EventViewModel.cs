@@ -1,0 +1,43 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Immutable;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Core;
+using static Vallavan.Prism.ViewModel.CommandConditions;
+using Vallavan.Graph;
+using Vallavan.License;
+using Vallavan.Prism.View.Graph;
+using Vallavan.Prism.ViewModel.ObjectElementViewModel;
+using Vallavan.Syntax;
+using Vallavan.Util;
+using Window = System.Windows.Window;
+using Vallavan.Mvvm.Inject.Faults;
+
+namespace Vallavan.Prism.ViewModel;
+
+[Serializable]
+public sealed partial class EventViewModel : DeclarationLinkableViewModel
+{
+	internal string name;
+	internal Tuple<FSharpList<Annotation>, Identifier, ParameterDeclaration, ImmutableArray<Position>> header;
+	internal ObjectContextViewModel context;
+	internal List<AnnotationViewModel> annotations;
+	internal List<ParameterViewModel> parameters;
+	internal bool cached;
+
+	/// <summary>
+	/// The clone receives only name and header; the annotation and parameter lists and cached flag
+	/// are not carried over.
+	/// </summary>
+	public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
+	{
+		var context = replaceContextOpt is { } ctx ? ctx.Value : this.context;
+		var cloned = new EventViewModel(context, this.name, this.header);
+		cloned.Set(ref cloned.link, this.link, "Link");
+		cloned.Set(ref cloned.staticAnalysis, this.staticAnalysis, "StaticAnalysis");
+		return cloned;
+	}
+}

@@ -1,0 +1,20 @@
+namespace Vallavan.Prism.ViewModel;
+using System;
+
+/// <summary>
+/// Used by the find _usages command. A job that searches the workspace of every symbol that
+/// uses our currently selected symbol.
+/// </summary>
+[Serializable]
+public sealed class FindUsagesProgressViewModel : ProgressDialogViewModel
+{
+    int usageCount;
+
+    /// <summary>
+    /// Write-only. Each assignment goes through Set, so listeners see each new count.
+    /// </summary>
+    public int UsageCount
+    {
+        set => this.Set(ref this.usageCount, value);
+    }
+}

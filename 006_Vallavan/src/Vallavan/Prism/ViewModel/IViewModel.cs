@@ -1,0 +1,190 @@
+using System;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Windows.Input;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Core;
+
+namespace Vallavan.Prism.ViewModel
+{
+    public interface IModuleAgentViewModel
+    {
+        ModuleSourceType SourceType { get; }
+    }
+
+    public interface INamespaceElementViewModel
+    {
+        NamespaceViewModel Namespace { get; }
+    }
+
+    public interface IObjectIndexViewModelContext : INodeViewModelContext<ObjectIndexNodeViewModel>
+    {
+        IWorkspaceService WorkspaceService { get; }
+        ObjectViewModel Object { get; }
+        Syntax.ObjectFilterEvaluator ObjectFilter { get; }
+        bool ObjectIndexShowsObjectType(Syntax.ObjectType objectType);
+        /// <summary>
+        /// Historic and bookmarked act as required filters: when true, objects without that state
+        /// are hidden from the index.
+        /// </summary>
+        bool ObjectIndexRequiresHistoric { get; }
+        bool ObjectIndexRequiresBookmarked { get; }
+        /// <summary>
+        /// An obsolete state is meant to sit in the accepted set or the rejected set, not both.
+        /// </summary>
+        FSharpSet<Syntax.ObsoleteState> ObjectIndexAcceptedObsoleteStates { get; }
+        FSharpSet<Syntax.ObsoleteState> ObjectIndexRejectedObsoleteStates { get; }
+    }
+
+    public interface INotifiableViewModel
+    {
+        NotificationCollectionViewModel Notifications { get; }
+    }
+
+    // whether or not a view model is selectable in search-as-you-type
+    public interface ISelectable
+    {
+        /// <summary>
+        /// Only view models with this interface can be picked by search-as-you-type.
+        /// </summary>
+        bool IsSelected { get; set; }
+    }
+
+    public class FileSystemPathSegmentViewModel : ViewModel
+    {
+        internal string name;
+
+        public FileSystemPathSegmentViewModel(string name)
+        {
+            this.name = name;
+        }
+    }
+
+    public enum FileKind : byte
+    {
+        Directory = 0,
+        File = 1,
+    }
+
+    public sealed class DirectoryPathSegmentViewModel : FileSystemPathSegmentViewModel
+    {
+        /// <summary>
+        /// None when the directory is shown under its real path; Some holds the alias the segment
+        /// stands for.
+        /// </summary>
+        internal FSharpOption<string> aliasedPath;
+
+        public DirectoryPathSegmentViewModel(string name, [OptionalArgument] FSharpOption<string> aliasedPath)
+            : base(name)
+        {
+            this.aliasedPath = aliasedPath;
+        }
+    }
+
+    public sealed class CommitViewModel : ViewModel
+    {
+        internal string sha;
+        internal string messageShort;
+        internal string message;
+        internal DateTimeOffset committerWhen;
+        internal string committerName;
+        internal string committerEmail;
+        internal string authorName;
+
+        public CommitViewModel(string sha, string messageShort, string message, DateTimeOffset committerWhen, string committerName, string committerEmail, string authorName)
+        {
+            this.sha = sha;
+            this.messageShort = messageShort;
+            this.message = message;
+            this.committerWhen = committerWhen;
+            this.committerName = committerName;
+            this.committerEmail = committerEmail;
+            this.authorName = authorName;
+        }
+    }
+
+    public class DiagnosticPropertyViewModel : ViewModel
+    {
+        internal object value;
+        internal string key;
+
+        public DiagnosticPropertyViewModel(string key, object value)
+        {
+            this.key = key;
+            this.value = value;
+        }
+    }
+
+    public interface IKeyBindingsProvider
+    {
+        FSharpList<KeyBinding> KeyBindings { get; }
+    }
+
+    /// <summary>
+    /// Starts at 1, so the default value 0 is not a valid command.
+    /// </summary>
+    public enum ExpansionCommand
+    {
+        ExpandAll = 1,
+        CollapseAll = 2,
+        ExpandModules = 3,
+        ExpandObjects = 4,
+        ExpandPinned = 5,
+    }
+
+    public interface IFilterBarDataProvider : INotifyPropertyChanged
+    {
+        bool ShowFilterBar { get; }
+        double FilterBarRatio { get; }
+    }
+
+    /// <summary>
+    /// Pinned nodes stay listed whatever IncludeUnpinned says; InvalidateView rebuilds the list
+    /// after either one changes.
+    /// </summary>
+    public interface INodeViewModelContext<TNodeViewModel>
+    {
+        ObservableCollection<TNodeViewModel> Pinned { get; }
+        bool IncludeUnpinned { get; set; }
+        void InvalidateView();
+    }
+
+    public interface IObjectReferenceViewModel
+    {
+        // index agents require integer object symbols to serve requests and remain object ref agnostic
+        // object reference resolvers, i.e. the inverse of index agents are not always object symbol aware but object ref aware
+        FSharpValueOption<int> TryObjectSymbol { get; }
+        // object index view model asks for this
+        ViewModel Module { get; }
+        // object index view model asks for this
+        int TopologicalSortOrder { get; }
+        ViewModel ObjectTypeView { get; }
+        string Name { get; }
+        string FullFormat { get; }
+        /// <summary>
+        /// Settable so the index can mark a reference historic after creation, which then affects
+        /// ObjectIndexRequiresHistoric filtering.
+        /// </summary>
+        bool IsHistoric { get; set; }
+    }
+
+    public interface IComputationViewModel<T> : INotifyPropertyChanged
+    {
+        T Value { get; }
+    }
+
+    /// <summary>
+    /// Pairs a card with one group, so a feature in two groups shows up as two of these.
+    /// </summary>
+    public sealed class GroupedFeatureCardViewModel : ViewModel
+    {
+        internal Telemetry.FeatureGroup group;
+        internal FeatureCardViewModel card;
+
+        public GroupedFeatureCardViewModel(Telemetry.FeatureGroup group, FeatureCardViewModel card)
+        {
+            this.group = group;
+            this.card = card;
+        }
+    }
+}

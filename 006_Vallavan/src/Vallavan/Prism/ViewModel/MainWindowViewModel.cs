@@ -1,0 +1,1450 @@
+namespace Vallavan.Prism.ViewModel;
+
+using System;
+using System.Collections.ObjectModel;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Core;
+using CommunityToolkit.Mvvm.Input;
+using CommunityToolkit.Mvvm.Messaging;
+using Prism;
+using Serilog;
+
+using Vallavan.Basis;
+using Vallavan.Basis.Cleanup;
+using Vallavan.License;
+using Vallavan.Prism;
+using Vallavan.Prism.Agents;
+using Vallavan.Prism.Mvvm.ViewModels.Operation;
+using Vallavan.Prism.Mvvm.ViewModels.Pages;
+using Vallavan.Prism.Mvvm.ViewModels.Windows;
+using Vallavan.Prism.Agents.Usage;
+using Vallavan.Prism.Mvvm.Messaging;
+using Vallavan.Prism.Mvvm.Messaging.Messages;
+using Vallavan.Prism.Services;
+using Vallavan.Prism.ViewModel;
+using Vallavan.Semantics;
+using Vallavan.Services;
+using Vallavan.Workspace;
+using Vallavan.Services.FeatureTelemetry;
+
+/// <summary>
+/// The MVVM Main Window.
+/// </summary>
+[Serializable]
+public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAppShell, IRecipient<LicenseChangedMessage>, IAsyncDisposable
+{
+    internal FeatureDashboardViewModel featureDashboard;
+    internal IPrismService context;
+    internal static Trace<MainWindowViewModel> trace;
+    internal ResourceTracker<MainWindowViewModel> usage;
+    internal Serilog.ILogger logger;
+    internal CleanupQueue<MainWindowViewModelTag> cleanup;
+    internal global::Vallavan.Prism.Mvvm.ViewModels.Windows.IDialogService dialogService;
+    internal OperationsViewModel operations;
+    internal IDisposable operationStartedSubscription;
+    internal ObservableCollection<WorkspaceViewModel> openWorkspaces;
+    internal RecentItemsViewModel recentItems;
+    internal StartupViewModel startup;
+    internal PackageResolutionDepthViewModel packageResolutionDepth;
+    internal bool isResolvingModulesUsingPackageCache;
+    internal ObservableCollection<PackageResolutionDepthViewModel> packageResolutionDepths;
+    internal PrismMessenger messenger;
+    internal string installedVersion;
+    internal LicenseStatusViewModel licenseStatus;
+    internal ProductUpdateViewModel productUpdate;
+    internal SiteNoticeAnnouncer siteNotices;
+    internal CodeGraphEphemeralSettingsViewModel grapSettings;
+    internal FullGraphFeedbackViewModel fullGraphFeedback;
+    internal TroubleshootingViewModel troubleshooting;
+
+    /// <summary>
+    /// Creates the view model and registers it with the application messenger so it receives
+    /// license-change messages; constructing it directly skips that registration.
+    /// </summary>
+    public static MainWindowViewModel New(IPrismService context, FeatureDashboardViewModel featureDashboard)
+    {
+        var viewModel = new MainWindowViewModel(context, featureDashboard);
+        PrismMessenger.Application.Register(viewModel);
+        return (viewModel);
+    }
+
+    /// <summary>
+    /// Always reports ReleaseMsix, so IsDebugTarget and IsReleaseTarget are always false and
+    /// IsReleaseMsixTarget always true.
+    /// </summary>
+    public PrismTargetEnvironment TargetEnvironment
+    {
+        get
+        {
+            return (PrismTargetEnvironment.ReleaseMsix);
+        }
+    }
+
+    public bool IsDebugTarget
+    {
+        get
+        {
+            return (this.TargetEnvironment.Equals(PrismTargetEnvironment.Debug));
+        }
+    }
+
+    public bool IsReleaseTarget
+    {
+        get
+        {
+            return (this.TargetEnvironment.Equals(PrismTargetEnvironment.Release));
+        }
+    }
+
+    public bool IsReleaseMsixTarget
+    {
+        get
+        {
+            return (this.TargetEnvironment.Equals(PrismTargetEnvironment.ReleaseMsix));
+        }
+    }
+
+    public bool IsPreview
+    {
+        get
+        {
+            return (PrismEnv.IsPreview);
+        }
+    }
+
+    public Visibility PreviewVisibility
+    {
+        get
+        {
+            return (PrismEnv.IsPreview switch { true => Visibility.Visible, false => Visibility.Collapsed });
+        }
+    }
+
+    public string ChannelDisplayName
+    {
+        get
+        {
+            var channel = PrismEnv.ReleaseChannel;
+            // Only tag 1 has a display name; every other channel shows an empty string.
+            switch (channel.Tag)
+            {
+                case 1: return("Preview");
+                default: return("");
+            }
+        }
+    }
+
+    public OperationsViewModel Operations => this.operations;
+    public StartupViewModel Startup => this.startup;
+
+    public PackageResolutionDepthViewModel PackageResolutionDepth
+    {
+        get
+        {
+            return (this.packageResolutionDepth);
+        }
+        set
+        {
+            this.Set(ref this.packageResolutionDepth, value, nameof(PackageResolutionDepth));
+        }
+    }
+
+    public ObservableCollection<PackageResolutionDepthViewModel> PackageResolutionDepths => this.packageResolutionDepths;
+
+    public bool IsResolvingModulesUsingPackageCache
+    {
+        get
+        {
+            return (this.isResolvingModulesUsingPackageCache);
+        }
+        set
+        {
+            this.Set(ref this.isResolvingModulesUsingPackageCache, value, nameof(IsResolvingModulesUsingPackageCache));
+        }
+    }
+
+    public TroubleshootingViewModel Troubleshooting => this.troubleshooting;
+
+    public CodeGraphEphemeralSettingsViewModel GraphSettings => this.grapSettings;
+    public FullGraphFeedbackViewModel FullGraphFeedback => this.fullGraphFeedback;
+
+    public ObservableCollection<WorkspaceViewModel> OpenWorkspaces => this.openWorkspaces;
+
+    /// <summary>
+    /// Call after the open workspaces change so the close-all command's enabled state is refreshed.
+    /// </summary>
+    public void UpdatedOpenWorkspaces()
+    {
+        this.OnPropertiesChanged(nameof(this.CloseOpenWorkspacesCommand));
+    }
+
+    public RecentItemsViewModel RecentItems => this.recentItems;
+
+    public IFeatureMetricsService Features => this.context.FeatureMetricsService;
+
+    public ProductUpdateViewModel ProductUpdate => this.productUpdate;
+
+    public LicenseStatusViewModel LicenseStatus
+    {
+        get
+        {
+            return(this.licenseStatus);
+        }
+    }
+
+    /// <summary>
+    /// Updates the shown version first, then announces it, then re-raises the release notes command
+    /// so its can-execute uses the new status.
+    /// </summary>
+    public void NotifyProductUpdateInformation()
+    {
+        this.ProductUpdate.Update(this.context.ProductVersionStatus);
+
+        // Notify site that a new version has been detected.
+        this.siteNotices.Announce(this.context.ProductVersionStatus);
+
+        this.OnPropertyChanged(nameof(this.ProductReleaseNotesCommand));
+    }
+
+    /// <summary>
+    /// Builds a new About view model on every read rather than caching one.
+    /// </summary>
+    public AboutPageViewModel About
+    {
+        get
+        {
+            var self = this;
+
+            var installedVersion = this.installedVersion;
+            var sha = BuildMetadata.Git.ShortSha;
+            var buildTime = BuildMetadata.BuildDateTime;
+
+            string packageKind;
+            {
+                var package = PrismPackageModule.current.Value;
+                // Tags 1, 2 and 3 map to named package kinds; any other tag is reported as not
+                // installed from MSIX.
+                switch(package.Tag)
+                {
+                    case 3:
+                        packageKind = "Developer";
+                        break;
+                    case 1:
+                        packageKind = "MSIX";
+                        break;
+                    case 2:
+                        packageKind = "MSIX, compatibility (Windows below build 22000)";
+                        break;
+                    default:
+                        packageKind = "None (not installed from MSIX)";
+                        break;
+                }
+            }
+
+            var row = new AboutPageViewModel(context.DialogService)
+            {
+                Context = this,
+                VersionText = $"Vallavan Prism for AL {installedVersion}",
+                PackageText = packageKind,
+                LicenseText = self.LicenseStatus.LicenseText,
+                BuildYear = buildTime.Year,
+                BuildSha = sha,
+                BuildTimestamp = buildTime.ToString("yyyy-MM-dd HH:mm:ss"),
+                BuildExpirationTimestamp = BuildMetadata.HardBuildExpirationDateTime.ToString("yyyy-MM-dd")};
+
+            return row;
+        }
+    }
+
+    public IRelayCommand<object> ActivateLicenseCommand
+    {
+        get
+        {
+            return Command.Sync<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ =>
+                {
+                    // With an invalid license the release page opens first; revalidation runs in
+                    // every case.
+                    if (context.LicenseStatus.HasInvalidLicense)
+                    {
+                        SharedNavigation.Instance.OpenReleasePage(suffix: null, telemetry: TelemetryArgumentsViewModel.InformedByPrism);
+                    }
+
+                    this.context.RevalidateLicense();
+                })
+            );
+        }
+    }
+
+    /// <summary>
+    /// Visible for an unlicensed status, an invalid license or an expired trial; this matches the
+    /// trial command's can-execute.
+    /// </summary>
+    public Visibility RequestTrialLicenseCommandVisibility
+    {
+        get
+        {
+            if(context.LicenseStatus is PrismLicenseStatus.Unlicensed)
+            {
+                return (Visibility.Visible);
+            }
+            else if(context.LicenseStatus.HasInvalidLicense || context.LicenseStatus.IsTrial && context.LicenseStatus.IsExpired)
+            {
+                return (Visibility.Visible);
+            }
+            else
+            {
+                return (Visibility.Collapsed);
+            }
+        }
+    }
+
+    public IRelayCommand<object> RequestTrialLicenseCommand
+    {
+        get
+        {
+            return Command.Sync<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ =>
+                {
+                    SharedNavigation.Instance.OpenTrialLicensePage(suffix: null, telemetry: TelemetryArgumentsViewModel.InformedByPrism);
+                }),
+                canExecute: FSharpOption<FSharpFunc<object, bool>>.Some(FuncConvert.FromFunc<object, bool>(_ =>
+                {
+                    // Same conditions as the visibility property: unlicensed, invalid, or a trial
+                    // that has expired.
+                    return(this.context.LicenseStatus switch
+                        {
+                            PrismLicenseStatus.Unlicensed => true,
+                            {HasInvalidLicense:true}
+                                or {IsTrial: true, IsExpired: true} => true,
+                            _ => false
+                        });
+                }))
+            );
+        }
+    }
+
+    public IRelayCommand<object> ExitApplicationCommand
+    {
+        get
+        {
+            return Command.Sync<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ => WindowManager.Instance.ShutdownApplication(ShutdownReason.UserRequested))
+            );
+        }
+    }
+
+    public IRelayCommand<object> CloseApplicationCommand
+    {
+        get
+        {
+            return Command.Sync<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ =>
+                {
+                    WindowManager.Instance.ShutdownApplication(ShutdownReason.UserRequested);
+                })
+            );
+        }
+    }
+
+    public FeatureDashboardViewModel FeatureDashboard =>
+        this.featureDashboard;
+
+    public IRelayCommand<object> MinimizeWindowCommand
+    {
+        get
+        {
+            return Command.Sync<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ =>
+                {
+                    WindowManager.Instance.MinimizeApplication();
+                })
+            );
+        }
+    }
+
+    public IRelayCommand<object> BrowseLearnCommand
+    {
+        get
+        {
+            return Command.Sync<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ => this.context.OpenDocumentation())
+            );
+        }
+    }
+
+    public IRelayCommand<object> BrowseReleaseNotesCommand
+    {
+        get
+        {
+            return Command.Sync<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ => SharedNavigation.Instance.OpenReleasePage(prismVersion: this.ProductUpdate.EffectiveVersion.ToString()))
+            );
+        }
+    }
+
+    public IRelayCommand<object> BrowsePrivacyPolicyCommand
+    {
+        get
+        {
+            return Command.Sync<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ =>
+                {
+                    SharedNavigation.Instance.OpenPrivacyPolicyPage(
+                        prismVersion: this.ProductUpdate.EffectiveVersion.ToString(),
+                        telemetry: TelemetryArgumentsViewModel.InformedByPrism);
+                })
+            );
+        }
+    }
+
+    public IRelayCommand<object> FeedbackDialogCommand
+    {
+        get
+        {
+            return Command.Sync<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ => SharedNavigation.Instance.OpenHelpPage(prismVersion: this.ProductUpdate.EffectiveVersion.ToString()))
+            );
+        }
+    }
+
+    /// <summary>
+    /// The settings module view model.
+    /// </summary>
+    internal SettingsViewModel? settingsViewModel;
+
+    /// <summary>
+    /// Gets the settings view model, creating it on first use.
+    /// </summary>
+    /// <returns>the settings instance</returns>
+    public SettingsViewModel GetSettingsViewModel()
+    {
+        Vallavan.Services.FeatureTelemetry.FeatureTelemetry.Trigger(Vallavan.Services.FeatureTelemetry.TelemetryEventKind.OpenSettingsDialog, null, null, null);
+
+        var settingsViewModel = this.settingsViewModel;
+
+        // The settings view model is created once and reused on later calls.
+        if (settingsViewModel is not null)
+        {
+            return (settingsViewModel);
+        }
+        else
+        {
+            var settings = new SettingsViewModel(context, owner: this);
+            this.settingsViewModel = settings;
+            return (settings);
+        }
+    }
+
+    public IRelayCommand<object> OpenWorkspaceFileDialogCommand
+    {
+        get
+        {
+            return  Command.Sync<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ =>
+                {
+                    const string filter =
+                        "Electronic workspace file (*.worksp)|*.worksp" +
+                        "|XML Document (*.xml)|*.xml" +
+                        "|All files (*.*)|*.*";
+
+                    // The enqueued dialog's result is discarded here.
+                    var options = new OpenFileDialogOptions(filter, "Electronic workspace file", true);
+                    _ = this.context.DialogService.EnqueueOpenFilesDialog(options);
+                })
+            );
+        }
+    }
+
+    public IRelayCommand<object> OpenWorkspaceDialogCommand
+    {
+        get
+        {
+            return  Command.Sync<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ =>
+                {
+                    const string title = "Choose path";
+
+                    var options = new OpenWorkspaceBrowserDialogOptions(title, true);
+                    _ = this.context.DialogService.EnqueueOpenWorkspaceDialog(options);
+                })
+            );
+        }
+    }
+
+
+    public IRelayCommand<object> OpenPackageFileDialogCommand
+    {
+        get
+        {
+            return Command.Sync<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ =>
+                {
+                    const string title = "Choose package";
+                    const string? expression = null;
+                    var defaultPath = this.context.GetDefaultPathTo(
+                        targetDirectory: PackageRootPath.LocalAppCacheSymbolPackages,
+                        expression: expression);
+
+                    var options = new OpenFileDialogOptions(
+                        defaultPath: defaultPath,
+                        filter: expression,
+                        title: title,
+                        multiSelect: false);
+
+                    // This dialog runs synchronously; with multi-select off, only a result of
+                    // exactly one path starts package resolution, and none or several do nothing.
+                    var result = this.context.DialogService.OpenFilesDialog(options);
+
+                    if(result is [var path])
+                    {
+                        this.context.TryBeginResolvePackageCommand(path);
+                    }
+                })
+            );
+        }
+    }
+
+    public IAsyncRelayCommand<object> OpenServiceDialogCommand
+    {
+        get
+        {
+            return Command.Async<object>
+            (
+                execute: FuncConvert.FromFunc<object, Task<Unit>>(async _ =>
+                {
+                    var folderBrowserDialog = new NativeOpenFolderBrowserDialog
+                    {
+                        Title = "Select Folder",
+                        InitialFolder = null
+                    };
+
+                    var result = this.context.MainWindow.ShowDialog(
+                        owner: this.context.MainWindow,
+                        ownerKind: PrismDialogOwnerKind.MainWindow,
+                        modal: true,
+                        dialog: folderBrowserDialog
+                        );
+
+                    // Only a confirmed dialog changes the working directory; a cancel or null
+                    // result does nothing.
+                    if(result.HasValue && result.Value)
+                    {
+                        var request = new SetWorkingDirectoryRequest(
+                            referrer:folderBrowserDialog.FolderName,
+                            cancel:FSharpOption<CancellationToken>.None);
+
+                        _ = await this.context.SetWorkingDirectory(request);
+                    }
+
+                    // The F# unit value is null at runtime, so null is returned as Unit.
+                    return (null!);
+                })
+            );
+        }
+    }
+
+    /// <summary>
+    /// Creates the package cache view model.
+    /// </summary>
+    /// <returns>the package cache view model</returns>
+    public PackageCacheViewModel GetPackageCacheViewModel()
+    {
+        Vallavan.Services.FeatureTelemetry.FeatureTelemetry.Trigger(Vallavan.Services.FeatureTelemetry.TelemetryEventKind.OpenPackageCacheDialog, null, null, null);
+
+        // The same refresh function is given to both the agent and the view model so either can
+        // trigger a cache refresh.
+        FSharpFunc<Unit, Unit> refreshPackageCache = FuncConvert.FromAction<Unit>(_ => this.context.RefreshPackageCache());
+
+        var agent = new PackageCacheAgentViewModel(
+            messenger: this.context.Notifications,
+            dialogService: this.context.DialogService,
+            windowService: this.context.WindowService,
+            notifyExternalTrigger: refreshPackageCache,
+            packageCache: this.context.PackageCache
+            );
+
+        var packageCacheViewModel = new PackageCacheViewModel(refreshPackageCache, agent);
+
+        return (packageCacheViewModel);
+    }
+
+    public IRelayCommand<object> ExploreEnvironmentCommand
+    {
+        get
+        {
+            return Command.Sync<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ =>
+                {
+                    var path = global::Vallavan.Prism.ViewModel.Prism.PrismOrganization.LocalAppDataPath(this.context);
+                    this.context.DialogService.OpenProcessAsync(path);
+                })
+            );
+        }
+    }
+
+    public IRelayCommand<object> OpenLogCommand
+    {
+        get
+        {
+            return Command.Sync<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ =>
+                {
+                    this.context.DialogService.OpenLogCommand();
+                })
+            );
+        }
+    }
+
+    public IRelayCommand<object> OpenInMemoryLogCommand
+    {
+        get
+        {
+            return Command.Sync<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ =>
+                {
+                    this.context.DialogService.OpenInMemoryLogCommand();
+                })
+            );
+        }
+    }
+
+    public IRelayCommand<object> OpenInMemoryLogSinceEventCommand
+    {
+        get
+        {
+            return Command.Sync<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ =>
+                {
+                    this.context.DialogService.OpenInMemoryLogSinceEventCommand();
+                })
+            );
+        }
+    }
+
+    public IRelayCommand<object> VersionCheckCommand
+    {
+        get
+        {
+            return Command.Sync<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ => this.context.VersionCheckCommand())
+            );
+        }
+    }
+
+    public IRelayCommand<object> WipeLogFileCommand
+    {
+        get
+        {
+            return Command.Sync<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ =>
+                {
+                    this.context.WipeLogFileCommand();
+                })
+            );
+        }
+    }
+
+    public IRelayCommand<object> ShowLogDirectoryCommand
+    {
+        get
+        {
+            return Command.Sync<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ =>
+                {
+                    this.context.ShowLogDirectoryCommand();
+                })
+            );
+        }
+    }
+
+    public IRelayCommand<object> AddPowershellExclusionCommand
+    {
+        get
+        {
+            return Command.Sync<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ =>
+                {
+                    this.context.PowershellExclusionCommand();
+                })
+            );
+        }
+    }
+
+    public IRelayCommand<object> TermsAndConditionsCommand
+    {
+        get
+        {
+            return Command.Sync<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ =>
+                {
+                    this.context.TermsAndConditionsCommand();
+                })
+            );
+        }
+    }
+
+    public IRelayCommand<object> ThirdPartyLicensesCommand
+    {
+        get
+        {
+            return Command.Sync<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ =>
+                {
+                    this.context.ThirdPartyLicensesCommand();
+                })
+            );
+        }
+    }
+
+    public IRelayCommand<object> OpenJdkLicensesCommand
+    {
+        get
+        {
+            return Command.Sync<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ => this.context.OpenJdkLicensesCommand())
+            );
+        }
+    }
+
+    public IRelayCommand<object> OpenJdkSourceDistributionOfferCommand
+    {
+        get
+        {
+            return Command.Sync<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ => this.context.OpenJdkSourceDistributionOfferCommand())
+            );
+        }
+    }
+
+    public bool IsLogLevelInformation
+    {
+        get
+        {
+            return (this.logger.IsEnabled(Serilog.Events.LogEventLevel.Information));
+        }
+    }
+
+    public bool IsLogLevelVerbose
+    {
+        get
+        {
+            return (this.logger.IsEnabled(Serilog.Events.LogEventLevel.Verbose));
+        }
+    }
+
+    public bool IsLogLevelDebug
+    {
+        get
+        {
+            return (this.logger.IsEnabled(Serilog.Events.LogEventLevel.Debug));
+        }
+    }
+
+    public IRelayCommand<object> SetLogLevelCommand
+    {
+        get
+        {
+            return Command.Sync<object>
+            (
+                execute: FuncConvert.FromAction<object>(item => this.context.SetLogLevelCommand(item)),
+                canExecute: FSharpOption<FSharpFunc<object, bool>>.Some(FuncConvert.FromFunc<object, bool>(item => this.context.SetLogLevelCommand(level: null, query: item)))
+            );
+        }
+    }
+
+    public IAsyncRelayCommand<object> CloseOpenWorkspacesCommand
+    {
+        get
+        {
+            return Command.Async<object>
+            (
+                execute: FuncConvert.FromFunc<object, Task<Unit>>(_ => this.context.CloseAllWorkspaces()),
+                canExecute: FSharpOption<FSharpFunc<object, bool>>.Some(FuncConvert.FromFunc<object, bool>(_ => this.OpenWorkspaces.Count > 0))
+            );
+        }
+    }
+
+    public IRelayCommand<object> ProductReleaseNotesCommand
+    {
+        get
+        {
+            return Command.Sync<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ => SharedNavigation.Instance.OpenReleasePage(suffix: null, telemetry: TelemetryArgumentsViewModel.InformedByPrism)),
+                canExecute: FSharpOption<FSharpFunc<object, bool>>.Some(FuncConvert.FromFunc<object, bool>(_ => this.context.ProductVersionStatus is not UpToDate))
+            );
+        }
+    }
+
+    public IRelayCommand<object> OpenRecentItemCommand
+    {
+        get
+        {
+            return Command.Sync<object>
+            (
+                execute: FuncConvert.FromAction<object>(parameter => this.context.OpenRecentItemCommand(parameter)),
+                canExecute: FSharpOption<FSharpFunc<object, bool>>.Some(FuncConvert.FromFunc<object, bool>(_ => this.RecentItems.IsEnabled))
+            );
+        }
+    }
+
+    public IRelayCommand<object> DownloadPrismSECommand
+    {
+        get
+        {
+            return Command.Sync<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ =>
+                {
+                    var message = $"[{nameof(MainWindowViewModel)}] Downloading Prism SE features";
+
+                    // Without the developer feature the command does nothing and shows no message.
+                    if(this.context.HasDeveloperFeature)
+                    {
+                        // When OSS tasks are not allowed, only a warning is raised and no download
+                        // is queued.
+                        if(IPrismService.AreOssTasksAllowed)
+                        {
+                            this.context.TaskQueueFactory.NewRealTime.AddWork
+                            (
+                                name: IUserInterfaceText.RecurrenceProcessName (message),
+                                fun: async _ =>
+                                {
+                                    TaskQueue.notifyInfo(message);
+                                    await this.context.RetrievePrismSE (service: null);
+                                }
+                                );
+                        }
+                        else
+                        {
+                            IPrismService.ossTaskNotAllowedWarning(message);
+                        }
+                    }
+                })
+            );
+        }
+    }
+
+
+    public bool HasDeveloperFeature =>
+        this.context.HasDeveloperFeature;
+
+    public IRelayCommand<SiteEnvironment> SetTargetSiteEnvironmentCommand
+    {
+        get
+        {
+            return Command.Developer<SiteEnvironment>
+            (
+                execute: FuncConvert.FromAction<SiteEnvironment>(targetEnvironment =>
+                {
+                    // The setter may be null; then the command does nothing.
+                    this.context.SetTargetSiteEnvironment?.Invoke(targetEnvironment);
+                })
+            );
+        }
+    }
+
+    public IAsyncRelayCommand<object> GarbageCollectCommand
+    {
+        get
+        {
+            return Command.DeveloperAsync<object>
+            (
+                execute: FuncConvert.FromFunc<object, Task<Unit>>(async _ =>
+                {
+                    // Passing true lets the runtime collect before measuring, so the "before"
+                    // figure is already after one collection. Dividing by 1000000.0 gives decimal
+                    // megabytes, e.g. 52428800 bytes reads as 52.4288 MB.
+                    var memPre = System.GC.GetTotalMemory(true) / 1000000.0;
+                    var t0 = DateTime.Now;
+                    var message = $"Metrics: Forcing garbage collection, total physical memory held before garbage collection is {memPre} MB.";
+                    this.context.TaskQueueFactory.NewRealTime.AddWork(
+                        name: $"{nameof(MainWindowViewModel)}: {message}",
+                        executionDelay: TimeSpan.FromMilliseconds(100),
+                        fun: async _ => TaskQueue.notifyInfo(message)
+                        );
+
+                    this.context.StatusInlet(message, true);
+                    // Short pause so the queued notice and status line can appear before the
+                    // collection blocks the thread.
+                    await Task.Delay(millisecondsDelay: 100);
+
+                    // Collect, then wait for finalizers, then wait for the full collection, so the
+                    // "after" reading counts memory freed by finalizers too.
+                    System.GC.Collect();
+                    System.GC.WaitForPendingFinalizers();
+                    System.GC.WaitForFullGCComplete();
+
+                    // Passing false measures without forcing another collection, so the difference
+                    // reflects only the explicit collect above.
+                    var memPost = System.GC.GetTotalMemory(false) / 1000000.0;
+                    var t1 = DateTime.Now;
+                    // Elapsed wall-clock seconds from before the first measurement, so it includes
+                    // the 100 ms delay.
+                    var dt = (t1 - t0).TotalSeconds;
+
+                    var message2 = $"Metrics: Memory humps off at {memPost} MB, freeing {memPre - memPost} MB. Garbage colleciton was completed in {dt} s";
+
+                    this.context.TaskQueueFactory.NewRealTime.AddWork(
+                        name: $"{nameof(MainWindowViewModel)}: {message2}",
+                        executionDelay: TimeSpan.FromMilliseconds(100),
+                        fun: async _ => TaskQueue.notifyInfo(message2)
+                        );
+
+                    this.context.StatusInlet(message2);
+
+                    return (null!);
+                })
+            );
+        }
+    }
+
+    public IAsyncRelayCommand<object> LogResourceMetricsSnapshotCommand
+    {
+        get
+        {
+            return Command.DeveloperAsync<object>
+            (
+                execute: FuncConvert.FromFunc<object, Task<Unit>>(async _ =>
+                {
+                    var message = $"Metrics snapshot of physical resource usage: {this.UsagePhysical}.";
+                    this.context.TaskQueueFactory.NewRealTime.AddWork(
+                        name: $"{nameof(MainWindowViewModel)}: {message}",
+                        executionDelay: TimeSpan.FromMilliseconds(100),
+                        fun: async _ => TaskQueue.notifyInfo(message)
+                        );
+
+                    this.context.StatusInlet(message, true);
+                    await Task.Delay(millisecondsDelay: 100);
+
+                    return (null!);
+                })
+            );
+        }
+    }
+
+    public IAsyncRelayCommand<object> ShowResourceMetricsSnapshotCommand
+    {
+        get
+        {
+            return Command.DeveloperAsync<object>
+            (
+                execute: FuncConvert.FromFunc<object, Task<Unit>>(async _ =>
+                {
+                    var message = $"Metrics: {this.UsagePhysical}";
+
+                    var dialog = this.context.DialogService.MessageBox(
+                        title: "Memory in use",
+                        message: message,
+                        kind: PrismDialogKind.Informational,
+                        confirm: PrismDialogButton.CreateSaveCommand(
+                            title: "Save to file",
+                            parameter: this,
+                            command: this.SaveResourceMetricsSnapshotCommand),
+                        close: "Ok",
+                        optionalExtraCloseCommandButton: FSharpOption<PrismDialogCommandButton>.None,
+                        optionalExtraContent: FSharpOption<string>.None,
+                        optionalExtraDetails: FSharpOption<string>.None
+                        );
+
+                    return (null!);
+                })
+            );
+        }
+    }
+
+    public IAsyncRelayCommand<object> SaveResourceMetricsSnapshotCommand
+    {
+        get
+        {
+            return Command.DeveloperAsync<object>
+            (
+                execute: FuncConvert.FromFunc<object, Task<Unit>>(async _ =>
+                {
+                    try
+                    {
+                        var text = $"Metrics: {this.UsagePhysical}.";
+
+                        // The name comes from the type's hash code in hexadecimal, so repeated
+                        // saves in one process write to the same file and overwrite it.
+                        var path = this.GetType().GetHashCode().ToString("X");
+                        var fileName = $"Dump-{path}.txt";
+                        var outputDirectory = PrismUsage.Instance.Usage.Assemble(uri: [(PackageRootPath.GlobalUsage, suffix: null)], file: fileName).Path;
+
+                        // CreateDirectory does nothing if the directory exists, so it is safe to
+                        // call before every write.
+                        _ = System.IO.Directory.CreateDirectory(outputDirectory);
+                        var dma = outputDirectory.ToDirectoryPath;
+                        var fma = dma.File(fileName);
+                        var fmal = fma.ToLocalPath;
+
+                        await File.WriteAllTextAsync(fmal, text);
+
+                        var message = $"Dump information has been saved to {fileName}.";
+                        this.context.TaskQueueFactory.NewRealTime.AddWork(
+                            name: $"{nameof(MainWindowViewModel)}: {message}",
+                            executionDelay: TimeSpan.FromMilliseconds(100),
+                            fun: async _ => TaskQueue.notifyInfo(message)
+                            );
+
+                        this.context.StatusInlet(message, true);
+
+                        this.context.DialogService.OpenProcessAsync(fmal);
+                        await Task.Delay(millisecondsDelay: 100);
+                    }
+                    catch (Exception err)
+                    {
+                        this.context.Notifications.LogException(err);
+                    }
+
+                    return (null!);
+                })
+            );
+        }
+    }
+
+    public IRelayCommand<object> CollectTelemetryCommand
+    {
+        get
+        {
+            return Command.Developer<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ =>
+                {
+                    var consent = this.context.SharedSettings.properties.TelemetryConsent;
+                    // Only an explicit true consent collects and reports; null or false skips
+                    // straight to refreshing the debug panel.
+                    if(consent is true)
+                    {
+                        this.context.TaskQueueFactory.NewRealTime.AddWork
+                        (
+                            name: $"{nameof(MainWindowViewModel)}: Refreshing telemetry",
+                            executionDelay: TimeSpan.FromMilliseconds(10),
+                            fun:(async _ =>
+                            {
+                                var telemetry = SharedGlobalErrorManagerViewModel.New
+                                (
+                                    context: this.context,
+                                    source: this,
+                                    name: nameof(MainWindowViewModel),
+                                    introduction: IUserInterfaceText.deviceTelemetryCollectedIntroduction
+                                );
+                                var mintedPrismClient = this.context.BuildClient;
+                                await telemetry.CollectAndReport(mintedPrismClient);
+
+                                var prismPackage = ("Prism package",
+                                    PrismPackageModule.current.Value.Equals(PrismPackage.MsixPackagedApplication) ? "MSIX" : "Unpackaged");
+
+                                var genuine = ("Prism genuine", this.context.LicenseStatus switch
+                                    {
+                                        PrismLicenseStatus.Genuine => "Yes",
+                                        _ => "No"
+                                    });
+                                var genuineStatus = ("Prism license status", this.context.LicenseStatus switch
+                                    {
+                                        PrismLicenseStatus.Expired expired => $"License expired {expired.msg}",
+                                        PrismLicenseStatus.Genuine => $"License active",
+                                        PrismLicenseStatus.Invalid invalid => $"Invalid license {invalid.msg}",
+                                        _ => ""
+                                    });
+                                var machineName = ("Machine name", System.Environment.MachineName);
+                                var environmentInformation = new[] {prismPackage, genuine, genuineStatus, machineName};
+
+                                var message = telemetry.CompoundMessage(IUserInterfaceText.deviceTelemetryCompoundMessage with { @prism = environmentInformation });
+                                SharedMessageNotifier.Application.Global(value: new NotifyMessage(message));
+
+                                // The panel refresh is marshalled to the UI thread because this
+                                // runs inside queued background work.
+                                UIThread.Safe<Unit>(FuncConvert.FromAction<Unit>(_ => this.context.MainWindow.RefreshDebugPanel()));
+                            })
+                        );
+                    }
+                    else
+                    {
+                        UIThread.Safe<Unit>(FuncConvert.FromAction<Unit>(_ => this.context.MainWindow.RefreshDebugPanel()));
+                    }
+                })
+            );
+        }
+    }
+
+    public IAsyncRelayCommand<object> WipeCleanPackageCacheCommand
+    {
+        get
+        {
+            return Command.DeveloperAsync<object>
+            (
+                execute: FuncConvert.FromFunc<object, Task<Unit>>(async _ =>
+                {
+                    var message = $"[{nameof(MainWindowViewModel)}] Clearing package cache";
+
+                    // Only a first-case result that reports IsGood posts the info notice; every
+                    // other result is passed over silently.
+                    var r = await this.context.WipeCleanAll(fromShutdown: false);
+                    switch (r)
+                    {
+                        case Choice1Of4 table when table.IsGood:
+                            TaskQueue.notifyInfo(message);
+                            break;
+                    }
+                    return (null!);
+                })
+            );
+        }
+    }
+
+    public IRelayCommand<object> PartitionSymbolReferenceFileCommand
+    {
+        get
+        {
+            return Command.Developer<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ =>
+                {
+                    var fileName = "symbolreference-partitioned.json";
+                    var dialogTitle = "Save partitioned symbol reference file";
+
+                    global::Microsoft.Win32.SaveFileDialog saveFileDialog = new()
+                    {
+                        Filter = "Symbol reference document |*.json",
+                        FileName = fileName,
+                        Title = dialogTitle
+                    };
+
+                    // ShowDialog returns a nullable bool; anything but true, including a cancelled
+                    // dialog, leaves without touching files.
+                    var modalTask = saveFileDialog.ShowDialog(owner: this.context.MainWindow);
+                    if(modalTask is not true)
+                    {
+                        return;
+                    }
+
+                    // Both streams are opened on the same chosen path, the read first and then the
+                    // create, before the work is queued, so they exist even if the queued work
+                    // never runs.
+                    var stream = File.OpenRead(saveFileDialog.FileName);
+                    var outputStream = File.Create(saveFileDialog.FileName);
+
+                    var queue = this.context.TaskQueueFactory.NewRealTime;
+                    queue.AddWork(
+                        name: $"{nameof(MainWindowViewModel)}: Partitioning symbol references",
+                        canceledName: $"{nameof(MainWindowViewModel)}: Canceled partitioning symbol references",
+                        priorName: $"{nameof(MainWindowViewModel)}: Partitioning symbol references (partial)",
+                        fun: async ct =>
+                        {
+                            _ = await AppInstance.getSymbolReferencePartitioner(outputStream).Invoke(stream);
+                        });
+                })
+            );
+        }
+    }
+
+    public IRelayCommand<object> OpenIconDesignWindowCommand
+    {
+        get
+        {
+            return Command.Developer<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ =>
+                {
+                    global::Vallavan.Prism.ViewModel.Controls.Icons.PanazoomCanvasWindow.Enact(context);
+                })
+            );
+        }
+    }
+
+    public IRelayCommand<System.Runtime.GCLatencyMode> SetGCLatencyModeCommand
+    {
+        get
+        {
+            return Command.Developer<System.Runtime.GCLatencyMode>
+            (
+                execute: FuncConvert.FromAction<System.Runtime.GCLatencyMode>(value =>
+                {
+                    // The restart notice appears before the override is stored; the new mode takes
+                    // effect only after a restart.
+                    this.context.DialogService.ShowApplicationRestartNotice();
+                    this.context.SharedSettings.properties.GCLatencyModeOverride = value.ToString();
+                }),
+                canExecute: FSharpOption<FSharpFunc<System.Runtime.GCLatencyMode, bool>>.Some(FuncConvert.FromFunc<System.Runtime.GCLatencyMode, bool>(value => value.ToString() != this.context.SharedSettings.properties.GCLatencyModeOverride))
+            );
+        }
+    }
+
+    internal string LirumLarum => "Lorem ipsum dolor sit amet, consectetur adipiscing elit, sed do eiusmod tempor incididunt ut labore et dolore magna aliqua. Ut enim ad minim veniam, quis nostrud exercitation ullamco laboris nisi ut aliquip ex ea commodo consequat. Duis aute irure dolor in reprehenderit in voluptate velit esse cillum dolore eu fugiat nulla pariatur. Excepteur sint occaecat cupidatat non proident, sunt in culpa qui officia deserunt mollit anim id est laborum.";
+
+    public IRelayCommand<object> NotifyCommand
+    {
+        get
+        {
+            return Command.Sync<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ =>
+                {
+                    SharedMessageNotifier.Application.Global(value:new NotifyMessage("Your message a-m-a-z-i-n-g message what's in it? An actual message!"));
+                })
+            );
+        }
+    }
+
+    public IRelayCommand<string> ContentDialogCommand
+    {
+        get
+        {
+            return
+                Command.Developer<string>(
+                    execute: FuncConvert.FromAction<string>(type =>
+                    {
+                        // Takes the text before the first '^'; a parameter without '^' makes
+                        // IndexOf return -1 and Substring throw. For example "3^x" selects "3".
+                        var caret = type.IndexOf('^', StringComparison.Ordinal);
+                        var str = type.Substring(0, caret);
+
+                        // Digits 1 to 9 and 0 each pick one dialog option set; any other prefix
+                        // yields null and no dialog is shown.
+                        global::Vallavan.Prism.Mvvm.ViewModels.Collections.RestartableContentDialogOptions? dialog = str switch
+                        {
+                            "1" => this.context.DialogService.GetImmediateRestartableDialogOptions(),
+                            "2" => this.context.DialogService.GetImmediateRestartableCloseDialogOptions(),
+                            "3" => this.context.DialogService.GetParameterPrimaryContentDialogOptions(parameter:string.Empty),
+                            "4" => this.context.DialogService.GetContentDialogOptions(),
+                            "5" => this.context.DialogService.GetShutdownRequestContentDialogOptions(),
+                            "6" => this.context.DialogService.GetImmediateShutdownContentDialogOptions(),
+                            "7" => this.context.DialogService.GetContentDialogOptionsNoCloseButton(),
+                            "8" => this.context.DialogService.GetOwnedContentDialogOptions(),
+                            "9" => this.context.DialogService.GetOwnedImmediateShutdownContentDialogOptions(),
+                            "0" => this.context.DialogService.GetContentDialogCustomTitleBarOptions(),
+                            _ => null,
+                        };
+
+                        if(dialog != null)
+                        {
+                            _ = PrismDialog.ContentDialog(dialog);
+                        }
+                    })
+                );
+        }
+    }
+
+    public IRelayCommand<object> ScreenRecordingCommand
+    {
+        get
+        {
+            return Command.Sync<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ =>
+                {
+                    // False records the whole window rather than the chrome alone.
+                    var captureChromeOnly = false;
+                    global::Vallavan.Prism.ViewModel.Controls.SpectorWindow.Enact(context.MainWindow, app: context, captureChromeOnly:captureChromeOnly);
+                })
+            );
+        }
+    }
+
+    public IRelayCommand<object> OpenTelemetryConsentCommand
+    {
+        get
+        {
+            return Command.Developer<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ =>
+                {
+                    var fallbackUri = "device://open/cache";
+                    var rawPath = this.context.GetProductWorkFilePathTo(
+                        kind: PackageRootPath.LocalAppData(global::Vallavan.Prism.ViewModel.Prism.PrismOrganization.LocalAppCacheDirectory(this.context.ApplicationFolder)),
+                        expression: "telemetry-consent-request-1.md",
+                        location: global::Vallavan.Prism.ViewModel.Prism.Location(fallbackUri.ToApplicationPath())
+                        );
+                    var path = this.context.DialogService.NormalizeUserPath(rawPath);
+
+                    // When consent is null or false, the stored consent entry is reset to an empty
+                    // nullable and its timestamp cleared; a recorded true is kept as is.
+                    var properties = this.context.SharedSettings.properties.TelemetryConsent switch
+                    {
+                        null or false =>
+                            this.context.SharedSettings.properties with
+                                {
+                                    BeyondNotUsedProperties =
+                                        this.context.SharedSettings.properties.BeyondNotUsedProperties.SetItem("TelemetryConsent", new bool?()),
+                                    TelemetryConsentTimestamp = null
+                                },
+                        _ =>
+                            this.context.SharedSettings.properties
+                    };
+                    this.context.SharedSettings.properties = properties;
+                    // Saved with force so the reset reaches disk before the consent document is
+                    // opened.
+                    this.context.SharedSettings.Save(force: true);
+
+                    var model = this.context.TelemetryConsentModel;
+                    // The consent model may be absent; when present it is reset so the dialog
+                    // treats consent as not yet seen or decided.
+                    if(model is not null)
+                    {
+                        model.HasViewed = false;
+                        model.HasCompletedDialog = false;
+                        model.DialogResult = PrismDialogResult.None;
+                        model.Decision = TelemetryConsentRecorded.NoConsentRecordedOnDisk.Instance;
+                    }
+
+                    this.context.DialogService.OpenProcessAsync(path);
+                })
+            );
+        }
+    }
+
+    public IRelayCommand<System.Windows.ThemeMode> ThemeModeCommand
+    {
+        get
+        {
+            return Command.Developer<System.Windows.ThemeMode>
+            (
+                execute: FuncConvert.FromAction<System.Windows.ThemeMode>(value =>
+                {
+                    this.context.SetTheme(value);
+                    global::Vallavan.Prism.ViewModel.Prism.ThemeManager.SetRequestedTheme(value);
+                })
+            );
+        }
+    }
+
+    public IRelayCommand<object> RestartCommand
+    {
+        get
+        {
+            return Command.Developer<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ => this.context.Restart())
+            );
+        }
+    }
+
+    public IRelayCommand<object> ClearTelemetryConsentSettingCommand
+    {
+        get
+        {
+            return Command.Developer<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ => this.context.ClearTelemetryConsent())
+            );
+        }
+    }
+
+    public IRelayCommand<object> ClearIsInitialTelemetryPingSentSettingCommand
+    {
+        get
+        {
+            return Command.Developer<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ => this.context.ClearIsInitialTelemetryPingSentSetting())
+            );
+        }
+    }
+
+    public IRelayCommand<object> ClearHasShownDocumentationTipSettingCommand
+    {
+        get
+        {
+            return Command.Developer<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ => this.context.ClearHasShownDocumentationTipSetting())
+            );
+        }
+    }
+
+    public IRelayCommand<object> ClearHasCheckedForMsiSettingCommand
+    {
+        get
+        {
+            return Command.Developer<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ => this.context.ClearHasCheckedForMsiSetting())
+            );
+        }
+    }
+
+    public IRelayCommand<object> ExceptionCommand
+    {
+        get
+        {
+            return Command.Developer<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ => this.context.ExceptionCommand())
+            );
+        }
+    }
+
+    /// <summary>
+    /// Disposal is delegated to the usage tracker, with a follow-up step that does nothing.
+    /// </summary>
+    ValueTask IAsyncDisposable.DisposeAsync() =>
+        usage.DisposeAsync(
+            next: FuncConvert.FromFunc<Unit, Task<Unit>>(_ => Task.FromResult<Unit>(null!)));
+
+    #region Messaging
+
+    /// <summary>
+    /// License changes may arrive off the UI thread, so the property notifications are marshalled
+    /// onto it. Both license commands are re-raised so bindings rebuild them and re-evaluate
+    /// can-execute.
+    /// </summary>
+    void IRecipient<LicenseChangedMessage>.Receive(LicenseChangedMessage message) =>
+        UIThread.Safe<Unit>(FuncConvert.FromAction<Unit>(_ => { this.OnPropertiesChanged(nameof(this.ActivateLicenseCommand), nameof(this.RequestTrialLicenseCommand)); }));
+
+    #endregion
+
+    #region IAppShell
+
+    System.Windows.Input.ICommand IAppShell.OpenLogCommand => this.OpenLogCommand;
+    System.Windows.Input.ICommand IAppShell.OpenInMemoryLogCommand => this.OpenInMemoryLogCommand;
+    System.Windows.Input.ICommand IAppShell.OpenInMemoryLogSinceEventCommand => this.OpenInMemoryLogSinceEventCommand;
+    System.Windows.Input.ICommand IAppShell.WipeLogFileCommand => this.WipeLogFileCommand;
+    System.Windows.Input.ICommand IAppShell.SetLogLevelCommand => this.SetLogLevelCommand;
+    bool IAppShell.IsLogLevelInformation => IsLogLevelInformation;
+    bool IAppShell.IsLogLevelDebug => IsLogLevelDebug;
+    bool IAppShell.IsLogLevelVerbose => IsLogLevelVerbose;
+    System.Windows.Input.ICommand IAppShell.FeedbackDialogCommand => this.FeedbackDialogCommand;
+    System.Windows.Input.ICommand IAppShell.BrowseLearnCommand => this.BrowseLearnCommand;
+    System.Windows.Input.ICommand IAppShell.VersionCheckCommand => this.VersionCheckCommand;
+    System.Windows.Input.ICommand IAppShell.ActivateLicenseCommand => this.ActivateLicenseCommand;
+    System.Windows.Input.ICommand IAppShell.ScreenRecordingCommand => this.ScreenRecordingCommand;
+    System.Windows.Input.ICommand IAppShell.GarbageCollectCommand => this.GarbageCollectCommand;
+    System.Windows.Input.ICommand IAppShell.LogResourceMetricsSnapshotCommand => this.LogResourceMetricsSnapshotCommand;
+    LicenseStatusViewModel IAppShell.LicenseStatus => this.LicenseStatus;
+    SettingsViewModel IAppShell.GetSettingsViewModel() => this.GetSettingsViewModel();
+
+    #endregion
+
+}

@@ -1,0 +1,12 @@
+using Vallavan.Workspace;
+
+namespace Vallavan.Prism.ViewModel;
+
+/// <summary>
+/// Wraps a workspace module visibility value for display.
+/// </summary>
+[System.Serializable, System.Diagnostics.CodeAnalysis.SuppressMessage("Style", "IDE1006:Naming Styles", Justification = "Because of MVVM")]
+public sealed class ModuleVisibilityViewModel : ViewModel
+{
+  internal ModuleVisibility moduleVisibility;
+}

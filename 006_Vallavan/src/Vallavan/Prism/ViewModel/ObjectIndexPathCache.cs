@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Frozen;
+using Vallavan.Prism.Mvvm.ViewModels.Al.ObjectIndex;
+
+namespace Vallavan.Prism.ViewModel;
+
+// Index paths per ObjectIndexProperty: the canonical property path and the `data.` path.
+[Serializable]
+public static class ObjectIndexPathCache
+{
+    /// <summary>
+    /// Both maps are keyed by ObjectIndexProperty and hold one path per property.
+    /// </summary>
+    internal static FrozenDictionary<ObjectIndexProperty, string> propertyPaths;
+    internal static FrozenDictionary<ObjectIndexProperty, string> dataPropertyPaths;
+}

@@ -1,0 +1,11 @@
+namespace Vallavan.Prism.ViewModel;
+
+/// <summary>
+/// An object reference shown inside the namespace given by context.
+/// </summary>
+[System.Serializable, System.Diagnostics.CodeAnalysis.SuppressMessage("Style", "IDE1006:Naming Styles", Justification = "Because of MVVM")]
+public sealed class ObjectReferenceInNamespaceViewModel : ViewModel, INamespaceElementViewModel
+{
+  internal ObjectReferenceViewModel objectRef;
+  internal NamespaceViewModel context;
+}

@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Immutable;
+using System.Windows;
+using System.Windows.Controls;
+using Microsoft.FSharp.Core;
+using Vallavan.Index;
+using Vallavan.Prism.View;
+using static Vallavan.Prism.ViewModel.CommandConditions;
+using static Vallavan.Prism.ViewModel.KnownStyles;
+using Vallavan.Graph;
+using Vallavan.License;
+using Vallavan.Prism.Command;
+using Vallavan.Prism.Mvvm.ViewModels.Async;
+using Vallavan.Prism.View.Graph;
+using Vallavan.Prism.View.Outline;
+using Vallavan.Prism.ViewModel.ObjectElementViewModel;
+using Vallavan.Semantics;
+using Vallavan.Syntax;
+using Vallavan.Util;
+using Vallavan.Workspace;
+using Window = System.Windows.Window;
+using Vallavan.Prism;
+
+#nullable enable
+
+namespace Vallavan.Prism.ViewModel;
+
+[Serializable]
+public sealed partial class ObjectTriggerViewModel : TriggerViewModel
+{
+	internal FSharpOption<TypeDefinitionViewModel> returnTypeOpt;
+	internal TriggerHeader header;
+	internal ObjectContextViewModel context;
+	internal FSharpOption<Identifier> returnIdOpt;
+
+	public override bool IsHeader => true;
+
+	public FSharpOption<DeclarationReference> ReturnDeclarationReference =>
+		this.returnIdOpt is not { Value: var returnId } ? null :
+		FSharpOption<DeclarationReference>.Some(DeclarationReference.NewExternalReference(this.context.Q(this.context.jkw), DeclarationReference.NewReturnDeclarationReference(new TypedIdentifier(returnId, this.returnTypeOpt.Value.TypeDefinition), ReturnKind.Trigger)));
+
+	/// <summary>
+	/// Restricts usage search to the object the trigger is defined in, unlike the base class which
+	/// passes no object scope.
+	/// </summary>
+	public override FeatureCommand FindUsagesCommand =>
+		this.DefaultSearchCommand(NodeLabel.Trigger, SearchKind.FindUsages, base.DeclarationReference, FSharpOption<int>.Some(this.context.DefinedInObject), null);
+
+	public FeatureCommand FindInboundFlowCommand =>
+		this.DefaultSearchCommand(NodeLabel.Trigger, SearchKind.FindInboundFlow, base.DeclarationReference, null, null);
+
+	public FeatureCommand FindOutboundFlowCommand =>
+		this.DefaultSearchCommand(NodeLabel.Trigger, SearchKind.FindOutboundFlow, base.DeclarationReference, null, null);
+
+	/// <summary>
+	/// The returnCond condition turns the command into a disabled state with a reason instead of
+	/// running with a null reference.
+	/// </summary>
+	public FeatureCommand FindReturnUsagesCommand =>
+		this.DefaultSearchCommand(NodeLabel.Trigger, SearchKind.FindUsages, this.ReturnDeclarationReference, null, FSharpOption<FSharpFunc<object, CommandArgumentStatus>>.Some(FSharpFunc<object, CommandArgumentStatus>.FromConverter(returnCond)));
+
+	public FeatureCommand FindReturnFlowsToCommand =>
+		this.DefaultSearchCommand(NodeLabel.Trigger, SearchKind.FindInboundFlow, this.ReturnDeclarationReference, null, FSharpOption<FSharpFunc<object, CommandArgumentStatus>>.Some(FSharpFunc<object, CommandArgumentStatus>.FromConverter(returnCond)));
+
+	public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
+	{
+		var context = replaceContextOpt is { } ctx ? ctx.Value : this.context;
+		var cloned = new ObjectTriggerViewModel(context, this.header, this.returnTypeOpt != null ? FSharpOption<TypeDefinitionViewModel>.Some(this.returnTypeOpt.Value.UIClone(replaceContextOpt)) : null);
+		cloned.Set(ref cloned.link, this.link, "Link");
+		cloned.Set(ref cloned.staticAnalysis, this.staticAnalysis, "StaticAnalysis");
+		return cloned;
+	}
+	/// <summary>
+	/// The argument is ignored; only the presence of a return identifier decides the status.
+	/// </summary>
+	internal CommandArgumentStatus returnCond<T>(T argument) =>
+		this.returnIdOpt != null ? CommandArgumentStatus.Enabled : CommandArgumentStatus.NewConditionFailure("no return identifier");
+}

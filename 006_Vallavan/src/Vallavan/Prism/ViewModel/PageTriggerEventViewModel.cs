@@ -1,0 +1,66 @@
+using System;
+using System.Collections.Immutable;
+using System.Windows;
+using System.Windows.Controls;
+using CommunityToolkit.Mvvm.Input;
+using Microsoft.FSharp.Core;
+using Serilog;
+using Vallavan.Graph;
+using Vallavan.Index;
+using Vallavan.License;
+using Vallavan.Prism.Command;
+using Vallavan.Prism.Mvvm.ViewModels.Async;
+using Vallavan.Prism.View;
+using Vallavan.Prism.View.AppSummary;
+using Vallavan.Prism.ViewModel.ObjectElementViewModel;
+using Vallavan.Semantics;
+using Vallavan.Syntax;
+using Vallavan.Util;
+using Window = System.Windows.Window;
+using Vallavan.Mvvm.Inject.Faults;
+using Vallavan.Mvvm.Command;
+
+namespace Vallavan.Prism.ViewModel;
+
+[Serializable]
+public sealed partial class PageTriggerEventViewModel : DeclarationLinkableViewModel
+{
+	internal DeclarationReference ownerDeclRef;
+	internal FSharpOption<Identifier> fieldOpt;
+	internal PageTriggerEvent @event;
+	internal ObjectContextViewModel context;
+
+	public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
+	{
+		var context = replaceContextOpt is { } ctx ? ctx.Value : this.context;
+		var cloned = new PageTriggerEventViewModel(context, this.@event, this.ownerDeclRef, this.fieldOpt);
+		cloned.Set(ref cloned.link, this.link, "Link");
+		cloned.Set(ref cloned.staticAnalysis, this.staticAnalysis, "StaticAnalysis");
+		return cloned;
+	}
+
+	public override LazyViewModel VisualNodePath => new(() =>
+	{
+		return base.VisualNodePath.Value;
+	});
+
+	internal FeatureCommand CreateSearchCommand(NodeLabel nodeLabel, SearchKind searchKind) =>
+		this.DefaultSearchCommand(nodeLabel, searchKind, base.DeclarationReference, null, null).WithHandler(args => { base.RefreshVisualNodePath(args); });
+
+	public IRelayCommand<object?> OpenTriggerEventSubscriberSourceGeneratorCommand
+	{
+		get
+		{
+			// Open and close events map the name to a field element, after-get-record events to an
+			// action element; any other event with a field throws, while an event without a field
+			// never reaches the switch.
+			var scenario = EventPublisherScenario.NewPageTriggerEvent(FSharpOption<PageTriggerEvent>.Some(this.@event), this.fieldOpt is {Value: var field} ? FSharpOption<PageEventElement>.Some(@event switch
+				{
+					PageTriggerEvent.OnOpenPage or PageTriggerEvent.OnClosePage => PageEventElement.NewField(field.Name),
+					PageTriggerEvent.OnAfterGetRecord or PageTriggerEvent.OnAfterGetCurrRecord => PageEventElement.NewAction(field.Name),
+                    _ => throw new Exception($"Unexpected discriminator")
+                }) : null);
+			return EventPublisherCommands.CreateScenarioCommand<object>(this.context, scenario);
+		}
+	}
+}

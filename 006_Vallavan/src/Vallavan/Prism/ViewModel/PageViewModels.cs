@@ -1,0 +1,470 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Windows;
+using System.Windows.Controls;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Core;
+using Vallavan.Syntax;
+using Vallavan.Semantics;
+
+namespace Vallavan.Prism.ViewModel
+{
+    /// <summary>
+    /// The ReportExtensionRequestPageViewModel class describes a ReportExtensionRequestPage.
+    /// </summary>
+    public sealed partial class ReportExtensionRequestPageViewModel : DeclarationLinkableViewModel
+    {
+        internal ObjectContextViewModel context;
+        internal List<TriggerViewModel> triggers;
+        internal List<VariableViewModel> variables;
+        internal List<ProcedureViewModel> procedures;
+        internal List<ControlChangeViewModel> controlChanges;
+        internal List<ActionChangeViewModel> actionChanges;
+        internal bool cached;
+
+        public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
+        {
+            // FSharpOption represents None as null, so a null argument keeps the current context
+            // and only Some supplies a replacement.
+            var newContext = replaceContextOpt != null ? replaceContextOpt.Value : context;
+            var clone = new ReportExtensionRequestPageViewModel(newContext);
+
+            // A request-page extension carries no applied moves, so only link and static analysis
+            // carry over to the clone.
+            clone.Set(ref clone.link, link, nameof(Link));
+            clone.Set(ref clone.staticAnalysis, staticAnalysis, nameof(StaticAnalysis));
+
+            return clone;
+        }
+    }
+
+    /// <summary>
+    /// The PageControlViewModel class describes a PageControl.
+    /// </summary>
+    public abstract class PageControlViewModel : DeclarationLinkableViewModel
+    {
+        /// <summary>
+        /// Every page control is shown as a header node.
+        /// </summary>
+        public override bool IsHeader => true;
+
+        /// <summary>
+        /// Positions at or above 8388608 mark the control as virtual: a start index of 8388608
+        /// counts as virtual, while 8388607 does not.
+        /// </summary>
+        public bool IsVirtual => identifier.Position.StartIndex >= 8388608;
+
+        public UIElement HeaderUI => headerUI.Value;
+
+        public string Name => identifier.Name;
+
+        public Identifier ControlId => identifier;
+
+        /// <summary>
+        /// This is a read-only view over appliedMoves, so moves added through AddAppliedMove or
+        /// CloneAppliedMoves appear here and raise change notifications through the view.
+        /// </summary>
+        public ReadOnlyObservableCollection<AppliedMoveControlChangeViewModel> AppliedMoves => appliedMovesView;
+
+        public void AddAppliedMove(AppliedMoveControlChangeViewModel move)
+        {
+            appliedMoves.Add(move);
+        }
+
+        /// <summary>
+        /// Appends the source's moves after any already present, without clearing, so the same move
+        /// objects sit in both controls' lists. The source must be a different control, because
+        /// adding to the collection being enumerated makes ObservableCollection throw.
+        /// </summary>
+        public void CloneAppliedMoves(PageControlViewModel source)
+        {
+            SeqModule.Iterate(FuncConvert.FromAction<AppliedMoveControlChangeViewModel>(move =>
+            {
+                appliedMoves.Add(move);
+            }), source.AppliedMoves);
+        }
+
+        internal Identifier identifier;
+        internal ObservableCollection<AppliedMoveControlChangeViewModel> appliedMoves;
+        internal ReadOnlyObservableCollection<AppliedMoveControlChangeViewModel> appliedMovesView;
+        internal ViewUI headerUI;
+    }
+
+    /// <summary>
+    /// The PageControlAreaViewModel class describes a PageControl of area kind.
+    /// </summary>
+    public sealed partial class PageControlAreaViewModel : PageControlViewModel
+    {
+        internal Identifier identifier;
+        internal DeclarationReference globalDeclRef;
+        internal ObjectContextViewModel context;
+        internal bool cached;
+        internal List<PropertyViewModel> properties;
+        internal List<PageControlViewModel> controls;
+
+        public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
+        {
+            var newContext = replaceContextOpt != null ? replaceContextOpt.Value : context;
+            var clone = new PageControlAreaViewModel(newContext, globalDeclRef, identifier);
+
+            // The clone gets this control's applied moves, link and static analysis; properties
+            // and child controls are not copied and stay as its constructor leaves them.
+            clone.CloneAppliedMoves(this);
+
+            clone.Set(ref clone.link, link, nameof(Link));
+            clone.Set(ref clone.staticAnalysis, staticAnalysis, nameof(StaticAnalysis));
+
+            return clone;
+        }
+    }
+
+    /// <summary>
+    /// The LabelControlViewModel class describes a PageControl of label kind.
+    /// </summary>
+    public sealed partial class LabelControlViewModel : PageControlViewModel
+    {
+        internal ObsoleteState obsoleteState;
+        internal Identifier identifier;
+        internal DeclarationReference globalDeclRef;
+        internal bool enabled;
+        internal ObjectContextViewModel context;
+        internal bool cached;
+        internal List<PropertyViewModel> properties;
+
+        public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
+        {
+            var newContext = replaceContextOpt != null ? replaceContextOpt.Value : context;
+            var clone = new LabelControlViewModel(newContext, globalDeclRef, identifier, enabled, obsoleteState);
+
+            clone.CloneAppliedMoves(this);
+
+            clone.Set(ref clone.link, link, nameof(Link));
+            clone.Set(ref clone.staticAnalysis, staticAnalysis, nameof(StaticAnalysis));
+
+            return clone;
+        }
+    }
+
+    /// <summary>
+    /// The FieldControlViewModel class describes a PageControl of field kind.
+    /// </summary>
+    public sealed partial class FieldControlViewModel : PageControlViewModel
+    {
+        internal ObsoleteState obsoleteState;
+        internal Identifier identifier;
+        internal DeclarationReference globalDeclRef;
+        internal bool enabled;
+        internal ObjectContextViewModel context;
+        internal bool cached;
+        internal List<PropertyViewModel> properties;
+        internal List<TableRelationViewModel> tableRelations;
+        internal List<TriggerViewModel> triggers;
+        internal List<PageTriggerEventViewModel> pageTriggerEvents;
+        internal List<CodeLineViewModel> codeLines;
+
+        public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
+        {
+            var newContext = replaceContextOpt != null ? replaceContextOpt.Value : context;
+            var clone = new FieldControlViewModel(newContext, globalDeclRef, identifier, enabled, obsoleteState);
+
+            clone.CloneAppliedMoves(this);
+
+            clone.Set(ref clone.link, link, nameof(Link));
+            clone.Set(ref clone.staticAnalysis, staticAnalysis, nameof(StaticAnalysis));
+
+            return clone;
+        }
+    }
+
+    /// <summary>
+    /// The ChartPartControlViewModel class describes a PageControl of chart part kind.
+    /// </summary>
+    public sealed partial class ChartPartControlViewModel : PageControlViewModel
+    {
+        internal ObsoleteState obsoleteState;
+        internal Identifier identifier;
+        internal DeclarationReference globalDeclRef;
+        internal bool enabled;
+        internal ObjectContextViewModel context;
+        internal Identifier chartPartType;
+        internal bool cached;
+        internal List<PropertyViewModel> properties;
+
+        public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
+        {
+            var newContext = replaceContextOpt != null ? replaceContextOpt.Value : context;
+            var clone = new ChartPartControlViewModel(newContext, globalDeclRef, identifier, chartPartType, enabled, obsoleteState);
+
+            clone.CloneAppliedMoves(this);
+
+            clone.Set(ref clone.link, link, nameof(Link));
+            clone.Set(ref clone.staticAnalysis, staticAnalysis, nameof(StaticAnalysis));
+
+            return clone;
+        }
+    }
+
+    /// <summary>
+    /// The PageGroupControlViewModel class describes a PageControl of page group kind.
+    /// </summary>
+    public sealed partial class PageGroupControlViewModel : PageControlViewModel
+    {
+        internal ObsoleteState obsoleteState;
+        internal PageGroupKind kind;
+        internal Identifier identifier;
+        internal DeclarationReference globalDeclRef;
+        internal bool enabled;
+        internal ObjectContextViewModel context;
+        internal bool cached;
+        internal List<PropertyViewModel> properties;
+        internal List<PageControlViewModel> controls;
+        internal List<BasePageActionViewModel> actions;
+
+        /// <summary>
+        /// The display name is derived from the group kind on each read, so a different kind yields
+        /// a different name.
+        /// </summary>
+        public override string SyntaxName => OutlineNodeKind.OfPageGroupKind(kind).ToPrettyStringWithAttrs(OutlineNodeAttrs.None, true, false);
+
+        public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
+        {
+            var newContext = replaceContextOpt != null ? replaceContextOpt.Value : context;
+            var clone = new PageGroupControlViewModel(newContext, kind, globalDeclRef, identifier, enabled, obsoleteState);
+
+            clone.CloneAppliedMoves(this);
+
+            clone.Set(ref clone.link, link, nameof(Link));
+            clone.Set(ref clone.staticAnalysis, staticAnalysis, nameof(StaticAnalysis));
+
+            return clone;
+        }
+    }
+
+    /// <summary>
+    /// The SystemPartControlViewModel class describes a PageControl of system part kind.
+    /// </summary>
+    public sealed partial class SystemPartControlViewModel : PageControlViewModel
+    {
+        internal Identifier systemPartType;
+        internal ObsoleteState obsoleteState;
+        internal Identifier identifier;
+        internal DeclarationReference globalDeclRef;
+        internal bool enabled;
+        internal ObjectContextViewModel context;
+        internal bool cached;
+        internal List<PropertyViewModel> properties;
+        internal ViewUI headerUI;
+
+        public UIElement HeaderUI => headerUI.Value;
+
+        public Identifier SystemPartType => systemPartType;
+
+        public override bool IsDeclarationEnabled => enabled;
+
+        public override ObsoleteState ObsoleteState => obsoleteState;
+
+        public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
+        {
+            var newContext = replaceContextOpt != null ? replaceContextOpt.Value : context;
+            // The system part type is passed as is, so the clone refers to the same Identifier
+            // instance.
+            var clone = new SystemPartControlViewModel(newContext, globalDeclRef, identifier, systemPartType, enabled, obsoleteState);
+
+            clone.CloneAppliedMoves(this);
+
+            clone.Set(ref clone.link, link, nameof(Link));
+            clone.Set(ref clone.staticAnalysis, staticAnalysis, nameof(StaticAnalysis));
+
+            return clone;
+        }
+
+        public override void Outline(OutlineWriter writer)
+        {
+            // Every StartWriteOutline is paired with StopWriteOutline; the items written between
+            // them belong to this control.
+            writer.StartWriteOutline(context, OutlineDescriptor, this);
+
+            WriteItemsOutline(writer, properties);
+
+            writer.StopWriteOutline();
+        }
+
+        /// <summary>
+        /// Children are rebuilt only when something was added since the last Update, so repeated
+        /// calls cost nothing.
+        /// </summary>
+        public void Snapshot()
+        {
+            if (!cached)
+                Update();
+        }
+
+        public void Update()
+        {
+            // Update always rebuilds, whatever the cached flag says. Clearing first keeps earlier
+            // entries from being written twice.
+            ClearChildren();
+
+            WriteDeclarations(properties);
+
+            // The flag is set only after writing finishes, so an exception while writing leaves it
+            // as it was.
+            this.cached = true;
+        }
+
+        public void AddProperty(PropertyViewModel property)
+        {
+            properties.Add(property);
+            // This marks the node stale so the next Snapshot rebuilds its children with the new
+            // property included.
+            cached = false;
+        }
+    }
+
+    /// <summary>
+    /// The PagePartViewModel class describes a PageControl of part kind.
+    /// </summary>
+    public sealed partial class PagePartViewModel : PageControlViewModel
+    {
+        internal ObjectReferenceViewModel partRef;
+        internal ObsoleteState obsoleteState;
+        internal Identifier identifier;
+        internal DeclarationReference globalDeclRef;
+        internal bool enabled;
+        internal ObjectContextViewModel context;
+        internal bool cached;
+        internal List<PropertyViewModel> properties;
+        internal ViewUI headerUI;
+
+        public UIElement HeaderUI => headerUI.Value;
+
+        public ObjectReferenceViewModel Part => partRef;
+
+        public override bool IsDeclarationEnabled => enabled;
+
+        public override ObsoleteState ObsoleteState => obsoleteState;
+
+        public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
+        {
+            var newContext = replaceContextOpt != null ? replaceContextOpt.Value : context;
+            // The clone shares the same part reference object rather than a copy.
+            var clone = new PagePartViewModel(newContext, globalDeclRef, identifier, partRef, enabled, obsoleteState);
+
+            clone.CloneAppliedMoves(this);
+
+            clone.Set(ref clone.link, link, nameof(Link));
+            clone.Set(ref clone.staticAnalysis, staticAnalysis, nameof(StaticAnalysis));
+
+            return clone;
+        }
+
+        public override void Outline(OutlineWriter writer)
+        {
+            writer.StartWriteOutline(context, OutlineDescriptor, this);
+
+            WriteItemsOutline(writer, properties);
+
+            writer.StopWriteOutline();
+        }
+
+        public void AddProperty(PropertyViewModel property)
+        {
+            properties.Add(property);
+            // Without this reset, Snapshot would keep showing the children built before this
+            // property was added.
+            cached = false;
+        }
+
+        public void Snapshot()
+        {
+            if (!cached)
+                Update();
+        }
+
+        internal void Update()
+        {
+            ClearChildren();
+
+            WriteDeclarations(properties);
+
+            this.cached = true;
+        }
+    }
+
+    /// <summary>
+    /// The PageUserControlViewModel class describes a PageControl of user control kind.
+    /// </summary>
+    public sealed partial class PageUserControlViewModel : PageControlViewModel
+    {
+        internal Identifier identifier;
+        internal DeclarationReference globalDeclRef;
+        internal string controlRefName;
+        internal ObjectReferenceViewModel controlRef;
+        internal ObjectContextViewModel context;
+        internal bool cached;
+        internal List<PropertyViewModel> properties;
+        internal List<TriggerViewModel> triggers;
+        internal ViewUI headerUI;
+
+        public UIElement HeaderUI => headerUI.Value;
+
+        public ObjectReferenceViewModel ControlReference => controlRef;
+
+        public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
+        {
+            var newContext = replaceContextOpt != null ? replaceContextOpt.Value : context;
+            // The control reference name and object go to the clone unchanged, so both controls
+            // point at the same reference object.
+            var clone = new PageUserControlViewModel(newContext, globalDeclRef, identifier, controlRefName, controlRef);
+
+            clone.CloneAppliedMoves(this);
+
+            clone.Set(ref clone.link, link, nameof(Link));
+            clone.Set(ref clone.staticAnalysis, staticAnalysis, nameof(StaticAnalysis));
+
+            return clone;
+        }
+
+        public override void Outline(OutlineWriter writer)
+        {
+            writer.StartWriteOutline(context, OutlineDescriptor, this);
+
+            WriteItemsOutline(writer, properties);
+            // Triggers are written after properties, the same order Update uses for the children.
+            WriteItemsOutline(writer, triggers);
+
+            writer.StopWriteOutline();
+        }
+
+        public void AddProperty(PropertyViewModel property)
+        {
+            properties.Add(property);
+            cached = false;
+        }
+
+        public void AddTrigger(TriggerViewModel trigger)
+        {
+            triggers.Add(trigger);
+            // Triggers also invalidate the cache, because Update rebuilds them together with the
+            // properties.
+            cached = false;
+        }
+
+        public void Snapshot()
+        {
+            if (!cached)
+                Update();
+        }
+
+        internal void Update()
+        {
+            ClearChildren();
+
+            // The order of these calls sets the child order: properties first, then triggers.
+            WriteDeclarations(properties);
+            WriteDeclarations(triggers);
+
+            this.cached = true;
+        }
+    }
+}

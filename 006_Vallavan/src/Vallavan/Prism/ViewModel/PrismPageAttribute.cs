@@ -1,0 +1,11 @@
+namespace Vallavan.Prism.ViewModel;
+
+/// <summary>
+/// Marks a page class with its kind; only one per class.
+/// </summary>
+[System.Serializable]
+[System.AttributeUsage (System.AttributeTargets.Class, AllowMultiple = false)]
+public class PrismPageAttribute : System.Attribute
+{
+  internal PrismPageKind kind;
+}

@@ -1,0 +1,15 @@
+namespace Vallavan.Prism.ViewModel
+{
+    using System;
+    using Vallavan.NavAdapter;
+
+    /// <summary>
+    /// Wraps a service tier for selection in a list.
+    /// </summary>
+    [Serializable]
+    public class ServiceTierViewModel : ViewModel
+    {
+        internal NavServiceTier navServiceTier;
+        internal bool isSelected;
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+using System.Runtime.CompilerServices;
+using Microsoft.FSharp.Core;
+using CommunityToolkit.Mvvm.Input;
+using Vallavan.Basis;
+using Vallavan.Prism.Mvvm.ViewModels;
+using Vallavan.Prism.Mvvm.ViewModels.Pages;
+using Vallavan.Prism.ViewModel;
+using Vallavan.Semantics;
+using Vallavan.Syntax;
+using Typex = Vallavan.Prism.Mvvm.ViewModels.Typex_Declaration_PropertyChanged_EventArgs;
+
+namespace Vallavan.Prism.ViewModel;
+
+/// <summary>
+/// Holds the source and target nodes of a shortest-path query, along with the workspace they belong
+/// to.
+/// </summary>
+[Serializable]
+public sealed class ShortestPathScenarioViewModel
+    : ViewModel
+{
+    internal IMemorySafeWorkspaceService workspaceService;
+    internal NodeDescriptor target;
+    internal NodeDescriptor source;
+}

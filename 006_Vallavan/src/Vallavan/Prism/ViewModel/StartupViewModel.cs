@@ -1,0 +1,41 @@
+namespace Vallavan.Prism.ViewModel
+{
+    using System;
+
+    using CommunityToolkit.Mvvm.Input;
+    using Vallavan.Basis;
+    using Vallavan.Prism.Mvvm.ViewModels;
+
+
+    /// <summary>View model for the startup window.</summary>
+    [Serializable()]
+    public sealed class StartupViewModel : ViewModel
+    {
+        internal ProgressIndex progress;
+        internal string status;
+        internal bool isPackageCacheInitializationSlow;
+
+        /// <summary>
+        /// Write-only from here; Set raises change notification so a view bound to the field picks
+        /// up each new value.
+        /// </summary>
+        public ProgressIndex Progress
+        {
+            set => Set(ref progress, value, nameof(Progress));
+        }
+
+        public string Status
+        {
+            set => Set(ref status, value, nameof(Status));
+        }
+
+        /// <summary>
+        /// Set by the startup code so the window can say that package cache initialization is
+        /// taking longer than usual.
+        /// </summary>
+        public bool IsPackageCacheInitializationSlow
+        {
+            set => Set(ref isPackageCacheInitializationSlow, value, nameof(IsPackageCacheInitializationSlow));
+        }
+    }
+}

@@ -1,0 +1,19 @@
+namespace Vallavan.Prism.ViewModel
+{
+    using System;
+    using Microsoft.FSharp.Core;
+    using Vallavan.Prism.Mvvm;
+    using Vallavan.Prism.Mvvm.ViewModels.Tree;
+
+    using Result = NavAdapter.Result;
+    using NavMasterTableData = NavAdapter.NavObject.Table.NavTableMeta; /* it is not possible to import
+                                                                            a master-table datum since
+                                                                            it relies on client assemblies
+                                                                            for XmlNames */
+
+    [Serializable]
+    public sealed class SuperViewModel : TreeNodeViewModel
+    {
+        internal string name;
+    }
+}

@@ -1,0 +1,7 @@
+using Vallavan.Reporting;
+using Vallavan.Xml;
+using Vallavan.Xml.Schema;
+
+namespace Vallavan.Prism.ViewModel
+{
+}

@@ -1,0 +1,110 @@
+using System;
+using System.Collections.Immutable;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Core;
+using Vallavan.Index;
+using Vallavan.Syntax;
+using Unit = Microsoft.FSharp.Core.Unit;
+
+namespace Vallavan.Prism.ViewModel
+{
+    [global::Microsoft.FSharp.Core.RequireQualifiedAccess()]
+    [global::Microsoft.FSharp.Core.CompilationMapping(SourceConstructFlags.Module)]
+    public static class TextConstantRows
+    {
+        [global::System.Serializable]
+        internal sealed class CompareWithFirstGroup : FSharpFunc<global::System.Tuple<string, System.Collections.Generic.IEnumerable<TextConstantSearchResultViewModel>>, int>
+        {
+            public System.Collections.Generic.IEnumerable<TextConstantSearchResultViewModel> firstGroup;
+
+            [global::System.Diagnostics.DebuggerNonUserCode()]
+            internal CompareWithFirstGroup (System.Collections.Generic.IEnumerable<TextConstantSearchResultViewModel> firstGroup)
+            {
+                this.firstGroup = firstGroup;
+            }
+
+            public override int Invoke(global::System.Tuple<string, System.Collections.Generic.IEnumerable<TextConstantSearchResultViewModel>> tupledArg)
+            {
+                // The group name is unpacked but not used; only the results decide the order.
+                string name = tupledArg.Item1;
+                System.Collections.Generic.IEnumerable<TextConstantSearchResultViewModel> group = tupledArg.Item2;
+                // Compares the first item of each group, so the whole group sorts by its first
+                // result's object reference. Head throws on an empty sequence, so every group must
+                // hold at least one result.
+                return ((global::System.Collections.Generic.IComparer<ObjectReference>)ObjectReferenceComparer.Instance).Compare(SeqModule.Head<TextConstantSearchResultViewModel>(firstGroup).link.ObjectReference, SeqModule.Head<TextConstantSearchResultViewModel>(group).link.ObjectReference);
+            }
+        }
+
+        [global::System.Serializable]
+        internal sealed class CompareGroups : FSharpFunc<global::System.Tuple<string, System.Collections.Generic.IEnumerable<TextConstantSearchResultViewModel>>, FSharpFunc<global::System.Tuple<string, System.Collections.Generic.IEnumerable<TextConstantSearchResultViewModel>>, int>>
+        {
+            [global::System.Diagnostics.DebuggerNonUserCode()]
+            internal CompareGroups ()
+            {
+            }
+
+            public override FSharpFunc<global::System.Tuple<string, System.Collections.Generic.IEnumerable<TextConstantSearchResultViewModel>>, int> Invoke(global::System.Tuple<string, System.Collections.Generic.IEnumerable<TextConstantSearchResultViewModel>> tupledArg)
+            {
+                string name = tupledArg.Item1;
+                System.Collections.Generic.IEnumerable<TextConstantSearchResultViewModel> group = tupledArg.Item2;
+                // Curried comparer: the first tuple is captured and the returned function compares
+                // it with the second. For groups A and B, Invoke(A).Invoke(B) compares A's head
+                // with B's head.
+                return new CompareWithFirstGroup(group);
+            }
+
+            /// <summary>
+            /// Shared stateless instance, so one comparer object serves all sorts.
+            /// </summary>
+            internal static readonly CompareGroups Instance = new CompareGroups();
+        }
+
+        [global::System.Serializable]
+        internal sealed class FormatObjectReference : FSharpFunc<TextConstantSearchResultViewModel, string>
+        {
+            [global::System.Diagnostics.DebuggerNonUserCode()]
+            internal FormatObjectReference ()
+            {
+            }
+
+            public override string Invoke(TextConstantSearchResultViewModel result)
+            {
+                // The cast requires the context's symbol index to be a
+                // ContextWorkspaceSymbolIndex<Unit>; any other index type throws
+                // InvalidCastException here.
+                return ((ContextWorkspaceSymbolIndex<Unit>)result.context.SymbolIndex).Format(result.link.ObjectReference);
+            }
+
+            /// <summary>
+            /// Shared stateless instance, reused for every result that is formatted.
+            /// </summary>
+            internal static readonly FormatObjectReference Instance = new FormatObjectReference();
+        }
+
+        [global::System.Runtime.CompilerServices.SpecialName]
+        [global::System.Serializable]
+        [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
+        [global::Microsoft.FSharp.Core.CompilationMapping(SourceConstructFlags.Closure)]
+        internal sealed class NavigateToHead
+        {
+            /// <summary>
+            /// Holds the result captured when the closure was built, so the later Invoke navigates
+            /// to that result even if the surrounding collection changes.
+            /// </summary>
+            public TextConstantSearchResultViewModel head;
+
+            public NavigateToHead (TextConstantSearchResultViewModel head)
+            {
+                this.head = head;
+            }
+
+            internal void Invoke()
+            {
+                // Runs the result's own navigate command with no parameter.
+                head.NavigateObjectCommand.Execute(null);
+            }
+        }
+    }
+}

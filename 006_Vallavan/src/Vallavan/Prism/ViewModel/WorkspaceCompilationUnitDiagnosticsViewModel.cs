@@ -1,0 +1,44 @@
+using System;
+using System.Collections.ObjectModel;
+using Microsoft.FSharp.Core;
+using Vallavan.Basis;
+using Vallavan.License;
+using Vallavan.Prism.Mvvm.ViewModels;
+using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
+using Vallavan.Prism.Mvvm.ViewModels.Code;
+using Vallavan.Prism.Mvvm.ViewModels.Misc.Search;
+using Vallavan.Prism.ViewModel.Misc;
+using Vallavan.Services.FeatureTelemetry;
+
+namespace Vallavan.Prism.ViewModel;
+
+[Serializable]
+[Sealed]
+public sealed class WorkspaceCompilationUnitDiagnosticsViewModel : ViewModel
+{
+	/// <summary>
+	/// FilterExpression exposes this text; the view model never sets it or filter itself.
+	/// </summary>
+	internal string filterExpr;
+
+	internal FSharpFunc<CompilationUnitViewModel, bool> filter;
+
+	internal CompilationUnitViewModel selectedNode;
+
+	/// <summary>
+	/// Holds the compilation units that have diagnostics; the view is exposed read-only.
+	/// </summary>
+	internal ListCollectionView<CompilationUnitViewModel, ObservableCollection<CompilationUnitViewModel>> diagnosticCompilationUnitsView;
+
+	public ListCollectionView<CompilationUnitViewModel, ObservableCollection<CompilationUnitViewModel>> DiagnosticCompilationUnitsView => diagnosticCompilationUnitsView;
+
+	public string FilterExpression => filterExpr;
+
+	public CompilationUnitViewModel SelectedNode
+	{
+		get => selectedNode;
+		// Set raises a change notification under the name "SelectedNode", so a rename must keep
+		// this string in step.
+		set => Set(ref selectedNode, value, "SelectedNode");
+	}
+}

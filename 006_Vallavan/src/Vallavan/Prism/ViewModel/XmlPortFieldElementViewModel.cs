@@ -1,0 +1,76 @@
+using System.Collections.Generic;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Control;
+using Microsoft.FSharp.Core;
+using Microsoft.FSharp.Core.CompilerServices;
+using Microsoft.FSharp.Data.UnitSystems.SI.UnitNames;
+using Microsoft.FSharp.Linq;
+using Microsoft.FSharp.Quotations;
+using Microsoft.FSharp.Reflection;
+using PrismCs;
+using PrismCs.ViewModel;
+using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
+using Vallavan.Prism.Mvvm.ViewModels.Statics;
+using Vallavan.Prism.Mvvm.ViewModels.Tree;
+using Vallavan.Prism.View.Uc;
+using Vallavan.Semantics;
+using Vallavan.Syntax;
+using System;
+using System.Linq.Expressions;
+using System.Runtime.CompilerServices;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Vallavan.Prism.ViewModel;
+
+[Serializable]
+public sealed partial class XmlPortFieldElementViewModel : XmlPortNodeViewModel
+{
+    /// <summary>
+    /// The children, header and outline members of this class are not shown here; the fields below
+    /// match those of the field attribute plus a sub-node list.
+    /// </summary>
+    internal Identifier identifier;
+    internal Position expressionPosition;
+    internal ObjectContextViewModel context;
+    internal bool cached;
+    internal List<CodeLineViewModel> expCodeLines;
+    internal List<PropertyViewModel> properties;
+    internal List<XmlPortNodeViewModel> subNodes;
+    internal List<TriggerViewModel> triggers;
+
+    public override string SyntaxName
+    {
+        get
+        {
+            OutlineNodeKind xmlPortFieldElement = OutlineNodeKind.XmlPortFieldElement;
+            FSharpRef<OutlineNodeKind> target = new FSharpRef<OutlineNodeKind>(xmlPortFieldElement);
+            FSharpOption<bool> some = FSharpOption<bool>.Some(true);
+            FSharpOption<bool> some2 = FSharpOption<bool>.Some(false);
+            return OutlineNodeKind.ToPrettyStringWithAttrs(target.Value, OutlineNodeAttrs.None, Operators.DefaultArg(some, false), Operators.DefaultArg(some2, false));
+        }
+    }
+
+    /// <summary>
+    /// Builds a new node from the context, identifier and expression position only; code lines,
+    /// properties, sub-nodes and triggers are not copied.
+    /// </summary>
+    public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
+    {
+        ObjectContextViewModel objectContextViewModel = context;
+        // A null option means None, so the original context is kept.
+        if (replaceContextOpt != null)
+        {
+            objectContextViewModel = replaceContextOpt.Value;
+        }
+        ObjectContextViewModel cont = objectContextViewModel;
+        XmlPortFieldElementViewModel xmlPortFieldElementViewModel = new XmlPortFieldElementViewModel(cont, identifier, expressionPosition);
+        DeclarationLinkViewModel link = base.link;
+        // Set is used instead of a plain field write so the "Link" and "StaticAnalysis" changes
+        // are raised on the clone.
+        xmlPortFieldElementViewModel.Set(ref xmlPortFieldElementViewModel.link, link, "Link");
+        DeclarationStaticAnalysisViewModel staticAnalysis = base.staticAnalysis;
+        xmlPortFieldElementViewModel.Set(ref xmlPortFieldElementViewModel.staticAnalysis, staticAnalysis, "StaticAnalysis");
+        return xmlPortFieldElementViewModel;
+    }
+}

@@ -1,0 +1,87 @@
+namespace Vallavan.Prism
+{
+	using System;
+	using System.Windows;
+	using Microsoft.FSharp.Core;
+	using Serilog;
+	using Vallavan.Prism.Mvvm.ViewModels.Windows;
+	using Vallavan.Prism.ViewModel;
+	using Vallavan.Workspace;
+
+	// Workspace and window state that dialogs are opened against.
+	[Serializable]
+	[NoComparison]
+	[NoEquality]
+	public sealed class WorkspaceDialogContext
+	{
+		/// <summary>
+		/// Captures every value once at construction; all properties are get-only, so a context is
+		/// a fixed snapshot and a changed workspace or window needs a new instance.
+		/// </summary>
+		public WorkspaceDialogContext(
+			IMemorySafeWorkspaceService workspaceService,
+			WorkspaceViewModel viewModel,
+			Window window,
+			IWindowService windowService,
+			IWorkspace workspace,
+			WorkspaceSourceRef workspaceSource,
+			WorkspaceId workspaceId,
+			IPrismService application,
+			IDialogService dialogService,
+			ILogger logger,
+			CurrentObjectContext currentObject,
+			LocalNavigationRegistry localNavRegistry,
+			bool isSessionActive)
+		{
+			WorkspaceService = workspaceService;
+			ViewModel = viewModel;
+			Window = window;
+			WindowService = windowService;
+			Workspace = workspace;
+			WorkspaceSource = workspaceSource;
+			WorkspaceId = workspaceId;
+			Application = application;
+			DialogService = dialogService;
+			Logger = logger;
+			CurrentObject = currentObject;
+			LocalNavRegistry = localNavRegistry;
+			IsSessionActive = isSessionActive;
+		}
+
+		public IMemorySafeWorkspaceService WorkspaceService { get; }
+
+		public WorkspaceViewModel ViewModel { get; }
+
+		public Window Window { get; }
+
+		public IWindowService WindowService { get; }
+
+		public IWorkspace Workspace { get; }
+
+		public WorkspaceSourceRef WorkspaceSource { get; }
+
+		public WorkspaceId WorkspaceId { get; }
+
+		public IPrismService Application { get; }
+
+		public IDialogService DialogService { get; }
+
+		public ILogger Logger { get; }
+
+		public CurrentObjectContext CurrentObject { get; }
+
+		public LocalNavigationRegistry LocalNavRegistry { get; }
+
+		public bool IsSessionActive { get; }
+
+		/// <summary>
+		/// Prints through the F# "%+A" formatter, which lists every property by name, so the
+		/// logger, window and services all appear in the output.
+		/// </summary>
+		public override string ToString()
+		{
+			return ExtraTopLevelOperators.PrintFormatToString(
+				new PrintfFormat<FSharpFunc<WorkspaceDialogContext, string>, Unit, string, string, WorkspaceDialogContext>("%+A")).Invoke(this);
+		}
+	}
+}

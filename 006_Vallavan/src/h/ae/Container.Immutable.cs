@@ -1,0 +1,187 @@
+using System;
+using System.Collections.Frozen;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Control;
+using Microsoft.FSharp.Core;
+using Vallavan.Basis;
+using Vallavan.Index;
+using Vallavan.Index.Symbol;
+using Vallavan.Prism.Mvvm.ViewModels.Tree;
+using Vallavan.Prism.ViewModel;
+using Vallavan.Semantics;
+using Vallavan.Syntax;
+using Vallavan.Workspace;
+using static Microsoft.FSharp.Control.AsyncPrimitives;
+using static Microsoft.FSharp.Core.Operators;
+namespace h.ae
+{
+    internal static partial class Container
+    {
+        public static FSharpAsync<Unit> SearchOutlineAsync(Vallavan.Prism.ViewModel.ExploreOutlineViewModel @this, CancellationTokenSource cts)
+        {
+            // The search runs with the token from cts, so cancelling that source stops the forest
+            // search before the binder sees a result.
+            var computation = @this.forest.SearchDataAsync<OutlineDataViewModel>(new Container.dqz(@this), cts.Token, null);
+
+            // The binder gets the same cts so the continuation can check or reuse the cancellation
+            // of this search.
+            var binder = new Container.dra(@this, cts);
+
+            return MakeAsync(FuncConvert.FromFunc((AsyncActivation<Unit> ctxt) =>
+            {
+                return AsyncPrimitives.Bind(ctxt, computation, binder);
+            }));
+        }
+
+        public static bool MatchesNavigationTarget(Vallavan.Prism.Mvvm.ViewModels.Tree.ObservableTreeNode node, Vallavan.Semantics.NavigationKey target, Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols)
+        {
+            var data = node.Data;
+
+            // Any node that is not an outline entry, has no linkable declaration, no link, or
+            // whose link yields no navigation key, never matches.
+            if (data is Vallavan.Prism.ViewModel.OutlineDataViewModel viewModel)
+            {
+                var declaration = viewModel.declaration;
+                if (declaration is Vallavan.Prism.ViewModel.DeclarationLinkableViewModel linkable)
+                {
+                    var link = linkable.GetLink();
+                    if (link != null)
+                    {
+                        var navigationKey = link.Value.NavigationKey(symbols);
+                        if (navigationKey.IsSome)
+                        {
+
+                            var key = navigationKey.Value;
+
+                            // Keys are compared with the shared comparer rather than reference
+                            // equality, so equal keys from separate lookups still match.
+                            return NavigationKeyEqualityComparer.Instance.Equals(key, target);
+                        }
+
+                    }
+
+                    return false;
+                }
+
+                return false;
+            }
+
+            return false;
+        }
+
+        public static Unit ApplyExpansion(Vallavan.Prism.ViewModel.ExploreOutlineViewModel @this, Vallavan.Prism.Mvvm.ViewModels.Tree.ExpansionCommand command)
+        {
+            @this.SetExpansion(command);
+
+            return null;
+        }
+
+        public static Unit FireSearchNow(object arg, Vallavan.Prism.ViewModel.ExploreOutlineViewModel viewModel)
+        {
+            // Runs the pending debounced search immediately instead of waiting out the delay; the
+            // argument is ignored.
+            viewModel.searchDebouncer.FireNow();
+
+            return null;
+        }
+
+        /// <summary>
+        /// A missing count counts as zero, so None becomes Some 1 and Some 4 becomes Some 5.
+        /// </summary>
+        public static FSharpOption<int> IncrementCount(FSharpOption<int> count)
+        {
+            return FSharpOption<int>.Some(1 + DefaultArg(count, 0));
+        }
+
+        public static FSharpAsync<ObjectContextViewModel> LoadExtensionObjectsAsync(Vallavan.Prism.ViewModel.ObjectContextViewModel @this)
+        {
+            // When the flag is off the same instance comes back unchanged; otherwise a new view
+            // model is built with only the sorted definedIn list replaced.
+            if (@this.jld)
+            {
+                List<Vallavan.Prism.ViewModel.ExtensionObjectMetadata> metadata = new List<Vallavan.Prism.ViewModel.ExtensionObjectMetadata>();
+
+                var computation =
+                    ExtraTopLevelOperators.DefaultAsyncBuilder.For(
+                        FrozenSet.ToFrozenSet(@this.jkx.Union(@this.jky)), FuncConvert.FromFunc((int extensionObject) =>
+                        {
+                            var lookup = Typex_WorkspaceSymbolIndex.__n8587971cf247e3f6d12ad34a(MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.jku).Context.Symbols, extensionObject);
+
+                            return MakeAsync(FuncConvert.FromFunc((AsyncActivation<Unit> ctxt) =>
+                                AsyncPrimitives.Bind(ctxt, lookup, FuncConvert.FromFunc((ModuleItem<AlObject> mi) =>
+                                {
+                                    // Entries are appended in the order lookups complete, which is
+                                    // why the sort below is needed for a stable result.
+                                    metadata.Add(new Vallavan.Prism.ViewModel.ExtensionObjectMetadata(mi.Item, @this.CreateSnapshotIndex(mi.ModuleId, mi.Item)));
+
+                                    return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
+                                }))));
+                        }));
+
+                var computation2 = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(FuncConvert.FromFunc((Unit unitVar) =>
+                {
+                    // Sorting runs only after every lookup has finished, so the list holds all
+                    // extension objects; ordering is bottom-up by the module each one came from,
+                    // per the symbol index's topological order.
+                    var definedIn = SeqModule.ToList(SeqModule.SortBy(FuncConvert.FromFunc((ExtensionObjectMetadata listing) => MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.jku).Context.Symbols.TopologicalSortOrder(listing.jkp.ModuleId, TopologicalDirection.BottomUp)), metadata));
+
+                    var result = new ObjectContextViewModel(@this.jku, @this.jkv, @this.jkw, @this.jkx, @this.jky, @this.jkz, definedIn, @this.jlb, @this.jlc, @this.jld, @this.jle, @this.jlf, @this.jlg);
+
+                    return MakeAsync(FuncConvert.FromFunc((AsyncActivation<ObjectContextViewModel> ctxt) => AsyncActivation<ObjectContextViewModel>.Success(ctxt, result)));
+                }));
+
+                var part2 = FuncConvert.FromFunc((Unit unitVar0) => computation2);
+
+                return MakeAsync(FuncConvert.FromFunc((AsyncActivation<ObjectContextViewModel> ctxt) =>
+                {
+                    return AsyncPrimitives.Bind(ctxt, computation, part2);
+                }));
+            }
+
+            return MakeAsync(FuncConvert.FromFunc((AsyncActivation<ObjectContextViewModel> ctxt) => AsyncActivation<ObjectContextViewModel>.Success(ctxt, @this)));
+        }
+
+        public static FSharpAsync<ObjectContextViewModel> LoadInheritedInterfacesAsync(Vallavan.Prism.ViewModel.ObjectContextViewModel @this)
+        {
+            // Inherited interfaces load only when extension declarations are merged and the global
+            // setting is on; otherwise the input instance is returned as is.
+            if (@this.MergeExtensionDeclarations && Vallavan.Prism.PrismSettings.Instance.ShowInheritedInterfaceProcedures)
+            {
+                List<InheritedInterfaceMetadata> metadata = new List<InheritedInterfaceMetadata>();
+
+                var computation =
+                    ExtraTopLevelOperators.DefaultAsyncBuilder.For(
+                        MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.jku).Context.Symbols.InterfacesDeclaringInheritedProcedures(@this.DefinedInObject), FuncConvert.FromFunc((int declaringInterface) =>
+                        {
+                            var lookup = Typex_WorkspaceSymbolIndex.__n0b4b47c9e71c7e5cb3625168(MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.jku).Context.Symbols, declaringInterface);
+
+                            return MakeAsync(new Container.drx(@this, metadata, declaringInterface, lookup));
+                        }));
+
+                // Delay keeps the result from being built until every declaring interface has been
+                // processed and metadata is complete.
+                var computation2 = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(new Container.dry(@this, metadata));
+
+                var part2 = FuncConvert.FromFunc((Unit unitVar0) => computation2);
+
+                return MakeAsync(FuncConvert.FromFunc((AsyncActivation<ObjectContextViewModel> ctxt) =>
+                {
+                    return AsyncPrimitives.Bind(ctxt, computation, part2);
+                }));
+            }
+
+            return MakeAsync(FuncConvert.FromFunc((AsyncActivation<ObjectContextViewModel> ctxt) => AsyncActivation<ObjectContextViewModel>.Success(ctxt, @this)));
+        }
+
+        [Serializable]
+        internal sealed partial class drw : FSharpFunc<ObjectLookupResult, FSharpAsync<Unit>>
+        {
+            public ObjectContextViewModel @this;
+            public List<InheritedInterfaceMetadata> metadata;
+            public int declaringInterface;
+        }
+    }
+}

@@ -1,0 +1,713 @@
+namespace h.ae
+{
+  using Microsoft.FSharp.Collections;
+  using Microsoft.FSharp.Control;
+  using Microsoft.FSharp.Core;
+  using Serilog;
+  using Vallavan.Basis;
+  using Vallavan.FileSystem;
+  using Vallavan.Prism.ViewModel;
+  using Vallavan.Syntax;
+  using Vallavan.Workspace;
+  using System;
+  using System.Collections.Generic;
+  using System.Diagnostics;
+  using System.Runtime.CompilerServices;
+  
+  internal static partial class Container
+  {
+    internal sealed partial class duj : FSharpFunc<Unit, Unit>
+    {
+      [global::System.Diagnostics.DebuggerNonUserCode]
+      internal duj(ObjectViewModel @_)
+        : base()
+      {
+        this.@_ = @_;
+      }
+      
+      public override Unit Invoke(Unit unitVar0)
+      {
+        // Clears the context's jle collection and returns unit.
+        @_.context.jle.Clear();
+        return null;
+      }
+    }
+    
+    [global::System.Serializable]
+    internal sealed class duk : FSharpFunc<Tuple<InheritedFromViewModel, List<ProcedureViewModel>>, List<ProcedureViewModel>>
+    {
+      [global::System.Diagnostics.DebuggerNonUserCode]
+      internal duk()
+        : base()
+      {
+      }
+      
+      public override List<ProcedureViewModel> Invoke(Tuple<InheritedFromViewModel, List<ProcedureViewModel>> tupledArg)
+      {
+        // Keeps only the procedure list from each inherited-from pair, dropping the source it was
+        // inherited from.
+        return tupledArg.Item2;
+      }
+      
+      internal static readonly duk lox = new duk();
+    }
+    
+    [global::System.Serializable]
+    internal sealed class dul : FSharpFunc<ProcedureViewModel, string>
+    {
+      [global::System.Diagnostics.DebuggerNonUserCode]
+      internal dul()
+        : base()
+      {
+      }
+      
+      public override string Invoke(ProcedureViewModel _arg93)
+      {
+        // The lower-cased name is the grouping key, so names differing only in case fall into one
+        // group. ToLower follows the current culture.
+        return _arg93.Name.ToLower();
+      }
+      
+      internal static readonly dul loy = new dul();
+    }
+    
+    [global::System.Serializable]
+    internal sealed class dum : FSharpFunc<Tuple<string, IEnumerable<ProcedureViewModel>>, bool>
+    {
+      [global::System.Diagnostics.DebuggerNonUserCode]
+      internal dum()
+        : base()
+      {
+      }
+      
+      public override bool Invoke(Tuple<string, IEnumerable<ProcedureViewModel>> tupledArg)
+      {
+        IEnumerable<ProcedureViewModel> procedures = tupledArg.Item2;
+        // True only for a name group holding two or more procedures, so a single procedure is
+        // never listed as overloaded. An empty group gives length 0 and fails too.
+        return SeqModule.Length<ProcedureViewModel>(procedures).CompareTo(1) > 0;
+      }
+      
+      internal static readonly dum loz = new dum();
+    }
+    
+    [global::System.Serializable]
+    internal sealed class dun : FSharpFunc<Tuple<string, IEnumerable<ProcedureViewModel>>, bool>
+    {
+      [global::System.Diagnostics.DebuggerNonUserCode]
+      internal dun()
+        : base()
+      {
+      }
+      
+      public override bool Invoke(Tuple<string, IEnumerable<ProcedureViewModel>> tupledArg)
+      {
+        // ForAll is true on an empty group, so a group with no procedures passes this test.
+        return SeqModule.ForAll<ProcedureViewModel>(new duo(), tupledArg.Item2);
+      }
+      
+      internal static readonly dun lpa = new dun();
+    }
+    
+    [global::System.Serializable]
+    internal sealed class duo : FSharpFunc<ProcedureViewModel, bool>
+    {
+      [global::System.Diagnostics.DebuggerNonUserCode]
+      internal duo()
+        : base()
+      {
+      }
+      
+      /// <summary>
+      /// A procedure counts here only when it has no overload id at all; any set id, zero included,
+      /// fails.
+      /// </summary>
+      public override bool Invoke(ProcedureViewModel x) => !x.OverloadId.HasValue;
+        
+      internal static readonly duo lpb = new duo();
+    }
+    
+    [global::System.Serializable]
+    internal sealed class dup : FSharpFunc<ProcedureViewModel, string>
+    {
+      [global::System.Diagnostics.DebuggerNonUserCode]
+      internal dup()
+        : base()
+      {
+      }
+      
+      public override string Invoke(ProcedureViewModel x) => x.Name;
+        
+      internal static readonly dup lpc = new dup();
+    }
+    
+    [global::System.Serializable]
+    internal sealed partial class duq<e> : FSharpFunc<Tuple<IEnumerable<e>, bool, bool>, Unit>
+      where e : DeclarationViewModel
+    {
+      public ObjectViewModel @this;
+      
+      public FSharpRef<bool> topSpaceBefore;
+      
+      public override Unit Invoke(Tuple<IEnumerable<e>, bool, bool> tupledArg)
+      {
+        af.ae.Container.liu<e>(@this, topSpaceBefore, tupledArg);
+        return null;
+      }
+    }
+    
+    [CompilationMapping(SourceConstructFlags.Closure)]
+    [global::System.Serializable]
+    [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
+    [SpecialName]
+    internal sealed class dur
+    {
+      public ObjectViewModel @this;
+      
+      public FSharpRef<bool> topSpaceBefore;
+      
+      internal FSharpFunc<Tuple<IEnumerable<e>, bool, bool>, Unit> DirectInvoke<e>()
+        where e : DeclarationViewModel
+      {
+        return new duq<e>(this.@this, topSpaceBefore);
+      }
+    }
+    
+    [global::System.Serializable]
+    internal sealed class dus<e> : FSharpFunc<IEnumerable<e>, Unit>
+      where e : DeclarationViewModel
+    {
+      [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+      public ObjectViewModel @this;
+      
+      [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+      public FSharpRef<bool> topSpaceBefore;
+      
+      public override Unit Invoke(IEnumerable<e> items)
+      {
+        // Both flags are passed as true for this plain item list; the tupled handler lets callers
+        // choose them.
+        af.ae.Container.liu<e>(this.@this, topSpaceBefore, new Tuple<IEnumerable<e>, bool, bool>(items, true, true));
+        return null;
+      }
+    }
+    
+    [global::System.Serializable]
+    internal sealed partial class dut<e> : FSharpFunc<Tuple<InheritedFromViewModel, IEnumerable<e>>, Unit>
+      where e : DeclarationViewModel
+    {
+      public ObjectViewModel @this;
+      
+      public FSharpRef<bool> topSpaceBefore;
+      
+      public override Unit Invoke(Tuple<InheritedFromViewModel, IEnumerable<e>> tupledArg)
+      {
+        af.ae.Container.liw<e>(@this, topSpaceBefore, tupledArg);
+        return null;
+      }
+    }
+    
+    [CompilationMapping(SourceConstructFlags.Closure)]
+    [global::System.Serializable]
+    [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
+    [SpecialName]
+    internal sealed class duu
+    {
+      public ObjectViewModel @this;
+      
+      public FSharpRef<bool> topSpaceBefore;
+      
+      internal FSharpFunc<Tuple<InheritedFromViewModel, IEnumerable<e>>, Unit> DirectInvoke<e>()
+        where e : DeclarationViewModel
+      {
+        return new dut<e>(this.@this, topSpaceBefore);
+      }
+    }
+    
+    [global::System.Serializable]
+    internal sealed class duv : FSharpFunc<Tuple<ObjectViewSettingsViewModel, ILogger>, OutlineResult>
+    {
+      public OutlineResult clonedOutline;
+      
+      [global::System.Diagnostics.DebuggerNonUserCode]
+      internal duv(OutlineResult clonedOutline)
+        : base()
+      {
+        this.clonedOutline = clonedOutline;
+      }
+      
+      public override OutlineResult Invoke(Tuple<ObjectViewSettingsViewModel, ILogger> tupledArg)
+      {
+        ObjectViewSettingsViewModel settings = tupledArg.Item1;
+        ILogger logger = tupledArg.Item2;
+        // Builds the outline from the cloned outline, so the settings are applied to the copy and
+        // not to the outline it was cloned from.
+        return Typex_OutlineResult.lfk(clonedOutline, settings, logger);
+      }
+    }
+    
+    [global::System.Serializable]
+    internal sealed class duw : FSharpFunc<TopViewModel, bool>
+    {
+      public OutlineNodeKind outlineType;
+      
+      [global::System.Diagnostics.DebuggerNonUserCode]
+      internal duw(OutlineNodeKind outlineType)
+        : base()
+      {
+        this.outlineType = outlineType;
+      }
+      
+      /// <summary>
+      /// Passes only when every bit of the required kind is set on the node; a node carrying extra
+      /// bits still matches. For example node 0b0110 against kind 0b0010 gives 0b0010, which equals
+      /// the kind.
+      /// </summary>
+      public override bool Invoke(TopViewModel _arg94) => (_arg94.OutlineType.value & this.outlineType.value).CompareTo(this.outlineType.value) == 0;
+        
+    }
+    
+    [global::System.Serializable]
+    internal sealed class dux : FSharpFunc<Tuple<InheritedFromViewModel, List<ProcedureViewModel>>, List<ProcedureViewModel>>
+    {
+      [global::System.Diagnostics.DebuggerNonUserCode]
+      internal dux()
+        : base()
+      {
+      }
+      
+      public override List<ProcedureViewModel> Invoke(Tuple<InheritedFromViewModel, List<ProcedureViewModel>> tupledArg)
+      {
+        return tupledArg.Item2;
+      }
+      
+      internal static readonly dux lpd = new dux();
+    }
+    
+    [global::System.Serializable]
+    internal sealed class duy : FSharpFunc<object, bool>
+    {
+      public ObjectViewModel @_;
+      
+      [global::System.Diagnostics.DebuggerNonUserCode]
+      internal duy(ObjectViewModel @_)
+        : base()
+      {
+        this.@_ = @_;
+      }
+      
+      /// <summary>
+      /// The dependency command is enabled when either list has at least one entry; the counts are
+      /// added, so both lists empty is the only case that disables it.
+      /// </summary>
+      public override bool Invoke(object _arg10) => ((System.Collections.ObjectModel.Collection<Vallavan.Prism.ViewModel.ObjectUsageViewModel>) @_.objectUsages.Items).Count + ((System.Collections.ObjectModel.Collection<Vallavan.Prism.ViewModel.ObjectUsageViewModel>) @_.objectUsings.Items).Count > 0;
+    }
+    
+    [global::System.Serializable]
+    internal sealed class duz : FSharpFunc<object, Unit>
+    {
+      public ObjectViewModel @_;
+      
+      [global::System.Diagnostics.DebuggerNonUserCode]
+      internal duz(ObjectViewModel @_)
+        : base()
+      {
+        this.@_ = @_;
+      }
+      
+      public override Unit Invoke(object _arg11)
+      {
+        ObjectContextViewModel objectContext = @_.context;
+        // Each call dereferences the weak workspace reference again rather than holding the
+        // workspace, so this handler does not keep the workspace alive.
+        MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(objectContext.jku).Context.WorkspaceDialogService.OpenDependencyWindow();
+        return null;
+      }
+    }
+    
+    [global::System.Serializable]
+    internal sealed class dva : FSharpFunc<object, bool>
+    {
+      public WeakReference<ObjectContextViewModel> context;
+      
+      [global::System.Diagnostics.DebuggerNonUserCode]
+      internal dva(WeakReference<ObjectContextViewModel> context)
+        : base()
+      {
+        this.context = context;
+      }
+      
+      public override bool Invoke(object _arg12)
+      {
+        ObjectContextViewModel objectContext = MemoryManagement.__nd5841f5f288749fd081883c0<ObjectContextViewModel>(context);
+        // Link-registration errors are offered only to users with the developer feature; without
+        // it the command stays disabled whatever the error state.
+        if (MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(objectContext.jku).Context.Application.HasDeveloperFeature)
+        {
+          // The weak context is dereferenced a second time before reading the error flag instead
+          // of reusing the first result.
+          objectContext = MemoryManagement.__nd5841f5f288749fd081883c0<ObjectContextViewModel>(context);
+          return MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(objectContext.jku).Context.HasLinkRegistrationErrors;
+        }
+        return false;
+      }
+    }
+    
+    [global::System.Serializable]
+    internal sealed class dvb : FSharpFunc<object, Unit>
+    {
+      public WeakReference<ObjectContextViewModel> context;
+      
+      [global::System.Diagnostics.DebuggerNonUserCode]
+      internal dvb(WeakReference<ObjectContextViewModel> context)
+        : base()
+      {
+        this.context = context;
+      }
+      
+      public override Unit Invoke(object _arg13)
+      {
+        // The context is held weakly, so the handler does not keep it alive; it is fetched again
+        // on each run.
+        ObjectContextViewModel objectContext = MemoryManagement.__nd5841f5f288749fd081883c0<ObjectContextViewModel>(context);
+        MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(objectContext.jku).Context.ShowLinkRegistrationErrors();
+        return null;
+      }
+    }
+    
+    [global::System.Serializable]
+    internal sealed class dvc : FSharpFunc<object, Unit>
+    {
+      public DeclarationGroupShortcutViewModel @_;
+      
+      [global::System.Diagnostics.DebuggerNonUserCode]
+      internal dvc(DeclarationGroupShortcutViewModel @_)
+        : base()
+      {
+        this.@_ = @_;
+      }
+      
+      public override Unit Invoke(object _arg14)
+      {
+        ObjectContextViewModel objectContext = @_.context;
+        MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(objectContext.jku).CurrentObject.GoToDeclarationTitle(@_.nodeKind);
+        return null;
+      }
+    }
+    
+    [global::System.Serializable]
+    internal sealed class dvd : FSharpFunc<object, Unit>
+    {
+      public DeclarationLinkViewModel @this;
+      
+      public override Unit Invoke(object _arg15)
+      {
+        // Dereferences the link with no extra argument when the command runs.
+        @this.Dereference(null);
+        return null;
+      }
+    }
+    
+    [global::System.Serializable]
+    internal sealed class dve<e> : FSharpFunc<e, bool>
+    {
+      public DiscoveredModuleViewModel @_;
+      
+      [global::System.Diagnostics.DebuggerNonUserCode]
+      internal dve(DiscoveredModuleViewModel @_)
+        : base()
+      {
+        this.@_ = @_;
+      }
+      
+      /// <summary>
+      /// Reveal is enabled only when the module has a physical path; the executing handler reads
+      /// the option's Value, which relies on this check having passed.
+      /// </summary>
+      public override bool Invoke(e _arg97) => null != (object)@_.physicalPathOpt;
+        
+    }
+    
+    [global::System.Serializable]
+    internal sealed class dvf<e> : FSharpFunc<e, Unit>
+    {
+      public DiscoveredModuleViewModel @_;
+      
+      [global::System.Diagnostics.DebuggerNonUserCode]
+      internal dvf(DiscoveredModuleViewModel @_)
+        : base()
+      {
+        this.@_ = @_;
+      }
+      
+      public override Unit Invoke(e _arg98)
+      {
+        // Reading Value assumes the path option is set, which the matching can-execute check
+        // requires.
+        FileName path = @_.physicalPathOpt.Value;
+        Shell.revealInFileExplorer(path.Name);
+        return null;
+      }
+    }
+    
+    [global::System.Serializable]
+    internal sealed class dvg : FSharpFunc<object, Unit>
+    {
+      public DiscoveredModuleViewModel @this;
+      
+      public override Unit Invoke(object _arg16)
+      {
+        // The selection must be set before the discovery view is shown so the view opens on this
+        // module.
+        @this.workspaceViewModel.Modules.SelectedDiscovery = @this;
+        @this.workspaceViewModel.ShowDiscovery();
+        return null;
+      }
+    }
+    
+    [global::System.Serializable]
+    internal sealed class dvi : FSharpFunc<NamespaceName, NamespaceName>
+    {
+      [global::System.Diagnostics.DebuggerNonUserCode]
+      internal dvi()
+        : base()
+      {
+      }
+      
+      public override NamespaceName Invoke(NamespaceName x)
+      {
+        return x;
+      }
+      
+      internal static readonly dvi lpe = new dvi();
+    }
+    
+    [global::System.Serializable]
+    internal sealed class dvj : FSharpFunc<Unit, Vallavan.Prism.Mvvm.ViewModels.Al.Module.ModuleViewModel>
+    {
+      [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+      public WorkspaceModuleViewModel @this;
+      
+      /// <summary>
+      /// The module definition is looked up by id each time this runs instead of being cached, so
+      /// it reflects the workspace's current state, or the default when none matches.
+      /// </summary>
+      public override Vallavan.Prism.Mvvm.ViewModels.Al.Module.ModuleViewModel Invoke(Unit unitVar) => this.@this.workspace.GetModuleDefinitionOrDefault(this.@this.moduleDef.Id);
+        
+    }
+    
+    [global::System.Serializable]
+    internal sealed class dvk : FSharpFunc<object, Unit>
+    {
+      public WorkspaceModuleViewModel @_;
+      
+      public Guid inboundId;
+      
+      [global::System.Diagnostics.DebuggerNonUserCode]
+      internal dvk(WorkspaceModuleViewModel @_, Guid inboundId)
+        : base()
+      {
+        this.@_ = @_;
+        this.inboundId = inboundId;
+      }
+      
+      public override Unit Invoke(object _arg17)
+      {
+        // Selecting by the inbound module id moves the workspace to the module that depends on
+        // this one.
+        @_.workspaceService.SelectModule(inboundId);
+        return null;
+      }
+    }
+    
+    [global::System.Serializable]
+    internal sealed class dvl : FSharpFunc<object, Unit>
+    {
+      public WorkspaceModuleViewModel @_;
+      
+      public Guid outboundId;
+      
+      [global::System.Diagnostics.DebuggerNonUserCode]
+      internal dvl(WorkspaceModuleViewModel @_, Guid outboundId)
+        : base()
+      {
+        this.@_ = @_;
+        this.outboundId = outboundId;
+      }
+      
+      public override Unit Invoke(object _arg18)
+      {
+        // Selecting by the outbound module id moves the workspace to the module this one depends
+        // on.
+        @_.workspaceService.SelectModule(outboundId);
+        return null;
+      }
+    }
+    
+    [global::System.Serializable]
+    internal sealed class dvm : FSharpFunc<ModuleDependency, bool>
+    {
+      public Guid outboundId;
+      
+      [global::System.Diagnostics.DebuggerNonUserCode]
+      internal dvm(Guid outboundId)
+        : base()
+      {
+        this.outboundId = outboundId;
+      }
+      
+      /// <summary>
+      /// Selects the dependency whose id equals the outbound module id.
+      /// </summary>
+      public override bool Invoke(ModuleDependency dep) => LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<Guid>(dep.Id, outboundId);
+        
+    }
+    
+    [global::System.Serializable]
+    internal sealed class dvn : FSharpFunc<object, Unit>
+    {
+      public WorkspaceModuleViewModel @_;
+      
+      public Guid outboundId;
+      
+      [global::System.Diagnostics.DebuggerNonUserCode]
+      internal dvn(WorkspaceModuleViewModel @_, Guid outboundId)
+        : base()
+      {
+        this.@_ = @_;
+        this.outboundId = outboundId;
+      }
+      
+      public override Unit Invoke(object _arg19)
+      {
+        @_.workspaceService.SelectModule(outboundId);
+        return null;
+      }
+    }
+    
+    [global::System.Serializable]
+    internal sealed class dvo : FSharpFunc<object, FSharpAsync<Unit>>
+    {
+      public WorkspaceModuleViewModel @_;
+      
+      [global::System.Diagnostics.DebuggerNonUserCode]
+      internal dvo(WorkspaceModuleViewModel @_)
+        : base()
+      {
+        this.@_ = @_;
+      }
+      
+      public override FSharpAsync<Unit> Invoke(object _arg20)
+      {
+        // Delay defers the lookup and the file read until the async is started, not when the
+        // command builds it.
+        return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new dvp(@_));
+      }
+    }
+    
+    [global::System.Serializable]
+    internal sealed class dvp : FSharpFunc<Unit, FSharpAsync<Unit>>
+    {
+      public WorkspaceModuleViewModel @_;
+      
+      [global::System.Diagnostics.DebuggerNonUserCode]
+      internal dvp(WorkspaceModuleViewModel @_)
+        : base()
+      {
+        this.@_ = @_;
+      }
+      
+      public override FSharpAsync<Unit> Invoke(Unit unitVar)
+      {
+        FSharpOption<ModuleFile> moduleFileOpt = @_.workspaceService.Symbols.TryGetModuleFile(@_.moduleId);
+        // When no module file is known for this module, the command finishes doing nothing instead
+        // of failing.
+        if (moduleFileOpt == null)
+        {
+          return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
+        }
+        ModuleFile moduleFile = moduleFileOpt.Value;
+        // The module text is read through the file provider from the path recorded in the module
+        // file's filestamp.
+        FSharpAsync<string> moduleText = Typex_IFileProvider.__n62f945348644bf50f5d80d03(@_.fileProvider, moduleFile.Filestamp.Path);
+        // The read text is bound onward to open it as a temporary text file.
+        return AsyncPrimitives.MakeAsync<Unit>(new dvu(moduleText));
+      }
+    }
+    
+    [global::System.Serializable]
+    internal sealed class dvq : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+    {
+      [global::System.Diagnostics.DebuggerNonUserCode]
+      internal dvq()
+        : base()
+      {
+      }
+      
+      /// <summary>
+      /// Completes at once with unit; this is the final step after the file has been opened.
+      /// </summary>
+      public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) => AsyncActivation<Unit>.Success(ctxt, null);
+        
+      internal static readonly dvq lpf = new dvq();
+    }
+    
+    [global::System.Serializable]
+    internal sealed class dvr : FSharpFunc<Unit, FSharpAsync<Unit>>
+    {
+      [global::System.Diagnostics.DebuggerNonUserCode]
+      internal dvr()
+        : base()
+      {
+      }
+      
+      public override FSharpAsync<Unit> Invoke(Unit _arg102)
+      {
+        return AsyncPrimitives.MakeAsync<Unit>(dvq.lpf);
+      }
+      
+      internal static readonly dvr lpg = new dvr();
+    }
+    
+    [global::System.Serializable]
+    internal sealed class dvs : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+    {
+      [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+      public FSharpAsync<Unit> computation;
+      
+      [global::System.Diagnostics.DebuggerNonUserCode]
+      internal dvs(FSharpAsync<Unit> computation)
+        : base()
+      {
+        this.computation = computation;
+      }
+      
+      public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
+      {
+        // Runs the open-file computation, then completes with unit so the command's async result
+        // carries no value.
+        return AsyncPrimitives.Bind<Unit, Unit>(ctxt, this.computation, new dvr());
+      }
+    }
+    
+    [global::System.Serializable]
+    internal sealed class dvt : FSharpFunc<string, FSharpAsync<Unit>>
+    {
+      [global::System.Diagnostics.DebuggerNonUserCode]
+      internal dvt()
+        : base()
+      {
+      }
+      
+      public override FSharpAsync<Unit> Invoke(string moduleText)
+      {
+        // The module source opens as a temporary text file rather than the file on disk, so edits
+        // there do not reach the module itself.
+        FSharpAsync<Unit> openFile = Shell.openTemporaryTextFileAsync(moduleText);
+        return AsyncPrimitives.MakeAsync<Unit>(new dvs(openFile));
+      }
+      
+      internal static readonly dvt lph = new dvt();
+    }
+  }
+}
