@@ -31,7 +31,9 @@ static class CompressedStreamFormats
     public static bool IsStandalone(string path,CompressionType method,CancellationToken cancellation)
     {
         using var input=File.OpenRead(path);using var limited=new ArchiveService.CancellableReadStream(input,cancellation,true);
-        using var decompressed=CompressionProviderRegistry.Default.CreateDecompressStream(method,limited);Span<byte>header=stackalloc byte[512];
+        // The decompressor is not disposed: SharpCompress's GZip stream checks the CRC trailer when it
+        // is disposed and throws after a partial read. Closing input releases the file.
+        var decompressed=CompressionProviderRegistry.Default.CreateDecompressStream(method,limited);Span<byte>header=stackalloc byte[512];
         if(decompressed.ReadAtLeast(header,header.Length,false)<header.Length)return true;
         // The checksum field at offset 148 is eight bytes, padded with NULs or spaces.
         var expectedText=Encoding.ASCII.GetString(header.Slice(148,8)).Trim('\0',' ');

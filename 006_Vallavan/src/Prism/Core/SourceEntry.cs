@@ -159,7 +159,8 @@ public static class FileOperations
                 }
             }
 
-            progress?.Report(new($"{entry.Key}", ++done, expanded.Count));
+            done++;
+            progress?.Report(new($"{entry.Key}", done, expanded.Count));
         }
 
         // `done` counts the files and folders written; skipped entries are excluded on purpose so a Skip run reports what actually happened.
