@@ -48,6 +48,6 @@ return PrismApp.Run<Torvalio.GameUtils.UI.MainWindow>(
         .AddSingleton(steam)
         .AddSingleton(new ContentRepair(http))
         .AddSingleton(new GameMounter())
-        .AddSingleton(new SupportBundle())
+        .AddSingleton(new SupportBundle(steam))
         .AddSingleton(updater)
         .AddSingleton(new PrismUi(http, new UpdateDownloader(updateHttp))));

@@ -14,7 +14,14 @@ public sealed class ContentRepair(HttpClient http)
 {
     private static readonly JsonSerializerOptions JsonOptions = new() { PropertyNameCaseInsensitive = true };
 
-    private const string AddonsUrl = "https://content.example/api/public/util/steam/workshop-addons";
+    /// <summary>
+    /// The published addon list. TORVALIO_ADDONS_URL points the app at another one, such as the
+    /// stand-in in stubs/UpdateServer.
+    /// </summary>
+    private static string AddonsUrl =>
+        Environment.GetEnvironmentVariable("TORVALIO_ADDONS_URL") is { Length: > 0 } url
+            ? url
+            : "https://content.example/api/public/util/steam/workshop-addons";
 
     public async Task<IReadOnlyList<WorkshopAddon>> GetAddonsAsync(CancellationToken cancel = default)
     {

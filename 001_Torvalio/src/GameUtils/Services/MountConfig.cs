@@ -28,7 +28,7 @@ public static class MountConfig
 
         return
         [
-            .. KeyValues.Load(file)
+            .. KeyValues.Load(file, escapes: false)
                 .Children
                 .Where(c => c.Value != null)
                 .Select(c =>
@@ -39,7 +39,7 @@ public static class MountConfig
                     MountState state = !Directory.Exists(path)
                         ? MountState.Missing
                         : Directory.EnumerateFileSystemEntries(path).Any()
-                        ? MountState.Mounted
+                        ? MountState.Ok
                         : MountState.Empty;
                     // Entries that match no known game keep a null game; matching ignores case.
                     GameMount? game = GameMount.All.FirstOrDefault(g =>
@@ -57,12 +57,12 @@ public static class MountConfig
     public static void Remove(string gamePath, IReadOnlyCollection<string> keys)
     {
         string file = FilePath(gamePath);
-        KeyValues kv = KeyValues.Load(file);
+        KeyValues kv = KeyValues.Load(file, escapes: false);
         // The backup is taken after Load succeeds, so a file that won't parse throws here and is
         // left untouched.
         File.Copy(file, file + ".bak", overwrite: true);
         int removed = kv.Children.RemoveAll(c => keys.Contains(c.Key, StringComparer.OrdinalIgnoreCase));
-        kv.Save(file, header: Header);
+        kv.Save(file, escapes: false, header: Header);
         Log.Write($"mount.cfg: removed {removed} entries ({string.Join(", ", keys)})");
     }
 
@@ -81,7 +81,7 @@ public static class MountConfig
             File.Copy(file, file + ".bak", overwrite: true);
             try
             {
-                tree = KeyValues.Load(file);
+                tree = KeyValues.Load(file, escapes: false);
             }
             catch (FormatException ex)
             {
@@ -92,7 +92,7 @@ public static class MountConfig
         else
         {
             string locallyShipped = Path.Combine(AppPaths.Tools, "conf", "mount.cfg");
-            tree = File.Exists(locallyShipped) ? KeyValues.Load(locallyShipped) : new KeyValues("mountcfg");
+            tree = File.Exists(locallyShipped) ? KeyValues.Load(locallyShipped, escapes: false) : new KeyValues("mountcfg");
 
             // Children with brace-starting values are dropped from the shipped template before it
             // is used.
@@ -106,7 +106,7 @@ public static class MountConfig
         // Set keys on GameDir, so mounting the same game again updates its path.
         tree.Set(game.GameDir, game.ContentPath(gamePath));
         Directory.CreateDirectory(Path.GetDirectoryName(file)!);
-        tree.Save(file, header: Header);
+        tree.Save(file, escapes: false, header: Header);
         Log.Write($"mount.cfg: \"{game.GameDir}\" -> {game.ContentPath(gamePath)}");
     }
 }

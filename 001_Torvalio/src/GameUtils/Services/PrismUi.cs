@@ -196,8 +196,9 @@ public sealed class PrismUi(HttpClient http, UpdateDownloader downloader)
         // The old client is cleared first; the new one is extracted under a name of its own and
         // moved into place last.
         var staged = module + ".new";
-        // Deleting a file that isn't there doesn't throw, so this runs the same on a first
-        // install.
+        // Deleting a file that isn't there doesn't throw once its folder is there, so this runs
+        // the same on a first install.
+        Directory.CreateDirectory(bin);
         File.Delete(module);
         File.Delete(staged);
         File.Delete(Path.Combine(bin, "prism_boot.so"));
