@@ -104,7 +104,8 @@ public sealed class AppUpdater(SoftwareUpdateClient client, UpdateDownloader dow
     /// <summary>Downloads the release the last check found and hands back the verified installer.</summary>
     public async Task<string> DownloadAsync(IProgress<DownloadProgress> progress, CancellationToken cancel)
     {
-        var release = Last?.Latest ?? throw new InvalidOperationException("No update has been found to download.");
+        // Told as a failed download, which the update dialog shows, rather than as a fault.
+        var release = Last?.Latest ?? throw new SoftwareUpdateException("There's no update to download: check for one first.");
         Log.Write($"Downloading version {release.Version} from {release.DownloadUrl}");
         var installer = await downloader.DownloadAsync(release, DownloadFolder, progress, cancel);
         Log.Write($"Downloaded and verified {installer}");
