@@ -76,26 +76,94 @@ public sealed partial class LayoutNode
 
     // The computed layout: position relative to the owner's border box, border-box size, and edges.
     private float _left, _top, _width, _height;
-    private readonly float[] _margin = new float[4], _padding = new float[4], _border = new float[4];
+    private Sides _margin, _padding, _border;
 
     public float LayoutLeft => _left;
     public float LayoutTop => _top;
     public float LayoutWidth => _width;
     public float LayoutHeight => _height;
-    public float LayoutMargin(PhysicalEdge edge) => _margin[(int)edge];
-    public float LayoutPadding(PhysicalEdge edge) => _padding[(int)edge];
-    public float LayoutBorder(PhysicalEdge edge) => _border[(int)edge];
+    public float LayoutMargin(PhysicalEdge edge) => _margin.Get((int)edge);
+    public float LayoutPadding(PhysicalEdge edge) => _padding.Get((int)edge);
+    public float LayoutBorder(PhysicalEdge edge) => _border.Get((int)edge);
 
     /// <summary>Lays out this node as the root, in a box of <paramref name="width"/> × <paramref name="height"/>.</summary>
     public void CalculateLayout(float width, float height, Direction direction)
     {
         Engine.CalculateRoot(this, width, height);
     }
-}
 
-public sealed partial class LayoutNode
-{
-    private void ClearCache()
+    /// <summary>Places this node in its owner and sets its size and margins.</summary>
+    internal void SetLayout(float left, float top, float width, float height, Sides margin)
     {
+        if (left != _left || top != _top || width != _width || height != _height || margin != _margin)
+            HasNewLayout = true;
+        (_left, _top, _width, _height, _margin) = (left, top, width, height, margin);
+    }
+
+    internal void SetEdges(Sides padding, Sides border)
+    {
+        if (padding != _padding || border != _border)
+            HasNewLayout = true;
+        (_padding, _border) = (padding, border);
+    }
+
+    // What the pass computed for this node, kept while nothing in its subtree changes: sizes
+    // asked for by other inputs, and the input of the last full layout.
+    private readonly List<(LayoutInput Input, LayoutSize Size)> _sizes = [];
+    private LayoutInput? _laidOut;
+    private LayoutSize _laidOutSize;
+    internal float PassWidth = float.NaN, PassHeight = float.NaN;
+
+    internal void ClearCache()
+    {
+        _sizes.Clear();
+        _laidOut = null;
+    }
+
+    internal bool TryCached(in LayoutInput input, out LayoutSize size)
+    {
+        // The containing block's size matters only to a node with percentages of it in its own
+        // padding, border or limits; for the others it is left out of the comparison.
+        LayoutInput key = Style.UsesContainingBlock ? input : input with { ParentW = 0, ParentH = 0 };
+        size = _laidOutSize;
+        if (_laidOut is LayoutInput done && (done == key || (!key.Perform && done == key with { Perform = true })))
+            return true;
+        if (key.Perform)
+            return false;
+        foreach ((LayoutInput i, LayoutSize s) in _sizes)
+        {
+            if (i == key)
+            {
+                size = s;
+                return true;
+            }
+        }
+        return false;
+    }
+
+    internal void Store(LayoutInput input, LayoutSize size)
+    {
+        if (!Style.UsesContainingBlock)
+            input = input with { ParentW = 0, ParentH = 0 };
+        if (input.Perform)
+        {
+            _laidOut = input;
+            _laidOutSize = size;
+            HasNewLayout = true;
+            return;
+        }
+        if (_sizes.Count >= 16)
+            _sizes.Clear();
+        _sizes.Add((input, size));
+    }
+
+    internal void ClearDirty()
+    {
+        if (!IsDirty)
+            return;
+        IsDirty = false;
+        foreach (LayoutNode child in _children)
+            child.ClearDirty();
     }
 }
+

@@ -79,6 +79,21 @@ public sealed class LayoutStyle
     public void SetBorder(Edge edge, StyleLength value) => Set(ref _border[(int)edge], value);
     public void SetGap(Gutter gutter, StyleLength value) => Set(ref _gap[(int)gutter], value);
 
+    /// <summary>Whether the node's own padding, border or limits are a percentage of (or computed
+    /// from) its containing block.</summary>
+    internal bool UsesContainingBlock
+    {
+        get
+        {
+            for (int e = 0; e < 4; e++)
+                if (Relative(_padding[e]) || Relative(_border[e]))
+                    return true;
+            return Relative(_minWidth) || Relative(_minHeight) || Relative(_maxWidth) || Relative(_maxHeight);
+        }
+    }
+
+    private static bool Relative(StyleLength l) => l.IsDefined && !l.IsPoints && !l.IsAuto;
+
     internal StyleLength Position(int edge) => _position[edge];
     internal StyleLength Margin(int edge) => _margin[edge];
     internal StyleLength Padding(int edge) => _padding[edge];
