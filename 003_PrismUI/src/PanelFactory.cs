@@ -21,7 +21,7 @@ public static class PanelFactory
 		["img"] = () => new Image { ElementName = "img" },
 		["textentry"] = () => new TextEntry(),
 		["input"] = () => new TextEntry { ElementName = "input" },
-		["button"] = () => new Button(),
+		["button"] = () => new PrismButton(),
 	};
 	private static readonly HashSet<Assembly> s_scanned = new(); // touched under s_lock only
 	private static readonly Lock s_lock = new();

@@ -423,7 +423,7 @@ public sealed class UiRenderer : RenderTree.Renderer {
 				ScreenY = mouse.ScreenPosition.Y,
 				OffsetX = mouse.LocalPosition.X,
 				OffsetY = mouse.LocalPosition.Y,
-				Button = mouse.Button switch { MouseButton.Left => 0, MouseButton.Middle => 1, MouseButton.Right => 2, MouseButton.X1 => 3, _ => 4 },
+				Button = mouse.Button switch { MouseButton.Left => 0, MouseButton.Middle => 1, MouseButton.Right => 2, MouseButton.Back => 3, _ => 4 },
 				Detail = 1,
 			},
 			KeyPanelEvent key => new KeyboardEventArgs {
@@ -432,7 +432,7 @@ public sealed class UiRenderer : RenderTree.Renderer {
 				Code = key.Key.ToString(),
 				Repeat = key.Repeat,
 				ShiftKey = (key.Modifiers & KeyModifiers.Shift) != 0,
-				CtrlKey = (key.Modifiers & KeyModifiers.Control) != 0,
+				CtrlKey = (key.Modifiers & KeyModifiers.Ctrl) != 0,
 				AltKey = (key.Modifiers & KeyModifiers.Alt) != 0,
 			},
 			_ => e.Name switch {

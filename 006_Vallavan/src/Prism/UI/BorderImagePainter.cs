@@ -33,7 +33,7 @@ internal static class BorderImagePainter
         int repeat = s.GetEnumValue(StyleProperty.BorderImageRepeat, 0);
         var repeatX = (BorderImageRepeat)(repeat & 3);
         var repeatY = (BorderImageRepeat)((repeat >> 2) & 3);
-        var tint = s.GetColor(StyleProperty.Color, UiColor.White).WithAlphaMultiplied(opacity);
+        var tint = s.GetColor(StyleProperty.FontColor, UiColor.White).WithAlphaMultiplied(opacity);
 
         // Source slice lines in image pixels, clamped to the image.
         float sT = MathF.Max(0, Math.Min(BorderImageEdges.Resolve(slice.Insets.Top, 1, imgH, 1, 0), imgH));

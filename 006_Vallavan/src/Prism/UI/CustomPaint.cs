@@ -111,7 +111,7 @@ public sealed partial class CustomPaint {
                 case TextShape t:
                     if (t.Text.Length == 0) break;
                     var spec = new TextSpec(t.Font ?? owner.GetTextSpec().FontFamily, t.Size * scale, t.Weight, false, 0, float.NaN, WhiteSpace.Normal, TextAlign.Left, false, 0, WordBreak.Normal, false);
-                    var layout = ctx.Text.Layout(t.Text, in spec);
+                    var layout = ctx.Text.Layout(t.Text, in spec, float.NaN);
                     float left = origin.X + t.X * scale - (t.Align == 1 ? layout.Width / 2 : t.Align == 2 ? layout.Width : 0);
                     float top = origin.Y + t.Y * scale - (t.VAlign == 1 ? layout.Height / 2 : t.VAlign == 2 ? layout.Height : 0);
                     var col = t.Color.WithAlphaMultiplied(opacity);

@@ -16,6 +16,13 @@ public static class DefaultStyleSheet
             pointer-events: all;
             cursor: pointer;
         }
+        scrollpanel {
+            overflow-y: scroll;
+        }
+        virtuallist {
+            flex-direction: column;
+            overflow-y: scroll;
+        }
         scrollbar {
             position: absolute;
             pointer-events: all;

@@ -282,7 +282,7 @@ public sealed class FilterList
   // drop-shadow(<offset-x> <offset-y> [<blur>]? <color>?) - composites behind the filtered content.
   private static FilterOp? ParseDropShadow(string inner)
   {
-    Span<Length> lens = stackalloc Length[3];
+    var lens = new Length[3];
     var count = 0;
     var color = UiColor.Black;
     // Up to three lengths are taken in order. A fourth length-like argument falls through to color

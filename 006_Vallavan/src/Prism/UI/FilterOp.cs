@@ -6,7 +6,7 @@ namespace Prism.UI;
 /// Radius, OffsetX, OffsetY and Params carry values for the kinds that use them; ColorMatrix.Of
 /// reads only Kind, Amount and Color.
 /// </summary>
-public readonly record struct FilterOp(
+public record struct FilterOp(
     FilterOpKind Kind,
     float Amount,
     Length Radius,

@@ -283,7 +283,7 @@ public class Label : Panel
 		var layout = GetPaintLayout();
 		// Opacity is folded into every colour here and in the helpers, so callers lowering opacity
 		// fade every pass.
-		UiColor color = ComputedStyle.GetColor(StyleProperty.Color, UiColor.White).WithAlphaMultiplied(opacity);
+		UiColor color = ComputedStyle.GetColor(StyleProperty.FontColor, UiColor.White).WithAlphaMultiplied(opacity);
 		var origin = Box.RectInner.Position;
 		var shadows = ComputedStyle.GetObject<ShadowList>(StyleProperty.TextShadow);
 		if (shadows is { Items.Count: > 0 })
@@ -313,7 +313,7 @@ public class Label : Panel
 	{
 		float width = ComputedStyle.GetLength(StyleProperty.TextStrokeWidth, Length.Zero).Value;
 		if (width <= 0f) return;
-		var stroke = ComputedStyle.GetColor(StyleProperty.TextStroke) is { } strokeColor
+		var stroke = ComputedStyle.GetColor(StyleProperty.TextStrokeWidth) is { } strokeColor
 			? strokeColor.WithAlphaMultiplied(opacity)
 			: textColor;
 		if (stroke.A <= 0f) return;

@@ -301,7 +301,7 @@ public sealed class MediaQuery
         return len.Unit switch
         {
             LengthUnit.Pixels => len.Value,
-            LengthUnit.Em or LengthUnit.Rem => len.Value * 16,
+            LengthUnit.Em or LengthUnit.RootEm => len.Value * 16,
             _ => null,
         };
     }

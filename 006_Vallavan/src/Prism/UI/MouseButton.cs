@@ -12,5 +12,9 @@ public enum MouseButton : byte
   Right,
   Middle,
   Back,
-  Forward
+  Forward,
+  /// <summary>
+  /// No button: an event a host synthesises (an accessibility click) rather than a press.
+  /// </summary>
+  None
 }

@@ -212,8 +212,8 @@ public sealed class Overlays
     private void HideTooltip()
     {
         if (_tip == null) return;
-        // Deleted without running scripts, so hiding a tip fires no element handlers.
-        _tip.Delete(runScript: false);
+        // Deleted like any panel, so an :outro rule can still play.
+        _tip.Delete();
         _tip = null;
     }
 

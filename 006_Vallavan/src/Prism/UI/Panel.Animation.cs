@@ -809,7 +809,7 @@ public partial class Panel
 		}
 
 		// currentColor is this panel's own computed color.
-		var color = to[(int)StyleProperty.Color].IsSet ? to[(int)StyleProperty.Color].Color : UiColor.White;
+		var color = to[(int)StyleProperty.FontColor].IsSet ? to[(int)StyleProperty.FontColor].Color : UiColor.White;
 		for ( var i = 0; i < to.Length; i++ )
 		{
 			// currentColor is replaced after all values resolve, so it sees this panel's final

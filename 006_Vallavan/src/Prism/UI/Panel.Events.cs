@@ -43,7 +43,7 @@ public partial class Panel
 		{
 			return;
 		}
-		var smooth = ComputedStyle.GetEnumValue( StyleProperty.ScrollBehavior, (int)ScrollBehaviorMode.Auto ) == (int)ScrollBehaviorMode.Smooth;
+		var smooth = ComputedStyle.GetEnumValue( StyleProperty.ScrollBehavior, (int)ScrollBehavior.Auto ) == (int)ScrollBehavior.Smooth;
 		var before = ScrollTarget;
 		var step = -e.WheelDelta * 60f * (root?.Scale ?? 1);
 		var dx = horizontal ? step : 0;
@@ -60,7 +60,7 @@ public partial class Panel
 		// this panel couldn't take it all - at a clamp it just stops at the end,
 		// scrolling nothing rather than scrolling the outer view instead.
 		var contained = ComputedStyle.GetEnumValue( horizontal ? StyleProperty.OverscrollBehaviorX : StyleProperty.OverscrollBehaviorY,
-			(int)OverscrollBehaviorMode.Auto ) != (int)OverscrollBehaviorMode.Auto;
+			(int)OverscrollBehavior.Auto ) != (int)OverscrollBehavior.Auto;
 		if ( ScrollTarget != before || contained )
 		{
 			e.Handled = true;

@@ -173,6 +173,14 @@ public partial class Panel
 		OnLayout();
 	}
 
+	// Places this panel again from its parent's current origin, as the parent's own pass would,
+	// after something moved it between passes.
+	internal void FinalizeLayout()
+	{
+		var p = Parent;
+		FinalizeLayout( p == null ? 0 : p.Box.Rect.X - p.ScrollOffset.X, p == null ? 0 : p.Box.Rect.Y - p.ScrollOffset.Y, true );
+	}
+
 	// Places a panel laid out outside any flex tree directly at the given rect;
 	// the owner writes this every pass.
 	internal void SetBoxDirect( UiRect rect )
@@ -207,7 +215,7 @@ public partial class Panel
 
 	// The scroll bar thickness, in window pixels.
 	internal float ScrollbarThickness =>
-		MathF.Round( MathF.Max( 0f, ComputedStyle.GetLength( StyleProperty.ScrollbarSize, Length.Zero ).Value ) );
+		MathF.Round( MathF.Max( 0f, ComputedStyle.GetLength( StyleProperty.ScrollbarWidth, Length.Zero ).Value ) );
 
 	// Creates, keeps, or discards the scrollbars to match computed styles and
 	// the scroll overflows.

@@ -79,9 +79,9 @@ public partial class Panel
 		_paintOpacity = opacity;
 
 		// 'auto' takes the parent's pointer events; a deleting subtree takes none.
-		var pointerValue = s.GetEnumValue( StyleProperty.PointerEvents, (int)PointerEventsMode.Auto );
+		var pointerValue = s.GetEnumValue( StyleProperty.PointerEvents, (int)PointerEvents.Auto );
 		var deleting = parentDeleting || IsDeleting;
-		_effectivePointerEvents = !deleting && ((pointerValue == (int)PointerEventsMode.All) || (pointerValue == (int)PointerEventsMode.Auto && parentPointerEvents));
+		_effectivePointerEvents = !deleting && ((pointerValue == (int)PointerEvents.All) || (pointerValue == (int)PointerEvents.Auto && parentPointerEvents));
 
 		var transform = parentTransform;
 		var hasTransform = parentHasTransform;
@@ -461,7 +461,7 @@ public partial class Panel
 			value = null; // Not loaded yet.
 		}
 		var blend = (BlendMode)s.GetEnumValue( StyleProperty.MixBlendMode, (int)BlendMode.Normal );
-		var isolation = s.GetEnumValue( StyleProperty.Isolation, (int)IsolationMode.Auto ) == (int)IsolationMode.Isolate;
+		var isolation = s.GetEnumValue( StyleProperty.Isolation, (int)Isolation.Auto ) == (int)Isolation.Isolate;
 
 		if ( filter.IsIdentity && value == null && blend == BlendMode.Normal && !isolation )
 		{
@@ -503,7 +503,7 @@ public partial class Panel
 			// Segments cannot overlap each other, so the marker goes into its own.
 			dl.BeginPaint( _layerBegin );
 			dl.Add().Mode = UiQuadMode.LayerBegin;
-			dl.EndPaint( cullEmpty: false );
+			dl.EndPaint();
 		}
 
 		_layerClip = dl.CurrentClip;
@@ -544,7 +544,7 @@ public partial class Panel
 		begin.Clip = clip;
 		begin.ClipRadii = _layerClipRadii;
 		begin.Resource = layer;
-		dl.EndPaint( cullEmpty: false );
+		dl.EndPaint();
 
 		dl.BeginPaint( _layerEnd );
 		ref var end = ref dl.Add();
@@ -564,7 +564,7 @@ public partial class Panel
 		{
 			end.Rect = laid;
 		}
-		dl.EndPaint( cullEmpty: false );
+		dl.EndPaint();
 		dl.AddSegment( _layerEnd );
 	}
 
@@ -613,7 +613,7 @@ public partial class Panel
 			dl.BeginPaint( _paintCache );
 			PaintBox( dl, in ctx, transform, opacity );
 			Draw( dl, in ctx, transform, opacity );
-			dl.EndPaint( cullEmpty: false );
+			dl.EndPaint();
 			_paintDirty = false;
 			_paintedStyleVersion = ComputedStyle.Version;
 			_paintedOpacity = opacity;
@@ -799,7 +799,7 @@ public partial class Panel
 		var bg = s[StyleProperty.BackgroundImage].Object;
 		var border = Box.Border;
 		// Sides without a color of their own take the element's color.
-		var defaultBorder = s.GetColor( StyleProperty.Color, UiColor.White );
+		var defaultBorder = s.GetColor( StyleProperty.FontColor, UiColor.White );
 		var borderLeft = SideColor( s, StyleProperty.BorderLeftColor, defaultBorder );
 		var borderTop = SideColor( s, StyleProperty.BorderTopColor, defaultBorder );
 		var borderRight = SideColor( s, StyleProperty.BorderRightColor, defaultBorder );
@@ -868,7 +868,7 @@ public partial class Panel
 		box.Transform = transform;
 		// A border that draws nothing is given Solid, so its style can't affect the quad.
 		box.BorderStyle = drawsBorder ? (BorderStyle)s.GetEnumValue( StyleProperty.BorderStyle, (int)BorderStyle.Solid ) : BorderStyle.Solid;
-		box.PointSample = resource is UiTexture && s.GetEnumValue( StyleProperty.ImageRendering, (int)ImageRenderingMode.Auto ) == (int)ImageRenderingMode.Pixelated;
+		box.PointSample = resource is UiTexture && s.GetEnumValue( StyleProperty.ImageRendering, (int)ImageRendering.Auto ) == (int)ImageRendering.Pixelated;
 		PaintInsetShadows( dl, shadows, radii, transform, opacity );
 		BorderImagePainter.Paint( dl, s, rect, border, in ctx, transform, opacity );
 		PaintOutline( dl, s, rect, radii, defaultBorder, transform, opacity );
@@ -1100,13 +1100,13 @@ public partial class Panel
 		}
 		var family = s.GetString( StyleProperty.FontFamily ) ?? DefaultFontFamily;
 		var weight = (int)s.GetNumber( StyleProperty.FontWeight, 400f );
-		var italic = s.GetEnumValue( StyleProperty.FontStyle, (int)FontStyleMode.Normal ) == (int)FontStyleMode.Italic;
+		var italic = s.GetEnumValue( StyleProperty.FontStyle, (int)FontStyle.Normal ) == (int)FontStyle.Italic;
 		var letterSpacing = s.GetLength( StyleProperty.LetterSpacing, Length.Zero ).Value;
 		var whiteSpace = (WhiteSpace)s.GetEnumValue( StyleProperty.WhiteSpace, (int)WhiteSpace.Normal );
 		var textAlign = (TextAlign)s.GetEnumValue( StyleProperty.TextAlign, (int)TextAlign.Left );
 		var wordSpacing = s.GetLength( StyleProperty.WordSpacing, Length.Zero ).Value;
 		var wordBreak = (WordBreak)s.GetEnumValue( StyleProperty.WordBreak, (int)WordBreak.Normal );
-		var tabularNumbers = s.GetEnumValue( StyleProperty.FontVariantNumeric, (int)FontVariantNumericMode.Normal ) == (int)FontVariantNumericMode.TabularNums;
+		var tabularNumbers = s.GetEnumValue( StyleProperty.FontVariantNumeric, (int)FontVariantNumeric.Normal ) == (int)FontVariantNumeric.TabularNums;
 		return new TextSpec( family, fontSize, weight, italic, letterSpacing, lineHeight, whiteSpace, textAlign, ellipsis, wordSpacing, wordBreak, tabularNumbers );
 	}
 

@@ -20,6 +20,6 @@ public sealed class PanelInlineStyle : Styles
     protected override void Changed()
     {
         base.Changed();
-        _panel.MarkStyleDirty(recursive: false);
+        _panel.MarkStyleDirty(false);
     }
 }

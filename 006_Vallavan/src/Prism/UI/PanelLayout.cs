@@ -76,7 +76,7 @@ public sealed partial class PanelLayout
     {
         // The null-forgiving operator relies on MeasureFunc being set only while _measure is
         // non-null; SetMeasureFunction always sets the two together.
-        Vector2 size = _measure!(width, widthMode, height, heightMode);
+        Vector2 size = _measure!(width, (MeasureConstraint)widthMode, height, (MeasureConstraint)heightMode);
         return new LayoutSize(size.X, size.Y);
     }
 
@@ -146,7 +146,7 @@ public sealed partial class PanelLayout
             scrollGutter = inset;
         }
         // A gutter on both edges reserves the same width as left padding too.
-        ls.SetPadding(Edge.Left, WithGutter(ToLength(s, StyleProperty.PaddingLeft, false), (int)s.GetEnumValue(StyleProperty.ScrollbarGutter, 0) == (int)ScrollbarGutter.BothEdges ? scrollGutter : 0f));
+        ls.SetPadding(Edge.Left, WithGutter(ToLength(s, StyleProperty.PaddingLeft, false), (int)s.GetEnumValue(StyleProperty.ScrollbarGutter, 0) == (int)ScrollbarGutter.StableBothEdges ? scrollGutter : 0f));
         ls.SetPadding(Edge.Top, ToLength(s, StyleProperty.PaddingTop, false));
         ls.SetPadding(Edge.Right, WithGutter(ToLength(s, StyleProperty.PaddingRight, false), scrollGutter));
         ls.SetPadding(Edge.Bottom, ToLength(s, StyleProperty.PaddingBottom, false));
@@ -154,15 +154,15 @@ public sealed partial class PanelLayout
         ls.SetBorder(Edge.Top, ToLength(s, StyleProperty.BorderTopWidth, false));
         ls.SetBorder(Edge.Right, ToLength(s, StyleProperty.BorderRightWidth, false));
         ls.SetBorder(Edge.Bottom, ToLength(s, StyleProperty.BorderBottomWidth, false));
-        ls.FlexDirection = (FlexDirection)s.GetEnumValue(StyleProperty.FlexDirection, (int)FlexDirection.Row);
-        ls.FlexWrap = (Wrap)s.GetEnumValue(StyleProperty.FlexWrap, (int)Wrap.NoWrap);
+        ls.FlexDirection = (Layout.FlexDirection)s.GetEnumValue(StyleProperty.FlexDirection, (int)Layout.FlexDirection.Row);
+        ls.FlexWrap = (Layout.Wrap)s.GetEnumValue(StyleProperty.FlexWrap, (int)Layout.Wrap.NoWrap);
         ls.FlexGrow = s.GetNumber(StyleProperty.FlexGrow, 0);
         ls.FlexShrink = s.GetNumber(StyleProperty.FlexShrink, 1);
         ls.FlexBasis = s.IsSet(StyleProperty.FlexBasis) ? ToLength(s, StyleProperty.FlexBasis, true) : StyleLength.Auto;
-        ls.JustifyContent = (Justify)s.GetEnumValue(StyleProperty.JustifyContent, (int)Justify.FlexStart);
-        ls.AlignItems = (Align)s.GetEnumValue(StyleProperty.AlignItems, (int)Align.Stretch);
-        ls.AlignSelf = (Align)s.GetEnumValue(StyleProperty.AlignSelf, (int)Align.Auto);
-        ls.AlignContent = (Align)s.GetEnumValue(StyleProperty.AlignContent, (int)Align.Stretch);
+        ls.JustifyContent = (Layout.Justify)s.GetEnumValue(StyleProperty.JustifyContent, (int)Layout.Justify.FlexStart);
+        ls.AlignItems = (Layout.Align)s.GetEnumValue(StyleProperty.AlignItems, (int)Layout.Align.Stretch);
+        ls.AlignSelf = (Layout.Align)s.GetEnumValue(StyleProperty.AlignSelf, (int)Layout.Align.Auto);
+        ls.AlignContent = (Layout.Align)s.GetEnumValue(StyleProperty.AlignContent, (int)Layout.Align.Stretch);
         ls.SetGap(Gutter.Row, ToLength(s, StyleProperty.RowGap, false));
         ls.SetGap(Gutter.Column, ToLength(s, StyleProperty.ColumnGap, false));
         // NaN leaves the aspect ratio unset when none is authored.
@@ -189,7 +189,7 @@ public sealed partial class PanelLayout
             ls.GridAutoColumns = GridStyle.ParseTrackSizes(autoCols, ctx);
             ls.GridAutoRows = GridStyle.ParseTrackSizes(autoRows, ctx);
         }
-        ls.GridAutoFlow = (GridAutoFlow)s.GetEnumValue(StyleProperty.GridAutoFlow, (int)GridAutoFlow.Row);
+        ls.GridAutoFlow = (Layout.GridAutoFlow)s.GetEnumValue(StyleProperty.GridAutoFlow, (int)Layout.GridAutoFlow.Row);
         // Grid placement resolves against the parent's `grid-template-areas` map; it is
         // resolved again whenever a placement string or the parent's area map changes.
         string? colStart = s.GetString(StyleProperty.GridColumnStart);
@@ -203,13 +203,13 @@ public sealed partial class PanelLayout
             || !ReferenceEquals(parentAreas, _gridAreas))
         {
             _gridCs = colStart; _gridCe = colEnd; _gridRs = rowStart; _gridRe = rowEnd; _gridAreas = parentAreas;
-            ls.GridColumnStart = GridStyle.Placement(colStart, parentAreas, rows: false, isEnd: false);
-            ls.GridColumnEnd = GridStyle.Placement(colEnd, parentAreas, rows: false, isEnd: true);
-            ls.GridRowStart = GridStyle.Placement(rowStart, parentAreas, rows: true, isEnd: false);
-            ls.GridRowEnd = GridStyle.Placement(rowEnd, parentAreas, rows: true, isEnd: true);
+            ls.GridColumnStart = GridStyle.Placement(colStart, parentAreas, row: false, end: false);
+            ls.GridColumnEnd = GridStyle.Placement(colEnd, parentAreas, row: false, end: true);
+            ls.GridRowStart = GridStyle.Placement(rowStart, parentAreas, row: true, end: false);
+            ls.GridRowEnd = GridStyle.Placement(rowEnd, parentAreas, row: true, end: true);
         }
-        ls.JustifyItems = (Align)s.GetEnumValue(StyleProperty.JustifyItems, (int)Align.Auto);
-        ls.JustifySelf = (Align)s.GetEnumValue(StyleProperty.JustifySelf, (int)Align.Auto);
+        ls.JustifyItems = (Layout.Align)s.GetEnumValue(StyleProperty.JustifyItems, (int)Layout.Align.Auto);
+        ls.JustifySelf = (Layout.Align)s.GetEnumValue(StyleProperty.JustifySelf, (int)Layout.Align.Auto);
         // The layout node has a single overflow for both axes: scroll on either axis wins,
         // then hidden on either axis, otherwise visible.
         int overflowX = s.GetEnumValue(StyleProperty.OverflowX, (int)Overflow.Visible);

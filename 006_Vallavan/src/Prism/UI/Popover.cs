@@ -132,5 +132,5 @@ public class Popover : Panel
     protected virtual bool ReportsEvents => true;
 
     /// <summary>Open — laid out and shown: not deleting, not <c>display: hidden</c>.</summary>
-    public bool IsShown => !IsDeleting && ComputedStyle.GetEnumValue<Display>(StyleProperty.Display, Display.Flex) != Display.Hidden;
+    public bool IsShown => !IsDeleting && ComputedStyle.GetEnum(StyleProperty.Display, DisplayMode.Flex) != DisplayMode.None;
 }

@@ -78,11 +78,11 @@ public class RootPanel : Panel
         float newScale = autoScale * ScaleMultiplier;
         if (newScale != Scale) { Scale = newScale; InvalidateSheets(); }
 
-        StyleSheetLibrary.ProcessHotReload();
+        ComponentStyleSheets.ProcessHotReload();
         // Comparing versions, not a flag, lets several roots each restyle once per library reload.
-        if (_reloadVersion != StyleSheetLibrary.ReloadVersion)
+        if (_reloadVersion != ComponentStyleSheets.ReloadVersion)
         {
-            _reloadVersion = StyleSheetLibrary.ReloadVersion;
+            _reloadVersion = ComponentStyleSheets.ReloadVersion;
             InvalidateSheets();
         }
 
@@ -322,7 +322,7 @@ public class RootPanel : Panel
     private static Panel? HitTest(Panel p, Vector2 screen)
     {
         // Near-zero opacity, a pending delete or display:none hides the whole subtree from hits.
-        if (p.PaintOpacity <= 0.001f || p.IsDeleting || p.ComputedStyle.GetEnumValue(StyleProperty.Display, 0) == (int)Display.None) return null;
+        if (p.PaintOpacity <= 0.001f || p.IsDeleting || p.ComputedStyle.GetEnumValue(StyleProperty.Display, 0) == (int)DisplayMode.None) return null;
 
         var local = screen;
 
@@ -559,7 +559,7 @@ public class RootPanel : Panel
     private static Panel? FindKeyInput(Panel p)
     {
         // Hidden or deleting subtrees cannot receive keys.
-        if (p.ComputedStyle.GetEnumValue(StyleProperty.Display, 0) == (int)Display.None || p.IsDeleting)
+        if (p.ComputedStyle.GetEnumValue(StyleProperty.Display, 0) == (int)DisplayMode.None || p.IsDeleting)
             return null;
         var order = p.PaintOrder;
         for (int i = order.Count - 1; i >= 0; i--)

@@ -97,7 +97,7 @@ public sealed class ScrollBar : Panel
 
 	protected override void OnMouseDown(MousePanelEvent e)
 	{
-		if (e.Button != MouseButtonFlags.Left || Owner is not { } owner) return;
+		if (e.Button != MouseButton.Left || Owner is not { } owner) return;
 		float mouse = Axis(e.ScreenPosition);
 		// Only a press directly on the thumb starts a drag; anything else on the bar counts as a
 		// track click.

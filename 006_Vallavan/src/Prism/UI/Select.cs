@@ -125,7 +125,7 @@ public class Select : Panel
         base.OnMouseDown(e);
         // Clicks inside the open list bubble up here; they are left to the list's own click
         // handling instead of toggling the dropdown shut.
-        if (e.Button != UiMouseButton.Left || _list is { } l && e.Target.IsAncestor(l)) return;
+        if (e.Button != MouseButton.Left || _list is { } l && e.Target.IsAncestor(l)) return;
         if (IsOpen) Close(); else Open();
     }
 

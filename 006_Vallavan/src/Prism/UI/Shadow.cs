@@ -100,7 +100,7 @@ public sealed class ShadowList
             float L(int k)
             {
                 var l = lengths[at + k];
-                return l.Resolve(in c).GetPixels();
+                return l.Resolve(in c).GetPixels(0);
             }
 
             // Colour and inset come from the parsed item. Only geometry is re-resolved.

@@ -51,6 +51,8 @@ public class Styles
 
     /// <summary>Whether this declaration is set.</summary>
     public bool IsSet(StyleProperty p) { return _values[(byte)p].IsSet; }
+    /// <summary>The declared value of a property, unset when none is.</summary>
+    public StyleValue this[StyleProperty p] => _values[(byte)p];
     /// <summary>No declaration set.</summary>
     public bool IsEmpty {
         // Scans all 144 slots. A block still on the shared empty array always answers true.
@@ -79,7 +81,7 @@ public class Styles
         // conversion. A CSS-wide keyword slot has Number 0 and reads as the enum's zero member.
         return _values[(byte)p].IsSet ? (T)Enum.ToObject(typeof(T), (int)_values[(byte)p].Number) : fallback;
     }
-    public int GetEnumValue(StyleProperty p, int fallback) { return _values[(byte)p].IsSet ? (int)_values[(byte)p].Number : fallback; }
+    public int GetEnumValue(StyleProperty p, int fallback = 0) { return _values[(byte)p].IsSet ? (int)_values[(byte)p].Number : fallback; }
 
     /// <summary>A text/image/resource reference, e.g. a background image or a font name.</summary>
     public string GetString(StyleProperty p) { return _values[(byte)p].IsSet ? _values[(byte)p].Object as string : null; }
@@ -396,8 +398,8 @@ public class Styles
                 StyleProperty.BorderImageSource => value.Trim().Equals("none", StringComparison.OrdinalIgnoreCase) ? NoImage : ParseBackgroundImage(value) as ImageSource,
                 StyleProperty.BorderImageSlice => BorderImageSlice.Parse(value),
                 // border-image-width / outset: edge lists; only the width allows `auto` and clamps.
-                StyleProperty.BorderImageWidth => BorderImageEdges.Parse(value, allowAuto: true, clampWidths: true),
-                StyleProperty.BorderImageOutset => BorderImageEdges.Parse(value, allowAuto: false, clampWidths: false),
+                StyleProperty.BorderImageWidth => BorderImageEdges.Parse(value, allowAuto: true, allowPercent: true),
+                StyleProperty.BorderImageOutset => BorderImageEdges.Parse(value, allowAuto: false, allowPercent: false),
                 // animation-* longhands carry comma-separated animation lists anyway.
                 StyleProperty.AnimationName or StyleProperty.AnimationTimingFunction => StyleList.ParseStrings(value),
                 StyleProperty.AnimationDuration or StyleProperty.AnimationDelay => StyleList.ParseNumbers(value, ParseTime),
@@ -614,7 +616,7 @@ public class Styles
         // The auto-flow grammar (row/column/dense) is delegated. A parse failure gives null like
         // every other unknown keyword.
         case StyleProperty.GridAutoFlow: {
-            GridAutoFlow flow = default;
+            Layout.GridAutoFlow flow = default;
             return GridParser.TryParseAutoFlow(v, ref flow) ? (int)flow : null;
         }
         case StyleProperty.JustifyItems: case StyleProperty.JustifySelf: return v switch {

@@ -596,7 +596,7 @@ public class TextEntry: Label, ITextInput, ITimedPanel
         Styles style = ComputedStyle!;
         UiRect clip = Box.RectInner;
 
-        var color = style.GetColor(StyleProperty.Color, UiColor.White);
+        var color = style.GetColor(StyleProperty.FontColor, UiColor.White);
 
         UiColor textColor = color.WithAlphaMultiplied(opacity);
 

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 namespace Prism.UI {
 	/// <summary>One transition descriptor resolved from a <c>transition-*</c> declaration.</summary>
 	/// <param name="Property">Lowercased CSS property name, or "all".</param>
-	/// <param name="Duration">Duration in seconds (0 = no animation; snap).</param>
-	/// <param name="Delay">Delay in seconds.</param>
+	/// <param name="Duration">Duration in milliseconds (0 = no animation; snap).</param>
+	/// <param name="Delay">Delay in milliseconds.</param>
 	/// <param name="TimingFunction">Easing name.</param>
 	public readonly record struct TransitionDesc(string Property, float Duration, float Delay, string TimingFunction) {
 		/// <summary>True when this descriptor covers rendered property <paramref name="p"/>. Shorthand names also cover

@@ -1,7 +1,7 @@
 namespace Prism.UI;
 
 /// <summary>A single color stop in a gradient.</summary>
-public readonly record struct GradientStop(UiColor Color, float Position);
+public record struct GradientStop(UiColor Color, float Position);
 
 /// <summary>Base class for a CSS <c>background-image</c> value.</summary>
 public abstract class BackgroundImageSource

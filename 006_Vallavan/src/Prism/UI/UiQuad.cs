@@ -1,5 +1,4 @@
 using System.Numerics;
-using Prism.UI.Themes;
 
 namespace Prism.UI;
 
