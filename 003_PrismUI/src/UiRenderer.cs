@@ -15,6 +15,10 @@ namespace Prism.UI;
 /// diffs from the Blazor renderer and applies them to real Panels.
 /// </summary>
 public sealed class UiRenderer : RenderTree.Renderer {
+	// The renderer creates elements by tag through PanelFactory, so the built-in element types
+	// are registered before the first renderer exists.
+	static UiRenderer() => PrismElements.Register();
+
 	public UiRenderer() : this(new ServiceCollection().BuildServiceProvider()) { }
 
 	readonly Dictionary<int, RenderNode> _components = new Dictionary<int, RenderNode>();
