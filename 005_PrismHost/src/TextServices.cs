@@ -1,5 +1,6 @@
 using System.Collections.Concurrent;
 using Prism.Diagnostics;
+using Prism.Host.Native;
 using Prism.Text.Fonts;
 using Prism.Text.Glyphs;
 using Prism.Text.Layout;
@@ -167,4 +168,26 @@ sealed class TextServices
     /// New client: it has none of the outlines this process sent before.
     /// </summary>
     public void ResendAll() => _sentGeneration = -1;
+
+    /// <summary>
+    /// Hands the client the glyph curves and bands added since the last send: all of them after
+    /// ResendAll or when the cache started over.
+    /// </summary>
+    public unsafe void SendGlyphs(NativeApi* api)
+    {
+        if (api is null || api->GlyphUpload is null) return;
+        int generation = Glyphs.Generation;
+        bool fresh = generation != _sentGeneration;
+        if (fresh) _sentCurves = _sentBands = 0;
+        var curves = Glyphs.Curves;
+        var bands = Glyphs.Bands;
+        if (!fresh && curves.Length == _sentCurves && bands.Length == _sentBands) return;
+        fixed (float* c = curves)
+        fixed (uint* b = bands)
+            api->GlyphUpload((uint)generation, c + _sentCurves, _sentCurves, curves.Length - _sentCurves,
+                b + _sentBands, _sentBands, bands.Length - _sentBands);
+        _sentCurves = curves.Length;
+        _sentBands = bands.Length;
+        _sentGeneration = generation;
+    }
 }
