@@ -11,7 +11,7 @@ namespace Prism.Host;
 /// The images panels paint, for every root of a session: files decoded in the background and
 /// handed to the native side under an id, and the engine textures (prism-engine://handle/...) that
 /// the native side binds itself. A file image is null until its decode finishes; the frame that
-/// uploads it repaints every root.
+/// uploads it hands every root a new <see cref="View"/>, which makes its panels paint again.
 /// </summary>
 public sealed unsafe class ImageStore : IUiTextureProvider
 {
@@ -53,6 +53,16 @@ public sealed unsafe class ImageStore : IUiTextureProvider
             _decoded.Enqueue((path, image));
         });
         return null!;
+    }
+
+    /// <summary>The store as a root's texture provider. Panels keep what they painted until their
+    /// provider changes, so each arrival of images gives the roots a new view of the same store.</summary>
+    public IUiTextureProvider View() => new StoreView(this);
+
+    sealed class StoreView(ImageStore store) : IUiTextureProvider
+    {
+        public UiTexture Load(string path) => store.Load(path);
+        public void Unload(string path) => store.Unload(path);
     }
 
     public void Unload(string path)

@@ -66,7 +66,7 @@ public sealed unsafe class Session
 
     public RootPanel AddRoot(uint id, float scale)
     {
-        var panel = new RootPanel { TextEngine = _text.Engine, Textures = Images };
+        var panel = new RootPanel { TextEngine = _text.Engine, Textures = Images.View() };
         SetRootScale(panel, scale);
         _roots.Add(new Root(id, panel));
         return panel;
@@ -109,11 +109,11 @@ public sealed unsafe class Session
         if (args.Size != (uint)sizeof(FrameArgs))
             throw new ArgumentException($"FrameArgs of {args.Size} bytes; this session takes {sizeof(FrameArgs)}");
 
-        // Fonts or images that arrived change what panels measure and paint.
-        bool fonts = _text.AddArrivedFonts();
-        bool images = Images.UploadDecoded();
-        if (fonts || images)
-            foreach (var r in _roots) r.Panel.InvalidateSheets();
+        // Fonts that arrived change what panels measure; images that arrived, what they paint.
+        if (_text.AddArrivedFonts())
+            foreach (var r in _roots) Restyle(r.Panel);
+        if (Images.UploadDecoded())
+            foreach (var r in _roots) r.Panel.Textures = Images.View();
 
         Route(ref args);
         Compose(ref args);
@@ -312,6 +312,16 @@ public sealed unsafe class Session
         instance.GlyphBandCount = outline.BandCount;
         instance.Texture = 0;
         return true;
+    }
+
+    static readonly StyleSheet s_restyle = StyleSheet.Parse("", "restyle");
+
+    /// <summary>Has a root match its rules and compute its styles again, through the public path
+    /// that does so: a change of its sheets.</summary>
+    static void Restyle(RootPanel root)
+    {
+        root.AddStyleSheet(s_restyle);
+        root.RemoveStyleSheet(s_restyle);
     }
 
     static uint Argb(in UiColor c) => (uint)c.AByte << 24 | (uint)c.RByte << 16 | (uint)c.GByte << 8 | c.BByte;
@@ -541,8 +551,9 @@ public sealed unsafe class Session
                 target.Unset(info.Property);
             }
             // A rule is shared by every panel it matches, in any root.
-            if (rule != 0) foreach (var r in _roots) r.Panel.InvalidateSheets();
-            else panel.MarkStyleDirty();
+            // A rule is shared by every panel it matches, in any root; the inline style restyles its
+            // panel itself.
+            if (rule != 0) foreach (var r in _roots) Restyle(r.Panel);
             return "ok";
         }
         catch (Exception ex) when (ex is JsonException or KeyNotFoundException or InvalidOperationException or FormatException)
