@@ -490,7 +490,7 @@ public sealed unsafe class Session
     /// <summary>The properties a style sets, as stylesheet text.</summary>
     static IEnumerable<(string Name, string Value)> Declarations(Styles styles)
     {
-        foreach (var property in Enum.GetValues<StyleProperty>())
+        for (var property = (StyleProperty)0; property < StyleProperty.Count; property++)
         {
             if (!styles.IsSet(property)) continue;
             var info = StylePropertyInfo.Get(property);

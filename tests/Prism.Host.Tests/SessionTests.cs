@@ -95,7 +95,7 @@ public unsafe class SessionTests
     [Fact]
     public void AClickRecordReachesThePanelsHandler()
     {
-        _root.AddStyleSheetFromText(".button { width: 80px; height: 30px; background-color: #336699; cursor: pointer; }");
+        _root.AddStyleSheetFromText(".button { width: 80px; height: 30px; background-color: #336699; pointer-events: all; cursor: pointer; }");
         var button = _root.AddChild<Panel>("button");
         int clicks = 0;
         button.AddEventListener("onclick", () => clicks++);
@@ -131,7 +131,11 @@ public unsafe class SessionTests
         _root.AddStyleSheetFromText(".card { width: 50px; height: 20px; }");
         var card = _root.AddChild<Panel>("card");
         card.AddChild<Label>("title").Text = "Status";
-        Frame();
+        var args = Frame();
+        // The label's letters go out as glyph quads naming their outlines' bands.
+        var glyphs = _quads.Take(args.QuadCount).Where(q => q.Mode == (uint)UiQuadMode.Glyph).ToArray();
+        Assert.Equal(6, glyphs.Length);
+        Assert.All(glyphs, g => Assert.True(g.GlyphBandCount > 0 && g.Rect.Z > 0 && g.Rect.Y >= 0));
 
         using var tree = JsonDocument.Parse(_session.Query(QueryKind.UiTree, 0, "")!);
         var nodes = tree.RootElement.GetProperty("nodes").EnumerateArray().ToArray();
