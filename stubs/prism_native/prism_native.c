@@ -2,8 +2,8 @@
  * repository. It exports the pn_* functions that 004_PrismDesktop/src/Native/PrismNative.cs calls and
  * does their work plainly over SDL3 (the libSDL3.so of the ppy.SDL3-CS package): real windows and
  * popups, input, waiting and waking, message boxes and file dialogs, and each frame's quads drawn in
- * software into the window (colours, rounded corners, borders, images and glyphs from textures handed
- * over through pn_native_api). Web views, accessibility, media and GPU sharing answer that they are
+ * software into the window (colours, rounded corners, borders, images, and glyphs filled from the
+ * outlines the session hands over through pn_native_api). Web views, accessibility, media and GPU sharing answer that they are
  * unavailable, so the managed code's own fallbacks take over. */
 #define _GNU_SOURCE
 #include "prism_native.h"
@@ -276,11 +276,14 @@ PN_EXPORT void pn_text_input(uint32_t window, int on, float x, float y, float he
     SDL_StartTextInput(w->sdl);
 }
 
-/* The code is an SDL system cursor number; anything else shows the default arrow. */
+/* The code is an SDL system cursor number (CursorKind), -1 hides the pointer; anything else shows
+ * the default arrow. */
 PN_EXPORT void pn_set_cursor(int code)
 {
-    if (code < 0 || code >= 34) code = 0;
+    if (code < -1 || code >= 34) code = 0;
     if (code == s_cursor || !s_ready) return;
+    if (code == -1) { SDL_HideCursor(); s_cursor = code; return; }
+    if (s_cursor == -1) SDL_ShowCursor();
     if (!s_cursors[code]) s_cursors[code] = SDL_CreateSystemCursor(code);
     if (s_cursors[code]) SDL_SetCursor(s_cursors[code]);
     s_cursor = code;
@@ -341,18 +344,6 @@ static void push_text(int type, uint32_t window, int a, const char *text)
     } while (at < length);
 }
 
-static int button_of(int sdl)
-{
-    switch (sdl)
-    {
-    case 1: return 0;   /* left */
-    case 3: return 1;   /* right */
-    case 2: return 2;   /* middle */
-    case 4: return 3;   /* back */
-    default: return 4;  /* forward */
-    }
-}
-
 static void translate(const SDL_Event *e)
 {
     PnEvent *p;
@@ -409,7 +400,7 @@ static void translate(const SDL_Event *e)
         d = density(find(e->button.windowID));
         if ((p = push(PN_MOUSE_BUTTON, e->button.windowID)))
         {
-            p->a = button_of(e->button.button);
+            p->a = e->button.button;   /* 1 left, 2 middle, 3 right, 4 back, 5 forward */
             p->b = e->button.down;
             p->c = e->button.clicks;
             p->x = e->button.x * d;
@@ -612,54 +603,82 @@ PN_EXPORT int pn_dialog_result(int request, uint8_t *buffer, int capacity)
     return result;
 }
 
-/* ------------------------------------------------------------------ textures */
+/* ------------------------------------------------------------------ images and glyph outlines */
 
-typedef struct Texture { int width, height, format; uint8_t *data; } Texture;
-static Texture *s_textures;
-static int s_texture_count;
+_Static_assert(sizeof(PnQuad) == 208, "QuadInstance is 208 bytes");
 
-static int texture_create(int width, int height, int format)
+typedef struct Image { uint32_t id; int width, height; uint8_t *rgba; } Image;
+static Image *s_images;
+static int s_image_count, s_image_capacity;
+
+static Image *image(uint32_t id)
 {
-    if (width <= 0 || height <= 0) return 0;
-    int id = 0;
-    for (int i = 1; i < s_texture_count; i++) if (!s_textures[i].data) { id = i; break; }
-    if (!id)
+    for (int i = 0; i < s_image_count; i++) if (s_images[i].id == id) return &s_images[i];
+    return NULL;
+}
+
+static void image_release(uint32_t id)
+{
+    Image *found = image(id);
+    if (!found) return;
+    free(found->rgba);
+    *found = s_images[--s_image_count];
+}
+
+static int image_upload(uint32_t id, int width, int height, const uint8_t *rgba)
+{
+    if (id == 0 || width <= 0 || height <= 0 || !rgba) return fail("image %u: nothing to upload", id);
+    image_release(id);
+    if (s_image_count == s_image_capacity)
     {
-        if (s_texture_count == 0) s_texture_count = 1;
-        s_textures = realloc(s_textures, sizeof *s_textures * (size_t)(s_texture_count + 1));
-        id = s_texture_count++;
+        s_image_capacity = s_image_capacity ? s_image_capacity * 2 : 64;
+        s_images = realloc(s_images, sizeof *s_images * (size_t)s_image_capacity);
     }
-    int bytes = format == PN_TEXTURE_A8 ? 1 : 4;
-    s_textures[id].width = width;
-    s_textures[id].height = height;
-    s_textures[id].format = format;
-    s_textures[id].data = calloc((size_t)width * height, (size_t)bytes);
-    return id;
+    size_t bytes = (size_t)width * height * 4;
+    Image *added = &s_images[s_image_count++];
+    added->id = id;
+    added->width = width;
+    added->height = height;
+    added->rgba = malloc(bytes);
+    memcpy(added->rgba, rgba, bytes);
+    return 0;
 }
 
-static void texture_update(int id, int x, int y, int width, int height, const void *pixels, int stride)
+/* The glyph cache's two arrays, mirrored as the session sends what it appended. */
+static float *s_curves;
+static uint32_t *s_bands;
+static int s_curve_floats, s_band_words;
+static uint32_t s_generation;
+
+static void grow(void **array, int *held, int needed, size_t size)
 {
-    if (id <= 0 || id >= s_texture_count || !s_textures[id].data || !pixels) return;
-    Texture *t = &s_textures[id];
-    int bytes = t->format == PN_TEXTURE_A8 ? 1 : 4;
-    for (int row = 0; row < height; row++)
+    if (needed <= *held) return;
+    int count = *held ? *held : 4096;
+    while (count < needed) count *= 2;
+    *array = realloc(*array, size * (size_t)count);
+    *held = count;
+}
+
+static void glyph_upload(uint32_t generation, const float *curves, int curve_from, int curve_count,
+    const uint32_t *bands, int band_from, int band_count)
+{
+    static int s_curve_capacity, s_band_capacity;
+    if (generation != s_generation) { s_generation = generation; s_curve_floats = s_band_words = 0; }
+    if (curves && curve_count > 0 && curve_from >= 0)
     {
-        if (y + row < 0 || y + row >= t->height) continue;
-        int from = x < 0 ? -x : 0, to = x + width > t->width ? t->width - x : width;
-        if (to <= from) continue;
-        memcpy(t->data + ((size_t)(y + row) * t->width + x + from) * bytes,
-            (const uint8_t *)pixels + (size_t)row * stride + (size_t)from * bytes, (size_t)(to - from) * bytes);
+        grow((void **)&s_curves, &s_curve_capacity, curve_from + curve_count, sizeof *s_curves);
+        memcpy(s_curves + curve_from, curves, sizeof *s_curves * (size_t)curve_count);
+        if (curve_from + curve_count > s_curve_floats) s_curve_floats = curve_from + curve_count;
+    }
+    if (bands && band_count > 0 && band_from >= 0)
+    {
+        grow((void **)&s_bands, &s_band_capacity, band_from + band_count, sizeof *s_bands);
+        memcpy(s_bands + band_from, bands, sizeof *s_bands * (size_t)band_count);
+        if (band_from + band_count > s_band_words) s_band_words = band_from + band_count;
     }
 }
 
-static void texture_destroy(int id)
-{
-    if (id <= 0 || id >= s_texture_count) return;
-    free(s_textures[id].data);
-    memset(&s_textures[id], 0, sizeof s_textures[id]);
-}
-
-static PnNativeApi s_api = { sizeof(PnNativeApi), PN_API_VERSION, texture_create, texture_update, texture_destroy };
+static PnNativeApi s_api = { sizeof(PnNativeApi), PN_API_VERSION, image_upload, image_release, glyph_upload };
 
 PN_EXPORT PnNativeApi *pn_native_api(void) { return &s_api; }
 
@@ -688,7 +707,7 @@ static float box_distance(float px, float py, float x, float y, float w, float h
     return outside + fminf(fmaxf(ax, ay), 0) - r;
 }
 
-static Rgba sample(const Texture *t, float u, float v, int nearest)
+static Rgba sample(const Image *t, float u, float v, int nearest)
 {
     Rgba o = { 0, 0, 0, 0 };
     float fx = u * t->width - 0.5f, fy = v * t->height - 0.5f;
@@ -702,18 +721,13 @@ static Rgba sample(const Texture *t, float u, float v, int nearest)
         if (weight <= 0) continue;
         sx = sx < 0 ? 0 : sx >= t->width ? t->width - 1 : sx;
         sy = sy < 0 ? 0 : sy >= t->height ? t->height - 1 : sy;
-        if (t->format == PN_TEXTURE_A8)
-        {
-            float a = t->data[(size_t)sy * t->width + sx] / 255.0f;
-            o.r += weight; o.g += weight; o.b += weight; o.a += a * weight;
-        }
-        else
-        {
-            const uint8_t *p = t->data + ((size_t)sy * t->width + sx) * 4;   /* B, G, R, A */
-            o.b += p[0] / 255.0f * weight; o.g += p[1] / 255.0f * weight;
-            o.r += p[2] / 255.0f * weight; o.a += p[3] / 255.0f * weight;
-        }
+        const uint8_t *p = t->rgba + ((size_t)sy * t->width + sx) * 4;   /* R, G, B, A */
+        float a = p[3] / 255.0f;
+        /* Colours are weighted by their alpha so a transparent neighbour does not darken the edge. */
+        o.r += p[0] / 255.0f * a * weight; o.g += p[1] / 255.0f * a * weight;
+        o.b += p[2] / 255.0f * a * weight; o.a += a * weight;
     }
+    if (o.a > 0) { o.r /= o.a; o.g /= o.a; o.b /= o.a; }
     return o;
 }
 
@@ -739,29 +753,71 @@ static Rgba over(Rgba top, Rgba bottom)
     return o;
 }
 
+/* The winding number of an em-space point against the curves of its band: each crossing of the ray
+ * toward +x counts +1 where the curve runs down (y growing) and -1 where it runs up; a curve counts
+ * the point it starts at and not the one it ends at, and a ray that only touches it is no crossing. */
+static int winding(const PnQuad *q, float ex, float ey)
+{
+    float top = q->image[1], bottom = q->image[3];
+    int count = (int)q->glyph_band_count;
+    if (count <= 0 || bottom <= top || ey < top || ey >= bottom) return 0;
+    int band = (int)((ey - top) / (bottom - top) * count);
+    band = band < 0 ? 0 : band >= count ? count - 1 : band;
+    uint32_t at = q->glyph_bands + 2u * (uint32_t)band;
+    if ((int)at + 1 >= s_band_words) return 0;
+    uint32_t first = s_bands[at], n = s_bands[at + 1];
+    int wind = 0;
+    for (uint32_t i = 0; i < n && (int)(first + i) < s_band_words; i++)
+    {
+        uint32_t curve = s_bands[first + i];
+        if ((int)(6 * curve + 6) > s_curve_floats) continue;
+        const float *c = s_curves + 6 * curve;
+        float a = c[1] - 2 * c[3] + c[5], b = 2 * (c[3] - c[1]), k = c[1] - ey;
+        float roots[2];
+        int found = 0;
+        if (fabsf(a) < 1e-9f)
+        {
+            if (fabsf(b) > 1e-12f) roots[found++] = -k / b;
+        }
+        else
+        {
+            float disc = b * b - 4 * a * k;
+            if (disc > 0)
+            {
+                float s = sqrtf(disc);
+                roots[found++] = (-b - s) / (2 * a);
+                roots[found++] = (-b + s) / (2 * a);
+            }
+        }
+        for (int r = 0; r < found; r++)
+        {
+            float t = roots[r];
+            if (t < 0 || t >= 1) continue;
+            float slope = 2 * a * t + b;
+            if (slope == 0) continue;
+            float u = 1 - t, x = u * u * c[0] + 2 * u * t * c[2] + t * t * c[4];
+            if (x > ex) wind += slope > 0 ? 1 : -1;
+        }
+    }
+    return wind;
+}
+
 static void draw_quad(Win *w, const PnQuad *q)
 {
     if (q->mode == PN_QUAD_BACKDROP || q->mode == PN_QUAD_LAYER_BEGIN || q->mode == PN_QUAD_LAYER
         || q->mode == PN_QUAD_INSET_SHADOW) return;
     /* The transform maps the quad's own points onto the window; a zero matrix counts as none. */
     float m11 = q->transform[0], m12 = q->transform[1], m21 = q->transform[2], m22 = q->transform[3];
-    float m31 = q->transform[4], m32 = q->transform[5];
+    float m31 = q->translation[0], m32 = q->translation[1];
     if (m11 == 0 && m12 == 0 && m21 == 0 && m22 == 0) { m11 = m22 = 1; m12 = m21 = m31 = m32 = 0; }
     float det = m11 * m22 - m12 * m21;
     if (fabsf(det) < 1e-8f) return;
     float i11 = m22 / det, i12 = -m12 / det, i21 = -m21 / det, i22 = m11 / det;
     float i31 = -(m31 * i11 + m32 * i21), i32 = -(m31 * i12 + m32 * i22);
 
-    float x = q->x, y = q->y, width = q->w, height = q->h;
-    float radii[4] = { q->radii[0], q->radii[1], q->radii[2], q->radii[3] };
-    float soft = 0;
-    if (q->mode == PN_QUAD_SHADOW)
-    {
-        x += q->shadow_x - q->spread; y += q->shadow_y - q->spread;
-        width += 2 * q->spread; height += 2 * q->spread;
-        soft = q->blur;
-    }
+    float x = q->rect[0], y = q->rect[1], width = q->rect[2], height = q->rect[3];
     if (width <= 0 || height <= 0) return;
+    float soft = q->mode == PN_QUAD_SHADOW ? q->blur : 0;
 
     /* The pixels the quad can touch: its transformed corners, grown by the blur, then clipped. */
     float left = 1e30f, top = 1e30f, right = -1e30f, bottom = -1e30f;
@@ -771,29 +827,32 @@ static void draw_quad(Win *w, const PnQuad *q)
         float tx = cx * m11 + cy * m21 + m31, ty = cx * m12 + cy * m22 + m32;
         left = fminf(left, tx); right = fmaxf(right, tx); top = fminf(top, ty); bottom = fmaxf(bottom, ty);
     }
-    int clipped = q->clip[0] != 0 || q->clip[1] != 0 || q->clip[2] != 0 || q->clip[3] != 0;
+    const float *clip = q->clip;
+    int clipped = clip[2] > clip[0] && clip[3] > clip[1];
     if (clipped)
     {
-        left = fmaxf(left, q->clip[0]); top = fmaxf(top, q->clip[1]);
-        right = fminf(right, q->clip[2]); bottom = fminf(bottom, q->clip[3]);
+        left = fmaxf(left, clip[0]); top = fmaxf(top, clip[1]);
+        right = fminf(right, clip[2]); bottom = fminf(bottom, clip[3]);
     }
     int x0 = (int)floorf(fmaxf(left, 0)), y0 = (int)floorf(fmaxf(top, 0));
     int x1 = (int)ceilf(fminf(right, (float)w->width)), y1 = (int)ceilf(fminf(bottom, (float)w->height));
     if (x0 >= x1 || y0 >= y1) return;
+    int rounded_clip = clipped && (q->clip_radii[0] > 0 || q->clip_radii[1] > 0 || q->clip_radii[2] > 0 || q->clip_radii[3] > 0);
 
-    const Texture *texture = q->texture > 0 && q->texture < s_texture_count && s_textures[q->texture].data
-        ? &s_textures[q->texture] : NULL;
+    const Image *texture = q->mode == PN_QUAD_BOX && q->texture && !(q->texture & PN_ENGINE_TEXTURE) ? image(q->texture) : NULL;
     Rgba fill = rgba(q->color), tint = rgba(q->tint);
     Rgba edge[4] = { rgba(q->border_color[0]), rgba(q->border_color[1]), rgba(q->border_color[2]), rgba(q->border_color[3]) };
     const float *b = q->border;   /* left, top, right, bottom */
     int bordered = q->mode == PN_QUAD_BOX && (b[0] > 0 || b[1] > 0 || b[2] > 0 || b[3] > 0);
-    float inner_radii[4] = { fmaxf(radii[0] - fmaxf(b[0], b[1]), 0), fmaxf(radii[1] - fmaxf(b[2], b[1]), 0),
-        fmaxf(radii[2] - fmaxf(b[2], b[3]), 0), fmaxf(radii[3] - fmaxf(b[0], b[3]), 0) };
+    float inner_radii[4] = { fmaxf(q->radii[0] - fmaxf(b[0], b[1]), 0), fmaxf(q->radii[1] - fmaxf(b[2], b[1]), 0),
+        fmaxf(q->radii[2] - fmaxf(b[2], b[3]), 0), fmaxf(q->radii[3] - fmaxf(b[0], b[3]), 0) };
     float u0 = q->uv[0], v0 = q->uv[1], u1 = q->uv[2], v1 = q->uv[3];
     if (u0 == 0 && v0 == 0 && u1 == 0 && v1 == 0) { u1 = v1 = 1; }
-    float ix = q->image[0], iy = q->image[1], iw = q->image[2], ih = q->image[3];
-    if (iw <= 0 || ih <= 0) { ix = q->x; iy = q->y; iw = q->w; ih = q->h; }
-    int repeat = (q->flags >> 8) & 0xFF, nearest = q->flags & PN_QUAD_POINT_SAMPLE;
+    float ix = x + q->image[0], iy = y + q->image[1], iw = q->image[2], ih = q->image[3];
+    if (iw <= 0 || ih <= 0) { ix = x; iy = y; iw = width; ih = height; }
+    int repeat = q->flags & (PN_REPEAT_X | PN_REPEAT_Y), nearest = (q->flags & PN_POINT_SAMPLE) != 0;
+    /* A glyph's em box: em = image.xy + (p - rect.xy) / rect.wh * (image.zw - image.xy). */
+    float em_x = (q->image[2] - q->image[0]) / width, em_y = (q->image[3] - q->image[1]) / height;
 
     for (int py = y0; py < y1; py++)
     {
@@ -801,23 +860,39 @@ static void draw_quad(Win *w, const PnQuad *q)
         for (int px = x0; px < x1; px++)
         {
             float sx = px + 0.5f, sy = py + 0.5f;
+            float clip_coverage = 1;
+            if (rounded_clip)
+            {
+                clip_coverage = clampf(0.5f - box_distance(sx, sy, clip[0], clip[1], clip[2] - clip[0], clip[3] - clip[1], q->clip_radii), 0, 1);
+                if (clip_coverage <= 0) continue;
+            }
             float lx = sx * i11 + sy * i21 + i31, ly = sx * i12 + sy * i22 + i32;
-            float distance = box_distance(lx, ly, x, y, width, height, radii);
-            float coverage = soft > 0 ? clampf(0.5f - distance / soft, 0, 1) : clampf(0.5f - distance, 0, 1);
-            if (coverage <= 0) continue;
             Rgba color = fill;
+            float coverage;
             if (q->mode == PN_QUAD_GLYPH)
             {
-                if (!texture) continue;
-                Rgba s = sample(texture, u0 + (lx - ix) / iw * (u1 - u0), v0 + (ly - iy) / ih * (v1 - v0), nearest);
-                if (texture->format == PN_TEXTURE_A8) color.a *= s.a;
-                else color = (Rgba){ s.r * fill.r, s.g * fill.g, s.b * fill.b, s.a * fill.a };
+                /* Four by four samples of the pixel, each inside when its winding is not zero. */
+                int inside = 0;
+                for (int j = 0; j < 4; j++)
+                    for (int i = 0; i < 4; i++)
+                    {
+                        float ax = sx + (i - 1.5f) * 0.25f, ay = sy + (j - 1.5f) * 0.25f;
+                        float ox = ax * i11 + ay * i21 + i31, oy = ax * i12 + ay * i22 + i32;
+                        inside += winding(q, q->image[0] + (ox - x) * em_x, q->image[1] + (oy - y) * em_y) != 0;
+                    }
+                coverage = inside / 16.0f;
             }
-            else if (q->mode == PN_QUAD_BOX && texture)
+            else
+            {
+                float distance = box_distance(lx, ly, x, y, width, height, q->radii);
+                coverage = soft > 0 ? clampf(0.5f - distance / soft, 0, 1) : clampf(0.5f - distance, 0, 1);
+            }
+            if (coverage <= 0) continue;
+            if (texture)
             {
                 float fu = (lx - ix) / iw, fv = (ly - iy) / ih;
-                if (repeat & 1) fu -= floorf(fu);
-                if (repeat & 2) fv -= floorf(fv);
+                if (repeat & PN_REPEAT_X) fu -= floorf(fu);
+                if (repeat & PN_REPEAT_Y) fv -= floorf(fv);
                 if (fu >= 0 && fu <= 1 && fv >= 0 && fv <= 1)
                 {
                     Rgba s = sample(texture, u0 + fu * (u1 - u0), v0 + fv * (v1 - v0), nearest);
@@ -842,7 +917,7 @@ static void draw_quad(Win *w, const PnQuad *q)
                         color.b * inside + e.b * (1 - inside), color.a * inside + e.a * (1 - inside) };
                 }
             }
-            blend(&row[px], color, coverage);
+            blend(&row[px], color, coverage * clip_coverage);
         }
     }
 }
@@ -881,9 +956,11 @@ PN_EXPORT void pn_frame_commit(int slot, int count, const PnDrawRange *ranges, i
     s_range_count = range_count;
 }
 
-PN_EXPORT int pn_frame_draw(uint32_t window, int slot, int range, uint32_t clear, void *stats)
+PN_EXPORT int pn_frame_draw(uint32_t window, int slot, int range, uint32_t clear, PnFrameStats *stats)
 {
-    (void)slot; (void)stats;
+    (void)slot;
+    uint64_t started = SDL_GetTicksNS();
+    if (stats) memset(stats, 0, sizeof *stats);
     Win *w = find(window);
     if (!w) return fail("no window %u", window);
     int width = 0, height = 0;
@@ -901,7 +978,9 @@ PN_EXPORT int pn_frame_draw(uint32_t window, int slot, int range, uint32_t clear
     {
         int first = s_ranges[range].first, count = s_ranges[range].count;
         for (int i = first; i < first + count && i < s_quad_count; i++) if (i >= 0) draw_quad(w, &s_quads[i]);
+        if (stats) { stats->quads = count; stats->draw_calls = count > 0; }
     }
+    uint64_t drawn = SDL_GetTicksNS();
     w->drawn = 1;
     SDL_Surface *target = SDL_GetWindowSurface(w->sdl);
     if (!target) return fail("SDL_GetWindowSurface: %s", SDL_GetError());
@@ -910,6 +989,13 @@ PN_EXPORT int pn_frame_draw(uint32_t window, int slot, int range, uint32_t clear
     SDL_BlitSurface(source, NULL, target, NULL);
     SDL_DestroySurface(source);
     if (!SDL_UpdateWindowSurface(w->sdl)) return fail("SDL_UpdateWindowSurface: %s", SDL_GetError());
+    if (stats)
+    {
+        stats->width = width;
+        stats->height = height;
+        stats->draw_ms = (float)(drawn - started) / 1e6f;
+        stats->present_ms = (float)(SDL_GetTicksNS() - drawn) / 1e6f;
+    }
     return 0;
 }
 

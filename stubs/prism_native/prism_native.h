@@ -33,38 +33,46 @@ enum { PN_DIALOG_OPEN, PN_DIALOG_SAVE, PN_DIALOG_FOLDER };
 /* DrawRange: one window's quads in the frame's buffer. */
 typedef struct PnDrawRange { int first, count; } PnDrawRange;
 
+/* FrameStats */
+typedef struct PnFrameStats { int quads, draw_calls, width, height; float draw_ms, present_ms; } PnFrameStats;
+
 /* QuadInstance modes: Prism.UI's UiQuadMode. */
 enum { PN_QUAD_BOX, PN_QUAD_SHADOW, PN_QUAD_INSET_SHADOW, PN_QUAD_GLYPH, PN_QUAD_BACKDROP, PN_QUAD_LAYER_BEGIN, PN_QUAD_LAYER };
-#define PN_QUAD_POINT_SAMPLE 1u
+/* QuadFlags, in the low byte of flags. */
+enum { PN_REPEAT_X = 1, PN_REPEAT_Y = 2, PN_POINT_SAMPLE = 4 };
+#define PN_ENGINE_TEXTURE 0x80000000u
 
-/* QuadInstance: one quad of a frame, in window pixels. Colours are 0xAARRGGBB with straight alpha.
- * flags: bit 0 point sampling, bits 8-15 image repeat (1 x, 2 y), bits 16-23 border style. */
+/* QuadInstance (Prism.Host.Native): 208 bytes, in the window's physical pixels; colours 0xAARRGGBB
+ * with straight alpha. */
 typedef struct PnQuad {
-    float x, y, w, h;
-    float transform[6];         /* Matrix3x2: M11 M12 M21 M22 M31 M32; all zero = none */
-    uint32_t color;
-    uint32_t border_color[4];   /* left, top, right, bottom */
+    float rect[4];              /* x, y, width, height */
+    float transform[4];         /* M11, M12, M21, M22 */
+    float translation[2];       /* M31, M32 */
+    uint32_t mode, flags;
     float radii[4];             /* top-left, top-right, bottom-right, bottom-left */
     float border[4];            /* left, top, right, bottom */
-    float clip[4];              /* left, top, right, bottom; all zero = none */
+    float clip[4];              /* left, top, right, bottom */
     float clip_radii[4];
-    float blur, spread, shadow_x, shadow_y;
-    float image[4];             /* where the texture lands: x, y, width, height; zero = the rect */
-    float uv[4];                /* the texture's part: u0, v0, u1, v1; all zero = the whole */
+    float image[4];             /* box: x, y, width, height from the rect's corner; glyph: its box in ems */
+    float uv[4];                /* u0, v0, u1, v1; all zero = the whole image */
+    uint32_t color;
+    uint32_t border_color[4];   /* left, top, right, bottom */
     uint32_t tint;
-    int32_t texture;            /* from NativeApi.texture_create; 0 = none */
-    uint32_t mode;
-    uint32_t flags;
+    uint32_t texture;
+    uint32_t glyph_bands, glyph_band_count;
+    float blur, spread;
+    float shadow_offset[2];
+    uint32_t pad[3];
 } PnQuad;
 
-/* NativeApi: what the session calls to hand images and glyph bitmaps over. */
+/* NativeApi (Prism.Host.Native): what the session calls to hand images and glyph outlines over. */
 #define PN_API_VERSION 1
-enum { PN_TEXTURE_BGRA8, PN_TEXTURE_A8 };
 typedef struct PnNativeApi {
     uint32_t size, version;
-    int (*texture_create)(int width, int height, int format);
-    void (*texture_update)(int texture, int x, int y, int width, int height, const void *pixels, int stride);
-    void (*texture_destroy)(int texture);
+    int (*image_upload)(uint32_t id, int width, int height, const uint8_t *rgba);
+    void (*image_release)(uint32_t id);
+    void (*glyph_upload)(uint32_t generation, const float *curves, int curve_from, int curve_count,
+        const uint32_t *bands, int band_from, int band_count);
 } PnNativeApi;
 
 #endif

@@ -131,6 +131,9 @@ typedef void (*SDL_DialogFileCallback)(void *userdata, const char *const *fileli
     X(SDL_Cursor *, SDL_CreateSystemCursor, (int id)) \
     X(bool, SDL_SetCursor, (SDL_Cursor *cursor)) \
     X(void, SDL_DelayPrecise, (uint64_t ns)) \
+    X(uint64_t, SDL_GetTicksNS, (void)) \
+    X(bool, SDL_HideCursor, (void)) \
+    X(bool, SDL_ShowCursor, (void)) \
     X(bool, SDL_ShowMessageBox, (const SDL_MessageBoxData *messageboxdata, int *buttonid)) \
     X(void, SDL_ShowOpenFileDialog, (SDL_DialogFileCallback callback, void *userdata, SDL_Window *window, const SDL_DialogFileFilter *filters, int nfilters, const char *default_location, bool allow_many)) \
     X(void, SDL_ShowSaveFileDialog, (SDL_DialogFileCallback callback, void *userdata, SDL_Window *window, const SDL_DialogFileFilter *filters, int nfilters, const char *default_location)) \
