@@ -44,7 +44,7 @@ public interface IGpu
 
     /// <summary>Reads a texture's pixels back, completing once the GPU has written them.</summary>
     Task<GpuPixels> ReadAsync(GpuTexture texture, int level = 0, int layer = 0,
-        (int x, int y, int w, int h)? region = null);
+        (int X, int Y, int Width, int Height)? region = null);
 
     GpuLoad BeginLoad();
 }

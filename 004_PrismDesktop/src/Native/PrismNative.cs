@@ -61,6 +61,13 @@ internal static partial class PrismNative
     [LibraryImport(Library, EntryPoint = "pn_web_load_html")] public static unsafe partial int WebLoadHtml(uint key, byte* html, byte* error, int capacity);
     [LibraryImport(Library, EntryPoint = "pn_web_input")] public static unsafe partial void WebInput(uint key, int kind, int x, int y, int data,
         int sourceKey, int modifiers, int repeating, byte* text);
+    // The same calls over managed strings, passed as UTF-8 for the call only.
+    [LibraryImport(Library, EntryPoint = "pn_web_navigate", StringMarshalling = StringMarshalling.Utf8)] public static unsafe partial int WebNavigate(uint key, string url, byte* error, int capacity);
+    [LibraryImport(Library, EntryPoint = "pn_web_load_html", StringMarshalling = StringMarshalling.Utf8)] public static unsafe partial int WebLoadHtml(uint key, string html, byte* error, int capacity);
+    [LibraryImport(Library, EntryPoint = "pn_web_run_js", StringMarshalling = StringMarshalling.Utf8)] public static unsafe partial int WebRunJs(uint key, string code, byte* error, int capacity);
+    [LibraryImport(Library, EntryPoint = "pn_web_add_function", StringMarshalling = StringMarshalling.Utf8)] public static unsafe partial int WebAddFunction(uint key, string obj, string name, byte* error, int capacity);
+    [LibraryImport(Library, EntryPoint = "pn_web_input", StringMarshalling = StringMarshalling.Utf8)] public static partial void WebInput(uint key, int kind, int x, int y, int data,
+        int sourceKey, int modifiers, int repeating, string? text);
     [LibraryImport(Library, EntryPoint = "pn_web_run_js")] public static unsafe partial int WebRunJs(uint key, byte* code, byte* error, int capacity);
     [LibraryImport(Library, EntryPoint = "pn_web_add_function")] public static unsafe partial int WebAddFunction(uint key, byte* obj, byte* name, byte* error, int capacity);
     /// <summary>
@@ -90,6 +97,11 @@ internal static partial class PrismNative
     [LibraryImport(Library, EntryPoint = "pn_native_api")] public static unsafe partial NativeApi* Api();
 
     // Windows
+    /// <summary>
+    /// Flags: 1 borderless, 2 fixed size. Returns the window's id, or 0 with LastError set.
+    /// </summary>
+    [LibraryImport(Library, EntryPoint = "pn_window_create", StringMarshalling = StringMarshalling.Utf8)]
+    public static partial uint WindowCreate(string title, int width, int height, uint flags);
     [LibraryImport(Library, EntryPoint = "pn_window_destroy")] public static partial void WindowDestroy(uint window);
     /// <summary>
     /// The title is converted to a temporary UTF-8 copy for the duration of the call only.
