@@ -41,6 +41,12 @@ public sealed class DesktopWebView : WebView
     public bool PlayingSound { get; internal set; }
     /// <summary>The latest failure reported for the page, empty while there is none.</summary>
     public string Error { get; internal set; } = "";
+    /// <summary>True while the page has a text field focused and wants typed text.</summary>
+    public bool WantsTextInput { get; private set; }
+    /// <summary>The page's text caret: x and y in page pixels, z its height.</summary>
+    public Vector3 PageCaret { get; private set; }
+    /// <summary>The CSS cursor the page shows under the pointer.</summary>
+    public string PageCursor { get; private set; } = "";
 
     /// <summary>Navigation began.</summary>
     public event Action<string>? LoadStarted;

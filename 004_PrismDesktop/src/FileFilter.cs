@@ -89,6 +89,36 @@ internal sealed partial class Dialogs(DesktopApp app) : IDialogs
         return answer;
     }
 
+    /// <summary>Opens a dialog on the stub, or takes a running script's answer instead; completes with the
+    /// chosen paths, or null when the dialog was cancelled or could not open.</summary>
+    private Task<string[]?> Show(int kind, FileDialogOptions? options, bool many)
+    {
+        if (app.Script is Automation script) return Scripted(script, kind, options, many);
+        // The stub takes the filters as lines of "name|pattern", each pattern as extensions joined by ';'
+        // ("png;jpg") or "*" for every file.
+        string? filters = options?.Filters is { Count: > 0 } list
+            ? string.Join('\n', list.Select(f => f.Name + "|" + Extensions(f.Pattern)))
+            : null;
+        int request = Native.PrismNative.DialogShow((Native.DialogKind)kind, WindowId(options?.Window), options?.Title,
+            options?.Location, filters, many ? 1 : 0);
+        if (request < 0)
+        {
+            Prism.Diagnostics.Log.Warning($"prism: a file dialog failed: {Native.PrismNative.LastError}\n");
+            return Task.FromResult<string[]?>(null);
+        }
+        var done = new TaskCompletionSource<string[]?>();
+        _pending[request] = done;
+        return done.Task;
+
+        static string Extensions(string pattern)
+        {
+            var parts = pattern.Split([';', ',', ' '], StringSplitOptions.RemoveEmptyEntries)
+                .Select(p => p.TrimStart('*').TrimStart('.'))
+                .ToList();
+            return parts.Count == 0 || parts.Any(p => p is "" or "*") ? "*" : string.Join(';', parts);
+        }
+    }
+
     /// <summary>The stub reports a dialog's answer here.</summary>
     /// <remarks>
     /// The result's size is asked for first, then the result itself; a dialog the stub has not finished

@@ -21,6 +21,7 @@ public enum MessageKind
     Information,
     Warning,
     Error,
+    Question,
 }
 
 /// <summary>A window's title-bar appearance.</summary>

@@ -334,6 +334,13 @@ internal sealed class WebHost
         _pages.Clear();
     }
 
+    /// <summary>Source key numbers (the ones KeyMap gives native keys) as Prism.UI's keys, which are
+    /// numbered the same; a number UiKey does not name maps to none.</summary>
+    static class SourceKeys
+    {
+        public static UiKey ToUiKey(int source) => Enum.IsDefined(typeof(UiKey), (UiKey)source) ? (UiKey)source : default;
+    }
+
     sealed class Page
     {
         public readonly DesktopWebView View;

@@ -324,7 +324,7 @@ internal sealed class ViewportHost
             // the color target the passes draw into: sampleable only when single-sampled (a multisample target
             // can only be a pass's color attachment, its resolve, or a blit's source)
             var color = Gpu.CreateTexture(new TextureDescription(colorFormat, width, height,
-                TextureUsage.ColorTarget | (samples == 1 ? TextureUsage.Sampler : 0), samples: samples));
+                TextureUsage.ColorTarget | (samples == 1 ? TextureUsage.Sampler : 0), Samples: samples));
             // multisampled scene rendering resolves into a single-sampled copy: the scene-reading passes - HDR tone
             // mapping included - see the resolved image
             var resolved = samples == 1 ? color : Gpu.CreateTexture(new TextureDescription(colorFormat, width, height,
@@ -337,7 +337,7 @@ internal sealed class ViewportHost
             if (depthFormat is { } df && samples == 1 && Gpu.SupportsFormat(df, TextureUsage.Sampler | TextureUsage.DepthTarget))
                 depthUsage |= TextureUsage.Sampler;
             var depth = depthFormat is { } f
-                ? Gpu.CreateTexture(new TextureDescription(f, width, height, depthUsage, samples: samples))
+                ? Gpu.CreateTexture(new TextureDescription(f, width, height, depthUsage, Samples: samples))
                 : null;
             v.Targets = new ViewportTargets
             {
