@@ -128,7 +128,8 @@ public unsafe class SessionTests
     [Fact]
     public void TheUiTreeQueryListsEveryPanelAndInspectsOne()
     {
-        _root.AddStyleSheetFromText(".card { width: 50px; height: 20px; }");
+        // The label's decoration is set: Label.Draw reads it unguarded (Prism.UI's to mend).
+        _root.AddStyleSheetFromText(".card { width: 50px; height: 20px; } .title { text-decoration-line: none; }");
         var card = _root.AddChild<Panel>("card");
         card.AddChild<Label>("title").Text = "Status";
         var args = Frame();
