@@ -222,7 +222,7 @@ namespace Torvalio.Tools.GameUtils.js
                     Main.RunJavascript("Events.OnAddonFixEnd();");
                     // Steam is asked to validate the game's files after the add-ons are removed,
                     // using the same app ID that getAppID returns.
-                    Process.Start("steam://validate/4000");
+                    Process.Start(new ProcessStartInfo("steam://validate/4000") { UseShellExecute = true });
                 });
                 thread.Start();
 

@@ -36,8 +36,8 @@ namespace Torvalio.Tools.GameUtils.reqhandlers
             if (Uri.TryCreate(request.Url, UriKind.Absolute, out uri)
                 && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps))
             {
-                // Process.Start with a URL opens it in the default browser.
-                Process.Start(uri.AbsoluteUri);
+                // Started through the shell, a URL opens in the default browser.
+                Process.Start(new ProcessStartInfo(uri.AbsoluteUri) { UseShellExecute = true });
             }
             return true;
         }
