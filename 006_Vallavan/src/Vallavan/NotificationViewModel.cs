@@ -4,6 +4,7 @@ namespace Prism
 {
 namespace ViewModel
 {
+  using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 using global::System;
 using global::System.ComponentModel;
 using global::System.Windows;

@@ -20,7 +20,7 @@ public static partial class AppWorkspaceDialogs
     /// Captures one report job's inputs so the save function can be started later with the
     /// operation view model that tracks it.
     /// </summary>
-    internal sealed class SaveReportOperation<TSeq, TItem> where TSeq : IAsyncEnumerable<TItem>
+    internal sealed class SaveReportOperation<TSeq, TItem> where TSeq : global::FSharp.Control.IAsyncEnumerable<TItem>
     {
         public AppWorkspaceDialogContext ctx;
         public string subject;
@@ -48,13 +48,13 @@ public static partial class AppWorkspaceDialogs
     }
 
     internal sealed class SaveObjectUsagesOverview
-        : FSharpFunc<Tuple<IApp, FileInfo, ObjectStore, WorkspaceSymbolIndex, IProgress<ProgressInfo>>, IAsyncEnumerable<Unit>>
+        : FSharpFunc<Tuple<IApp, FileInfo, ObjectStore, WorkspaceSymbolIndex, IProgress<ProgressInfo>>, global::FSharp.Control.IAsyncEnumerable<Unit>>
     {
         internal SaveObjectUsagesOverview()
         {
         }
 
-        public override IAsyncEnumerable<Unit> Invoke(
+        public override global::FSharp.Control.IAsyncEnumerable<Unit> Invoke(
             Tuple<IApp, FileInfo, ObjectStore, WorkspaceSymbolIndex, IProgress<ProgressInfo>> tupledArg
         )
         {
@@ -76,13 +76,13 @@ public static partial class AppWorkspaceDialogs
     }
 
     internal sealed class SaveUnreferencedObjects
-        : FSharpFunc<Tuple<IApp, FileInfo, ObjectStore, WorkspaceSymbolIndex, IProgress<ProgressInfo>>, IAsyncEnumerable<Unit>>
+        : FSharpFunc<Tuple<IApp, FileInfo, ObjectStore, WorkspaceSymbolIndex, IProgress<ProgressInfo>>, global::FSharp.Control.IAsyncEnumerable<Unit>>
     {
         internal SaveUnreferencedObjects()
         {
         }
 
-        public override IAsyncEnumerable<Unit> Invoke(
+        public override global::FSharp.Control.IAsyncEnumerable<Unit> Invoke(
             Tuple<IApp, FileInfo, ObjectStore, WorkspaceSymbolIndex, IProgress<ProgressInfo>> tupledArg
         )
         {
@@ -104,13 +104,13 @@ public static partial class AppWorkspaceDialogs
     }
 
     internal sealed class SaveDuplicateIdViolations
-        : FSharpFunc<Tuple<IApp, FileInfo, ObjectStore, WorkspaceSymbolIndex, IProgress<ProgressInfo>>, IAsyncEnumerable<Unit>>
+        : FSharpFunc<Tuple<IApp, FileInfo, ObjectStore, WorkspaceSymbolIndex, IProgress<ProgressInfo>>, global::FSharp.Control.IAsyncEnumerable<Unit>>
     {
         internal SaveDuplicateIdViolations()
         {
         }
 
-        public override IAsyncEnumerable<Unit> Invoke(
+        public override global::FSharp.Control.IAsyncEnumerable<Unit> Invoke(
             Tuple<IApp, FileInfo, ObjectStore, WorkspaceSymbolIndex, IProgress<ProgressInfo>> tupledArg
         )
         {

@@ -21,7 +21,7 @@ namespace Vallavan.Prism
         /// The search does not start until the returned sequence is enumerated. The regex, the
         /// object list and the progress total are all built inside the delayed runner.
         /// </summary>
-        public static IAsyncEnumerable<Link> findDeclarationsAsync(
+        public static global::FSharp.Control.IAsyncEnumerable<Link> findDeclarationsAsync(
             IdentifierSearch search,
             WorkspaceSymbolIndex symbols,
             IProgress<ProgressInfo> progress)
@@ -47,7 +47,7 @@ namespace Vallavan.Prism
         }
 
         [Serializable]
-        internal sealed class ProcedureSearchMapper : FSharpFunc<ProcedureSymbolNode<SymbolContext>, IAsyncEnumerable<Link>>
+        internal sealed class ProcedureSearchMapper : FSharpFunc<ProcedureSymbolNode<SymbolContext>, global::FSharp.Control.IAsyncEnumerable<Link>>
         {
             public IdentifierSearch search;
             public Regex regex;
@@ -65,7 +65,7 @@ namespace Vallavan.Prism
             /// Publisher is tested before subscriber. A procedure flagged as both is governed only
             /// by IncludePublishers.
             /// </summary>
-            public override IAsyncEnumerable<Link> Invoke(ProcedureSymbolNode<SymbolContext> procedure)
+            public override global::FSharp.Control.IAsyncEnumerable<Link> Invoke(ProcedureSymbolNode<SymbolContext> procedure)
             {
                 bool include;
                 if (procedure.IsEventPublisher)
@@ -97,7 +97,7 @@ namespace Vallavan.Prism
         }
 
         [Serializable]
-        internal sealed class EventPublisherSearch : FSharpFunc<ProcedureSymbolNode<SymbolContext>, IAsyncEnumerable<Link>>
+        internal sealed class EventPublisherSearch : FSharpFunc<ProcedureSymbolNode<SymbolContext>, global::FSharp.Control.IAsyncEnumerable<Link>>
         {
             public Regex regex;
             public QualifiedObjectReference qoref;
@@ -109,7 +109,7 @@ namespace Vallavan.Prism
                 this.qoref = qoref;
             }
 
-            public override IAsyncEnumerable<Link> Invoke(ProcedureSymbolNode<SymbolContext> procedure)
+            public override global::FSharp.Control.IAsyncEnumerable<Link> Invoke(ProcedureSymbolNode<SymbolContext> procedure)
             {
                 // Trigger scope ignores the Include flags and yields event publishers only.
                 if (procedure.IsEventPublisher)
@@ -126,7 +126,7 @@ namespace Vallavan.Prism
         }
 
         [Serializable]
-        internal sealed class FieldSearch : FSharpFunc<FieldSymbolNode<SymbolContext>, IAsyncEnumerable<Link>>
+        internal sealed class FieldSearch : FSharpFunc<FieldSymbolNode<SymbolContext>, global::FSharp.Control.IAsyncEnumerable<Link>>
         {
             public Regex regex;
             public QualifiedObjectReference qoref;
@@ -141,7 +141,7 @@ namespace Vallavan.Prism
             /// <summary>
             /// Field scope has no include flag; every field whose name matches is reported.
             /// </summary>
-            public override IAsyncEnumerable<Link> Invoke(FieldSymbolNode<SymbolContext> field)
+            public override global::FSharp.Control.IAsyncEnumerable<Link> Invoke(FieldSymbolNode<SymbolContext> field)
             {
                 TypedIdentifier tid = Typex_SymbolNodes.GetTypedIdentifier<SymbolContext>(field);
                 Identifier id = tid.Identifier;
@@ -155,7 +155,7 @@ namespace Vallavan.Prism
         }
 
         [Serializable]
-        internal sealed class ProgressIncrement : FSharpFunc<Unit, IAsyncEnumerable<Link>>
+        internal sealed class ProgressIncrement : FSharpFunc<Unit, global::FSharp.Control.IAsyncEnumerable<Link>>
         {
             public ObservableProgressInfo progress;
 
@@ -170,7 +170,7 @@ namespace Vallavan.Prism
             /// consumer has drained that object's hits, and not at all if enumeration stops
             /// earlier.
             /// </summary>
-            public override IAsyncEnumerable<Link> Invoke(Unit unitVar)
+            public override global::FSharp.Control.IAsyncEnumerable<Link> Invoke(Unit unitVar)
             {
                 progress.Increment();
                 return AsyncSeq.empty<Link>();
@@ -178,7 +178,7 @@ namespace Vallavan.Prism
         }
 
         [Serializable]
-        internal sealed class ObjectReferenceSearch : FSharpFunc<QualifiedObjectReference, IAsyncEnumerable<Link>>
+        internal sealed class ObjectReferenceSearch : FSharpFunc<QualifiedObjectReference, global::FSharp.Control.IAsyncEnumerable<Link>>
         {
             public IdentifierSearch search;
             public WorkspaceSymbolIndex symbols;
@@ -194,14 +194,14 @@ namespace Vallavan.Prism
                 this.regex = regex;
             }
 
-            public override IAsyncEnumerable<Link> Invoke(QualifiedObjectReference qoref)
+            public override global::FSharp.Control.IAsyncEnumerable<Link> Invoke(QualifiedObjectReference qoref)
             {
                 // The title shows the object currently being searched, set when its sequence
                 // starts.
                 progress.Title = qoref.FormatQuoted;
                 ObjectSymbolIndexNode s = Typex_WorkspaceSymbolIndex.GetObjectNode(symbols, qoref);
                 AsyncSeq.AsyncSeqBuilder builder = AsyncSeqExtensions.asyncSeq;
-                IAsyncEnumerable<Link> links;
+                global::FSharp.Control.IAsyncEnumerable<Link> links;
                 // Scope precedence is Triggers, then Fields, and anything else searches procedures
                 // with the per-kind include flags.
                 if (search.Scope.IsTriggers)
@@ -229,7 +229,7 @@ namespace Vallavan.Prism
         }
 
         [Serializable]
-        internal sealed class SearchRunner : FSharpFunc<Unit, IAsyncEnumerable<Link>>
+        internal sealed class SearchRunner : FSharpFunc<Unit, global::FSharp.Control.IAsyncEnumerable<Link>>
         {
             public IdentifierSearch search;
             public WorkspaceSymbolIndex symbols;
@@ -243,7 +243,7 @@ namespace Vallavan.Prism
                 this.progress = progress;
             }
 
-            public override IAsyncEnumerable<Link> Invoke(Unit unitVar)
+            public override global::FSharp.Control.IAsyncEnumerable<Link> Invoke(Unit unitVar)
             {
                 // A fresh progress wrapper is created for each enumeration, so totals and counts
                 // never carry over between runs.

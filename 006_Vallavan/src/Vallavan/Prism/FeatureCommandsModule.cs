@@ -58,7 +58,7 @@ namespace Vallavan.Prism {
 
   [Serializable]
   [Sealed]
-  public sealed partial class FeatureCommand : ViewModel, ICommand {
+  public sealed partial class FeatureCommand : Mvvm.ViewModels.ViewModel, ICommand {
     internal FeatureCommandDef def;
 
     internal static Trace<FeatureCommand> trace;

@@ -20,7 +20,7 @@ namespace Vallavan.Prism;
 [global::System.Serializable]
 [global::Microsoft.FSharp.Core.SealedAttribute]
 [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
-public sealed class ModuleStatusViewModel : ViewModel
+public sealed class ModuleStatusViewModel : Mvvm.ViewModels.ViewModel
 {
   internal ILogger logger;
   internal ModuleDataModel data;

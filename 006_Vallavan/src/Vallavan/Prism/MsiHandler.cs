@@ -178,9 +178,9 @@ public static class MsiHandler
 
         public CancellationToken cancellationToken;
 
-        public Command cmd;
+        public CliWrap.Command cmd;
 
-        internal RunCommand(ILogger logger, CancellationToken cancellationToken, Command cmd)
+        internal RunCommand(ILogger logger, CancellationToken cancellationToken, CliWrap.Command cmd)
         {
             this.logger = logger;
             this.cancellationToken = cancellationToken;

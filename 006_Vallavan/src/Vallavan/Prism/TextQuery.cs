@@ -12,7 +12,7 @@ using Vallavan.Syntax;
 namespace Vallavan.Prism
 {
     [RequireQualifiedAccess]
-    public static partial class TextQuery
+    public static partial class TextQueryModule
     {
         internal static int scanParallelism
         {

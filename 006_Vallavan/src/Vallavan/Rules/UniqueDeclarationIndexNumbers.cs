@@ -250,7 +250,7 @@ public static partial class UniqueDeclarationIndexNumbers
     /// object yields one unit after its rows are flushed. Objects are loaded and checked one at a
     /// time in index order.
     /// </summary>
-    public static IAsyncEnumerable<Unit> saveDuplicateIdViolationsAsync
+    public static global::FSharp.Control.IAsyncEnumerable<Unit> saveDuplicateIdViolationsAsync
         (IApp application, FileInfo file, ObjectStore store, WorkspaceSymbolIndex index, IProgress<ProgressInfo> progress)
     {
         return

@@ -346,10 +346,10 @@ namespace h.ae {
 
       internal sealed partial class dqs : FSharpFunc<EventHandler<SelectedNodeChangedEventArgs>, Unit> {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        public ObservableForest eventTarget;
+        public Vallavan.Prism.ViewModel.ObservableForest eventTarget;
 
         [DebuggerNonUserCode]
-        internal dqs(ObservableForest eventTarget) {
+        internal dqs(Vallavan.Prism.ViewModel.ObservableForest eventTarget) {
           this.eventTarget = eventTarget;
         }
         
@@ -364,10 +364,10 @@ namespace h.ae {
 
       internal sealed partial class dqt : FSharpFunc<EventHandler<SelectedNodeChangedEventArgs>, Unit> {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        public ObservableForest eventTarget;
+        public Vallavan.Prism.ViewModel.ObservableForest eventTarget;
 
         [DebuggerNonUserCode]
-        internal dqt(ObservableForest eventTarget) {
+        internal dqt(Vallavan.Prism.ViewModel.ObservableForest eventTarget) {
           this.eventTarget = eventTarget;
         }
         

@@ -52,6 +52,7 @@ namespace Vallavan.Prism.Telemetry
 
 namespace Vallavan.Prism.ViewModel
 {
+  using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
   /// <summary>
   /// Holds the developer reports and operations view models.
   /// </summary>

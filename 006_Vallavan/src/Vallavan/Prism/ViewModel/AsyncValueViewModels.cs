@@ -7,6 +7,7 @@ using System.Threading;
 using System.Windows;
 
 namespace Vallavan.Prism.ViewModel;
+using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 
 [Serializable]
 [CompilationMapping(SourceConstructFlags.ObjectType)]

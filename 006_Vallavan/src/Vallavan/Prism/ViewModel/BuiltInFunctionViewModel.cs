@@ -5,6 +5,7 @@ using Vallavan.Prism.Mvvm.ViewModels;
 using Vallavan.Syntax;
 
 namespace Vallavan.Prism.ViewModel;
+using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 
 [Serializable]
 public sealed class BuiltInFunctionViewModel : ViewModel

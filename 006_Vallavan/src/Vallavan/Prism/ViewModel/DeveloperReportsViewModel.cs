@@ -15,6 +15,7 @@ using Vallavan.Prism.Reporting;
 using static Microsoft.FSharp.Core.LanguagePrimitives;
 
 namespace Vallavan.Prism.ViewModel;
+using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 #nullable disable
 
 /// <summary>

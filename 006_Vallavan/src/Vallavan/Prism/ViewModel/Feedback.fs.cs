@@ -9,6 +9,7 @@ using InternalPrintfString = Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp
 using Microsoft.FSharp.Reflection;
 
 namespace Vallavan.Prism.ViewModel {
+  using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
   /// <summary>
   /// One shared instance per object kind, reached through the static properties or Lookup, carrying
   /// flags that sort kinds into base, extension and customization.

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 
 namespace Vallavan.Prism.ViewModel;
+using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 
 [Serializable]
 [CompilationMapping(SourceConstructFlags.ObjectType)]

@@ -5,6 +5,7 @@ using Vallavan.Prism.Mvvm.ViewModels.Tree;
 
 namespace Vallavan.Prism.ViewModel
 {
+  using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
     public abstract partial class FileTreeNodeViewModel : ViewModel
     {
         private readonly ObservableTreeNode node;

@@ -2,6 +2,7 @@ using System;
 using Vallavan.Prism.Mvvm.ViewModels;
 
 namespace Vallavan.Prism.ViewModel;
+using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 
 [Serializable]
 public sealed class FlowFilterModeViewModel : ViewModel

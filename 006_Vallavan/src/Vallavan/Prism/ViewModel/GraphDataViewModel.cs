@@ -12,6 +12,7 @@ using Vallavan.Workspace;
 using Microsoft.FSharp.Core;
 
 namespace Vallavan.Prism.ViewModel;
+using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 
 [Serializable]
 [CompilationMapping(SourceConstructFlags.ObjectType)]

@@ -13,7 +13,7 @@ using Vallavan.Syntax;
 namespace Vallavan.Prism.ViewModel;
 
 [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Module)]
-public static class HistoryItemViewModel
+public static class HistoryItemViewModelModule
 {
     /// <summary>
     /// Builds the history entry view model, with the object reference as its group and a label that

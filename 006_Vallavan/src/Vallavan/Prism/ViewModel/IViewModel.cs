@@ -7,6 +7,7 @@ using Microsoft.FSharp.Core;
 
 namespace Vallavan.Prism.ViewModel
 {
+  using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
     public interface IModuleAgentViewModel
     {
         ModuleSourceType SourceType { get; }

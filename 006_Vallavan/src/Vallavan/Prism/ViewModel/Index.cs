@@ -7,6 +7,7 @@ using Microsoft.FSharp.Collections;
 
 
 namespace Vallavan.Prism.ViewModel;
+using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 
 
 /// <summary>

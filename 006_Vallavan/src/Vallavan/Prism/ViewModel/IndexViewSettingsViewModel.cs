@@ -1,6 +1,7 @@
 #nullable disable
 
 namespace Vallavan.Prism.ViewModel;
+using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 
 using System;
 using System.Collections.Immutable;

@@ -20,6 +20,7 @@ using Vallavan.Syntax;
 using Vallavan.Syntax.Extensions;
 
 namespace Vallavan.Prism.ViewModel;
+using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 
 /// <summary>
 /// The workspace's external interop. For each AL object it lists the external interop the object

@@ -1,6 +1,7 @@
 using Microsoft.FSharp.Core;
 
 namespace Vallavan.Prism.ViewModel;
+using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 
 /// <summary>
 /// One selectable list entry; value is the item itself and title is its shown text.

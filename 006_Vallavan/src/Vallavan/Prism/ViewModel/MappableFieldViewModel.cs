@@ -1,5 +1,6 @@
 namespace Vallavan.Prism.ViewModel
 {
+  using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
     using System;
     using CommunityToolkit.Mvvm.Input;
     using Microsoft.FSharp.Control;

@@ -21,6 +21,7 @@ using Vallavan.FileSystem;
 using Vallavan.Syntax;
 
 namespace Vallavan.Prism.ViewModel {
+  using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
     [Serializable]
     [Sealed]
     public sealed partial class CompilationUnitViewModel : ViewModel {

@@ -9,6 +9,7 @@ using Vallavan.Workspace;
 using Vallavan.Prism;
 
 namespace Vallavan.Prism.ViewModel {
+  using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
   [Serializable, CompilationMapping(SourceConstructFlags.ObjectType), Sealed]
   public sealed partial class MirrorItemViewModel : ViewModel {
     internal Vallavan.Workspace.Mirror mirror;

@@ -5,6 +5,7 @@ using Vallavan.Workspace;
 
 namespace Vallavan.Prism.ViewModel
 {
+  using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
   [Serializable]
   public sealed class PackageCachePathSettingViewModel : ViewModel
   {

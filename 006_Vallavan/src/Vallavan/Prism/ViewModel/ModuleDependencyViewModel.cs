@@ -1,6 +1,7 @@
 using Vallavan.Workspace;
 
 namespace Vallavan.Prism.ViewModel;
+using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 
 /// <summary>
 /// Wraps a single workspace module dependency for display; the wrapped value is held as given, not

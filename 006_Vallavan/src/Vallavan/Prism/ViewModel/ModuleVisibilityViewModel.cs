@@ -1,6 +1,7 @@
 using Vallavan.Workspace;
 
 namespace Vallavan.Prism.ViewModel;
+using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 
 /// <summary>
 /// Wraps a workspace module visibility value for display.

@@ -9,6 +9,7 @@ using Vallavan.Workspace;
 
 namespace Vallavan.Prism.ViewModel
 {
+  using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
   [Serializable]
   public sealed partial class ModuleDefinitionViewModel : ViewModel
   {

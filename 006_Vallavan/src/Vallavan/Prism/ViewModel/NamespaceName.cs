@@ -5,7 +5,7 @@ using Vallavan.Syntax;
 
 namespace Vallavan.Prism.ViewModel;
 
-internal static class NamespaceName
+internal static class NamespaceNameModule
 {
     internal static IEnumerable<string> names(IEnumerable<Identifier> x) => x.Select(identifier => identifier.Name);
 

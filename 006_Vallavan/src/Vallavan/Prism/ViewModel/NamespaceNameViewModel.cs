@@ -6,6 +6,7 @@ using Microsoft.FSharp.Core;
 using Vallavan.Syntax;
 
 namespace Vallavan.Prism.ViewModel;
+using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 
 public sealed class NamespaceNameViewModel : ViewModel {
 

@@ -13,6 +13,7 @@ using System.Windows.Data;
 using Vallavan.Base;
 
 namespace Vallavan.Prism.ViewModel {
+  using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 	/// <summary>
 	/// One row in the list of objects that link two namespaces, holding the source and target
 	/// symbols used to start an object-usage search.

@@ -8,7 +8,7 @@ using Vallavan.Workspace;
 
 namespace Vallavan.Prism.ViewModel;
 
-internal static class NodePath
+internal static class NodePathModule
 {
     /// <summary>
     /// Yields the step itself first, then every descendant depth-first in child order; a child that

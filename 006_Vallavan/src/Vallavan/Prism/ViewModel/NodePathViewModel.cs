@@ -9,6 +9,7 @@ using Vallavan.Workspace;
 
 namespace Vallavan.Prism.ViewModel
 {
+  using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
     using Scope = Vallavan.Semantics.SemanticAnalysis.ScopeModule.Scope;
 
     [Serializable]

@@ -1,4 +1,5 @@
 namespace Vallavan.Prism.ViewModel;
+using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 
 /// <summary>
 /// An object reference shown inside the namespace given by context.

@@ -4,6 +4,7 @@ using Microsoft.FSharp.Core;
 
 namespace Vallavan.Prism.ViewModel
 {
+  using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
     [Serializable]
     [Sealed]
     [CompilationMapping(SourceConstructFlags.ObjectType)]

@@ -3,7 +3,7 @@ using TreeNode = Vallavan.Prism.Mvvm.ViewModels.Tree.ObservableTreeNode;
 
 namespace Vallavan.Prism.ViewModel;
 
-internal static class ObservableTreeNode
+internal static class ObservableTreeNodeModule
 {
   /// <summary>
   /// Visits ancestors root first, then the given node; a node three levels deep gives three calls.

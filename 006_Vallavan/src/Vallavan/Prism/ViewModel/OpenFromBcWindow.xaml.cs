@@ -33,7 +33,7 @@ using ServiceInfo = Vallavan.Prism.BcService.BcServiceInfo.ServiceInfo;
 
 namespace Vallavan.Prism.ViewModel
 {
-  using ConnectToServiceError = Typex_Map_ConnectToServiceWindowViewModel.ConnectToServiceError;
+  using MapConnectToServiceError = Typex_Map_ConnectToServiceWindowViewModel.ConnectToServiceError;
 
   [AutoOpen]
   [CompilationMapping(SourceConstructFlags.Module)]
@@ -843,7 +843,7 @@ namespace Vallavan.Prism.ViewModel
 
         // StoreEntraCredentials is forwarded as given. The connect result is handled in
         // BindDownloadCredentials.
-        FSharpAsync<FSharpOption<FSharpResult<Credentials, ConnectToServiceError>>> connect = Typex_Map_ConnectToServiceWindowViewModel.mpv(this.prism, sourceRef, serviceInfo, identifier, FSharpOption<bool>.Some(this.@this.StoreEntraCredentials));
+        FSharpAsync<FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>>> connect = Typex_Map_ConnectToServiceWindowViewModel.mpv(this.prism, sourceRef, serviceInfo, identifier, FSharpOption<bool>.Some(this.@this.StoreEntraCredentials));
         return AsyncPrimitives.MakeAsync<Unit>(new BindDownloadCredentials(this.@this, this.prism, serviceInfo, connect));
       }
     }
@@ -858,11 +858,11 @@ namespace Vallavan.Prism.ViewModel
       public ServiceInfo serviceInfo;
 
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-      public FSharpAsync<FSharpOption<FSharpResult<Credentials, ConnectToServiceError>>> computation;
+      public FSharpAsync<FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>>> computation;
 
       public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
       {
-        return AsyncPrimitives.Bind<Unit, FSharpOption<FSharpResult<Credentials, ConnectToServiceError>>>(ctxt, this.computation, new gfb(this.@this, this.prism, this.serviceInfo));
+        return AsyncPrimitives.Bind<Unit, FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>>>(ctxt, this.computation, new gfb(this.@this, this.prism, this.serviceInfo));
       }
     }
 
@@ -954,13 +954,13 @@ namespace Vallavan.Prism.ViewModel
         // for every later step.
         FSharpRef<ServiceInfo> serviceInfoRef = new FSharpRef<ServiceInfo>(this.serviceInfo);
         FSharpRef<WorkspaceSourceRef> sourceRefRef = new FSharpRef<WorkspaceSourceRef>(this.sourceRef);
-        FSharpAsync<FSharpOption<FSharpResult<Credentials, ConnectToServiceError>>> connect = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<FSharpOption<FSharpResult<Credentials, ConnectToServiceError>>>(new ConnectOrAsk(this.context, serviceInfoRef, sourceRefRef));
+        FSharpAsync<FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>>> connect = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>>>(new ConnectOrAsk(this.context, serviceInfoRef, sourceRefRef));
         return AsyncPrimitives.MakeAsync<FSharpResult<Unit, Unit>>(new BindConnectResult(this.context, serviceInfoRef, sourceRefRef, connect));
       }
     }
 
     [Serializable]
-    internal sealed class ConnectOrAsk : FSharpFunc<Unit, FSharpAsync<FSharpOption<FSharpResult<Credentials, ConnectToServiceError>>>>
+    internal sealed class ConnectOrAsk : FSharpFunc<Unit, FSharpAsync<FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>>>>
     {
       public IPrismService context;
 
@@ -976,7 +976,7 @@ namespace Vallavan.Prism.ViewModel
         this.sourceRef = sourceRef;
       }
 
-      public override FSharpAsync<FSharpOption<FSharpResult<Credentials, ConnectToServiceError>>> Invoke(Unit unit)
+      public override FSharpAsync<FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>>> Invoke(Unit unit)
       {
         // When an identifier is stored under the workspace name, the connection is made directly
         // with it and no window is shown. The store-credentials option is left as None.
@@ -990,12 +990,12 @@ namespace Vallavan.Prism.ViewModel
         // Without a stored identifier, the user goes through the re-download window, which opens
         // at its Details step.
         FSharpAsync<Tuple<Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.OpenFromServiceWindowViewModel, System.Windows.Window>> createWindow = Typex_Map_OpenFromServiceWindowViewModel.ShowRedownloadWindowAsync(this.context, this.sourceRef.contents, this.serviceInfo.contents);
-        return AsyncPrimitives.MakeAsync<FSharpOption<FSharpResult<Credentials, ConnectToServiceError>>>(new BindRedownloadWindow(this.context, this.serviceInfo, this.sourceRef, createWindow));
+        return AsyncPrimitives.MakeAsync<FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>>>(new BindRedownloadWindow(this.context, this.serviceInfo, this.sourceRef, createWindow));
       }
     }
 
     [Serializable]
-    internal sealed class ShowRedownloadDialog : FSharpFunc<Tuple<Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.OpenFromServiceWindowViewModel, System.Windows.Window>, FSharpAsync<FSharpOption<FSharpResult<Credentials, ConnectToServiceError>>>>
+    internal sealed class ShowRedownloadDialog : FSharpFunc<Tuple<Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.OpenFromServiceWindowViewModel, System.Windows.Window>, FSharpAsync<FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>>>>
     {
       public IPrismService context;
 
@@ -1011,7 +1011,7 @@ namespace Vallavan.Prism.ViewModel
         this.sourceRef = sourceRef;
       }
 
-      public override FSharpAsync<FSharpOption<FSharpResult<Credentials, ConnectToServiceError>>> Invoke(Tuple<Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.OpenFromServiceWindowViewModel, System.Windows.Window> created)
+      public override FSharpAsync<FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>>> Invoke(Tuple<Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.OpenFromServiceWindowViewModel, System.Windows.Window> created)
       {
         Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.OpenFromServiceWindowViewModel viewModel = created.Item1;
         System.Windows.Window dialog = created.Item2;
@@ -1022,7 +1022,7 @@ namespace Vallavan.Prism.ViewModel
         // ConnectResult on the view model decides the outcome.
         bool? dialogResult = dialog.ShowDialog();
         FSharpResult<Tuple<ServiceInfo, Credentials, FilePath>, Unit> connectResult = viewModel.ConnectResult;
-        FSharpOption<FSharpResult<Credentials, ConnectToServiceError>> credentials;
+        FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>> credentials;
         if (connectResult.IsOk)
         {
           ServiceInfo newServiceInfo = connectResult.ResultValue.Item1;
@@ -1032,7 +1032,7 @@ namespace Vallavan.Prism.ViewModel
           // becomes the workspace source, and it may differ from the workspace that was opened.
           this.serviceInfo.contents = newServiceInfo;
           this.sourceRef.contents = WorkspaceSourceRef.NewDirectory(destinationPath);
-          credentials = FSharpOption<FSharpResult<Credentials, ConnectToServiceError>>.Some(FSharpResult<Credentials, ConnectToServiceError>.NewOk(newCredentials));
+          credentials = FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>>.Some(FSharpResult<Credentials, MapConnectToServiceError>.NewOk(newCredentials));
         }
         else
         {
@@ -1040,12 +1040,12 @@ namespace Vallavan.Prism.ViewModel
           credentials = null;
         }
 
-        return AsyncPrimitives.MakeAsync<FSharpOption<FSharpResult<Credentials, ConnectToServiceError>>>(new ReturnCredentials(credentials));
+        return AsyncPrimitives.MakeAsync<FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>>>(new ReturnCredentials(credentials));
       }
     }
 
     [Serializable]
-    internal sealed class BindRedownloadWindow : FSharpFunc<AsyncActivation<FSharpOption<FSharpResult<Credentials, ConnectToServiceError>>>, AsyncReturn>
+    internal sealed class BindRedownloadWindow : FSharpFunc<AsyncActivation<FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>>>, AsyncReturn>
     {
       public IPrismService context;
 
@@ -1065,9 +1065,9 @@ namespace Vallavan.Prism.ViewModel
         this.computation = computation;
       }
 
-      public override AsyncReturn Invoke(AsyncActivation<FSharpOption<FSharpResult<Credentials, ConnectToServiceError>>> ctxt)
+      public override AsyncReturn Invoke(AsyncActivation<FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>>> ctxt)
       {
-        return AsyncPrimitives.Bind<FSharpOption<FSharpResult<Credentials, ConnectToServiceError>>, Tuple<Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.OpenFromServiceWindowViewModel, System.Windows.Window>>(ctxt, this.computation, new ShowRedownloadDialog(this.context, this.serviceInfo, this.sourceRef));
+        return AsyncPrimitives.Bind<FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>>, Tuple<Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.OpenFromServiceWindowViewModel, System.Windows.Window>>(ctxt, this.computation, new ShowRedownloadDialog(this.context, this.serviceInfo, this.sourceRef));
       }
     }
 
@@ -1075,25 +1075,25 @@ namespace Vallavan.Prism.ViewModel
     /// Completes with a result that was computed before.
     /// </summary>
     [Serializable]
-    internal sealed class ReturnCredentials : FSharpFunc<AsyncActivation<FSharpOption<FSharpResult<Credentials, ConnectToServiceError>>>, AsyncReturn>
+    internal sealed class ReturnCredentials : FSharpFunc<AsyncActivation<FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>>>, AsyncReturn>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-      public FSharpOption<FSharpResult<Credentials, ConnectToServiceError>> value;
+      public FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>> value;
 
       [DebuggerNonUserCode]
-      internal ReturnCredentials(FSharpOption<FSharpResult<Credentials, ConnectToServiceError>> value)
+      internal ReturnCredentials(FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>> value)
       {
         this.value = value;
       }
 
-      public override AsyncReturn Invoke(AsyncActivation<FSharpOption<FSharpResult<Credentials, ConnectToServiceError>>> ctxt)
+      public override AsyncReturn Invoke(AsyncActivation<FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>>> ctxt)
       {
-        return AsyncActivation<FSharpOption<FSharpResult<Credentials, ConnectToServiceError>>>.Success(ctxt, this.value);
+        return AsyncActivation<FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>>>.Success(ctxt, this.value);
       }
     }
 
     [Serializable]
-    internal sealed partial class ToConnectResult : FSharpFunc<FSharpOption<FSharpResult<Credentials, ConnectToServiceError>>, FSharpAsync<FSharpResult<Unit, Unit>>>
+    internal sealed partial class ToConnectResult : FSharpFunc<FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>>, FSharpAsync<FSharpResult<Unit, Unit>>>
     {
       public IPrismService context;
 
@@ -1119,10 +1119,10 @@ namespace Vallavan.Prism.ViewModel
 
       public FSharpRef<WorkspaceSourceRef> sourceRef;
 
-      public FSharpAsync<FSharpOption<FSharpResult<Credentials, ConnectToServiceError>>> connectAsync;
+      public FSharpAsync<FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>>> connectAsync;
 
       [DebuggerNonUserCode]
-      internal BindConnectResult(IPrismService context, FSharpRef<ServiceInfo> serviceInfo, FSharpRef<WorkspaceSourceRef> sourceRef, FSharpAsync<FSharpOption<FSharpResult<Credentials, ConnectToServiceError>>> connectAsync)
+      internal BindConnectResult(IPrismService context, FSharpRef<ServiceInfo> serviceInfo, FSharpRef<WorkspaceSourceRef> sourceRef, FSharpAsync<FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>>> connectAsync)
       {
         this.context = context;
         this.serviceInfo = serviceInfo;
@@ -1132,7 +1132,7 @@ namespace Vallavan.Prism.ViewModel
 
       public override AsyncReturn Invoke(AsyncActivation<FSharpResult<Unit, Unit>> ctxt)
       {
-        return AsyncPrimitives.Bind<FSharpResult<Unit, Unit>, FSharpOption<FSharpResult<Credentials, ConnectToServiceError>>>(ctxt, this.connectAsync, new ToConnectResult(this.context, this.serviceInfo, this.sourceRef));
+        return AsyncPrimitives.Bind<FSharpResult<Unit, Unit>, FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>>>(ctxt, this.connectAsync, new ToConnectResult(this.context, this.serviceInfo, this.sourceRef));
       }
     }
 

@@ -12,6 +12,7 @@ using Serilog;
 
 namespace Vallavan.Prism.ViewModel
 {
+  using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
     // ---- operation queue viewmodel
     //
     // When the user performs an action, typically one or more OperationViewModels

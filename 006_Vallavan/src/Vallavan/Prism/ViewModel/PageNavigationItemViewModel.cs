@@ -7,6 +7,7 @@ using System.Windows;
 using System.Windows.Media;
 
 namespace Vallavan.Prism.ViewModel;
+using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 
 #nullable enable
 

@@ -13,6 +13,7 @@ using Vallavan.Prism.Session;
 using Serilog;
 
 namespace Vallavan.Prism.ViewModel;
+using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 
 [Sealed]
 [Serializable]

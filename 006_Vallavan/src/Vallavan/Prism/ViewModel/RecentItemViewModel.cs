@@ -17,7 +17,7 @@ namespace Vallavan.Prism.ViewModel;
 /// and the bridge between the ViewModel and existing services (open, notify).
 /// </summary>
 [CompilationMapping(SourceConstructFlags.Module)]
-public static class RecentItemViewModel
+public static class RecentItemViewModelModule
 {
     public static IRecentItemOpenContext createOpenContext(IPrismService prism)
     {

@@ -11,6 +11,7 @@ using Vallavan.Syntax;
 using Typex = Vallavan.Prism.Mvvm.ViewModels.Typex_Declaration_PropertyChanged_EventArgs;
 
 namespace Vallavan.Prism.ViewModel;
+using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 
 /// <summary>
 /// Holds the source and target nodes of a shortest-path query, along with the workspace they belong

@@ -9,6 +9,7 @@ using System.Windows.Input;
 
 namespace Vallavan.Prism.ViewModel
 {
+  using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
     [global::System.Serializable]
     [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
     public class TablePickerItem

@@ -1,5 +1,6 @@
 namespace Vallavan.Prism.ViewModel
 {
+  using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 
 /// <summary>
 /// Base for every node in the workbench tree. Each node owns its children list and points back to

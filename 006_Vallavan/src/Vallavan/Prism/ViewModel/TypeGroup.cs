@@ -10,6 +10,7 @@ using System.Windows.Input;
 
 namespace Vallavan.Prism.ViewModel
 {
+  using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
     [Serializable]
     [CompilationMapping(SourceConstructFlags.ObjectType)]
     public class TypeGroup : ViewModel

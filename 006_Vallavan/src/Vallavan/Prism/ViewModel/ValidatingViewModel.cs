@@ -6,6 +6,7 @@ using Microsoft.FSharp.Collections;
 
 namespace Vallavan.Prism.ViewModel
 {
+  using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
     [Serializable]
     public partial class ValidatingViewModel : ViewModel, INotifyDataErrorInfo
     {

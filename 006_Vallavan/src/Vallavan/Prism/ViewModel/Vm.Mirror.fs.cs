@@ -21,6 +21,7 @@ using Unit = Microsoft.FSharp.Core.Unit;
 
 namespace Vallavan.Prism.ViewModel
 {
+  using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
     [Serializable]
     [CompilationMapping(SourceConstructFlags.ObjectType)]
     public partial class MirrorsViewModel : ViewModel, IMirrorMaster<MirrorViewModel>

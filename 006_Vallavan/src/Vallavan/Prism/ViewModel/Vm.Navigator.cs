@@ -96,7 +96,7 @@ partial class NavigatorViewModel
                     recentHistory.Insert(0, head);
                 }
 
-                recentHistory.Insert(0, HistoryItemViewModel.create(workspace, item));
+                recentHistory.Insert(0, HistoryItemViewModelModule.create(workspace, item));
 
                 var current = workspace.Navigator.Current;
 
@@ -122,7 +122,7 @@ partial class NavigatorViewModel
                         // across rebuilds and only new counters create one.
                         if (!navHistory.ContainsKey(entry.Counter))
                         {
-                            var vm = HistoryItemViewModel.create(workspace, entry);
+                            var vm = HistoryItemViewModelModule.create(workspace, entry);
 
                             navHistory.Add(entry.Counter, vm);
                         }
@@ -198,7 +198,7 @@ partial class NavigatorViewModel
         {
             foreach (var item in workspace.Navigator.History)
             {
-                yield return HistoryItemViewModel.create(workspace, item);
+                yield return HistoryItemViewModelModule.create(workspace, item);
             }
         }
     }

@@ -5,6 +5,7 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 
 namespace Vallavan.Prism.ViewModel;
+using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 
 #nullable enable
 

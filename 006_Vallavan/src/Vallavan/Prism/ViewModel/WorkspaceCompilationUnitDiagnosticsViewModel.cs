@@ -11,6 +11,7 @@ using Vallavan.Prism.ViewModel.Misc;
 using Vallavan.Services.FeatureTelemetry;
 
 namespace Vallavan.Prism.ViewModel;
+using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 
 [Serializable]
 [Sealed]

@@ -1,5 +1,6 @@
 namespace Vallavan.Prism.ViewModel
 {
+  using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
     using System;
     using System.Collections;
     using System.Collections.Generic;

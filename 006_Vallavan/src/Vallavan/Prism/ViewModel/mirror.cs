@@ -29,7 +29,7 @@ using static Basis.Text;
 /// <summary>
 /// Helper functions for the mirror view models.
 /// </summary>
-static class Mirror
+static class MirrorModule
 {
     //===============================================================================================
     // MirrorItemViewModel Actions

@@ -3,7 +3,7 @@ using System.Collections.Immutable;
 
 namespace Vallavan.Prism.Vm;
 
-static class Window
+static class WindowModule
 {
     /// <summary>
     /// Returns the first item whose kind matches, or null when the menu has none.

@@ -5,11 +5,12 @@ using Vallavan.Syntax;
 using Vallavan.Folder;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
-using FSharp = Microsoft.FSharp;
 
 #pragma warning disable 8632
 
 namespace Vallavan.Prism.WorkspaceSession;
+
+using FSharp = Microsoft.FSharp;
 
 /// <summary>Static helper type containing metadata for different traversal functions on the AL syntax tree.</summary>
 public static partial class WorkspaceMetadataLocation

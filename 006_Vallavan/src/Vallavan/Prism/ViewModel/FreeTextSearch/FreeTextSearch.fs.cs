@@ -23,6 +23,7 @@ using Vallavan.Prism.Common.Extensions;
 using Vallavan.Prism.Mvvm.ViewModels;
 
 namespace Vallavan.Prism.ViewModel.FreeTextSearch;
+using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 
 
 public abstract class FtsDataViewModel : ViewModel

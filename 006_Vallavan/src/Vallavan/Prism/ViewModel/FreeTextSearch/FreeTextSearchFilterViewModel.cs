@@ -4,7 +4,7 @@ using Microsoft.FSharp.Core;
 
 using Vallavan.Prism.Mvvm.ViewModels;
 
-using SearchScopeEnum = Vallavan.Prism.Domain.Search.Scope;
+using DomainSearchScope = Vallavan.Prism.Domain.Search.Scope;
 
 [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.SumType)]
 [System.Serializable]
@@ -229,7 +229,7 @@ public sealed class FreeTextSearchFilterViewModel: ValidatingViewModel
     internal Microsoft.FSharp.Control.FSharpEvent<FreeTextSearchFilterChanged> filterChanged;
     internal string? searchExpression;
     internal bool isCaseSensitive;
-    internal SearchScopeEnum searchScope;
+    internal DomainSearchScope searchScope;
     internal bool includeUnpinned;
 
     #region Events
@@ -251,7 +251,7 @@ public sealed class FreeTextSearchFilterViewModel: ValidatingViewModel
 
     #endregion
 
-    public SearchScopeEnum SearchScope
+    public DomainSearchScope SearchScope
     {
         set 
         {

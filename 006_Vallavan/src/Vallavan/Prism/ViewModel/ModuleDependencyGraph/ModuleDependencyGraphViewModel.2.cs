@@ -59,7 +59,6 @@ using Skin.Graph;
 using Node = Microsoft.Msagl.Drawing.Node;
 using Edge = Microsoft.Msagl.Drawing.Edge;
 using Point = Microsoft.Msagl.Core.Geometry.Point;
-using Microsoft.Xaml.Behaviors.Layout;
 using Vallavan.Prism.Dialog.Mvvm;
 using System.Text.Json;
 using Module = Vallavan.Workspace.Module;

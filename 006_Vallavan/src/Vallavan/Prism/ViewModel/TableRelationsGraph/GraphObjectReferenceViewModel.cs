@@ -8,6 +8,7 @@ using System.Windows.Media;
 
 namespace Vallavan.Prism.ViewModel.TableRelationsGraph
 {
+  using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
     /// <summary>
     /// View-model for one node of the table-relations graph; its text brushes are worked out on
     /// every read from the parent's highlight and history state, so callers must raise change
