@@ -227,8 +227,9 @@ public unsafe struct NativeApi
     public delegate* unmanaged[Cdecl]<uint, int, int, byte*, int> ImageUpload;
     /// <summary>Drops image id.</summary>
     public delegate* unmanaged[Cdecl]<uint, void> ImageRelease;
-    /// <summary>Glyph data (see GlyphCache): the cache's generation (a new one drops all held
-    /// before), then curve floats to store from a float index, then band words to store from a word
-    /// index: (generation, curves, curveFrom, curveCount, bands, bandFrom, bandCount).</summary>
+    /// <summary>Glyph data (see GlyphCache): (generation, curves, curveFrom, curveCount, bands,
+    /// bandFrom, bandCount). A generation other than the last drops all held before; curves points
+    /// at curveCount floats to store from float index curveFrom, bands at bandCount words to store
+    /// from word index bandFrom.</summary>
     public delegate* unmanaged[Cdecl]<uint, float*, int, int, uint*, int, int, void> GlyphUpload;
 }
