@@ -171,7 +171,10 @@ namespace Torvalio.Tools.GameUtils.js
             try
             {
                 HttpClient httpClient = new HttpClient();
-                HttpResponseMessage response = await httpClient.GetAsync("https://torvalio.example/api/public/util/steam/workshop-addons");
+                // TORVALIO_ADDONS_URL points the tool at another addon list, as it does Game Utilities.
+                string addonsUrl = Environment.GetEnvironmentVariable("TORVALIO_ADDONS_URL");
+                if (String.IsNullOrEmpty(addonsUrl)) addonsUrl = "https://torvalio.example/api/public/util/steam/workshop-addons";
+                HttpResponseMessage response = await httpClient.GetAsync(addonsUrl);
                 if (response.IsSuccessStatusCode)
                 {
                     string respondBody = await response.Content.ReadAsStringAsync();
