@@ -427,7 +427,10 @@ internal static partial class Engine
         var inflexible = new HashSet<int>();
         while (true)
         {
-            float left = space - gap * Math.Max(0, b - a - 1), factors = 0f;
+            int shown = 0;
+            for (int i = a; i < b; i++)
+                shown += tracks[i].Collapsed ? 0 : 1;
+            float left = space - gap * Math.Max(0, shown - 1), factors = 0f;
             for (int i = a; i < b; i++)
             {
                 if (tracks[i].IsFlex && !inflexible.Contains(i))
