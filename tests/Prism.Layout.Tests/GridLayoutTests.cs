@@ -24,4 +24,21 @@ public class GridLayoutTests
 		Assert.Equal( R( 0, 35, 375, 20 ), box.Children[3].Box.Rect );
 		Assert.Equal( 55, box.Box.Rect.Height );
 	}
+
+	[Fact]
+	public void AreasDefiniteItemsAndAutoPlacement()
+	{
+		Root( """
+			.box { display: grid; align-self: flex-start; width: 300px; grid-template-columns: repeat(auto-fill, 100px);
+			       grid-auto-rows: 10px; grid-template-areas: "head head head"; }
+			.h { grid-area: head; }
+			.fixed { grid-column: 2; grid-row: 2; }
+			""", out var box, "x", "fixed", "h", "x", "x" );
+		Assert.Equal( R( 0, 0, 300, 10 ), box.Children[2].Box.Rect );
+		Assert.Equal( R( 100, 10, 100, 10 ), box.Children[1].Box.Rect );
+		// Auto items flow around the placed ones, row by row.
+		Assert.Equal( R( 0, 10, 100, 10 ), box.Children[0].Box.Rect );
+		Assert.Equal( R( 200, 10, 100, 10 ), box.Children[3].Box.Rect );
+		Assert.Equal( R( 0, 20, 100, 10 ), box.Children[4].Box.Rect );
+	}
 }
