@@ -42,6 +42,7 @@ namespace Vallavan.Prism
             internal static readonly AutomationExceptionMessages Instance = new AutomationExceptionMessages();
         }
 
+#if OTHER_VERSION // another version of AddSizeChangedHandler; the built copy is in WindowInteraction.4.cs
         [Serializable]
         internal sealed class AddSizeChangedHandler : FSharpFunc<System.Windows.SizeChangedEventHandler, Unit>
         {
@@ -62,7 +63,9 @@ namespace Vallavan.Prism
                 return null;
             }
         }
+#endif
 
+#if OTHER_VERSION // another version of RemoveSizeChangedHandler; the built copy is in WindowInteraction.4.cs
         [Serializable]
         internal sealed class RemoveSizeChangedHandler : FSharpFunc<System.Windows.SizeChangedEventHandler, Unit>
         {
@@ -83,6 +86,7 @@ namespace Vallavan.Prism
                 return null;
             }
         }
+#endif
 
         [CompilationMapping(SourceConstructFlags.Closure)]
         [Serializable]

@@ -26,6 +26,7 @@ using System.Reactive.Linq;
 using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using CommunityToolkit.Mvvm.Input;
+using SearchScopeEnum = Vallavan.Prism.ViewModel.SearchScopeEnum;
 
 namespace Vallavan.Prism;
 

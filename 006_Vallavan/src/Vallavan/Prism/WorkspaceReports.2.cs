@@ -289,6 +289,7 @@ public static partial class WorkspaceReports
     /// <summary>
     /// Finishes an async step right away with the unit result.
     /// </summary>
+#if OTHER_VERSION // another version of ReturnUnit; the built copy is in WorkspaceReports.3.cs
     internal sealed class ReturnUnit : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
     {
         internal ReturnUnit()
@@ -300,6 +301,7 @@ public static partial class WorkspaceReports
 
         internal static readonly ReturnUnit Instance = new ReturnUnit();
     }
+#endif
 
     internal sealed partial class DisposeOutputStream : FSharpFunc<Unit, FSharpAsync<Unit>>
     {

@@ -82,6 +82,7 @@ namespace Vallavan.Prism
         /// Starts the computation with continuations that each pass through the compensation before
         /// reaching the caller's success, error or cancel continuation.
         /// </summary>
+#if OTHER_VERSION // another version of StartWithCompensation; the built copy is in WorkspaceReports.6.cs
         [Serializable]
         internal sealed class StartWithCompensation : FSharpFunc<Tuple<FSharpFunc<Unit, Unit>, FSharpFunc<Exception, Unit>, FSharpFunc<OperationCanceledException, Unit>>, Unit>
         {
@@ -117,6 +118,7 @@ namespace Vallavan.Prism
                 return null;
             }
         }
+#endif
 
         /// <summary>
         /// Gives the token read from the surrounding async to the continuation-based wrapper around
@@ -149,6 +151,7 @@ namespace Vallavan.Prism
         /// <summary>
         /// Binds the token-producing async to the binder inside one activation.
         /// </summary>
+#if OTHER_VERSION // another version of BindCancellationToken; the built copy is in WorkspaceReports.6.cs
         [Serializable]
         internal sealed class BindCancellationToken : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
         {
@@ -170,6 +173,7 @@ namespace Vallavan.Prism
                 return AsyncPrimitives.Bind<Unit, CancellationToken>(ctxt, (FSharpAsync<CancellationToken>)computation, (FSharpFunc<CancellationToken, FSharpAsync<Unit>>)binder);
             }
         }
+#endif
 
         /// <summary>
         /// A delayed body, so the token is read each time the async runs rather than when it is

@@ -222,6 +222,7 @@ public static partial class WorkspaceReports
     }
   }
 
+#if OTHER_VERSION // another version of BindCancellationToken; the built copy is in WorkspaceReports.6.cs
   [Serializable]
   internal sealed class BindCancellationToken : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
   {
@@ -242,6 +243,7 @@ public static partial class WorkspaceReports
       return AsyncPrimitives.Bind<Unit, CancellationToken>(ctxt, computation, binder);
     }
   }
+#endif
 
   [Serializable]
   internal sealed class DelayTryFinally : FSharpFunc<Unit, FSharpAsync<Unit>>
@@ -268,6 +270,7 @@ public static partial class WorkspaceReports
     }
   }
 
+#if OTHER_VERSION // another version of ReturnUnit; the built copy is in WorkspaceReports.3.cs
   [Serializable]
   internal sealed class ReturnUnit : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
   {
@@ -285,6 +288,7 @@ public static partial class WorkspaceReports
     /// </summary>
     internal static readonly ReturnUnit Instance = new ReturnUnit();
   }
+#endif
 
   [Serializable]
   internal sealed class StreamWriterCompensation : FSharpFunc<Unit, FSharpAsync<Unit>>

@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Input;
 
 namespace Vallavan.Prism {
-    public static class WpfExtensions {
+    public static partial class WpfExtensions {
         /// <summary>
         /// Subscribing attaches a MouseDown handler and disposing the subscription detaches it;
         /// only left-button presses pass.

@@ -160,6 +160,7 @@ namespace h.ae {
         return AsyncPrimitives.MakeAsync<Unit>(new RenderLayoutTryWithStep(this.@this, computation));
       }
     }
+#if OTHER_VERSION // another version of ObjectLookupContinuation; the built copy is in Container.6.cs
     [Serializable]
     internal sealed class ObjectLookupContinuation : FSharpFunc<Vallavan.Workspace.ObjectLookupResult,FSharpAsync<Unit>> {
       public ObjectReferenceViewModel @this;
@@ -185,6 +186,7 @@ namespace h.ae {
         return AsyncPrimitives.MakeAsync<Unit>(new OutlineBindStep(this.@this, alObject, computation1));
       }
     }
+#endif
     [Serializable]
     internal sealed class ObjectLookupBindStep : FSharpFunc<AsyncActivation<Unit>,AsyncReturn> {
       public ObjectReferenceViewModel @this;
@@ -206,6 +208,7 @@ namespace h.ae {
         return AsyncPrimitives.MakeAsync<Unit>(new ObjectLookupBindStep(this.@this, computation));
       }
     }
+#if OTHER_VERSION // another version of OutlineContinuation; the built copy is in Container.6.cs
     [Serializable]
     internal sealed class OutlineContinuation : FSharpFunc<Vallavan.Services.WorkspaceQuery.OutlineQueryResult,FSharpAsync<Unit>> {
       public ObjectReferenceViewModel @this;
@@ -246,6 +249,7 @@ namespace h.ae {
         return AsyncPrimitives.MakeAsync<Unit>(new OpenLayoutBindStep(openFile));
       }
     }
+#endif
     [Serializable]
     internal sealed class OutlineBindStep : FSharpFunc<AsyncActivation<Unit>,AsyncReturn> {
       public ObjectReferenceViewModel @this;

@@ -31,6 +31,7 @@ internal static partial class Container {
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) => AsyncPrimitives.Bind(ctxt, computation, new dor(this.@this, this.mi, this.objectName));
   }
 
+#if OTHER_VERSION // another version of ReturnUnit; the built copy is in h.ae.2.cs
   [Serializable]
   internal sealed class ReturnUnit : FSharpFunc<AsyncActivation<Unit>, AsyncReturn> {
     internal ReturnUnit() {
@@ -44,6 +45,7 @@ internal static partial class Container {
 
     internal static readonly ReturnUnit Instance = new ReturnUnit();
   }
+#endif
 
   [Serializable]
   internal sealed class MakeReturnUnit : FSharpFunc<Unit, FSharpAsync<Unit>> {

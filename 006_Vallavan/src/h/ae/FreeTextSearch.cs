@@ -22,6 +22,10 @@ using Vallavan.Services.FeatureTelemetry;
 using Vallavan.Syntax;
 using Vallavan.Workspace;
 using XamlPath = Vallavan.Basis.XamlPath.XamlPath;
+using CodePreviewLine = Vallavan.Prism.ViewModel.FreeTextSearch.CodePreviewLine;
+using ObjectTypeChipViewModel = Vallavan.Prism.ViewModel.FreeTextSearch.ObjectTypeChipViewModel;
+using SearchScopeEnum = Vallavan.Prism.ViewModel.FreeTextSearch.SearchScopeEnum;
+using SearchScopeOption = Vallavan.Prism.ViewModel.FreeTextSearch.SearchScopeOption;
 
 namespace h.ae;
 

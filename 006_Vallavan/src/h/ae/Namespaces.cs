@@ -6,6 +6,7 @@ using Vallavan.Prism.Mvvm.ViewModels.Pages;
 using Vallavan.Prism.Mvvm.ViewModels.Windows;
 using Vallavan.Syntax;
 using Vallavan.Prism.Mvvm.ViewModels.Al.ObjectIndex;
+using PageNavigationItems = Vallavan.Prism.ViewModel.PageNavigationItems;
 
 namespace h.ae {
     /// <summary>

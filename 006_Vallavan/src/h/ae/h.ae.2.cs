@@ -475,6 +475,7 @@ namespace h.ae {
       internal static readonly global::h.ae.Container.ToMissingPackageDirectoryViewModel Instance = new global::h.ae.Container.ToMissingPackageDirectoryViewModel();
     }
 
+#if OTHER_VERSION // another version of TryGetModuleById; the built copy is in Container.3.cs
     [Serializable]
     internal sealed class TryGetModuleById : global::Microsoft.FSharp.Core.FSharpFunc<Guid, FSharpOption<global::Vallavan.Workspace.Module>> {
       public global::Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols;
@@ -488,6 +489,7 @@ namespace h.ae {
         return this.symbols.TryGetModule(moduleId);
       }
     }
+#endif
 
     [Serializable]
     internal sealed class ToModulePublisherAndName : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Workspace.Module, global::System.Tuple<string, string>> {

@@ -47,7 +47,7 @@ namespace Vallavan.Prism.ViewModel
             }
         }
 
-        class PipeLine(CodeProjectionContext _, CodeFragment codeFragment, IEnumerable<Container> containers)
+        partial class PipeLine(CodeProjectionContext _, CodeFragment codeFragment, IEnumerable<Container> containers)
         {
             public IEnumerable<CodeLine> ConvertExpresion2CodeLinesRegular()
             {

@@ -7,7 +7,7 @@ using Vallavan.Syntax;
 
 namespace Vallavan.Prism.ViewModel;
 
-internal static class ObjectIndexFilterModule
+static partial class ObjectIndexFilterModule
 {
     /// <summary>
     /// Reads the count through the dictionary indexer, so it throws if objectType has no entry in

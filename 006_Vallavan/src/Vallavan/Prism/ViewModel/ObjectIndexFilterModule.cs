@@ -10,7 +10,7 @@ namespace Vallavan.Prism.ViewModel
   /// Helpers that word the object index filters for summaries and hints.
   /// </summary>
   [CompilationMapping (SourceConstructFlags.Module)]
-  public static class ObjectIndexFilterModule
+  public static partial class ObjectIndexFilterModule
   {
     /// A user-facing name for one filter, used to describe the active filter set.
     public static string describe (ObjectIndexFilter filter)

@@ -11,7 +11,7 @@ namespace Vallavan.Prism.ViewModel;
 /// time.
 /// </summary>
 [Serializable]
-public sealed class SearchDebouncer : IDisposable
+public sealed partial class SearchDebouncer : IDisposable
 {
     private readonly DispatcherTimer timer;
     private readonly FSharpEvent<CancellationTokenSource> onFire;

@@ -26,7 +26,7 @@ namespace Vallavan.Prism.ViewModel
   /// <summary>
   /// A view model for Settings.
   /// </summary>
-  public partial class SettingsViewModel : ObservableObject
+  public partial class SettingsViewModel
   {
     /// <summary>
     /// Save settings if they were modified and refresh dependent properties

@@ -1,5 +1,4 @@
 namespace Vallavan.Prism.ViewModel;
-using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 using System;
 using System.Windows;
 using System.Windows.Input;

@@ -7,7 +7,7 @@ namespace Vallavan.Prism.ViewModel.GraphControl
     /// Static list items offered to the user; the constructor builds each one once, so selection by
     /// reference matches these exact instances.
     /// </summary>
-    internal static class MsaglGraphLayoutConfigModule
+    static partial class MsaglGraphLayoutConfigModule
     {
         internal static readonly FSharpList<ListItemViewModel<LayerDirectionChoice>> layerDirections;
 

@@ -21,7 +21,7 @@ namespace Vallavan.Prism.ViewModel.GraphControl
 {
   [CompilationMapping(SourceConstructFlags.Module)]
   [RequireQualifiedAccess]
-  public static class MsaglGraphLayoutConfigModule
+  public static partial class MsaglGraphLayoutConfigModule
   {
     /// <summary>
     /// Predicates used by create to choose the initially selected list item, and filters that let

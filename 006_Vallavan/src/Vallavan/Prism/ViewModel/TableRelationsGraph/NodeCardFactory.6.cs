@@ -229,6 +229,7 @@ namespace Vallavan.Prism.ViewModel.TableRelationsGraph {
       }
     }
     
+#if OTHER_VERSION // another version of MouseButtonHandlerFactory; the built copy is in NodeCardFactory.7.cs
     [global::System.Serializable]
     internal sealed class MouseButtonHandlerFactory : FSharpFunc<FSharpFunc<object, FSharpFunc<global::System.Windows.Input.MouseButtonEventArgs, Unit>>, global::System.Windows.Input.MouseButtonEventHandler> {
       [global::System.Diagnostics.DebuggerNonUserCode]
@@ -246,6 +247,7 @@ namespace Vallavan.Prism.ViewModel.TableRelationsGraph {
       /// </summary>
       internal static readonly global::Vallavan.Prism.ViewModel.TableRelationsGraph.NodeCardFactory.MouseButtonHandlerFactory Instance = new global::Vallavan.Prism.ViewModel.TableRelationsGraph.NodeCardFactory.MouseButtonHandlerFactory();
     }
+#endif
     
     [global::System.Serializable]
     internal sealed class FieldLinkClick : FSharpFunc<global::System.Windows.Input.MouseButtonEventArgs, Unit> {
