@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GeometryNode = Microsoft.Msagl.Core.Layout.Node;
-using GeometryEdge = Microsoft.Msagl.Core.Layout.Edge;
 
 namespace Microsoft.Msagl.Drawing
 {
@@ -67,10 +66,6 @@ namespace Microsoft.Msagl.Drawing
         {
             if (!styles.Contains(style)) styles.Add(style);
         }
-
-        public void RemoveStyle(Style style) => styles.Remove(style);
-
-        public void ClearStyles() => styles.Clear();
     }
 
     public class NodeAttr : AttributeBase
@@ -113,8 +108,6 @@ namespace Microsoft.Msagl.Drawing
     {
         public LayerDirection LayerDirection { get; set; } = LayerDirection.TB;
         public Color BackgroundColor { get; set; } = Color.Transparent;
-        public double NodeSeparation { get; set; } = 10;
-        public double LayerSeparation { get; set; } = 20;
         public double Margin { get; set; } = 10;
     }
 
@@ -127,7 +120,6 @@ namespace Microsoft.Msagl.Drawing
         public string Text { get; set; }
         public Color FontColor { get; set; } = Color.Black;
         public FontStyle FontStyle { get; set; } = FontStyle.Regular;
-        public string FontName { get; set; } = "Segoe UI";
         public double FontSize { get; set; } = 12;
         public DrawingObject Owner { get; set; }
 
@@ -194,8 +186,6 @@ namespace Microsoft.Msagl.Drawing
         public Label Label { get; set; }
         public string LabelText => Label?.Text;
 
-        public GeometryEdge GeometryEdge { get; set; }
-
         public override string ToString() => $"{Source} -> {Target}";
     }
 
@@ -214,9 +204,6 @@ namespace Microsoft.Msagl.Drawing
         public GraphAttr Attr { get; set; } = new GraphAttr();
         public Label Label { get; set; }
         public Core.Layout.LayoutAlgorithmSettings LayoutAlgorithmSettings { get; set; }
-
-        /// <summary>The geometry graph of the last layout; null before a layout.</summary>
-        public Core.Layout.GeometryGraph GeometryGraph { get; set; }
 
         public IEnumerable<Node> Nodes => nodes.Values;
         public IEnumerable<Edge> Edges => edges;
@@ -255,19 +242,6 @@ namespace Microsoft.Msagl.Drawing
         public Edge AddEdge(string source, string target) => AddEdge(new Edge(source, null, target));
 
         public Edge AddEdge(string source, string labelText, string target) => AddEdge(new Edge(source, labelText, target));
-
-        public void RemoveNode(Node node)
-        {
-            foreach (Edge edge in node.Edges.ToList()) RemoveEdge(edge);
-            nodes.Remove(node.Id);
-        }
-
-        public void RemoveEdge(Edge edge)
-        {
-            edges.Remove(edge);
-            edge.SourceNode?.outEdges.Remove(edge);
-            edge.TargetNode?.inEdges.Remove(edge);
-        }
     }
 
     /// <summary>An object the viewer shows for a drawing object.</summary>
@@ -275,8 +249,6 @@ namespace Microsoft.Msagl.Drawing
     {
         DrawingObject DrawingObject { get; }
         bool MarkedForDragging { get; set; }
-        event EventHandler MarkedForDraggingEvent;
-        event EventHandler UnmarkedForDraggingEvent;
     }
 
     public interface IViewerNode : IViewerObject
@@ -305,12 +277,9 @@ namespace Microsoft.Msagl.Drawing
 
     public abstract class MsaglMouseEventArgs : EventArgs
     {
-        public abstract bool LeftButtonIsPressed { get; }
-        public abstract bool MiddleButtonIsPressed { get; }
         public abstract bool RightButtonIsPressed { get; }
         public abstract int X { get; }
         public abstract int Y { get; }
-        public abstract int Clicks { get; }
         public bool Handled { get; set; }
     }
 

@@ -26,23 +26,9 @@ namespace Microsoft.Msagl.WpfGraphControl
 {
     public abstract class ViewerObject : IViewerObject
     {
-        bool markedForDragging;
-
         public abstract DrawingObject DrawingObject { get; }
 
-        public bool MarkedForDragging
-        {
-            get => markedForDragging;
-            set
-            {
-                if (markedForDragging == value) return;
-                markedForDragging = value;
-                (value ? MarkedForDraggingEvent : UnmarkedForDraggingEvent)?.Invoke(this, EventArgs.Empty);
-            }
-        }
-
-        public event EventHandler MarkedForDraggingEvent;
-        public event EventHandler UnmarkedForDraggingEvent;
+        public bool MarkedForDragging { get; set; }
     }
 
     /// <summary>The viewer object of a node. Its two framework elements are read by name through reflection.</summary>
@@ -94,12 +80,9 @@ namespace Microsoft.Msagl.WpfGraphControl
             this.position = position;
         }
 
-        public override bool LeftButtonIsPressed => args?.LeftButton == MouseButtonState.Pressed;
-        public override bool MiddleButtonIsPressed => args?.MiddleButton == MouseButtonState.Pressed;
         public override bool RightButtonIsPressed => args?.RightButton == MouseButtonState.Pressed;
         public override int X => (int)position.X;
         public override int Y => (int)position.Y;
-        public override int Clicks => (args as MouseButtonEventArgs)?.ClickCount ?? 1;
     }
 
     public class GraphViewer
@@ -125,7 +108,6 @@ namespace Microsoft.Msagl.WpfGraphControl
 
         public event EventHandler LayoutStarted;
         public event EventHandler LayoutComplete;
-        public event EventHandler GraphChanged;
         public event EventHandler<MsaglMouseEventArgs> MouseDown;
         public event EventHandler<MsaglMouseEventArgs> MouseUp;
         public event EventHandler<ObjectUnderMouseCursorChangedEventArgs> ObjectUnderMouseCursorChanged;
@@ -138,7 +120,6 @@ namespace Microsoft.Msagl.WpfGraphControl
                 layoutCancel?.Cancel();
                 graph = value;
                 ClearViewerObjects();
-                GraphChanged?.Invoke(this, EventArgs.Empty);
                 if (graph != null) StartLayout(graph);
             }
         }
@@ -162,38 +143,10 @@ namespace Microsoft.Msagl.WpfGraphControl
 
         public void Invalidate() { }
 
-        /// <summary>The viewer object shown for a drawing object, or null.</summary>
-        public IViewerObject GetViewerObject(DrawingObject drawingObject)
-            => drawingObject != null && viewerObjects.TryGetValue(drawingObject, out IViewerObject obj) ? obj : null;
-
-        /// <summary>The topmost node whose laid-out box holds the point, or else the edge whose box
-        /// does, or null.</summary>
-        public IViewerObject ObjectAt(Point point)
-        {
-            IViewerObject hit = entities.OfType<VNode>().LastOrDefault(n => n.Node.GeometryNode?.BoundingBox.Contains(point) == true);
-            return hit ?? entities.OfType<VEdge>().LastOrDefault(e => e.Edge.GeometryEdge?.BoundingBox.Contains(point) == true);
-        }
-
-        protected virtual void OnMouseDown(MouseButtonEventArgs e, Point position)
-        {
-            ObjectUnderMouseCursor = ObjectAt(position);
-            MouseDown?.Invoke(this, new GvMouseEventArgs(e, position));
-        }
-
+        // Reached by the app through reflection to simulate a release of the mouse button.
         void OnMouseUp(MouseButtonEventArgs e)
         {
-            Point position = LastMousePosition;
-            MouseUp?.Invoke(this, new GvMouseEventArgs(e, position));
-        }
-
-        /// <summary>The graph point the host last reported the mouse at.</summary>
-        public Point LastMousePosition { get; private set; }
-
-        /// <summary>Called by the host when the mouse moves over the graph: updates the object under the cursor.</summary>
-        public void OnMouseMove(Point position)
-        {
-            LastMousePosition = position;
-            ObjectUnderMouseCursor = ObjectAt(position);
+            MouseUp?.Invoke(this, new GvMouseEventArgs(e, new Point()));
         }
 
         void ClearViewerObjects()
@@ -275,9 +228,7 @@ namespace Microsoft.Msagl.WpfGraphControl
             }
             foreach (DrawingEdge edge in g.Edges)
             {
-                var geometryEdge = new GeometryEdge(map[edge.SourceNode], map[edge.TargetNode]) { UserData = edge };
-                geometry.Edges.Add(geometryEdge);
-                edge.GeometryEdge = geometryEdge;
+                geometry.Edges.Add(new GeometryEdge(map[edge.SourceNode], map[edge.TargetNode]) { UserData = edge });
             }
             LayoutAlgorithmSettings settings = g.LayoutAlgorithmSettings ?? LayeredSettings(g.Attr);
             var cancelToken = new Core.CancelToken();
@@ -285,16 +236,11 @@ namespace Microsoft.Msagl.WpfGraphControl
             {
                 LayoutHelpers.CalculateLayout(geometry, settings, cancelToken, null);
             }
-            g.GeometryGraph = geometry;
         }
 
         static SugiyamaLayoutSettings LayeredSettings(GraphAttr attr)
         {
-            var settings = new SugiyamaLayoutSettings
-            {
-                NodeSeparation = attr.NodeSeparation,
-                LayerSeparation = attr.LayerSeparation,
-            };
+            var settings = new SugiyamaLayoutSettings();
             double angle = attr.LayerDirection switch
             {
                 LayerDirection.LR => Math.PI / 2,

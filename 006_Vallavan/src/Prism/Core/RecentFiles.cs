@@ -2,7 +2,7 @@ namespace Prism.Core
 {
     using System;
     using Microsoft.FSharp.Core;
-    using Microsoft.FSharp.Core.OptimizedClosures;
+    using static Microsoft.FSharp.Core.OptimizedClosures;
     using RecentItem = global::Vallavan.Prism.RecentItem;
 
     internal static class RecentFiles

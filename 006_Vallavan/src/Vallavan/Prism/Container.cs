@@ -2,7 +2,7 @@ using Microsoft.FSharp.Core;
 using Vallavan.Basis;
 using Vallavan.Graph;
 using Vallavan.Prism;
-using Vallavan.Prism.Skin;
+using static Vallavan.Prism.Skin;
 using Vallavan.Prism.ViewModel;
 using Vallavan.Semantics;
 using Vallavan.Syntax;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Immutable;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
-using Microsoft.FSharp.Core.OptimizedClosures;
+using static Microsoft.FSharp.Core.OptimizedClosures;
 using Vallavan.Folder;
 using Vallavan.Semantics.SemanticAnalysis;
 using Vallavan.Syntax;

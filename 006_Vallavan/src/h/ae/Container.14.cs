@@ -6,7 +6,7 @@ using Vallavan.Prism;
 using Vallavan.Prism.Mvvm.Interfaces;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
 using Vallavan.Prism.ViewModel;
-using Vallavan.Prism.ViewModel.CodeColoringView;
+using static Vallavan.Prism.ViewModel.CodeColoringView;
 using Vallavan.Semantics;
 using Vallavan.Services.FeatureTelemetry;
 using Vallavan.Syntax;

@@ -1,8 +1,8 @@
 using Microsoft.FSharp.Core;
 using Vallavan.Basis;
 using Vallavan.Graph;
-using Vallavan.Prism.Skin;
-using Vallavan.Prism.Skin.Header;
+using static Vallavan.Prism.Skin;
+using static Vallavan.Prism.Skin.Header;
 using Vallavan.Prism.ViewModel;
 using Vallavan.Semantics;
 using Vallavan.Services;

@@ -6,7 +6,7 @@ using ALParser.LexYacc;
 using Microsoft.FSharp.Core;
 using Serilog;
 using Vallavan.Mvvm.Inject.Faults;
-using Vallavan.Prism.Command;
+using static Vallavan.Prism.Command;
 using Vallavan.Prism.View;
 using Vallavan.Prism.ViewModel.ObjectElementViewModel;
 using Vallavan.Semantics;

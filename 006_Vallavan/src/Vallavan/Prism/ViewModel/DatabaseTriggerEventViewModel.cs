@@ -10,7 +10,7 @@ using static Vallavan.Prism.ViewModel.CommandConditions;
 using Vallavan.Graph;
 using Vallavan.Index;
 using Vallavan.License;
-using Vallavan.Prism.Command;
+using static Vallavan.Prism.Command;
 using Vallavan.Prism.ViewModel.ObjectElementViewModel;
 using Vallavan.Semantics;
 using Vallavan.Syntax;

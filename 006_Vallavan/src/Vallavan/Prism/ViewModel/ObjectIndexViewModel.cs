@@ -17,7 +17,7 @@ using Vallavan.FileSystem;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
 using Vallavan.Prism.Mvvm.ViewModels.Al.ObjectIndex;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
-using Vallavan.Prism.WorkspaceSession.WorkspaceMetadata;
+using static Vallavan.Prism.WorkspaceSession.WorkspaceMetadata;
 using Vallavan.Syntax;
 
 using MModule = Vallavan.Prism.Mvvm.ViewModels.Al.Module.ModuleViewModel;

@@ -9,7 +9,7 @@ using static Vallavan.Prism.ViewModel.CommandConditions;
 using static Vallavan.Prism.ViewModel.KnownStyles;
 using Vallavan.Graph;
 using Vallavan.License;
-using Vallavan.Prism.Command;
+using static Vallavan.Prism.Command;
 using Vallavan.Prism.Mvvm.ViewModels.Async;
 using Vallavan.Prism.View.Graph;
 using Vallavan.Prism.View.Outline;

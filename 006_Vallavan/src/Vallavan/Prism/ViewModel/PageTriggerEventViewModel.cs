@@ -8,7 +8,7 @@ using Serilog;
 using Vallavan.Graph;
 using Vallavan.Index;
 using Vallavan.License;
-using Vallavan.Prism.Command;
+using static Vallavan.Prism.Command;
 using Vallavan.Prism.Mvvm.ViewModels.Async;
 using Vallavan.Prism.View;
 using Vallavan.Prism.View.AppSummary;

@@ -12,7 +12,7 @@ using static Vallavan.Prism.ViewModel.KnownStyles;
 using Vallavan.Graph;
 using Vallavan.Index;
 using Vallavan.License;
-using Vallavan.Prism.Command;
+using static Vallavan.Prism.Command;
 using Vallavan.Prism.View.Graph;
 using Vallavan.Prism.View.Outline;
 using Vallavan.Prism.ViewModel.ObjectElementViewModel;

@@ -55,7 +55,7 @@ using Vallavan.Reporting.Telemetry.OpenTelemetryInfrastructure;
 using Vallavan.Prism.Msagl;
 using Color = Microsoft.Msagl.Drawing.Color;
 using Http = System.Net.Http;
-using Skin.Graph;
+using static Skin.Graph;
 using Node = Microsoft.Msagl.Drawing.Node;
 using Edge = Microsoft.Msagl.Drawing.Edge;
 using Point = Microsoft.Msagl.Core.Geometry.Point;
