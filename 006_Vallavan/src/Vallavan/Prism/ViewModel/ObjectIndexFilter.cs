@@ -53,13 +53,13 @@ internal static class ObjectTypeGroups
     /// Base types in the order the grid rows use; Page_Customization is left out because it is
     /// neither a base nor an extension type.
     /// </summary>
-    internal static global::Vallavan.Syntax.ObjectType[] baseObjectTypes { get; } = new[] { global::Vallavan.Syntax.ObjectType.Table, global::Vallavan.Syntax.ObjectType.Page, global::Vallavan.Syntax.ObjectType.Report, global::Vallavan.Syntax.ObjectType.Codeunit, global::Vallavan.Syntax.ObjectType.XmlPort, global::Vallavan.Syntax.ObjectType.Query, global::Vallavan.Syntax.ObjectType.ControlAdd_in, global::Vallavan.Syntax.ObjectType.Enum, global::Vallavan.Syntax.ObjectType.Profile, global::Vallavan.Syntax.ObjectType.DotNet, global::Vallavan.Syntax.ObjectType.Interface, global::Vallavan.Syntax.ObjectType.Permission_Set, global::Vallavan.Syntax.ObjectType.Entitlement };
+    internal static global::Vallavan.Syntax.ObjectType[] baseObjectTypes { get; } = new[] { global::Vallavan.Syntax.ObjectType.Table, global::Vallavan.Syntax.ObjectType.Page, global::Vallavan.Syntax.ObjectType.Report, global::Vallavan.Syntax.ObjectType.Codeunit, global::Vallavan.Syntax.ObjectType.XmlPort, global::Vallavan.Syntax.ObjectType.Query, global::Vallavan.Syntax.ObjectType.ControlAddIn, global::Vallavan.Syntax.ObjectType.Enum, global::Vallavan.Syntax.ObjectType.Profile, global::Vallavan.Syntax.ObjectType.DotNet, global::Vallavan.Syntax.ObjectType.Interface, global::Vallavan.Syntax.ObjectType.PermissionSet, global::Vallavan.Syntax.ObjectType.Entitlement };
 
     /// <summary>
     /// Each entry is the extension partner of one base type in the rows table; Page_Customization
     /// is kept out here too.
     /// </summary>
-    internal static global::Vallavan.Syntax.ObjectType[] extensionObjectTypes { get; } = new[] { global::Vallavan.Syntax.ObjectType.Table_Extension, global::Vallavan.Syntax.ObjectType.Page_Extension, global::Vallavan.Syntax.ObjectType.Report_Extension, global::Vallavan.Syntax.ObjectType.Enum_Extension, global::Vallavan.Syntax.ObjectType.Profile_Extension, global::Vallavan.Syntax.ObjectType.Permission_Set_Extension };
+    internal static global::Vallavan.Syntax.ObjectType[] extensionObjectTypes { get; } = new[] { global::Vallavan.Syntax.ObjectType.TableExtension, global::Vallavan.Syntax.ObjectType.PageExtension, global::Vallavan.Syntax.ObjectType.ReportExtension, global::Vallavan.Syntax.ObjectType.EnumExtension, global::Vallavan.Syntax.ObjectType.ProfileExtension, global::Vallavan.Syntax.ObjectType.PermissionSetExtension };
 
     /// <summary>
     /// Maps a filter scope to the object types it covers. Base and Extensions return the shared
@@ -89,7 +89,7 @@ internal static class ObjectTypeGroups
 
         case global::Vallavan.Prism.Mvvm.ViewModels.Al.Object.ObjectTypeFilterScope.Customizations:
         {
-            return new[] { global::Vallavan.Syntax.ObjectType.Page_Customization };
+            return new[] { global::Vallavan.Syntax.ObjectType.PageCustomization };
         }
 
         // Reached only for a scope value outside the four cases, such as an integer cast to the
@@ -108,19 +108,19 @@ internal static class ObjectTypeGroups
     /// </summary>
     internal static global::System.Tuple<global::System.String, global::Vallavan.Syntax.ObjectType, Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.ObjectType>>[] rows { get; } = new[]
     {
-        new System.Tuple<string, global::Vallavan.Syntax.ObjectType, Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.ObjectType>>("Tables", global::Vallavan.Syntax.ObjectType.Table, FSharpOption<global::Vallavan.Syntax.ObjectType>.Some(global::Vallavan.Syntax.ObjectType.Table_Extension)),
-        new System.Tuple<string, global::Vallavan.Syntax.ObjectType, Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.ObjectType>>("Pages", global::Vallavan.Syntax.ObjectType.Page, FSharpOption<global::Vallavan.Syntax.ObjectType>.Some(global::Vallavan.Syntax.ObjectType.Page_Extension)),
-        new System.Tuple<string, global::Vallavan.Syntax.ObjectType, Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.ObjectType>>("Page customizations", global::Vallavan.Syntax.ObjectType.Page_Customization, (FSharpOption<global::Vallavan.Syntax.ObjectType>)null),
-        new System.Tuple<string, global::Vallavan.Syntax.ObjectType, Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.ObjectType>>("Reports", global::Vallavan.Syntax.ObjectType.Report, FSharpOption<global::Vallavan.Syntax.ObjectType>.Some(global::Vallavan.Syntax.ObjectType.Report_Extension)),
+        new System.Tuple<string, global::Vallavan.Syntax.ObjectType, Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.ObjectType>>("Tables", global::Vallavan.Syntax.ObjectType.Table, FSharpOption<global::Vallavan.Syntax.ObjectType>.Some(global::Vallavan.Syntax.ObjectType.TableExtension)),
+        new System.Tuple<string, global::Vallavan.Syntax.ObjectType, Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.ObjectType>>("Pages", global::Vallavan.Syntax.ObjectType.Page, FSharpOption<global::Vallavan.Syntax.ObjectType>.Some(global::Vallavan.Syntax.ObjectType.PageExtension)),
+        new System.Tuple<string, global::Vallavan.Syntax.ObjectType, Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.ObjectType>>("Page customizations", global::Vallavan.Syntax.ObjectType.PageCustomization, (FSharpOption<global::Vallavan.Syntax.ObjectType>)null),
+        new System.Tuple<string, global::Vallavan.Syntax.ObjectType, Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.ObjectType>>("Reports", global::Vallavan.Syntax.ObjectType.Report, FSharpOption<global::Vallavan.Syntax.ObjectType>.Some(global::Vallavan.Syntax.ObjectType.ReportExtension)),
         new System.Tuple<string, global::Vallavan.Syntax.ObjectType, Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.ObjectType>>("Codeunits", global::Vallavan.Syntax.ObjectType.Codeunit, (FSharpOption<global::Vallavan.Syntax.ObjectType>)null),
         new System.Tuple<string, global::Vallavan.Syntax.ObjectType, Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.ObjectType>>("XmlPorts", global::Vallavan.Syntax.ObjectType.XmlPort, (FSharpOption<global::Vallavan.Syntax.ObjectType>)null),
         new System.Tuple<string, global::Vallavan.Syntax.ObjectType, Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.ObjectType>>("Queries", global::Vallavan.Syntax.ObjectType.Query, (FSharpOption<global::Vallavan.Syntax.ObjectType>)null),
-        new System.Tuple<string, global::Vallavan.Syntax.ObjectType, Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.ObjectType>>("ControlAddIns", global::Vallavan.Syntax.ObjectType.ControlAdd_in, (FSharpOption<global::Vallavan.Syntax.ObjectType>)null),
-        new System.Tuple<string, global::Vallavan.Syntax.ObjectType, Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.ObjectType>>("Enums", global::Vallavan.Syntax.ObjectType.Enum, FSharpOption<global::Vallavan.Syntax.ObjectType>.Some(global::Vallavan.Syntax.ObjectType.Enum_Extension)),
-        new System.Tuple<string, global::Vallavan.Syntax.ObjectType, Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.ObjectType>>("Profiles", global::Vallavan.Syntax.ObjectType.Profile, FSharpOption<global::Vallavan.Syntax.ObjectType>.Some(global::Vallavan.Syntax.ObjectType.Profile_Extension)),
+        new System.Tuple<string, global::Vallavan.Syntax.ObjectType, Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.ObjectType>>("ControlAddIns", global::Vallavan.Syntax.ObjectType.ControlAddIn, (FSharpOption<global::Vallavan.Syntax.ObjectType>)null),
+        new System.Tuple<string, global::Vallavan.Syntax.ObjectType, Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.ObjectType>>("Enums", global::Vallavan.Syntax.ObjectType.Enum, FSharpOption<global::Vallavan.Syntax.ObjectType>.Some(global::Vallavan.Syntax.ObjectType.EnumExtension)),
+        new System.Tuple<string, global::Vallavan.Syntax.ObjectType, Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.ObjectType>>("Profiles", global::Vallavan.Syntax.ObjectType.Profile, FSharpOption<global::Vallavan.Syntax.ObjectType>.Some(global::Vallavan.Syntax.ObjectType.ProfileExtension)),
         new System.Tuple<string, global::Vallavan.Syntax.ObjectType, Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.ObjectType>>("DotNet", global::Vallavan.Syntax.ObjectType.DotNet, (FSharpOption<global::Vallavan.Syntax.ObjectType>)null),
         new System.Tuple<string, global::Vallavan.Syntax.ObjectType, Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.ObjectType>>("Interfaces", global::Vallavan.Syntax.ObjectType.Interface, (FSharpOption<global::Vallavan.Syntax.ObjectType>)null),
-        new System.Tuple<string, global::Vallavan.Syntax.ObjectType, Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.ObjectType>>("PermissionSets", global::Vallavan.Syntax.ObjectType.Permission_Set, FSharpOption<global::Vallavan.Syntax.ObjectType>.Some(global::Vallavan.Syntax.ObjectType.Permission_Set_Extension)),
+        new System.Tuple<string, global::Vallavan.Syntax.ObjectType, Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.ObjectType>>("PermissionSets", global::Vallavan.Syntax.ObjectType.PermissionSet, FSharpOption<global::Vallavan.Syntax.ObjectType>.Some(global::Vallavan.Syntax.ObjectType.PermissionSetExtension)),
         new System.Tuple<string, global::Vallavan.Syntax.ObjectType, Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.ObjectType>>("Entitlements", global::Vallavan.Syntax.ObjectType.Entitlement, (FSharpOption<global::Vallavan.Syntax.ObjectType>)null)
     };
 
@@ -137,7 +137,7 @@ internal static class ObjectTypeGroups
             return "tables";
         }
 
-        case global::Vallavan.Syntax.ObjectType.Table_Extension:
+        case global::Vallavan.Syntax.ObjectType.TableExtension:
         {
             return "table extensions";
         }
@@ -147,7 +147,7 @@ internal static class ObjectTypeGroups
             return "pages";
         }
 
-        case global::Vallavan.Syntax.ObjectType.Page_Extension:
+        case global::Vallavan.Syntax.ObjectType.PageExtension:
         {
             return "page extensions";
         }
@@ -157,7 +157,7 @@ internal static class ObjectTypeGroups
             return "reports";
         }
 
-        case global::Vallavan.Syntax.ObjectType.Report_Extension:
+        case global::Vallavan.Syntax.ObjectType.ReportExtension:
         {
             return "report extensions";
         }
@@ -179,7 +179,7 @@ internal static class ObjectTypeGroups
             return "queries";
         }
 
-        case global::Vallavan.Syntax.ObjectType.ControlAdd_in:
+        case global::Vallavan.Syntax.ObjectType.ControlAddIn:
         {
             return "control add-ins";
         }
@@ -189,12 +189,12 @@ internal static class ObjectTypeGroups
             return "enums";
         }
 
-        case global::Vallavan.Syntax.ObjectType.Enum_Extension:
+        case global::Vallavan.Syntax.ObjectType.EnumExtension:
         {
             return "enum extensions";
         }
 
-        case global::Vallavan.Syntax.ObjectType.Page_Customization:
+        case global::Vallavan.Syntax.ObjectType.PageCustomization:
         {
             return "page customizations";
         }
@@ -204,7 +204,7 @@ internal static class ObjectTypeGroups
             return "profiles";
         }
 
-        case global::Vallavan.Syntax.ObjectType.Profile_Extension:
+        case global::Vallavan.Syntax.ObjectType.ProfileExtension:
         {
             return "profile extensions";
         }
@@ -219,12 +219,12 @@ internal static class ObjectTypeGroups
             return "interfaces";
         }
 
-        case global::Vallavan.Syntax.ObjectType.Permission_Set:
+        case global::Vallavan.Syntax.ObjectType.PermissionSet:
         {
             return "permission sets";
         }
 
-        case global::Vallavan.Syntax.ObjectType.Permission_Set_Extension:
+        case global::Vallavan.Syntax.ObjectType.PermissionSetExtension:
         {
             return "permission set extensions";
         }

@@ -48,14 +48,14 @@ namespace Vallavan.Prism.ViewModel
       // that way mid-sentence too.
       switch (objectType)
       {
-        case ObjectType.CODEUNIT:  return Tuple.Create ("Codeunits", "codeunits");
-        case ObjectType.TABLE:     return Tuple.Create ("Tables", "tables");
+        case ObjectType.Codeunit:  return Tuple.Create ("Codeunits", "codeunits");
+        case ObjectType.Table:     return Tuple.Create ("Tables", "tables");
         case ObjectType.FORM:      return Tuple.Create ("Forms", "forms");
-        case ObjectType.PAGE:      return Tuple.Create ("Pages", "pages");
-        case ObjectType.REPORT:    return Tuple.Create ("Reports", "reports");
+        case ObjectType.Page:      return Tuple.Create ("Pages", "pages");
+        case ObjectType.Report:    return Tuple.Create ("Reports", "reports");
         case ObjectType.MENUSUITE: return Tuple.Create ("MenuSuites", "MenuSuites");
-        case ObjectType.QUERY:     return Tuple.Create ("Queries", "queries");
-        case ObjectType.XMLPORT:   return Tuple.Create ("XMLports", "XMLports");
+        case ObjectType.Query:     return Tuple.Create ("Queries", "queries");
+        case ObjectType.XmlPort:   return Tuple.Create ("XMLports", "XMLports");
         case ObjectType.DATAPORT:  return Tuple.Create ("Dataports", "dataports");
         // Types without a hand-written plural fall back to the enum name for both forms,
         // unpluralised.

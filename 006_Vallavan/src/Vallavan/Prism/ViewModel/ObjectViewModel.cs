@@ -320,7 +320,7 @@ namespace Vallavan.Prism.ViewModel
                     case ObjectType.EnumExtension:          return descriptor.WithKind(OutlineNodeKind.EnumExtensionObject);
                     case ObjectType.PageCustomization:      return descriptor.WithKind(OutlineNodeKind.PageCustomizationObject);
                     case ObjectType.Interface:              return descriptor.WithKind(OutlineNodeKind.InterfaceObject);
-                    case ObjectType.DotNetPackage:          return descriptor.WithKind(OutlineNodeKind.DotNetObject);
+                    case ObjectType.DotNet:          return descriptor.WithKind(OutlineNodeKind.DotNetObject);
                     case ObjectType.PermissionSet:          return descriptor.WithKind(OutlineNodeKind.PermissionSetObject);
                     case ObjectType.PermissionSetExtension: return descriptor.WithKind(OutlineNodeKind.PermissionSetExtensionObject);
                     case ObjectType.Entitlement:            return descriptor.WithKind(OutlineNodeKind.EntitlementObject);

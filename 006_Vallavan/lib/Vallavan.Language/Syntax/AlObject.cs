@@ -1,0 +1,73 @@
+using System.Collections.Immutable;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Core;
+
+namespace Vallavan.Syntax
+{
+    /// <summary>
+    /// One AL object as parsed from source: its header (type, id, name, namespace, what it extends
+    /// or implements) and its declarations (properties, fields, keys, field groups, enum values,
+    /// global variables, procedures, event declarations and triggers), with their positions.
+    /// </summary>
+    [Serializable]
+    public sealed class AlObject
+    {
+        public ObjectType ObjectType { get; init; }
+        public FSharpValueOption<int> Id { get; init; }
+        public Identifier Identifier { get; init; }
+        public NamespaceName Namespace { get; init; } = NamespaceName.Global;
+        public FSharpList<NamespaceName> Usings { get; init; } = FSharpList<NamespaceName>.Empty;
+        /// <summary>The object an extension or customization extends.</summary>
+        public FSharpOption<ObjectReference> Extends { get; init; }
+        /// <summary>The interfaces a codeunit or enum implements, or an interface extends.</summary>
+        public FSharpList<ObjectReference> Implements { get; init; } = FSharpList<ObjectReference>.Empty;
+        public Property Properties { get; init; } = Property.NoProperties;
+        public Field Fields { get; init; } = Field.NoFields;
+        public Key Keys { get; init; } = Key.NoKeys;
+        public FieldGroup FieldGroups { get; init; } = FieldGroup.NoFieldGroups;
+        public EnumValue EnumValues { get; init; } = EnumValue.NoEnumValues;
+        public VariableDeclarations Variables { get; init; } = VariableDeclarations.NoVariables;
+        public ProcedureDeclaration Procedures { get; init; } = ProcedureDeclaration.NoProcedures;
+        public EventDeclaration Events { get; init; } = EventDeclaration.NoEvents;
+        /// <summary>The object's triggers (OnRun, OnInsert...), each a TriggerProperty.</summary>
+        public Property Triggers { get; init; } = Property.NoProperties;
+        /// <summary>Where the whole object is written, from its keyword to its closing brace.</summary>
+        public Position Position { get; init; } = Position.Zero;
+        /// <summary>The file the object was read from.</summary>
+        public string Path { get; init; }
+
+        public ObjectType Type() => ObjectType;
+        public string Name() => Identifier.Name;
+
+        /// <summary>The object as others reference it by name.</summary>
+        public ObjectReference NameReference =>
+            new ObjectReference(ObjectType, Reference.NewNameReference(new QualifiedName(Identifier)));
+        /// <summary>The object as others reference it by id (by name for types without ids).</summary>
+        public ObjectReference IdReference =>
+            Id.IsSome ? new ObjectReference(ObjectType, Reference.NewIdReference(Id.Item)) : NameReference;
+        /// <summary>The name with its namespace.</summary>
+        public QualifiedName QualifiedName =>
+            new QualifiedName(Namespace.Identifiers.Add(Identifier));
+
+        public override string ToString() =>
+            Typex_ObjectType.ObjectTypeToAlStringHack(ObjectType) + (Id.IsSome ? " " + Id.Item : "") + " " + Identifier.Name;
+    }
+
+    /// <summary>A problem the parser found in a file: its code, severity, message and place.</summary>
+    [Serializable]
+    public sealed record ParseDiagnostic(string Id, ParseDiagnosticSeverity Severity, string Message, Position Position)
+    {
+        public bool IsError => Severity == ParseDiagnosticSeverity.Error;
+        public override string ToString() => $"{Id} ({Position.Line + 1},{Position.Column + 1}): {Message}";
+    }
+
+    public enum ParseDiagnosticSeverity { Hidden, Info, Warning, Error }
+
+    /// <summary>A parsed AL file: its objects and the parser's diagnostics.</summary>
+    [Serializable]
+    public sealed record ParsedCompilationUnit(string Path, FSharpList<AlObject> Objects, ImmutableArray<ParseDiagnostic> Diagnostics)
+    {
+        public int ErrorCount => Diagnostics.Count(d => d.IsError);
+        public bool HasErrors => ErrorCount > 0;
+    }
+}
