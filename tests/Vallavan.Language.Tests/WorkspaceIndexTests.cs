@@ -168,6 +168,11 @@ public class WorkspaceIndexTests : IClassFixture<WorkspaceFolder>
         Assert.Equal(table, index.TryBaseObjectSymbol(extension).Item);
         Assert.Equal(50100, index.SearchField(ObjectReference.Of(ObjectType.Table, "Demo Customer"), "Region").Value.Index);
         Assert.Equal("Demo Customer", recordType.reference.qname.ToString());
+
+        // The object graph holds the same dependencies, both ways.
+        Assert.Contains(table, index.GetObjectDependencyTargetsSeq(codeunit, Vallavan.Index.ObjectDependencyKind.RecordVariable));
+        Assert.Contains(codeunit, index.GetObjectDependencySourcesSeq(table, Vallavan.Index.ObjectDependencyKind.RecordVariable));
+        Assert.Equal(new[] { table }, index.GetObjectDependencyTargetsSeq(extension, Vallavan.Index.ObjectDependencyKind.Extends));
     }
 
     [Fact]

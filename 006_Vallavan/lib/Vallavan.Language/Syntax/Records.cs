@@ -201,3 +201,23 @@ namespace Vallavan.Syntax
         Source,
     }
 }
+
+namespace Vallavan.Syntax
+{
+    /// <summary>A field every table has without declaring it (SystemId, SystemCreatedAt...): its
+    /// number, name and type.</summary>
+    [Serializable]
+    public sealed record SystemField(int Id, Identifier Name, TypeDefinition Type)
+    {
+        /// <summary>The system fields of every table.</summary>
+        public static IReadOnlyList<SystemField> All { get; } = new[]
+        {
+            new SystemField(2000000000, Identifier.Of("SystemId"), TypeDefinition.TypeGuid),
+            new SystemField(2000000001, Identifier.Of("SystemCreatedAt"), TypeDefinition.TypeDateTime),
+            new SystemField(2000000002, Identifier.Of("SystemCreatedBy"), TypeDefinition.TypeGuid),
+            new SystemField(2000000003, Identifier.Of("SystemModifiedAt"), TypeDefinition.TypeDateTime),
+            new SystemField(2000000004, Identifier.Of("SystemModifiedBy"), TypeDefinition.TypeGuid),
+            new SystemField(2000000005, Identifier.Of("SystemRowVersion"), TypeDefinition.TypeBigInteger),
+        };
+    }
+}

@@ -14,8 +14,8 @@ public sealed class MsaglGraphUpdateOptions
   /// checks.
   /// </summary>
   public MsaglGraphUpdateOptions(
-    FSharpFunc<Unit, Graph> buildGraph,
-    FSharpOption<FSharpFunc<GraphViewer, FSharpFunc<Graph, Unit>>> registerCards,
+    FSharpFunc<Unit, Microsoft.Msagl.Drawing.Graph> buildGraph,
+    FSharpOption<FSharpFunc<GraphViewer, FSharpFunc<Microsoft.Msagl.Drawing.Graph, Unit>>> registerCards,
     bool useTransitionOverlay,
     FSharpFunc<Exception, Unit> onError )
   {
@@ -26,11 +26,11 @@ public sealed class MsaglGraphUpdateOptions
   }
 
   /// <summary>Builds the target MSAGL graph from the latest snapshot. Required.</summary>
-  public FSharpFunc<Unit, Graph> BuildGraph { get; }
+  public FSharpFunc<Unit, Microsoft.Msagl.Drawing.Graph> BuildGraph { get; }
 
   /// <summary>Optional callback for registering MSAGL-level cardCreationPolicy on freshly minted
   /// nodes (instead of the default DSL-stamp-in-viewer.NodeAdded).</summary>
-  public FSharpOption<FSharpFunc<GraphViewer, FSharpFunc<Graph, Unit>>> RegisterCards { get; }
+  public FSharpOption<FSharpFunc<GraphViewer, FSharpFunc<Microsoft.Msagl.Drawing.Graph, Unit>>> RegisterCards { get; }
 
   /// <summary>Forwarded to the diff. Enables the transition-overlay state.</summary>
   public bool UseTransitionOverlay { get; }
@@ -41,7 +41,7 @@ public sealed class MsaglGraphUpdateOptions
   /// <summary>Default options: no card policy registration, transition overlay on, errors swallowed.</summary>
   public static MsaglGraphUpdateOptions Default
     => new MsaglGraphUpdateOptions(
-      FuncConvert.FromFunc<Unit, Graph>( _ => throw new Exception( "MsaglGraphUpdateOptions.BuildGraph was not configured" ) ),
+      FuncConvert.FromFunc<Unit, Microsoft.Msagl.Drawing.Graph>( _ => throw new Exception( "MsaglGraphUpdateOptions.BuildGraph was not configured" ) ),
       null,
       true,
       FuncConvert.FromAction<Exception>( _ => { } ) );

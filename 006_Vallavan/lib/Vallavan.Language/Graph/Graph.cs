@@ -1,0 +1,87 @@
+namespace Vallavan.Graph
+{
+    /// <summary>The direction a flow is followed in.</summary>
+    public enum FlowDirection { Forward, Backward, Inbound, Outbound, Inward, Outward }
+
+    /// <summary>How a certainty is written: aligned words or percentages.</summary>
+    public enum CertaintyStringKind { Aligned, PercentStyle }
+
+    /// <summary>Whether a data operation surely happens, surely does not, or may happen.</summary>
+    [Serializable]
+    public readonly struct Certainty : IEquatable<Certainty>
+    {
+        public static class Tags
+        {
+            public const int True = 0;
+            public const int False = 1;
+            public const int Maybe = 2;
+        }
+        Certainty(int tag) { Tag = tag; }
+        public int Tag { get; }
+        public static Certainty True => new(Tags.True);
+        public static Certainty False => new(Tags.False);
+        public static Certainty Maybe => new(Tags.Maybe);
+        public bool IsTrue => Tag == Tags.True;
+        public bool IsFalse => Tag == Tags.False;
+        public bool IsMaybe => Tag == Tags.Maybe;
+
+        public string ToString(CertaintyStringKind kind) => kind switch
+        {
+            CertaintyStringKind.PercentStyle => Tag switch { Tags.True => "100%", Tags.False => "0%", _ => "50%" },
+            _ => Tag switch { Tags.True => "true ", Tags.False => "false", _ => "maybe" },
+        };
+        public override string ToString() => Tag switch { Tags.True => "True", Tags.False => "False", _ => "Maybe" };
+        public bool Equals(Certainty other) => Tag == other.Tag;
+        public override bool Equals(object obj) => obj is Certainty c && Equals(c);
+        public override int GetHashCode() => Tag;
+    }
+
+    /// <summary>The status of a code graph service changed.</summary>
+    [Serializable]
+    public sealed record CodeGraphStatusChangedEvent(CodeGraphStatus Status);
+
+    /// <summary>A code graph service of the supervisor started, stopped or changed.</summary>
+    [Serializable]
+    public sealed record CodeGraphServiceSupervisorEvent(Vallavan.Graph.Server.CodeGraphServiceId ServiceId, string Event);
+
+    /// <summary>Options of the procedural graph server: where it listens and how much it keeps.</summary>
+    [Serializable]
+    public sealed record ProceduralGraphServerOptions(string Address, int MaximumResultCount);
+}
+
+namespace Vallavan.Graph.Server
+{
+    /// <summary>Which code graph service of a supervisor an event is about.</summary>
+    [Serializable]
+    public sealed record CodeGraphServiceId(Guid WorkspaceId, Vallavan.Graph.CodeGraphDetail Detail);
+
+    /// <summary>A stored query of the graph server: its file and text, and whether it needs the
+    /// full graph.</summary>
+    [Serializable]
+    public sealed record KnownQuery(string FileName, string Sparql, bool RequiresFlowDetail);
+}
+
+namespace Vallavan.Graph.Sparql
+{
+    /// <summary>A variable's value in a query result, with its type and language when given.</summary>
+    [Serializable]
+    public sealed record TypedVariableBinding(string Value, string Type, string Language = null)
+    {
+        public TypedVariableBinding(string value, string type) : this(value, type, null) { }
+    }
+
+    /// <summary>The results of a query as a stream in the requested format.</summary>
+    public sealed record SparqlResultsStream(System.IO.Stream Stream);
+}
+
+namespace Vallavan.Graph.Services
+{
+    /// <summary>The XML Schema datatypes of query results.</summary>
+    public static class XsType
+    {
+        const string ns = "http://www.w3.org/2001/XMLSchema#";
+        /// <summary>The short name (xsd:integer) of a datatype's full name.</summary>
+        public static string StandardName(string uri) =>
+            uri != null && uri.StartsWith(ns, StringComparison.Ordinal) ? "xsd:" + uri.Substring(ns.Length) : uri;
+    }
+}

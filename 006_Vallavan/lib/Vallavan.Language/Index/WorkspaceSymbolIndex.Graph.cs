@@ -1,0 +1,102 @@
+using Microsoft.FSharp.Core;
+using Vallavan.Syntax;
+
+namespace Vallavan.Index.Symbol
+{
+    public sealed partial class WorkspaceSymbolIndex
+    {
+        [NonSerialized] Lazy<ObjectDependencyGraph> objectGraph;
+
+        /// <summary>
+        /// The dependencies between the workspace's objects, read from their declarations: what an
+        /// extension extends, what an object implements, the tables of record variables and
+        /// parameters, table relations, source tables, calculation formulas, enum field types,
+        /// codeunit variables and event subscriptions.
+        /// </summary>
+        public ObjectDependencyGraph ObjectGraph => (objectGraph ??= new Lazy<ObjectDependencyGraph>(BuildObjectGraph)).Value;
+
+        public IEnumerable<int> GetObjectDependencyTargetsSeq(int symbol, ObjectDependencyKind kind) => ObjectGraph.GetTargetsSeq(symbol, kind);
+        public IEnumerable<int> GetObjectDependencySourcesSeq(int symbol, ObjectDependencyKind kind) => ObjectGraph.GetSourcesSeq(symbol, kind);
+
+        ObjectDependencyGraph BuildObjectGraph()
+        {
+            var builder = new ObjectDependencyGraphBuilder();
+            foreach (var node in objects)
+            {
+                var source = ObjectGraphNode.NewSymbolic(node.Symbol);
+                ObjectGraphNode Target(ObjectReference reference) =>
+                    TryObjectSymbol(node.Symbol, reference) is { IsSome: true } s ? ObjectGraphNode.NewSymbolic(s.Item) : ObjectGraphNode.NewSyntactic(reference);
+                void Edge(ObjectDependencyKind kind, ObjectReference reference)
+                {
+                    var target = Target(reference);
+                    if (!target.Equals(source)) builder.Add(source, kind, target);
+                }
+                void Typed(TypeDefinition type)
+                {
+                    if (type is TypeDefinition.TypeArray array) type = array.Item2;
+                    if (type.TryObjectRef is not { } oref) return;
+                    var kind = type.IsEntityType_TypeDefinition ? ObjectDependencyKind.RecordVariable
+                        : oref.Value.Type == Syntax.ObjectType.Codeunit ? ObjectDependencyKind.Codeunit
+                        : ObjectDependencyKind.VariableType;
+                    Edge(kind, oref.Value);
+                }
+
+                if (node.Extends is { } ext)
+                {
+                    Edge(ObjectDependencyKind.Extends, ext.Value);
+                    var target = Target(ext.Value);
+                    builder.Add(target, ObjectDependencyKind.ExtendedBy, source);
+                }
+                foreach (var i in node.Implements)
+                    Edge(node.ObjectType == Syntax.ObjectType.Interface ? ObjectDependencyKind.ExtendsInterface : ObjectDependencyKind.Implements, i);
+                foreach (var v in node.Variables) Typed(v.TypeDefinition);
+                foreach (var p in node.Procedures)
+                {
+                    foreach (var a in p.Parameters) Typed(a.TypeDefinition);
+                    foreach (var v in p.Variables) Typed(v.TypeDefinition);
+                    if (p.ReturnType is { } r) Typed(r.Value.ToTypeDefinition());
+                    foreach (var subscription in p.Annotations.Where(a => a.IsEventSubscriber))
+                        if (SubscribedObject(subscription) is { } publisher)
+                        {
+                            Edge(ObjectDependencyKind.SubscribesTo, publisher);
+                            builder.Add(Target(publisher), ObjectDependencyKind.SubscribedBy, source);
+                        }
+                }
+                foreach (var t in node.Triggers)
+                    foreach (var v in t.Variables) Typed(v.TypeDefinition);
+                foreach (var p in node.Properties)
+                    if (p.Node is Property.ObjectReferenceProperty o)
+                        Edge(string.Equals(p.Name, "SourceTable", StringComparison.OrdinalIgnoreCase) ? ObjectDependencyKind.SourceTable : ObjectDependencyKind.ObjectProperty, o.Item2);
+                foreach (var f in node.Fields)
+                {
+                    if (f.TypeDefinition is TypeDefinition.TypeEnum e) Edge(ObjectDependencyKind.FieldType, new ObjectReference(Syntax.ObjectType.Enum, e.reference));
+                    foreach (var p in f.Properties)
+                    {
+                        if (p.Node is Property.TableRelationProperty tr)
+                            foreach (var relation in tr.Item2)
+                                Edge(ObjectDependencyKind.TableRelation, ObjectReference.NewTableRef(Reference.NewNameReference(new QualifiedName(relation.Table))));
+                        if (p.Node is Property.CalcFormulaProperty cf)
+                            Edge(ObjectDependencyKind.ObjectCalcFormula, ObjectReference.NewTableRef(Reference.NewNameReference(new QualifiedName(cf.Item2.Table))));
+                    }
+                }
+            }
+            return builder.ToImmutable();
+        }
+
+        /// <summary>The object an [EventSubscriber(ObjectType::X, X::"Name", ...)] attribute subscribes to.</summary>
+        static ObjectReference SubscribedObject(Annotation subscription)
+        {
+            var args = subscription.Arguments.ToList();
+            if (args.Count < 2) return null;
+            string Member(Expression e) => e is Expression.BinaryOp b && b.Item2 == BinaryOperator.Lookup && b.Item3 is Expression.Identifier id ? id.Item.Name : null;
+            var typeName = Member(args[0]);
+            if (typeName == null || !Typex_ObjectType.tryFromName(typeName).IsSome) return null;
+            var type = Typex_ObjectType.tryFromName(typeName).Item;
+            if (args[1] is Expression.BinaryOp reference && reference.Item3 is Expression.Identifier name)
+                return new ObjectReference(type, Reference.NewNameReference(new QualifiedName(name.Item)));
+            if (args[1] is Expression.Integer number)
+                return new ObjectReference(type, Reference.NewIdReference(number.Item1));
+            return null;
+        }
+    }
+}
