@@ -1,0 +1,82 @@
+using System.IO;
+using Microsoft.FSharp.Core;
+
+namespace Vallavan.FileSystem;
+
+/// <summary>
+/// A path in the file system, as the segments it is joined from. Empty is the path of no segment.
+/// Paths compare as the platform compares them: without regard to case on Windows.
+/// </summary>
+[Serializable]
+[CompilationMapping(SourceConstructFlags.ObjectType)]
+public sealed class FilePath : IEquatable<FilePath>, IComparable<FilePath>, IComparable
+{
+    internal readonly string path;
+
+    internal FilePath(string path) => this.path = path;
+
+    internal static StringComparison Comparison =>
+        OperatingSystem.IsWindows() ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal;
+
+    /// <summary>The path the segments join to, in full form when they make a rooted path.</summary>
+    public static FilePath New(params string[] segments)
+    {
+        var parts = segments.Where(segment => !string.IsNullOrEmpty(segment)).ToArray();
+        if (parts.Length == 0)
+            return Empty;
+        var joined = Path.Combine(parts);
+        return new FilePath(Path.IsPathRooted(joined) ? Path.GetFullPath(joined) : joined);
+    }
+
+    public static FilePath Empty { get; } = new FilePath("");
+
+    /// <summary>The folder for temporary files.</summary>
+    public static FilePath PhysicalTemp => New(Path.GetTempPath());
+
+    /// <summary>The path in the option, or Empty for None.</summary>
+    public static FilePath FromOption(FSharpOption<FilePath> path) => path is null ? Empty : path.Value;
+
+    /// <summary>The path as text.</summary>
+    public static string value(FilePath path) => path.path;
+
+    public string Value => this.path;
+
+    public bool IsEmpty => this.path.Length == 0;
+
+    public string[] Segments =>
+        this.path.Split(new[] { Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar }, StringSplitOptions.RemoveEmptyEntries);
+
+    /// <summary>The last segment: the file or folder name.</summary>
+    public string Name => Path.GetFileName(Path.TrimEndingDirectorySeparator(this.path));
+
+    public bool HasName => this.Name.Length > 0;
+
+    /// <summary>The path without its last segment; Empty when there is none.</summary>
+    public FilePath Parent
+    {
+        get
+        {
+            var parent = Path.GetDirectoryName(Path.TrimEndingDirectorySeparator(this.path));
+            return string.IsNullOrEmpty(parent) ? Empty : new FilePath(parent);
+        }
+    }
+
+    public FilePath Combine(params string[] segments) => New(new[] { this.path }.Concat(segments).ToArray());
+
+    /// <summary>Whether a file or a folder is at the path.</summary>
+    public bool Exists => File.Exists(this.path) || Directory.Exists(this.path);
+
+    public bool Equals(FilePath other) =>
+        other is not null && string.Equals(Path.TrimEndingDirectorySeparator(this.path), Path.TrimEndingDirectorySeparator(other.path), Comparison);
+
+    public override bool Equals(object obj) => obj is FilePath other && this.Equals(other);
+
+    public override int GetHashCode() =>
+        (OperatingSystem.IsWindows() ? StringComparer.OrdinalIgnoreCase : StringComparer.Ordinal).GetHashCode(Path.TrimEndingDirectorySeparator(this.path));
+
+    public int CompareTo(FilePath other) => other is null ? 1 : string.Compare(this.path, other.path, Comparison);
+
+    public int CompareTo(object obj) => this.CompareTo(obj as FilePath);
+
+    public override string ToString() => this.path;
+}
