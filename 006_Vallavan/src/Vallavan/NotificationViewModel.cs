@@ -2,7 +2,7 @@ namespace Vallavan
 {
 namespace Prism
 {
-namespace ViewModel
+namespace Mvvm.ViewModels.Notification
 {
   using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 using global::System;

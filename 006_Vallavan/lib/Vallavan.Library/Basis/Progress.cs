@@ -33,6 +33,17 @@ public readonly struct ProgressIndex : IEquatable<ProgressIndex>
     /// <summary>One more step done.</summary>
     public ProgressIndex Increment => new ProgressIndex(this.index + 1u, this.total);
 
+    /// <summary>Every step done: the index set to the total, and a total of the index when it was unknown.</summary>
+    public ProgressIndex Completed =>
+        this.total.IsSome ? new ProgressIndex(this.total.Value, this.total) : new ProgressIndex(this.index, FSharpValueOption<uint>.NewValueSome(this.index));
+
+    /// <summary>The given number of steps more done.</summary>
+    public ProgressIndex IncrementBy(uint steps) => new ProgressIndex(this.index + steps, this.total);
+
+    /// <summary>The given number of steps more to do: added to the total, or the total when it was unknown.</summary>
+    public ProgressIndex AddOrSetTotal(uint steps) =>
+        new ProgressIndex(this.index, FSharpValueOption<uint>.NewValueSome(this.total.IsSome ? this.total.Value + steps : steps));
+
     /// <summary>All steps done; never while the total is unknown.</summary>
     public bool HasCompleted => this.total.IsSome && this.index >= this.total.Value;
 
@@ -89,6 +100,9 @@ public sealed class SuspendResumeTokenSource
     internal readonly object gate = new object();
     internal TaskCompletionSource resumed;
 
+    /// <summary>Raised when the source is suspended, and when it is resumed.</summary>
+    public event EventHandler Suspended, Resumed;
+
     public bool IsSuspended
     {
         get { lock (this.gate) return this.resumed is not null; }
@@ -96,8 +110,14 @@ public sealed class SuspendResumeTokenSource
 
     public void Suspend()
     {
+        bool changed;
         lock (this.gate)
+        {
+            changed = this.resumed is null;
             this.resumed ??= new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
+        }
+        if (changed)
+            this.Suspended?.Invoke(this, EventArgs.Empty);
     }
 
     public void Resume()
@@ -108,7 +128,11 @@ public sealed class SuspendResumeTokenSource
             release = this.resumed;
             this.resumed = null;
         }
-        release?.TrySetResult();
+        if (release is not null)
+        {
+            release.TrySetResult();
+            this.Resumed?.Invoke(this, EventArgs.Empty);
+        }
     }
 
     /// <summary>Waits while the source is suspended.</summary>

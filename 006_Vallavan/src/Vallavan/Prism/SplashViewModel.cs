@@ -3,6 +3,7 @@ using System.Windows.Input;
 using Microsoft.FSharp.Core;
 using Vallavan.Prism;
 using Vallavan.Prism.ViewModel;
+using Vallavan.Prism.Mvvm.ViewModels.Windows;
 using static Microsoft.FSharp.Core.LanguagePrimitives;
 
 namespace Vallavan.Prism;

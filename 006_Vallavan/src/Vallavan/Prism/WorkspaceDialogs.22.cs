@@ -6,6 +6,8 @@ using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 using Vallavan.Graph;
 using Vallavan.Prism.ViewModel;
+using Vallavan.Prism.Mvvm.ViewModels.Notification;
+using Vallavan.Prism.Mvvm.ViewModels.Operation;
 using NotificationCollectionViewModel = Vallavan.Prism.Mvvm.ViewModels.Notification.NotificationCollectionViewModel;
 using OperationViewModel = Vallavan.Prism.Mvvm.ViewModels.Operation.OperationViewModel;
 using Run = System.Windows.Documents.Run;

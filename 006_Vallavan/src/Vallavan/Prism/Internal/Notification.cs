@@ -5,6 +5,7 @@ using System.Windows;
 using Microsoft.FSharp.Core;
 using System.Reactive.Subjects;
 using Vallavan.Prism.ViewModel;
+using Vallavan.Prism.Mvvm.ViewModels.Notification;
 using System.Diagnostics;
 using System.Reactive.Linq;
 using System.Reactive.Concurrency;

@@ -1,4 +1,5 @@
 namespace Vallavan.Prism.ViewModel;
+using Vallavan.Prism.Mvvm.ViewModels.Notification;
 using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 
 using CommunityToolkit.Mvvm.Messaging;

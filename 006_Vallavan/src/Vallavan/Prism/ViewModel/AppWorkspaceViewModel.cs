@@ -37,6 +37,8 @@ using Vallavan.Workspace;
 
 namespace Vallavan.Prism.ViewModel
 {
+
+    using Vallavan.Prism.Mvvm.ViewModels.Notification;
     [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
     [Serializable]
     [Microsoft.FSharp.Core.SealedAttribute]

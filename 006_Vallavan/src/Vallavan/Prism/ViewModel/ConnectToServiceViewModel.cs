@@ -19,6 +19,8 @@ using ConnectResult = Microsoft.FSharp.Core.FSharpResult<System.Tuple<Vallavan.P
 
 namespace Vallavan.Prism.ViewModel
 {
+
+    using Vallavan.Prism.Mvvm.ViewModels.Windows;
   /// <summary>
   /// Record of a failed connection attempt: the service, the endpoint tried and the error returned.
   /// Equality, ordering and hashing all go field by field over these three values.

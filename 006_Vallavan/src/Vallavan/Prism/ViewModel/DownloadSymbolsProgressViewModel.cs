@@ -6,6 +6,8 @@ using static Vallavan.Prism.BcService.BcServiceClient;
 
 namespace Vallavan.Prism.ViewModel
 {
+
+    using Vallavan.Prism.Mvvm.ViewModels.Windows;
     [Serializable]
     public sealed partial class DownloadSymbolsProgressViewModel : WindowViewModel, IProgress<DownloadProgress>
     {

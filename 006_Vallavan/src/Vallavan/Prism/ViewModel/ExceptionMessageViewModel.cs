@@ -3,6 +3,8 @@ using Microsoft.FSharp.Core;
 
 namespace Vallavan.Prism.ViewModel
 {
+
+    using Vallavan.Prism.Mvvm.ViewModels.Windows;
     [Serializable]
     [Sealed]
     [CompilationMapping(SourceConstructFlags.ObjectType)]

@@ -1,5 +1,6 @@
 namespace Vallavan.Prism.ViewModel
 {
+    using Vallavan.Prism.Mvvm.ViewModels.Operation;
     using System;
     using System.Collections.Generic;
     using System.Runtime.CompilerServices;

@@ -8,6 +8,7 @@ using Vallavan.Prism.Mvvm.ViewModels.Tree;
 using Vallavan.Semantics.SemanticAnalysis;
 
 namespace Vallavan.Prism.ViewModel;
+using Vallavan.Prism.Mvvm.ViewModels.Notification;
 /// <summary>
 /// View model for the Find Usages window, showing a tree of all code usages of a specific object in the workspace.
 /// The usages can be filtered based on different criteria, such as whether they are assignments, readings, or part of a transfer field.

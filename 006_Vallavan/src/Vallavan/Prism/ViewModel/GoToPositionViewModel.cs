@@ -2,6 +2,8 @@
 
 namespace Vallavan.Prism.ViewModel
 {
+
+    using Vallavan.Prism.Mvvm.ViewModels.Windows;
 using static Microsoft.FSharp.Core.ByRefKinds;
 using static Microsoft.FSharp.Core.LanguagePrimitives;
 using static Microsoft.FSharp.Core.OptimizedClosures;

@@ -7,6 +7,8 @@ using Microsoft.FSharp.Core;
 
 namespace Vallavan.Prism.ViewModel
 {
+
+    using Vallavan.Prism.Mvvm.ViewModels.Notification;
   using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
     public interface IModuleAgentViewModel
     {

@@ -1,5 +1,6 @@
 namespace Vallavan.Prism.ViewModel
 {
+    using Vallavan.Prism.Mvvm.ViewModels.Windows;
 
 using System;
 using Microsoft.FSharp.Core;

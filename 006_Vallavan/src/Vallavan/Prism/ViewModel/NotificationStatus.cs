@@ -1,4 +1,4 @@
-namespace Vallavan.Prism.ViewModel;
+namespace Vallavan.Prism.Mvvm.ViewModels.Notification;
 
 /// <summary>
 /// Byte-backed notification levels, ordered from Success through Error.

@@ -11,6 +11,7 @@ using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 
 namespace Vallavan.Prism.ViewModel;
+using Vallavan.Prism.Mvvm.ViewModels.Windows;
 [Serializable]
 public sealed partial class OpenFromServiceViewModel : WindowViewModel, IDataErrorInfo
 {

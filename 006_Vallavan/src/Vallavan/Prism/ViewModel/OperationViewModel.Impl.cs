@@ -11,7 +11,7 @@ using Serilog;
 using Microsoft.FSharp.Core;
 using SuspendResumeTokenSource = Vallavan.Basis.SuspendResumeTokenSource;
 
-namespace Vallavan.Prism.ViewModel
+namespace Vallavan.Prism.Mvvm.ViewModels.Operation
 {
   using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
     // Provides a viewmodel that facilitates UI binding and exposes information about an

@@ -10,7 +10,7 @@ using Microsoft.FSharp.Control;
 using System.Threading;
 using Serilog;
 
-namespace Vallavan.Prism.ViewModel
+namespace Vallavan.Prism.Mvvm.ViewModels.Operation
 {
   using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
     // ---- operation queue viewmodel

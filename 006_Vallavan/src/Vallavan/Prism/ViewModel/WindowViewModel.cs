@@ -4,7 +4,9 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Windows;
 
-namespace Vallavan.Prism.ViewModel;
+namespace Vallavan.Prism.Mvvm.ViewModels.Windows;
+using Vallavan.Prism.ViewModel;
+using Vallavan.Prism.Mvvm.ViewModels.Notification;
 using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 
 #nullable enable

@@ -1,4 +1,5 @@
 namespace Vallavan.Prism.ViewModel;
+using Vallavan.Prism.Mvvm.ViewModels.Windows;
 using System;
 using System.ComponentModel;
 using System.Windows;

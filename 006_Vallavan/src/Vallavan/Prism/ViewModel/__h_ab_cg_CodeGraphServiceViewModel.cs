@@ -1,5 +1,6 @@
 namespace Vallavan.Prism.ViewModel
 {
+    using Vallavan.Prism.Mvvm.ViewModels.Operation;
   using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
     using System;
     using System.Collections;
