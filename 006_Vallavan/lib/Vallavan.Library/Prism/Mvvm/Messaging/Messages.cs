@@ -1,0 +1,46 @@
+namespace Vallavan.Prism.Mvvm.Messaging.Messages;
+
+/// <summary>The licence status has changed: whatever shows it or depends on it reads it again.</summary>
+public sealed class LicenseChangedMessage
+{
+}
+
+/// <summary>The code font setting has changed.</summary>
+public sealed class CodeFontSettingChangedMessage
+{
+}
+
+/// <summary>The site environment setting has changed.</summary>
+public sealed class SiteEnvironmentSettingChangedMessage
+{
+}
+
+/// <summary>The workspace is closing; its view models let go of what they hold.</summary>
+public sealed class WorkspaceClosingMessage
+{
+}
+
+/// <summary>Every recent item is to be removed.</summary>
+public sealed class RemoveAllRecentItemsMessage
+{
+}
+
+/// <summary>The workspace's code graph service has changed.</summary>
+public sealed class GraphServiceChangedMessage
+{
+}
+
+/// <summary>The current object is about to change.</summary>
+public sealed class ObjectChangingMessage
+{
+}
+
+/// <summary>The object projection setting has changed.</summary>
+public sealed class ObjectProjectionSettingChangedMessage
+{
+}
+
+/// <summary>The object index is to reveal its selected node.</summary>
+public sealed class RevealSelectedObjectIndexNodeMessage
+{
+}
