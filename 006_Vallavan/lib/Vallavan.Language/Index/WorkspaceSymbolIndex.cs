@@ -39,7 +39,7 @@ namespace Vallavan.Index.Symbol
                 foreach (var parsed in parsedUnits)
                 {
                     var infos = new List<AlObjectInfo>();
-                    var file = new CompilationUnitFile(parsed.Path, File.Exists(parsed.Path) ? File.GetLastWriteTimeUtc(parsed.Path) : DateTime.MinValue);
+                    var file = new CompilationUnitFile(FileSystem.FilePath.New(parsed.Path ?? ""), File.Exists(parsed.Path) ? File.GetLastWriteTimeUtc(parsed.Path) : DateTime.MinValue);
                     var unit = new CompilationUnitInfo
                     {
                         ModuleId = module.Id,
@@ -356,8 +356,8 @@ namespace Vallavan.Index.Symbol
         public IEnumerable<CompilationUnitInfo> CompilationUnits => compilationUnits;
         public CompilationUnitInfo CompilationUnit(int symbol) =>
             compilationUnits.First(u => u.AlObjects.Any(o => o.ObjectSymbol == symbol));
-        public FSharpOption<CompilationUnitInfo> TryGetCompilationUnit(string path) =>
-            compilationUnits.FirstOrDefault(u => string.Equals(u.Filestamp.Path, path, StringComparison.OrdinalIgnoreCase)) is { } u
+        public FSharpOption<CompilationUnitInfo> TryGetCompilationUnit(FileSystem.FilePath path) =>
+            compilationUnits.FirstOrDefault(u => u.Filestamp.Path.Equals(path)) is { } u
                 ? FSharpOption<CompilationUnitInfo>.Some(u) : null;
         /// <summary>The number of parse errors in all files.</summary>
         public int CompilationUnitErrorCount => compilationUnits.Sum(u => u.ErrorCount);

@@ -1,6 +1,7 @@
 using System.Collections.Immutable;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
+using Vallavan.FileSystem;
 using Vallavan.Syntax;
 
 namespace Vallavan.Workspace
@@ -42,10 +43,10 @@ namespace Vallavan.Workspace
 
     /// <summary>A source file as the index saw it: its path and when it was last written.</summary>
     [Serializable]
-    public sealed record CompilationUnitFile(string Path, DateTime LastWriteTimeUtc)
+    public sealed record CompilationUnitFile(FilePath Path, DateTime LastWriteTimeUtc)
     {
         /// <summary>The file on disk, when the unit was read from one.</summary>
-        public FSharpOption<string> PhysicalPath => string.IsNullOrEmpty(Path) ? null : FSharpOption<string>.Some(Path);
+        public FSharpOption<FilePath> PhysicalPath => Path.IsEmpty ? null : FSharpOption<FilePath>.Some(Path);
     }
 
     /// <summary>A parsed source file in a module: its objects, namespace and parse diagnostics.</summary>
@@ -68,9 +69,9 @@ namespace Vallavan.Workspace
         /// <summary>True when the file's path or one of its diagnostics contains the filter text.</summary>
         public bool Matches(string filter) =>
             string.IsNullOrEmpty(filter)
-            || (Filestamp?.Path ?? "").Contains(filter, StringComparison.OrdinalIgnoreCase)
+            || (Filestamp?.Path.Value ?? "").Contains(filter, StringComparison.OrdinalIgnoreCase)
             || Diagnostics.Any(d => d.Message.Contains(filter, StringComparison.OrdinalIgnoreCase) || d.Id.Contains(filter, StringComparison.OrdinalIgnoreCase));
 
-        public override string ToString() => Filestamp?.Path ?? "";
+        public override string ToString() => Filestamp?.Path.Value ?? "";
     }
 }
