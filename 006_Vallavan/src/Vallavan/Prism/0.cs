@@ -15,7 +15,7 @@ public sealed class HistoryItem
   /// Serializable applies to all fields, so the link type must also be serializable or serializing
   /// an entry fails at runtime.
   /// </summary>
-  internal SemanticAnalysis.Link link;
+  internal Vallavan.Semantics.Link link;
   internal int counter;
   internal Guid id;
   internal DateTime time;

@@ -31,7 +31,7 @@ using Vallavan.Prism.Serialization;
 using Vallavan.Prism.ViewModel;
 using Vallavan.Prism.ViewModel.Abstract;
 using Vallavan.Semantics;
-using Vallavan.Semantics.SemanticAnalysis;
+using static Vallavan.Semantics.SemanticAnalysis;
 using Vallavan.Syntax;
 using Vallavan.Workspace;
 

@@ -15,7 +15,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Controls;
 
-using Link = Vallavan.Semantics.SemanticAnalysis.Link;
+using Link = Vallavan.Semantics.Link;
 
 namespace Vallavan.Prism
 {

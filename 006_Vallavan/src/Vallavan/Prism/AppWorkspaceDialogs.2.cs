@@ -16,7 +16,7 @@ using Vallavan.Prism.Mvvm.ViewModels.Operation;
 using Vallavan.Prism.Mvvm.ViewModels.Windows;
 using Vallavan.Prism.ViewModel;
 using Vallavan.Semantics;
-using Vallavan.Semantics.SemanticAnalysis;
+using static Vallavan.Semantics.SemanticAnalysis;
 using Vallavan.Services;
 using Vallavan.Services.WorkspaceQuery;
 using Vallavan.Syntax;

@@ -202,7 +202,7 @@ public static partial class AppWorkspaceDialogs
 				// The object reference is first mapped through the id index. If it does not
 				// resolve there, it is used as given.
 				ctx.ddo.Navigator.GoTo (
-					SemanticAnalysis.Link.NewExternalObjectLink (symbols.IdReference (obj)?.Value ?? obj), null);
+					Vallavan.Semantics.Link.NewExternalObjectLink (symbols.IdReference (obj)?.Value ?? obj), null);
 				break;
 
 			case PrismPath path:

@@ -3,7 +3,7 @@ using Microsoft.FSharp.Core;
 using Vallavan.Basis;
 using Vallavan.Prism.Mvvm.ViewModels.Operation;
 using Vallavan.Prism.ViewModel;
-using Vallavan.Semantics.SemanticAnalysis;
+using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 using Vallavan.Syntax;
 using Vallavan.Syntax.Extensions;
 using System;
@@ -156,7 +156,7 @@ public static partial class AppWorkspaceDialogs
         {
             // The reference is wrapped as an external object link, and null is passed as the
             // second argument to GoTo.
-            ctx.ddo.Navigator.GoTo(Semantics.SemanticAnalysis.Link.NewExternalObjectLink(oref), null);
+            ctx.ddo.Navigator.GoTo(Semantics.Link.NewExternalObjectLink(oref), null);
         }
     }
 
@@ -231,7 +231,7 @@ public static partial class AppWorkspaceDialogs
         internal void Invoke()
         {
             // Get all usages from the dataflow result
-            IReadOnlyList<Tuple<Semantics.SemanticAnalysis.Link, string>> usages = dataflow.Usages;
+            IReadOnlyList<Tuple<Semantics.Link, string>> usages = dataflow.Usages;
 
             // An empty result opens no dialog; the user only gets an informational toast and the
             // method returns.

@@ -19,7 +19,7 @@ using Vallavan.Index;
 using Vallavan.Prism.Mvvm;
 using Vallavan.Prism.Mvvm.ViewModels.Operation;
 using Vallavan.Prism.ViewModel;
-using Vallavan.Semantics.SemanticAnalysis;
+using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 using Vallavan.Services.WorkspaceQuery;
 using Vallavan.Syntax;
 using Vallavan.Workspace;

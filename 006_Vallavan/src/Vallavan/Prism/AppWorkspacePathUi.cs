@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using Microsoft.FSharp.Core;
 using static Vallavan.Prism.ViewModel.CodeColoringView;
-using static Vallavan.Semantics.SemanticAnalysis;
+using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 using static Vallavan.Syntax;
 
 namespace Vallavan.Prism

@@ -48,7 +48,7 @@ namespace Vallavan.Prism
 
   public static class DeclarationReferenceFormatExtensions
   {
-    public static string DisplayName(this SemanticAnalysis.DeclarationReference reference, WorkspaceSymbolIndex symbols)
+    public static string DisplayName(this Vallavan.Semantics.DeclarationReference reference, WorkspaceSymbolIndex symbols)
     {
       // The result is the owning object's simple name or id, then " › ", then the reference's own
       // name.

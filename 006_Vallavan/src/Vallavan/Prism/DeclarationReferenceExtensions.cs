@@ -5,7 +5,7 @@ using System.Windows;
 using System.Windows.Documents;
 using System.Windows.Input;
 using Vallavan.Index;
-using Vallavan.Semantics.SemanticAnalysis.ScopeModule;
+using Vallavan.Semantics.ScopeModule;
 using Vallavan.Prism.ViewModel;
 using static Vallavan.Semantics.SemanticAnalysis;
 using System.Windows.Controls;

@@ -13,7 +13,7 @@ public sealed class HistoryLink
     /// <summary>
     /// Each history entry holds one semantic link along with its counter, id and time.
     /// </summary>
-    internal SemanticAnalysis.Link link;
+    internal Vallavan.Semantics.Link link;
 
     internal int counter;
 

@@ -2,7 +2,7 @@ using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Vallavan.Folder;
 using Vallavan.Index;
-using Vallavan.Semantics.SemanticAnalysis;
+using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 using Vallavan.Services.WorkspaceQuery;
 using Vallavan.Services.WorkspaceQuery.CodeColoring;
 using Vallavan.Syntax;

@@ -5,7 +5,7 @@ using Vallavan.Basis;
 using Vallavan.Syntax;
 using Vallavan.Folder;
 using Vallavan.Index;
-using Vallavan.Semantics.SemanticAnalysis;
+using static Vallavan.Semantics.SemanticAnalysis;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 using Vallavan.Semantics;

@@ -9,7 +9,7 @@ using Vallavan.Prism;
 using Vallavan.Prism.Mvvm.ViewModels.Operation;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
 using Vallavan.Prism.ViewModel;
-using Vallavan.Semantics.SemanticAnalysis;
+using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 using Vallavan.Syntax;
 using Vallavan.Text.Knuth;
 using System;

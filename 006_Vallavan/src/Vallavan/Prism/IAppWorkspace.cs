@@ -35,13 +35,13 @@ namespace Vallavan.Prism
         void Close();
         void ForceClose();
         INavigator Navigator { get; }
-        void Dereference(Semantics.SemanticAnalysis.Link link);
-        Microsoft.FSharp.Control.FSharpAsync<Unit> DereferenceAsync(Semantics.SemanticAnalysis.Link link);
-        void RegisterLink(Semantics.SemanticAnalysis.Link link, Mvvm.ITreeNode viewModel);
+        void Dereference(Semantics.Link link);
+        Microsoft.FSharp.Control.FSharpAsync<Unit> DereferenceAsync(Semantics.Link link);
+        void RegisterLink(Semantics.Link link, Mvvm.ITreeNode viewModel);
         /// <summary>
         /// Takes and returns an option, so a None link passes straight through.
         /// </summary>
-        FSharpOption<Semantics.SemanticAnalysis.Link> TryGlobalize(FSharpOption<Semantics.SemanticAnalysis.Link> link);
+        FSharpOption<Semantics.Link> TryGlobalize(FSharpOption<Semantics.Link> link);
         /// <summary>
         /// Marks are keyed by object reference and line number; isOtherMark separates secondary
         /// matches from primary ones.
@@ -55,7 +55,7 @@ namespace Vallavan.Prism
         string Source { get; set; }
         FSharpOption<ObjectReference> CurrentObjectReference { get; }
         WorkspaceSymbolIndex SymbolIndex { get; }
-        Index.ObjectIndexNode.ObjectIndexNode<Semantics.SemanticAnalysis.NodePath> SymbolIndexNode { get; }
+        Index.ObjectIndexNode.ObjectIndexNode<Semantics.NodePath> SymbolIndexNode { get; }
         Index.ObjectIndexStore Workspace { get; }
         Syntax.ObjectFilter ObjectFilter { get; }
         FSharpOption<ApplicationVersion> ApplicationVersion { get; }

@@ -15,7 +15,7 @@ using Vallavan.Prism.Mvvm.ViewModels.Operation;
 using Vallavan.Prism.ViewModel;
 using Vallavan.Prism.Mvvm.ViewModels.Notification;
 using Vallavan.Semantics;
-using Vallavan.Semantics.SemanticAnalysis;
+using static Vallavan.Semantics.SemanticAnalysis;
 using Vallavan.Syntax;
 using Vallavan.Syntax.PrismPath;
 using Vallavan.Syntax.Xliff;

@@ -1,5 +1,5 @@
 using System.Runtime.CompilerServices;
-using Vallavan.Semantics.SemanticAnalysis;
+using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 
 namespace Vallavan.Prism;
 

@@ -40,13 +40,13 @@ public sealed class NavigationBehaviorOptions
 [NoEquality]
 public sealed class NavigationOptions
 (
-   SemanticAnalysis.Link target,
-   FSharpOption<SemanticAnalysis.Link> source,
+   Vallavan.Semantics.Link target,
+   FSharpOption<Vallavan.Semantics.Link> source,
    FSharpOption<NavigationBehaviorOptions> behavior
 )
 {
-   public SemanticAnalysis.Link Target => target;
-   public FSharpOption<SemanticAnalysis.Link> Source => source;
+   public Vallavan.Semantics.Link Target => target;
+   public FSharpOption<Vallavan.Semantics.Link> Source => source;
    public FSharpOption<NavigationBehaviorOptions> Behavior => behavior;
 
    /// <summary>

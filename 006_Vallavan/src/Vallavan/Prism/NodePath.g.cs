@@ -7,46 +7,46 @@ using Microsoft.FSharp.Collections;
 
 public static partial class Typex_NodePath
 {
-    internal sealed partial class bsk : OptimizedClosures.FSharpFunc<Syntax.Identifier, ImmutableArray<Syntax.Position>, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>
+    internal sealed partial class bsk : OptimizedClosures.FSharpFunc<Syntax.Identifier, ImmutableArray<Syntax.Position>, FSharpValueOption<Semantics.NodePath>>
     {
-        public override FSharpValueOption<Semantics.SemanticAnalysis.NodePath> Invoke(Syntax.Identifier keywordId, ImmutableArray<Syntax.Position> p)
+        public override FSharpValueOption<Semantics.NodePath> Invoke(Syntax.Identifier keywordId, ImmutableArray<Syntax.Position> p)
         {
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> propertyPath = pacc.Result;
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> layoutPath;
+            FSharpValueOption<Semantics.NodePath> propertyPath = pacc.Result;
+            FSharpValueOption<Semantics.NodePath> layoutPath;
             if (pelacc == null)
             {
                 layoutPath = propertyPath;
             }
             else
             {
-                FSharpValueOption<Semantics.SemanticAnalysis.NodePath> layoutResult = pelacc.Value.Result;
+                FSharpValueOption<Semantics.NodePath> layoutResult = pelacc.Value.Result;
                 layoutPath = propertyPath.IsSome ? propertyPath : layoutResult;
             }
 
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> actionsPath;
+            FSharpValueOption<Semantics.NodePath> actionsPath;
             if (peaacc == null)
             {
                 actionsPath = layoutPath;
             }
             else
             {
-                FSharpValueOption<Semantics.SemanticAnalysis.NodePath> actionsResult = peaacc.Value.Result;
+                FSharpValueOption<Semantics.NodePath> actionsResult = peaacc.Value.Result;
                 actionsPath = layoutPath.IsSome ? layoutPath : actionsResult;
             }
 
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> changePath = cacc.Result;
+            FSharpValueOption<Semantics.NodePath> changePath = cacc.Result;
             return actionsPath.IsSome ? actionsPath : changePath;
         }
     }
 
     [Serializable]
-    internal sealed class ConcreteControlChangeFold : OptimizedClosures.FSharpFunc<Semantics.SemanticAnalysis.NodePath, Folder.Folded<Syntax.ConcreteControlChange, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, ImmutableArray<Syntax.Position>, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class ConcreteControlChangeFold : OptimizedClosures.FSharpFunc<Semantics.NodePath, Folder.Folded<Syntax.ConcreteControlChange, FSharpValueOption<Semantics.NodePath>>, ImmutableArray<Syntax.Position>, FSharpValueOption<Semantics.NodePath>>
     {
         internal ConcreteControlChangeFold()
         {
         }
 
-        public override FSharpValueOption<Semantics.SemanticAnalysis.NodePath> Invoke(Semantics.SemanticAnalysis.NodePath ctx, Folder.Folded<Syntax.ConcreteControlChange, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> cccacc, ImmutableArray<Syntax.Position> p)
+        public override FSharpValueOption<Semantics.NodePath> Invoke(Semantics.NodePath ctx, Folder.Folded<Syntax.ConcreteControlChange, FSharpValueOption<Semantics.NodePath>> cccacc, ImmutableArray<Syntax.Position> p)
         {
             return cccacc.Result;
         }
@@ -55,16 +55,16 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed class PageControlFold : OptimizedClosures.FSharpFunc<Semantics.SemanticAnalysis.NodePath, Syntax.Positioning, Folder.Folded<Syntax.Identifier, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, Folder.Folded<Syntax.PageControl, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class PageControlFold : OptimizedClosures.FSharpFunc<Semantics.NodePath, Syntax.Positioning, Folder.Folded<Syntax.Identifier, FSharpValueOption<Semantics.NodePath>>, Folder.Folded<Syntax.PageControl, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
     {
         internal PageControlFold()
         {
         }
 
-        public override FSharpValueOption<Semantics.SemanticAnalysis.NodePath> Invoke(Semantics.SemanticAnalysis.NodePath ctx, Syntax.Positioning p, Folder.Folded<Syntax.Identifier, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> aidacc, Folder.Folded<Syntax.PageControl, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> pcacc)
+        public override FSharpValueOption<Semantics.NodePath> Invoke(Semantics.NodePath ctx, Syntax.Positioning p, Folder.Folded<Syntax.Identifier, FSharpValueOption<Semantics.NodePath>> aidacc, Folder.Folded<Syntax.PageControl, FSharpValueOption<Semantics.NodePath>> pcacc)
         {
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> a = aidacc.Result;
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> b = pcacc.Result;
+            FSharpValueOption<Semantics.NodePath> a = aidacc.Result;
+            FSharpValueOption<Semantics.NodePath> b = pcacc.Result;
             return a.IsSome ? a : b;
         }
 
@@ -72,16 +72,16 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed class ControlPropertyFold : OptimizedClosures.FSharpFunc<Semantics.SemanticAnalysis.NodePath, Folder.Folded<Syntax.Identifier, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class ControlPropertyFold : OptimizedClosures.FSharpFunc<Semantics.NodePath, Folder.Folded<Syntax.Identifier, FSharpValueOption<Semantics.NodePath>>, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
     {
         internal ControlPropertyFold()
         {
         }
 
-        public override FSharpValueOption<Semantics.SemanticAnalysis.NodePath> Invoke(Semantics.SemanticAnalysis.NodePath ctx, Folder.Folded<Syntax.Identifier, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> aidacc, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> pacc)
+        public override FSharpValueOption<Semantics.NodePath> Invoke(Semantics.NodePath ctx, Folder.Folded<Syntax.Identifier, FSharpValueOption<Semantics.NodePath>> aidacc, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>> pacc)
         {
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> a = aidacc.Result;
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> b = pacc.Result;
+            FSharpValueOption<Semantics.NodePath> a = aidacc.Result;
+            FSharpValueOption<Semantics.NodePath> b = pacc.Result;
             return a.IsSome ? a : b;
         }
 
@@ -89,16 +89,16 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed class ControlIdentifierListFold : OptimizedClosures.FSharpFunc<Semantics.SemanticAnalysis.NodePath, Syntax.Positioning, Folder.Folded<Syntax.Identifier, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, Folder.Folded<FSharpList<Syntax.Identifier>, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class ControlIdentifierListFold : OptimizedClosures.FSharpFunc<Semantics.NodePath, Syntax.Positioning, Folder.Folded<Syntax.Identifier, FSharpValueOption<Semantics.NodePath>>, Folder.Folded<FSharpList<Syntax.Identifier>, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
     {
         internal ControlIdentifierListFold()
         {
         }
 
-        public override FSharpValueOption<Semantics.SemanticAnalysis.NodePath> Invoke(Semantics.SemanticAnalysis.NodePath ctx, Syntax.Positioning psng, Folder.Folded<Syntax.Identifier, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> aidacc, Folder.Folded<FSharpList<Syntax.Identifier>, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> cidsacc)
+        public override FSharpValueOption<Semantics.NodePath> Invoke(Semantics.NodePath ctx, Syntax.Positioning psng, Folder.Folded<Syntax.Identifier, FSharpValueOption<Semantics.NodePath>> aidacc, Folder.Folded<FSharpList<Syntax.Identifier>, FSharpValueOption<Semantics.NodePath>> cidsacc)
         {
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> a = aidacc.Result;
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> b = cidsacc.Result;
+            FSharpValueOption<Semantics.NodePath> a = aidacc.Result;
+            FSharpValueOption<Semantics.NodePath> b = cidsacc.Result;
             return a.IsSome ? a : b;
         }
 
@@ -106,32 +106,32 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed class ControlInitialFold : FSharpFunc<Semantics.SemanticAnalysis.NodePath, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class ControlInitialFold : FSharpFunc<Semantics.NodePath, FSharpValueOption<Semantics.NodePath>>
     {
-        public FSharpValueOption<Semantics.SemanticAnalysis.NodePath> initial;
+        public FSharpValueOption<Semantics.NodePath> initial;
 
-        internal ControlInitialFold(FSharpValueOption<Semantics.SemanticAnalysis.NodePath> initial)
+        internal ControlInitialFold(FSharpValueOption<Semantics.NodePath> initial)
         {
             this.initial = initial;
         }
 
-        public override FSharpValueOption<Semantics.SemanticAnalysis.NodePath> Invoke(Semantics.SemanticAnalysis.NodePath ctx)
+        public override FSharpValueOption<Semantics.NodePath> Invoke(Semantics.NodePath ctx)
         {
             return initial;
         }
     }
 
     [Serializable]
-    internal sealed class ControlChangePairFold : OptimizedClosures.FSharpFunc<Semantics.SemanticAnalysis.NodePath, Folder.Folded<Syntax.ControlChange, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, Folder.Folded<Syntax.ControlChange, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class ControlChangePairFold : OptimizedClosures.FSharpFunc<Semantics.NodePath, Folder.Folded<Syntax.ControlChange, FSharpValueOption<Semantics.NodePath>>, Folder.Folded<Syntax.ControlChange, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
     {
         internal ControlChangePairFold()
         {
         }
 
-        public override FSharpValueOption<Semantics.SemanticAnalysis.NodePath> Invoke(Semantics.SemanticAnalysis.NodePath ctx, Folder.Folded<Syntax.ControlChange, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> cc1acc, Folder.Folded<Syntax.ControlChange, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> cc2acc)
+        public override FSharpValueOption<Semantics.NodePath> Invoke(Semantics.NodePath ctx, Folder.Folded<Syntax.ControlChange, FSharpValueOption<Semantics.NodePath>> cc1acc, Folder.Folded<Syntax.ControlChange, FSharpValueOption<Semantics.NodePath>> cc2acc)
         {
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> a = cc1acc.Result;
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> b = cc2acc.Result;
+            FSharpValueOption<Semantics.NodePath> a = cc1acc.Result;
+            FSharpValueOption<Semantics.NodePath> b = cc2acc.Result;
             return a.IsSome ? a : b;
         }
 
@@ -139,13 +139,13 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed class ControlChangeFold : OptimizedClosures.FSharpFunc<Semantics.SemanticAnalysis.NodePath, Folder.Folded<Syntax.ControlChange, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class ControlChangeFold : OptimizedClosures.FSharpFunc<Semantics.NodePath, Folder.Folded<Syntax.ControlChange, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
     {
         internal ControlChangeFold()
         {
         }
 
-        public override FSharpValueOption<Semantics.SemanticAnalysis.NodePath> Invoke(Semantics.SemanticAnalysis.NodePath ctx, Folder.Folded<Syntax.ControlChange, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> ccacc)
+        public override FSharpValueOption<Semantics.NodePath> Invoke(Semantics.NodePath ctx, Folder.Folded<Syntax.ControlChange, FSharpValueOption<Semantics.NodePath>> ccacc)
         {
             return ccacc.Result;
         }
@@ -154,13 +154,13 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed class ConcreteActionChangeFold : OptimizedClosures.FSharpFunc<Semantics.SemanticAnalysis.NodePath, Folder.Folded<Syntax.ConcreteActionChange, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, ImmutableArray<Syntax.Position>, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class ConcreteActionChangeFold : OptimizedClosures.FSharpFunc<Semantics.NodePath, Folder.Folded<Syntax.ConcreteActionChange, FSharpValueOption<Semantics.NodePath>>, ImmutableArray<Syntax.Position>, FSharpValueOption<Semantics.NodePath>>
     {
         internal ConcreteActionChangeFold()
         {
         }
 
-        public override FSharpValueOption<Semantics.SemanticAnalysis.NodePath> Invoke(Semantics.SemanticAnalysis.NodePath ctx, Folder.Folded<Syntax.ConcreteActionChange, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> cacacc, ImmutableArray<Syntax.Position> p)
+        public override FSharpValueOption<Semantics.NodePath> Invoke(Semantics.NodePath ctx, Folder.Folded<Syntax.ConcreteActionChange, FSharpValueOption<Semantics.NodePath>> cacacc, ImmutableArray<Syntax.Position> p)
         {
             return cacacc.Result;
         }
@@ -169,16 +169,16 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed class PageActionFold : OptimizedClosures.FSharpFunc<Semantics.SemanticAnalysis.NodePath, Syntax.Positioning, Folder.Folded<Syntax.Identifier, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, Folder.Folded<Syntax.PageAction, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class PageActionFold : OptimizedClosures.FSharpFunc<Semantics.NodePath, Syntax.Positioning, Folder.Folded<Syntax.Identifier, FSharpValueOption<Semantics.NodePath>>, Folder.Folded<Syntax.PageAction, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
     {
         internal PageActionFold()
         {
         }
 
-        public override FSharpValueOption<Semantics.SemanticAnalysis.NodePath> Invoke(Semantics.SemanticAnalysis.NodePath ctx, Syntax.Positioning p, Folder.Folded<Syntax.Identifier, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> aidacc, Folder.Folded<Syntax.PageAction, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> paacc)
+        public override FSharpValueOption<Semantics.NodePath> Invoke(Semantics.NodePath ctx, Syntax.Positioning p, Folder.Folded<Syntax.Identifier, FSharpValueOption<Semantics.NodePath>> aidacc, Folder.Folded<Syntax.PageAction, FSharpValueOption<Semantics.NodePath>> paacc)
         {
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> a = aidacc.Result;
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> b = paacc.Result;
+            FSharpValueOption<Semantics.NodePath> a = aidacc.Result;
+            FSharpValueOption<Semantics.NodePath> b = paacc.Result;
             return a.IsSome ? a : b;
         }
 
@@ -186,16 +186,16 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed class ActionPropertyFold : OptimizedClosures.FSharpFunc<Semantics.SemanticAnalysis.NodePath, Folder.Folded<Syntax.Identifier, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class ActionPropertyFold : OptimizedClosures.FSharpFunc<Semantics.NodePath, Folder.Folded<Syntax.Identifier, FSharpValueOption<Semantics.NodePath>>, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
     {
         internal ActionPropertyFold()
         {
         }
 
-        public override FSharpValueOption<Semantics.SemanticAnalysis.NodePath> Invoke(Semantics.SemanticAnalysis.NodePath ctx, Folder.Folded<Syntax.Identifier, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> aidacc, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> pacc)
+        public override FSharpValueOption<Semantics.NodePath> Invoke(Semantics.NodePath ctx, Folder.Folded<Syntax.Identifier, FSharpValueOption<Semantics.NodePath>> aidacc, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>> pacc)
         {
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> a = aidacc.Result;
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> b = pacc.Result;
+            FSharpValueOption<Semantics.NodePath> a = aidacc.Result;
+            FSharpValueOption<Semantics.NodePath> b = pacc.Result;
             return a.IsSome ? a : b;
         }
 
@@ -203,16 +203,16 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed class ActionIdentifierListFold : OptimizedClosures.FSharpFunc<Semantics.SemanticAnalysis.NodePath, Syntax.Positioning, Folder.Folded<Syntax.Identifier, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, Folder.Folded<FSharpList<Syntax.Identifier>, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class ActionIdentifierListFold : OptimizedClosures.FSharpFunc<Semantics.NodePath, Syntax.Positioning, Folder.Folded<Syntax.Identifier, FSharpValueOption<Semantics.NodePath>>, Folder.Folded<FSharpList<Syntax.Identifier>, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
     {
         internal ActionIdentifierListFold()
         {
         }
 
-        public override FSharpValueOption<Semantics.SemanticAnalysis.NodePath> Invoke(Semantics.SemanticAnalysis.NodePath ctx, Syntax.Positioning psng, Folder.Folded<Syntax.Identifier, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> aidacc, Folder.Folded<FSharpList<Syntax.Identifier>, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> idsacc)
+        public override FSharpValueOption<Semantics.NodePath> Invoke(Semantics.NodePath ctx, Syntax.Positioning psng, Folder.Folded<Syntax.Identifier, FSharpValueOption<Semantics.NodePath>> aidacc, Folder.Folded<FSharpList<Syntax.Identifier>, FSharpValueOption<Semantics.NodePath>> idsacc)
         {
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> a = aidacc.Result;
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> b = idsacc.Result;
+            FSharpValueOption<Semantics.NodePath> a = aidacc.Result;
+            FSharpValueOption<Semantics.NodePath> b = idsacc.Result;
             return a.IsSome ? a : b;
         }
 
@@ -220,32 +220,32 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed class ActionInitialFold : FSharpFunc<Semantics.SemanticAnalysis.NodePath, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class ActionInitialFold : FSharpFunc<Semantics.NodePath, FSharpValueOption<Semantics.NodePath>>
     {
-        public FSharpValueOption<Semantics.SemanticAnalysis.NodePath> initial;
+        public FSharpValueOption<Semantics.NodePath> initial;
 
-        internal ActionInitialFold(FSharpValueOption<Semantics.SemanticAnalysis.NodePath> initial)
+        internal ActionInitialFold(FSharpValueOption<Semantics.NodePath> initial)
         {
             this.initial = initial;
         }
 
-        public override FSharpValueOption<Semantics.SemanticAnalysis.NodePath> Invoke(Semantics.SemanticAnalysis.NodePath ctx)
+        public override FSharpValueOption<Semantics.NodePath> Invoke(Semantics.NodePath ctx)
         {
             return initial;
         }
     }
 
     [Serializable]
-    internal sealed class ActionChangePairFold : OptimizedClosures.FSharpFunc<Semantics.SemanticAnalysis.NodePath, Folder.Folded<Syntax.ActionChange, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, Folder.Folded<Syntax.ActionChange, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class ActionChangePairFold : OptimizedClosures.FSharpFunc<Semantics.NodePath, Folder.Folded<Syntax.ActionChange, FSharpValueOption<Semantics.NodePath>>, Folder.Folded<Syntax.ActionChange, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
     {
         internal ActionChangePairFold()
         {
         }
 
-        public override FSharpValueOption<Semantics.SemanticAnalysis.NodePath> Invoke(Semantics.SemanticAnalysis.NodePath ctx, Folder.Folded<Syntax.ActionChange, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> ac1acc, Folder.Folded<Syntax.ActionChange, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> ac2acc)
+        public override FSharpValueOption<Semantics.NodePath> Invoke(Semantics.NodePath ctx, Folder.Folded<Syntax.ActionChange, FSharpValueOption<Semantics.NodePath>> ac1acc, Folder.Folded<Syntax.ActionChange, FSharpValueOption<Semantics.NodePath>> ac2acc)
         {
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> a = ac1acc.Result;
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> b = ac2acc.Result;
+            FSharpValueOption<Semantics.NodePath> a = ac1acc.Result;
+            FSharpValueOption<Semantics.NodePath> b = ac2acc.Result;
             return a.IsSome ? a : b;
         }
 
@@ -253,13 +253,13 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed class ActionChangeFold : OptimizedClosures.FSharpFunc<Semantics.SemanticAnalysis.NodePath, Folder.Folded<Syntax.ActionChange, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class ActionChangeFold : OptimizedClosures.FSharpFunc<Semantics.NodePath, Folder.Folded<Syntax.ActionChange, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
     {
         internal ActionChangeFold()
         {
         }
 
-        public override FSharpValueOption<Semantics.SemanticAnalysis.NodePath> Invoke(Semantics.SemanticAnalysis.NodePath ctx, Folder.Folded<Syntax.ActionChange, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> acacc)
+        public override FSharpValueOption<Semantics.NodePath> Invoke(Semantics.NodePath ctx, Folder.Folded<Syntax.ActionChange, FSharpValueOption<Semantics.NodePath>> acacc)
         {
             return acacc.Result;
         }
@@ -268,13 +268,13 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed class ConcreteViewChangeFold : OptimizedClosures.FSharpFunc<Semantics.SemanticAnalysis.NodePath, Folder.Folded<Syntax.ConcreteViewChange, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, ImmutableArray<Syntax.Position>, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class ConcreteViewChangeFold : OptimizedClosures.FSharpFunc<Semantics.NodePath, Folder.Folded<Syntax.ConcreteViewChange, FSharpValueOption<Semantics.NodePath>>, ImmutableArray<Syntax.Position>, FSharpValueOption<Semantics.NodePath>>
     {
         internal ConcreteViewChangeFold()
         {
         }
 
-        public override FSharpValueOption<Semantics.SemanticAnalysis.NodePath> Invoke(Semantics.SemanticAnalysis.NodePath ctx, Folder.Folded<Syntax.ConcreteViewChange, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> cvcacc, ImmutableArray<Syntax.Position> p)
+        public override FSharpValueOption<Semantics.NodePath> Invoke(Semantics.NodePath ctx, Folder.Folded<Syntax.ConcreteViewChange, FSharpValueOption<Semantics.NodePath>> cvcacc, ImmutableArray<Syntax.Position> p)
         {
             return cvcacc.Result;
         }
@@ -283,17 +283,17 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed class ViewFold : OptimizedClosures.FSharpFunc<Semantics.SemanticAnalysis.NodePath, Syntax.Positioning, Folder.Folded<FSharpOption<Syntax.Identifier>, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, Folder.Folded<FSharpList<Tuple<Syntax.Identifier, Syntax.Property, FSharpOption<Syntax.PageExtensionLayout>, ImmutableArray<Syntax.Position>>>, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, Syntax.Identifier, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class ViewFold : OptimizedClosures.FSharpFunc<Semantics.NodePath, Syntax.Positioning, Folder.Folded<FSharpOption<Syntax.Identifier>, FSharpValueOption<Semantics.NodePath>>, Folder.Folded<FSharpList<Tuple<Syntax.Identifier, Syntax.Property, FSharpOption<Syntax.PageExtensionLayout>, ImmutableArray<Syntax.Position>>>, FSharpValueOption<Semantics.NodePath>>, Syntax.Identifier, FSharpValueOption<Semantics.NodePath>>
     {
         internal ViewFold()
         {
         }
 
-        public override FSharpValueOption<Semantics.SemanticAnalysis.NodePath> Invoke(Semantics.SemanticAnalysis.NodePath ctx, Syntax.Positioning p, Folder.Folded<FSharpOption<Syntax.Identifier>, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> idOptacc, Folder.Folded<FSharpList<Tuple<Syntax.Identifier, Syntax.Property, FSharpOption<Syntax.PageExtensionLayout>, ImmutableArray<Syntax.Position>>>, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> viewacc, Syntax.Identifier keywordId)
+        public override FSharpValueOption<Semantics.NodePath> Invoke(Semantics.NodePath ctx, Syntax.Positioning p, Folder.Folded<FSharpOption<Syntax.Identifier>, FSharpValueOption<Semantics.NodePath>> idOptacc, Folder.Folded<FSharpList<Tuple<Syntax.Identifier, Syntax.Property, FSharpOption<Syntax.PageExtensionLayout>, ImmutableArray<Syntax.Position>>>, FSharpValueOption<Semantics.NodePath>> viewacc, Syntax.Identifier keywordId)
         {
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> a = idOptacc.Result;
+            FSharpValueOption<Semantics.NodePath> a = idOptacc.Result;
 
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> b = viewacc.Result;
+            FSharpValueOption<Semantics.NodePath> b = viewacc.Result;
             return a.IsSome ? a : b;
         }
 

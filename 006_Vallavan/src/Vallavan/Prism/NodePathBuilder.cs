@@ -5,7 +5,7 @@ using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Vallavan.Index;
 using Vallavan.Prism.Mvvm.ViewModels.Cal.NodePath;
-using Vallavan.Semantics.SemanticAnalysis;
+using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 using Vallavan.Syntax;
 using Vallavan.Syntax.Extensions;
 using QueryColumnKind = Vallavan.Prism.Mvvm.ViewModels.Cal.NodePath.QueryColumnKind;

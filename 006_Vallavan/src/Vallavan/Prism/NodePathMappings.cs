@@ -23,7 +23,7 @@ internal static class NodePathMappings
     /// to Unknown, so a new analysis kind needs its own line.
     /// </summary>
     internal static Vallavan.Prism.Mvvm.ViewModels.Cal.NodePath.FormControlKind
-    mapFormControlKind(Vallavan.Semantics.SemanticAnalysis.FormControlKind k)
+    mapFormControlKind(Vallavan.Semantics.FormControlKind k)
     {
         if (k.IsCommand) return Vallavan.Prism.Mvvm.ViewModels.Cal.NodePath.FormControlKind.CommandButton;
         if (k.IsStatic) return Vallavan.Prism.Mvvm.ViewModels.Cal.NodePath.FormControlKind.StaticText;
@@ -45,7 +45,7 @@ internal static class NodePathMappings
     /// become Unknown.
     /// </summary>
     internal static Vallavan.Prism.Mvvm.ViewModels.Cal.NodePath.SectionControlKind
-    mapSectionControlKind(Vallavan.Semantics.SemanticAnalysis.SectionControlKind k)
+    mapSectionControlKind(Vallavan.Semantics.SectionControlKind k)
     {
         if (k.IsCommand) return Vallavan.Prism.Mvvm.ViewModels.Cal.NodePath.SectionControlKind.CommandButton;
         if (k.IsStatic) return Vallavan.Prism.Mvvm.ViewModels.Cal.NodePath.SectionControlKind.StaticText;
@@ -62,7 +62,7 @@ internal static class NodePathMappings
     /// own branch before the final return.
     /// </summary>
     internal static Vallavan.Prism.Mvvm.ViewModels.Cal.NodePath.ReportSectionKind?
-    mapSectionType(FSharpOption<Vallavan.Semantics.SemanticAnalysis.ReportSectionType> st)
+    mapSectionType(FSharpOption<Vallavan.Semantics.ReportSectionType> st)
     {
         // An F# None arrives as null, so a missing section type gives null rather than a kind.
         if (st is null) return null;

@@ -8,7 +8,7 @@ using Vallavan.Syntax;
 using Vallavan.Syntax.Extensions;
 using Vallavan.Index;
 using Vallavan.Prism.Mvvm.ViewModels.Cal.NodePath;
-using NodePathTags = Vallavan.Semantics.SemanticAnalysis.NodePath.Tags;
+using NodePathTags = Vallavan.Semantics.NodePath.Tags;
 
 
 namespace Vallavan.Prism
@@ -19,13 +19,13 @@ namespace Vallavan.Prism
         /// Root properties, variable declarations and actions containers are the steps counted as
         /// developer-centric, and only these are hidden from users without developer mode.
         /// </summary>
-        public static bool isDeveloperCentric(Vallavan.Semantics.SemanticAnalysis.NodePath nodePath) =>
+        public static bool isDeveloperCentric(Vallavan.Semantics.NodePath nodePath) =>
             nodePath.IsRootPropertiesStep || nodePath.IsVariableDeclarationsStep || nodePath.IsActionsContainerStep;
 
         /// <summary>
         /// Decides whether a step appears in the breadcrumb for the given mode.
         /// </summary>
-        public static bool isVisibleIn(bool isDeveloperMode, Vallavan.Semantics.SemanticAnalysis.NodePath nodePath)
+        public static bool isVisibleIn(bool isDeveloperMode, Vallavan.Semantics.NodePath nodePath)
         {
             // The top node and code-level steps (statements, expressions, blocks, trigger code,
             // property values) are hidden in every mode, developer mode included.
@@ -43,19 +43,19 @@ namespace Vallavan.Prism
         /// the step gets no item, and the caller skips it. fullPath is passed through only for the
         /// expression UI.
         /// </summary>
-        public static FSharpOption<NodePathStepViewModel> tryToStepViewModel(IAppWorkspace context, Vallavan.Semantics.SemanticAnalysis.NodePath fullPath, Vallavan.Semantics.SemanticAnalysis.NodePath stepPath, WorkspaceSymbolIndex index)
+        public static FSharpOption<NodePathStepViewModel> tryToStepViewModel(IAppWorkspace context, Vallavan.Semantics.NodePath fullPath, Vallavan.Semantics.NodePath stepPath, WorkspaceSymbolIndex index)
         {
             switch (stepPath.Tag)
             {
                 case NodePathTags.ObjectStep:
                 {
-                    var objStep = (Vallavan.Semantics.SemanticAnalysis.NodePath.ObjectStep)stepPath;
+                    var objStep = (Vallavan.Semantics.NodePath.ObjectStep)stepPath;
                     ObjectReference reference = objStep.Item.Node.NavObject.Reference;
                     return FSharpOption<NodePathStepViewModel>.Some(NodePathBuilder.objectStep(reference, index));
                 }
                 case NodePathTags.ProcedureStep:
                 {
-                    var procStep = (Vallavan.Semantics.SemanticAnalysis.NodePath.ProcedureStep)stepPath;
+                    var procStep = (Vallavan.Semantics.NodePath.ProcedureStep)stepPath;
                     // A procedure step whose node is not a full procedure declaration gives no
                     // item.
                     if (procStep.Item.Node is Vallavan.Syntax.ProcedureDeclaration.ProcedureDeclaration declaration)
@@ -67,7 +67,7 @@ namespace Vallavan.Prism
                 }
                 case NodePathTags.EventStep:
                 {
-                    var eventStep = (Vallavan.Semantics.SemanticAnalysis.NodePath.EventStep)stepPath;
+                    var eventStep = (Vallavan.Semantics.NodePath.EventStep)stepPath;
                     // The same applies to events: only an event declaration yields an item, built
                     // from its publisher and event name.
                     if (eventStep.Item.Node is Vallavan.Syntax.EventDeclaration.EventDeclaration declaration)
@@ -80,15 +80,15 @@ namespace Vallavan.Prism
                 }
                 case NodePathTags.TriggerStep:
                 {
-                    var trigStep = (Vallavan.Semantics.SemanticAnalysis.NodePath.TriggerStep)stepPath;
+                    var trigStep = (Vallavan.Semantics.NodePath.TriggerStep)stepPath;
                     return FSharpOption<NodePathStepViewModel>.Some(new TriggerStepViewModel() { SyntaxName = "Trigger", Name = SyntaxExtensions.ToSyntaxString(trigStep.Item.Node.Identifier) });
                 }
                 case NodePathTags.FieldStep:
                 {
-                    var fieldStep = (Vallavan.Semantics.SemanticAnalysis.NodePath.FieldStep)stepPath;
+                    var fieldStep = (Vallavan.Semantics.NodePath.FieldStep)stepPath;
                     Tuple<int, bool, Identifier, TypeDefinition> field = fieldStep.Item.Node;
                     // The type UI is built against the top path rather than the full path.
-                    UIElement typeUI = context.WorkspaceDialogService.GetTypeDefinitionUi(Vallavan.Semantics.SemanticAnalysis.NodePath.Top, field.Item4);
+                    UIElement typeUI = context.WorkspaceDialogService.GetTypeDefinitionUi(Vallavan.Semantics.NodePath.Top, field.Item4);
                     NodePathStepViewModel stepViewModel = new FieldStepViewModel() { SyntaxName = "Field", Number = field.Item1, Name = SyntaxExtensions.ToSyntaxString(field.Item3), TypeUI = typeUI, IsDeclarationEnabled = field.Item2 };
                     return FSharpOption<NodePathStepViewModel>.Some(stepViewModel);
                 }
@@ -101,7 +101,7 @@ namespace Vallavan.Prism
                 }
                 case NodePathTags.ExpressionPropertyStep:
                 {
-                    var exPropStep = (Vallavan.Semantics.SemanticAnalysis.NodePath.ExpressionPropertyStep)stepPath;
+                    var exPropStep = (Vallavan.Semantics.NodePath.ExpressionPropertyStep)stepPath;
                     Vallavan.Syntax.Property property = exPropStep.Item.Node;
                     UIElement propUi = null;
                     // An expression UI is built only for an expression property that has at least
@@ -121,7 +121,7 @@ namespace Vallavan.Prism
                 }
                 case NodePathTags.ReportDataItemStep:
                 {
-                    var reportDataItemStep = (Vallavan.Semantics.SemanticAnalysis.NodePath.ReportDataItemStep)stepPath;
+                    var reportDataItemStep = (Vallavan.Semantics.NodePath.ReportDataItemStep)stepPath;
                     var node = reportDataItemStep.Item.Node;
                     string dataItemName;
                     // The name is chosen in this order: the explicit data item name, then the
@@ -141,13 +141,13 @@ namespace Vallavan.Prism
                         dataItemName = null;
                     }
                     // The table type UI exists only when the data item references a table.
-                    UIElement tableUi = (node.TableReference != null) ? (context.WorkspaceDialogService.GetTypeDefinitionUi(Vallavan.Semantics.SemanticAnalysis.NodePath.Top, node.TableReference.Value.Type)) : (null);
+                    UIElement tableUi = (node.TableReference != null) ? (context.WorkspaceDialogService.GetTypeDefinitionUi(Vallavan.Semantics.NodePath.Top, node.TableReference.Value.Type)) : (null);
                     var stepViewModel = new ReportDataItemStepViewModel { SyntaxName = "Data Item", DataItemName = dataItemName, TypeUI = tableUi };
                     return FSharpOption<NodePathStepViewModel>.Some(stepViewModel);
                 }
                 case NodePathTags.QueryDataItemStep:
                 {
-                    var queryDataItemStep = (Vallavan.Semantics.SemanticAnalysis.NodePath.QueryDataItemStep)stepPath;
+                    var queryDataItemStep = (Vallavan.Semantics.NodePath.QueryDataItemStep)stepPath;
                     var node = queryDataItemStep.Item.Node;
                     // The table name comes from the index when the index knows the table, and
                     // otherwise from the formatted reference.
@@ -165,31 +165,31 @@ namespace Vallavan.Prism
                 }
                 case NodePathTags.QueryColumnStep:
                 {
-                    var queryColumnStep = (Vallavan.Semantics.SemanticAnalysis.NodePath.QueryColumnStep)stepPath;
+                    var queryColumnStep = (Vallavan.Semantics.NodePath.QueryColumnStep)stepPath;
                     var node = queryColumnStep.Item.Node;
-                    Vallavan.Semantics.SemanticAnalysis.QueryColumnKind columnKind = node.ColumnKind;
+                    Vallavan.Semantics.QueryColumnKind columnKind = node.ColumnKind;
                     // Filter maps to Filter and Unknown maps to Unknown. Every other kind is shown
                     // as a plain Column.
-                    QueryColumnKind columnKindViewModel = (columnKind.IsFilter) ? (QueryColumnKind.Filter) : ((columnKind is Vallavan.Semantics.SemanticAnalysis.QueryColumnKind.Unknown) ? (QueryColumnKind.Unknown) : (QueryColumnKind.Column));
+                    QueryColumnKind columnKindViewModel = (columnKind.IsFilter) ? (QueryColumnKind.Filter) : ((columnKind is Vallavan.Semantics.QueryColumnKind.Unknown) ? (QueryColumnKind.Unknown) : (QueryColumnKind.Column));
                     var stepViewModel = new QueryColumnStepViewModel { SyntaxName = node.ColumnKind.DisplayName, Name = (node.Name != null) ? (node.Name.Value) : (null), ColumnKind = columnKindViewModel };
                     return FSharpOption<NodePathStepViewModel>.Some(stepViewModel);
                 }
                 case NodePathTags.ReportColumnStep:
                 {
-                    var reportColumnStep = (Vallavan.Semantics.SemanticAnalysis.NodePath.ReportColumnStep)stepPath;
+                    var reportColumnStep = (Vallavan.Semantics.NodePath.ReportColumnStep)stepPath;
                     var node = reportColumnStep.Item.Node;
                     var stepViewModel = new ReportColumnStepViewModel { SyntaxName = "Column", Name = (node.Name != null) ? (node.Name.Value) : (null) };
                     return FSharpOption<NodePathStepViewModel>.Some(stepViewModel);
                 }
                 case NodePathTags.DataportDataItemStep:
                 {
-                    var dataportDataItemStep = (Vallavan.Semantics.SemanticAnalysis.NodePath.DataportDataItemStep)stepPath;
+                    var dataportDataItemStep = (Vallavan.Semantics.NodePath.DataportDataItemStep)stepPath;
                     var node = dataportDataItemStep.Item.Node;
                     return FSharpOption<NodePathStepViewModel>.Some(NodePathBuilder.dataportDataItemStep(index, node.DataItemName, node.TableReference));
                 }
                 case NodePathTags.KeyStep:
                 {
-                    var keyStep = (Vallavan.Semantics.SemanticAnalysis.NodePath.KeyStep)stepPath;
+                    var keyStep = (Vallavan.Semantics.NodePath.KeyStep)stepPath;
                     var node = keyStep.Item.Node;
                     // Key fields are converted from identifiers to their syntax text before the
                     // step is built.
@@ -198,7 +198,7 @@ namespace Vallavan.Prism
                 }
                 case NodePathTags.FieldGroupStep:
                 {
-                    var fieldGroupStep = (Vallavan.Semantics.SemanticAnalysis.NodePath.FieldGroupStep)stepPath;
+                    var fieldGroupStep = (Vallavan.Semantics.NodePath.FieldGroupStep)stepPath;
                     var node = fieldGroupStep.Item.Node;
                     ImmutableArray<string> fieldsImmutable = ImmutableArray.CreateRange<string>(node.Fields);
                     NodePathStepViewModel stepViewModel = new FieldGroupStepViewModel { SyntaxName = "Field Group", Name = node.Name, FieldNames = fieldsImmutable };
@@ -212,13 +212,13 @@ namespace Vallavan.Prism
                 }
                 case NodePathTags.VariableStep:
                 {
-                    var varStep = (Vallavan.Semantics.SemanticAnalysis.NodePath.VariableStep)stepPath;
+                    var varStep = (Vallavan.Semantics.NodePath.VariableStep)stepPath;
                     var node = varStep.Item.Node;
                     return FSharpOption<NodePathStepViewModel>.Some(NodePathBuilder.variableStep(context, node.Identifier, node.TypeDefinition, node.IsGlobal, node.IsProtected));
                 }
                 case NodePathTags.ParameterStep:
                 {
-                    var paramStep = (Vallavan.Semantics.SemanticAnalysis.NodePath.ParameterStep)stepPath;
+                    var paramStep = (Vallavan.Semantics.NodePath.ParameterStep)stepPath;
                     var node = paramStep.Item.Node;
                     return FSharpOption<NodePathStepViewModel>.Some(NodePathBuilder.parameterStep(context, node.Identifier, node.TypeDefinition, node.Evaluation));
                 }
@@ -228,17 +228,17 @@ namespace Vallavan.Prism
                     return FSharpOption<NodePathStepViewModel>.Some(new RequestFormStepViewModel() { SyntaxName = "Request Form" });
                 case NodePathTags.FormControlStep:
                 {
-                    var formControlStep = (Vallavan.Semantics.SemanticAnalysis.NodePath.FormControlStep)stepPath;
+                    var formControlStep = (Vallavan.Semantics.NodePath.FormControlStep)stepPath;
                     return FSharpOption<NodePathStepViewModel>.Some(NodePathBuilder.formControlStep(formControlStep.Item.Node));
                 }
                 case NodePathTags.PageControlStep:
                 {
-                    var pageControlStep = (Vallavan.Semantics.SemanticAnalysis.NodePath.PageControlStep)stepPath;
+                    var pageControlStep = (Vallavan.Semantics.NodePath.PageControlStep)stepPath;
                     return FSharpOption<NodePathStepViewModel>.Some(NodePathBuilder.pageControlStep(index, pageControlStep.Item.Node));
                 }
                 case NodePathTags.PageActionStep:
                 {
-                    var pActionStep = (Vallavan.Semantics.SemanticAnalysis.NodePath.PageActionStep)stepPath;
+                    var pActionStep = (Vallavan.Semantics.NodePath.PageActionStep)stepPath;
                     var node = pActionStep.Item.Node;
                     FSharpOption<ObjectReference> runnerRefOpt = node.RunObjectReference;
                     ObjectType? runObjTypeOpt = null;
@@ -259,12 +259,12 @@ namespace Vallavan.Prism
                 }
                 case NodePathTags.PropertyStep:
                 {
-                    var propertyStep = (Vallavan.Semantics.SemanticAnalysis.NodePath.PropertyStep)stepPath;
+                    var propertyStep = (Vallavan.Semantics.NodePath.PropertyStep)stepPath;
                     return FSharpOption<NodePathStepViewModel>.Some(NodePathBuilder.propertyStep(context, propertyStep.Item.Node, null));
                 }
                 case NodePathTags.ActionsContainerStep:
                 {
-                    var actCont = (Vallavan.Semantics.SemanticAnalysis.NodePath.ActionsContainerStep)stepPath;
+                    var actCont = (Vallavan.Semantics.NodePath.ActionsContainerStep)stepPath;
                     string actName = actCont.Item.Node;
                     // This step is developer-centric, so it is hidden outside developer mode.
                     var stepViewModel = new ActionsContainerStepViewModel { SyntaxName = "Actions", Name = actName, IsDeveloperCentric = true };
@@ -273,12 +273,12 @@ namespace Vallavan.Prism
                 }
                 case NodePathTags.XmlPortElementStep:
                 {
-                    var xmlPortStep = (Vallavan.Semantics.SemanticAnalysis.NodePath.XmlPortElementStep)stepPath;
+                    var xmlPortStep = (Vallavan.Semantics.NodePath.XmlPortElementStep)stepPath;
                     var node = xmlPortStep.Item.Node;
-                    Vallavan.Semantics.SemanticAnalysis.XmlPortElementKind elementKind = node.ElementKind;
+                    Vallavan.Semantics.XmlPortElementKind elementKind = node.ElementKind;
                     // Attribute maps to Attribute and Unknown maps to Unknown. Every other kind is
                     // treated as Element.
-                    XmlPortElementKind elementKindViewModel = (elementKind.IsAttribute) ? (XmlPortElementKind.Attribute) : ((elementKind is Vallavan.Semantics.SemanticAnalysis.XmlPortElementKind.Unknown) ? (XmlPortElementKind.Unknown) : (XmlPortElementKind.Element));
+                    XmlPortElementKind elementKindViewModel = (elementKind.IsAttribute) ? (XmlPortElementKind.Attribute) : ((elementKind is Vallavan.Semantics.XmlPortElementKind.Unknown) ? (XmlPortElementKind.Unknown) : (XmlPortElementKind.Element));
                     var sourceKind = node.SourceKind;
                     // Table, Field and Unknown map one-to-one, and any remaining source kind is
                     // shown as Text.
@@ -288,7 +288,7 @@ namespace Vallavan.Prism
                 }
                 case NodePathTags.SectionStep:
                 {
-                    var sectionStep = (Vallavan.Semantics.SemanticAnalysis.NodePath.SectionStep)stepPath;
+                    var sectionStep = (Vallavan.Semantics.NodePath.SectionStep)stepPath;
                     var node = sectionStep.Item.Node;
                     // A section without a type gets a null type name.
                     string sectionName = (node.SectionType != null) ? (node.SectionType.Value.DisplayName) : (null);
@@ -297,7 +297,7 @@ namespace Vallavan.Prism
                 }
                 case NodePathTags.SectionControlStep:
                 {
-                    var sectionCtrlStep = (Vallavan.Semantics.SemanticAnalysis.NodePath.SectionControlStep)stepPath;
+                    var sectionCtrlStep = (Vallavan.Semantics.NodePath.SectionControlStep)stepPath;
                     var node = sectionCtrlStep.Item.Node;
                     var kindVm = NodePathMappings.mapSectionControlKind(node.Kind);
                     string typeName = (node.Name != null) ? (node.Name.Value) : (null);
@@ -316,7 +316,7 @@ namespace Vallavan.Prism
         /// Builds a linear chain of step items in list order and returns its first item. Every
         /// later item hangs as a child of the one before it.
         /// </summary>
-        internal static NodePathStepViewModel buildChainFromList(IAppWorkspace context, WorkspaceSymbolIndex index, Vallavan.Semantics.SemanticAnalysis.NodePath fullPath, FSharpList<Vallavan.Semantics.SemanticAnalysis.NodePath> steps, bool compacted)
+        internal static NodePathStepViewModel buildChainFromList(IAppWorkspace context, WorkspaceSymbolIndex index, Vallavan.Semantics.NodePath fullPath, FSharpList<Vallavan.Semantics.NodePath> steps, bool compacted)
         {
             // Developer-centric items are filtered here again by flag, independent of how the list
             // was built.
@@ -362,42 +362,42 @@ namespace Vallavan.Prism
         /// <summary>
         /// Builds the full breadcrumb, a compact breadcrumb and a navigate command for one path.
         /// </summary>
-        public static NodePathViewModel toViewModel(IAppWorkspace context, Vallavan.Semantics.SemanticAnalysis.NodePath nodePath, bool compacted)
+        public static NodePathViewModel toViewModel(IAppWorkspace context, Vallavan.Semantics.NodePath nodePath, bool compacted)
         {
             WorkspaceSymbolIndex index = context.SymbolIndex;
             bool isDeveloperMode = context.Application.HasDeveloperFeature;
-            FSharpList<Vallavan.Semantics.SemanticAnalysis.NodePath> allVisibleSteps = collectVisibleSteps(isDeveloperMode, nodePath);
+            FSharpList<Vallavan.Semantics.NodePath> allVisibleSteps = collectVisibleSteps(isDeveloperMode, nodePath);
             NodePathStepViewModel fullRoot = buildChainFromList(context, index, nodePath, allVisibleSteps, false);
 
-            FSharpList<Vallavan.Semantics.SemanticAnalysis.NodePath> compactedSteps = compactSteps(isDeveloperMode, nodePath);
+            FSharpList<Vallavan.Semantics.NodePath> compactedSteps = compactSteps(isDeveloperMode, nodePath);
             // When compacting removed no steps, the full chain is reused rather than built again.
             // In that case the compact root carries items whose compact flag is false.
             NodePathStepViewModel compactedRoot = (compactedSteps.Length == allVisibleSteps.Length) ? (fullRoot) : (buildChainFromList(context, index, nodePath, compactedSteps, true));
 
-            FSharpOption<Vallavan.Semantics.SemanticAnalysis.Link> link;
+            FSharpOption<Vallavan.Semantics.Link> link;
             
             // A navigation target exists only if an object step appears somewhere up the path.
             FSharpOption<ObjectReference> orefOpt = tryFindObjectReference(nodePath);
             if (orefOpt != null)
             {
               ObjectReference oref = orefOpt.Value;
-              FSharpFunc<Vallavan.Semantics.SemanticAnalysis.DeclarationReference, FSharpOption<Vallavan.Semantics.SemanticAnalysis.Link>> pickLink =
-                  FSharpFunc<Vallavan.Semantics.SemanticAnalysis.DeclarationReference, FSharpOption<Vallavan.Semantics.SemanticAnalysis.Link>>.FromConverter(item => {
+              FSharpFunc<Vallavan.Semantics.DeclarationReference, FSharpOption<Vallavan.Semantics.Link>> pickLink =
+                  FSharpFunc<Vallavan.Semantics.DeclarationReference, FSharpOption<Vallavan.Semantics.Link>>.FromConverter(item => {
                       // Unresolved references and references without a link are skipped.
                       if (item.IsUnresolved) {
                           return null;
                       } else if (item.Link.IsNoLink) {
                           return null;
                       } else {
-                          return FSharpOption<Vallavan.Semantics.SemanticAnalysis.Link>.Some(Vallavan.Semantics.FindUsages.computeObjectLinkToInContext(item, oref).Link);
+                          return FSharpOption<Vallavan.Semantics.Link>.Some(Vallavan.Semantics.FindUsages.computeObjectLinkToInContext(item, oref).Link);
                       }
                   });
               // The declaration references are reversed so the first usable link comes from the
               // end of the list. If none qualifies, the command falls back to an external link to
               // the object itself.
-              FSharpOption<Vallavan.Semantics.SemanticAnalysis.Link> pickedLink = ListModule.TryPick<Vallavan.Semantics.SemanticAnalysis.DeclarationReference, Vallavan.Semantics.SemanticAnalysis.Link>(pickLink, ListModule.Reverse<Vallavan.Semantics.SemanticAnalysis.DeclarationReference>(nodePath.DeclarationReferences()));
-              Vallavan.Semantics.SemanticAnalysis.Link externalLink = Vallavan.Semantics.SemanticAnalysis.Link.NewExternalObjectLink(oref);
-              link = FSharpOption<Vallavan.Semantics.SemanticAnalysis.Link>.Some((pickedLink != null) ? (pickedLink.Value) : (externalLink));
+              FSharpOption<Vallavan.Semantics.Link> pickedLink = ListModule.TryPick<Vallavan.Semantics.DeclarationReference, Vallavan.Semantics.Link>(pickLink, ListModule.Reverse<Vallavan.Semantics.DeclarationReference>(nodePath.DeclarationReferences()));
+              Vallavan.Semantics.Link externalLink = Vallavan.Semantics.Link.NewExternalObjectLink(oref);
+              link = FSharpOption<Vallavan.Semantics.Link>.Some((pickedLink != null) ? (pickedLink.Value) : (externalLink));
             }
             else
             {
@@ -444,7 +444,7 @@ namespace Vallavan.Prism
         /// Recursing upward before adding the cursor puts the steps in root-first order. The
         /// recursion depth equals the depth of the path.
         /// </summary>
-        internal static void expand(bool isDeveloperMode, List<Vallavan.Semantics.SemanticAnalysis.NodePath> steps, Vallavan.Semantics.SemanticAnalysis.NodePath cursor)
+        internal static void expand(bool isDeveloperMode, List<Vallavan.Semantics.NodePath> steps, Vallavan.Semantics.NodePath cursor)
         {
             var tryUp = cursor.TryUp;
             if (tryUp != null)
@@ -457,7 +457,7 @@ namespace Vallavan.Prism
         /// <summary>
         /// Collects every ancestor and then the cursor, root first, with no visibility filtering.
         /// </summary>
-        internal static void flatUpwards(List<Vallavan.Semantics.SemanticAnalysis.NodePath> steps, Vallavan.Semantics.SemanticAnalysis.NodePath cursor)
+        internal static void flatUpwards(List<Vallavan.Semantics.NodePath> steps, Vallavan.Semantics.NodePath cursor)
         {
             var tryUp = cursor.TryUp;
             if (tryUp != null)
@@ -471,16 +471,16 @@ namespace Vallavan.Prism
         /// Walks up from the cursor and returns the reference of the nearest object step, which may
         /// be the cursor itself. Reaching the top, or a node with no parent, gives no reference.
         /// </summary>
-        internal static FSharpOption<ObjectReference> tryFindObjectReference(Vallavan.Semantics.SemanticAnalysis.NodePath cursor)
+        internal static FSharpOption<ObjectReference> tryFindObjectReference(Vallavan.Semantics.NodePath cursor)
         {
            while (true)
            {
                if (cursor.IsTop) {
                    return null;
                }
-               if (cursor is Vallavan.Semantics.SemanticAnalysis.NodePath.ObjectStep) {
-                   var objStep = (Vallavan.Semantics.SemanticAnalysis.NodePath.ObjectStep)cursor;
-                   Vallavan.Semantics.SemanticAnalysis.Step<Vallavan.Semantics.SemanticAnalysis.ObjectStep> item = objStep.Item;
+               if (cursor is Vallavan.Semantics.NodePath.ObjectStep) {
+                   var objStep = (Vallavan.Semantics.NodePath.ObjectStep)cursor;
+                   Vallavan.Semantics.Step<Vallavan.Semantics.SemanticAnalysis.ObjectStep> item = objStep.Item;
                    var node = item.Node;
                    return FSharpOption<ObjectReference>.Some(node.NavObject.Reference);
                }

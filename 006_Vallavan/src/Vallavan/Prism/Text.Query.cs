@@ -7,7 +7,7 @@ using Microsoft.FSharp.Core;
 using Vallavan.Basis;
 using Vallavan.Index;
 using Vallavan.Syntax;
-using static Vallavan.Semantics.SemanticAnalysis;
+using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 
 namespace Vallavan.Prism;
 

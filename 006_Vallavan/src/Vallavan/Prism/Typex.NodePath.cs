@@ -4,7 +4,7 @@ using System.Diagnostics;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Vallavan.Folder;
-using Vallavan.Semantics.SemanticAnalysis;
+using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 using Vallavan.Syntax;
 
 namespace Vallavan.Prism

@@ -6,7 +6,7 @@ using Microsoft.FSharp.Collections;
 using Vallavan.Syntax;
 using System;
 using System.Collections.Immutable;
-using NodePath = Vallavan.Semantics.SemanticAnalysis.NodePath;
+using NodePath = Vallavan.Semantics.NodePath;
 
 namespace Vallavan.Prism
 {

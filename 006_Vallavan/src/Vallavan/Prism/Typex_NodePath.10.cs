@@ -6,7 +6,7 @@ using Vallavan.Syntax;
 namespace Vallavan.Prism;
 
 using Microsoft.FSharp.Collections;
-using SS = Vallavan.Semantics.SemanticAnalysis;
+using SS = Vallavan.Semantics;
 
 public static partial class Typex_NodePath {
 

@@ -8,7 +8,7 @@ namespace Vallavan.Prism;
 
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
-using Vallavan.Semantics.SemanticAnalysis;
+using static Vallavan.Semantics.SemanticAnalysis;
 using System.Collections.Immutable;
 using static Vallavan.ImmutableArrayFunctions;
 using static Vallavan.Typex;

@@ -4,7 +4,7 @@ using Vallavan.Folder;
 using Vallavan.Syntax;
 using System.Collections.Immutable;
 using Vallavan;
-using static Vallavan.Semantics.SemanticAnalysis;
+using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 
 namespace Vallavan.Prism
 {

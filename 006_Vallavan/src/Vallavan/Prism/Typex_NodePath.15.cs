@@ -5,7 +5,7 @@ namespace Vallavan.Prism
 {
     public static partial class Typex_NodePath
     {
-        internal sealed partial class bwy : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.Labels, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>>>, Folder.Folded<global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>>, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>>
+        internal sealed partial class bwy : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.Labels, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>>, Folder.Folded<global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>
         {
             /// <summary>
             /// Merges the results already folded for one object's parts and returns the first match
@@ -13,32 +13,32 @@ namespace Vallavan.Prism
             /// labels, then the code section. Changing the order changes which position is reported
             /// when several parts match.
             /// </summary>
-            public override global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath> Invoke(global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.Labels, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>>> lsacc, Folder.Folded<global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>> cacc)
+            public override global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.Labels, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>> lsacc, Folder.Folded<global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> cacc)
             {
-                global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath> a;
-                global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath> b;
-                global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath> c;
-                global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath> d;
-                global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath> e;
-                global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.DataSetChanges, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>>> f;
-                global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath> g;
-                Folder.Folded<Syntax.DataSetChanges, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>> i;
-                global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionLayout>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionActions>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, Syntax.Identifier, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>>> k;
-                Folder.Folded<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionLayout>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionActions>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, Syntax.Identifier, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>> l;
-                global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.Rendering, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>>> m;
-                Folder.Folded<Syntax.Rendering, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>> n;
-                global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.Labels, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>>> o;
-                Folder.Folded<Syntax.Labels, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>> p;
+                global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath> a;
+                global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath> b;
+                global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath> c;
+                global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath> d;
+                global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath> e;
+                global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.DataSetChanges, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>> f;
+                global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath> g;
+                Folder.Folded<Syntax.DataSetChanges, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> i;
+                global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionLayout>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionActions>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, Syntax.Identifier, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>> k;
+                Folder.Folded<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionLayout>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionActions>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, Syntax.Identifier, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> l;
+                global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.Rendering, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>> m;
+                Folder.Folded<Syntax.Rendering, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> n;
+                global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.Labels, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>> o;
+                Folder.Folded<Syntax.Labels, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> p;
                 // Copies the captured accumulators into locals so each is read once; pacc is
                 // required, while the other three are F# options and may be absent.
-                Folder.Folded<Syntax.Property, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>> t = this.pacc;
-                global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.DataSetChanges, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>>> v = this.dscacc;
-                global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionLayout>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionActions>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, Syntax.Identifier, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>>> w = this.rpeacc;
-                global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.Rendering, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>>> x = this.reacc;
+                Folder.Folded<Syntax.Property, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> t = this.pacc;
+                global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.DataSetChanges, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>> v = this.dscacc;
+                global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionLayout>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionActions>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, Syntax.Identifier, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>> w = this.rpeacc;
+                global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.Rendering, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>> x = this.reacc;
                 // The property result seeds the chain, so a match in the properties always wins
                 // over every later part.
                 e = t.Result;
-                global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath> y;
+                global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath> y;
                 // A null FSharpOption is None, so an object without dataset changes passes the
                 // property result through unchanged.
                 if ((object)(v) == null)
@@ -63,7 +63,7 @@ namespace Vallavan.Prism
                 }
                 // From here, d holds the best result after properties and dataset changes.
                 d = y;
-                global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath> ac;
+                global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath> ac;
                 // When the page-extension part is absent, the result so far carries over as it is.
                 if ((object)(w) == null)
                 {
@@ -89,7 +89,7 @@ namespace Vallavan.Prism
                 }
                 // c now holds the best result through the page-extension part.
                 c = ac;
-                global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath> @as;
+                global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath> @as;
                 // Rendering is optional and comes after the page-extension part in precedence.
                 if ((object)(x) == null)
                 {
@@ -112,7 +112,7 @@ namespace Vallavan.Prism
                 }
                 // b now holds the best result through rendering.
                 b = @as;
-                global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath> by;
+                global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath> by;
                 // Labels arrive as the curried first argument, lsacc, and are checked after every
                 // part captured in the closure fields.
                 if ((object)(lsacc) == null)
@@ -157,7 +157,7 @@ namespace Vallavan.Prism
         /// in.
         /// </summary>
         [global::System.Serializable]
-        internal sealed class bwz : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, global::System.Int32, global::System.String, Syntax.ObjectReference, Folder.Folded<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.DataSetChanges>, global::Microsoft.FSharp.Core.FSharpOption<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionLayout>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionActions>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, Syntax.Identifier, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Rendering>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Labels>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>>, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>>>
+        internal sealed class bwz : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, global::System.Int32, global::System.String, Syntax.ObjectReference, Folder.Folded<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.DataSetChanges>, global::Microsoft.FSharp.Core.FSharpOption<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionLayout>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionActions>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, Syntax.Identifier, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Rendering>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Labels>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>>
         {
             /// <summary>
             /// Instances hold no state, so the single shared instance ixy is enough.
@@ -165,7 +165,7 @@ namespace Vallavan.Prism
             [global::System.Diagnostics.DebuggerNonUserCode]
             internal bwz() { }
             [global::System.Diagnostics.DebuggerNonUserCode]
-            public override global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>> Invoke(SemanticAnalysis.NodePath ctx, int id, string name, Syntax.ObjectReference oref, Folder.Folded<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.DataSetChanges>, global::Microsoft.FSharp.Core.FSharpOption<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionLayout>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionActions>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, Syntax.Identifier, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Rendering>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Labels>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>> rebacc)
+            public override global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> Invoke(Vallavan.Semantics.NodePath ctx, int id, string name, Syntax.ObjectReference oref, Folder.Folded<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.DataSetChanges>, global::Microsoft.FSharp.Core.FSharpOption<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionLayout>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionActions>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, Syntax.Identifier, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Rendering>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Labels>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> rebacc)
             {
                 // Captures all five arguments so the result can be produced later, when the
                 // position array is supplied.
@@ -180,7 +180,7 @@ namespace Vallavan.Prism
         /// Final stage of the bwz closure, waiting for the position array.
         /// </summary>
         [global::System.Serializable]
-        internal sealed class bxa : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>>
+        internal sealed class bxa : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>
         {
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public Typex_NodePath.bwz ixz;
@@ -188,13 +188,13 @@ namespace Vallavan.Prism
             /// The captured fields keep the values passed to bwz.Invoke; only rebacc is read when
             /// the closure runs.
             /// </summary>
-            public SemanticAnalysis.NodePath ctx;
+            public Vallavan.Semantics.NodePath ctx;
             public int id;
             public string name;
             public Syntax.ObjectReference oref;
-            public Folder.Folded<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.DataSetChanges>, global::Microsoft.FSharp.Core.FSharpOption<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionLayout>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionActions>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, Syntax.Identifier, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Rendering>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Labels>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>> rebacc;
+            public Folder.Folded<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.DataSetChanges>, global::Microsoft.FSharp.Core.FSharpOption<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionLayout>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionActions>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, Syntax.Identifier, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Rendering>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Labels>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> rebacc;
             [global::System.Diagnostics.DebuggerNonUserCode]
-            internal bxa(Typex_NodePath.bwz a, SemanticAnalysis.NodePath ctx, int id, string name, Syntax.ObjectReference oref, Folder.Folded<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.DataSetChanges>, global::Microsoft.FSharp.Core.FSharpOption<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionLayout>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionActions>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, Syntax.Identifier, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Rendering>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Labels>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>> rebacc)
+            internal bxa(Typex_NodePath.bwz a, Vallavan.Semantics.NodePath ctx, int id, string name, Syntax.ObjectReference oref, Folder.Folded<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.DataSetChanges>, global::Microsoft.FSharp.Core.FSharpOption<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionLayout>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionActions>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, Syntax.Identifier, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Rendering>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Labels>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> rebacc)
             {
                 this.ixz = a;
                 this.ctx = ctx;
@@ -207,9 +207,9 @@ namespace Vallavan.Prism
             /// The result depends only on the folded body accumulator rebacc. The position array p,
             /// ctx, id, name and oref do not change what is returned.
             /// </summary>
-            public override global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath> Invoke(global::System.Collections.Immutable.ImmutableArray<Syntax.Position> p)
+            public override global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(global::System.Collections.Immutable.ImmutableArray<Syntax.Position> p)
             {
-                Folder.Folded<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.DataSetChanges>, global::Microsoft.FSharp.Core.FSharpOption<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionLayout>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionActions>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, Syntax.Identifier, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Rendering>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Labels>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>> f = this.rebacc;
+                Folder.Folded<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.DataSetChanges>, global::Microsoft.FSharp.Core.FSharpOption<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionLayout>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionActions>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, Syntax.Identifier, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Rendering>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Labels>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> f = this.rebacc;
                 // Returns the body's merged result unchanged, including None when nothing matched.
                 return f.Result;
             }
@@ -220,7 +220,7 @@ namespace Vallavan.Prism
         /// the code-section accumulator.
         /// </summary>
         [global::System.Serializable]
-        internal sealed class bxb : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Folder.Folded<Syntax.Property, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>>, Folder.Folded<Syntax.Fields, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>>, Folder.Folded<Syntax.Keys, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>>, global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.FieldGroups, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>>>, global::Microsoft.FSharp.Core.FSharpFunc<Folder.Folded<global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>>, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>>>
+        internal sealed class bxb : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folder.Folded<Syntax.Property, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Syntax.Fields, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Syntax.Keys, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.FieldGroups, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>>, global::Microsoft.FSharp.Core.FSharpFunc<Folder.Folded<global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>>
         {
             /// <summary>
             /// Stateless; the shared instance iya is used instead of new allocations.
@@ -228,7 +228,7 @@ namespace Vallavan.Prism
             [global::System.Diagnostics.DebuggerNonUserCode]
             internal bxb() { }
             [global::System.Diagnostics.DebuggerNonUserCode]
-            public override global::Microsoft.FSharp.Core.FSharpFunc<Folder.Folded<global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>>, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>> Invoke(SemanticAnalysis.NodePath ctx, Folder.Folded<Syntax.Property, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>> pacc, Folder.Folded<Syntax.Fields, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>> facc, Folder.Folded<Syntax.Keys, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>> kacc, global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.FieldGroups, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>>> gacc)
+            public override global::Microsoft.FSharp.Core.FSharpFunc<Folder.Folded<global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> Invoke(Vallavan.Semantics.NodePath ctx, Folder.Folded<Syntax.Property, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> pacc, Folder.Folded<Syntax.Fields, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> facc, Folder.Folded<Syntax.Keys, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> kacc, global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.FieldGroups, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>> gacc)
             {
                 // Only captures the accumulators; the merge happens in bxc.Invoke.
                 return new Typex_NodePath.bxc(this, ctx, pacc, facc, kacc, gacc);
@@ -243,17 +243,17 @@ namespace Vallavan.Prism
         /// fields, keys, field groups, then the code section.
         /// </summary>
         [global::System.Serializable]
-        internal sealed class bxc : global::Microsoft.FSharp.Core.FSharpFunc<Folder.Folded<global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>>, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>>
+        internal sealed class bxc : global::Microsoft.FSharp.Core.FSharpFunc<Folder.Folded<global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>
         {
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public Typex_NodePath.bxb iyb;
-            public SemanticAnalysis.NodePath ctx;
-            public Folder.Folded<Syntax.Property, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>> pacc;
-            public Folder.Folded<Syntax.Fields, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>> facc;
-            public Folder.Folded<Syntax.Keys, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>> kacc;
-            public global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.FieldGroups, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>>> gacc;
+            public Vallavan.Semantics.NodePath ctx;
+            public Folder.Folded<Syntax.Property, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> pacc;
+            public Folder.Folded<Syntax.Fields, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> facc;
+            public Folder.Folded<Syntax.Keys, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> kacc;
+            public global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.FieldGroups, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>> gacc;
             [global::System.Diagnostics.DebuggerNonUserCode]
-            internal bxc(Typex_NodePath.bxb a, SemanticAnalysis.NodePath ctx, Folder.Folded<Syntax.Property, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>> pacc, Folder.Folded<Syntax.Fields, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>> facc, Folder.Folded<Syntax.Keys, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>> kacc, global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.FieldGroups, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>>> gacc)
+            internal bxc(Typex_NodePath.bxb a, Vallavan.Semantics.NodePath ctx, Folder.Folded<Syntax.Property, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> pacc, Folder.Folded<Syntax.Fields, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> facc, Folder.Folded<Syntax.Keys, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> kacc, global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.FieldGroups, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>> gacc)
             {
                 this.iyb = a;
                 this.ctx = ctx;
@@ -266,19 +266,19 @@ namespace Vallavan.Prism
             /// cacc is the code-section accumulator. It is read after all captured parts, so code
             /// is reported only when the declarations matched nothing.
             /// </summary>
-            public override global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath> Invoke(Folder.Folded<global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>> cacc)
+            public override global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Folder.Folded<global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> cacc)
             {
-                global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath> a;
-                global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath> b;
-                global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath> c;
-                global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath> d;
-                global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath> e;
-                global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.FieldGroups, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>>> f;
-                Folder.Folded<Syntax.FieldGroups, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>> i;
-                Folder.Folded<Syntax.Property, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>> m = this.pacc;
-                Folder.Folded<Syntax.Fields, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>> n = this.facc;
-                Folder.Folded<Syntax.Keys, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>> o = this.kacc;
-                global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.FieldGroups, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>>> q = this.gacc;
+                global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath> a;
+                global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath> b;
+                global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath> c;
+                global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath> d;
+                global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath> e;
+                global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.FieldGroups, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>> f;
+                Folder.Folded<Syntax.FieldGroups, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> i;
+                Folder.Folded<Syntax.Property, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> m = this.pacc;
+                Folder.Folded<Syntax.Fields, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> n = this.facc;
+                Folder.Folded<Syntax.Keys, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> o = this.kacc;
+                global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.FieldGroups, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>> q = this.gacc;
                 // Properties seed the chain, so a property match always takes precedence.
                 e = m.Result;
                 d = e;
@@ -288,7 +288,7 @@ namespace Vallavan.Prism
                     d = n.Result;
                 }
                 c = d;
-                global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath> r;
+                global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath> r;
                 // Keys fill in only when both properties and fields found nothing.
                 if (c.IsNone)
                 {
@@ -299,7 +299,7 @@ namespace Vallavan.Prism
                     r = c;
                 }
                 b = r;
-                global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath> s;
+                global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath> s;
                 // Field groups are optional; a null option means None, and b passes through
                 // unchanged.
                 if ((object)(q) == null)
@@ -344,7 +344,7 @@ namespace Vallavan.Prism
         /// is supplied.
         /// </summary>
         [global::System.Serializable]
-        internal sealed class bxd : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, global::System.Int32, global::System.String, Folder.Folded<global::System.Tuple<Syntax.Property, Syntax.Fields, Syntax.Keys, global::Microsoft.FSharp.Core.FSharpOption<Syntax.FieldGroups>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>>, Folder.Folded<global::Microsoft.FSharp.Collections.FSharpList<Syntax.SystemField>, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>>, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>>>
+        internal sealed class bxd : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, global::System.Int32, global::System.String, Folder.Folded<global::System.Tuple<Syntax.Property, Syntax.Fields, Syntax.Keys, global::Microsoft.FSharp.Core.FSharpOption<Syntax.FieldGroups>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<global::Microsoft.FSharp.Collections.FSharpList<Syntax.SystemField>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>>
         {
             /// <summary>
             /// Stateless, so the single shared instance iyc is used.
@@ -352,7 +352,7 @@ namespace Vallavan.Prism
             [global::System.Diagnostics.DebuggerNonUserCode]
             internal bxd() { }
             [global::System.Diagnostics.DebuggerNonUserCode]
-            public override global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>> Invoke(SemanticAnalysis.NodePath ctx, int id, string name, Folder.Folded<global::System.Tuple<Syntax.Property, Syntax.Fields, Syntax.Keys, global::Microsoft.FSharp.Core.FSharpOption<Syntax.FieldGroups>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>> tbacc, Folder.Folded<global::Microsoft.FSharp.Collections.FSharpList<Syntax.SystemField>, global::Microsoft.FSharp.Core.FSharpValueOption<SemanticAnalysis.NodePath>> sfsacc)
+            public override global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> Invoke(Vallavan.Semantics.NodePath ctx, int id, string name, Folder.Folded<global::System.Tuple<Syntax.Property, Syntax.Fields, Syntax.Keys, global::Microsoft.FSharp.Core.FSharpOption<Syntax.FieldGroups>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> tbacc, Folder.Folded<global::Microsoft.FSharp.Collections.FSharpList<Syntax.SystemField>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> sfsacc)
             {
                 // Defers all work to bxe by passing along every argument and this instance.
                 return new Typex_NodePath.bxe(this, ctx, id, name, tbacc, sfsacc);

@@ -7,8 +7,8 @@ using Microsoft.FSharp.Core;
 using Vallavan.Folder;
 using Vallavan.Syntax;
 
-using NodePath = Vallavan.Semantics.SemanticAnalysis.NodePath;
-using NodePathResult = Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>;
+using NodePath = Vallavan.Semantics.NodePath;
+using NodePathResult = Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>;
 
 namespace Vallavan.Prism;
 

@@ -1,8 +1,8 @@
 using System;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
-using NodePath = Vallavan.Semantics.SemanticAnalysis.NodePath;
-using PathResult = Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>;
+using NodePath = Vallavan.Semantics.NodePath;
+using PathResult = Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>;
 using Positions = System.Collections.Immutable.ImmutableArray<Vallavan.Syntax.Position>;
 using Property = Vallavan.Syntax.Property;
 using Identifier = Vallavan.Syntax.Identifier;

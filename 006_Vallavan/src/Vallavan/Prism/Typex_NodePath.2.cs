@@ -8,7 +8,7 @@ using System.Collections.Immutable;
 
 namespace Vallavan.Prism
 {
-    using Folded = Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>>;
+    using Folded = Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>;
     using PosArray = ImmutableArray<Syntax.Position>;
 
     public static partial class Typex_NodePath
@@ -18,7 +18,7 @@ namespace Vallavan.Prism
         /// child results affect the outcome.
         /// </summary>
         [Serializable]
-        internal sealed class bmc : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Folded, Folded, ImmutableArray<Position>, FSharpValueOption<SemanticAnalysis.NodePath>> {
+        internal sealed class bmc : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folded, Folded, ImmutableArray<Position>, FSharpValueOption<Vallavan.Semantics.NodePath>> {
             internal bmc()
             {
             }
@@ -29,10 +29,10 @@ namespace Vallavan.Prism
             /// ValueNone, so two matches never merge and the earlier one in source order is
             /// reported.
             /// </summary>
-            public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(SemanticAnalysis.NodePath ctx, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>> s1acc, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>> s2acc, System.Collections.Immutable.ImmutableArray<Syntax.Position> p)
+            public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> s1acc, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> s2acc, System.Collections.Immutable.ImmutableArray<Syntax.Position> p)
             {
-                FSharpValueOption<SemanticAnalysis.NodePath> a = s1acc.Result;
-                FSharpValueOption<SemanticAnalysis.NodePath> b = s2acc.Result;
+                FSharpValueOption<Vallavan.Semantics.NodePath> a = s1acc.Result;
+                FSharpValueOption<Vallavan.Semantics.NodePath> b = s2acc.Result;
                 // When both sides are ValueNone the result is ValueNone, which lets an empty
                 // subtree pass the search upward unchanged.
                 return a.IsSome ? a : b;
@@ -45,20 +45,20 @@ namespace Vallavan.Prism
         }
 
         [Serializable]
-        internal sealed class bmd : global::Microsoft.FSharp.Core.FSharpFunc<SemanticAnalysis.NodePath, FSharpValueOption<SemanticAnalysis.NodePath>> {
+        internal sealed class bmd : global::Microsoft.FSharp.Core.FSharpFunc<Vallavan.Semantics.NodePath, FSharpValueOption<Vallavan.Semantics.NodePath>> {
             [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public FSharpValueOption<SemanticAnalysis.NodePath> initial;
+            public FSharpValueOption<Vallavan.Semantics.NodePath> initial;
 
             /// <summary>
             /// The seed is stored as given and returned on every call, so one instance gives the
             /// same answer for every node it is applied to.
             /// </summary>
-            internal bmd(FSharpValueOption<SemanticAnalysis.NodePath> initial)
+            internal bmd(FSharpValueOption<Vallavan.Semantics.NodePath> initial)
             {
                 this.initial = initial;
             }
 
-            public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(SemanticAnalysis.NodePath ctx)
+            public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx)
             {
                 return this.initial;
             }
@@ -69,12 +69,12 @@ namespace Vallavan.Prism
         /// any match found below surfaces unchanged.
         /// </summary>
         [Serializable]
-        internal sealed class bme : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Folded, ImmutableArray<Position>, FSharpValueOption<SemanticAnalysis.NodePath>> {
+        internal sealed class bme : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folded, ImmutableArray<Position>, FSharpValueOption<Vallavan.Semantics.NodePath>> {
             internal bme()
             {
             }
 
-            public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(SemanticAnalysis.NodePath ctx, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>> sacc, System.Collections.Immutable.ImmutableArray<Syntax.Position> p)
+            public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> sacc, System.Collections.Immutable.ImmutableArray<Syntax.Position> p)
             {
                 
                 return sacc.Result;
@@ -84,7 +84,7 @@ namespace Vallavan.Prism
         }
 
         [Serializable]
-        internal sealed class bmf : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>>, AssignOperator, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>>, System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<SemanticAnalysis.NodePath>> {
+        internal sealed class bmf : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, AssignOperator, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<Vallavan.Semantics.NodePath>> {
             internal bmf()
             {
             }
@@ -93,10 +93,10 @@ namespace Vallavan.Prism
             /// For an assignment the target is checked before the assigned value. The operator
             /// plays no part in the choice.
             /// </summary>
-            public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(SemanticAnalysis.NodePath ctx, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>> e1acc, Vallavan.Syntax.AssignOperator op, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>> e2acc, System.Collections.Immutable.ImmutableArray<Syntax.Position> p)
+            public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> e1acc, Vallavan.Syntax.AssignOperator op, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> e2acc, System.Collections.Immutable.ImmutableArray<Syntax.Position> p)
             {
-                FSharpValueOption<SemanticAnalysis.NodePath> a = e1acc.Result;
-                FSharpValueOption<SemanticAnalysis.NodePath> b = e2acc.Result;
+                FSharpValueOption<Vallavan.Semantics.NodePath> a = e1acc.Result;
+                FSharpValueOption<Vallavan.Semantics.NodePath> b = e2acc.Result;
 
                 return a.IsSome ? a : b;
             }
@@ -105,12 +105,12 @@ namespace Vallavan.Prism
         }
 
         [Serializable]
-        internal sealed class bmg : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>>, FSharpValueOption<SemanticAnalysis.NodePath>> {
+        internal sealed class bmg : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>> {
             internal bmg()
             {
             }
 
-            public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(SemanticAnalysis.NodePath ctx, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>> eacc)
+            public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> eacc)
             {
                 
                 return eacc.Result;
@@ -120,7 +120,7 @@ namespace Vallavan.Prism
         }
 
         [Serializable]
-        internal sealed class bmh : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>>, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>>, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>>, System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<SemanticAnalysis.NodePath>> {
+        internal sealed class bmh : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<Vallavan.Semantics.NodePath>> {
             internal bmh()
             {
             }
@@ -131,14 +131,14 @@ namespace Vallavan.Prism
             /// yields Some path and the second also yields Some, the first statement's path is
             /// returned.
             /// </summary>
-            public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(SemanticAnalysis.NodePath ctx, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>> eacc, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>> s1acc, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>> s2acc, System.Collections.Immutable.ImmutableArray<Syntax.Position> p)
+            public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> eacc, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> s1acc, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> s2acc, System.Collections.Immutable.ImmutableArray<Syntax.Position> p)
             {
                 
-                FSharpValueOption<SemanticAnalysis.NodePath> a = eacc.Result;
+                FSharpValueOption<Vallavan.Semantics.NodePath> a = eacc.Result;
                 // The condition result is replaced only when it is empty. Reordering these reads
                 // would change which of several nested matches is reported.
                 a = (a.IsSome ? a : s1acc.Result);
-                FSharpValueOption<SemanticAnalysis.NodePath> b = s2acc.Result;
+                FSharpValueOption<Vallavan.Semantics.NodePath> b = s2acc.Result;
                 return a.IsSome? a : b;
             }
 
@@ -150,15 +150,15 @@ namespace Vallavan.Prism
         /// used only when the expression found nothing.
         /// </summary>
         [Serializable]
-        internal sealed class bmi : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>>, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>>, System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<SemanticAnalysis.NodePath>> {
+        internal sealed class bmi : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<Vallavan.Semantics.NodePath>> {
             internal bmi()
             {
             }
 
-            public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(SemanticAnalysis.NodePath ctx, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>> eacc, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>> sacc, System.Collections.Immutable.ImmutableArray<Syntax.Position> p)
+            public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> eacc, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> sacc, System.Collections.Immutable.ImmutableArray<Syntax.Position> p)
             {
-                FSharpValueOption<SemanticAnalysis.NodePath> a = eacc.Result;
-                FSharpValueOption<SemanticAnalysis.NodePath> b = sacc.Result;
+                FSharpValueOption<Vallavan.Semantics.NodePath> a = eacc.Result;
+                FSharpValueOption<Vallavan.Semantics.NodePath> b = sacc.Result;
 
                 return a.IsSome ? a : b;
             }
@@ -167,7 +167,7 @@ namespace Vallavan.Prism
         }
 
         [Serializable]
-        internal sealed class bmj : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>>, Folder.Folded<Syntax.Case, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>>, Folder.Folded<Syntax.CaseElse, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>>, System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<SemanticAnalysis.NodePath>> {
+        internal sealed class bmj : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Syntax.Case, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Syntax.CaseElse, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<Vallavan.Semantics.NodePath>> {
             internal bmj()
             {
             }
@@ -177,7 +177,7 @@ namespace Vallavan.Prism
             /// then the else branch. A match inside the selector hides any match in the branches,
             /// and a match in the cases hides one in the else branch.
             /// </summary>
-            public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(SemanticAnalysis.NodePath ctx, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>> eacc, Folder.Folded<Syntax.Case, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>> cacc, Folder.Folded<Syntax.CaseElse, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>> ceacc, System.Collections.Immutable.ImmutableArray<Syntax.Position> p)
+            public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> eacc, Folder.Folded<Syntax.Case, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> cacc, Folder.Folded<Syntax.CaseElse, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> ceacc, System.Collections.Immutable.ImmutableArray<Syntax.Position> p)
             {
                 var a = eacc.Result;
                 // The case-list result is read only when the selector gave ValueNone, so a hit
@@ -196,15 +196,15 @@ namespace Vallavan.Prism
         /// matching case in source order.
         /// </summary>
         [Serializable]
-        internal sealed class bmk : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Folder.Folded<Syntax.Case, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>>, Folder.Folded<Syntax.Case, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>>, System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<SemanticAnalysis.NodePath>> {
+        internal sealed class bmk : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folder.Folded<Syntax.Case, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Syntax.Case, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<Vallavan.Semantics.NodePath>> {
             internal bmk()
             {
             }
 
-            public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(SemanticAnalysis.NodePath ctx, Folder.Folded<Syntax.Case, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>> c1acc, Folder.Folded<Syntax.Case, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>> c2acc, System.Collections.Immutable.ImmutableArray<Syntax.Position> p)
+            public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Folder.Folded<Syntax.Case, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> c1acc, Folder.Folded<Syntax.Case, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> c2acc, System.Collections.Immutable.ImmutableArray<Syntax.Position> p)
             {
-                FSharpValueOption<SemanticAnalysis.NodePath> a = c1acc.Result;
-                FSharpValueOption<SemanticAnalysis.NodePath> b = c2acc.Result;
+                FSharpValueOption<Vallavan.Semantics.NodePath> a = c1acc.Result;
+                FSharpValueOption<Vallavan.Semantics.NodePath> b = c2acc.Result;
 
                 return a.IsSome ? a : b;
             }
@@ -213,16 +213,16 @@ namespace Vallavan.Prism
         }
 
         [Serializable]
-        internal sealed class bml : global::Microsoft.FSharp.Core.FSharpFunc<SemanticAnalysis.NodePath, FSharpValueOption<SemanticAnalysis.NodePath>> {
+        internal sealed class bml : global::Microsoft.FSharp.Core.FSharpFunc<Vallavan.Semantics.NodePath, FSharpValueOption<Vallavan.Semantics.NodePath>> {
             [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public FSharpValueOption<SemanticAnalysis.NodePath> initial;
+            public FSharpValueOption<Vallavan.Semantics.NodePath> initial;
 
-            internal bml(FSharpValueOption<SemanticAnalysis.NodePath> initial)
+            internal bml(FSharpValueOption<Vallavan.Semantics.NodePath> initial)
             {
                 this.initial = initial;
             }
 
-            public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(SemanticAnalysis.NodePath ctx)
+            public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx)
             {
                 return this.initial;
             }
@@ -233,15 +233,15 @@ namespace Vallavan.Prism
         /// yields ValueNone.
         /// </summary>
         [Serializable]
-        internal sealed class bmm : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>>, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>>, System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<SemanticAnalysis.NodePath>> {
+        internal sealed class bmm : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<Vallavan.Semantics.NodePath>> {
             internal bmm()
             {
             }
 
-            public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(SemanticAnalysis.NodePath ctx, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>> eacc, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>> sacc, System.Collections.Immutable.ImmutableArray<Syntax.Position> p)
+            public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> eacc, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> sacc, System.Collections.Immutable.ImmutableArray<Syntax.Position> p)
             {
-                FSharpValueOption<SemanticAnalysis.NodePath> a = eacc.Result;
-                FSharpValueOption<SemanticAnalysis.NodePath> b = sacc.Result;
+                FSharpValueOption<Vallavan.Semantics.NodePath> a = eacc.Result;
+                FSharpValueOption<Vallavan.Semantics.NodePath> b = sacc.Result;
 
                 return a.IsSome ? a : b;
 
@@ -251,16 +251,16 @@ namespace Vallavan.Prism
         }
 
         [Serializable]
-        internal sealed class bmn : global::Microsoft.FSharp.Core.FSharpFunc<SemanticAnalysis.NodePath, FSharpValueOption<SemanticAnalysis.NodePath>> {
+        internal sealed class bmn : global::Microsoft.FSharp.Core.FSharpFunc<Vallavan.Semantics.NodePath, FSharpValueOption<Vallavan.Semantics.NodePath>> {
             [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public FSharpValueOption<SemanticAnalysis.NodePath> initial;
+            public FSharpValueOption<Vallavan.Semantics.NodePath> initial;
 
-            internal bmn(FSharpValueOption<SemanticAnalysis.NodePath> initial)
+            internal bmn(FSharpValueOption<Vallavan.Semantics.NodePath> initial)
             {
                 this.initial = initial;
             }
 
-            public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(SemanticAnalysis.NodePath ctx)
+            public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx)
             {
                 return this.initial;
             }
@@ -270,12 +270,12 @@ namespace Vallavan.Prism
         /// A single statement child is passed through. Positions are not consulted.
         /// </summary>
         [Serializable]
-        internal sealed class bmo : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>>, System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<SemanticAnalysis.NodePath>> {
+        internal sealed class bmo : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<Vallavan.Semantics.NodePath>> {
             internal bmo()
             {
             }
 
-            public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(SemanticAnalysis.NodePath ctx, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>> sacc, System.Collections.Immutable.ImmutableArray<Syntax.Position> p)
+            public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> sacc, System.Collections.Immutable.ImmutableArray<Syntax.Position> p)
             {
                 
                 return sacc.Result;
@@ -289,15 +289,15 @@ namespace Vallavan.Prism
         /// only.
         /// </summary>
         [Serializable]
-        internal sealed class bmp : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>>, Folded, System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<SemanticAnalysis.NodePath>> {
+        internal sealed class bmp : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, Folded, System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<Vallavan.Semantics.NodePath>> {
             internal bmp()
             {
             }
 
-            public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(SemanticAnalysis.NodePath ctx, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>> eacc, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>> sacc, System.Collections.Immutable.ImmutableArray<Syntax.Position> p)
+            public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> eacc, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> sacc, System.Collections.Immutable.ImmutableArray<Syntax.Position> p)
             {
-                FSharpValueOption<SemanticAnalysis.NodePath> a = eacc.Result;
-                FSharpValueOption<SemanticAnalysis.NodePath> b = sacc.Result;
+                FSharpValueOption<Vallavan.Semantics.NodePath> a = eacc.Result;
+                FSharpValueOption<Vallavan.Semantics.NodePath> b = sacc.Result;
                 return a.IsSome ? a : b;
             }
 
@@ -310,15 +310,15 @@ namespace Vallavan.Prism
         /// reported.
         /// </summary>
         [Serializable]
-        internal sealed class bmq : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>>, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>>, System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<SemanticAnalysis.NodePath>> {
+        internal sealed class bmq : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<Vallavan.Semantics.NodePath>> {
             internal bmq()
             {
             }
 
-            public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(SemanticAnalysis.NodePath ctx, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>> sacc, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>> eacc, System.Collections.Immutable.ImmutableArray<Syntax.Position> p)
+            public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> sacc, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> eacc, System.Collections.Immutable.ImmutableArray<Syntax.Position> p)
             {
-                FSharpValueOption<SemanticAnalysis.NodePath> a = sacc.Result;
-                FSharpValueOption<SemanticAnalysis.NodePath> b = eacc.Result;
+                FSharpValueOption<Vallavan.Semantics.NodePath> a = sacc.Result;
+                FSharpValueOption<Vallavan.Semantics.NodePath> b = eacc.Result;
 
                 return a.IsSome ? a : b;
             }
@@ -327,7 +327,7 @@ namespace Vallavan.Prism
         }
 
         [Serializable]
-        internal sealed class bmr : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>>, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>>, ForDirection, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>>, global::Microsoft.FSharp.Core.FSharpFunc<Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>>, global::Microsoft.FSharp.Core.FSharpFunc<System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<SemanticAnalysis.NodePath>>>> {
+        internal sealed class bmr : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, ForDirection, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, global::Microsoft.FSharp.Core.FSharpFunc<Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, global::Microsoft.FSharp.Core.FSharpFunc<System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<Vallavan.Semantics.NodePath>>>> {
             internal bmr()
             {
             }
@@ -338,7 +338,7 @@ namespace Vallavan.Prism
             /// the statement result and the positions. The statement result is only combined once
             /// that later call supplies it.
             /// </summary>
-            public override FSharpFunc<Folded, FSharpFunc<PosArray, FSharpValueOption<SemanticAnalysis.NodePath>>> Invoke(SemanticAnalysis.NodePath ctx, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>> e1acc, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>> e2acc, ForDirection d, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>> e3acc)
+            public override FSharpFunc<Folded, FSharpFunc<PosArray, FSharpValueOption<Vallavan.Semantics.NodePath>>> Invoke(Vallavan.Semantics.NodePath ctx, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> e1acc, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> e2acc, ForDirection d, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> e3acc)
             {
                 // A new closure is built per call because it holds per-node state. The shared
                 // instance below stays stateless and can be reused across walks.
@@ -349,15 +349,15 @@ namespace Vallavan.Prism
         }
 
         [Serializable]
-        internal sealed partial class bms : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Folded, ImmutableArray<Position>, FSharpValueOption<SemanticAnalysis.NodePath>> {
+        internal sealed partial class bms : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Folded, ImmutableArray<Position>, FSharpValueOption<Vallavan.Semantics.NodePath>> {
             [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public bmr ipz;
 
-            public SemanticAnalysis.NodePath ctx;
+            public Vallavan.Semantics.NodePath ctx;
 
-            public Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>> e1acc;
+            public Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> e1acc;
 
-            public Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>> e2acc;
+            public Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> e2acc;
 
             /// <summary>
             /// The loop direction is carried along with the children, but choosing among results
@@ -365,7 +365,7 @@ namespace Vallavan.Prism
             /// </summary>
             public Vallavan.Syntax.ForDirection d;
 
-            public Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>> e3acc;
+            public Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> e3acc;
         }
     }
 }

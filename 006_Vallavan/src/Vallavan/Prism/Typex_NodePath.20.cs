@@ -17,19 +17,19 @@ public static partial class Typex_NodePath
     /// priority. When both are empty the result is the empty fallback, so a chain of calls returns
     /// empty only if every candidate is empty.
     /// </summary>
-    private static FSharpValueOption<SemanticAnalysis.NodePath> FirstFound(FSharpValueOption<SemanticAnalysis.NodePath> first, FSharpValueOption<SemanticAnalysis.NodePath> fallback)
+    private static FSharpValueOption<Vallavan.Semantics.NodePath> FirstFound(FSharpValueOption<Vallavan.Semantics.NodePath> first, FSharpValueOption<Vallavan.Semantics.NodePath> fallback)
     {
         return first.IsSome ? first : fallback;
     }
 
-    internal sealed partial class bzh : OptimizedClosures.FSharpFunc<Folder.Folded<FSharpOption<ReturnType>, FSharpValueOption<SemanticAnalysis.NodePath>>, Folder.Folded<Tuple<FSharpOption<VariableDeclarations>, Statement, ImmutableArray<Position>>, FSharpValueOption<SemanticAnalysis.NodePath>>, ImmutableArray<Position>, FSharpValueOption<SemanticAnalysis.NodePath>>
+    internal sealed partial class bzh : OptimizedClosures.FSharpFunc<Folder.Folded<FSharpOption<ReturnType>, FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Tuple<FSharpOption<VariableDeclarations>, Statement, ImmutableArray<Position>>, FSharpValueOption<Vallavan.Semantics.NodePath>>, ImmutableArray<Position>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
-        public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(Folder.Folded<FSharpOption<ReturnType>, FSharpValueOption<SemanticAnalysis.NodePath>> retOpt, Folder.Folded<Tuple<FSharpOption<VariableDeclarations>, Statement, ImmutableArray<Position>>, FSharpValueOption<SemanticAnalysis.NodePath>> pbacc, ImmutableArray<Position> p)
+        public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Folder.Folded<FSharpOption<ReturnType>, FSharpValueOption<Vallavan.Semantics.NodePath>> retOpt, Folder.Folded<Tuple<FSharpOption<VariableDeclarations>, Statement, ImmutableArray<Position>>, FSharpValueOption<Vallavan.Semantics.NodePath>> pbacc, ImmutableArray<Position> p)
         {
             // Reads localKey through the enclosing closure object rather than a copy, so every
             // inner call compares against the same key.
             bzg obj = ize;
-            SemanticAnalysis.NodePath nodePath = ctx;
+            Vallavan.Semantics.NodePath nodePath = ctx;
             // Priority order is the declaration's own identifier, then annotations, then
             // parameters, then the body. A match on the identifier hides any match further down,
             // so reordering these calls changes which path is reported when several match. The
@@ -39,7 +39,7 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed class bzi : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Identifier, Folder.Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>>, FSharpValueOption<SemanticAnalysis.NodePath>>
+    internal sealed class bzi : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         /// <summary>
         /// The key of the local symbol being sought. It is passed unchanged to ipj for every
@@ -52,7 +52,7 @@ public static partial class Typex_NodePath
             this.localKey = localKey;
         }
 
-        public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(SemanticAnalysis.NodePath ctx, Identifier lid, Folder.Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>> pacc)
+        public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Identifier lid, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc)
         {
             // A match on the identifier itself takes precedence over any match found among the
             // properties.
@@ -61,7 +61,7 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed class bzj : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Identifier, Folder.Folded<Expression, FSharpValueOption<SemanticAnalysis.NodePath>>, Folder.Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>>, Position, FSharpValueOption<SemanticAnalysis.NodePath>>
+    internal sealed class bzj : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<Expression, FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, Position, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         public int localKey;
 
@@ -70,7 +70,7 @@ public static partial class Typex_NodePath
             this.localKey = localKey;
         }
 
-        public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(SemanticAnalysis.NodePath ctx, Identifier fid, Folder.Folded<Expression, FSharpValueOption<SemanticAnalysis.NodePath>> eacc, Folder.Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>> pacc, Position epos)
+        public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Identifier fid, Folder.Folded<Expression, FSharpValueOption<Vallavan.Semantics.NodePath>> eacc, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc, Position epos)
         {
             // The field identifier is tried first, then the expression fold, then the properties.
             // A match inside the expression therefore wins over one in the field's properties. The
@@ -80,7 +80,7 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed class bzk : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Identifier, Identifier, Folder.Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>>, FSharpValueOption<SemanticAnalysis.NodePath>>
+    internal sealed class bzk : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Identifier, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         public int localKey;
 
@@ -89,7 +89,7 @@ public static partial class Typex_NodePath
             this.localKey = localKey;
         }
 
-        public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(SemanticAnalysis.NodePath ctx, Identifier pid, Identifier typ, Folder.Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>> pacc)
+        public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Identifier pid, Identifier typ, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc)
         {
             // The type identifier is not searched, so a name that appears only as a type never
             // produces a match here.
@@ -98,7 +98,7 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed class bzl : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Identifier, Identifier, Folder.Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>>, FSharpValueOption<SemanticAnalysis.NodePath>>
+    internal sealed class bzl : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Identifier, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         public int localKey;
 
@@ -107,7 +107,7 @@ public static partial class Typex_NodePath
             this.localKey = localKey;
         }
 
-        public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(SemanticAnalysis.NodePath ctx, Identifier pid, Identifier typ, Folder.Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>> pacc)
+        public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Identifier pid, Identifier typ, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc)
         {
             // Same shape as bzk. Only the declared identifier and its properties are searched, and
             // the second identifier argument is ignored.
@@ -116,7 +116,7 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed class bzm : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Identifier, ObjectReference, Folder.Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>>, FSharpValueOption<SemanticAnalysis.NodePath>>
+    internal sealed class bzm : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, ObjectReference, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         public int localKey;
 
@@ -125,7 +125,7 @@ public static partial class Typex_NodePath
             this.localKey = localKey;
         }
 
-        public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(SemanticAnalysis.NodePath ctx, Identifier pid, ObjectReference poref, Folder.Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>> pacc)
+        public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Identifier pid, ObjectReference poref, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc)
         {
             // The object reference is not searched; only the identifier and its properties can
             // match.
@@ -134,7 +134,7 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed class bzn : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Identifier, ObjectReference, Folder.Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>>, FSharpValueOption<SemanticAnalysis.NodePath>>
+    internal sealed class bzn : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, ObjectReference, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         public int localKey;
 
@@ -143,7 +143,7 @@ public static partial class Typex_NodePath
             this.localKey = localKey;
         }
 
-        public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(SemanticAnalysis.NodePath ctx, Identifier uid, ObjectReference cid, Folder.Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>> pacc)
+        public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Identifier uid, ObjectReference cid, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc)
         {
             // Only uid and the properties are consulted. The object reference cid takes no part in
             // the match.
@@ -152,7 +152,7 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed class bzo : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, PageGroupKind, Identifier, Folder.Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>>, Folder.Folded<PageControl, FSharpValueOption<SemanticAnalysis.NodePath>>, FSharpFunc<Folder.Folded<PageAction, FSharpValueOption<SemanticAnalysis.NodePath>>, FSharpValueOption<SemanticAnalysis.NodePath>>>
+    internal sealed class bzo : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, PageGroupKind, Identifier, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<PageControl, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpFunc<Folder.Folded<PageAction, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>>
     {
         public int localKey;
 
@@ -162,7 +162,7 @@ public static partial class Typex_NodePath
         }
 
         [DebuggerNonUserCode]
-        public override FSharpFunc<Folder.Folded<PageAction, FSharpValueOption<SemanticAnalysis.NodePath>>, FSharpValueOption<SemanticAnalysis.NodePath>> Invoke(SemanticAnalysis.NodePath ctx, PageGroupKind kind, Identifier id, Folder.Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>> pacc, Folder.Folded<PageControl, FSharpValueOption<SemanticAnalysis.NodePath>> pcacc)
+        public override FSharpFunc<Folder.Folded<PageAction, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>> Invoke(Vallavan.Semantics.NodePath ctx, PageGroupKind kind, Identifier id, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc, Folder.Folded<PageControl, FSharpValueOption<Vallavan.Semantics.NodePath>> pcacc)
         {
             // Partial application: the first five arguments are captured in a new bzp, and the
             // result is produced only when the action fold is supplied. Each call allocates a
@@ -172,23 +172,23 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed class bzp : FSharpFunc<Folder.Folded<PageAction, FSharpValueOption<SemanticAnalysis.NodePath>>, FSharpValueOption<SemanticAnalysis.NodePath>>
+    internal sealed class bzp : FSharpFunc<Folder.Folded<PageAction, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         public int localKey;
 
         public bzo outer;
 
-        public SemanticAnalysis.NodePath ctx;
+        public Vallavan.Semantics.NodePath ctx;
 
         public PageGroupKind kind;
 
         public Identifier id;
 
-        public Folder.Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>> pacc;
+        public Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc;
 
-        public Folder.Folded<PageControl, FSharpValueOption<SemanticAnalysis.NodePath>> pcacc;
+        public Folder.Folded<PageControl, FSharpValueOption<Vallavan.Semantics.NodePath>> pcacc;
 
-        internal bzp(int localKey, bzo outer, SemanticAnalysis.NodePath ctx, PageGroupKind kind, Identifier id, Folder.Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>> pacc, Folder.Folded<PageControl, FSharpValueOption<SemanticAnalysis.NodePath>> pcacc)
+        internal bzp(int localKey, bzo outer, Vallavan.Semantics.NodePath ctx, PageGroupKind kind, Identifier id, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc, Folder.Folded<PageControl, FSharpValueOption<Vallavan.Semantics.NodePath>> pcacc)
         {
             this.localKey = localKey;
             // The outer closure is kept so the key is read from it when the result is built.
@@ -201,10 +201,10 @@ public static partial class Typex_NodePath
             this.pcacc = pcacc;
         }
 
-        public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(Folder.Folded<PageAction, FSharpValueOption<SemanticAnalysis.NodePath>> paacc)
+        public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Folder.Folded<PageAction, FSharpValueOption<Vallavan.Semantics.NodePath>> paacc)
         {
             bzo obj = outer;
-            SemanticAnalysis.NodePath nodePath = ctx;
+            Vallavan.Semantics.NodePath nodePath = ctx;
             // Order is the group identifier, then properties, then controls, then actions. The
             // page group kind is captured but never consulted, so groups of every kind resolve the
             // same way.
@@ -213,7 +213,7 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed class bzq : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Identifier, Folder.Folded<PageControl, FSharpValueOption<SemanticAnalysis.NodePath>>, Folder.Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>>, FSharpValueOption<SemanticAnalysis.NodePath>>
+    internal sealed class bzq : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<PageControl, FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         public int localKey;
 
@@ -222,7 +222,7 @@ public static partial class Typex_NodePath
             this.localKey = localKey;
         }
 
-        public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(SemanticAnalysis.NodePath ctx, Identifier id, Folder.Folded<PageControl, FSharpValueOption<SemanticAnalysis.NodePath>> pcacc, Folder.Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>> pacc)
+        public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Identifier id, Folder.Folded<PageControl, FSharpValueOption<Vallavan.Semantics.NodePath>> pcacc, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc)
         {
             // Controls are consulted before properties here, unlike bzt and bzu, where properties
             // or referenced identifiers come in their own order. Keep each order as written when
@@ -232,7 +232,7 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed class bzr : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Identifier, Folder.Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>>, FSharpValueOption<SemanticAnalysis.NodePath>>
+    internal sealed class bzr : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         public int localKey;
 
@@ -241,14 +241,14 @@ public static partial class Typex_NodePath
             this.localKey = localKey;
         }
 
-        public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(SemanticAnalysis.NodePath ctx, Identifier aid, Folder.Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>> pacc)
+        public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Identifier aid, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc)
         {
             return FirstFound(Typex_NodePath.ipj(localKey, aid, ctx), pacc.Result);
         }
     }
 
     [Serializable]
-    internal sealed class bzs : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Identifier, FSharpValueOption<SemanticAnalysis.NodePath>>
+    internal sealed class bzs : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         public int localKey;
 
@@ -257,7 +257,7 @@ public static partial class Typex_NodePath
             this.localKey = localKey;
         }
 
-        public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(SemanticAnalysis.NodePath ctx, Identifier aid)
+        public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Identifier aid)
         {
             // Leaf case with no child folds: the result depends only on whether the identifier
             // itself is the sought local.
@@ -266,7 +266,7 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed class bzt : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Identifier, Folder.Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>>, Folder.Folded<PageAction, FSharpValueOption<SemanticAnalysis.NodePath>>, FSharpValueOption<SemanticAnalysis.NodePath>>
+    internal sealed class bzt : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<PageAction, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         public int localKey;
 
@@ -275,7 +275,7 @@ public static partial class Typex_NodePath
             this.localKey = localKey;
         }
 
-        public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(SemanticAnalysis.NodePath ctx, Identifier aid, Folder.Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>> pacc, Folder.Folded<PageAction, FSharpValueOption<SemanticAnalysis.NodePath>> paacc)
+        public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Identifier aid, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc, Folder.Folded<PageAction, FSharpValueOption<Vallavan.Semantics.NodePath>> paacc)
         {
             // The identifier is checked first, then the properties, then nested actions. A
             // property match shadows a match inside a child action.
@@ -284,7 +284,7 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed class bzu : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Identifier, Folder.Folded<Identifier, FSharpValueOption<SemanticAnalysis.NodePath>>, Folder.Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>>, FSharpValueOption<SemanticAnalysis.NodePath>>
+    internal sealed class bzu : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<Identifier, FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         public int localKey;
 
@@ -293,7 +293,7 @@ public static partial class Typex_NodePath
             this.localKey = localKey;
         }
 
-        public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(SemanticAnalysis.NodePath ctx, Identifier aid, Folder.Folded<Identifier, FSharpValueOption<SemanticAnalysis.NodePath>> ridacc, Folder.Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>> pacc)
+        public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Identifier aid, Folder.Folded<Identifier, FSharpValueOption<Vallavan.Semantics.NodePath>> ridacc, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc)
         {
             // The action identifier wins first, then any referenced identifier found in ridacc,
             // then properties.
@@ -302,7 +302,7 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed class bzv : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Identifier, Folder.Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>>, FSharpValueOption<SemanticAnalysis.NodePath>>
+    internal sealed class bzv : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         public int localKey;
 
@@ -311,7 +311,7 @@ public static partial class Typex_NodePath
             this.localKey = localKey;
         }
 
-        public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(SemanticAnalysis.NodePath ctx, Identifier aid, Folder.Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>> pacc)
+        public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Identifier aid, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc)
         {
             return FirstFound(Typex_NodePath.ipj(localKey, aid, ctx), pacc.Result);
         }

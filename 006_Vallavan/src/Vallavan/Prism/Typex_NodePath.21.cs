@@ -18,7 +18,7 @@ namespace Vallavan.Prism
     /// identifier over its folded properties.
     /// </summary>
     [Serializable]
-    internal sealed class bzw : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Identifier, Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>>, FSharpValueOption<SemanticAnalysis.NodePath>>
+    internal sealed class bzw : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
       public int localKey;
 
@@ -31,11 +31,11 @@ namespace Vallavan.Prism
       /// The identifier is checked before the property accumulator. If both match, the identifier's
       /// location is returned.
       /// </summary>
-      public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(SemanticAnalysis.NodePath ctx, Identifier aid, Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>> pacc)
+      public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Identifier aid, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc)
       {
-        FSharpValueOption<SemanticAnalysis.NodePath> k = ipj(localKey, aid, ctx);
+        FSharpValueOption<Vallavan.Semantics.NodePath> k = ipj(localKey, aid, ctx);
 
-        FSharpValueOption<SemanticAnalysis.NodePath> result = pacc.Result;
+        FSharpValueOption<Vallavan.Semantics.NodePath> result = pacc.Result;
 
         // Tag 1 is ValueSome in FSharpValueOption, so a ValueNone identifier result falls through
         // to the property result.
@@ -53,7 +53,7 @@ namespace Vallavan.Prism
     }
 
     [Serializable]
-    internal sealed class bzx : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Identifier, Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>>, FSharpValueOption<SemanticAnalysis.NodePath>>
+    internal sealed class bzx : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
       public int localKey;
 
@@ -66,11 +66,11 @@ namespace Vallavan.Prism
       /// Same rule as bzw: the identifier result wins, and otherwise the property accumulator's
       /// result is returned unchanged.
       /// </summary>
-      public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(SemanticAnalysis.NodePath ctx, Identifier aid, Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>> pacc)
+      public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Identifier aid, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc)
       {
-        FSharpValueOption<SemanticAnalysis.NodePath> k = ipj(localKey, aid, ctx);
+        FSharpValueOption<Vallavan.Semantics.NodePath> k = ipj(localKey, aid, ctx);
 
-        FSharpValueOption<SemanticAnalysis.NodePath> result = pacc.Result;
+        FSharpValueOption<Vallavan.Semantics.NodePath> result = pacc.Result;
 
         if (k.Tag == 1)
         {
@@ -86,7 +86,7 @@ namespace Vallavan.Prism
     }
 
     [Serializable]
-    internal sealed class bzy : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Identifier, Folded<PageAction, FSharpValueOption<SemanticAnalysis.NodePath>>, Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>>, FSharpValueOption<SemanticAnalysis.NodePath>>
+    internal sealed class bzy : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folded<PageAction, FSharpValueOption<Vallavan.Semantics.NodePath>>, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
       public int localKey;
 
@@ -99,13 +99,13 @@ namespace Vallavan.Prism
       /// Combines an item's identifier with its action and property accumulators. The earliest
       /// ValueSome wins.
       /// </summary>
-      public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(SemanticAnalysis.NodePath ctx, Identifier id, Folded<PageAction, FSharpValueOption<SemanticAnalysis.NodePath>> paacc, Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>> pacc)
+      public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Identifier id, Folded<PageAction, FSharpValueOption<Vallavan.Semantics.NodePath>> paacc, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc)
       {
-        FSharpValueOption<SemanticAnalysis.NodePath> pidOpt = ipj(localKey, id, ctx);
+        FSharpValueOption<Vallavan.Semantics.NodePath> pidOpt = ipj(localKey, id, ctx);
 
-        FSharpValueOption<SemanticAnalysis.NodePath> result = paacc.Result;
+        FSharpValueOption<Vallavan.Semantics.NodePath> result = paacc.Result;
 
-        FSharpValueOption<SemanticAnalysis.NodePath> k;
+        FSharpValueOption<Vallavan.Semantics.NodePath> k;
 
         // Identifier first, then the page action result, then properties. Actions come before
         // properties here, the reverse of the page-level order in cac.
@@ -118,7 +118,7 @@ namespace Vallavan.Prism
           k = result;
         }
 
-        FSharpValueOption<SemanticAnalysis.NodePath> result1 = pacc.Result;
+        FSharpValueOption<Vallavan.Semantics.NodePath> result1 = pacc.Result;
 
         if (k.Tag == 1)
         {
@@ -134,7 +134,7 @@ namespace Vallavan.Prism
     }
 
     [Serializable]
-    internal sealed class bzz : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Identifier, Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>>, FSharpOption<Folded<PageExtensionLayout, FSharpValueOption<SemanticAnalysis.NodePath>>>, ImmutableArray<Position>, FSharpValueOption<SemanticAnalysis.NodePath>>
+    internal sealed class bzz : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpOption<Folded<PageExtensionLayout, FSharpValueOption<Vallavan.Semantics.NodePath>>>, ImmutableArray<Position>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
       public int localKey;
 
@@ -147,13 +147,13 @@ namespace Vallavan.Prism
       /// Extension layout step: identifier first, then properties, then the optional extension
       /// layout.
       /// </summary>
-      public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(SemanticAnalysis.NodePath ctx, Identifier id, Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>> pacc, FSharpOption<Folded<PageExtensionLayout, FSharpValueOption<SemanticAnalysis.NodePath>>> laccOpt, ImmutableArray<Position> p)
+      public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Identifier id, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc, FSharpOption<Folded<PageExtensionLayout, FSharpValueOption<Vallavan.Semantics.NodePath>>> laccOpt, ImmutableArray<Position> p)
       {
-        FSharpValueOption<SemanticAnalysis.NodePath> pidOpt = ipj(localKey, id, ctx);
+        FSharpValueOption<Vallavan.Semantics.NodePath> pidOpt = ipj(localKey, id, ctx);
 
-        FSharpValueOption<SemanticAnalysis.NodePath> result = pacc.Result;
+        FSharpValueOption<Vallavan.Semantics.NodePath> result = pacc.Result;
 
-        FSharpValueOption<SemanticAnalysis.NodePath> k;
+        FSharpValueOption<Vallavan.Semantics.NodePath> k;
 
         if (pidOpt.Tag == 1)
         {
@@ -169,11 +169,11 @@ namespace Vallavan.Prism
         if (laccOpt is null) { }
         else
         {
-          FSharpOption<Folded<PageExtensionLayout, FSharpValueOption<SemanticAnalysis.NodePath>>> faccOpt = laccOpt;
+          FSharpOption<Folded<PageExtensionLayout, FSharpValueOption<Vallavan.Semantics.NodePath>>> faccOpt = laccOpt;
 
-          Folded<PageExtensionLayout, FSharpValueOption<SemanticAnalysis.NodePath>> facc = faccOpt.Value;
+          Folded<PageExtensionLayout, FSharpValueOption<Vallavan.Semantics.NodePath>> facc = faccOpt.Value;
 
-          FSharpValueOption<SemanticAnalysis.NodePath> result1 = facc.Result;
+          FSharpValueOption<Vallavan.Semantics.NodePath> result1 = facc.Result;
 
           // A match on the identifier or on a property wins over the extension layout's result.
           if (k.Tag == 1)
@@ -193,7 +193,7 @@ namespace Vallavan.Prism
     }
 
     [Serializable]
-    internal sealed class caa : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Identifier, Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>>, ImmutableArray<Position>, FSharpValueOption<SemanticAnalysis.NodePath>>
+    internal sealed class caa : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, ImmutableArray<Position>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
       public int localKey;
 
@@ -206,11 +206,11 @@ namespace Vallavan.Prism
       /// Identifier-then-properties rule for an item that also carries positions. The positions do
       /// not affect the result.
       /// </summary>
-      public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(SemanticAnalysis.NodePath ctx, Identifier vid, Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>> pacc, ImmutableArray<Position> p)
+      public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Identifier vid, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc, ImmutableArray<Position> p)
       {
-        FSharpValueOption<SemanticAnalysis.NodePath> k = ipj(localKey, vid, ctx);
+        FSharpValueOption<Vallavan.Semantics.NodePath> k = ipj(localKey, vid, ctx);
 
-        FSharpValueOption<SemanticAnalysis.NodePath> result = pacc.Result;
+        FSharpValueOption<Vallavan.Semantics.NodePath> result = pacc.Result;
 
         if (k.Tag == 1)
         {
@@ -226,7 +226,7 @@ namespace Vallavan.Prism
     }
 
     [Serializable]
-    internal sealed class cab : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>>, FSharpOption<Folded<PageLayout, FSharpValueOption<SemanticAnalysis.NodePath>>>, FSharpOption<Folded<PageActions, FSharpValueOption<SemanticAnalysis.NodePath>>>, Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<SemanticAnalysis.NodePath>>, FSharpFunc<Identifier, FSharpFunc<ImmutableArray<Position>, FSharpValueOption<SemanticAnalysis.NodePath>>>>
+    internal sealed class cab : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpOption<Folded<PageLayout, FSharpValueOption<Vallavan.Semantics.NodePath>>>, FSharpOption<Folded<PageActions, FSharpValueOption<Vallavan.Semantics.NodePath>>>, Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpFunc<Identifier, FSharpFunc<ImmutableArray<Position>, FSharpValueOption<Vallavan.Semantics.NodePath>>>>
     {
       public int localKey;
 
@@ -239,7 +239,7 @@ namespace Vallavan.Prism
       /// Curried in two stages: the page-level accumulators are captured here, and the returned
       /// function later takes the keyword identifier and its positions.
       /// </summary>
-      public override FSharpFunc<Identifier, FSharpFunc<ImmutableArray<Position>, FSharpValueOption<SemanticAnalysis.NodePath>>> Invoke(SemanticAnalysis.NodePath ctx, Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>> pacc, FSharpOption<Folded<PageLayout, FSharpValueOption<SemanticAnalysis.NodePath>>> placc, FSharpOption<Folded<PageActions, FSharpValueOption<SemanticAnalysis.NodePath>>> paacc, Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<SemanticAnalysis.NodePath>> cacc)
+      public override FSharpFunc<Identifier, FSharpFunc<ImmutableArray<Position>, FSharpValueOption<Vallavan.Semantics.NodePath>>> Invoke(Vallavan.Semantics.NodePath ctx, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc, FSharpOption<Folded<PageLayout, FSharpValueOption<Vallavan.Semantics.NodePath>>> placc, FSharpOption<Folded<PageActions, FSharpValueOption<Vallavan.Semantics.NodePath>>> paacc, Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<Vallavan.Semantics.NodePath>> cacc)
       {
         // The same localKey is passed on, so both stages search for the same key.
         return new cac(localKey, this, ctx, pacc, placc, paacc, cacc);
@@ -251,24 +251,24 @@ namespace Vallavan.Prism
     /// the keyword identifier.
     /// </summary>
     [Serializable]
-    internal sealed class cac : OptimizedClosures.FSharpFunc<Identifier, ImmutableArray<Position>, FSharpValueOption<SemanticAnalysis.NodePath>>
+    internal sealed class cac : OptimizedClosures.FSharpFunc<Identifier, ImmutableArray<Position>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
       public int localKey;
 
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public cab outer;
 
-      public SemanticAnalysis.NodePath ctx;
+      public Vallavan.Semantics.NodePath ctx;
 
-      public Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>> pacc;
+      public Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc;
 
-      public FSharpOption<Folded<PageLayout, FSharpValueOption<SemanticAnalysis.NodePath>>> placc;
+      public FSharpOption<Folded<PageLayout, FSharpValueOption<Vallavan.Semantics.NodePath>>> placc;
 
-      public FSharpOption<Folded<PageActions, FSharpValueOption<SemanticAnalysis.NodePath>>> paacc;
+      public FSharpOption<Folded<PageActions, FSharpValueOption<Vallavan.Semantics.NodePath>>> paacc;
 
-      public Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<SemanticAnalysis.NodePath>> cacc;
+      public Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<Vallavan.Semantics.NodePath>> cacc;
 
-      internal cac(int localKey, cab outer, SemanticAnalysis.NodePath ctx, Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>> pacc, FSharpOption<Folded<PageLayout, FSharpValueOption<SemanticAnalysis.NodePath>>> placc, FSharpOption<Folded<PageActions, FSharpValueOption<SemanticAnalysis.NodePath>>> paacc, Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<SemanticAnalysis.NodePath>> cacc)
+      internal cac(int localKey, cab outer, Vallavan.Semantics.NodePath ctx, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc, FSharpOption<Folded<PageLayout, FSharpValueOption<Vallavan.Semantics.NodePath>>> placc, FSharpOption<Folded<PageActions, FSharpValueOption<Vallavan.Semantics.NodePath>>> paacc, Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<Vallavan.Semantics.NodePath>> cacc)
       {
         this.localKey = localKey;
         this.outer = outer;
@@ -284,17 +284,17 @@ namespace Vallavan.Prism
       /// then properties, then layout, then actions, then the code sections. Swapping steps changes
       /// which location wins when the key occurs in more than one place.
       /// </summary>
-      public override FSharpValueOption<SemanticAnalysis.NodePath> Invoke(Identifier keywordId, ImmutableArray<Position> p)
+      public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Identifier keywordId, ImmutableArray<Position> p)
       {
         // Reads the key from outer rather than this.localKey. Both hold the same value, because
         // cab passes its own localKey and itself to this constructor.
-        FSharpValueOption<SemanticAnalysis.NodePath> fsharpValueOption = ipj(outer.localKey, keywordId, ctx);
+        FSharpValueOption<Vallavan.Semantics.NodePath> fsharpValueOption = ipj(outer.localKey, keywordId, ctx);
 
         // Every Result is read before its branch is chosen. Each Folded value has already been
         // computed, so this only selects among finished results.
-        FSharpValueOption<SemanticAnalysis.NodePath> result = pacc.Result;
+        FSharpValueOption<Vallavan.Semantics.NodePath> result = pacc.Result;
 
-        FSharpValueOption<SemanticAnalysis.NodePath> pidOpt;
+        FSharpValueOption<Vallavan.Semantics.NodePath> pidOpt;
 
         if (fsharpValueOption.Tag == 1)
         {
@@ -305,7 +305,7 @@ namespace Vallavan.Prism
           pidOpt = result;
         }
 
-        FSharpValueOption<SemanticAnalysis.NodePath> k;
+        FSharpValueOption<Vallavan.Semantics.NodePath> k;
 
         // An absent layout is a null FSharpOption (F# None), so it is skipped and the
         // property-level result carries forward.
@@ -315,11 +315,11 @@ namespace Vallavan.Prism
         }
         else
         {
-          FSharpOption<Folded<PageLayout, FSharpValueOption<SemanticAnalysis.NodePath>>> faccOpt = placc;
+          FSharpOption<Folded<PageLayout, FSharpValueOption<Vallavan.Semantics.NodePath>>> faccOpt = placc;
 
-          Folded<PageLayout, FSharpValueOption<SemanticAnalysis.NodePath>> facc = faccOpt.Value;
+          Folded<PageLayout, FSharpValueOption<Vallavan.Semantics.NodePath>> facc = faccOpt.Value;
 
-          FSharpValueOption<SemanticAnalysis.NodePath> result1 = facc.Result;
+          FSharpValueOption<Vallavan.Semantics.NodePath> result1 = facc.Result;
 
           // A match found earlier takes priority over the layout's result.
           if (pidOpt.Tag == 1)
@@ -332,7 +332,7 @@ namespace Vallavan.Prism
           }
         }
 
-        FSharpValueOption<SemanticAnalysis.NodePath> result2;
+        FSharpValueOption<Vallavan.Semantics.NodePath> result2;
 
         // An absent actions section works like an absent layout and leaves the current candidate
         // unchanged.
@@ -342,11 +342,11 @@ namespace Vallavan.Prism
         }
         else
         {
-          FSharpOption<Folded<PageActions, FSharpValueOption<SemanticAnalysis.NodePath>>> faccOpt1 = paacc;
+          FSharpOption<Folded<PageActions, FSharpValueOption<Vallavan.Semantics.NodePath>>> faccOpt1 = paacc;
 
-          Folded<PageActions, FSharpValueOption<SemanticAnalysis.NodePath>> facc1 = faccOpt1.Value;
+          Folded<PageActions, FSharpValueOption<Vallavan.Semantics.NodePath>> facc1 = faccOpt1.Value;
 
-          FSharpValueOption<SemanticAnalysis.NodePath> result3 = facc1.Result;
+          FSharpValueOption<Vallavan.Semantics.NodePath> result3 = facc1.Result;
 
           if (k.Tag == 1)
           {
@@ -360,7 +360,7 @@ namespace Vallavan.Prism
 
         // The code-section result is the last fallback. When nothing matched earlier, this value
         // is returned as is, even if it is ValueNone.
-        FSharpValueOption<SemanticAnalysis.NodePath> result4 = cacc.Result;
+        FSharpValueOption<Vallavan.Semantics.NodePath> result4 = cacc.Result;
 
         if (result2.Tag == 1)
         {
@@ -380,7 +380,7 @@ namespace Vallavan.Prism
     /// in place of page ones.
     /// </summary>
     [Serializable]
-    internal sealed class cad : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>>, FSharpOption<Folded<PageExtensionLayout, FSharpValueOption<SemanticAnalysis.NodePath>>>, FSharpOption<Folded<PageExtensionActions, FSharpValueOption<SemanticAnalysis.NodePath>>>, Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<SemanticAnalysis.NodePath>>, FSharpFunc<Identifier, FSharpFunc<ImmutableArray<Position>, FSharpValueOption<SemanticAnalysis.NodePath>>>>
+    internal sealed class cad : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpOption<Folded<PageExtensionLayout, FSharpValueOption<Vallavan.Semantics.NodePath>>>, FSharpOption<Folded<PageExtensionActions, FSharpValueOption<Vallavan.Semantics.NodePath>>>, Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpFunc<Identifier, FSharpFunc<ImmutableArray<Position>, FSharpValueOption<Vallavan.Semantics.NodePath>>>>
     {
       public int localKey;
 
@@ -389,7 +389,7 @@ namespace Vallavan.Prism
         this.localKey = localKey;
       }
 
-      public override FSharpFunc<Identifier, FSharpFunc<ImmutableArray<Position>, FSharpValueOption<SemanticAnalysis.NodePath>>> Invoke(SemanticAnalysis.NodePath ctx, Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>> pacc, FSharpOption<Folded<PageExtensionLayout, FSharpValueOption<SemanticAnalysis.NodePath>>> pelacc, FSharpOption<Folded<PageExtensionActions, FSharpValueOption<SemanticAnalysis.NodePath>>> peaacc, Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<SemanticAnalysis.NodePath>> cacc)
+      public override FSharpFunc<Identifier, FSharpFunc<ImmutableArray<Position>, FSharpValueOption<Vallavan.Semantics.NodePath>>> Invoke(Vallavan.Semantics.NodePath ctx, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc, FSharpOption<Folded<PageExtensionLayout, FSharpValueOption<Vallavan.Semantics.NodePath>>> pelacc, FSharpOption<Folded<PageExtensionActions, FSharpValueOption<Vallavan.Semantics.NodePath>>> peaacc, Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<Vallavan.Semantics.NodePath>> cacc)
       {
         // The captured accumulators are shared with cae, not copied per call.
         return new cae(localKey, this, ctx, pacc, pelacc, peaacc, cacc);
@@ -397,24 +397,24 @@ namespace Vallavan.Prism
     }
 
     [Serializable]
-    internal sealed partial class cae : OptimizedClosures.FSharpFunc<Identifier, ImmutableArray<Position>, FSharpValueOption<SemanticAnalysis.NodePath>>
+    internal sealed partial class cae : OptimizedClosures.FSharpFunc<Identifier, ImmutableArray<Position>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
       public int localKey;
 
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public cad izh;
 
-      public SemanticAnalysis.NodePath ctx;
+      public Vallavan.Semantics.NodePath ctx;
 
-      public Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>> pacc;
+      public Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc;
 
-      public FSharpOption<Folded<PageExtensionLayout, FSharpValueOption<SemanticAnalysis.NodePath>>> pelacc;
+      public FSharpOption<Folded<PageExtensionLayout, FSharpValueOption<Vallavan.Semantics.NodePath>>> pelacc;
 
-      public FSharpOption<Folded<PageExtensionActions, FSharpValueOption<SemanticAnalysis.NodePath>>> peaacc;
+      public FSharpOption<Folded<PageExtensionActions, FSharpValueOption<Vallavan.Semantics.NodePath>>> peaacc;
 
-      public Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<SemanticAnalysis.NodePath>> cacc;
+      public Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<Vallavan.Semantics.NodePath>> cacc;
 
-      internal cae(int localKey, cad outer, SemanticAnalysis.NodePath ctx, Folded<Property, FSharpValueOption<SemanticAnalysis.NodePath>> pacc, FSharpOption<Folded<PageExtensionLayout, FSharpValueOption<SemanticAnalysis.NodePath>>> pelacc, FSharpOption<Folded<PageExtensionActions, FSharpValueOption<SemanticAnalysis.NodePath>>> peaacc, Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<SemanticAnalysis.NodePath>> cacc)
+      internal cae(int localKey, cad outer, Vallavan.Semantics.NodePath ctx, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc, FSharpOption<Folded<PageExtensionLayout, FSharpValueOption<Vallavan.Semantics.NodePath>>> pelacc, FSharpOption<Folded<PageExtensionActions, FSharpValueOption<Vallavan.Semantics.NodePath>>> peaacc, Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<Vallavan.Semantics.NodePath>> cacc)
       {
         this.localKey = localKey;
         // The field is named izh but holds the creating cad, like outer in cac.

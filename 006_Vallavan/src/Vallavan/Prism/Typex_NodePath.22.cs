@@ -7,9 +7,9 @@ namespace Vallavan.Prism
   using Microsoft.FSharp.Core;
   using Vallavan.Folder;
   using Vallavan.Syntax;
-  using NodePath = Vallavan.Semantics.SemanticAnalysis.NodePath;
-  using PathOption = Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>;
-  using PathResolver = Microsoft.FSharp.Core.FSharpFunc<System.Collections.Immutable.ImmutableArray<Vallavan.Syntax.Position>, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.NodePath>>;
+  using NodePath = Vallavan.Semantics.NodePath;
+  using PathOption = Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>;
+  using PathResolver = Microsoft.FSharp.Core.FSharpFunc<System.Collections.Immutable.ImmutableArray<Vallavan.Syntax.Position>, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>;
 
   public static partial class Typex_NodePath
   {

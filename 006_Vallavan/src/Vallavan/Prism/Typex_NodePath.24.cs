@@ -2,7 +2,7 @@ using System.Collections.Immutable;
 using Microsoft.FSharp.Core;
 using Vallavan.Folder;
 using Vallavan.Syntax;
-using NodePath = Vallavan.Semantics.SemanticAnalysis.NodePath;
+using NodePath = Vallavan.Semantics.NodePath;
 
 namespace Vallavan.Prism;
 

@@ -7,10 +7,10 @@ namespace Vallavan.Prism;
 
 public static partial class Typex_NodePath
 {
-    internal sealed partial class bri : FSharpFunc<Folder.Folded<Syntax.PageAction, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>
+    internal sealed partial class bri : FSharpFunc<Folder.Folded<Syntax.PageAction, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
     {
         [DebuggerNonUserCode]
-        internal bri(Typex_NodePath.brh ite, Semantics.SemanticAnalysis.NodePath ctx, Syntax.PageGroupKind kind, Syntax.Identifier id, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> pacc, Folder.Folded<Syntax.PageControl, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> pcacc)
+        internal bri(Typex_NodePath.brh ite, Semantics.NodePath ctx, Syntax.PageGroupKind kind, Syntax.Identifier id, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>> pacc, Folder.Folded<Syntax.PageControl, FSharpValueOption<Semantics.NodePath>> pcacc)
         {
             this.ite = ite;
             this.ctx = ctx;
@@ -24,20 +24,20 @@ public static partial class Typex_NodePath
         /// Combines the three partial results for a page group. The current path and the group's
         /// kind and id are captured by the constructor but do not affect the choice.
         /// </summary>
-        public override FSharpValueOption<Semantics.SemanticAnalysis.NodePath> Invoke(Folder.Folded<Syntax.PageAction, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> paacc)
+        public override FSharpValueOption<Semantics.NodePath> Invoke(Folder.Folded<Syntax.PageAction, FSharpValueOption<Semantics.NodePath>> paacc)
         {
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> found;
-            Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> pacc = this.pacc;
-            Folder.Folded<Syntax.PageControl, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> pcacc = this.pcacc;
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> propertyResult = pacc.Result;
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> controlResult = pcacc.Result;
+            FSharpValueOption<Semantics.NodePath> found;
+            Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>> pacc = this.pacc;
+            Folder.Folded<Syntax.PageControl, FSharpValueOption<Semantics.NodePath>> pcacc = this.pcacc;
+            FSharpValueOption<Semantics.NodePath> propertyResult = pacc.Result;
+            FSharpValueOption<Semantics.NodePath> controlResult = pcacc.Result;
             // Priority is property, then control, then action. If the property result and the
             // control result both hold a location, the control result is discarded.
             found = ((!propertyResult.IsNone) ? propertyResult : controlResult);
             // The action result is read up front but is only returned when neither property nor
             // control produced a location. Reordering these checks changes which location is
             // reported when several subtrees match.
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> actionResult = paacc.Result;
+            FSharpValueOption<Semantics.NodePath> actionResult = paacc.Result;
             if (!found.IsNone)
             {
                 return found;
@@ -49,12 +49,12 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed class brj : FSharpFunc<Semantics.SemanticAnalysis.NodePath, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class brj : FSharpFunc<Semantics.NodePath, FSharpValueOption<Semantics.NodePath>>
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        public FSharpValueOption<Semantics.SemanticAnalysis.NodePath> initial;
+        public FSharpValueOption<Semantics.NodePath> initial;
         [DebuggerNonUserCode]
-        internal brj(FSharpValueOption<Semantics.SemanticAnalysis.NodePath> initial)
+        internal brj(FSharpValueOption<Semantics.NodePath> initial)
         {
             this.initial = initial;
         }
@@ -63,14 +63,14 @@ public static partial class Typex_NodePath
         /// The start value of the fold is returned unchanged for every node path. The result
         /// therefore never depends on ctx.
         /// </summary>
-        public override FSharpValueOption<Semantics.SemanticAnalysis.NodePath> Invoke(Semantics.SemanticAnalysis.NodePath ctx)
+        public override FSharpValueOption<Semantics.NodePath> Invoke(Semantics.NodePath ctx)
         {
             return this.initial;
         }
     }
 
     [Serializable]
-    internal sealed class brk : OptimizedClosures.FSharpFunc<Semantics.SemanticAnalysis.NodePath, Folder.Folded<Syntax.PageControlArea, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, Folder.Folded<Syntax.PageControlArea, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class brk : OptimizedClosures.FSharpFunc<Semantics.NodePath, Folder.Folded<Syntax.PageControlArea, FSharpValueOption<Semantics.NodePath>>, Folder.Folded<Syntax.PageControlArea, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
     {
         [DebuggerNonUserCode]
         internal brk()
@@ -81,10 +81,10 @@ public static partial class Typex_NodePath
         /// Merges two folded control-area results. The left one wins whenever it has a location, so
         /// the earlier area in source order is reported first. If both are None the result is None.
         /// </summary>
-        public override FSharpValueOption<Semantics.SemanticAnalysis.NodePath> Invoke(Semantics.SemanticAnalysis.NodePath ctx, Folder.Folded<Syntax.PageControlArea, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> pca1acc, Folder.Folded<Syntax.PageControlArea, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> pca2acc)
+        public override FSharpValueOption<Semantics.NodePath> Invoke(Semantics.NodePath ctx, Folder.Folded<Syntax.PageControlArea, FSharpValueOption<Semantics.NodePath>> pca1acc, Folder.Folded<Syntax.PageControlArea, FSharpValueOption<Semantics.NodePath>> pca2acc)
         {
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> first = pca1acc.Result;
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> second = pca2acc.Result;
+            FSharpValueOption<Semantics.NodePath> first = pca1acc.Result;
+            FSharpValueOption<Semantics.NodePath> second = pca2acc.Result;
             if (!first.IsNone)
             {
                 return first;
@@ -100,7 +100,7 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed class brl : OptimizedClosures.FSharpFunc<Semantics.SemanticAnalysis.NodePath, Syntax.Identifier, Folder.Folded<Syntax.PageControl, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class brl : OptimizedClosures.FSharpFunc<Semantics.NodePath, Syntax.Identifier, Folder.Folded<Syntax.PageControl, FSharpValueOption<Semantics.NodePath>>, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
     {
         [DebuggerNonUserCode]
         internal brl()
@@ -112,10 +112,10 @@ public static partial class Typex_NodePath
         /// takes priority over one in the properties. The identifier and the path do not affect the
         /// outcome.
         /// </summary>
-        public override FSharpValueOption<Semantics.SemanticAnalysis.NodePath> Invoke(Semantics.SemanticAnalysis.NodePath ctx, Syntax.Identifier aid, Folder.Folded<Syntax.PageControl, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> pcacc, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> pacc)
+        public override FSharpValueOption<Semantics.NodePath> Invoke(Semantics.NodePath ctx, Syntax.Identifier aid, Folder.Folded<Syntax.PageControl, FSharpValueOption<Semantics.NodePath>> pcacc, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>> pacc)
         {
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> first = pcacc.Result;
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> second = pacc.Result;
+            FSharpValueOption<Semantics.NodePath> first = pcacc.Result;
+            FSharpValueOption<Semantics.NodePath> second = pacc.Result;
             if (!first.IsNone)
             {
                 return first;
@@ -131,12 +131,12 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed class brm : FSharpFunc<Semantics.SemanticAnalysis.NodePath, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class brm : FSharpFunc<Semantics.NodePath, FSharpValueOption<Semantics.NodePath>>
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        public FSharpValueOption<Semantics.SemanticAnalysis.NodePath> initial;
+        public FSharpValueOption<Semantics.NodePath> initial;
         [DebuggerNonUserCode]
-        internal brm(FSharpValueOption<Semantics.SemanticAnalysis.NodePath> initial)
+        internal brm(FSharpValueOption<Semantics.NodePath> initial)
         {
             this.initial = initial;
         }
@@ -145,14 +145,14 @@ public static partial class Typex_NodePath
         /// Same pass-through as brj: the stored start value is returned no matter which path is
         /// given.
         /// </summary>
-        public override FSharpValueOption<Semantics.SemanticAnalysis.NodePath> Invoke(Semantics.SemanticAnalysis.NodePath ctx)
+        public override FSharpValueOption<Semantics.NodePath> Invoke(Semantics.NodePath ctx)
         {
             return this.initial;
         }
     }
 
     [Serializable]
-    internal sealed class brn : OptimizedClosures.FSharpFunc<Semantics.SemanticAnalysis.NodePath, Folder.Folded<Syntax.PageAction, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, Folder.Folded<Syntax.PageAction, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class brn : OptimizedClosures.FSharpFunc<Semantics.NodePath, Folder.Folded<Syntax.PageAction, FSharpValueOption<Semantics.NodePath>>, Folder.Folded<Syntax.PageAction, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
     {
         [DebuggerNonUserCode]
         internal brn()
@@ -163,10 +163,10 @@ public static partial class Typex_NodePath
         /// Merges two folded action results. The first non-None value wins, so swapping the
         /// arguments would change which of two matches is reported.
         /// </summary>
-        public override FSharpValueOption<Semantics.SemanticAnalysis.NodePath> Invoke(Semantics.SemanticAnalysis.NodePath ctx, Folder.Folded<Syntax.PageAction, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> pa1cc, Folder.Folded<Syntax.PageAction, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> pa2cc)
+        public override FSharpValueOption<Semantics.NodePath> Invoke(Semantics.NodePath ctx, Folder.Folded<Syntax.PageAction, FSharpValueOption<Semantics.NodePath>> pa1cc, Folder.Folded<Syntax.PageAction, FSharpValueOption<Semantics.NodePath>> pa2cc)
         {
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> first = pa1cc.Result;
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> second = pa2cc.Result;
+            FSharpValueOption<Semantics.NodePath> first = pa1cc.Result;
+            FSharpValueOption<Semantics.NodePath> second = pa2cc.Result;
             if (!first.IsNone)
             {
                 return first;
@@ -182,7 +182,7 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed class bro : OptimizedClosures.FSharpFunc<Semantics.SemanticAnalysis.NodePath, Syntax.Identifier, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class bro : OptimizedClosures.FSharpFunc<Semantics.NodePath, Syntax.Identifier, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
     {
         [DebuggerNonUserCode]
         internal bro()
@@ -193,7 +193,7 @@ public static partial class Typex_NodePath
         /// Only the properties can carry a location for this node. The identifier and path are
         /// ignored.
         /// </summary>
-        public override FSharpValueOption<Semantics.SemanticAnalysis.NodePath> Invoke(Semantics.SemanticAnalysis.NodePath ctx, Syntax.Identifier aid, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> pacc)
+        public override FSharpValueOption<Semantics.NodePath> Invoke(Semantics.NodePath ctx, Syntax.Identifier aid, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>> pacc)
         {
             return pacc.Result;
         }
@@ -205,12 +205,12 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed class brp : OptimizedClosures.FSharpFunc<Semantics.SemanticAnalysis.NodePath, Syntax.Identifier, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class brp : OptimizedClosures.FSharpFunc<Semantics.NodePath, Syntax.Identifier, FSharpValueOption<Semantics.NodePath>>
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        public FSharpValueOption<Semantics.SemanticAnalysis.NodePath> initial;
+        public FSharpValueOption<Semantics.NodePath> initial;
         [DebuggerNonUserCode]
-        internal brp(FSharpValueOption<Semantics.SemanticAnalysis.NodePath> initial)
+        internal brp(FSharpValueOption<Semantics.NodePath> initial)
         {
             this.initial = initial;
         }
@@ -219,14 +219,14 @@ public static partial class Typex_NodePath
         /// The start value is returned regardless of the path or the identifier, so a node of this
         /// shape contributes no location of its own.
         /// </summary>
-        public override FSharpValueOption<Semantics.SemanticAnalysis.NodePath> Invoke(Semantics.SemanticAnalysis.NodePath ctx, Syntax.Identifier aid)
+        public override FSharpValueOption<Semantics.NodePath> Invoke(Semantics.NodePath ctx, Syntax.Identifier aid)
         {
             return this.initial;
         }
     }
 
     [Serializable]
-    internal sealed class brq : OptimizedClosures.FSharpFunc<Semantics.SemanticAnalysis.NodePath, Syntax.Identifier, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, Folder.Folded<Syntax.PageAction, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class brq : OptimizedClosures.FSharpFunc<Semantics.NodePath, Syntax.Identifier, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>>, Folder.Folded<Syntax.PageAction, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
     {
         [DebuggerNonUserCode]
         internal brq()
@@ -237,10 +237,10 @@ public static partial class Typex_NodePath
         /// Merges property and action results. Properties take precedence, and an action location
         /// is only returned when the properties yielded None.
         /// </summary>
-        public override FSharpValueOption<Semantics.SemanticAnalysis.NodePath> Invoke(Semantics.SemanticAnalysis.NodePath ctx, Syntax.Identifier aid, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> pacc, Folder.Folded<Syntax.PageAction, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> paacc)
+        public override FSharpValueOption<Semantics.NodePath> Invoke(Semantics.NodePath ctx, Syntax.Identifier aid, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>> pacc, Folder.Folded<Syntax.PageAction, FSharpValueOption<Semantics.NodePath>> paacc)
         {
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> first = pacc.Result;
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> second = paacc.Result;
+            FSharpValueOption<Semantics.NodePath> first = pacc.Result;
+            FSharpValueOption<Semantics.NodePath> second = paacc.Result;
             if (!first.IsNone)
             {
                 return first;
@@ -256,7 +256,7 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed class brr : OptimizedClosures.FSharpFunc<Semantics.SemanticAnalysis.NodePath, Syntax.Identifier, Folder.Folded<Syntax.Identifier, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class brr : OptimizedClosures.FSharpFunc<Semantics.NodePath, Syntax.Identifier, Folder.Folded<Syntax.Identifier, FSharpValueOption<Semantics.NodePath>>, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
     {
         [DebuggerNonUserCode]
         internal brr()
@@ -267,10 +267,10 @@ public static partial class Typex_NodePath
         /// Merges the results of the referenced identifier and of the properties. The identifier
         /// result wins when both hold a location.
         /// </summary>
-        public override FSharpValueOption<Semantics.SemanticAnalysis.NodePath> Invoke(Semantics.SemanticAnalysis.NodePath ctx, Syntax.Identifier aid, Folder.Folded<Syntax.Identifier, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> ridacc, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> pacc)
+        public override FSharpValueOption<Semantics.NodePath> Invoke(Semantics.NodePath ctx, Syntax.Identifier aid, Folder.Folded<Syntax.Identifier, FSharpValueOption<Semantics.NodePath>> ridacc, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>> pacc)
         {
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> first = ridacc.Result;
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> second = pacc.Result;
+            FSharpValueOption<Semantics.NodePath> first = ridacc.Result;
+            FSharpValueOption<Semantics.NodePath> second = pacc.Result;
             if (!first.IsNone)
             {
                 return first;
@@ -286,14 +286,14 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed class brs : OptimizedClosures.FSharpFunc<Semantics.SemanticAnalysis.NodePath, Syntax.Identifier, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class brs : OptimizedClosures.FSharpFunc<Semantics.NodePath, Syntax.Identifier, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
     {
         [DebuggerNonUserCode]
         internal brs()
         {
         }
 
-        public override FSharpValueOption<Semantics.SemanticAnalysis.NodePath> Invoke(Semantics.SemanticAnalysis.NodePath ctx, Syntax.Identifier aid, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> pacc)
+        public override FSharpValueOption<Semantics.NodePath> Invoke(Semantics.NodePath ctx, Syntax.Identifier aid, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>> pacc)
         {
             // Forwards the property result unchanged, and the identifier has no influence. The
             // same shape is used by brt and bru.
@@ -304,14 +304,14 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed class brt : OptimizedClosures.FSharpFunc<Semantics.SemanticAnalysis.NodePath, Syntax.Identifier, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class brt : OptimizedClosures.FSharpFunc<Semantics.NodePath, Syntax.Identifier, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
     {
         [DebuggerNonUserCode]
         internal brt()
         {
         }
 
-        public override FSharpValueOption<Semantics.SemanticAnalysis.NodePath> Invoke(Semantics.SemanticAnalysis.NodePath ctx, Syntax.Identifier aid, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> pacc)
+        public override FSharpValueOption<Semantics.NodePath> Invoke(Semantics.NodePath ctx, Syntax.Identifier aid, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>> pacc)
         {
             // Forwards the property result unchanged, as in brs.
             return pacc.Result;
@@ -321,14 +321,14 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed class bru : OptimizedClosures.FSharpFunc<Semantics.SemanticAnalysis.NodePath, Syntax.Identifier, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class bru : OptimizedClosures.FSharpFunc<Semantics.NodePath, Syntax.Identifier, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
     {
         [DebuggerNonUserCode]
         internal bru()
         {
         }
 
-        public override FSharpValueOption<Semantics.SemanticAnalysis.NodePath> Invoke(Semantics.SemanticAnalysis.NodePath ctx, Syntax.Identifier aid, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> pacc)
+        public override FSharpValueOption<Semantics.NodePath> Invoke(Semantics.NodePath ctx, Syntax.Identifier aid, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>> pacc)
         {
             // Forwards the property result unchanged, as in brs.
             return pacc.Result;
@@ -338,14 +338,14 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed class brv : OptimizedClosures.FSharpFunc<Semantics.SemanticAnalysis.NodePath, Folder.Folded<Syntax.ConcretePageAction, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, ImmutableArray<Syntax.Position>, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class brv : OptimizedClosures.FSharpFunc<Semantics.NodePath, Folder.Folded<Syntax.ConcretePageAction, FSharpValueOption<Semantics.NodePath>>, ImmutableArray<Syntax.Position>, FSharpValueOption<Semantics.NodePath>>
     {
         [DebuggerNonUserCode]
         internal brv()
         {
         }
 
-        public override FSharpValueOption<Semantics.SemanticAnalysis.NodePath> Invoke(Semantics.SemanticAnalysis.NodePath ctx, Folder.Folded<Syntax.ConcretePageAction, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> cpaacc, ImmutableArray<Syntax.Position> p)
+        public override FSharpValueOption<Semantics.NodePath> Invoke(Semantics.NodePath ctx, Folder.Folded<Syntax.ConcretePageAction, FSharpValueOption<Semantics.NodePath>> cpaacc, ImmutableArray<Syntax.Position> p)
         {
             // Only the folded concrete action matters. The positions and the path are not
             // consulted.
@@ -356,12 +356,12 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed class brw : FSharpFunc<Semantics.SemanticAnalysis.NodePath, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class brw : FSharpFunc<Semantics.NodePath, FSharpValueOption<Semantics.NodePath>>
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        public FSharpValueOption<Semantics.SemanticAnalysis.NodePath> initial;
+        public FSharpValueOption<Semantics.NodePath> initial;
         [DebuggerNonUserCode]
-        internal brw(FSharpValueOption<Semantics.SemanticAnalysis.NodePath> initial)
+        internal brw(FSharpValueOption<Semantics.NodePath> initial)
         {
             this.initial = initial;
         }
@@ -369,14 +369,14 @@ public static partial class Typex_NodePath
         /// <summary>
         /// Pass-through of the start value: the node path is ignored.
         /// </summary>
-        public override FSharpValueOption<Semantics.SemanticAnalysis.NodePath> Invoke(Semantics.SemanticAnalysis.NodePath ctx)
+        public override FSharpValueOption<Semantics.NodePath> Invoke(Semantics.NodePath ctx)
         {
             return this.initial;
         }
     }
 
     [Serializable]
-    internal sealed class brx : OptimizedClosures.FSharpFunc<Semantics.SemanticAnalysis.NodePath, Folder.Folded<Syntax.PageActionArea, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, Folder.Folded<Syntax.PageActionArea, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class brx : OptimizedClosures.FSharpFunc<Semantics.NodePath, Folder.Folded<Syntax.PageActionArea, FSharpValueOption<Semantics.NodePath>>, Folder.Folded<Syntax.PageActionArea, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
     {
         [DebuggerNonUserCode]
         internal brx()
@@ -387,10 +387,10 @@ public static partial class Typex_NodePath
         /// Merges two action-area results. The left one wins when present, and None results only
         /// when both sides are None.
         /// </summary>
-        public override FSharpValueOption<Semantics.SemanticAnalysis.NodePath> Invoke(Semantics.SemanticAnalysis.NodePath ctx, Folder.Folded<Syntax.PageActionArea, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> paa1cc, Folder.Folded<Syntax.PageActionArea, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> paa2cc)
+        public override FSharpValueOption<Semantics.NodePath> Invoke(Semantics.NodePath ctx, Folder.Folded<Syntax.PageActionArea, FSharpValueOption<Semantics.NodePath>> paa1cc, Folder.Folded<Syntax.PageActionArea, FSharpValueOption<Semantics.NodePath>> paa2cc)
         {
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> first = paa1cc.Result;
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> second = paa2cc.Result;
+            FSharpValueOption<Semantics.NodePath> first = paa1cc.Result;
+            FSharpValueOption<Semantics.NodePath> second = paa2cc.Result;
             if (!first.IsNone)
             {
                 return first;
@@ -406,7 +406,7 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed class bry : OptimizedClosures.FSharpFunc<Semantics.SemanticAnalysis.NodePath, Syntax.Identifier, Folder.Folded<Syntax.PageAction, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class bry : OptimizedClosures.FSharpFunc<Semantics.NodePath, Syntax.Identifier, Folder.Folded<Syntax.PageAction, FSharpValueOption<Semantics.NodePath>>, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
     {
         [DebuggerNonUserCode]
         internal bry()
@@ -417,10 +417,10 @@ public static partial class Typex_NodePath
         /// Merges nested action results with property results. The action location takes
         /// precedence, which is the reverse of the order used in brq.
         /// </summary>
-        public override FSharpValueOption<Semantics.SemanticAnalysis.NodePath> Invoke(Semantics.SemanticAnalysis.NodePath ctx, Syntax.Identifier aaid, Folder.Folded<Syntax.PageAction, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> paacc, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> pacc)
+        public override FSharpValueOption<Semantics.NodePath> Invoke(Semantics.NodePath ctx, Syntax.Identifier aaid, Folder.Folded<Syntax.PageAction, FSharpValueOption<Semantics.NodePath>> paacc, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>> pacc)
         {
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> first = paacc.Result;
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> second = pacc.Result;
+            FSharpValueOption<Semantics.NodePath> first = paacc.Result;
+            FSharpValueOption<Semantics.NodePath> second = pacc.Result;
             if (!first.IsNone)
             {
                 return first;
@@ -436,27 +436,27 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed class brz : OptimizedClosures.FSharpFunc<Semantics.SemanticAnalysis.NodePath, Syntax.Identifier, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, FSharpOption<Folder.Folded<Syntax.PageExtensionLayout, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>>, ImmutableArray<Syntax.Position>, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class brz : OptimizedClosures.FSharpFunc<Semantics.NodePath, Syntax.Identifier, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>>, FSharpOption<Folder.Folded<Syntax.PageExtensionLayout, FSharpValueOption<Semantics.NodePath>>>, ImmutableArray<Syntax.Position>, FSharpValueOption<Semantics.NodePath>>
     {
         [DebuggerNonUserCode]
         internal brz()
         {
         }
 
-        public override FSharpValueOption<Semantics.SemanticAnalysis.NodePath> Invoke(Semantics.SemanticAnalysis.NodePath ctx, Syntax.Identifier vid, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>> pacc, FSharpOption<Folder.Folded<Syntax.PageExtensionLayout, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>> laccOpt, ImmutableArray<Syntax.Position> p)
+        public override FSharpValueOption<Semantics.NodePath> Invoke(Semantics.NodePath ctx, Syntax.Identifier vid, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>> pacc, FSharpOption<Folder.Folded<Syntax.PageExtensionLayout, FSharpValueOption<Semantics.NodePath>>> laccOpt, ImmutableArray<Syntax.Position> p)
         {
             // The property result takes precedence over the layout result. When both hold a
             // location, the one found under the property is kept.
-            FSharpValueOption<Semantics.SemanticAnalysis.NodePath> propertyResult = pacc.Result;
+            FSharpValueOption<Semantics.NodePath> propertyResult = pacc.Result;
             // An absent F# option is represented as null, so a null check is how a missing layout
             // is detected. Without a layout, only the property result can be returned, whether or
             // not it holds a location.
             if (laccOpt != null)
             {
-                FSharpOption<Folder.Folded<Syntax.PageExtensionLayout, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>> layoutOpt = laccOpt;
+                FSharpOption<Folder.Folded<Syntax.PageExtensionLayout, FSharpValueOption<Semantics.NodePath>>> layoutOpt = laccOpt;
                 // Read only when a layout is present; calling Value on an absent option would
                 // throw.
-                FSharpValueOption<Semantics.SemanticAnalysis.NodePath> layoutResult = layoutOpt.Value.Result;
+                FSharpValueOption<Semantics.NodePath> layoutResult = layoutOpt.Value.Result;
                 if (!propertyResult.IsNone)
                 {
                     return propertyResult;
@@ -476,7 +476,7 @@ public static partial class Typex_NodePath
     }
 
     [Serializable]
-    internal sealed partial class bsa : OptimizedClosures.FSharpFunc<Semantics.SemanticAnalysis.NodePath, Folder.Folded<Tuple<Syntax.Identifier, Syntax.Property, FSharpOption<Syntax.PageExtensionLayout>, ImmutableArray<Syntax.Position>>, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, Folder.Folded<FSharpList<Tuple<Syntax.Identifier, Syntax.Property, FSharpOption<Syntax.PageExtensionLayout>, ImmutableArray<Syntax.Position>>>, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>, FSharpValueOption<Semantics.SemanticAnalysis.NodePath>>
+    internal sealed partial class bsa : OptimizedClosures.FSharpFunc<Semantics.NodePath, Folder.Folded<Tuple<Syntax.Identifier, Syntax.Property, FSharpOption<Syntax.PageExtensionLayout>, ImmutableArray<Syntax.Position>>, FSharpValueOption<Semantics.NodePath>>, Folder.Folded<FSharpList<Tuple<Syntax.Identifier, Syntax.Property, FSharpOption<Syntax.PageExtensionLayout>, ImmutableArray<Syntax.Position>>>, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
     {
         [DebuggerNonUserCode]
         internal bsa()

@@ -3,7 +3,7 @@ using System.Collections.Immutable;
 using System.Diagnostics;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
-using Vallavan.Semantics.SemanticAnalysis;
+using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 using Vallavan.Syntax;
 namespace Vallavan.Prism
 {

@@ -4,7 +4,7 @@ using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Vallavan.Syntax;
 using Vallavan.Folder;
-using Cod = Vallavan.Semantics.SemanticAnalysis;
+using Cod = Vallavan.Semantics;
 
 namespace Vallavan.Prism;
 

@@ -15,37 +15,37 @@ public static partial class Typex_NodePath
     /// Returns ctx unchanged when the identifier starts exactly at localKey; a span that merely
     /// contains localKey does not count.
     /// </summary>
-    internal static FSharpValueOption<SemanticAnalysis.NodePath> ipj(
+    internal static FSharpValueOption<Vallavan.Semantics.NodePath> ipj(
         int localKey,
         Identifier id,
-        SemanticAnalysis.NodePath ctx)
+        Vallavan.Semantics.NodePath ctx)
     {
         var pos = id.Position;
         var position = pos;
         return position.StartIndex == localKey
-            ? FSharpValueOption<SemanticAnalysis.NodePath>.NewValueSome(ctx)
-            : FSharpValueOption<SemanticAnalysis.NodePath>.ValueNone;
+            ? FSharpValueOption<Vallavan.Semantics.NodePath>.NewValueSome(ctx)
+            : FSharpValueOption<Vallavan.Semantics.NodePath>.ValueNone;
     }
 
     /// <summary>
     /// Same start-index test as ipj, for an optional identifier.
     /// </summary>
-    internal static FSharpValueOption<SemanticAnalysis.NodePath> ipk(
+    internal static FSharpValueOption<Vallavan.Semantics.NodePath> ipk(
         int localKey,
         FSharpOption<Identifier> idOpt,
-        SemanticAnalysis.NodePath ctx)
+        Vallavan.Semantics.NodePath ctx)
     {
         // FSharpOption None is represented as null, so a missing identifier is reported as no
         // match rather than dereferenced.
         if (idOpt == null)
-            return FSharpValueOption<SemanticAnalysis.NodePath>.ValueNone;
+            return FSharpValueOption<Vallavan.Semantics.NodePath>.ValueNone;
 
         var idOptUnwrap = idOpt;
         var id = idOptUnwrap.Value;
         var pos = id.Position;
         var position = pos;
         return position.StartIndex == localKey
-            ? FSharpValueOption<SemanticAnalysis.NodePath>.NewValueSome(ctx)
-            : FSharpValueOption<SemanticAnalysis.NodePath>.ValueNone;
+            ? FSharpValueOption<Vallavan.Semantics.NodePath>.NewValueSome(ctx)
+            : FSharpValueOption<Vallavan.Semantics.NodePath>.ValueNone;
     }
 }

@@ -2,14 +2,14 @@ namespace Vallavan.Prism
 {
   public static partial class Typex_NodePath
   {
-    internal sealed partial class bpi : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.SemanticAnalysis.NodePath, global::Vallavan.Syntax.Property, global::Vallavan.Syntax.Identifier, string, global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.LabelAttributes>, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>>
+    internal sealed partial class bpi : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Syntax.Property, global::Vallavan.Syntax.Identifier, string, global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.LabelAttributes>, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>>
     {
       /// <summary>
       /// This takes the five visit arguments at once and defers the position list to the returned
       /// closure. The starting result comes from bpi's initial field.
       /// </summary>
       [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-      public override global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> Invoke(global::Vallavan.Semantics.SemanticAnalysis.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier k, string v, global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.LabelAttributes> attributes)
+      public override global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>> Invoke(global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier k, string v, global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.LabelAttributes> attributes)
       {
         // A label holds no nested node, so the search has nothing to descend into. The closure
         // returned here ignores the position list it later receives and yields the starting
@@ -23,19 +23,19 @@ namespace Vallavan.Prism
     /// kept but never consulted.
     /// </summary>
     [global::System.Serializable]
-    internal sealed class LabelResult : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class LabelResult : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
       [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-      public global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> initial;
+      public global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial;
       [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
       public global::Vallavan.Prism.Typex_NodePath.bpi parent;
-      public global::Vallavan.Semantics.SemanticAnalysis.NodePath ctx;
+      public global::Vallavan.Semantics.NodePath ctx;
       public global::Vallavan.Syntax.Property node;
       public global::Vallavan.Syntax.Identifier k;
       public string v;
       public global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.LabelAttributes> attributes;
       [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-      internal LabelResult(global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> initial, global::Vallavan.Prism.Typex_NodePath.bpi parent, global::Vallavan.Semantics.SemanticAnalysis.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier k, string v, global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.LabelAttributes> attributes)
+      internal LabelResult(global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial, global::Vallavan.Prism.Typex_NodePath.bpi parent, global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier k, string v, global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.LabelAttributes> attributes)
       {
         this.initial = initial;
         this.parent = parent;
@@ -49,7 +49,7 @@ namespace Vallavan.Prism
       /// The position list p is accepted only to fit the curried shape the caller expects. A label
       /// value never changes the outcome, whatever positions are passed, including an empty array.
       /// </summary>
-      public override global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> Invoke(global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
+      public override global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> Invoke(global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
       {
         global::Vallavan.Prism.Typex_NodePath.bpi owner = this.parent;
         // The result is read from the owning bpi when this runs, not from the copy stored in this
@@ -59,7 +59,7 @@ namespace Vallavan.Prism
       }
     }
     [global::System.Serializable]
-    internal sealed class ValuesFolder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.SemanticAnalysis.NodePath, global::Vallavan.Syntax.Property, global::Vallavan.Syntax.Identifier, global::Vallavan.Folder.Folded<global::Microsoft.FSharp.Collections.FSharpList<global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.Identifier>>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class ValuesFolder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Syntax.Property, global::Vallavan.Syntax.Identifier, global::Vallavan.Folder.Folded<global::Microsoft.FSharp.Collections.FSharpList<global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.Identifier>>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
       [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
       internal ValuesFolder()
@@ -69,7 +69,7 @@ namespace Vallavan.Prism
       /// For a values list the nested parts have already been folded into valuesacc. Its Result is
       /// passed through unchanged, so the starting result never appears here directly.
       /// </summary>
-      public override global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> Invoke(global::Vallavan.Semantics.SemanticAnalysis.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier k, global::Vallavan.Folder.Folded<global::Microsoft.FSharp.Collections.FSharpList<global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.Identifier>>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> valuesacc, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
+      public override global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> Invoke(global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier k, global::Vallavan.Folder.Folded<global::Microsoft.FSharp.Collections.FSharpList<global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.Identifier>>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>> valuesacc, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
       {
         return valuesacc.Result;
       }
@@ -81,103 +81,103 @@ namespace Vallavan.Prism
       internal static readonly global::Vallavan.Prism.Typex_NodePath.ValuesFolder Instance = new global::Vallavan.Prism.Typex_NodePath.ValuesFolder();
     }
     [global::System.Serializable]
-    internal sealed class IdentifierEqualsStringsFolder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.SemanticAnalysis.NodePath, global::Vallavan.Syntax.Property, global::Vallavan.Syntax.Identifier, global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Syntax.IdentifierEqualsString>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class IdentifierEqualsStringsFolder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Syntax.Property, global::Vallavan.Syntax.Identifier, global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Syntax.IdentifierEqualsString>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
       [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-      public global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> initial;
+      public global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial;
       [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-      internal IdentifierEqualsStringsFolder(global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> initial)
+      internal IdentifierEqualsStringsFolder(global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial)
       {
         this.initial = initial;
       }
-      public override global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> Invoke(global::Vallavan.Semantics.SemanticAnalysis.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier k, global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Syntax.IdentifierEqualsString> iess, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
+      public override global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> Invoke(global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier k, global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Syntax.IdentifierEqualsString> iess, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
       {
         return this.initial;
       }
     }
     [global::System.Serializable]
-    internal sealed class QualifiedNamePairsFolder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.SemanticAnalysis.NodePath, global::Vallavan.Syntax.Property, global::Vallavan.Syntax.Identifier, global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Syntax.QualifiedNameEqualsQualifiedName>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class QualifiedNamePairsFolder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Syntax.Property, global::Vallavan.Syntax.Identifier, global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Syntax.QualifiedNameEqualsQualifiedName>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
       [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-      public global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> initial;
+      public global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial;
       [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-      internal QualifiedNamePairsFolder(global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> initial)
+      internal QualifiedNamePairsFolder(global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial)
       {
         this.initial = initial;
       }
-      public override global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> Invoke(global::Vallavan.Semantics.SemanticAnalysis.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier k, global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Syntax.QualifiedNameEqualsQualifiedName> v, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
+      public override global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> Invoke(global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier k, global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Syntax.QualifiedNameEqualsQualifiedName> v, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
       {
         return this.initial;
       }
     }
     [global::System.Serializable]
-    internal sealed class IntegerFolder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.SemanticAnalysis.NodePath, global::Vallavan.Syntax.Property, global::Vallavan.Syntax.Identifier, int, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class IntegerFolder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Syntax.Property, global::Vallavan.Syntax.Identifier, int, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
       [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-      public global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> initial;
+      public global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial;
       [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-      internal IntegerFolder(global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> initial)
+      internal IntegerFolder(global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial)
       {
         this.initial = initial;
       }
-      public override global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> Invoke(global::Vallavan.Semantics.SemanticAnalysis.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier k, int v, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
+      public override global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> Invoke(global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier k, int v, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
       {
         return this.initial;
       }
     }
     [global::System.Serializable]
-    internal sealed class BooleanFolder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.SemanticAnalysis.NodePath, global::Vallavan.Syntax.Property, global::Vallavan.Syntax.Identifier, bool, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class BooleanFolder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Syntax.Property, global::Vallavan.Syntax.Identifier, bool, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
       [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-      public global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> initial;
+      public global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial;
       [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-      internal BooleanFolder(global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> initial)
+      internal BooleanFolder(global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial)
       {
         this.initial = initial;
       }
-      public override global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> Invoke(global::Vallavan.Semantics.SemanticAnalysis.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier k, bool v, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
+      public override global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> Invoke(global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier k, bool v, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
       {
         return this.initial;
       }
     }
     [global::System.Serializable]
-    internal sealed class ObjectReferenceFolder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.SemanticAnalysis.NodePath, global::Vallavan.Syntax.Property, global::Vallavan.Syntax.Identifier, global::Vallavan.Syntax.ObjectReference, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class ObjectReferenceFolder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Syntax.Property, global::Vallavan.Syntax.Identifier, global::Vallavan.Syntax.ObjectReference, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
       [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-      public global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> initial;
+      public global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial;
       [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-      internal ObjectReferenceFolder(global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> initial)
+      internal ObjectReferenceFolder(global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial)
       {
         this.initial = initial;
       }
-      public override global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> Invoke(global::Vallavan.Semantics.SemanticAnalysis.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier k, global::Vallavan.Syntax.ObjectReference v, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
+      public override global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> Invoke(global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier k, global::Vallavan.Syntax.ObjectReference v, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
       {
         return this.initial;
       }
     }
     [global::System.Serializable]
-    internal sealed class ObjectReferencesFolder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.SemanticAnalysis.NodePath, global::Vallavan.Syntax.Property, global::Vallavan.Syntax.Identifier, global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Syntax.ObjectReference>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class ObjectReferencesFolder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Syntax.Property, global::Vallavan.Syntax.Identifier, global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Syntax.ObjectReference>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
       [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-      public global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> initial;
+      public global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial;
       [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-      internal ObjectReferencesFolder(global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> initial)
+      internal ObjectReferencesFolder(global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial)
       {
         this.initial = initial;
       }
-      public override global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> Invoke(global::Vallavan.Semantics.SemanticAnalysis.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier k, global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Syntax.ObjectReference> v, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
+      public override global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> Invoke(global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier k, global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Syntax.ObjectReference> v, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
       {
         return this.initial;
       }
     }
     [global::System.Serializable]
-    internal sealed class PermissionFolder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.SemanticAnalysis.NodePath, global::Vallavan.Syntax.Property, global::Vallavan.Syntax.Identifier, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Permission, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class PermissionFolder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Syntax.Property, global::Vallavan.Syntax.Identifier, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Permission, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
       [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
       internal PermissionFolder()
       {
       }
-      public override global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> Invoke(global::Vallavan.Semantics.SemanticAnalysis.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier k, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Permission, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> permacc, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
+      public override global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> Invoke(global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier k, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Permission, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>> permacc, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
       {
         return permacc.Result;
       }
@@ -189,14 +189,14 @@ namespace Vallavan.Prism
       internal static readonly global::Vallavan.Prism.Typex_NodePath.PermissionFolder Instance = new global::Vallavan.Prism.Typex_NodePath.PermissionFolder();
     }
     [global::System.Serializable]
-    internal sealed class ExpressionFolder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.SemanticAnalysis.NodePath, global::Vallavan.Syntax.Property, global::Vallavan.Syntax.Identifier, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>, global::Vallavan.Syntax.Position, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>>
+    internal sealed class ExpressionFolder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Syntax.Property, global::Vallavan.Syntax.Identifier, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::Vallavan.Syntax.Position, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>>
     {
       [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
       internal ExpressionFolder()
       {
       }
       [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-      public override global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> Invoke(global::Vallavan.Semantics.SemanticAnalysis.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier k, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> eacc, global::Vallavan.Syntax.Position epos)
+      public override global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>> Invoke(global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier k, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>> eacc, global::Vallavan.Syntax.Position epos)
       {
         // The expression, having been folded before this runs, already carries its search result
         // in eacc. The returned closure yields that result once positions arrive, so no position
@@ -212,17 +212,17 @@ namespace Vallavan.Prism
     /// Invoke.
     /// </summary>
     [global::System.Serializable]
-    internal sealed class ExpressionResult : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class ExpressionResult : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
       [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
       public global::Vallavan.Prism.Typex_NodePath.ExpressionFolder parent;
-      public global::Vallavan.Semantics.SemanticAnalysis.NodePath ctx;
+      public global::Vallavan.Semantics.NodePath ctx;
       public global::Vallavan.Syntax.Property node;
       public global::Vallavan.Syntax.Identifier k;
-      public global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> eacc;
+      public global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>> eacc;
       public global::Vallavan.Syntax.Position epos;
       [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-      internal ExpressionResult(global::Vallavan.Prism.Typex_NodePath.ExpressionFolder parent, global::Vallavan.Semantics.SemanticAnalysis.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier k, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> eacc, global::Vallavan.Syntax.Position epos)
+      internal ExpressionResult(global::Vallavan.Prism.Typex_NodePath.ExpressionFolder parent, global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier k, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>> eacc, global::Vallavan.Syntax.Position epos)
       {
         this.parent = parent;
         this.ctx = ctx;
@@ -235,21 +235,21 @@ namespace Vallavan.Prism
       /// The position list is ignored. The answer is whatever the fold over the expression
       /// produced, including a "none" value when nothing matched inside it.
       /// </summary>
-      public override global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> Invoke(global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
+      public override global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> Invoke(global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
       {
-        global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> folded = this.eacc;
+        global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>> folded = this.eacc;
         return folded.Result;
       }
     }
     [global::System.Serializable]
-    internal sealed class SecondExpressionFolder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.SemanticAnalysis.NodePath, global::Vallavan.Syntax.Property, global::Vallavan.Syntax.Identifier, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>, global::Vallavan.Syntax.Position, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>>
+    internal sealed class SecondExpressionFolder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Syntax.Property, global::Vallavan.Syntax.Identifier, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::Vallavan.Syntax.Position, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>>
     {
       [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
       internal SecondExpressionFolder()
       {
       }
       [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-      public override global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> Invoke(global::Vallavan.Semantics.SemanticAnalysis.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier k, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> eacc, global::Vallavan.Syntax.Position epos)
+      public override global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>> Invoke(global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier k, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>> eacc, global::Vallavan.Syntax.Position epos)
       {
         // This mirrors ExpressionFolder with a separate closure type. Both return eacc.Result
         // unchanged, so a change to one should be checked against the other.
@@ -263,17 +263,17 @@ namespace Vallavan.Prism
     /// held but not read.
     /// </summary>
     [global::System.Serializable]
-    internal sealed class SecondExpressionResult : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class SecondExpressionResult : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
       [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
       public global::Vallavan.Prism.Typex_NodePath.SecondExpressionFolder parent;
-      public global::Vallavan.Semantics.SemanticAnalysis.NodePath ctx;
+      public global::Vallavan.Semantics.NodePath ctx;
       public global::Vallavan.Syntax.Property node;
       public global::Vallavan.Syntax.Identifier k;
-      public global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> eacc;
+      public global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>> eacc;
       public global::Vallavan.Syntax.Position epos;
       [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-      internal SecondExpressionResult(global::Vallavan.Prism.Typex_NodePath.SecondExpressionFolder parent, global::Vallavan.Semantics.SemanticAnalysis.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier k, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> eacc, global::Vallavan.Syntax.Position epos)
+      internal SecondExpressionResult(global::Vallavan.Prism.Typex_NodePath.SecondExpressionFolder parent, global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier k, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>> eacc, global::Vallavan.Syntax.Position epos)
       {
         this.parent = parent;
         this.ctx = ctx;
@@ -286,20 +286,20 @@ namespace Vallavan.Prism
       /// As in ExpressionResult, the answer comes only from the already folded expression and p has
       /// no effect.
       /// </summary>
-      public override global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> Invoke(global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
+      public override global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> Invoke(global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
       {
-        global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> folded = this.eacc;
+        global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>> folded = this.eacc;
         return folded.Result;
       }
     }
     [global::System.Serializable]
-    internal sealed class TableRelationsFolder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.SemanticAnalysis.NodePath, global::Vallavan.Syntax.Property, global::Vallavan.Syntax.Identifier, global::Vallavan.Folder.Folded<global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Syntax.TableRelation>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class TableRelationsFolder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Syntax.Property, global::Vallavan.Syntax.Identifier, global::Vallavan.Folder.Folded<global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Syntax.TableRelation>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
       [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
       internal TableRelationsFolder()
       {
       }
-      public override global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> Invoke(global::Vallavan.Semantics.SemanticAnalysis.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier k, global::Vallavan.Folder.Folded<global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Syntax.TableRelation>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> trsacc, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
+      public override global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> Invoke(global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier k, global::Vallavan.Folder.Folded<global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Syntax.TableRelation>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>> trsacc, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
       {
         return trsacc.Result;
       }
@@ -307,13 +307,13 @@ namespace Vallavan.Prism
       internal static readonly global::Vallavan.Prism.Typex_NodePath.TableRelationsFolder Instance = new global::Vallavan.Prism.Typex_NodePath.TableRelationsFolder();
     }
     [global::System.Serializable]
-    internal sealed class ViewExpressionFolder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.SemanticAnalysis.NodePath, global::Vallavan.Syntax.Property, global::Vallavan.Syntax.Identifier, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.ViewExpression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class ViewExpressionFolder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Syntax.Property, global::Vallavan.Syntax.Identifier, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.ViewExpression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
       [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
       internal ViewExpressionFolder()
       {
       }
-      public override global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> Invoke(global::Vallavan.Semantics.SemanticAnalysis.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier s, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.ViewExpression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> veacc, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
+      public override global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> Invoke(global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier s, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.ViewExpression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>> veacc, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
       {
         return veacc.Result;
       }
@@ -321,13 +321,13 @@ namespace Vallavan.Prism
       internal static readonly global::Vallavan.Prism.Typex_NodePath.ViewExpressionFolder Instance = new global::Vallavan.Prism.Typex_NodePath.ViewExpressionFolder();
     }
     [global::System.Serializable]
-    internal sealed class OrderByFolder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.SemanticAnalysis.NodePath, global::Vallavan.Syntax.Property, global::Vallavan.Syntax.Identifier, global::Vallavan.Folder.Folded<global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Syntax.OrderByExpression>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class OrderByFolder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Syntax.Property, global::Vallavan.Syntax.Identifier, global::Vallavan.Folder.Folded<global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Syntax.OrderByExpression>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
       [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
       internal OrderByFolder()
       {
       }
-      public override global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> Invoke(global::Vallavan.Semantics.SemanticAnalysis.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier s, global::Vallavan.Folder.Folded<global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Syntax.OrderByExpression>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> obesacc, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
+      public override global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> Invoke(global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier s, global::Vallavan.Folder.Folded<global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Syntax.OrderByExpression>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>> obesacc, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
       {
         return obesacc.Result;
       }
@@ -335,13 +335,13 @@ namespace Vallavan.Prism
       internal static readonly global::Vallavan.Prism.Typex_NodePath.OrderByFolder Instance = new global::Vallavan.Prism.Typex_NodePath.OrderByFolder();
     }
     [global::System.Serializable]
-    internal sealed class ConditionsFolder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.SemanticAnalysis.NodePath, global::Vallavan.Syntax.Property, global::Vallavan.Syntax.Identifier, global::Vallavan.Folder.Folded<global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Syntax.Condition>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>
+    internal sealed class ConditionsFolder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Syntax.Property, global::Vallavan.Syntax.Identifier, global::Vallavan.Folder.Folded<global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Syntax.Condition>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
       [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
       internal ConditionsFolder()
       {
       }
-      public override global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> Invoke(global::Vallavan.Semantics.SemanticAnalysis.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier s, global::Vallavan.Folder.Folded<global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Syntax.Condition>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> leacc, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
+      public override global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> Invoke(global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier s, global::Vallavan.Folder.Folded<global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Syntax.Condition>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>> leacc, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
       {
         return leacc.Result;
       }

@@ -96,13 +96,13 @@ namespace Vallavan.Prism
             /// Holds one usage list per searched object, so parallel workers can each write their
             /// own slot.
             /// </summary>
-            public FSharpList<Tuple<SemanticAnalysis.Link, string>>[] perObjectUsages;
+            public FSharpList<Tuple<Vallavan.Semantics.Link, string>>[] perObjectUsages;
             /// <summary>
             /// Lock object used to serialise calls into the progress sink from parallel workers.
             /// </summary>
             public object sinkLock;
 
-            public SearchClosure(UsagesQueryOptions options, UsagesQueryProgressSink sink, ILogger logger, FSharpList<Tuple<SemanticAnalysis.Link, string>>[] perObjectUsages, object sinkLock)
+            public SearchClosure(UsagesQueryOptions options, UsagesQueryProgressSink sink, ILogger logger, FSharpList<Tuple<Vallavan.Semantics.Link, string>>[] perObjectUsages, object sinkLock)
             {
                 this.options = options;
                 this.sink = sink;

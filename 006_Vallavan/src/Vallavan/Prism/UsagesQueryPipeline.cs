@@ -7,7 +7,7 @@ using _Stage = Vallavan.Prism.UsagesQueryStage;
 using _Sink = Vallavan.Prism.UsagesQueryProgressSink;
 using _Options = Vallavan.Prism.UsagesQueryOptions;
 using _Result = Vallavan.Prism.UsagesQueryPipelineResult;
-using Link = Vallavan.Semantics.SemanticAnalysis.Link;
+using Link = Vallavan.Semantics.Link;
 
 namespace Vallavan.Prism;
 
@@ -238,7 +238,7 @@ public sealed class UsagesQueryProgressSink {
    /// UsagesQueryPipelineResult.Usages, so reported items can be collected directly into a result.
    /// </summary>
    [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-   internal global::Microsoft.FSharp.Core.FSharpFunc<global::System.Tuple<global::Vallavan.Semantics.SemanticAnalysis.Link, string>, global::Microsoft.FSharp.Core.Unit> _addUsage;
+   internal global::Microsoft.FSharp.Core.FSharpFunc<global::System.Tuple<global::Vallavan.Semantics.Link, string>, global::Microsoft.FSharp.Core.Unit> _addUsage;
 
    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Field, 0)]
    public global::Microsoft.FSharp.Core.FSharpFunc<_Stage, global::Microsoft.FSharp.Core.Unit> SetStage { [global::System.Diagnostics.DebuggerNonUserCode]get{
@@ -253,11 +253,11 @@ public sealed class UsagesQueryProgressSink {
     return _incrementProgress; } }
 
    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Field, 3)]
-   public global::Microsoft.FSharp.Core.FSharpFunc<global::System.Tuple<global::Vallavan.Semantics.SemanticAnalysis.Link, string>, global::Microsoft.FSharp.Core.Unit> AddUsage { [global::System.Diagnostics.DebuggerNonUserCode]get{
+   public global::Microsoft.FSharp.Core.FSharpFunc<global::System.Tuple<global::Vallavan.Semantics.Link, string>, global::Microsoft.FSharp.Core.Unit> AddUsage { [global::System.Diagnostics.DebuggerNonUserCode]get{
     return _addUsage; } }
 
    [global::System.Diagnostics.CodeAnalysis.DynamicDependency(global::System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.PublicFields | global::System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.NonPublicFields | global::System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.PublicProperties | global::System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.NonPublicProperties, typeof(_Sink))]
-   public UsagesQueryProgressSink(global::Microsoft.FSharp.Core.FSharpFunc<_Stage, global::Microsoft.FSharp.Core.Unit> setStage, global::Microsoft.FSharp.Core.FSharpFunc<uint, global::Microsoft.FSharp.Core.Unit> setTotal, global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Core.Unit> incrementProgress, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Tuple<global::Vallavan.Semantics.SemanticAnalysis.Link, string>, global::Microsoft.FSharp.Core.Unit> addUsage) {
+   public UsagesQueryProgressSink(global::Microsoft.FSharp.Core.FSharpFunc<_Stage, global::Microsoft.FSharp.Core.Unit> setStage, global::Microsoft.FSharp.Core.FSharpFunc<uint, global::Microsoft.FSharp.Core.Unit> setTotal, global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Core.Unit> incrementProgress, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Tuple<global::Vallavan.Semantics.Link, string>, global::Microsoft.FSharp.Core.Unit> addUsage) {
       // The callbacks are stored as given, with no null check. A null callback fails only when the
       // pipeline first invokes it.
       _setStage = setStage;
@@ -291,7 +291,7 @@ public sealed class UsagesQueryOptions {
    [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
    internal global::Vallavan.Syntax.ObjectReference _targetOref;
    [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-   internal global::Vallavan.Semantics.SemanticAnalysis.DeclarationReference _declRef;
+   internal global::Vallavan.Semantics.DeclarationReference _declRef;
    [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
    internal global::System.IProgress<global::Vallavan.Basis.ProgressInfo> _progress;
    [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
@@ -319,7 +319,7 @@ public sealed class UsagesQueryOptions {
     return _targetOref; } }
 
    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Field, 4)]
-   public global::Vallavan.Semantics.SemanticAnalysis.DeclarationReference DeclRef { [global::System.Diagnostics.DebuggerNonUserCode]get{
+   public global::Vallavan.Semantics.DeclarationReference DeclRef { [global::System.Diagnostics.DebuggerNonUserCode]get{
     return _declRef; } }
 
    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Field, 5)]
@@ -335,7 +335,7 @@ public sealed class UsagesQueryOptions {
     return _cancellationToken; } }
 
    [global::System.Diagnostics.CodeAnalysis.DynamicDependency(global::System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.PublicFields | global::System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.NonPublicFields | global::System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.PublicProperties | global::System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.NonPublicProperties, typeof(_Options))]
-   public UsagesQueryOptions(global::Vallavan.Index.ObjectIndexStore store, global::Vallavan.Index.WorkspaceSymbolIndex index, DeclarationReferenceSearch search, global::Vallavan.Syntax.ObjectReference targetOref, global::Vallavan.Semantics.SemanticAnalysis.DeclarationReference declRef, global::System.IProgress<global::Vallavan.Basis.ProgressInfo> progress, global::Serilog.ILogger logger, global::System.Threading.CancellationToken cancellationToken) {
+   public UsagesQueryOptions(global::Vallavan.Index.ObjectIndexStore store, global::Vallavan.Index.WorkspaceSymbolIndex index, DeclarationReferenceSearch search, global::Vallavan.Syntax.ObjectReference targetOref, global::Vallavan.Semantics.DeclarationReference declRef, global::System.IProgress<global::Vallavan.Basis.ProgressInfo> progress, global::Serilog.ILogger logger, global::System.Threading.CancellationToken cancellationToken) {
       // No argument is validated. A null store, index, search, logger or progress reporter
       // surfaces only when the query uses it.
       _store = store;
@@ -366,11 +366,11 @@ public sealed class UsagesQueryPipelineResult : global::System.IEquatable<Usages
    internal global::System.Collections.Generic.IReadOnlyList<global::System.Tuple<Link, string>> _usages;
 
    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Field, 0)]
-   public global::System.Collections.Generic.IReadOnlyList<global::System.Tuple<global::Vallavan.Semantics.SemanticAnalysis.Link, string>> Usages { [global::System.Diagnostics.DebuggerNonUserCode]get{
+   public global::System.Collections.Generic.IReadOnlyList<global::System.Tuple<global::Vallavan.Semantics.Link, string>> Usages { [global::System.Diagnostics.DebuggerNonUserCode]get{
     return _usages; } }
 
    [global::System.Diagnostics.CodeAnalysis.DynamicDependency(global::System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.PublicFields | global::System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.NonPublicFields | global::System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.PublicProperties | global::System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.NonPublicProperties, typeof(_Result))]
-   public UsagesQueryPipelineResult(global::System.Collections.Generic.IReadOnlyList<global::System.Tuple<global::Vallavan.Semantics.SemanticAnalysis.Link, string>> usages) {
+   public UsagesQueryPipelineResult(global::System.Collections.Generic.IReadOnlyList<global::System.Tuple<global::Vallavan.Semantics.Link, string>> usages) {
       _usages = usages;
    }
 

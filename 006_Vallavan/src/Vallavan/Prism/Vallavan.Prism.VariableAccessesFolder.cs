@@ -18,17 +18,17 @@ namespace Vallavan.Prism
     /// </summary>
     [Serializable]
     internal sealed class InitialPathWithText1
-      : OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.SemanticAnalysis.NodePath, string, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>
+      : OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, string, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
       /// <summary>
       /// Set once in the constructor and never changed by Invoke, so the same instance returns the
       /// same value on every call.
       /// </summary>
       [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-      public FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> initial;
+      public FSharpValueOption<global::Vallavan.Semantics.NodePath> initial;
 
       [global::System.Diagnostics.DebuggerNonUserCode]
-      internal InitialPathWithText1(FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> initial)
+      internal InitialPathWithText1(FSharpValueOption<global::Vallavan.Semantics.NodePath> initial)
       {
         this.initial = initial;
       }
@@ -36,7 +36,7 @@ namespace Vallavan.Prism
       /// Returns the value captured at construction, whatever ctx, s and p hold. If the starting
       /// value is None, every leaf of this shape yields None.
       /// </summary>
-      public override FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> Invoke(global::Vallavan.Semantics.SemanticAnalysis.NodePath ctx, string s, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
+      public override FSharpValueOption<global::Vallavan.Semantics.NodePath> Invoke(global::Vallavan.Semantics.NodePath ctx, string s, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
       {
         return this.initial;
       }
@@ -47,17 +47,17 @@ namespace Vallavan.Prism
     /// </summary>
     [Serializable]
     internal sealed class InitialPathWithText2
-      : OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.SemanticAnalysis.NodePath, string, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>
+      : OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, string, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
       [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-      public FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> initial;
+      public FSharpValueOption<global::Vallavan.Semantics.NodePath> initial;
 
       [global::System.Diagnostics.DebuggerNonUserCode]
-      internal InitialPathWithText2(FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> initial)
+      internal InitialPathWithText2(FSharpValueOption<global::Vallavan.Semantics.NodePath> initial)
       {
         this.initial = initial;
       }
-      public override FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> Invoke(global::Vallavan.Semantics.SemanticAnalysis.NodePath ctx, string s, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
+      public override FSharpValueOption<global::Vallavan.Semantics.NodePath> Invoke(global::Vallavan.Semantics.NodePath ctx, string s, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
       {
         return this.initial;
       }
@@ -69,17 +69,17 @@ namespace Vallavan.Prism
     /// </summary>
     [Serializable]
     internal sealed class InitialPathWithText3
-      : OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.SemanticAnalysis.NodePath, string, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>
+      : OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, string, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
       [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-      public FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> initial;
+      public FSharpValueOption<global::Vallavan.Semantics.NodePath> initial;
 
       [global::System.Diagnostics.DebuggerNonUserCode]
-      internal InitialPathWithText3(FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> initial)
+      internal InitialPathWithText3(FSharpValueOption<global::Vallavan.Semantics.NodePath> initial)
       {
         this.initial = initial;
       }
-      public override FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> Invoke(global::Vallavan.Semantics.SemanticAnalysis.NodePath ctx, string s, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
+      public override FSharpValueOption<global::Vallavan.Semantics.NodePath> Invoke(global::Vallavan.Semantics.NodePath ctx, string s, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
       {
         return this.initial;
       }
@@ -90,17 +90,17 @@ namespace Vallavan.Prism
     /// </summary>
     [Serializable]
     internal sealed class InitialPathWithPositions
-      : OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.SemanticAnalysis.NodePath, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>
+      : OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
       [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-      public FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> initial;
+      public FSharpValueOption<global::Vallavan.Semantics.NodePath> initial;
 
       [global::System.Diagnostics.DebuggerNonUserCode]
-      internal InitialPathWithPositions(FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> initial)
+      internal InitialPathWithPositions(FSharpValueOption<global::Vallavan.Semantics.NodePath> initial)
       {
         this.initial = initial;
       }
-      public override FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> Invoke(global::Vallavan.Semantics.SemanticAnalysis.NodePath ctx, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
+      public override FSharpValueOption<global::Vallavan.Semantics.NodePath> Invoke(global::Vallavan.Semantics.NodePath ctx, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
       {
         return this.initial;
       }
@@ -112,17 +112,17 @@ namespace Vallavan.Prism
     /// </summary>
     [Serializable]
     internal sealed class InitialPath
-      : FSharpFunc<global::Vallavan.Semantics.SemanticAnalysis.NodePath, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>
+      : FSharpFunc<global::Vallavan.Semantics.NodePath, FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
       [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-      public FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> initial;
+      public FSharpValueOption<global::Vallavan.Semantics.NodePath> initial;
 
       [global::System.Diagnostics.DebuggerNonUserCode]
-      internal InitialPath(FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> initial)
+      internal InitialPath(FSharpValueOption<global::Vallavan.Semantics.NodePath> initial)
       {
         this.initial = initial;
       }
-      public override FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> Invoke(global::Vallavan.Semantics.SemanticAnalysis.NodePath ctx)
+      public override FSharpValueOption<global::Vallavan.Semantics.NodePath> Invoke(global::Vallavan.Semantics.NodePath ctx)
       {
         return this.initial;
       }
@@ -130,7 +130,7 @@ namespace Vallavan.Prism
 
     [Serializable]
     internal sealed class VariableDeclarationPairPath
-      : OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.SemanticAnalysis.NodePath, global::Vallavan.Folder.Folded<Tuple<global::Vallavan.Syntax.VariableDeclaration, global::Vallavan.Syntax.VariableScope>, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>, global::Vallavan.Folder.Folded<Tuple<global::Vallavan.Syntax.VariableDeclaration, global::Vallavan.Syntax.VariableScope>, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>
+      : OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Folder.Folded<Tuple<global::Vallavan.Syntax.VariableDeclaration, global::Vallavan.Syntax.VariableScope>, FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::Vallavan.Folder.Folded<Tuple<global::Vallavan.Syntax.VariableDeclaration, global::Vallavan.Syntax.VariableScope>, FSharpValueOption<global::Vallavan.Semantics.NodePath>>, FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
       [global::System.Diagnostics.DebuggerNonUserCode]
       internal VariableDeclarationPairPath()
@@ -141,10 +141,10 @@ namespace Vallavan.Prism
       /// gives Some B, the result is B. Both results are read before the test, so each
       /// Folded.Result is read even when the first one already wins.
       /// </summary>
-      public override FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> Invoke(global::Vallavan.Semantics.SemanticAnalysis.NodePath ctx, global::Vallavan.Folder.Folded<Tuple<global::Vallavan.Syntax.VariableDeclaration, global::Vallavan.Syntax.VariableScope>, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> d1acc, global::Vallavan.Folder.Folded<Tuple<global::Vallavan.Syntax.VariableDeclaration, global::Vallavan.Syntax.VariableScope>, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> d2acc)
+      public override FSharpValueOption<global::Vallavan.Semantics.NodePath> Invoke(global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Folder.Folded<Tuple<global::Vallavan.Syntax.VariableDeclaration, global::Vallavan.Syntax.VariableScope>, FSharpValueOption<global::Vallavan.Semantics.NodePath>> d1acc, global::Vallavan.Folder.Folded<Tuple<global::Vallavan.Syntax.VariableDeclaration, global::Vallavan.Syntax.VariableScope>, FSharpValueOption<global::Vallavan.Semantics.NodePath>> d2acc)
       {
-        FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> p1 = d1acc.Result;
-        FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> p2 = d2acc.Result;
+        FSharpValueOption<global::Vallavan.Semantics.NodePath> p1 = d1acc.Result;
+        FSharpValueOption<global::Vallavan.Semantics.NodePath> p2 = d2acc.Result;
         if (p1.IsSome)
         {
           return p1;
@@ -161,7 +161,7 @@ namespace Vallavan.Prism
 
     [Serializable]
     internal sealed class VariableDefinitionPath
-      : OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.SemanticAnalysis.NodePath, global::Vallavan.Folder.Folded<FSharpList<global::Vallavan.Syntax.Annotation>, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>, global::Vallavan.Syntax.Identifier, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.TypeDefinition, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>, global::Vallavan.Syntax.VariableScope, FSharpFunc<global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>>
+      : OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Folder.Folded<FSharpList<global::Vallavan.Syntax.Annotation>, FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::Vallavan.Syntax.Identifier, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.TypeDefinition, FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::Vallavan.Syntax.VariableScope, FSharpFunc<global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, FSharpValueOption<global::Vallavan.Semantics.NodePath>>>
     {
       [global::System.Diagnostics.DebuggerNonUserCode]
       internal VariableDefinitionPath()
@@ -174,7 +174,7 @@ namespace Vallavan.Prism
       /// results captured at this point.
       /// </summary>
       [global::System.Diagnostics.DebuggerNonUserCode]
-      public override FSharpFunc<global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> Invoke(global::Vallavan.Semantics.SemanticAnalysis.NodePath ctx, global::Vallavan.Folder.Folded<FSharpList<global::Vallavan.Syntax.Annotation>, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> annosacc, global::Vallavan.Syntax.Identifier id, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.TypeDefinition, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> tacc, global::Vallavan.Syntax.VariableScope scope)
+      public override FSharpFunc<global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, FSharpValueOption<global::Vallavan.Semantics.NodePath>> Invoke(global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Folder.Folded<FSharpList<global::Vallavan.Syntax.Annotation>, FSharpValueOption<global::Vallavan.Semantics.NodePath>> annosacc, global::Vallavan.Syntax.Identifier id, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.TypeDefinition, FSharpValueOption<global::Vallavan.Semantics.NodePath>> tacc, global::Vallavan.Syntax.VariableScope scope)
       {
         // Captures every argument, including id, scope and ctx, even though only annosacc and tacc
         // decide the result. The owner reference keeps the originating instance reachable from the
@@ -195,7 +195,7 @@ namespace Vallavan.Prism
     /// </summary>
     [Serializable]
     internal sealed class VariableDefinitionPathAtPositions
-      : FSharpFunc<global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>
+      : FSharpFunc<global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
       [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
       public VariableDefinitionPath owner;
@@ -204,18 +204,18 @@ namespace Vallavan.Prism
       /// The path context is stored but not read when the path is chosen. The result comes only
       /// from annosacc and tacc.
       /// </summary>
-      public global::Vallavan.Semantics.SemanticAnalysis.NodePath ctx;
+      public global::Vallavan.Semantics.NodePath ctx;
 
-      public global::Vallavan.Folder.Folded<FSharpList<global::Vallavan.Syntax.Annotation>, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> annosacc;
+      public global::Vallavan.Folder.Folded<FSharpList<global::Vallavan.Syntax.Annotation>, FSharpValueOption<global::Vallavan.Semantics.NodePath>> annosacc;
 
       public global::Vallavan.Syntax.Identifier id;
 
-      public global::Vallavan.Folder.Folded<global::Vallavan.Syntax.TypeDefinition, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> tacc;
+      public global::Vallavan.Folder.Folded<global::Vallavan.Syntax.TypeDefinition, FSharpValueOption<global::Vallavan.Semantics.NodePath>> tacc;
 
       public global::Vallavan.Syntax.VariableScope scope;
 
       [global::System.Diagnostics.DebuggerNonUserCode]
-      internal VariableDefinitionPathAtPositions(VariableDefinitionPath owner, global::Vallavan.Semantics.SemanticAnalysis.NodePath ctx, global::Vallavan.Folder.Folded<FSharpList<global::Vallavan.Syntax.Annotation>, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> annosacc, global::Vallavan.Syntax.Identifier id, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.TypeDefinition, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> tacc, global::Vallavan.Syntax.VariableScope scope)
+      internal VariableDefinitionPathAtPositions(VariableDefinitionPath owner, global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Folder.Folded<FSharpList<global::Vallavan.Syntax.Annotation>, FSharpValueOption<global::Vallavan.Semantics.NodePath>> annosacc, global::Vallavan.Syntax.Identifier id, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.TypeDefinition, FSharpValueOption<global::Vallavan.Semantics.NodePath>> tacc, global::Vallavan.Syntax.VariableScope scope)
       {
         this.owner = owner;
         this.ctx = ctx;
@@ -230,10 +230,10 @@ namespace Vallavan.Prism
       /// gives Some B, the result is A. If both are None, the result is None. The positions
       /// argument p does not affect the choice.
       /// </summary>
-      public override FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> Invoke(global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
+      public override FSharpValueOption<global::Vallavan.Semantics.NodePath> Invoke(global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
       {
-        FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> p1 = this.annosacc.Result;
-        FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> p2 = this.tacc.Result;
+        FSharpValueOption<global::Vallavan.Semantics.NodePath> p1 = this.annosacc.Result;
+        FSharpValueOption<global::Vallavan.Semantics.NodePath> p2 = this.tacc.Result;
         if (p1.IsSome)
         {
           return p1;
@@ -244,7 +244,7 @@ namespace Vallavan.Prism
 
     [Serializable]
     internal sealed class AccessModifiedVariablePath
-      : OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.SemanticAnalysis.NodePath, FSharpOption<global::Vallavan.Syntax.VariableAccessModifier>, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.VariableDeclaration, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>, ImmutableArray<global::Vallavan.Syntax.Position>, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>
+      : OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, FSharpOption<global::Vallavan.Syntax.VariableAccessModifier>, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.VariableDeclaration, FSharpValueOption<global::Vallavan.Semantics.NodePath>>, ImmutableArray<global::Vallavan.Syntax.Position>, FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
       [global::System.Diagnostics.DebuggerNonUserCode]
       internal AccessModifiedVariablePath()
@@ -254,7 +254,7 @@ namespace Vallavan.Prism
       /// The modifier vam and the positions p have no path of their own, so the declaration's
       /// result is passed up unchanged, whether it is Some or None.
       /// </summary>
-      public override FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> Invoke(global::Vallavan.Semantics.SemanticAnalysis.NodePath ctx, FSharpOption<global::Vallavan.Syntax.VariableAccessModifier> vam, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.VariableDeclaration, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> vacc, ImmutableArray<global::Vallavan.Syntax.Position> p)
+      public override FSharpValueOption<global::Vallavan.Semantics.NodePath> Invoke(global::Vallavan.Semantics.NodePath ctx, FSharpOption<global::Vallavan.Syntax.VariableAccessModifier> vam, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.VariableDeclaration, FSharpValueOption<global::Vallavan.Semantics.NodePath>> vacc, ImmutableArray<global::Vallavan.Syntax.Position> p)
       {
         return vacc.Result;
       }
@@ -267,7 +267,7 @@ namespace Vallavan.Prism
 
     [Serializable]
     internal sealed class VariableDeclarationsPath
-      : OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.SemanticAnalysis.NodePath, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.VariableDeclarations, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>, global::Vallavan.Folder.Folded<FSharpList<global::Vallavan.Syntax.VariableDeclarations>, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>
+      : OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.VariableDeclarations, FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::Vallavan.Folder.Folded<FSharpList<global::Vallavan.Syntax.VariableDeclarations>, FSharpValueOption<global::Vallavan.Semantics.NodePath>>, FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
       [global::System.Diagnostics.DebuggerNonUserCode]
       internal VariableDeclarationsPath()
@@ -277,10 +277,10 @@ namespace Vallavan.Prism
       /// A single declaration group comes before the list of further groups. A path found in vdsacc
       /// hides any path in vdssacc, so the first match in source order is the one passed up.
       /// </summary>
-      public override FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> Invoke(global::Vallavan.Semantics.SemanticAnalysis.NodePath ctx, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.VariableDeclarations, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> vdsacc, global::Vallavan.Folder.Folded<FSharpList<global::Vallavan.Syntax.VariableDeclarations>, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> vdssacc)
+      public override FSharpValueOption<global::Vallavan.Semantics.NodePath> Invoke(global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.VariableDeclarations, FSharpValueOption<global::Vallavan.Semantics.NodePath>> vdsacc, global::Vallavan.Folder.Folded<FSharpList<global::Vallavan.Syntax.VariableDeclarations>, FSharpValueOption<global::Vallavan.Semantics.NodePath>> vdssacc)
       {
-        FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> p1 = vdsacc.Result;
-        FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> p2 = vdssacc.Result;
+        FSharpValueOption<global::Vallavan.Semantics.NodePath> p1 = vdsacc.Result;
+        FSharpValueOption<global::Vallavan.Semantics.NodePath> p2 = vdssacc.Result;
         if (p1.IsSome)
         {
           return p1;
@@ -300,17 +300,17 @@ namespace Vallavan.Prism
     /// </summary>
     [Serializable]
     internal sealed class InitialPath2
-      : FSharpFunc<global::Vallavan.Semantics.SemanticAnalysis.NodePath, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>
+      : FSharpFunc<global::Vallavan.Semantics.NodePath, FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
       [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-      public FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> initial;
+      public FSharpValueOption<global::Vallavan.Semantics.NodePath> initial;
 
       [global::System.Diagnostics.DebuggerNonUserCode]
-      internal InitialPath2(FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> initial)
+      internal InitialPath2(FSharpValueOption<global::Vallavan.Semantics.NodePath> initial)
       {
         this.initial = initial;
       }
-      public override FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> Invoke(global::Vallavan.Semantics.SemanticAnalysis.NodePath ctx)
+      public override FSharpValueOption<global::Vallavan.Semantics.NodePath> Invoke(global::Vallavan.Semantics.NodePath ctx)
       {
         return this.initial;
       }
@@ -318,7 +318,7 @@ namespace Vallavan.Prism
 
     [Serializable]
     internal sealed class ParameterPairPath
-      : OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.SemanticAnalysis.NodePath, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.ParameterDeclaration, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.ParameterDeclaration, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>, ImmutableArray<global::Vallavan.Syntax.Position>, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>
+      : OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.ParameterDeclaration, FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.ParameterDeclaration, FSharpValueOption<global::Vallavan.Semantics.NodePath>>, ImmutableArray<global::Vallavan.Syntax.Position>, FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
       [global::System.Diagnostics.DebuggerNonUserCode]
       internal ParameterPairPath()
@@ -328,10 +328,10 @@ namespace Vallavan.Prism
       /// Same first-found rule as the other pair steps. A match in d1acc wins and d2acc is used
       /// only when d1acc is None. The positions p do not change the result.
       /// </summary>
-      public override FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> Invoke(global::Vallavan.Semantics.SemanticAnalysis.NodePath ctx, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.ParameterDeclaration, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> d1acc, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.ParameterDeclaration, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> d2acc, ImmutableArray<global::Vallavan.Syntax.Position> p)
+      public override FSharpValueOption<global::Vallavan.Semantics.NodePath> Invoke(global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.ParameterDeclaration, FSharpValueOption<global::Vallavan.Semantics.NodePath>> d1acc, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.ParameterDeclaration, FSharpValueOption<global::Vallavan.Semantics.NodePath>> d2acc, ImmutableArray<global::Vallavan.Syntax.Position> p)
       {
-        FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> p1 = d1acc.Result;
-        FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> p2 = d2acc.Result;
+        FSharpValueOption<global::Vallavan.Semantics.NodePath> p1 = d1acc.Result;
+        FSharpValueOption<global::Vallavan.Semantics.NodePath> p2 = d2acc.Result;
         if (p1.IsSome)
         {
           return p1;
@@ -346,7 +346,7 @@ namespace Vallavan.Prism
     }
     [Serializable]
     internal sealed class UnaryExpressionPath
-      : OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.SemanticAnalysis.NodePath, global::Vallavan.Syntax.UnaryOperator, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>, ImmutableArray<global::Vallavan.Syntax.Position>, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>
+      : OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Syntax.UnaryOperator, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.NodePath>>, ImmutableArray<global::Vallavan.Syntax.Position>, FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
       [global::System.Diagnostics.DebuggerNonUserCode]
       internal UnaryExpressionPath()
@@ -355,7 +355,7 @@ namespace Vallavan.Prism
       /// <summary>
       /// The operator has no children, so the operand's result is passed up unchanged.
       /// </summary>
-      public override FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> Invoke(global::Vallavan.Semantics.SemanticAnalysis.NodePath ctx, global::Vallavan.Syntax.UnaryOperator op, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> eacc, ImmutableArray<global::Vallavan.Syntax.Position> p)
+      public override FSharpValueOption<global::Vallavan.Semantics.NodePath> Invoke(global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Syntax.UnaryOperator op, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.NodePath>> eacc, ImmutableArray<global::Vallavan.Syntax.Position> p)
       {
         return eacc.Result;
       }
@@ -368,7 +368,7 @@ namespace Vallavan.Prism
 
     [Serializable]
     internal sealed class BinaryExpressionPath
-      : OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.SemanticAnalysis.NodePath, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>, global::Vallavan.Syntax.BinaryOperator, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>, ImmutableArray<global::Vallavan.Syntax.Position>, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>
+      : OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::Vallavan.Syntax.BinaryOperator, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.NodePath>>, ImmutableArray<global::Vallavan.Syntax.Position>, FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
       [global::System.Diagnostics.DebuggerNonUserCode]
       internal BinaryExpressionPath()
@@ -379,10 +379,10 @@ namespace Vallavan.Prism
       /// the right when both hold a path. For example, Some L with Some R gives L, and None with
       /// Some R gives R.
       /// </summary>
-      public override FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> Invoke(global::Vallavan.Semantics.SemanticAnalysis.NodePath ctx, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> e1acc, global::Vallavan.Syntax.BinaryOperator op, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> e2acc, ImmutableArray<global::Vallavan.Syntax.Position> p)
+      public override FSharpValueOption<global::Vallavan.Semantics.NodePath> Invoke(global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.NodePath>> e1acc, global::Vallavan.Syntax.BinaryOperator op, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.NodePath>> e2acc, ImmutableArray<global::Vallavan.Syntax.Position> p)
       {
-        FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> p1 = e1acc.Result;
-        FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> p2 = e2acc.Result;
+        FSharpValueOption<global::Vallavan.Semantics.NodePath> p1 = e1acc.Result;
+        FSharpValueOption<global::Vallavan.Semantics.NodePath> p2 = e2acc.Result;
         if (p1.IsSome)
         {
           return p1;
@@ -398,7 +398,7 @@ namespace Vallavan.Prism
 
     [Serializable]
     internal sealed class ConditionalExpressionPath
-      : OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.SemanticAnalysis.NodePath, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>, ImmutableArray<global::Vallavan.Syntax.Position>, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>
+      : OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.NodePath>>, ImmutableArray<global::Vallavan.Syntax.Position>, FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
       [global::System.Diagnostics.DebuggerNonUserCode]
       internal ConditionalExpressionPath()
@@ -410,11 +410,11 @@ namespace Vallavan.Prism
       /// ifTrue gives Some A and ifFalse gives Some B, the result is A. Changing the nesting would
       /// change which path wins when more than one branch holds a match.
       /// </summary>
-      public override FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> Invoke(global::Vallavan.Semantics.SemanticAnalysis.NodePath ctx, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> condition, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> ifTrue, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> ifFalse, ImmutableArray<global::Vallavan.Syntax.Position> p)
+      public override FSharpValueOption<global::Vallavan.Semantics.NodePath> Invoke(global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.NodePath>> condition, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.NodePath>> ifTrue, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.NodePath>> ifFalse, ImmutableArray<global::Vallavan.Syntax.Position> p)
       {
-        FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> p1 = condition.Result;
-        FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> p2 = ifTrue.Result;
-        FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> p3;
+        FSharpValueOption<global::Vallavan.Semantics.NodePath> p1 = condition.Result;
+        FSharpValueOption<global::Vallavan.Semantics.NodePath> p2 = ifTrue.Result;
+        FSharpValueOption<global::Vallavan.Semantics.NodePath> p3;
         if (p1.IsSome)
         {
           p3 = p1;
@@ -425,7 +425,7 @@ namespace Vallavan.Prism
         }
         // ifFalse is read only after the first two are merged, but its value is used only when
         // both condition and ifTrue gave None. When all three are None, the result is None.
-        FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> p5 = ifFalse.Result;
+        FSharpValueOption<global::Vallavan.Semantics.NodePath> p5 = ifFalse.Result;
         if (p3.IsSome)
         {
           return p3;
@@ -441,7 +441,7 @@ namespace Vallavan.Prism
 
     [Serializable]
     internal sealed class ExpressionPairPath
-      : OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.SemanticAnalysis.NodePath, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>, ImmutableArray<global::Vallavan.Syntax.Position>, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>
+      : OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.NodePath>>, ImmutableArray<global::Vallavan.Syntax.Position>, FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
       [global::System.Diagnostics.DebuggerNonUserCode]
       internal ExpressionPairPath()
@@ -451,10 +451,10 @@ namespace Vallavan.Prism
       /// Prefers e1acc over e2acc. Swapping them would change which of two matches is reported when
       /// both operands contain the searched node.
       /// </summary>
-      public override FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> Invoke(global::Vallavan.Semantics.SemanticAnalysis.NodePath ctx, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> e1acc, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> e2acc, ImmutableArray<global::Vallavan.Syntax.Position> p)
+      public override FSharpValueOption<global::Vallavan.Semantics.NodePath> Invoke(global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.NodePath>> e1acc, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.NodePath>> e2acc, ImmutableArray<global::Vallavan.Syntax.Position> p)
       {
-        FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> p1 = e1acc.Result;
-        FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> p2 = e2acc.Result;
+        FSharpValueOption<global::Vallavan.Semantics.NodePath> p1 = e1acc.Result;
+        FSharpValueOption<global::Vallavan.Semantics.NodePath> p2 = e2acc.Result;
         if (p1.IsSome)
         {
           return p1;
@@ -470,7 +470,7 @@ namespace Vallavan.Prism
 
     [Serializable]
     internal sealed class ExpressionPairPath2
-      : OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.SemanticAnalysis.NodePath, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>, ImmutableArray<global::Vallavan.Syntax.Position>, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>>
+      : OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.NodePath>>, ImmutableArray<global::Vallavan.Syntax.Position>, FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
       [global::System.Diagnostics.DebuggerNonUserCode]
       internal ExpressionPairPath2()
@@ -480,10 +480,10 @@ namespace Vallavan.Prism
       /// Behaves exactly like ExpressionPairPath: e1acc wins if it is Some, otherwise e2acc is
       /// returned. The two classes serve as separate steps of the walk.
       /// </summary>
-      public override FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> Invoke(global::Vallavan.Semantics.SemanticAnalysis.NodePath ctx, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> e1acc, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath>> e2acc, ImmutableArray<global::Vallavan.Syntax.Position> p)
+      public override FSharpValueOption<global::Vallavan.Semantics.NodePath> Invoke(global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.NodePath>> e1acc, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, FSharpValueOption<global::Vallavan.Semantics.NodePath>> e2acc, ImmutableArray<global::Vallavan.Syntax.Position> p)
       {
-        FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> p1 = e1acc.Result;
-        FSharpValueOption<global::Vallavan.Semantics.SemanticAnalysis.NodePath> p2 = e2acc.Result;
+        FSharpValueOption<global::Vallavan.Semantics.NodePath> p1 = e1acc.Result;
+        FSharpValueOption<global::Vallavan.Semantics.NodePath> p2 = e2acc.Result;
         if (p1.IsSome)
         {
           return p1;

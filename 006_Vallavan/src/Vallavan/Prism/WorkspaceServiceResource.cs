@@ -16,7 +16,7 @@ using Vallavan.Prism.ViewModel;
 using Vallavan.Prism.Mvvm.ViewModels.Notification;
 using Vallavan.Remoting;
 using Vallavan.Semantics;
-using Vallavan.Semantics.SemanticAnalysis;
+using static Vallavan.Semantics.SemanticAnalysis;
 using Vallavan.Workspace;
 using Vallavan.Syntax;
 using Vallavan.Syntax.Xliff;
@@ -258,7 +258,7 @@ public sealed partial class WorkspaceServiceResource : IWorkspaceService
         return inner.GetDeclarationUiAsync(primary, secondary, compacted);
     }
 
-    object IWorkspaceService.GetDeclarationUi(Vallavan.Semantics.SemanticAnalysis.NodePath arg1, FSharpOption<bool> compacted) =>
+    object IWorkspaceService.GetDeclarationUi(Vallavan.Semantics.NodePath arg1, FSharpOption<bool> compacted) =>
         resolve().GetDeclarationUi(arg1, compacted);
 
     FSharpOption<DeclarationReference> IWorkspaceService.TryDeclarationReference(NavigationKey key)

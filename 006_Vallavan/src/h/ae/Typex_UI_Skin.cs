@@ -276,7 +276,7 @@ internal sealed class TableRelationHeader : FSharpFunc<Unit, UIElement>
     public override UIElement Invoke(Unit unit)
     {
         var container = new TextContentContainer();
-        FSharpValueOption<SemanticAnalysis.TableRelationAnalysis> analysisOpt = @this.tableRelationAnalysisOpt;
+        FSharpValueOption<Vallavan.Semantics.TableRelationAnalysis> analysisOpt = @this.tableRelationAnalysisOpt;
         // Without a relation analysis there is no local table id to build a link from, so the
         // table is shown with VoidLink and no left-click navigation option.
         if (analysisOpt.IsNone)
@@ -285,7 +285,7 @@ internal sealed class TableRelationHeader : FSharpFunc<Unit, UIElement>
             return container.textBlock;
         }
 
-        SemanticAnalysis.TableRelationAnalysis analysis = analysisOpt.Item;
+        Vallavan.Semantics.TableRelationAnalysis analysis = analysisOpt.Item;
         // The table link passes ValueNone for the field, so it points at the relation as a whole.
         // The field link below reuses the same table id with the field filled in.
         Link tableLink = @this.context.ShowInBaseObject(@this.context.Globalize(Link.NewTableRelationLink(analysis.LocalTableId, FSharpValueOption<Identifier>.ValueNone)));

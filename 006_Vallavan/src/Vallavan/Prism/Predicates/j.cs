@@ -48,7 +48,7 @@ namespace Vallavan.Prism
     [AutoOpen]
     public static class Linkxtensions
     {
-        public static string KindName(SemanticAnalysis.Link a) => a.Tag switch
+        public static string KindName(Vallavan.Semantics.Link a) => a.Tag switch
         {
             0 => "Void",
             1 => "Field",
@@ -69,7 +69,7 @@ namespace Vallavan.Prism
             16 => "System function",
             17 => "System function name space",
             18 => "Object",
-            19 => KindName(((SemanticAnalysis.Link.ExternalReferenceLink)(object)a).Item3),
+            19 => KindName(((Vallavan.Semantics.Link.ExternalReferenceLink)(object)a).Item3),
             20 => "Code line",
             21 => "Data element",
             22 => "Menu node",

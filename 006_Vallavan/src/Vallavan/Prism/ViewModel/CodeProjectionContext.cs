@@ -1,7 +1,7 @@
 using System;
 using Microsoft.FSharp.Core;
 using Vallavan.Index;
-using Vallavan.Semantics.SemanticAnalysis;
+using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 
 namespace Vallavan.Prism.ViewModel
 {

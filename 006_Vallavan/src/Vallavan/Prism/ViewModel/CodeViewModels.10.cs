@@ -4,7 +4,7 @@ namespace Vallavan.Prism.ViewModel
     using Vallavan.Core;
     using Vallavan.Folder;
     using Vallavan.Semantics;
-    using Vallavan.Semantics.SemanticAnalysis;
+    using static Vallavan.Semantics.SemanticAnalysis;
     using Vallavan.Syntax;
     using System;
     using System.Collections.Generic;

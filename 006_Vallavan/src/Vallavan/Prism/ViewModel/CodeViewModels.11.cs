@@ -6,7 +6,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using System.Collections.Immutable;
-using NodePath = Vallavan.Semantics.SemanticAnalysis.NodePath;
+using NodePath = Vallavan.Semantics.NodePath;
 
 namespace Vallavan.Prism.ViewModel
 {

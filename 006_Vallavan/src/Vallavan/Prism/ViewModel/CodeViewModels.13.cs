@@ -14,7 +14,7 @@ public static partial class CodeViewModels
 {
 
   [Serializable]
-  internal sealed partial class ReportDataItemElementStep : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Identifier, ObjectReference, Folded<ReportDataItemElement, IEnumerable<Container>>, Folded<Property, IEnumerable<Container>>, FSharpFunc<ImmutableArray<Position>, IEnumerable<Container>>>
+  internal sealed partial class ReportDataItemElementStep : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, ObjectReference, Folded<ReportDataItemElement, IEnumerable<Container>>, Folded<Property, IEnumerable<Container>>, FSharpFunc<ImmutableArray<Position>, IEnumerable<Container>>>
   {
     /// <summary>
     /// Single shared instance; the step keeps no state of its own, so every fold can reuse it.
@@ -31,13 +31,13 @@ public static partial class CodeViewModels
   internal sealed class ReportDataItemElementResult : FSharpFunc<ImmutableArray<Position>, IEnumerable<Container>>
   {
     public ReportDataItemElementStep step;
-    public SemanticAnalysis.NodePath ctx;
+    public Vallavan.Semantics.NodePath ctx;
     public Identifier id;
     public ObjectReference tref;
     public Folded<ReportDataItemElement, IEnumerable<Container>> eltacc;
     public Folded<Property, IEnumerable<Container>> pacc;
 
-    internal ReportDataItemElementResult( ReportDataItemElementStep step, SemanticAnalysis.NodePath ctx, Identifier id, ObjectReference tref, Folded<ReportDataItemElement, IEnumerable<Container>> eltacc, Folded<Property, IEnumerable<Container>> pacc )
+    internal ReportDataItemElementResult( ReportDataItemElementStep step, Vallavan.Semantics.NodePath ctx, Identifier id, ObjectReference tref, Folded<ReportDataItemElement, IEnumerable<Container>> eltacc, Folded<Property, IEnumerable<Container>> pacc )
     {
       this.step = step;
       this.ctx = ctx;
@@ -65,7 +65,7 @@ public static partial class CodeViewModels
   /// shared as is. An empty initial gives this node no containers.
   /// </summary>
   [Serializable]
-  internal sealed class InitialResult1 : FSharpFunc<SemanticAnalysis.NodePath, IEnumerable<Container>>
+  internal sealed class InitialResult1 : FSharpFunc<Vallavan.Semantics.NodePath, IEnumerable<Container>>
   {
     public IEnumerable<Container> initial;
 
@@ -74,7 +74,7 @@ public static partial class CodeViewModels
       this.initial = initial;
     }
 
-    public override IEnumerable<Container> Invoke( SemanticAnalysis.NodePath ctx )
+    public override IEnumerable<Container> Invoke( Vallavan.Semantics.NodePath ctx )
     {
       return initial;
     }
@@ -86,7 +86,7 @@ public static partial class CodeViewModels
   /// the second's.
   /// </summary>
   [Serializable]
-  internal sealed class AppendReportColumns : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Folded<ReportColumns, IEnumerable<Container>>, Folded<ReportColumns, IEnumerable<Container>>, IEnumerable<Container>>
+  internal sealed class AppendReportColumns : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folded<ReportColumns, IEnumerable<Container>>, Folded<ReportColumns, IEnumerable<Container>>, IEnumerable<Container>>
   {
     internal AppendReportColumns()
     {
@@ -95,7 +95,7 @@ public static partial class CodeViewModels
     /// <summary>
     /// ctx is unused; only the two folded results matter.
     /// </summary>
-    public override IEnumerable<Container> Invoke( SemanticAnalysis.NodePath ctx, Folded<ReportColumns, IEnumerable<Container>> dsi1acc, Folded<ReportColumns, IEnumerable<Container>> dsi2acc )
+    public override IEnumerable<Container> Invoke( Vallavan.Semantics.NodePath ctx, Folded<ReportColumns, IEnumerable<Container>> dsi1acc, Folded<ReportColumns, IEnumerable<Container>> dsi2acc )
     {
       return SeqModule.Append( dsi1acc.Result, dsi2acc.Result );
     }
@@ -109,7 +109,7 @@ public static partial class CodeViewModels
   /// position array comes last through the returned closure.
   /// </summary>
   [Serializable]
-  internal sealed class PropertyWithExpressionStep : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Identifier, Folded<Expression, IEnumerable<Container>>, Folded<Property, IEnumerable<Container>>, Position, FSharpFunc<ImmutableArray<Position>, IEnumerable<Container>>>
+  internal sealed class PropertyWithExpressionStep : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folded<Expression, IEnumerable<Container>>, Folded<Property, IEnumerable<Container>>, Position, FSharpFunc<ImmutableArray<Position>, IEnumerable<Container>>>
   {
     internal PropertyWithExpressionStep()
     {
@@ -119,7 +119,7 @@ public static partial class CodeViewModels
     /// Returns a new closure per call that captures every argument, so nothing is computed until
     /// the position array is supplied.
     /// </summary>
-    public override FSharpFunc<ImmutableArray<Position>, IEnumerable<Container>> Invoke( SemanticAnalysis.NodePath ctx, Identifier id, Folded<Expression, IEnumerable<Container>> eacc, Folded<Property, IEnumerable<Container>> pacc, Position epos )
+    public override FSharpFunc<ImmutableArray<Position>, IEnumerable<Container>> Invoke( Vallavan.Semantics.NodePath ctx, Identifier id, Folded<Expression, IEnumerable<Container>> eacc, Folded<Property, IEnumerable<Container>> pacc, Position epos )
     {
       return new PropertyWithExpressionResult( this, ctx, id, eacc, pacc, epos );
     }
@@ -136,13 +136,13 @@ public static partial class CodeViewModels
   internal sealed class PropertyWithExpressionResult : FSharpFunc<ImmutableArray<Position>, IEnumerable<Container>>
   {
     public PropertyWithExpressionStep step;
-    public SemanticAnalysis.NodePath ctx;
+    public Vallavan.Semantics.NodePath ctx;
     public Identifier id;
     public Folded<Expression, IEnumerable<Container>> eacc;
     public Folded<Property, IEnumerable<Container>> pacc;
     public Position epos;
 
-    internal PropertyWithExpressionResult( PropertyWithExpressionStep step, SemanticAnalysis.NodePath ctx, Identifier id, Folded<Expression, IEnumerable<Container>> eacc, Folded<Property, IEnumerable<Container>> pacc, Position epos )
+    internal PropertyWithExpressionResult( PropertyWithExpressionStep step, Vallavan.Semantics.NodePath ctx, Identifier id, Folded<Expression, IEnumerable<Container>> eacc, Folded<Property, IEnumerable<Container>> pacc, Position epos )
     {
       this.step = step;
       this.ctx = ctx;
@@ -167,7 +167,7 @@ public static partial class CodeViewModels
   /// unchanged for any node path.
   /// </summary>
   [Serializable]
-  internal sealed class InitialResult2 : FSharpFunc<SemanticAnalysis.NodePath, IEnumerable<Container>>
+  internal sealed class InitialResult2 : FSharpFunc<Vallavan.Semantics.NodePath, IEnumerable<Container>>
   {
     public IEnumerable<Container> initial;
 
@@ -176,7 +176,7 @@ public static partial class CodeViewModels
       this.initial = initial;
     }
 
-    public override IEnumerable<Container> Invoke( SemanticAnalysis.NodePath ctx )
+    public override IEnumerable<Container> Invoke( Vallavan.Semantics.NodePath ctx )
     {
       return initial;
     }
@@ -187,13 +187,13 @@ public static partial class CodeViewModels
   /// Joins two data-item element lists in order, with the first element's containers first.
   /// </summary>
   [Serializable]
-  internal sealed class AppendReportDataItemElements : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Folded<ReportDataItemElement, IEnumerable<Container>>, Folded<ReportDataItemElement, IEnumerable<Container>>, IEnumerable<Container>>
+  internal sealed class AppendReportDataItemElements : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folded<ReportDataItemElement, IEnumerable<Container>>, Folded<ReportDataItemElement, IEnumerable<Container>>, IEnumerable<Container>>
   {
     internal AppendReportDataItemElements()
     {
     }
 
-    public override IEnumerable<Container> Invoke( SemanticAnalysis.NodePath ctx, Folded<ReportDataItemElement, IEnumerable<Container>> di1acc, Folded<ReportDataItemElement, IEnumerable<Container>> di2acc )
+    public override IEnumerable<Container> Invoke( Vallavan.Semantics.NodePath ctx, Folded<ReportDataItemElement, IEnumerable<Container>> di1acc, Folded<ReportDataItemElement, IEnumerable<Container>> di2acc )
     {
       return SeqModule.Append( di1acc.Result, di2acc.Result );
     }
@@ -207,13 +207,13 @@ public static partial class CodeViewModels
   /// unchanged.
   /// </summary>
   [Serializable]
-  internal sealed class ReportElementResult : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Folded<ReportElement, IEnumerable<Container>>, IEnumerable<Container>>
+  internal sealed class ReportElementResult : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folded<ReportElement, IEnumerable<Container>>, IEnumerable<Container>>
   {
     internal ReportElementResult()
     {
     }
 
-    public override IEnumerable<Container> Invoke( SemanticAnalysis.NodePath ctx, Folded<ReportElement, IEnumerable<Container>> reacc )
+    public override IEnumerable<Container> Invoke( Vallavan.Semantics.NodePath ctx, Folded<ReportElement, IEnumerable<Container>> reacc )
     {
       return reacc.Result;
     }
@@ -227,13 +227,13 @@ public static partial class CodeViewModels
   /// kept.
   /// </summary>
   [Serializable]
-  internal sealed class ReportLayoutResult : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Folded<ReportLayout, IEnumerable<Container>>, IEnumerable<Container>>
+  internal sealed class ReportLayoutResult : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folded<ReportLayout, IEnumerable<Container>>, IEnumerable<Container>>
   {
     internal ReportLayoutResult()
     {
     }
 
-    public override IEnumerable<Container> Invoke( SemanticAnalysis.NodePath ctx, Folded<ReportLayout, IEnumerable<Container>> rlacc )
+    public override IEnumerable<Container> Invoke( Vallavan.Semantics.NodePath ctx, Folded<ReportLayout, IEnumerable<Container>> rlacc )
     {
       return rlacc.Result;
     }
@@ -247,7 +247,7 @@ public static partial class CodeViewModels
   /// InitialResult classes.
   /// </summary>
   [Serializable]
-  internal sealed class InitialResult3 : FSharpFunc<SemanticAnalysis.NodePath, IEnumerable<Container>>
+  internal sealed class InitialResult3 : FSharpFunc<Vallavan.Semantics.NodePath, IEnumerable<Container>>
   {
     public IEnumerable<Container> initial;
 
@@ -256,7 +256,7 @@ public static partial class CodeViewModels
       this.initial = initial;
     }
 
-    public override IEnumerable<Container> Invoke( SemanticAnalysis.NodePath ctx )
+    public override IEnumerable<Container> Invoke( Vallavan.Semantics.NodePath ctx )
     {
       return initial;
     }
@@ -268,13 +268,13 @@ public static partial class CodeViewModels
   /// lazily on every walk.
   /// </summary>
   [Serializable]
-  internal sealed class AppendReportLayouts : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Folded<ReportLayout, IEnumerable<Container>>, Folded<ReportLayout, IEnumerable<Container>>, IEnumerable<Container>>
+  internal sealed class AppendReportLayouts : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folded<ReportLayout, IEnumerable<Container>>, Folded<ReportLayout, IEnumerable<Container>>, IEnumerable<Container>>
   {
     internal AppendReportLayouts()
     {
     }
 
-    public override IEnumerable<Container> Invoke( SemanticAnalysis.NodePath ctx, Folded<ReportLayout, IEnumerable<Container>> rl1acc, Folded<ReportLayout, IEnumerable<Container>> rl2acc )
+    public override IEnumerable<Container> Invoke( Vallavan.Semantics.NodePath ctx, Folded<ReportLayout, IEnumerable<Container>> rl1acc, Folded<ReportLayout, IEnumerable<Container>> rl2acc )
     {
       return SeqModule.Append( rl1acc.Result, rl2acc.Result );
     }
@@ -288,13 +288,13 @@ public static partial class CodeViewModels
   /// containers are returned.
   /// </summary>
   [Serializable]
-  internal sealed class ReportLayoutPropertyResult : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Identifier, Folded<Property, IEnumerable<Container>>, IEnumerable<Container>>
+  internal sealed class ReportLayoutPropertyResult : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folded<Property, IEnumerable<Container>>, IEnumerable<Container>>
   {
     internal ReportLayoutPropertyResult()
     {
     }
 
-    public override IEnumerable<Container> Invoke( SemanticAnalysis.NodePath ctx, Identifier lid, Folded<Property, IEnumerable<Container>> pacc )
+    public override IEnumerable<Container> Invoke( Vallavan.Semantics.NodePath ctx, Identifier lid, Folded<Property, IEnumerable<Container>> pacc )
     {
       return pacc.Result;
     }
@@ -308,13 +308,13 @@ public static partial class CodeViewModels
   /// ignored.
   /// </summary>
   [Serializable]
-  internal sealed class ReportLabelResult : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Folded<ReportLabel, IEnumerable<Container>>, ImmutableArray<Position>, IEnumerable<Container>>
+  internal sealed class ReportLabelResult : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folded<ReportLabel, IEnumerable<Container>>, ImmutableArray<Position>, IEnumerable<Container>>
   {
     internal ReportLabelResult()
     {
     }
 
-    public override IEnumerable<Container> Invoke( SemanticAnalysis.NodePath ctx, Folded<ReportLabel, IEnumerable<Container>> rlacc, ImmutableArray<Position> p )
+    public override IEnumerable<Container> Invoke( Vallavan.Semantics.NodePath ctx, Folded<ReportLabel, IEnumerable<Container>> rlacc, ImmutableArray<Position> p )
     {
       return rlacc.Result;
     }
@@ -327,7 +327,7 @@ public static partial class CodeViewModels
   /// Starting-list pass-through for the label fold.
   /// </summary>
   [Serializable]
-  internal sealed class InitialResult4 : FSharpFunc<SemanticAnalysis.NodePath, IEnumerable<Container>>
+  internal sealed class InitialResult4 : FSharpFunc<Vallavan.Semantics.NodePath, IEnumerable<Container>>
   {
     public IEnumerable<Container> initial;
 
@@ -336,7 +336,7 @@ public static partial class CodeViewModels
       this.initial = initial;
     }
 
-    public override IEnumerable<Container> Invoke( SemanticAnalysis.NodePath ctx )
+    public override IEnumerable<Container> Invoke( Vallavan.Semantics.NodePath ctx )
     {
       return initial;
     }
@@ -347,13 +347,13 @@ public static partial class CodeViewModels
   /// Joins two label lists in source order, the first label before the second.
   /// </summary>
   [Serializable]
-  internal sealed class AppendReportLabels : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Folded<ReportLabel, IEnumerable<Container>>, Folded<ReportLabel, IEnumerable<Container>>, IEnumerable<Container>>
+  internal sealed class AppendReportLabels : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folded<ReportLabel, IEnumerable<Container>>, Folded<ReportLabel, IEnumerable<Container>>, IEnumerable<Container>>
   {
     internal AppendReportLabels()
     {
     }
 
-    public override IEnumerable<Container> Invoke( SemanticAnalysis.NodePath ctx, Folded<ReportLabel, IEnumerable<Container>> rl1acc, Folded<ReportLabel, IEnumerable<Container>> rl2acc )
+    public override IEnumerable<Container> Invoke( Vallavan.Semantics.NodePath ctx, Folded<ReportLabel, IEnumerable<Container>> rl1acc, Folded<ReportLabel, IEnumerable<Container>> rl2acc )
     {
       return SeqModule.Append( rl1acc.Result, rl2acc.Result );
     }
@@ -367,7 +367,7 @@ public static partial class CodeViewModels
   /// positions are. The label itself adds no containers.
   /// </summary>
   [Serializable]
-  internal sealed class ReportLabelConcreteInitial : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Identifier, string, FSharpOption<LabelAttributes>, ImmutableArray<Position>, IEnumerable<Container>>
+  internal sealed class ReportLabelConcreteInitial : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, string, FSharpOption<LabelAttributes>, ImmutableArray<Position>, IEnumerable<Container>>
   {
     public IEnumerable<Container> initial;
 
@@ -376,7 +376,7 @@ public static partial class CodeViewModels
       this.initial = initial;
     }
 
-    public override IEnumerable<Container> Invoke( SemanticAnalysis.NodePath ctx, Identifier lid, string str, FSharpOption<LabelAttributes> attributesOpt, ImmutableArray<Position> p )
+    public override IEnumerable<Container> Invoke( Vallavan.Semantics.NodePath ctx, Identifier lid, string str, FSharpOption<LabelAttributes> attributesOpt, ImmutableArray<Position> p )
     {
       return initial;
     }
@@ -388,7 +388,7 @@ public static partial class CodeViewModels
   /// gives the same result as a full one.
   /// </summary>
   [Serializable]
-  internal sealed class ReportLabelIdentifiersInitial : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Identifier, FSharpList<IdentifierEqualsString>, ImmutableArray<Position>, IEnumerable<Container>>
+  internal sealed class ReportLabelIdentifiersInitial : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, FSharpList<IdentifierEqualsString>, ImmutableArray<Position>, IEnumerable<Container>>
   {
     public IEnumerable<Container> initial;
 
@@ -397,7 +397,7 @@ public static partial class CodeViewModels
       this.initial = initial;
     }
 
-    public override IEnumerable<Container> Invoke( SemanticAnalysis.NodePath ctx, Identifier lid, FSharpList<IdentifierEqualsString> idss, ImmutableArray<Position> p )
+    public override IEnumerable<Container> Invoke( Vallavan.Semantics.NodePath ctx, Identifier lid, FSharpList<IdentifierEqualsString> idss, ImmutableArray<Position> p )
     {
       return initial;
     }
@@ -408,13 +408,13 @@ public static partial class CodeViewModels
   /// Identifier containers come before the column containers.
   /// </summary>
   [Serializable]
-  internal sealed class AppendIdentifierReportColumns : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Folded<Identifier, IEnumerable<Container>>, Folded<ReportColumns, IEnumerable<Container>>, IEnumerable<Container>>
+  internal sealed class AppendIdentifierReportColumns : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folded<Identifier, IEnumerable<Container>>, Folded<ReportColumns, IEnumerable<Container>>, IEnumerable<Container>>
   {
     internal AppendIdentifierReportColumns()
     {
     }
 
-    public override IEnumerable<Container> Invoke( SemanticAnalysis.NodePath ctx, Folded<Identifier, IEnumerable<Container>> idacc, Folded<ReportColumns, IEnumerable<Container>> rcacc )
+    public override IEnumerable<Container> Invoke( Vallavan.Semantics.NodePath ctx, Folded<Identifier, IEnumerable<Container>> idacc, Folded<ReportColumns, IEnumerable<Container>> rcacc )
     {
       return SeqModule.Append( idacc.Result, rcacc.Result );
     }
@@ -428,13 +428,13 @@ public static partial class CodeViewModels
   /// ignored.
   /// </summary>
   [Serializable]
-  internal sealed class AppendIdentifierReportDataItems : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Positioning, Folded<Identifier, IEnumerable<Container>>, Folded<ReportDataItems, IEnumerable<Container>>, IEnumerable<Container>>
+  internal sealed class AppendIdentifierReportDataItems : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Positioning, Folded<Identifier, IEnumerable<Container>>, Folded<ReportDataItems, IEnumerable<Container>>, IEnumerable<Container>>
   {
     internal AppendIdentifierReportDataItems()
     {
     }
 
-    public override IEnumerable<Container> Invoke( SemanticAnalysis.NodePath ctx, Positioning pos, Folded<Identifier, IEnumerable<Container>> idacc, Folded<ReportDataItems, IEnumerable<Container>> rdiacc )
+    public override IEnumerable<Container> Invoke( Vallavan.Semantics.NodePath ctx, Positioning pos, Folded<Identifier, IEnumerable<Container>> idacc, Folded<ReportDataItems, IEnumerable<Container>> rdiacc )
     {
       return SeqModule.Append( idacc.Result, rdiacc.Result );
     }
@@ -447,13 +447,13 @@ public static partial class CodeViewModels
   /// Identifier containers come before the property containers.
   /// </summary>
   [Serializable]
-  internal sealed class AppendIdentifierProperties : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Folded<Identifier, IEnumerable<Container>>, Folded<Property, IEnumerable<Container>>, IEnumerable<Container>>
+  internal sealed class AppendIdentifierProperties : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folded<Identifier, IEnumerable<Container>>, Folded<Property, IEnumerable<Container>>, IEnumerable<Container>>
   {
     internal AppendIdentifierProperties()
     {
     }
 
-    public override IEnumerable<Container> Invoke( SemanticAnalysis.NodePath ctx, Folded<Identifier, IEnumerable<Container>> idacc, Folded<Property, IEnumerable<Container>> pacc )
+    public override IEnumerable<Container> Invoke( Vallavan.Semantics.NodePath ctx, Folded<Identifier, IEnumerable<Container>> idacc, Folded<Property, IEnumerable<Container>> pacc )
     {
       return SeqModule.Append( idacc.Result, pacc.Result );
     }
@@ -466,7 +466,7 @@ public static partial class CodeViewModels
   /// Starting-list pass-through for the data-set change fold.
   /// </summary>
   [Serializable]
-  internal sealed class InitialResult5 : FSharpFunc<SemanticAnalysis.NodePath, IEnumerable<Container>>
+  internal sealed class InitialResult5 : FSharpFunc<Vallavan.Semantics.NodePath, IEnumerable<Container>>
   {
     public IEnumerable<Container> initial;
 
@@ -475,7 +475,7 @@ public static partial class CodeViewModels
       this.initial = initial;
     }
 
-    public override IEnumerable<Container> Invoke( SemanticAnalysis.NodePath ctx )
+    public override IEnumerable<Container> Invoke( Vallavan.Semantics.NodePath ctx )
     {
       return initial;
     }
@@ -486,7 +486,7 @@ public static partial class CodeViewModels
   /// Joins two data-set change lists with the first change's containers first.
   /// </summary>
   [Serializable]
-  internal sealed class AppendDataSetChanges : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Folded<DataSetChange, IEnumerable<Container>>, Folded<DataSetChange, IEnumerable<Container>>, IEnumerable<Container>>
+  internal sealed class AppendDataSetChanges : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folded<DataSetChange, IEnumerable<Container>>, Folded<DataSetChange, IEnumerable<Container>>, IEnumerable<Container>>
   {
     internal AppendDataSetChanges()
     {
@@ -496,7 +496,7 @@ public static partial class CodeViewModels
     /// Nothing is copied here, so the result stays tied to the two input sequences and is
     /// enumerated lazily.
     /// </summary>
-    public override IEnumerable<Container> Invoke( SemanticAnalysis.NodePath ctx, Folded<DataSetChange, IEnumerable<Container>> dsc1acc, Folded<DataSetChange, IEnumerable<Container>> dsc2acc )
+    public override IEnumerable<Container> Invoke( Vallavan.Semantics.NodePath ctx, Folded<DataSetChange, IEnumerable<Container>> dsc1acc, Folded<DataSetChange, IEnumerable<Container>> dsc2acc )
     {
       return SeqModule.Append( dsc1acc.Result, dsc2acc.Result );
     }
@@ -506,7 +506,7 @@ public static partial class CodeViewModels
 
 
   [Serializable]
-  internal sealed partial class ConcreteDataSetChangeResult : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Folded<ConcreteDataSetChange, IEnumerable<Container>>, ImmutableArray<Position>, IEnumerable<Container>>
+  internal sealed partial class ConcreteDataSetChangeResult : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folded<ConcreteDataSetChange, IEnumerable<Container>>, ImmutableArray<Position>, IEnumerable<Container>>
   {
     internal ConcreteDataSetChangeResult()
     {

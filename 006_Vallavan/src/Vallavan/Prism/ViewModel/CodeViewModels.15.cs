@@ -8,7 +8,7 @@ using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Vallavan.Folder;
 using Vallavan.Syntax;
-using NodePath = Vallavan.Semantics.SemanticAnalysis.NodePath;
+using NodePath = Vallavan.Semantics.NodePath;
 
 namespace Vallavan.Prism.ViewModel
 {

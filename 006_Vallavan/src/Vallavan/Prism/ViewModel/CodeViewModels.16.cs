@@ -6,7 +6,7 @@ namespace Vallavan.Prism.ViewModel {
   using System.Collections.Immutable;
   using Vallavan.Folder;
   using Syntax = Vallavan.Syntax;
-  using NodePath = Vallavan.Semantics.SemanticAnalysis.NodePath;
+  using NodePath = Vallavan.Semantics.NodePath;
   using TheFolder = Vallavan.Syntax.DotNetTypeDeclaration;
   using Containers = System.Collections.Generic.IEnumerable<Vallavan.Prism.ViewModel.CodeViewModels.Container>;
   using Positions = System.Collections.Immutable.ImmutableArray<Vallavan.Syntax.Position>;

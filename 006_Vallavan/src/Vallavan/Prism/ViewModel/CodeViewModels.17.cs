@@ -6,7 +6,7 @@ using Microsoft.FSharp.Core;
 using Vallavan.Folder;
 using Vallavan.Syntax;
 
-using NodePath = Vallavan.Semantics.SemanticAnalysis.NodePath;
+using NodePath = Vallavan.Semantics.NodePath;
 using Containers = System.Collections.Generic.IEnumerable<Vallavan.Prism.ViewModel.CodeViewModels.Container>;
 using CodeSection = System.Tuple<
     Microsoft.FSharp.Collections.FSharpList<Vallavan.Syntax.VariableDeclarations>,

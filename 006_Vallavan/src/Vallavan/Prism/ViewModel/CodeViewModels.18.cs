@@ -5,7 +5,7 @@ namespace Vallavan.Prism.ViewModel
   using System.Collections.Immutable;
   using Folder = Vallavan.Folder;
   using Syntax = Vallavan.Syntax;
-  using Semantics = Vallavan.Semantics.SemanticAnalysis;
+  using Semantics = Vallavan.Semantics;
 
   public static partial class CodeViewModels
   {

@@ -15,8 +15,8 @@ using Vallavan.Syntax;
 /// <summary>Code viewmodels</summary>
 public static partial class CodeViewModels {
     /// <summary>Combiners</summary>
-    public static Combiners<SemanticAnalysis.NodePath, IEnumerable<Container>> Combiners(string source,
-        SemanticAnalysis.NodePath fragmentNodePath, WorkspaceSymbolIndex index) {
+    public static Combiners<Vallavan.Semantics.NodePath, IEnumerable<Container>> Combiners(string source,
+        Vallavan.Semantics.NodePath fragmentNodePath, WorkspaceSymbolIndex index) {
         // This one shared empty sequence is the result for every leaf and empty-list node. Sharing
         // a single instance works because the empty sequence never changes. A leaf therefore adds
         // no outline entries unless a specialised callback below replaces its default.
@@ -27,8 +27,8 @@ public static partial class CodeViewModels {
         // children's results. Each group constructor takes its callbacks by position, so the order
         // here must follow the constructor's parameter order. Swapping two callbacks with the same
         // signature still compiles but wires them to the wrong node kinds.
-        var defaults = new Combiners<SemanticAnalysis.NodePath, IEnumerable<Container>>(
-            new StmtCombiners<SemanticAnalysis.NodePath, IEnumerable<Container>>(
+        var defaults = new Combiners<Vallavan.Semantics.NodePath, IEnumerable<Container>>(
+            new StmtCombiners<Vallavan.Semantics.NodePath, IEnumerable<Container>>(
                 foldStmtSequence(),
                 foldStmtEmpty(defaultValue),
                 foldStmtBlock(),
@@ -51,7 +51,7 @@ public static partial class CodeViewModels {
                 foldExitValue(),
                 foldBreak(defaultValue),
                 foldAssertError()),
-            new ExpCombiners<SemanticAnalysis.NodePath, IEnumerable<Container>>(
+            new ExpCombiners<Vallavan.Semantics.NodePath, IEnumerable<Container>>(
                 foldExpressionEmpty(defaultValue),
                 foldIdentifierSequence(),
                 foldMemberAccess(),
@@ -73,7 +73,7 @@ public static partial class CodeViewModels {
                 foldDateTimeLiteral(defaultValue),
                 foldDurationLiteral(defaultValue),
                 foldWildcard(defaultValue)),
-            new CodeCombiners<SemanticAnalysis.NodePath, IEnumerable<Container>>(
+            new CodeCombiners<Vallavan.Semantics.NodePath, IEnumerable<Container>>(
                 foldVariablesEmpty(defaultValue),
                 foldVariablesCons(),
                 foldVariable(),
@@ -100,7 +100,7 @@ public static partial class CodeViewModels {
                 foldSimpleType(defaultValue),
                 foldAnnotation(),
                 foldAnnotationsCons()),
-            new PropertyCombiners<SemanticAnalysis.NodePath, IEnumerable<Container>>(
+            new PropertyCombiners<Vallavan.Semantics.NodePath, IEnumerable<Container>>(
                 foldPermissionsEmpty(defaultValue),
                 foldPermissionsCons(),
                 foldPermission(defaultValue),
@@ -143,7 +143,7 @@ public static partial class CodeViewModels {
                 foldOrderByCons(),
                 foldSortingOrder(),
                 foldTableView()),
-            new PageCombiners<SemanticAnalysis.NodePath, IEnumerable<Container>>(
+            new PageCombiners<Vallavan.Semantics.NodePath, IEnumerable<Container>>(
                 foldPageControlsEmpty(defaultValue),
                 foldPageControlsCons(),
                 foldPageControl(),
@@ -199,7 +199,7 @@ public static partial class CodeViewModels {
                 foldViewChangesEmpty(defaultValue),
                 foldViewChangesCons(),
                 foldPageExtensionViews()),
-            new ReportCombiners<SemanticAnalysis.NodePath, IEnumerable<Container>>(
+            new ReportCombiners<Vallavan.Semantics.NodePath, IEnumerable<Container>>(
                 foldReportDataSet(),
                 foldReportDataItemsEmpty(defaultValue),
                 foldReportDataItemsCons(),
@@ -225,7 +225,7 @@ public static partial class CodeViewModels {
                 foldDataSetChangesEmpty(defaultValue),
                 foldDataSetChangesCons(),
                 foldDataSetChange()),
-            new TableCombiners<SemanticAnalysis.NodePath, IEnumerable<Container>>(
+            new TableCombiners<Vallavan.Semantics.NodePath, IEnumerable<Container>>(
                 foldKeysEmpty(defaultValue),
                 foldKeysCons(),
                 foldKey(),
@@ -239,7 +239,7 @@ public static partial class CodeViewModels {
                 foldFieldGroup(),
                 foldFieldGroupChange(),
                 foldFieldGroups()),
-            new QueryCombiners<SemanticAnalysis.NodePath, IEnumerable<Container>>(
+            new QueryCombiners<Vallavan.Semantics.NodePath, IEnumerable<Container>>(
                 foldQueryElements(),
                 foldQueryElementsEmpty(defaultValue),
                 foldQueryElementsCons(),
@@ -247,7 +247,7 @@ public static partial class CodeViewModels {
                 foldQueryDataItem(),
                 foldQueryColumn(),
                 foldQueryFilter()),
-            new XmlPortCombiners<SemanticAnalysis.NodePath, IEnumerable<Container>>(
+            new XmlPortCombiners<Vallavan.Semantics.NodePath, IEnumerable<Container>>(
                 foldXmlPortSchema(),
                 foldXmlPortNodesEmpty(defaultValue),
                 foldXmlPortNodesCons(),
@@ -257,18 +257,18 @@ public static partial class CodeViewModels {
                 foldXmlPortFieldElement(),
                 foldXmlPortTextAttribute(),
                 foldXmlPortFieldAttribute()),
-            new EnumCombiners<SemanticAnalysis.NodePath, IEnumerable<Container>>(
+            new EnumCombiners<Vallavan.Semantics.NodePath, IEnumerable<Container>>(
                 foldEnumValuesEmpty(defaultValue),
                 foldEnumValuesCons(),
                 foldEnumValue()),
-            new DotNetCombiners<SemanticAnalysis.NodePath, IEnumerable<Container>>(
+            new DotNetCombiners<Vallavan.Semantics.NodePath, IEnumerable<Container>>(
                 foldDotNetAssembliesEmpty(defaultValue),
                 foldDotNetAssembliesCons(),
                 foldDotNetAssembly(),
                 foldDotNetTypesEmpty(defaultValue),
                 foldDotNetTypesCons(),
                 foldDotNetType()),
-            new ObjectCombiners<SemanticAnalysis.NodePath, IEnumerable<Container>>(
+            new ObjectCombiners<Vallavan.Semantics.NodePath, IEnumerable<Container>>(
                 foldCodeunitBody(),
                 foldCodeunit(),
                 foldInterfaceBody(),
@@ -310,7 +310,7 @@ public static partial class CodeViewModels {
         // This is the same positional order as the StmtCombiners built for defaults. Each
         // replacement callback must sit where its default sat. The four taken from
         // defaultStatements must stay in the slots they came from.
-        var statements = new StmtCombiners<SemanticAnalysis.NodePath, IEnumerable<Container>>(
+        var statements = new StmtCombiners<Vallavan.Semantics.NodePath, IEnumerable<Container>>(
             onStmtSequence(),
             defaultStatements.fStmtEmpty,
             onStmtBlock(),
@@ -344,9 +344,9 @@ public static partial class CodeViewModels {
         // as when defaults was built. Because the groups are taken straight from defaults,
         // property, page, report and other object nodes still merge child results. This lets code
         // nested inside them reach the specialised callbacks.
-        return new Combiners<SemanticAnalysis.NodePath, IEnumerable<Container>>(
+        return new Combiners<Vallavan.Semantics.NodePath, IEnumerable<Container>>(
             statements,
-            new ExpCombiners<SemanticAnalysis.NodePath, IEnumerable<Container>>(
+            new ExpCombiners<Vallavan.Semantics.NodePath, IEnumerable<Container>>(
                 defaultExpressions.fExpressionEmpty,
                 defaultExpressions.fIdentifierSequence,
                 onMemberAccess(),

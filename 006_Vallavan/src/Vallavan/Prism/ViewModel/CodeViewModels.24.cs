@@ -23,7 +23,7 @@ namespace Vallavan.Prism.ViewModel
             {
                 IWorkspaceService ws = context.ws;
                 int currentGenCounter = context.currentGenCounter;
-                SemanticAnalysis.NodePath expPath = context.currentPath;
+                Vallavan.Semantics.NodePath expPath = context.currentPath;
                 bool showComments = !context.ws.IsCurrentModuleSymbolSource && context.showComments;
 
                 var subContext = new CodeProjectionContext(ws, currentGenCounter, expPath, showComments);

@@ -11,8 +11,8 @@ using Microsoft.FSharp.Core;
 using Position = Vallavan.Syntax.Position;
 using Identifier = Vallavan.Syntax.Identifier;
 using ObjectReference = Vallavan.Syntax.ObjectReference;
-using DeclarationReference = Vallavan.Semantics.SemanticAnalysis.DeclarationReference;
-using Link = Vallavan.Semantics.SemanticAnalysis.Link;
+using DeclarationReference = Vallavan.Semantics.DeclarationReference;
+using Link = Vallavan.Semantics.Link;
 using QualifiedObjectReference = Vallavan.Workspace.QualifiedObjectReference;
 
 namespace Vallavan.Prism.ViewModel

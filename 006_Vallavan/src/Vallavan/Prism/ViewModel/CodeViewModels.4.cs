@@ -12,7 +12,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.ComponentModel.Design;
 using System.Collections.Immutable;
 using Prism.Properties;
-using DeclarationReference = Vallavan.Semantics.SemanticAnalysis.DeclarationReference;
+using DeclarationReference = Vallavan.Semantics.DeclarationReference;
 
 namespace Vallavan.Prism.ViewModel
 {

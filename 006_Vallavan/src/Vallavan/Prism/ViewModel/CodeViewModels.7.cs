@@ -16,7 +16,7 @@ namespace Vallavan.Prism.ViewModel
         /// the result.
         /// </summary>
         [Serializable]
-        internal sealed class ConditionalCollector : OptimizedClosures.FSharpFunc<Vallavan.Semantics.SemanticAnalysis.NodePath, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>>, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>>, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>>, ImmutableArray<Position>, IEnumerable<Container>>
+        internal sealed class ConditionalCollector : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>>, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>>, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>>, ImmutableArray<Position>, IEnumerable<Container>>
         {
             [DebuggerNonUserCode]
             internal ConditionalCollector()
@@ -27,7 +27,7 @@ namespace Vallavan.Prism.ViewModel
             /// order of the others. For example, if the condition yields [a], the true branch
             /// yields [] and the false branch yields [b, c], the result is [a, b, c].
             /// </summary>
-            public override IEnumerable<Container> Invoke(Vallavan.Semantics.SemanticAnalysis.NodePath ctx, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> condition, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> ifTrue, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> ifFalse, ImmutableArray<Position> p)
+            public override IEnumerable<Container> Invoke(Vallavan.Semantics.NodePath ctx, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> condition, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> ifTrue, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> ifFalse, ImmutableArray<Position> p)
             {
                 // Items come out in source order: the condition's items first, then the true
                 // branch, then the false branch. SeqModule.Append is lazy, so nothing is evaluated
@@ -44,7 +44,7 @@ namespace Vallavan.Prism.ViewModel
         internal sealed partial class ejm : OptimizedClosures.FSharpFunc<Vallavan.Folder.Folded<Vallavan.Syntax.Statement, IEnumerable<Container>>, ImmutableArray<Position>, IEnumerable<Container>>
         {
             [DebuggerNonUserCode]
-            internal ejm(ejl a, Vallavan.Semantics.SemanticAnalysis.NodePath ctx, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> e1acc, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> e2acc, Vallavan.Syntax.ForDirection d, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> e3acc)
+            internal ejm(ejl a, Vallavan.Semantics.NodePath ctx, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> e1acc, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> e2acc, Vallavan.Syntax.ForDirection d, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> e3acc)
             {
                 this.ctx = ctx;
                 this.e1acc = e1acc;
@@ -67,13 +67,13 @@ namespace Vallavan.Prism.ViewModel
         }
 
         [Serializable]
-        internal sealed class TwoExpressionCollector : OptimizedClosures.FSharpFunc<Vallavan.Semantics.SemanticAnalysis.NodePath, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>>, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>>, ImmutableArray<Position>, IEnumerable<Container>>
+        internal sealed class TwoExpressionCollector : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>>, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>>, ImmutableArray<Position>, IEnumerable<Container>>
         {
             [DebuggerNonUserCode]
             internal TwoExpressionCollector()
             {
             }
-            public override IEnumerable<Container> Invoke(Vallavan.Semantics.SemanticAnalysis.NodePath ctx, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> e1acc, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> e2acc, ImmutableArray<Position> p)
+            public override IEnumerable<Container> Invoke(Vallavan.Semantics.NodePath ctx, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> e1acc, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> e2acc, ImmutableArray<Position> p)
             {
                 return SeqModule.Append(e1acc.Result, e2acc.Result);
             }
@@ -82,14 +82,14 @@ namespace Vallavan.Prism.ViewModel
         }
 
         [Serializable]
-        internal sealed class IdentifierLeaf : OptimizedClosures.FSharpFunc<Vallavan.Semantics.SemanticAnalysis.NodePath, Identifier, IEnumerable<Container>>
+        internal sealed class IdentifierLeaf : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, IEnumerable<Container>>
         {
             [DebuggerNonUserCode]
             internal IdentifierLeaf(IEnumerable<Container> initial)
             {
                 this.initial = initial;
             }
-            public override IEnumerable<Container> Invoke(Vallavan.Semantics.SemanticAnalysis.NodePath ctx, Identifier id)
+            public override IEnumerable<Container> Invoke(Vallavan.Semantics.NodePath ctx, Identifier id)
             {
                 return initial;
             }
@@ -103,13 +103,13 @@ namespace Vallavan.Prism.ViewModel
         }
 
         [Serializable]
-        internal sealed class QualifiedNameCollector : OptimizedClosures.FSharpFunc<Vallavan.Semantics.SemanticAnalysis.NodePath, Vallavan.Folder.Folded<Vallavan.Syntax.Identifier, IEnumerable<Container>>, Vallavan.Folder.Folded<Vallavan.Syntax.QualifiedName, IEnumerable<Container>>, IEnumerable<Container>>
+        internal sealed class QualifiedNameCollector : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Vallavan.Folder.Folded<Vallavan.Syntax.Identifier, IEnumerable<Container>>, Vallavan.Folder.Folded<Vallavan.Syntax.QualifiedName, IEnumerable<Container>>, IEnumerable<Container>>
         {
             [DebuggerNonUserCode]
             internal QualifiedNameCollector()
             {
             }
-            public override IEnumerable<Container> Invoke(Vallavan.Semantics.SemanticAnalysis.NodePath ctx, Vallavan.Folder.Folded<Vallavan.Syntax.Identifier, IEnumerable<Container>> id1acc, Vallavan.Folder.Folded<Vallavan.Syntax.QualifiedName, IEnumerable<Container>> id2acc)
+            public override IEnumerable<Container> Invoke(Vallavan.Semantics.NodePath ctx, Vallavan.Folder.Folded<Vallavan.Syntax.Identifier, IEnumerable<Container>> id1acc, Vallavan.Folder.Folded<Vallavan.Syntax.QualifiedName, IEnumerable<Container>> id2acc)
             {
                 // The head identifier's items come before the items of the rest of the qualified
                 // name, so the order follows the name's left-to-right parts.
@@ -120,13 +120,13 @@ namespace Vallavan.Prism.ViewModel
         }
 
         [Serializable]
-        internal sealed class ExpressionCollector : OptimizedClosures.FSharpFunc<Vallavan.Semantics.SemanticAnalysis.NodePath, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>>, ImmutableArray<Position>, IEnumerable<Container>>
+        internal sealed class ExpressionCollector : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>>, ImmutableArray<Position>, IEnumerable<Container>>
         {
             [DebuggerNonUserCode]
             internal ExpressionCollector()
             {
             }
-            public override IEnumerable<Container> Invoke(Vallavan.Semantics.SemanticAnalysis.NodePath ctx, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> eacc, ImmutableArray<Position> p)
+            public override IEnumerable<Container> Invoke(Vallavan.Semantics.NodePath ctx, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> eacc, ImmutableArray<Position> p)
             {
                 // A wrapper with one expression child passes that child's items through unchanged
                 // and adds nothing of its own.
@@ -137,14 +137,14 @@ namespace Vallavan.Prism.ViewModel
         }
 
         [Serializable]
-        internal sealed class PositionLeafC : OptimizedClosures.FSharpFunc<Vallavan.Semantics.SemanticAnalysis.NodePath, ImmutableArray<Position>, IEnumerable<Container>>
+        internal sealed class PositionLeafC : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, ImmutableArray<Position>, IEnumerable<Container>>
         {
             [DebuggerNonUserCode]
             internal PositionLeafC(IEnumerable<Container> initial)
             {
                 this.initial = initial;
             }
-            public override IEnumerable<Container> Invoke(Vallavan.Semantics.SemanticAnalysis.NodePath ctx, ImmutableArray<Position> p)
+            public override IEnumerable<Container> Invoke(Vallavan.Semantics.NodePath ctx, ImmutableArray<Position> p)
             {
                 return initial;
             }
@@ -154,14 +154,14 @@ namespace Vallavan.Prism.ViewModel
         }
 
         [Serializable]
-        internal sealed class PositionLeafB : OptimizedClosures.FSharpFunc<Vallavan.Semantics.SemanticAnalysis.NodePath, ImmutableArray<Position>, IEnumerable<Container>>
+        internal sealed class PositionLeafB : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, ImmutableArray<Position>, IEnumerable<Container>>
         {
             [DebuggerNonUserCode]
             internal PositionLeafB(IEnumerable<Container> initial)
             {
                 this.initial = initial;
             }
-            public override IEnumerable<Container> Invoke(Vallavan.Semantics.SemanticAnalysis.NodePath ctx, ImmutableArray<Position> p)
+            public override IEnumerable<Container> Invoke(Vallavan.Semantics.NodePath ctx, ImmutableArray<Position> p)
             {
                 return initial;
             }
@@ -171,14 +171,14 @@ namespace Vallavan.Prism.ViewModel
         }
 
         [Serializable]
-        internal sealed class NodeLeaf : FSharpFunc<Vallavan.Semantics.SemanticAnalysis.NodePath, IEnumerable<Container>>
+        internal sealed class NodeLeaf : FSharpFunc<Vallavan.Semantics.NodePath, IEnumerable<Container>>
         {
             [DebuggerNonUserCode]
             internal NodeLeaf(IEnumerable<Container> initial)
             {
                 this.initial = initial;
             }
-            public override IEnumerable<Container> Invoke(Vallavan.Semantics.SemanticAnalysis.NodePath ctx)
+            public override IEnumerable<Container> Invoke(Vallavan.Semantics.NodePath ctx)
             {
                 return initial;
             }
@@ -188,13 +188,13 @@ namespace Vallavan.Prism.ViewModel
         }
 
         [Serializable]
-        internal sealed class TwoExpressionStatementCollector : OptimizedClosures.FSharpFunc<Vallavan.Semantics.SemanticAnalysis.NodePath, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>>, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>>, Vallavan.Folder.Folded<Vallavan.Syntax.Statement, IEnumerable<Container>>, ImmutableArray<Position>, IEnumerable<Container>>
+        internal sealed class TwoExpressionStatementCollector : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>>, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>>, Vallavan.Folder.Folded<Vallavan.Syntax.Statement, IEnumerable<Container>>, ImmutableArray<Position>, IEnumerable<Container>>
         {
             [DebuggerNonUserCode]
             internal TwoExpressionStatementCollector()
             {
             }
-            public override IEnumerable<Container> Invoke(Vallavan.Semantics.SemanticAnalysis.NodePath ctx, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> e1acc, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> e2acc, Vallavan.Folder.Folded<Vallavan.Syntax.Statement, IEnumerable<Container>> sacc, ImmutableArray<Position> p)
+            public override IEnumerable<Container> Invoke(Vallavan.Semantics.NodePath ctx, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> e1acc, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> e2acc, Vallavan.Folder.Folded<Vallavan.Syntax.Statement, IEnumerable<Container>> sacc, ImmutableArray<Position> p)
             {
                 // Items are gathered in this order: both expressions, left then right, and then
                 // the body statement.
@@ -207,14 +207,14 @@ namespace Vallavan.Prism.ViewModel
         }
 
         [Serializable]
-        internal sealed class TextLeafB : OptimizedClosures.FSharpFunc<Vallavan.Semantics.SemanticAnalysis.NodePath, string, ImmutableArray<Position>, IEnumerable<Container>>
+        internal sealed class TextLeafB : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, string, ImmutableArray<Position>, IEnumerable<Container>>
         {
             [DebuggerNonUserCode]
             internal TextLeafB(IEnumerable<Container> initial)
             {
                 this.initial = initial;
             }
-            public override IEnumerable<Container> Invoke(Vallavan.Semantics.SemanticAnalysis.NodePath ctx, string d, ImmutableArray<Position> p)
+            public override IEnumerable<Container> Invoke(Vallavan.Semantics.NodePath ctx, string d, ImmutableArray<Position> p)
             {
                 return initial;
             }
@@ -224,7 +224,7 @@ namespace Vallavan.Prism.ViewModel
         }
 
         [Serializable]
-        internal sealed class StatementCollector : OptimizedClosures.FSharpFunc<Vallavan.Semantics.SemanticAnalysis.NodePath, Vallavan.Folder.Folded<Vallavan.Syntax.Statement, IEnumerable<Container>>, ImmutableArray<Position>, IEnumerable<Container>>
+        internal sealed class StatementCollector : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Vallavan.Folder.Folded<Vallavan.Syntax.Statement, IEnumerable<Container>>, ImmutableArray<Position>, IEnumerable<Container>>
         {
             [DebuggerNonUserCode]
             internal StatementCollector()
@@ -234,7 +234,7 @@ namespace Vallavan.Prism.ViewModel
             /// A node with a single statement child passes that statement's items through
             /// unchanged.
             /// </summary>
-            public override IEnumerable<Container> Invoke(Vallavan.Semantics.SemanticAnalysis.NodePath ctx, Vallavan.Folder.Folded<Vallavan.Syntax.Statement, IEnumerable<Container>> sacc, ImmutableArray<Position> p)
+            public override IEnumerable<Container> Invoke(Vallavan.Semantics.NodePath ctx, Vallavan.Folder.Folded<Vallavan.Syntax.Statement, IEnumerable<Container>> sacc, ImmutableArray<Position> p)
             {
                 return sacc.Result;
             }
@@ -243,14 +243,14 @@ namespace Vallavan.Prism.ViewModel
         }
 
         [Serializable]
-        internal sealed class NameLeaf : OptimizedClosures.FSharpFunc<Vallavan.Semantics.SemanticAnalysis.NodePath, string, ImmutableArray<Position>, IEnumerable<Container>>
+        internal sealed class NameLeaf : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, string, ImmutableArray<Position>, IEnumerable<Container>>
         {
             [DebuggerNonUserCode]
             internal NameLeaf(IEnumerable<Container> initial)
             {
                 this.initial = initial;
             }
-            public override IEnumerable<Container> Invoke(Vallavan.Semantics.SemanticAnalysis.NodePath ctx, string n, ImmutableArray<Position> p)
+            public override IEnumerable<Container> Invoke(Vallavan.Semantics.NodePath ctx, string n, ImmutableArray<Position> p)
             {
                 return initial;
             }
@@ -260,14 +260,14 @@ namespace Vallavan.Prism.ViewModel
         }
 
         [Serializable]
-        internal sealed class TextLeafC : OptimizedClosures.FSharpFunc<Vallavan.Semantics.SemanticAnalysis.NodePath, string, ImmutableArray<Position>, IEnumerable<Container>>
+        internal sealed class TextLeafC : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, string, ImmutableArray<Position>, IEnumerable<Container>>
         {
             [DebuggerNonUserCode]
             internal TextLeafC(IEnumerable<Container> initial)
             {
                 this.initial = initial;
             }
-            public override IEnumerable<Container> Invoke(Vallavan.Semantics.SemanticAnalysis.NodePath ctx, string d, ImmutableArray<Position> p)
+            public override IEnumerable<Container> Invoke(Vallavan.Semantics.NodePath ctx, string d, ImmutableArray<Position> p)
             {
                 return initial;
             }
@@ -277,13 +277,13 @@ namespace Vallavan.Prism.ViewModel
         }
 
         [Serializable]
-        internal sealed class BinaryCollector : OptimizedClosures.FSharpFunc<Vallavan.Semantics.SemanticAnalysis.NodePath, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>>, Vallavan.Syntax.BinaryOperator, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>>, ImmutableArray<Position>, IEnumerable<Container>>
+        internal sealed class BinaryCollector : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>>, Vallavan.Syntax.BinaryOperator, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>>, ImmutableArray<Position>, IEnumerable<Container>>
         {
             [DebuggerNonUserCode]
             internal BinaryCollector()
             {
             }
-            public override IEnumerable<Container> Invoke(Vallavan.Semantics.SemanticAnalysis.NodePath ctx, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> e1acc, Vallavan.Syntax.BinaryOperator op, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> e2acc, ImmutableArray<Position> p)
+            public override IEnumerable<Container> Invoke(Vallavan.Semantics.NodePath ctx, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> e1acc, Vallavan.Syntax.BinaryOperator op, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> e2acc, ImmutableArray<Position> p)
             {
                 // The operator does not affect the result; only the two operands' items are kept,
                 // with the left operand's items before the right operand's items.
@@ -295,13 +295,13 @@ namespace Vallavan.Prism.ViewModel
         }
 
         [Serializable]
-        internal sealed class ExpressionPairCollector : OptimizedClosures.FSharpFunc<Vallavan.Semantics.SemanticAnalysis.NodePath, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>>, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>>, ImmutableArray<Position>, IEnumerable<Container>>
+        internal sealed class ExpressionPairCollector : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>>, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>>, ImmutableArray<Position>, IEnumerable<Container>>
         {
             [DebuggerNonUserCode]
             internal ExpressionPairCollector()
             {
             }
-            public override IEnumerable<Container> Invoke(Vallavan.Semantics.SemanticAnalysis.NodePath ctx, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> e1acc, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> e2acc, ImmutableArray<Position> p)
+            public override IEnumerable<Container> Invoke(Vallavan.Semantics.NodePath ctx, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> e1acc, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> e2acc, ImmutableArray<Position> p)
             {
                 return SeqModule.Append(e1acc.Result, e2acc.Result);
             }
@@ -310,13 +310,13 @@ namespace Vallavan.Prism.ViewModel
         }
 
         [Serializable]
-        internal sealed class UnaryCollector : OptimizedClosures.FSharpFunc<Vallavan.Semantics.SemanticAnalysis.NodePath, Vallavan.Syntax.UnaryOperator, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>>, ImmutableArray<Position>, IEnumerable<Container>>
+        internal sealed class UnaryCollector : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Vallavan.Syntax.UnaryOperator, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>>, ImmutableArray<Position>, IEnumerable<Container>>
         {
             [DebuggerNonUserCode]
             internal UnaryCollector()
             {
             }
-            public override IEnumerable<Container> Invoke(Vallavan.Semantics.SemanticAnalysis.NodePath ctx, Vallavan.Syntax.UnaryOperator op, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> eacc, ImmutableArray<Position> p)
+            public override IEnumerable<Container> Invoke(Vallavan.Semantics.NodePath ctx, Vallavan.Syntax.UnaryOperator op, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> eacc, ImmutableArray<Position> p)
             {
                 return eacc.Result;
             }
@@ -325,13 +325,13 @@ namespace Vallavan.Prism.ViewModel
         }
 
         [Serializable]
-        internal sealed class IdentifierExpressionCollector : OptimizedClosures.FSharpFunc<Vallavan.Semantics.SemanticAnalysis.NodePath, Identifier, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>>, ImmutableArray<Position>, IEnumerable<Container>>
+        internal sealed class IdentifierExpressionCollector : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>>, ImmutableArray<Position>, IEnumerable<Container>>
         {
             [DebuggerNonUserCode]
             internal IdentifierExpressionCollector()
             {
             }
-            public override IEnumerable<Container> Invoke(Vallavan.Semantics.SemanticAnalysis.NodePath ctx, Identifier id, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> eacc, ImmutableArray<Position> p)
+            public override IEnumerable<Container> Invoke(Vallavan.Semantics.NodePath ctx, Identifier id, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> eacc, ImmutableArray<Position> p)
             {
                 return eacc.Result;
             }
@@ -340,13 +340,13 @@ namespace Vallavan.Prism.ViewModel
         }
 
         [Serializable]
-        internal sealed class SingleExpressionCollector : OptimizedClosures.FSharpFunc<Vallavan.Semantics.SemanticAnalysis.NodePath, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>>, ImmutableArray<Position>, IEnumerable<Container>>
+        internal sealed class SingleExpressionCollector : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>>, ImmutableArray<Position>, IEnumerable<Container>>
         {
             [DebuggerNonUserCode]
             internal SingleExpressionCollector()
             {
             }
-            public override IEnumerable<Container> Invoke(Vallavan.Semantics.SemanticAnalysis.NodePath ctx, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> eacc, ImmutableArray<Position> p)
+            public override IEnumerable<Container> Invoke(Vallavan.Semantics.NodePath ctx, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> eacc, ImmutableArray<Position> p)
             {
                 return eacc.Result;
             }
@@ -355,14 +355,14 @@ namespace Vallavan.Prism.ViewModel
         }
 
         [Serializable]
-        internal sealed class NumberLeaf : OptimizedClosures.FSharpFunc<Vallavan.Semantics.SemanticAnalysis.NodePath, int, ImmutableArray<Position>, IEnumerable<Container>>
+        internal sealed class NumberLeaf : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, int, ImmutableArray<Position>, IEnumerable<Container>>
         {
             [DebuggerNonUserCode]
             internal NumberLeaf(IEnumerable<Container> initial)
             {
                 this.initial = initial;
             }
-            public override IEnumerable<Container> Invoke(Vallavan.Semantics.SemanticAnalysis.NodePath ctx, int n, ImmutableArray<Position> p)
+            public override IEnumerable<Container> Invoke(Vallavan.Semantics.NodePath ctx, int n, ImmutableArray<Position> p)
             {
                 return initial;
             }
@@ -372,13 +372,13 @@ namespace Vallavan.Prism.ViewModel
         }
 
         [Serializable]
-        internal sealed class ExpressionStatementCollector : OptimizedClosures.FSharpFunc<Vallavan.Semantics.SemanticAnalysis.NodePath, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>>, Vallavan.Folder.Folded<Vallavan.Syntax.Statement, IEnumerable<Container>>, ImmutableArray<Position>, IEnumerable<Container>>
+        internal sealed class ExpressionStatementCollector : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>>, Vallavan.Folder.Folded<Vallavan.Syntax.Statement, IEnumerable<Container>>, ImmutableArray<Position>, IEnumerable<Container>>
         {
             [DebuggerNonUserCode]
             internal ExpressionStatementCollector()
             {
             }
-            public override IEnumerable<Container> Invoke(Vallavan.Semantics.SemanticAnalysis.NodePath ctx, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> eacc, Vallavan.Folder.Folded<Vallavan.Syntax.Statement, IEnumerable<Container>> sacc, ImmutableArray<Position> p)
+            public override IEnumerable<Container> Invoke(Vallavan.Semantics.NodePath ctx, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> eacc, Vallavan.Folder.Folded<Vallavan.Syntax.Statement, IEnumerable<Container>> sacc, ImmutableArray<Position> p)
             {
                 // The expression's items come before the statement's items, following their order
                 // in the source.
@@ -390,13 +390,13 @@ namespace Vallavan.Prism.ViewModel
         }
 
         [Serializable]
-        internal sealed class IdentifierListCollector : OptimizedClosures.FSharpFunc<Vallavan.Semantics.SemanticAnalysis.NodePath, Vallavan.Folder.Folded<Vallavan.Syntax.Identifier, IEnumerable<Container>>, Vallavan.Folder.Folded<Microsoft.FSharp.Collections.FSharpList<Vallavan.Syntax.Identifier>, IEnumerable<Container>>, IEnumerable<Container>>
+        internal sealed class IdentifierListCollector : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Vallavan.Folder.Folded<Vallavan.Syntax.Identifier, IEnumerable<Container>>, Vallavan.Folder.Folded<Microsoft.FSharp.Collections.FSharpList<Vallavan.Syntax.Identifier>, IEnumerable<Container>>, IEnumerable<Container>>
         {
             [DebuggerNonUserCode]
             internal IdentifierListCollector()
             {
             }
-            public override IEnumerable<Container> Invoke(Vallavan.Semantics.SemanticAnalysis.NodePath ctx, Vallavan.Folder.Folded<Vallavan.Syntax.Identifier, IEnumerable<Container>> id1acc, Vallavan.Folder.Folded<Microsoft.FSharp.Collections.FSharpList<Vallavan.Syntax.Identifier>, IEnumerable<Container>> id2acc)
+            public override IEnumerable<Container> Invoke(Vallavan.Semantics.NodePath ctx, Vallavan.Folder.Folded<Vallavan.Syntax.Identifier, IEnumerable<Container>> id1acc, Vallavan.Folder.Folded<Microsoft.FSharp.Collections.FSharpList<Vallavan.Syntax.Identifier>, IEnumerable<Container>> id2acc)
             {
                 // The first identifier's items come before the items of the folded remainder of
                 // the list. Applied down the whole list this keeps the identifiers' source order;
@@ -408,14 +408,14 @@ namespace Vallavan.Prism.ViewModel
         }
 
         [Serializable]
-        internal sealed class PositionLeafA : OptimizedClosures.FSharpFunc<Vallavan.Semantics.SemanticAnalysis.NodePath, ImmutableArray<Position>, IEnumerable<Container>>
+        internal sealed class PositionLeafA : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, ImmutableArray<Position>, IEnumerable<Container>>
         {
             [DebuggerNonUserCode]
             internal PositionLeafA(IEnumerable<Container> initial)
             {
                 this.initial = initial;
             }
-            public override IEnumerable<Container> Invoke(Vallavan.Semantics.SemanticAnalysis.NodePath ctx, ImmutableArray<Position> p)
+            public override IEnumerable<Container> Invoke(Vallavan.Semantics.NodePath ctx, ImmutableArray<Position> p)
             {
                 return initial;
             }

@@ -6,7 +6,7 @@ using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Vallavan.Folder;
 using Vallavan.Syntax;
-using NodePath = Vallavan.Semantics.SemanticAnalysis.NodePath;
+using NodePath = Vallavan.Semantics.NodePath;
 using Container = Vallavan.Prism.ViewModel.ContainerViewModel;
 
 namespace Vallavan.Prism.ViewModel

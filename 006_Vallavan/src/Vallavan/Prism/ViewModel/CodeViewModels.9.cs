@@ -7,7 +7,7 @@ using System.Collections.Immutable;
 using System.Linq;
 
 using Vallavan.Folder;
-using static Vallavan.Semantics.SemanticAnalysis;
+using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 using Vallavan.Syntax;
 
 namespace Vallavan.Prism.ViewModel;

@@ -1,7 +1,7 @@
 using System;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
-using Vallavan.Semantics.SemanticAnalysis;
+using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 using op_BarBarBar = Microsoft.FSharp.Collections.ListModule;
 
 namespace Vallavan.Prism.ViewModel

@@ -14,7 +14,7 @@ namespace Vallavan.Prism.ViewModel
     [Serializable]
     public sealed class DocumentationLineViewModel : TreeNodeViewModel
     {
-        internal Semantics.SemanticAnalysis.Link link;
+        internal Semantics.Link link;
         internal string line;
         internal IAppWorkspace context;
     }

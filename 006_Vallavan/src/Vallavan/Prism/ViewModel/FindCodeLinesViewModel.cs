@@ -23,7 +23,7 @@ using Vallavan.Prism;
 using Vallavan.Prism.Mvvm.ViewModels.Cal.NodePath;
 using Vallavan.Prism.Mvvm.ViewModels.Operation;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
-using Vallavan.Semantics.SemanticAnalysis;
+using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 using Vallavan.Syntax;
 
 using CodeSearch = Vallavan.Prism.FindCode.CodeSearch;

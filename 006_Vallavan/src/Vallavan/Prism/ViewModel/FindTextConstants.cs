@@ -119,7 +119,7 @@ public partial class FindTextConstantsViewModel : Prism.Mvvm.ViewModels.Tree.Tre
 [Serializable]
 public class TextConstantSearchResultViewModel : Prism.Mvvm.ViewModels.Tree.TreeNodeViewModel
 {
-	internal Vallavan.Semantics.SemanticAnalysis.Link link;
+	internal Vallavan.Semantics.Link link;
 
 	internal IAppWorkspace context;
 
@@ -127,9 +127,9 @@ public class TextConstantSearchResultViewModel : Prism.Mvvm.ViewModels.Tree.Tree
 
 	internal string constantLanguage;
 
-	internal FSharpList<Vallavan.Semantics.SemanticAnalysis.DeclarationReference> declarationPath;
+	internal FSharpList<Vallavan.Semantics.DeclarationReference> declarationPath;
 
-	public Vallavan.Semantics.SemanticAnalysis.Link Link => link;
+	public Vallavan.Semantics.Link Link => link;
 
 	public string Name => link.Name;
 

@@ -5,7 +5,7 @@ using System.Windows.Media;
 using Microsoft.FSharp.Core;
 using Vallavan.Prism.Mvvm.Notification;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
-using Vallavan.Semantics.SemanticAnalysis;
+using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 
 namespace Vallavan.Prism.ViewModel;
 using Vallavan.Prism.Mvvm.ViewModels.Notification;

@@ -1,4 +1,4 @@
-using Vallavan.Semantics.SemanticAnalysis;
+using static Vallavan.Semantics.SemanticAnalysis;
 using Microsoft.FSharp.Core;
 using System;
 using System.Windows;

@@ -2,7 +2,7 @@ namespace Vallavan.Prism.ViewModel;
 
 using Microsoft.FSharp.Core;
 using Vallavan.Graph;
-using Vallavan.Semantics.SemanticAnalysis;
+using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 using System;
 using System.Collections;
 

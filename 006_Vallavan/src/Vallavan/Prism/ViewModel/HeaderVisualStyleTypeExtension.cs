@@ -1,6 +1,6 @@
 using System;
 using Microsoft.FSharp.Core;
-using Vallavan.Semantics.SemanticAnalysis;
+using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 using HeaderVisualStyle = Vallavan.Prism.Mvvm.ViewModels.Al.Object.HeaderVisualStyle;
 using NodeLabel = Vallavan.Graph.NodeLabel;
 

@@ -30,7 +30,7 @@ public sealed class HistoryLinkViewModel : TreeNodeViewModel
 
     internal int ver;
 
-    internal Vallavan.Semantics.SemanticAnalysis.Link target;
+    internal Vallavan.Semantics.Link target;
 
     /// <summary>
     /// Current when the navigator's current entry has the same id; an empty navigator means not

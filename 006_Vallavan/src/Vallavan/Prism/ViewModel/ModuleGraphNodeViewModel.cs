@@ -4,7 +4,7 @@ using System.Windows.Input;
 using Microsoft.FSharp.Core;
 
 using Vallavan.Basis;
-using Vallavan.Semantics.SemanticAnalysis;
+using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 using Vallavan.Graph;
 
 namespace Vallavan.Prism.ViewModel;

@@ -4,11 +4,11 @@ using Vallavan.Prism;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Module;
 using Vallavan.Prism.Mvvm.ViewModels.Al.NodePath;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
-using Vallavan.Semantics.SemanticAnalysis;
+using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 using Vallavan.Syntax;
 using Vallavan.Workspace;
 using System;
-using Scope = Vallavan.Semantics.SemanticAnalysis.ScopeModule.Scope;
+using Scope = Vallavan.Semantics.ScopeModule.Scope;
 
 namespace Vallavan.Prism.ViewModel;
 

@@ -7,7 +7,7 @@ using Microsoft.FSharp.Collections;
 using System.Collections.ObjectModel;
 using Usages = Vallavan.Prism.NamespaceUsages.ExpandedUsages;
 using Vallavan.Prism.NamespaceUsages;
-using Vallavan.Semantics.SemanticAnalysis;
+using static Vallavan.Semantics.SemanticAnalysis;
 using Vallavan.Syntax;
 using System.Windows.Data;
 using Vallavan.Base;

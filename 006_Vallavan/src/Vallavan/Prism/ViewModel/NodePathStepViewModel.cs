@@ -6,7 +6,7 @@ using Microsoft.FSharp.Core;
 using Vallavan.Basis;
 using Vallavan.Syntax;
 using Vallavan.Workspace;
-using Vallavan.Semantics.SemanticAnalysis;
+using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 
 namespace Vallavan.Prism.ViewModel;
 

@@ -9,7 +9,7 @@ using Vallavan.Index;
 using Vallavan.Prism.Mvvm.ViewModels.Al.NodePath;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
 using Vallavan.Prism.Mvvm.ViewModels.FileSystem;
-using Vallavan.Semantics.SemanticAnalysis;
+using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 using Vallavan.Syntax;
 using Vallavan.Workspace;
 using Vallavan.Workspace.Object;

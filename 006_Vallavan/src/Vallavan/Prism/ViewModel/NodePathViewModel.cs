@@ -3,21 +3,21 @@ using System.ComponentModel;
 using System.Windows.Input;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
-using Vallavan.Semantics.SemanticAnalysis;
+using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 using Vallavan.Syntax;
 using Vallavan.Workspace;
 
 namespace Vallavan.Prism.ViewModel
 {
   using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
-    using Scope = Vallavan.Semantics.SemanticAnalysis.ScopeModule.Scope;
+    using Scope = Vallavan.Semantics.ScopeModule.Scope;
 
     [Serializable]
     public sealed partial class NodePathViewModel : ViewModel
     {
         internal IWorkspaceService workspace;
         internal NamespaceNameViewModel namespce;
-        internal FSharpOption<Vallavan.Semantics.SemanticAnalysis.Link> link;
+        internal FSharpOption<Vallavan.Semantics.Link> link;
         internal NodePathStepViewModel fullRoot;
         internal FSharpOption<CompilationUnitInfo> compilationUnit;
         internal NodePathStepViewModel compactedRoot;

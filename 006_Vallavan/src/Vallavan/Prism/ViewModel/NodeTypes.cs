@@ -41,7 +41,7 @@ public sealed class ReportAddColumnsStepViewModel : NodePathStepViewModel
 
 public sealed class ReportAddDataItemsStepViewModel : NodePathStepViewModel
 {
-    internal Semantics.SemanticAnalysis.ReportAddDataItemsStep step;
+    internal Semantics.ReportAddDataItemsStep step;
 
     /// <summary>
     /// The display name comes from the outline node type for the step's positioning rather than the
@@ -81,7 +81,7 @@ public sealed class QueryDataItemStepViewModel : NodePathStepViewModel
 
 public sealed class QueryColumnStepViewModel : NodePathStepViewModel
 {
-    internal Semantics.SemanticAnalysis.QueryColumnStep step;
+    internal Semantics.QueryColumnStep step;
 
     public string Name => step.Name.Name;
 
@@ -123,7 +123,7 @@ public sealed class XmlPortTableElementStepViewModel : NodePathStepViewModel
 
     internal Identifier tableElement;
 
-    internal Semantics.SemanticAnalysis.NodePath nodePath;
+    internal Semantics.NodePath nodePath;
 
     public string TableElementName => tableElement.Name;
 }
@@ -158,7 +158,7 @@ public sealed class XmlPortFieldAttributeStepViewModel : NodePathStepViewModel
 
 public sealed class PageControlStepViewModel : NodePathStepViewModel
 {
-    internal Semantics.SemanticAnalysis.PageControlStep step;
+    internal Semantics.PageControlStep step;
 
     public string Name => Extensions.GetIdentifier(step.Control).Name;
 
@@ -194,7 +194,7 @@ public sealed class PageControlAreaStepViewModel : NodePathStepViewModel
 
 public sealed class PageControlChangeStepViewModel : NodePathStepViewModel
 {
-    internal Semantics.SemanticAnalysis.PageControlChangeStep step;
+    internal Semantics.PageControlChangeStep step;
 
     public string AnchorName => Extensions.GetIdentifier(step.Change).Name;
 
@@ -206,7 +206,7 @@ public sealed class PageControlChangeStepViewModel : NodePathStepViewModel
 
 public sealed class PageActionStepViewModel : NodePathStepViewModel
 {
-    internal Semantics.SemanticAnalysis.PageActionStep step;
+    internal Semantics.PageActionStep step;
 
     public string Name => Extensions.GetIdentifier(step.Action).Name;
 
@@ -230,7 +230,7 @@ public sealed class PageActionStepViewModel : NodePathStepViewModel
 
 public sealed class PageActionRefStepViewModel : NodePathStepViewModel
 {
-    internal Semantics.SemanticAnalysis.PageActionRefStep step;
+    internal Semantics.PageActionRefStep step;
 
     /// <summary>
     /// Overrides the display name with the pretty-printed node type of the action syntax.
@@ -251,7 +251,7 @@ public sealed class PageActionAreaStepViewModel : NodePathStepViewModel
 
 public sealed class PageActionChangeStepViewModel : NodePathStepViewModel
 {
-    internal Semantics.SemanticAnalysis.PageActionChangeStep step;
+    internal Semantics.PageActionChangeStep step;
 
     public string AnchorName => Extensions.GetIdentifier(step.Change).Name;
 
@@ -267,7 +267,7 @@ public sealed class PageViewStepViewModel : NodePathStepViewModel
 
 public sealed class PageViewChangeStepViewModel : NodePathStepViewModel
 {
-    internal Semantics.SemanticAnalysis.PageViewChangeStep step;
+    internal Semantics.PageViewChangeStep step;
 
     public string AnchorName
     {
@@ -301,7 +301,7 @@ public sealed class DotNetAssemblyStepViewModel : NodePathStepViewModel
 
 public sealed class DotNetTypeStepViewModel : NodePathStepViewModel
 {
-    internal Semantics.SemanticAnalysis.DotNetTypeStep step;
+    internal Semantics.DotNetTypeStep step;
 
     public string Name => step.Identifier.Name;
 

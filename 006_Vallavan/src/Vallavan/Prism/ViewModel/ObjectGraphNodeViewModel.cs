@@ -7,7 +7,7 @@ using Microsoft.FSharp.Control;
 using Vallavan.Basis;
 using Vallavan.Graph;
 using Vallavan.Syntax;
-using Vallavan.Semantics.SemanticAnalysis;
+using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 
 using QualifiedObjectReference = Vallavan.Workspace.QualifiedObjectReference;
 

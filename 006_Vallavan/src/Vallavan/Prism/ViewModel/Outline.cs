@@ -27,7 +27,7 @@ public sealed class TypeDefinitionStepViewModel : NodePathStepViewModel
 
     internal TypeDefinition typeDef;
 
-    internal SemanticAnalysis.NodePath nodePath;
+    internal Vallavan.Semantics.NodePath nodePath;
 
     internal int initState;
 

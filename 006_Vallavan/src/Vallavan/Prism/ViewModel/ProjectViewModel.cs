@@ -1,7 +1,7 @@
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Vallavan.Basis;
-using Vallavan.Semantics.SemanticAnalysis;
+using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 using Vallavan.Syntax;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
 using System.Collections.Generic;

@@ -3,7 +3,7 @@ using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Vallavan.License;
 using Vallavan.Semantics;
-using Vallavan.Semantics.SemanticAnalysis;
+using static Vallavan.Semantics.SemanticAnalysis;
 using Vallavan.Syntax;
 
 namespace Vallavan.Prism.ViewModel;

@@ -12,7 +12,7 @@ using Vallavan.Prism.Usage;
 public sealed class UsageGroupViewModel(
     // ReSharper disable once SuggestBaseTypeForParameter
     IWorkspaceService workspaceService,
-    ImmutableArray<Semantics.SemanticAnalysis.DeclarationReference> declarationPath,
+    ImmutableArray<Semantics.DeclarationReference> declarationPath,
     UsageViewModel content,
     Dictionary<string, UIElement> cache,
     IWindowService xamlResources

@@ -91,7 +91,7 @@ public sealed partial class LabelPropertyViewModel : PropertyViewModel
 
 public sealed partial class TableRelationViewModel : DeclarationLinkableViewModel
 {
-    internal FSharpValueOption<SemanticAnalysis.TableRelationAnalysis> tableRelationAnalysisOpt;
+    internal FSharpValueOption<Vallavan.Semantics.TableRelationAnalysis> tableRelationAnalysisOpt;
     internal ObjectReferenceViewModel relatedTableVm;
     internal ObjectContextViewModel context;
     internal bool cached;

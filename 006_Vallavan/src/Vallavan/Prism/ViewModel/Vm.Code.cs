@@ -88,7 +88,7 @@ namespace Vallavan.Prism.ViewModel
     /// the identifier and the folded inner expression.
     /// </summary>
     [Serializable]
-    internal sealed class evz : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, Identifier, Folder.Folded<Expression, IEnumerable<CodeViewModels.Container>>, ImmutableArray<Position>, IEnumerable<CodeViewModels.Container>>
+    internal sealed class evz : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<Expression, IEnumerable<CodeViewModels.Container>>, ImmutableArray<Position>, IEnumerable<CodeViewModels.Container>>
     {
       public Vallavan.Index.WorkspaceSymbolIndex index;
 
@@ -96,7 +96,7 @@ namespace Vallavan.Prism.ViewModel
       internal evz(Vallavan.Index.WorkspaceSymbolIndex index) => this.index = index;
 
       public override IEnumerable<CodeViewModels.Container> Invoke(
-        SemanticAnalysis.NodePath ctx,
+        Vallavan.Semantics.NodePath ctx,
         Identifier id,
         Folder.Folded<Expression, IEnumerable<CodeViewModels.Container>> eacc,
         ImmutableArray<Position> p)
@@ -188,7 +188,7 @@ namespace Vallavan.Prism.ViewModel
     /// position is used.
     /// </summary>
     [Serializable]
-    internal sealed class ewb : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, string, ImmutableArray<Position>, IEnumerable<CodeViewModels.Container>>
+    internal sealed class ewb : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, string, ImmutableArray<Position>, IEnumerable<CodeViewModels.Container>>
     {
       [DebuggerNonUserCode]
       internal ewb()
@@ -196,7 +196,7 @@ namespace Vallavan.Prism.ViewModel
       }
 
       public override IEnumerable<CodeViewModels.Container> Invoke(
-        SemanticAnalysis.NodePath _ctx,
+        Vallavan.Semantics.NodePath _ctx,
         string _d,
         ImmutableArray<Position> p)
       {
@@ -281,7 +281,7 @@ namespace Vallavan.Prism.ViewModel
     /// Time-and-date literal handler. It reads only p[0], so p must not be empty.
     /// </summary>
     [Serializable]
-    internal sealed class ewd : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, string, ImmutableArray<Position>, IEnumerable<CodeViewModels.Container>>
+    internal sealed class ewd : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, string, ImmutableArray<Position>, IEnumerable<CodeViewModels.Container>>
     {
       [DebuggerNonUserCode]
       internal ewd()
@@ -289,7 +289,7 @@ namespace Vallavan.Prism.ViewModel
       }
 
       public override IEnumerable<CodeViewModels.Container> Invoke(
-        SemanticAnalysis.NodePath _ctx,
+        Vallavan.Semantics.NodePath _ctx,
         string _d,
         ImmutableArray<Position> p)
       {
@@ -370,7 +370,7 @@ namespace Vallavan.Prism.ViewModel
     /// Boolean literal handler. It ignores the node path and needs at least one position.
     /// </summary>
     [Serializable]
-    internal sealed class ewf : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, ImmutableArray<Position>, IEnumerable<CodeViewModels.Container>>
+    internal sealed class ewf : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, ImmutableArray<Position>, IEnumerable<CodeViewModels.Container>>
     {
       [DebuggerNonUserCode]
       internal ewf()
@@ -378,7 +378,7 @@ namespace Vallavan.Prism.ViewModel
       }
 
       public override IEnumerable<CodeViewModels.Container> Invoke(
-        SemanticAnalysis.NodePath _ctx,
+        Vallavan.Semantics.NodePath _ctx,
         ImmutableArray<Position> p)
       {
         var position = p[0];
@@ -397,7 +397,7 @@ namespace Vallavan.Prism.ViewModel
     internal sealed class ewg : GeneratedSequenceBase<CodeViewModels.Container>
     {
       public Vallavan.Index.WorkspaceSymbolIndex index;
-      public SemanticAnalysis.NodePath ctx;
+      public Vallavan.Semantics.NodePath ctx;
       public int n;
       public ImmutableArray<Position> p;
       public Position p_T_INT;
@@ -410,7 +410,7 @@ namespace Vallavan.Prism.ViewModel
 
       public ewg(
         Vallavan.Index.WorkspaceSymbolIndex index,
-        SemanticAnalysis.NodePath ctx,
+        Vallavan.Semantics.NodePath ctx,
         int n,
         ImmutableArray<Position> p,
         Position p_T_INT,
@@ -443,9 +443,9 @@ namespace Vallavan.Prism.ViewModel
             break;
           default:
             // Linking is tried only when the enclosing node is a call.
-            if (this.ctx is SemanticAnalysis.NodePath.CallStep step)
+            if (this.ctx is Vallavan.Semantics.NodePath.CallStep step)
             {
-              SemanticAnalysis.CallExpression node = step.Item.Node;
+              Vallavan.Semantics.CallExpression node = step.Item.Node;
               var position = this.p[0];
               FSharpOption<Position> some = (FSharpOption<Position>) null;
               // A call with no arguments gives none here, and the literal stays plain.
@@ -512,14 +512,14 @@ namespace Vallavan.Prism.ViewModel
     /// not shared as a single instance.
     /// </summary>
     [Serializable]
-    internal sealed class ewh : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, int, ImmutableArray<Position>, IEnumerable<CodeViewModels.Container>>
+    internal sealed class ewh : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, int, ImmutableArray<Position>, IEnumerable<CodeViewModels.Container>>
     {
       public Vallavan.Index.WorkspaceSymbolIndex index;
 
       [DebuggerNonUserCode]
       internal ewh(Vallavan.Index.WorkspaceSymbolIndex index) => this.index = index;
 
-      public override IEnumerable<CodeViewModels.Container> Invoke(SemanticAnalysis.NodePath ctx, int n, ImmutableArray<Position> p)
+      public override IEnumerable<CodeViewModels.Container> Invoke(Vallavan.Semantics.NodePath ctx, int n, ImmutableArray<Position> p)
       {
         // p must not be empty.
         var position = p[0];
@@ -688,7 +688,7 @@ namespace Vallavan.Prism.ViewModel
     /// p[0].
     /// </summary>
     [Serializable]
-    internal sealed class ewj : OptimizedClosures.FSharpFunc<SemanticAnalysis.NodePath, UnaryOperator, Folder.Folded<Expression, IEnumerable<CodeViewModels.Container>>, ImmutableArray<Position>, IEnumerable<CodeViewModels.Container>>
+    internal sealed class ewj : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, UnaryOperator, Folder.Folded<Expression, IEnumerable<CodeViewModels.Container>>, ImmutableArray<Position>, IEnumerable<CodeViewModels.Container>>
     {
       [DebuggerNonUserCode]
       internal ewj()
@@ -696,7 +696,7 @@ namespace Vallavan.Prism.ViewModel
       }
 
       public override IEnumerable<CodeViewModels.Container> Invoke(
-        SemanticAnalysis.NodePath _ctx,
+        Vallavan.Semantics.NodePath _ctx,
         UnaryOperator op,
         Folder.Folded<Expression, IEnumerable<CodeViewModels.Container>> eacc,
         ImmutableArray<Position> p)

@@ -14,10 +14,10 @@ namespace Vallavan.Prism.ViewModel;
 /// all come from the same link.
 /// </summary>
 public sealed class ObjectUsageNodeViewModel(
-  Vallavan.Semantics.SemanticAnalysis.Link link,
+  Vallavan.Semantics.Link link,
   IUsageViewModelContext context,
   QualifiedObjectReference objectReference,
-  FSharpValueOption<Vallavan.Semantics.SemanticAnalysis.ObjectUsageMetadata> metadata) : UsageNodeViewModel
+  FSharpValueOption<Vallavan.Semantics.ObjectUsageMetadata> metadata) : UsageNodeViewModel
 {
   /// <summary>
   /// Keyed by the object symbol from the workspace symbol table, so nodes for the same object share
@@ -53,7 +53,7 @@ public sealed class ObjectUsageNodeViewModel(
   /// <summary>
   /// Turns the F# value option into a nullable, so bindings see null when no metadata is present.
   /// </summary>
-  public Vallavan.Semantics.SemanticAnalysis.ObjectUsageMetadata? Metadata => metadata.IsSome ? metadata.Value : null;
+  public Vallavan.Semantics.ObjectUsageMetadata? Metadata => metadata.IsSome ? metadata.Value : null;
 
   /// <summary>
   /// Name may be null here, which AsSpan turns into an empty span, so only an empty search text
@@ -61,10 +61,10 @@ public sealed class ObjectUsageNodeViewModel(
   /// </summary>
   public override bool NodeMatches(string searchText, StringComparison stringComparison) => Name.AsSpan().Contains(searchText.AsSpan(), stringComparison);
 
-  public override FSharpOption<Vallavan.Semantics.SemanticAnalysis.DeclarationReference> DeclarationReference =>
-    FSharpOption<Vallavan.Semantics.SemanticAnalysis.DeclarationReference>.Some(Vallavan.Semantics.SemanticAnalysis.DeclarationReference.NewObjectReference(link.ObjectReference));
+  public override FSharpOption<Vallavan.Semantics.DeclarationReference> DeclarationReference =>
+    FSharpOption<Vallavan.Semantics.DeclarationReference>.Some(Vallavan.Semantics.DeclarationReference.NewObjectReference(link.ObjectReference));
 
-  public override FSharpOption<Vallavan.Semantics.SemanticAnalysis.Link> Link => FSharpOption<Vallavan.Semantics.SemanticAnalysis.Link>.Some(link);
+  public override FSharpOption<Vallavan.Semantics.Link> Link => FSharpOption<Vallavan.Semantics.Link>.Some(link);
 
   /// <summary>
   /// Diagnostic lines carry a bracketed kind tag so copied text shows which node type produced each
@@ -79,8 +79,8 @@ public sealed class ObjectUsageNodeViewModel(
 }
 
 public sealed class ObjectRelationUsageNodeViewModel(
-  Vallavan.Semantics.SemanticAnalysis.ObjectUsageMetadata metadata,
-  Vallavan.Semantics.SemanticAnalysis.Link link,
+  Vallavan.Semantics.ObjectUsageMetadata metadata,
+  Vallavan.Semantics.Link link,
   IUsageViewModelContext context) : UsageNodeViewModel
 {
   /// <summary>
@@ -105,12 +105,12 @@ public sealed class ObjectRelationUsageNodeViewModel(
 /// globalDeclRef is what navigation gets.
 /// </summary>
 public sealed class DeclarationUsageNodeViewModel(
-  Vallavan.Semantics.SemanticAnalysis.DeclarationReference declRef,
+  Vallavan.Semantics.DeclarationReference declRef,
   IUsageViewModelContext context,
-  Vallavan.Semantics.SemanticAnalysis.CodeUsageFlags codeUsageFlags,
-  Vallavan.Semantics.SemanticAnalysis.DeclarationReference globalDeclRef,
-  Vallavan.Semantics.SemanticAnalysis.Link local,
-  Vallavan.Semantics.SemanticAnalysis.Link link) : UsageNodeViewModel
+  Vallavan.Semantics.CodeUsageFlags codeUsageFlags,
+  Vallavan.Semantics.DeclarationReference globalDeclRef,
+  Vallavan.Semantics.Link local,
+  Vallavan.Semantics.Link link) : UsageNodeViewModel
 {
   public string Kind => LinkExtensions.Kind(local);
 
@@ -135,12 +135,12 @@ public sealed class DeclarationUsageNodeViewModel(
 
   public override bool NodeMatches(string searchText, StringComparison stringComparison) => Name.AsSpan().Contains(searchText.AsSpan(), stringComparison);
 
-  public override FSharpOption<Vallavan.Semantics.SemanticAnalysis.DeclarationReference> DeclarationReference =>
-    FSharpOption<Vallavan.Semantics.SemanticAnalysis.DeclarationReference>.Some(globalDeclRef);
+  public override FSharpOption<Vallavan.Semantics.DeclarationReference> DeclarationReference =>
+    FSharpOption<Vallavan.Semantics.DeclarationReference>.Some(globalDeclRef);
 
-  public override FSharpOption<Vallavan.Semantics.SemanticAnalysis.Link> Link => FSharpOption<Vallavan.Semantics.SemanticAnalysis.Link>.Some(link);
+  public override FSharpOption<Vallavan.Semantics.Link> Link => FSharpOption<Vallavan.Semantics.Link>.Some(link);
 
-  public override Vallavan.Semantics.SemanticAnalysis.CodeUsageFlags CodeUsageFlags => codeUsageFlags;
+  public override Vallavan.Semantics.CodeUsageFlags CodeUsageFlags => codeUsageFlags;
 
   public override string GetClipboardLine(bool isDiagnostic)
   {
@@ -155,12 +155,12 @@ public sealed class DeclarationUsageNodeViewModel(
 /// which of them are present.
 /// </summary>
 public sealed class CodeLineUsageNodeViewModel(
-  Vallavan.Semantics.SemanticAnalysis.Link link,
+  Vallavan.Semantics.Link link,
   FSharpValueOption<int> lineNo,
   string line,
   FSharpValueOption<bool> isSkipped,
   IUsageViewModelContext context,
-  Vallavan.Semantics.SemanticAnalysis.CodeUsageFlags codeUsageFlags) : UsageNodeViewModel
+  Vallavan.Semantics.CodeUsageFlags codeUsageFlags) : UsageNodeViewModel
 {
   /// <summary>
   /// Reading Value here throws when the link has no local key, so a code line node is expected to

@@ -4,7 +4,7 @@ using System.Diagnostics.CodeAnalysis;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 using Vallavan.Semantics;
-using Vallavan.Semantics.SemanticAnalysis;
+using static Vallavan.Semantics.SemanticAnalysis;
 using Vallavan.Workspace;
 
 namespace Vallavan.Prism.ViewModel.FreeTextSearch

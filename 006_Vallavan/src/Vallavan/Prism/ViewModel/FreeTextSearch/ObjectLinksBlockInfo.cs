@@ -4,7 +4,7 @@ using System.Diagnostics.CodeAnalysis;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Vallavan.Semantics;
-using Vallavan.Semantics.SemanticAnalysis;
+using static Vallavan.Semantics.SemanticAnalysis;
 using Vallavan.Syntax;
 using Vallavan.Workspace;
 
