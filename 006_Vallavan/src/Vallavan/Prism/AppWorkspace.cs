@@ -21,6 +21,7 @@ using Serilog;
 using Vallavan.Basis;
 using Vallavan.Controls.Extensions.Table;
 using Vallavan.Index;
+using Vallavan.Index.Symbol;
 using Vallavan.Index.ObjectIndexNode;
 using Vallavan.Prism.Code;
 using Vallavan.Prism.Mvvm;

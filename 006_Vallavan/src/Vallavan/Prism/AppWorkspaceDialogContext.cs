@@ -2,6 +2,7 @@ using CommunityToolkit.Mvvm.DependencyInjection;
 using Microsoft.FSharp.Core;
 using Vallavan;
 using Vallavan.Index;
+using Vallavan.Index.Symbol;
 using Vallavan.Prism;
 using Vallavan.Prism.ViewModel;
 using Vallavan.Syntax;

@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Threading;
 using Vallavan.Basis;
 using Vallavan.Index;
+using Vallavan.Index.Symbol;
 using Vallavan.Prism.Mvvm;
 using Vallavan.Prism.Mvvm.ViewModels;
 using Vallavan.Prism.Mvvm.ViewModels.Operation;

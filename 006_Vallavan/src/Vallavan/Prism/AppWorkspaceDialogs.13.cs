@@ -5,6 +5,7 @@ using System.Windows.Threading;
 using Vallavan.Basis;
 using Vallavan.Services;
 using Vallavan.Index;
+using Vallavan.Index.Symbol;
 using Vallavan.Syntax;
 using Vallavan.Workspace;
 using Vallavan.Prism.Mvvm.ViewModels.Operation;

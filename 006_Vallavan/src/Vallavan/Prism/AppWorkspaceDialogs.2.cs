@@ -249,7 +249,7 @@ public static partial class AppWorkspaceDialogs
 			return new SearchPaletteHit(m.Name, detail, m.IconKey, positions, m.Path, null) {Owner = ownerOf(m.Object), Kind = m.KindLabel, ObjectName = m.Object.Reference.TypeName + " " + m.Object.Name, Pills = FlagPills.ofFlags(m.Flags, true)};
 		}
 
-	internal static SearchPaletteResults searchLocal(Vallavan.Index.WorkspaceSymbolIndex symbols, System.Threading.Tasks.Task<Tuple<PaletteObject[], PaletteMember[]>> index, FSharpOption<ObjectReference> currentObject, FSharpOption<string> currentObjectName, CancellationToken ct, string text, Vallavan.Services.WorkspaceQuery.PaletteFilter filter, Microsoft.FSharp.Core.Unit _arg8)
+	internal static SearchPaletteResults searchLocal(Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols, System.Threading.Tasks.Task<Tuple<PaletteObject[], PaletteMember[]>> index, FSharpOption<ObjectReference> currentObject, FSharpOption<string> currentObjectName, CancellationToken ct, string text, Vallavan.Services.WorkspaceQuery.PaletteFilter filter, Microsoft.FSharp.Core.Unit _arg8)
 		{
 
 			if (currentObject != null) {

@@ -11,6 +11,7 @@ using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Vallavan.Basis;
 using Vallavan.Index;
+using Vallavan.Index.Symbol;
 using Vallavan.Prism.Mvvm.ViewModels.Pages;
 using Vallavan.Prism.Mvvm.ViewModels.Windows;
 using Vallavan.Prism.ViewModel;

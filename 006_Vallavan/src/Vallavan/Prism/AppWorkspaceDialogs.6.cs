@@ -9,6 +9,7 @@ using System.Threading.Tasks;
 using Vallavan;
 using Vallavan.Basis;
 using Vallavan.Index;
+using Vallavan.Index.Symbol;
 using Vallavan.License;
 using Vallavan.Prism.Mvvm;
 using Vallavan.Prism.Mvvm.ViewModels;

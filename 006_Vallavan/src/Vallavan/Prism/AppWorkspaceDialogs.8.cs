@@ -6,6 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Microsoft.FSharp.Collections;
 using Vallavan.Index;
+using Vallavan.Index.Symbol;
 using Vallavan.Syntax;
 using WorkspaceQuery = Vallavan.Services.WorkspaceQuery;
 

@@ -4,6 +4,7 @@ using System.Linq;
 using Microsoft.FSharp.Core;
 using Vallavan.Basis;
 using Vallavan.Index;
+using Vallavan.Index.Symbol;
 using Vallavan.Prism.Mvvm.ViewModels.Pages;
 using Vallavan.Prism.Mvvm.ViewModels.Windows;
 using Vallavan.Services.WorkspaceQuery;

@@ -16,6 +16,7 @@ using Microsoft.FSharp.Core;
 using Microsoft.Msagl.Drawing;
 using Vallavan.Basis;
 using Vallavan.Index;
+using Vallavan.Index.Symbol;
 using Vallavan.Prism.Mvvm;
 using Vallavan.Prism.Mvvm.ViewModels.Operation;
 using Vallavan.Prism.ViewModel;

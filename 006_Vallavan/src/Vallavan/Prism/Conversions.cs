@@ -3,6 +3,7 @@ using Microsoft.FSharp.Core;
 using Vallavan.Basis;
 using Vallavan.Graph;
 using Vallavan.Index;
+using Vallavan.Index.Symbol;
 using Vallavan.Semantics;
 using Vallavan.Syntax;
 

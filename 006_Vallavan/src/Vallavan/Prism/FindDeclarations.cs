@@ -5,6 +5,7 @@ using Vallavan.Basis;
 using Vallavan.Syntax;
 using Vallavan.Folder;
 using Vallavan.Index;
+using Vallavan.Index.Symbol;
 using static Vallavan.Semantics.SemanticAnalysis;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;

@@ -5,6 +5,7 @@ using Microsoft.FSharp.Core;
 using Vallavan;
 using Vallavan.Basis;
 using Vallavan.Index;
+using Vallavan.Index.Symbol;
 using Vallavan.Prism;
 using Vallavan.Prism.Mvvm.ViewModels.Operation;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;

@@ -11,6 +11,7 @@ namespace Vallavan.Prism
     using Vallavan.Basis;
     using Vallavan.License;
     using Vallavan.Index;
+    using Vallavan.Index.Symbol;
     using Vallavan.Workspace;
     using Vallavan.Syntax;
     using Vallavan.Semantics;

@@ -10,6 +10,7 @@ using Vallavan.Basis;
 using Vallavan.Controls;
 using Vallavan.FileSystem;
 using Vallavan.Index;
+using Vallavan.Index.Symbol;
 using Vallavan.Index.Xliff;
 using Vallavan.Prism.Mvvm.ViewModels.Operation;
 using Vallavan.Prism.ViewModel;

@@ -5,8 +5,9 @@ using System.Windows;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 using Vallavan.Syntax;
-using Vallavan.Syntax.Extensions;
+using static Vallavan.Syntax.Extensions;
 using Vallavan.Index;
+using Vallavan.Index.Symbol;
 using Vallavan.Prism.Mvvm.ViewModels.Cal.NodePath;
 using NodePathTags = Vallavan.Semantics.NodePath.Tags;
 

@@ -6,6 +6,7 @@ using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Vallavan.Basis;
 using Vallavan.Index;
+using Vallavan.Index.Symbol;
 using Vallavan.Syntax;
 using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 

@@ -281,7 +281,7 @@ public sealed class UsagesQueryOptions {
    [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
    internal global::Vallavan.Index.ObjectIndexStore _store;
    [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-   internal global::Vallavan.Index.WorkspaceSymbolIndex _index;
+   internal global::Vallavan.Index.Symbol.WorkspaceSymbolIndex _index;
    [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
    internal DeclarationReferenceSearch _search;
    /// <summary>
@@ -307,7 +307,7 @@ public sealed class UsagesQueryOptions {
     return _store; } }
 
    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Field, 1)]
-   public global::Vallavan.Index.WorkspaceSymbolIndex Index { [global::System.Diagnostics.DebuggerNonUserCode]get{
+   public global::Vallavan.Index.Symbol.WorkspaceSymbolIndex Index { [global::System.Diagnostics.DebuggerNonUserCode]get{
     return _index; } }
 
    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Field, 2)]
@@ -335,7 +335,7 @@ public sealed class UsagesQueryOptions {
     return _cancellationToken; } }
 
    [global::System.Diagnostics.CodeAnalysis.DynamicDependency(global::System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.PublicFields | global::System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.NonPublicFields | global::System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.PublicProperties | global::System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.NonPublicProperties, typeof(_Options))]
-   public UsagesQueryOptions(global::Vallavan.Index.ObjectIndexStore store, global::Vallavan.Index.WorkspaceSymbolIndex index, DeclarationReferenceSearch search, global::Vallavan.Syntax.ObjectReference targetOref, global::Vallavan.Semantics.DeclarationReference declRef, global::System.IProgress<global::Vallavan.Basis.ProgressInfo> progress, global::Serilog.ILogger logger, global::System.Threading.CancellationToken cancellationToken) {
+   public UsagesQueryOptions(global::Vallavan.Index.ObjectIndexStore store, global::Vallavan.Index.Symbol.WorkspaceSymbolIndex index, DeclarationReferenceSearch search, global::Vallavan.Syntax.ObjectReference targetOref, global::Vallavan.Semantics.DeclarationReference declRef, global::System.IProgress<global::Vallavan.Basis.ProgressInfo> progress, global::Serilog.ILogger logger, global::System.Threading.CancellationToken cancellationToken) {
       // No argument is validated. A null store, index, search, logger or progress reporter
       // surfaces only when the query uses it.
       _store = store;

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel.DataAnnotations;
 using Microsoft.FSharp.Core;
 using Vallavan.Index;
+using Vallavan.Index.Symbol;
 using Vallavan.Workspace;
 
 namespace Vallavan.Prism.Telemetry

@@ -12,7 +12,7 @@ using Vallavan.Prism.Mvvm;
 using Vallavan.Prism.Mvvm.ViewModels;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
 using Vallavan.Syntax;
-using Vallavan.Syntax.Extensions;
+using static Vallavan.Syntax.Extensions;
 using System;
 using System.Windows;
 using Microsoft.FSharp.Control;

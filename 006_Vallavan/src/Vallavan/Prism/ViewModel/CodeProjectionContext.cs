@@ -1,6 +1,7 @@
 using System;
 using Microsoft.FSharp.Core;
 using Vallavan.Index;
+using Vallavan.Index.Symbol;
 using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 
 namespace Vallavan.Prism.ViewModel

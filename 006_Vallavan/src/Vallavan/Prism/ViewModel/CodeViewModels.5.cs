@@ -1,6 +1,7 @@
 using Microsoft.FSharp.Core;
 using Vallavan.Basis;
 using Vallavan.Index;
+using Vallavan.Index.Symbol;
 using Vallavan.Syntax;
 using Vallavan.Workspace;
 using System;

@@ -8,6 +8,7 @@ using Microsoft.FSharp.Core;
 using Serilog;
 using Vallavan.Basis;
 using Vallavan.Index;
+using Vallavan.Index.Symbol;
 using Vallavan.Prism.Mvvm.ViewModels.Cal.NodePath;
 using Vallavan.Prism.Mvvm.ViewModels.Operation;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;

@@ -19,6 +19,7 @@ using Microsoft.FSharp.Core;
 using Vallavan.Basis;
 using Vallavan.Basis.Text;
 using Vallavan.Index;
+using Vallavan.Index.Symbol;
 using Vallavan.Prism;
 using Vallavan.Prism.Mvvm.ViewModels.Cal.NodePath;
 using Vallavan.Prism.Mvvm.ViewModels.Operation;

@@ -8,6 +8,7 @@ using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Serilog;
 using Vallavan.Index;
+using Vallavan.Index.Symbol;
 using Vallavan.Prism.Mvvm.ViewModels.Async;
 using Vallavan.Prism.Mvvm.ViewModels.Cal.NodePath;
 using Vallavan.Prism.Mvvm.ViewModels.Operation;

@@ -4,10 +4,11 @@ using System.Windows.Threading;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Vallavan.Index;
+using Vallavan.Index.Symbol;
 using Vallavan.Semantics;
 using static Vallavan.Semantics.SemanticAnalysis;
 using Vallavan.Syntax;
-using Vallavan.Syntax.Extensions;
+using static Vallavan.Syntax.Extensions;
 using static Vallavan.Syntax.Extensions.SyntaxExtensions;
 
 namespace Vallavan.Prism.ViewModel

@@ -14,10 +14,11 @@ using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Microsoft.Win32;
 using Vallavan.Index;
+using Vallavan.Index.Symbol;
 using Vallavan.Prism.Mvvm.ViewModels;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
 using Vallavan.Syntax;
-using Vallavan.Syntax.Extensions;
+using static Vallavan.Syntax.Extensions;
 
 namespace Vallavan.Prism.ViewModel;
 using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;

@@ -1,5 +1,6 @@
 using Microsoft.FSharp.Core;
 using Vallavan.Index;
+using Vallavan.Index.Symbol;
 using Vallavan.Prism;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Module;
 using Vallavan.Prism.Mvvm.ViewModels.Al.NodePath;

@@ -12,7 +12,7 @@ using Serilog;
 using Vallavan.Syntax;
 using Vallavan.Index;
 using Vallavan.Semantics;
-using static Vallavan.Index.Symbol;
+using Vallavan.Index.Symbol;
 using static Vallavan.Basis.Preconditions;
 using Vallavan.Basis;
 using Vallavan.Basis.Syntax;

@@ -90,10 +90,10 @@ namespace Vallavan.Prism.ViewModel
     [Serializable]
     internal sealed class evz : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<Expression, IEnumerable<CodeViewModels.Container>>, ImmutableArray<Position>, IEnumerable<CodeViewModels.Container>>
     {
-      public Vallavan.Index.WorkspaceSymbolIndex index;
+      public Vallavan.Index.Symbol.WorkspaceSymbolIndex index;
 
       [DebuggerNonUserCode]
-      internal evz(Vallavan.Index.WorkspaceSymbolIndex index) => this.index = index;
+      internal evz(Vallavan.Index.Symbol.WorkspaceSymbolIndex index) => this.index = index;
 
       public override IEnumerable<CodeViewModels.Container> Invoke(
         Vallavan.Semantics.NodePath ctx,
@@ -396,7 +396,7 @@ namespace Vallavan.Prism.ViewModel
     [CompilationMapping(SourceConstructFlags.Closure)]
     internal sealed class ewg : GeneratedSequenceBase<CodeViewModels.Container>
     {
-      public Vallavan.Index.WorkspaceSymbolIndex index;
+      public Vallavan.Index.Symbol.WorkspaceSymbolIndex index;
       public Vallavan.Semantics.NodePath ctx;
       public int n;
       public ImmutableArray<Position> p;
@@ -409,7 +409,7 @@ namespace Vallavan.Prism.ViewModel
       public CodeViewModels.Container current;
 
       public ewg(
-        Vallavan.Index.WorkspaceSymbolIndex index,
+        Vallavan.Index.Symbol.WorkspaceSymbolIndex index,
         Vallavan.Semantics.NodePath ctx,
         int n,
         ImmutableArray<Position> p,
@@ -514,10 +514,10 @@ namespace Vallavan.Prism.ViewModel
     [Serializable]
     internal sealed class ewh : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, int, ImmutableArray<Position>, IEnumerable<CodeViewModels.Container>>
     {
-      public Vallavan.Index.WorkspaceSymbolIndex index;
+      public Vallavan.Index.Symbol.WorkspaceSymbolIndex index;
 
       [DebuggerNonUserCode]
-      internal ewh(Vallavan.Index.WorkspaceSymbolIndex index) => this.index = index;
+      internal ewh(Vallavan.Index.Symbol.WorkspaceSymbolIndex index) => this.index = index;
 
       public override IEnumerable<CodeViewModels.Container> Invoke(Vallavan.Semantics.NodePath ctx, int n, ImmutableArray<Position> p)
       {

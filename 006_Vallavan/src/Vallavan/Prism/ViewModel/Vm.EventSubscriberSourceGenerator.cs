@@ -9,7 +9,7 @@ using Vallavan.Basis;
 using Vallavan.Index;
 using Vallavan.Prism.Mvvm.ViewModels.Windows;
 using Vallavan.Services.FeatureTelemetry;
-using Vallavan.Syntax.Extensions;
+using static Vallavan.Syntax.Extensions;
 
 namespace Vallavan.Prism.ViewModel {
   [Serializable] [Sealed] [CompilationMapping(SourceConstructFlags.ObjectType)]
