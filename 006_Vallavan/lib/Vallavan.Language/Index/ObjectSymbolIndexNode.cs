@@ -11,7 +11,7 @@ namespace Vallavan.Index.Symbol
     /// extends and implements) and its declarations as symbol nodes.
     /// </summary>
     [Serializable]
-    public sealed class ObjectSymbolIndexNode
+    public sealed partial class ObjectSymbolIndexNode
     {
         readonly Lazy<FSharpList<PropertySymbolNode<SymbolContext>>> properties;
         readonly Lazy<FSharpList<FieldSymbolNode<SymbolContext>>> fields;

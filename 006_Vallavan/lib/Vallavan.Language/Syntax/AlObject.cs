@@ -10,7 +10,7 @@ namespace Vallavan.Syntax
     /// global variables, procedures, event declarations and triggers), with their positions.
     /// </summary>
     [Serializable]
-    public sealed class AlObject
+    public sealed partial class AlObject
     {
         public ObjectType ObjectType { get; init; }
         public FSharpValueOption<int> Id { get; init; }
@@ -41,10 +41,10 @@ namespace Vallavan.Syntax
 
         /// <summary>The object as others reference it by name.</summary>
         public ObjectReference NameReference =>
-            new ObjectReference(ObjectType, Reference.NewNameReference(new QualifiedName(Identifier)));
+            new ObjectReference(ObjectType, Syntax.Reference.NewNameReference(new QualifiedName(Identifier)));
         /// <summary>The object as others reference it by id (by name for types without ids).</summary>
         public ObjectReference IdReference =>
-            Id.IsSome ? new ObjectReference(ObjectType, Reference.NewIdReference(Id.Item)) : NameReference;
+            Id.IsSome ? new ObjectReference(ObjectType, Syntax.Reference.NewIdReference(Id.Item)) : NameReference;
         /// <summary>The name with its namespace.</summary>
         public QualifiedName QualifiedName =>
             new QualifiedName(Namespace.Identifiers.Add(Identifier));
