@@ -7,6 +7,7 @@ using System.Windows.Input;
 using Vallavan.Index;
 using Vallavan.Semantics.SemanticAnalysis.ScopeModule;
 using Vallavan.Prism.ViewModel;
+using Vallavan.Prism.Mvvm.ViewModels.Async;
 using static Vallavan.Semantics.SemanticAnalysis;
 using System.Windows.Controls;
 using System.Reactive.Linq;

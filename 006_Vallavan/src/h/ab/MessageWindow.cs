@@ -2,6 +2,7 @@ using Microsoft.FSharp.Core;
 using Vallavan.Basis;
 using Vallavan.Prism;
 using Vallavan.Prism.ViewModel;
+using Vallavan.Prism.Mvvm.ViewModels.Windows;
 using System.Windows;
 
 using static Vallavan.Basis.MemoryManagement;

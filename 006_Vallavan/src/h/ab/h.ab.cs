@@ -16,23 +16,23 @@ namespace h.ab
       // Runs once, before first use of TreeNode, and sets shared defaults on TreeNodeViewModel
       // that every node reads afterwards.
       System.Windows.Thickness defaultThickness = default(System.Windows.Thickness);
-      Vallavan.Prism.ViewModel.TreeNodeViewModel.defaultThickness = defaultThickness;
-      Vallavan.Prism.ViewModel.TreeNodeViewModel.defaultItemCursor = Cursors.Arrow;
+      Vallavan.Prism.Mvvm.ViewModels.Tree.TreeNodeViewModel.defaultThickness = defaultThickness;
+      Vallavan.Prism.Mvvm.ViewModels.Tree.TreeNodeViewModel.defaultItemCursor = Cursors.Arrow;
       // Indentation step per level: a node at level 3 is indented 3 * 20 = 60 if the view
       // multiplies by Level.
-      Vallavan.Prism.ViewModel.TreeNodeViewModel.indentationFactor = System.Convert.ToInt32(20);
-      Vallavan.Prism.ViewModel.TreeNodeViewModel.selectionEnabled = true;
+      Vallavan.Prism.Mvvm.ViewModels.Tree.TreeNodeViewModel.indentationFactor = System.Convert.ToInt32(20);
+      Vallavan.Prism.Mvvm.ViewModels.Tree.TreeNodeViewModel.selectionEnabled = true;
     }
 
     // All nodes below the given one, each followed by its own descendants.
-    internal static IEnumerable<Vallavan.Prism.ViewModel.TreeNodeViewModel> Descendants(Vallavan.Prism.ViewModel.TreeNodeViewModel item)
+    internal static IEnumerable<Vallavan.Prism.Mvvm.ViewModels.Tree.TreeNodeViewModel> Descendants(Vallavan.Prism.Mvvm.ViewModels.Tree.TreeNodeViewModel item)
     {
       // Depth-first pre-order and lazy: each child comes before its subtree, and nothing is walked
       // until enumerated. Recursion depth equals tree depth.
-      foreach (Vallavan.Prism.ViewModel.TreeNodeViewModel x in item.readOnlyChildren)
+      foreach (Vallavan.Prism.Mvvm.ViewModels.Tree.TreeNodeViewModel x in item.readOnlyChildren)
       {
         yield return x;
-        foreach (Vallavan.Prism.ViewModel.TreeNodeViewModel descendant in Descendants(x))
+        foreach (Vallavan.Prism.Mvvm.ViewModels.Tree.TreeNodeViewModel descendant in Descendants(x))
         {
           yield return descendant;
         }
@@ -40,7 +40,7 @@ namespace h.ab
     }
 
     // The node and all nodes below it; a node at level 0 is not yielded itself.
-    internal static IEnumerable<Vallavan.Prism.ViewModel.TreeNodeViewModel> SelfAndDescendants(Vallavan.Prism.ViewModel.TreeNodeViewModel node)
+    internal static IEnumerable<Vallavan.Prism.Mvvm.ViewModels.Tree.TreeNodeViewModel> SelfAndDescendants(Vallavan.Prism.Mvvm.ViewModels.Tree.TreeNodeViewModel node)
     {
       // Only the level-0 node itself is skipped. Its children are still walked, so a root
       // contributes its whole subtree without itself.
@@ -48,9 +48,9 @@ namespace h.ab
       {
         yield return node;
       }
-      foreach (Vallavan.Prism.ViewModel.TreeNodeViewModel child in node.readOnlyChildren)
+      foreach (Vallavan.Prism.Mvvm.ViewModels.Tree.TreeNodeViewModel child in node.readOnlyChildren)
       {
-        foreach (Vallavan.Prism.ViewModel.TreeNodeViewModel descendant in SelfAndDescendants(child))
+        foreach (Vallavan.Prism.Mvvm.ViewModels.Tree.TreeNodeViewModel descendant in SelfAndDescendants(child))
         {
           yield return descendant;
         }
@@ -60,7 +60,7 @@ namespace h.ab
     [Serializable]
     internal sealed class SelectionEnabledCheck : FSharpFunc<object, bool>
     {
-      public Vallavan.Prism.ViewModel.TreeNodeViewModel @this;
+      public Vallavan.Prism.Mvvm.ViewModels.Tree.TreeNodeViewModel @this;
 
       public override bool Invoke(object _arg1)
       {

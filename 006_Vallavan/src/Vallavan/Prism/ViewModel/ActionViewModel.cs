@@ -21,6 +21,8 @@ using System.Windows.Documents;
 
 namespace Vallavan.Prism.ViewModel
 {
+
+    using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
     /// <summary>
     /// Tree node for an action; properties, triggers and nested actions are grouped under category
     /// nodes built lazily by Update.

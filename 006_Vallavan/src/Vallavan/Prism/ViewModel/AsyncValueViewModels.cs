@@ -6,7 +6,8 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows;
 
-namespace Vallavan.Prism.ViewModel;
+namespace Vallavan.Prism.Mvvm.ViewModels.Async;
+using Vallavan.Prism.ViewModel;
 using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 
 [Serializable]

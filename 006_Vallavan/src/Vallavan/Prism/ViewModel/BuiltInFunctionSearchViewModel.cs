@@ -23,6 +23,7 @@ using CsToFs = Vallavan.Prism.Mvvm.ViewModels.Async.CsToFs;
 using ObservableAsync = Vallavan.Prism.Mvvm.ViewModels.Async.Typex_AsyncValueViewModel;
 
 namespace Vallavan.Prism.ViewModel;
+using Vallavan.Prism.Mvvm.ViewModels.Async;
 
 [Serializable]
 public sealed partial class BuiltInFunctionSearchViewModel : NavigationWindowViewModel

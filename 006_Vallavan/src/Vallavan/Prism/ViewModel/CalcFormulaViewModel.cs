@@ -23,6 +23,8 @@ using System.Windows.Documents;
 
 namespace Vallavan.Prism.ViewModel
 {
+
+    using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
     /// <summary>
     /// Tree node for a calculated-field formula, named by its table, with its filters grouped under
     /// "Where".

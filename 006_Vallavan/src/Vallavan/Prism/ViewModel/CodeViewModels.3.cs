@@ -17,6 +17,10 @@ using QualifiedObjectReference = Vallavan.Workspace.QualifiedObjectReference;
 
 namespace Vallavan.Prism.ViewModel
 {
+
+    using Vallavan.Prism.Mvvm.ViewModels.Tree;
+
+    using Vallavan.Prism.Mvvm.ViewModels.Async;
     #region Common
 
     public static partial class CodeViewModels

@@ -18,6 +18,7 @@ using AuthResult = Microsoft.FSharp.Core.FSharpResult<Vallavan.Prism.BcService.B
 using ConnectResult = Microsoft.FSharp.Core.FSharpResult<System.Tuple<Vallavan.Prism.BcService.BcServiceInfo.ServiceInfo, Vallavan.Prism.BcService.BcServiceInfo.Credentials>, Vallavan.Prism.ViewModel.ConnectToServiceError>;
 
 namespace Vallavan.Prism.ViewModel;
+using Vallavan.Prism.Mvvm.ViewModels.Windows;
 
 internal static class ConnectToService
 {

@@ -6,6 +6,8 @@ using op_BarBarBar = Microsoft.FSharp.Collections.ListModule;
 
 namespace Vallavan.Prism.ViewModel
 {
+
+    using Vallavan.Prism.Mvvm.ViewModels.Tree;
   /// <summary>
   /// Tree node for one declaration link, holding the link and the workspace service it is resolved
   /// against.

@@ -9,6 +9,7 @@ using Vallavan.Semantics.SemanticAnalysis;
 using Vallavan.Graph;
 
 namespace Vallavan.Prism.ViewModel;
+using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
 
 [Serializable]
 public sealed partial class GenericGraphNodeViewModel : GraphNodeViewModel

@@ -1,7 +1,9 @@
 #pragma warning disable 3390
 
-namespace Vallavan.Prism.ViewModel
+namespace Vallavan.Prism.Mvvm.ViewModels.Windows
 {
+
+    using Vallavan.Prism.ViewModel;
 
     using Vallavan.Prism.Mvvm.ViewModels.Windows;
 using static Microsoft.FSharp.Core.ByRefKinds;

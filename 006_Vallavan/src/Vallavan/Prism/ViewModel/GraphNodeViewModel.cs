@@ -10,6 +10,7 @@ using Vallavan.Semantics.SemanticAnalysis;
 using Vallavan.Graph;
 
 namespace Vallavan.Prism.ViewModel;
+using Vallavan.Prism.Mvvm.ViewModels.Tree;
 
 /// <summary>
 /// Base for every node shown in the dependency graph. A node counts as path-accepted when it is

@@ -1,4 +1,5 @@
-namespace Vallavan.Prism.ViewModel;
+namespace Vallavan.Prism.Mvvm.ViewModels.Al.Object;
+using Vallavan.Prism.ViewModel;
 
 using Microsoft.FSharp.Core;
 using Vallavan.Graph;

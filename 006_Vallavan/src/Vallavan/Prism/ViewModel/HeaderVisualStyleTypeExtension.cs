@@ -5,6 +5,7 @@ using HeaderVisualStyle = Vallavan.Prism.Mvvm.ViewModels.Al.Object.HeaderVisualS
 using NodeLabel = Vallavan.Graph.NodeLabel;
 
 namespace Vallavan.Prism.ViewModel;
+using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
 
 /// <summary>
 /// Compiled as an F# module. AutoOpen makes these functions visible without qualification in F#

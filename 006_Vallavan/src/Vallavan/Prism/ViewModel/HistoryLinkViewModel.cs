@@ -1,5 +1,6 @@
 namespace Vallavan.Prism.ViewModel
 {
+    using Vallavan.Prism.Mvvm.ViewModels.Tree;
 using static Microsoft.FSharp.Core.ByRefKinds;
 using static Microsoft.FSharp.Core.LanguagePrimitives;
 using static Microsoft.FSharp.Core.OptimizedClosures;

@@ -22,6 +22,8 @@ using System.Windows.Documents;
 
 namespace Vallavan.Prism.ViewModel
 {
+
+    using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
     /// <summary>
     /// Tree node for a link property; its only children are the filter group that Update rebuilds
     /// from the filters list.

@@ -21,6 +21,8 @@ using System.Windows.Documents;
 
 namespace Vallavan.Prism.ViewModel
 {
+
+    using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
     /// <summary>
     /// Tree node for a menu item; properties, triggers and sub-items are grouped under category
     /// nodes.

@@ -1,5 +1,6 @@
-namespace Vallavan.Prism.ViewModel
+namespace Vallavan.Prism.Mvvm.ViewModels.Windows
 {
+    using Vallavan.Prism.ViewModel;
     using Vallavan.Prism.Mvvm.ViewModels.Windows;
 
 using System;

@@ -21,6 +21,10 @@ using Vallavan.FileSystem;
 using Vallavan.Syntax;
 
 namespace Vallavan.Prism.ViewModel {
+
+    using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
+
+    using Vallavan.Prism.Mvvm.ViewModels.Tree;
   using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
     [Serializable]
     [Sealed]

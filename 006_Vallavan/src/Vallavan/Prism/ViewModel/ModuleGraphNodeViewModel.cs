@@ -8,6 +8,7 @@ using Vallavan.Semantics.SemanticAnalysis;
 using Vallavan.Graph;
 
 namespace Vallavan.Prism.ViewModel;
+using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
 
 /// <summary>
 /// Node for a whole module. Search matches against the publisher or the module name.

@@ -4,6 +4,7 @@ using Microsoft.FSharp.Core;
 using Vallavan.Syntax;
 
 namespace Vallavan.Prism.ViewModel;
+using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
 
 internal static class NamespaceNameModule
 {

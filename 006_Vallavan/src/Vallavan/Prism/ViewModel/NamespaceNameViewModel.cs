@@ -5,7 +5,8 @@ using System.Windows.Input;
 using Microsoft.FSharp.Core;
 using Vallavan.Syntax;
 
-namespace Vallavan.Prism.ViewModel;
+namespace Vallavan.Prism.Mvvm.ViewModels.Al.Object;
+using Vallavan.Prism.ViewModel;
 using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 
 public sealed class NamespaceNameViewModel : ViewModel {

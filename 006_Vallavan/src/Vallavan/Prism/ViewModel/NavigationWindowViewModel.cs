@@ -3,7 +3,8 @@ using Microsoft.FSharp.Core;
 using System;
 using System.Runtime.CompilerServices;
 
-namespace Vallavan.Prism.ViewModel;
+namespace Vallavan.Prism.Mvvm.ViewModels.Windows;
+using Vallavan.Prism.ViewModel;
 using Vallavan.Prism.Mvvm.ViewModels.Windows;
 
 #nullable enable

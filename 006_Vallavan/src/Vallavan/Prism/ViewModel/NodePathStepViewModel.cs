@@ -9,6 +9,8 @@ using Vallavan.Workspace;
 using Vallavan.Semantics.SemanticAnalysis;
 
 namespace Vallavan.Prism.ViewModel;
+using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
+using Vallavan.Prism.Mvvm.ViewModels.Tree;
 
 /// <summary>
 /// Base for one step on an outline path; the node type passed in sets the default syntax name and

@@ -9,6 +9,8 @@ using Vallavan.Workspace;
 
 namespace Vallavan.Prism.ViewModel
 {
+
+    using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
   using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
     using Scope = Vallavan.Semantics.SemanticAnalysis.ScopeModule.Scope;
 

@@ -8,6 +8,7 @@ using Microsoft.FSharp.Control;
 using Serilog;
 
 namespace Vallavan.Prism.ViewModel;
+using Vallavan.Prism.Mvvm.ViewModels.Async;
 
 public sealed partial class ObjectReferenceViewModel
 {

@@ -5,6 +5,7 @@ using Serilog;
 using System.Windows;
 
 namespace Vallavan.Prism.ViewModel;
+using Vallavan.Prism.Mvvm.ViewModels.Async;
 
 /// <summary>
 /// Represents UI view model of an object reference such as a table, page, or codeunit.

@@ -10,6 +10,8 @@ using System.Windows.Input;
 
 namespace Vallavan.Prism.ViewModel
 {
+
+    using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
 	[
 		global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.ObjectType), 
 		global::System.Serializable, 

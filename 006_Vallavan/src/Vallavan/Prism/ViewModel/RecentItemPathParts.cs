@@ -1,7 +1,9 @@
 using System.Diagnostics;
 using Microsoft.FSharp.Core;
 
-namespace Vallavan.Prism.ViewModel {
+namespace Vallavan.Prism.Mvvm.ViewModels.Recent {
+
+    using Vallavan.Prism.ViewModel;
   /// <summary>
   /// Immutable three-part value with structural equality and ordering; the parts are compared as
   /// ordinal strings in the order Lead, Key, Trail.

@@ -1,5 +1,6 @@
-namespace Vallavan.Prism.ViewModel
+namespace Vallavan.Prism.Mvvm.ViewModels.Al.Object
 {
+    using Vallavan.Prism.ViewModel;
     using System;
     using Microsoft.FSharp.Core;
     using Vallavan.Prism.Mvvm;

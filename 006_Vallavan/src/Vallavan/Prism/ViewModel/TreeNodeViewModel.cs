@@ -1,5 +1,6 @@
-namespace Vallavan.Prism.ViewModel
+namespace Vallavan.Prism.Mvvm.ViewModels.Tree
 {
+    using Vallavan.Prism.ViewModel;
   using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 
 /// <summary>

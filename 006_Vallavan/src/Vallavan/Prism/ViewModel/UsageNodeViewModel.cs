@@ -16,6 +16,8 @@ using RefKey=Vallavan.Prism.UsageForest.UsageForest.Key;
 using Vallavan.Base;
 
 namespace Vallavan.Prism.ViewModel {
+
+    using Vallavan.Prism.Mvvm.ViewModels.Tree;
 	/// <summary>
 	///  Represents the node of UsageSearchResultViewModel for Project Tree
 	/// </summary>

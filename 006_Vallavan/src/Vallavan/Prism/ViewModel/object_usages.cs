@@ -8,6 +8,8 @@ using Vallavan.Syntax;
 using Vallavan.Workspace;
 
 namespace Vallavan.Prism.ViewModel;
+using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
+using Vallavan.Prism.Mvvm.ViewModels.Tree;
 
 /// <summary>
 /// Tree node for one object that uses the selected item; the key, declaration reference and link

@@ -8,6 +8,7 @@ using System.Windows.Threading;
 using Microsoft.FSharp.Core;
 using Vallavan.Prism;
 using Vallavan.Prism.ViewModel;
+using Vallavan.Prism.Mvvm.ViewModels.Tree;
 
 namespace Vallavan.Vscode.Panes;
 

@@ -13,6 +13,8 @@ using static Microsoft.FSharp.Core.PrintfModule;
 using RefKey = Vallavan.Prism.UsageForest.UsageForest.Key;
 
 namespace Vallavan.Prism.ViewModel.FreeTextSearch {
+
+    using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
 	/// <summary>
 	///  Represents the node of FreeTextSearchResultViewModel for declaration
 	/// </summary>

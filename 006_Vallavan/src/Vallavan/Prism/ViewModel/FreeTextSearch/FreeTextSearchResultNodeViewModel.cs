@@ -18,6 +18,8 @@ using RefKey = Vallavan.Prism.UsageForest.UsageForest.Key;
 using Vallavan.Base;
 
 namespace Vallavan.Prism.ViewModel.FreeTextSearch {
+
+    using Vallavan.Prism.Mvvm.ViewModels.Tree;
 	/// <summary>
 	///  Represents the node of FreeTextSearchResultViewModel for Project Tree
 	/// </summary>
