@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using Microsoft.FSharp.Core;
 using Vallavan.Prism.Mvvm.ViewModels;
+using Vallavan.Prism.ViewModel;
 
 namespace Vallavan.Library.Tests;
 

@@ -26,12 +26,14 @@ public static class Reflection
 {
     /// <summary>
     /// The attribute of the given type on the case of the union value: on the static member that
-    /// stands for the case, found by its Tag. None when the case has none.
+    /// stands for the case, found by its Tag (the member itself for an enum). None when the case has none.
     /// </summary>
     public static FSharpOption<TAttribute> tryGetUnionCaseAttribute<TUnion, TAttribute>(TUnion value) where TAttribute : Attribute
     {
         if (value is null)
             return null;
+        if (value is Enum)
+            return tryGetEnumMemberAttribute<TAttribute>(value);
         var tagProperty = typeof(TUnion).GetProperty("Tag");
         int tag = tagProperty is null ? 0 : (int)tagProperty.GetValue(value);
         foreach (var member in typeof(TUnion).GetMembers(BindingFlags.Public | BindingFlags.Static))

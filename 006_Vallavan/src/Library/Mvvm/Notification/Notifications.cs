@@ -7,6 +7,7 @@ using System.Linq;
 using System.Threading;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
+using Vallavan.Prism.ViewModel;
 
 namespace Vallavan.Prism.Mvvm.ViewModels.Notification
 {

@@ -13,6 +13,7 @@ using SuspendResumeTokenSource = Vallavan.Basis.SuspendResumeTokenSource;
 
 namespace Vallavan.Prism.Mvvm.ViewModels.Operation
 {
+    using Vallavan.Prism.ViewModel;
   using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
     // Provides a viewmodel that facilitates UI binding and exposes information about an
     // asynchronous operation (augmented by SuspendResumeTokenSource and CancellationTokenSource).

@@ -12,6 +12,7 @@ using Serilog;
 
 namespace Vallavan.Prism.Mvvm.ViewModels.Operation
 {
+    using Vallavan.Prism.ViewModel;
   using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
     // ---- operation queue viewmodel
     //

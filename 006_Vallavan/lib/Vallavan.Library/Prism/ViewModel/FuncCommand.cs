@@ -2,7 +2,7 @@ using System.Windows.Input;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 
-namespace Vallavan.Prism.Mvvm.ViewModels;
+namespace Vallavan.Prism.ViewModel;
 
 /// <summary>
 /// A command made of two functions: whether it can run for a parameter, and what it does. In the
