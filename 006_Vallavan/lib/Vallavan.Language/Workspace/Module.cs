@@ -26,9 +26,6 @@ namespace Vallavan.Workspace
     public sealed record PreprocessorSymbol(string Item);
 
     [Serializable]
-    public sealed record ResourceExposurePolicy(FSharpOption<bool> AllowDebugging, FSharpOption<bool> AllowDownloadingSource, FSharpOption<bool> IncludeSourceInSymbolFile);
-
-    [Serializable]
     public sealed record ModuleSourceInfo(FSharpOption<string> RepositoryUrl, FSharpOption<string> Commit);
 
     [Serializable]
