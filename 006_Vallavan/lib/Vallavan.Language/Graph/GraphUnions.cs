@@ -118,34 +118,39 @@ namespace Vallavan.Graph
     {
         public static class Tags
         {
-            public const int Inactive = 0;
-            public const int Starting = 1;
+            public const int Provisioning = 0;
+            public const int Activating = 1;
             public const int Active = 2;
-            public const int Stopping = 3;
-            public const int Failed = 4;
+            public const int Deactivating = 3;
+            public const int Exit = 4;
+            public const int Failed = 5;
         }
 
         public abstract int Tag { get; }
-        public bool IsInactive => Tag == Tags.Inactive;
-        public bool IsStarting => Tag == Tags.Starting;
+        public bool IsProvisioning => Tag == Tags.Provisioning;
+        public bool IsActivating => Tag == Tags.Activating;
         public bool IsActive => Tag == Tags.Active;
-        public bool IsStopping => Tag == Tags.Stopping;
+        public bool IsDeactivating => Tag == Tags.Deactivating;
+        public bool IsExit => Tag == Tags.Exit;
         public bool IsFailed => Tag == Tags.Failed;
 
-        public static CodeGraphStatus Inactive { get; } = new _Inactive();
-        public static CodeGraphStatus Starting { get; } = new _Starting();
+        public static CodeGraphStatus Provisioning { get; } = new _Provisioning();
+        public static CodeGraphStatus Activating { get; } = new _Activating();
         public static CodeGraphStatus Active { get; } = new _Active();
-        public static CodeGraphStatus Stopping { get; } = new _Stopping();
+        public static CodeGraphStatus Deactivating { get; } = new _Deactivating();
+        public static CodeGraphStatus Exit { get; } = new _Exit();
         public static CodeGraphStatus NewFailed(string item) => new Failed(item);
 
         [Serializable]
-        internal sealed class _Inactive : CodeGraphStatus { public override int Tag => Tags.Inactive; }
+        internal sealed class _Provisioning : CodeGraphStatus { public override int Tag => Tags.Provisioning; }
         [Serializable]
-        internal sealed class _Starting : CodeGraphStatus { public override int Tag => Tags.Starting; }
+        internal sealed class _Activating : CodeGraphStatus { public override int Tag => Tags.Activating; }
         [Serializable]
         internal sealed class _Active : CodeGraphStatus { public override int Tag => Tags.Active; }
         [Serializable]
-        internal sealed class _Stopping : CodeGraphStatus { public override int Tag => Tags.Stopping; }
+        internal sealed class _Deactivating : CodeGraphStatus { public override int Tag => Tags.Deactivating; }
+        [Serializable]
+        internal sealed class _Exit : CodeGraphStatus { public override int Tag => Tags.Exit; }
         [Serializable]
         public sealed partial class Failed : CodeGraphStatus
         {
@@ -181,6 +186,83 @@ namespace Vallavan.Graph
         }
         public static bool operator ==(CodeGraphStatus a, CodeGraphStatus b) => a is null ? b is null : a.Equals(b);
         public static bool operator !=(CodeGraphStatus a, CodeGraphStatus b) => !(a == b);
+    }
+
+    /// <summary>A step of a graph search: an edge followed (from, to, at which depth), or a node at
+    /// the search's frontier.</summary>
+    [Serializable]
+    public abstract partial class GraphSearchStep : IEquatable<GraphSearchStep>
+    {
+        public static class Tags
+        {
+            public const int Traversal = 0;
+            public const int FrontierNode = 1;
+        }
+
+        public abstract int Tag { get; }
+        public bool IsTraversal => Tag == Tags.Traversal;
+        public bool IsFrontierNode => Tag == Tags.FrontierNode;
+
+        public static GraphSearchStep NewTraversal(int sourceNode, int targetNode, int depth) => new Traversal(sourceNode, targetNode, depth);
+        public static GraphSearchStep NewFrontierNode(int node, int depth) => new FrontierNode(node, depth);
+
+        [Serializable]
+        public sealed partial class Traversal : GraphSearchStep
+        {
+            internal readonly int _sourceNode;
+            internal readonly int _targetNode;
+            internal readonly int _depth;
+            public int sourceNode => _sourceNode;
+            public int targetNode => _targetNode;
+            public int depth => _depth;
+            internal Traversal(int sourceNode, int targetNode, int depth)
+            {
+                this._sourceNode = sourceNode;
+                this._targetNode = targetNode;
+                this._depth = depth;
+            }
+            public override int Tag => Tags.Traversal;
+        }
+        [Serializable]
+        public sealed partial class FrontierNode : GraphSearchStep
+        {
+            internal readonly int _node;
+            internal readonly int _depth;
+            public int node => _node;
+            public int depth => _depth;
+            internal FrontierNode(int node, int depth)
+            {
+                this._node = node;
+                this._depth = depth;
+            }
+            public override int Tag => Tags.FrontierNode;
+        }
+
+        public bool Equals(GraphSearchStep other)
+        {
+            if (ReferenceEquals(this, other)) return true;
+            if (other is null || other.Tag != Tag) return false;
+            switch (Tag)
+            {
+                case Tags.Traversal: { var a = (Traversal)this; var b = (Traversal)other; return global::System.Collections.Generic.EqualityComparer<int>.Default.Equals(a._sourceNode, b._sourceNode) && global::System.Collections.Generic.EqualityComparer<int>.Default.Equals(a._targetNode, b._targetNode) && global::System.Collections.Generic.EqualityComparer<int>.Default.Equals(a._depth, b._depth); }
+                case Tags.FrontierNode: { var a = (FrontierNode)this; var b = (FrontierNode)other; return global::System.Collections.Generic.EqualityComparer<int>.Default.Equals(a._node, b._node) && global::System.Collections.Generic.EqualityComparer<int>.Default.Equals(a._depth, b._depth); }
+                default: return true;
+            }
+        }
+        public override bool Equals(object obj) => obj is GraphSearchStep other && Equals(other);
+        public override int GetHashCode()
+        {
+            var h = new HashCode();
+            h.Add(Tag);
+            switch (Tag)
+            {
+                case Tags.Traversal: { var x = (Traversal)this; h.Add(x._sourceNode); h.Add(x._targetNode); h.Add(x._depth); break; }
+                case Tags.FrontierNode: { var x = (FrontierNode)this; h.Add(x._node); h.Add(x._depth); break; }
+            }
+            return h.ToHashCode();
+        }
+        public static bool operator ==(GraphSearchStep a, GraphSearchStep b) => a is null ? b is null : a.Equals(b);
+        public static bool operator !=(GraphSearchStep a, GraphSearchStep b) => !(a == b);
     }
 
     /// <summary>A node of a code graph: a module, an object, a runtime entry point, or any other

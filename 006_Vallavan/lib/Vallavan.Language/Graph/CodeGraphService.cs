@@ -1,0 +1,143 @@
+using System.Collections.Immutable;
+using System.Threading.Channels;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Control;
+using Microsoft.FSharp.Core;
+using Vallavan.Index.Symbol;
+using Vallavan.Semantics;
+using Vallavan.Syntax;
+
+namespace Vallavan.Graph
+{
+    /// <summary>A finite stream of values handed to a graph query.</summary>
+    public sealed class DataStream<T>
+    {
+        DataStream(ImmutableArray<T> items) { Items = items; }
+        public ImmutableArray<T> Items { get; }
+        public static DataStream<T> Of(IEnumerable<T> items) => new(items.ToImmutableArray());
+        public static DataStream<T> OfSingle(T item) => new(ImmutableArray.Create(item));
+    }
+
+    /// <summary>How a query's results are returned.</summary>
+    public enum SparqlResultFormat { Tabular, Json, Csv, Xml }
+
+    /// <summary>A node of a code graph with the nodes that contain it, from the outermost (its
+    /// module) down to the node.</summary>
+    [Serializable]
+    public sealed record GraphNodePath(ImmutableArray<GraphNode> Nodes)
+    {
+        public GraphNode Node => Nodes[Nodes.Length - 1];
+    }
+
+    /// <summary>A workspace translated into a code graph, with what could not be translated.</summary>
+    [Serializable]
+    public sealed record WorkspaceCodeGraphIndex(FSharpList<string> SyntaxTranslationErrors, FSharpList<string> NameResolutionTranslationErrors);
+
+    /// <summary>How far a workspace's translation into a graph has come.</summary>
+    [Serializable]
+    public sealed record WorkspaceCodeGraphTranslatorProgress(string kind, double progress);
+
+    /// <summary>The settings a code graph service runs with.</summary>
+    [Serializable]
+    public sealed record CodeGraphServiceConfiguration(WorkspaceCodeGraphIndex WorkspaceGraphIndex, CodeGraphDetail Detail);
+
+    /// <summary>
+    /// A code graph service: a server that holds a workspace's declarations and the flows between
+    /// them as a graph and answers searches over it. Node ids are the server's.
+    /// </summary>
+    public interface ICodeGraphService : IDisposable
+    {
+        CodeGraphServiceConfiguration Configuration { get; }
+        FSharpOption<CodeGraphDetail> Detail { get; }
+        CodeGraphStatus Status { get; }
+        event EventHandler<CodeGraphStatusChangedEvent> StatusChanged;
+        WorkspaceCodeGraphIndex GraphIndex { get; }
+        /// <summary>The query endpoint, when the service has one.</summary>
+        object Sparql { get; }
+        int NodeCount { get; }
+        int EdgeCount { get; }
+
+        FSharpAsync<Unit> StartAsync(CodeGraphDetail detail, IProgress<WorkspaceCodeGraphTranslatorProgress> progress);
+        FSharpAsync<Unit> StopAsync(IProgress<WorkspaceCodeGraphTranslatorProgress> progress);
+        /// <summary>The node a declaration is, if it is in the graph.</summary>
+        FSharpValueOption<int> NodeFromDeclaration(DeclarationReference declaration, WorkspaceSymbolIndex symbols);
+        /// <summary>The declaration a node is.</summary>
+        FSharpOption<DeclarationReference> DeclarationOfNode(int node, WorkspaceSymbolIndex symbols);
+        ChannelReader<GraphNodePath> ContextualizeNodesAsync(DataStream<int> nodes, FSharpOption<CancellationToken> cancellationToken);
+        FSharpAsync<ChannelReader<int>> FindNodesAsync(int origin, FlowDirection direction, CodeGraphDetail detail, FSharpOption<int> maxResults, FSharpOption<CancellationToken> cancellationToken);
+        ChannelReader<GraphSearchStep> FindGraphAsync(int origin, FlowDirection direction, FSharpOption<int> maxResults, FSharpOption<int> maxDepth, FSharpOption<CancellationToken> cancellationToken);
+        FSharpAsync<ChannelReader<int>> FindShortestPathAsync(int source, int target, CodeGraphDetail detail, FSharpOption<CancellationToken> cancellationToken);
+        FSharpAsync<ChannelReader<int>> FindCommitsAsync(int node, FSharpOption<CancellationToken> cancellationToken);
+        FSharpAsync<FSharpResult<string, string>> ExecuteSparqlAsync(string query, SparqlResultFormat resultsFormat, IProgress<WorkspaceCodeGraphTranslatorProgress> progress);
+    }
+
+    /// <summary>Watches a workspace's code graph services.</summary>
+    public interface ICodeGraphServiceSupervisor
+    {
+        event EventHandler<CodeGraphServiceSupervisorEvent> ServiceChanged;
+    }
+
+    /// <summary>Functions on code graph services (the F# module beside the interface).</summary>
+    public static class Typex_ICodeGraphService
+    {
+        /// <summary>The node of a declaration given with its object.</summary>
+        public static FSharpValueOption<int> FindGlobalNodeId(ICodeGraphService service, DeclarationReference declaration, WorkspaceSymbolIndex symbols) =>
+            service.NodeFromDeclaration(declaration, symbols);
+        public static FSharpValueOption<int> TryGetNodeId(ICodeGraphService service, DeclarationReference declaration, WorkspaceSymbolIndex symbols) =>
+            service.NodeFromDeclaration(declaration, symbols);
+        /// <summary>The node of an object (the root the object's declarations hang from).</summary>
+        public static FSharpValueOption<int> findRootNodeByDeclaration(ICodeGraphService service, DeclarationReference declaration, WorkspaceSymbolIndex symbols) =>
+            declaration.ObjectRef is { } o ? service.NodeFromDeclaration(DeclarationReference.NewObjectReference(o), symbols) : service.NodeFromDeclaration(declaration, symbols);
+        public static FSharpOption<DeclarationReference> tryDeclarationAt(ICodeGraphService service, int node, WorkspaceSymbolIndex symbols) =>
+            service.DeclarationOfNode(node, symbols);
+        /// <summary>The node of the declaration whose name is written at a place in an object.</summary>
+        public static FSharpValueOption<int> FindNodeIdByItemNameWithinDocumentAtPositionInSpan(ICodeGraphService service, Vallavan.Workspace.QualifiedObjectReference obj, int position, WorkspaceSymbolIndex symbols)
+        {
+            if (symbols.TryContextFreeObjectSymbol(obj) is not { IsSome: true } s) return FSharpValueOption<int>.ValueNone;
+            var node = symbols.Object(s.Item);
+            var procedure = node.Procedures.FirstOrDefault(p => p.Position.Contains(position));
+            var declaration = procedure != null
+                ? DeclarationReference.NewExternalReference(obj, DeclarationReference.NewProcedureDeclarationReference(procedure.Node.Item1))
+                : DeclarationReference.NewObjectReference(obj);
+            return service.NodeFromDeclaration(declaration, symbols);
+        }
+    }
+
+    public static class NodeLabelExtensions
+    {
+        public static bool IsField(this NodeLabel l) => l is NodeLabel.Field or NodeLabel.FieldNode or NodeLabel.FieldDeclaration;
+        public static bool IsRIMD(this NodeLabel l) => Typex_NodeLabel_Classification.TryRimdClassification(l) != null;
+        public static bool IsRimd(this NodeLabel l) => l.IsRIMD();
+        public static bool IsUserAction(this NodeLabel l) => l is NodeLabel.Action or NodeLabel.PageCustomAction or NodeLabel.PageActionRef;
+    }
+
+    /// <summary>What node labels say about data operations.</summary>
+    public static class Typex_NodeLabel_Classification
+    {
+        /// <summary>The data operation and its certainty a label stands for.</summary>
+        public static FSharpOption<Tuple<RimdPlus, Certainty>> TryRimdClassification(NodeLabel l)
+        {
+            Tuple<RimdPlus, Certainty> T(RimdPlus r, Certainty c) => Tuple.Create(r, c);
+            var t = l switch
+            {
+                NodeLabel.Read or NodeLabel.ReadRecord or NodeLabel.ReadTempRec => T(RimdPlus.Read, Certainty.True),
+                NodeLabel.InsertTrue or NodeLabel.InsertRecord => T(RimdPlus.Insert, Certainty.True),
+                NodeLabel.InsertFalse => T(RimdPlus.Insert, Certainty.False),
+                NodeLabel.InsertMaybe or NodeLabel.InsertShare or NodeLabel.InsertTempRec => T(RimdPlus.Insert, Certainty.Maybe),
+                NodeLabel.ModifyTrue or NodeLabel.ModifyRecord => T(RimdPlus.Modify, Certainty.True),
+                NodeLabel.ModifyFalse => T(RimdPlus.Modify, Certainty.False),
+                NodeLabel.ModifyMaybe or NodeLabel.ModifyTempRec => T(RimdPlus.Modify, Certainty.Maybe),
+                NodeLabel.DeleteTrue or NodeLabel.DeleteRecord => T(RimdPlus.Delete, Certainty.True),
+                NodeLabel.DeleteFalse => T(RimdPlus.Delete, Certainty.False),
+                NodeLabel.DeleteMaybe or NodeLabel.DeleteShare or NodeLabel.DeleteTempRec => T(RimdPlus.Delete, Certainty.Maybe),
+                NodeLabel.Rename => T(RimdPlus.Rename, Certainty.True),
+                _ => null,
+            };
+            return t == null ? null : FSharpOption<Tuple<RimdPlus, Certainty>>.Some(t);
+        }
+
+        /// <summary>How much a label matters when a flow is shown: data operations most.</summary>
+        public static int Severity(NodeLabel l) =>
+            TryRimdClassification(l) is { } r ? (r.Value.Item2.IsTrue ? 3 : r.Value.Item2.IsMaybe ? 2 : 1) : 0;
+    }
+}
