@@ -370,7 +370,7 @@ internal sealed partial class Accessibility
             case MenuOption: leaf = true; return Role.MenuItem;
             case VirtualList: return Role.List;
             case Menu: return Role.Menu;
-            case Button: leaf = true; return Role.Button;
+            case PrismButton: leaf = true; return Role.Button;
             case Tooltip: leaf = true; return Role.Tooltip;
             case DesktopWebView: leaf = true; return Role.WebView;
             case Prism.UI.Window: return Role.Dialog;

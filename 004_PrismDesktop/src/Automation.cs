@@ -228,7 +228,7 @@ internal sealed class Automation
         }
     }
 
-    private static (string Command, string Rest) Split(string line)
+    private static (string Command, string Arguments) Split(string line)
     {
         int space = line.IndexOf(' ');
         return space < 0 ? (line.ToLowerInvariant(), "") : (line[..space].ToLowerInvariant(), line[(space + 1)..].Trim());

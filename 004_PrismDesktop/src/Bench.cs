@@ -65,8 +65,7 @@ internal static class Bench
     private static void Report(string what, double seconds)
     {
         double per = Math.Max(1, s_frames);
-        Log.Msg(FormattableString.Invariant(
-            $"{what}: {s_frames / seconds:0.0} frames/s, {s_presented} presented, {s_unchanged} unchanged, {s_resizes} resizes; " +
-            $"managed {s_managedMs / per:0.00} ms, drawing {s_drawMs / Math.Max(1, s_presented):0.00} ms a present, viewports {s_viewportMs / per:0.00} ms\n"));
+        Log.Msg(string.Create(System.Globalization.CultureInfo.InvariantCulture,
+            $"{what}: {s_frames / seconds:0.0} frames/s, {s_presented} presented, {s_unchanged} unchanged, {s_resizes} resizes; managed {s_managedMs / per:0.00} ms, drawing {s_drawMs / Math.Max(1, s_presented):0.00} ms a present, viewports {s_viewportMs / per:0.00} ms\n"));
     }
 }

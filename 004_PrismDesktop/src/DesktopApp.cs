@@ -110,7 +110,7 @@ internal sealed unsafe partial class DesktopApp : IDesktop, IDisposable
     }
 
     public unsafe AppWindow Open([DynamicallyAccessedMembers(DynamicallyAccessedMemberTypes.All)] Type component,
-        WindowOptions options, IReadOnlyDictionary<string, object> parameters)
+        WindowOptions options, IReadOnlyDictionary<string, object> parameters = null)
     {
         uint flags = (uint)((options.Borderless ? 1 : 0) | (options.FixedSize ? 2 : 0));
         uint id = PrismNative.WindowCreate(options.Title, options.Width, options.Height, flags);

@@ -60,7 +60,7 @@ public class DevToolsWindow : PanelComponent
             nodes.Clear();
             // The node list is cleared and refilled for each window, so parent indexes are
             // relative to that window's snapshot.
-            UiInspector.Snapshot(window.Root, nodes, maxNodes: 50_000);
+            UiInspector.Snapshot(window.Root, nodes, maxPanels: 50_000);
             _count += nodes.Count;
             // A row with a Window is a title line and carries no node; BuildRenderTree checks
             // Window first and skips the node fields.

@@ -287,7 +287,7 @@ public class Viewport : PanelComponent
         var border = Box.Border;
         var outer = GetRadii(Box.Rect);
         ref var quad = ref dl.Add();
-        quad.Mode = UiQuadMode.Rect;
+        quad.Mode = UiQuadMode.Box;
         quad.Rect = rect;
 
         // The image sits inside the border, so each corner radius shrinks by the wider

@@ -123,7 +123,7 @@ internal sealed class WebHost
         var source = SourceKey(e.Key);
         if (source != 0)
         {
-            PrismNative.WebInput(view.Key, (int)kind, 0, 0, 0, source, (int)e.Modifiers, e.Repeat ? 1 : 0, null);
+            PrismNative.WebInput(view.Key, (int)kind, 0, 0, 0, source, (int)e.Modifiers, e.Repeat ? 1 : 0, (string?)null);
         }
     }
 
