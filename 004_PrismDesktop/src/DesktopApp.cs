@@ -58,7 +58,7 @@ internal sealed unsafe partial class DesktopApp : IDesktop, IDisposable
     private uint _nextRootId = FirstRootId;
     private AppWindow _mouseWindow, _keyWindow;             // follow the platform's window focus
     // The in-flight composition; the native side has one Text Input Client, so windows do not compete.
-    private string _composition;
+    private string _composition = "";
     private int _compositionCaret;
     // Wheel notches arrive fractionally between reads; only whole ones dispatch, the rest carries over.
     private float _wheel;
