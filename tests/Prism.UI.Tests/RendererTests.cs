@@ -20,7 +20,14 @@ public class RendererTests
 		Assert.Equal( "Clicked 0 times", label.Text );
 		Assert.Contains( All( button ), p => p is Label { Text: "Add" } );
 
-		button.CreateEvent( new MousePanelEvent( "onclick", button ) { Button = MouseButton.Left } );
+		// A click as the host delivers it: laid out, painted, then pressed and released over the button.
+		root.Update( 1920, 1080, 1 );
+		root.Paint( new UiDrawList() );
+		Assert.False( button.Box.Rect.IsEmpty );
+		root.ProcessMouseMove( button.Box.Rect.Center );
+		Assert.True( root.HoveredPanel?.IsAncestor( button ) );
+		root.ProcessMouseButton( MouseButton.Left, true );
+		root.ProcessMouseButton( MouseButton.Left, false );
 		renderer.ProcessPendingWork();
 		Assert.Equal( "Clicked 1 times", label.Text );
 		Assert.Same( label, Assert.Single( All( root ), p => p.HasClass( "count" ) ) );

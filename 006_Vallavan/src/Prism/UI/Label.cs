@@ -295,7 +295,7 @@ public class Label : Panel
 			}
 		DrawTextStroke(dl, layout, origin, color, opacity, transform);   // ring behind the solid pass
 		// The decoration flags are stored as a number and narrowed to a byte-sized flags enum.
-		var decoration = (TextDecorationLine)(byte)(int)ComputedStyle.GetNumber(StyleProperty.TextDecorationLine);
+		var decoration = (TextDecorationLine)(byte)(int)ComputedStyle.GetNumber(StyleProperty.TextDecorationLine, 0);
 		if ((decoration & (TextDecorationLine.Underline | TextDecorationLine.Overline)) != 0)
 			DrawDecorations(dl, layout, origin, decoration & ~TextDecorationLine.LineThrough, color, opacity, transform);
 		DrawGlyphs(dl, layout, origin, color, 0f, transform);
@@ -313,7 +313,7 @@ public class Label : Panel
 	{
 		float width = ComputedStyle.GetLength(StyleProperty.TextStrokeWidth, Length.Zero).Value;
 		if (width <= 0f) return;
-		var stroke = ComputedStyle.GetColor(StyleProperty.TextStrokeWidth) is { } strokeColor
+		var stroke = ComputedStyle.GetColor(StyleProperty.TextStrokeColor) is { } strokeColor
 			? strokeColor.WithAlphaMultiplied(opacity)
 			: textColor;
 		if (stroke.A <= 0f) return;
