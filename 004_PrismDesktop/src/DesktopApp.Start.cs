@@ -23,6 +23,8 @@ internal sealed unsafe partial class DesktopApp
         SynchronizationContext.SetSynchronizationContext(_context);
         PrismNative.CrashLog(CacheDirectory());
         PrismNative.SetLiveResize(&OnLiveResize);
+        // Arguments handed over by a second launch wake the loop, which may be asleep with nothing due.
+        SingleInstance.OnArrival(PrismNative.Wake);
 
         // The clipboard is SDL's, in the same process as the native windows.
         UiClipboard.Get = () => SDL.SDL3.SDL_HasClipboardText() ? SDL.SDL3.SDL_GetClipboardText() : null;

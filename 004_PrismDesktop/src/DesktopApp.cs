@@ -297,6 +297,7 @@ internal sealed unsafe partial class DesktopApp : IDesktop, IDisposable
             bool fired = _context.RunPending();
             foreach (var handoff in SingleInstance.Take())
             {
+                Log.Msg($"prism: activated by another launch with [{string.Join(", ", handoff)}]\n");
                 MainWindow?.Activate();
                 Activated?.Invoke(handoff);
                 fired = true;
