@@ -34,15 +34,16 @@ public sealed class GameUtilitiesWindowTests : IClassFixture<Display>, IDisposab
         _app.MadeUpSteam();
         var (code, output) = _app.Run(_display, """
             wait 2
-            expect "Check again"
+            expect "Close"
             click "Check Mounted Games"
             wait 1
-            expect "Check again"
+            expect "Close"
             """);
 
+        // The dialog's footer button is there after the click and not before.
         Assert.Equal(0, code);
-        int before = output.IndexOf("script: missing \"Check again\"", StringComparison.Ordinal);
-        int after = output.IndexOf("script: found \"Check again\"", StringComparison.Ordinal);
+        int before = output.IndexOf("script: missing \"Close\"", StringComparison.Ordinal);
+        int after = output.IndexOf("script: found \"Close\"", StringComparison.Ordinal);
         Assert.True(before >= 0 && after > before, output);
     }
 
