@@ -58,7 +58,7 @@ internal sealed unsafe partial class DesktopApp : IDesktop, IDisposable
     private uint _nextRootId = FirstRootId;
     private AppWindow _mouseWindow, _keyWindow;             // follow the platform's window focus
     // The in-flight composition; the native side has one Text Input Client, so windows do not compete.
-    private string _composition;
+    private string _composition = "";
     private int _compositionCaret;
     // Wheel notches arrive fractionally between reads; only whole ones dispatch, the rest carries over.
     private float _wheel;
@@ -110,7 +110,7 @@ internal sealed unsafe partial class DesktopApp : IDesktop, IDisposable
     }
 
     public unsafe AppWindow Open([DynamicallyAccessedMembers(DynamicallyAccessedMemberTypes.All)] Type component,
-        WindowOptions options, IReadOnlyDictionary<string, object> parameters)
+        WindowOptions options, IReadOnlyDictionary<string, object> parameters = null)
     {
         uint flags = (uint)((options.Borderless ? 1 : 0) | (options.FixedSize ? 2 : 0));
         uint id = PrismNative.WindowCreate(options.Title, options.Width, options.Height, flags);
@@ -297,6 +297,7 @@ internal sealed unsafe partial class DesktopApp : IDesktop, IDisposable
             bool fired = _context.RunPending();
             foreach (var handoff in SingleInstance.Take())
             {
+                Log.Msg($"prism: activated by another launch with [{string.Join(", ", handoff)}]\n");
                 MainWindow?.Activate();
                 Activated?.Invoke(handoff);
                 fired = true;
