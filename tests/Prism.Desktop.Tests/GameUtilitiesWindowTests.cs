@@ -47,6 +47,22 @@ public sealed class GameUtilitiesWindowTests : IClassFixture<Display>, IDisposab
         Assert.True(before >= 0 && after > before, output);
     }
 
+    [Fact]
+    public void ToolCardStaysShutUntilTheGameIsFound()
+    {
+        // No Steam under the home folder: the tool cards are disabled, and a click opens nothing.
+        var (code, output) = _app.Run(_display, """
+            wait 2
+            click "Support Bundle"
+            wait 1
+            expect "Close"
+            """);
+
+        Assert.Equal(0, code);
+        Assert.Contains("script: missing \"Close\"", output);
+        Assert.DoesNotContain("exception", output);
+    }
+
     [Theory]
     [InlineData(0, false)]   // "Remove"
     [InlineData(1, true)]    // "Cancel"
