@@ -11,8 +11,9 @@ using Serilog;
 using Microsoft.FSharp.Core;
 using SuspendResumeTokenSource = Vallavan.Basis.SuspendResumeTokenSource;
 
-namespace Vallavan.Prism.ViewModel
+namespace Vallavan.Prism.Mvvm.ViewModels.Operation
 {
+    using Vallavan.Prism.ViewModel;
   using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
     // Provides a viewmodel that facilitates UI binding and exposes information about an
     // asynchronous operation (augmented by SuspendResumeTokenSource and CancellationTokenSource).

@@ -10,8 +10,9 @@ using Microsoft.FSharp.Control;
 using System.Threading;
 using Serilog;
 
-namespace Vallavan.Prism.ViewModel
+namespace Vallavan.Prism.Mvvm.ViewModels.Operation
 {
+    using Vallavan.Prism.ViewModel;
   using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
     // ---- operation queue viewmodel
     //
