@@ -22,15 +22,7 @@ internal static partial class Engine
         bool singleLine = wrap == Wrap.NoWrap;
 
         // The container's own limits bound its size when its content sets it.
-        bool contentBox = st.BoxSizing == BoxSizing.ContentBox;
-        float minW = Inner(BoxSize(st.MinWidth, inp.ParentW, pb.Horizontal, contentBox), pb.Horizontal);
-        float minH = Inner(BoxSize(st.MinHeight, inp.ParentH, pb.Vertical, contentBox), pb.Vertical);
-        float maxW = Inner(BoxSize(st.MaxWidth, inp.ParentW, pb.Horizontal, contentBox), pb.Horizontal);
-        float maxH = Inner(BoxSize(st.MaxHeight, inp.ParentH, pb.Vertical, contentBox), pb.Vertical);
-        maxW = float.IsNaN(maxW) ? Inf : maxW;
-        maxH = float.IsNaN(maxH) ? Inf : maxH;
-        float availW = !float.IsNaN(innerW) ? innerW : Math.Min(AvailInner(inp.AvailW, pb.Horizontal), maxW);
-        float availH = !float.IsNaN(innerH) ? innerH : Math.Min(AvailInner(inp.AvailH, pb.Vertical), maxH);
+        var (minW, minH, maxW, maxH, availW, availH) = ContentLimits(st, inp, pb, innerW, innerH);
 
         float innerMain = row ? innerW : innerH, innerCross = row ? innerH : innerW;
         float availMain = row ? availW : availH, availCross = row ? availH : availW;
@@ -58,7 +50,7 @@ internal static partial class Engine
             {
                 // Content-based: the max-content size (min-content under a min-content constraint).
                 float m = float.IsNegativeInfinity(availMain) ? float.NegativeInfinity : Inf;
-                LayoutSize size = Compute(it.Node, Ask(row, float.NaN, MeasureCross(ctx, it), innerW, innerH, m, AvailLess(availCross, MarginCross(it, row))));
+                LayoutSize size = Compute(it.Node, Ask(row, float.NaN, MeasureCross(ctx, it), innerW, innerH, m, AvailInner(availCross, MarginCross(it, row))));
                 b = row ? size.Width : size.Height;
                 it.BasisFromContent = true;
             }
@@ -120,8 +112,8 @@ internal static partial class Engine
                 it.Cross = float.NaN; // stretched to the line below
             else
             {
-                float aw = row ? it.Target : AvailLess(availCross, MarginCross(it, row));
-                float ah = row ? AvailLess(availCross, MarginCross(it, row)) : it.Target;
+                float aw = row ? it.Target : AvailInner(availCross, MarginCross(it, row));
+                float ah = row ? AvailInner(availCross, MarginCross(it, row)) : it.Target;
                 LayoutSize size = Compute(it.Node, new(row ? it.Target : float.NaN, row ? float.NaN : it.Target, innerW, innerH, aw, ah, false));
                 it.Cross = ClampCross(it, row, row ? size.Height : size.Width);
             }
@@ -322,7 +314,7 @@ internal static partial class Engine
         if (it.Style.Overflow != Overflow.Visible)
             return it.AutoMin = pbMain;
         LayoutSize size = Compute(it.Node, Ask(row, float.NaN, MeasureCross(ctx, it), ctx.InnerW, ctx.InnerH,
-            float.NegativeInfinity, AvailLess(ctx.AvailCross, MarginCross(it, row))));
+            float.NegativeInfinity, AvailInner(ctx.AvailCross, MarginCross(it, row))));
         float min = row ? size.Width : size.Height;
         float specified = row ? it.W : it.H;
         if (!float.IsNaN(specified))
@@ -356,12 +348,30 @@ internal static partial class Engine
     private static LayoutSize Size(bool row, float main, float cross, Sides pb) =>
         row ? new(main + pb.Horizontal, cross + pb.Vertical) : new(cross + pb.Horizontal, main + pb.Vertical);
 
+    /// <summary>
+    /// The content box's limits from the container's min and max sizes (an unset max is infinite),
+    /// and the space its content may take: the known inner size, else the available space within the max.
+    /// </summary>
+    private static (float MinW, float MinH, float MaxW, float MaxH, float AvailW, float AvailH) ContentLimits(
+        LayoutStyle st, in LayoutInput inp, Sides pb, float innerW, float innerH)
+    {
+        bool contentBox = st.BoxSizing == BoxSizing.ContentBox;
+        float minW = Inner(BoxSize(st.MinWidth, inp.ParentW, pb.Horizontal, contentBox), pb.Horizontal);
+        float minH = Inner(BoxSize(st.MinHeight, inp.ParentH, pb.Vertical, contentBox), pb.Vertical);
+        float maxW = Inner(BoxSize(st.MaxWidth, inp.ParentW, pb.Horizontal, contentBox), pb.Horizontal);
+        float maxH = Inner(BoxSize(st.MaxHeight, inp.ParentH, pb.Vertical, contentBox), pb.Vertical);
+        maxW = float.IsNaN(maxW) ? Inf : maxW;
+        maxH = float.IsNaN(maxH) ? Inf : maxH;
+        float availW = !float.IsNaN(innerW) ? innerW : Math.Min(AvailInner(inp.AvailW, pb.Horizontal), maxW);
+        float availH = !float.IsNaN(innerH) ? innerH : Math.Min(AvailInner(inp.AvailH, pb.Vertical), maxH);
+        return (minW, minH, maxW, maxH, availW, availH);
+    }
+
     /// <summary>A border-box size less padding and border; NaN stays NaN.</summary>
     private static float Inner(float v, float pb) => float.IsNaN(v) ? v : Math.Max(0f, v - pb);
 
     /// <summary>Available space less some edges; max-content and min-content stay as they are.</summary>
     private static float AvailInner(float avail, float edges) => float.IsFinite(avail) ? Math.Max(0f, avail - edges) : avail;
-    private static float AvailLess(float avail, float edges) => AvailInner(avail, edges);
 
     private static float PbMain(Item it, bool row) => row ? it.Pb.Horizontal : it.Pb.Vertical;
     private static float MarginMain(Item it, bool row) => row ? it.Margin.Horizontal : it.Margin.Vertical;

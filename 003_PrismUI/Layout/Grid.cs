@@ -24,15 +24,7 @@ internal static partial class Engine
         float innerW = Inner(inp.KnownW, pb.Horizontal), innerH = Inner(inp.KnownH, pb.Vertical);
         if (!inp.Perform && !float.IsNaN(innerW) && !float.IsNaN(innerH))
             return new(inp.KnownW, inp.KnownH);
-        bool contentBox = st.BoxSizing == BoxSizing.ContentBox;
-        float minW = Inner(BoxSize(st.MinWidth, inp.ParentW, pb.Horizontal, contentBox), pb.Horizontal);
-        float minH = Inner(BoxSize(st.MinHeight, inp.ParentH, pb.Vertical, contentBox), pb.Vertical);
-        float maxW = Inner(BoxSize(st.MaxWidth, inp.ParentW, pb.Horizontal, contentBox), pb.Horizontal);
-        float maxH = Inner(BoxSize(st.MaxHeight, inp.ParentH, pb.Vertical, contentBox), pb.Vertical);
-        maxW = float.IsNaN(maxW) ? Inf : maxW;
-        maxH = float.IsNaN(maxH) ? Inf : maxH;
-        float availW = !float.IsNaN(innerW) ? innerW : Math.Min(AvailInner(inp.AvailW, pb.Horizontal), maxW);
-        float availH = !float.IsNaN(innerH) ? innerH : Math.Min(AvailInner(inp.AvailH, pb.Vertical), maxH);
+        var (minW, minH, maxW, maxH, availW, availH) = ContentLimits(st, inp, pb, innerW, innerH);
         float gapX = Gap(st, Gutter.Column, innerW), gapY = Gap(st, Gutter.Row, innerH);
 
         var nodes = new List<LayoutNode>();
