@@ -1,5 +1,6 @@
 using Microsoft.FSharp.Core;
 using Vallavan.Index.Symbol;
+using Vallavan.Semantics.PrismPath;
 using Vallavan.Syntax;
 using Vallavan.Workspace;
 
@@ -238,5 +239,44 @@ public class WorkspaceIndexTests : IClassFixture<WorkspaceFolder>
         Assert.Equal(50100, store.Load(table).Id.Item);
         Assert.False(index.Pickup(table).ParseError);
         Assert.True(index.Pickup(ObjectReference.Of(ObjectType.Codeunit, 50103)).ParseError);
+    }
+
+    [Fact]
+    public void APathNamesADeclarationAndResolvesBackToIt()
+    {
+        var path = Vallavan.Syntax.PrismPath.PrismPathModule.parseUriString("prism:/Codeunit/Demo%20Customer%20Mgt./Procedure/Rename/Parameter/NewName", true);
+        var resolved = PrismPathResolution.resolve(path, null, index);
+        Assert.True(resolved.IsOk);
+        var reference = Assert.IsType<Vallavan.Semantics.DeclarationReference.ExternalReference>(resolved.ResultValue.Value);
+        Assert.Equal("Demo Customer Mgt.", reference.Item1.Object.Reference.qname.ToString());
+        var parameter = Assert.IsType<Vallavan.Semantics.DeclarationReference.ParameterDeclarationReference>(reference.Item2);
+        Assert.Equal("NewName", parameter.Item1.Identifier.Name);
+        Assert.Equal("Text[100]", parameter.Item1.Type.ToString());
+        Assert.Equal("NewName", reference.Link.Localize.TryKeyIdentifier.Value.Name);
+
+        // The node path of the same parameter, and its path again (with the object's namespace).
+        var nodePath = Microsoft.FSharp.Control.FSharpAsync.RunSynchronously(PrismPathResolution.resolveAsync(path, index), null, null).ResultValue.Value;
+        Assert.IsType<Vallavan.Semantics.NodePath.ParameterStep>(nodePath);
+        var qualified = PrismPathResolution.nodePathToPrismPath(nodePath, QNaming.Qualified, index);
+        Assert.Equal("prism:/Codeunit/Demo.Sales.%22Demo%20Customer%20Mgt.%22/Procedure/Rename/Parameter/NewName", qualified.UriString);
+        Assert.Equal(resolved.ResultValue.Value, PrismPathResolution.resolve(qualified, null, index).ResultValue.Value);
+
+        // A place in the object's text gives the node path of the declaration named there.
+        var symbol = Symbol(ObjectType.Codeunit, "Demo Customer Mgt.");
+        var key = WorkspaceFolder.CodeunitText.IndexOf("Handled: Boolean;");
+        var local = PrismPathHelpers.tryNodePath(symbol, key, new ModuleItem<AlObject>(index.ModuleId(symbol), index.Object(symbol).Object)).Item;
+        Assert.Equal("Handled", local.TryDeclarationIdentifier.Value.Name);
+        Assert.IsType<Vallavan.Semantics.NodePath.ProcedureStep>(local.Up);
+
+        // An object alone resolves to no declaration; unknown names and kinds are told apart.
+        var objectOnly = Vallavan.Syntax.PrismPath.PrismPathModule.parseUriString("prism:/Table/50100", true);
+        Assert.True(PrismPathResolution.resolve(objectOnly, null, index).IsOk);
+        Assert.Equal(ObjectReference.Of(ObjectType.Table, 50100), PrismPathResolution.tryObjectReference(objectOnly).Value);
+        var missing = PrismPathResolution.resolve(Vallavan.Syntax.PrismPath.PrismPathModule.parseUriString("prism:/Table/50100/Field/Missing", true), null, index);
+        Assert.True(missing.IsError && missing.ErrorValue.IsNotFound);
+        var unknownKind = PrismPathResolution.resolve(Vallavan.Syntax.PrismPath.PrismPathModule.parseUriString("prism:/Table/50100/Widget/X", true), null, index);
+        Assert.True(unknownKind.IsError && unknownKind.ErrorValue.IsValidationError);
+        var field = PrismPathResolution.resolve(Vallavan.Syntax.PrismPath.PrismPathModule.parseUriString("prism:/Table/50100/Field/Name", true), null, index);
+        Assert.Equal("Name", field.ResultValue.Value.Localize.TryGetIdentifier.Value.Name);
     }
 }
