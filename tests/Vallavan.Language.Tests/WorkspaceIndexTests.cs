@@ -239,6 +239,8 @@ public class WorkspaceIndexTests : IClassFixture<WorkspaceFolder>
         Assert.Equal(50100, store.Load(table).Id.Item);
         Assert.False(index.Pickup(table).ParseError);
         Assert.True(index.Pickup(ObjectReference.Of(ObjectType.Codeunit, 50103)).ParseError);
+        Assert.Equal(Guid.Parse(WorkspaceFolder.AppId), index.TryPickup(ObjectReference.Of(ObjectType.Table, 50100)).Value.Module);
+        Assert.Null(index.TryPickup(ObjectReference.Of(ObjectType.Table, 1)));
     }
 
     [Fact]

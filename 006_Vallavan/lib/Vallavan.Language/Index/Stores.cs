@@ -64,8 +64,9 @@ namespace Vallavan.Index.Symbol
         /// <summary>The index node of the object a reference names.</summary>
         public ObjectSymbolIndexNode Pickup(ObjectReference oref) =>
             Lookup(oref).Select(Object).FirstOrDefault() ?? throw new KeyNotFoundException("No object " + oref.Format + " in the workspace.");
-        public FSharpOption<ObjectSymbolIndexNode> TryPickup(ObjectReference oref) =>
-            Lookup(oref).Select(Object).FirstOrDefault() is { } n ? FSharpOption<ObjectSymbolIndexNode>.Some(n) : null;
+        /// <summary>The object a reference names, as its module and name, when it is in the workspace.</summary>
+        public FSharpOption<QualifiedObjectReference> TryPickup(ObjectReference oref) =>
+            Lookup(oref).Select(Object).FirstOrDefault() is { } n ? FSharpOption<QualifiedObjectReference>.Some(n.QualifiedNameReference) : null;
     }
 
     public sealed partial class ObjectSymbolIndexNode

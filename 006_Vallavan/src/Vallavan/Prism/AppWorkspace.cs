@@ -37,6 +37,8 @@ using Vallavan.Syntax;
 using Vallavan.Workspace;
 
 using static Vallavan.Prism.Mvvm.ViewModels.Operation.OperationProcessing;
+using Vallavan.Syntax.PrismPath;
+using Vallavan.Semantics.PrismPath;
 
 namespace Vallavan.Prism;
 

@@ -17,6 +17,7 @@ using System.Threading.Tasks;
 using System.Windows.Controls;
 
 using Link = Vallavan.Semantics.Link;
+using Vallavan.Syntax.PrismPath;
 
 namespace Vallavan.Prism
 {
@@ -515,13 +516,13 @@ namespace Vallavan.Prism
         {
             public AppWorkspaceDialogContext ctx;
 
-            public FSharpFunc<FSharpResult<Vallavan.Syntax.PrismPath, Exception>, bool> goToPrismPath;
+            public FSharpFunc<FSharpResult<Vallavan.Syntax.PrismPath.PrismPath, Exception>, bool> goToPrismPath;
 
             public FSharpFunc<int, bool> goToPosition;
 
             public WorkspaceSymbolIndex symbols;
 
-            public HitApplier(AppWorkspaceDialogContext ctx, FSharpFunc<FSharpResult<Vallavan.Syntax.PrismPath, Exception>, bool> goToPrismPath, FSharpFunc<int, bool> goToPosition, WorkspaceSymbolIndex symbols)
+            public HitApplier(AppWorkspaceDialogContext ctx, FSharpFunc<FSharpResult<Vallavan.Syntax.PrismPath.PrismPath, Exception>, bool> goToPrismPath, FSharpFunc<int, bool> goToPosition, WorkspaceSymbolIndex symbols)
             {
                 this.ctx = ctx;
                 this.goToPrismPath = goToPrismPath;

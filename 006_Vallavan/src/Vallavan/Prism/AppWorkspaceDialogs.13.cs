@@ -12,6 +12,7 @@ using Vallavan.Prism.Mvvm.ViewModels.Operation;
 using FSharp.Control;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Control;
+using Vallavan.Syntax.PrismPath;
 
 namespace Vallavan.Prism;
 

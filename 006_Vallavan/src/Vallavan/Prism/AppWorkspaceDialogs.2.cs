@@ -21,6 +21,7 @@ using Vallavan.Services;
 using Vallavan.Services.WorkspaceQuery;
 using Vallavan.Syntax;
 using Vallavan.Xform;
+using Vallavan.Syntax.PrismPath;
 
 namespace Vallavan.Prism
 {

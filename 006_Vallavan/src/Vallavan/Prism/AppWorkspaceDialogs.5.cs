@@ -18,6 +18,7 @@ using Vallavan.Prism.ViewModel;
 using Vallavan.Semantics;
 using Vallavan.Services.WorkspaceQuery;
 using Vallavan.Syntax;
+using Vallavan.Syntax.PrismPath;
 
 namespace Vallavan.Prism;
 

@@ -22,6 +22,8 @@ using Vallavan.Services.WorkspaceQuery;
 using Vallavan.Services.WorkspaceQuery.CodeColoring;
 using Vallavan.Syntax;
 using Vallavan.Workspace;
+using Vallavan.Syntax.PrismPath;
+using Vallavan.Semantics.PrismPath;
 
 namespace Vallavan.Prism
 {
@@ -499,7 +501,7 @@ namespace Vallavan.Prism
 
       [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.UnionCase, 1)]
       [System.Diagnostics.DebuggerNonUserCodeAttribute]
-      internal static AppWorkspaceDialogs.PaletteAction NewCopyPath(Vallavan.Syntax.PrismPath _path)
+      internal static AppWorkspaceDialogs.PaletteAction NewCopyPath(Vallavan.Syntax.PrismPath.PrismPath _path)
       {
         return new AppWorkspaceDialogs.PaletteAction.CopyPath(_path);
       }

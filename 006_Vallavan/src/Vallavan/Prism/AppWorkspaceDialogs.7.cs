@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows;
 using OperationViewModel = Vallavan.Prism.Mvvm.ViewModels.Operation.OperationViewModel;
+using Vallavan.Syntax.PrismPath;
 
 namespace Vallavan.Prism;
 

@@ -9,6 +9,7 @@ using Vallavan.Prism.Mvvm.ViewModels.Pages;
 using Vallavan.Prism.Mvvm.ViewModels.Windows;
 using Vallavan.Services.WorkspaceQuery;
 using Vallavan.Syntax;
+using Vallavan.Syntax.PrismPath;
 
 namespace Vallavan.Prism;
 
