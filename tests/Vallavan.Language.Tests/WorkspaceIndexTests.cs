@@ -227,6 +227,16 @@ public class WorkspaceIndexTests : IClassFixture<WorkspaceFolder>
         var brokenObject = index.Object(Symbol(ObjectType.Codeunit, "Broken Thing"));
         Assert.Equal("Run", Assert.Single(brokenObject.Procedures).Name);
         Assert.Same(broken.Filestamp, index.CompilationUnit(brokenObject.Symbol).Filestamp);
+
+        // Each object's file, its module and its namespace (none for the global namespace).
+        var file = index.TryGetCompilationUnitFile(brokenObject.Symbol).Value;
+        Assert.True(file.Type.IsStatic && file.CompilationUnit.IsOk);
+        Assert.Null(file.CompilationUnit.ResultValue.Namespace);
+        Assert.Equal(Guid.Parse(WorkspaceFolder.AppId), index.TryGetCompilationUnitModule(file.Filestamp.Path).Value);
+        Assert.Null(index.TryGetIndexFileError(file.Filestamp.Path));
+        var tableFile = index.TryGetCompilationUnitFile(Symbol(ObjectType.Table, "Demo Customer")).Value;
+        Assert.Equal("Demo.Sales", tableFile.CompilationUnit.ResultValue.Namespace.Value.ToString());
+        Assert.Equal(4, index.CompilationUnitFiles.Count());
     }
 
     [Fact]

@@ -39,12 +39,14 @@ namespace Vallavan.Index.Symbol
                 foreach (var parsed in parsedUnits)
                 {
                     var infos = new List<AlObjectInfo>();
-                    var file = new CompilationUnitFile(FileSystem.FilePath.New(parsed.Path ?? ""), File.Exists(parsed.Path) ? File.GetLastWriteTimeUtc(parsed.Path) : DateTime.MinValue);
+                    var file = new Filestamp(FileSystem.FilePath.New(parsed.Path ?? ""), File.Exists(parsed.Path) ? File.GetLastWriteTimeUtc(parsed.Path) : DateTime.MinValue);
+                    var ns = parsed.Objects.IsEmpty ? NamespaceName.Global : parsed.Objects.Head.Namespace;
                     var unit = new CompilationUnitInfo
                     {
                         ModuleId = module.Id,
                         Filestamp = file,
-                        Namespace = parsed.Objects.IsEmpty ? NamespaceName.Global : parsed.Objects.Head.Namespace,
+                        Namespace = ns.IsGlobal ? null : FSharpOption<NamespaceName>.Some(ns),
+                        Usings = parsed.Objects.IsEmpty ? FSharpList<NamespaceName>.Empty : parsed.Objects.Head.Usings,
                         Diagnostics = parsed.Diagnostics,
                     };
                     foreach (var obj in parsed.Objects)
@@ -59,6 +61,7 @@ namespace Vallavan.Index.Symbol
                         ModuleId = unit.ModuleId,
                         Filestamp = unit.Filestamp,
                         Namespace = unit.Namespace,
+                        Usings = unit.Usings,
                         Diagnostics = unit.Diagnostics,
                         AlObjects = ListModule.OfSeq(infos),
                     });
@@ -359,6 +362,23 @@ namespace Vallavan.Index.Symbol
         public FSharpOption<CompilationUnitInfo> TryGetCompilationUnit(FileSystem.FilePath path) =>
             compilationUnits.FirstOrDefault(u => u.Filestamp.Path.Equals(path)) is { } u
                 ? FSharpOption<CompilationUnitInfo>.Some(u) : null;
+        /// <summary>The files of the workspace's modules and their compilation units.</summary>
+        public IEnumerable<CompilationUnitFile> CompilationUnitFiles =>
+            compilationUnits.Select(ToFile);
+        static CompilationUnitFile ToFile(CompilationUnitInfo u) =>
+            new(u.ModuleId, u.Filestamp, FSharpResult<CompilationUnitInfo, Exception>.NewOk(u), u.Kind);
+        /// <summary>The file an object is read from.</summary>
+        public FSharpOption<CompilationUnitFile> TryGetCompilationUnitFile(int symbol) =>
+            symbol >= 0 && symbol < objects.Length && compilationUnits.FirstOrDefault(u => u.AlObjects.Any(o => o.ObjectSymbol == symbol)) is { } u
+                ? FSharpOption<CompilationUnitFile>.Some(ToFile(u)) : null;
+        /// <summary>The module a source file belongs to.</summary>
+        public FSharpOption<Guid> TryGetCompilationUnitModule(FileSystem.FilePath path) =>
+            TryGetCompilationUnit(path) is { } u ? FSharpOption<Guid>.Some(u.Value.ModuleId) : null;
+        /// <summary>The exception that stopped the index from reading a file, if one did (parse
+        /// errors are the unit's diagnostics).</summary>
+        public FSharpOption<Exception> TryGetIndexFileError(FileSystem.FilePath path) =>
+            TryGetCompilationUnit(path)?.Value.Exception;
+
         /// <summary>The number of parse errors in all files.</summary>
         public int CompilationUnitErrorCount => compilationUnits.Sum(u => u.ErrorCount);
         public IEnumerable<ParseDiagnostic> Diagnostics => compilationUnits.SelectMany(u => u.Diagnostics);
