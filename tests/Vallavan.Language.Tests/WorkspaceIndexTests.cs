@@ -163,6 +163,11 @@ public class WorkspaceIndexTests : IClassFixture<WorkspaceFolder>
         Assert.Equal("LastCustomer", variable.Name);
         var recordType = Assert.IsType<TypeDefinition.TypeRecord>(variable.TypeDefinition);
         Assert.Equal(table, index.TryObjectSymbol(codeunit, variable.TypeDefinition.TryObjectRef.Value).Item);
+        // A scope over the record variable's type reaches the table; one over the table itself too.
+        var recordScope = new Vallavan.Semantics.ScopeModule.Scope(codeunit, null) { TypeDefinition = FSharpOption<TypeDefinition>.Some(variable.TypeDefinition) };
+        Assert.Equal(table, recordScope.TryTableSymbol(index).Item);
+        Assert.Equal(table, new Vallavan.Semantics.ScopeModule.Scope(table, null).TryTableSymbol(index).Item);
+        Assert.True(new Vallavan.Semantics.ScopeModule.Scope(codeunit, null).TryTableSymbol(index).IsNone);
 
         // The extension extends the table, and the table's field search reaches its fields.
         var extension = Symbol(ObjectType.TableExtension, "Demo Customer Ext");

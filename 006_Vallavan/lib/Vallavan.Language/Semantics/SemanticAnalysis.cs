@@ -106,7 +106,30 @@ namespace Vallavan.Semantics
     {
         /// <summary>A scope: the object a name is read in, and the procedure or trigger around it.</summary>
         [Serializable]
-        public sealed record Scope(int ObjectSymbol, FSharpOption<NodePath> Member);
+        public sealed record Scope(int ObjectSymbol, FSharpOption<NodePath> Member)
+        {
+            /// <summary>The type of the value a member is called on (a Record, a Codeunit...), when
+            /// the scope is that value's.</summary>
+            public FSharpOption<TypeDefinition> TypeDefinition { get; init; }
+            public FSharpOption<TypeDefinition> TryGetTypeDefinition => TypeDefinition;
+
+            /// <summary>The table of the scope: the table its record type names (as seen from the
+            /// scope's object), else the scope's object when it is a table, or the table a table
+            /// extension extends.</summary>
+            public FSharpValueOption<int> TryTableSymbol(WorkspaceSymbolIndex index)
+            {
+                if (TypeDefinition?.Value.TryObjectRef is { } oref && oref.Value.Type == ObjectType.Table)
+                    return ObjectSymbol >= 0 ? index.TryObjectSymbol(ObjectSymbol, oref.Value)
+                        : index.Lookup(oref.Value).Select(FSharpValueOption<int>.NewValueSome).FirstOrDefault();
+                if (ObjectSymbol < 0 || ObjectSymbol >= index.ObjectCount) return FSharpValueOption<int>.ValueNone;
+                return index.ObjectType(ObjectSymbol) switch
+                {
+                    ObjectType.Table => FSharpValueOption<int>.NewValueSome(ObjectSymbol),
+                    ObjectType.TableExtension => index.TryBaseObjectSymbol(ObjectSymbol),
+                    _ => FSharpValueOption<int>.ValueNone,
+                };
+            }
+        }
     }
 
     /// <summary>Resolving names read in a node path to the declarations they mean.</summary>

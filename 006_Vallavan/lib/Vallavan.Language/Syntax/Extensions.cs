@@ -79,7 +79,13 @@ namespace Vallavan.Syntax
         /// <summary>What an [EventSubscriber] attribute subscribes to: the publisher object, the
         /// event, and the field (for validate events).</summary>
         [Serializable]
-        public sealed record EventSubscriberReference(ObjectReference Publisher, string EventName, FSharpOption<Identifier> Field);
+        public sealed record EventSubscriberReference(ObjectReference Publisher, string EventName, FSharpOption<Identifier> Field)
+        {
+            /// <summary>The publisher object (the attribute's object argument).</summary>
+            public ObjectReference ObjectReference => Publisher;
+            /// <summary>The event's name as an identifier.</summary>
+            public Identifier Identifier => Identifier.Of(EventName);
+        }
 
         // ---- declarations -----------------------------------------------------------------------
 
