@@ -302,6 +302,7 @@ namespace Vallavan.Prism
             }
         }
 
+#if OTHER_VERSION // the closure of another version of PreviewText; the built PreviewText is in AppWorkspaceDialogs.6.cs
         [Serializable]
         internal sealed class PreviewText
         {
@@ -357,6 +358,7 @@ namespace Vallavan.Prism
                 return "";
             }
         }
+#endif
 
         [Serializable]
         internal sealed class ObjectLoader

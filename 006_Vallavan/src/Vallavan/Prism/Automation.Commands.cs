@@ -18,6 +18,7 @@ namespace Vallavan.Prism
   public static partial class WindowInteraction
   {
 
+#if OTHER_VERSION // another version of descendants; the built copy is in WindowInteraction.3.cs
     /// <summary>
     /// Depth-first, pre-order: each child comes before its own descendants, so the first match
     /// found is the one nearest the top of the tree.
@@ -28,6 +29,7 @@ namespace Vallavan.Prism
       let child = VisualTreeHelper.GetChild(visual, i)
       from found in descendants(child).Prepend(child)
       select found;
+#endif
 
     /// <summary>
     /// The live tooltips alongside the handlers that keep them placed, so closing one can unhook

@@ -224,11 +224,13 @@ namespace Vallavan.Prism
       }
     }
 
+#if OTHER_VERSION // another version of GetSynchronizationContextAsync; the built copy is in DispatcherExtensions.2.cs
     [CompilationArgumentCounts(new int[] { 1, 0 })]
     public static FSharpAsync<SynchronizationContext> GetSynchronizationContextAsync(Dispatcher dispatcher)
     {
       return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<SynchronizationContext>(new cwd(dispatcher));
     }
+#endif
 
     [Serializable]
     internal sealed partial class CaptureContextFunc : FSharpFunc<Unit, Unit>

@@ -53,6 +53,7 @@ namespace Vallavan.Prism.Telemetry
     using System.Threading;
     using Microsoft.FSharp.Core;
 
+#if OTHER_VERSION // another version of Telemetry.Private; the built copy is in Telemetry/OpenTelemetry.cs
     [AutoOpen]
     [CompilationMapping(SourceConstructFlags.Module)]
     internal static partial class Private
@@ -93,6 +94,7 @@ namespace Vallavan.Prism.Telemetry
             }
         }
     }
+#endif
 }
 
 namespace Vallavan.Prism.ViewModel

@@ -5,7 +5,7 @@ using Microsoft.FSharp.Core;
 using Vallavan.Semantics;
 using Vallavan.Semantics.SemanticAnalysis;
 using Vallavan.Syntax;
-using static Vallavan.Folder;
+using Vallavan.Folder;
 
 namespace Vallavan.Prism;
 

@@ -255,11 +255,11 @@ namespace Vallavan.Prism
         /// Folds a calculation-formula property; the formula's folded result is used only when the
         /// identifier lookup finds nothing.
         /// </summary>
-        internal sealed class CalcFormulaPropertyFolder : OptimizedClosures.FSharpFunc<NodePath, Property, Identifier, Vallavan.Folder.Folded<CalcFormula, PathResult>, Positions, PathResult>
+        internal sealed class LocalCalcFormulaPropertyFolder : OptimizedClosures.FSharpFunc<NodePath, Property, Identifier, Vallavan.Folder.Folded<CalcFormula, PathResult>, Positions, PathResult>
         {
             public int localKey;
 
-            internal CalcFormulaPropertyFolder(int localKey)
+            internal LocalCalcFormulaPropertyFolder(int localKey)
             {
                 this.localKey = localKey;
             }
@@ -292,11 +292,11 @@ namespace Vallavan.Prism
         /// Folds a property whose value is itself an identifier; the property's own identifier is
         /// looked up first, and the value's folded result comes second.
         /// </summary>
-        internal sealed class IdentifierPropertyFolder : OptimizedClosures.FSharpFunc<NodePath, Property, Identifier, Vallavan.Folder.Folded<Identifier, PathResult>, Positions, PathResult>
+        internal sealed class LocalIdentifierPropertyFolder : OptimizedClosures.FSharpFunc<NodePath, Property, Identifier, Vallavan.Folder.Folded<Identifier, PathResult>, Positions, PathResult>
         {
             public int localKey;
 
-            internal IdentifierPropertyFolder(int localKey)
+            internal LocalIdentifierPropertyFolder(int localKey)
             {
                 this.localKey = localKey;
             }
@@ -311,11 +311,11 @@ namespace Vallavan.Prism
         /// Folds a procedure property in stages: annotations, identifier and parameters now, then
         /// return type, body and positions through the returned function.
         /// </summary>
-        internal sealed class ProcedurePropertyFolder : OptimizedClosures.FSharpFunc<NodePath, Property, Vallavan.Folder.Folded<FSharpList<Annotation>, PathResult>, Identifier, Vallavan.Folder.Folded<ParameterDeclaration, PathResult>, FSharpFunc<Vallavan.Folder.Folded<FSharpOption<ReturnType>, PathResult>, FSharpFunc<Vallavan.Folder.Folded<Tuple<FSharpOption<VariableDeclarations>, Statement, Positions>, PathResult>, FSharpFunc<Positions, PathResult>>>>
+        internal sealed class LocalProcedurePropertyFolder : OptimizedClosures.FSharpFunc<NodePath, Property, Vallavan.Folder.Folded<FSharpList<Annotation>, PathResult>, Identifier, Vallavan.Folder.Folded<ParameterDeclaration, PathResult>, FSharpFunc<Vallavan.Folder.Folded<FSharpOption<ReturnType>, PathResult>, FSharpFunc<Vallavan.Folder.Folded<Tuple<FSharpOption<VariableDeclarations>, Statement, Positions>, PathResult>, FSharpFunc<Positions, PathResult>>>>
         {
             public int localKey;
 
-            internal ProcedurePropertyFolder(int localKey)
+            internal LocalProcedurePropertyFolder(int localKey)
             {
                 this.localKey = localKey;
             }
@@ -335,14 +335,14 @@ namespace Vallavan.Prism
         internal sealed partial class PendingProcedureProperty : OptimizedClosures.FSharpFunc<Vallavan.Folder.Folded<FSharpOption<ReturnType>, PathResult>, Vallavan.Folder.Folded<Tuple<FSharpOption<VariableDeclarations>, Statement, Positions>, PathResult>, Positions, PathResult>
         {
             public int localKey;
-            public ProcedurePropertyFolder parent;
+            public LocalProcedurePropertyFolder parent;
             public NodePath ctx;
             public Property node;
             public Vallavan.Folder.Folded<FSharpList<Annotation>, PathResult> annosacc;
             public Identifier id;
             public Vallavan.Folder.Folded<ParameterDeclaration, PathResult> paramacc;
 
-            internal PendingProcedureProperty(int localKey, ProcedurePropertyFolder parent, NodePath ctx, Property node, Vallavan.Folder.Folded<FSharpList<Annotation>, PathResult> annosacc, Identifier id, Vallavan.Folder.Folded<ParameterDeclaration, PathResult> paramacc)
+            internal PendingProcedureProperty(int localKey, LocalProcedurePropertyFolder parent, NodePath ctx, Property node, Vallavan.Folder.Folded<FSharpList<Annotation>, PathResult> annosacc, Identifier id, Vallavan.Folder.Folded<ParameterDeclaration, PathResult> paramacc)
             {
                 this.localKey = localKey;
                 this.parent = parent;

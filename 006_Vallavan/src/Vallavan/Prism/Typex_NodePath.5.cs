@@ -221,10 +221,10 @@ public static partial class Typex_NodePath
   }
 
   [Serializable]
-  internal sealed class ExpressionFolder : FSharpFunc<NodePath, Folder.Folded<Expression, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
+  internal sealed class ExpressionConditionFolder : FSharpFunc<NodePath, Folder.Folded<Expression, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
   {
     [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-    internal ExpressionFolder() { }
+    internal ExpressionConditionFolder() { }
     /// <summary>
     /// Pass-through: the expression node's own result is the answer, with ctx unused.
     /// </summary>
@@ -232,7 +232,7 @@ public static partial class Typex_NodePath
     {
       return eacc.Result;
     }
-    internal static readonly ExpressionFolder Instance = new ExpressionFolder();
+    internal static readonly ExpressionConditionFolder Instance = new ExpressionConditionFolder();
   }
 
   [Serializable]

@@ -4,7 +4,7 @@ using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Vallavan.Semantics.SemanticAnalysis;
 using Vallavan.Syntax;
-using static Vallavan.Folder;
+using Vallavan.Folder;
 
 namespace Vallavan.Prism;
 

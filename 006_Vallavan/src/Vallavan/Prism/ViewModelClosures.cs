@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics;
 using Microsoft.FSharp.Core;
-using static Vallavan.Prism.ViewModel;
+using Vallavan.Prism.ViewModel;
 
 namespace Vallavan.Prism
 {

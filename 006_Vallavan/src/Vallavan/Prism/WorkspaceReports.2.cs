@@ -87,6 +87,7 @@ public static partial class WorkspaceReports
         }
     }
 
+#if OTHER_VERSION // another version of runCompensation; the built copy is in WorkspaceReports.cs
     /// <summary>
     /// Runs the compensation and then reports the combined outcome.
     /// </summary>
@@ -105,6 +106,7 @@ public static partial class WorkspaceReports
             new CompensationCanceledContinuation<a, b, c>(compResult, tupledArg0, tupledArg1, tupledArg2),
             null);
     }
+#endif
 
     /// <summary>
     /// This method is used to support cancellation scenarios.
@@ -333,7 +335,7 @@ public static partial class WorkspaceReports
 
         public override Unit Invoke(Unit unitVar0)
         {
-            mergeCompensationOutcomes<a, b, c, Exception, Exception>(compResult, FSharpChoice<Unit, Exception, Exception>.NewChoice1Of3(null), tupledArg0, tupledArg1, tupledArg2);
+            combineOutcomes<a, b, c, Exception, Exception>(compResult, FSharpChoice<Unit, Exception, Exception>.NewChoice1Of3(null), tupledArg0, tupledArg1, tupledArg2);
             return null;
         }
     }
@@ -358,7 +360,7 @@ public static partial class WorkspaceReports
 
         public override Unit Invoke(Exception exn)
         {
-            mergeCompensationOutcomes<a, b, c, Exception, Exception>(compResult, FSharpChoice<Unit, Exception, Exception>.NewChoice2Of3(exn), tupledArg0, tupledArg1, tupledArg2);
+            combineOutcomes<a, b, c, Exception, Exception>(compResult, FSharpChoice<Unit, Exception, Exception>.NewChoice2Of3(exn), tupledArg0, tupledArg1, tupledArg2);
             return null;
         }
     }
@@ -384,7 +386,7 @@ public static partial class WorkspaceReports
 
         public override Unit Invoke(OperationCanceledException exn)
         {
-            mergeCompensationOutcomes<a, b, c, Exception, OperationCanceledException>(compResult, FSharpChoice<Unit, Exception, OperationCanceledException>.NewChoice3Of3(exn), tupledArg0, tupledArg1, tupledArg2);
+            combineOutcomes<a, b, c, Exception, OperationCanceledException>(compResult, FSharpChoice<Unit, Exception, OperationCanceledException>.NewChoice3Of3(exn), tupledArg0, tupledArg1, tupledArg2);
             return null;
         }
     }
@@ -410,7 +412,7 @@ public static partial class WorkspaceReports
 
         public override Unit Invoke(Unit x)
         {
-            runCompensationAfter<Unit, Exception, OperationCanceledException>(compensation, FSharpChoice<Unit, Exception, OperationCanceledException>.NewChoice1Of3(x), onNext, onError, onCancel);
+            runCompensation<Unit, Exception, OperationCanceledException>(compensation, FSharpChoice<Unit, Exception, OperationCanceledException>.NewChoice1Of3(x), onNext, onError, onCancel);
             return null;
         }
     }

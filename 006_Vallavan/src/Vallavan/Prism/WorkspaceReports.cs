@@ -8,7 +8,9 @@ using Vallavan.Prism.ViewModel;
 
 namespace Vallavan.Prism
 {
+#if OTHER_VERSION // the module's attributes are on its piece in WorkspaceReports.2.cs
     [RequireQualifiedAccess]
+#endif
     public static partial class WorkspaceReports
     {
         /// <summary>
@@ -81,8 +83,8 @@ namespace Vallavan.Prism
             FSharpAsync.StartWithContinuations<Unit>(
                 compensation,
                 new CompensationCompleted<TResult, TError, TCancel>(compResult, onSuccess, onError, onCancelled),
-                new CompensationFailed<TResult, TError, TCancel>(compResult, onSuccess, onError, onCancelled),
-                new CompensationCancelled<TResult, TError, TCancel>(compResult, onSuccess, onError, onCancelled),
+                new CompensationFaulted<TResult, TError, TCancel>(compResult, onSuccess, onError, onCancelled),
+                new CompensationCanceled<TResult, TError, TCancel>(compResult, onSuccess, onError, onCancelled),
                 null);
         }
 

@@ -227,6 +227,7 @@ internal static partial class CodeGraph
         }
     }
 
+#if OTHER_VERSION // the same closure as ReturnUnitActivation in CodeGraph.2.cs, which is built (CodeGraph.2.cs has its own ReturnUnit)
     [Serializable]
     internal sealed class ReturnUnit : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
     {
@@ -241,6 +242,7 @@ internal static partial class CodeGraph
 
         internal static readonly ReturnUnit Instance = new ReturnUnit();
     }
+#endif
 
     [Serializable]
     internal sealed class AfterStop : FSharpFunc<Unit, FSharpAsync<Unit>>
@@ -251,7 +253,7 @@ internal static partial class CodeGraph
 
         public override FSharpAsync<Unit> Invoke(Unit _)
         {
-            return AsyncPrimitives.MakeAsync<Unit>(ReturnUnit.Instance);
+            return AsyncPrimitives.MakeAsync<Unit>(ReturnUnitActivation.Instance);
         }
 
         internal static readonly AfterStop Instance = new AfterStop();

@@ -5,7 +5,9 @@ namespace h.ae;
 
 internal static partial class Container
 {
+#if OTHER_VERSION // the attribute is on dza's piece in Container.5.cs
   [System.Serializable]
+#endif
   internal sealed partial class dza : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>>
   {
     /// <summary>

@@ -235,7 +235,7 @@ internal static partial class CodeGraph
     }
   }
   [Serializable]
-  internal sealed class StopService : FSharpFunc<Unit, FSharpAsync<Unit>>
+  internal sealed class WorkspaceStopService : FSharpFunc<Unit, FSharpAsync<Unit>>
   {
     public WorkspaceCodeGraphViewModel @this;
 

@@ -13,7 +13,7 @@ using System.Windows.Documents;
 using TextElement = Vallavan.Prism.Skin.Header.TextElement;
 using UI = Vallavan.Prism.Zalleren_UI_Skin;
 
-namespace Vallavan.Prism.Container
+namespace Vallavan.Prism
 {
     internal static partial class Container
     {

@@ -14,7 +14,7 @@ namespace Vallavan.Prism.Internal;
 /// <summary>
 /// F# closures that bridge F# callbacks to INotifyPropertyChanged subscription.
 /// </summary>
-internal static class ViewModel
+internal static partial class ViewModel
 {
     [Serializable]
     internal sealed class AddHandler : FSharpFunc<PropertyChangedEventHandler, Unit>

@@ -8,6 +8,7 @@ using Vallavan.Prism.ViewModel;
 
 namespace Vallavan.Prism.Telemetry
 {
+#if OTHER_VERSION // another version of Telemetry.Private; the built copy is in OpenTelemetry.cs
   /// <summary>
   /// Counts nested suspensions shared among callers.
   /// </summary>
@@ -48,6 +49,7 @@ namespace Vallavan.Prism.Telemetry
       }
     }
   }
+#endif
 }
 
 namespace Vallavan.Prism.ViewModel

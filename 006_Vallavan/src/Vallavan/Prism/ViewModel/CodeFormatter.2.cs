@@ -357,6 +357,7 @@ namespace Vallavan.Prism.ViewModel
             return container;
         }
 
+#if OTHER_VERSION // another version of CreateCodeLines; the built copy is in CodeFormatter.36.cs
         internal static IEnumerable<CodeLine> CreateCodeLines(PipeLine pipeLine, bool showComments, QualifiedObjectReference owner, IEnumerable<Container> cs, int lineStartIndex)
         {
             // Both predicates enumerate cs, so cs must be safe to enumerate more than once.
@@ -367,6 +368,7 @@ namespace Vallavan.Prism.ViewModel
             bool taggedOnly = hasTaggedContainer ? (!hasContinuation) : false;
             return new CodeLineEnumerator(pipeLine, showComments, owner, cs, lineStartIndex, taggedOnly, 0, null);
         }
+#endif
 
         [Serializable]
         [NoEquality]

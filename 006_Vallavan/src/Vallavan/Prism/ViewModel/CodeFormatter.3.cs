@@ -8,15 +8,19 @@ namespace Vallavan.Prism.ViewModel;
 [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Module)]
 public static partial class CodeFormatter
 {
+#if OTHER_VERSION // the union's attributes are on its piece in CodeFormatter.2.cs
     [Serializable]
     [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.SumType)]
     [Microsoft.FSharp.Core.NoEqualityAttribute]
     [Microsoft.FSharp.Core.NoComparisonAttribute]
     [DebuggerDisplayAttribute("{__DebugDisplay(),nq}")]
+#endif
     public abstract partial class Container
     {
+#if OTHER_VERSION // _tag is declared on the piece in CodeFormatter.2.cs
         [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
         internal readonly Int32 _tag;
+#endif
 
         [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.UnionCase, 2)]
         [DebuggerNonUserCode]

@@ -1,6 +1,8 @@
 namespace Vallavan.Prism.ViewModel {
+#if OTHER_VERSION // the module's attributes are on its piece in CodeFormatter.3.cs
   [global::Microsoft.FSharp.Core.RequireQualifiedAccess]
   [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Module)]
+#endif
   public static partial class CodeFormatter {
     /// <summary>
     /// As an F# literal this is a compile-time constant, so code compiled against it embeds the

@@ -30,7 +30,9 @@ public sealed partial class NavigatorViewModel :
 {
     internal IMemorySafeWorkspaceService workspace;
 
+#if OTHER_VERSION // another declaration of trace; the built one, with its initializer, is in Vm.Navigator.cs
     internal static Basis.Trace<NavigatorViewModel> trace;
+#endif
     internal ResourceTracker<NavigatorViewModel> usage;
     internal FSharpEvent<NotifyCollectionChangedEventHandler, NotifyCollectionChangedEventArgs> collectionChanged;
     internal ObservableCollection<HistoryItemViewModel> recentHistory;

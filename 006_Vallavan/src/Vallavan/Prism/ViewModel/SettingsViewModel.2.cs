@@ -52,7 +52,9 @@ namespace Vallavan.Prism.ViewModel
     /// <summary>
     /// Save settings and refresh dependent properties
     /// </summary>
+#if OTHER_VERSION // the SaveCommand it generates is another version of SaveCommand in SettingsViewModel.cs, which is built
     [RelayCommand (CanExecute = nameof (CanSave))]
+#endif
     public void Save ()
     {
       Keyboard.ClearFocus ();

@@ -25,7 +25,7 @@ public partial class TrialLicenseRequestViewModel
             await SendRequestAsync();
     }
 
-    async Task SendRequestAsync()
+    internal async Task SendRequestAsync()
     {
         // The telemetry event fires once for every attempt, before the request is sent, whatever
         // the outcome.

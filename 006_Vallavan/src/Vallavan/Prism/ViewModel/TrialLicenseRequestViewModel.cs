@@ -38,6 +38,7 @@ public sealed partial class TrialLicenseRequestViewModel(
         set => this.Set(ref this.howDidYouLearn, value, nameof(this.HowDidYouLearn));
     }
 
+#if OTHER_VERSION // another version of SendRequestAsync; the built copy is in TrialLicenseRequestViewModel.2.cs
     internal async Task SendRequestAsync()
     {
         try
@@ -81,7 +82,8 @@ public sealed partial class TrialLicenseRequestViewModel(
                 NotificationTemplate.FatalError.With(size: new(250, 100)));
         }
     }
+#endif
 
     public IRelayCommand<object?> PrivacyPolicyCommand =>
-        Command.Sync<object?>(FuncConvert.FromAction<object?>(_ => this.openPrivacyPolicy()), null);
+        Command.Sync<object?>(FuncConvert.FromAction<object?>(_ => this.OpenPrivacyPolicy()), null);
 }

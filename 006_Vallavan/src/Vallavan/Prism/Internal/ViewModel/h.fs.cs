@@ -8,8 +8,9 @@ using Microsoft.FSharp.Core;
 using Vallavan.Prism.ViewModel;
 using Vallavan.Semantics;
 
-namespace Vallavan.Prism.Internal.ViewModel
+namespace Vallavan.Prism.Internal
 {
+  internal static partial class ViewModel {
   /// <summary>
   /// Closure classes backing a clickable declaration reference: navigation, event subscription on a
   /// text run, and adapting curried callbacks to WPF mouse handlers.
@@ -147,5 +148,6 @@ namespace Vallavan.Prism.Internal.ViewModel
         this.go.Invoke((Unit) null);
       }
     }
+  }
   }
 }
