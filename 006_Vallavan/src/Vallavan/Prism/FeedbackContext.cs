@@ -6,7 +6,7 @@ using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Reflection;
 using Vallavan.Prism.ViewModel;
-using Vallavan.Prism.Telemetry;
+using Vallavan.Services.FeatureTelemetry;
 
 namespace Vallavan.Prism;
 

@@ -3,7 +3,7 @@ using System.Text.Json;
 using System.Text.Json.Serialization;
 using Microsoft.FSharp.Core;
 
-namespace Vallavan.Prism.Telemetry;
+namespace Vallavan.Services.FeatureTelemetry;
 
 /// <summary>
 /// Exception Json Converter.

@@ -8,7 +8,7 @@ using Prism.UI;
 using Prism.UI.Wpf;
 using Run = System.Windows.Documents.Run;
 
-namespace Vallavan.Prism.Telemetry;
+namespace Vallavan.Services.FeatureTelemetry;
 
 /// <summary>
 /// The `FeatureInformationGenerator` class generates `FeatureInformation`

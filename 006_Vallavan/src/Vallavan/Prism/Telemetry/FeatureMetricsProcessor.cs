@@ -5,7 +5,7 @@ using System.Diagnostics.Metrics;
 using Microsoft.FSharp.Core;
 using OpenTelemetry;
 
-namespace Vallavan.Prism.Telemetry;
+namespace Vallavan.Services.FeatureTelemetry;
 
 /// <summary>
 /// Feature metrics processor.

@@ -6,7 +6,7 @@ using System.Threading;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
  
-namespace Vallavan.Prism.Telemetry;
+namespace Vallavan.Services.FeatureTelemetry;
 
 [AutoOpen]
 internal static class Private

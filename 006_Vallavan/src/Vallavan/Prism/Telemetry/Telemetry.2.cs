@@ -4,7 +4,7 @@ using Microsoft.FSharp.Core;
 using Vallavan.Index;
 using Vallavan.Workspace;
 
-namespace Vallavan.Prism.Telemetry
+namespace Vallavan.Services.FeatureTelemetry
 {
     /// <summary>
     /// Values are stored as bytes in usage data, so existing numbers must not change; 6 is unused.

@@ -3,7 +3,7 @@ using Microsoft.FSharp.Core;
 using Vallavan.Prism.ViewModel;
 using System.Windows;
 
-namespace Vallavan.Prism.Telemetry;
+namespace Vallavan.Services.FeatureTelemetry;
 
 /// <summary>
 /// A record of feature information shipped with feedback.  This helps the

@@ -8,7 +8,7 @@ using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 using Vallavan.Basis;
 
-namespace Vallavan.Prism.Telemetry;
+namespace Vallavan.Services.FeatureTelemetry;
 
 /// <summary>
 /// A batch of telemetry events sent from one source.
@@ -27,7 +27,7 @@ public sealed record TelemetryCollection(
 }
 
 /// <summary> The ping event that does nothing but test the connection. <br />
-/// To trigger it, call the <see cref="Telemetry.Ping" /> method. <br />
+/// To trigger it, call the <see cref="FeatureTelemetry.Ping" /> method. <br />
 /// - The event kind: <see cref="TelemetryEventKind.Ping" />. </summary>
 [Serializable]
 public sealed record TelemetryPing
@@ -95,7 +95,7 @@ public sealed class IntermediateTelemetryEvent
 /// Prism telemetry.
 /// </summary>
 [Serializable, Sealed]
-public sealed partial class Telemetry
+public sealed partial class FeatureTelemetry
 {
     /// <summary>
     /// Generated once per process when the type is initialized, so every read returns the same ID.
@@ -109,7 +109,7 @@ public sealed partial class Telemetry
     public static Ulid ProcessId { get; } = processId;
 
     internal static JsonSerializerOptions serializationCheckOptions = createSerializationCheck();
-    internal static Private.SharedSuspendable serializationCheck = new(serializationCheckOptions);
+    internal static Private.SharedSuspendable serializationCheck = new();
 
     /// <summary>
     /// Each read builds new options, so changes a caller makes never reach the copy used for the

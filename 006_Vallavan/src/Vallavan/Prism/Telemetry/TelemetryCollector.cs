@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 
-namespace Vallavan.Prism.Telemetry;
+namespace Vallavan.Services.FeatureTelemetry;
 
 [Serializable]
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
@@ -234,7 +234,7 @@ internal abstract class TelemetryCollectorMessage
 [Serializable]
 [Sealed]
 [CompilationMapping(SourceConstructFlags.ObjectType)]
-public sealed partial class TelemetryCollector : IAsyncDisposable, IDisposable
+public sealed partial class FeatureTelemetryCollector : IAsyncDisposable, IDisposable
 {
     /// <summary>
     /// Checked by Shutdown and Dispose before they post to the agent.
@@ -310,7 +310,7 @@ public sealed partial class TelemetryCollector : IAsyncDisposable, IDisposable
         try
         {
             // Raises the exit event before the final collection is requested.
-            Telemetry.Trigger(TelemetryEventKind.Exit, null, null, null);
+            FeatureTelemetry.Trigger(TelemetryEventKind.Exit, null, null, null);
             // Tells the agent to run one last collection and blocks for its reply. The timeout is
             // cut to whole milliseconds, so 2.5 s waits 2500 ms and 0.4 ms waits 0, and it must
             // fit in an int. When the wait runs out, PostAndReply throws a TimeoutException.

@@ -181,10 +181,10 @@ namespace Vallavan.Prism.ViewModel
     /// </summary>
     public sealed class GroupedFeatureCardViewModel : ViewModel
     {
-        internal Telemetry.FeatureGroup group;
+        internal Vallavan.Services.FeatureTelemetry.FeatureGroup group;
         internal FeatureCardViewModel card;
 
-        public GroupedFeatureCardViewModel(Telemetry.FeatureGroup group, FeatureCardViewModel card)
+        public GroupedFeatureCardViewModel(Vallavan.Services.FeatureTelemetry.FeatureGroup group, FeatureCardViewModel card)
         {
             this.group = group;
             this.card = card;

@@ -12,7 +12,7 @@ using Microsoft.FSharp.Core;
 
 using System.ComponentModel;
 using System.Windows.Input;
-using Vallavan.Prism.Telemetry;
+using Vallavan.Services.FeatureTelemetry;
 
 
 #pragma warning disable 3261
@@ -41,7 +41,7 @@ public class IndexLevelViewModel : ViewModel {
             if (_unitVar.SetAndThen(ref this.isEnabled, value, "IsEnabled")) {
                 // Usage is recorded with a single event kind for all index view settings; no
                 // detail of which level or value changed is passed.
-                Telemetry.Trigger(TelemetryEventKind.ObjectIndexViewSettings, null, null, null);
+                FeatureTelemetry.Trigger(TelemetryEventKind.ObjectIndexViewSettings, null, null, null);
             }
         }
     }
@@ -103,7 +103,7 @@ public class IndexLevelViewModel : ViewModel {
         // The move commands are rebuilt on each read, so raising these names makes bindings fetch
         // fresh commands and re-check whether each level can still move.
         l.OnPropertiesChanged(new[] { "CanMoveUpCommand", "CanMoveDownCommand" });
-        Telemetry.Trigger(TelemetryEventKind.ObjectIndexViewSettings, null, null, null);
+        FeatureTelemetry.Trigger(TelemetryEventKind.ObjectIndexViewSettings, null, null, null);
         return;
     }
     public ICommand CanMoveUpCommand {

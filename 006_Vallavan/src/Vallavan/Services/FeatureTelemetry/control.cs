@@ -35,6 +35,7 @@ using System.Windows.Controls;
 
 namespace Vallavan.Services.FeatureTelemetry
 {
+#if OTHER_VERSION // another version of FeatureInformation; the built copy is in Prism/Telemetry/Telemetry.cs
     /// <summary>
     /// Describes one feature for usage tracking. There is no Equals or GetHashCode override, so two
     /// instances compare by reference even when their fields are identical.
@@ -118,6 +119,7 @@ namespace Vallavan.Services.FeatureTelemetry
             return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<FeatureInformation,string>>(new PrintfFormat<FSharpFunc<FeatureInformation,string>,Unit,string,string,FeatureInformation>("%+A")).Invoke(this);
         }
     }
+#endif
 }
 namespace Vallavan.Prism.ViewModel
 {

@@ -111,7 +111,7 @@ static partial class ObjectIndexViewSettings
             // A non-IndexSortViewModel argument sets the selection to null.
             @this.SelectedSorting = TypeOperations.castAsOrNull<IndexSortViewModel>(sorting);
             // Every selection is reported as an index view settings telemetry event.
-            Telemetry.Telemetry.Trigger(Telemetry.TelemetryEventKind.ObjectIndexViewSettings, null, null, null);
+            Vallavan.Services.FeatureTelemetry.FeatureTelemetry.Trigger(Vallavan.Services.FeatureTelemetry.TelemetryEventKind.ObjectIndexViewSettings, null, null, null);
             return null;
         }
     }
