@@ -24,7 +24,7 @@ using Vallavan.Workspace;
 using XamlPath = Vallavan.Basis.XamlPath.XamlPath;
 using CodePreviewLine = Vallavan.Prism.ViewModel.FreeTextSearch.CodePreviewLine;
 using ObjectTypeChipViewModel = Vallavan.Prism.ViewModel.FreeTextSearch.ObjectTypeChipViewModel;
-using SearchScopeEnum = Vallavan.Prism.ViewModel.FreeTextSearch.SearchScopeEnum;
+using SearchScopeEnum = Vallavan.Prism.ViewModel.SearchScopeEnum;
 using SearchScopeOption = Vallavan.Prism.ViewModel.FreeTextSearch.SearchScopeOption;
 
 namespace h.ae;

@@ -4,7 +4,7 @@ using Microsoft.FSharp.Core;
 
 using Vallavan.Prism.Mvvm.ViewModels;
 
-using DomainSearchScope = Vallavan.Prism.Domain.Search.Scope;
+using DomainSearchScope = Vallavan.Prism.ViewModel.SearchScopeEnum;
 
 [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.SumType)]
 [System.Serializable]
