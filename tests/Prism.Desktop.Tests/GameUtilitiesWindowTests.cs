@@ -95,11 +95,11 @@ public sealed class GameUtilitiesWindowTests : IClassFixture<Display>, IDisposab
     public void SecondLaunchHandsItsArgumentsOverAndExits()
     {
         var first = _app.Start(_display, """
-            wait 3
-            wait 3
+            wait 5
+            wait 5
             """);
-        // The first launch has claimed the instance once its window is up.
-        Thread.Sleep(2500);
+        // The first launch claims the instance before it loads its fonts.
+        _app.WaitFor(first, "font families");
         var (secondCode, _) = _app.Run(_display, "quit", "--from-test", "second");
         var (firstCode, firstOutput) = _app.Finish(first);
 
