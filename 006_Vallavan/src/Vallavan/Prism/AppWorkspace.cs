@@ -21,6 +21,7 @@ using Serilog;
 using Vallavan.Basis;
 using Vallavan.Controls.Extensions.Table;
 using Vallavan.Index;
+using Vallavan.Index.Symbol;
 using Vallavan.Index.ObjectIndexNode;
 using Vallavan.Prism.Code;
 using Vallavan.Prism.Mvvm;
@@ -31,7 +32,7 @@ using Vallavan.Prism.Serialization;
 using Vallavan.Prism.ViewModel;
 using Vallavan.Prism.ViewModel.Abstract;
 using Vallavan.Semantics;
-using Vallavan.Semantics.SemanticAnalysis;
+using static Vallavan.Semantics.SemanticAnalysis;
 using Vallavan.Syntax;
 using Vallavan.Workspace;
 

@@ -2,6 +2,7 @@ using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Vallavan.Basis;
 using Vallavan.Index;
+using Vallavan.Index.Symbol;
 using Vallavan.Prism.Mvvm;
 using Vallavan.Prism.Mvvm.ViewModels.Pages;
 using Vallavan.Prism.Mvvm.ViewModels.Windows;
@@ -15,7 +16,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Controls;
 
-using Link = Vallavan.Semantics.SemanticAnalysis.Link;
+using Link = Vallavan.Semantics.Link;
 
 namespace Vallavan.Prism
 {

@@ -11,6 +11,7 @@ using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Vallavan.Basis;
 using Vallavan.Index;
+using Vallavan.Index.Symbol;
 using Vallavan.Prism.Mvvm.ViewModels.Pages;
 using Vallavan.Prism.Mvvm.ViewModels.Windows;
 using Vallavan.Prism.ViewModel;
@@ -202,7 +203,7 @@ public static partial class AppWorkspaceDialogs
 				// The object reference is first mapped through the id index. If it does not
 				// resolve there, it is used as given.
 				ctx.ddo.Navigator.GoTo (
-					SemanticAnalysis.Link.NewExternalObjectLink (symbols.IdReference (obj)?.Value ?? obj), null);
+					Vallavan.Semantics.Link.NewExternalObjectLink (symbols.IdReference (obj)?.Value ?? obj), null);
 				break;
 
 			case PrismPath path:

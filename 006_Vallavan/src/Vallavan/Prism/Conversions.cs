@@ -3,6 +3,7 @@ using Microsoft.FSharp.Core;
 using Vallavan.Basis;
 using Vallavan.Graph;
 using Vallavan.Index;
+using Vallavan.Index.Symbol;
 using Vallavan.Semantics;
 using Vallavan.Syntax;
 
@@ -48,7 +49,7 @@ namespace Vallavan.Prism
 
   public static class DeclarationReferenceFormatExtensions
   {
-    public static string DisplayName(this SemanticAnalysis.DeclarationReference reference, WorkspaceSymbolIndex symbols)
+    public static string DisplayName(this Vallavan.Semantics.DeclarationReference reference, WorkspaceSymbolIndex symbols)
     {
       // The result is the owning object's simple name or id, then " › ", then the reference's own
       // name.

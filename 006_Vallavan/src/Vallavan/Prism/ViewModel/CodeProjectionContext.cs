@@ -1,7 +1,8 @@
 using System;
 using Microsoft.FSharp.Core;
 using Vallavan.Index;
-using Vallavan.Semantics.SemanticAnalysis;
+using Vallavan.Index.Symbol;
+using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 
 namespace Vallavan.Prism.ViewModel
 {

@@ -19,11 +19,12 @@ using Microsoft.FSharp.Core;
 using Vallavan.Basis;
 using Vallavan.Basis.Text;
 using Vallavan.Index;
+using Vallavan.Index.Symbol;
 using Vallavan.Prism;
 using Vallavan.Prism.Mvvm.ViewModels.Cal.NodePath;
 using Vallavan.Prism.Mvvm.ViewModels.Operation;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
-using Vallavan.Semantics.SemanticAnalysis;
+using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 using Vallavan.Syntax;
 
 using CodeSearch = Vallavan.Prism.FindCode.CodeSearch;

@@ -8,6 +8,7 @@ using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Serilog;
 using Vallavan.Index;
+using Vallavan.Index.Symbol;
 using Vallavan.Prism.Mvvm.ViewModels.Async;
 using Vallavan.Prism.Mvvm.ViewModels.Cal.NodePath;
 using Vallavan.Prism.Mvvm.ViewModels.Operation;
@@ -119,7 +120,7 @@ public partial class FindTextConstantsViewModel : Prism.Mvvm.ViewModels.Tree.Tre
 [Serializable]
 public class TextConstantSearchResultViewModel : Prism.Mvvm.ViewModels.Tree.TreeNodeViewModel
 {
-	internal Vallavan.Semantics.SemanticAnalysis.Link link;
+	internal Vallavan.Semantics.Link link;
 
 	internal IAppWorkspace context;
 
@@ -127,9 +128,9 @@ public class TextConstantSearchResultViewModel : Prism.Mvvm.ViewModels.Tree.Tree
 
 	internal string constantLanguage;
 
-	internal FSharpList<Vallavan.Semantics.SemanticAnalysis.DeclarationReference> declarationPath;
+	internal FSharpList<Vallavan.Semantics.DeclarationReference> declarationPath;
 
-	public Vallavan.Semantics.SemanticAnalysis.Link Link => link;
+	public Vallavan.Semantics.Link Link => link;
 
 	public string Name => link.Name;
 
