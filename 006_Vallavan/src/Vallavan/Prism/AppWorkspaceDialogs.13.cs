@@ -183,14 +183,14 @@ public static partial class AppWorkspaceDialogs
     internal sealed partial class GoToDeclaration : FSharpFunc<Unit, Unit>
     {
         public AppWorkspaceDialogContext ctx;
-        public Vallavan.Prism.Mvvm.ITreeNode[] nodes;
-        public Vallavan.Prism.Mvvm.ITreeNode declNode;
+        public Vallavan.Prism.Mvvm.Interfaces.ITreeNode[] nodes;
+        public Vallavan.Prism.Mvvm.Interfaces.ITreeNode declNode;
         public string source;
 
         internal GoToDeclaration(
             AppWorkspaceDialogContext ctx,
-            Vallavan.Prism.Mvvm.ITreeNode[] nodes,
-            Vallavan.Prism.Mvvm.ITreeNode declNode,
+            Vallavan.Prism.Mvvm.Interfaces.ITreeNode[] nodes,
+            Vallavan.Prism.Mvvm.Interfaces.ITreeNode declNode,
             string source
         )
         {

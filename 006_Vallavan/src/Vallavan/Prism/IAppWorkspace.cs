@@ -38,7 +38,7 @@ namespace Vallavan.Prism
         INavigator Navigator { get; }
         void Dereference(Semantics.Link link);
         Microsoft.FSharp.Control.FSharpAsync<Unit> DereferenceAsync(Semantics.Link link);
-        void RegisterLink(Semantics.Link link, Mvvm.ITreeNode viewModel);
+        void RegisterLink(Semantics.Link link, Mvvm.Interfaces.ITreeNode viewModel);
         /// <summary>
         /// Takes and returns an option, so a None link passes straight through.
         /// </summary>

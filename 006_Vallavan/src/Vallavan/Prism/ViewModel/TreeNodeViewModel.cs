@@ -8,7 +8,7 @@ namespace Vallavan.Prism.Mvvm.ViewModels.Tree
 /// its parent, so a node belongs to at most one parent at a time through AddChild.
 /// </summary>
 [System.Serializable]
-public abstract class TreeNodeViewModel : ViewModel, Vallavan.Controls.ITreeNode
+public abstract class TreeNodeViewModel : ViewModel, Vallavan.Prism.Mvvm.Interfaces.ITreeNode
                                                              , ISelectable
 {
     internal IWorkspaceService workspaceService;
@@ -25,9 +25,9 @@ public abstract class TreeNodeViewModel : ViewModel, Vallavan.Controls.ITreeNode
 
     internal System.Collections.ObjectModel.ReadOnlyObservableCollection<TreeNodeViewModel> readOnlyChildren;
 
-    internal Vallavan.Controls.ITreeNode parent;
+    internal Vallavan.Prism.Mvvm.Interfaces.ITreeNode parent;
 
-    public Vallavan.Controls.ITreeNode Parent
+    public Vallavan.Prism.Mvvm.Interfaces.ITreeNode Parent
     {
         get => parent;
         set => parent = value;
@@ -149,7 +149,7 @@ public abstract class TreeNodeViewModel : ViewModel, Vallavan.Controls.ITreeNode
         set =>                         isSelected =                 value;
     }
 
-    Vallavan.Controls.ITreeNode Vallavan.Controls.ITreeNode.        Parent
+    Vallavan.Prism.Mvvm.Interfaces.ITreeNode Vallavan.Prism.Mvvm.Interfaces.ITreeNode.        Parent
     {
         get =>                         parent;
         set =>                         parent =                 value;
