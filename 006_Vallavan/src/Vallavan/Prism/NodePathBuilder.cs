@@ -14,6 +14,7 @@ using XmlPortElementKind = Vallavan.Prism.Mvvm.ViewModels.Cal.NodePath.XmlPortEl
 using XmlPortSourceKind = Vallavan.Prism.Mvvm.ViewModels.Cal.NodePath.XmlPortSourceKind;
 
 namespace Vallavan.Prism;
+using Vallavan.Prism.Mvvm.ViewModels.Al.NodePath;
 
     [global::Microsoft.FSharp.Core.RequireQualifiedAccessAttribute]
     [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Module)]

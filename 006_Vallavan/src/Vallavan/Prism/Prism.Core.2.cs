@@ -379,7 +379,7 @@ namespace Vallavan.Prism
         // Object Reference UI
 
         [JetBrains.Annotations.NotNull]
-        Vallavan.Prism.Mvvm.ViewModels.Al.Object.IObjectReferenceViewModel GetObjectReference(int index);
+        Vallavan.Prism.ViewModel.IObjectReferenceViewModel GetObjectReference(int index);
 
         [JetBrains.Annotations.CanBeNull]
         Vallavan.Workspace.WorkspaceSourceRef WorkspaceSource { get; }

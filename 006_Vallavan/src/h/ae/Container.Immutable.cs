@@ -72,7 +72,7 @@ namespace h.ae
             return false;
         }
 
-        public static Unit ApplyExpansion(Vallavan.Prism.ViewModel.ExploreOutlineViewModel @this, Vallavan.Prism.Mvvm.ViewModels.Tree.ExpansionCommand command)
+        public static Unit ApplyExpansion(Vallavan.Prism.ViewModel.ExploreOutlineViewModel @this, Vallavan.Prism.ViewModel.ExpansionCommand command)
         {
             @this.SetExpansion(command);
 

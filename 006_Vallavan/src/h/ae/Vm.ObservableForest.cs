@@ -1047,10 +1047,10 @@ namespace h.ae
     [System.Serializable]
     internal sealed class ApplyExpansion : Microsoft.FSharp.Core.FSharpFunc<Vallavan.Prism.ViewModel.TreeNodeView<object>, Vallavan.Prism.ViewModel.RecursionChoice>
     {
-      public Vallavan.Prism.Mvvm.ViewModels.Tree.ExpansionCommand command;
+      public Vallavan.Prism.ViewModel.ExpansionCommand command;
       public Microsoft.FSharp.Core.FSharpFunc<object, Microsoft.FSharp.Core.FSharpOption<Vallavan.Prism.Mvvm.ViewModels.Tree.ExpansionLevel>> test;
       [System.Diagnostics.DebuggerNonUserCode]
-      internal ApplyExpansion(Vallavan.Prism.Mvvm.ViewModels.Tree.ExpansionCommand command, Microsoft.FSharp.Core.FSharpFunc<object, Microsoft.FSharp.Core.FSharpOption<Vallavan.Prism.Mvvm.ViewModels.Tree.ExpansionLevel>> test) : base()
+      internal ApplyExpansion(Vallavan.Prism.ViewModel.ExpansionCommand command, Microsoft.FSharp.Core.FSharpFunc<object, Microsoft.FSharp.Core.FSharpOption<Vallavan.Prism.Mvvm.ViewModels.Tree.ExpansionLevel>> test) : base()
       {
         this.command = command;
         this.test = test;
@@ -1060,24 +1060,24 @@ namespace h.ae
       {
         Microsoft.FSharp.Core.FSharpOption<Vallavan.Prism.Mvvm.ViewModels.Tree.ExpansionLevel> level = test.Invoke(node.Data);
         switch (command) {
-          case Vallavan.Prism.Mvvm.ViewModels.Tree.ExpansionCommand.ExpandAll:
+          case Vallavan.Prism.ViewModel.ExpansionCommand.ExpandAll:
             node.node.IsExpanded = true;
             break;
-          case Vallavan.Prism.Mvvm.ViewModels.Tree.ExpansionCommand.CollapseAll:
+          case Vallavan.Prism.ViewModel.ExpansionCommand.CollapseAll:
             node.node.IsExpanded = false;
             break;
-          case Vallavan.Prism.Mvvm.ViewModels.Tree.ExpansionCommand.ExpandToModules:
+          case Vallavan.Prism.ViewModel.ExpansionCommand.ExpandToModules:
             // Only nodes whose data is at module level stay expanded. Every other node, including
             // one with no level, is collapsed.
             node.node.IsExpanded = (object)level != null && level.Value == Vallavan.Prism.Mvvm.ViewModels.Tree.ExpansionLevel.Module;
             break;
-          case Vallavan.Prism.Mvvm.ViewModels.Tree.ExpansionCommand.ExpandToObjects:
+          case Vallavan.Prism.ViewModel.ExpansionCommand.ExpandToObjects:
             // Both module-level and object-level nodes are expanded. Nodes with no level are
             // collapsed.
             node.node.IsExpanded = (object)level != null
               && (level.Value == Vallavan.Prism.Mvvm.ViewModels.Tree.ExpansionLevel.Module || level.Value == Vallavan.Prism.Mvvm.ViewModels.Tree.ExpansionLevel.Object);
             break;
-          case Vallavan.Prism.Mvvm.ViewModels.Tree.ExpansionCommand.CollapseUnpinned:
+          case Vallavan.Prism.ViewModel.ExpansionCommand.CollapseUnpinned:
             // Pinned nodes are not collapsed. They are passed to nxy instead.
             if (node.node.IsPinned) {
               Vallavan.Prism.ViewModel.Typex_ObservableTreeNode.nxy(node.node);

@@ -826,7 +826,7 @@ internal static partial class ObjectIndex
         }
     }
 
-    internal sealed class AddObjectType : FSharpFunc<Mvvm.ViewModels.Al.Object.ObjectTypeViewModel, FSharpFunc<List<int>, Unit>>
+    internal sealed class AddObjectType : FSharpFunc<ViewModel.ObjectTypeViewModel, FSharpFunc<List<int>, Unit>>
     {
         public ViewModel.ObjectIndexViewModel @this;
         public FSharpOption<int> selectedObjectIndexNodeSymbol;
@@ -835,7 +835,7 @@ internal static partial class ObjectIndex
         public FSharpOption<ObservableTreeNode> parentNode;
         public FSharpList<ObjectIndexLevelDescriptor> remainingLevelDescriptors;
 
-        public override FSharpFunc<List<int>, Unit> Invoke(Mvvm.ViewModels.Al.Object.ObjectTypeViewModel arg00)
+        public override FSharpFunc<List<int>, Unit> Invoke(ViewModel.ObjectTypeViewModel arg00)
         {
             FSharpFunc<IReadOnlyList<int>, Unit> clo1 = af.ae.ObjectIndex.lvj(this.@this, selectedObjectIndexNodeSymbol, newTree, newObjects, parentNode, remainingLevelDescriptors, arg00);
             return new AddObjectTypeMemberList(clo1);

@@ -1,4 +1,5 @@
 namespace Vallavan.Prism.ViewModel;
+using Vallavan.Prism.Mvvm.ViewModels.Al.NodePath;
 
 using System;
 using System.Collections.Generic;

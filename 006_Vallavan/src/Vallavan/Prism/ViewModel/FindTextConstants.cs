@@ -16,6 +16,7 @@ using Vallavan.Syntax;
 using Application = System.Windows.Application;
 
 namespace Vallavan.Prism.ViewModel;
+using Vallavan.Prism.Mvvm.ViewModels.Al.NodePath;
 
 [Serializable]
 public partial class FindTextConstantsViewModel : Prism.Mvvm.ViewModels.Tree.TreeNodeViewModel

@@ -1,6 +1,7 @@
 using Microsoft.FSharp.Core;
 
 namespace Vallavan.Prism.ViewModel;
+using Vallavan.Prism.Mvvm.ViewModels.Al.NodePath;
 
 [System.Serializable, System.Diagnostics.CodeAnalysis.SuppressMessage("Style", "IDE1006:Naming Styles", Justification = "Because of MVVM")]
 public sealed class ModuleStepViewModel : NodePathStepViewModel

@@ -7,6 +7,7 @@ using Vallavan.Syntax;
 using Vallavan.Workspace;
 
 namespace Vallavan.Prism.ViewModel;
+using Vallavan.Prism.Mvvm.ViewModels.Al.NodePath;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
 
 internal static class NodePathModule

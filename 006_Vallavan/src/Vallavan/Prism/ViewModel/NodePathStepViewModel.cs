@@ -8,7 +8,8 @@ using Vallavan.Syntax;
 using Vallavan.Workspace;
 using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 
-namespace Vallavan.Prism.ViewModel;
+namespace Vallavan.Prism.Mvvm.ViewModels.Al.NodePath;
+using Vallavan.Prism.ViewModel;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
 

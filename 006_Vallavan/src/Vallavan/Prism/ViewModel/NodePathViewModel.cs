@@ -1,3 +1,4 @@
+using Vallavan.Prism.Mvvm.ViewModels.Al.NodePath;
 using System;
 using System.ComponentModel;
 using System.Windows.Input;

@@ -11,6 +11,7 @@ using System.Reactive.Subjects;
 using Vallavan.Semantics;
 
 namespace Vallavan.Prism.ViewModel;
+using Vallavan.Prism.Mvvm.ViewModels.Al.NodePath;
 
 public sealed class ReportAddColumnsStepViewModel : NodePathStepViewModel
 {

@@ -72,25 +72,25 @@ public sealed partial class ObjectReferenceViewModel
     /// <summary>
     /// Throws when the module is missing instead of returning null despite the nullable type.
     /// </summary>
-    Guid? Vallavan.Prism.Mvvm.ViewModels.Al.Object.IObjectReferenceViewModel.ModuleId =>
+    Guid? Vallavan.Prism.ViewModel.IObjectReferenceViewModel.ModuleId =>
         moduleDefinition is not null ? moduleDefinition.Id : throw new Exception("Unexpected discriminator");
 
-    Vallavan.Prism.Mvvm.ViewModels.ViewModel Vallavan.Prism.Mvvm.ViewModels.Al.Object.IObjectReferenceViewModel.Module => moduleDefinition;
+    Vallavan.Prism.Mvvm.ViewModels.ViewModel Vallavan.Prism.ViewModel.IObjectReferenceViewModel.Module => moduleDefinition;
 
-    int Vallavan.Prism.Mvvm.ViewModels.Al.Object.IObjectReferenceViewModel.TopologicalSortOrder => objectTopologicalSortOrder.Value;
+    int Vallavan.Prism.ViewModel.IObjectReferenceViewModel.TopologicalSortOrder => objectTopologicalSortOrder.Value;
 
-    ObjectType Vallavan.Prism.Mvvm.ViewModels.Al.Object.IObjectReferenceViewModel.Type => qualifiableObjectRef.Object.Type;
+    ObjectType Vallavan.Prism.ViewModel.IObjectReferenceViewModel.Type => qualifiableObjectRef.Object.Type;
 
-    Vallavan.Prism.Mvvm.ViewModels.ViewModel Vallavan.Prism.Mvvm.ViewModels.Al.Object.IObjectReferenceViewModel.TypeView => ObjectTypeViewModel.Lookup(qualifiableObjectRef.Object.Type);
+    Vallavan.Prism.Mvvm.ViewModels.ViewModel Vallavan.Prism.ViewModel.IObjectReferenceViewModel.TypeView => ObjectTypeViewModel.Lookup(qualifiableObjectRef.Object.Type);
 
-    int? Vallavan.Prism.Mvvm.ViewModels.Al.Object.IObjectReferenceViewModel.Id =>
+    int? Vallavan.Prism.ViewModel.IObjectReferenceViewModel.Id =>
         lazyNode.Value is FSharpOption<ObjectSymbolIndexNode> some && some.Value.Id.IsValueSome ? some.Value.Id.Value : null;
 
-    string Vallavan.Prism.Mvvm.ViewModels.Al.Object.IObjectReferenceViewModel.Name => name;
+    string Vallavan.Prism.ViewModel.IObjectReferenceViewModel.Name => name;
 
-    string Vallavan.Prism.Mvvm.ViewModels.Al.Object.IObjectReferenceViewModel.FullFormat => context.Symbols.ObjectReferenceText(qualifiableObjectRef, ObjectReferenceFormat.Full);
+    string Vallavan.Prism.ViewModel.IObjectReferenceViewModel.FullFormat => context.Symbols.ObjectReferenceText(qualifiableObjectRef, ObjectReferenceFormat.Full);
 
-    bool Vallavan.Prism.Mvvm.ViewModels.Al.Object.IObjectReferenceViewModel.IsHistoric
+    bool Vallavan.Prism.ViewModel.IObjectReferenceViewModel.IsHistoric
     {
         get => isHistoric;
         // Passes the public property name so listeners bound to IsHistoric are notified through
@@ -98,13 +98,13 @@ public sealed partial class ObjectReferenceViewModel
         set => Set(ref isHistoric, value, nameof(IsHistoric));
     }
 
-    bool Vallavan.Prism.Mvvm.ViewModels.Al.Object.IObjectReferenceViewModel.IsBookmarked
+    bool Vallavan.Prism.ViewModel.IObjectReferenceViewModel.IsBookmarked
     {
         get => isBookmarked;
         set => Set(ref isBookmarked, value, nameof(IsBookmarked));
     }
 
-    ObsoleteState? Vallavan.Prism.Mvvm.ViewModels.Al.Object.IObjectReferenceViewModel.ObsoleteState => ObsoleteState;
+    ObsoleteState? Vallavan.Prism.ViewModel.IObjectReferenceViewModel.ObsoleteState => ObsoleteState;
 
     bool Vallavan.Prism.Mvvm.Interfaces.IBookmarkable.IsBookmarked => isBookmarked;
 }

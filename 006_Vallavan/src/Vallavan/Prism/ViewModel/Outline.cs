@@ -12,6 +12,7 @@ using Vallavan.Syntax;
 using static Microsoft.FSharp.Core.LanguagePrimitives;
 
 namespace Vallavan.Prism.ViewModel;
+using Vallavan.Prism.Mvvm.ViewModels.Al.NodePath;
 #nullable disable
 
 /// <summary>

@@ -6,7 +6,8 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Media;
 
-namespace Vallavan.Prism.ViewModel;
+namespace Vallavan.Prism.Mvvm.ViewModels.Pages;
+using Vallavan.Prism.ViewModel;
 using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 
 #nullable enable

@@ -2,7 +2,7 @@ namespace Vallavan.Prism.ViewModel {
     [global::System.Serializable]
     [global::Microsoft.FSharp.Core.SealedAttribute()]
     [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
-    public sealed partial class ObjectIndexFilterViewModel : global::Vallavan.Prism.Mvvm.ViewModels.ValidatingViewModel, global::System.IAsyncDisposable {
+    public sealed partial class ObjectIndexFilterViewModel : global::Vallavan.Prism.ViewModel.ValidatingViewModel, global::System.IAsyncDisposable {
         /// <summary>
         /// Tracks the asynchronous disposal of this view model; DisposeAsync hands the resource
         /// cleanup to it.

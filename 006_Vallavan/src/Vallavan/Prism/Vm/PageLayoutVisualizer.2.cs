@@ -5,7 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
-using static Vallavan.Services.WorkspaceQuery;
+using Vallavan.Services.WorkspaceQuery;
 
 namespace Vallavan.Prism.Vm
 {

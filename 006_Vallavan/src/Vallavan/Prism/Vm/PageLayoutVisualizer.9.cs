@@ -1,6 +1,7 @@
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Vallavan.Services;
+using WorkspaceQuery = Vallavan.Services.WorkspaceQuery;
 using System;
 using System.Globalization;
 using System.Linq;

@@ -5,14 +5,14 @@ namespace Vallavan.Prism.Vm;
 
 static class PageNavigationItem
 {
-    internal static readonly ImmutableDictionary<ViewModel.PrismPageKind, Type> pageTable_ = ViewModel.PrismPages.findPrismPageTypes();
+    internal static readonly ImmutableDictionary<Mvvm.ViewModels.Pages.PrismPageKind, Type> pageTable_ = ViewModel.PrismPages.findPrismPageTypes();
 
     /// <summary>
     /// Creates the page view registered for the item's kind, bound to the item's value. An
     /// unregistered kind, or an activation that returns null, falls through to an empty presenter
     /// named "".
     /// </summary>
-    public static ViewModel.ViewPresenterModel build(ViewModel.PageNavigationItemViewModel pageItem)
+    public static ViewModel.ViewPresenterModel build(Mvvm.ViewModels.Pages.PageNavigationItemViewModel pageItem)
     {
         if (!pageTable_.TryGetValue(pageItem.kind, out var pageType))
         {

@@ -8,16 +8,16 @@ static class WindowModule
     /// <summary>
     /// Returns the first item whose kind matches, or null when the menu has none.
     /// </summary>
-    public static ViewModel.PageNavigationItemViewModel selected(ImmutableList<ViewModel.PageNavigationItemViewModel> menu, ViewModel.PrismPageKind kind)
+    public static Mvvm.ViewModels.Pages.PageNavigationItemViewModel selected(ImmutableList<Mvvm.ViewModels.Pages.PageNavigationItemViewModel> menu, Mvvm.ViewModels.Pages.PrismPageKind kind)
         => menu.FirstOrDefault(x => x.kind == kind);
 
     /// <summary>
     /// Orders the menu by position in kindList. Jump-to-last items all share the next index and
     /// keep their relative order, because OrderBy is stable. Items of any other kind are dropped.
     /// </summary>
-    public static ImmutableArray<ViewModel.PageNavigationItemViewModel> order(Microsoft.FSharp.Collections.FSharpList<ViewModel.PrismPageKind> kindList,  ImmutableList<ViewModel.PageNavigationItemViewModel> pageNavigationItems)
+    public static ImmutableArray<Mvvm.ViewModels.Pages.PageNavigationItemViewModel> order(Microsoft.FSharp.Collections.FSharpList<Mvvm.ViewModels.Pages.PrismPageKind> kindList,  ImmutableList<Mvvm.ViewModels.Pages.PageNavigationItemViewModel> pageNavigationItems)
     {
-        var kindTable = ImmutableDictionary.Create<ViewModel.PrismPageKind, int>();
+        var kindTable = ImmutableDictionary.Create<Mvvm.ViewModels.Pages.PrismPageKind, int>();
         foreach (var kind in kindList)
         {
             var index = kindTable.Count;

@@ -8,7 +8,7 @@ using Vallavan.Prism.Mvvm.ViewModels.Tree;
 
 namespace Vallavan.Prism.ViewModel.FreeTextSearch
 {
-    using SearchNodeView = Vallavan.Prism.Mvvm.ViewModels.Tree.TreeNodeView<FtsDataViewModel>;
+    using SearchNodeView = Vallavan.Prism.ViewModel.TreeNodeView<FtsDataViewModel>;
 
     public sealed partial class FreeTextSearchViewModel
     {

@@ -37,7 +37,7 @@ using static Vallavan.Prism.Commands.Clipboard;
 
 namespace Vallavan.Prism.ViewModel.FreeTextSearch
 {
-    using SearchNodeView = Vallavan.Prism.Mvvm.ViewModels.Tree.TreeNodeView<FtsDataViewModel>;
+    using SearchNodeView = Vallavan.Prism.ViewModel.TreeNodeView<FtsDataViewModel>;
 
     [Serializable(), Sealed]
     public sealed partial class FreeTextSearchViewModel 

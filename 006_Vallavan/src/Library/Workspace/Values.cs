@@ -1,0 +1,29 @@
+// The WPF app's own library (issue 11): values of Vallavan.Workspace that carry the language
+// model's types (object references, parsed objects), so they stand here beside the app.
+using System;
+using Microsoft.FSharp.Core;
+using Vallavan.Syntax;
+
+namespace Vallavan.Workspace
+{
+    /// <summary>
+    /// A reference to an object, qualified by the module that declares it when that is known: the
+    /// same name can stand for objects of different modules.
+    /// </summary>
+    [Serializable]
+    public sealed record QualifiableObjectReference(FSharpValueOption<Guid> Module, ObjectReference Object)
+    {
+        public override string ToString() => this.Module.IsSome ? this.Module.Value + "/" + this.Object : this.Object.ToString();
+    }
+
+    /// <summary>A value of one module: the module's id with the item.</summary>
+    [Serializable]
+    public sealed record ModuleItem<T>(Guid ModuleId, T Item);
+
+    /// <summary>
+    /// What looking an object up in the workspace finds: the module it is in, its parsed body and
+    /// its source text (None when the object is known only by its symbols).
+    /// </summary>
+    [Serializable]
+    public sealed record ObjectLookupResult(Guid ModuleId, FSharpValueOption<AlObject> Body, FSharpValueOption<string> SourceCode);
+}
