@@ -15,7 +15,7 @@ using Vallavan.Prism.ViewModel;
 using Vallavan.Semantics;
 using Vallavan.Services.WorkspaceQuery;
 
-using Al = Vallavan.Prism.Mvvm.ViewModels.Al.ObjectIndex.ObjectIndexProperty;
+using Al = Vallavan.Prism.ViewModel.ObjectIndexProperty;
 using LoadedObject = Vallavan.Services.WorkspaceQuery.CodeColoring.LoadedObject;
 using PrismPath = Vallavan.Syntax.PrismPath.PrismPath;
 using SearchPaletteHit = Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteHit;

@@ -15,7 +15,7 @@ public sealed class NamespacesPageViewModel : global::Vallavan.Prism.Mvvm.ViewMo
 {
 	internal global::Vallavan.Prism.IMemorySafeWorkspaceService workspaceService;
 
-	internal global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Prism.Mvvm.ViewModels.Al.ObjectIndex.ObjectIndexProperty, string> resolvePath;
+	internal global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Prism.ViewModel.ObjectIndexProperty, string> resolvePath;
 
 	internal ObservableCollection<global::Vallavan.Prism.Mvvm.ViewModels.Pages.PageNavigationItemViewModel> namespacePages;
 

@@ -26,7 +26,7 @@ namespace Vallavan.Prism.ViewModel
 {
     using ResolveDataProperty =
         Microsoft.FSharp.Core.FSharpFunc<
-            global::Vallavan.Prism.Mvvm.ViewModels.Al.ObjectIndex.ObjectIndexProperty,
+            global::Vallavan.Prism.ViewModel.ObjectIndexProperty,
             string>;
 
     public sealed partial class ObjectIndexViewModel

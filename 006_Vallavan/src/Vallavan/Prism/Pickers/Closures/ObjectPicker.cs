@@ -15,7 +15,7 @@ namespace Vallavan.Prism.Pickers.Closures
   static class ObjectPicker
   {
     [Serializable]
-    internal sealed class PropertyToPath : FSharpFunc<Vallavan.Prism.Mvvm.ViewModels.Al.ObjectIndex.ObjectIndexProperty, string>
+    internal sealed class PropertyToPath : FSharpFunc<Vallavan.Prism.ViewModel.ObjectIndexProperty, string>
     {
       [System.Diagnostics.DebuggerNonUserCode]
       internal PropertyToPath() {
@@ -24,7 +24,7 @@ namespace Vallavan.Prism.Pickers.Closures
       /// <summary>
       /// Maps a property to its path string by delegating to ObjectIndexPathCache.DataTo.
       /// </summary>
-      public override string Invoke(Vallavan.Prism.Mvvm.ViewModels.Al.ObjectIndex.ObjectIndexProperty property)
+      public override string Invoke(Vallavan.Prism.ViewModel.ObjectIndexProperty property)
       {
         return ObjectIndexPathCache.DataTo(property);
       }
