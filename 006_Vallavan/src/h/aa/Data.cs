@@ -7,6 +7,7 @@ using System.Diagnostics;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Vallavan.Prism.Telemetry;
+using Vallavan.Services.FeatureTelemetry;
 
 namespace h.aa;
 

@@ -7,6 +7,7 @@ using Prism.Learn;
 using Prism.UI;
 using Prism.UI.Wpf;
 using Run = System.Windows.Documents.Run;
+using Vallavan.Services.FeatureTelemetry;
 
 namespace Vallavan.Prism.Telemetry;
 

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Diagnostics.Metrics;
 using Microsoft.FSharp.Core;
 using OpenTelemetry;
+using Vallavan.Services.FeatureTelemetry;
 
 namespace Vallavan.Prism.Telemetry;
 

@@ -1,6 +1,6 @@
 using System.Linq;
 
-namespace Vallavan.Prism.Telemetry
+namespace Vallavan.Services.FeatureTelemetry
 {
     /// <summary>
     /// Represents the types of telemetry events that can be recorded.

@@ -5,7 +5,7 @@ using Vallavan.Index;
 using Vallavan.Index.Symbol;
 using Vallavan.Workspace;
 
-namespace Vallavan.Prism.Telemetry
+namespace Vallavan.Services.FeatureTelemetry
 {
     /// <summary>
     /// Values are stored as bytes in usage data, so existing numbers must not change; 6 is unused.

@@ -2,6 +2,7 @@ using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Vallavan.Prism.ViewModel;
 using System.Windows;
+using Vallavan.Services.FeatureTelemetry;
 
 namespace Vallavan.Prism.Telemetry;
 

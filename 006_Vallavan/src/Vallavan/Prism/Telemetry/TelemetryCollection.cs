@@ -7,6 +7,7 @@ using Cysharp.Serialization.Json;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 using Vallavan.Basis;
+using Vallavan.Services.FeatureTelemetry;
 
 namespace Vallavan.Prism.Telemetry;
 

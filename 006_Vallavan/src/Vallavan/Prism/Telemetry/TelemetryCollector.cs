@@ -5,6 +5,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
+using Vallavan.Services.FeatureTelemetry;
 
 namespace Vallavan.Prism.Telemetry;
 

@@ -13,6 +13,7 @@ using Microsoft.FSharp.Core;
 using System.ComponentModel;
 using System.Windows.Input;
 using Vallavan.Prism.Telemetry;
+using Vallavan.Services.FeatureTelemetry;
 
 
 #pragma warning disable 3261
