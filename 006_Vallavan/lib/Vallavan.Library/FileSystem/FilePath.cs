@@ -66,6 +66,16 @@ public sealed class FilePath : IEquatable<FilePath>, IComparable<FilePath>, ICom
     /// <summary>Whether a file or a folder is at the path.</summary>
     public bool Exists => File.Exists(this.path) || Directory.Exists(this.path);
 
+    /// <summary>Whether the first segment is the name, compared as the comparison says.</summary>
+    public bool HasFirstName(ReadOnlySpan<char> name, PathComparison comparison)
+    {
+        var segments = this.Segments;
+        return segments.Length > 0 && name.Equals(segments[0].AsSpan(), comparison.StringComparison);
+    }
+
+    /// <summary>Whether the last segment is the name, compared as the comparison says.</summary>
+    public bool HasLastName(string name, PathComparison comparison) => string.Equals(this.Name, name, comparison.StringComparison);
+
     public bool Equals(FilePath other) =>
         other is not null && string.Equals(Path.TrimEndingDirectorySeparator(this.path), Path.TrimEndingDirectorySeparator(other.path), Comparison);
 
