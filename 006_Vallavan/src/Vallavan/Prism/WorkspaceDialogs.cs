@@ -12,7 +12,6 @@ using Vallavan.Prism.Mvvm.ViewModels.Pages;
 using Vallavan.Prism.Mvvm.ViewModels.Windows;
 using Vallavan.Prism.Mvvm.ViewModels.Operation;
 using Vallavan.Prism.Mvvm.ViewModels.Notification;
-using Vallavan.Prism.Mvvm.ViewModels.Al.Namespace;
 using Vallavan.FileSystem;
 using Vallavan.Prism.ViewModel.FreeTextSearch;
 using Vallavan.Prism.ViewModel.ModuleDependencyGraph;

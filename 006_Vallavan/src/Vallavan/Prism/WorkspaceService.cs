@@ -20,7 +20,6 @@ using Vallavan.License;
 using Vallavan.Prism.Mvvm.Interfaces;
 using Vallavan.Prism.Mvvm.Messaging;
 using Vallavan.Prism.Mvvm.Messaging.Messages;
-using Vallavan.Prism.Mvvm.ViewModels.Al.Namespace;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
 using Vallavan.Prism.Mvvm.ViewModels.Notification;
 using Vallavan.Prism.Mvvm.ViewModels.Operation;

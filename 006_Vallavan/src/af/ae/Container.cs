@@ -1670,11 +1670,11 @@ namespace af.ae
                 IEnumerable<string> representativeModuleFolders = tempTryGetValue;
 
                 Vallavan.Prism.Mvvm.ViewModels.Git.RepositoryViewModel vm =
-                    Vallavan.Prism.ViewModel.RepositoryViewModel.create(repositoryPath, representativeModuleFolders);
+                    Vallavan.Prism.ViewModel.RepositoryViewModelModule.create(repositoryPath, representativeModuleFolders);
 
                 // stateKey gives the head commit id and its modification time; with no state the
                 // cache entry is dropped so a stale view model is not served later.
-                FSharpValueOption<Tuple<string, DateTime>> stateKeyOption = Vallavan.Prism.ViewModel.RepositoryViewModel.stateKey(repositoryPath);
+                FSharpValueOption<Tuple<string, DateTime>> stateKeyOption = Vallavan.Prism.ViewModel.RepositoryViewModelModule.stateKey(repositoryPath);
 
                 if (stateKeyOption.Tag != 0)
                 {

@@ -53,7 +53,7 @@ namespace h.ae
                         Vallavan.Prism.Mvvm.ViewModels.Git.RepositoryViewModel obj = entry.Item3;
                         System.DateTime dt = entry.Item2;
                         string st = entry.Item1;
-                        Microsoft.FSharp.Core.FSharpValueOption<System.Tuple<string, System.DateTime>> stateKey = Vallavan.Prism.ViewModel.RepositoryViewModel.stateKey(repoPath);
+                        Microsoft.FSharp.Core.FSharpValueOption<System.Tuple<string, System.DateTime>> stateKey = Vallavan.Prism.ViewModel.RepositoryViewModelModule.stateKey(repoPath);
                         
                         // A cached view is reused only when the repository's current state key
                         // exists (value-option tag 1) and both its string and its timestamp equal

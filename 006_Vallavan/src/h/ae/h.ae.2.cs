@@ -407,7 +407,7 @@ namespace h.ae {
     }
 
     [Serializable]
-    internal sealed class IsApplicableLanguage : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Prism.Mvvm.ViewModels.Al.Translation.SelectableTranslationLanguageViewModel, bool> {
+    internal sealed class IsApplicableLanguage : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Prism.ViewModel.SelectableTranslationLanguageViewModel, bool> {
       [DebuggerNonUserCode]
       internal IsApplicableLanguage() {
       }
@@ -415,9 +415,9 @@ namespace h.ae {
       /// Only concrete translation languages can count as applicable. Any other selectable entry,
       /// such as a blank one, is always false here.
       /// </summary>
-      public override bool Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.Translation.SelectableTranslationLanguageViewModel x) {
+      public override bool Invoke(global::Vallavan.Prism.ViewModel.SelectableTranslationLanguageViewModel x) {
         switch (x) {
-          case global::Vallavan.Prism.Mvvm.ViewModels.Al.Translation.TranslationLanguageViewModel language: {
+          case global::Vallavan.Prism.ViewModel.TranslationLanguageViewModel language: {
             return language.IsApplicable;
           }
           default: {
@@ -430,13 +430,13 @@ namespace h.ae {
     }
 
     [Serializable]
-    internal sealed class IsSourceOrBlankLanguage : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Prism.Mvvm.ViewModels.Al.Translation.SelectableTranslationLanguageViewModel, bool> {
+    internal sealed class IsSourceOrBlankLanguage : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Prism.ViewModel.SelectableTranslationLanguageViewModel, bool> {
       public global::Vallavan.Prism.ViewModel.WorkspaceViewModel @this;
       /// <summary>
       /// An entry passes if it is the workspace translation source language or if it is blank. The
       /// source language is read from the workspace service on each call, not captured once.
       /// </summary>
-      public override bool Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.Translation.SelectableTranslationLanguageViewModel x) {
+      public override bool Invoke(global::Vallavan.Prism.ViewModel.SelectableTranslationLanguageViewModel x) {
         // The source-language check comes first, so the blank check is only reached for entries
         // that are not the source language.
         if (x.IsLanguage(this.@this.workspaceService.TranslationSourceLanguage)) {

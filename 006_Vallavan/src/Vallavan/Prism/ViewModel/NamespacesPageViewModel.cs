@@ -24,9 +24,9 @@ public sealed class NamespacesPageViewModel : global::Vallavan.Prism.Mvvm.ViewMo
 	/// <summary>
 	/// Built on the first read of Namespaces, not when this view model is constructed.
 	/// </summary>
-	internal global::System.Lazy<global::Vallavan.Prism.Mvvm.ViewModels.Al.Namespace.NamespaceCollectionViewModel> namespaces;
+	internal global::System.Lazy<global::Vallavan.Prism.ViewModel.NamespaceCollectionViewModel> namespaces;
 
-	public global::Vallavan.Prism.Mvvm.ViewModels.Al.Namespace.NamespaceCollectionViewModel Namespaces => namespaces.Value;
+	public global::Vallavan.Prism.ViewModel.NamespaceCollectionViewModel Namespaces => namespaces.Value;
 
 	public ObservableCollection<global::Vallavan.Prism.Mvvm.ViewModels.Pages.PageNavigationItemViewModel> NamespacePages => namespacePages;
 

@@ -11,7 +11,7 @@ using Microsoft.FSharp.Control;
 
 namespace Vallavan.Prism.ViewModel
 {
-    public static class RepositoryViewModelModule
+    public static partial class RepositoryViewModelModule
     {
         /// <summary>
         /// Returns the repository folder found for the given path, or none when no repository

@@ -11,7 +11,6 @@ using Vallavan.Prism.Mvvm.ViewModels;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Module;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
 using Vallavan.Prism.Mvvm.ViewModels.Al.ObjectIndex;
-using Vallavan.Prism.Mvvm.ViewModels.Al.Translation;
 using Vallavan.Prism.Mvvm.ViewModels.History;
 using Vallavan.Syntax;
 

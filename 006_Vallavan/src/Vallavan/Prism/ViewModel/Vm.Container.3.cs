@@ -8,7 +8,6 @@ using Microsoft.FSharp.Core;
 using Vallavan.Basis;
 using Vallavan.FileSystem;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Module;
-using Vallavan.Prism.Mvvm.ViewModels.Al.Namespace;
 using Vallavan.Prism.Mvvm.ViewModels.Git;
 using Vallavan.Syntax;
 using Vallavan.Workspace;

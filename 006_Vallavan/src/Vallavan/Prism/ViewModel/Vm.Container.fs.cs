@@ -27,7 +27,6 @@ using Vallavan.Prism.Mvvm.Messaging.Messages;
 using Vallavan.Prism.Mvvm.ViewModels;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Module;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
-using Vallavan.Prism.Mvvm.ViewModels.Al.Translation;
 using Vallavan.Prism.Mvvm.ViewModels.Dialog;
 using Vallavan.Prism.Mvvm.ViewModels.History;
 using Vallavan.Prism.Mvvm.ViewModels.Misc;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Collections.Immutable;
 using System.Collections.ObjectModel;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Module;
-using Vallavan.Prism.Mvvm.ViewModels.Al.Namespace;
 using Vallavan.Prism.Mvvm.ViewModels.Recent;
 using Vallavan.Prism.ViewModel;
 using Vallavan.Workspace;

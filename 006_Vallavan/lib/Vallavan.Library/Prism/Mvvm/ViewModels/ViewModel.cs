@@ -28,6 +28,8 @@ public abstract class ViewModel : INotifyPropertyChanged
     public void OnPropertyChanged([CallerMemberName] string propertyName = null) =>
         this.propertyChanged.Trigger(this, new PropertyChangedEventArgs(propertyName));
 
+    public void RaisePropertyChanged([CallerMemberName] string propertyName = null) => this.OnPropertyChanged(propertyName);
+
     /// <summary>Raises each name in turn, in the order given.</summary>
     public void OnPropertiesChanged(params string[] propertyNames)
     {
