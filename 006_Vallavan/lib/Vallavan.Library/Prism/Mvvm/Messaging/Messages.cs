@@ -44,3 +44,18 @@ public sealed class ObjectProjectionSettingChangedMessage
 public sealed class RevealSelectedObjectIndexNodeMessage
 {
 }
+
+/// <summary>The setting that shows the global variables a procedure uses has changed.</summary>
+public sealed class ShowUsedGlobalVariablesChangedMessage
+{
+}
+
+/// <summary>The setting that shows the procedures an object inherits from its interfaces has changed.</summary>
+public sealed class ShowInheritedInterfaceProceduresChangedMessage
+{
+}
+
+/// <summary>The default translation language has changed.</summary>
+public sealed class DefaultTranslationLanguageChangedMessage
+{
+}
