@@ -111,7 +111,7 @@ public sealed class NamespacesPageViewModel : global::Vallavan.Prism.Mvvm.ViewMo
 		get
 		{
 			// Each read of this property builds a new command instance.
-			return global::Vallavan.Prism.Mvvm.ViewModels.Command.Sync<object>(new ShowNamespacesWindowAction(this), null);
+			return global::Vallavan.Prism.Command.Sync<object>(new ShowNamespacesWindowAction(this), null);
 		}
 	}
 }

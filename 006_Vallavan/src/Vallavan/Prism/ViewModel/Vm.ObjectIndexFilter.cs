@@ -1460,7 +1460,7 @@ namespace Vallavan.Prism.ViewModel {
                 }
                 else {
                 }
-                return global::Vallavan.Prism.Mvvm.ViewModels.Command.Sync<global::Vallavan.Prism.Mvvm.ViewModels.Al.Object.ObjectTypeFilterRowViewModel>(global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Prism.Mvvm.ViewModels.Al.Object.ObjectTypeFilterRowViewModel, global::Microsoft.FSharp.Core.Unit>.FromConverter(row => {
+                return global::Vallavan.Prism.Command.Sync<global::Vallavan.Prism.Mvvm.ViewModels.Al.Object.ObjectTypeFilterRowViewModel>(global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Prism.Mvvm.ViewModels.Al.Object.ObjectTypeFilterRowViewModel, global::Microsoft.FSharp.Core.Unit>.FromConverter(row => {
                     __.onlyObjectTypeRow(row);
                     return null;
                 }), null);
@@ -1478,7 +1478,7 @@ namespace Vallavan.Prism.ViewModel {
                 }
                 else {
                 }
-                return global::Vallavan.Prism.Mvvm.ViewModels.Command.Sync<global::Microsoft.FSharp.Core.Unit>(global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Core.Unit>.FromConverter(unit => {
+                return global::Vallavan.Prism.Command.Sync<global::Microsoft.FSharp.Core.Unit>(global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Core.Unit>.FromConverter(unit => {
                     __.reset();
                     return null;
                 }), null);

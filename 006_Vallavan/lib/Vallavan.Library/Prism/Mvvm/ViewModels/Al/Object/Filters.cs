@@ -62,3 +62,39 @@ public sealed class FilterOption<T>
 
     public override string ToString() => this.Title;
 }
+
+/// <summary>One line of the summary of the filters in force: what is filtered, and how.</summary>
+[Serializable]
+public sealed record FilterSummaryLine(string Label, string Value);
+
+/// <summary>
+/// A toggle that filters dependencies by their kind: the kind's label, its tooltip and icon, and how
+/// many dependencies are of it.
+/// </summary>
+[Serializable]
+public sealed class DependencyKindFilterViewModel : ViewModel
+{
+    internal bool isSelected;
+
+    public DependencyKindFilterViewModel(string label, string toolTip, string icon, int count)
+    {
+        this.Label = label;
+        this.ToolTip = toolTip;
+        this.Icon = icon;
+        this.Count = count;
+    }
+
+    public string Label { get; }
+
+    public string ToolTip { get; }
+
+    public string Icon { get; }
+
+    public int Count { get; }
+
+    public bool IsSelected
+    {
+        get => this.isSelected;
+        set => this.Set(ref this.isSelected, value);
+    }
+}
