@@ -15,7 +15,7 @@ public sealed class NamespacesPageViewModel : global::Vallavan.Prism.Mvvm.ViewMo
 {
 	internal global::Vallavan.Prism.IMemorySafeWorkspaceService workspaceService;
 
-	internal global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Prism.Mvvm.ViewModels.Al.ObjectIndex.ObjectIndexProperty, string> resolvePath;
+	internal global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Prism.ViewModel.ObjectIndexProperty, string> resolvePath;
 
 	internal ObservableCollection<global::Vallavan.Prism.Mvvm.ViewModels.Pages.PageNavigationItemViewModel> namespacePages;
 
@@ -24,9 +24,9 @@ public sealed class NamespacesPageViewModel : global::Vallavan.Prism.Mvvm.ViewMo
 	/// <summary>
 	/// Built on the first read of Namespaces, not when this view model is constructed.
 	/// </summary>
-	internal global::System.Lazy<global::Vallavan.Prism.Mvvm.ViewModels.Al.Namespace.NamespaceCollectionViewModel> namespaces;
+	internal global::System.Lazy<global::Vallavan.Prism.ViewModel.NamespaceCollectionViewModel> namespaces;
 
-	public global::Vallavan.Prism.Mvvm.ViewModels.Al.Namespace.NamespaceCollectionViewModel Namespaces => namespaces.Value;
+	public global::Vallavan.Prism.ViewModel.NamespaceCollectionViewModel Namespaces => namespaces.Value;
 
 	public ObservableCollection<global::Vallavan.Prism.Mvvm.ViewModels.Pages.PageNavigationItemViewModel> NamespacePages => namespacePages;
 
@@ -111,7 +111,7 @@ public sealed class NamespacesPageViewModel : global::Vallavan.Prism.Mvvm.ViewMo
 		get
 		{
 			// Each read of this property builds a new command instance.
-			return global::Vallavan.Prism.Mvvm.ViewModels.Command.Sync<object>(new ShowNamespacesWindowAction(this), null);
+			return global::Vallavan.Prism.Command.Sync<object>(new ShowNamespacesWindowAction(this), null);
 		}
 	}
 }
