@@ -411,7 +411,7 @@ namespace Vallavan.Prism {
 
   [Serializable]
   [Sealed]
-  public sealed class DialogService : IDialogService {
+  public sealed partial class DialogService : IDialogService {
     internal IWindowService windowService;
 
     internal ILogger logger;

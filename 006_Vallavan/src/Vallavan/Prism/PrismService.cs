@@ -272,7 +272,7 @@ public sealed partial class PrismService : IPrismService, IRecipient<RemoveAllRe
         FSharpRef<int>
             initializeIndexProgressCounter = new FSharpRef<int>(0);
         var stopWatch = Stopwatch.StartNew();
-        var initialization = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(FuncConvert.FromFunc(() => initializeServicesAsync(switchToUIThread, initializeIndexProgressCounter, stopWatch)));
+        var initialization = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(FuncConvert.FromFunc(() => initializeServicesAsync(progress, switchToUIThread, initializeIndexProgressCounter, stopWatch)));
         return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(FuncConvert.FromFunc(() => runInitializationAsync(stopWatch, initialization)));
     }
 

@@ -9,7 +9,7 @@ namespace Vallavan.Prism.ViewModel
 	[global::System.Serializable]
 	[global::Microsoft.FSharp.Core.SealedAttribute]
 	[global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
-	public sealed class CodeGraphEphemeralSettingsViewModel : global::Vallavan.Prism.Mvvm.ViewModels.ViewModel
+	public sealed partial class CodeGraphEphemeralSettingsViewModel : global::Vallavan.Prism.Mvvm.ViewModels.ViewModel
 	{
 		internal global::System.Collections.ObjectModel.ReadOnlyObservableCollection<global::Vallavan.Prism.Mvvm.ViewModels.ListItemViewModel<global::Vallavan.Graph.CodeGraphDetail>> flowDetails;
 		

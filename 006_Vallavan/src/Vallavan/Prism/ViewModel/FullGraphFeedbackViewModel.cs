@@ -46,7 +46,7 @@ public sealed class FullGraphFeedbackServices(
 /// <summary>
 /// The modal view-model shown over the graph when the node quota is reached.
 /// </summary>
-public sealed class FullGraphFeedbackViewModel : Mvvm.ViewModels.ViewModel
+public sealed partial class FullGraphFeedbackViewModel : Mvvm.ViewModels.ViewModel
 {
     internal readonly FullGraphFeedbackServices services;
     internal static Vallavan.Basis.Trace<FullGraphFeedbackViewModel> trace;

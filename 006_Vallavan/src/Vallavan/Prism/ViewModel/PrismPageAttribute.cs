@@ -5,7 +5,7 @@ namespace Vallavan.Prism.ViewModel;
 /// </summary>
 [System.Serializable]
 [System.AttributeUsage (System.AttributeTargets.Class, AllowMultiple = false)]
-public class PrismPageAttribute : System.Attribute
+public partial class PrismPageAttribute : System.Attribute
 {
   internal PrismPageKind kind;
 }

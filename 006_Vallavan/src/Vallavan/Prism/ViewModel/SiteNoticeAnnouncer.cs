@@ -11,7 +11,7 @@ namespace Vallavan.Prism.ViewModel
 
     /// <summary>Announces each site notice once, as a notification.</summary>
     [Serializable()]
-    public sealed class SiteNoticeAnnouncer
+    public sealed partial class SiteNoticeAnnouncer
     {
         /// <summary>
         /// Notices are added to this collection; the announcer does not remove them.

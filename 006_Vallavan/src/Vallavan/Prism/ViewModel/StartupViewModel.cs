@@ -17,16 +17,17 @@ namespace Vallavan.Prism.ViewModel
         internal bool isPackageCacheInitializationSlow;
 
         /// <summary>
-        /// Write-only from here; Set raises change notification so a view bound to the field picks
-        /// up each new value.
+        /// Set raises change notification so the startup window bound to it picks up each new value.
         /// </summary>
         public ProgressIndex Progress
         {
+            get => progress;
             set => Set(ref progress, value, nameof(Progress));
         }
 
         public string Status
         {
+            get => status;
             set => Set(ref status, value, nameof(Status));
         }
 
@@ -36,6 +37,7 @@ namespace Vallavan.Prism.ViewModel
         /// </summary>
         public bool IsPackageCacheInitializationSlow
         {
+            get => isPackageCacheInitializationSlow;
             set => Set(ref isPackageCacheInitializationSlow, value, nameof(IsPackageCacheInitializationSlow));
         }
     }
