@@ -64,3 +64,13 @@ public sealed class LanguageTag : IEquatable<LanguageTag>
 
     public override string ToString() => this.Name;
 }
+
+/// <summary>Text helpers of the explorer and of the legacy object text files.</summary>
+public static class Text
+{
+    /// <summary>The OEM code page of the current culture: the one legacy object text files are written in.</summary>
+    public static int OemCodePage => System.Globalization.CultureInfo.CurrentCulture.TextInfo.OEMCodePage;
+
+    /// <summary>The name of an explorer item as it is listed: indented two spaces for each level it is nested at.</summary>
+    public static string NewExplorerItemName(string name, int level) => new string(' ', 2 * Math.Max(0, level)) + name;
+}

@@ -26,7 +26,7 @@ using Vallavan.Index.ObjectIndexNode;
 using Vallavan.Prism.Code;
 using Vallavan.Prism.Mvvm;
 using Vallavan.Prism.Mvvm.Messaging;
-using Vallavan.Prism.Mvvm.Notification;
+using Vallavan.Prism.Mvvm.ViewModels.Notification;
 using Vallavan.Prism.Mvvm.ViewModels.Operation;
 using Vallavan.Prism.Serialization;
 using Vallavan.Prism.ViewModel;
@@ -37,6 +37,8 @@ using Vallavan.Syntax;
 using Vallavan.Workspace;
 
 using static Vallavan.Prism.Mvvm.ViewModels.Operation.OperationProcessing;
+
+using Vallavan.Prism.Mvvm.Interfaces;
 
 namespace Vallavan.Prism;
 
@@ -350,7 +352,7 @@ public partial class AppWorkspace : ViewModel.ViewModel, IAppWorkspace
     #region IAppWorkspace Members
 
     IApp IAppWorkspace.Application => application;
-    Vallavan.Prism.Mvvm.Notification.NotificationCollectionViewModel
+    Vallavan.Prism.Mvvm.ViewModels.Notification.NotificationCollectionViewModel
         IAppWorkspace.Notifications => viewModel.Notifications;
     Window IAppWorkspace.Window => window;
 

@@ -24,6 +24,7 @@ using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 using Vallavan.Services.WorkspaceQuery;
 using Vallavan.Syntax;
 using Vallavan.Workspace;
+using Vallavan.Prism.Mvvm.Interfaces;
 
 namespace Vallavan.Prism
 {

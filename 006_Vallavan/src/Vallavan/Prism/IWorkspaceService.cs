@@ -21,6 +21,7 @@ using Vallavan.Syntax;
 using Vallavan.Syntax.PrismPath;
 using Vallavan.Syntax.Xliff;
 using Vallavan.Workspace;
+using Vallavan.Prism.Mvvm.Interfaces;
 
 namespace Vallavan.Prism
 {

@@ -26,6 +26,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Threading.Tasks;
 using System.Windows;
+using Vallavan.Prism.Mvvm.Interfaces;
 
 /// <summary>
 /// A proxy object for an <see cref="IWorkspaceService" /> in the background process,

@@ -13,7 +13,7 @@ using Vallavan.Domain;
 using Vallavan.Licensing;
 using Vallavan.License;
 using Vallavan.Prism.Mvvm.Messaging.Messages;
-using Vallavan.Prism.Mvvm.Notification;
+using Vallavan.Prism.Mvvm.ViewModels.Notification;
 using Vallavan.Prism.Mvvm.Presentation.Skin;
 using Vallavan.Prism.Mvvm.Utils;
 using Vallavan.Prism.Mvvm.ViewModels.FileBrowsing;

@@ -25,7 +25,7 @@ using Vallavan.Index;
 using Vallavan.Prism.Mvvm;
 using Vallavan.Prism.Mvvm.Messaging;
 using Vallavan.Prism.Mvvm.Messaging.Messages;
-using Vallavan.Prism.Mvvm.Notification;
+using Vallavan.Prism.Mvvm.ViewModels.Notification;
 using Vallavan.Prism.Mvvm.ViewModels.Object;
 using Vallavan.Prism.Mvvm.ViewModels.Operation;
 using Vallavan.Prism.Mvvm.ViewModels.Pages;
@@ -39,6 +39,8 @@ namespace Vallavan.Prism.ViewModel
 {
 
     using Vallavan.Prism.Mvvm.ViewModels.Notification;
+
+    using Vallavan.Prism.Mvvm.Interfaces;
     [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
     [Serializable]
     [Microsoft.FSharp.Core.SealedAttribute]

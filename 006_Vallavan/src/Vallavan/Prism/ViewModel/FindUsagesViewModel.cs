@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using Microsoft.FSharp.Core;
-using Vallavan.Prism.Mvvm.Notification;
+using Vallavan.Prism.Mvvm.ViewModels.Notification;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
 using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 
