@@ -10,6 +10,7 @@ using Vallavan.Workspace;
 namespace Vallavan.Prism.ViewModel
 {
   using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
+  using Vallavan.Prism.Mvvm.ViewModels.Pages;
   [Serializable]
   public sealed partial class ModuleDefinitionViewModel : ViewModel
   {

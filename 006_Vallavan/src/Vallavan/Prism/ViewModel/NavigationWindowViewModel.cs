@@ -6,6 +6,7 @@ using System.Runtime.CompilerServices;
 namespace Vallavan.Prism.Mvvm.ViewModels.Windows;
 using Vallavan.Prism.ViewModel;
 using Vallavan.Prism.Mvvm.ViewModels.Windows;
+using Vallavan.Prism.Mvvm.ViewModels.Pages;
 
 #nullable enable
 

@@ -9,6 +9,7 @@ using Vallavan.Workspace;
 using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 
 namespace Vallavan.Prism.Mvvm.ViewModels.Al.NodePath;
+using NodePath = global::Vallavan.Semantics.NodePath;
 using Vallavan.Prism.ViewModel;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;

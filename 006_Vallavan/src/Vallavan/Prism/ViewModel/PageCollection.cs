@@ -4,6 +4,7 @@ using Vallavan.Basis;
 using System;
 using System.Collections.ObjectModel;
 using System.Runtime.CompilerServices;
+using Vallavan.Prism.Mvvm.ViewModels.Pages;
 
 namespace Vallavan.Prism.ViewModel;
 

@@ -1,5 +1,6 @@
 using System;
 using Microsoft.FSharp.Core;
+using Vallavan.Prism.Mvvm.ViewModels.Pages;
 
 namespace Vallavan.Prism.ViewModel.Closures;
 
