@@ -12,7 +12,7 @@ using Vallavan.Prism.Mvvm.ViewModels.Async;
 /// </summary>
 [Serializable]
 [CompilationMapping(SourceConstructFlags.ObjectType)]
-public sealed partial class ObjectReferenceViewModel : Vallavan.Prism.Mvvm.ViewModels.ViewModel, Vallavan.Prism.Mvvm.Interfaces.IBookmarkable, Vallavan.Prism.ViewModel.IObjectReferenceViewModel
+public sealed partial class ObjectReferenceViewModel : Vallavan.Prism.Mvvm.ViewModels.ViewModel, Vallavan.Prism.Mvvm.Interfaces.IBookmarkable, Vallavan.Prism.Mvvm.Interfaces.IObjectGraphNodeProvider, Vallavan.Prism.ViewModel.IObjectReferenceViewModel
 {
     internal FSharpOption<SourceLocation> sourceLocationOpt;
     internal QualifiableObjectReference qualifiableObjectRef;
