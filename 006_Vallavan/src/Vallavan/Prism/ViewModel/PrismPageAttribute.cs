@@ -1,5 +1,7 @@
 namespace Vallavan.Prism.ViewModel;
 
+using Vallavan.Prism.Mvvm.ViewModels.Pages;
+
 /// <summary>
 /// Marks a page class with its kind; only one per class.
 /// </summary>
