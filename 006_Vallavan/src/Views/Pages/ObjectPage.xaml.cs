@@ -1,9 +1,10 @@
 using System.Windows.Controls;
+using Vallavan.Prism.Mvvm.ViewModels.Pages;
 using Vallavan.Prism.ViewModel;
 
 namespace Vallavan.Prism.Views;
 
-[PrismPage(Vallavan.Prism.ViewModel.PrismPageKind.Object)]
+[PrismPage(PrismPageKind.ObjectDefinition)]
 public partial class ObjectPage : Page
 {
     public ObjectPage() => this.InitializeComponent();

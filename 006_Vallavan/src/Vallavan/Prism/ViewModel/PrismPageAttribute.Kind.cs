@@ -1,5 +1,7 @@
 namespace Vallavan.Prism.ViewModel;
 
+using Vallavan.Prism.Mvvm.ViewModels.Pages;
+
 // The attribute's constructor and the Kind that PrismPages reads (the other piece holds the field).
 public partial class PrismPageAttribute
 {
