@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Vallavan.Basis;
 using Vallavan.FileSystem;
-using Vallavan.Prism.BcService.BcServiceInfo;
+using static Vallavan.Prism.BcService.BcServiceInfo;
 using Vallavan.Workspace;
 
 namespace Vallavan.Prism.ViewModel

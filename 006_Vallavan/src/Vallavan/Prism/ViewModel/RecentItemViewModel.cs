@@ -4,7 +4,7 @@ using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 
 using Vallavan.FileSystem;
-using Vallavan.Prism.BcService.BcServiceInfo;
+using static Vallavan.Prism.BcService.BcServiceInfo;
 using Vallavan.Prism.Mvvm.ViewModels.Notification;
 using Vallavan.Prism.Mvvm.ViewModels.Recent;
 using Vallavan.Prism.Mvvm.ViewModels.Windows;

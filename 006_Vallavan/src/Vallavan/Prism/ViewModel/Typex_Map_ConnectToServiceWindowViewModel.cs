@@ -12,7 +12,7 @@ using System.Windows;
 using AuthResult = global::Microsoft.FSharp.Core.FSharpResult<global::Vallavan.Prism.BcService.BcServiceInfo.Credentials, global::System.Tuple<global::Vallavan.Prism.BcService.BcServiceInfo.ServiceEndPoint, global::Vallavan.Prism.BcService.BcServiceClient.ServiceError>>;
 using ConnectResult = global::Microsoft.FSharp.Core.FSharpOption<global::Microsoft.FSharp.Core.FSharpResult<global::Vallavan.Prism.BcService.BcServiceInfo.Credentials, global::Vallavan.Prism.ViewModel.Typex_Map_ConnectToServiceWindowViewModel.ConnectToServiceError>>;
 using BcServiceContext = global::Vallavan.Prism.BcService.BcServiceClient.Context;
-using CredentialIdentifier = global::Vallavan.Prism.BcService.BcCredentialManager.CredentialIdentifier;
+using CredentialIdentifier = global::Vallavan.Prism.BcService.BcServiceInfo.CredentialIdentifier;
 using CredentialManager = global::Vallavan.Prism.BcService.BcCredentialManager.CredentialManager;
 using Credentials = global::Vallavan.Prism.BcService.BcServiceInfo.Credentials;
 using ServiceInfo = global::Vallavan.Prism.BcService.BcServiceInfo.ServiceInfo;
