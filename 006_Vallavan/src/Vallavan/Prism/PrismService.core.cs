@@ -617,16 +617,26 @@ public sealed partial class PrismService
     {
         async Task<FSharpResult<Unit, Unit>> download()
         {
+            // The symbols go where the workspace's compiler looks for them: .alpackages in its folder.
+            string folder = Path.Combine(sourceRef.Path.ToString(), ".alpackages");
             var cancellation = new CancellationTokenSource();
-            var (progress, window) = Typex_Map_DownloadSymbolsProgressWindowViewModel.createWindow(this, cancellation);
+            var (progress, window) = DownloadSymbolsProgressViewModel.Create(this, cancellation);
             window.Show();
             try
             {
-                return await this.bcClientService.DownloadSymbolsAsync(serviceInfo, credentials, sourceRef, progress, cancellation.Token);
+                var result = await this.bcClientService.DownloadSymbolsAsync(serviceInfo, credentials, folder, false, progress, cancellation.Token);
+                if (result.IsError)
+                {
+                    this.logger.Warning("Downloading symbols from {Service} failed at {EndPoint}: {Error}", serviceInfo, result.ErrorValue.Item1, result.ErrorValue.Item2);
+                    return FSharpResult<Unit, Unit>.NewError(null);
+                }
+                this.logger.Information("Downloaded {Count} symbol packages into {Folder}", result.ResultValue, folder);
+                return FSharpResult<Unit, Unit>.NewOk(null);
             }
             finally
             {
                 window.Close();
+                cancellation.Dispose();
             }
         }
         return FSharpAsync.AwaitTask(download());
