@@ -411,7 +411,7 @@ namespace Vallavan.Prism {
 
   [Serializable]
   [Sealed]
-  public sealed partial class DialogService : IDialogService {
+  public sealed partial class DialogService : Mvvm.ViewModels.Windows.IDialogService {
     internal IWindowService windowService;
 
     internal ILogger logger;
@@ -426,7 +426,7 @@ namespace Vallavan.Prism {
 
     internal string descriptor;
 
-    void IDialogService.PlaySound(PrismSound sound) {
+    void Mvvm.ViewModels.Windows.IDialogService.PlaySound(PrismSound sound) {
       // Every dialog operation runs through UIThread.Safe so it executes on the UI thread,
       // whatever thread the caller is on.
       UIThread.Safe<Unit>(FuncConvert.FromFunc<Unit,Unit>(_ => {
@@ -435,7 +435,7 @@ namespace Vallavan.Prism {
       }), null);
     }
 
-    void IDialogService.ExceptionToast(string message,Exception ex) {
+    void Mvvm.ViewModels.Windows.IDialogService.ExceptionToast(string message,Exception ex) {
       UIThread.Safe<Unit>(FuncConvert.FromFunc<Unit,Unit>(_ => {
         Func<Task> showToast = async () => {
           try {
@@ -460,12 +460,12 @@ namespace Vallavan.Prism {
       }), null);
     }
 
-    bool IDialogService.ConfirmDialog(string caption,string question) {
+    bool Mvvm.ViewModels.Windows.IDialogService.ConfirmDialog(string caption,string question) {
       // No is the default button, so pressing Enter declines. Only an explicit Yes returns true.
       return UIThread.Safe<bool>(FuncConvert.FromFunc<Unit,bool>(_ => MessageBox.Show(question,caption,MessageBoxButton.YesNo,MessageBoxImage.Question,MessageBoxResult.No,MessageBoxOptions.None) == MessageBoxResult.Yes), null);
     }
 
-    void IDialogService.InformationDialog(string caption,string message,string detail) {
+    void Mvvm.ViewModels.Windows.IDialogService.InformationDialog(string caption,string message,string detail) {
       UIThread.Safe<Unit>(FuncConvert.FromFunc<Unit,Unit>(_ => {
         // The detail goes on its own line, and only when it is non-empty.
         var text = string.IsNullOrEmpty(detail) ? message : message + "\n" + detail;
@@ -474,7 +474,7 @@ namespace Vallavan.Prism {
       }), null);
     }
 
-    ContentDialogResult IDialogService.ContentDialog(string caption,string message,string detail,string primaryText,string secondaryText,string closeText,ContentDialogButton defaultButton) {
+    ContentDialogResult Mvvm.ViewModels.Windows.IDialogService.ContentDialog(string caption,string message,string detail,string primaryText,string secondaryText,string closeText,ContentDialogButton defaultButton) {
       return UIThread.Safe<ContentDialogResult>(FuncConvert.FromFunc<Unit,ContentDialogResult>(_ => {
         // The dialog offers OK and Cancel. OK maps to Primary, and anything else, including
         // closing the box, maps to None.
@@ -488,7 +488,7 @@ namespace Vallavan.Prism {
       }), null);
     }
 
-    string IDialogService.OpenDirectoryDialog(string caption,string dirName,string initialDirectory) {
+    string Mvvm.ViewModels.Windows.IDialogService.OpenDirectoryDialog(string caption,string dirName,string initialDirectory) {
       return UIThread.Safe<string>(FuncConvert.FromFunc<Unit,string>(_ => {
         string defaultOrProgDataDir;
         // A null or empty dirName falls back to the common application data folder.
@@ -538,7 +538,7 @@ namespace Vallavan.Prism {
       }), null);
     }
 
-    System.IO.FileInfo IDialogService.OpenFileDialog(string caption,string defaultExtension,string filter,string initialDirectory) {
+    System.IO.FileInfo Mvvm.ViewModels.Windows.IDialogService.OpenFileDialog(string caption,string defaultExtension,string filter,string initialDirectory) {
       return UIThread.Safe<System.IO.FileInfo>(FuncConvert.FromFunc<Unit,System.IO.FileInfo>(_ => {
         var dialog = new Microsoft.Win32.DelegatedOpenFileDialog();
         dialog.Title = caption;
@@ -555,7 +555,7 @@ namespace Vallavan.Prism {
       }), null);
     }
 
-    System.IO.FileInfo IDialogService.SaveFileDialog(string caption,string defaultExtension,string filter,bool? overwritePrompt,bool? checkFileExists) {
+    System.IO.FileInfo Mvvm.ViewModels.Windows.IDialogService.SaveFileDialog(string caption,string defaultExtension,string filter,bool? overwritePrompt,bool? checkFileExists) {
       return UIThread.Safe<System.IO.FileInfo>(FuncConvert.FromFunc<Unit,System.IO.FileInfo>(_ => {
         var dialog = new Microsoft.Win32.DelegatedSaveFileDialog();
         dialog.Title = caption;
@@ -580,11 +580,11 @@ namespace Vallavan.Prism {
       }), null);
     }
 
-    void IDialogService.BrowseDocumentation(Uri resource) {
+    void Mvvm.ViewModels.Windows.IDialogService.BrowseDocumentation(Uri resource) {
       // The telemetry event is recorded before the browse call, so it is counted even if browsing
       // fails.
       FeatureTelemetry.Trigger(global::Vallavan.Services.FeatureTelemetry.TelemetryEventKind.OpenDocumentationDialog, null, null, null);
-      ((IDialogService)this).Browse(resource);
+      ((Mvvm.ViewModels.Windows.IDialogService)this).Browse(resource);
     }
 
     static DialogService() {
