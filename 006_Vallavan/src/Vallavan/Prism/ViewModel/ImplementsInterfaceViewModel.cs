@@ -6,7 +6,7 @@ using Vallavan.Prism.Mvvm.ViewModels;
 using Vallavan.Prism.Mvvm.ViewModels.Al.ObjectIndex;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Table;
-using Vallavan.SharedNavigation;
+using Vallavan.Site.SharedNavigation;
 
 namespace Vallavan.Prism.ViewModel;
 

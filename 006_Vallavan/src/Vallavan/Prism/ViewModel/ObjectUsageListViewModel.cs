@@ -12,7 +12,7 @@ using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Section;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
 using Vallavan.Semantics;
-using Vallavan.SharedNavigation;
+using Vallavan.Site.SharedNavigation;
 
 namespace Vallavan.Prism.ViewModel;
 

@@ -14,7 +14,7 @@ using Vallavan.Prism.Mvvm.ViewModels.Symbol;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
 using Vallavan.Prism.Settings;
 using Vallavan.Semantics;
-using Vallavan.SharedNavigation;
+using Vallavan.Site.SharedNavigation;
 
 namespace Vallavan.Prism.ViewModel;
 

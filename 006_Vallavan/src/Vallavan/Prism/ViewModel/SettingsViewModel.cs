@@ -21,7 +21,7 @@ using Controls.Native.Settings;
 using Driver.Server.Operations;
 using Workspace = Vallavan.Workspace;
 using Microsoft.Win32;
-using Vallavan.SharedNavigation;
+using Vallavan.Site.SharedNavigation;
 using CommunityToolkit.Mvvm.Input;
 using Controls;
 using Vallavan.Prism.Mvvm.ViewModels.Pages;
