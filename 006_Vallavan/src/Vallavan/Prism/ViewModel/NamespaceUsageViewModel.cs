@@ -2,7 +2,7 @@ using System;
 using System.Threading.Tasks;
 using Microsoft.FSharp.Core;
 using Vallavan.Semantics;
-using Vallavan.Prism.UsageForest;
+using static Vallavan.Prism.UsageForest;
 using Microsoft.FSharp.Collections;
 using System.Collections.ObjectModel;
 using Usages = Vallavan.Prism.NamespaceUsages.ExpandedUsages;

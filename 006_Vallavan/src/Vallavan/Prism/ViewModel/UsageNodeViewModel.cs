@@ -12,7 +12,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
 using static Vallavan.Prism.ViewModel.UsageSearchResults;
-using RefKey=Vallavan.Prism.UsageForest.UsageForest.Key;
+using RefKey=Vallavan.Prism.UsageForest.Key;
 using Vallavan.Base;
 
 namespace Vallavan.Prism.ViewModel {

@@ -1,6 +1,6 @@
 using Microsoft.FSharp.Core;
 using Vallavan.Basis;
-using UsageKey = Vallavan.Prism.UsageForest.UsageForest.Key;
+using UsageKey = Vallavan.Prism.UsageForest.Key;
 namespace Vallavan.Prism.ViewModel;
 
 public static class UsagesViewModelProjection

@@ -25,7 +25,7 @@ public sealed class ObjectUsageNodeViewModel(
   /// Keyed by the object symbol from the workspace symbol table, so nodes for the same object share
   /// a key in the usage forest.
   /// </summary>
-  public override Vallavan.Prism.UsageForest.UsageForest.Key Key => Vallavan.Prism.UsageForest.UsageForest.Key.NewObject(link.ObjectSymbol(context.WorkspaceService.Symbols));
+  public override Vallavan.Prism.UsageForest.Key Key => Vallavan.Prism.UsageForest.Key.NewObject(link.ObjectSymbol(context.WorkspaceService.Symbols));
 
   public ObjectType Type => objectReference.Object.Type;
 
@@ -128,7 +128,7 @@ public sealed class DeclarationUsageNodeViewModel(
     }
   }
 
-  public override Vallavan.Prism.UsageForest.UsageForest.Key Key => Vallavan.Prism.UsageForest.UsageForest.Key.NewObject(link.ObjectSymbol(context.WorkspaceService.Symbols));
+  public override Vallavan.Prism.UsageForest.Key Key => Vallavan.Prism.UsageForest.Key.NewObject(link.ObjectSymbol(context.WorkspaceService.Symbols));
 
   /// <summary>
   /// Search and clipboard use the name of the local link, not of the outer object link.
@@ -168,7 +168,7 @@ public sealed class CodeLineUsageNodeViewModel(
   /// Reading Value here throws when the link has no local key, so a code line node is expected to
   /// always come from a local link.
   /// </summary>
-  public override Vallavan.Prism.UsageForest.UsageForest.Key Key => Vallavan.Prism.UsageForest.UsageForest.Key.NewLocal(link.ObjectSymbol(context.WorkspaceService.Symbols), link.LocalKey.Value);
+  public override Vallavan.Prism.UsageForest.Key Key => Vallavan.Prism.UsageForest.Key.NewLocal(link.ObjectSymbol(context.WorkspaceService.Symbols), link.LocalKey.Value);
 
   public int? LineNo => lineNo.IsSome ? lineNo.Value : null;
 

@@ -10,7 +10,7 @@ using System.Windows.Input;
 using static Vallavan.Prism.ViewModel.FreeTextSearch.FreeTextSearchFSharpUtilities;
 using Format=Microsoft.FSharp.Core.PrintfFormat<string,Microsoft.FSharp.Core.Unit,string,string>;
 using static Microsoft.FSharp.Core.PrintfModule;
-using RefKey = Vallavan.Prism.UsageForest.UsageForest.Key;
+using RefKey = Vallavan.Prism.UsageForest.Key;
 
 namespace Vallavan.Prism.ViewModel.FreeTextSearch {
 
