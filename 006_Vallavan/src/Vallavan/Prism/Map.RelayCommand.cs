@@ -2,9 +2,7 @@ using System;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
-using Vallavan.Validation;
 using Vallavan.Services.FeatureTelemetry;
-using Vallavan.Remoting.Interface.Services.FeatureTelemetry;
 using static Microsoft.FSharp.Core.FSharpOption<Microsoft.FSharp.Core.Unit>;
 using static System.StringComparison;
 

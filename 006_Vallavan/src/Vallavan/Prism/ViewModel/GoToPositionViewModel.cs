@@ -16,7 +16,6 @@ using Microsoft.FSharp.Core;
 using System.Diagnostics.CodeAnalysis;
 using System.Text.Json;
 using System.Collections.Immutable;
-using Vallavan.Controls;
 using Vallavan.Syntax;
 using Vallavan.Basis;
 using System.Text.Json.Serialization;

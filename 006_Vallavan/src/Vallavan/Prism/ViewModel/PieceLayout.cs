@@ -1,5 +1,4 @@
 using Microsoft.FSharp.Core;
-using Vallavan.Prism.Model;
 using System;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;

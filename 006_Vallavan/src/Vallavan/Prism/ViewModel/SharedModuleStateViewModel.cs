@@ -4,7 +4,6 @@ using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 using System;
 using System.Windows.Threading;
 using Microsoft.FSharp.Core;
-using Vallavan.Prism.ModuleAnalysis;
 using Workspace;
 
 [Serializable]

@@ -1,4 +1,3 @@
-using Vallavan.Prism.Presentation;
 using System;
 using System.Collections.Concurrent;
 using System.Reactive;

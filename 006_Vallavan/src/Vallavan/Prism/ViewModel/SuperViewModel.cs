@@ -6,8 +6,6 @@ namespace Vallavan.Prism.Mvvm.ViewModels.Al.Object
     using Vallavan.Prism.Mvvm;
     using Vallavan.Prism.Mvvm.ViewModels.Tree;
 
-    using Result = NavAdapter.Result;
-    using NavMasterTableData = NavAdapter.NavObject.Table.NavTableMeta; /* it is not possible to import
                                                                             a master-table datum since
                                                                             it relies on client assemblies
                                                                             for XmlNames */

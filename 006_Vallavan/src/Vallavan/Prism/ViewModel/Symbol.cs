@@ -1,6 +1,3 @@
-using Vallavan.Reporting;
-using Vallavan.Xml;
-using Vallavan.Xml.Schema;
 
 namespace Vallavan.Prism.ViewModel
 {

@@ -4,7 +4,6 @@ using CommunityToolkit.Mvvm.Input;
 using Microsoft.FSharp.Core;
 using Vallavan.Basis;
 using Vallavan.License;
-using Vallavan.Prism.License;
 using Vallavan.Prism.Mvvm.ViewModels.Notification;
 using Vallavan.Prism.Mvvm.ViewModels.Windows;
 using Serilog;

@@ -1,6 +1,4 @@
 using Microsoft.FSharp.Core;
-using Skin.Graph;
-using Skin.Graph.Table;
 using Vallavan.Index;
 using Vallavan.Prism.Mvvm.ViewModels;
 using System;
