@@ -64,8 +64,8 @@ namespace Vallavan.Graph
         /// <summary>The declaration a node is.</summary>
         FSharpOption<DeclarationReference> DeclarationOfNode(int node, WorkspaceSymbolIndex symbols);
         ChannelReader<GraphNodePath> ContextualizeNodesAsync(DataStream<int> nodes, FSharpOption<CancellationToken> cancellationToken);
-        FSharpAsync<ChannelReader<int>> FindNodesAsync(int origin, FlowDirection direction, CodeGraphDetail detail, FSharpOption<int> maxResults, FSharpOption<CancellationToken> cancellationToken);
-        ChannelReader<GraphSearchStep> FindGraphAsync(int origin, FlowDirection direction, FSharpOption<int> maxResults, FSharpOption<int> maxDepth, FSharpOption<CancellationToken> cancellationToken);
+        FSharpAsync<ChannelReader<int>> FindNodesAsync(int origin, Vallavan.License.FlowDirection direction, CodeGraphDetail detail, FSharpOption<int> maxResults, FSharpOption<CancellationToken> cancellationToken);
+        ChannelReader<GraphSearchStep> FindGraphAsync(int origin, Vallavan.License.FlowDirection direction, FSharpOption<int> maxResults, FSharpOption<int> maxDepth, FSharpOption<CancellationToken> cancellationToken);
         FSharpAsync<ChannelReader<int>> FindShortestPathAsync(int source, int target, CodeGraphDetail detail, FSharpOption<CancellationToken> cancellationToken);
         FSharpAsync<ChannelReader<int>> FindCommitsAsync(int node, FSharpOption<CancellationToken> cancellationToken);
         FSharpAsync<FSharpResult<string, string>> ExecuteSparqlAsync(string query, SparqlResultFormat resultsFormat, IProgress<WorkspaceCodeGraphTranslatorProgress> progress);

@@ -1,8 +1,5 @@
 namespace Vallavan.Graph
 {
-    /// <summary>The direction a flow is followed in.</summary>
-    public enum FlowDirection { Forward, Backward, Inbound, Outbound, Inward, Outward }
-
     /// <summary>How a certainty is written: aligned words or percentages.</summary>
     public enum CertaintyStringKind { Aligned, PercentStyle }
 
