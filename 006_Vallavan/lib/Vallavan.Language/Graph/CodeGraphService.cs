@@ -50,7 +50,7 @@ namespace Vallavan.Graph
         CodeGraphServiceConfiguration Configuration { get; }
         FSharpOption<CodeGraphDetail> Detail { get; }
         CodeGraphStatus Status { get; }
-        event EventHandler<CodeGraphStatusChangedEvent> StatusChanged;
+        event FSharpHandler<CodeGraphStatusChangedEvent> StatusChanged;
         WorkspaceCodeGraphIndex GraphIndex { get; }
         /// <summary>The query endpoint, when the service has one.</summary>
         object Sparql { get; }
@@ -74,7 +74,7 @@ namespace Vallavan.Graph
     /// <summary>Watches a workspace's code graph services.</summary>
     public interface ICodeGraphServiceSupervisor
     {
-        event EventHandler<CodeGraphServiceSupervisorEvent> ServiceChanged;
+        event FSharpHandler<CodeGraphServiceSupervisorEvent> ServiceChanged;
     }
 
     /// <summary>Functions on code graph services (the F# module beside the interface).</summary>

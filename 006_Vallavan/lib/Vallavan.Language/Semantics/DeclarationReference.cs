@@ -81,7 +81,7 @@ namespace Vallavan.Semantics
         public static DeclarationReference NewObjectReference(global::Vallavan.Workspace.QualifiedObjectReference item) => new ObjectReference(item);
         public static DeclarationReference NewExternalReference(global::Vallavan.Workspace.QualifiedObjectReference item1, DeclarationReference item2) => new ExternalReference(item1, item2);
         public static DeclarationReference NewNamespaceReference(global::Vallavan.Syntax.ObjectType item1, global::Vallavan.Syntax.QualifiedName item2) => new NamespaceReference(item1, item2);
-        public static DeclarationReference NewBuiltInFunctionDeclarationReference(string item) => new BuiltInFunctionDeclarationReference(item);
+        public static DeclarationReference NewBuiltInFunctionDeclarationReference(global::Vallavan.Syntax.BuiltInFunctionDefinition item1, FSharpOption<global::Vallavan.Semantics.ScopeModule.Scope> item2) => new BuiltInFunctionDeclarationReference(item1, item2);
         public static DeclarationReference NewDataTypeDeclarationReference(global::Vallavan.Syntax.TypeDefinition item) => new DataTypeDeclarationReference(item);
         public static DeclarationReference NewFieldDeclarationReference(global::Vallavan.Syntax.TypedIdentifier item) => new FieldDeclarationReference(item);
         public static DeclarationReference NewSystemFieldDeclarationReference(global::Vallavan.Syntax.SystemField item) => new SystemFieldDeclarationReference(item);
@@ -161,11 +161,16 @@ namespace Vallavan.Semantics
         [Serializable]
         public sealed partial class BuiltInFunctionDeclarationReference : DeclarationReference
         {
-            internal readonly string _item;
-            public string Item => _item;
-            internal BuiltInFunctionDeclarationReference(string item)
+            internal readonly global::Vallavan.Syntax.BuiltInFunctionDefinition _item1;
+            internal readonly FSharpOption<global::Vallavan.Semantics.ScopeModule.Scope> _item2;
+            /// <summary>The built-in function.</summary>
+            public global::Vallavan.Syntax.BuiltInFunctionDefinition Item1 => _item1;
+            /// <summary>The scope it is called on (a record variable's, say), none for a global function.</summary>
+            public FSharpOption<global::Vallavan.Semantics.ScopeModule.Scope> Item2 => _item2;
+            internal BuiltInFunctionDeclarationReference(global::Vallavan.Syntax.BuiltInFunctionDefinition item1, FSharpOption<global::Vallavan.Semantics.ScopeModule.Scope> item2)
             {
-                this._item = item;
+                this._item1 = item1;
+                this._item2 = item2;
             }
             public override int Tag => Tags.BuiltInFunctionDeclarationReference;
         }
@@ -488,7 +493,7 @@ namespace Vallavan.Semantics
                 case Tags.ObjectReference: { var a = (ObjectReference)this; var b = (ObjectReference)other; return global::System.Collections.Generic.EqualityComparer<global::Vallavan.Workspace.QualifiedObjectReference>.Default.Equals(a._item, b._item); }
                 case Tags.ExternalReference: { var a = (ExternalReference)this; var b = (ExternalReference)other; return global::System.Collections.Generic.EqualityComparer<global::Vallavan.Workspace.QualifiedObjectReference>.Default.Equals(a._item1, b._item1) && global::System.Collections.Generic.EqualityComparer<DeclarationReference>.Default.Equals(a._item2, b._item2); }
                 case Tags.NamespaceReference: { var a = (NamespaceReference)this; var b = (NamespaceReference)other; return global::System.Collections.Generic.EqualityComparer<global::Vallavan.Syntax.ObjectType>.Default.Equals(a._item1, b._item1) && global::System.Collections.Generic.EqualityComparer<global::Vallavan.Syntax.QualifiedName>.Default.Equals(a._item2, b._item2); }
-                case Tags.BuiltInFunctionDeclarationReference: { var a = (BuiltInFunctionDeclarationReference)this; var b = (BuiltInFunctionDeclarationReference)other; return global::System.Collections.Generic.EqualityComparer<string>.Default.Equals(a._item, b._item); }
+                case Tags.BuiltInFunctionDeclarationReference: { var a = (BuiltInFunctionDeclarationReference)this; var b = (BuiltInFunctionDeclarationReference)other; return global::System.Collections.Generic.EqualityComparer<global::Vallavan.Syntax.BuiltInFunctionDefinition>.Default.Equals(a._item1, b._item1) && global::System.Collections.Generic.EqualityComparer<FSharpOption<global::Vallavan.Semantics.ScopeModule.Scope>>.Default.Equals(a._item2, b._item2); }
                 case Tags.DataTypeDeclarationReference: { var a = (DataTypeDeclarationReference)this; var b = (DataTypeDeclarationReference)other; return global::System.Collections.Generic.EqualityComparer<global::Vallavan.Syntax.TypeDefinition>.Default.Equals(a._item, b._item); }
                 case Tags.FieldDeclarationReference: { var a = (FieldDeclarationReference)this; var b = (FieldDeclarationReference)other; return global::System.Collections.Generic.EqualityComparer<global::Vallavan.Syntax.TypedIdentifier>.Default.Equals(a._item, b._item); }
                 case Tags.SystemFieldDeclarationReference: { var a = (SystemFieldDeclarationReference)this; var b = (SystemFieldDeclarationReference)other; return global::System.Collections.Generic.EqualityComparer<global::Vallavan.Syntax.SystemField>.Default.Equals(a._item, b._item); }
@@ -528,7 +533,7 @@ namespace Vallavan.Semantics
                 case Tags.ObjectReference: { var x = (ObjectReference)this; h.Add(x._item); break; }
                 case Tags.ExternalReference: { var x = (ExternalReference)this; h.Add(x._item1); h.Add(x._item2); break; }
                 case Tags.NamespaceReference: { var x = (NamespaceReference)this; h.Add(x._item1); h.Add(x._item2); break; }
-                case Tags.BuiltInFunctionDeclarationReference: { var x = (BuiltInFunctionDeclarationReference)this; h.Add(x._item); break; }
+                case Tags.BuiltInFunctionDeclarationReference: { var x = (BuiltInFunctionDeclarationReference)this; h.Add(x._item1); h.Add(x._item2); break; }
                 case Tags.DataTypeDeclarationReference: { var x = (DataTypeDeclarationReference)this; h.Add(x._item); break; }
                 case Tags.FieldDeclarationReference: { var x = (FieldDeclarationReference)this; h.Add(x._item); break; }
                 case Tags.SystemFieldDeclarationReference: { var x = (SystemFieldDeclarationReference)this; h.Add(x._item); break; }

@@ -8,7 +8,8 @@ namespace Vallavan.Semantics
         /// <summary>The declaration searched for (a reference that names the built-in function for
         /// a search of built-in functions).</summary>
         public DeclarationReference First => this is Single s ? s.Item
-            : DeclarationReference.NewBuiltInFunctionDeclarationReference(((BuiltInFunctions)this).Item.IsEmpty ? "" : ((BuiltInFunctions)this).Item.Head);
+            : DeclarationReference.NewBuiltInFunctionDeclarationReference(
+                Vallavan.Syntax.BuiltInFunctionDefinition.Of(((BuiltInFunctions)this).Item.IsEmpty ? "" : ((BuiltInFunctions)this).Item.Head, Vallavan.Syntax.TypeId.Object), null);
     }
 
     /// <summary>What a usage search looks for and where: the target declarations, how many graph

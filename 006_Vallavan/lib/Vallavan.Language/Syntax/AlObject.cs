@@ -36,6 +36,29 @@ namespace Vallavan.Syntax
         /// <summary>The file the object was read from.</summary>
         public string Path { get; init; }
 
+        // The body sections of pages, reports, queries, xmlports and dotnet packages (none when
+        // the object has no such section).
+        public FSharpOption<PageLayout> Layout { get; init; }
+        public FSharpOption<PageActions> Actions { get; init; }
+        public FSharpOption<PageViews> Views { get; init; }
+        public FSharpOption<AnalysisViews> AnalysisViews { get; init; }
+        public FSharpOption<PageExtensionLayout> ExtensionLayout { get; init; }
+        public FSharpOption<PageExtensionActions> ExtensionActions { get; init; }
+        public FSharpOption<PageExtensionViews> ExtensionViews { get; init; }
+        public FSharpOption<DataSet> DataSet { get; init; }
+        public FSharpOption<DataSetChanges> DataSetChanges { get; init; }
+        /// <summary>A report's request page: properties (and triggers), layout, actions, code,
+        /// the requestpage keyword and its positions.</summary>
+        public FSharpOption<Tuple<Property, FSharpOption<PageLayout>, FSharpOption<PageActions>, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, Identifier, ImmutableArray<Position>>> RequestPage { get; init; }
+        public FSharpOption<Rendering> Rendering { get; init; }
+        public FSharpOption<Labels> Labels { get; init; }
+        /// <summary>A query's elements.</summary>
+        public FSharpOption<QueryElements> Elements { get; init; }
+        /// <summary>An xmlport's schema.</summary>
+        public FSharpOption<XmlPortSchema> Schema { get; init; }
+        /// <summary>A dotnet package's assemblies.</summary>
+        public DotNetAssembly Assemblies { get; init; } = DotNetAssembly.NoAssemblies;
+
         public ObjectType Type() => ObjectType;
         public string Name() => Identifier.Name;
 

@@ -12,7 +12,7 @@ namespace Vallavan.Syntax
     /// package) builds its syntax tree and diagnostics, and this class turns the tree's objects
     /// and declarations into <see cref="AlObject"/>s.
     /// </summary>
-    public sealed class AlParser
+    public sealed partial class AlParser
     {
         readonly NavSyntax.SyntaxTree tree;
 
@@ -148,6 +148,7 @@ namespace Vallavan.Syntax
             var procedures = new List<ProcedureDeclaration>();
             var events = new List<EventDeclaration>();
             var triggers = new List<Property>();
+            var body = new Body(this);
 
             foreach (var child in obj.ChildNodes())
             {
@@ -195,6 +196,9 @@ namespace Vallavan.Syntax
                     case "TriggerDeclaration":
                         triggers.Add(TriggerOf((NavSyntax.TriggerDeclarationSyntax)child));
                         break;
+                    default:
+                        body.Read(child);
+                        break;
                 }
             }
 
@@ -220,6 +224,21 @@ namespace Vallavan.Syntax
                 Triggers = Join(triggers, Property.NoProperties, (a, b) => Property.NewProperties(Tuple.Create(a, b, ImmutableArray<Position>.Empty))),
                 Position = Pos(obj),
                 Path = tree.FilePath,
+                Layout = body.Layout,
+                Actions = body.Actions,
+                Views = body.Views,
+                AnalysisViews = body.AnalysisViews,
+                ExtensionLayout = body.ExtensionLayout,
+                ExtensionActions = body.ExtensionActions,
+                ExtensionViews = body.ExtensionViews,
+                DataSet = body.DataSet,
+                DataSetChanges = body.DataSetChanges,
+                RequestPage = body.RequestPage,
+                Rendering = body.Rendering,
+                Labels = body.Labels,
+                Elements = body.Elements,
+                Schema = body.Schema,
+                Assemblies = body.Assemblies,
             };
         }
 

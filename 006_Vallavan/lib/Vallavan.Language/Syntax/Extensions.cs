@@ -15,6 +15,8 @@ namespace Vallavan.Syntax
         public static Identifier GetIdentifier(Property p) => p.name();
         public static FSharpOption<Identifier> TryGetIdentifier(Identifier id) => id == null ? null : FSharpOption<Identifier>.Some(id);
         public static FSharpOption<Identifier> TryGetIdentifier(Property p) => p.name() is { } id ? FSharpOption<Identifier>.Some(id) : null;
+        /// <summary>A property's name (the F# Property.Property; a member of that name cannot stand in the class Property).</summary>
+        public static Identifier Property(this Syntax.Property p) => p.name();
         /// <summary>The name as written, without quotes.</summary>
         public static string GetValue(Identifier id) => id.WithoutSpecialCharacters();
         public static string Text(Identifier id) => id.WithoutSpecialCharacters();

@@ -41,6 +41,7 @@ using Vallavan.Syntax.PrismPath;
 using Vallavan.Semantics.PrismPath;
 
 using Vallavan.Prism.Mvvm.Interfaces;
+using Key = System.Windows.Input.Key;
 
 namespace Vallavan.Prism;
 

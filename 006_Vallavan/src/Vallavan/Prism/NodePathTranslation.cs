@@ -11,6 +11,7 @@ using Vallavan.Index;
 using Vallavan.Index.Symbol;
 using Vallavan.Prism.Mvvm.ViewModels.Cal.NodePath;
 using NodePathTags = Vallavan.Semantics.NodePath.Tags;
+using Expression = Vallavan.Syntax.Expression;
 
 
 namespace Vallavan.Prism

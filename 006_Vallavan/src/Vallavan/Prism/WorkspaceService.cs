@@ -32,6 +32,7 @@ using Vallavan.Services.FeatureTelemetry;
 using Vallavan.Services.ModelContextProtocol;
 using Vallavan.Syntax;
 using Vallavan.Workspace;
+using Expression = Vallavan.Syntax.Expression;
 
 namespace Vallavan.Prism;
 

@@ -27,6 +27,7 @@ using System.ComponentModel;
 using System.Threading.Tasks;
 using System.Windows;
 using Vallavan.Prism.Mvvm.Interfaces;
+using Expression = Vallavan.Syntax.Expression;
 
 /// <summary>
 /// A proxy object for an <see cref="IWorkspaceService" /> in the background process,

@@ -26,6 +26,7 @@ using CodePreviewLine = Vallavan.Prism.ViewModel.FreeTextSearch.CodePreviewLine;
 using ObjectTypeChipViewModel = Vallavan.Prism.ViewModel.FreeTextSearch.ObjectTypeChipViewModel;
 using SearchScopeEnum = Vallavan.Prism.ViewModel.SearchScopeEnum;
 using SearchScopeOption = Vallavan.Prism.ViewModel.FreeTextSearch.SearchScopeOption;
+using Key = System.Windows.Input.Key;
 
 namespace h.ae;
 

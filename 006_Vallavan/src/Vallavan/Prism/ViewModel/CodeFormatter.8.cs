@@ -12,6 +12,7 @@ using Vallavan.Index.Symbol;
 using Vallavan.Semantics;
 using Vallavan.Syntax;
 using Vallavan.Workspace;
+using Expression = Vallavan.Syntax.Expression;
 
 public static partial class CodeFormatter
 {

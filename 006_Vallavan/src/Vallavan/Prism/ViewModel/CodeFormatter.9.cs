@@ -11,6 +11,7 @@ using System.Windows.Input;
 using Vallavan.Semantics;
 using Vallavan.Syntax;
 using Vallavan.Workspace;
+using Expression = Vallavan.Syntax.Expression;
 
 namespace Vallavan.Prism.ViewModel;
 

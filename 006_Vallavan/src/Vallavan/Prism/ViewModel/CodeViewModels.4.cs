@@ -13,6 +13,7 @@ using System.ComponentModel.Design;
 using System.Collections.Immutable;
 using Prism.Properties;
 using DeclarationReference = Vallavan.Semantics.DeclarationReference;
+using Expression = Vallavan.Syntax.Expression;
 
 namespace Vallavan.Prism.ViewModel
 {

@@ -9,6 +9,7 @@ using Vallavan.Index.Symbol;
 using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 using Vallavan.Syntax;
 using Vallavan.Workspace;
+using Expression = Vallavan.Syntax.Expression;
 
 namespace Vallavan.Prism.ViewModel
 {

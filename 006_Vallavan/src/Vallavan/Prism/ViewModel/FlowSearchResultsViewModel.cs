@@ -25,6 +25,7 @@ namespace Vallavan.Prism.ViewModel
     using Vallavan.Semantics;
     using Vallavan.Syntax;
     using Vallavan.Workspace;
+    using Key = System.Windows.Input.Key;
 
     /// <summary>
     /// Represents the complete results of a workspace data flow search operation, including the hierarchical structure of

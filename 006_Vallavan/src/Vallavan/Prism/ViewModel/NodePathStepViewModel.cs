@@ -13,6 +13,7 @@ using NodePath = global::Vallavan.Semantics.NodePath;
 using Vallavan.Prism.ViewModel;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
+using Condition = Vallavan.Syntax.Condition;
 
 /// <summary>
 /// Base for one step on an outline path; the node type passed in sets the default syntax name and
