@@ -49,6 +49,11 @@ namespace Vallavan.Syntax
             public const int Insert = 1;
             public const int Modify = 2;
             public const int Delete = 3;
+            // The same cases under the names the static analysis view reads them by.
+            public const int RIMD_Read_DeleteFlag = Read;
+            public const int RIMD_Insert = Insert;
+            public const int RIMD_Modify = Modify;
+            public const int RIMD_Delete = Delete;
         }
 
         public abstract int Tag { get; }

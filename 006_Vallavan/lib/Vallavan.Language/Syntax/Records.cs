@@ -96,6 +96,10 @@ namespace Vallavan.Syntax
     [Serializable]
     public sealed record Condition(Identifier Field, ConditionExpression Value);
 
+    /// <summary>What wraps a field in a condition: filter(field(X)), upperlimit(field(X)) or both.</summary>
+    [Serializable]
+    public sealed record FieldFilterExpressionExtra(bool Filter, bool UpperLimit);
+
     /// <summary>One branch of a TableRelation: the if-conditions (empty for the unconditional
     /// branch), the related Table[.Field], and its where-filters.</summary>
     [Serializable]

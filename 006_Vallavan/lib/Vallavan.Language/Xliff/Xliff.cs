@@ -66,9 +66,9 @@ namespace Vallavan.Syntax.Xliff
     }
 }
 
-namespace Vallavan.Semantics
+namespace Vallavan.Semantics.Xliff
 {
-    /// <summary>Translation ids of the elements node paths lead to.</summary>
+    /// <summary>Translation ids of the elements node paths lead to (the module Semantics.Xliff).</summary>
     public static class Typex_Xliff_Semantics
     {
         static string ObjectKind(ObjectType t) => t switch
@@ -129,8 +129,10 @@ namespace Vallavan.Index.Xliff
 {
     [Serializable]
     public sealed record XliffTarget(string Text, FSharpOption<string> State);
+    /// <summary>A note of a trans-unit: who it is from, what it annotates (source, target, general),
+    /// its language and priority when given, and its text.</summary>
     [Serializable]
-    public sealed record XliffNote(string From, string Annotates, string Text);
+    public sealed record XliffNote(FSharpValueOption<string> From, FSharpValueOption<string> Annotates, FSharpValueOption<string> Language, FSharpValueOption<int> Priority, string Text);
 
     /// <summary>One trans-unit of an XLIFF file.</summary>
     [Serializable]
@@ -195,6 +197,9 @@ namespace Vallavan.Index.Xliff
         /// (any language when none is given).</summary>
         public static IEnumerable<XliffTranslationUnit> Read(string file, string language)
         {
+            // An attribute by its local name (xml:lang is "lang" in the xml namespace).
+            static FSharpValueOption<string> Attr(XElement e, string name) =>
+                e.Attributes().FirstOrDefault(a => a.Name.LocalName == name) is { } a ? FSharpValueOption<string>.NewValueSome(a.Value) : FSharpValueOption<string>.ValueNone;
             XDocument doc;
             try { doc = XDocument.Load(file); } catch (System.Xml.XmlException) { yield break; }
             foreach (var f in doc.Descendants().Where(e => e.Name.LocalName == "file"))
@@ -209,7 +214,9 @@ namespace Vallavan.Index.Xliff
                         tu.Elements().FirstOrDefault(e => e.Name.LocalName == "source")?.Value ?? "",
                         t == null ? null : FSharpOption<XliffTarget>.Some(new XliffTarget(t.Value, (string)t.Attribute("state") is { } s ? FSharpOption<string>.Some(s) : null)),
                         ListModule.OfSeq(tu.Elements().Where(e => e.Name.LocalName == "note")
-                            .Select(n => new XliffNote((string)n.Attribute("from") ?? "", (string)n.Attribute("annotates") ?? "", n.Value)).ToList()),
+                            .Select(n => new XliffNote(Attr(n, "from"), Attr(n, "annotates"), Attr(n, "lang"),
+                                int.TryParse((string)n.Attribute("priority"), out var priority) ? FSharpValueOption<int>.NewValueSome(priority) : FSharpValueOption<int>.ValueNone,
+                                n.Value)).ToList()),
                         FilePath.New(file));
                 }
             }

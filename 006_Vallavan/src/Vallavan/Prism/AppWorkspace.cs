@@ -135,7 +135,7 @@ public partial class AppWorkspace : ViewModel.ViewModel, IAppWorkspace
             new ContextWorkspaceSymbolIndex<NodePath>(
                 new IndexControl(false, true),
                 NodePath.Top,
-                NodePathContextBuilder
+                NodePathContextBuilderModule
                     .NodePathContextBuilder(this.Context.SymbolIndex),
                 true);
         prismObjectIndex.Add(obj);

@@ -114,9 +114,9 @@ namespace Vallavan.Prism.ViewModel
             // The fold is fully recursive, so option values nested inside array, dictionary or
             // list types are reached and registered too. Calling this twice registers each value
             // twice.
-            Folder.foldTypeDefinition<Unit, Unit>(node.TypeDefinition,
+            Vallavan.Folder.Folder.foldTypeDefinition<Unit, Unit>(node.TypeDefinition,
                 null,
-                ContextBuilder.IdentityContextBuilder<Unit>(),
+                ContextBuilderModule.IdentityContextBuilder<Unit>(),
                 RecursionControlModule.FullyRecursive,
                 null,
                 combiners.ExpCombiners,

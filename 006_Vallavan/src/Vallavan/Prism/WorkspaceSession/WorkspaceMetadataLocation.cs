@@ -39,10 +39,10 @@ namespace Vallavan.Prism.WorkspaceSession
                 // comes from the same configuration as the builder that uses it. The outer options
                 // add the path callback wrapped in Some. Passing None instead would leave the
                 // steps list empty.
-                ContextBuilder.ContextBuilder<NodePath> ctxBldr = NodePathContextBuilder.NodePathContextBuilder(
-                    new NodePathContextBuilder.NodePathContextBuilderOptions(
+                ContextBuilderModule.ContextBuilder<NodePath> ctxBldr = NodePathContextBuilderModule.NodePathContextBuilder(
+                    new NodePathContextBuilderModule.NodePathContextBuilderOptions(
                         false, true, true, false,
-                        new NodePathContextBuilder.NodePathContextBuilderOptions(false, true, true, false, null, null).SymbolIndex,
+                        new NodePathContextBuilderModule.NodePathContextBuilderOptions(false, true, true, false, null, null).SymbolIndex,
                         FSharpOption<FSharpFunc<NodePath, Unit>>.Some(onNodePath)));
                 // The walk is rooted at an object-level metadata step for this module. The -1 is
                 // passed as it stands and is not derived from the object, so every path recorded
