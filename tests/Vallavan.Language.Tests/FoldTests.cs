@@ -50,4 +50,25 @@ public class FoldTests
         Assert.Contains(declarations, p => p is NodePath.ParameterStep);
         Assert.Equal("", declared);
     }
+
+    [Fact]
+    public void AContextIndexKeepsAnObjectsDeclarationsInTheirPaths()
+    {
+        var table = AlParser.ParseCompilationUnit(WorkspaceFolder.TableText, "Table.al").Objects.Head;
+        var index = new Vallavan.Index.ContextWorkspaceSymbolIndex<NodePath>(new Vallavan.Index.IndexControl(false, true), NodePath.Top,
+            NodePathContextBuilderModule.NodePathContextBuilder((Vallavan.Index.Symbol.WorkspaceSymbolIndex)null), false);
+        index.Add(table);
+
+        var node = index.Pickup(ObjectReference.Of(ObjectType.Table, "Demo Customer"));
+        Assert.Same(node, index.Pickup(ObjectReference.Of(ObjectType.Table, 50100)));
+        var fields = node.Nodes.OfType<Vallavan.Index.Snapshot.FieldIndexNode<NodePath>>().ToList();
+        Assert.Equal(new[] { "No.", "Name", "Blocked" }, fields.Select(f => f.Identifier.Name));
+        // Each declaration's context is its own path, under the object's.
+        var field = Assert.IsType<NodePath.FieldStep>(fields[1].Context.Value);
+        Assert.IsType<NodePath.ObjectStep>(field.Item.Parent);
+        Assert.Equal(new[] { "PK", "ByName" }, node.Nodes.OfType<Vallavan.Index.Snapshot.KeyIndexNode<NodePath>>().Select(k => k.Identifier.Name));
+        Assert.Equal("OnInsert", Assert.Single(node.Nodes.OfType<Vallavan.Index.Snapshot.TriggerIndexNode<NodePath>>()).Identifier.Name);
+        Assert.Contains(node.Nodes.OfType<Vallavan.Index.Snapshot.PropertyIndexNode<NodePath>>(), p => p.Identifier.Name == "DataClassification");
+        Assert.Throws<KeyNotFoundException>(() => index.Pickup(ObjectReference.Of(ObjectType.Table, 1)));
+    }
 }
