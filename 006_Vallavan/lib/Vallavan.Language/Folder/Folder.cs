@@ -117,7 +117,7 @@ namespace Vallavan.Folder
                 case Expression.Boolean b: return F(e, b.Item.Item1 ? ex.True(ctx, P(b.Item.Item2)) : ex.False(ctx, P(b.Item.Item2)));
                 case Expression.Literal l: return F(e, Literal(ctx, l.Item.Item1, P(l.Item.Item2)));
             }
-            var inner = Enter(ctx, NodeKind.Expression, p => e is Expression.Call ? NodePath.NewCallStep(S(p, e, None)) : NodePath.NewExpressionStep(S(p, e, None)));
+            var inner = Enter(ctx, NodeKind.Expression, p => e is Expression.Call call ? NodePath.NewCallStep(S(p, CallOf(call), None)) : NodePath.NewExpressionStep(S(p, e, None)));
             switch (e)
             {
                 case Expression.UnaryOp u: return F(e, ex.UnaryOp(inner, u.Item1, Exp(inner, u.Item2), P(u.Item3)));
@@ -156,6 +156,26 @@ namespace Vallavan.Folder
             if (upper.EndsWith("T") && upper.Length > 1 && char.IsDigit(upper[^2])) return ex.TimeLiteral(ctx, text, p);
             if (upper.EndsWith("L") && upper.Length > 1 && char.IsDigit(upper[^2])) return ex.BigIntegerLiteral(ctx, text, p);
             return ex.TextLiteral(ctx, text, p);
+        }
+
+        /// <summary>A call as its step names it: the function (the member, for receiver.Member(...))
+        /// and the arguments in order.</summary>
+        static CallExpression CallOf(Expression.Call call)
+        {
+            var function = call.Item1 switch
+            {
+                Expression.Identifier id => id.Item,
+                Expression.BinaryOp { Item3: Expression.Identifier member } => member.Item,
+                _ => Identifier.Of(""),
+            };
+            var args = new List<Expression>();
+            void Collect(Expression e)
+            {
+                if (e is Expression.Tuple t) { Collect(t.Item1); Collect(t.Item2); }
+                else if (e != null && !e.IsEmpty) args.Add(e);
+            }
+            Collect(call.Item2);
+            return new CallExpression(function, ListModule.OfSeq(args));
         }
 
         static Expression Arguments(FSharpList<Expression> args)

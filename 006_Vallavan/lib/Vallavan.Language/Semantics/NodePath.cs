@@ -184,7 +184,7 @@ namespace Vallavan.Semantics
         public static NodePath NewBlockStep(global::Vallavan.Semantics.Step<global::Vallavan.Syntax.Statement> item) => new BlockStep(item);
         public static NodePath NewStatementStep(global::Vallavan.Semantics.Step<global::Vallavan.Syntax.Statement> item) => new StatementStep(item);
         public static NodePath NewExpressionStep(global::Vallavan.Semantics.Step<global::Vallavan.Syntax.Expression> item) => new ExpressionStep(item);
-        public static NodePath NewCallStep(global::Vallavan.Semantics.Step<global::Vallavan.Syntax.Expression> item) => new CallStep(item);
+        public static NodePath NewCallStep(global::Vallavan.Semantics.Step<global::Vallavan.Semantics.CallExpression> item) => new CallStep(item);
         public static NodePath NewRequestPageStep(global::Vallavan.Semantics.Step<string> item) => new RequestPageStep(item);
         public static NodePath NewRequestFormStep(global::Vallavan.Semantics.Step<string> item) => new RequestFormStep(item);
         public static NodePath NewActionsContainerStep(global::Vallavan.Semantics.Step<string> item) => new ActionsContainerStep(item);
@@ -566,9 +566,9 @@ namespace Vallavan.Semantics
         [Serializable]
         public sealed partial class CallStep : NodePath
         {
-            internal readonly global::Vallavan.Semantics.Step<global::Vallavan.Syntax.Expression> _item;
-            public global::Vallavan.Semantics.Step<global::Vallavan.Syntax.Expression> Item => _item;
-            internal CallStep(global::Vallavan.Semantics.Step<global::Vallavan.Syntax.Expression> item)
+            internal readonly global::Vallavan.Semantics.Step<global::Vallavan.Semantics.CallExpression> _item;
+            public global::Vallavan.Semantics.Step<global::Vallavan.Semantics.CallExpression> Item => _item;
+            internal CallStep(global::Vallavan.Semantics.Step<global::Vallavan.Semantics.CallExpression> item)
             {
                 this._item = item;
             }
@@ -1008,7 +1008,7 @@ namespace Vallavan.Semantics
                 case Tags.BlockStep: { var a = (BlockStep)this; var b = (BlockStep)other; return global::System.Collections.Generic.EqualityComparer<global::Vallavan.Semantics.Step<global::Vallavan.Syntax.Statement>>.Default.Equals(a._item, b._item); }
                 case Tags.StatementStep: { var a = (StatementStep)this; var b = (StatementStep)other; return global::System.Collections.Generic.EqualityComparer<global::Vallavan.Semantics.Step<global::Vallavan.Syntax.Statement>>.Default.Equals(a._item, b._item); }
                 case Tags.ExpressionStep: { var a = (ExpressionStep)this; var b = (ExpressionStep)other; return global::System.Collections.Generic.EqualityComparer<global::Vallavan.Semantics.Step<global::Vallavan.Syntax.Expression>>.Default.Equals(a._item, b._item); }
-                case Tags.CallStep: { var a = (CallStep)this; var b = (CallStep)other; return global::System.Collections.Generic.EqualityComparer<global::Vallavan.Semantics.Step<global::Vallavan.Syntax.Expression>>.Default.Equals(a._item, b._item); }
+                case Tags.CallStep: { var a = (CallStep)this; var b = (CallStep)other; return global::System.Collections.Generic.EqualityComparer<global::Vallavan.Semantics.Step<global::Vallavan.Semantics.CallExpression>>.Default.Equals(a._item, b._item); }
                 case Tags.RequestPageStep: { var a = (RequestPageStep)this; var b = (RequestPageStep)other; return global::System.Collections.Generic.EqualityComparer<global::Vallavan.Semantics.Step<string>>.Default.Equals(a._item, b._item); }
                 case Tags.RequestFormStep: { var a = (RequestFormStep)this; var b = (RequestFormStep)other; return global::System.Collections.Generic.EqualityComparer<global::Vallavan.Semantics.Step<string>>.Default.Equals(a._item, b._item); }
                 case Tags.ActionsContainerStep: { var a = (ActionsContainerStep)this; var b = (ActionsContainerStep)other; return global::System.Collections.Generic.EqualityComparer<global::Vallavan.Semantics.Step<string>>.Default.Equals(a._item, b._item); }

@@ -78,6 +78,12 @@ namespace Vallavan.Semantics
     public sealed record QueryColumnStep(Identifier Name, Identifier DataItemTable, FSharpOption<Identifier> Field, FSharpOption<Identifier> Method);
     [Serializable]
     public sealed record DotNetTypeStep(Identifier Identifier, FSharpOption<Identifier> Alias);
+    /// <summary>A call as a node path steps into it: the function called and its arguments.</summary>
+    [Serializable]
+    public sealed record CallExpression(Identifier Function, FSharpList<Expression> Arguments);
+    /// <summary>A member access (left.Right) as a step view shows it.</summary>
+    [Serializable]
+    public sealed record DotExpression(Expression Lhs, Identifier Rhs);
 
     /// <summary>The object a link is resolved in and how it is shown.</summary>
     [Serializable]
