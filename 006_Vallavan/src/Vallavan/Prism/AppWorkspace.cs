@@ -41,6 +41,7 @@ using Vallavan.Syntax.PrismPath;
 using Vallavan.Semantics.PrismPath;
 
 using Vallavan.Prism.Mvvm.Interfaces;
+using Key = System.Windows.Input.Key;
 
 namespace Vallavan.Prism;
 
@@ -134,7 +135,7 @@ public partial class AppWorkspace : ViewModel.ViewModel, IAppWorkspace
             new ContextWorkspaceSymbolIndex<NodePath>(
                 new IndexControl(false, true),
                 NodePath.Top,
-                NodePathContextBuilder
+                NodePathContextBuilderModule
                     .NodePathContextBuilder(this.Context.SymbolIndex),
                 true);
         prismObjectIndex.Add(obj);
