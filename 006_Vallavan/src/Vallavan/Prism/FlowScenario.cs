@@ -9,6 +9,7 @@ using Microsoft.FSharp.Core;
 using Vallavan.Graph;
 using Vallavan.Index.Symbol;
 using Vallavan.License;
+using FlowDirection = Vallavan.License.FlowDirection;
 using Vallavan.Semantics;
 using Vallavan.Services.FeatureTelemetry;
 using Vallavan.Syntax;

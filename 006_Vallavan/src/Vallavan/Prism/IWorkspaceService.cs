@@ -1,3 +1,4 @@
+using ModuleDefinition = global::Vallavan.Workspace.Module;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

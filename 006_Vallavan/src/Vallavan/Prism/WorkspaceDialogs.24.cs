@@ -9,6 +9,7 @@ using Vallavan.Workspace;
 using Vallavan.Basis;
 using Vallavan.Graph;
 using Vallavan.License;
+using FlowDirection = Vallavan.License.FlowDirection;
 using Vallavan.Prism.ViewModel;
 using Vallavan.Services.FeatureTelemetry;
 

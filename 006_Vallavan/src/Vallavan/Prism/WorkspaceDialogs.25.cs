@@ -9,6 +9,7 @@ using Microsoft.FSharp.Core;
 using Vallavan.Basis;
 using Vallavan.Graph;
 using Vallavan.License;
+using FlowDirection = Vallavan.License.FlowDirection;
 using Vallavan.Prism.ViewModel;
 
 namespace Vallavan.Prism

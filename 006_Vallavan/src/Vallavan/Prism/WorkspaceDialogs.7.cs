@@ -12,6 +12,7 @@ using Microsoft.FSharp.Core;
 using Vallavan.Graph;
 using Vallavan.Index.Symbol;
 using Vallavan.License;
+using FlowDirection = Vallavan.License.FlowDirection;
 using Vallavan.Prism.Mvvm.ViewModels.History;
 using Vallavan.Prism.Mvvm.ViewModels.Operation;
 using Vallavan.Prism.Mvvm.ViewModels.Pages;

@@ -130,20 +130,20 @@ namespace Vallavan.Prism
             get
             {
                 var source = this.sourceRef;
-                // Tags 0 to 4 map to the cases below in order; any other tag is treated as
+                // Tags 0 to 4 are WorkspaceSourceRef's cases below; any other tag is treated as
                 // FileProvider, so a new case added to WorkspaceSourceRef would land in default
                 // and fail the cast.
                 switch (source.Tag)
                 {
-                    case 0:
-                        return ((WorkspaceSourceRef.Service)source).Item1;
                     case 1:
-                        return ((WorkspaceSourceRef.SinglePackage)source).Item;
+                        return ((WorkspaceSourceRef.Service)source).Item1;
                     case 2:
-                        return ((WorkspaceSourceRef.WorkspaceFile)source).Item1;
+                        return ((WorkspaceSourceRef.SinglePackage)source).Item;
                     case 3:
-                        return ((WorkspaceSourceRef.SingleCompilationUnit)source).modulePath;
+                        return ((WorkspaceSourceRef.WorkspaceFile)source).Item1;
                     case 4:
+                        return ((WorkspaceSourceRef.SingleCompilationUnit)source).modulePath;
+                    case 0:
                         return ((WorkspaceSourceRef.Directory)source).Item;
                     default:
                         var fileProvider = (WorkspaceSourceRef.FileProvider)source;

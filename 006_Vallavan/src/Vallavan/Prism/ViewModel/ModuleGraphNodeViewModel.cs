@@ -19,7 +19,7 @@ public sealed class ModuleGraphNodeViewModel : GraphNodeViewModel
     internal long nodeId;
     internal Guid moduleId;
     internal WeakReference<IGraphNodeViewModelContext> context;
-    internal Vallavan.Workspace.ModuleDefinition details;
+    internal Vallavan.Workspace.Module details;
 
     public override long Id
     {
@@ -60,6 +60,6 @@ public sealed class ModuleGraphNodeViewModel : GraphNodeViewModel
     }));
 
     public Guid ModuleId => this.moduleId;
-    public Vallavan.Workspace.ModuleDefinition Details => this.details;
+    public Vallavan.Workspace.Module Details => this.details;
     public HeaderVisualStyle HeaderVisualStyle => HeaderVisualStyle.Module;
 }

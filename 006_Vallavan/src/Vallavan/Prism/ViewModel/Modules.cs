@@ -14,7 +14,7 @@ namespace Vallavan.Prism.ViewModel
   [Serializable]
   public sealed partial class ModuleDefinitionViewModel : ViewModel
   {
-    internal Vallavan.Workspace.ModuleDefinition moduleDefinition;
+    internal Vallavan.Workspace.Module moduleDefinition;
 
     internal IWorkspaceService context;
 
@@ -383,7 +383,7 @@ namespace Vallavan.Prism.ViewModel
       }
     }
 
-    public Vallavan.Workspace.ModuleDefinition GetDefinition()
+    public Vallavan.Workspace.Module GetDefinition()
     {
       return moduleDefinition;
     }

@@ -1,3 +1,4 @@
+using ModuleDefinition = global::Vallavan.Workspace.Module;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 using Vallavan.Semantics;

@@ -506,7 +506,7 @@ namespace Vallavan.Prism.ViewModel
                     return null;
                 }
                 WorkspaceSourceRef profile = workspaceService.WorkspaceSource;
-                bool isFolder = profile.Type == WorkspaceSourceType.Folder;
+                bool isFolder = profile.Type == WorkspaceSourceType.Directory;
                 // The parent path is passed only for folder workspaces that have a workspace path.
                 // Otherwise it is null.
                 string parentPath = isFolder && profile.WorkspacePath != null ? profile.WorkspacePath.Value.Name : null;

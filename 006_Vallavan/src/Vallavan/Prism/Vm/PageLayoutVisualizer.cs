@@ -181,7 +181,7 @@ namespace Vallavan.Prism.Vm
 
             if (f.FieldClass != null)
             {
-                switch (f.FieldClass.Value.Tag)
+                switch ((int)f.FieldClass.Value)
                 {
                     case 1: // FlowField
                         var ffi = new TextBlock

@@ -9,6 +9,7 @@ using Microsoft.Msagl.WpfGraphControl;
 using Vallavan.Basis;
 using Vallavan.Prism.Mvvm;
 using Vallavan.Prism.Mvvm.Helpers;
+using DpiScale = Vallavan.Prism.Mvvm.Helpers.DpiScale;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Module;
 using Vallavan.Prism.ViewModel.GraphControl;
 using Vallavan.Prism.ViewModel.GraphHost;
