@@ -29,4 +29,29 @@ public sealed class FileProviderTests
             root.Delete(recursive: true);
         }
     }
+
+    [Fact]
+    public void AFolderIsListedAsDeepAsTheDepthSays()
+    {
+        var root = Directory.CreateTempSubdirectory("vallavan-list-");
+        try
+        {
+            Directory.CreateDirectory(Path.Combine(root.FullName, "src", "tables"));
+            File.WriteAllText(Path.Combine(root.FullName, "app.json"), "{}");
+            File.WriteAllText(Path.Combine(root.FullName, "src", "tables", "Item.al"), "");
+            var provider = new PhysicalFileProvider(PhysicalFileProviderOptions.Create(
+                FilePath.New(root.FullName), Serilog.Core.Logger.None, ListModule.OfArray(new[] { AccessControl.Read })));
+            string[] Names(PathRecursionDepth depth) =>
+                provider.List(FilePath.Empty, depth).Select(n => n.Path.Value.Replace('\\', '/')).Order().ToArray();
+
+            Assert.Equal(new[] { "app.json", "src" }, Names(PathRecursionDepth.NewDownTo(0)));
+            Assert.Equal(new[] { "app.json", "src", "src/tables" }, Names(PathRecursionDepth.NewDownTo(1)));
+            Assert.Equal(new[] { "app.json", "src", "src/tables", "src/tables/Item.al" }, Names(PathRecursionDepth.Infinity));
+            Assert.Empty(provider.List(FilePath.New("missing"), PathRecursionDepth.Infinity));
+        }
+        finally
+        {
+            root.Delete(recursive: true);
+        }
+    }
 }

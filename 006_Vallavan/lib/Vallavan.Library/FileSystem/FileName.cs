@@ -158,6 +158,9 @@ public interface IFileProvider
 
     Stream OpenRead(FileName name);
 
+    /// <summary>The files and folders in a folder, and as deep below it as the depth says; none when the folder does not exist.</summary>
+    IEnumerable<FileName> List(FilePath directory, PathRecursionDepth depth);
+
     public static FSharpOption<FileName> TryPhysicalFileName(IFileProvider provider, FileName name) => provider.TryGetPhysicalFileName(name);
 
     public static byte[] ReadAllBytes(IFileProvider provider, FileName name)
@@ -244,5 +247,34 @@ public sealed class PhysicalFileProvider : IFileProvider
         if (!this.options.CanRead)
             throw new UnauthorizedAccessException("The file provider does not allow reading.");
         return new FileStream(this.fullPath(name), FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete);
+    }
+
+    public IEnumerable<FileName> List(FilePath directory, PathRecursionDepth depth)
+    {
+        var root = this.fullPath(FileName.NewDirectory(directory));
+        if (!this.options.CanRead || !System.IO.Directory.Exists(root))
+            return Enumerable.Empty<FileName>();
+        return this.list(directory, root, depth, 0);
+    }
+
+    internal IEnumerable<FileName> list(FilePath directory, string full, PathRecursionDepth depth, uint level)
+    {
+        foreach (var entry in new DirectoryInfo(full).EnumerateFileSystemInfos())
+        {
+            var name = directory.Combine(entry.Name);
+            if (entry is DirectoryInfo folder)
+            {
+                yield return FileName.NewDirectory(name);
+                if (depth.Reaches(level + 1))
+                {
+                    foreach (var below in this.list(name, folder.FullName, depth, level + 1))
+                        yield return below;
+                }
+            }
+            else
+            {
+                yield return FileName.NewFile(name);
+            }
+        }
     }
 }
