@@ -7,7 +7,7 @@ using Vallavan.Prism.Mvvm.ViewModels.Pages;
 /// </summary>
 [System.Serializable]
 [System.AttributeUsage (System.AttributeTargets.Class, AllowMultiple = false)]
-public class PrismPageAttribute : System.Attribute
+public partial class PrismPageAttribute : System.Attribute
 {
   internal PrismPageKind kind;
 }
