@@ -10,7 +10,7 @@ namespace Vallavan.Services.FeatureTelemetry;
 /// </summary>
 [Serializable]
 [Sealed]
-public sealed class ExceptionJsonConverter : JsonConverter<Exception>
+public sealed partial class ExceptionJsonConverter : JsonConverter<Exception>
 {
     /// <summary>
     /// Only the message goes out, so stack traces and inner exceptions never reach the JSON.

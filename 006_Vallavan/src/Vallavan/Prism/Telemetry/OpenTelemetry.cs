@@ -58,7 +58,7 @@ public static class OpenTelemetryFeatureExtensions
         this ActivitySource @this,
         TelemetryEventKind @event)
     {
-        return @this.StartActivity(@event.Name);
+        return @this.StartActivity(@event.Name());
     }
 }
 
