@@ -187,6 +187,9 @@ public abstract class WorkspaceSourceRef : IEquatable<WorkspaceSourceRef>, IStru
         _ => null,
     };
 
+    /// <summary>The path the workspace was opened from (empty for files a provider holds without a path).</summary>
+    public FilePath Path => FilePath.FromOption(this.WorkspacePath);
+
     /// <summary>The VS Code workspace file, for a source opened from one.</summary>
     public FSharpOption<FilePath> WorkspaceFileName => this is WorkspaceFile w ? FSharpOption<FilePath>.Some(w.Item1) : null;
 
@@ -204,7 +207,7 @@ public abstract class WorkspaceSourceRef : IEquatable<WorkspaceSourceRef>, IStru
             return FSharpResult<WorkspaceSourceRef, FSharpOption<WorkspaceSourceType>>.NewOk(NewDirectory(path));
         if (!File.Exists(path.Value))
             return FSharpResult<WorkspaceSourceRef, FSharpOption<WorkspaceSourceType>>.NewError(null);
-        var extension = Path.GetExtension(path.Value);
+        var extension = System.IO.Path.GetExtension(path.Value);
         if (string.Equals(extension, ".app", StringComparison.OrdinalIgnoreCase))
             return FSharpResult<WorkspaceSourceRef, FSharpOption<WorkspaceSourceType>>.NewOk(NewSinglePackage(path));
         if (string.Equals(extension, ".code-workspace", StringComparison.OrdinalIgnoreCase))
@@ -274,7 +277,7 @@ public sealed class WorkspaceSourceRefEqualityComparer : EqualityComparer<Worksp
         obj is null ? 0 : HashCode.Combine(obj.Tag, PathComparison.Platform.IsCaseInsensitive ? pathOf(obj).ToUpperInvariant() : pathOf(obj));
 
     internal static string pathOf(WorkspaceSourceRef source) =>
-        Path.TrimEndingDirectorySeparator(FilePath.FromOption(source.WorkspacePath).Value);
+        System.IO.Path.TrimEndingDirectorySeparator(FilePath.FromOption(source.WorkspacePath).Value);
 }
 
 /// <summary>Functions on workspace sources.</summary>

@@ -97,4 +97,30 @@ namespace Vallavan.Prism.Mvvm.Messaging.Messages
 
         public string Value { get; }
     }
+
+    /// <summary>
+    /// The user asked to give feedback: in general (no feedback), or rating one feature with a
+    /// thumb up or down. Context is what the feedback dialog opens with: the rated feature as the
+    /// feature catalogue names it.
+    /// </summary>
+    public sealed class FeedbackRequestMessage
+    {
+        public FeedbackRequestMessage((Vallavan.Services.FeatureTelemetry.FeatureEventKind, Vallavan.Prism.ViewModel.Thumbs)? feedback) => this.Feedback = feedback;
+
+        public (Vallavan.Services.FeatureTelemetry.FeatureEventKind Feature, Vallavan.Prism.ViewModel.Thumbs Thumbs)? Feedback { get; }
+
+        public Microsoft.FSharp.Core.FSharpOption<Vallavan.Services.FeatureTelemetry.FeedbackContext> Context
+        {
+            get
+            {
+                if (this.Feedback is not { } feedback)
+                    return null;
+                var info = Vallavan.Services.FeatureTelemetry.FeatureEventKindMetadata.Find(feedback.Feature);
+                var feature = new Vallavan.Services.FeatureTelemetry.FeatureInformation(
+                    info, info.Id, "", null, Microsoft.FSharp.Collections.FSharpList<string>.Empty);
+                return Microsoft.FSharp.Core.FSharpOption<Vallavan.Services.FeatureTelemetry.FeedbackContext>.Some(
+                    Vallavan.Services.FeatureTelemetry.FeedbackContext.NewFeatureRating(feedback.Thumbs, feature));
+            }
+        }
+    }
 }

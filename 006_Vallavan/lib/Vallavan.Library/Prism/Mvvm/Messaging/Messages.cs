@@ -59,3 +59,11 @@ public sealed class ShowInheritedInterfaceProceduresChangedMessage
 public sealed class DefaultTranslationLanguageChangedMessage
 {
 }
+
+/// <summary>One workspace is to be taken off the recent items.</summary>
+public sealed class RemoveRecentItemMessage
+{
+    public RemoveRecentItemMessage(Vallavan.Workspace.WorkspaceSourceRef sourceRef) => this.SourceRef = sourceRef;
+
+    public Vallavan.Workspace.WorkspaceSourceRef SourceRef { get; }
+}
