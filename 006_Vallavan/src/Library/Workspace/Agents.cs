@@ -65,6 +65,15 @@ namespace Vallavan.Workspace
     /// <summary>Functions on the language model's modules.</summary>
     public static class Typex_Module
     {
+        /// <summary>"Name by Publisher Version".</summary>
+        public static string __nee47cedd75a28936183b25e3(Module module) => module.ToString();
+
+        /// <summary>
+        /// Whether showMyCode still counts for the module: it does until the module sets a
+        /// resourceExposurePolicy, which replaced it.
+        /// </summary>
+        public static bool __n3f32ebceecf413079115c201(Module module) => module.ResourceExposurePolicy is null;
+
         /// <summary>A module with no id, name or dependencies.</summary>
         public static Module Empty() => new Module();
 

@@ -39,3 +39,10 @@ public sealed class ListItemViewModel<T> : ViewModel
 
     public override string ToString() => this.title;
 }
+
+/// <summary>Read-only observable lists of items given once.</summary>
+public static class ObservableList
+{
+    public static System.Collections.ObjectModel.ReadOnlyObservableCollection<T> Of<T>(IEnumerable<T> items) =>
+        new System.Collections.ObjectModel.ReadOnlyObservableCollection<T>(new System.Collections.ObjectModel.ObservableCollection<T>(items ?? Enumerable.Empty<T>()));
+}
