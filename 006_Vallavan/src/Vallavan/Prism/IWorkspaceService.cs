@@ -8,7 +8,6 @@ using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 using Vallavan.Basis;
-using Vallavan.Controls;
 using Vallavan.FileSystem;
 using Vallavan.Index;
 using Vallavan.Index.Symbol;
@@ -23,6 +22,7 @@ using Vallavan.Syntax.PrismPath;
 using Vallavan.Syntax.Xliff;
 using Vallavan.Workspace;
 using Vallavan.Prism.Mvvm.Interfaces;
+using Vallavan.Prism.Mvvm.ViewModels.Pages;
 
 namespace Vallavan.Prism
 {
@@ -163,9 +163,9 @@ namespace Vallavan.Prism
         // workspace queries
         void SelectModule(Guid moduleId);
         void SelectNamespace(NamespaceName ns);
-        FSharpOption<Prism.ViewModel.ViewModel> TryNamespace(NamespaceName ns);
+        FSharpOption<Prism.Mvvm.ViewModels.ViewModel> TryNamespace(NamespaceName ns);
         WorkspaceSymbolIndex Symbols { get; }
-        IWorkspaceAgent Workspace { get; }
+        IWorkspace Workspace { get; }
         ObjectFilterEvaluator ObjectIndexFilter { get; }
         FSharpAsync<FSharpValueOption<NodePath>> TryNodePathAsync(DeclarationReference reference);
         UIElement GetTypeDefinitionUi(NodePath nodePath, TypeDefinition typeDefinition);
@@ -210,7 +210,7 @@ namespace Vallavan.Prism
         void ModuleDependencyGraph([OptionalArgument] FSharpOption<Guid> moduleId);
 
         // vs code library
-        Prism.ViewModel.ViewModel GetModuleDependencyGraph([OptionalArgument] FSharpOption<Guid> focusModule);
+        Prism.Mvvm.ViewModels.ViewModel GetModuleDependencyGraph([OptionalArgument] FSharpOption<Guid> focusModule);
 
         // codeview helper
         void NamespaceUsageDetailsDialog(NamespaceName source, NamespaceName target);

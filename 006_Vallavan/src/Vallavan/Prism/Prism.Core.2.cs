@@ -982,48 +982,6 @@ namespace Vallavan.Prism.ViewModel
 namespace Vallavan.Prism.ViewModel
 {
     [Serializable]
-    [AbstractClass]
-    [CompilationMapping(SourceConstructFlags.ObjectType)]
-    public abstract class ActionChangeViewModel: DeclarationLinkableViewModel
-    {
-        [JetBrains.Annotations.NotNull]
-        internal Vallavan.Syntax.Identifier identifier;
-
-    }
-
-}
-
-namespace Vallavan.Prism.ViewModel
-{
-    [Serializable]
-    [Sealed]
-    [CompilationMapping(SourceConstructFlags.ObjectType)]
-    public sealed class AppliedMoveActionChangeViewModel: ObjectElementViewModel
-    {
-        [JetBrains.Annotations.NotNull]
-        internal MoveActionChangeViewModel change;
-
-    }
-
-}
-
-namespace Vallavan.Prism.ViewModel
-{
-    [Serializable]
-    [Sealed]
-    [CompilationMapping(SourceConstructFlags.ObjectType)]
-    public sealed class AppliedMoveControlChangeViewModel: ObjectElementViewModel
-    {
-        [JetBrains.Annotations.NotNull]
-        internal MoveControlChangeViewModel change;
-
-    }
-
-}
-
-namespace Vallavan.Prism.ViewModel
-{
-    [Serializable]
     [CompilationMapping(SourceConstructFlags.ObjectType)]
     public enum DiagnosticsKind
     {
@@ -1035,20 +993,6 @@ namespace Vallavan.Prism.ViewModel
         CompilationUnit = 2,
         CodeGraph = 3,
     }
-}
-
-namespace Vallavan.Prism.ViewModel
-{
-    [Serializable]
-    [AbstractClass]
-    [CompilationMapping(SourceConstructFlags.ObjectType)]
-    public abstract class ControlChangeViewModel: DeclarationLinkableViewModel
-    {
-        [JetBrains.Annotations.NotNull]
-        internal Vallavan.Syntax.Identifier identifier;
-
-    }
-
 }
 
 namespace Vallavan.Prism.ViewModel

@@ -483,7 +483,7 @@ public sealed partial class WorkspaceServiceResource : IWorkspaceService
 
     Window IWorkspaceService.Window => resolve().Window;
 
-    IWorkspaceAgent IWorkspaceService.Workspace => resolve().Workspace;
+    IWorkspace IWorkspaceService.Workspace => resolve().Workspace;
 
     void IWorkspaceService.WorkspaceDetails() =>
         resolve().WorkspaceDetails();

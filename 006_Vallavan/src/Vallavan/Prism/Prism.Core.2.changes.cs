@@ -1,0 +1,61 @@
+using System;
+using Microsoft.FSharp.Core;
+
+// The change view models of Prism.Core.2.cs (they derive from the object element view models,
+// so they build with those; the interfaces of Prism.Core.2.cs do not wait for them).
+
+namespace Vallavan.Prism.ViewModel
+{
+    [Serializable]
+    [AbstractClass]
+    [CompilationMapping(SourceConstructFlags.ObjectType)]
+    public abstract class ActionChangeViewModel: DeclarationLinkableViewModel
+    {
+        [JetBrains.Annotations.NotNull]
+        internal Vallavan.Syntax.Identifier identifier;
+
+    }
+
+}
+
+namespace Vallavan.Prism.ViewModel
+{
+    [Serializable]
+    [Sealed]
+    [CompilationMapping(SourceConstructFlags.ObjectType)]
+    public sealed class AppliedMoveActionChangeViewModel: ObjectElementViewModel
+    {
+        [JetBrains.Annotations.NotNull]
+        internal MoveActionChangeViewModel change;
+
+    }
+
+}
+
+namespace Vallavan.Prism.ViewModel
+{
+    [Serializable]
+    [Sealed]
+    [CompilationMapping(SourceConstructFlags.ObjectType)]
+    public sealed class AppliedMoveControlChangeViewModel: ObjectElementViewModel
+    {
+        [JetBrains.Annotations.NotNull]
+        internal MoveControlChangeViewModel change;
+
+    }
+
+}
+
+namespace Vallavan.Prism.ViewModel
+{
+    [Serializable]
+    [AbstractClass]
+    [CompilationMapping(SourceConstructFlags.ObjectType)]
+    public abstract class ControlChangeViewModel: DeclarationLinkableViewModel
+    {
+        [JetBrains.Annotations.NotNull]
+        internal Vallavan.Syntax.Identifier identifier;
+
+    }
+
+}
