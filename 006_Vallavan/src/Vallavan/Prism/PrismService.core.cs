@@ -54,7 +54,7 @@ public sealed partial class PrismService
     internal PrismService(
         PrismLicenseStatus licenseStatus,
         IWindowService windowService,
-        IDialogService dialogService,
+        Mvvm.ViewModels.Windows.IDialogService dialogService,
         ICodeGraphServiceSupervisor graphServiceSupervisor,
         LocalApplicationDataMirror localApplicationDataMirror,
         IFileProvider packageCacheFileProvider,
@@ -553,7 +553,7 @@ public sealed partial class PrismService
 
     #region Dialogs
 
-    internal void showFeedbackDialog(FSharpOption<FeedbackContext> context)
+    internal void showFeedbackDialog(FSharpOption<Vallavan.Services.FeatureTelemetry.FeedbackContext> context)
     {
         var feedback = new FeedbackViewModel(this, context);
         Window window = this.windowService.GetWindow(PrismWindowKind.FeedbackWindow);

@@ -43,7 +43,7 @@ public sealed partial class PrismService : IPrismService, IRecipient<RemoveAllRe
     public static PrismService New(
         PrismLicenseStatus licenseStatus,
         IWindowService windowService,
-        IDialogService dialogService,
+        Mvvm.ViewModels.Windows.IDialogService dialogService,
         ICodeGraphServiceSupervisor graphServiceSupervisor,
         LocalApplicationDataMirror localApplicationDataMirror,
         IFileProvider packageCacheFileProvider,
@@ -84,7 +84,7 @@ public sealed partial class PrismService : IPrismService, IRecipient<RemoveAllRe
 
     internal FeatureDashboardViewModel featureDashboard;
 
-    internal IDialogService dialogService;
+    internal Mvvm.ViewModels.Windows.IDialogService dialogService;
 
     internal Vallavan.Prism.BcService.BcServiceClient.Context bcClientService;
 
@@ -631,7 +631,7 @@ public sealed partial class PrismService : IPrismService, IRecipient<RemoveAllRe
         UIThread.Safe<Unit>(FuncConvert.FromAction(() => showEnvironmentExplorerDialog()), null);
     }
 
-    void IPrismService.FeedbackDialog([OptionalArgument] FSharpOption<FeedbackContext> context)
+    void IPrismService.FeedbackDialog([OptionalArgument] FSharpOption<Vallavan.Services.FeatureTelemetry.FeedbackContext> context)
     {
         UIThread.Safe<Unit>(FuncConvert.FromAction(() => showFeedbackDialog(context)), null);
     }
@@ -757,7 +757,7 @@ public sealed partial class PrismService : IPrismService, IRecipient<RemoveAllRe
         }
     }
 
-    IDialogService IPrismService.DialogService
+    Mvvm.ViewModels.Windows.IDialogService IPrismService.DialogService
     {
         get
         {

@@ -88,7 +88,7 @@ public sealed partial class WorkspaceService :
 
     internal IWindowService xamlResources;
 
-    internal IDialogService dialogService;
+    internal Mvvm.ViewModels.Windows.IDialogService dialogService;
 
     internal CurrentObjectContext currentObject;
 
@@ -362,7 +362,7 @@ public sealed partial class WorkspaceService :
 
     Window IMemoryUnsafeWorkspaceService.Window => MemoryManagement.deref(windowRef);
 
-    IDialogService IMemoryUnsafeWorkspaceService.DialogService => dialogService;
+    Mvvm.ViewModels.Windows.IDialogService IMemoryUnsafeWorkspaceService.DialogService => dialogService;
 
     /// <summary>
     /// A new dialog service is created on each access; it reaches this instance through callbacks
@@ -589,7 +589,11 @@ public sealed partial class WorkspaceService :
     /// <summary>
     /// <b>Description: </b>Source path used to open the workspace.<br />
     /// </summary>
-    string IMemoryUnsafeWorkspaceService.Source => source;
+    string IMemoryUnsafeWorkspaceService.Source
+    {
+        get => source;
+        set => Set(ref source, value, "Source");
+    }
 
     FSharpOption<SourceFileInfo> IMemoryUnsafeWorkspaceService.TryObjectSource(int symbol)
     {

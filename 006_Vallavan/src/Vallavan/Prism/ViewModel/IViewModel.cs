@@ -15,30 +15,6 @@ namespace Vallavan.Prism.ViewModel
         ModuleSourceType SourceType { get; }
     }
 
-    public interface INamespaceElementViewModel
-    {
-        NamespaceViewModel Namespace { get; }
-    }
-
-    public interface IObjectIndexViewModelContext : INodeViewModelContext<ObjectIndexNodeViewModel>
-    {
-        IWorkspaceService WorkspaceService { get; }
-        ObjectViewModel Object { get; }
-        Syntax.ObjectFilterEvaluator ObjectFilter { get; }
-        bool ObjectIndexShowsObjectType(Syntax.ObjectType objectType);
-        /// <summary>
-        /// Historic and bookmarked act as required filters: when true, objects without that state
-        /// are hidden from the index.
-        /// </summary>
-        bool ObjectIndexRequiresHistoric { get; }
-        bool ObjectIndexRequiresBookmarked { get; }
-        /// <summary>
-        /// An obsolete state is meant to sit in the accepted set or the rejected set, not both.
-        /// </summary>
-        FSharpSet<Syntax.ObsoleteState> ObjectIndexAcceptedObsoleteStates { get; }
-        FSharpSet<Syntax.ObsoleteState> ObjectIndexRejectedObsoleteStates { get; }
-    }
-
     public interface INotifiableViewModel
     {
         NotificationCollectionViewModel Notifications { get; }
@@ -152,23 +128,28 @@ namespace Vallavan.Prism.ViewModel
         void InvalidateView();
     }
 
+    public interface IObjectReferenceViewModel
+    {
+        // index agents require integer object symbols to serve requests and remain object ref agnostic
+        // object reference resolvers, i.e. the inverse of index agents are not always object symbol aware but object ref aware
+        FSharpValueOption<int> TryObjectSymbol { get; }
+        // object index view model asks for this
+        ViewModel Module { get; }
+        // object index view model asks for this
+        int TopologicalSortOrder { get; }
+        ViewModel ObjectTypeView { get; }
+        string Name { get; }
+        string FullFormat { get; }
+        /// <summary>
+        /// Settable so the index can mark a reference historic after creation, which then affects
+        /// ObjectIndexRequiresHistoric filtering.
+        /// </summary>
+        bool IsHistoric { get; set; }
+    }
+
     public interface IComputationViewModel<T> : INotifyPropertyChanged
     {
         T Value { get; }
     }
 
-    /// <summary>
-    /// Pairs a card with one group, so a feature in two groups shows up as two of these.
-    /// </summary>
-    public sealed class GroupedFeatureCardViewModel : ViewModel
-    {
-        internal Vallavan.Services.FeatureTelemetry.FeatureGroup group;
-        internal FeatureCardViewModel card;
-
-        public GroupedFeatureCardViewModel(Vallavan.Services.FeatureTelemetry.FeatureGroup group, FeatureCardViewModel card)
-        {
-            this.group = group;
-            this.card = card;
-        }
-    }
 }

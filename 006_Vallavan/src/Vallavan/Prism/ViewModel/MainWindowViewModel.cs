@@ -1,3 +1,4 @@
+#pragma warning disable WPF0001
 namespace Vallavan.Prism.ViewModel;
 
 using System;
@@ -19,14 +20,11 @@ using Vallavan.Basis;
 using Vallavan.Basis.Cleanup;
 using Vallavan.License;
 using Vallavan.Prism;
-using Vallavan.Prism.Agents;
 using Vallavan.Prism.Mvvm.ViewModels.Operation;
 using Vallavan.Prism.Mvvm.ViewModels.Pages;
 using Vallavan.Prism.Mvvm.ViewModels.Windows;
-using Vallavan.Prism.Agents.Usage;
 using Vallavan.Prism.Mvvm.Messaging;
 using Vallavan.Prism.Mvvm.Messaging.Messages;
-using Vallavan.Prism.Services;
 using Vallavan.Prism.ViewModel;
 using Vallavan.Semantics;
 using Vallavan.Services;

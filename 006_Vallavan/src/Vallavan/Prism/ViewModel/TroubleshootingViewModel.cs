@@ -1,17 +1,13 @@
 using System;
 using System.IO;
 using System.Threading.Tasks;
-using AutomaticSymbols;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.FSharp.Core;
 using Vallavan;
 using Vallavan.FileSystem;
 using Vallavan.Workspace;
-using Vallavan.Ide;
 using Vallavan.Prism.Mvvm.ViewModels.Notification;
 using Vallavan.Prism.Mvvm.ViewModels.Windows;
-using Vallavan.Prism.Mvvm.ViewModels.Utilities;
-using Vallavan.Prism.Misc;
 
 namespace Vallavan.Prism.ViewModel;
 

@@ -1,0 +1,53 @@
+using System;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Windows.Input;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Core;
+
+namespace Vallavan.Prism.ViewModel
+{
+    // From IViewModel.cs: the interfaces and card that name the object, namespace and feature view models
+    // (they build with those; the rest of IViewModel.cs does not wait for them).
+    using Vallavan.Prism.Mvvm.ViewModels.Notification;
+  using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
+
+    public interface INamespaceElementViewModel
+    {
+        NamespaceViewModel Namespace { get; }
+    }
+
+    public interface IObjectIndexViewModelContext : INodeViewModelContext<ObjectIndexNodeViewModel>
+    {
+        IWorkspaceService WorkspaceService { get; }
+        ObjectViewModel Object { get; }
+        Syntax.ObjectFilterEvaluator ObjectFilter { get; }
+        bool ObjectIndexShowsObjectType(Syntax.ObjectType objectType);
+        /// <summary>
+        /// Historic and bookmarked act as required filters: when true, objects without that state
+        /// are hidden from the index.
+        /// </summary>
+        bool ObjectIndexRequiresHistoric { get; }
+        bool ObjectIndexRequiresBookmarked { get; }
+        /// <summary>
+        /// An obsolete state is meant to sit in the accepted set or the rejected set, not both.
+        /// </summary>
+        FSharpSet<Syntax.ObsoleteState> ObjectIndexAcceptedObsoleteStates { get; }
+        FSharpSet<Syntax.ObsoleteState> ObjectIndexRejectedObsoleteStates { get; }
+    }
+
+    /// <summary>
+    /// Pairs a card with one group, so a feature in two groups shows up as two of these.
+    /// </summary>
+    public sealed class GroupedFeatureCardViewModel : ViewModel
+    {
+        internal Vallavan.Services.FeatureTelemetry.FeatureGroup group;
+        internal FeatureCardViewModel card;
+
+        public GroupedFeatureCardViewModel(Vallavan.Services.FeatureTelemetry.FeatureGroup group, FeatureCardViewModel card)
+        {
+            this.group = group;
+            this.card = card;
+        }
+    }
+}
