@@ -1,3 +1,4 @@
+#pragma warning disable WPF0001
 namespace Vallavan.Prism
 {
   [global::System.Serializable]
@@ -2035,7 +2036,7 @@ namespace Vallavan.Prism
         @this.ThemeModeKindString = value.ToString();
         // Applies the theme to the running application at once. This needs a current WPF
         // Application.
-        global::System.Windows.Application.Current.ThemeMode = Typex_ThemeModeKind.ToThemeMode(@this.ThemeModeKind);
+        global::System.Windows.Application.Current.ThemeMode = ThemeModeKindExtensions.ToThemeMode(@this.ThemeModeKind);
         @this.OnPropertyChanged("ThemeModeKind");
         // Both the typed kind and the derived ThemeMode are notified. The string setter has
         // already notified ThemeModeKindString.
@@ -2059,7 +2060,7 @@ namespace Vallavan.Prism
       get
       {
         global::Vallavan.Prism.PrismSettings @this = this;
-        return Vallavan.Prism.Typex_ThemeModeKind.ToThemeMode(@this.ThemeModeKind);
+        return Vallavan.Prism.ThemeModeKindExtensions.ToThemeMode(@this.ThemeModeKind);
       }
     }
 

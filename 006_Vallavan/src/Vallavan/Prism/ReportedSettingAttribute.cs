@@ -32,4 +32,10 @@ public sealed class ReportedSettingAttribute : Attribute
             this.valueHidden = value;
         }
     }
+
+    /// <summary>
+    /// The setting's default, recorded when its value is first read (None until then); a reported
+    /// setting counts as changed when its value does not read as this.
+    /// </summary>
+    public FSharpOption<object> Default { get; set; }
 }

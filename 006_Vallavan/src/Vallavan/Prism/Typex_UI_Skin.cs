@@ -47,7 +47,7 @@ namespace Vallavan.Prism
                 case Skin.Type.TextElement.Punctuation: @this.Style = LookupStyle("TypePunctuationTextElementStyle"); return;
                 case Skin.Type.TextElement.OptionLiteral: @this.Style = LookupStyle("TypeOptionLiteralTextElementStyle"); return;
                 case Skin.Type.TextElement.Attribute: @this.Style = LookupStyle("TypeAttributeTextElementStyle"); return;
-                case Skin.Type.TextElement.Type: @this.Style = LookupStyle("TypeTypeNameTextElementStyle"); return;
+                case Skin.Type.TextElement.TypeName: @this.Style = LookupStyle("TypeTypeNameTextElementStyle"); return;
                 case Skin.Type.TextElement.Bracket: @this.Style = LookupStyle("TypeBracketTextElementStyle"); return;
                 case Skin.Type.TextElement.UntranslatedTextLiteral: @this.Style = LookupStyle("TypeUntranslatedTextLiteralTextElementStyle"); return;
                 case Skin.Type.TextElement.TranslatedTextLiteral: @this.Style = LookupStyle("TypeTranslatedTextLiteralTextElementStyle"); return;

@@ -13,7 +13,7 @@ namespace Vallavan.Prism.ViewModel
     /// </summary>
     [Microsoft.FSharp.Core.RequireQualifiedAccess()]
     [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Module)]
-    public static class TextSearchKindSetting
+    public static partial class TextSearchKindSetting
     {
         [Microsoft.FSharp.Core.LiteralAttribute()]
         [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
@@ -99,7 +99,7 @@ namespace Vallavan.Prism.ViewModel
     /// </summary>
     [Microsoft.FSharp.Core.RequireQualifiedAccess()]
     [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Module)]
-    public static class ImmediateInsightButtonStyleSetting
+    public static partial class ImmediateInsightButtonStyleSetting
     {
         [Microsoft.FSharp.Core.LiteralAttribute()]
         [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
