@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
-using Vallavan.Prism.Mvvm.ViewModels.Object;
+using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
 using Vallavan.Services.WorkspaceQuery.SymbolsQuery;
 using Vallavan.Syntax;
 using Vallavan.Syntax.VersionList;

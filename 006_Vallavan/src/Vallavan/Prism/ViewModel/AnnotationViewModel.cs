@@ -8,7 +8,6 @@ using Serilog;
 using Vallavan.Mvvm.Inject.Faults;
 using static Vallavan.Prism.Command;
 using Vallavan.Prism.View;
-using Vallavan.Prism.ViewModel.ObjectElementViewModel;
 using Vallavan.Semantics;
 using Vallavan.Syntax;
 using Vallavan.Util;

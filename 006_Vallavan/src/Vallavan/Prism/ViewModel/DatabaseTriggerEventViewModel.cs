@@ -11,7 +11,6 @@ using Vallavan.Graph;
 using Vallavan.Index;
 using Vallavan.License;
 using static Vallavan.Prism.Command;
-using Vallavan.Prism.ViewModel.ObjectElementViewModel;
 using Vallavan.Semantics;
 using Vallavan.Syntax;
 using Vallavan.Util;

@@ -23,17 +23,17 @@ namespace Vallavan.Prism.ViewModel
     [AbstractClass]
     public abstract partial class DeclarationViewModel : ObjectElementViewModel
     {
-        public abstract override DeclarationViewModel UIClone(
+        public abstract DeclarationViewModel UIClone(
             [OptionalArgument] FSharpOption<ObjectContextViewModel> context);
 
-        public abstract override void Outline(OutlineWriter writer);
+        public abstract void Outline(OutlineWriter writer);
 
         public DeclarationStaticAnalysisViewModel? StaticAnalysis
         {
             set => Set(ref staticAnalysis, value, nameof(StaticAnalysis));
         }
 
-        public override string SyntaxName
+        public virtual string SyntaxName
         {
             get 
             {
@@ -81,7 +81,7 @@ namespace Vallavan.Prism.ViewModel
             AddChild(super);
         }
 
-        public override OutlineNodeDescriptor OutlineDescriptor
+        public virtual OutlineNodeDescriptor OutlineDescriptor
         {
             get
             {

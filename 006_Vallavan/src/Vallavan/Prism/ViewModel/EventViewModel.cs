@@ -10,7 +10,6 @@ using static Vallavan.Prism.ViewModel.CommandConditions;
 using Vallavan.Graph;
 using Vallavan.License;
 using Vallavan.Prism.View.Graph;
-using Vallavan.Prism.ViewModel.ObjectElementViewModel;
 using Vallavan.Syntax;
 using Vallavan.Util;
 using Window = System.Windows.Window;

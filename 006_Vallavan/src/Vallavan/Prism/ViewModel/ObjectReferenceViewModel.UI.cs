@@ -1,4 +1,5 @@
 using Microsoft.FSharp.Core;
+using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
 using Microsoft.FSharp.Control;
 using System.Collections.ObjectModel;
 using System.Reactive.Linq;

@@ -1,5 +1,6 @@
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
+using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
 using Microsoft.FSharp.Control;
 using Serilog;
 using System.Windows;

@@ -13,7 +13,6 @@ using static Vallavan.Prism.Command;
 using Vallavan.Prism.Mvvm.ViewModels.Async;
 using Vallavan.Prism.View.Graph;
 using Vallavan.Prism.View.Outline;
-using Vallavan.Prism.ViewModel.ObjectElementViewModel;
 using Vallavan.Semantics;
 using Vallavan.Syntax;
 using Vallavan.Util;

@@ -12,7 +12,6 @@ using static Vallavan.Prism.Command;
 using Vallavan.Prism.Mvvm.ViewModels.Async;
 using Vallavan.Prism.View;
 using Vallavan.Prism.View.AppSummary;
-using Vallavan.Prism.ViewModel.ObjectElementViewModel;
 using Vallavan.Semantics;
 using Vallavan.Syntax;
 using Vallavan.Util;

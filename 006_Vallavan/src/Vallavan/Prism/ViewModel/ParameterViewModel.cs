@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using Microsoft.FSharp.Core;
-using Vallavan.Prism.ViewModel.ObjectElementViewModel;
 using Vallavan.Syntax;
 
 #nullable enable

@@ -60,6 +60,12 @@ public abstract class TreeNodeViewModel : ViewModel, Vallavan.Prism.Mvvm.Interfa
 
     public virtual bool IsSelectionEnabled => true;
 
+    /// <summary>Whether the node is drawn as a header row (object elements say so for themselves).</summary>
+    public virtual bool IsHeader => false;
+
+    /// <summary>The declaration the node stands for, when it stands for one.</summary>
+    public virtual Microsoft.FSharp.Core.FSharpOption<Vallavan.Semantics.DeclarationReference> DeclarationReference => null;
+
     public bool IsSelected => isSelected;
 
     /// <summary>

@@ -15,7 +15,6 @@ using Vallavan.License;
 using static Vallavan.Prism.Command;
 using Vallavan.Prism.View.Graph;
 using Vallavan.Prism.View.Outline;
-using Vallavan.Prism.ViewModel.ObjectElementViewModel;
 using Vallavan.Semantics;
 using Vallavan.Syntax;
 using Vallavan.Util;

@@ -25,7 +25,7 @@ using Vallavan.Syntax.PrismPath;
 using Vallavan.Syntax.Xliff;
 using Vallavan.Workspace;
 
-namespace Vallavan.Prism.Mvvm.ViewModels.Al.Object;
+namespace Vallavan.Prism.ViewModel;
 
 [Serializable]
 [AbstractClass]

@@ -1,0 +1,232 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Immutable;
+using System.Reactive.Disposables;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Core;
+using Vallavan.Basis;
+using Vallavan.Folder;
+using Vallavan.Index.Snapshot;
+using Vallavan.Index.Symbol;
+using Vallavan.Semantics;
+using Vallavan.Syntax;
+using Vallavan.Workspace;
+
+namespace Vallavan.Prism.ViewModel;
+
+/// <summary>
+/// What every element of a shown object shares: the workspace (held weakly), the object, the node
+/// path the elements are read in (the object's own, or an extension's whose declarations are
+/// merged into it), the extension objects and inherited interfaces loaded for it, its static
+/// analysis, its view settings and the disposables that go with the object view.
+/// The fields keep the names the compiled closures read them by (jku..jlg); the named members are
+/// the same values under the names the view models read.
+/// </summary>
+[Serializable]
+public sealed class ObjectContextViewModel
+{
+	/// <summary>The workspace, held weakly so a closed workspace can be collected.</summary>
+	internal WeakReference<WorkspaceViewModel> jku;
+
+	/// <summary>The shown object, as its module and name.</summary>
+	internal QualifiedObjectReference jkv;
+
+	/// <summary>The shown object's symbol.</summary>
+	internal int jkw;
+
+	/// <summary>Symbols of the objects that extend the shown object (two groups, loaded together).</summary>
+	internal IEnumerable<int> jkx;
+
+	internal IEnumerable<int> jky;
+
+	/// <summary>The node path the elements are read in.</summary>
+	internal NodePath jkz;
+
+	/// <summary>The extension objects loaded by LoadExtensionObjectsAsync.</summary>
+	internal FSharpList<ExtensionObjectMetadata> jla;
+
+	/// <summary>The interfaces whose procedures are inherited, loaded by LoadInheritedInterfacesAsync.</summary>
+	internal FSharpList<InheritedInterfaceMetadata> jlb;
+
+	/// <summary>The object's static analysis.</summary>
+	internal ObjectStaticAnalysisViewModel jlc;
+
+	/// <summary>Whether the declarations of the extension objects are merged into the view.</summary>
+	internal bool jld;
+
+	/// <summary>Disposed with the object view; cleared when it is left.</summary>
+	internal CompositeDisposable jle;
+
+	internal ObjectViewSettingsViewModel jlf;
+
+	/// <summary>Carried over unchanged by every copy of the context; nothing in the view models reads it.</summary>
+	internal object jlg;
+
+	public ObjectContextViewModel(
+		WeakReference<WorkspaceViewModel> workspace,
+		QualifiedObjectReference objectReference,
+		int objectId,
+		IEnumerable<int> extensionObjects,
+		IEnumerable<int> extensionObjects2,
+		NodePath nodePath,
+		FSharpList<ExtensionObjectMetadata> extensions,
+		FSharpList<InheritedInterfaceMetadata> inheritedInterfaces,
+		ObjectStaticAnalysisViewModel analysis,
+		bool mergeExtensionDeclarations,
+		CompositeDisposable disposables,
+		ObjectViewSettingsViewModel viewSettings,
+		object tag)
+	{
+		jku = workspace;
+		jkv = objectReference;
+		jkw = objectId;
+		jkx = extensionObjects;
+		jky = extensionObjects2;
+		jkz = nodePath;
+		jla = extensions;
+		jlb = inheritedInterfaces;
+		jlc = analysis;
+		jld = mergeExtensionDeclarations;
+		jle = disposables;
+		jlf = viewSettings;
+		jlg = tag;
+	}
+
+	public WeakReference<WorkspaceViewModel> workspace => jku;
+
+	public WeakReference<WorkspaceViewModel> workspaceRef => jku;
+
+	public WeakReference<WorkspaceViewModel> WorkspaceCache => jku;
+
+	public WorkspaceViewModel rootWorkspace => MemoryManagement.Deref(jku);
+
+	public QualifiedObjectReference objectReference => jkv;
+
+	public int objectId => jkw;
+
+	public NodePath nodePath => jkz;
+
+	public NodePath NodePath => jkz;
+
+	public NodePath objectContext => jkz;
+
+	public NodePath root_np => jkz;
+
+	public FSharpList<ExtensionObjectMetadata> Extensions => jla;
+
+	public FSharpList<InheritedInterfaceMetadata> InheritedInterfaces => jlb;
+
+	public ObjectStaticAnalysisViewModel analysis => jlc;
+
+	public bool MergeExtensionDeclarations => jld;
+
+	public CompositeDisposable disposables => jle;
+
+	public ObjectViewSettingsViewModel options => jlf;
+
+	public ObjectViewSettingsViewModel ViewSettings => jlf;
+
+	public ObjectViewSettingsViewModel config => jlf;
+
+	public WorkspaceSymbolIndex Symbols => MemoryManagement.Deref(jku).Context.Symbols;
+
+	public INavigator Navigator => MemoryManagement.Deref(jku).Context.Navigator;
+
+	/// <summary>
+	/// Set only when the node path is in another object than the shown one, i.e. the element comes
+	/// from an extension merged into the view. Holds that object's symbol.
+	/// </summary>
+	public FSharpValueOption<int> ImportedFromExtensionalObject
+	{
+		get
+		{
+			int inObject = jkz.ObjectSymbol;
+			return inObject != jkw ? FSharpValueOption<int>.NewValueSome(inObject) : FSharpValueOption<int>.ValueNone;
+		}
+	}
+
+	public bool IsExtensionalImport => ImportedFromExtensionalObject.IsSome;
+
+	/// <summary>An extension's element shown merged into the base object, so it gets the extension mark.</summary>
+	public bool IsVisualExtensionImport => IsExtensionalImport && jld;
+
+	/// <summary>The object the element is declared in: the extension it is imported from, else the shown object.</summary>
+	public int DefinedInObject
+	{
+		get
+		{
+			FSharpValueOption<int> imported = ImportedFromExtensionalObject;
+			return imported.IsSome ? imported.Item : jkw;
+		}
+	}
+
+	/// <summary>For an imported element: the extension it comes from, as text; otherwise null.</summary>
+	public object ExtensionDescriptor
+	{
+		get
+		{
+			FSharpValueOption<int> imported = ImportedFromExtensionalObject;
+			if (!imported.IsSome)
+			{
+				return null;
+			}
+			return "From " + Symbols.Format(imported.Item, ObjectReferenceFormat.Default);
+		}
+	}
+
+	/// <summary>The object with this symbol, as its module and name.</summary>
+	public QualifiedObjectReference Q(int objectSymbol) => Symbols.Object(objectSymbol).QualifiedNameReference;
+
+	public QualifiedObjectReference ObjectReference(int objectSymbol) => Q(objectSymbol);
+
+	/// <summary>Makes a local link absolute in the object the element is declared in.</summary>
+	public Link Globalize(Link link) => link.Globalize(Q(DefinedInObject));
+
+	/// <summary>
+	/// For an external link opened in the extended-object view (explicitly, or through Current while
+	/// the workspace shows the extended object) on an element imported from an extension, the link
+	/// is rebuilt to be shown in the base (shown) object. All other links come back unchanged.
+	/// </summary>
+	public Link ShowInBaseObject(Link link)
+	{
+		if (link is Link.ExternalReferenceLink external && IsExtensionalImport)
+		{
+			LinkInfo info = external.Item;
+			bool inExtendedObject = info.View == LinkView.ExtendedObject
+				|| (info.View == LinkView.Current && MemoryManagement.Deref(jku).Context.ViewChoice == PrismViewChoice.ExtendedObject);
+			if (inExtendedObject)
+			{
+				return Link.NewExternalReferenceLink(info with { ShowInBaseObject = true, ShownIn = FSharpOption<Link>.Some(Link.NewExternalObjectLink(Q(jkw))) });
+			}
+		}
+		return link;
+	}
+
+	/// <summary>The same context, read in the given object of the given module (an extension or an inherited interface).</summary>
+	public ObjectContextViewModel WithNodePath(Guid moduleId, AlObject @object)
+	{
+		var reference = new QualifiedObjectReference(moduleId, @object.NameReference);
+		FSharpValueOption<int> symbol = Symbols.TryContextFreeObjectSymbol(reference);
+		NodePath top = NodePath.NewTop(new ObjectMetadataStep(moduleId, symbol.IsSome ? symbol.Item : -1));
+		NodePath path = NodePath.NewObjectStep(new Step<AlObject>(top, @object, ImmutableArray.Create(@object.Position)));
+		return new ObjectContextViewModel(jku, jkv, jkw, jkx, jky, path, jla, jlb, jlc, jld, jle, jlf, jlg);
+	}
+
+	/// <summary>The same context with other view settings (an outline drawn its own way).</summary>
+	public ObjectContextViewModel WithObjectViewSettings(ObjectViewSettingsViewModel viewSettings) =>
+		new ObjectContextViewModel(jku, jkv, jkw, jkx, jky, jkz, jla, jlb, jlc, jld, jle, viewSettings, jlg);
+
+	/// <summary>The declarations of an object of the given module as index nodes, each in its node path.</summary>
+	public ObjectSnapshotIndexNode<NodePath> CreateSnapshotIndex(Guid moduleId, AlObject @object)
+	{
+		var reference = new QualifiedObjectReference(moduleId, @object.NameReference);
+		FSharpValueOption<int> symbol = Symbols.TryContextFreeObjectSymbol(reference);
+		return new ObjectSnapshotIndexNode<NodePath>(
+			NodePath.NewTop(new ObjectMetadataStep(moduleId, symbol.IsSome ? symbol.Item : -1)),
+			@object,
+			NodePathContextBuilderModule.NodePathContextBuilder(Symbols),
+			RecursionControlModule.NoAl,
+			SystemFields.All,
+			true);
+	}
+}
