@@ -38,3 +38,12 @@ public static class MemoryManagement
 
     public static FSharpOption<T> strongly<T>(WeakReference<T> reference) where T : class => tryDeref(reference);
 }
+
+/// <summary>A weak reference's target read as a property (workspace.Value), the way MemoryManagement.Deref reads it.</summary>
+public static class WeakReferenceExtensions
+{
+    extension<T>(WeakReference<T> reference) where T : class
+    {
+        public T Value => MemoryManagement.Deref(reference);
+    }
+}
