@@ -147,8 +147,8 @@ public sealed class ObjectContextViewModel
 
 	public bool IsExtensionalImport => ImportedFromExtensionalObject.IsSome;
 
-	/// <summary>An extension's element shown merged into the base object, so it gets the extension mark.</summary>
-	public bool IsVisualExtensionImport => IsExtensionalImport && jld;
+	/// <summary>An element shown in the object but brought in from another (an extension or an inherited interface): it gets the extension mark.</summary>
+	public bool IsVisualExtensionImport => IsExtensionalImport;
 
 	/// <summary>The object the element is declared in: the extension it is imported from, else the shown object.</summary>
 	public int DefinedInObject
