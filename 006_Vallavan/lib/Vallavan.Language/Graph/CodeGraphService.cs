@@ -47,6 +47,8 @@ namespace Vallavan.Graph
     /// </summary>
     public interface ICodeGraphService : IDisposable
     {
+        /// <summary>The service's identity, as its supervisor reports it.</summary>
+        CodeGraphServiceId Id { get; }
         CodeGraphServiceConfiguration Configuration { get; }
         FSharpOption<CodeGraphDetail> Detail { get; }
         CodeGraphStatus Status { get; }
@@ -75,6 +77,8 @@ namespace Vallavan.Graph
     public interface ICodeGraphServiceSupervisor
     {
         event FSharpHandler<CodeGraphServiceSupervisorEvent> ServiceChanged;
+        /// <summary>Watches a service: each of its status changes is raised as ServiceChanged.</summary>
+        void Supervise(ICodeGraphService service);
     }
 
     /// <summary>Functions on code graph services (the F# module beside the interface).</summary>

@@ -39,19 +39,28 @@ namespace Vallavan.Graph
 
     /// <summary>A code graph service of the supervisor started, stopped or changed.</summary>
     [Serializable]
-    public sealed record CodeGraphServiceSupervisorEvent(Vallavan.Graph.Server.CodeGraphServiceId ServiceId, string Event);
+    public sealed record CodeGraphServiceSupervisorEvent(CodeGraphServiceId ServiceId, CodeGraphStatusChangedEvent Event);
 
-    /// <summary>Options of the procedural graph server: where it listens and how much it keeps.</summary>
+    /// <summary>Options of the procedural graph server: the symbol index the graph is built from
+    /// and the log it writes to.</summary>
+    public sealed record ProceduralGraphServerOptions(Vallavan.Index.Symbol.WorkspaceSymbolIndex Symbols, Serilog.ILogger Logger);
+
+    /// <summary>The identity of one code graph service (a fresh Ulid each time one is made).</summary>
     [Serializable]
-    public sealed record ProceduralGraphServerOptions(string Address, int MaximumResultCount);
+    public sealed class CodeGraphServiceId : IEquatable<CodeGraphServiceId>
+    {
+        CodeGraphServiceId(Ulid item) { Item = item; }
+        public Ulid Item { get; }
+        public static CodeGraphServiceId NewCodeGraphServiceId(Ulid item) => new(item);
+        public bool Equals(CodeGraphServiceId other) => other is not null && Item.Equals(other.Item);
+        public override bool Equals(object obj) => obj is CodeGraphServiceId other && Equals(other);
+        public override int GetHashCode() => Item.GetHashCode();
+        public override string ToString() => Item.ToString();
+    }
 }
 
 namespace Vallavan.Graph.Server
 {
-    /// <summary>Which code graph service of a supervisor an event is about.</summary>
-    [Serializable]
-    public sealed record CodeGraphServiceId(Guid WorkspaceId, Vallavan.Graph.CodeGraphDetail Detail);
-
     /// <summary>A stored query of the graph server: its file and text, and whether it needs the
     /// full graph.</summary>
     [Serializable]
