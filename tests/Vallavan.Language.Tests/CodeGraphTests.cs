@@ -132,3 +132,34 @@ public class CodeGraphTests : IClassFixture<FlowWorkspace>
         Assert.Throws<InvalidOperationException>(() => service.FindGraphAsync(post, FlowDirection.Forward, null, null, null));
     }
 }
+
+/// <summary>The code graph as RDF triples, as the graph server is given it.</summary>
+public class RdfGraphTests : IClassFixture<FlowWorkspace>
+{
+    readonly WorkspaceSymbolIndex index;
+
+    public RdfGraphTests(FlowWorkspace workspace) { index = WorkspaceSymbolIndex.LoadFolder(workspace.Root); }
+
+    [Fact]
+    public void TheFullGraphsTriplesHoldDeclarationsCallsAndDataOperations()
+    {
+        var text = new StringWriter();
+        var (nodes, edges) = Vallavan.Graph.Rdf.RdfGraphWriter.WriteNTriples(index, CodeGraphDetail.Full, text);
+        var lines = text.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries);
+        string NodeNamed(string name) => lines.Single(l => l.Contains("<urn:vallavan:al#name> \"" + name + "\" .")).Split(' ')[0];
+
+        // Full detail keeps the table's field, typed and named.
+        var field = NodeNamed("No.");
+        Assert.Contains($"{field} <http://www.w3.org/1999/02/22-rdf-syntax-ns#type> <urn:vallavan:al#FieldNode> .", lines);
+        var table = NodeNamed("Flow Order");
+        Assert.Contains($"{table} <urn:vallavan:al#contains> {field} .", lines);
+        Assert.Contains($"{table} <urn:vallavan:al#objectId> \"50200\"^^<http://www.w3.org/2001/XMLSchema#integer> .", lines);
+        // The call, and the insert as an edge and as a statement with its certainty.
+        var create = NodeNamed("CreateOrder");
+        Assert.Contains($"{NodeNamed("Post")} <urn:vallavan:al#calls> {create} .", lines);
+        Assert.Contains($"{create} <urn:vallavan:al#inserts> {table} .", lines);
+        var statement = lines.Single(l => l.EndsWith($"<http://www.w3.org/1999/02/22-rdf-syntax-ns#predicate> <urn:vallavan:al#inserts> .")).Split(' ')[0];
+        Assert.Contains($"{statement} <urn:vallavan:al#certainty> \"True\" .", lines);
+        Assert.True(nodes > 0 && edges > 0);
+    }
+}

@@ -35,7 +35,10 @@ namespace Vallavan.Graph
 
     /// <summary>How far a workspace's translation into a graph has come.</summary>
     [Serializable]
-    public sealed record WorkspaceCodeGraphTranslatorProgress(string kind, double progress);
+    public sealed record WorkspaceCodeGraphTranslatorProgress(WorkspaceCodeGraphTranslatorProgressKind kind, Vallavan.Basis.ProgressIndex progress);
+
+    /// <summary>The two phases of a workspace's translation into a graph.</summary>
+    public enum WorkspaceCodeGraphTranslatorProgressKind { SyntaxTranslation, NameResolutionTranslation }
 
     /// <summary>The settings a code graph service runs with.</summary>
     [Serializable]

@@ -20,34 +20,55 @@ namespace Vallavan.Graph.Server
     /// between procedures and the data operations (read, insert, modify, delete, rename) on tables.
     /// Flows follow calls and data operations; the service answers searches over it in process.
     /// </summary>
-    public sealed class ProceduralGraphServer : ICodeGraphService
+    public sealed class ProceduralGraphServer : CodeGraphServiceBase
     {
-        readonly ProceduralGraphServerOptions options;
-        ProceduralGraph graph;
-        CodeGraphStatus status = CodeGraphStatus.Provisioning;
-        WorkspaceCodeGraphIndex graphIndex = new(FSharpList<string>.Empty, FSharpList<string>.Empty);
-
-        ProceduralGraphServer(ProceduralGraphServerOptions options, CodeGraphServiceId id)
-        {
-            this.options = options;
-            Id = id;
-        }
+        ProceduralGraphServer(ProceduralGraphServerOptions options, CodeGraphServiceId id) : base(options.Symbols, options.Logger, id) { }
 
         /// <summary>A procedural graph service over the options' symbol index (not yet built).</summary>
         public static ProceduralGraphServer New(ProceduralGraphServerOptions options, FSharpOption<CodeGraphServiceId> id) =>
             new(options, id != null ? id.Value : CodeGraphServiceId.NewCodeGraphServiceId(Ulid.NewUlid()));
 
+        /// <summary>The procedural graph holds procedures only, whatever detail is asked for.</summary>
+        protected override CodeGraphDetail DetailFor(CodeGraphDetail requested) => CodeGraphDetail.Procedural;
+    }
+
+    /// <summary>
+    /// A code graph service whose graph is built from the symbol index and searched in process;
+    /// the kinds of service differ in the detail they build and in how they are queried.
+    /// </summary>
+    public abstract class CodeGraphServiceBase : ICodeGraphService
+    {
+        protected readonly WorkspaceSymbolIndex symbols;
+        protected readonly Serilog.ILogger logger;
+        ProceduralGraph graph;
+        CodeGraphDetail detail;
+        CodeGraphStatus status = CodeGraphStatus.Provisioning;
+        WorkspaceCodeGraphIndex graphIndex = new(FSharpList<string>.Empty, FSharpList<string>.Empty);
+
+        protected CodeGraphServiceBase(WorkspaceSymbolIndex symbols, Serilog.ILogger logger, CodeGraphServiceId id)
+        {
+            this.symbols = symbols;
+            this.logger = logger;
+            Id = id;
+        }
+
         public CodeGraphServiceId Id { get; }
-        public CodeGraphServiceConfiguration Configuration => new(graphIndex, CodeGraphDetail.Procedural);
-        public FSharpOption<CodeGraphDetail> Detail => graph != null ? FSharpOption<CodeGraphDetail>.Some(CodeGraphDetail.Procedural) : null;
+        public CodeGraphServiceConfiguration Configuration => new(graphIndex, detail ?? CodeGraphDetail.Procedural);
+        public FSharpOption<CodeGraphDetail> Detail => graph != null ? FSharpOption<CodeGraphDetail>.Some(detail) : null;
         public CodeGraphStatus Status => status;
         public event FSharpHandler<CodeGraphStatusChangedEvent> StatusChanged;
         public WorkspaceCodeGraphIndex GraphIndex => graphIndex;
-        /// <summary>The procedural graph has no query endpoint.</summary>
-        public object Sparql => null;
+        /// <summary>The query endpoint; an in-process graph has none.</summary>
+        public virtual object Sparql => null;
         public int NodeCount => graph?.Nodes.Count ?? 0;
         public int EdgeCount => graph?.EdgeCount ?? 0;
         internal ProceduralGraph Graph => graph;
+
+        protected abstract CodeGraphDetail DetailFor(CodeGraphDetail requested);
+        /// <summary>Hands a built graph on (to a server, say) before the service is active.</summary>
+        internal virtual Task PublishAsync(ProceduralGraph graph, CodeGraphDetail detail) => Task.CompletedTask;
+        /// <summary>Takes the graph back from where it was handed on.</summary>
+        protected virtual Task WithdrawAsync() => Task.CompletedTask;
 
         void SetStatus(CodeGraphStatus value)
         {
@@ -55,30 +76,35 @@ namespace Vallavan.Graph.Server
             StatusChanged?.Invoke(this, new CodeGraphStatusChangedEvent(value));
         }
 
-        public FSharpAsync<Unit> StartAsync(CodeGraphDetail detail, IProgress<WorkspaceCodeGraphTranslatorProgress> progress) =>
-            FSharpAsync.AwaitTask(Task.Run(() =>
+        public FSharpAsync<Unit> StartAsync(CodeGraphDetail requested, IProgress<WorkspaceCodeGraphTranslatorProgress> progress) =>
+            FSharpAsync.AwaitTask(Task.Run(async () =>
             {
                 if (status.IsActive) return;
                 SetStatus(CodeGraphStatus.Activating);
                 try
                 {
-                    graph = ProceduralGraph.Build(options.Symbols, progress);
-                    graphIndex = new WorkspaceCodeGraphIndex(ListModule.OfSeq(graph.SyntaxErrors), ListModule.OfSeq(graph.NameResolutionErrors));
-                    options.Logger?.Information("Procedural code graph built: {Nodes} nodes, {Edges} edges", graph.Nodes.Count, graph.EdgeCount);
+                    var d = DetailFor(requested);
+                    var built = ProceduralGraph.Build(symbols, progress, d.IsFull);
+                    await PublishAsync(built, d);
+                    (graph, detail) = (built, d);
+                    graphIndex = new WorkspaceCodeGraphIndex(ListModule.OfSeq(built.SyntaxErrors), ListModule.OfSeq(built.NameResolutionErrors));
+                    logger?.Information("Code graph built: {Nodes} nodes, {Edges} edges", built.Nodes.Count, built.EdgeCount);
                     SetStatus(CodeGraphStatus.Active);
                 }
                 catch (Exception ex)
                 {
-                    options.Logger?.Error(ex, "Procedural code graph could not be built");
+                    logger?.Error(ex, "Code graph could not be built");
                     SetStatus(CodeGraphStatus.NewFailed(ex.Message));
                 }
             }));
 
         public FSharpAsync<Unit> StopAsync(IProgress<WorkspaceCodeGraphTranslatorProgress> progress) =>
-            FSharpAsync.AwaitTask(Task.Run(() =>
+            FSharpAsync.AwaitTask(Task.Run(async () =>
             {
                 if (status.IsExit) return;
                 SetStatus(CodeGraphStatus.Deactivating);
+                try { if (graph != null) await WithdrawAsync(); }
+                catch (Exception ex) { logger?.Warning(ex, "Code graph could not be withdrawn"); }
                 graph = null;
                 SetStatus(CodeGraphStatus.Exit);
             }));
@@ -109,7 +135,7 @@ namespace Vallavan.Graph.Server
             return channel.Reader;
         }
 
-        ProceduralGraph Active => graph ?? throw new InvalidOperationException("The procedural code graph is not active.");
+        ProceduralGraph Active => graph ?? throw new InvalidOperationException("The code graph is not active.");
 
         public ChannelReader<GraphNodePath> ContextualizeNodesAsync(DataStream<int> nodes, FSharpOption<CancellationToken> cancellationToken) =>
             Stream(nodes.Items.Select(n => Active.PathOf(n)), cancellationToken);
@@ -123,14 +149,14 @@ namespace Vallavan.Graph.Server
         public FSharpAsync<ChannelReader<int>> FindShortestPathAsync(int source, int target, CodeGraphDetail detail, FSharpOption<CancellationToken> cancellationToken) =>
             FSharpAsync.AwaitTask(Task.FromResult(Stream(Active.ShortestPath(source, target), cancellationToken)));
 
-        /// <summary>The procedural graph holds no commit history: no node has commits.</summary>
+        /// <summary>The graph holds no commit history: no node has commits.</summary>
         public FSharpAsync<ChannelReader<int>> FindCommitsAsync(int node, FSharpOption<CancellationToken> cancellationToken) =>
             FSharpAsync.AwaitTask(Task.FromResult(Stream(Enumerable.Empty<int>(), cancellationToken)));
 
-        public FSharpAsync<FSharpResult<string, string>> ExecuteSparqlAsync(string query, SparqlResultFormat resultsFormat, IProgress<WorkspaceCodeGraphTranslatorProgress> progress) =>
+        public virtual FSharpAsync<FSharpResult<string, string>> ExecuteSparqlAsync(string query, SparqlResultFormat resultsFormat, IProgress<WorkspaceCodeGraphTranslatorProgress> progress) =>
             FSharpAsync.AwaitTask(Task.FromResult(FSharpResult<string, string>.NewError("The procedural code graph has no query endpoint; queries need the full code graph.")));
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             if (!status.IsExit) SetStatus(CodeGraphStatus.Exit);
             graph = null;
@@ -172,7 +198,9 @@ namespace Vallavan.Graph.Server
 
         static string Key(string name) => name.ToUpperInvariant();
 
-        public static ProceduralGraph Build(WorkspaceSymbolIndex symbols, IProgress<WorkspaceCodeGraphTranslatorProgress> progress)
+        /// <summary>The graph of a workspace: procedures and triggers; with full detail also the
+        /// fields, keys and enum values (declarations that are no flow nodes).</summary>
+        public static ProceduralGraph Build(WorkspaceSymbolIndex symbols, IProgress<WorkspaceCodeGraphTranslatorProgress> progress, bool full = false)
         {
             var g = new ProceduralGraph();
             foreach (var unit in symbols.CompilationUnits)
@@ -212,14 +240,30 @@ namespace Vallavan.Graph.Server
                         g.members.TryAdd((s, Key(f.Name + "." + t.Item2.Name)), n);
                         g.Edge(objectNode, n, NodeLabel.FieldTrigger);
                     }
-                progress?.Report(new WorkspaceCodeGraphTranslatorProgress("Syntax", (s + 1) / (double)(2 * count)));
+                if (full)
+                {
+                    foreach (var f in o.Fields)
+                        g.Declaration(s, objectNode, f.Identifier, NodeLabel.FieldNode, NodeLabel.Field, DeclarationReference.NewExternalReference(qoref, DeclarationReference.NewFieldDeclarationReference(f.TypedIdentifier)));
+                    foreach (var k in o.Keys)
+                        g.Declaration(s, objectNode, k.Identifier, NodeLabel.KeyNode, NodeLabel.Key, DeclarationReference.NewExternalReference(qoref, DeclarationReference.NewKeyDeclarationReference(k.Identifier)));
+                    foreach (var v in o.EnumValues)
+                        g.Declaration(s, objectNode, v.Identifier, NodeLabel.EnumValueNode, NodeLabel.EnumValue, DeclarationReference.NewExternalReference(qoref, DeclarationReference.NewEnumValueDeclarationReference(v.Identifier)));
+                }
+                progress?.Report(new WorkspaceCodeGraphTranslatorProgress(WorkspaceCodeGraphTranslatorProgressKind.SyntaxTranslation, new Vallavan.Basis.ProgressIndex((uint)(s + 1), FSharpValueOption<uint>.NewValueSome((uint)count))));
             }
             for (var s = 0; s < count; s++)
             {
                 g.AddFlows(symbols, s);
-                progress?.Report(new WorkspaceCodeGraphTranslatorProgress("NameResolution", 0.5 + (s + 1) / (double)(2 * count)));
+                progress?.Report(new WorkspaceCodeGraphTranslatorProgress(WorkspaceCodeGraphTranslatorProgressKind.NameResolutionTranslation, new Vallavan.Basis.ProgressIndex((uint)(s + 1), FSharpValueOption<uint>.NewValueSome((uint)count))));
             }
             return g;
+        }
+
+        void Declaration(int symbol, int objectNode, Identifier identifier, NodeLabel label, NodeLabel edge, DeclarationReference declaration)
+        {
+            var n = Add(id => GraphNode.NewGeneric(id, FSharpValueOption<string>.NewValueSome(identifier.Name), label, false), objectNode, declaration);
+            members.TryAdd((symbol, Key(label + ":" + identifier.Name)), n);
+            Edge(objectNode, n, edge);
         }
 
         // The record methods that are data operations on the record's table.
@@ -396,6 +440,9 @@ namespace Vallavan.Graph.Server
                     {
                         DeclarationReference.ProcedureDeclarationReference p => p.Item3.Name,
                         DeclarationReference.TriggerDeclarationReference t => t.Item.Name,
+                        DeclarationReference.FieldDeclarationReference f => NodeLabel.FieldNode + ":" + f.Item.Identifier.Name,
+                        DeclarationReference.KeyDeclarationReference k => NodeLabel.KeyNode + ":" + k.Item.Name,
+                        DeclarationReference.EnumValueDeclarationReference v => NodeLabel.EnumValueNode + ":" + v.Item.Name,
                         _ => null,
                     };
                     if (name != null && members.TryGetValue((os.Item, Key(name)), out var m)) return m;
@@ -416,12 +463,10 @@ namespace Vallavan.Graph.Server
 
         IEnumerable<int> Next(int node, Vallavan.License.FlowDirection direction)
         {
-            // Containment (module to object to procedure) is not a flow; calls and data operations are.
-            bool Flow(int source, NodeLabel label) => !(label is NodeLabel.Module or NodeLabel.Trigger or NodeLabel.FieldTrigger
-                || label == NodeLabel.Procedure && Nodes[source].Node is GraphNode.Object);
+            // Containment (module to object to declaration) is not a flow; calls and data operations are.
             if (IsBackward(direction))
-                return In[node].Where(e => Flow(e.Source, e.Label)).Select(e => e.Source);
-            return Out[node].Where(e => Flow(node, e.Label)).Select(e => e.Target);
+                return In[node].Where(e => Nodes[node].Parent != e.Source).Select(e => e.Source);
+            return Out[node].Where(e => Nodes[e.Target].Parent != node).Select(e => e.Target);
         }
 
         /// <summary>Inbound, backward and inward flows go from callee to caller; the others from
