@@ -163,3 +163,28 @@ public class RdfGraphTests : IClassFixture<FlowWorkspace>
         Assert.True(nodes > 0 && edges > 0);
     }
 }
+
+/// <summary>A query template's variables replaced by the values its parameters bind.</summary>
+public class SparqlTemplateTests
+{
+    [Fact]
+    public void BoundVariablesBecomeTermsOfTheirKind()
+    {
+        var query = "SELECT ?n WHERE { ?n a ?label . ?n al:name ?name . ?n ?edge ?target . FILTER(?nameLength > ?min) }";
+        var bindings = new[]
+        {
+            new Vallavan.Graph.Sparql.TypedVariableBinding("label", NodeLabel.ProcedureNode),
+            new Vallavan.Graph.Sparql.TypedVariableBinding("edge", Vallavan.Graph.Rdf.EdgeLabel.calls),
+            new Vallavan.Graph.Sparql.TypedVariableBinding("target", 42),
+            new Vallavan.Graph.Sparql.TypedVariableBinding("name", "Say \"hi\""),
+            new Vallavan.Graph.Sparql.TypedVariableBinding("min", 3L),
+        };
+        // ?nameLength is another variable than ?name and stays; so does the unbound ?n.
+        Assert.Equal(
+            "SELECT ?n WHERE { ?n a al:ProcedureNode . ?n al:name \"Say \\\"hi\\\"\" . ?n al:calls aln:42 . FILTER(?nameLength > \"3\"^^<http://www.w3.org/2001/XMLSchema#integer>) }",
+            Vallavan.Graph.Sparql.SparqlMetadata.replaceVariables(bindings, query));
+
+        Assert.Equal("integer", Vallavan.Graph.Services.XsType.StandardName(Vallavan.Graph.Sparql.SparqlXsdUtil.parseTypeIri("xsd:integer").ResultValue));
+        Assert.True(Vallavan.Graph.Sparql.SparqlXsdUtil.parseTypeIri("urn:other#type").IsError);
+    }
+}

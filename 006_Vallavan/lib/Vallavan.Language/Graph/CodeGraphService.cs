@@ -76,6 +76,9 @@ namespace Vallavan.Graph
         FSharpAsync<FSharpResult<string, string>> ExecuteSparqlAsync(string query, SparqlResultFormat resultsFormat, IProgress<WorkspaceCodeGraphTranslatorProgress> progress);
     }
 
+    /// <summary>A code graph service on a graph server, answering queries over the graph it holds.</summary>
+    public interface ISpecializedCodeGraphService : ICodeGraphService { }
+
     /// <summary>Watches a workspace's code graph services.</summary>
     public interface ICodeGraphServiceSupervisor
     {

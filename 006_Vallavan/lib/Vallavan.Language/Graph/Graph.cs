@@ -69,25 +69,7 @@ namespace Vallavan.Graph.Server
 
 namespace Vallavan.Graph.Sparql
 {
-    /// <summary>A variable's value in a query result, with its type and language when given.</summary>
-    [Serializable]
-    public sealed record TypedVariableBinding(string Value, string Type, string Language = null)
-    {
-        public TypedVariableBinding(string value, string type) : this(value, type, null) { }
-    }
-
     /// <summary>The results of a query as a stream in the requested format.</summary>
     public sealed record SparqlResultsStream(System.IO.Stream Stream);
 }
 
-namespace Vallavan.Graph.Services
-{
-    /// <summary>The XML Schema datatypes of query results.</summary>
-    public static class XsType
-    {
-        const string ns = "http://www.w3.org/2001/XMLSchema#";
-        /// <summary>The short name (xsd:integer) of a datatype's full name.</summary>
-        public static string StandardName(string uri) =>
-            uri != null && uri.StartsWith(ns, StringComparison.Ordinal) ? "xsd:" + uri.Substring(ns.Length) : uri;
-    }
-}

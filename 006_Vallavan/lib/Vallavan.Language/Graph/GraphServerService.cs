@@ -27,7 +27,7 @@ namespace Vallavan.Graph.Server
     /// http://localhost:5082/): PUT graphs/{id} loads N-Triples, POST graphs/{id}/sparql runs a
     /// query, DELETE graphs/{id} drops the graph.
     /// </summary>
-    public sealed class GraphServerService : CodeGraphServiceBase
+    public sealed class GraphServerService : CodeGraphServiceBase, ISpecializedCodeGraphService
     {
         static readonly HttpClient http = new() { Timeout = TimeSpan.FromMinutes(10) };
         readonly GraphServerServiceOptions options;

@@ -15,7 +15,7 @@ namespace Vallavan.Workspace
 
     /// <summary>A module another module depends on.</summary>
     [Serializable]
-    public sealed record ModuleDependency(Guid Id, string Name, string Publisher, Version Version);
+    public sealed partial record ModuleDependency(Guid Id, string Name, string Publisher, Version Version);
 
     /// <summary>A module that may see this module's internals.</summary>
     [Serializable]

@@ -442,13 +442,13 @@ namespace Vallavan.Prism.ViewModel
         /// <summary>
         /// Argument's value as input by the user.
         /// </summary>
-        public abstract override string Value { get; set; }
+        public abstract string Value { get; set; }
 
         /// <summary>
         /// Produces the <c>TypedVariableBinding</c> for the current input. Returns <c>None</c> when
         /// the value could not be parsed. 
         /// </summary>
-        public abstract override Microsoft.FSharp.Core.FSharpOption<TypedVariableBinding> Binding { get; }
+        public abstract Microsoft.FSharp.Core.FSharpOption<TypedVariableBinding> Binding { get; }
     }
 
     /// <summary>
