@@ -63,7 +63,7 @@ namespace Vallavan.Graph
         public CodeGraphServiceId Id { get; }
         public CodeGraphServiceConfiguration Configuration => Running.Configuration;
         public FSharpOption<CodeGraphDetail> Detail => current?.Detail;
-        public CodeGraphStatus Status => current?.Status ?? CodeGraphStatus.Provisioning;
+        public CodeGraphStatus Status => current?.Status ?? CodeGraphStatus.Inactive;
         public event FSharpHandler<CodeGraphStatusChangedEvent> StatusChanged;
         public WorkspaceCodeGraphIndex GraphIndex => Running.GraphIndex;
         public object Sparql => current?.Sparql;

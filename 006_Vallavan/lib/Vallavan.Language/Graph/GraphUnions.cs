@@ -118,15 +118,17 @@ namespace Vallavan.Graph
     {
         public static class Tags
         {
-            public const int Provisioning = 0;
-            public const int Activating = 1;
-            public const int Active = 2;
-            public const int Deactivating = 3;
-            public const int Exit = 4;
+            public const int Inactive = 0;
+            public const int Provisioning = 1;
+            public const int Activating = 2;
+            public const int Active = 3;
+            public const int Deactivating = 4;
             public const int Failed = 5;
+            public const int Exit = 6;
         }
 
         public abstract int Tag { get; }
+        public bool IsInactive => Tag == Tags.Inactive;
         public bool IsProvisioning => Tag == Tags.Provisioning;
         public bool IsActivating => Tag == Tags.Activating;
         public bool IsActive => Tag == Tags.Active;
@@ -134,6 +136,7 @@ namespace Vallavan.Graph
         public bool IsExit => Tag == Tags.Exit;
         public bool IsFailed => Tag == Tags.Failed;
 
+        public static CodeGraphStatus Inactive { get; } = new _Inactive();
         public static CodeGraphStatus Provisioning { get; } = new _Provisioning();
         public static CodeGraphStatus Activating { get; } = new _Activating();
         public static CodeGraphStatus Active { get; } = new _Active();
@@ -141,6 +144,8 @@ namespace Vallavan.Graph
         public static CodeGraphStatus Exit { get; } = new _Exit();
         public static CodeGraphStatus NewFailed(string item) => new Failed(item);
 
+        [Serializable]
+        internal sealed class _Inactive : CodeGraphStatus { public override int Tag => Tags.Inactive; }
         [Serializable]
         internal sealed class _Provisioning : CodeGraphStatus { public override int Tag => Tags.Provisioning; }
         [Serializable]

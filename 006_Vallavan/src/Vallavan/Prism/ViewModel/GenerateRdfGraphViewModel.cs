@@ -5,7 +5,6 @@ using CommunityToolkit.Mvvm.Input;
 using Microsoft.FSharp.Core;
 using Vallavan.Graph;
 using Vallavan.Prism.Mvvm.ViewModels.Windows;
-using Vallavan.Prism.ViewModel.ActiveDocuments;
 using Vallavan.Prism.ViewModel;
 using Vallavan.Semantics;
 using Vallavan.Workspace;

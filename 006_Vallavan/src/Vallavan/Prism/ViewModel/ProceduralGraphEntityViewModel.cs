@@ -13,9 +13,9 @@ public abstract class ProceduralGraphEntityViewModel : Vallavan.Prism.Mvvm.ViewM
   internal bool isVisible;
   internal int version;
 
-  public abstract override object EntityId { get; }
+  public abstract object EntityId { get; }
 
-  public abstract override object EntityKind { get; }
+  public abstract object EntityKind { get; }
 
   public bool IsVisible
   {

@@ -35,13 +35,13 @@ public abstract partial class ProceduralGraphNodeViewModel
 
   public bool IsFlowNode => isFlowNode;
 
-  public override string? Name => null;
+  public virtual string? Name => null;
 
   public override object EntityId => nodeId;
 
   public override object EntityKind => Label;
 
-  public abstract override NodeLabel Label { get; }
+  public abstract NodeLabel Label { get; }
 
   public int? ObjectSymbol
   {

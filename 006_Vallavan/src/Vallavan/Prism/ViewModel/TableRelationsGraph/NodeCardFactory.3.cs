@@ -3,7 +3,6 @@ using Microsoft.FSharp.Core;
 using Vallavan.Prism.ViewModel;
 using Vallavan.Prism.ViewModel.GraphControl;
 using Vallavan.Prism.ViewModel.TableRelationsGraph;
-using Vallavan.Prism.ViewModel.WhatsNew;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -13,7 +13,7 @@ namespace Vallavan.Prism.ViewModel.TableRelationsGraph
 {
   public static partial class NodeCardFactory
   {
-    internal sealed partial class cjo : FSharpFunc<Tuple<string, FSharpOption<string>>, Unit>
+    internal sealed partial class BackEdgeHighlightHandler : FSharpFunc<Tuple<string, FSharpOption<string>>, Unit>
     {
       public override Unit Invoke(Tuple<string, FSharpOption<string>> tupledArg)
       {
