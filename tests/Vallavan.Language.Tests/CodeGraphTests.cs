@@ -27,12 +27,19 @@ public sealed class FlowWorkspace : IDisposable
         File.WriteAllText(Path.Combine(Root, "OrderMgt.Codeunit.al"),
             "codeunit 50201 \"Flow Order Mgt.\"\n{\n" +
             "    procedure CreateOrder(No: Code[20])\n    var\n        FlowOrder: Record \"Flow Order\";\n    begin\n" +
-            "        Check(No);\n        FlowOrder.\"No.\" := No;\n        FlowOrder.Insert(true);\n    end;\n\n" +
+            "        Check(No);\n        OnBeforeCreate(No);\n        FlowOrder.\"No.\" := No;\n        FlowOrder.Insert(true);\n    end;\n\n" +
+            "    [IntegrationEvent(false, false)]\n    local procedure OnBeforeCreate(No: Code[20])\n    begin\n    end;\n\n" +
             "    local procedure Check(No: Code[20])\n    begin\n        if No = '' then\n            Error('No number');\n    end;\n}\n");
         File.WriteAllText(Path.Combine(Root, "OrderApi.Codeunit.al"),
             "codeunit 50202 \"Flow Order Api\"\n{\n" +
             "    var\n        OrderMgt: Codeunit \"Flow Order Mgt.\";\n\n" +
             "    procedure Post(No: Code[20])\n    begin\n        OrderMgt.CreateOrder(No);\n        OrderMgt.Archive(No);\n    end;\n}\n");
+        File.WriteAllText(Path.Combine(Root, "Subscribers.Codeunit.al"),
+            "codeunit 50204 \"Flow Subscribers\"\n{\n" +
+            "    [EventSubscriber(ObjectType::Codeunit, Codeunit::\"Flow Order Mgt.\", 'OnBeforeCreate', '', false, false)]\n" +
+            "    local procedure LogCreate(No: Code[20])\n    begin\n    end;\n\n" +
+            "    [EventSubscriber(ObjectType::Table, Database::\"Flow Order\", 'OnAfterInsertEvent', '', false, false)]\n" +
+            "    local procedure NotifyInserted(var Rec: Record \"Flow Order\")\n    begin\n    end;\n}\n");
         File.WriteAllText(Path.Combine(Root, "Broken.Codeunit.al"), "codeunit 50203 \"Flow Broken\"\n{\n    procedure Run(Value: Integer\n    begin\n    end;\n}\n");
     }
 
@@ -89,10 +96,11 @@ public class CodeGraphTests : IClassFixture<FlowWorkspace>
             var n => n.ToString(),
         };
 
-        // Forward from Post: the procedure it calls through a codeunit variable, the local call
-        // from there, the table written and its OnInsert trigger (Insert(true) runs it).
+        // Forward from Post: the procedure it calls through a codeunit variable, the local calls
+        // from there, the event raised and its subscriber, the table written, its OnInsert trigger
+        // (Insert(true) runs it) and the subscriber of its OnAfterInsertEvent.
         var reached = Read(Run(service.FindNodesAsync(post, FlowDirection.Forward, CodeGraphDetail.Procedural, null, null))).Select(Name).ToList();
-        Assert.Equal(new[] { "CreateOrder", "Check", "Flow Order", "OnInsert" }.OrderBy(n => n), reached.OrderBy(n => n));
+        Assert.Equal(new[] { "CreateOrder", "Check", "OnBeforeCreate", "LogCreate", "Flow Order", "OnInsert", "NotifyInserted" }.OrderBy(n => n), reached.OrderBy(n => n));
         // Backward from Check: who calls it, and who calls them.
         var callers = Read(Run(service.FindNodesAsync(check, FlowDirection.Backward, CodeGraphDetail.Procedural, null, null))).Select(Name);
         Assert.Equal(new[] { "CreateOrder", "Post" }, callers.OrderBy(n => n));

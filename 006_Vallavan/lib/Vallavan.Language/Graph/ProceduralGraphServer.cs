@@ -251,6 +251,7 @@ namespace Vallavan.Graph.Server
                 }
                 progress?.Report(new WorkspaceCodeGraphTranslatorProgress(WorkspaceCodeGraphTranslatorProgressKind.SyntaxTranslation, new Vallavan.Basis.ProgressIndex((uint)(s + 1), FSharpValueOption<uint>.NewValueSome((uint)count))));
             }
+            g.AddSubscriptions(symbols);
             for (var s = 0; s < count; s++)
             {
                 g.AddFlows(symbols, s);
@@ -301,6 +302,30 @@ namespace Vallavan.Graph.Server
             var source = o.TryGetProperty("SourceTable");
             if (source != null && source.Value.Node is Property.ObjectReferenceProperty r) return symbols.TryObjectSymbol(s, r.Item2);
             return FSharpValueOption<int>.ValueNone;
+        }
+
+        // The subscribers of each event, by the publishing object and the event's name.
+        readonly Dictionary<(int Publisher, string Event), List<int>> subscribers = new();
+
+        /// <summary>An event subscriber runs when its event is raised: an edge from the publishing
+        /// procedure to each subscriber (table events are followed from the data operations).</summary>
+        void AddSubscriptions(WorkspaceSymbolIndex symbols)
+        {
+            for (var s = 0; s < symbols.ObjectCount; s++)
+                foreach (var p in symbols.Object(s).Procedures)
+                    foreach (var subscription in p.Annotations.Where(a => a.IsEventSubscriber))
+                    {
+                        var args = subscription.Arguments.ToList();
+                        if (args.Count < 3 || args[2] is not Expression.String eventName) continue;
+                        if (WorkspaceSymbolIndex.SubscribedObject(subscription) is not { } publisher) continue;
+                        if (symbols.TryObjectSymbol(s, publisher) is not { IsSome: true } publisherSymbol) continue;
+                        var key = (publisherSymbol.Item, Key(eventName.Item1));
+                        if (!subscribers.TryGetValue(key, out var list)) subscribers[key] = list = new List<int>();
+                        list.Add(members[(s, Key(p.Name))]);
+                    }
+            foreach (var ((publisher, eventName), list) in subscribers)
+                if (members.TryGetValue((publisher, eventName), out var raiser))
+                    foreach (var subscriber in list) Edge(raiser, subscriber, NodeLabel.TriggerEventSubscriber);
         }
 
         void AddFlows(WorkspaceSymbolIndex symbols, int s)
@@ -381,6 +406,12 @@ namespace Vallavan.Graph.Server
         {
             if (!objectNodes.TryGetValue(table, out var tableNode)) return;
             Edge(source, tableNode, operation);
+            // The table's events of the operation run their subscribers, trigger or not.
+            var persistent = temporaryOperations.Where(t => t.Value == operation).Select(t => t.Key).DefaultIfEmpty(operation).First();
+            if (operationTriggers.TryGetValue(persistent, out var tableTrigger))
+                foreach (var moment in new[] { "OnBefore", "OnAfter" })
+                    if (subscribers.TryGetValue((table, Key(moment + tableTrigger.Substring(2) + "Event")), out var list))
+                        foreach (var subscriber in list) Edge(source, subscriber, NodeLabel.TriggerEventSubscriber);
             if (operationTriggers.TryGetValue(operation, out var trigger)
                 && Vallavan.Syntax.Extensions.ArgumentExpressions(arguments).FirstOrDefault() is Expression.Boolean b && b.Item.Item1
                 && members.TryGetValue((table, Key(trigger)), out var triggerNode))

@@ -84,7 +84,7 @@ namespace Vallavan.Index.Symbol
         }
 
         /// <summary>The object an [EventSubscriber(ObjectType::X, X::"Name", ...)] attribute subscribes to.</summary>
-        static ObjectReference SubscribedObject(Annotation subscription)
+        internal static ObjectReference SubscribedObject(Annotation subscription)
         {
             var args = subscription.Arguments.ToList();
             if (args.Count < 2) return null;
