@@ -65,13 +65,13 @@ public class CodeGraphTests : IClassFixture<FlowWorkspace>
     static List<T> Read<T>(ChannelReader<T> reader) => reader.ReadAllAsync().ToBlockingEnumerable().ToList();
     static T Run<T>(FSharpAsync<T> computation) => FSharpAsync.RunSynchronously(computation, null, null);
 
-    (ICodeGraphService service, List<CodeGraphServiceSupervisorEvent> events) Start()
+    (ICodeGraphService service, List<CodeGraphServiceSupervisorEvent> events) Start(FSharpFunc<CodeGraphServiceId, ICodeGraphService> runtime = null)
     {
         var supervisor = new CodeGraphServiceSupervisor(null);
         var events = new List<CodeGraphServiceSupervisorEvent>();
         supervisor.ServiceChanged += (_, e) => { lock (events) events.Add(e); };
         var procedural = FuncConvert.FromFunc<CodeGraphServiceId, ICodeGraphService>(id => ProceduralGraphServer.New(new ProceduralGraphServerOptions(index, null), FSharpOption<CodeGraphServiceId>.Some(id)));
-        var runtime = FuncConvert.FromFunc<CodeGraphServiceId, ICodeGraphService>(_ => throw new InvalidOperationException("the full graph is not asked for"));
+        runtime ??= FuncConvert.FromFunc<CodeGraphServiceId, ICodeGraphService>(_ => throw new InvalidOperationException("the full graph is not asked for"));
         var service = AdaptiveGraphService.New(CodeGraphServiceId.NewCodeGraphServiceId(Ulid.NewUlid()), runtime, procedural);
         supervisor.Supervise(service);
         Run(service.StartAsync(CodeGraphDetail.Procedural, null));
@@ -127,7 +127,19 @@ public class CodeGraphTests : IClassFixture<FlowWorkspace>
     [Fact]
     public void ASearchStopsAtItsDepthAndStoppingTheServiceShutsItDown()
     {
-        var (service, events) = Start();
+        // The full graph's service is the procedural one here (the graph server is not at hand):
+        // what is watched is the switch from one service to the other.
+        var runtimeServices = new List<ICodeGraphService>();
+        var (service, events) = Start(FuncConvert.FromFunc<CodeGraphServiceId, ICodeGraphService>(id =>
+        {
+            var s = ProceduralGraphServer.New(new ProceduralGraphServerOptions(index, null), FSharpOption<CodeGraphServiceId>.Some(id));
+            runtimeServices.Add(s);
+            return s;
+        }));
+        Run(service.StartAsync(CodeGraphDetail.Full, null));
+        // The procedural service was stopped unseen: the watchers saw a second start.
+        Assert.Equal(new[] { CodeGraphStatus.Activating, CodeGraphStatus.Active, CodeGraphStatus.Activating, CodeGraphStatus.Active }, events.Select(e => e.Event.Status));
+        Assert.Single(runtimeServices);
         var post = service.NodeFromDeclaration(Procedure("Flow Order Api", "Post"), index).Item;
         var steps = Read(service.FindGraphAsync(post, FlowDirection.Forward, null, FSharpOption<int>.Some(1), null));
         var traversal = Assert.IsType<GraphSearchStep.Traversal>(steps[0]);

@@ -41,8 +41,8 @@ namespace Vallavan.Graph
     /// <summary>
     /// A code graph service that runs the service the requested detail needs: the procedural
     /// service (made by the provisioning factory) for procedural detail, the runtime service for the
-    /// full graph. A start with another detail stops the running one first. Status changes of the
-    /// service it runs are raised as its own.
+    /// full graph. A start with another detail stops the running one first (unseen). Status changes
+    /// of the service it runs are raised as its own.
     /// </summary>
     public sealed class AdaptiveGraphService : ICodeGraphService
     {
@@ -83,7 +83,16 @@ namespace Vallavan.Graph
         async Task StartCoreAsync(CodeGraphDetail detail, IProgress<WorkspaceCodeGraphTranslatorProgress> progress)
         {
             if (current != null && current.Status.IsActive && current.Detail != null && current.Detail.Value.Equals(detail)) return;
-            if (current != null) await StopCoreAsync(progress);
+            if (current != null)
+            {
+                // The service being replaced stops unseen: to watchers the switch is a new start,
+                // not a shutdown.
+                var replaced = current;
+                current = null;
+                replaced.StatusChanged -= Forward;
+                await FSharpAsync.StartAsTask(replaced.StopAsync(progress), null, null);
+                replaced.Dispose();
+            }
             var service = (detail.IsProcedural ? createProvisioningService : createRuntimeService).Invoke(Id);
             service.StatusChanged += Forward;
             current = service;
