@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Runtime.ExceptionServices;
+using ExceptionHandling = Vallavan.Prism.ExceptionHandling;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;

@@ -87,6 +87,10 @@ public static class ILoggerExtensions
     public static void LogException(this ILogger logger, Exception exception, string messageTemplate, object[] propertyValues) =>
         logger.Error(exception, messageTemplate, propertyValues);
 
+    /// <summary>An exception nothing handled (unobserved tasks, background threads, UI tasks): logged as an error with its message.</summary>
+    public static void Unexpected(this ILogger logger, Exception exception, string message) =>
+        logger.Error(exception, "Unexpected: " + message);
+
     public static void __n53029882100f748671efe218(this ILogger logger, Exception exception, string messageTemplate, object[] propertyValues) =>
         logger.Error(exception, messageTemplate, propertyValues);
 }

@@ -22,6 +22,7 @@ public sealed class HistoryLink
     internal DateTime time;
 }
 
+#if OTHER_VERSION // the dialog service the app builds is Vallavan.Prism.Mvvm.ViewModels.Windows.IDialogService (DialogService implements it; its callers take its FileInfo and string answers)
 [Interface]
 [CompilationMapping(SourceConstructFlags.ObjectType)]
 public interface IDialogService
@@ -73,3 +74,4 @@ public interface IDialogService
     /// </summary>
     void BrowseDocumentation(Uri p0);
 }
+#endif

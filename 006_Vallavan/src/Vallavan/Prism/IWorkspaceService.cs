@@ -23,6 +23,7 @@ using Vallavan.Syntax.Xliff;
 using Vallavan.Workspace;
 using Vallavan.Prism.Mvvm.Interfaces;
 using Vallavan.Prism.Mvvm.ViewModels.Pages;
+using Vallavan.Prism.Mvvm.ViewModels.Windows;
 
 namespace Vallavan.Prism
 {

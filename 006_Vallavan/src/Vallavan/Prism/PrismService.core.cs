@@ -17,6 +17,7 @@ using Vallavan.Basis;
 using Vallavan.Basis.Cleanup;
 using Vallavan.FileSystem;
 using Vallavan.Graph;
+using Vallavan.Graph.Server;
 using Vallavan.Index.Symbol;
 using Vallavan.License;
 using Vallavan.Prism.Mvvm.Interfaces;

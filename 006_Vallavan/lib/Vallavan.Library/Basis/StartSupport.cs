@@ -1,0 +1,68 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Threading.Tasks;
+using Microsoft.FSharp.Control;
+using Microsoft.FSharp.Core;
+
+namespace Vallavan.Basis;
+
+/// <summary>
+/// The environment variables the app reads at start: VALLAVAN_KEEP_GRAPH_SERVER_FILES (set to 1 or
+/// true, what graph services leave in their temporary folder is kept) and VALLAVAN_METADATA (free
+/// text logged with the environment, such as a test run's name).
+/// </summary>
+public static class EnvironmentVariables
+{
+    static bool isSet(string name) =>
+        Environment.GetEnvironmentVariable(name) is { } value
+        && (value == "1" || value.Equals("true", StringComparison.OrdinalIgnoreCase));
+
+    public static bool DeleteTempGraphServerFiles => !isSet("VALLAVAN_KEEP_GRAPH_SERVER_FILES");
+
+    public static string Metadata => Environment.GetEnvironmentVariable("VALLAVAN_METADATA");
+}
+
+/// <summary>Where the exceptions of tasks started for the user interface are reported (the app sets it at start).</summary>
+public static class UiTask
+{
+    public static Action<Exception> ReportException { get; set; }
+}
+
+/// <summary>The product's version as it is shown and reported (the informational version of the build).</summary>
+public static class FSharpCore
+{
+    public static string informationalVersion =>
+        typeof(FSharpCore).Assembly.GetCustomAttribute<AssemblyInformationalVersionAttribute>()?.InformationalVersion ?? "";
+}
+
+public static class Typex_IO_Types
+{
+    /// <summary>
+    /// Deletes a directory (with its contents when recursive), trying again up to retries times,
+    /// delay apart (none: at once), while files in it are still held; a directory that is not
+    /// there is done. The last failure is thrown.
+    /// </summary>
+    public static FSharpAsync<Unit> DeleteDirectoryAsync(string path, bool recursive, uint retries, FSharpOption<TimeSpan> delay, FSharpOption<System.Threading.CancellationToken> cancellationToken)
+    {
+        var token = cancellationToken == null ? System.Threading.CancellationToken.None : cancellationToken.Value;
+        async Task<Unit> run()
+        {
+            for (uint attempt = 0; ; attempt++)
+            {
+                try
+                {
+                    if (Directory.Exists(path))
+                        Directory.Delete(path, recursive);
+                    return null;
+                }
+                catch (Exception ex) when (attempt + 1 < retries && (ex is IOException || ex is UnauthorizedAccessException))
+                {
+                    if (delay != null)
+                        await Task.Delay(delay.Value, token);
+                }
+            }
+        }
+        return FSharpAsync.AwaitTask(run());
+    }
+}
