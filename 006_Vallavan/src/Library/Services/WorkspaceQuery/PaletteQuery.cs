@@ -336,14 +336,6 @@ public static class PaletteMemberSearch
         runWithin(members, null, usage, accept, query, limit, ct).Item1;
 }
 
-/// <summary>The object paths the symbol search and the palette show and preview.</summary>
-public static class SymbolsQuery
-{
-    /// <summary>The path of an object's header: prism:/Table/Customer.</summary>
-    public static PrismPath objectHeaderPath(ObjectSymbolIndexNode node) =>
-        new PrismPath(FSharpList<PrismPathStep>.Empty).Append(node.ObjectType.ToString(), node.Name);
-}
-
 /// <summary>Preparing a preview of source: its first line as it stands, the lines after it moved left by their common indentation.</summary>
 public static class PalettePreview
 {
