@@ -381,7 +381,10 @@ public static class PaletteFilterModule
     /// query ends in white space.
     /// </summary>
     public static FSharpList<PaletteCompletion> completions(WorkspaceSymbolIndex symbols, string query, int limit) =>
-        completions(new Lazy<PaletteObject[]>(() => PaletteObjectIndex.build(symbols)), query, limit);
+        completions(new Lazy<PaletteObject[]>(() => completionObjects.GetValue(symbols, PaletteObjectIndex.build)), query, limit);
+
+    /// <summary>The objects completions read values from, built once per symbol index (and gone with it).</summary>
+    static readonly System.Runtime.CompilerServices.ConditionalWeakTable<WorkspaceSymbolIndex, PaletteObject[]> completionObjects = new();
 
     public static FSharpList<PaletteCompletion> completions(PaletteObject[] objects, string query, int limit) =>
         completions(new Lazy<PaletteObject[]>(() => objects), query, limit);
