@@ -219,7 +219,7 @@ public sealed class PaletteObject
 
     public ObjectType ObjectType => this.Node.ObjectType;
 
-    public FSharpOption<int> Id => this.Node.Id.IsSome ? FSharpOption<int>.Some(this.Node.Id.Item) : null;
+    public FSharpValueOption<int> Id => this.Node.Id;
 
     public ObjectReference Reference => this.Node.NameReference;
 

@@ -452,6 +452,6 @@ public static class PaletteFilterModule
         "pagetype" => objects.Value.Select(o => o.PageType).Where(name => name is not null).Distinct(StringComparer.OrdinalIgnoreCase)
             .OrderBy(name => name, StringComparer.OrdinalIgnoreCase).Select(name => (name, "Page type")),
         "in" => new[] { ("view", "The objects the objects panel's filter shows") },
-        _ => objects.Value.Select(o => (o.Name, o.ObjectType + (o.Id is null ? "" : " " + o.Id.Value))),
+        _ => objects.Value.Select(o => (o.Name, o.ObjectType + (o.Id.IsSome ? " " + o.Id.Item : ""))),
     };
 }
