@@ -63,7 +63,7 @@ namespace Vallavan.Prism
             PaletteMemberHit hit)
         {
             var member = hit.Member;
-            return BuildMemberHit(ctx, symbols, knownInsights, knownCycleNames, knownUsages, member, member.Kind.Label, HighlightPositions(highlight, member.Name));
+            return NewSearchPaletteMemberHit(ctx, symbols, knownInsights, knownCycleNames, knownUsages, member, member.Kind.Label, GuardedFuzzyPositions(highlight, member.Name));
         }
 
         private static SearchPaletteHit HistoryHit(HistoryItemViewModel item)
@@ -118,18 +118,18 @@ namespace Vallavan.Prism
             PaletteObjectHit hit)
         {
             var node = hit.Object;
-            var key = PaletteObjectKey(symbols, request, node);
-            var row = new SearchPaletteHit(node.Name, Typex_ObjectType.DisplayName(node.ObjectType), node.ObjectType, HighlightPositions(highlight, node.Name), node.QualifiedNameReference, null);
+            var key = GroupByValue(symbols, request, node);
+            var row = new SearchPaletteHit(node.Name, Typex_ObjectType.DisplayName(node.ObjectType), node.ObjectType, GuardedFuzzyPositions(highlight, node.Name), node.QualifiedNameReference, null);
             row.Location = PaletteObjectLocation(symbols, node);
-            row.Owner = PaletteObjectOwner(node);
-            row.ModuleSource = PaletteModuleSource(symbols, node);
+            row.Owner = OwnerFromSymbol(node);
+            row.ModuleSource = ModuleSourceToken(symbols, node);
             // DetailNumber stays null for objects without an id; the id is formatted with the
             // invariant culture so it never picks up locale digit grouping.
             row.DetailNumber = node.Id.IsSome ? node.Id.Item.ToString(CultureInfo.InvariantCulture) : null;
             row.Kind = Typex_ObjectType.DisplayName(node.ObjectType);
             row.ObjectName = Typex_ObjectType.DisplayName(node.ObjectType) + " " + node.Name;
             row.ObjectPath = SymbolsQuery.objectHeaderPath(node);
-            row.Pills = PillTexts(PaletteFlags.ofObject(node));
+            row.Pills = PillsOrNull(PaletteFlags.ofObject(node));
             // Bookmark and history marks are looked up by symbol, not by name, so two objects with
             // the same name are marked separately.
             row.IsBookmarked = bookmarked.Contains(node.Symbol);
@@ -161,8 +161,8 @@ namespace Vallavan.Prism
             // Member rows are keyed by their owning object, so members fall into the same groups
             // as their object's rows.
             return new Tuple<string, SearchPaletteHit>(
-                PaletteObjectKey(symbols, request, member.Object),
-                BuildMemberHit(ctx, symbols, knownInsights, knownCycleNames, knownUsages, member, detail, HighlightPositions(highlight, member.Name)));
+                GroupByValue(symbols, request, member.Object),
+                NewSearchPaletteMemberHit(ctx, symbols, knownInsights, knownCycleNames, knownUsages, member, detail, GuardedFuzzyPositions(highlight, member.Name)));
         }
 
         private static FSharpOption<SearchPaletteHit> PageHit(FuzzyQuery fuzzy, Tuple<PrismPageKind, string> page)

@@ -137,14 +137,14 @@ public static partial class WorkspaceDialogs {
             insights.CallsItself = true;
             insights.CycleAction = "Go to where it calls itself";
             insights.CycleCommand = Command.Async<object>(
-                FSharpFunc<object, FSharpAsync<Unit>>.FromConverter(_ => GoToSelfCall(ctx, symbols, key)),
+                FSharpFunc<object, FSharpAsync<Unit>>.FromConverter(_ => goToSelfCall(ctx, symbols, key)),
                 null);
         } else {
             insights.Cycle = names;
             insights.CycleAction = "Show shortest cycle";
             insights.CycleCommand = FeatureCommand.NewAsync(
                 PrismFeature.FindShortestPath,
-                FSharpFunc<object, FSharpAsync<Unit>>.FromConverter(_ => ShowShortestCycle(ctx, symbols, key, cycle)),
+                FSharpFunc<object, FSharpAsync<Unit>>.FromConverter(_ => showShortestCycle(ctx, symbols, key, cycle)),
                 null,
                 FSharpOption<string>.Some("Show Shortest Cycle"),
                 null);

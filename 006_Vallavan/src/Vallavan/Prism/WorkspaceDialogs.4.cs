@@ -70,13 +70,13 @@ public static partial class WorkspaceDialogs
   internal static IReadOnlyList<ObjectPillViewModel> PillsOrNull(FSharpList<PaletteFlag> flags)
   {
     // Returns null instead of an empty list when there are no flags, so the hit shows no pill row.
-    return !flags.IsEmpty ? new List<ObjectPillViewModel>(ListModule.Map(FuncConvert.FromFunc<PaletteFlag, ObjectPillViewModel>(PillCreate), flags)) : null;
+    return !flags.IsEmpty ? new List<ObjectPillViewModel>(ListModule.Map(FuncConvert.FromFunc<PaletteFlag, ObjectPillViewModel>(toPill), flags)) : null;
   }
   internal static SearchPaletteHit NewSearchPaletteMemberHit(WorkspaceDialogContext ctx, WorkspaceSymbolIndex symbols, ConcurrentDictionary<(int, int), FSharpList<SearchPaletteInsight>> knownInsights, ConcurrentDictionary<(int, int), string> knownCycleNames, ConcurrentDictionary<string, (SearchPaletteUsage, string)> knownUsages, PaletteMember item, string detail, int[] highlights)
   {
     var hit = new SearchPaletteHit(item.Name, detail, memberIcon(item.Kind), highlights, item.Path, null)
     {
-      Insights = NewSearchPaletteInsight(ctx, symbols, knownInsights, knownCycleNames, knownUsages, item),
+      Insights = TryCreateInsights(ctx, symbols, knownInsights, knownCycleNames, knownUsages, item),
       Location = FindMemberLocatation(symbols, item.Object),
       Owner = OwnerFromSymbol(item.Object),
       ModuleSource = ModuleSourceToken(symbols, item.Object),
@@ -112,7 +112,7 @@ public static partial class WorkspaceDialogs
       FSharpValueOption<FuzzyQuery> primary = ParsedQueryModule.fuzzyPart(query);
       // The search is capped at 500 hits and honours the cancellation token; Accept sees each
       // member together with the open object's id and the filter.
-      var hits = ListModule.Map(FuncConvert.FromFunc((PaletteMemberHit h) => NewHit(ctx, symbols, knownInsights, knownCycleNames, knownUsages, primary, h)), PaletteMemberSearch.run(members.Result, PaletteUsage.None, FuncConvert.FromFunc((PaletteMember m) => Accept(filter, co, m)), query, 500, ct));
+      var hits = ListModule.Map(FuncConvert.FromFunc((PaletteMemberHit h) => MemberHitRow(ctx, symbols, knownInsights, knownCycleNames, knownUsages, primary, h)), PaletteMemberSearch.run(members.Result, PaletteUsage.None, FuncConvert.FromFunc((PaletteMember m) => MemberOfObject(filter, co, m)), query, 500, ct));
       // All hits go into one pinned group titled with the object's name, and that group is
       // returned even when it holds no hits.
       FSharpList<SearchPaletteGroup> groups = FSharpList<SearchPaletteGroup>.Cons(new SearchPaletteGroup(name, new List<SearchPaletteHit>(hits), true, 0, SearchPaletteGroupKind.Pinned), FSharpList<SearchPaletteGroup>.Empty);
@@ -130,7 +130,7 @@ public static partial class WorkspaceDialogs
     // Shortcut order here is the order in which they are shown, and every one shares
     // ShortcutColumn so the names line up.
     var shortcuts = FSharpList<SearchPaletteHit>.Cons(new SearchPaletteHit("Members", "k:member", "Fields", Array.Empty<int>(), new SearchPaletteToken("k:member"), "Ctrl+Shift+S") { NameWidth = ShortcutColumn }, FSharpList<SearchPaletteHit>.Cons(new SearchPaletteHit("This object", "@", "Fields", Array.Empty<int>(), new SearchPalettePrefix("@"), "Ctrl+Shift+O") { NameWidth = ShortcutColumn }, FSharpList<SearchPaletteHit>.Cons(new SearchPaletteHit("Commands", ">", "Actions", Array.Empty<int>(), new SearchPalettePrefix(">"), "Ctrl+Shift+P") { NameWidth = ShortcutColumn }, FSharpList<SearchPaletteHit>.Cons(new SearchPaletteHit("Prism Path", "prism:", "Elements", Array.Empty<int>(), new SearchPalettePrefix("prism:"), "Ctrl+Shift+G") { NameWidth = ShortcutColumn }, FSharpList<SearchPaletteHit>.Cons(new SearchPaletteHit("Go to line", ":", "Elements", Array.Empty<int>(), new SearchPalettePrefix(":"), null) { NameWidth = ShortcutColumn }, FSharpList<SearchPaletteHit>.Cons(new SearchPaletteHit("Settings", "#", "Properties", Array.Empty<int>(), new SearchPalettePrefix("#"), null) { NameWidth = ShortcutColumn }, FSharpList<SearchPaletteHit>.Cons(new SearchPaletteHit("Search code", "Free Text Search, all objects", "Filters", Array.Empty<int>(), new SearchPaletteCodeSearch(""), "Ctrl+Shift+F") { NameWidth = ShortcutColumn }, FSharpList<SearchPaletteHit>.Cons(new SearchPaletteHit("Filters and more", "?", "Filters", Array.Empty<int>(), new SearchPalettePrefix("?"), null) { NameWidth = ShortcutColumn }, FSharpList<SearchPaletteHit>.Empty))))))));
-    var recentHits = ListModule.Map(FuncConvert.FromFunc<HistoryItemViewModel, SearchPaletteHit>(HitFromHistory), recents);
+    var recentHits = ListModule.Map(FuncConvert.FromFunc<HistoryItemViewModel, SearchPaletteHit>(HistoryHit), recents);
     // Recent is always present after Shortcuts, even when there are no recent items.
     FSharpList<SearchPaletteGroup> groups = FSharpList<SearchPaletteGroup>.Cons(new SearchPaletteGroup("Shortcuts", new List<SearchPaletteHit>(shortcuts), false, 0, SearchPaletteGroupKind.Pinned), FSharpList<SearchPaletteGroup>.Cons(new SearchPaletteGroup("Recent", new List<SearchPaletteHit>(recentHits), false, 0, SearchPaletteGroupKind.Pinned), FSharpList<SearchPaletteGroup>.Empty));
     return new SearchPaletteResults(new List<SearchPaletteGroup>(groups), null);

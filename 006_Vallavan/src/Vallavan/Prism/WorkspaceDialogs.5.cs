@@ -49,7 +49,7 @@ public static partial class WorkspaceDialogs {
     // TailOrNull is null only for an empty F# list. Recent items therefore show only when the
     // text, the filter and the completions are all empty.
     return text.Length == 0 && filter.IsEmpty && completions.TailOrNull == null
-      ? recentResults(recents, null)
+      ? SearchPaletteModeHintSearch(recents, null)
       : everythingResults(ctx, symbols, members, bookmarked, visited, usage, pages, commands, settings, knownInsights,
         knownCycleNames, knownUsages, lastMatches, request, ct, completionGroups, finished, text, filter, null);
   }
@@ -62,13 +62,13 @@ public static partial class WorkspaceDialogs {
     if (text.StartsWith(">")) {
       // The leading ">" is stripped before fuzzy parsing, and at most 50 commands are listed.
       FSharpList<SearchPaletteGroup> groups = ListModule.Singleton(new SearchPaletteGroup("Commands",
-        new List<SearchPaletteHit>(commandHits(commands, FuzzyQuery.Parse(text.Substring(1)), 50)), false, 0, SearchPaletteGroupKind.Group));
+        new List<SearchPaletteHit>(SearchFlags(commands, FuzzyQuery.Parse(text.Substring(1)), 50)), false, 0, SearchPaletteGroupKind.Group));
       return new SearchPaletteResults(new List<SearchPaletteGroup>(groups), null);
     }
 
     if (text.StartsWith("#")) {
       // Settings are not capped, and the "#" is stripped before matching.
-      FSharpList<SearchPaletteHit> hits = settingHits(settings, text.Substring(1), int.MaxValue);
+      FSharpList<SearchPaletteHit> hits = SearchSettings(settings, text.Substring(1), int.MaxValue);
       // While the settings task is still running, the loading message wins over "No setting
       // matches", whatever the hits are.
       string message = !settings.IsCompleted
@@ -84,10 +84,10 @@ public static partial class WorkspaceDialogs {
     return text.StartsWith("prism:", StringComparison.OrdinalIgnoreCase)
       ? new SearchPaletteResults(
           new List<SearchPaletteGroup>(ListModule.Singleton(new SearchPaletteGroup("Paths",
-            new List<SearchPaletteHit>(pathHits(symbols, members, text)), false, 0, SearchPaletteGroupKind.Group))),
+            new List<SearchPaletteHit>(SearchPrismPath(symbols, members, text)), false, 0, SearchPaletteGroupKind.Group))),
           null)
       : text.StartsWith("@")
-        ? memberResults(ctx, symbols, members, currentObject, currentObjectName, knownInsights, knownCycleNames, knownUsages,
+        ? SearchPaletteMemberSearch(ctx, symbols, members, currentObject, currentObjectName, knownInsights, knownCycleNames, knownUsages,
             ct, text, filter, null)
         : lineOrEverythingResults(ctx, symbols, members, recents, bookmarked, visited, usage, pages, commands, settings, currentObjectName,
             knownInsights, knownCycleNames, knownUsages, lastMatches, request, ct, completions, completionGroups,
@@ -102,8 +102,8 @@ public static partial class WorkspaceDialogs {
   internal static SearchPaletteResults searchPaletteResults(WorkspaceDialogContext ctx, WorkspaceSymbolIndex symbols, Task<PaletteMember[]> members, FSharpList<HistoryItemViewModel> recents, HashSet<int> bookmarked, HashSet<int> visited, PaletteUsage usage, FSharpList<Tuple<PrismPageKind, string>> pages, FSharpList<Tuple<string, string, MenuItem>> commands, Task<FSharpList<SettingEntry>> settings, FSharpOption<int> currentObject, FSharpOption<string> currentObjectName, ConcurrentDictionary<ValueTuple<int, int>, FSharpList<SearchPaletteInsight>> knownInsights, ConcurrentDictionary<ValueTuple<int, int>, string> knownCycleNames, ConcurrentDictionary<string, ValueTuple<SearchPaletteUsage, string>> knownUsages, FSharpRef<FSharpOption<PaletteMatches>> lastMatches, SearchPaletteRequest request, CancellationToken ct) {
     string query = request.Query;
     FSharpList<PaletteCompletion> completions = PaletteFilterModule.completions(symbols, query, 12);
-    FSharpList<SearchPaletteGroup> completionGroups = ListModule.Map(ToCompletionGroup.Instance,
-      ListModule.GroupBy(CompletionGroupKey.Instance, completions));
+    FSharpList<SearchPaletteGroup> completionGroups = ListModule.Map(new CompletionGroupToSearchPaletteGroup(),
+      ListModule.GroupBy(FuncConvert.FromFunc<PaletteCompletion, PaletteCompletionGroup>(completionGroup), completions));
     string finished = PaletteFilterModule.dropUnfinishedToken(query);
     ValueTuple<PaletteFilter, string> split = PaletteFilterModule.split(finished);
     string text = split.Item2;
@@ -115,9 +115,9 @@ public static partial class WorkspaceDialogs {
       // PaletteFlags, so they stay in step with it.
       FSharpList<SearchPaletteGroup> groups = GroupList.Cons(new SearchPaletteGroup("Help",
         new List<SearchPaletteHit>(HitList.Cons(helpExample("cust", "A name, matched letter by letter: word starts and capitals rank first"), HitList.Cons(helpExample("\"sales line\"", "Names that contain the quoted text, ignoring case; no fuzzy matches"), HitList.Cons(helpExample("18, 50000..59999, 18|21, Sales*", "Ids, id ranges, alternatives and wildcards"), HitList.Cons(helpExample("cu 80, t18, page cust", "An object type, then a name or an id"), HitList.Cons(helpExample("prism:codeunit/…", "A Prism Path, completed with Tab"), HitList.Cons(helpExample(":120", "A line of the open object"), HitList.Cons(helpExample("@post", "The open object's members"), HitList.Cons(helpExample("#theme", "Settings, by name, description or place"), HitList.Cons(helpFilter("k:table", "Kinds: an object type, field, procedure, trigger, key, …, object or member"), HitList.Cons(helpFilter("m:", "A module"), HitList.Cons(helpFilter("from:app", "The workspace's own apps; from:deps for every dependency"), HitList.Cons(helpFilter("ns:", "A namespace and those below it"), HitList.Cons(helpFilter("ext:off", "Leave extension objects out"), HitList.Cons(helpFilter("is:publisher", "Event publishers; is:subscriber, is:procedure"), HitList.Cons(helpFilter("is:obsolete", "Flags: " + string.Join(", ",
-            ListModule.Map(FlagLabel.Instance,
+            ListModule.Map(FuncConvert.FromFunc<Tuple<PaletteFlagId, string>, string>(PaletteFlagText),
                 PaletteFlags.isFlags))), HitList.Cons(helpFilter("subtype:test", "Codeunits by subtype: " + string.Join(", ",
-            ListModule.Map(SubtypeLabel.Instance,
+            ListModule.Map(FuncConvert.FromFunc<Vallavan.Syntax.CodeunitSubtype, string>(SubtypeFlagText),
                 PaletteFlags.subtypes))), HitList.Cons(helpFilter("pagetype:card", "Pages by page type"), HitList.Cons(helpFilter("in:view", "The objects the objects panel's filter shows"), HitList.Cons(helpFilter("of:", "One object's members"), HitList.Empty)))))))))))))))))))), false, 0, SearchPaletteGroupKind.Help), GroupList.Empty);
       return new SearchPaletteResults(new List<SearchPaletteGroup>(groups), null);
     }

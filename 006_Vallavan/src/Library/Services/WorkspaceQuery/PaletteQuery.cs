@@ -327,7 +327,8 @@ public static class PaletteMemberSearch
     public static Tuple<FSharpList<PaletteMemberHit>, int, int[]> runWithin(PaletteMember[] members, int[] candidates, FSharpFunc<PaletteMember, bool> accept, ParsedQuery query, int limit, CancellationToken ct) =>
         runWithin(members, candidates, PaletteUsage.None, accept, query, limit, ct);
 
-    internal static Tuple<FSharpList<PaletteMemberHit>, int, int[]> runWithin(PaletteMember[] members, int[] candidates, PaletteUsage usage, FSharpFunc<PaletteMember, bool> accept, ParsedQuery query, int limit, CancellationToken ct) =>
+    /// <summary>As runWithin, with the members used more first among equal matches.</summary>
+    public static Tuple<FSharpList<PaletteMemberHit>, int, int[]> runWithin(PaletteMember[] members, int[] candidates, PaletteUsage usage, FSharpFunc<PaletteMember, bool> accept, ParsedQuery query, int limit, CancellationToken ct) =>
         PaletteRanking.runWithin(members, candidates, accept.Invoke,
             member => ParsedQueryModule.scoreName(query, member.Name),
             member => member.Name, usage.CountOf, (member, score) => new PaletteMemberHit(member, score), PaletteRanking.asksForNoName(query), limit, ct);

@@ -35,6 +35,9 @@ public sealed record SearchPalettePrefix(string Prefix);
 /// <summary>A hit that starts a free text search of the code for the text.</summary>
 public sealed record SearchPaletteCodeSearch(string Text);
 
+/// <summary>A hit that shows more of a search's results than it was cut short at.</summary>
+public sealed record SearchPaletteShowMore;
+
 /// <summary>The object a member hit belongs to, as the hit's second line shows it.</summary>
 [Serializable]
 public sealed class SearchPaletteOwner
@@ -169,6 +172,15 @@ public sealed partial class SearchPaletteHit
     public IReadOnlyList<ObjectPillViewModel> Pills { get; set; }
 
     public SearchPaletteInsights Insights { get; set; }
+
+    /// <summary>An object hit's id as text, shown in its own column; null for objects without ids and for other hits.</summary>
+    public string DetailNumber { get; set; }
+
+    /// <summary>Whether the hit's object is bookmarked.</summary>
+    public bool IsBookmarked { get; set; }
+
+    /// <summary>Whether the hit's object was visited before (it is in the history).</summary>
+    public bool IsHistoric { get; set; }
 
     public override string ToString() => this.Name;
 }
