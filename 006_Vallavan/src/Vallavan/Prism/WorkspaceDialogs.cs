@@ -142,7 +142,7 @@ public static partial class WorkspaceDialogs
       return OutlineFilterTypes.infoOf(kind2).icon;
     }
 
-    internal static Regex lineQuery { get; }
+    internal static Regex lineQuery { get; } = new Regex(@"^:\s*(?<line>\d*)\s*$", RegexOptions.CultureInvariant);
 
     public static void workspaceExplorerDialog(WorkspaceDialogContext ctx)
     {
