@@ -120,7 +120,7 @@ namespace Vallavan.Prism
             var node = hit.Object;
             var key = GroupByValue(symbols, request, node);
             var row = new SearchPaletteHit(node.Name, Typex_ObjectType.DisplayName(node.ObjectType), node.ObjectType, GuardedFuzzyPositions(highlight, node.Name), node.QualifiedNameReference, null);
-            row.Location = PaletteObjectLocation(symbols, node);
+            row.Location = ModuleDescription(symbols, node);
             row.Owner = OwnerFromSymbol(node);
             row.ModuleSource = ModuleSourceToken(symbols, node);
             // DetailNumber stays null for objects without an id; the id is formatted with the

@@ -77,7 +77,7 @@ public static partial class WorkspaceDialogs
     var hit = new SearchPaletteHit(item.Name, detail, memberIcon(item.Kind), highlights, item.Path, null)
     {
       Insights = TryCreateInsights(ctx, symbols, knownInsights, knownCycleNames, knownUsages, item),
-      Location = FindMemberLocatation(symbols, item.Object),
+      Location = ModuleDescription(symbols, item.Object),
       Owner = OwnerFromSymbol(item.Object),
       ModuleSource = ModuleSourceToken(symbols, item.Object),
       Kind = item.Kind.Label,

@@ -42,11 +42,11 @@ public sealed record SearchPaletteShowMore;
 [Serializable]
 public sealed class SearchPaletteOwner
 {
-    public SearchPaletteOwner(string ns, string type, FSharpOption<int> id, string name)
+    public SearchPaletteOwner(string ns, string type, string id, string name)
     {
         this.Namespace = ns;
         this.Type = type;
-        this.Id = id is null ? null : id.Value.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        this.Id = id;
         this.Name = name;
     }
 
@@ -136,7 +136,7 @@ public sealed class SearchPaletteInsights : ViewModel
 /// </summary>
 public sealed partial class SearchPaletteHit
 {
-    public SearchPaletteHit(string name, string detail, string icon, int[] highlights, object target, string shortcut)
+    public SearchPaletteHit(string name, string detail, object icon, int[] highlights, object target, string shortcut)
     {
         this.Name = name;
         this.Detail = detail;
@@ -150,7 +150,8 @@ public sealed partial class SearchPaletteHit
 
     public string Detail { get; }
 
-    public string Icon { get; }
+    /// <summary>The icon's key: a name, or the object type of an object hit.</summary>
+    public object Icon { get; }
 
     public int[] Highlights { get; }
 
@@ -167,11 +168,18 @@ public sealed partial class SearchPaletteHit
 
     public string ObjectName { get; set; }
 
-    public string ObjectPath { get; set; }
+    /// <summary>The path of the hit's object (its prism path, or the path's text).</summary>
+    public object ObjectPath { get; set; }
 
     public IReadOnlyList<ObjectPillViewModel> Pills { get; set; }
 
     public SearchPaletteInsights Insights { get; set; }
+
+    /// <summary>Where the hit's object comes from: its module (publisher, name and version); empty when not known.</summary>
+    public string Location { get; set; }
+
+    /// <summary>What kind of module the hit's object is in (the workspace's own, a package...); null when not known.</summary>
+    public object ModuleSource { get; set; }
 
     /// <summary>An object hit's id as text, shown in its own column; null for objects without ids and for other hits.</summary>
     public string DetailNumber { get; set; }
