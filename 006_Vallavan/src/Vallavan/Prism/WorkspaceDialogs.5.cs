@@ -62,13 +62,13 @@ public static partial class WorkspaceDialogs {
     if (text.StartsWith(">")) {
       // The leading ">" is stripped before fuzzy parsing, and at most 50 commands are listed.
       FSharpList<SearchPaletteGroup> groups = ListModule.Singleton(new SearchPaletteGroup("Commands",
-        new List<SearchPaletteHit>(SearchFlags(commands, FuzzyQuery.Parse(text.Substring(1)), 50)), false, 0, SearchPaletteGroupKind.Group));
+        new List<SearchPaletteHit>(commandHits(commands, FuzzyQuery.Parse(text.Substring(1)), 50)), false, 0, SearchPaletteGroupKind.Group));
       return new SearchPaletteResults(new List<SearchPaletteGroup>(groups), null);
     }
 
     if (text.StartsWith("#")) {
       // Settings are not capped, and the "#" is stripped before matching.
-      FSharpList<SearchPaletteHit> hits = SearchSettings(settings, text.Substring(1), int.MaxValue);
+      FSharpList<SearchPaletteHit> hits = settingHits(settings, text.Substring(1), int.MaxValue);
       // While the settings task is still running, the loading message wins over "No setting
       // matches", whatever the hits are.
       string message = !settings.IsCompleted

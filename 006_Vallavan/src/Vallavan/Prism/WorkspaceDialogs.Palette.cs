@@ -39,6 +39,16 @@ public static partial class WorkspaceDialogs
     internal static SearchPaletteHit helpFilter(string token, string description) =>
         new SearchPaletteHit(token, description, "Filters", Array.Empty<int>(), new SearchPaletteToken(token), null) { NameWidth = ValueColumn };
 
+    /// <summary>The menu commands that match the query, best first (rankCommands), at most limit.</summary>
+    internal static FSharpList<SearchPaletteHit> commandHits(FSharpList<Tuple<string, string, MenuItem>> commands, FuzzyQuery fuzzy, int limit) =>
+        ListModule.OfSeq(rankCommands(fuzzy, commands).Take(limit));
+
+    /// <summary>The settings that match the text, best first (settingMatches), at most limit; none while the settings are still being read.</summary>
+    internal static FSharpList<SearchPaletteHit> settingHits(Task<FSharpList<SettingEntry>> settings, string text, int limit) =>
+        settings.IsCompletedSuccessfully
+            ? ListModule.OfSeq(settingMatches(settings.Result, text).Take(limit).Select(match => settingHit(match.Item1, match.Item2)))
+            : FSharpList<SearchPaletteHit>.Empty;
+
     /// <summary>What a member's usage row says until its usages are counted.</summary>
     internal static string UsageToolTipFor(PaletteMember item) =>
         item.ChecksUsages ? "Usages of " + item.Kind.Label.ToLowerInvariant() + " " + item.Name + ": not counted yet" : null;
@@ -151,12 +161,12 @@ public static partial class WorkspaceDialogs
                 var pageHits = ListModule.Choose(FuncConvert.FromFunc<Tuple<PrismPageKind, string>, FSharpOption<SearchPaletteHit>>(page => PageHit(fuzzy.query, page)), pages);
                 if (!pageHits.IsEmpty)
                     groups.Add(new SearchPaletteGroup("Pages", new List<SearchPaletteHit>(pageHits), false, 0, SearchPaletteGroupKind.Group));
-                var commandHits = SearchFlags(commands, fuzzy.query, 5);
-                if (!commandHits.IsEmpty)
-                    groups.Add(new SearchPaletteGroup("Commands", new List<SearchPaletteHit>(commandHits), false, 0, SearchPaletteGroupKind.Group));
-                var settingHits = SearchSettings(settings, text, 3);
-                if (!settingHits.IsEmpty)
-                    groups.Add(new SearchPaletteGroup("Settings", new List<SearchPaletteHit>(settingHits), false, 0, SearchPaletteGroupKind.Group));
+                var commandRows = commandHits(commands, fuzzy.query, 5);
+                if (!commandRows.IsEmpty)
+                    groups.Add(new SearchPaletteGroup("Commands", new List<SearchPaletteHit>(commandRows), false, 0, SearchPaletteGroupKind.Group));
+                var settingRows = settingHits(settings, text, 3);
+                if (!settingRows.IsEmpty)
+                    groups.Add(new SearchPaletteGroup("Settings", new List<SearchPaletteHit>(settingRows), false, 0, SearchPaletteGroupKind.Group));
             }
             groups.Add(new SearchPaletteGroup("Search code", new List<SearchPaletteHit> { new SearchPaletteHit("Search code for \"" + text + "\"", "Free Text Search, all objects", "Filters", Array.Empty<int>(), new SearchPaletteCodeSearch(text), null) }, false, 0, SearchPaletteGroupKind.Group));
         }
