@@ -103,6 +103,7 @@ public sealed class PaletteTests : IDisposable
         // A token being typed does not filter yet; one not understood is reported, not searched for.
         Assert.Equal("cust", PaletteFilterModule.dropUnfinishedToken("cust k:tab"));
         Assert.Equal("cust k:table", PaletteFilterModule.dropUnfinishedToken("cust k:table"));
+        Assert.Equal("cust", PaletteFilterModule.dropUnfinishedToken("cust of:\"Sales Li"));
         var (filter, text) = PaletteFilterModule.split("k:nothing prism:/Table/Customer");
         Assert.Equal("k:nothing", Assert.Single(filter.Invalid));
         Assert.Equal("prism:/Table/Customer", text);

@@ -182,9 +182,9 @@ public static class PaletteFilterModule
         ListModule.OfSeq(tokenize(text).Select(tryFilterToken).Where(t => t is not null).Select(t => makeToken(t.Value.key, t.Value.value)));
 
     /// <summary>
-    /// The text without the filter token still being typed at its end: one with no value yet, or
-    /// (for the keys with a fixed set of values) with a value that is not yet one of them. Text that
-    /// ends in white space has no unfinished token.
+    /// The text without the filter token still being typed at its end: one with no value yet, an
+    /// open quote, or (for the keys with a fixed set of values) a value that is not yet one of them.
+    /// Text that ends in white space has no unfinished token.
     /// </summary>
     public static string dropUnfinishedToken(string text)
     {
@@ -195,7 +195,9 @@ public static class PaletteFilterModule
         var last = tokens[tokens.Count - 1];
         if (tryFilterToken(last) is not { } token)
             return text;
-        var unfinished = token.value.Length == 0 || (hasFixedValues(token.key) && !applyValue(Builder.empty(), token.key, token.value));
+        // A value whose quote is not closed yet is still being typed too.
+        var unfinished = token.value.Length == 0 || token.value.StartsWith('"')
+            || (hasFixedValues(token.key) && !applyValue(Builder.empty(), token.key, token.value));
         return unfinished ? text.Substring(0, text.LastIndexOf(last, StringComparison.Ordinal)).TrimEnd() : text;
     }
 
