@@ -99,6 +99,11 @@ public sealed class PaletteTests : IDisposable
         Assert.NotEmpty(search("m:\"Sales App\" ns:Contoso.Sales from:app cust").objects);
         Assert.Empty(search("ns:Contoso.Sal cust").objects);
         Assert.Empty(search("from:deps cust").objects);
+        // The dialogs ask the same of the index's nodes.
+        var customer = this.symbols.Objects.Single(o => o.Name == "Customer");
+        var inView = FuncConvert.FromFunc<ObjectSymbolIndexNode, bool>(_ => false);
+        Assert.True(PaletteFilterModule.objectScope(this.symbols, inView, PaletteFilterModule.split("m:\"Sales App\" ns:Contoso from:app").Item1, customer));
+        Assert.False(PaletteFilterModule.objectScope(this.symbols, inView, PaletteFilterModule.split("in:view").Item1, customer));
 
         // A token being typed does not filter yet; one not understood is reported, not searched for.
         Assert.Equal("cust", PaletteFilterModule.dropUnfinishedToken("cust k:tab"));

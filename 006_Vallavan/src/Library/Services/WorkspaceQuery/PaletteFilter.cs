@@ -371,8 +371,12 @@ public static class PaletteFilterModule
 
     public static bool objectScope(WorkspaceSymbolIndex symbols, FSharpFunc<ObjectSymbolIndexNode, bool> inView, PaletteFilter filter, ObjectSymbolIndexNode node) =>
         (!filter.InView || inView.Invoke(node))
-        && (filter.Modules.IsEmpty && filter.FromWorkspace is null && filter.Namespaces.IsEmpty && !filter.NoExtensions && filter.Subtypes.IsEmpty && filter.PageTypes.IsEmpty
-            || objectScope(FuncConvert.FromFunc<PaletteObject, bool>(_ => true), filter).Invoke(new PaletteObject(symbols, node)));
+        && scope(filter, node.ObjectType,
+            filter.Modules.IsEmpty ? "" : symbols.TryGetModule(node.ModuleId) is { } module ? module.Value.Name : "",
+            node.CompilationUnit is null || node.CompilationUnit.Kind.Equals(CompilationUnitType.Static),
+            node.Namespace is { } ns ? ns.Value.ToString() : "",
+            filter.Subtypes.IsEmpty ? null : node.TryCodeunitSubtype()?.Value,
+            filter.PageTypes.IsEmpty || node.ObjectType != ObjectType.Page ? null : node.TryEnumLiteralProperty("PageType")?.Value);
 
     static readonly PaletteCompletionGroup filtersGroup = new PaletteCompletionGroup("Filters");
 
