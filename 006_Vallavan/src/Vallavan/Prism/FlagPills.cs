@@ -4,7 +4,7 @@ using System.Globalization;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
-using Vallavan.Services.WorkspaceQuery.SymbolsQuery;
+using static Vallavan.Services.WorkspaceQuery.SymbolsQuery;
 using Vallavan.Syntax;
 using Vallavan.Syntax.VersionList;
 using Unit = global::Microsoft.FSharp.Core.Unit;
