@@ -14,7 +14,7 @@ namespace Vallavan.Prism.WorkspaceSession
     /// file-names), which enables easier serialization and access via offline indices.
     /// </summary>
     [Serializable]
-    public readonly struct NavigationNode : IEquatable<NavigationNode>, IStructuralEquatable, IComparable<NavigationNode>, IComparable, IStructuralComparable
+    public readonly partial struct NavigationNode : IEquatable<NavigationNode>, IStructuralEquatable, IComparable<NavigationNode>, IComparable, IStructuralComparable
     {
         internal readonly NavigationNodeKey nodeKey;
         internal readonly FSharpValueOption<int> offset;
@@ -64,6 +64,14 @@ namespace Vallavan.Prism.WorkspaceSession
         private static FSharpValueOption<Link> Some(Link link) =>
             FSharpValueOption<Link>.NewValueSome(link);
 
+        // A declaration step's node, named and placed by the identifier it declares; ValueNone when
+        // the step declares none.
+        private static FSharpValueOption<NavigationNode> OfDeclaration(NodePath nodePath, NavigationNodeType kind)
+        {
+            var identifier = nodePath.TryDeclarationIdentifier;
+            return identifier == null ? FSharpValueOption<NavigationNode>.ValueNone : Some(OfIdentifier(identifier.Value, kind));
+        }
+
         /// <summary>
         /// Maps one syntax path step to a navigation node. ValueNone means the step has no node of
         /// its own, either because it is a field-name step or because its kind is not listed here.
@@ -77,16 +85,16 @@ namespace Vallavan.Prism.WorkspaceSession
                 case NodePath.VariableStep variable:
                     return Some(OfIdentifier(variable.Item.Node.TypedIdentifier.Identifier, NavigationNodeType.Variable));
                 case NodePath.ParameterStep parameter:
-                    return Some(OfIdentifier(parameter.Item.Node.TypedIdentifier.Identifier, NavigationNodeType.Parameter));
+                    return OfDeclaration(nodePath, NavigationNodeType.Parameter);
                 case NodePath.ProcedureStep procedure:
-                    return Some(OfIdentifier(Typex_AlSyntax.Identifier(procedure.Item.Node), NavigationNodeType.Procedure));
+                    return OfDeclaration(nodePath, NavigationNodeType.Procedure);
                 case NodePath.EventStep @event:
-                    return Some(OfIdentifier(@event.Item.Node, NavigationNodeType.Event));
+                    return OfDeclaration(nodePath, NavigationNodeType.Event);
                 case NodePath.TriggerStep trigger:
                     return Some(OfIdentifier(trigger.Item.Node.Identifier, NavigationNodeType.Trigger));
                 case NodePath.FieldStep field:
                     {
-                        var identifier = field.Item.Node.Item2;
+                        var identifier = field.Item.Node.Item3;
                         return Some(OfIdentifier(identifier, NavigationNodeType.Field));
                     }
                 // Field-name steps produce no node. A field is keyed through FieldStep instead.
@@ -95,11 +103,11 @@ namespace Vallavan.Prism.WorkspaceSession
                 case NodePath.FieldModificationStep modification:
                     return Some(OfIdentifier(modification.Item.Node, NavigationNodeType.FieldModification));
                 case NodePath.KeyStep key:
-                    return Some(OfIdentifier(key.Item.Node.Identifier, NavigationNodeType.Key));
+                    return OfDeclaration(nodePath, NavigationNodeType.Key);
                 case NodePath.FieldGroupStep fieldGroup:
-                    return Some(OfIdentifier(fieldGroup.Item.Node.Identifier, NavigationNodeType.FieldGroup));
+                    return OfDeclaration(nodePath, NavigationNodeType.FieldGroup);
                 case NodePath.FieldGroupModificationStep fieldModification:
-                    return Some(OfIdentifier(fieldModification.Item.Node.Identifier, NavigationNodeType.FieldGroupModification));
+                    return Some(OfIdentifier(fieldModification.Item.Node, NavigationNodeType.FieldGroupModification));
                 // All property-like steps share the Property kind. Nodes from different property
                 // steps differ only by name and offset.
                 case NodePath.LinkPropertyStep prop:
@@ -117,17 +125,17 @@ namespace Vallavan.Prism.WorkspaceSession
                 case NodePath.PropertyStep prop:
                     return Some(OfIdentifier(prop.Item.Node.Property(), NavigationNodeType.Property));
                 case NodePath.CalcFormulaPropertyStep prop:
-                    return Some(OfIdentifier(prop.Item.Node.Property.Property(), NavigationNodeType.Property));
+                    return Some(OfIdentifier(prop.Item.Node.Property(), NavigationNodeType.Property));
                 case NodePath.EnumLiteralPropertyStep prop:
-                    return Some(OfIdentifier(prop.Item.Node.Property.Property(), NavigationNodeType.Property));
+                    return Some(OfIdentifier(prop.Item.Node.Property(), NavigationNodeType.Property));
                 case NodePath.OptionLiteralPropertyStep prop:
-                    return Some(OfIdentifier(prop.Item.Node.Property.Property(), NavigationNodeType.Property));
+                    return Some(OfIdentifier(prop.Item.Node.Property(), NavigationNodeType.Property));
                 // A request page is keyed by its keyword identifier, so the name comes from that
                 // keyword and not from a user-chosen name.
                 case NodePath.RequestPageStep requestPage:
-                    return Some(OfIdentifier(requestPage.Item.Node.Keyword, NavigationNodeType.RequestPage));
+                    return Some(OfIdentifier(new Identifier(requestPage.Item.Node, requestPage.Item.Positions.IsEmpty ? Position.Zero : requestPage.Item.Positions[0]), NavigationNodeType.RequestPage));
                 case NodePath.ReportDataItemStep dataItem:
-                    return Some(OfIdentifier(dataItem.Item.Node.DataItem, NavigationNodeType.ReportDataItem));
+                    return Some(OfIdentifier(dataItem.Item.Node, NavigationNodeType.ReportDataItem));
                 case NodePath.ReportColumnStep column:
                     return Some(OfIdentifier(column.Item.Node, NavigationNodeType.ReportColumn));
                 case NodePath.ReportLayoutStep layout:
@@ -135,13 +143,13 @@ namespace Vallavan.Prism.WorkspaceSession
                 case NodePath.ReportLabelStep label:
                     return Some(OfIdentifier(label.Item.Node, NavigationNodeType.ReportLabel));
                 case NodePath.ReportAddColumnsStep addColumns:
-                    return Some(OfIdentifier(addColumns.Item.Node.Anchor, NavigationNodeType.ReportAddColumns));
+                    return Some(OfIdentifier(addColumns.Item.Node, NavigationNodeType.ReportAddColumns));
                 case NodePath.ReportAddDataItemsStep addDataItems:
                     return Some(OfIdentifier(addDataItems.Item.Node.Anchor, NavigationNodeType.ReportAddDataItems));
                 case NodePath.ReportModifyElementStep modifyElement:
                     return Some(OfIdentifier(modifyElement.Item.Node, NavigationNodeType.ReportModifyElement));
                 case NodePath.QueryDataItemStep queryDataItem:
-                    return Some(OfIdentifier(queryDataItem.Item.Node.Name, NavigationNodeType.QueryDataItem));
+                    return Some(OfIdentifier(queryDataItem.Item.Node, NavigationNodeType.QueryDataItem));
                 case NodePath.QueryColumnStep queryColumn:
                     return Some(OfIdentifier(queryColumn.Item.Node.Name, NavigationNodeType.QueryColumn));
 
@@ -149,7 +157,7 @@ namespace Vallavan.Prism.WorkspaceSession
                     return Some(OfIdentifier(queryFilter.Item.Node, NavigationNodeType.QueryFilter));
 
                 case NodePath.XmlPortTableElementStep tableElement:
-                    return Some(OfIdentifier(tableElement.Item.Node.Name, NavigationNodeType.XmlPortTableElement));
+                    return Some(OfIdentifier(tableElement.Item.Node, NavigationNodeType.XmlPortTableElement));
 
                 case NodePath.XmlPortTextElementStep textElement:
                     return Some(OfIdentifier(textElement.Item.Node, NavigationNodeType.XmlPortTextElement));
@@ -161,13 +169,13 @@ namespace Vallavan.Prism.WorkspaceSession
                     return Some(OfIdentifier(fieldAttribute.Item.Node, NavigationNodeType.XmlPortFieldAttribute));
 
                 case NodePath.PageControlStep control:
-                    return Some(OfIdentifier(control.Item.Node.Control.Keyword(), NavigationNodeType.PageControl));
+                    return Some(OfIdentifier(control.Item.Node.Control, NavigationNodeType.PageControl));
                 case NodePath.PageControlAreaStep area:
                     return Some(OfIdentifier(area.Item.Node, NavigationNodeType.PageControlArea));
                 case NodePath.PageControlChangeStep change:
-                    return Some(OfIdentifier(change.Item.Node.Change.Keyword(), NavigationNodeType.PageControlChange));
+                    return Some(OfIdentifier(change.Item.Node.Change, NavigationNodeType.PageControlChange));
                 case NodePath.PageActionStep action:
-                    return Some(OfIdentifier(action.Item.Node.Action.Keyword(), NavigationNodeType.PageAction));
+                    return Some(OfIdentifier(action.Item.Node.Action, NavigationNodeType.PageAction));
                 // An action reference gets its own kind here, but LocalLink turns it into a plain
                 // PageActionLink.
                 case NodePath.PageActionRefStep actionRef:
@@ -175,7 +183,7 @@ namespace Vallavan.Prism.WorkspaceSession
                 case NodePath.PageActionAreaStep area:
                     return Some(OfIdentifier(area.Item.Node, NavigationNodeType.PageActionArea));
                 case NodePath.PageActionChangeStep change:
-                    return Some(OfIdentifier(change.Item.Node.Change.Keyword(), NavigationNodeType.PageActionChange));
+                    return Some(OfIdentifier(change.Item.Node.Change, NavigationNodeType.PageActionChange));
                 case NodePath.PageViewStep view:
                     return Some(OfIdentifier(view.Item.Node, NavigationNodeType.PageView));
                 case NodePath.PageViewChangeStep change:
@@ -186,7 +194,7 @@ namespace Vallavan.Prism.WorkspaceSession
                     return Some(OfIdentifier(change.Item.Node.LinkId, NavigationNodeType.AnalysisViewChange));
 
                 case NodePath.EnumValueStep enumValue:
-                    return Some(OfIdentifier(enumValue.Item.Node, NavigationNodeType.EnumValue));
+                    return OfDeclaration(nodePath, NavigationNodeType.EnumValue);
                 case NodePath.DotNetAssemblyStep dotNetAssembly:
                     return Some(OfIdentifier(dotNetAssembly.Item.Node, NavigationNodeType.DotNetAssembly));
                 // When an alias exists, it supplies both the name and the position. Otherwise the
@@ -220,7 +228,7 @@ namespace Vallavan.Prism.WorkspaceSession
                     return FSharpValueOption<Link>.ValueNone;
                 }
                 int line = Offset.Value;
-                switch (NodeKey.Kind.Tag)
+                switch (NodeKey.Type.Tag)
                 {
                     case NavigationNodeType.Tags.Variable:          return Some(Link.NewVariableLink      (vx.identifier(name, line)));
                     case NavigationNodeType.Tags.Parameter:         return Some(Link.NewParameterLink     (vx.identifier(name, line)));
@@ -278,7 +286,7 @@ namespace Vallavan.Prism.WorkspaceSession
             }
         }
 
-        public FSharpValueOption<ObjectType> TryObjectType => NodeKey.Kind.TryObjectType;
+        public FSharpValueOption<ObjectType> TryObjectType => NodeKey.Type.TryObjectType;
 
         /// <summary>
         /// Orders by node key first and uses the offset only to break ties, so nodes with the same

@@ -172,12 +172,12 @@ namespace Vallavan.Prism.WorkspaceSession
             NodePath nodePath1 = Block.head<NodePath>(immutableArray);
             // Only a path that starts at a Top step yields a navigation path; any other head gives
             // ValueNone.
-            if (nodePath1 is NodePath.Top top)
+            if (nodePath1 is NodePath.TopStep top)
             {
-                Guid module = top.Item.Module;
+                Guid module = top.Item.ModuleId;
                 // Steps that do not map to a navigation node turn into ValueNone here and are
                 // dropped when the array is built below.
-                IEnumerable<FSharpValueOption<NavigationNode>> source = SeqModule.Map<NodePath, FSharpValueOption<NavigationNode>>(FuncConvert.FromFunc<NodePath, FSharpValueOption<NavigationNode>>(step => NavigationNode.TryOfNodePath(step)), immutableArray);
+                IEnumerable<FSharpValueOption<NavigationNode>> source = SeqModule.Map<NodePath, FSharpValueOption<NavigationNode>>(FuncConvert.FromFunc<NodePath, FSharpValueOption<NavigationNode>>(step => NavigationNode.OfNodePath(step)), immutableArray);
                 // The last step decides whether a local-key node gets appended after the mapped
                 // steps.
                 FSharpOption<NodePath> tryLast = Block.tryLast<NodePath>(immutableArray);
@@ -185,11 +185,10 @@ namespace Vallavan.Prism.WorkspaceSession
                 if (tryLast != null)
                 {
                     NodePath nodePath2 = tryLast.Value;
-                    FSharpValueOption<int> localKey = link.LocalKey;
-                    FSharpOption<DeclarationReference> declarationReference = nodePath2.TryDeclarationReference(symbols);
+                    FSharpValueOption<int> localKey = link.Key != null ? FSharpValueOption<int>.NewValueSome(link.Key.Value) : FSharpValueOption<int>.ValueNone;
                     // The local key is compared with the start index of the identifier the last
                     // step declares, when there is one.
-                    FSharpOption<Syntax.Identifier> fsharpOption = declarationReference != null ? declarationReference.Value.TryGetIdentifier : null;
+                    FSharpOption<Syntax.Identifier> fsharpOption = nodePath2.TryDeclarationIdentifier;
                     FSharpOption<int> fsharpOption1;
                     if (fsharpOption == null)
                     {
@@ -249,7 +248,7 @@ namespace Vallavan.Prism.WorkspaceSession
                 if (fsharpOption == null)
                     return null;
                 NavigationNode navigationNode1 = fsharpOption.Value;
-                FSharpValueOption<Syntax.ObjectType> tryObjectType = navigationNode1.Step.TryObjectType;
+                FSharpValueOption<Syntax.ObjectType> tryObjectType = navigationNode1.TryObjectType;
                 if (tryObjectType.IsSome)
                 {
                     Syntax.ObjectType objType = tryObjectType.Item;

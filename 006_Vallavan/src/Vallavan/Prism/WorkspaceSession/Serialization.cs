@@ -1208,7 +1208,7 @@ namespace Vallavan.Prism.WorkspaceSession
                 HashCode.Combine(Version, LanguagePrimitives.GenericHash(Workspaces));
         }
 
-        public class XmlSerializer : WorkspaceMetadata.ISerializer
+        public partial class XmlSerializer : WorkspaceMetadata.ISerializer
         {
             internal ILogger logger;
             internal IFileProvider fileProvider;
