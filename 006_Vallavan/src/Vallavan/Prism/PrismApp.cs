@@ -49,7 +49,7 @@ public partial class PrismApp :
     internal Window window;
     internal ILogger logger;
     internal LogService logService;
-    internal BusyCursorHandler busyCursor;
+    internal BusyCursorHandler busyCursor = new BusyCursorHandler();
     internal CodeStyle codeStyle;
     internal PrismLicenseStatus dec;
     internal LicenseFileWatcher licenseFileWatcher;
