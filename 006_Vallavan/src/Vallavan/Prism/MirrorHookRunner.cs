@@ -162,9 +162,9 @@ public static partial class MirrorHookRunner
         FSharpOption<string> stdinContent;
         // With no input mode the content stays null, and stdin is then closed empty so a hook that
         // reads it sees end of input instead of waiting.
-        if (inputMode.IsNone)
+        if (inputMode.IsNoInput)
             stdinContent = null;
-        else if (inputMode.IsTextSummary)
+        else if (inputMode.IsPlainText)
             stdinContent = FSharpOption<string>.Some(buildPlainText(summary));
         else  /* InputMode.JsonSummary */
             stdinContent = FSharpOption<string>.Some(buildJson(mirror, rootPath, summary));
