@@ -338,12 +338,44 @@ namespace Vallavan.Workspace
         [Serializable]
         public sealed record PinHostDescription(string Kind, string User, string Machine, string Workspace);
 
-        /// <summary>A process holding a pin: its id and how it described itself.</summary>
+        /// <summary>
+        /// A process holding a pin, as it described itself (each part only when it told it): its
+        /// instance and process ids, process name, host kind ("desktop", "mcp-http", "mcp-stdio",
+        /// "cli"), port, workspace, command and start time.
+        /// </summary>
         [Serializable]
-        public sealed record PinOwner(int ProcessId, PinHostDescription Host)
+        public sealed record PinOwner(
+            FSharpOption<string> ProcessInstanceId,
+            FSharpOption<int> ProcessId,
+            FSharpOption<string> ProcessName,
+            FSharpOption<string> Host,
+            FSharpOption<int> Port,
+            FSharpOption<string> Workspace,
+            FSharpOption<string> Mode,
+            FSharpOption<DateTime> StartedUtc)
         {
-            public string Describe() =>
-                $"{this.Host?.Kind ?? "Prism"} (process {this.ProcessId}" + (string.IsNullOrEmpty(this.Host?.Machine) ? ")" : $" on {this.Host.Machine})");
+            /// <summary>The owner in one line, e.g. "Prism MCP server (process 42, workspace Sales)".</summary>
+            public string Summary
+            {
+                get
+                {
+                    var kind = this.Host?.Value switch
+                    {
+                        "desktop" => "Prism",
+                        "mcp-http" or "mcp-stdio" => "Prism MCP server",
+                        "cli" => "Prism command line",
+                        _ => "Another Prism process",
+                    };
+                    var parts = new List<string>();
+                    if (this.ProcessId is { Value: var pid })
+                        parts.Add($"process {pid}");
+                    if (this.Workspace is { Value: var workspace } && !string.IsNullOrEmpty(workspace))
+                        parts.Add($"workspace {workspace}");
+                    return parts.Count == 0 ? kind : $"{kind} ({string.Join(", ", parts)})";
+                }
+            }
+
+            public string Describe() => this.Summary;
         }
 
         internal static PinHostDescription host = new PinHostDescription("desktop", null, null, null);

@@ -20,7 +20,7 @@ namespace Prism.Core
     using Vallavan.Prism.Mvvm.ViewModels.Windows;
     using Vallavan.Prism.ViewModel;
     using Vallavan.Workspace;
-    using Vallavan.Workspace.PackageCacheLocks;
+    using static Vallavan.Workspace.PackageCacheLocks;
 
     internal static partial class PackageCache
     {
@@ -785,7 +785,7 @@ namespace Prism.Core
         internal sealed class PinOwnerSummary : FSharpFunc<PinOwner, string>
         {
             internal static readonly PinOwnerSummary Instance = new PinOwnerSummary();
-            public override string Invoke(PinOwner owner) => owner.Summary;
+            public override string Invoke(PinOwner owner) => owner.Describe();
         }
         internal sealed class HolderOfPinOwner : FSharpFunc<PinOwner, PackageHolderViewModel>
         {

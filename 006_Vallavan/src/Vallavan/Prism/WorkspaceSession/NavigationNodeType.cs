@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Linq;
 using Microsoft.FSharp.Core;
 using Vallavan.Syntax;
 
@@ -173,7 +174,7 @@ namespace Vallavan.Prism.WorkspaceSession
             int index = Array.IndexOf(names, name);
             if (index > 0)
                 return simple[index];
-            if (!string.IsNullOrEmpty(name) && char.IsLetter(name[0]) && Enum.TryParse<ObjectType>(name, false, out var objectType))
+            if (!string.IsNullOrEmpty(name) && name.All(char.IsLetter) && Enum.TryParse<ObjectType>(name, false, out var objectType))
                 return OfObjectType(objectType);
             throw new ArgumentException($"Unknown navigation node type: '{name}'", nameof(name));
         }
