@@ -30,6 +30,46 @@ public abstract class ObjectStorePath
     /// <summary>Whether this is the path of the mirror (by its id).</summary>
     public bool IsMirror(Mirror mirror) => this is MirrorPath path && mirror is not null && path.Item1.Guid == mirror.Guid;
 
+    /// <summary>The kind as the recent stores list writes it.</summary>
+    public string KindId => this.Tag switch
+    {
+        Tags.ObjectTextFile => "TextFile",
+        Tags.DefaultObjectDirectory => "PrismDirectory",
+        Tags.ReVisionObjectDirectory => "ReVisionDirectory",
+        Tags.StarObjectDirectory => "StarDirectory",
+        _ => "Mirror",
+    };
+
+    /// <summary>The address: the file's or folder's full path, or the mirror's id.</summary>
+    public string Literal => this switch
+    {
+        ObjectTextFilePath file => file.Item.FullName,
+        DefaultObjectDirectoryPath folder => folder.Item.FullName,
+        ReVisionObjectDirectoryPath folder => folder.Item.FullName,
+        StarObjectDirectoryPath folder => folder.Item.FullName,
+        MirrorPath mirror => mirror.Item1.Guid.ToString("D"),
+        _ => "",
+    };
+
+    /// <summary>
+    /// The path a kind and address (as KindId and Literal wrote them) name; a mirror's id is
+    /// looked up among the manager's mirrors. None for an unknown kind or a mirror no longer there.
+    /// </summary>
+    public static Microsoft.FSharp.Core.FSharpOption<ObjectStorePath> TryOfKindAndLiteral(string kindId, string literal, MirrorManager mirrors)
+    {
+        ObjectStorePath path = kindId switch
+        {
+            "TextFile" => NewObjectTextFilePath(new FileInfo(literal)),
+            "PrismDirectory" => NewDefaultObjectDirectoryPath(new DirectoryInfo(literal)),
+            "ReVisionDirectory" => NewReVisionObjectDirectoryPath(new DirectoryInfo(literal)),
+            "StarDirectory" => NewStarObjectDirectoryPath(new DirectoryInfo(literal)),
+            "Mirror" when Guid.TryParse(literal, out var id) && mirrors.Mirrors.Seq.FirstOrDefault(m => m.Guid == id) is { } mirror =>
+                NewMirrorPath(mirror, mirrors),
+            _ => null,
+        };
+        return path == null ? null : Microsoft.FSharp.Core.FSharpOption<ObjectStorePath>.Some(path);
+    }
+
     public static ObjectStorePath NewObjectTextFilePath(FileInfo item) => new ObjectTextFilePath(item);
     public static ObjectStorePath NewDefaultObjectDirectoryPath(DirectoryInfo item) => new DefaultObjectDirectoryPath(item);
     public static ObjectStorePath NewReVisionObjectDirectoryPath(DirectoryInfo item) => new ReVisionObjectDirectoryPath(item);

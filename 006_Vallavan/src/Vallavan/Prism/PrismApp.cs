@@ -745,16 +745,16 @@ public partial class PrismApp :
             // An object text file is passed to the string overload as its file path; directory
             // stores use their directory; other kinds are ignored.
             case ObjectStorePath.ObjectTextFilePath ots:
-                ((IApp)this).Explore(ots.Item);
+                ((IApp)this).Explore(ots.Item.FullName);
                 break;
 
             default:
                 var path =
                     objectStorePath switch
                     {
-                        ObjectStorePath.DefaultObjectDirectoryPath x => x.Item,
-                        ObjectStorePath.ReVisionObjectDirectoryPath x => x.Item,
-                        ObjectStorePath.StarObjectDirectoryPath x => x.Item,
+                        ObjectStorePath.DefaultObjectDirectoryPath x => x.Item.FullName,
+                        ObjectStorePath.ReVisionObjectDirectoryPath x => x.Item.FullName,
+                        ObjectStorePath.StarObjectDirectoryPath x => x.Item.FullName,
                         _ => null,
                     };
                 if (path is not null)
