@@ -35,7 +35,10 @@ namespace Vallavan.Graph
 
     /// <summary>How far a workspace's translation into a graph has come.</summary>
     [Serializable]
-    public sealed record WorkspaceCodeGraphTranslatorProgress(string kind, double progress);
+    public sealed record WorkspaceCodeGraphTranslatorProgress(WorkspaceCodeGraphTranslatorProgressKind kind, Vallavan.Basis.ProgressIndex progress);
+
+    /// <summary>The two phases of a workspace's translation into a graph.</summary>
+    public enum WorkspaceCodeGraphTranslatorProgressKind { SyntaxTranslation, NameResolutionTranslation }
 
     /// <summary>The settings a code graph service runs with.</summary>
     [Serializable]
@@ -47,6 +50,8 @@ namespace Vallavan.Graph
     /// </summary>
     public interface ICodeGraphService : IDisposable
     {
+        /// <summary>The service's identity, as its supervisor reports it.</summary>
+        CodeGraphServiceId Id { get; }
         CodeGraphServiceConfiguration Configuration { get; }
         FSharpOption<CodeGraphDetail> Detail { get; }
         CodeGraphStatus Status { get; }
@@ -71,10 +76,15 @@ namespace Vallavan.Graph
         FSharpAsync<FSharpResult<string, string>> ExecuteSparqlAsync(string query, SparqlResultFormat resultsFormat, IProgress<WorkspaceCodeGraphTranslatorProgress> progress);
     }
 
+    /// <summary>A code graph service on a graph server, answering queries over the graph it holds.</summary>
+    public interface ISpecializedCodeGraphService : ICodeGraphService { }
+
     /// <summary>Watches a workspace's code graph services.</summary>
     public interface ICodeGraphServiceSupervisor
     {
         event FSharpHandler<CodeGraphServiceSupervisorEvent> ServiceChanged;
+        /// <summary>Watches a service: each of its status changes is raised as ServiceChanged.</summary>
+        void Supervise(ICodeGraphService service);
     }
 
     /// <summary>Functions on code graph services (the F# module beside the interface).</summary>
