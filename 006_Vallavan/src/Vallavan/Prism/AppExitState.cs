@@ -132,12 +132,12 @@ public sealed class AppExitState : IEquatable<AppExitState>, IStructuralEquatabl
     {
         // The debugger view uses the same union printer as ToString but with a width and
         // precision, which may shorten long output.
-        return PrintfModule.PrintFormatToString(new PrintfFormat<FSharpFunc<AppExitState, string>, Unit, string, string, string>("%+0.8A")).Invoke(this);
+        return ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<AppExitState, string>, Unit, string, string, string>("%+0.8A")).Invoke(this);
     }
 
     public override string ToString()
     {
-        return PrintfModule.PrintFormatToString(new PrintfFormat<FSharpFunc<AppExitState, string>, Unit, string, string, AppExitState>("%+A")).Invoke(this);
+        return ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<AppExitState, string>, Unit, string, string, AppExitState>("%+A")).Invoke(this);
     }
 
     /// <summary>
