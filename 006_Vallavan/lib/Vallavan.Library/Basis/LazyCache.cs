@@ -1,19 +1,17 @@
-using System;
-
 namespace Vallavan.Basis;
 
 /// <summary>
-/// A value computed when first asked for and kept until it is invalidated; the next Value after
-/// Invalidate computes it again.
+/// A value made on first read and kept until it is invalidated; the next read after that makes
+/// it again.
 /// </summary>
 public sealed class LazyCache<T>
 {
-    readonly Func<T> compute;
-    readonly object gate = new object();
-    bool hasValue;
-    T value;
+    private readonly Func<T> create;
+    private readonly object gate = new();
+    private bool hasValue;
+    private T value;
 
-    public LazyCache(Func<T> compute) => this.compute = compute;
+    public LazyCache(Func<T> create) => this.create = create;
 
     public T Value
     {
@@ -23,7 +21,7 @@ public sealed class LazyCache<T>
             {
                 if (!this.hasValue)
                 {
-                    this.value = this.compute();
+                    this.value = this.create();
                     this.hasValue = true;
                 }
                 return this.value;
@@ -33,13 +31,10 @@ public sealed class LazyCache<T>
 
     public bool IsValueCreated
     {
-        get
-        {
-            lock (this.gate)
-                return this.hasValue;
-        }
+        get { lock (this.gate) return this.hasValue; }
     }
 
+    /// <summary>Drops the kept value, so the next read makes a new one.</summary>
     public void Invalidate()
     {
         lock (this.gate)
