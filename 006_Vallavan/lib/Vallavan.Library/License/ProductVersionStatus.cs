@@ -25,13 +25,22 @@ public sealed class PublishedRelease
 public sealed class ProductStatus
 {
     public ProductStatus(PublishedRelease stable, FSharpOption<PublishedRelease> preview)
+        : this(stable, preview, Microsoft.FSharp.Collections.FSharpList<SiteNotice>.Empty)
+    {
+    }
+
+    public ProductStatus(PublishedRelease stable, FSharpOption<PublishedRelease> preview, Microsoft.FSharp.Collections.FSharpList<SiteNotice> notices)
     {
         this.Stable = stable;
         this.Preview = preview;
+        this.Notices = notices;
     }
 
     public PublishedRelease Stable { get; }
     public FSharpOption<PublishedRelease> Preview { get; }
+
+    /// <summary>The notices the site publishes with the status, in the site's order.</summary>
+    public Microsoft.FSharp.Collections.FSharpList<SiteNotice> Notices { get; }
 }
 
 /// <summary>The release channel an installation follows: Stable (tag 0) or Preview (tag 1).</summary>

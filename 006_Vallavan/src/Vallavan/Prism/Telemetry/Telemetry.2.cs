@@ -27,6 +27,8 @@ namespace Vallavan.Services.FeatureTelemetry
         Namespaces = 10,
         Visualization = 11,
         General = 12,
+        /// <summary>The group of a feature whose kind names none.</summary>
+        Ungrouped = 13,
     }
 
     /// <summary>
@@ -42,6 +44,8 @@ namespace Vallavan.Services.FeatureTelemetry
         {
             this.groups = groups;
         }
+
+        public FeatureGroup[] Groups => this.groups;
     }
 
     /// <summary>

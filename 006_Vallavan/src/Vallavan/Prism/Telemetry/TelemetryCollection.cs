@@ -86,6 +86,10 @@ public sealed class IntermediateTelemetryEvent
 
     public object? Arguments => arguments;
 
+    /// <summary>How the search ended, when the event records an outcome (FeatureTelemetry.TriggerOutcome).</summary>
+    public FSharpValueOption<SearchOutcome> Outcome =>
+        arguments is SearchOutcome outcome ? FSharpValueOption<SearchOutcome>.NewValueSome(outcome) : FSharpValueOption<SearchOutcome>.ValueNone;
+
     public override string ToString() =>
         ExtraTopLevelOperators.PrintFormatToString(
             new PrintfFormat<FSharpFunc<IntermediateTelemetryEvent, string>, Unit, string, string, IntermediateTelemetryEvent>("%+A"))

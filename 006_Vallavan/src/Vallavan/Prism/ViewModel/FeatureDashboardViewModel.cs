@@ -73,7 +73,7 @@ namespace Vallavan.Prism.ViewModel
                 if (cardsByFeatureEventKind.ContainsKey(t))
                     continue;
 
-                var card = Typex_Map_FeatureCardViewModel.mxe(app, t, generator.Generate(t));
+                var card = Typex_Map_FeatureCardViewModel.FeatureCardViewModel(app, t, generator.Generate(t));
                 cardsByFeatureEventKind[t] = card;
                 // Cons prepends, so the list is built reversed and flipped once at the end. The
                 // cards then follow enum order in linear time.
@@ -289,7 +289,7 @@ namespace Vallavan.Prism.ViewModel
 
             foreach (var card in cards)
             {
-                dict = dict.Add(card.Metric.Kind, new(card.Metric.Usage, card.Metric.Dismissed));
+                dict = dict.Add(card.Feature, new(card.Metric.Usage, card.Metric.Dismissed));
             }
 
             var data = new FeatureDashboardData(dict);

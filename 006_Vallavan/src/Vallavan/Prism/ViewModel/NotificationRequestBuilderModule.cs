@@ -1,4 +1,3 @@
-using Vallavan.Prism.ViewModels.Message;
 using Microsoft.FSharp.Core;
 
 namespace Vallavan.Prism.ViewModel;
@@ -7,8 +6,7 @@ namespace Vallavan.Prism.ViewModel;
 public static class NotificationRequestBuilderModule
 {
     /// <summary>
-    /// Forwards on every read, returning whatever NotificationRequestBuilderStartup.notification
-    /// holds then.
+    /// Forwards on every read, returning the one builder Notification holds.
     /// </summary>
-    public static NotificationRequestBuilder notification { get { return NotificationRequestBuilderStartup.notification; } }
+    public static NotificationRequestBuilder notification { get { return Notification.RequestBuilder; } }
 }

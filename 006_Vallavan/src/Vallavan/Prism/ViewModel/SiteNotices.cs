@@ -14,10 +14,11 @@ public static partial class SiteNotices {
     /// <summary>
     ///   Map a notice's severity to the notification box's status colour
     /// </summary>
-    public static NotificationStatus notificationStatus(NoticeSeverity severity) =>
+    public static NotificationStatus notificationStatus(SiteNoticeSeverity severity) =>
         severity.Tag switch {
-            NoticeSeverity.Tags.Warning => Vallavan.Prism.Mvvm.ViewModels.Notification.NotificationStatus.Warning
-          , NoticeSeverity.Tags.Info => Vallavan.Prism.Mvvm.ViewModels.Notification.NotificationStatus.Info
+            SiteNoticeSeverity.Tags.Warning => Vallavan.Prism.Mvvm.ViewModels.Notification.NotificationStatus.Warning
+          , SiteNoticeSeverity.Tags.Error => Vallavan.Prism.Mvvm.ViewModels.Notification.NotificationStatus.Error
+          , SiteNoticeSeverity.Tags.Info => Vallavan.Prism.Mvvm.ViewModels.Notification.NotificationStatus.Information
           , _ /* notice */ => Vallavan.Prism.Mvvm.ViewModels.Notification.NotificationStatus.Success
         };
 

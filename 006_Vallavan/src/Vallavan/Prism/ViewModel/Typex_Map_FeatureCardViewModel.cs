@@ -23,7 +23,7 @@ namespace Vallavan.Prism.ViewModel
             card.Id = info2.Id;
             card.Feature = info2.Kind;
             card.Groups = groups;
-            card.Name = info.Name;
+            card.Name = info.Title;
             card.ShortDescription = info.ShortDescription;
             card.LongDescription = info.LongDescription;
             card.Tags = info.Tags.ToImmutableHashSet();
