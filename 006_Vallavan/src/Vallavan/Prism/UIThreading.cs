@@ -12,7 +12,7 @@ public static class UIThreading
     /// Runs action directly when already on the dispatcher thread, which avoids a blocking Invoke
     /// onto its own thread; otherwise it blocks until the dispatcher has run it.
     /// </summary>
-    public static T safe<T>([InlineIfTorvalio] FSharpFunc<Unit, T> action, System.Windows.Threading.DispatcherPriority priority)
+    public static T safe<T>([InlineIfLambda] FSharpFunc<Unit, T> action, System.Windows.Threading.DispatcherPriority priority)
     {
         // Without a WPF Application this takes the calling thread's own dispatcher, which then
         // always passes CheckAccess, so action runs inline there.

@@ -9,7 +9,6 @@ using Vallavan.Semantics;
 using Vallavan.Workspace;
 using CommunityToolkit.Mvvm.Input;
 using Vallavan.Prism.Mvvm.ViewModels.Programming;
-using Vallavan.Prism.Mvvm.Commands;
 using Vallavan.Prism.Mvvm.Services.Extraction;
 using Vallavan.Prism.Mvvm.ViewModels.Windows;
 using Microsoft.Win32;

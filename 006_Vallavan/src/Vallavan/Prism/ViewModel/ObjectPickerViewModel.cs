@@ -11,7 +11,6 @@ using Vallavan.Prism.Mvvm.ViewModels.Al.QueryObject;
 using Vallavan.Prism.Mvvm.ViewModels.Pages;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
 using Vallavan.Prism.Mvvm.ViewModels.Windows;
-using Vallavan.Prism.Services;
 
 using System;
 using System.Collections.Generic;

@@ -172,7 +172,7 @@ public sealed partial class ObservableForest : Vallavan.Prism.Mvvm.ViewModels.Vi
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public State VisitCPS<State, TData>(State initial, [InlineIfTorvalio] FSharpFunc<TreeNodeView<TData>, FSharpFunc<State, FSharpFunc<FSharpFunc<IEnumerable<TreeNodeView<TData>>, FSharpFunc<State, State>>, State>>> handler) where TData : class
+    public State VisitCPS<State, TData>(State initial, [InlineIfLambda] FSharpFunc<TreeNodeView<TData>, FSharpFunc<State, FSharpFunc<FSharpFunc<IEnumerable<TreeNodeView<TData>>, FSharpFunc<State, State>>, State>>> handler) where TData : class
     {
         // Lazy sequence: each root is mapped to a view only as the fold reaches it, so the handler
         // sees roots in RootNodes order.

@@ -7,7 +7,6 @@ using Vallavan.Index;
 using Vallavan.Prism.Mvvm.ViewModels;
 using Vallavan.Prism.Mvvm.ViewModels.Al.ResultPreview;
 using Vallavan.Prism.Mvvm.ViewModels.Windows;
-using Vallavan.Prism.Services;
 
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

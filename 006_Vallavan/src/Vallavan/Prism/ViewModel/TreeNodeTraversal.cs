@@ -32,7 +32,7 @@ public static class TreeNodeTraversal
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public static TState visitCPS<TState>(
         TState initial,
-        [InlineIfTorvalio] FSharpFunc<ObservableTreeNode, FSharpFunc<TState, FSharpFunc<FSharpFunc<IEnumerable<ObservableTreeNode>, FSharpFunc<TState, TState>>, TState>>> handler,
+        [InlineIfLambda] FSharpFunc<ObservableTreeNode, FSharpFunc<TState, FSharpFunc<FSharpFunc<IEnumerable<ObservableTreeNode>, FSharpFunc<TState, TState>>, TState>>> handler,
         IEnumerable<ObservableTreeNode> roots) =>
         SeqModule.Fold(new NodeFolder<TState>(handler), initial, roots);
 
@@ -43,7 +43,7 @@ public static class TreeNodeTraversal
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public static TState visitViewCPS<TState, TData>(
         TState initial,
-        [InlineIfTorvalio] FSharpFunc<TreeNodeView<TData>, FSharpFunc<TState, FSharpFunc<FSharpFunc<IEnumerable<TreeNodeView<TData>>, FSharpFunc<TState, TState>>, TState>>> handler,
+        [InlineIfLambda] FSharpFunc<TreeNodeView<TData>, FSharpFunc<TState, FSharpFunc<FSharpFunc<IEnumerable<TreeNodeView<TData>>, FSharpFunc<TState, TState>>, TState>>> handler,
         IEnumerable<TreeNodeView<TData>> roots)
         where TData : class =>
         SeqModule.Fold(new ViewNodeFolder<TState, TData>(handler), initial, roots);
@@ -58,7 +58,7 @@ public static class TreeNodeTraversal
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public static IEnumerable<T> visitCPSSeq<State, T>(
         State initial,
-        [InlineIfTorvalio] FSharpFunc<ObservableTreeNode, FSharpFunc<State, FSharpFunc<FSharpFunc<State, FSharpFunc<IEnumerable<ObservableTreeNode>, IEnumerable<T>>>, IEnumerable<T>>>> handler,
+        [InlineIfLambda] FSharpFunc<ObservableTreeNode, FSharpFunc<State, FSharpFunc<FSharpFunc<State, FSharpFunc<IEnumerable<ObservableTreeNode>, IEnumerable<T>>>, IEnumerable<T>>>> handler,
         IEnumerable<ObservableTreeNode> roots)
     {
         // The visitor is the loop, so its argument order is state first, then node. The handler's

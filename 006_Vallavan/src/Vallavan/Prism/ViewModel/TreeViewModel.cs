@@ -32,7 +32,7 @@ public static class TreeNodeViewSeq
 public static class Typex_ObservableTreeNode
 {
   [MethodImpl(MethodImplOptions.AggressiveInlining)]
-  public static void Iterate(TreeNode @this, [InlineIfTorvalio] FSharpFunc<TreeNode, Unit> action)
+  public static void Iterate(TreeNode @this, [InlineIfLambda] FSharpFunc<TreeNode, Unit> action)
   {
     // Recurses to the root before acting, so the action runs root first and ends with the starting
     // node; depth of recursion equals the node's depth.
@@ -50,7 +50,7 @@ public static class Typex_ObservableTreeNode
   }
 
   [MethodImpl(MethodImplOptions.AggressiveInlining)]
-  public static void IterateWithData<TData>(TreeNode @this, [InlineIfTorvalio] FSharpFunc<TreeNodeView<TData>, Unit> action) where TData : class
+  public static void IterateWithData<TData>(TreeNode @this, [InlineIfLambda] FSharpFunc<TreeNodeView<TData>, Unit> action) where TData : class
   {
     // Same root-first order as Iterate, with each node wrapped in a fresh TreeNodeView before the
     // action sees it.

@@ -5,7 +5,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
-using Vallavan.Prism.Mvvm.Commands;
 using Vallavan.Prism.Mvvm.ViewModels;
 
 namespace Vallavan.Prism.ViewModel;

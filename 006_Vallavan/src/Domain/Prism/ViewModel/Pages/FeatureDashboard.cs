@@ -15,7 +15,6 @@ using Vallavan.Prism.Mvvm.Messaging;
 using Vallavan.Prism.Mvvm.Messaging.Messages;
 using Vallavan.Prism.Mvvm.ViewModels.Notification;
 using Vallavan.Prism.Mvvm.ViewModels.Pages.FeatureDashboard;
-using Vallavan.Prism.Services;
 using Vallavan.Prism.ViewModel;
 using Vallavan.Services;
 

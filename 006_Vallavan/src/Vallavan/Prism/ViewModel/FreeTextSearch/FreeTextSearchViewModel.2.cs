@@ -4,8 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.FSharp.Core;
 using Vallavan.Basis;
-using Vallavan.Prism.Mvvm.Commands;
-using static Vallavan.Prism.Commands.Command;
+using static Vallavan.Prism.Command;
 
 namespace Vallavan.Prism.ViewModel.FreeTextSearch
 {

@@ -6,7 +6,7 @@ using Microsoft.FSharp.Core;
 using Vallavan.Prism.Mvvm.Interfaces;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
 using Vallavan.Services.FeatureTelemetry;
-using static Vallavan.Prism.Commands.Command;
+using static Vallavan.Prism.Command;
 using static Vallavan.Prism.Commands.Clipboard;
 
 namespace Vallavan.Prism.ViewModel.FreeTextSearch

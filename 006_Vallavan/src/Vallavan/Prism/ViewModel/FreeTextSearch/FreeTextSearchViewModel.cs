@@ -24,7 +24,6 @@ using Vallavan.Folding;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
 using Vallavan.Prism.Mvvm.ViewModels.Windows;
 using Vallavan.Prism.Mvvm.ViewModels.Pages;
-using Vallavan.Prism.Mvvm.Commands;
 using Vallavan.Prism.Mvvm.Interfaces;
 using Vallavan.Services.Messaging;
 using Vallavan.Services.Layout;
@@ -32,7 +31,7 @@ using Vallavan.Services.OperationNotification;
 using Vallavan.Services.Git;
 using Vallavan.Services.FeatureTelemetry;
 using Vallavan.Tools.Cache;
-using static Vallavan.Prism.Commands.Command;
+using static Vallavan.Prism.Command;
 using static Vallavan.Prism.Commands.Clipboard;
 
 namespace Vallavan.Prism.ViewModel.FreeTextSearch
