@@ -50,6 +50,13 @@ public sealed class LocalApplicationDataFile : IEquatable<LocalApplicationDataFi
 
     public int Tag => _tag;
 
+    public static class Tags
+    {
+        public const int License = 0;
+        public const int Workspaces = 1;
+        public const int FeatureMetrics = 2;
+    }
+
     /// <summary>
     /// The names match the property names, and unnamed tags print as digits.
     /// </summary>

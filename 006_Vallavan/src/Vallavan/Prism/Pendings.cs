@@ -116,8 +116,8 @@ public sealed partial class LocalApplicationDataMirror
     {
         switch (file.Tag)
         {
-            case LocalApplicationDataFile.Tags.SessionsMirror: return Path.Join(this.localDataPath, "workspaces.xml");
-            case LocalApplicationDataFile.Tags.FeatureMetricsMirror: return Path.Join(this.localDataPath, "feature-metrics.json");
+            case LocalApplicationDataFile.Tags.Workspaces: return Path.Join(this.localDataPath, "workspaces.xml");
+            case LocalApplicationDataFile.Tags.FeatureMetrics: return Path.Join(this.localDataPath, "feature-metrics.json");
             default: return Path.Join(this.localDataPath, "prism.lic");
         }
     }

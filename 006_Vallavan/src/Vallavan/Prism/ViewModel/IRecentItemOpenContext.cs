@@ -10,7 +10,7 @@ public interface IRecentItemOpenContext
     /// <summary>
     /// Each open operation returns an F# async, so nothing runs until the caller starts it.
     /// </summary>
-    Microsoft.FSharp.Control.FSharpAsync<Vallavan.Prism.ViewModel.WorkspaceInfo> LoadWorkspaceInfoAsync(Vallavan.Workspace.WorkspaceSourceRef p0);
+    Microsoft.FSharp.Control.FSharpAsync<Vallavan.Prism.WorkspaceInfo> LoadWorkspaceInfoAsync(Vallavan.Workspace.WorkspaceSourceRef p0);
     Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> OpenWorkspaceAsync(Vallavan.Workspace.WorkspaceSourceRef p0);
     /// <summary>
     /// reDownload is optional; None leaves the choice of downloading the service package again to

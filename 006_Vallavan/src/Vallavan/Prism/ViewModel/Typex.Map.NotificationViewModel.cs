@@ -16,25 +16,24 @@ public static class Typex_Map_NotificationViewModel
     {
         // An existing notice carrying this tag is closed before the new one is added, so a
         // repeated request replaces its predecessor instead of stacking beside it.
-        object closeTag = request.closeTag;
+        object closeTag = request.DismissTag;
         if (closeTag != null)
         {
             @this.CloseWithTag(closeTag);
         }
 
-        // The new notice is tagged with request.handle, not closeTag. A later request can target
-        // it only when its closeTag equals this handle.
+        // The new notice is tagged with request.Tag, not its dismiss tag. A later request can
+        // target it only when its dismiss tag equals this tag.
         return @this.Notify(
-            new NotificationViewModel
+            new NotificationViewModel(request.CloseAfter, null)
             {
-                CloseAfter = OptionModule.ToNullable(request.closeAfter),
-                Title = request.title,
-                Message = request.message,
-                MessageUI = request.messageUi,
-                Status = OptionModule.ToNullable(request.status),
-                MouseDownCloses = Operators.DefaultArg(request.mouseDownCloses, false),
-                FocusWindow = Operators.DefaultArg(request.focusWindow, false),
-                Tag = request.handle
+                Title = request.Title,
+                Message = request.Message,
+                MessageUI = request.MessageUi,
+                Status = OptionModule.ToNullable(request.Status),
+                MouseDownCloses = Operators.DefaultArg(request.MouseDownCloses, false),
+                FocusWindow = Operators.DefaultArg(request.FocusWindow, false),
+                Tag = request.Tag
             });
     }
 
@@ -53,11 +52,10 @@ public static class Typex_Map_NotificationViewModel
         [OptionalArgument] FSharpOption<bool> focusWindow,
         [OptionalArgument] FSharpOption<object> tag)
     {
-        // A missing status stays null rather than Neutral. Only the Trace shortcuts pin a status.
+        // A missing status stays null rather than Tip. Only the Trace shortcuts pin a status.
         return @this.Notify(
-            new NotificationViewModel
+            new NotificationViewModel(closeAfter, null)
             {
-                CloseAfter = OptionModule.ToNullable(closeAfter),
                 Status = OptionModule.ToNullable(status),
                 Title = title,
                 Message = Operators.DefaultArg(message, null),
@@ -128,7 +126,7 @@ public static class Typex_Map_NotificationViewModel
             title,
             message,
             messageUi,
-            FSharpOption<NotificationStatus>.Some(NotificationStatus.Neutral),
+            FSharpOption<NotificationStatus>.Some(NotificationStatus.Tip),
             mouseDownCloses,
             closeAfter,
             focusWindow,
@@ -216,10 +214,27 @@ public static class Typex_Map_NotificationViewModel
             title,
             message,
             messageUi,
-            FSharpOption<NotificationStatus>.Some(NotificationStatus.Informational),
+            FSharpOption<NotificationStatus>.Some(NotificationStatus.Information),
             mouseDownCloses,
             closeAfter,
             focusWindow,
             tag);
     }
+
+    /// <summary>Adds the notice a request describes (the callers' name for Notify).</summary>
+    public static NotificationViewModel Add(NotificationCollectionViewModel @this, NotificationRequest request) =>
+        Notify(@this, request);
+
+    /// <summary>Adds a notice from loose options (the callers' name for Notify).</summary>
+    public static NotificationViewModel Add(
+        NotificationCollectionViewModel @this,
+        string title,
+        [OptionalArgument] FSharpOption<string> message,
+        [OptionalArgument] FSharpOption<UIElement> messageUi,
+        [OptionalArgument] FSharpOption<NotificationStatus> status,
+        [OptionalArgument] FSharpOption<bool> mouseDownCloses,
+        [OptionalArgument] FSharpOption<TimeSpan> closeAfter,
+        [OptionalArgument] FSharpOption<bool> focusWindow,
+        [OptionalArgument] FSharpOption<object> tag) =>
+        Notify(@this, title, message, messageUi, status, mouseDownCloses, closeAfter, focusWindow, tag);
 }

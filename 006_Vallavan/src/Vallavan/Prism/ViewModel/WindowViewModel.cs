@@ -13,7 +13,7 @@ using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 
 [Serializable]
 [CompilationMapping(SourceConstructFlags.ObjectType)]
-public class WindowViewModel : ViewModel, INotifiableViewModel
+public partial class WindowViewModel : ViewModel, INotifiableViewModel
 {
     internal string? windowTitle = null;
     internal bool closeTrigger = false;
