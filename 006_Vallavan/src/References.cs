@@ -8,7 +8,6 @@ using CommunityToolkit.Mvvm.Input;
 using Microsoft.FSharp.Core;
 
 using Vallavan.FileSystem;
-using Vallavan.Reporting;
 using Vallavan.Syntax;
 using Vallavan.Syntax.Json;
 using Vallavan.Workspace;

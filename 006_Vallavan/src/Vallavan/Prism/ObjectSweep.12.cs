@@ -4,7 +4,6 @@ using System.Threading;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 using Vallavan.Basis;
-using Vallavan.Reporting;
 
 namespace Vallavan.Prism;
 

@@ -6,7 +6,6 @@ using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Collections;
 using Vallavan.Graph;
-using Vallavan.Reporting;
 using Vallavan.Prism.Mvvm.ViewModels;
 using static Vallavan.Prism.Mvvm.ViewModels.Typex_PropertyChanged_EventArgs;
 
