@@ -1,10 +1,11 @@
+using System;
 using System.Diagnostics;
 
 namespace Vallavan.Basis;
 
 /// <summary>
-/// Tags, events and exceptions put on a trace's activity, as the app's callers name them. Each
-/// takes the activity a trace gave, which is null while nothing listens, and then does nothing.
+/// What the traces add to an activity (a span): tags, events and exceptions. The activity may be
+/// null (nothing listens to its source), and then nothing is added.
 /// </summary>
 public static class Typex_OTel
 {
@@ -12,11 +13,12 @@ public static class Typex_OTel
 
     public static void AddEvent(Activity activity, string name) => activity?.AddEvent(new ActivityEvent(name));
 
+    /// <summary>The exception as the span's error: its status, and an "exception" event with its type, message and stack.</summary>
     public static void RecordException(Activity activity, Exception exception)
     {
-        if (activity is null)
+        if (activity == null || exception == null)
             return;
-        activity.AddException(exception);
         activity.SetStatus(ActivityStatusCode.Error, exception.Message);
+        activity.AddException(exception);
     }
 }

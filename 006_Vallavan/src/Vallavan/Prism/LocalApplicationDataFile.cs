@@ -12,6 +12,13 @@ public sealed class LocalApplicationDataFile : IEquatable<LocalApplicationDataFi
 {
     internal readonly int _tag;
 
+    public static class Tags
+    {
+        public const int License = 0;
+        public const int Workspaces = 1;
+        public const int FeatureMetrics = 2;
+    }
+
     /// <summary>
     /// These instances are created once, and the public properties always return them. Compare with
     /// Equals, though, because the internal constructor can make further instances with the same
@@ -49,13 +56,6 @@ public sealed class LocalApplicationDataFile : IEquatable<LocalApplicationDataFi
     public bool IsFeatureMetrics => Tag == 2;
 
     public int Tag => _tag;
-
-    public static class Tags
-    {
-        public const int License = 0;
-        public const int Workspaces = 1;
-        public const int FeatureMetrics = 2;
-    }
 
     /// <summary>
     /// The names match the property names, and unnamed tags print as digits.

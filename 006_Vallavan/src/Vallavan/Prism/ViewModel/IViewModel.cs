@@ -9,7 +9,6 @@ namespace Vallavan.Prism.ViewModel
 {
 
     using Vallavan.Prism.Mvvm.ViewModels.Notification;
-    using Vallavan.Prism.Mvvm.ViewModels.Pages.FeatureDashboard;
   using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
     public interface IModuleAgentViewModel
     {
@@ -180,7 +179,7 @@ namespace Vallavan.Prism.ViewModel
     /// <summary>
     /// Pairs a card with one group, so a feature in two groups shows up as two of these.
     /// </summary>
-    public sealed partial class GroupedFeatureCardViewModel : ViewModel
+    public sealed class GroupedFeatureCardViewModel : ViewModel
     {
         internal Vallavan.Services.FeatureTelemetry.FeatureGroup group;
         internal FeatureCardViewModel card;
