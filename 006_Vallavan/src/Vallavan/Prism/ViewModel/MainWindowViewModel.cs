@@ -26,6 +26,7 @@ using Vallavan.Prism.Mvvm.ViewModels.Windows;
 using Vallavan.Prism.Agents.Usage;
 using Vallavan.Prism.Mvvm.Messaging;
 using Vallavan.Prism.Mvvm.Messaging.Messages;
+using Vallavan.Prism.Services;
 using Vallavan.Prism.ViewModel;
 using Vallavan.Semantics;
 using Vallavan.Services;
