@@ -200,7 +200,7 @@ namespace Vallavan.Prism {
 
       var enabled = CommandArgumentStatus.Enabled;
       // Only Enabled returns true. Unlicensed and every ConditionFailure return false.
-      return status.Equals(enabled, LanguagePrimitives.GenericEqualityComparer);
+      return status.Equals(enabled);
     }
 
     // Name of the feature (if no custom name has been specified)
@@ -288,14 +288,14 @@ namespace Vallavan.Prism {
         // The status is computed with no argument, so an argument-dependent condition is evaluated
         // against null here.
         var status = this.GetCommandArgumentStatus(null);
-        if (status is CommandArgumentStatus._Unlicensed) {
+        if (status.IsUnlicensed) {
           return "Unlicensed";
         }
         else {
           if (status is CommandArgumentStatus.ConditionFailure) {
             // A failing condition shows its own reason text, for example "Unsupported" for a
             // Disabled command.
-            return ((CommandArgumentStatus.ConditionFailure)status)._reason;
+            return ((CommandArgumentStatus.ConditionFailure)status).reason;
           }
           else {
             // An Enabled command has no descriptor, and Title then omits the parenthesised part.
@@ -455,7 +455,7 @@ namespace Vallavan.Prism {
         };
         // The toast task is not awaited, so the call returns at once. Exceptions are handled
         // inside the task.
-        _ = showToast();
+        showToast();
         return null;
       }), null);
     }
@@ -519,7 +519,7 @@ namespace Vallavan.Prism {
           actualInitialDir1 = actualInitialDir;
         }
 
-        var dialog = new Microsoft.Win32.DelegatedOpenFileDialog();
+        var dialog = new Microsoft.Win32.OpenFileDialog();
         dialog.Title = caption;
         dialog.CheckPathExists = true;
         dialog.DereferenceLinks = false;
@@ -529,7 +529,7 @@ namespace Vallavan.Prism {
         dialog.FileName = defaultOrProgDataDir;
         dialog.InitialDirectory = actualInitialDir1;
         // Returns the chosen path, or null when the user cancels.
-        if (dialog.WithHandle(this.windowService.GetActiveWindow()).RunDialogFilteredEx(Services.AndWindowsExplorerFilters(Services.withDefaultWindowsCategoricalFielders))) {
+        if (dialog.ShowDialog(this.windowService.GetActiveWindow()) == true) {
           return dialog.FileName;
         }
         else {
@@ -540,13 +540,13 @@ namespace Vallavan.Prism {
 
     System.IO.FileInfo Mvvm.ViewModels.Windows.IDialogService.OpenFileDialog(string caption,string defaultExtension,string filter,string initialDirectory) {
       return UIThread.Safe<System.IO.FileInfo>(FuncConvert.FromFunc<Unit,System.IO.FileInfo>(_ => {
-        var dialog = new Microsoft.Win32.DelegatedOpenFileDialog();
+        var dialog = new Microsoft.Win32.OpenFileDialog();
         dialog.Title = caption;
         dialog.DefaultExt = defaultExtension;
         dialog.Filter = filter;
         dialog.InitialDirectory = initialDirectory;
-        var openFileDialog = dialog.WithHandle(this.windowService.GetActiveWindow());
-        if (openFileDialog.RunDialogFilteredEx(Services.AndWindowsExplorerFilters(Services.withDefaultWindowsCategoricalFielders))) {
+        var openFileDialog = dialog;
+        if (openFileDialog.ShowDialog(this.windowService.GetActiveWindow()) == true) {
           return new System.IO.FileInfo(openFileDialog.FileName);
         }
         else {
@@ -557,7 +557,7 @@ namespace Vallavan.Prism {
 
     System.IO.FileInfo Mvvm.ViewModels.Windows.IDialogService.SaveFileDialog(string caption,string defaultExtension,string filter,bool? overwritePrompt,bool? checkFileExists) {
       return UIThread.Safe<System.IO.FileInfo>(FuncConvert.FromFunc<Unit,System.IO.FileInfo>(_ => {
-        var dialog = new Microsoft.Win32.DelegatedSaveFileDialog();
+        var dialog = new Microsoft.Win32.SaveFileDialog();
         dialog.Title = caption;
         dialog.DefaultExt = defaultExtension;
         dialog.Filter = filter;
@@ -569,8 +569,8 @@ namespace Vallavan.Prism {
         if (checkFileExists.HasValue) {
           dialog.CheckFileExists = checkFileExists.Value;
         }
-        var openFileDialog = dialog.WithHandle(this.windowService.GetActiveWindow());
-        if (openFileDialog.RunDialogFilteredEx(Services.AndWindowsExplorerFilters(Services.withDefaultWindowsCategoricalFielders))) {
+        var openFileDialog = dialog;
+        if (openFileDialog.ShowDialog(this.windowService.GetActiveWindow()) == true) {
           // Returns the chosen file, or null when the user cancels.
           return new System.IO.FileInfo(openFileDialog.FileName);
         }
