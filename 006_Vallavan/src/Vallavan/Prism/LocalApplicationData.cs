@@ -5,16 +5,6 @@ using Microsoft.FSharp.Core;
 
 namespace Vallavan.Prism
 {
-    /// <summary>Content the mirror keeps in one of the local application data files, as JSON text.</summary>
-    public interface ILocalApplicationData<TSelf> where TSelf : ILocalApplicationData<TSelf>
-    {
-        static abstract LocalApplicationDataFile File { get; }
-
-        static abstract TSelf Parse(string json);
-
-        string ToJson();
-    }
-
     // Reading and writing the content of a local application data file (FeatureDashboardViewModel's
     // LoadAsync and SaveAsync); a write is then backed up as the file's Handle...Updated does.
     public sealed partial class LocalApplicationDataMirror
