@@ -2,7 +2,6 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Input;
-using Smell.Controls;
 using Vallavan.Graph;
 using Vallavan.Prism.Mvvm.ViewModels;
 using Vallavan.Prism.Remoting.Interface.Services;

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
-using Smell.Controls;
 using Vallavan.Analysis;
 using Vallavan.Graph;
 using Vallavan.Index.Symbol;
