@@ -5,7 +5,6 @@ namespace Vallavan.Prism.ViewModel {
   using Microsoft.FSharp.Collections;
   using Vallavan;
   using Vallavan.Folder;
-  using Vallavan.Reporting;
   using Vallavan.Syntax;
   using System;
   using System.Collections.Generic;

@@ -21,7 +21,7 @@ public static partial class CodeFormatter
     {
         public override Unit Invoke(MouseButtonEventArgs e)
         {
-            CodeFormatter.leu(context, functionDeclRef, e);
+            SelectFunctionDeclaration(context, functionDeclRef, e);
             // Unit is represented as null in F# functions called from C#, so returning null here
             // means "no value".
             return null;

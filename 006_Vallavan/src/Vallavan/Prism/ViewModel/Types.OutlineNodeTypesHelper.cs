@@ -6,7 +6,7 @@ namespace Vallavan.Prism.ViewModel;
 /// <summary>
 /// These helpers compare two 128-bit node kinds with a subset test.
 /// </summary>
-public static class OutlineNodeTypesHelper {
+public static partial class OutlineNodeTypesHelper {
   /// <summary>
   /// This returns Some when every bit of source is also set in arg, and None (null) otherwise. For
   /// example, source 0b0110 against arg 0b1110 gives Some, and against arg 0b0100 gives None. An
