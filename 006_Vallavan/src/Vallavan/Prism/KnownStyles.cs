@@ -16,5 +16,13 @@ namespace Vallavan.Prism
             if (isTemporary)                   return SkinResources.lookupAs<Style>("CodeGlobalVariableTemporaryIdentifierTextElementStyle");
             return SkinResources.lookupAs<Style>("CodeGlobalVariableIdentifierTextElementStyle");
         }
+
+        /// <summary>A parameter's name: a temporary record parameter in the temporary style.</summary>
+        public static Style GetParameterStyle(bool isTemporary) =>
+            SkinResources.lookupAs<Style>(isTemporary ? "CodeParameterTemporaryIdentifierTextElementStyle" : "CodeParameterIdentifierTextElementStyle");
+
+        /// <summary>A named return value's name: one of a record type in the record style.</summary>
+        public static Style GetReturnVariableStyle(bool isRecord) =>
+            SkinResources.lookupAs<Style>(isRecord ? "CodeReturnVariableRecordIdentifierTextElementStyle" : "CodeReturnVariableIdentifierTextElementStyle");
     }
 }

@@ -6,7 +6,7 @@ using Microsoft.FSharp.Core;
 using Vallavan.Index;
 using Vallavan.Prism.View;
 using static Vallavan.Prism.ViewModel.CommandConditions;
-using static Vallavan.Prism.ViewModel.KnownStyles;
+using static Vallavan.Prism.KnownStyles;
 using Vallavan.Graph;
 using Vallavan.License;
 using static Vallavan.Prism.Command;

@@ -8,7 +8,7 @@ using System.Windows.Input;
 using Microsoft.FSharp.Core;
 using Vallavan.Prism.Mvvm.ViewModels.Async;
 using Vallavan.Prism.View;
-using static Vallavan.Prism.ViewModel.KnownStyles;
+using static Vallavan.Prism.KnownStyles;
 using Vallavan.Graph;
 using Vallavan.Index;
 using Vallavan.License;
