@@ -11,7 +11,7 @@ using Vallavan.Index.Symbol;
 namespace Vallavan.Services.WorkspaceQuery;
 
 /// <summary>Coloring the source of the workspace's objects.</summary>
-public static class CodeColoring
+public static partial class CodeColoring
 {
     /// <summary>
     /// An object's source as it was read: the text of the file that holds it, where each line of

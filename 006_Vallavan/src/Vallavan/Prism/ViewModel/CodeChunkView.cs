@@ -9,7 +9,7 @@ namespace Vallavan.Prism.ViewModel {
     using Vallavan.Prism.Mvvm.Interfaces;
     using Vallavan.Prism.Mvvm.Resources;
     using Vallavan.Services.WorkspaceQuery;
-    using Vallavan.Services.WorkspaceQuery.CodeColoring;
+    using static Vallavan.Services.WorkspaceQuery.CodeColoring;
     using Vallavan.Services.WorkspaceQuery.Highlighting;
     
     
