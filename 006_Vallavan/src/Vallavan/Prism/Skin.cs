@@ -612,7 +612,7 @@ public static class Skin
         /// <summary>
         /// Identifier is 0 and HintName is 1. default gives Identifier.
         /// </summary>
-        public enum TextElement : byte { Identifier, HintName }
+        public enum TextElement : byte { Identifier, HintName, Separator, Semicolon, Colon, Comma, Title, Subtitle, Name, Label }
     }
 
     #endregion

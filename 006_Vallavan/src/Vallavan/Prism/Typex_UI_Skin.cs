@@ -27,6 +27,36 @@ namespace Vallavan.Prism
             }
         }
 
+        /// <summary>
+        /// A run of code styled by its kind: the kinds that mean the same (the several spellings of
+        /// operators, numbers, strings, booleans, keywords and fields) share one style.
+        /// </summary>
+        public static void ApplySkin(Run @this, Vallavan.Services.WorkspaceQuery.CodeKind kind)
+        {
+            @this.Style = LookupStyle(kind switch
+            {
+                Vallavan.Services.WorkspaceQuery.CodeKind.Keyword or Vallavan.Services.WorkspaceQuery.CodeKind.CodeKeyword => "CodeKeywordTextElementStyle",
+                Vallavan.Services.WorkspaceQuery.CodeKind.ControlKeyword => "CodeControlKeywordTextElementStyle",
+                Vallavan.Services.WorkspaceQuery.CodeKind.Symbol or Vallavan.Services.WorkspaceQuery.CodeKind.Punctuation or Vallavan.Services.WorkspaceQuery.CodeKind.Delimiter
+                    or Vallavan.Services.WorkspaceQuery.CodeKind.Comma or Vallavan.Services.WorkspaceQuery.CodeKind.Dot => "CodePunctuationTextElementStyle",
+                Vallavan.Services.WorkspaceQuery.CodeKind.Operator or Vallavan.Services.WorkspaceQuery.CodeKind.OPERATOR or Vallavan.Services.WorkspaceQuery.CodeKind.CodeOperator => "CodeOperatorTextElementStyle",
+                Vallavan.Services.WorkspaceQuery.CodeKind.Bracket => "CodeBracketTextElementStyle",
+                Vallavan.Services.WorkspaceQuery.CodeKind.Comment => "CodeCommentTextElementStyle",
+                Vallavan.Services.WorkspaceQuery.CodeKind.StringLiteral or Vallavan.Services.WorkspaceQuery.CodeKind.LiteralStr => "CodeTextLiteralTextElementStyle",
+                Vallavan.Services.WorkspaceQuery.CodeKind.Number or Vallavan.Services.WorkspaceQuery.CodeKind.NumberLiteral => "CodeNumericLiteralTextElementStyle",
+                Vallavan.Services.WorkspaceQuery.CodeKind.DateTimeLiteral => "CodeDateTimeLiteralTextElementStyle",
+                Vallavan.Services.WorkspaceQuery.CodeKind.Boolean or Vallavan.Services.WorkspaceQuery.CodeKind.BooleanLiteral or Vallavan.Services.WorkspaceQuery.CodeKind.CONSTANT => "CodeBooleanLiteralTextElementStyle",
+                Vallavan.Services.WorkspaceQuery.CodeKind.Identifier => "CodeIdentifierTextElementStyle",
+                Vallavan.Services.WorkspaceQuery.CodeKind.Unresolved => "CodeUnresolvedIdentifierTextElementStyle",
+                Vallavan.Services.WorkspaceQuery.CodeKind.Namespace => "CodeNamespaceIdentifierTextElementStyle",
+                Vallavan.Services.WorkspaceQuery.CodeKind.TypeName or Vallavan.Services.WorkspaceQuery.CodeKind.ObjectType => "CodeDataTypeIdentifierTextElementStyle",
+                Vallavan.Services.WorkspaceQuery.CodeKind.ObjectReference => "CodeObjectReferenceIdentifierTextElementStyle",
+                Vallavan.Services.WorkspaceQuery.CodeKind.Member => "CodeMemberIdentifierTextElementStyle",
+                Vallavan.Services.WorkspaceQuery.CodeKind.Field or Vallavan.Services.WorkspaceQuery.CodeKind.CodeField => "CodeFieldIdentifierTextElementStyle",
+                _ => "CodeDefaultTextElementStyle",
+            });
+        }
+
         public static void ApplySkin(Run @this, Skin.Header.TextElement key)
         {
             switch (key)
@@ -35,6 +65,14 @@ namespace Vallavan.Prism
                 // not follow the TextElementStyle naming used alongside it.
                 case Skin.Header.TextElement.Identifier: @this.Style = LookupStyle("HeaderIdentifierSharedStyle"); return;
                 case Skin.Header.TextElement.HintName: @this.Style = LookupStyle("HeaderHintNameTextElementStyle"); return;
+                case Skin.Header.TextElement.Separator: @this.Style = LookupStyle("HeaderSeparatorTextElementStyle"); return;
+                case Skin.Header.TextElement.Semicolon: @this.Style = LookupStyle("HeaderSemicolonTextElementStyle"); return;
+                case Skin.Header.TextElement.Colon: @this.Style = LookupStyle("HeaderColonTextElementStyle"); return;
+                case Skin.Header.TextElement.Comma: @this.Style = LookupStyle("HeaderCommaTextElementStyle"); return;
+                case Skin.Header.TextElement.Title: @this.Style = LookupStyle("HeaderTitleTextElementStyle"); return;
+                case Skin.Header.TextElement.Subtitle: @this.Style = LookupStyle("HeaderSubtitleTextElementStyle"); return;
+                case Skin.Header.TextElement.Name: @this.Style = LookupStyle("HeaderNameTextElementStyle"); return;
+                case Skin.Header.TextElement.Label: @this.Style = LookupStyle("HeaderLabelTextElementStyle"); return;
                 default: throw new ArgumentOutOfRangeException(nameof(key));
             }
         }
@@ -47,7 +85,7 @@ namespace Vallavan.Prism
                 case Skin.Type.TextElement.Punctuation: @this.Style = LookupStyle("TypePunctuationTextElementStyle"); return;
                 case Skin.Type.TextElement.OptionLiteral: @this.Style = LookupStyle("TypeOptionLiteralTextElementStyle"); return;
                 case Skin.Type.TextElement.Attribute: @this.Style = LookupStyle("TypeAttributeTextElementStyle"); return;
-                case Skin.Type.TextElement.Type: @this.Style = LookupStyle("TypeTypeNameTextElementStyle"); return;
+                case Skin.Type.TextElement.TypeName: @this.Style = LookupStyle("TypeTypeNameTextElementStyle"); return;
                 case Skin.Type.TextElement.Bracket: @this.Style = LookupStyle("TypeBracketTextElementStyle"); return;
                 case Skin.Type.TextElement.UntranslatedTextLiteral: @this.Style = LookupStyle("TypeUntranslatedTextLiteralTextElementStyle"); return;
                 case Skin.Type.TextElement.TranslatedTextLiteral: @this.Style = LookupStyle("TypeTranslatedTextLiteralTextElementStyle"); return;

@@ -11,7 +11,7 @@ namespace Vallavan.Prism.ViewModel
         public static Run Hint(string name)
         {
             var run = new Run(name + ": ");
-            Typex_UI_Skin.skin(run, Skin.Header.TextElement.Title);
+            Typex_UI_Skin.ApplySkin(run, Skin.Header.TextElement.Title);
             return run;
         }
     }

@@ -15,7 +15,6 @@ using System.Text.Json;
 using System.Windows.Media.TextFormatting;
 using CommunityToolkit.Mvvm.ComponentModel;
 using System.Windows.Media.Media3D;
-using Skin;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Control;
@@ -26,7 +25,6 @@ using System.Threading;
 using System.Threading.Channels;
 using System.Diagnostics.CodeAnalysis;
 using System.Diagnostics;
-using Skin.Type;
 using System.Runtime.InteropServices;
 using Vallavan.License;
 using CommunityToolkit.Mvvm.Input;
@@ -243,7 +241,7 @@ namespace Vallavan.Prism.ViewModel
         /// </summary>
         public static TextContent Space() {
             var space = new Run();
-            Typex_UI_Skin.withStyle(space, Skin.Code.Run.WhiteSpace);
+            Typex_UI_Skin.ApplySkin(space, Skin.Code.Run.SingleSpace);
             return NewInline(space);
         }
         
@@ -257,21 +255,21 @@ namespace Vallavan.Prism.ViewModel
         
         public static TextContent Run(string text, CodeKind style) {
             Run next = new Run(text);
-            Typex_UI_Skin.withStyle(next, style);
+            Typex_UI_Skin.ApplySkin(next, style);
             var run = next;
             return NewInline(run);
         }
         
         public static TextContent Run(string text, Skin.Type.TextElement style) {
             Run next = new Run(text);
-            Typex_UI_Skin.withStyle(next, style);
+            Typex_UI_Skin.ApplySkin(next, style);
             var run = next;
             return NewInline(run);
         }
         
         public static TextContent Run(string text, CodeKind style, TextColorContext accent) {
             Run next = new Run(text);
-            Typex_UI_Skin.withStyle(next, style);
+            Typex_UI_Skin.ApplySkin(next, style);
             var run = next;
             // The accent brush is assigned after withStyle so it ends up as the run's final local
             // Foreground. Only Tag 1 changes the colour, and every other context keeps the styled
@@ -282,7 +280,7 @@ namespace Vallavan.Prism.ViewModel
         
         public static TextContent Run(string text, Skin.Type.TextElement style, TextColorContext accent) {
             Run next = new Run(text);
-            Typex_UI_Skin.withStyle(next, style);
+            Typex_UI_Skin.ApplySkin(next, style);
             var run = next;
             // Same accent override as the CodeKind overload.
             if (accent.Tag == 1) run.Foreground = SkinResources.lookupAs<SolidColorBrush>("TextOnAccentFillColorPrimaryBrush");
