@@ -31,9 +31,12 @@ namespace Vallavan.Prism
         /// A run of code styled by its kind: the kinds that mean the same (the several spellings of
         /// operators, numbers, strings, booleans, keywords and fields) share one style.
         /// </summary>
-        public static void ApplySkin(Run @this, Vallavan.Services.WorkspaceQuery.CodeKind kind)
-        {
-            @this.Style = LookupStyle(kind switch
+        public static void ApplySkin(Run @this, Vallavan.Services.WorkspaceQuery.CodeKind kind) =>
+            @this.Style = LookupStyle(StyleKeyOf(kind));
+
+        /// <summary>The key of the skin's style for code of a kind.</summary>
+        public static string StyleKeyOf(Vallavan.Services.WorkspaceQuery.CodeKind kind) =>
+            kind switch
             {
                 Vallavan.Services.WorkspaceQuery.CodeKind.Keyword or Vallavan.Services.WorkspaceQuery.CodeKind.CodeKeyword => "CodeKeywordTextElementStyle",
                 Vallavan.Services.WorkspaceQuery.CodeKind.ControlKeyword => "CodeControlKeywordTextElementStyle",
@@ -54,8 +57,7 @@ namespace Vallavan.Prism
                 Vallavan.Services.WorkspaceQuery.CodeKind.Member => "CodeMemberIdentifierTextElementStyle",
                 Vallavan.Services.WorkspaceQuery.CodeKind.Field or Vallavan.Services.WorkspaceQuery.CodeKind.CodeField => "CodeFieldIdentifierTextElementStyle",
                 _ => "CodeDefaultTextElementStyle",
-            });
-        }
+            };
 
         public static void ApplySkin(Run @this, Skin.Header.TextElement key)
         {
