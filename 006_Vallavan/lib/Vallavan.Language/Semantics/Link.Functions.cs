@@ -80,7 +80,10 @@ namespace Vallavan.Semantics
         /// <summary>Makes a local link absolute: the same link in the given object.</summary>
         public Link Globalize(QualifiedObjectReference obj, FSharpOption<ImmutableArray<DeclarationReference>> resolution = null, FSharpOption<LinkView> view = null, FSharpOption<int> lineNo = null) =>
             IsAbsolute || IsVoidLink ? this
-                : NewExternalReferenceLink(LinkInfo.Create(obj, this, resolution, view) with { LineNo = lineNo });
+                : NewExternalReferenceLink(LinkInfo.Create(obj, this, resolution, view) with
+                {
+                    LineNo = lineNo == null ? FSharpValueOption<int>.ValueNone : FSharpValueOption<int>.NewValueSome(lineNo.Value)
+                });
         public Link Globalize(int objectSymbol, WorkspaceSymbolIndex symbols) =>
             Globalize(symbols.Object(objectSymbol).QualifiedNameReference);
 

@@ -85,24 +85,29 @@ namespace Vallavan.Semantics
     [Serializable]
     public sealed record DotExpression(Expression Lhs, Identifier Rhs);
 
-    /// <summary>The object a link is resolved in and how it is shown.</summary>
+    /// <summary>
+    /// The object a link is resolved in and how it is shown: the declarations the link resolves to
+    /// (empty when not resolved), the view, whether it is shown in the base object and the object it
+    /// is shown in then, its line number, whether it is skipped, and the source line it comes from.
+    /// </summary>
     [Serializable]
     public sealed record LinkInfo(
         QualifiedObjectReference Object,
         Link Local,
-        FSharpOption<ImmutableArray<DeclarationReference>> Resolution,
+        ImmutableArray<DeclarationReference> Resolution,
         LinkView View,
         bool ShowInBaseObject,
-        FSharpOption<Link> ShownIn,
-        FSharpOption<int> LineNo,
+        FSharpValueOption<QualifiedObjectReference> ShownIn,
+        FSharpValueOption<int> LineNo,
         bool IsSkipped,
         FSharpValueOption<string> Source)
     {
-        public LinkInfo(QualifiedObjectReference obj, Link local, FSharpOption<ImmutableArray<DeclarationReference>> resolution, LinkView view, bool showInBaseObject, FSharpOption<int> lineNo, bool isSkipped, FSharpValueOption<string> source)
-            : this(obj, local, resolution, view, showInBaseObject, null, lineNo, isSkipped, source) { }
+        public LinkInfo(QualifiedObjectReference obj, Link local, ImmutableArray<DeclarationReference> resolution, LinkView view, bool showInBaseObject, FSharpValueOption<int> lineNo, bool isSkipped, FSharpValueOption<string> source)
+            : this(obj, local, resolution, view, showInBaseObject, FSharpValueOption<QualifiedObjectReference>.ValueNone, lineNo, isSkipped, source) { }
 
         public static LinkInfo Create(QualifiedObjectReference obj, Link local, FSharpOption<ImmutableArray<DeclarationReference>> resolution, FSharpOption<LinkView> view) =>
-            new LinkInfo(obj, local, resolution, view?.Value ?? LinkView.Current, false, null, null, false, FSharpValueOption<string>.ValueNone);
+            new LinkInfo(obj, local, resolution?.Value ?? ImmutableArray<DeclarationReference>.Empty, view?.Value ?? LinkView.Current, false,
+                FSharpValueOption<QualifiedObjectReference>.ValueNone, FSharpValueOption<int>.ValueNone, false, FSharpValueOption<string>.ValueNone);
     }
 
     /// <summary>A key for a navigation target: the object and the kind of place in it.</summary>
