@@ -237,7 +237,11 @@ public static partial class CodeColoring
         {
             var block = bodyPositions[0];
             afterBegin = block.StartIndex + (StartsWithWord(source, block.StartIndex, "begin") ? "begin".Length : 0);
-            endStart = block.StopIndex - 2 >= 0 && StartsWithWord(source, block.StopIndex - 2, "end") ? block.StopIndex - 2 : block.StopIndex + 1;
+            // The block ends with its "end" (a semicolon after it may be part of the block).
+            int last = Math.Min(block.StopIndex, source.Length - 1);
+            while (last > block.StartIndex && (source[last] == ';' || char.IsWhiteSpace(source[last])))
+                last--;
+            endStart = StartsWithWord(source, last - 2, "end") ? last - 2 : last + 1;
         }
         afterBegin = Math.Min(afterBegin, source.Length);
         endStart = Math.Min(endStart, source.Length);
