@@ -1,0 +1,18 @@
+using System.Windows;
+
+namespace Vallavan.Prism
+{
+    // The constructors of Typex_Wpf's mouse-down closures: each holds the element its handler goes on.
+    public static partial class Typex_Wpf
+    {
+        internal sealed partial class AddMouseDownHandler
+        {
+            internal AddMouseDownHandler(UIElement @this) => this.@this = @this;
+        }
+
+        internal sealed partial class RemoveMouseDownHandler
+        {
+            internal RemoveMouseDownHandler(UIElement @this) => this.@this = @this;
+        }
+    }
+}
