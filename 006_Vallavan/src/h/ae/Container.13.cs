@@ -332,7 +332,7 @@ namespace h.ae
         /// Holds the code block view model for an action on the block.
         /// </summary>
         [global::System.Serializable]
-        internal sealed class CodeBlockAction<TArg>
+        internal sealed partial class CodeBlockAction<TArg>
           : global::Microsoft.FSharp.Core.FSharpFunc<TArg, global::Microsoft.FSharp.Core.Unit>
         {
             public global::Vallavan.Prism.ViewModel.CodeBlockViewModel @_;

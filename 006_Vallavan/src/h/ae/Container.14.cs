@@ -513,7 +513,7 @@ namespace h.ae
 
       public override Unit Invoke(object _arg5)
       {
-        global::af.ae.Container.lky(@this, null);
+        global::af.ae.Container.CopySelectedCodeLines(@this, null);
         return null;
       }
     }
@@ -524,7 +524,7 @@ namespace h.ae
 
       public override Unit Invoke(object _arg6)
       {
-        global::af.ae.Container.lkz(@this, null);
+        global::af.ae.Container.CopySelectedCodeLinesVariant(@this, null);
         return null;
       }
     }
@@ -535,7 +535,7 @@ namespace h.ae
 
       public override Unit Invoke(object _arg7)
       {
-        global::af.ae.Container.lla(@this, null);
+        global::af.ae.Container.OpenSelectedCodeLinesAsTextFile(@this, null);
         return null;
       }
     }

@@ -5,7 +5,6 @@ namespace Vallavan.Prism.ViewModel {
     using Microsoft.FSharp.Core.CompilerServices;
     using Microsoft.FSharp.Control;
     using CommunityToolkit.Mvvm.Input;
-    using Vallavan.Prism.Mvvm.ViewModel;
     using Vallavan.Prism.Mvvm.Interfaces;
     using Vallavan.Prism.Mvvm.Resources;
     using Vallavan.Services.WorkspaceQuery;

@@ -68,5 +68,8 @@ public static partial class CodeColoringView
             this.interact = interact;
             this.render = render;
         }
+
+        /// <summary>The line's text, as a code line is written out (a code fragment's copy).</summary>
+        public override string ToString() => Text;
     }
 }

@@ -505,7 +505,7 @@ public sealed class TopViewModel : ObjectElementViewModel
     public override string ToString() => $"TopViewModel {{ name = {fmtName} }}";
 }
 
-public sealed class CodeBlockViewModel : ObjectElementViewModel
+public sealed partial class CodeBlockViewModel : ObjectElementViewModel
 {
     internal ObjectContextViewModel context;
     internal List<CodeLineViewModel> codelines;
@@ -532,18 +532,18 @@ public sealed class CodeBlockViewModel : ObjectElementViewModel
     /// The command parameter is ignored; the whole block is opened, not the clicked line.
     /// </summary>
     public CommunityToolkit.Mvvm.Input.IRelayCommand<object> CopyToNewWindowCommand =>
-            Command.Sync<object>(codeLine => context.Container.openCodeBlockInNewWindow(this), null);
+            Command.Sync<object>(new h.ae.Container.CopyCodeBlockText<object>(this), null);
 
     /// <summary>
     /// As with the window command, the whole block is copied regardless of the parameter.
     /// </summary>
     public CommunityToolkit.Mvvm.Input.IRelayCommand<object> CopyToClipboardCommand =>
-            Command.Sync<object>(codeLine => context.Container.copyCodeBlockToClipboard(this), null);
+            Command.Sync<object>(new h.ae.Container.CodeBlockAction<object>(this), null);
 
     internal IReadOnlyList<TreeNodeViewModel>? Chunks { get; set; }
 }
 
-public sealed class CodeChunkViewModel : ObjectElementViewModel, ILineItem
+public sealed partial class CodeChunkViewModel : ObjectElementViewModel, ILineItem
 {
     internal CodeLineViewModel[]? lines;
     internal int selectedLine;

@@ -1,0 +1,26 @@
+using System.ComponentModel;
+
+namespace Vallavan.Prism.ViewModel
+{
+    // The handlers CodeChunkView.Attach subscribes to its lines and its chunk, which CodeChunkView.cs
+    // leaves out.
+    public partial class CodeChunkView
+    {
+        /// <summary>A line's marking moved: the margin glyphs are built again on the next measure.</summary>
+        internal void HandleLinePropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == nameof(CodeLineViewModel.MarkingType))
+            {
+                this.glyphsCurrent = false;
+                this.InvalidateMeasure();
+            }
+        }
+
+        /// <summary>The chunk's selected line moved: the background is drawn again.</summary>
+        internal void HandleChunkPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == nameof(CodeChunkViewModel.SelectedLine))
+                this.DrawBackground();
+        }
+    }
+}
