@@ -18,7 +18,6 @@ using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 
 using Vallavan.Basis;
-using Vallavan.Basis.Text;
 using Vallavan.Index;
 using Vallavan.Index.Symbol;
 using Vallavan.Prism;
