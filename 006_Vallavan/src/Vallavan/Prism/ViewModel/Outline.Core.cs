@@ -334,10 +334,8 @@ public static class VisibilityView<T>
     { 
         get 
         { 
-            return Vallavan.Basis.FilterPredicate.Of<T>(
-                ObservableTreeNodeClosures.IsVisibleFilter<T>.Instance,
-                null,
-                null); 
+            return FilterPredicate.Of<T>(
+                ObservableTreeNodeClosures.IsVisibleFilter<T>.Instance); 
         } 
     }
 
@@ -350,10 +348,8 @@ public static class VisibilityView<T>
         ListCollectionView<T,C> a = 
             new ListCollectionView<T,C>(xs);
         
-        a.Filter = Vallavan.Basis.FilterPredicate.Of<T>(
-            ObservableTreeNodeClosures.WhereVisibleFilter<T>.Instance,
-            null,
-            null);
+        a.Filter = FilterPredicate.Of<T>(
+            ObservableTreeNodeClosures.WhereVisibleFilter<T>.Instance);
         
         return a;
     }
@@ -552,7 +548,7 @@ public readonly struct TreeNodeView<TData> where TData : class
     public void TracePathData<T>(
         FSharpFunc<TreeNodeView<TData>,global::Microsoft.FSharp.Core.Unit> action)
     {
-        ObservableTreeNodeModule.tracePathData<TData>(action, this.node);
+        ObservableTreeNodeModule.IterateNode<TData>(action, this.node);
     }
 
     /// <summary>
