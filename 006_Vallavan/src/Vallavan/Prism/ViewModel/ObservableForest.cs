@@ -14,6 +14,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Channels;
+using ObservableForestClosures = h.ae.ObservableForest;
 
 namespace Vallavan.Prism.ViewModel;
 
@@ -178,9 +179,9 @@ public sealed partial class ObservableForest : Vallavan.Prism.Mvvm.ViewModels.Vi
         // sees roots in RootNodes order.
         IEnumerable<TreeNodeView<TData>> views =
           SeqModule.Map<ObservableTreeNode, TreeNodeView<TData>>(
-            ObservableForestClosures.VisitMapping<TData>.ToView, this.RootNodes);
+            ObservableForestClosures.WrapRootNode<TData>.Instance, this.RootNodes);
         FSharpFunc<State, FSharpFunc<TreeNodeView<TData>, State>> folder =
-          new ObservableForestClosures.VisitFolder<State, TData>(handler);
+          new ObservableForestClosures.FoldNode<State, TData>(handler);
         // The handler gets the node, the state and a continuation for the children; how deep the
         // walk goes is left to the handler.
         return SeqModule.Fold<TreeNodeView<TData>, State>(folder, initial, views);
@@ -190,11 +191,11 @@ public sealed partial class ObservableForest : Vallavan.Prism.Mvvm.ViewModels.Vi
     {
         IEnumerable<TreeNodeView<TData>> views =
           SeqModule.Map<ObservableTreeNode, TreeNodeView<TData>>(
-            ObservableForestClosures.RecurseMapping<TData>.ToView, this.rootNodes);
+            ObservableForestClosures.WrapNodeForVisit<TData>.Instance, this.rootNodes);
         // Unit folder: state carries nothing, the walk exists only for the action's side effects
         // and the RecursionChoice it returns.
         FSharpFunc<Microsoft.FSharp.Core.Unit, FSharpFunc<TreeNodeView<TData>, Microsoft.FSharp.Core.Unit>> folder =
-          new ObservableForestClosures.RecurseFolder<TData>(action);
+          new ObservableForestClosures.VisitNode<TData>(action);
         // Null is the F# unit value used as the seed state.
         SeqModule.Fold<TreeNodeView<TData>, Microsoft.FSharp.Core.Unit>(folder,
                                                                         null,
@@ -208,7 +209,7 @@ public sealed partial class ObservableForest : Vallavan.Prism.Mvvm.ViewModels.Vi
     public FSharpAsync<Microsoft.FSharp.Core.Unit> SearchDataAsync<TData>(FSharpFunc<TData, NodeMatch> acceptData, CancellationToken cancellationToken, [OptionalArgument] FSharpOption<int> batchSize) where TData : class
     {
         return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Microsoft.FSharp.Core.Unit>(
-          new ObservableForestClosures.SearchDataBody<TData>(this, acceptData, cancellationToken, batchSize));
+          new ObservableForestClosures.SearchDataAsyncBody<TData> { @this = this, acceptData = acceptData, cancellationToken = cancellationToken, batchSize = batchSize });
     }
 
     /// <summary>
@@ -218,13 +219,13 @@ public sealed partial class ObservableForest : Vallavan.Prism.Mvvm.ViewModels.Vi
     public FSharpAsync<Microsoft.FSharp.Core.Unit> RefreshAsync(CancellationToken cancellationToken, [OptionalArgument] FSharpOption<int> batchSize)
     {
         return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Microsoft.FSharp.Core.Unit>(
-          new ObservableForestClosures.RefreshBody(this, cancellationToken, batchSize));
+          new ObservableForestClosures.RefreshAsyncBody { @this = this, cancellationToken = cancellationToken, batchSize = batchSize });
     }
 
     public void SetExpansionWithTypes<TModule, TObject>(ExpansionCommand command)
     {
         FSharpFunc<object, FSharpOption<ExpansionLevel>> expansionLevelCalculator =
-          ObservableForestClosures.ExpansionByType<TModule, TObject>.Calculate;
+          ObservableForestClosures.ExpansionLevelByType<TModule, TObject>.Instance;
         this.SetExpansion(command, FSharpOption<FSharpFunc<object, FSharpOption<ExpansionLevel>>>.Some(expansionLevelCalculator));
     }
 
@@ -259,7 +260,7 @@ public sealed partial class ObservableForest : Vallavan.Prism.Mvvm.ViewModels.Vi
     {
         get
         {
-            return ObservableForestSequences.DepthFirstDescendants(this.RootNodes);
+            return new ObservableForestClosures.AllNodesSequence(this.RootNodes, null, null, null, 0, null);
         }
     }
 
@@ -267,7 +268,7 @@ public sealed partial class ObservableForest : Vallavan.Prism.Mvvm.ViewModels.Vi
     {
         get
         {
-            return ObservableForestSequences.DepthFirstVisibleDescendants(this.RootNodes);
+            return new ObservableForestClosures.VisibleNodesSequence(this.RootNodes, null, null, null, 0, null);
         }
     }
 
@@ -295,7 +296,7 @@ public sealed partial class ObservableForest : Vallavan.Prism.Mvvm.ViewModels.Vi
         {
             // A new command object is built on every read of this property.
             return Command
-              .Sync<ObservableTreeNode>(new ObservableForestClosures.ToggleIsPinnedAction(this), null);
+              .Sync<ObservableTreeNode>(new ObservableForestClosures.TogglePinned { @this = this }, null);
         }
     }
 }

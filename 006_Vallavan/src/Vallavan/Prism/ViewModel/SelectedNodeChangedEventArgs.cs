@@ -15,4 +15,10 @@ public sealed class SelectedNodeChangedEventArgs : System.EventArgs
     internal Vallavan.Prism.Mvvm.ViewModels.Tree.ObservableTreeNode oldValue;
 
     internal Vallavan.Prism.Mvvm.ViewModels.Tree.ObservableTreeNode newValue;
+
+    public SelectedNodeChangedEventArgs(Vallavan.Prism.Mvvm.ViewModels.Tree.ObservableTreeNode oldValue, Vallavan.Prism.Mvvm.ViewModels.Tree.ObservableTreeNode newValue)
+    {
+        this.oldValue = oldValue;
+        this.newValue = newValue;
+    }
 }
