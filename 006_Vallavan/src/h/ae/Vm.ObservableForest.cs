@@ -1078,9 +1078,9 @@ namespace h.ae
               && (level.Value == Vallavan.Prism.Mvvm.ViewModels.Tree.ExpansionLevel.Module || level.Value == Vallavan.Prism.Mvvm.ViewModels.Tree.ExpansionLevel.Object);
             break;
           case Vallavan.Prism.ViewModel.ExpansionCommand.CollapseUnpinned:
-            // Pinned nodes are not collapsed. They are passed to nxy instead.
+            // Pinned nodes are not collapsed. They are revealed instead.
             if (node.node.IsPinned) {
-              Vallavan.Prism.ViewModel.Typex_ObservableTreeNode.nxy(node.node);
+              Vallavan.Prism.ViewModel.Typex_ObservableTreeNode.RevealNode(node.node);
             } else
               node.node.IsExpanded = false;
             break;

@@ -70,6 +70,9 @@ public sealed class ObservableTreeNode : ViewModel
         }
     }
 
+    /// <summary>Filters and sorts the children view again; a view not made yet has nothing to redo.</summary>
+    public void Refresh() => this.childrenView?.Refresh();
+
     /// <summary>How many children the view shows.</summary>
     public int ChildrenViewCount => this.ChildrenView.Count;
 

@@ -1,0 +1,31 @@
+using System.Threading;
+using Microsoft.FSharp.Core;
+using Vallavan.Prism.Mvvm.ViewModels.Tree;
+using Vallavan.Basis;
+
+namespace Vallavan.Prism.ViewModel;
+
+public sealed partial class ObservableForest
+{
+    /// <summary>
+    /// Set to 2 once the trace is made; the forest's search and refresh closures refuse to run
+    /// before that.
+    /// </summary>
+    internal static int ixb;
+
+    static ObservableForest()
+    {
+        trace = new Trace<ObservableForest>(PrismActivitySources.activitySource);
+        Volatile.Write(ref ixb, 2);
+    }
+
+    /// <summary>
+    /// Applies an expansion command to every node of the forest. The test gives a node's data its
+    /// expansion level (module, object); with none given, no node has a level.
+    /// </summary>
+    public void SetExpansion(ExpansionCommand command, FSharpOption<FSharpFunc<object, FSharpOption<ExpansionLevel>>> test)
+    {
+        FSharpFunc<object, FSharpOption<ExpansionLevel>> levelOf = test is null ? h.ae.ObservableForest.NoExpansionLevel.Instance : test.Value;
+        this.RecurseDepthFirst<object>(new h.ae.ObservableForest.ApplyExpansion(command, levelOf));
+    }
+}
