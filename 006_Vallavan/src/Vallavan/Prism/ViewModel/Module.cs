@@ -12,6 +12,7 @@ using Microsoft.FSharp.Core;
 
 using Vallavan.FileSystem;
 using Vallavan.Workspace;
+using Severity = Vallavan.Workspace.NestedProjectSeverity;
 
 namespace Vallavan.Prism.ViewModel
 {
