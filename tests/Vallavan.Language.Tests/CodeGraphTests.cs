@@ -119,8 +119,8 @@ public class CodeGraphTests : IClassFixture<FlowWorkspace>
 
         // What could not be translated: the broken file, and the call of a procedure the
         // codeunit does not have.
-        Assert.Contains(service.GraphIndex.SyntaxTranslationErrors, e => e.Contains("Broken.Codeunit.al"));
-        Assert.Contains(service.GraphIndex.NameResolutionTranslationErrors, e => e.Contains("OrderMgt.Archive"));
+        Assert.Contains(service.GraphIndex.Value.SyntaxTranslationErrors, e => e.Contains("Broken.Codeunit.al"));
+        Assert.Contains(service.GraphIndex.Value.NameResolutionTranslationErrors, e => e.Contains("OrderMgt.Archive"));
         Assert.True(Run(service.ExecuteSparqlAsync("SELECT * WHERE { ?s ?p ?o }", SparqlResultFormat.Json, null)).IsError);
     }
 

@@ -31,7 +31,7 @@ namespace Vallavan.Graph
 
     /// <summary>A workspace translated into a code graph, with what could not be translated.</summary>
     [Serializable]
-    public sealed record WorkspaceCodeGraphIndex(FSharpList<string> SyntaxTranslationErrors, FSharpList<string> NameResolutionTranslationErrors);
+    public sealed partial record WorkspaceCodeGraphIndex(FSharpList<string> SyntaxTranslationErrors, FSharpList<string> NameResolutionTranslationErrors);
 
     /// <summary>How far a workspace's translation into a graph has come.</summary>
     [Serializable]
@@ -56,7 +56,8 @@ namespace Vallavan.Graph
         FSharpOption<CodeGraphDetail> Detail { get; }
         CodeGraphStatus Status { get; }
         event FSharpHandler<CodeGraphStatusChangedEvent> StatusChanged;
-        WorkspaceCodeGraphIndex GraphIndex { get; }
+        /// <summary>The translated workspace, once the graph is built.</summary>
+        FSharpOption<WorkspaceCodeGraphIndex> GraphIndex { get; }
         /// <summary>The query endpoint, when the service has one.</summary>
         object Sparql { get; }
         int NodeCount { get; }

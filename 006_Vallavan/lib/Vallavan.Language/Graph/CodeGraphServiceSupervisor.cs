@@ -65,7 +65,7 @@ namespace Vallavan.Graph
         public FSharpOption<CodeGraphDetail> Detail => current?.Detail;
         public CodeGraphStatus Status => current?.Status ?? CodeGraphStatus.Inactive;
         public event FSharpHandler<CodeGraphStatusChangedEvent> StatusChanged;
-        public WorkspaceCodeGraphIndex GraphIndex => Running.GraphIndex;
+        public FSharpOption<WorkspaceCodeGraphIndex> GraphIndex => current?.GraphIndex;
         public object Sparql => current?.Sparql;
         public int NodeCount => current?.NodeCount ?? 0;
         public int EdgeCount => current?.EdgeCount ?? 0;

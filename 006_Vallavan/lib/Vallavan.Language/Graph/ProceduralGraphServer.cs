@@ -43,7 +43,7 @@ namespace Vallavan.Graph.Server
         ProceduralGraph graph;
         CodeGraphDetail detail;
         CodeGraphStatus status = CodeGraphStatus.Provisioning;
-        WorkspaceCodeGraphIndex graphIndex = new(FSharpList<string>.Empty, FSharpList<string>.Empty);
+        FSharpOption<WorkspaceCodeGraphIndex> graphIndex;
 
         protected CodeGraphServiceBase(WorkspaceSymbolIndex symbols, Serilog.ILogger logger, CodeGraphServiceId id)
         {
@@ -53,11 +53,11 @@ namespace Vallavan.Graph.Server
         }
 
         public CodeGraphServiceId Id { get; }
-        public CodeGraphServiceConfiguration Configuration => new(graphIndex, detail ?? CodeGraphDetail.Procedural);
+        public CodeGraphServiceConfiguration Configuration => new(graphIndex?.Value ?? new(FSharpList<string>.Empty, FSharpList<string>.Empty), detail ?? CodeGraphDetail.Procedural);
         public FSharpOption<CodeGraphDetail> Detail => graph != null ? FSharpOption<CodeGraphDetail>.Some(detail) : null;
         public CodeGraphStatus Status => status;
         public event FSharpHandler<CodeGraphStatusChangedEvent> StatusChanged;
-        public WorkspaceCodeGraphIndex GraphIndex => graphIndex;
+        public FSharpOption<WorkspaceCodeGraphIndex> GraphIndex => graphIndex;
         /// <summary>The query endpoint; an in-process graph has none.</summary>
         public virtual object Sparql => null;
         public int NodeCount => graph?.Nodes.Count ?? 0;
@@ -87,7 +87,7 @@ namespace Vallavan.Graph.Server
                     var built = ProceduralGraph.Build(symbols, progress, d.IsFull);
                     await PublishAsync(built, d);
                     (graph, detail) = (built, d);
-                    graphIndex = new WorkspaceCodeGraphIndex(ListModule.OfSeq(built.SyntaxErrors), ListModule.OfSeq(built.NameResolutionErrors));
+                    graphIndex = FSharpOption<WorkspaceCodeGraphIndex>.Some(WorkspaceCodeGraphIndex.Of(built));
                     logger?.Information("Code graph built: {Nodes} nodes, {Edges} edges", built.Nodes.Count, built.EdgeCount);
                     SetStatus(CodeGraphStatus.Active);
                 }
@@ -106,6 +106,7 @@ namespace Vallavan.Graph.Server
                 try { if (graph != null) await WithdrawAsync(); }
                 catch (Exception ex) { logger?.Warning(ex, "Code graph could not be withdrawn"); }
                 graph = null;
+                graphIndex = null;
                 SetStatus(CodeGraphStatus.Exit);
             }));
 
@@ -177,6 +178,11 @@ namespace Vallavan.Graph.Server
         public int EdgeCount { get; private set; }
         readonly Dictionary<Guid, int> moduleNodes = new();
         readonly Dictionary<int, int> objectNodes = new();
+        /// <summary>The node of each object, by its symbol.</summary>
+        public IReadOnlyDictionary<int, int> ObjectNodes => objectNodes;
+        /// <summary>The node of each procedure and trigger, by its object's symbol and its place in
+        /// the object (procedures first, then triggers: the key the palette knows it by).</summary>
+        public Dictionary<(int Symbol, int Local), int> DeclarationNodes { get; } = new();
         readonly Dictionary<(int Symbol, string Name), int> members = new();
 
         int Add(Func<int, GraphNode> node, int parent, DeclarationReference declaration)
@@ -218,11 +224,13 @@ namespace Vallavan.Graph.Server
                 var objectNode = g.Add(id => GraphNode.NewObject(id, o.Name, o.ObjectType), moduleNode, DeclarationReference.NewObjectReference(qoref));
                 g.objectNodes[s] = objectNode;
                 g.Edge(moduleNode, objectNode, NodeLabel.Module);
+                var local = 0;
                 foreach (var p in o.Procedures)
                 {
                     var n = g.Add(id => GraphNode.NewGeneric(id, FSharpValueOption<string>.NewValueSome(p.Name), NodeLabel.ProcedureNode, true), objectNode,
                         DeclarationReference.NewExternalReference(qoref, DeclarationReference.NewProcedureDeclarationReference(p.Node.Item1)));
                     g.members.TryAdd((s, Key(p.Name)), n);
+                    g.DeclarationNodes[(s, local++)] = n;
                     g.Edge(objectNode, n, NodeLabel.Procedure);
                 }
                 foreach (var t in o.Triggers)
@@ -230,6 +238,7 @@ namespace Vallavan.Graph.Server
                     var n = g.Add(id => GraphNode.NewGeneric(id, FSharpValueOption<string>.NewValueSome(t.Name), NodeLabel.TriggerNode, true), objectNode,
                         DeclarationReference.NewExternalReference(qoref, DeclarationReference.NewTriggerDeclarationReference(t.Identifier)));
                     g.members.TryAdd((s, Key(t.Name)), n);
+                    g.DeclarationNodes[(s, local++)] = n;
                     g.Edge(objectNode, n, NodeLabel.Trigger);
                 }
                 foreach (var f in o.Fields)
@@ -422,7 +431,7 @@ namespace Vallavan.Graph.Server
         static readonly ConcurrentDictionary<Type, PropertyInfo[]> items = new();
         static bool IsCode(object value) => value is Expression or Statement or Case or CaseElse or ConditionExpression;
 
-        static IEnumerable<Expression.Call> Calls(object root)
+        internal static IEnumerable<Expression.Call> Calls(object root)
         {
             var stack = new Stack<object>();
             stack.Push(root);
@@ -492,7 +501,7 @@ namespace Vallavan.Graph.Server
             return new GraphNodePath(path.ToImmutableArray());
         }
 
-        IEnumerable<int> Next(int node, Vallavan.License.FlowDirection direction)
+        internal IEnumerable<int> Next(int node, Vallavan.License.FlowDirection direction)
         {
             // Containment (module to object to declaration) is not a flow; calls and data operations are.
             if (IsBackward(direction))
