@@ -92,8 +92,20 @@ public class InsightsTests : IClassFixture<InsightsWorkspace>
 
         // Results name their declaration: the key the declaration's analysis view is found by.
         var create = results.First(r => r.Declaration.Equals(Procedure("CreateOrder")));
-        Assert.Equal(new NavigationKey(index.Dereference(mgt), "Procedure CreateOrder"), create.NavigationKey(index));
+        Assert.Equal(new NavigationKey(index.Dereference(mgt), "Procedure") { LocalKey = Key("CreateOrder").Item2, Label = "CreateOrder" }, create.NavigationKey(index));
         Assert.Equal(StaticAnalysisResult.Tags.Rimd, rimd.Count > 0 ? results.First(r => r is StaticAnalysisResult.Rimd).Tag : -1);
+    }
+
+    [Fact]
+    public void TheRimdInvocationSitesAreThePlacesThatOperateOnTheTable()
+    {
+        var table = Symbol(ObjectType.Table, "Ins Order");
+        var sites = FSharpAsync.RunSynchronously(InsightsQuery.findRimdingAsync(graphIndex, Node("CreateOrder"), table), null, null);
+        var site = Assert.Single(sites);
+        Assert.Equal(Node("Store"), site.Node);
+        Assert.Equal(NodeLabel.InsertRecord, site.DispatchType);
+        // Another table (here the codeunit itself) is operated on nowhere.
+        Assert.Empty(FSharpAsync.RunSynchronously(InsightsQuery.findRimdingAsync(graphIndex, Node("CreateOrder"), mgt), null, null));
     }
 
     [Fact]

@@ -112,5 +112,14 @@ namespace Vallavan.Semantics
 
     /// <summary>A key for a navigation target: the object and the kind of place in it.</summary>
     [Serializable]
-    public sealed record NavigationKey(QualifiedObjectReference ObjectReference, string Kind);
+    public sealed record NavigationKey(QualifiedObjectReference ObjectReference, string Kind)
+    {
+        /// <summary>The module the object is in.</summary>
+        public Guid ModuleId => ObjectReference.Module;
+        /// <summary>The declaration's place in its object (procedures first, then triggers, the
+        /// key the palette knows its insights by); -1 for other places.</summary>
+        public int LocalKey { get; init; } = -1;
+        /// <summary>The declaration's name; empty for the object itself.</summary>
+        public string Label { get; init; } = "";
+    }
 }

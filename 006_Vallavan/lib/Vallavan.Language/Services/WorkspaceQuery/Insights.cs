@@ -23,6 +23,11 @@ namespace Vallavan.Services.WorkspaceQuery
     [Serializable]
     public sealed record RimdAnalysisResult(int DeclarationNode, DeclarationReference Declaration, int Node, int DiscoveryObjectSymbol, NodeLabel DiscoveryType);
 
+    /// <summary>A place (node) of a declaration's flow that performs a data operation on a given
+    /// table, and the operation (its label).</summary>
+    [Serializable]
+    public sealed record RimdingAnalysisResult(int Node, NodeLabel DispatchType);
+
     /// <summary>An insight of the static analysis of a declaration: its flow commits, operates on a
     /// table, is reached from a user action, or raises events.</summary>
     [Serializable]
@@ -150,23 +155,49 @@ namespace Vallavan.Services.WorkspaceQuery
             return results.ToImmutable();
         }
 
-        /// <summary>The navigation key of a declaration: its object and the kind and name of the
-        /// declaration in it ("Object" for the object itself).</summary>
-        internal static Vallavan.Semantics.NavigationKey navigationKey(WorkspaceSymbolIndex symbols, DeclarationReference declaration) =>
-            declaration switch
+        /// <summary>The places of the flow from a node (the node included) that perform data
+        /// operations on the table with the given symbol, one a place and operation.</summary>
+        public static FSharpAsync<ImmutableArray<RimdingAnalysisResult>> findRimdingAsync(WorkspaceCodeGraphIndex index, int origin, int tableSymbol) =>
+            FSharpAsync.AwaitTask(Task.Run(() =>
             {
-                DeclarationReference.ObjectReference o => new Vallavan.Semantics.NavigationKey(o.Item, "Object"),
-                DeclarationReference.ExternalReference e => new Vallavan.Semantics.NavigationKey(e.Item1, e.Item2 switch
-                {
-                    DeclarationReference.ProcedureDeclarationReference p => "Procedure " + p.Item3.Name,
-                    DeclarationReference.TriggerDeclarationReference t => "Trigger " + t.Item.Name,
-                    DeclarationReference.FieldDeclarationReference f => "Field " + f.Item.Identifier.Name,
-                    DeclarationReference.KeyDeclarationReference k => "Key " + k.Item.Name,
-                    DeclarationReference.EnumValueDeclarationReference v => "EnumValue " + v.Item.Name,
-                    var other => other.ToString(),
-                }),
-                _ => throw new ArgumentException("An insight is about a declaration of an object.", nameof(declaration)),
-            };
+                var results = ImmutableArray.CreateBuilder<RimdingAnalysisResult>();
+                if (index.Graph is not { } g || !g.ObjectNodes.TryGetValue(tableSymbol, out var table)) return results.ToImmutable();
+                foreach (var v in g.Reachable(origin, FlowDirection.Forward, int.MaxValue).Prepend(origin))
+                    foreach (var label in g.Out[v].Where(e => e.Target == table && e.Label.IsRIMD()).Select(e => e.Label).Distinct())
+                        results.Add(new RimdingAnalysisResult(v, label));
+                return results.ToImmutable();
+            }));
+
+        /// <summary>The navigation key of a declaration: its object, its kind and name, and for a
+        /// procedure or trigger its place in the object.</summary>
+        internal static Vallavan.Semantics.NavigationKey navigationKey(WorkspaceSymbolIndex symbols, DeclarationReference declaration)
+        {
+            switch (declaration)
+            {
+                case DeclarationReference.ObjectReference o:
+                    return new Vallavan.Semantics.NavigationKey(o.Item, "Object");
+                case DeclarationReference.ExternalReference e:
+                    var (kind, name) = e.Item2 switch
+                    {
+                        DeclarationReference.ProcedureDeclarationReference p => ("Procedure", p.Item3.Name),
+                        DeclarationReference.TriggerDeclarationReference t => ("Trigger", t.Item.Name),
+                        DeclarationReference.FieldDeclarationReference f => ("Field", f.Item.Identifier.Name),
+                        DeclarationReference.KeyDeclarationReference k => ("Key", k.Item.Name),
+                        DeclarationReference.EnumValueDeclarationReference v => ("EnumValue", v.Item.Name),
+                        var other => (other.GetType().Name, other.ToString()),
+                    };
+                    var local = -1;
+                    if (kind is "Procedure" or "Trigger" && symbols.TryContextFreeObjectSymbol(e.Item1) is { IsSome: true } s)
+                    {
+                        var o = symbols.Object(s.Item);
+                        var places = o.Procedures.Select(p => ("Procedure", p.Name)).Concat(o.Triggers.Select(t => ("Trigger", t.Name))).ToList();
+                        local = places.FindIndex(x => x.Item1 == kind && string.Equals(x.Name, name, StringComparison.OrdinalIgnoreCase));
+                    }
+                    return new Vallavan.Semantics.NavigationKey(e.Item1, kind) { LocalKey = local, Label = name };
+                default:
+                    throw new ArgumentException("An insight is about a declaration of an object.", nameof(declaration));
+            }
+        }
     }
 
     /// <summary>Cycles in the call graph: a declaration whose flow comes back to itself.</summary>
