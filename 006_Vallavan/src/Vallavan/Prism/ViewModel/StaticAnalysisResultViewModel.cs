@@ -12,7 +12,7 @@ namespace Vallavan.Prism.ViewModel{
     /// Base for analysis result rows; subclasses set their own sort order.
     /// </summary>
     [Serializable]
-    public abstract class StaticAnalysisResultViewModel
+    public abstract partial class StaticAnalysisResultViewModel
         : global::Vallavan.Prism.Mvvm.ViewModels.ViewModel {
         internal DeclarationStaticAnalysisViewModel decl;
 
@@ -20,7 +20,7 @@ namespace Vallavan.Prism.ViewModel{
         internal int occurrenceCount;
         internal bool occurrenceNotified;
 
-        public abstract override int SortOrder { get; }
+        public abstract int SortOrder { get; }
 
         public int OccurrenceCount {
             set => Set(ref occurrenceCount, value);
