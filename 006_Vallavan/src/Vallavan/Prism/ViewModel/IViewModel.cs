@@ -15,30 +15,6 @@ namespace Vallavan.Prism.ViewModel
         ModuleSourceType SourceType { get; }
     }
 
-    public interface INamespaceElementViewModel
-    {
-        NamespaceViewModel Namespace { get; }
-    }
-
-    public interface IObjectIndexViewModelContext : INodeViewModelContext<ObjectIndexNodeViewModel>
-    {
-        IWorkspaceService WorkspaceService { get; }
-        ObjectViewModel Object { get; }
-        Syntax.ObjectFilterEvaluator ObjectFilter { get; }
-        bool ObjectIndexShowsObjectType(Syntax.ObjectType objectType);
-        /// <summary>
-        /// Historic and bookmarked act as required filters: when true, objects without that state
-        /// are hidden from the index.
-        /// </summary>
-        bool ObjectIndexRequiresHistoric { get; }
-        bool ObjectIndexRequiresBookmarked { get; }
-        /// <summary>
-        /// An obsolete state is meant to sit in the accepted set or the rejected set, not both.
-        /// </summary>
-        FSharpSet<Syntax.ObsoleteState> ObjectIndexAcceptedObsoleteStates { get; }
-        FSharpSet<Syntax.ObsoleteState> ObjectIndexRejectedObsoleteStates { get; }
-    }
-
     public interface INotifiableViewModel
     {
         NotificationCollectionViewModel Notifications { get; }
@@ -176,18 +152,4 @@ namespace Vallavan.Prism.ViewModel
         T Value { get; }
     }
 
-    /// <summary>
-    /// Pairs a card with one group, so a feature in two groups shows up as two of these.
-    /// </summary>
-    public sealed class GroupedFeatureCardViewModel : ViewModel
-    {
-        internal Vallavan.Services.FeatureTelemetry.FeatureGroup group;
-        internal FeatureCardViewModel card;
-
-        public GroupedFeatureCardViewModel(Vallavan.Services.FeatureTelemetry.FeatureGroup group, FeatureCardViewModel card)
-        {
-            this.group = group;
-            this.card = card;
-        }
-    }
 }
