@@ -330,7 +330,7 @@ public static partial class WorkspaceDialogs
     public override Unit Invoke(object argument)
     {
       // No command runs when no analysis view is produced for this key.
-      FSharpOption<DeclarationStaticAnalysisViewModel> view = kgb(ctx, symbols, analyses, key, results);
+      FSharpOption<DeclarationStaticAnalysisViewModel> view = tryStaticAnalysis(ctx, symbols, analyses, key, results);
       if (view != null)
       {
         DeclarationStaticAnalysisViewModel value = view.Value;

@@ -301,7 +301,7 @@ public static partial class WorkspaceDialogs
 
             // The declaration is prepared before CompleteWith hands the full result list to the
             // object model.
-            analysis = objmodel.PrepareDeclaration(next.NavigationKey(symbols), WorkspaceDialogs.bre.kif);
+            analysis = objmodel.PrepareDeclaration(next.NavigationKey(symbols), WorkspaceDialogs.PropertyPath.Instance);
 
             objmodel.CompleteWith(results);
 
@@ -320,14 +320,14 @@ public static partial class WorkspaceDialogs
     }
    internal static FSharpFunc<FSharpFunc<DeclarationStaticAnalysisViewModel, ICommand>, FSharpFunc<Object, ICommand>> staticAnalysisCommand(WorkspaceDialogContext ctx, Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols, Dictionary<(int, int), DeclarationStaticAnalysisViewModel> analyses, (int, int) key, FSharpList<Vallavan.Services.WorkspaceQuery.StaticAnalysisResult> results)
     {
-        return new WorkspaceDialogs.brf(ctx, symbols, analyses, key, results);
+        return new WorkspaceDialogs.AnalysisCommandFactory(ctx, symbols, analyses, key, results);
     }
 
     internal static FSharpList<string> operationNames(Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols, FSharpList<Vallavan.Services.WorkspaceQuery.StaticAnalysisResult> results, Vallavan.Graph.RimdPlus operation)
     {
         // Names are deduplicated, with the first occurrence's order kept, and results that yield
         // no name are dropped.
-        return ListModule.Distinct<string>(ListModule.Choose<Vallavan.Services.WorkspaceQuery.StaticAnalysisResult, string>(new WorkspaceDialogs.brk(symbols, operation), results));
+        return ListModule.Distinct<string>(ListModule.Choose<Vallavan.Services.WorkspaceQuery.StaticAnalysisResult, string>(new WorkspaceDialogs.DescribeAnalysisResult(symbols, operation), results));
     }
 
     internal static string joinNames(FSharpList<string> names)
