@@ -1,7 +1,7 @@
 namespace Vallavan.Prism;
 
 /// <summary>The trees of usages (find usages, free-text search results): the keys their nodes are merged and sorted by.</summary>
-public static class UsageForest
+public static partial class UsageForest
 {
     /// <summary>
     /// A usage node's identity: an object (0, by its symbol) or a place inside one (1, the object's

@@ -19,9 +19,14 @@ namespace Vallavan.Prism
 		/// </summary>
 		internal UsagesQueryWorkflow inner;
 
-		public FindUsagesDataflow(MemorySafeWorkspaceService serviceContext, DeclarationReferenceSearchOptions search, CancellationToken cancellationToken)
+		public FindUsagesDataflow(IMemorySafeWorkspaceService serviceContext, DeclarationReferenceSearchOptions search, CancellationToken cancellationToken)
 		{
 			inner = new UsagesQueryWorkflow(serviceContext, search, cancellationToken);
+		}
+
+		public FindUsagesDataflow(FindUsagesDataflowOptions options)
+		{
+			inner = new UsagesQueryWorkflow(options.Context.Symbols, options.Search, options.CancellationToken, options.Logger);
 		}
 
 		/// <summary>

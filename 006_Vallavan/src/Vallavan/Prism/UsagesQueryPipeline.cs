@@ -8,6 +8,7 @@ using _Sink = Vallavan.Prism.UsagesQueryProgressSink;
 using _Options = Vallavan.Prism.UsagesQueryOptions;
 using _Result = Vallavan.Prism.UsagesQueryPipelineResult;
 using Link = Vallavan.Semantics.Link;
+using DeclarationReferenceSearch = Vallavan.Prism.ViewModel.DeclarationReferenceSearch;
 
 namespace Vallavan.Prism;
 

@@ -1,0 +1,491 @@
+namespace Vallavan.Prism
+{
+	using System;
+	using System.Collections;
+	using System.Collections.Concurrent;
+	using System.Collections.Generic;
+	using System.Collections.Immutable;
+	using System.IO;
+	using System.Linq;
+	using System.Reflection;
+	using System.Runtime.CompilerServices;
+	using System.Threading;
+	using System.Threading.Tasks;
+	using Microsoft.FSharp.Collections;
+	using Microsoft.FSharp.Core;
+	using Serilog;
+	using Vallavan.Basis;
+	using Vallavan.Index;
+	using Vallavan.Index.Symbol;
+	using Vallavan.Semantics;
+	using Vallavan.Syntax;
+
+	/// <summary>
+	/// The usages search that FindUsagesDataflow runs over the workspace's symbol index, in three
+	/// stages: it selects the objects that can use the target (the target's object, its
+	/// extensions and base, and the objects that depend on them in the object dependency graph),
+	/// sorts them, and searches them in parallel. Each usage is a link into the using object: the
+	/// line it is on (a code line link with its line number and text) and, as its resolution, the
+	/// declaration path it stands in (the object, then the procedure, trigger, field, page control
+	/// or key). An object usage is a link to each object that declares something of the target's
+	/// type. With candidate selection turned off (UseCandidateObjectSelection = false) every object
+	/// is searched, and the objects with usages that the selection would have missed are kept in
+	/// NonCandidateUsageObjects.
+	/// </summary>
+	public sealed partial class UsagesQueryWorkflow
+	{
+		readonly WorkspaceSymbolIndex symbols;
+		readonly DeclarationReferenceSearchOptions search;
+		readonly CancellationToken cancellationToken;
+		readonly ILogger logger;
+		readonly TaskCompletionSource completion = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
+		int started;
+		volatile UsagesQueryStage stage = UsagesQueryStage.Idle;
+		int searched;
+		int total = -1;
+		int usageCount;
+		Link[][] perObjectUsages = Array.Empty<Link[]>();
+		IImmutableSet<int> nonCandidateUsageObjects = ImmutableHashSet<int>.Empty;
+
+		public UsagesQueryWorkflow(WorkspaceSymbolIndex symbols, DeclarationReferenceSearchOptions search, CancellationToken cancellationToken, ILogger logger)
+		{
+			this.symbols = symbols;
+			this.search = search;
+			this.cancellationToken = cancellationToken;
+			this.logger = logger ?? Serilog.Core.Logger.None;
+		}
+
+		/// <summary>Starts the search on the thread pool (a second call does nothing).</summary>
+		public void Start()
+		{
+			if (Interlocked.Exchange(ref this.started, 1) != 0)
+				return;
+			Task.Run(() =>
+			{
+				Exception error = null;
+				var cancelled = false;
+				try
+				{
+					this.Run();
+				}
+				catch (Exception ex) when (this.cancellationToken.IsCancellationRequested
+					&& (ex is OperationCanceledException || ex is AggregateException a && a.InnerExceptions.All(e => e is OperationCanceledException)))
+				{
+					cancelled = true;
+				}
+				catch (Exception ex)
+				{
+					this.logger.Error(ex, "Find usages failed");
+					error = ex;
+				}
+				// The stage is back to Idle before anyone awaiting Completion resumes.
+				this.stage = UsagesQueryStage.Idle;
+				if (cancelled)
+					this.completion.TrySetCanceled(this.cancellationToken);
+				else if (error != null)
+					this.completion.TrySetException(error);
+				else
+					this.completion.TrySetResult();
+			});
+		}
+
+		/// <summary>The objects searched so far of those selected (no total before the selection).</summary>
+		public ProgressIndex Progress =>
+			Volatile.Read(ref this.total) is var t && t < 0
+				? ProgressIndex.Unknown
+				: new ProgressIndex((uint)Volatile.Read(ref this.searched), FSharpValueOption<uint>.NewValueSome((uint)t));
+
+		public UsagesQueryStage Stage => this.stage;
+
+		public int UsageCount => Volatile.Read(ref this.usageCount);
+
+		public Task Completion => this.completion.Task;
+
+		/// <summary>The usages found so far, object by object in the searched order.</summary>
+		public IReadOnlyList<Link> Usages
+		{
+			get
+			{
+				var result = new List<Link>();
+				foreach (var links in Volatile.Read(ref this.perObjectUsages))
+					if (links != null)
+						result.AddRange(links);
+				return result;
+			}
+		}
+
+		public IImmutableSet<int> NonCandidateUsageObjects => this.nonCandidateUsageObjects;
+
+		void Run()
+		{
+			this.stage = UsagesQueryStage.CandidateObjectSelection;
+			var target = this.search.TargetDeclarations.First;
+			var targetObject = this.search.GetTargetObject(this.symbols);
+			var candidates = this.Candidates(targetObject);
+			var useCandidates = !this.search.UseCandidateObjectSelection.IsSome || this.search.UseCandidateObjectSelection.Value;
+			IEnumerable<int> selected = useCandidates ? candidates : this.symbols.ObjectSymbols;
+			var filter = this.search.SourceFilter;
+			selected = filter.IsNone ? Enumerable.Empty<int>()
+				: filter is SearchObjectFilter.Single single ? selected.Where(s => s == single.Item)
+				: selected;
+			this.cancellationToken.ThrowIfCancellationRequested();
+
+			this.stage = UsagesQueryStage.CandidateObjectSorting;
+			var objects = selected.Distinct()
+				.OrderBy(s => this.symbols.ObjectType(s).SortOrder())
+				.ThenBy(s => this.symbols.Id(s) is { IsSome: true } id ? id.Value : int.MaxValue)
+				.ThenBy(s => this.symbols.Name(s), StringComparer.OrdinalIgnoreCase)
+				.ToArray();
+			this.logger.Debug("Find usages of {Target}: {Count} objects to search", target.DisplayName(this.symbols), objects.Length);
+			Volatile.Write(ref this.perObjectUsages, new Link[objects.Length][]);
+			Volatile.Write(ref this.total, objects.Length);
+
+			this.stage = UsagesQueryStage.CandidateObjectSearch;
+			var slots = this.perObjectUsages;
+			var parallel = new ParallelOptions { CancellationToken = this.cancellationToken, MaxDegreeOfParallelism = Math.Max(1, Environment.ProcessorCount) };
+			Parallel.For(0, objects.Length, parallel, i =>
+			{
+				var found = new ObjectSearch(this.symbols, target, targetObject, objects[i]).Run()
+					.Where(link => this.search.LinkFilter == null || this.search.LinkFilter.Invoke(link))
+					.ToArray();
+				slots[i] = found;
+				Interlocked.Add(ref this.usageCount, found.Length);
+				Interlocked.Increment(ref this.searched);
+			});
+
+			if (!useCandidates)
+				this.nonCandidateUsageObjects = objects
+					.Where((s, i) => slots[i].Length > 0 && !candidates.Contains(s))
+					.ToImmutableHashSet();
+		}
+
+		/// <summary>
+		/// The objects that can use a declaration of the target object: the object, what it
+		/// extends and what extends it, and every object that depends on one of those (a record
+		/// or codeunit variable, a source table, a table relation...), with the extensions of a
+		/// page that depends on it (they see its source table).
+		/// </summary>
+		internal ImmutableHashSet<int> Candidates(int targetObject)
+		{
+			var related = new HashSet<int> { targetObject };
+			if (this.symbols.TryBaseObjectSymbol(targetObject) is { IsSome: true } baseObject)
+				related.Add(baseObject.Value);
+			foreach (var root in related.ToArray())
+				related.UnionWith(this.symbols.Extensions(root));
+			var result = new HashSet<int>(related);
+			foreach (var s in related)
+				foreach (var user in this.symbols.ObjectGraph.UsagesAsSymbols(s, null))
+				{
+					result.Add(user);
+					result.UnionWith(this.symbols.Extensions(user));
+				}
+			return result.ToImmutableHashSet();
+		}
+
+		/// <summary>The search of one object for the usages of the target.</summary>
+		sealed class ObjectSearch
+		{
+			static readonly HashSet<string> fieldArgumentMethods = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+			{
+				"SetRange", "SetFilter", "GetFilter", "GetRangeMin", "GetRangeMax", "TestField", "Validate",
+				"FieldNo", "FieldCaption", "FieldName", "FieldError", "ModifyAll", "FieldActive",
+			};
+
+			static readonly HashSet<string> fieldListMethods = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+			{
+				"CalcFields", "CalcSums", "SetCurrentKey", "SetAutoCalcFields", "SetLoadFields", "AddLoadFields",
+			};
+
+			readonly WorkspaceSymbolIndex symbols;
+			readonly DeclarationReference target;
+			readonly int targetObject;
+			readonly int symbol;
+			readonly ObjectSymbolIndexNode obj;
+			readonly FSharpValueOption<int> implicitTable;
+			readonly List<Link> found = new List<Link>();
+			string[] lines;
+
+			internal ObjectSearch(WorkspaceSymbolIndex symbols, DeclarationReference target, int targetObject, int symbol)
+			{
+				this.symbols = symbols;
+				this.target = target.Localize;
+				this.targetObject = targetObject;
+				this.symbol = symbol;
+				this.obj = symbols.Object(symbol);
+				this.implicitTable = this.ImplicitTable(symbol);
+			}
+
+			DeclarationReference ObjectStep => DeclarationReference.NewObjectReference(this.obj.QualifiedNameReference);
+
+			internal IEnumerable<Link> Run()
+			{
+				switch (this.target)
+				{
+					case DeclarationReference.ObjectReference:
+						if (this.symbol != this.targetObject && this.symbols.ObjectGraph.UsingsAsNodes(this.symbol, null).OfType<ObjectGraphNode.Symbolic>().Any(n => n.Item == this.targetObject))
+							this.found.Add(Link.NewExternalObjectLink(this.obj.QualifiedNameReference, FSharpValueOption<ObjectUsageMetadata>.NewValueSome(ObjectUsageMetadata.Declared)));
+						return this.found;
+					case DeclarationReference.FieldDeclarationReference:
+					case DeclarationReference.ProcedureDeclarationReference:
+						break;
+					default:
+						return this.found;
+				}
+
+				var globals = new Dictionary<string, TypeDefinition>(StringComparer.OrdinalIgnoreCase);
+				foreach (var v in this.obj.Variables)
+					globals[v.Name] = v.TypeDefinition;
+				foreach (var p in this.obj.Procedures)
+				{
+					if (p.Node.Item2 == null)
+						continue;
+					var scope = new Dictionary<string, TypeDefinition>(globals, StringComparer.OrdinalIgnoreCase);
+					foreach (var a in p.Parameters)
+						scope[a.Name] = a.TypeDefinition;
+					foreach (var v in p.Variables)
+						scope[v.Name] = v.TypeDefinition;
+					this.Walk(p.Node.Item2.Value.Item2, scope, ImmutableArray.Create(this.ObjectStep, DeclarationReference.NewProcedureDeclarationReference(p.Node.Item1)));
+				}
+				foreach (var t in this.obj.Triggers)
+				{
+					if (t.Node.Item5 == null)
+						continue;
+					var scope = new Dictionary<string, TypeDefinition>(globals, StringComparer.OrdinalIgnoreCase);
+					foreach (var v in t.Variables)
+						scope[v.Name] = v.TypeDefinition;
+					this.Walk(t.Node.Item5.Value.Item2, scope, ImmutableArray.Create(this.ObjectStep, DeclarationReference.NewTriggerDeclarationReference(t.Identifier)));
+				}
+				foreach (var f in this.obj.Fields)
+					foreach (var t in f.Triggers)
+						if (t.Item5 != null)
+							this.Walk(t.Item5.Value.Item2, this.TriggerScope(globals, t), ImmutableArray.Create(this.ObjectStep, DeclarationReference.NewFieldDeclarationReference(f.TypedIdentifier), DeclarationReference.NewTriggerDeclarationReference(t.Item2)));
+				foreach (var layout in new object[] { this.obj.Object.Layout, this.obj.Object.ExtensionLayout })
+					foreach (var field in SyntaxNodes(layout).OfType<ConcretePageControl.PageField>())
+					{
+						var path = ImmutableArray.Create(this.ObjectStep, DeclarationReference.NewPageControlDeclarationReference(field.Item1));
+						this.Walk(field.Item2, globals, path);
+						foreach (var trigger in SyntaxNodes(field.Item3).OfType<Property.TriggerProperty>())
+							if (trigger.Item5 != null)
+								this.Walk(trigger.Item5.Value.Item2, this.TriggerScope(globals, trigger), path.Add(DeclarationReference.NewTriggerDeclarationReference(trigger.Item2)));
+					}
+				if (this.target is DeclarationReference.FieldDeclarationReference && this.implicitTable.IsSome && this.IsTableOrExtension(this.symbol))
+					foreach (var key in this.obj.Keys)
+						foreach (var keyField in key.Fields)
+							if (this.IsTargetField(this.implicitTable.Value, keyField.Name))
+								this.Hit(keyField, ImmutableArray.Create(this.ObjectStep, DeclarationReference.NewKeyDeclarationReference(key.Identifier)));
+				return this.found;
+			}
+
+			Dictionary<string, TypeDefinition> TriggerScope(Dictionary<string, TypeDefinition> globals, Property.TriggerProperty trigger)
+			{
+				var scope = new Dictionary<string, TypeDefinition>(globals, StringComparer.OrdinalIgnoreCase);
+				if (trigger.Item5.Value.Item1 is { } variables)
+					foreach (var v in variables.Value.Flatten())
+						scope[v.Identifier.Name] = v.TypeDefinition;
+				return scope;
+			}
+
+			bool IsTableOrExtension(int s) => this.symbols.ObjectType(s) is ObjectType.Table or ObjectType.TableExtension;
+
+			/// <summary>The table a table, table extension, page (extension) or report works on
+			/// as Rec: the table itself, the extended table, or the source table.</summary>
+			FSharpValueOption<int> ImplicitTable(int s)
+			{
+				var o = this.symbols.Object(s);
+				if (o.ObjectType == ObjectType.Table)
+					return FSharpValueOption<int>.NewValueSome(s);
+				if (o.ObjectType == ObjectType.TableExtension || o.ObjectType == ObjectType.PageExtension)
+					return this.symbols.TryBaseObjectSymbol(s) is { IsSome: true } b ? this.ImplicitTable(b.Value) : FSharpValueOption<int>.ValueNone;
+				if (o.TryGetProperty("SourceTable") is { } source && source.Value.Node is Property.ObjectReferenceProperty r)
+					return this.symbols.TryObjectSymbol(s, r.Item2);
+				return FSharpValueOption<int>.ValueNone;
+			}
+
+			/// <summary>The table of a record-typed expression: a record variable or parameter, or
+			/// Rec/xRec.</summary>
+			FSharpValueOption<int> TableOf(Expression e, Dictionary<string, TypeDefinition> scope)
+			{
+				if (e is not Expression.Identifier id)
+					return FSharpValueOption<int>.ValueNone;
+				if (scope.TryGetValue(id.Item.Name, out var type))
+				{
+					if (type is TypeDefinition.TypeArray array)
+						type = array.Item2;
+					if (!type.IsEntityType_TypeDefinition || type.TryObjectRef is not { } oref)
+						return FSharpValueOption<int>.ValueNone;
+					return this.symbols.TryObjectSymbol(this.symbol, oref.Value);
+				}
+				if (string.Equals(id.Item.Name, "Rec", StringComparison.OrdinalIgnoreCase) || string.Equals(id.Item.Name, "xRec", StringComparison.OrdinalIgnoreCase))
+					return this.implicitTable;
+				return FSharpValueOption<int>.ValueNone;
+			}
+
+			/// <summary>The object a variable's type names (a codeunit, a record's table...).</summary>
+			FSharpValueOption<int> ObjectOf(Expression e, Dictionary<string, TypeDefinition> scope)
+			{
+				if (e is Expression.Identifier id && scope.TryGetValue(id.Item.Name, out var type))
+				{
+					if (type is TypeDefinition.TypeArray array)
+						type = array.Item2;
+					return type.TryObjectRef is { } oref ? this.symbols.TryObjectSymbol(this.symbol, oref.Value) : FSharpValueOption<int>.ValueNone;
+				}
+				return this.TableOf(e, scope);
+			}
+
+			/// <summary>Whether the name, read as a field of the table, is the target field: the
+			/// table or one of its extensions declares it, and that is the target's object.</summary>
+			bool IsTargetField(int table, string name)
+			{
+				if (this.target is not DeclarationReference.FieldDeclarationReference field || !string.Equals(field.Item.Identifier.Name, name, StringComparison.OrdinalIgnoreCase))
+					return false;
+				foreach (var t in new[] { table }.Concat(this.symbols.Extensions(table)))
+					if (this.symbols.Object(t).TryGetField(name) != null)
+						return t == this.targetObject;
+				return false;
+			}
+
+			bool IsTargetProcedure(int owner, string name) =>
+				this.target is DeclarationReference.ProcedureDeclarationReference procedure
+				&& owner == this.targetObject
+				&& string.Equals(procedure.Item.Item3.Name, name, StringComparison.OrdinalIgnoreCase);
+
+			void Walk(object node, Dictionary<string, TypeDefinition> scope, ImmutableArray<DeclarationReference> path)
+			{
+				switch (node)
+				{
+					case null:
+						return;
+					case Expression.BinaryOp { Item2: BinaryOperator.Dot, Item3: Expression.Identifier member } dot:
+						if (this.TableOf(dot.Item1, scope) is { IsSome: true } table && this.IsTargetField(table.Value, member.Item.Name))
+							this.Hit(member.Item, path);
+						else if (this.ObjectOf(dot.Item1, scope) is { IsSome: true } owner && this.IsTargetProcedure(owner.Value, member.Item.Name))
+							this.Hit(member.Item, path);
+						this.Walk(dot.Item1, scope, path);
+						return;
+					case Expression.Call call:
+					{
+						FSharpValueOption<int> receiver = FSharpValueOption<int>.ValueNone;
+						string method = null;
+						if (call.Item1 is Expression.BinaryOp { Item2: BinaryOperator.Dot, Item3: Expression.Identifier m } callee)
+						{
+							receiver = this.TableOf(callee.Item1, scope);
+							method = m.Item.Name;
+						}
+						else if (call.Item1 is Expression.Identifier own && !scope.ContainsKey(own.Item.Name))
+						{
+							receiver = this.implicitTable;
+							method = own.Item.Name;
+						}
+						this.Walk(call.Item1, scope, path);
+						var arguments = Vallavan.Syntax.Extensions.ArgumentExpressions(call.Item2).ToList();
+						var fieldArguments = receiver.IsSome && method != null
+							? fieldListMethods.Contains(method) ? arguments.Count : fieldArgumentMethods.Contains(method) ? Math.Min(1, arguments.Count) : 0
+							: 0;
+						for (var i = 0; i < arguments.Count; i++)
+						{
+							if (i < fieldArguments && arguments[i] is Expression.Identifier argument)
+							{
+								if (this.IsTargetField(receiver.Value, argument.Item.Name))
+									this.Hit(argument.Item, path);
+								continue;
+							}
+							this.Walk(arguments[i], scope, path);
+						}
+						return;
+					}
+					case Expression.Identifier id:
+						if (scope.ContainsKey(id.Item.Name))
+							return;
+						if (this.implicitTable.IsSome && this.IsTargetField(this.implicitTable.Value, id.Item.Name))
+							this.Hit(id.Item, path);
+						else if (this.IsTargetProcedure(this.symbol, id.Item.Name) || (this.symbols.TryBaseObjectSymbol(this.symbol) is { IsSome: true } b && this.IsTargetProcedure(b.Value, id.Item.Name)))
+							this.Hit(id.Item, path);
+						return;
+				}
+				foreach (var child in Children(node))
+					if (child is Expression or Statement or Case or CaseElse or ConditionExpression)
+						this.Walk(child, scope, path);
+			}
+
+			/// <summary>A usage at the identifier: a link to its line in this object, with the
+			/// declaration path it stands in as the resolution.</summary>
+			void Hit(Identifier at, ImmutableArray<DeclarationReference> path)
+			{
+				var position = at.Position;
+				var lineStart = Math.Max(0, position.StartIndex - position.Column);
+				var text = this.Line(position.Line);
+				var info = new LinkInfo(this.obj.QualifiedNameReference, Link.NewCodeLineLink(lineStart), path, LinkView.Current, false,
+					FSharpValueOption<int>.NewValueSome(position.Line + 1), false,
+					text == null ? FSharpValueOption<string>.ValueNone : FSharpValueOption<string>.NewValueSome(text.Trim()));
+				this.found.Add(Link.NewExternalReferenceLink(info));
+			}
+
+			string Line(int line)
+			{
+				if (this.lines == null)
+				{
+					var path = this.obj.Object.Path;
+					this.lines = !string.IsNullOrEmpty(path) && File.Exists(path) ? File.ReadAllLines(path) : Array.Empty<string>();
+				}
+				return line >= 0 && line < this.lines.Length ? this.lines[line] : null;
+			}
+		}
+
+		// The nodes of a piece of syntax, found through the cases' items (as the code graph walks
+		// bodies): syntax values, lists, options and tuples.
+		static readonly ConcurrentDictionary<Type, PropertyInfo[]> items = new ConcurrentDictionary<Type, PropertyInfo[]>();
+
+		static IEnumerable<object> Children(object node)
+		{
+			var properties = items.GetOrAdd(node.GetType(), t => t.GetProperties(BindingFlags.Public | BindingFlags.Instance)
+				.Where(p => p.GetIndexParameters().Length == 0 && (p.Name == "Item" || p.Name.StartsWith("Item", StringComparison.Ordinal) && p.Name.Length == 5 && char.IsDigit(p.Name[4])))
+				.ToArray());
+			foreach (var p in properties)
+				foreach (var value in Flatten(p.GetValue(node)))
+					yield return value;
+		}
+
+		static IEnumerable<object> Flatten(object value)
+		{
+			switch (value)
+			{
+				case null:
+				case string:
+				case Position:
+				case Identifier:
+					yield break;
+				case ITuple tuple:
+					for (var i = 0; i < tuple.Length; i++)
+						foreach (var v in Flatten(tuple[i]))
+							yield return v;
+					yield break;
+				case IEnumerable list when value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(FSharpList<>):
+					foreach (var item in list)
+						foreach (var v in Flatten(item))
+							yield return v;
+					yield break;
+			}
+			var type = value.GetType();
+			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(FSharpOption<>))
+			{
+				foreach (var v in Flatten(type.GetProperty("Value").GetValue(value)))
+					yield return v;
+			}
+			else if (type.Namespace == typeof(Expression).Namespace)
+				yield return value;
+		}
+
+		/// <summary>Every syntax node under the root, the root included.</summary>
+		static IEnumerable<object> SyntaxNodes(object root)
+		{
+			var stack = new Stack<object>(Flatten(root));
+			while (stack.Count > 0)
+			{
+				var node = stack.Pop();
+				yield return node;
+				foreach (var child in Children(node))
+					stack.Push(child);
+			}
+		}
+	}
+}

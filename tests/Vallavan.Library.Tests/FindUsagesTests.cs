@@ -1,0 +1,90 @@
+using Microsoft.FSharp.Core;
+using Vallavan.Index.Symbol;
+using Vallavan.Prism;
+using Vallavan.Semantics;
+using Vallavan.Syntax;
+using Vallavan.Workspace;
+
+namespace Vallavan.Library.Tests;
+
+/// <summary>Find usages of a table field, as the usages window and report run it: the search over
+/// the workspace's symbol index (FindUsagesDataflow's workflow) and the usages tree's grouping.</summary>
+public sealed class FindUsagesTests : IDisposable
+{
+    const string AppId = "5d0c1e7a-2b34-4c8e-9f61-0a7b3c9d2e15";
+    readonly string root = Path.Combine(Path.GetTempPath(), "vallavan-usages-" + Guid.NewGuid().ToString("N"));
+
+    public FindUsagesTests()
+    {
+        Directory.CreateDirectory(root);
+        File.WriteAllText(Path.Combine(root, "app.json"), "{ \"id\": \"" + AppId + "\", \"name\": \"Usage App\", \"publisher\": \"Demo\", \"version\": \"1.0.0.0\" }");
+        File.WriteAllText(Path.Combine(root, "Customer.Table.al"),
+            "table 50300 \"Usage Customer\"\n{\n    fields\n    {\n        field(1; \"No.\"; Code[20]) { }\n        field(2; \"Credit Limit\"; Decimal) { }\n    }\n" +
+            "    keys\n    {\n        key(PK; \"No.\") { }\n        key(Limit; \"Credit Limit\") { }\n    }\n\n" +
+            "    trigger OnInsert()\n    begin\n        if \"Credit Limit\" < 0 then \"Credit Limit\" := 0;\n    end;\n}\n");
+        File.WriteAllText(Path.Combine(root, "CreditCheck.Codeunit.al"),
+            "codeunit 50301 \"Usage Credit Check\"\n{\n" +
+            "    procedure Check(CustNo: Code[20])\n    var\n        Cust: Record \"Usage Customer\";\n    begin\n" +
+            "        Cust.Get(CustNo);\n        if Cust.\"Credit Limit\" = 0 then\n            Error('No credit');\n" +
+            "        Cust.SetRange(\"Credit Limit\", 0, 100);\n    end;\n\n" +
+            "    procedure Rename()\n    var\n        Cust: Record \"Usage Customer\";\n    begin\n        Cust.\"No.\" := '';\n    end;\n}\n");
+        File.WriteAllText(Path.Combine(root, "CustomerCard.Page.al"),
+            "page 50302 \"Usage Customer Card\"\n{\n    SourceTable = \"Usage Customer\";\n\n    layout\n    {\n        area(Content)\n        {\n" +
+            "            field(CreditLimit; Rec.\"Credit Limit\") { }\n            field(No; Rec.\"No.\") { }\n        }\n    }\n}\n");
+        File.WriteAllText(Path.Combine(root, "Unrelated.Codeunit.al"),
+            "codeunit 50303 \"Usage Unrelated\"\n{\n    procedure Run()\n    var\n        \"Credit Limit\": Decimal;\n    begin\n        \"Credit Limit\" := 1;\n    end;\n}\n");
+    }
+
+    public void Dispose() => Directory.Delete(root, true);
+
+    sealed class AnyLink : FSharpFunc<Link, bool>
+    {
+        public override bool Invoke(Link link) => true;
+    }
+
+    [Fact]
+    public async Task FieldUsagesAreFoundAndGroupedByObjectAndDeclaration()
+    {
+        var index = WorkspaceSymbolIndex.LoadFolder(root);
+        var table = index.Lookup(ObjectType.Table, "Usage Customer").Single();
+        var field = index.Object(table).TryGetField("Credit Limit").Value;
+        var target = DeclarationReference.NewExternalReference(index.Dereference(table), DeclarationReference.NewFieldDeclarationReference(field.TypedIdentifier));
+        // Every object is searched, so usages in objects the candidate selection leaves out would show.
+        var search = new DeclarationReferenceSearchOptions(DeclarationTarget.NewSingle(target), FSharpValueOption<int>.ValueNone,
+            SearchObjectFilter.All, FSharpValueOption<bool>.NewValueSome(false), new AnyLink());
+
+        var workflow = new UsagesQueryWorkflow(index, search, CancellationToken.None, null);
+        workflow.Start();
+        await workflow.Completion;
+
+        Assert.True(workflow.Stage.IsIdle);
+        Assert.Empty(workflow.NonCandidateUsageObjects);
+        Assert.Equal(index.ObjectCount, (int)workflow.Progress.Index);
+        string Place(Link usage)
+        {
+            var info = ((Link.ExternalReferenceLink)usage).Item;
+            return $"{index.Name(usage.ContextFreeObjectSymbol(index))} / {info.Resolution[^1].TryGetIdentifier.Value.Name} / {info.LineNo.Value}: {info.Source.Value}";
+        }
+        Assert.Equal(new[]
+        {
+            "Usage Customer / OnInsert / 16: if \"Credit Limit\" < 0 then \"Credit Limit\" := 0;",
+            "Usage Customer / OnInsert / 16: if \"Credit Limit\" < 0 then \"Credit Limit\" := 0;",
+            "Usage Customer / Limit / 11: key(Limit; \"Credit Limit\") { }",
+            "Usage Credit Check / Check / 8: if Cust.\"Credit Limit\" = 0 then",
+            "Usage Credit Check / Check / 10: Cust.SetRange(\"Credit Limit\", 0, 100);",
+            "Usage Customer Card / CreditLimit / 9: field(CreditLimit; Rec.\"Credit Limit\") { }",
+        }.OrderBy(s => s), workflow.Usages.Select(Place).OrderBy(s => s));
+        Assert.Equal(6, workflow.UsageCount);
+
+        // The tree: objects, then the declarations the usages stand in, then their lines (two
+        // usages on one line are one node).
+        var forest = UsageForest.Group(index, workflow.Usages);
+        string Shape(UsageForest.Key key) =>
+            key.IsObject ? index.Name(key.ObjectSymbol) : key.LocalSortKey.ToString();
+        var shape = forest.Topology.Trees.ToDictionary(Shape, o => forest.Topology.ChildrenOf(o).Select(d => forest.Topology.ChildrenOf(d).Length).ToArray());
+        Assert.Equal(3, forest.Topology.Trees.Length);
+        Assert.Equal(new[] { 1, 1 }, shape["Usage Customer"]);
+        Assert.Equal(new[] { 2 }, shape["Usage Credit Check"]);
+        Assert.Equal(new[] { 1 }, shape["Usage Customer Card"]);
+    }
+}
