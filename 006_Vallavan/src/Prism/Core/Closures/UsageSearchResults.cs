@@ -9,6 +9,7 @@ using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Core.CompilerServices;
 using Vallavan.Basis;
+using Vallavan.Prism;
 using Vallavan.Prism.Mvvm.ViewModels.Notification;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
 using Vallavan.Prism.ViewModel;

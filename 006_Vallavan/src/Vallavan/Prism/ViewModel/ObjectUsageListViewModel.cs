@@ -9,7 +9,6 @@ using Vallavan.License;
 using Vallavan.Prism.Mvvm.ViewModels;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Module;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
-using Vallavan.Prism.Mvvm.ViewModels.Al.Section;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
 using Vallavan.Semantics;
 using Vallavan.Site.SharedNavigation;

@@ -8,11 +8,8 @@ using Vallavan.Basis;
 using Vallavan.Index;
 using Vallavan.License;
 using Vallavan.Prism.Mvvm.ViewModels;
-using Vallavan.Prism.Mvvm.ViewModels.Al.Graph;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
-using Vallavan.Prism.Mvvm.ViewModels.Symbol;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
-using Vallavan.Prism.Settings;
 using Vallavan.Semantics;
 using Vallavan.Site.SharedNavigation;
 

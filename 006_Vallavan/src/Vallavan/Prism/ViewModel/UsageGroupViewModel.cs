@@ -7,7 +7,6 @@ using System.Collections.Immutable;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using Vallavan.Prism.Usage;
 
 [Serializable]
 public sealed class UsageGroupViewModel(
