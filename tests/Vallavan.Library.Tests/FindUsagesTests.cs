@@ -31,8 +31,12 @@ public sealed class FindUsagesTests : IDisposable
         File.WriteAllText(Path.Combine(root, "CustomerCard.Page.al"),
             "page 50302 \"Usage Customer Card\"\n{\n    SourceTable = \"Usage Customer\";\n\n    layout\n    {\n        area(Content)\n        {\n" +
             "            field(CreditLimit; Rec.\"Credit Limit\") { }\n            field(No; Rec.\"No.\") { }\n        }\n    }\n}\n");
+        // A local variable and another table's field of the same name are not usages.
         File.WriteAllText(Path.Combine(root, "Unrelated.Codeunit.al"),
-            "codeunit 50303 \"Usage Unrelated\"\n{\n    procedure Run()\n    var\n        \"Credit Limit\": Decimal;\n    begin\n        \"Credit Limit\" := 1;\n    end;\n}\n");
+            "codeunit 50303 \"Usage Unrelated\"\n{\n    procedure Run()\n    var\n        \"Credit Limit\": Decimal;\n        Vend: Record \"Usage Vendor\";\n    begin\n" +
+            "        \"Credit Limit\" := 1;\n        Vend.\"Credit Limit\" := 2;\n    end;\n}\n");
+        File.WriteAllText(Path.Combine(root, "Vendor.Table.al"),
+            "table 50304 \"Usage Vendor\"\n{\n    fields\n    {\n        field(1; \"Credit Limit\"; Decimal) { }\n    }\n}\n");
     }
 
     public void Dispose() => Directory.Delete(root, true);
