@@ -16,6 +16,8 @@ using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 using System.Windows.Controls;
 using System.Windows.Ink;
+using CalcFilter = Vallavan.Syntax.Condition;
+using CalcFilterValue = Vallavan.Syntax.ConditionExpression;
 
 namespace Vallavan.Prism.ViewModel
 {

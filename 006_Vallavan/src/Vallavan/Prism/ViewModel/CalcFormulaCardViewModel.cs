@@ -24,6 +24,7 @@ using System.Windows.Media;
 using System.Windows.Ink;
 using System.Windows.Documents;
 using CodeKind = Vallavan.Services.WorkspaceQuery.CodeKind;
+using CalcFilterValue = Vallavan.Syntax.ConditionExpression;
 
 namespace Vallavan.Prism.ViewModel
 {
@@ -268,9 +269,9 @@ namespace Vallavan.Prism.ViewModel
                     fieldChip.MaxWidth = 240.0;
                     fieldChip.TextTrimming = TextTrimming.CharacterEllipsis;
                     fieldChip.Margin = new Thickness(0.0, 0.0, 6.0, 0.0);
-                    if (filterField.Identifier.Value().Length > 20)
+                    if (filterField.Value().Length > 20)
                     {
-                        fieldChip.ToolTip = filterField.Identifier.Value();
+                        fieldChip.ToolTip = filterField.Value();
                     }
 
                     Run fieldPrefix;
@@ -280,13 +281,13 @@ namespace Vallavan.Prism.ViewModel
                     fieldPrefix.FontSize = 10.0;
                     fieldChip.Inlines.Add(fieldPrefix);
 
-                    var fieldText = new Run(CalQuoting.quotedWhenRequired(filterField.Identifier.Value()));
+                    var fieldText = new Run(CalQuoting.quotedWhenRequired(filterField.Value()));
                     // FIELD values are looked up against the owner reference, not the source table
                     // used for the left-hand field.
                     if (ownerRefOpt != null)
                     {
                         ObjectReference ownerRef = ownerRefOpt.Value;
-                        var fieldSearch = context.SymbolIndex.SearchField(ownerRef, filterField.Identifier.Value());
+                        var fieldSearch = context.SymbolIndex.SearchField(ownerRef, filterField.Value());
                         if (fieldSearch != null)
                         {
                             Vallavan.Index.ObjectIndexNode.FieldIndexNode<Unit> field = fieldSearch.Value;

@@ -61,6 +61,15 @@ namespace Vallavan.Prism.ViewModel
         {
             this.name = name;
         }
+
+        /// <summary>ValueNone when the path gives no kind.</summary>
+        internal FSharpValueOption<FileKind> kind;
+
+        public FileSystemPathSegmentViewModel(string name, FSharpValueOption<FileKind> kind)
+            : this(name)
+        {
+            this.kind = kind;
+        }
     }
 
     public enum FileKind : byte

@@ -5,7 +5,6 @@ using CommunityToolkit.Mvvm.Input;
 using Microsoft.FSharp.Core;
 using Vallavan.Index;
 using Vallavan.Prism.Mvvm.ViewModels;
-using Vallavan.Prism.Mvvm.ViewModels.Al.ResultPreview;
 using Vallavan.Prism.Mvvm.ViewModels.Windows;
 
 using System.Collections.Generic;
@@ -14,7 +13,7 @@ using System.Linq;
 
 
 [Sealed]
-public sealed class TableNodePickerViewModel : WindowViewModel
+public sealed partial class TableNodePickerViewModel : WindowViewModel
 {
     internal IMemorySafeWorkspaceService context;
     internal FSharpFunc<Unit, Unit> closeOk;
@@ -40,7 +39,7 @@ public sealed class TableNodePickerViewModel : WindowViewModel
 
 
 [Sealed]
-public sealed class PickableTableNodeViewModel : ViewModel
+public sealed partial class PickableTableNodeViewModel : ViewModel
 {
     internal ObjectReferenceViewModel objectRef;
     internal ObjectGraphNode node;
@@ -50,13 +49,13 @@ public sealed class PickableTableNodeViewModel : ViewModel
 
     public bool IsSelected
     {
-        // Only a setter is exposed; the value is read back through the internal field by the
-        // picker.
+        get => isSelected;
         set => Set(ref isSelected, value, nameof(IsSelected));
     }
 
     public bool IsChecked
     {
+        get => isChecked;
         set => Set(ref isChecked, value, nameof(IsChecked));
     }
 }
