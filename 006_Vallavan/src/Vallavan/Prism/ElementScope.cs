@@ -61,7 +61,7 @@ namespace Vallavan.Prism
         [SpecialName]
         [DebuggerNonUserCode]
         internal object __DebugDisplay() =>
-            PrintfModule.PrintFormatToString(
+            ExtraTopLevelOperators.PrintFormatToString(
                 new PrintfFormat<FSharpFunc<ElementScope, string>,
                                  Unit,
                                  string,
@@ -69,7 +69,7 @@ namespace Vallavan.Prism
             ).Invoke(this);
 
         public override string ToString() =>
-            PrintfModule.PrintFormatToString(
+            ExtraTopLevelOperators.PrintFormatToString(
                 new PrintfFormat<FSharpFunc<ElementScope, string>,
                                  Unit,
                                  string,
