@@ -77,8 +77,8 @@ namespace Vallavan.Prism.WorkspaceSession
             WorkspaceMetadataLocation.LocationNode location)
         {
             IEnumerable<SerNode> childNodes = CreateChildNodes(parents, location);
-            var name = location.Node.Key.Name;
-            return new SerNode(location.Node.Key.Type.ToString(), name, location.Id, childNodes.ToArray());
+            var name = location.NavigationNode.NodeKey.Name;
+            return new SerNode(location.NavigationNode.NodeKey.Type.ToString(), name, location.Id, childNodes.ToArray());
         }
 
         private static IEnumerable<SerNode> CreateChildNodes(
@@ -921,14 +921,14 @@ namespace Vallavan.Prism.WorkspaceSession
                 // Always use the same encoded type as Prism, as that is the front-end with which users interact.
                 var si = new SerServiceInfo(
                     defaultSI.Type,
-                    workspace.FolderConfig.DownloadMethod.ToString(),
+                    workspace.AlFolderConfig.DownloadMethod.ToString(),
                     defaultSI.ApplicationUrl,
                     defaultSI.Identifier,
                     defaultSI.ApplicationService,
                     defaultSI.ODataServices,
                     defaultSI.DeveloperServices);
 
-                var configured = workspace.FolderConfig.ServiceInfo;
+                var configured = workspace.AlFolderConfig.ServiceInfo;
                 // With no configured service only the download method differs from Default. If
                 // that is also Prism, SerWorkspace leaves the whole element out.
                 if (configured == null)
@@ -953,7 +953,7 @@ namespace Vallavan.Prism.WorkspaceSession
 
                 // Service workspaces store the address in ApplicationService and all others store
                 // it in ApplicationUrl. AsServiceInfo reads either one.
-                if (workspace.Reference.IsService)
+                if (workspace.Source.IsService)
                     return new SerServiceInfo(si.Type, si.DownloadMethod, si.ApplicationUrl, si.Identifier, serviceInfo.ApplicationUrl.AbsoluteUri, si.ODataServices, si.DeveloperServices);
 
                 return new SerServiceInfo(si.Type, si.DownloadMethod, serviceInfo.ApplicationUrl.AbsoluteUri, si.Identifier, si.ApplicationService, si.ODataServices, si.DeveloperServices);
@@ -1056,7 +1056,7 @@ namespace Vallavan.Prism.WorkspaceSession
             /// </summary>
             public FSharpOption<WorkspaceMetadata.Workspace> TryAsWorkspace(ILogger logger)
             {
-                var path = FilePath.Of(Path == null ? "" : Path);
+                var path = FilePath.New(Path == null ? "" : Path);
 
                 FSharpOption<AlFolderConfig> alFolderConfig = null;
                 // A missing ServiceInfo element means Default was in effect when saving, so no
@@ -1107,8 +1107,8 @@ namespace Vallavan.Prism.WorkspaceSession
 
             public static SerWorkspace Create(WorkspaceMetadata.Workspace workspace)
             {
-                var typ = workspace.Reference.Type.ToString();
-                var path = FilePath.FromOption(workspace.Reference.WorkspacePath).Name;
+                var typ = workspace.Source.Type.ToString();
+                var path = FilePath.FromOption(workspace.Source.WorkspacePath).Name;
                 var serviceInfo = SerServiceInfo.Create(workspace);
                 return new SerWorkspace(
                     typ,

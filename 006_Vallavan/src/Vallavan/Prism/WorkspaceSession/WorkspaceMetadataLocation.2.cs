@@ -25,6 +25,9 @@ public static partial class WorkspaceMetadataLocation
         public Guid ModuleId { get; }
         public int Id { get; }
 
+        /// <summary>The module's objects hang under the module's own location id.</summary>
+        public int RootNodeId => Id;
+
         public ModuleLocation(Guid moduleId, int id)
         {
             ModuleId = moduleId;

@@ -36,10 +36,10 @@ public static partial class WorkspaceMetadataLocation
             }
 
             FSharpList<LocationNode> locationChildren;
-            if (!navKeyNodesMap.TryGetValue(navNode.Key, out var locationChildrenV))
+            if (!navKeyNodesMap.TryGetValue(navNode.NodeKey, out var locationChildrenV))
             {
                 locationChildren = ListModule.Empty<LocationNode>();
-                navKeyNodesMap[navNode.Key] = locationChildren;
+                navKeyNodesMap[navNode.NodeKey] = locationChildren;
             }
             else
             {
@@ -64,7 +64,7 @@ public static partial class WorkspaceMetadataLocation
 
             // The new node is prepended, so the newest node under a key is found first when no
             // value matches.
-            navKeyNodesMap[navNode.Key] = FSharpList<LocationNode>.Cons(newNode, locationChildren);
+            navKeyNodesMap[navNode.NodeKey] = FSharpList<LocationNode>.Cons(newNode, locationChildren);
             locations.Add(newNode.Id, Location.NewLocationNode(newNode));
 
             return Tuple.Create(true, newNode);
@@ -82,7 +82,7 @@ public static partial class WorkspaceMetadataLocation
 
             if (parentNodes.TryGetValue(node.ParentId, out var map))
             {
-                if (map.TryGetValue(node.NavigationNode.Key, out var olds))
+                if (map.TryGetValue(node.NavigationNode.NodeKey, out var olds))
                 {
                     // The id-to-location map is left unchanged here; only the parent bucket
                     // receives the rebuilt nodes.
@@ -92,7 +92,7 @@ public static partial class WorkspaceMetadataLocation
                                 ? new LocationNode(value, node.ParentId, node.Id)
                                 : n),
                         olds);
-                    map[node.NavigationNode.Key] = news;
+                    map[node.NavigationNode.NodeKey] = news;
                     return true;
                 }
 
@@ -135,12 +135,12 @@ public static partial class WorkspaceMetadataLocation
 
                         if (parentNodes.TryGetValue(locNode.ParentId, out var map))
                         {
-                            if (map.TryGetValue(locNode.NavigationNode.Key, out var olds))
+                            if (map.TryGetValue(locNode.NavigationNode.NodeKey, out var olds))
                             {
                                 // Removal is by the node value held in the location map, so the
                                 // bucket must still hold that same node.
                                 var news = ListModule.Filter(
-                                    FuncConvert.FromFunc<LocationNode, bool>(n => n != locNode), olds);
+                                    FuncConvert.FromFunc<LocationNode, bool>(n => !n.Equals(locNode)), olds);
                                 // When nothing was filtered out, the location entry is kept as
                                 // well.
                                 if (olds.Length != news.Length)
@@ -150,11 +150,11 @@ public static partial class WorkspaceMetadataLocation
                                     // here.
                                     if (news.Length > 0)
                                     {
-                                        map[locNode.NavigationNode.Key] = news;
+                                        map[locNode.NavigationNode.NodeKey] = news;
                                     }
                                     else
                                     {
-                                        isUpdate.contents = map.Remove(locNode.NavigationNode.Key) || isUpdate.contents;
+                                        isUpdate.contents = map.Remove(locNode.NavigationNode.NodeKey) || isUpdate.contents;
                                         if (map.Count == 0)
                                         {
                                             isUpdate.contents = parentNodes.Remove(locNode.ParentId) || isUpdate.contents;
@@ -234,7 +234,7 @@ public static partial class WorkspaceMetadataLocation
         /// </summary>
         internal bool valueMatch(NavigationNode n1, NavigationNode n2)
         {
-            return n1.Value.Equals(n2.Value, LanguagePrimitives.GenericEqualityComparer);
+            return n1.Offset.Equals(n2.Offset, LanguagePrimitives.GenericEqualityComparer);
         }
     }
 
@@ -300,7 +300,7 @@ public static partial class WorkspaceMetadataLocation
                     var (isUpdate, parentId) = tup;
                     var (newUpdate, node) = locationTree.GetOrCreateNode(parentId, n1);
                     return Tuple.Create(isUpdate || newUpdate, node.Id);
-                }), Tuple.Create(isUpdate, modLoc.RootNodeId), path.Path);
+                }), Tuple.Create(isUpdate, modLoc.RootNodeId), path.Nodes);
             return Tuple.Create(iu, location);
         }
 
