@@ -1108,7 +1108,7 @@ namespace Vallavan.Prism.WorkspaceSession
             public static SerWorkspace Create(WorkspaceMetadata.Workspace workspace)
             {
                 var typ = workspace.Source.Type.ToString();
-                var path = FilePath.FromOption(workspace.Source.WorkspacePath).Name;
+                var path = FilePath.FromOption(workspace.Source.WorkspacePath).Value;
                 var serviceInfo = SerServiceInfo.Create(workspace);
                 return new SerWorkspace(
                     typ,
@@ -1255,7 +1255,7 @@ namespace Vallavan.Prism.WorkspaceSession
                 {
                     var serSession = SerSession.Create(workspace);
 
-                    serialize(fileProvider, workspaceSessionFileName.Name, sessionDataXmlSerializer, serSession);
+                    serialize(fileProvider, workspaceSessionFileName.Path.Value, sessionDataXmlSerializer, serSession);
                     logger.Debug("{descriptor:l} Saved session '{fileName}'", "WorkspaceMetadata", workspaceSessionFileName.Name);
                 }
                 catch (Exception ex)

@@ -56,14 +56,18 @@ public static partial class WorkspaceMetadata
             return true;
         }
 
-        /// <summary>True when actualizing objects moved a location since the last call (the session then wants saving).</summary>
+        /// <summary>
+        /// True when actualizing objects moved a location since the last call, or the recent
+        /// navigation names a location no longer there (it is cleared); the session then wants saving.
+        /// </summary>
         public bool Actualize()
         {
-            if (!this.locations._actualized)
-                return false;
+            var changed = this.locations._actualized;
             this.locations._actualized = false;
-            this._modified = true;
-            return true;
+            changed = ResetMissingRecentNavigation(this, null) || changed;
+            if (changed)
+                this._modified = true;
+            return changed;
         }
     }
 

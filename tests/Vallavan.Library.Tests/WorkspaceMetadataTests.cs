@@ -1,0 +1,61 @@
+using System.Collections.Immutable;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Core;
+using Vallavan.FileSystem;
+using Vallavan.Prism.WorkspaceSession;
+using Vallavan.Syntax;
+using Vallavan.Workspace;
+
+namespace Vallavan.Library.Tests;
+
+public sealed class WorkspaceMetadataTests
+{
+    private static WorkspaceMetadata.Context Load(IFileProvider provider) =>
+        WorkspaceMetadata.Context.LoadWithMigration(provider, new Serialization.XmlSerializer(Serilog.Core.Logger.None, provider), null, Serilog.Core.Logger.None);
+
+    private static NavigationPath PathTo(Guid module, params NavigationNode[] nodes) => new(module, ImmutableArray.Create(nodes));
+
+    private static string Keys(NavigationPath path) =>
+        path.ModuleId + ":" + string.Join("/", path.Nodes.Select(node => node.NodeKey.Type + " " + node.NodeKey.Name));
+
+    [Fact]
+    public void ARecentWorkspaceItsBookmarksAndItsLastPlaceAreSavedAndLoadedBack()
+    {
+        var root = Directory.CreateTempSubdirectory("vallavan-metadata-");
+        try
+        {
+            var provider = new PhysicalFileProvider(PhysicalFileProviderOptions.Create(
+                FilePath.New(root.FullName), Serilog.Core.Logger.None, ListModule.OfArray(new[] { AccessControl.All })));
+            var workspace = WorkspaceSourceRef.NewDirectory(FilePath.New(root.FullName, "MyApp"));
+            var module = Guid.NewGuid();
+            var codeunit = NavigationNode.New(ObjectType.Codeunit, "Posting", 0);
+            var post = PathTo(module, codeunit, new NavigationNode(new NavigationNodeKey(NavigationNodeType.Procedure, "Post"), FSharpValueOption<int>.ValueNone));
+            var check = PathTo(module, codeunit, new NavigationNode(new NavigationNodeKey(NavigationNodeType.Procedure, "Check"), FSharpValueOption<int>.ValueNone));
+            var table = PathTo(module, NavigationNode.New(ObjectType.Table, "Item", 0));
+
+            var context = Load(provider);
+            context.SetRecentWorkspace(workspace, new DateTime(2026, 1, 2, 3, 4, 5));
+            context.Bookmark(workspace, post, WorkspaceMetadata.BookmarkAction.Add);
+            context.Bookmark(workspace, check, WorkspaceMetadata.BookmarkAction.Add);
+            context.Bookmark(workspace, check, WorkspaceMetadata.BookmarkAction.Remove);
+            context.SetRecentNavigation(workspace, table);
+            context.SaveRoot();
+            context.SaveWorkspaceSession(workspace);
+
+            var loaded = Load(provider);
+            var info = loaded.LoadWorkspaceInfo(workspace);
+            Assert.Equal(new DateTime(2026, 1, 2, 3, 4, 5), info.LastOpened);
+            loaded.LoadWorkspaceSession(workspace);
+            // Places are stored by their nodes' kinds and names (a node's offset in the text is not kept).
+            Assert.Equal(new[] { Keys(post) }, loaded.GetBookmarks(workspace).Select(Keys));
+            Assert.Equal(Keys(table), Keys(loaded.GetRecentNavigation(workspace).Value));
+            // The removed bookmark's place was trimmed before saving: only the kept places remain.
+            var session = loaded.Workspaces.Single().Session;
+            Assert.DoesNotContain(session.GetLocations().OfType<WorkspaceMetadataLocation.Location.LocationNode>(), l => l.Item.NavigationNode.Name == "Check");
+        }
+        finally
+        {
+            root.Delete(recursive: true);
+        }
+    }
+}
