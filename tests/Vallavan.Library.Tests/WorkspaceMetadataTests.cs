@@ -58,4 +58,49 @@ public sealed class WorkspaceMetadataTests
             root.Delete(recursive: true);
         }
     }
+
+    [Fact]
+    public void AnObjectParsedAgainMovesItsBookmarkedPlacesToWhereTheyNowStand()
+    {
+        var root = Directory.CreateTempSubdirectory("vallavan-actualize-");
+        try
+        {
+            File.WriteAllText(Path.Combine(root.FullName, "app.json"),
+                """{ "id": "6f2b1a4e-2c2d-4c8e-9d0f-1a2b3c4d5e61", "name": "Test", "publisher": "Me", "version": "1.0.0.0" }""");
+            const string source = """
+                codeunit 50100 Posting
+                {
+                    procedure Check()
+                    begin
+                    end;
+
+                    procedure Post()
+                    begin
+                    end;
+                }
+                """;
+            File.WriteAllText(Path.Combine(root.FullName, "Posting.al"), source);
+            var symbols = Vallavan.Index.Symbol.WorkspaceSymbolIndex.LoadFolder(root.FullName);
+            var codeunit = symbols.Objects.Single(o => o.Name == "Posting");
+            var provider = new PhysicalFileProvider(PhysicalFileProviderOptions.Create(
+                FilePath.New(root.FullName), Serilog.Core.Logger.None, ListModule.OfArray(new[] { AccessControl.All })));
+            var workspace = WorkspaceSourceRef.NewDirectory(FilePath.New(root.FullName));
+            // The bookmark was made when Post stood at the start of the text.
+            var post = PathTo(codeunit.ModuleId, NavigationNode.OfAlObject(codeunit.Object),
+                new NavigationNode(new NavigationNodeKey(NavigationNodeType.Procedure, "Post"), FSharpValueOption<int>.NewValueSome(3)));
+            var context = Load(provider);
+            context.Bookmark(workspace, post, WorkspaceMetadata.BookmarkAction.Add);
+
+            context.ActualizeObject(workspace, WorkspaceMetadataLocation.ActualizationSnapshot.OfAlObject(codeunit.ModuleId, codeunit.Object));
+
+            var moved = context.GetBookmarks(workspace).Single().Nodes.Last();
+            Assert.Equal("Post", moved.Name);
+            Assert.Equal(source.IndexOf("Post()", StringComparison.Ordinal), moved.Offset.Item);
+            Assert.True(context.ActualizeWorkspaceSessionAsync(workspace));
+        }
+        finally
+        {
+            root.Delete(recursive: true);
+        }
+    }
 }
