@@ -275,7 +275,7 @@ namespace h.ae {
                     );
                     // Adding the request to Notifications is the side effect that matters here.
                     // The returned view model is not used.
-                    NotificationViewModel value2 = Typex_Map_NotificationViewModel.nwl(value, request);
+                    NotificationViewModel value2 = Typex_Map_NotificationViewModel.Notify(value, request);
                     return null;
                 }
                 return null;

@@ -30,6 +30,7 @@ using Vallavan.Semantics;
 using Vallavan.Services;
 using Vallavan.Workspace;
 using Vallavan.Services.FeatureTelemetry;
+using Closures = global::h.ae.Container;
 
 /// <summary>
 /// The MVVM Main Window.
@@ -264,20 +265,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>
-            (
-                execute: FuncConvert.FromAction<object>(_ =>
-                {
-                    // With an invalid license the release page opens first; revalidation runs in
-                    // every case.
-                    if (context.LicenseStatus.HasInvalidLicense)
-                    {
-                        SharedNavigation.Instance.OpenReleasePage(suffix: null, telemetry: TelemetryArgumentsViewModel.InformedByPrism);
-                    }
-
-                    this.context.RevalidateLicense();
-                })
-            );
+            return Command.Sync<object>(new Closures.dev(this), null);
         }
     }
 
@@ -308,25 +296,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>
-            (
-                execute: FuncConvert.FromAction<object>(_ =>
-                {
-                    SharedNavigation.Instance.OpenTrialLicensePage(suffix: null, telemetry: TelemetryArgumentsViewModel.InformedByPrism);
-                }),
-                canExecute: FSharpOption<FSharpFunc<object, bool>>.Some(FuncConvert.FromFunc<object, bool>(_ =>
-                {
-                    // Same conditions as the visibility property: unlicensed, invalid, or a trial
-                    // that has expired.
-                    return(this.context.LicenseStatus switch
-                        {
-                            PrismLicenseStatus.Unlicensed => true,
-                            {HasInvalidLicense:true}
-                                or {IsTrial: true, IsExpired: true} => true,
-                            _ => false
-                        });
-                }))
-            );
+            return Command.Sync<object>(new Closures.dex { @this = this }, FSharpOption<FSharpFunc<object, bool>>.Some(new Closures.dew { @this = this }));
         }
     }
 
@@ -334,10 +304,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>
-            (
-                execute: FuncConvert.FromAction<object>(_ => WindowManager.Instance.ShutdownApplication(ShutdownReason.UserRequested))
-            );
+            return Command.Sync<object>(new Closures.dey(this), null);
         }
     }
 
@@ -345,13 +312,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>
-            (
-                execute: FuncConvert.FromAction<object>(_ =>
-                {
-                    WindowManager.Instance.ShutdownApplication(ShutdownReason.UserRequested);
-                })
-            );
+            return Command.Sync<object>(new Closures.dez(this), null);
         }
     }
 
@@ -362,13 +323,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>
-            (
-                execute: FuncConvert.FromAction<object>(_ =>
-                {
-                    WindowManager.Instance.MinimizeApplication();
-                })
-            );
+            return Command.Sync<object>(new Closures.dfa(this), null);
         }
     }
 
@@ -376,10 +331,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>
-            (
-                execute: FuncConvert.FromAction<object>(_ => this.context.OpenDocumentation())
-            );
+            return Command.Sync<object>(new Closures.dfb(this), null);
         }
     }
 
@@ -387,10 +339,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>
-            (
-                execute: FuncConvert.FromAction<object>(_ => SharedNavigation.Instance.OpenReleasePage(prismVersion: this.ProductUpdate.EffectiveVersion.ToString()))
-            );
+            return Command.Sync<object>(new Closures.dfc { @_ = this }, null);
         }
     }
 
@@ -398,15 +347,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>
-            (
-                execute: FuncConvert.FromAction<object>(_ =>
-                {
-                    SharedNavigation.Instance.OpenPrivacyPolicyPage(
-                        prismVersion: this.ProductUpdate.EffectiveVersion.ToString(),
-                        telemetry: TelemetryArgumentsViewModel.InformedByPrism);
-                })
-            );
+            return Command.Sync<object>(new Closures.BrowsePrivacyPolicy(this), null);
         }
     }
 
@@ -414,10 +355,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>
-            (
-                execute: FuncConvert.FromAction<object>(_ => SharedNavigation.Instance.OpenHelpPage(prismVersion: this.ProductUpdate.EffectiveVersion.ToString()))
-            );
+            return Command.Sync<object>(new Closures.OpenFeedbackDialog(this), null);
         }
     }
 
@@ -453,20 +391,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return  Command.Sync<object>
-            (
-                execute: FuncConvert.FromAction<object>(_ =>
-                {
-                    const string filter =
-                        "Electronic workspace file (*.worksp)|*.worksp" +
-                        "|XML Document (*.xml)|*.xml" +
-                        "|All files (*.*)|*.*";
-
-                    // The enqueued dialog's result is discarded here.
-                    var options = new OpenFileDialogOptions(filter, "Electronic workspace file", true);
-                    _ = this.context.DialogService.EnqueueOpenFilesDialog(options);
-                })
-            );
+            return Command.Sync<object>(new Closures.OpenWorkspaceFile(this), null);
         }
     }
 
@@ -474,16 +399,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return  Command.Sync<object>
-            (
-                execute: FuncConvert.FromAction<object>(_ =>
-                {
-                    const string title = "Choose path";
-
-                    var options = new OpenWorkspaceBrowserDialogOptions(title, true);
-                    _ = this.context.DialogService.EnqueueOpenWorkspaceDialog(options);
-                })
-            );
+            return Command.Sync<object>(new Closures.OpenWorkspace(this), null);
         }
     }
 
@@ -492,32 +408,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>
-            (
-                execute: FuncConvert.FromAction<object>(_ =>
-                {
-                    const string title = "Choose package";
-                    const string? expression = null;
-                    var defaultPath = this.context.GetDefaultPathTo(
-                        targetDirectory: PackageRootPath.LocalAppCacheSymbolPackages,
-                        expression: expression);
-
-                    var options = new OpenFileDialogOptions(
-                        defaultPath: defaultPath,
-                        filter: expression,
-                        title: title,
-                        multiSelect: false);
-
-                    // This dialog runs synchronously; with multi-select off, only a result of
-                    // exactly one path starts package resolution, and none or several do nothing.
-                    var result = this.context.DialogService.OpenFilesDialog(options);
-
-                    if(result is [var path])
-                    {
-                        this.context.TryBeginResolvePackageCommand(path);
-                    }
-                })
-            );
+            return Command.Sync<object>(new Closures.OpenPackageFile(this), null);
         }
     }
 
@@ -525,38 +416,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Async<object>
-            (
-                execute: FuncConvert.FromFunc<object, Task<Unit>>(async _ =>
-                {
-                    var folderBrowserDialog = new NativeOpenFolderBrowserDialog
-                    {
-                        Title = "Select Folder",
-                        InitialFolder = null
-                    };
-
-                    var result = this.context.MainWindow.ShowDialog(
-                        owner: this.context.MainWindow,
-                        ownerKind: PrismDialogOwnerKind.MainWindow,
-                        modal: true,
-                        dialog: folderBrowserDialog
-                        );
-
-                    // Only a confirmed dialog changes the working directory; a cancel or null
-                    // result does nothing.
-                    if(result.HasValue && result.Value)
-                    {
-                        var request = new SetWorkingDirectoryRequest(
-                            referrer:folderBrowserDialog.FolderName,
-                            cancel:FSharpOption<CancellationToken>.None);
-
-                        _ = await this.context.SetWorkingDirectory(request);
-                    }
-
-                    // The F# unit value is null at runtime, so null is returned as Unit.
-                    return (null!);
-                })
-            );
+            return Command.Async<object>(new Closures.OpenFromBcAsync(this), null);
         }
     }
 
@@ -589,14 +449,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>
-            (
-                execute: FuncConvert.FromAction<object>(_ =>
-                {
-                    var path = global::Vallavan.Prism.ViewModel.Prism.PrismOrganization.LocalAppDataPath(this.context);
-                    this.context.DialogService.OpenProcessAsync(path);
-                })
-            );
+            return Command.Sync<object>(new Closures.OpenEnvironmentExplorer(this), null);
         }
     }
 
@@ -604,13 +457,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>
-            (
-                execute: FuncConvert.FromAction<object>(_ =>
-                {
-                    this.context.DialogService.OpenLogCommand();
-                })
-            );
+            return Command.Sync<object>(new Closures.OpenLogFile { @this = this }, null);
         }
     }
 
@@ -618,13 +465,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>
-            (
-                execute: FuncConvert.FromAction<object>(_ =>
-                {
-                    this.context.DialogService.OpenInMemoryLogCommand();
-                })
-            );
+            return Command.Sync<object>(new Closures.OpenInMemoryLog { @this = this }, null);
         }
     }
 
@@ -632,13 +473,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>
-            (
-                execute: FuncConvert.FromAction<object>(_ =>
-                {
-                    this.context.DialogService.OpenInMemoryLogSinceEventCommand();
-                })
-            );
+            return Command.Sync<object>(new Closures.OpenLastExecutionLog { @this = this }, null);
         }
     }
 
@@ -646,10 +481,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>
-            (
-                execute: FuncConvert.FromAction<object>(_ => this.context.VersionCheckCommand())
-            );
+            return Command.Sync<object>(new Closures.CheckVersion(this), null);
         }
     }
 
@@ -657,13 +489,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>
-            (
-                execute: FuncConvert.FromAction<object>(_ =>
-                {
-                    this.context.WipeLogFileCommand();
-                })
-            );
+            return Command.Sync<object>(new Closures.WipeLogFile(this), null);
         }
     }
 
@@ -671,13 +497,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>
-            (
-                execute: FuncConvert.FromAction<object>(_ =>
-                {
-                    this.context.ShowLogDirectoryCommand();
-                })
-            );
+            return Command.Sync<object>(new Closures.RevealLogDirectory(this), null);
         }
     }
 
@@ -685,13 +505,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>
-            (
-                execute: FuncConvert.FromAction<object>(_ =>
-                {
-                    this.context.PowershellExclusionCommand();
-                })
-            );
+            return Command.Sync<object>(new Closures.CopyDefenderScriptWithNotice { @this = this }, null);
         }
     }
 
@@ -699,13 +513,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>
-            (
-                execute: FuncConvert.FromAction<object>(_ =>
-                {
-                    this.context.TermsAndConditionsCommand();
-                })
-            );
+            return Command.Sync<object>(new Closures.ShowTermsAndConditions(this), null);
         }
     }
 
@@ -713,13 +521,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>
-            (
-                execute: FuncConvert.FromAction<object>(_ =>
-                {
-                    this.context.ThirdPartyLicensesCommand();
-                })
-            );
+            return Command.Sync<object>(new Closures.ShowThirdPartyLicenses(this), null);
         }
     }
 
@@ -727,10 +529,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>
-            (
-                execute: FuncConvert.FromAction<object>(_ => this.context.OpenJdkLicensesCommand())
-            );
+            return Command.Sync<object>(new Closures.ShowOpenJdkLicenses(this), null);
         }
     }
 
@@ -738,10 +537,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>
-            (
-                execute: FuncConvert.FromAction<object>(_ => this.context.OpenJdkSourceDistributionOfferCommand())
-            );
+            return Command.Sync<object>(new Closures.ShowOpenJdkSourceOffer(this), null);
         }
     }
 
@@ -773,11 +569,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>
-            (
-                execute: FuncConvert.FromAction<object>(item => this.context.SetLogLevelCommand(item)),
-                canExecute: FSharpOption<FSharpFunc<object, bool>>.Some(FuncConvert.FromFunc<object, bool>(item => this.context.SetLogLevelCommand(level: null, query: item)))
-            );
+            return Command.Sync<object>(new Closures.SetLogLevel { @this = this }, FSharpOption<FSharpFunc<object, bool>>.Some(new Closures.CanSetLogLevel { @this = this }));
         }
     }
 
@@ -785,11 +577,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Async<object>
-            (
-                execute: FuncConvert.FromFunc<object, Task<Unit>>(_ => this.context.CloseAllWorkspaces()),
-                canExecute: FSharpOption<FSharpFunc<object, bool>>.Some(FuncConvert.FromFunc<object, bool>(_ => this.OpenWorkspaces.Count > 0))
-            );
+            return Command.Async<object>(new Closures.CloseAllWorkspacesAsync(this), FSharpOption<FSharpFunc<object, bool>>.Some(new Closures.HasOpenWorkspaces(this)));
         }
     }
 
@@ -797,11 +585,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>
-            (
-                execute: FuncConvert.FromAction<object>(_ => SharedNavigation.Instance.OpenReleasePage(suffix: null, telemetry: TelemetryArgumentsViewModel.InformedByPrism)),
-                canExecute: FSharpOption<FSharpFunc<object, bool>>.Some(FuncConvert.FromFunc<object, bool>(_ => this.context.ProductVersionStatus is not UpToDate))
-            );
+            return Command.Sync<object>(new Closures.BrowseLatestReleaseNotes<object>(this), FSharpOption<FSharpFunc<object, bool>>.Some(new Closures.CanBrowseLatestReleaseNotes<object>(this)));
         }
     }
 
@@ -809,11 +593,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>
-            (
-                execute: FuncConvert.FromAction<object>(parameter => this.context.OpenRecentItemCommand(parameter)),
-                canExecute: FSharpOption<FSharpFunc<object, bool>>.Some(FuncConvert.FromFunc<object, bool>(_ => this.RecentItems.IsEnabled))
-            );
+            return Command.Sync<object>(new Closures.OpenRecentItem<object>(this), FSharpOption<FSharpFunc<object, bool>>.Some(new Closures.CanOpenRecentItem<object>(this)));
         }
     }
 
@@ -849,7 +629,8 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
                             IPrismService.ossTaskNotAllowedWarning(message);
                         }
                     }
-                })
+                }),
+                canExecute: null
             );
         }
     }
@@ -868,7 +649,8 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
                 {
                     // The setter may be null; then the command does nothing.
                     this.context.SetTargetSiteEnvironment?.Invoke(targetEnvironment);
-                })
+                }),
+                canExecute: null
             );
         }
     }
@@ -877,54 +659,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.DeveloperAsync<object>
-            (
-                execute: FuncConvert.FromFunc<object, Task<Unit>>(async _ =>
-                {
-                    // Passing true lets the runtime collect before measuring, so the "before"
-                    // figure is already after one collection. Dividing by 1000000.0 gives decimal
-                    // megabytes, e.g. 52428800 bytes reads as 52.4288 MB.
-                    var memPre = System.GC.GetTotalMemory(true) / 1000000.0;
-                    var t0 = DateTime.Now;
-                    var message = $"Metrics: Forcing garbage collection, total physical memory held before garbage collection is {memPre} MB.";
-                    this.context.TaskQueueFactory.NewRealTime.AddWork(
-                        name: $"{nameof(MainWindowViewModel)}: {message}",
-                        executionDelay: TimeSpan.FromMilliseconds(100),
-                        fun: async _ => TaskQueue.notifyInfo(message)
-                        );
-
-                    this.context.StatusInlet(message, true);
-                    // Short pause so the queued notice and status line can appear before the
-                    // collection blocks the thread.
-                    await Task.Delay(millisecondsDelay: 100);
-
-                    // Collect, then wait for finalizers, then wait for the full collection, so the
-                    // "after" reading counts memory freed by finalizers too.
-                    System.GC.Collect();
-                    System.GC.WaitForPendingFinalizers();
-                    System.GC.WaitForFullGCComplete();
-
-                    // Passing false measures without forcing another collection, so the difference
-                    // reflects only the explicit collect above.
-                    var memPost = System.GC.GetTotalMemory(false) / 1000000.0;
-                    var t1 = DateTime.Now;
-                    // Elapsed wall-clock seconds from before the first measurement, so it includes
-                    // the 100 ms delay.
-                    var dt = (t1 - t0).TotalSeconds;
-
-                    var message2 = $"Metrics: Memory humps off at {memPost} MB, freeing {memPre - memPost} MB. Garbage colleciton was completed in {dt} s";
-
-                    this.context.TaskQueueFactory.NewRealTime.AddWork(
-                        name: $"{nameof(MainWindowViewModel)}: {message2}",
-                        executionDelay: TimeSpan.FromMilliseconds(100),
-                        fun: async _ => TaskQueue.notifyInfo(message2)
-                        );
-
-                    this.context.StatusInlet(message2);
-
-                    return (null!);
-                })
-            );
+            return Command.DeveloperAsync<object>(Closures.CollectGarbageAsync.Instance, null);
         }
     }
 
@@ -932,23 +667,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.DeveloperAsync<object>
-            (
-                execute: FuncConvert.FromFunc<object, Task<Unit>>(async _ =>
-                {
-                    var message = $"Metrics snapshot of physical resource usage: {this.UsagePhysical}.";
-                    this.context.TaskQueueFactory.NewRealTime.AddWork(
-                        name: $"{nameof(MainWindowViewModel)}: {message}",
-                        executionDelay: TimeSpan.FromMilliseconds(100),
-                        fun: async _ => TaskQueue.notifyInfo(message)
-                        );
-
-                    this.context.StatusInlet(message, true);
-                    await Task.Delay(millisecondsDelay: 100);
-
-                    return (null!);
-                })
-            );
+            return Command.DeveloperAsync<object>(new Closures.LogLeakMetricsAsync(this), null);
         }
     }
 
@@ -977,7 +696,8 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
                         );
 
                     return (null!);
-                })
+                }),
+                canExecute: null
             );
         }
     }
@@ -1027,7 +747,8 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
                     }
 
                     return (null!);
-                })
+                }),
+                canExecute: null
             );
         }
     }
@@ -1092,7 +813,8 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
                     {
                         UIThread.Safe<Unit>(FuncConvert.FromAction<Unit>(_ => this.context.MainWindow.RefreshDebugPanel()));
                     }
-                })
+                }),
+                canExecute: null
             );
         }
     }
@@ -1117,7 +839,8 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
                             break;
                     }
                     return (null!);
-                })
+                }),
+                canExecute: null
             );
         }
     }
@@ -1126,45 +849,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Developer<object>
-            (
-                execute: FuncConvert.FromAction<object>(_ =>
-                {
-                    var fileName = "symbolreference-partitioned.json";
-                    var dialogTitle = "Save partitioned symbol reference file";
-
-                    global::Microsoft.Win32.SaveFileDialog saveFileDialog = new()
-                    {
-                        Filter = "Symbol reference document |*.json",
-                        FileName = fileName,
-                        Title = dialogTitle
-                    };
-
-                    // ShowDialog returns a nullable bool; anything but true, including a cancelled
-                    // dialog, leaves without touching files.
-                    var modalTask = saveFileDialog.ShowDialog(owner: this.context.MainWindow);
-                    if(modalTask is not true)
-                    {
-                        return;
-                    }
-
-                    // Both streams are opened on the same chosen path, the read first and then the
-                    // create, before the work is queued, so they exist even if the queued work
-                    // never runs.
-                    var stream = File.OpenRead(saveFileDialog.FileName);
-                    var outputStream = File.Create(saveFileDialog.FileName);
-
-                    var queue = this.context.TaskQueueFactory.NewRealTime;
-                    queue.AddWork(
-                        name: $"{nameof(MainWindowViewModel)}: Partitioning symbol references",
-                        canceledName: $"{nameof(MainWindowViewModel)}: Canceled partitioning symbol references",
-                        priorName: $"{nameof(MainWindowViewModel)}: Partitioning symbol references (partial)",
-                        fun: async ct =>
-                        {
-                            _ = await AppInstance.getSymbolReferencePartitioner(outputStream).Invoke(stream);
-                        });
-                })
-            );
+            return Command.Developer<object>(FuncConvert.FromAction<object>(_ => this.context.PartitionSymbolReferenceFile()), null);
         }
     }
 
@@ -1172,13 +857,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Developer<object>
-            (
-                execute: FuncConvert.FromAction<object>(_ =>
-                {
-                    global::Vallavan.Prism.ViewModel.Controls.Icons.PanazoomCanvasWindow.Enact(context);
-                })
-            );
+            return Command.Developer<object>(FuncConvert.FromAction<object>(_ => this.context.OpenIconDesignDialog()), null);
         }
     }
 
@@ -1211,7 +890,8 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
                 execute: FuncConvert.FromAction<object>(_ =>
                 {
                     SharedMessageNotifier.Application.Global(value:new NotifyMessage("Your message a-m-a-z-i-n-g message what's in it? An actual message!"));
-                })
+                }),
+                canExecute: null
             );
         }
     }
@@ -1266,7 +946,8 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
                     // False records the whole window rather than the chrome alone.
                     var captureChromeOnly = false;
                     global::Vallavan.Prism.ViewModel.Controls.SpectorWindow.Enact(context.MainWindow, app: context, captureChromeOnly:captureChromeOnly);
-                })
+                }),
+                canExecute: null
             );
         }
     }
@@ -1318,7 +999,8 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
                     }
 
                     this.context.DialogService.OpenProcessAsync(path);
-                })
+                }),
+                canExecute: null
             );
         }
     }
@@ -1333,7 +1015,8 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
                 {
                     this.context.SetTheme(value);
                     global::Vallavan.Prism.ViewModel.Prism.ThemeManager.SetRequestedTheme(value);
-                })
+                }),
+                canExecute: null
             );
         }
     }
@@ -1344,7 +1027,8 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
         {
             return Command.Developer<object>
             (
-                execute: FuncConvert.FromAction<object>(_ => this.context.Restart())
+                execute: FuncConvert.FromAction<object>(_ => this.context.Shutdown(FSharpOption<bool>.Some(true))),
+                canExecute: null
             );
         }
     }
@@ -1355,7 +1039,8 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
         {
             return Command.Developer<object>
             (
-                execute: FuncConvert.FromAction<object>(_ => this.context.ClearTelemetryConsent())
+                execute: FuncConvert.FromAction<object>(_ => this.context.ClearTelemetryConsent()),
+                canExecute: null
             );
         }
     }
@@ -1366,7 +1051,8 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
         {
             return Command.Developer<object>
             (
-                execute: FuncConvert.FromAction<object>(_ => this.context.ClearIsInitialTelemetryPingSentSetting())
+                execute: FuncConvert.FromAction<object>(_ => this.context.ClearIsInitialTelemetryPingSentSetting()),
+                canExecute: null
             );
         }
     }
@@ -1377,7 +1063,8 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
         {
             return Command.Developer<object>
             (
-                execute: FuncConvert.FromAction<object>(_ => this.context.ClearHasShownDocumentationTipSetting())
+                execute: FuncConvert.FromAction<object>(_ => this.context.ClearHasShownDocumentationTipSetting()),
+                canExecute: null
             );
         }
     }
@@ -1388,38 +1075,37 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
         {
             return Command.Developer<object>
             (
-                execute: FuncConvert.FromAction<object>(_ => this.context.ClearHasCheckedForMsiSetting())
+                execute: FuncConvert.FromAction<object>(_ => this.context.ClearHasCheckedForMsiSetting()),
+                canExecute: null
             );
         }
     }
 
-    public IRelayCommand<object> ExceptionCommand
+    public IAsyncRelayCommand<object> ExceptionCommand
     {
         get
         {
-            return Command.Developer<object>
-            (
-                execute: FuncConvert.FromAction<object>(_ => this.context.ExceptionCommand())
-            );
+            return Command.DeveloperAsync<object>(Closures.ThrowTestExceptionCommand.Instance, null);
         }
     }
 
     /// <summary>
-    /// Disposal is delegated to the usage tracker, with a follow-up step that does nothing.
+    /// Disposal is delegated to the usage tracker; its follow-up step disposes the open workspaces,
+    /// the operation subscription and the cleanup queue.
     /// </summary>
     ValueTask IAsyncDisposable.DisposeAsync() =>
         usage.DisposeAsync(
-            next: FuncConvert.FromFunc<Unit, Task<Unit>>(_ => Task.FromResult<Unit>(null!)));
+            next: new Closures.des(this));
 
     #region Messaging
 
     /// <summary>
-    /// License changes may arrive off the UI thread, so the property notifications are marshalled
-    /// onto it. Both license commands are re-raised so bindings rebuild them and re-evaluate
-    /// can-execute.
+    /// License changes may arrive off the UI thread, so the update is marshalled onto it: the
+    /// license status view model, the trial command and its visibility, the developer flag, and a
+    /// notice when the license expires soon.
     /// </summary>
     void IRecipient<LicenseChangedMessage>.Receive(LicenseChangedMessage message) =>
-        UIThread.Safe<Unit>(FuncConvert.FromAction<Unit>(_ => { this.OnPropertiesChanged(nameof(this.ActivateLicenseCommand), nameof(this.RequestTrialLicenseCommand)); }));
+        UIThread.Safe<Unit>(new Closures.deu { @this = this }, null);
 
     #endregion
 
