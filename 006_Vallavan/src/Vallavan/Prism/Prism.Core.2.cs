@@ -678,6 +678,19 @@ namespace Vallavan.Prism
 
         void ApplySettings();
 
+        // Developer commands of the main window
+
+        /// <summary>Switches the site the product talks to; null when switching is not offered.</summary>
+        System.Action<Vallavan.Services.SiteEnvironment> SetTargetSiteEnvironment { get; }
+
+        void ClearTelemetryConsent();
+
+        void ClearIsInitialTelemetryPingSentSetting();
+
+        void ClearHasShownDocumentationTipSetting();
+
+        void ClearHasCheckedForMsiSetting();
+
         /// <summary>
         /// Ok and Error both carry unit, so the result says only whether the download succeeded,
         /// with no reason attached. Like the other F# asyncs, it does nothing until started.
