@@ -398,19 +398,6 @@ namespace Vallavan.Prism
     }
 
     [Serializable]
-    [CompilationMapping(SourceConstructFlags.ObjectType)]
-    public enum ThemeModeKind
-    {
-        /// <summary>
-        /// System is 0, the default for an unset ThemeModeKind, so a zero-initialised field reads
-        /// as System.
-        /// </summary>
-        System,
-        Light,
-        Dark,
-    }
-
-    [Serializable]
     [Sealed]
     [CompilationMapping(SourceConstructFlags.ObjectType)]
     public sealed class WindowLoadedEventArgs: System.EventArgs
