@@ -8,9 +8,9 @@ namespace Vallavan.Prism
     [System.Serializable]
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
     [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.SumType)]
-    public sealed class PrismServiceTag : System.IEquatable<PrismServiceTag>, System.Collections.IStructuralEquatable, System.IComparable<PrismServiceTag>, System.IComparable, System.Collections.IStructuralComparable{
+    public sealed partial class PrismServiceTag : System.IEquatable<PrismServiceTag>, System.Collections.IStructuralEquatable, System.IComparable<PrismServiceTag>, System.IComparable, System.Collections.IStructuralComparable{
         /// <summary>
-        /// Case number 0 to 8; every Is property, the comparisons and the hash read only this
+        /// Case number 0 to 10; every Is property, the comparisons and the hash read only this
         /// field.
         /// </summary>
         [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
@@ -175,7 +175,7 @@ namespace Vallavan.Prism
             }
         }
         /// <summary>
-        /// Highest case, 8; a new case appended after it keeps all existing numbers and orderings.
+        /// Case 8; a new case appended after it keeps all existing numbers and orderings.
         /// </summary>
         [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
         [System.Diagnostics.DebuggerNonUserCode()]
