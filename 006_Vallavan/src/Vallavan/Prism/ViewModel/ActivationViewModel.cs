@@ -171,7 +171,7 @@ public sealed partial class ActivationViewModel: WindowViewModel
                 return "Rejected";
             }
 
-            if (_preview is KeyPreview.AlreadyInstalled)
+            if (_preview.IsAlreadyInstalled)
             {
                 return "AlreadyInstalled";
             }
@@ -257,7 +257,7 @@ public sealed partial class ActivationViewModel: WindowViewModel
                 return rejected._reason;
             }
 
-            if (_preview is KeyPreview.AlreadyInstalled)
+            if (_preview.IsAlreadyInstalled)
             {
                 return "This key is already installed.";
             }
@@ -278,7 +278,7 @@ public sealed partial class ActivationViewModel: WindowViewModel
         get
         {
             // Every other preview kind, including one with step-downs, can be activated.
-            if (_preview is KeyPreview.Empty || _preview is KeyPreview.Rejected || _preview is KeyPreview.AlreadyInstalled)
+            if (_preview.IsEmpty || _preview is KeyPreview.Rejected || _preview.IsAlreadyInstalled)
             {
                 return false;
             }
@@ -355,7 +355,7 @@ public sealed partial class ActivationViewModel: WindowViewModel
                 // the status from `_installedLicense`.
                 if (this._installed.IsCommunity || (this._installed is PrismLicenseStatus.Licensed licensed && (licensed.Item.IsValid || licensed.Item.IsExpired)))
                 {
-                    return this._installedLicense.Status;
+                    return this._installedLicense.LicenseText;
                 }
             }
             return "Not valid";

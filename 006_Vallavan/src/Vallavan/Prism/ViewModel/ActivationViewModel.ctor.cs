@@ -21,6 +21,7 @@ public sealed partial class ActivationViewModel
         this._installedLicense = new LicenseStatusViewModel(TimeProvider.System, this._installed);
         this._installedIsValid = this._installed.HasValidLicense;
         this._licenseCode = "";
+        this._previous = this.previousLicense();
         this._okCommand = Command.Sync<object>(FuncConvert.FromAction<object>(_ => this.TryActivate()), FSharpOption<FSharpFunc<object, bool>>.Some(FuncConvert.FromFunc<object, bool>(_ => this.CanActivate)));
         this._removeCommand = Command.Sync<object>(FuncConvert.FromAction<object>(_ => this.RemoveLicense()), FSharpOption<FSharpFunc<object, bool>>.Some(FuncConvert.FromFunc<object, bool>(_ => this.CanRemove)));
         this._restoreCommand = Command.Sync<object>(FuncConvert.FromAction<object>(_ => this.RestorePreviousLicense()), FSharpOption<FSharpFunc<object, bool>>.Some(FuncConvert.FromFunc<object, bool>(_ => this.HasPrevious)));
