@@ -1066,18 +1066,18 @@ namespace h.ae
           case Vallavan.Prism.ViewModel.ExpansionCommand.CollapseAll:
             node.node.IsExpanded = false;
             break;
-          case Vallavan.Prism.ViewModel.ExpansionCommand.ExpandToModules:
+          case Vallavan.Prism.ViewModel.ExpansionCommand.ExpandModules:
             // Only nodes whose data is at module level stay expanded. Every other node, including
             // one with no level, is collapsed.
             node.node.IsExpanded = (object)level != null && level.Value == Vallavan.Prism.Mvvm.ViewModels.Tree.ExpansionLevel.Module;
             break;
-          case Vallavan.Prism.ViewModel.ExpansionCommand.ExpandToObjects:
+          case Vallavan.Prism.ViewModel.ExpansionCommand.ExpandObjects:
             // Both module-level and object-level nodes are expanded. Nodes with no level are
             // collapsed.
             node.node.IsExpanded = (object)level != null
               && (level.Value == Vallavan.Prism.Mvvm.ViewModels.Tree.ExpansionLevel.Module || level.Value == Vallavan.Prism.Mvvm.ViewModels.Tree.ExpansionLevel.Object);
             break;
-          case Vallavan.Prism.ViewModel.ExpansionCommand.CollapseUnpinned:
+          case Vallavan.Prism.ViewModel.ExpansionCommand.ExpandPinned:
             // Pinned nodes are not collapsed. They are revealed instead.
             if (node.node.IsPinned) {
               Vallavan.Prism.ViewModel.Typex_ObservableTreeNode.RevealNode(node.node);
