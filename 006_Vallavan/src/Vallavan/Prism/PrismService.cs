@@ -268,7 +268,7 @@ public sealed partial class PrismService : IPrismService, IRecipient<RemoveAllRe
     {
         // ApplicationIdle priority makes the UI thread switch wait until pending input and
         // rendering are done.
-        var switchToUIThread = Typex_Threading.switchToUIThread(DispatcherPriority.ApplicationIdle);
+        var switchToUIThread = ThreadingExtensions.SwitchToUIThread(DispatcherPriority.ApplicationIdle);
         FSharpRef<int>
             initializeIndexProgressCounter = new FSharpRef<int>(0);
         var stopWatch = Stopwatch.StartNew();

@@ -88,7 +88,7 @@ namespace Vallavan.Prism
                     // Cancellation can come from the token or from the exception itself. Either
                     // way, it is still reported.
                     cancelled = cts.Token.IsCancellationRequested || Ex.isCancel(ex);
-                    await ReportFindUsagesErrorAsync(context, operationViewModel, ex, Typex_Threading.SwitchToUIThread());
+                    await ReportFindUsagesErrorAsync(context, operationViewModel, ex, ThreadingExtensions.SwitchToUIThread());
                 }
 
                 // This runs after both success and failure, so the result step always follows.

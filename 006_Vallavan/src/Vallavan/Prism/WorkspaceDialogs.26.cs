@@ -26,7 +26,7 @@ public static partial class WorkspaceDialogs
         var builder = ExtraTopLevelOperators.DefaultAsyncBuilder;
         // Adding nodes and edges and creating the window all touch WPF objects, so everything
         // after this bind runs on the UI thread.
-        return builder.Bind(Typex_Threading.SwitchToUIThread(), FuncConvert.FromFunc<Unit, FSharpAsync<Unit>>(_ =>
+        return builder.Bind(ThreadingExtensions.SwitchToUIThread(), FuncConvert.FromFunc<Unit, FSharpAsync<Unit>>(_ =>
         {
             foreach (var node in proceduralNodes)
                 proceduralGraphViewModel.AddNode(node);

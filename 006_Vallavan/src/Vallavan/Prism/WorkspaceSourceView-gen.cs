@@ -133,7 +133,7 @@ namespace Vallavan.Prism
       // Delay holds back all work until the async runs, and the switch to the UI thread comes
       // before any view-model or text-box access.
       return delayed(() => 
-        andThen(Typex_Threading.switchToUIThread(), () => 
+        andThen(ThreadingExtensions.SwitchToUIThread(), () => 
         {
           var source = ctx.page.Source;
           // An out-of-range position only shows a dialog and does no further work; no telemetry is
@@ -199,7 +199,7 @@ namespace Vallavan.Prism
               + 0.ToString(System.Globalization.CultureInfo.InvariantCulture) + " and " 
               + lastPositionInSource.ToString(System.Globalization.CultureInfo.InvariantCulture));
           }
-          return andThen(Typex_Threading.switchToUIThread(), () => 
+          return andThen(ThreadingExtensions.SwitchToUIThread(), () => 
             gotoRangeInSourceViewWaitUntilInViewAsync(ctx, position, length, source));
         });
       });

@@ -187,7 +187,7 @@ namespace Vallavan.Prism
             public override FSharpAsync<Unit> Invoke(Activity activity)
             {
                 @_.logger.Verbose("{descriptor:l} starting up...", @_.descriptor);
-                FSharpAsync<Unit> switchToUI = Typex_Threading.SwitchToUIThread();
+                FSharpAsync<Unit> switchToUI = ThreadingExtensions.SwitchToUIThread();
                 return AsyncPrimitives.MakeAsync<Unit>(new StartAsyncSwitchToUI(@_, switchToUI));
             }
         }
@@ -382,7 +382,7 @@ namespace Vallavan.Prism
                 // then handled back on the UI thread, and the handler's result becomes the result
                 // of RunAsync.
                 Typex_OTel.RecordException(span, ex);
-                FSharpAsync<Unit> switchToUI = Typex_Threading.SwitchToUIThread();
+                FSharpAsync<Unit> switchToUI = ThreadingExtensions.SwitchToUIThread();
                 return FSharpOption<FSharpAsync<IndexResult>>.Some(
                     AsyncPrimitives.MakeAsync<IndexResult>(new RunAsyncAwaitErrorUI(this.@this, ex, switchToUI)));
             }
@@ -449,7 +449,7 @@ namespace Vallavan.Prism
                 this.@this.logger.Information("{descriptor:l} completed.", this.@this.descriptor);
                 // WorkflowState drives CanConfirm and CanCancel, which are read by bound commands,
                 // so it is changed only after the switch back to the UI thread.
-                FSharpAsync<Unit> switchToUI = Typex_Threading.SwitchToUIThread();
+                FSharpAsync<Unit> switchToUI = ThreadingExtensions.SwitchToUIThread();
                 return AsyncPrimitives.MakeAsync<IndexResult>(new RunAsyncSwitchToUI(this.@this, result, switchToUI));
             }
         }
@@ -670,7 +670,7 @@ namespace Vallavan.Prism
             public override FSharpAsync<Unit> Invoke(Unit unit)
             {
                 this.@this.logger.Information("{descriptor:l} User pressed ok.", this.@this.descriptor);
-                FSharpAsync<Unit> switchToUI = Typex_Threading.SwitchToUIThread();
+                FSharpAsync<Unit> switchToUI = ThreadingExtensions.SwitchToUIThread();
                 return AsyncPrimitives.MakeAsync<Unit>(new AwaitThenReturn(switchToUI));
             }
         }
