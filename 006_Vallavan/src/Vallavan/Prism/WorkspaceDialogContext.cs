@@ -12,7 +12,7 @@ namespace Vallavan.Prism
 	[Serializable]
 	[NoComparison]
 	[NoEquality]
-	public sealed class WorkspaceDialogContext
+	public sealed partial class WorkspaceDialogContext
 	{
 		/// <summary>
 		/// Captures every value once at construction; all properties are get-only, so a context is

@@ -18,7 +18,7 @@ namespace Vallavan.Prism
 {
     public static partial class WorkspaceDialogs
     {
-        internal sealed partial class SearchPaletteForNode : FSharpFunc<FSharpValueOption<NodePath>, FSharpAsync<Hits>>
+        internal sealed partial class NodePathHits : FSharpFunc<FSharpValueOption<NodePath>, FSharpAsync<Hits>>
         {
             public override FSharpAsync<Hits> Invoke(FSharpValueOption<NodePath> nodePath)
             {

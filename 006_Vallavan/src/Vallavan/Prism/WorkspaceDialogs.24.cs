@@ -394,12 +394,12 @@ namespace Vallavan.Prism
                 FSharpAsync<ImmutableArray<GraphNodePath>> nodesTask = ChannelReader.toBlockAsync<GraphNodePath>(service.ContextualizeNodesAsync(DataStream<int>.Of(nodeIds.contents), null));
                 // The gathered paths, together with the shared sets, edges and frontier counts,
                 // are passed on for the diagram step.
-                return AsyncPrimitives.MakeAsync<Unit>(new cad(ctx, direction, declNodeId, limit, nodeIds, edges, unexplored, nodesTask));
+                return AsyncPrimitives.MakeAsync<Unit>(new GraphNodeContextAsync(ctx, direction, declNodeId, limit, nodeIds, edges, unexplored, nodesTask));
             }
         }
 
         [Serializable]
-        internal sealed partial class cac : FSharpFunc<ImmutableArray<GraphNodePath>, FSharpAsync<Unit>>
+        internal sealed partial class NodePathsContinuation : FSharpFunc<ImmutableArray<GraphNodePath>, FSharpAsync<Unit>>
         {
             public WorkspaceDialogContext ctx;
 
@@ -416,7 +416,7 @@ namespace Vallavan.Prism
             public FSharpRef<FSharpMap<int, int>> unexplored;
 
             [DebuggerNonUserCode]
-            internal cac(WorkspaceDialogContext ctx, FlowDirection direction, int declNodeId, int limit, FSharpRef<FSharpSet<int>> nodeIds, FSharpRef<FSharpList<Tuple<int, int, int>>> edges, FSharpRef<FSharpMap<int, int>> unexplored)
+            internal NodePathsContinuation(WorkspaceDialogContext ctx, FlowDirection direction, int declNodeId, int limit, FSharpRef<FSharpSet<int>> nodeIds, FSharpRef<FSharpList<Tuple<int, int, int>>> edges, FSharpRef<FSharpMap<int, int>> unexplored)
             {
                 this.ctx = ctx;
                 this.direction = direction;

@@ -228,7 +228,7 @@ namespace Vallavan.Prism
         // collect menu items into a single list, with their keyboard shortcuts
         private static IEnumerable<Tuple<string, string, MenuItem>> itemCommands(string separator, FSharpList<string> path, MenuItem item)
         {
-            var header = menuItemHeader(item);
+            var header = menuItemHeaderText(item);
             // Items with an empty header or that are not visible are dropped along with their
             // whole submenu.
             if (!(header != null && header.Length == 0) && item.Visibility == Visibility.Visible)
