@@ -15,7 +15,7 @@ namespace Vallavan.Syntax.PrismPath
     /// prism:/Table/Customer/Field/No. (each step a kind and an escaped name).
     /// </summary>
     [Serializable]
-    public sealed class PrismPath : IEquatable<PrismPath>
+    public sealed class PrismPath : IEquatable<PrismPath>, System.Collections.IStructuralEquatable
     {
         public const string Scheme = "prism";
 
@@ -32,6 +32,9 @@ namespace Vallavan.Syntax.PrismPath
             Steps.Zip(other.Steps).All(p => string.Equals(p.First.Kind, p.Second.Kind, StringComparison.OrdinalIgnoreCase) && string.Equals(p.First.Name, p.Second.Name, StringComparison.OrdinalIgnoreCase));
         public override bool Equals(object obj) => Equals(obj as PrismPath);
         public override int GetHashCode() => StringComparer.OrdinalIgnoreCase.GetHashCode(UriString);
+        // The palette's actions compare their paths structurally; a path's steps are plain strings, so the comparer adds nothing.
+        public bool Equals(object other, System.Collections.IEqualityComparer comparer) => Equals(other as PrismPath);
+        public int GetHashCode(System.Collections.IEqualityComparer comparer) => GetHashCode();
         public override string ToString() => UriString;
     }
 
