@@ -6,7 +6,7 @@ namespace Vallavan.Prism
     public static partial class WorkspaceDialogs
     {
         /// <summary>
-        /// This adapts kfr to a two-argument F# function, so a node path and a search kind can be
+        /// This adapts tryMemberSearch to a two-argument F# function, so a node path and a search kind can be
         /// passed as one curried value. Each call returns the member search command for that pair,
         /// or None.
         /// </summary>
@@ -23,7 +23,7 @@ namespace Vallavan.Prism
           }
           public override Microsoft.FSharp.Core.FSharpOption<FeatureCommand> Invoke(Vallavan.Semantics.NodePath nodePath, Vallavan.License.SearchKind kind)
           {
-            return Vallavan.Prism.WorkspaceDialogs.kfr(this.ctx, this.symbols, nodePath, kind);
+            return Vallavan.Prism.WorkspaceDialogs.tryMemberSearch(this.ctx, this.symbols, nodePath, kind);
           }
         }
     
@@ -292,7 +292,7 @@ namespace Vallavan.Prism
             // The binder receives the node path, or ValueNone, together with the open action and
             // the insight actions, which it combines into the final list.
             Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>, Microsoft.FSharp.Control.FSharpAsync<System.Collections.Generic.IReadOnlyList<Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteHit>>> binder = new NodePathHits(this.symbols, this.tryMemberSearch, this.openAction, this.insightActions);
-            return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<System.Collections.Generic.IReadOnlyList<Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteHit>>((Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Control.AsyncActivation<System.Collections.Generic.IReadOnlyList<Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteHit>>, Microsoft.FSharp.Control.AsyncReturn>) new bqi(nodePath, binder));
+            return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<System.Collections.Generic.IReadOnlyList<Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteHit>>((Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Control.AsyncActivation<System.Collections.Generic.IReadOnlyList<Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteHit>>, Microsoft.FSharp.Control.AsyncReturn>) new BindNodePath(nodePath, binder));
           }
         }
     
