@@ -12,5 +12,9 @@ namespace Vallavan.Prism
 		public Window MainWindow => Window;
 
 		public ILogger LogService => Logger;
+
+		public IMemorySafeWorkspaceService Shell => WorkspaceService;
+
+		public IMemorySafeWorkspaceService jqo => WorkspaceService;
 	}
 }
