@@ -119,7 +119,7 @@ namespace Vallavan.Prism
         // is disposed.
         return builder.Bind(tokenComputation, FuncConvert.FromFunc<IDisposable, FSharpAsync<Unit>>(registration =>
           builder.Using(registration, FuncConvert.FromFunc<IDisposable, FSharpAsync<Unit>>(scope =>
-            builder.Bind(Typex_Threading.switchToBackground(), FuncConvert.FromFunc<Unit, FSharpAsync<Unit>>(unit =>
+            builder.Bind(FSharpAsync.SwitchToThreadPool(), FuncConvert.FromFunc<Unit, FSharpAsync<Unit>>(unit =>
               findFlows(ctx, options, notifications, cts, service)))))));
       }));
     }
