@@ -36,7 +36,7 @@ public abstract class TreeNodeViewModel : ViewModel, Vallavan.Prism.Mvvm.Interfa
     public System.Collections.ObjectModel.ReadOnlyObservableCollection<TreeNodeViewModel> Children => readOnlyChildren;
 
     public System.Collections.Generic.IEnumerable<TreeNodeViewModel>
-        DescendantsDepthFirst => Vallavan.Prism.ViewModel.TreeNode.DescendantsDepthFirst(this);
+        DescendantsDepthFirst => Vallavan.Prism.ViewModel.TreeNodeWalk.DescendantsDepthFirst(this);
 
     internal bool isSelected, isExpanded;
 
@@ -51,11 +51,11 @@ public abstract class TreeNodeViewModel : ViewModel, Vallavan.Prism.Mvvm.Interfa
         children.Add(child);
     }
 
-    public void ApplyLevels() => Vallavan.Prism.ViewModel.TreeNode.ApplyLevels(this, 0);
+    public void ApplyLevels() => Vallavan.Prism.ViewModel.TreeNodeWalk.ApplyLevels(this, 0);
 
     public System.Collections.Immutable.ImmutableArray<TreeNodeViewModel> Flatten()
     {
-        return System.Collections.Immutable.ImmutableArray.CreateRange(Vallavan.Prism.ViewModel.TreeNode.Flatten(this));
+        return System.Collections.Immutable.ImmutableArray.CreateRange(Vallavan.Prism.ViewModel.TreeNodeWalk.Flatten(this));
     }
 
     public virtual bool IsSelectionEnabled => true;
