@@ -23,6 +23,14 @@ public abstract class TreeNodeViewModel : ViewModel, Vallavan.Prism.Mvvm.Interfa
 
     internal System.Collections.ObjectModel.ObservableCollection<TreeNodeViewModel> children;
 
+    /// <summary>Starts with no children; the read-only view follows the list.</summary>
+    protected TreeNodeViewModel()
+    {
+        children = new System.Collections.ObjectModel.ObservableCollection<TreeNodeViewModel>();
+        readOnlyChildren = new System.Collections.ObjectModel.ReadOnlyObservableCollection<TreeNodeViewModel>(children);
+        thickness = defaultThickness;
+    }
+
     internal System.Collections.ObjectModel.ReadOnlyObservableCollection<TreeNodeViewModel> readOnlyChildren;
 
     internal Vallavan.Prism.Mvvm.Interfaces.ITreeNode parent;
