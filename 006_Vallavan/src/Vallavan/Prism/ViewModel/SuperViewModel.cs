@@ -6,7 +6,7 @@ namespace Vallavan.Prism.Mvvm.ViewModels.Al.Object
     using Vallavan.Prism.Mvvm;
     using Vallavan.Prism.Mvvm.ViewModels.Tree;
 
-                                                                            a master-table datum since
+                                                                            /* a master-table datum since
                                                                             it relies on client assemblies
                                                                             for XmlNames */
 
