@@ -1,7 +1,7 @@
 namespace Vallavan.Prism.ViewModel;
 
 /// <summary>
-/// Values run contiguously from 0 to 118 and read as indices, so inserting a member shifts every
+/// Values run contiguously from 0 to 122 and read as indices, so inserting a member shifts every
 /// later value.
 /// </summary>
 [System.Serializable]
@@ -149,4 +149,8 @@ public enum OutlineNodeKindIndex : int
     Object = 116,
     UsedGlobalVariable = 117,
     InterfaceExtendedBy = 118,
+    PageControlDeclaration = 119,
+    PageActionDeclaration = 120,
+    None = 121,
+    All = 122,
 }
