@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using Vallavan.Site.SharedNavigation;
 
 namespace Vallavan.Services
@@ -49,7 +48,7 @@ namespace Vallavan.Prism
         }
 
         private static void Open(Uri uri) =>
-            Process.Start(new ProcessStartInfo(uri.AbsoluteUri) { UseShellExecute = true })?.Dispose();
+            Vallavan.Basis.Shell.openResourceProcess(uri.AbsoluteUri)?.Dispose();
 
         public void OpenReleasePage(string suffix = null, TelemetryArgumentsViewModel telemetry = null, string prismVersion = null) =>
             Open(PageUri(Services.VallavanSite.Current.ReleaseNotes, suffix, prismVersion, telemetry));

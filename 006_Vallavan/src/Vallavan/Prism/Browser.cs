@@ -1,5 +1,3 @@
-using System.Diagnostics;
-
 namespace Vallavan.Prism;
 
 /// <summary>
@@ -10,6 +8,6 @@ public static class Browser
 {
     public static void Open(string path)
     {
-        Process.Start(new ProcessStartInfo(path) { UseShellExecute = true })?.Dispose();
+        Vallavan.Basis.Shell.openResourceProcess(path)?.Dispose();
     }
 }

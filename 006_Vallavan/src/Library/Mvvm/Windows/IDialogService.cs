@@ -1,7 +1,6 @@
 // The WPF app's own library (issue 11): the dialog service the view models ask for messages, file
 // and folder choices and web pages. DialogService (FeatureCommandsModule.cs) implements it.
 using System;
-using System.Diagnostics;
 using System.IO;
 using Microsoft.FSharp.Core;
 using Vallavan.Prism.Mvvm;
@@ -39,6 +38,6 @@ namespace Vallavan.Prism.Mvvm.ViewModels.Windows
     {
         /// <summary>Opens the page in the user's web browser.</summary>
         public static void Browse(this IDialogService dialogService, Uri resource) =>
-            Process.Start(new ProcessStartInfo(resource.AbsoluteUri) { UseShellExecute = true })?.Dispose();
+            Vallavan.Basis.Shell.openResourceProcess(resource.AbsoluteUri)?.Dispose();
     }
 }
