@@ -16,8 +16,8 @@ public static class CurrentObject
         {
             { Value: var current } =>
                 (workspace.SymbolIndex.IdReference(current), workspace.SymbolIndex.IdReference(oref)) is ({ Value: var id }, { Value: var otherId }) ?
-                    id.Equals(otherId, LanguagePrimitives.GenericEqualityComparer) :
-                    current.Equals(oref, LanguagePrimitives.GenericEqualityComparer),
+                    id.Equals(otherId) :
+                    current.Equals(oref),
             _ =>
                 false
         };

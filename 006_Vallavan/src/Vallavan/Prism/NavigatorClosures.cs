@@ -93,12 +93,12 @@ int symbol)
         {
             Vallavan.Prism.INavigator self = (Vallavan.Prism.INavigator)@this;
             FSharpAsync<Unit> computation;
-            if (options.HistoryItem != null)
+            if (options.Source != null)
             {
-                // When the options carry a history item it is added before the delayed step runs,
-                // so the history can hold that item ahead of the link added afterwards. The
+                // When the options carry the link navigated from, it is added before the delayed step runs,
+                // so the history holds that place ahead of the link added afterwards. The
                 // returned link is discarded.
-                _ = self.AddHistoryItem(options.HistoryItem.Value);
+                _ = self.AddHistoryItem(options.Source.Value);
                 computation = DefaultAsyncBuilder.Zero();
             }
             else
@@ -163,14 +163,14 @@ int symbol)
             // An external link is rebuilt only when the options ask to show it in the base object;
             // every field is copied except the fifth, which is forced to true. Other links pass
             // through unchanged.
-            if (options.Link is Semantics.Link.ExternalReferenceLink external && options.IsShowInBaseObject)
+            if (options.Target is Semantics.Link.ExternalReferenceLink external && options.IsShowInBaseObject)
             {
                 Vallavan.Semantics.LinkInfo info = external.Item;
                 link = Semantics.Link.NewExternalReferenceLink(new Vallavan.Semantics.LinkInfo(info.Object, info.Local, info.Resolution, info.View, true, info.ShownIn, info.LineNo, info.IsSkipped, info.Source));
             }
             else
             {
-                link = options.Link;
+                link = options.Target;
             }
             // Navigation uses the link returned by AddHistoryItem rather than the one built above,
             // and passes no history item so the workspace does not record it a second time.
@@ -283,9 +283,9 @@ int symbol)
         {
             Vallavan.Prism.LinkNavigationBehaviorOptions arg00;
             Vallavan.Prism.LinkNavigationBehaviorOptions _ = Vallavan.Prism.LinkNavigationBehaviorOptions.Default;
-            // Only the reload policy differs from the defaults; caching, highlight, focus and
-            // scroll stay at their default values.
-            arg00 = new Vallavan.Prism.LinkNavigationBehaviorOptions(_.ViewCachingPolicy, policy, _.Highlight, _.Focus, _.Scroll);
+            // Only the reload policy differs from the defaults; the base object override, the object
+            // page, the index focus and the error policy stay at their default values.
+            arg00 = new Vallavan.Prism.LinkNavigationBehaviorOptions(_.ShowInBaseObject, policy, _.EnsureObjectPageShown, _.FocusInObjectIndex, _.ErrorPolicy);
             FSharpAsync<Unit> computation = ((Vallavan.Prism.INavigator)@this).GoToCurrentAsync(arg00);
             // Waits for GoToCurrentAsync and then completes with unit, discarding nothing since
             // both yield unit.

@@ -21,6 +21,7 @@ using Vallavan.Remoting.Interface.Models.Rpc;
 using Vallavan.Remoting.Interface.Services;
 using Vallavan.Semantics;
 using Vallavan.Syntax;
+using Vallavan.Syntax.PrismPath;
 
 namespace Vallavan.Prism
 {
@@ -75,6 +76,15 @@ namespace Vallavan.Prism.ViewModel
 
             return value;
         }
+
+        /// <summary>
+        /// Each display name is its format's name, so a display name goes back unchanged.
+        /// </summary>
+        object IValueConverter.ConvertBack(
+            object value,
+            Type _arg1,
+            object _arg2,
+            System.Globalization.CultureInfo _arg3) => value;
     }
 
     /// <summary>
@@ -104,6 +114,12 @@ namespace Vallavan.Prism.ViewModel
             get { return formatLabel; }
         }
 
+        /// <summary>The object reference formatter under the name the type formatter reads.</summary>
+        internal FSharpFunc<Tuple<bool, string, IEnumerable<TextContent>, TypeDefinition>, IEnumerable<TextContent>> formatObjectReference => formatObjectReferenceType;
+
+        /// <summary>The .NET type formatter, which formats a type definition's whole index node.</summary>
+        internal FSharpFunc<TypeDefinitionIndexNode<NodePath>, IEnumerable<TextContent>> formatNode => formatDotNet;
+
         public TypeDefinitionFormatContext(FSharpFunc<Tuple<bool, string, IEnumerable<TextContent>, TypeDefinition>, IEnumerable<TextContent>> formatObjectReferenceType, FSharpFunc<TypeDefinitionIndexNode<NodePath>, IEnumerable<TextContent>> formatDotNet, FSharpFunc<Tuple<string, FSharpOption<LabelAttributes>>, TextContent> formatLabel)
         {
             this.formatObjectReferenceType = formatObjectReferenceType;
@@ -120,6 +136,13 @@ namespace Vallavan.Prism.ViewModel
 
     public class ExceptionHandlingTestException : Exception
     {
+        public ExceptionHandlingTestException(string message) : base(message)
+        {
+        }
+
+        /// <summary>The text the exception's function gives for a value (the value is not read).</summary>
+        public string torvalio<a>(a value) => Torvalio.Invoke(value);
+
         public FSharpFunc<object, string> Torvalio
         {
             // Each read builds a new function that ignores its argument and always returns the
@@ -149,9 +172,10 @@ namespace Vallavan.Prism
 
         internal void UpdateRecent(HistoryItem newHistoryItem)
         {
-            // The recent list is keyed by Path, so one path appears at most once and revisiting it
+            // The recent list holds one entry per place (equivalent links), so revisiting a place
             // moves it to the end instead of adding a duplicate.
-            HistoryItem historyItem = recentHistory.FirstOrDefault(item => item.Path == newHistoryItem.Path);
+            var isEquivalent = new NavigatorClosures.IsEquivalentHistoryItem(this, newHistoryItem);
+            HistoryItem historyItem = recentHistory.FirstOrDefault(item => isEquivalent.Invoke(item));
             FSharpOption<HistoryItem> existing;
             if (historyItem == null)
             {
@@ -162,7 +186,7 @@ namespace Vallavan.Prism
                 existing = FSharpOption<HistoryItem>.Some(historyItem);
             }
 
-            // The old entry is matched by Path but may differ in other fields, so the stored item
+            // The old entry is matched by place but may differ in other fields, so the stored item
             // is removed and the new item is the one appended.
             if (existing != null)
             {
@@ -191,7 +215,7 @@ namespace Vallavan.Prism
         bool INavigator.IsHistoricObject(int symbol)
         {
             List<HistoryItem> source = history;
-            return SeqModule.Exists(FuncConvert.FromFunc((HistoryItem item) => item.Link.Path.SequenceOrNodeSymbol.Equals(symbol)), source);
+            return SeqModule.Exists(new NavigatorClosures.HasObjectSymbol(this, symbol), source);
         }
 
         void INavigator.GoToId(HistoryId id)
@@ -317,23 +341,20 @@ namespace Vallavan.Prism
         {
             // Delay defers the work until the async is run, so building this value has no side
             // effects.
-            return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(FuncConvert.FromFunc((Unit _) => (this as INavigator).GoToAsync(options, isRecent: false)));
+            return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new NavigatorClosures.NavigateToLink(this, options));
         }
 
         FSharpAsync<Unit> INavigator.GoToCurrentAsync(LinkNavigationBehaviorOptions behavior)
         {
-            // Needs a current item; with none, Current.Value throws when the async runs, not when
-            // it is built. A recent-style reload does not take part in history, so re-showing the
-            // current item does not push a new entry.
-            return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(FuncConvert.FromFunc((Unit _) =>
-                (this as INavigator).GoToAsync(NavigationOptionsExtensions.WithParticipatesInHistory(NavigationOptionsExtensions.WithPreferNavigateInNewWindowOverride(NavigationOptionsExtensions.WithPreventNavigateInNewWindow((this as INavigator).Current.Value.Link.ToNavigationOptions(), behavior.PreventNavigateInNewWindow), behavior.PreferNavigateInNewWindow), !behavior.IsRecent), behavior.IsRecent)));
+            // Goes to the current item in the current view, without a new history entry; the
+            // item moves to the end of the recent list once it is shown.
+            return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new NavigatorClosures.GoToCurrent(this, behavior));
         }
 
         FSharpAsync<Unit> INavigator.GoToCurrentAsync(ReloadPolicy policy)
         {
-            // A policy-driven reload is always treated as recent, so it only refreshes the current
-            // item and never grows the history.
-            return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(FuncConvert.FromFunc((Unit _) => (this as INavigator).GoToCurrentAsync(new LinkNavigationBehaviorOptions(IsRecent: true, PreferNavigateInNewWindow: false, PreventNavigateInNewWindow: policy.IsPreventNavigateInNewWindow), policy)));
+            // The default behaviour with the given reload policy.
+            return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new NavigatorClosures.ReloadCurrent(this, policy));
         }
 
         FSharpOption<HistoryItem> INavigator.GetById(HistoryId id)
@@ -356,19 +377,14 @@ namespace Vallavan.Prism
             {
                 RemotingServer server = this;
                 string uri = workspaceUri;
-                // The stopwatch starts before the bootstrap wait, so the logged times include the
-                // wait.
                 Stopwatch sw = Stopwatch.StartNew();
-                // Each call waits for bootstrap before it checks its input, so even an invalid
-                // request is only rejected once startup has finished.
-                await app.Services.TryWaitBootstrap().ConfigureAwait(continueOnCapturedContext: false);
                 // A null or empty URI is rejected with an error status rather than an exception.
                 if (uri != null && !uri.Equals(""))
                 {
                     try
                     {
-                        IPrismWorkspace newActiveWorkspace = app.OpenWorkspaceForUri(uri, FSharpOption<ILogger>.Some(server.logger));
-                        PrismForALStatus status = await newActiveWorkspace.WaitInitializedAsync().ConfigureAwait(continueOnCapturedContext: false);
+                        await FSharpAsync.StartAsTask(app.CloseWorkspaceAsync(new Uri(Uri.UnescapeDataString(uri))), null, FSharpOption<CancellationToken>.Some(cancellationToken)).ConfigureAwait(continueOnCapturedContext: false);
+                        PrismForALStatus status = PrismForALStatus.OK;
                         server.logger.Information("Received remote procedure call to close workspace \"{WorkspaceUri}\" with result {@Status} [{ElapsedMs:0.000} ms]", uri, status, sw.Elapsed.TotalMilliseconds);
                         return status;
                     }
@@ -399,14 +415,16 @@ namespace Vallavan.Prism
                 RemotingServer server = this;
                 RpcObjectDefinition request = rpcObjectDefinition;
                 Stopwatch sw = Stopwatch.StartNew();
-                await app.Services.TryWaitBootstrap().ConfigureAwait(continueOnCapturedContext: false);
                 // A request with no dataspace object identifier is rejected before the app is
                 // called.
                 if (request != null && request.DataspaceObjectIdentifier != null)
                 {
                     try
                     {
-                        PrismForALStatus status = app.GotoDefinition(PrismExtensions.OfRpcObjectDefinition(request), FSharpOption<ILogger>.Some(server.logger));
+                        // A word that names nothing of the open workspace is answered, not thrown.
+                        ObjectDefinition definition = new ObjectDefinition(request);
+                        bool found = await FSharpAsync.StartAsTask(app.TryNavigateToAsync(definition.WorkspaceUri, definition.FileUri, definition.WordOffset), null, FSharpOption<CancellationToken>.Some(cancellationToken)).ConfigureAwait(continueOnCapturedContext: false);
+                        PrismForALStatus status = found ? PrismForALStatus.OK : PrismForALStatus.ELEMENT_NOT_IN_WORKSPACE;
                         server.logger.Information("Received remote procedure call for go to definition request {@Request} with status {@Status} [{ElapsedMs:0.000} ms]", request, status, sw.Elapsed.TotalMilliseconds);
                         return status;
                     }
@@ -436,7 +454,6 @@ namespace Vallavan.Prism
                 RpcFindObjectUsagesRequest request = findObjectUsagesRequest;
                 CancellationToken token = cancellationToken;
                 Stopwatch sw = Stopwatch.StartNew();
-                await app.Services.TryWaitBootstrap().ConfigureAwait(continueOnCapturedContext: false);
                 // A missing request message is logged as an error, while a request without an
                 // identifier is logged as a warning further down.
                 if (request == null)
@@ -451,9 +468,11 @@ namespace Vallavan.Prism
                     DataspaceObjectIdentifier id = dataspaceObjectIdentifier;
                     try
                     {
-                        // The token is also handed to the app and to identifier conversion, so
-                        // cancellation can reach the search itself.
-                        PrismForALStatus status = app.FindObjectUsages(PrismExtensions.OfRpcDataspaceObjectIdentifier(id, token), token, FSharpOption<ILogger>.Some(server.logger));
+                        // The token is also handed to the report, so cancellation can reach the
+                        // search itself.
+                        FindObjectUsagesRequest usages = new FindObjectUsagesRequest(request);
+                        await app.ExportFindUsagesReportAsync(usages.WorkspaceUri, usages.FileUri, usages.ModuleId, ObjectTypeOf(usages.ObjectTypeName), usages.ObjectName, token).ConfigureAwait(continueOnCapturedContext: false);
+                        PrismForALStatus status = PrismForALStatus.OK;
                         server.logger.Information("Received remote procedure call for find-object-usages request {@Request} with status {@Status} [{ElapsedMs:0.000} ms]", request, status, sw.Elapsed.TotalMilliseconds);
                         return status;
                     }
@@ -482,7 +501,6 @@ namespace Vallavan.Prism
                 RemotingServer server = this;
                 RpcImmediateInsightsRequest request = immediateInsightsRequest;
                 Stopwatch sw = Stopwatch.StartNew();
-                await app.Services.TryWaitBootstrap().ConfigureAwait(continueOnCapturedContext: false);
                 if (request == null)
                 {
                     server.logger.Error("Received request for ImmediateInsights without an immediateInsights-request message and ignored it.");
@@ -491,9 +509,10 @@ namespace Vallavan.Prism
 
                 try
                 {
-                    // Range is passed through without a null check here; only the request itself
-                    // is checked.
-                    PrismForALStatus status = app.ImmediateInsights(PrismExtensions.OfRpcRange(request.Range), FSharpOption<ILogger>.Some(server.logger));
+                    // Range is not checked here; a request without one fails in the catch below.
+                    ImmediateInsightsRequest insights = new ImmediateInsightsRequest(request);
+                    await app.ExportImmediateInsightsReportAsync(insights.WorkspaceUri, insights.FileUri, insights.ModuleId, ObjectTypeOf(insights.ObjectTypeName), insights.ObjectName, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
+                    PrismForALStatus status = PrismForALStatus.OK;
                     server.logger.Information("Received remote procedure call for immediate insights request {@Request} with status {@Status} [{ElapsedMs:0.000} ms]", request, status, sw.Elapsed.TotalMilliseconds);
                     return status;
                 }
@@ -518,7 +537,6 @@ namespace Vallavan.Prism
                 RemotingServer server = this;
                 RpcWorkspaceDiagnosticsRequest request = workspaceDiagnosticsRequest;
                 Stopwatch sw = Stopwatch.StartNew();
-                await app.Services.TryWaitBootstrap().ConfigureAwait(continueOnCapturedContext: false);
                 if (request == null)
                 {
                     server.logger.Error("Received request for WorkspaceDiagnostics without a workspace-diagnostics-request message and ignored it.");
@@ -533,9 +551,11 @@ namespace Vallavan.Prism
                     DataspaceWorkspacePaths dwp = dataspaceWorkspacePaths.GetValueOrDefault();
                     try
                     {
-                        PrismForALStatus status = app.WorkspaceDiagnostics(PrismExtensions.OfRpcDataspaceWorkspacePaths(dwp), cancellationToken, FSharpOption<ILogger>.Some(server.logger));
-                        // The log records the converted paths rather than the raw request.
-                        server.logger.Information("Received remote procedure call for workspace-diagnostics request {@Request} with status {@Status} [{ElapsedMs:0.000} ms]", PrismExtensions.OfRpcDataspaceWorkspacePaths(dwp), status, sw.Elapsed.TotalMilliseconds);
+                        WorkspaceDiagnosticsRequest diagnostics = new WorkspaceDiagnosticsRequest(request);
+                        await app.ExportWorkspaceDiagnosticsReportAsync(diagnostics.WorkspaceUri, diagnostics.FileUri, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
+                        PrismForALStatus status = PrismForALStatus.OK;
+                        // The log records the paths rather than the raw request.
+                        server.logger.Information("Received remote procedure call for workspace-diagnostics request {@Request} with status {@Status} [{ElapsedMs:0.000} ms]", dwp, status, sw.Elapsed.TotalMilliseconds);
                         return status;
                     }
                     catch (Exception exception)
@@ -563,14 +583,13 @@ namespace Vallavan.Prism
                 RemotingServer server = this;
                 RpcNavigateToPrismPathRequest request2 = request;
                 Stopwatch sw = Stopwatch.StartNew();
-                await app.Services.TryWaitBootstrap().ConfigureAwait(continueOnCapturedContext: false);
                 if (request2 == null)
                 {
                     server.logger.Error("Received request for NavigateToPrismPath without a navigate-to-prism-path-request message and ignored it.");
                     return PrismForALStatus.NewStatus(new ForALError(FSharpOption<string>.Some("Received invalid request for navigate to prism path."), FSharpOption<Exception>.None));
                 }
 
-                string prismPath = request2.PrismPath;
+                string prismPath = request2.Path;
                 // A null or empty path falls through to the warning and invalid-request status
                 // below.
                 if (prismPath != null)
@@ -580,7 +599,11 @@ namespace Vallavan.Prism
                     {
                         try
                         {
-                            PrismForALStatus status = app.NavigateToPrismPath(prism, FSharpOption<ILogger>.Some(server.logger));
+                            // The path is read before navigating, so a malformed path fails without
+                            // touching the workspace.
+                            var path = PrismPathModule.parseUriString(prism, true);
+                            await FSharpAsync.StartAsTask(app.NavigateToPrismPathAsync(new Uri(Uri.UnescapeDataString(request2.Workspace)), path), null, FSharpOption<CancellationToken>.Some(cancellationToken)).ConfigureAwait(continueOnCapturedContext: false);
+                            PrismForALStatus status = PrismForALStatus.OK;
                             server.logger.Information("Received remote procedure call for navigate-to-prism-path request {@Request} with status {@Status} [{ElapsedMs:0.000} ms]", request2, status, sw.Elapsed.TotalMilliseconds);
                             return status;
                         }
@@ -610,7 +633,6 @@ namespace Vallavan.Prism
                 RemotingServer server = this;
                 string uri = workspaceUri;
                 Stopwatch sw = Stopwatch.StartNew();
-                await app.Services.TryWaitBootstrap().ConfigureAwait(continueOnCapturedContext: false);
                 // A null or empty URI returns an endpoint result with no endpoint and an
                 // explanatory message instead of throwing.
                 if (uri != null)
@@ -620,11 +642,7 @@ namespace Vallavan.Prism
                     {
                         try
                         {
-                            RpcMcpEndpoint result = await ApiControllerExtensions.GetMcpEndpointAsync(
-                                new ApiController(app as PrismService),
-                                diagramUri
-                            )
-                                .ConfigureAwait(continueOnCapturedContext: false);
+                            RpcMcpEndpoint result = McpEndpointOf(app.TryGetMcpHost(new Uri(Uri.UnescapeDataString(diagramUri))));
                             server.logger.Information("Received remote procedure call for get-mcp-endpoint with status {@Result} [{ElapsedMs:0.000} ms]", result, sw.Elapsed.TotalMilliseconds);
                             return result;
                         }
