@@ -69,16 +69,16 @@ namespace Vallavan.Syntax
 {
     /// <summary>The arguments of [BusinessEvent(IncludeSender, IsolatedEvent)].</summary>
     [Serializable]
-    public sealed record BusinessEventAnnotation(bool IncludeSender, bool Isolated);
+    public sealed partial record BusinessEventAnnotation(bool IncludeSender, bool Isolated);
     /// <summary>The arguments of [IntegrationEvent(IncludeSender, GlobalVarAccess)].</summary>
     [Serializable]
-    public sealed record IntegrationEventAnnotation(bool IncludeSender, bool GlobalVarAccess);
+    public sealed partial record IntegrationEventAnnotation(bool IncludeSender, bool GlobalVarAccess);
     /// <summary>The arguments of [InternalEvent(IncludeSender, IsolatedEvent)].</summary>
     [Serializable]
-    public sealed record InternalEventAnnotation(bool IncludeSender, bool Isolated);
+    public sealed partial record InternalEventAnnotation(bool IncludeSender, bool Isolated);
     /// <summary>The arguments of [ExternalBusinessEvent(Name, ..., Isolated)].</summary>
     [Serializable]
-    public sealed record ExternalBusinessEventAnnotation(string Name, bool Isolated)
+    public sealed partial record ExternalBusinessEventAnnotation(string Name, bool Isolated)
     {
         public bool IncludeSender => false;
     }

@@ -18,6 +18,8 @@ namespace Vallavan.Prism
         [System.Serializable]
         internal sealed partial class AnalysisViewHeaderBuilder : FSharpFunc<Microsoft.FSharp.Core.Unit, System.Windows.UIElement>
         {
+            public AnalysisViewViewModel @this;
+            public FSharpRef<AnalysisViewViewModel> this0;
             /// <summary>
             /// Builds the header for an analysis view: its name, styled as a name and carrying the
             /// view's declaration context menu.
@@ -66,7 +68,7 @@ namespace Vallavan.Prism
                 // The view id is resolved to a declaration reference and attached to the run with
                 // the change's link, so the name navigates to the modified view; left-click
                 // navigation follows the context setting.
-                DeclarationReferenceExtensions.myf(SemanticAnalysis.__nb820520e7c54e94cf88f173c(@this.context.jkz, @this.viewId, MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context.Symbols), MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context, fsharpObject0, this0.contents.GetLink(), null, Microsoft.FSharp.Core.FSharpOption<bool>.Some(@this.context.jlf.leftClickToNavigate));
+                DeclarationReferenceExtensions.DecorateRun(SemanticAnalysis.resolveIdentifier(@this.context.jkz, @this.viewId, MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context.Symbols), MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context, fsharpObject0, this0.contents.GetLink(), null, Microsoft.FSharp.Core.FSharpOption<bool>.Some(@this.context.jlf.leftClickToNavigate));
                 System.Windows.Documents.Run run = fsharpObject0;
                 run.BaselineAlignment = System.Windows.BaselineAlignment.Center;
                 fsharpObject.textBlock.Inlines.Add(run);
@@ -98,7 +100,7 @@ namespace Vallavan.Prism
                 if (@this.@alias != null)
                 {
                     fsharpObject0 = new System.Windows.Documents.Run();
-                    Vallavan.Prism.Typex_UI_Skin.ogh(fsharpObject0, Vallavan.Prism.Skin.Misc.TextElement.Separator);
+                    Vallavan.Prism.Typex_UI_Skin.ogh(fsharpObject0, Vallavan.Prism.Skin.Misc.TextElement.DeclarationHeaderSeparator);
                     run0 = fsharpObject0;
                     run0.BaselineAlignment = System.Windows.BaselineAlignment.Center;
                     fsharpObject.textBlock.Inlines.Add(run0);
@@ -138,7 +140,7 @@ namespace Vallavan.Prism
                 // The separator between the item name and its object reference is added
                 // unconditionally, because the object reference part is always appended below.
                 run = new System.Windows.Documents.Run();
-                Vallavan.Prism.Typex_UI_Skin.ogh(run, Vallavan.Prism.Skin.Misc.TextElement.Separator);
+                Vallavan.Prism.Typex_UI_Skin.ogh(run, Vallavan.Prism.Skin.Misc.TextElement.DeclarationHeaderSeparator);
                 run0 = run;
                 run0.BaselineAlignment = System.Windows.BaselineAlignment.Center;
                 fsharpObject.textBlock.Inlines.Add(run0);
@@ -146,7 +148,7 @@ namespace Vallavan.Prism
                 // resolvable reference carries its module id, while an unresolvable one falls back
                 // to the raw reference with no module, so the header still shows a reference
                 // either way.
-                DeclarationReference declarationReference = SemanticAnalysis.__n20374748015d851eadf4dd38(@this.context.jkz, @this.oref, MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context.Symbols);
+                DeclarationReference declarationReference = SemanticAnalysis.ResolveObjectReference(@this.context.jkz, @this.oref, MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context.Symbols);
                 ObjectReferenceViewModel objReferenceViewModel;
                 if (declarationReference.IsResolvable)
                 {
@@ -244,7 +246,7 @@ namespace Vallavan.Prism
                 }
                 string v = fsValueOption.Item;
                 fsharpObject0 = new System.Windows.Documents.Run();
-                Vallavan.Prism.Typex_UI_Skin.ogh(fsharpObject0, Vallavan.Prism.Skin.Misc.TextElement.Separator);
+                Vallavan.Prism.Typex_UI_Skin.ogh(fsharpObject0, Vallavan.Prism.Skin.Misc.TextElement.DeclarationHeaderSeparator);
                 run0 = fsharpObject0;
                 run0.BaselineAlignment = System.Windows.BaselineAlignment.Center;
                 fsharpObject.textBlock.Inlines.Add(run0);
@@ -297,7 +299,7 @@ namespace Vallavan.Prism
                 // The anchor name is resolved and linked like other declaration references, so it
                 // opens the anchored declaration; whether a left click navigates comes from the
                 // context setting.
-                DeclarationReferenceExtensions.myf(SemanticAnalysis.__nb820520e7c54e94cf88f173c(@this.context.jkz, @this.anchorId, MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context.Symbols), MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context, fsharpObject0, this0.contents.GetLink(), null, Microsoft.FSharp.Core.FSharpOption<bool>.Some(@this.context.jlf.leftClickToNavigate));
+                DeclarationReferenceExtensions.DecorateRun(SemanticAnalysis.resolveIdentifier(@this.context.jkz, @this.anchorId, MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context.Symbols), MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context, fsharpObject0, this0.contents.GetLink(), null, Microsoft.FSharp.Core.FSharpOption<bool>.Some(@this.context.jlf.leftClickToNavigate));
                 run0 = fsharpObject0;
                 run0.BaselineAlignment = System.Windows.BaselineAlignment.Center;
                 fsharpObject.textBlock.Inlines.Add(run0);
@@ -325,7 +327,7 @@ namespace Vallavan.Prism
                 run0.BaselineAlignment = System.Windows.BaselineAlignment.Center;
                 fsharpObject.textBlock.Inlines.Add(run0);
                 fsharpObject0 = new System.Windows.Documents.Run(@this.anchorId.Name);
-                DeclarationReferenceExtensions.myf(SemanticAnalysis.__nb820520e7c54e94cf88f173c(@this.context.jkz, @this.anchorId, MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context.Symbols), MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context, fsharpObject0, this0.contents.GetLink(), null, Microsoft.FSharp.Core.FSharpOption<bool>.Some(@this.context.jlf.leftClickToNavigate));
+                DeclarationReferenceExtensions.DecorateRun(SemanticAnalysis.resolveIdentifier(@this.context.jkz, @this.anchorId, MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context.Symbols), MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context, fsharpObject0, this0.contents.GetLink(), null, Microsoft.FSharp.Core.FSharpOption<bool>.Some(@this.context.jlf.leftClickToNavigate));
                 run0 = fsharpObject0;
                 run0.BaselineAlignment = System.Windows.BaselineAlignment.Center;
                 fsharpObject.textBlock.Inlines.Add(run0);
@@ -355,7 +357,7 @@ namespace Vallavan.Prism
                 run0.BaselineAlignment = System.Windows.BaselineAlignment.Center;
                 fsharpObject.textBlock.Inlines.Add(run0);
                 fsharpObject0 = new System.Windows.Documents.Run(@this.anchorId.Name);
-                DeclarationReferenceExtensions.myf(SemanticAnalysis.__nb820520e7c54e94cf88f173c(@this.context.jkz, @this.anchorId, MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context.Symbols), MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context, fsharpObject0, this0.contents.GetLink(), null, Microsoft.FSharp.Core.FSharpOption<bool>.Some(@this.context.jlf.leftClickToNavigate));
+                DeclarationReferenceExtensions.DecorateRun(SemanticAnalysis.resolveIdentifier(@this.context.jkz, @this.anchorId, MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context.Symbols), MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context, fsharpObject0, this0.contents.GetLink(), null, Microsoft.FSharp.Core.FSharpOption<bool>.Some(@this.context.jlf.leftClickToNavigate));
                 run0 = fsharpObject0;
                 run0.BaselineAlignment = System.Windows.BaselineAlignment.Center;
                 fsharpObject.textBlock.Inlines.Add(run0);

@@ -2245,7 +2245,7 @@ namespace af.ae
         /// </summary>
         internal static void AppendExpression(Vallavan.Prism.ViewModel.DeclarationViewModel declaration, Vallavan.Prism.ViewModel.TextContentContainer container, Vallavan.Syntax.Expression expr)
         {
-            FSharpOption<Vallavan.Syntax.Position> innermostExpr = Vallavan.Syntax.Extensions.__n5332d1e0ab2803faa1ed23ed(expr);
+            FSharpOption<Vallavan.Syntax.Position> innermostExpr = Vallavan.Syntax.ExpressionText.TryPosition(expr);
 
             // Without a known position the expression gets the all-zero position.
             Vallavan.Syntax.Position defaultPosition = new Vallavan.Syntax.Position(0, 0, 0, 0);
@@ -2268,7 +2268,7 @@ namespace af.ae
             // shown instead and nothing is lost from view.
             if (list.TailOrNull is null)
             {
-                Run run = new Run(Vallavan.Syntax.Extensions.__na9b3517fdb328541d9347dcc(expr));
+                Run run = new Run(Vallavan.Syntax.ExpressionText.Of(expr));
 
                 Inline expressionInline = run;
                 expressionInline.BaselineAlignment = BaselineAlignment.Center;
@@ -2276,34 +2276,37 @@ namespace af.ae
                 return;
             }
 
-            container.Append((IEnumerable<UIElement>)list);
+            foreach (UIElement ui in list)
+            {
+                container.Append(ui);
+            }
         }
 
         /// <summary>
         /// Renders a filter expression as styled runs: operators and ".." as symbols, parentheses
-        /// as structure, operands through AppendExpression. Spacing comes from empty standard runs
+        /// as structure, operands through AppendExpression. Spacing comes from empty single-space runs
         /// placed around operators.
         /// </summary>
         internal static void AppendFilterExpression(Vallavan.Prism.ViewModel.DeclarationViewModel declaration, Vallavan.Prism.ViewModel.TextContentContainer container, Vallavan.Syntax.FilterExpression expr)
         {
             while (true)
             {
-                // Tag 1 has no case and is handled by the default branch as a unary filter; any
-                // new case needs its own branch or the cast there will throw.
+                // The unary filter has no case and is handled by the default branch; any new case
+                // needs its own branch or the cast there will throw.
                 switch (expr.Tag)
                 {
-                    case 0:
+                    case Vallavan.Syntax.FilterExpression.Tags.AtomicFilterExpression:
                     {
                         Vallavan.Syntax.FilterExpression.AtomicFilterExpression atomic = (Vallavan.Syntax.FilterExpression.AtomicFilterExpression)expr;
 
-                        Container.AppendExpression(declaration, container, atomic.Expression);
+                        Container.AppendExpression(declaration, container, atomic.Item);
                         return;
                     }
-                    case 2:
+                    case Vallavan.Syntax.FilterExpression.Tags.RangeFromFilterExpression:
                     {
                         Vallavan.Syntax.FilterExpression.RangeFromFilterExpression rangeFrom = (Vallavan.Syntax.FilterExpression.RangeFromFilterExpression)expr;
 
-                        Vallavan.Syntax.Expression expression = rangeFrom.Expression;
+                        Vallavan.Syntax.Expression expression = rangeFrom.Item;
 
                         Container.AppendExpression(declaration, container, expression);
                         Run run10 = new Run("..");
@@ -2316,19 +2319,19 @@ namespace af.ae
                         container.textBlock.Inlines.Add(rangeInline);
                         return;
                     }
-                    case 3:
+                    case Vallavan.Syntax.FilterExpression.Tags.SimpleBinaryFilterExpression:
                     {
                         Vallavan.Syntax.FilterExpression.SimpleBinaryFilterExpression simpleBinary = (Vallavan.Syntax.FilterExpression.SimpleBinaryFilterExpression)expr;
 
-                        Vallavan.Syntax.Expression right = simpleBinary.Right;
-                        string op = simpleBinary.Operator;
-                        Vallavan.Syntax.Expression left = simpleBinary.Left;
+                        Vallavan.Syntax.Expression right = simpleBinary.Item3;
+                        string op = simpleBinary.Item2;
+                        Vallavan.Syntax.Expression left = simpleBinary.Item1;
 
                         Container.AppendExpression(declaration, container, left);
 
                         Run run6 = new Run();
-                        Vallavan.Prism.Typex_UI_Skin.ogh(run6, Vallavan.Prism.Skin.Code.Run.Standard);
-                        // Empty standard runs go through container.Append while symbol runs go
+                        Vallavan.Prism.Typex_UI_Skin.ogh(run6, Vallavan.Prism.Skin.Code.Run.SingleSpace);
+                        // Empty single-space runs go through container.Append while symbol runs go
                         // straight into the Inlines, so the two paths must both end in the same
                         // text block for the order to hold.
                         container.Append(Vallavan.Prism.ViewModel.TextContent.NewInline(run6));
@@ -2341,26 +2344,26 @@ namespace af.ae
                         container.textBlock.Inlines.Add(opInline);
 
                         Run run8 = new Run();
-                        Vallavan.Prism.Typex_UI_Skin.ogh(run8, Vallavan.Prism.Skin.Code.Run.Standard);
+                        Vallavan.Prism.Typex_UI_Skin.ogh(run8, Vallavan.Prism.Skin.Code.Run.SingleSpace);
                         container.Append(Vallavan.Prism.ViewModel.TextContent.NewInline(run8));
 
                         Container.AppendExpression(declaration, container, right);
                         return;
                     }
-                    case 4:
+                    case Vallavan.Syntax.FilterExpression.Tags.CompositeBinaryFilterExpression:
                     {
                         Vallavan.Syntax.FilterExpression.CompositeBinaryFilterExpression compositeBinary = (Vallavan.Syntax.FilterExpression.CompositeBinaryFilterExpression)expr;
 
-                        Vallavan.Syntax.FilterExpression right = compositeBinary.Right;
-                        string op = compositeBinary.Operator;
-                        Vallavan.Syntax.FilterExpression left = compositeBinary.Left;
+                        Vallavan.Syntax.FilterExpression right = compositeBinary.Item3;
+                        string op = compositeBinary.Item2;
+                        Vallavan.Syntax.FilterExpression left = compositeBinary.Item1;
 
                         // The left side of a composite filter is rendered by recursion; the right
                         // side continues the loop, so long right-leaning chains do not nest calls.
                         Container.AppendFilterExpression(declaration, container, left);
 
                         Run run2 = new Run();
-                        Vallavan.Prism.Typex_UI_Skin.ogh(run2, Vallavan.Prism.Skin.Code.Run.Standard);
+                        Vallavan.Prism.Typex_UI_Skin.ogh(run2, Vallavan.Prism.Skin.Code.Run.SingleSpace);
                         container.Append(Vallavan.Prism.ViewModel.TextContent.NewInline(run2));
 
                         Run run3 = new Run(op);
@@ -2371,7 +2374,7 @@ namespace af.ae
                         container.textBlock.Inlines.Add(opInline);
 
                         Run run5 = new Run();
-                        Vallavan.Prism.Typex_UI_Skin.ogh(run5, Vallavan.Prism.Skin.Code.Run.Standard);
+                        Vallavan.Prism.Typex_UI_Skin.ogh(run5, Vallavan.Prism.Skin.Code.Run.SingleSpace);
                         container.Append(Vallavan.Prism.ViewModel.TextContent.NewInline(run5));
 
                         // Reassigning expr and continuing renders the right operand without a new
@@ -2379,7 +2382,7 @@ namespace af.ae
                         expr = right;
                         continue;
                     }
-                    case 5:
+                    case Vallavan.Syntax.FilterExpression.Tags.ParenthesizedFilterExpression:
                     {
                         Vallavan.Syntax.FilterExpression.ParenthesizedFilterExpression parenthesized = (Vallavan.Syntax.FilterExpression.ParenthesizedFilterExpression)expr;
 
@@ -2408,8 +2411,8 @@ namespace af.ae
                         // Unary filters place the operator first, then a spacer, then the operand.
                         Vallavan.Syntax.FilterExpression.UnaryFilterExpression unary = (Vallavan.Syntax.FilterExpression.UnaryFilterExpression)expr;
 
-                        string op = unary.Operator;
-                        Vallavan.Syntax.Expression expression = unary.Expression;
+                        string op = unary.Item1;
+                        Vallavan.Syntax.Expression expression = unary.Item2;
 
                         Run run = new Run(op);
                         Vallavan.Prism.Typex_UI_Skin.ogh(run, Vallavan.Services.WorkspaceQuery.CodeKind.Symbol);
@@ -2419,7 +2422,7 @@ namespace af.ae
                         container.textBlock.Inlines.Add(opInline);
 
                         Run run4 = new Run();
-                        Vallavan.Prism.Typex_UI_Skin.ogh(run4, Vallavan.Prism.Skin.Code.Run.Standard);
+                        Vallavan.Prism.Typex_UI_Skin.ogh(run4, Vallavan.Prism.Skin.Code.Run.SingleSpace);
                         container.Append(Vallavan.Prism.ViewModel.TextContent.NewInline(run4));
 
                         Container.AppendExpression(declaration, container, expression);
@@ -2525,7 +2528,7 @@ namespace af.ae
         {
             if (topSpaceBefore.contents)
             {
-                @this.AddChild<Vallavan.Prism.Mvvm.ViewModels.Al.Object.Spacer>(new Vallavan.Prism.Mvvm.ViewModels.Al.Object.Spacer());
+                @this.AddChild(new Vallavan.Prism.Mvvm.ViewModels.Al.Object.Spacer());
             }
 
             topSpaceBefore.contents = true;
@@ -2557,7 +2560,7 @@ namespace af.ae
 
             if (staticAnalysis is object)
             {
-                top.AddChild<Vallavan.Prism.ViewModel.DeclarationStaticAnalysisViewModel>(decl.staticAnalysis);
+                top.AddChild(decl.staticAnalysis);
             }
 
             // With structured annotations the annotations are shown by the declaration itself and
@@ -2567,7 +2570,7 @@ namespace af.ae
                 top.AddChildren<Vallavan.Prism.ViewModel.AnnotationViewModel>(decl.Annotations);
             }
 
-            top.AddChild<TDeclaration>(decl);
+            top.AddChild(decl);
         }
 
         internal static FSharpFunc<IEnumerable<T>, Unit> AddDeclarationGroup<T>(Vallavan.Prism.ViewModel.ObjectViewModel @this, FSharpRef<bool> topSpaceBefore) where T : Vallavan.Prism.ViewModel.DeclarationViewModel
@@ -3112,7 +3115,7 @@ namespace af.ae
 
                 Vallavan.Prism.ViewModel.ObjectContextViewModel context = annoVM.context;
 
-                Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.myf(declRef, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context,
+                Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.DecorateRun(declRef, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context,
                     run, FSharpOption<Vallavan.Semantics.Link>.Some(sourceLink), null,
                     FSharpOption<bool>.Some(annoVM.context.jlf.leftClickToNavigate));
             }
@@ -3466,7 +3469,7 @@ namespace af.ae
                     titleBuilder.title(errorBuilder.error(null),
                     "Error"), "Error trying to copy source code lines to clipboard.");
 
-                Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.nwl(notifications, notifRequest);
+                Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.Notify(notifications, notifRequest);
 
                 // The template has an {Error} placeholder but no values are passed, so the
                 // exception itself carries the detail.
@@ -3519,7 +3522,7 @@ namespace af.ae
                     titleBuilder.title(errorBuilder.error(null),
                     "Error"), "Error trying to copy source code lines to clipboard.");
 
-                Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.nwl(notifications, notifRequest);
+                Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.Notify(notifications, notifRequest);
 
                 Vallavan.Basis.Typex_ILogger.__n53029882100f748671efe218(@this.Logger, exn, "Error trying to copy source code lines to clipboard: {Error}",
                     Array.Empty<object>()
@@ -3576,7 +3579,7 @@ namespace af.ae
                     titleBuilder.title(errorBuilder.error(null),
                     "Error"), "Error trying to copy source code lines to text file.");
 
-                Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.nwl(notifications, notifRequest);
+                Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.Notify(notifications, notifRequest);
 
                 Vallavan.Basis.Typex_ILogger.__n53029882100f748671efe218(@this.Logger, exn, "Error trying to copy source code lines to text file: {Error}",
                     Array.Empty<object>()

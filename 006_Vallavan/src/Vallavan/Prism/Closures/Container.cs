@@ -72,9 +72,9 @@ internal SaveSnapshotStart(global::Vallavan.Prism.ViewModel.MainWindowViewModel 
 /// </summary>
 public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::Microsoft.FSharp.Core.Unit unitVar)
 {
-	// The Some(false) and null arguments are passed through to nsz, and their meaning is defined
-	// there. The dialog result decides whether any of the later steps run at all.
-	global::Microsoft.FSharp.Core.FSharpOption<global::System.IO.FileInfo> selection = global::Vallavan.Prism.Typex_IDialogService.nsz(viewModel.dialogService, "Save usage metrics snapshot", ".json", "Snapshot files (*.json)|*.json", global::Microsoft.FSharp.Core.FSharpOption<bool>.Some(false), null);
+	// Some(false) turns off the overwrite prompt and null leaves the existence check to the
+	// dialog service. The dialog result decides whether any of the later steps run at all.
+	global::Microsoft.FSharp.Core.FSharpOption<global::System.IO.FileInfo> selection = global::Vallavan.Prism.Typex_IDialogService.TrySaveFileDialog(viewModel.dialogService, "Save usage metrics snapshot", ".json", "Snapshot files (*.json)|*.json", global::Microsoft.FSharp.Core.FSharpOption<bool>.Some(false), null);
 	// A null FSharpOption is None, meaning the dialog produced no file. The command then completes
 	// with unit, and no sleeps, collections or writes happen.
 	if(selection != null)
@@ -180,7 +180,7 @@ public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.F
 	// The thread switch comes before the last collection and the snapshot write. WriteSnapshotStep
 	// reads Application.Current.Windows, and WPF windows belong to the dispatcher thread, so
 	// moving the window read ahead of this bind could touch them from a thread-pool thread.
-	global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> switchThread = global::Vallavan.Prism.Typex_Threading.orr();
+	global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> switchThread = global::Vallavan.Prism.Typex_Threading.switchToUI();
 	return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Microsoft.FSharp.Core.Unit>(new global::Vallavan.Prism.Closures.Container.BindSwitchThread(viewModel, fileName, switchThread));
 }
 }

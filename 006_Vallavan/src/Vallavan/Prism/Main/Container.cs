@@ -188,13 +188,13 @@ internal static partial class Container
         // picked.Item, which is only valid on Some.
         if (picked.IsNone)
         {
-            NotificationViewModelExtensions.Show(workspace.Notifications, "You did not pick an object", null, null, null, null, null, null);
+            Typex_Map_NotificationViewModel.Notify(workspace.Notifications, "You did not pick an object", null, null, null, null, null, null, null);
             return;
         }
 
         // The picked symbol id is formatted with the invariant culture, so the message is the same
         // regardless of the user's locale.
-        NotificationViewModelExtensions.Show(workspace.Notifications, "You picked " + picked.Item.ToString(CultureInfo.InvariantCulture), null, null, null, null, null, null);
+        Typex_Map_NotificationViewModel.Notify(workspace.Notifications, "You picked " + picked.Item.ToString(CultureInfo.InvariantCulture), null, null, null, null, null, null, null);
     }
 
     /// <summary>
@@ -208,7 +208,7 @@ internal static partial class Container
             Reports.saveObjectDependenciesAsync(workspace.workspaceService, Reports.DeveloperSqlOutput, FSharpOption<OperationViewModel>.Some(op)));
         // The operation view model is passed into the report so that its progress is shown in the
         // workspace operations list. Failures are reported through workspace.logger.
-        OperationsViewModelExtensions.RunAsync(workspace.operations, work, workspace.logger, null, null, null);
+        Typex_Map_OperationsViewModel.StartOperation(workspace.operations, work, workspace.logger, null, null, null);
     }
 
     /// <summary>
@@ -218,12 +218,12 @@ internal static partial class Container
     /// <param name="_">The parent object that triggered the event, from WPF.</param>
     internal static void SaveNameResolution(WorkspaceViewModel workspace, object _)
     {
-        // This overload of RunAsync hands the work both the operation and a second async, passed
+        // The suspendable operation hands the work both the operation and a second async, passed
         // on as the report's fourth argument. The tuple must be unpacked in that order: Item1 is
         // the operation and Item2 is the async.
         var work = FuncConvert.FromFunc<Tuple<OperationViewModel, FSharpAsync<Unit>>, FSharpAsync<Unit>>(args =>
             Reports.saveNameResolutionAsync(workspace.workspaceService, null, Reports.DeveloperSqlOutput, args.Item2, FSharpOption<OperationViewModel>.Some(args.Item1)));
-        OperationsViewModelExtensions.RunAsync(workspace.operations, work, workspace.logger, null, null);
+        Typex_Map_OperationsViewModel.StartSuspendableOperation(workspace.operations, work, workspace.logger, null, null);
     }
 
     /// <summary>
@@ -394,7 +394,7 @@ internal static partial class Container
         // reads current.Item, which is only valid on Some.
         if (current.IsNone)
         {
-            NotificationViewModelExtensions.ShowDescribed(workspace.Notifications, "Go to object", FSharpOption<string>.Some("Please navigate to a page first."), null, null, null, null, null);
+            Typex_Map_NotificationViewModel.Notify(workspace.Notifications, "Go to object", FSharpOption<string>.Some("Please navigate to a page first."), null, null, null, null, null, null);
             return;
         }
 
@@ -419,7 +419,7 @@ internal static partial class Container
                 var kind = PageLayoutQuery.kindOf(mi.Item);
                 if (kind == null)
                 {
-                    NotificationViewModelExtensions.ShowDescribed(workspace.Notifications, "No layout", FSharpOption<string>.Some("This page object has no layout section."), null, null, null, null, null);
+                    Typex_Map_NotificationViewModel.Notify(workspace.Notifications, "No layout", FSharpOption<string>.Some("This page object has no layout section."), null, null, null, null, null, null);
                     return;
                 }
 
@@ -429,7 +429,7 @@ internal static partial class Container
                 var layout = PageLayoutQuery.computeFromOutline(trees, kind.Value);
                 if (layout == null)
                 {
-                    NotificationViewModelExtensions.ShowDescribed(workspace.Notifications, "No layout", FSharpOption<string>.Some("This page object has no layout section."), null, null, null, null, null);
+                    Typex_Map_NotificationViewModel.Notify(workspace.Notifications, "No layout", FSharpOption<string>.Some("This page object has no layout section."), null, null, null, null, null, null);
                     return;
                 }
 
@@ -444,6 +444,6 @@ internal static partial class Container
                 return;
         }
 
-        NotificationViewModelExtensions.ShowDescribed(workspace.Notifications, "Not a page", FSharpOption<string>.Some("Please navigate to a page, page extension, or page customization."), null, null, null, null, null);
+        Typex_Map_NotificationViewModel.Notify(workspace.Notifications, "Not a page", FSharpOption<string>.Some("Please navigate to a page, page extension, or page customization."), null, null, null, null, null, null);
     }
 }
