@@ -68,7 +68,7 @@ namespace Vallavan.Prism
                 // The view id is resolved to a declaration reference and attached to the run with
                 // the change's link, so the name navigates to the modified view; left-click
                 // navigation follows the context setting.
-                DeclarationReferenceExtensions.DecorateRun(SemanticAnalysis.resolveIdentifier(@this.context.jkz, @this.viewId, MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context.Symbols), MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context, fsharpObject0, this0.contents.GetLink(), null, Microsoft.FSharp.Core.FSharpOption<bool>.Some(@this.context.jlf.leftClickToNavigate));
+                Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.DecorateRun(SemanticAnalysis.resolveIdentifier(@this.context.jkz, @this.viewId, MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context.Symbols), MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context, fsharpObject0, this0.contents.GetLink(), null, Microsoft.FSharp.Core.FSharpOption<bool>.Some(@this.context.jlf.leftClickToNavigate));
                 System.Windows.Documents.Run run = fsharpObject0;
                 run.BaselineAlignment = System.Windows.BaselineAlignment.Center;
                 fsharpObject.textBlock.Inlines.Add(run);
@@ -299,7 +299,7 @@ namespace Vallavan.Prism
                 // The anchor name is resolved and linked like other declaration references, so it
                 // opens the anchored declaration; whether a left click navigates comes from the
                 // context setting.
-                DeclarationReferenceExtensions.DecorateRun(SemanticAnalysis.resolveIdentifier(@this.context.jkz, @this.anchorId, MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context.Symbols), MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context, fsharpObject0, this0.contents.GetLink(), null, Microsoft.FSharp.Core.FSharpOption<bool>.Some(@this.context.jlf.leftClickToNavigate));
+                Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.DecorateRun(SemanticAnalysis.resolveIdentifier(@this.context.jkz, @this.anchorId, MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context.Symbols), MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context, fsharpObject0, this0.contents.GetLink(), null, Microsoft.FSharp.Core.FSharpOption<bool>.Some(@this.context.jlf.leftClickToNavigate));
                 run0 = fsharpObject0;
                 run0.BaselineAlignment = System.Windows.BaselineAlignment.Center;
                 fsharpObject.textBlock.Inlines.Add(run0);
@@ -327,7 +327,7 @@ namespace Vallavan.Prism
                 run0.BaselineAlignment = System.Windows.BaselineAlignment.Center;
                 fsharpObject.textBlock.Inlines.Add(run0);
                 fsharpObject0 = new System.Windows.Documents.Run(@this.anchorId.Name);
-                DeclarationReferenceExtensions.DecorateRun(SemanticAnalysis.resolveIdentifier(@this.context.jkz, @this.anchorId, MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context.Symbols), MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context, fsharpObject0, this0.contents.GetLink(), null, Microsoft.FSharp.Core.FSharpOption<bool>.Some(@this.context.jlf.leftClickToNavigate));
+                Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.DecorateRun(SemanticAnalysis.resolveIdentifier(@this.context.jkz, @this.anchorId, MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context.Symbols), MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context, fsharpObject0, this0.contents.GetLink(), null, Microsoft.FSharp.Core.FSharpOption<bool>.Some(@this.context.jlf.leftClickToNavigate));
                 run0 = fsharpObject0;
                 run0.BaselineAlignment = System.Windows.BaselineAlignment.Center;
                 fsharpObject.textBlock.Inlines.Add(run0);
@@ -357,7 +357,7 @@ namespace Vallavan.Prism
                 run0.BaselineAlignment = System.Windows.BaselineAlignment.Center;
                 fsharpObject.textBlock.Inlines.Add(run0);
                 fsharpObject0 = new System.Windows.Documents.Run(@this.anchorId.Name);
-                DeclarationReferenceExtensions.DecorateRun(SemanticAnalysis.resolveIdentifier(@this.context.jkz, @this.anchorId, MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context.Symbols), MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context, fsharpObject0, this0.contents.GetLink(), null, Microsoft.FSharp.Core.FSharpOption<bool>.Some(@this.context.jlf.leftClickToNavigate));
+                Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.DecorateRun(SemanticAnalysis.resolveIdentifier(@this.context.jkz, @this.anchorId, MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context.Symbols), MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context, fsharpObject0, this0.contents.GetLink(), null, Microsoft.FSharp.Core.FSharpOption<bool>.Some(@this.context.jlf.leftClickToNavigate));
                 run0 = fsharpObject0;
                 run0.BaselineAlignment = System.Windows.BaselineAlignment.Center;
                 fsharpObject.textBlock.Inlines.Add(run0);

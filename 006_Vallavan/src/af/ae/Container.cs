@@ -1355,22 +1355,22 @@ namespace af.ae
         /// </summary>
         internal static FSharpFunc<T, bool> MainWindowCanExecute1<T>(Vallavan.Prism.ViewModel.MainWindowViewModel viewModel)
         {
-            return new h.ae.Container.dga<T>(viewModel);
+            return new h.ae.Container.CanBrowseLatestReleaseNotes<T>(viewModel);
         }
 
         internal static FSharpFunc<T, Unit> MainWindowExecute1<T>(Vallavan.Prism.ViewModel.MainWindowViewModel viewModel)
         {
-            return new h.ae.Container.dgb<T>(viewModel);
+            return new h.ae.Container.BrowseLatestReleaseNotes<T>(viewModel);
         }
 
         internal static FSharpFunc<T, bool> MainWindowCanExecute2<T>(Vallavan.Prism.ViewModel.MainWindowViewModel viewModel)
         {
-            return new h.ae.Container.dgc<T>(viewModel);
+            return new h.ae.Container.CanOpenRecentItem<T>(viewModel);
         }
 
         internal static FSharpFunc<T, Unit> MainWindowExecute2<T>(Vallavan.Prism.ViewModel.MainWindowViewModel viewModel)
         {
-            return new h.ae.Container.dgd<T>(viewModel);
+            return new h.ae.Container.OpenRecentItem<T>(viewModel);
         }
 
         /// <summary>
@@ -1384,7 +1384,7 @@ namespace af.ae
 
             // Version is read twice: once parsed into System.Version for range matching and once
             // as raw text for text matching.
-            string tempVersionString = moduleDefinition.Version;
+            string tempVersionString = moduleDefinition.Version?.ToString();
             FSharpOption<System.Version> tempTryParse = null;
             if (tempVersionString is object)
             {
@@ -1447,7 +1447,7 @@ namespace af.ae
                 name = "";
             }
 
-            string tempVer2 = moduleDefinition.Version;
+            string tempVer2 = moduleDefinition.Version?.ToString();
 
             if (tempVer2 is object)
             {
@@ -1551,7 +1551,7 @@ namespace af.ae
         {
             Vallavan.Prism.Mvvm.ViewModels.Al.Module.ModuleViewModel moduleDefinition = viewModel.ModuleDefinition;
 
-            string tempVersionString = moduleDefinition.Version;
+            string tempVersionString = moduleDefinition.Version?.ToString();
             FSharpOption<System.Version> tempTryParse = null;
             if (tempVersionString is object)
             {
@@ -1611,7 +1611,7 @@ namespace af.ae
                 name = "";
             }
 
-            string tempVer2 = moduleDefinition.Version;
+            string tempVer2 = moduleDefinition.Version?.ToString();
 
             if (tempVer2 is object)
             {
@@ -1785,7 +1785,7 @@ namespace af.ae
 
                 // Equality uses F# generic equality, so structurally equal severities match even
                 // if they are distinct instances.
-                if (severity.Equals(Vallavan.Workspace.NestedProjectSeverity.Error, LanguagePrimitives.GenericEqualityComparer))
+                if (severity.Equals(Vallavan.Workspace.NestedProjectSeverity.Error))
                 {
                     return true;
                 }
@@ -1812,7 +1812,7 @@ namespace af.ae
                 Vallavan.Workspace.NestedProjectAdvisory advisory = list.HeadOrDefault;
                 Vallavan.Workspace.NestedProjectSeverity severity = advisory.Severity;
 
-                if (severity.Equals(Vallavan.Workspace.NestedProjectSeverity.Error, LanguagePrimitives.GenericEqualityComparer))
+                if (severity.Equals(Vallavan.Workspace.NestedProjectSeverity.Error))
                 {
                     return true;
                 }
@@ -2003,7 +2003,7 @@ namespace af.ae
                 // search is picked up; parseOrDefault keeps an invalid setting from failing here.
                 Vallavan.Basis.TextSearchKind kindValue = Vallavan.Prism.ViewModel.TextSearchKindSetting.parseOrDefault(settings.OutlineTextSearchKindString);
 
-                if (textSearchKind.Equals(kindValue, LanguagePrimitives.GenericEqualityComparer))
+                if (textSearchKind.Equals(kindValue))
                 {
                     return array[i];
                 }
@@ -2138,12 +2138,12 @@ namespace af.ae
 
         internal static FSharpFunc<T, bool> DeclarationCanExecute<T>(Vallavan.Prism.ViewModel.DeclarationViewModel @this)
         {
-            return new h.ae.Container.dtl<T>(@this);
+            return new Prism.Core.Closures.Container.IsCodeGraphReady<T>(@this);
         }
 
         internal static FSharpFunc<T, Unit> DeclarationExecute<T>(Vallavan.Prism.ViewModel.DeclarationViewModel @this, Vallavan.Semantics.DeclarationReference globalDeclRef)
         {
-            return new h.ae.Container.dtn<T>(@this, globalDeclRef);
+            return new Prism.Core.Closures.Container.FindGlobalDeclaration<T>(@this, globalDeclRef);
         }
 
         /// <summary>
@@ -2236,7 +2236,7 @@ namespace af.ae
 
         internal static FSharpFunc<T, Unit> FeatureCommandExecute<T>(Vallavan.Prism.FeatureCommand cmd)
         {
-            return new h.ae.Container.dto<T>(cmd);
+            return new Prism.Core.Closures.Container.ExecuteCommand<T>(cmd);
         }
 
         /// <summary>
@@ -2439,17 +2439,17 @@ namespace af.ae
 
         internal static FSharpFunc<T, bool> StaticCanExecute<T>()
         {
-            return h.ae.Container.duc<T>.lou;
+            return Prism.Core.Closures.Container.AlwaysFalse<T>.Instance;
         }
 
         internal static FSharpFunc<T, Unit> StaticExecute<T>()
         {
-            return h.ae.Container.dud<T>.lov;
+            return Prism.Core.Closures.Container.Ignore<T>.Instance;
         }
 
         internal static FSharpFunc<T, bool> EventPublisherCanExecute<T>(Vallavan.Prism.ViewModel.ObjectContextViewModel context, Vallavan.Prism.ViewModel.EventPublisherScenario scenario)
         {
-            return new h.ae.Container.due<T>(context, scenario);
+            return new Prism.Core.Closures.Container.IsScenarioApplicable<T>(context, scenario);
         }
 
         internal static void ExecuteEventPublisherCommand(Vallavan.Prism.ViewModel.ObjectContextViewModel context, Vallavan.Prism.ViewModel.EventPublisherScenario scenario, object arg)
@@ -2500,7 +2500,7 @@ namespace af.ae
 
         internal static FSharpFunc<string, FSharpFunc<T, bool>> StaticFilterPredicate<T>()
         {
-            return h.ae.Container.dug<T>.low;
+            return Prism.Core.Closures.Container.ParseNameFilter<T>.Instance;
         }
 
         /// <summary>
@@ -3334,7 +3334,7 @@ namespace af.ae
         /// </summary>
         internal static int LeadingWhitespaceLength(string s)
         {
-            return SeqModule.Length<char>(SeqModule.TakeWhile<char>(h.ae.Container.eho.lro, s));
+            return SeqModule.Length<char>(SeqModule.TakeWhile<char>(h.ae.Container.IsSpace.Instance, s));
         }
 
         /// <summary>

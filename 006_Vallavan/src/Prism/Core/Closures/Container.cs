@@ -25,6 +25,15 @@ namespace Prism.Core.Closures
     {
         internal sealed partial class FileDigest : FSharpFunc<Unit, Unit>
         {
+            public PrettyTextBuilder sb;
+            public ContextualizedXliffTranslationUnit ctu;
+
+            internal FileDigest(PrettyTextBuilder sb, ContextualizedXliffTranslationUnit ctu)
+            {
+                this.sb = sb;
+                this.ctu = ctu;
+            }
+
             public override Unit Invoke(Unit unitVar0)
             {
                 // Original is written both first and last. Any change to this block alters the
@@ -92,7 +101,7 @@ namespace Prism.Core.Closures
 
             public override Unit Invoke(Unit unitVar0)
             {
-                sb.AppendLine("Text = " + tu.Source.Text);
+                sb.AppendLine("Text = " + tu.Source);
                 return null;
             }
         }
@@ -173,7 +182,7 @@ namespace Prism.Core.Closures
 
             public override Unit Invoke(Unit unitVar0)
             {
-                global::Prism.Core.Common.Container.AppendFileDigest(sb, transUnit);
+                new FileDigest(sb, transUnit).Invoke(null);
                 return null;
             }
         }
@@ -182,6 +191,11 @@ namespace Prism.Core.Closures
         internal sealed class IsCodeGraphReady<T> : FSharpFunc<T, bool>
         {
             public DeclarationViewModel @this;
+
+            internal IsCodeGraphReady(DeclarationViewModel @this)
+            {
+                this.@this = @this;
+            }
 
             /// <summary>
             /// The argument is ignored. Readiness is read fresh from the view model on every call.
@@ -197,6 +211,12 @@ namespace Prism.Core.Closures
         {
             public DeclarationViewModel @this;
             public DeclarationReference globalDeclRef;
+
+            internal FindGlobalDeclaration(DeclarationViewModel @this, DeclarationReference globalDeclRef)
+            {
+                this.@this = @this;
+                this.globalDeclRef = globalDeclRef;
+            }
 
             public override Unit Invoke(T _arg88)
             {
@@ -216,7 +236,7 @@ namespace Prism.Core.Closures
                     NotificationCollectionViewModel found = MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context.Notifications;
                     Typex_Map_NotificationViewModel.Add(found, "Declaration found",
                         FSharpOption<string>.Some("Node ID = " + nodeId.Value.ToString(null, CultureInfo.InvariantCulture)),
-                        null, null, null, null, null);
+                        null, null, null, null, null, null);
                     return null;
                 }
 
@@ -419,13 +439,13 @@ namespace Prism.Core.Closures
                 // would need to be passed here as well.
                 var behavior = new LinkNavigationBehaviorOptions(
                     FSharpValueOption<bool>.NewValueSome(true),
-                    defaults.Focus,
-                    defaults.Highlight,
-                    defaults.AddToHistory,
-                    defaults.OpenInNewTab);
+                    defaults.ReloadPolicy,
+                    defaults.EnsureObjectPageShown,
+                    defaults.FocusInObjectIndex,
+                    defaults.ErrorPolicy);
                 // Navigation starts from the applied source link, so the jump has an origin. The
-                // first behaviour flag is forced to true. Focus, highlight, history and new-tab
-                // settings keep their default values.
+                // target is shown in its base object; the reload policy, the object page, the
+                // index focus and the error policy keep their default values.
                 return navigator.GoToAsync(new LinkNavigationOptions(targetLink, sourceLink,
                     FSharpOption<LinkNavigationBehaviorOptions>.Some(behavior)));
             }
@@ -529,7 +549,7 @@ namespace Prism.Core.Closures
 
             public override Unit Invoke(T arg00)
             {
-                global::Prism.Core.Common.Container.InvokeRelatedScenarioCommand(context, scenario, arg00);
+                global::af.ae.Container.ExecuteEventPublisherCommand(context, scenario, arg00);
                 return null;
             }
         }
@@ -565,7 +585,7 @@ namespace Prism.Core.Closures
             public override bool Invoke(T arg00)
             {
                 // Matching of each item is delegated to the shared filter logic.
-                return global::Prism.Core.Common.Container.MatchesFilter(filter, arg00);
+                return global::af.ae.Container.ObjectUsageMatches(filter, arg00);
             }
         }
 

@@ -11,7 +11,6 @@ using Vallavan.Workspace;
 using System.Windows;
 using System.Windows.Documents;
 using TextElement = Vallavan.Prism.Skin.Header.TextElement;
-using UI = Vallavan.Prism.Zalleren_UI_Skin;
 
 namespace Vallavan.Prism
 {
@@ -29,7 +28,7 @@ namespace Vallavan.Prism
             {
                 var outerInlines = new TextContentContainer();
                 var nameInline = new Run(@this.Name);
-                UI.Highlight(nameInline, TextElement.NameDeclaration);
+                Typex_UI_Skin.ApplySkin(nameInline, TextElement.Name);
 
                 // The context menu is attached to the name run only, so right-clicking the
                 // separator or type text does not offer declaration actions.
@@ -42,7 +41,7 @@ namespace Vallavan.Prism
                 separatorInline.BaselineAlignment = BaselineAlignment.Center;
                 outerInlines.textBlock.Inlines.Add(separatorInline);
                 var typeInline = new Run(@this.systemPartType.Name);
-                UI.Highlight(typeInline, WorkspaceQuery.CodeKind.ObjectType);
+                Typex_UI_Skin.ApplySkin(typeInline, Vallavan.Services.WorkspaceQuery.CodeKind.ObjectType);
                 typeInline.ToolTip = "System part";
                 typeInline.BaselineAlignment = BaselineAlignment.Center;
                 outerInlines.textBlock.Inlines.Add(typeInline);
@@ -61,10 +60,10 @@ namespace Vallavan.Prism
                 // This locally built reference feeds only the navigation link; the context menu
                 // below still uses the view model's own globalDeclRef, so the two must identify
                 // the same node.
-                var globalDeclRef = @this.context.Globalize(DeclarationReference.NewPageControlDeclarationReference(new PageControlNode((@this.identifier), fqn)));
+                var globalDeclRef = @this.context.Globalize(DeclarationReference.NewPageControlDeclarationReference(new PageControlNode((@this.identifier), fqn == null ? null : FSharpOption<Vallavan.Syntax.ObjectReference>.Some(fqn.Value.Object))));
                 var outerInlines = new TextContentContainer();
                 var nameInline = new Run(@this.Name);
-                UI.Highlight(nameInline, TextElement.NameDeclaration);
+                Typex_UI_Skin.ApplySkin(nameInline, TextElement.Name);
                 @this.AddDeclarationReferenceContextMenu(NodeLabel.PagePartControl, @this.globalDeclRef, nameInline);
                 nameInline.BaselineAlignment = BaselineAlignment.Center;
                 outerInlines.textBlock.Inlines.Add(nameInline);
@@ -73,8 +72,8 @@ namespace Vallavan.Prism
                 outerInlines.textBlock.Inlines.Add(separatorInline);
                 // The link is computed against the workspace symbols at build time, so it reflects
                 // the workspace as it stood when the header was constructed.
-                var linkString = @this.context.ShowInBaseObject(Zalleren_DeclarationReference_Link.GetLink(globalDeclRef, MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context.Symbols));
-                var referenceInline = @this.partRef.ReferenceUI(FSharpOption<Link>.Some(linkString), FSharpOption<ObjectReferenceFormat>.Some(ObjectReferenceFormat.Reference), FSharpOption<bool>.Some(@this.context.settings.leftClickToNavigate), null);
+                var linkString = @this.context.ShowInBaseObject(Typex_DeclarationReference_Link.ToLink(globalDeclRef, MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context.Symbols));
+                var referenceInline = @this.partRef.ReferenceUI(FSharpOption<Link>.Some(linkString), FSharpOption<ObjectReferenceFormat>.Some(ObjectReferenceFormat.Reference), FSharpOption<bool>.Some(@this.context.options.leftClickToNavigate), null);
 
                 // Append is used instead of adding a Run because ReferenceUI returns its own UI,
                 // which may hold more than one inline.
@@ -94,10 +93,10 @@ namespace Vallavan.Prism
                 FSharpOption<QualifiedObjectReference> fqn =
                     LanguagePrimitives.GenericEquality(@this.controlRef, null) ? null : @this.controlRef.qualifiedObjectRef.Value;
                 var globalDeclRef = @this.context.Globalize(DeclarationReference.NewPageControlDeclarationReference(
-                    new PageControlNode((@this.identifier), fqn)));
+                    new PageControlNode((@this.identifier), fqn == null ? null : FSharpOption<Vallavan.Syntax.ObjectReference>.Some(fqn.Value.Object))));
                 var outerInlines = new TextContentContainer();
                 var nameInline = new Run(@this.Name);
-                UI.Highlight(nameInline, TextElement.NameDeclaration);
+                Typex_UI_Skin.ApplySkin(nameInline, TextElement.Name);
                 @this.AddDeclarationReferenceContextMenu(NodeLabel.PageUserControl, @this.globalDeclRef, nameInline);
                 nameInline.BaselineAlignment = BaselineAlignment.Center;
                 outerInlines.textBlock.Inlines.Add(nameInline);
@@ -107,7 +106,7 @@ namespace Vallavan.Prism
                 var controlRefInline = new Run(@this.controlRefName);
                 // The referenced control name is styled as a declaration name until code
                 // appearance is applied below, which only happens when a qualified name exists.
-                UI.Highlight(controlRefInline, TextElement.NameDeclaration);
+                Typex_UI_Skin.ApplySkin(controlRefInline, TextElement.Name);
                 controlRefInline.BaselineAlignment = BaselineAlignment.Center;
                 outerInlines.textBlock.Inlines.Add(controlRefInline);
                 // The tooltip needs controlRef itself, so it is set under the same null guard as
@@ -123,7 +122,7 @@ namespace Vallavan.Prism
 
                     // Code appearance turns the run into a navigable reference;
                     // leftClickToNavigate decides whether a plain click navigates.
-                    DeclarationReferenceExtensions.ApplyCodeAppearance(DeclarationReference.NewObjectReference(r), MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context, controlRefInline, @this.GetLink(), null, FSharpOption<bool>.Some(@this.context.settings.leftClickToNavigate));
+                    Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.DecorateRun(DeclarationReference.NewObjectReference(r), MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context, controlRefInline, @this.GetLink(), null, FSharpOption<bool>.Some(@this.context.options.leftClickToNavigate));
                 }
 
                 return outerInlines.textBlock;
@@ -141,7 +140,7 @@ namespace Vallavan.Prism
             {
                 var outerInlines = new TextContentContainer();
                 var nameInline = new Run(@this.identifier.Name);
-                UI.Highlight(nameInline, TextElement.NameDeclaration);
+                Typex_UI_Skin.ApplySkin(nameInline, TextElement.Name);
                 @this.AddDeclarationReferenceContextMenu(nodeLabel, globalDeclRef, nameInline);
                 nameInline.BaselineAlignment = BaselineAlignment.Center;
                 outerInlines.textBlock.Inlines.Add(nameInline);
@@ -169,7 +168,7 @@ namespace Vallavan.Prism
             {
                 var outerInlines = new TextContentContainer();
                 var nameInline = new Run(@this.identifier.Name);
-                UI.Highlight(nameInline, TextElement.NameDeclaration);
+                Typex_UI_Skin.ApplySkin(nameInline, TextElement.Name);
                 @this.AddDeclarationReferenceContextMenu(NodeLabel.PageActionRef, @this.globalDeclRef, nameInline);
                 nameInline.BaselineAlignment = BaselineAlignment.Center;
                 outerInlines.textBlock.Inlines.Add(nameInline);
@@ -179,9 +178,9 @@ namespace Vallavan.Prism
                 var moveActionInline = new Run(@this.referencedActionId.Name);
                 // The referenced action is resolved relative to this node's path, so the same
                 // action name resolves to different targets on different pages.
-                DeclarationReferenceExtensions.ApplyCodeAppearance(
+                Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.DecorateRun(
                         SemanticAnalysis.Combine(@this.context.nodePath, @this.referencedActionId, MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context.Symbols),
-                        MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context, moveActionInline, @this.GetLink(), null, FSharpOption<bool>.Some(@this.context.settings.leftClickToNavigate));
+                        MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context, moveActionInline, @this.GetLink(), null, FSharpOption<bool>.Some(@this.context.options.leftClickToNavigate));
                 moveActionInline.BaselineAlignment = BaselineAlignment.Center;
                 outerInlines.textBlock.Inlines.Add(moveActionInline);
                 return outerInlines.textBlock;
@@ -195,7 +194,7 @@ namespace Vallavan.Prism
             {
                 var outerInlines = new TextContentContainer();
                 var nameInline = new Run(@this.identifier.Name);
-                UI.Highlight(nameInline, TextElement.NameDeclaration);
+                Typex_UI_Skin.ApplySkin(nameInline, TextElement.Name);
                 @this.AddDeclarationReferenceContextMenu(NodeLabel.PageCustomAction, @this.globalDeclRef, nameInline);
                 nameInline.BaselineAlignment = BaselineAlignment.Center;
                 outerInlines.textBlock.Inlines.Add(nameInline);
@@ -222,16 +221,16 @@ namespace Vallavan.Prism
                 var outerInlines = new TextContentContainer();
                 // The label text is fixed; only the anchor name after it links to a declaration.
                 var anchorInline = new Run("anchor" + ": ");
-                UI.Highlight(anchorInline, TextElement.ChangeType);
+                Typex_UI_Skin.ApplySkin(anchorInline, TextElement.Title);
                 anchorInline.ToolTip = "Modify this anchor.";
                 anchorInline.BaselineAlignment = BaselineAlignment.Center;
                 outerInlines.textBlock.Inlines.Add(anchorInline);
                 var anchorLinkInline = new Run(@this.anchorId.Name);
                 // The anchor is resolved against the current node path; if it cannot be resolved
                 // the run keeps its text but navigation depends on what Combine returns.
-                DeclarationReferenceExtensions.ApplyCodeAppearance(
+                Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.DecorateRun(
                         SemanticAnalysis.Combine(@this.context.nodePath, @this.anchorId, MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context.Symbols),
-                        MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context, anchorLinkInline, @this.GetLink(), null, FSharpOption<bool>.Some(@this.context.settings.leftClickToNavigate));
+                        MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context, anchorLinkInline, @this.GetLink(), null, FSharpOption<bool>.Some(@this.context.options.leftClickToNavigate));
                 anchorLinkInline.BaselineAlignment = BaselineAlignment.Center;
                 outerInlines.textBlock.Inlines.Add(anchorLinkInline);
                 return outerInlines.textBlock;
@@ -264,16 +263,16 @@ namespace Vallavan.Prism
             {
                 var outerInlines = new TextContentContainer();
                 var anchorInline = new Run("anchor" + ": ");
-                UI.Highlight(anchorInline, TextElement.ChangeType);
+                Typex_UI_Skin.ApplySkin(anchorInline, TextElement.Title);
                 anchorInline.ToolTip = "Modify this anchor.";
                 anchorInline.BaselineAlignment = BaselineAlignment.Center;
                 outerInlines.textBlock.Inlines.Add(anchorInline);
                 var anchorLinkInline = new Run(@this.actionId.Name);
                 // Resolved like the control anchor above, using the modified action's id under
                 // this node's path.
-                DeclarationReferenceExtensions.ApplyCodeAppearance(
+                Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.DecorateRun(
                         SemanticAnalysis.Combine(@this.context.nodePath, @this.actionId, MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context.Symbols),
-                        MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context, anchorLinkInline, @this.GetLink(), null, FSharpOption<bool>.Some(@this.context.settings.leftClickToNavigate));
+                        MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context, anchorLinkInline, @this.GetLink(), null, FSharpOption<bool>.Some(@this.context.options.leftClickToNavigate));
                 anchorLinkInline.BaselineAlignment = BaselineAlignment.Center;
                 outerInlines.textBlock.Inlines.Add(anchorLinkInline);
                 return outerInlines.textBlock;
@@ -295,7 +294,7 @@ namespace Vallavan.Prism
             {
                 var outerInlines = new TextContentContainer();
                 var nameInline = new Run(@this.identifier.Name);
-                UI.Highlight(nameInline, TextElement.NameDeclaration);
+                Typex_UI_Skin.ApplySkin(nameInline, TextElement.Name);
                 @this.AddDeclarationReferenceContextMenu(NodeLabel.PageView, @this.globalDeclRef, nameInline);
                 nameInline.BaselineAlignment = BaselineAlignment.Center;
                 outerInlines.textBlock.Inlines.Add(nameInline);
@@ -318,9 +317,9 @@ namespace Vallavan.Prism
                 // A view modification has no separate label: the header is only the linked view
                 // name, with no context menu of its own.
                 var nameInline = new Run(@this.viewId.Name);
-                DeclarationReferenceExtensions.ApplyCodeAppearance(
+                Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.DecorateRun(
                         SemanticAnalysis.Combine(@this.context.nodePath, @this.viewId, MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context.Symbols),
-                        MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context, nameInline, @this.GetLink(), null, FSharpOption<bool>.Some(@this.context.settings.leftClickToNavigate));
+                        MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context, nameInline, @this.GetLink(), null, FSharpOption<bool>.Some(@this.context.options.leftClickToNavigate));
                 nameInline.BaselineAlignment = BaselineAlignment.Center;
                 outerInlines.textBlock.Inlines.Add(nameInline);
                 return outerInlines.textBlock;
