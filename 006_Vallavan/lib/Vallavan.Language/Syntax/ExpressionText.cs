@@ -7,10 +7,10 @@ namespace Vallavan.Syntax
     /// <summary>An expression written back as AL text, and where it starts in its source.</summary>
     public static class ExpressionText
     {
-        /// <summary>The expression as AL text: names as written, texts quoted, operators spaced.</summary>
+        /// <summary>The expression as AL text: names quoted where they need it, texts quoted, operators spaced.</summary>
         public static string Of(Expression expression) => expression switch
         {
-            Expression.Identifier id => id.Item.Name,
+            Expression.Identifier id => Extensions.ToSource(id.Item),
             Expression.String s => "'" + s.Item1.Replace("'", "''") + "'",
             Expression.Integer i => i.Item1.ToString(CultureInfo.InvariantCulture),
             Expression.Decimal d => d.Item1.ToString(CultureInfo.InvariantCulture),

@@ -2765,7 +2765,7 @@ namespace af.ae
         /// </summary>
         internal static void NavigateToDeclaration(Vallavan.Prism.ViewModel.ObjectReferenceViewModel objectReference, FSharpOption<Vallavan.Semantics.Link> sourceLink, Vallavan.Semantics.DeclarationReference declRef, RoutedEventArgs args)
         {
-            objectReference.context.Navigator.GoTo(new Vallavan.Prism.LinkNavigationOptions(Vallavan.Semantics.Typex_DeclarationReference_Link.__nc9c30183b36bd6cdaa113765(declRef, objectReference.context.Symbols), sourceLink, null));
+            objectReference.context.Navigator.GoTo(new Vallavan.Prism.LinkNavigationOptions(Vallavan.Semantics.Typex_DeclarationReference_Link.ToLink(declRef, objectReference.context.Symbols), sourceLink, null));
         }
 
         internal static FSharpFunc<T, Vallavan.Prism.CommandArgumentStatus> ObjectReferenceArgumentStatus1<T>(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this)
