@@ -6,6 +6,8 @@ using Microsoft.FSharp.Core;
 using Serilog;
 using StreamJsonRpc;
 using Vallavan.Remoting.Interface.Models;
+using Vallavan.Remoting.Interface.Models.Rpc;
+using Vallavan.Remoting.Interface.Services;
 using Vallavan.Services.ModelContextProtocol;
 using Vallavan.Syntax;
 
@@ -58,7 +60,10 @@ namespace Vallavan.Prism
                 {
                     using var pipe = new NamedPipeServerStream(pipeName, PipeDirection.InOut, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous);
                     await pipe.WaitForConnectionAsync(stop).ConfigureAwait(false);
-                    using JsonRpc rpc = JsonRpc.Attach(pipe, this);
+                    // The requests are the interface's methods, which this class implements explicitly.
+                    using var rpc = new JsonRpc(pipe);
+                    rpc.AddLocalRpcTarget<IPrismForALServer>(this, null);
+                    rpc.StartListening();
                     await rpc.Completion.WaitAsync(stop).ConfigureAwait(false);
                 }
                 catch (OperationCanceledException) when (stop.IsCancellationRequested)
