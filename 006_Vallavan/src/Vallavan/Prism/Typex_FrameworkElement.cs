@@ -27,4 +27,7 @@ public static class Typex_FrameworkElement
         element.Style = style;
         return true;
     }
+
+    /// <summary>TrySetStyle under the name the connect window calls it by.</summary>
+    public static bool ooj(FrameworkElement element, string key) => TrySetStyle(element, key);
 }

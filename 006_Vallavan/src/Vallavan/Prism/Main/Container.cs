@@ -404,9 +404,8 @@ internal static partial class Container
             case ObjectType.Page:
             case ObjectType.PageExtension:
             case ObjectType.PageCustomization:
-                // The module info is loaded asynchronously from the symbol index. Its Item is what
-                // decides the layout kind below, so it must be awaited before kindOf is called.
-                var mi = await FSharpAsync.StartAsTask(WorkspaceSymbolIndexExtensions.Value(workspace.workspaceService.Symbols, sym), null, null);
+                // The object's syntax, which the symbol index holds, decides the layout kind below.
+                var alObject = workspace.workspaceService.Symbols.Object(sym).Object;
 
                 var objectName = workspace.workspaceService.Symbols.Name(sym);
                 // The outline is built with CancellationToken.None, so once started it runs to
@@ -414,9 +413,9 @@ internal static partial class Container
                 var outline = await OutlineQuery.run(new OutlineQueryOptions(workspace.workspaceService.Symbols, sym, true, true, CancellationToken.None));
 
                 var trees = outline.Trees;
-                // A null kind means the object's module info yields no page layout kind. We stop
+                // A null kind means the object's syntax yields no page layout kind. We stop
                 // here with a notice, because computeFromOutline needs a kind value.
-                var kind = PageLayoutQuery.kindOf(mi.Item);
+                var kind = PageLayoutQuery.kindOf(alObject);
                 if (kind == null)
                 {
                     Typex_Map_NotificationViewModel.Notify(workspace.Notifications, "No layout", FSharpOption<string>.Some("This page object has no layout section."), null, null, null, null, null, null);
