@@ -1823,12 +1823,12 @@ namespace af.ae
 
         internal static FSharpFunc<T, bool> WorkspaceCanExecute1<T>(Vallavan.Prism.ViewModel.WorkspaceViewModel @this)
         {
-            return new h.ae.Container.dml<T>(@this);
+            return new h.ae.Container.IsViewChoiceChange<T> { @this = @this };
         }
 
         internal static FSharpFunc<T, Microsoft.FSharp.Control.FSharpAsync<Unit>> WorkspaceExecuteAsync1<T>(Vallavan.Prism.ViewModel.WorkspaceViewModel @this)
         {
-            return new h.ae.Container.dmm<T>(@this);
+            return new h.ae.Container.ChangeViewChoiceHandler<T> { @this = @this };
         }
 
         internal static FSharpFunc<T, Unit> WorkspaceExecute1<T>(Vallavan.Prism.ViewModel.WorkspaceViewModel workspace)
@@ -1867,22 +1867,22 @@ namespace af.ae
 
         internal static FSharpFunc<T, bool> WorkspaceCanExecuteStatic2<T>()
         {
-            return h.ae.Container.dow<T>.lnv;
+            return h.ae.Container.CanDumpSymbolIndex<T>.Instance;
         }
 
         internal static FSharpFunc<T, Unit> WorkspaceExecute4<T>(Vallavan.Prism.ViewModel.WorkspaceViewModel @this)
         {
-            return new h.ae.Container.dox<T>(@this);
+            return new h.ae.Container.DumpSymbolIndex<T> { @this = @this };
         }
 
         internal static FSharpFunc<T, bool> WorkspaceCanExecuteStatic3<T>()
         {
-            return h.ae.Container.doy<T>.lnw;
+            return h.ae.Container.CanDumpProceduralInsights<T>.Instance;
         }
 
         internal static FSharpFunc<T, Unit> WorkspaceExecute5<T>(Vallavan.Prism.ViewModel.WorkspaceViewModel @this)
         {
-            return new h.ae.Container.doz<T>(@this);
+            return new h.ae.Container.DumpProceduralInsights<T> { @this = @this };
         }
 
         /// <summary>
@@ -1951,8 +1951,8 @@ namespace af.ae
                 info.iwv,
                 info.iww,
                 @this.typeCounts[info.iwr],
-                new Func<bool>(new h.ae.Container.dpm(@this, info).Invoke),
-                new Action<bool>(new h.ae.Container.dpn(@this, info).Invoke)
+                new Func<bool>(new h.ae.Container.TypeToggleGetter { @this = @this, info = info }.Invoke),
+                new Action<bool>(new h.ae.Container.TypeToggleSetter { @this = @this, info = info }.Invoke)
             );
         }
 
@@ -2064,12 +2064,13 @@ namespace af.ae
         }
 
         /// <summary>
-        /// Returns a new map with the key's count changed by a shared update function; the input
-        /// map is immutable and stays as it was.
+        /// Returns a new map with the key's count one higher; the input map is immutable and stays
+        /// as it was.
         /// </summary>
         internal static FSharpMap<T, int> IncrementCount<T>(T key, FSharpMap<T, int> counts)
         {
-            return counts.Change(key, h.ae.Container.drg.lok);
+            // A key not counted yet starts at 1.
+            return counts.Change(key, FuncConvert.FromFunc((FSharpOption<int> count) => FSharpOption<int>.Some(count == null ? 1 : count.Value + 1)));
         }
 
         internal static FSharpFunc<T, Vallavan.Prism.CommandArgumentStatus> ElementArgumentStatus1<T>(Vallavan.Prism.ViewModel.ObjectElementViewModel @this)
@@ -3325,7 +3326,7 @@ namespace af.ae
 
         internal static FSharpFunc<T, Unit> CodeBlockExecute1<T>(Vallavan.Prism.ViewModel.CodeBlockViewModel codeBlock)
         {
-            return new h.ae.Container.ehn<T>(codeBlock);
+            return new h.ae.Container.CopyCodeBlockText<T>(codeBlock);
         }
 
         /// <summary>
@@ -3355,7 +3356,7 @@ namespace af.ae
 
         internal static FSharpFunc<T, Unit> CodeBlockExecute2<T>(Vallavan.Prism.ViewModel.CodeBlockViewModel codeBlock)
         {
-            return new h.ae.Container.ehr<T>(codeBlock);
+            return new h.ae.Container.CodeBlockAction<T>(codeBlock);
         }
 
         /// <summary>
@@ -3589,22 +3590,22 @@ namespace af.ae
 
         internal static FSharpFunc<T, bool> TranslationFileCanExecute1<T>(Vallavan.Prism.ViewModel.ApplicableTranslationFileViewModel @this)
         {
-            return new h.ae.Container.eiv<T>(@this);
+            return new h.ae.Container.IsExternalTranslation<T> { @this = @this };
         }
 
         internal static FSharpFunc<T, Unit> TranslationFileExecute1<T>(Vallavan.Prism.ViewModel.ApplicableTranslationFileViewModel @this, Vallavan.Prism.IMemorySafeWorkspaceService workspace)
         {
-            return new h.ae.Container.eiw<T>(workspace, @this);
+            return new h.ae.Container.SelectSourceModule<T> { workspace = workspace, @this = @this };
         }
 
         internal static FSharpFunc<T, bool> TranslationFileCanExecute2<T>(Vallavan.Prism.ViewModel.ApplicableTranslationFileViewModel @this)
         {
-            return new h.ae.Container.eix<T>(@this);
+            return new h.ae.Container.HasSourceModule<T> { @this = @this };
         }
 
         internal static FSharpFunc<T, Unit> TranslationFileExecute2<T>(Vallavan.Prism.ViewModel.ApplicableTranslationFileViewModel @this, Vallavan.Prism.IMemorySafeWorkspaceService workspace)
         {
-            return new h.ae.Container.eiy<T>(workspace, @this);
+            return new h.ae.Container.RevealSourceFile<T> { workspace = workspace, @this = @this };
         }
 
         /// <summary>
