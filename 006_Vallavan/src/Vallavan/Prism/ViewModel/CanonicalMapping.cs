@@ -8,7 +8,7 @@ using Microsoft.FSharp.Core;
 namespace Vallavan.Prism.ViewModel;
 
 [AutoOpen]
-public static class Typex_Map_HeaderVisualStyle
+public static partial class Typex_Map_HeaderVisualStyle
 {
 	/// <summary>
 	/// Maps a declaration reference to a header style. External references take the style of the
@@ -28,109 +28,109 @@ public static class Typex_Map_HeaderVisualStyle
 			switch (constructionClass.Tag)
 			{
 				case 0:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)3;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(3);
 				case 1:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)3;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(3);
 				case 2:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)3;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(3);
 				case 3:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)3;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(3);
 				case 4:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)3;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(3);
 				case 5:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)13;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(13);
 				case 6:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)18;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(18);
 				case 7:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)16;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(16);
 				case 8:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)16;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(16);
 				case 9:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)16;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(16);
 				case 10:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)17;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(17);
 				case 11:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)5;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(5);
 				case 12:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)5;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(5);
 				case 13:
 					// Case 51 is the only one that does not return, because it rewrites declRef
 					// and loops.
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)6;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(6);
 				case 14:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)6;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(6);
 				case 15:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)3;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(3);
 				case 16:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)3;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(3);
 				case 17:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)3;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(3);
 				case 18:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)14;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(14);
 				case 19:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)15;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(15);
 				case 20:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)15;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(15);
 				case 21:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)9;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(9);
 				case 22:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)9;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(9);
 				case 23:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)9;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(9);
 				case 24:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)10;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(10);
 				case 25:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)10;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(10);
 				case 26:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)10;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(10);
 				case 27:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)11;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(11);
 				case 28:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)11;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(11);
 				case 29:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)12;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(12);
 				case 30:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)12;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(12);
 				case 31:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)19;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(19);
 				case 32:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)7;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(7);
 				case 33:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)4;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(4);
 				case 34:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)21;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(21);
 				case 35:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)22;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(22);
 				case 36:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)7;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(7);
 				case 37:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)7;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(7);
 				case 38:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)7;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(7);
 				case 39:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)7;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(7);
 				case 40:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)4;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(4);
 				case 41:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)4;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(4);
 				case 42:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)7;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(7);
 				case 43:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)8;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(8);
 				case 44:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)8;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(8);
 				case 45:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)4;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(4);
 				case 46:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)4;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(4);
 				case 47:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)20;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(20);
 				case 48:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)3;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(3);
 				case 49:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)23;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(23);
 				case 50:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)24;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(24);
 				case 51:
 					{
 						var extern_ = (Vallavan.Semantics.DeclarationReference.ExternalReference)constructionClass;
@@ -139,15 +139,15 @@ public static class Typex_Map_HeaderVisualStyle
 					}
 					continue;
 				case 52:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)2;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(2);
 				case 53:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)3;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(3);
 				case 54:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)25;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(25);
 				// Any tag not listed, including cases added to the union later, falls back to
 				// style 3, the same style most other cases use.
 				default:
-					return (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)3;
+					return new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(3);
 			}
 		}
 	}
@@ -158,36 +158,36 @@ public static class Typex_Map_HeaderVisualStyle
 	/// </summary>
 	public static Vallavan.Prism.Mvvm.ViewModels.Al.Object.HeaderVisualStyle toHeaderVisualStyle(Vallavan.Graph.NodeLabel nodeLabel) => (int)nodeLabel switch
 	{
-		78 => (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)13,
-		79 => (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)18,
-		85 or 88 => (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)16,
-		86 => (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)17,
-		87 => (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)5,
-		>= 90 and <= 97 => (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)9,
-		99 or 112 => (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)11,
-		>= 100 and <= 108 => (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)10,
-		>= 109 and <= 111 => (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)9,
-		>= 114 and <= 116 => (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)10,
-		>= 117 and <= 119 => (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)11,
-		130 => (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)14,
-		131 => (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)6,
-		>= 190 and <= 212 => (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)15,
-		215 => (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)0,
-		>= 220 and <= 239 => (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)2,
-		304 => (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)22,
-		500 or 501 or 504 or 516 or 517 => (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)4,
-		502 or 505 or 511 or 512 or 518 => (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)7,
-		507 => (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)19,
-		508 => (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)21,
-		515 => (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)8,
-		520 => (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)20,
-		521 => (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)24,
-		522 => (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)23,
-		>= 601 and <= 606 => (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)9,
-		>= 607 and <= 612 => (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)10,
-		>= 613 and <= 618 => (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)11,
-		>= 625 and <= 627 => (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)7,
-		_ => (Mvvm.ViewModels.Al.Object.HeaderVisualStyle)3,
+		78 => new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(13),
+		79 => new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(18),
+		85 or 88 => new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(16),
+		86 => new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(17),
+		87 => new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(5),
+		>= 90 and <= 97 => new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(9),
+		99 or 112 => new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(11),
+		>= 100 and <= 108 => new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(10),
+		>= 109 and <= 111 => new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(9),
+		>= 114 and <= 116 => new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(10),
+		>= 117 and <= 119 => new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(11),
+		130 => new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(14),
+		131 => new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(6),
+		>= 190 and <= 212 => new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(15),
+		215 => new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(0),
+		>= 220 and <= 239 => new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(2),
+		304 => new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(22),
+		500 or 501 or 504 or 516 or 517 => new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(4),
+		502 or 505 or 511 or 512 or 518 => new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(7),
+		507 => new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(19),
+		508 => new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(21),
+		515 => new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(8),
+		520 => new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(20),
+		521 => new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(24),
+		522 => new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(23),
+		>= 601 and <= 606 => new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(9),
+		>= 607 and <= 612 => new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(10),
+		>= 613 and <= 618 => new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(11),
+		>= 625 and <= 627 => new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(7),
+		_ => new Mvvm.ViewModels.Al.Object.HeaderVisualStyle(3),
 	};
 }
 

@@ -28,7 +28,7 @@ using Vallavan.Prism.Mvvm.ViewModels.Tree;
 /// </summary>
 [Serializable]
 [CompilationMapping(SourceConstructFlags.RecordType)]
-public sealed class OutlineFilterState : IEquatable<OutlineFilterState>, IStructuralEquatable, IComparable<OutlineFilterState>, IComparable, IStructuralComparable
+public sealed partial class OutlineFilterState : IEquatable<OutlineFilterState>, IStructuralEquatable, IComparable<OutlineFilterState>, IComparable, IStructuralComparable
     {
     internal readonly Microsoft.FSharp.Collections.FSharpSet<global::Vallavan.Prism.ViewModel.OutlineFilterType> hidden;
     internal readonly Microsoft.FSharp.Collections.FSharpSet<global::Vallavan.Prism.ViewModel.ProcedureAccess> access;

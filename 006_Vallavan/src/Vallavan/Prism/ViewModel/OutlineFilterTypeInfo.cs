@@ -6,7 +6,7 @@ namespace Vallavan.Prism.ViewModel;
 /// </summary>
 [global::System.Serializable]
 [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
-public sealed class OutlineFilterTypeInfo : global::System.IEquatable<global::Vallavan.Prism.ViewModel.OutlineFilterTypeInfo>, global::System.Collections.IStructuralEquatable, global::System.IComparable<global::Vallavan.Prism.ViewModel.OutlineFilterTypeInfo>, global::System.IComparable, global::System.Collections.IStructuralComparable
+public sealed partial class OutlineFilterTypeInfo : global::System.IEquatable<global::Vallavan.Prism.ViewModel.OutlineFilterTypeInfo>, global::System.Collections.IStructuralEquatable, global::System.IComparable<global::Vallavan.Prism.ViewModel.OutlineFilterTypeInfo>, global::System.IComparable, global::System.Collections.IStructuralComparable
 {
   [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
   internal global::Vallavan.Prism.ViewModel.OutlineFilterType _type;

@@ -9,10 +9,8 @@ using Vallavan.Semantics;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 using Vallavan.FileSystem;
-using Vallavan.Prism.Controls;
 using Vallavan.Prism.Mvvm.ViewModels.Al.NodePath;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
-using Vallavan.Prism.Mvvm.ViewModels.FileSystem;
 
 namespace Vallavan.Prism.ViewModel;
 
@@ -58,14 +56,14 @@ public static partial class Typex_Map_NodePathStepViewModel {
   internal static string? getPropertyName(Property property) {
     // TryExactlyOne gives None both for an empty sequence and for one with more than one element,
     // which is why duplicates also end in null.
-    FSharpOption<Property> fsOption = SeqModule.TryExactlyOne<Property>(Vallavan.Syntax.Extensions.__n83a0197d0244e1e606431980(property));
+    FSharpOption<Property> fsOption = SeqModule.TryExactlyOne<Property>(property.SimpleProperties());
     FSharpValueOption<Property> singleProperty = fsOption == null
       ? FSharpValueOption<Property>.ValueNone
       : FSharpValueOption<Property>.NewValueSome(fsOption.Value);
     // The name lookup runs only on a single property; otherwise the result stays ValueNone and the
     // method returns null.
     FSharpValueOption<Identifier> nameIdentifier = singleProperty.IsSome
-      ? Vallavan.Syntax.Extensions.__n62f221422894341b3bb1edf4(singleProperty.Value)
+      ? propertyIdentifier(singleProperty.Value)
       : FSharpValueOption<Identifier>.ValueNone;
     FSharpValueOption<string> name = nameIdentifier.IsSome
       ? FSharpValueOption<string>.NewValueSome(nameIdentifier.Value.Name)
@@ -108,7 +106,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
     {
       ObjectReference objRef2 = objectReference.Object;
-      FSharpValueOption<string> fsOption = Typex_Reference.__n75a1764ce15a993845c6235f(objRef2.Reference);
+      FSharpValueOption<string> fsOption = ReferenceExtensions.TryGetName(objRef2.Reference);
       viewModel.Name = fsOption.IsSome ? fsOption.Value : null;
     }
     viewModel.Id = tempId;
@@ -124,13 +122,13 @@ public static partial class Typex_Map_NodePathStepViewModel {
     };
     // The same file path feeds both the full and the compact view; only the compact one passes
     // true.
-    viewModel.Path = Typex_Map_FileSystemPathViewModel.nuk(compilationUnit.Filestamp.Path, null);
-    viewModel.CompactPath = Typex_Map_FileSystemPathViewModel.nuk(compilationUnit.Filestamp.Path, FSharpOption<bool>.Some(true));
+    viewModel.Path = Typex_Map_FileSystemPathViewModel.FromFilePath(compilationUnit.Filestamp.Path, null);
+    viewModel.CompactPath = Typex_Map_FileSystemPathViewModel.FromFilePath(compilationUnit.Filestamp.Path, FSharpOption<bool>.Some(true));
     {
       FSharpOption<FilePath> fsOption = compilationUnit.Filestamp.PhysicalPath;
       // A compilation unit may have no physical path; then PhysicalPath is null while Path and
       // CompactPath are still set.
-      viewModel.PhysicalPath = fsOption != null ? Typex_Map_FileSystemPathViewModel.nuk(fsOption.Value, null) : null;
+      viewModel.PhysicalPath = fsOption != null ? Typex_Map_FileSystemPathViewModel.FromFilePath(fsOption.Value, null) : null;
     }
     return viewModel;
   }
@@ -140,7 +138,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.Variable;
     // Computed once and captured by the label evaluator, so the header label and IsTextConstant
     // always agree for this step.
-    bool variableIsTextConstant = Vallavan.Syntax.Extensions.__n126f8bc557caf1183790d050(typedId.Type) == TypeId.TextConst;
+    bool variableIsTextConstant = typedId.Type.IsTypeTextConst;
     FSharpOption<Identifier> declarationId = nodePath.TryDeclarationIdentifier;
     VariableStepViewModel viewModel = new VariableStepViewModel() {
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.VariableStepSyntaxName(variableIsTextConstant).Invoke),
@@ -191,13 +189,13 @@ public static partial class Typex_Map_NodePathStepViewModel {
     // Only a named return yields ReturnName; an unnamed return type, or no return type at all,
     // leaves it null.
     if (returnType != null && returnType.Value is ReturnType.NamedReturn namedReturn) {
-      viewModel.ReturnName = namedReturn.Item.Item1.Name;
+      viewModel.ReturnName = namedReturn.Item1.Name;
     } else {
       viewModel.ReturnName = null;
     }
     // ReturnTypeUI is set whenever a return type is given, named or not, so a step can show a type
     // with no return name.
-    viewModel.ReturnTypeUI = returnType != null ? workspace.GetTypeDefinitionUi(nodePath, Typex_AlSyntax.__nf8233ba114ac1ba418c43d3d(returnType.Value)) : null;
+    viewModel.ReturnTypeUI = returnType != null ? workspace.GetTypeDefinitionUi(nodePath, returnTypeDefinition(returnType.Value)) : null;
     return viewModel;
   }
 
@@ -234,7 +232,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     };
     // The left-hand UI needs a source position; when the left side has none, LhsUI stays null
     // while RhsName is still filled.
-    FSharpOption<Position> lhsPosition = Vallavan.Syntax.Extensions.__n5332d1e0ab2803faa1ed23ed(expr.Lhs);
+    FSharpOption<Position> lhsPosition = expressionPosition(expr.Lhs);
     viewModel.LhsUI = lhsPosition != null ? expressionUi(workspace, nodePath, expr.Lhs, lhsPosition.Value) : null;
     viewModel.RhsName = expr.Rhs.Name;
     return viewModel;
@@ -399,11 +397,11 @@ public static partial class Typex_Map_NodePathStepViewModel {
     {
       // Name and id of the reference are looked up separately; either may be missing, leaving that
       // one null.
-      FSharpValueOption<string> fsOption = Typex_Reference.__n75a1764ce15a993845c6235f(reference);
+      FSharpValueOption<string> fsOption = ReferenceExtensions.TryGetName(reference);
       viewModel.ReferenceName = fsOption.IsSome ? fsOption.Value : null;
     }
     {
-      FSharpValueOption<int> fsOption = Typex_Reference.__nabb4f6fd73d9c78b0e98065a(reference);
+      FSharpValueOption<int> fsOption = reference.ReferenceId();
       viewModel.ReferenceId = fsOption.IsSome ? (int?)fsOption.Value : null;
     }
     return viewModel;
@@ -568,7 +566,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     };
     {
       // A table reference with no resolvable name leaves TableName null.
-      FSharpValueOption<string> fsOption = Typex_Reference.__n75a1764ce15a993845c6235f(tableReference.Reference);
+      FSharpValueOption<string> fsOption = ReferenceExtensions.TryGetName(tableReference.Reference);
       viewModel.TableName = fsOption.IsSome ? fsOption.Value : null;
     }
     return viewModel;
@@ -585,12 +583,9 @@ public static partial class Typex_Map_NodePathStepViewModel {
     {
       // Null when there is no data-item table or when its reference yields no name.
       string? dataItemTableName = null;
-      FSharpOption<ObjectReference> dataItemTable = step.DataItemTable;
+      Identifier dataItemTable = step.DataItemTable;
       if (dataItemTable != null) {
-        FSharpValueOption<string> fsOption = Typex_Reference.__n75a1764ce15a993845c6235f(dataItemTable.Value.Reference);
-        if (fsOption.IsSome) {
-          dataItemTableName = fsOption.Value;
-        }
+        dataItemTableName = dataItemTable.Name;
       }
       viewModel.DataItemTableName = dataItemTableName;
     }
@@ -600,8 +595,8 @@ public static partial class Typex_Map_NodePathStepViewModel {
       viewModel.FieldName = field != null ? field.Value.Name : null;
     }
     {
-      FSharpOption<string> method = step.Method;
-      viewModel.MethodName = method != null ? method.Value : null;
+      FSharpOption<Identifier> method = step.Method;
+      viewModel.MethodName = method != null ? method.Value.Name : null;
     }
     return viewModel;
   }
@@ -674,14 +669,14 @@ public static partial class Typex_Map_NodePathStepViewModel {
   }
 
   /// <summary>PageControl name and optional sub-object type and name.</summary>
-  public static PageControlStepViewModel pageControlStep(PageControlStep step) {
+  public static PageControlStepViewModel pageControlStep(PageControlNode step) {
     // The descriptor comes from the control itself, so both header style and label follow the
     // control's own kind rather than a fixed one.
-    OutlineNodeDescriptor descriptor = Typex_Al_OutlineNodeType.mnq(step.Control);
+    OutlineNodeDescriptor descriptor = new OutlineNodeDescriptor(step.SubObjectReference != null ? OutlineNodeKind.PagePart : OutlineNodeKind.PageField);
     PageControlStepViewModel viewModel = new PageControlStepViewModel() {
       HeaderVisualStyle = Typex_Map_HeaderVisualStyle.nyj(descriptor.kind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.PageControlStepSyntaxName(descriptor).Invoke),
-      Name = Vallavan.Syntax.Extensions.__n49670c8028fc1b4c18a75360(step.Control).Name
+      Name = step.Control.Name
     };
     {
       FSharpOption<ObjectReference> subObjectReference = step.SubObjectReference;
@@ -695,7 +690,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
       string? subObjectName = null;
       FSharpOption<ObjectReference> subObjectReference = step.SubObjectReference;
       if (subObjectReference != null) {
-        FSharpValueOption<string> fsOption = Typex_Reference.__n75a1764ce15a993845c6235f(subObjectReference.Value.Reference);
+        FSharpValueOption<string> fsOption = ReferenceExtensions.TryGetName(subObjectReference.Value.Reference);
         if (fsOption.IsSome) {
           subObjectName = fsOption.Value;
         }
@@ -720,11 +715,11 @@ public static partial class Typex_Map_NodePathStepViewModel {
   public static PageControlChangeStepViewModel pageControlChangeStep(PageControlChangeStep step) {
     // The descriptor is derived from the change, and the label evaluator keeps the whole
     // descriptor so its attributes appear in the text, not only its kind.
-    OutlineNodeDescriptor descriptor = Typex_Al_OutlineNodeType.mnr(step.Change);
+    OutlineNodeDescriptor descriptor = new OutlineNodeDescriptor(OutlineNodeKind.PageControlChange);
     PageControlChangeStepViewModel viewModel = new PageControlChangeStepViewModel() {
       HeaderVisualStyle = Typex_Map_HeaderVisualStyle.nyj(descriptor.kind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.PageControlChangeStepSyntaxName(descriptor).Invoke),
-      AnchorName = Vallavan.Syntax.Extensions.__n7bc74232fb11324dfa680474(step.Change).Name
+      AnchorName = step.Change.Name
     };
     // Additional names keep their source order; none gives an empty array, never null.
     viewModel.AdditionalNames = ImmutableArray.CreateRange<string>(SeqModule.Map<Identifier, string>(Typex_Map_NodePathStepViewModel.PageControlChangeAdditionalName.Instance, (IEnumerable<Identifier>)step.AdditionalIdentifiers));
@@ -734,11 +729,11 @@ public static partial class Typex_Map_NodePathStepViewModel {
   /// <summary>PageActionStep with name and object type and name of Run RunObject.</summary>
   public static PageActionStepViewModel pageActionStep(PageActionStep step) {
     // Header style and label follow the kind derived from the action.
-    OutlineNodeDescriptor descriptor = Typex_Al_OutlineNodeType.mns(step.Action);
+    OutlineNodeDescriptor descriptor = new OutlineNodeDescriptor(OutlineNodeKind.PageAction);
     PageActionStepViewModel viewModel = new PageActionStepViewModel() {
       HeaderVisualStyle = Typex_Map_HeaderVisualStyle.nyj(descriptor.kind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.PageActionStepSyntaxName(descriptor).Invoke),
-      Name = Vallavan.Syntax.Extensions.__nc607c5d5d90a0a3a4198925c(step.Action).Name
+      Name = step.Action.Name
     };
     {
       FSharpOption<ObjectReference> runObjectReference = step.RunObjectReference;
@@ -752,7 +747,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
       string? runObjectName = null;
       FSharpOption<ObjectReference> runObjectReference = step.RunObjectReference;
       if (runObjectReference != null) {
-        FSharpValueOption<string> fsOption = Typex_Reference.__n75a1764ce15a993845c6235f(runObjectReference.Value.Reference);
+        FSharpValueOption<string> fsOption = ReferenceExtensions.TryGetName(runObjectReference.Value.Reference);
         if (fsOption.IsSome) {
           runObjectName = fsOption.Value;
         }
@@ -768,7 +763,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     PageActionRefStepViewModel viewModel = new PageActionRefStepViewModel() {
       HeaderVisualStyle = Typex_Map_HeaderVisualStyle.nyj(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.PageActionRefStepSyntaxName(descriptorKind).Invoke),
-      Name = Vallavan.Syntax.Extensions.__nc607c5d5d90a0a3a4198925c(step.Action).Name,
+      Name = step.Action.Name,
       ActionName = step.ActionReference.Name
     };
     return viewModel;
@@ -788,11 +783,11 @@ public static partial class Typex_Map_NodePathStepViewModel {
   /// <summary>PageActionChange step with anchor name and additional name list.</summary>
   public static PageActionChangeStepViewModel pageActionChangeStep(PageActionChangeStep step) {
     // The whole descriptor is kept for the label so its attributes are shown.
-    OutlineNodeDescriptor descriptor = Typex_Al_OutlineNodeType.mnt(step.Change);
+    OutlineNodeDescriptor descriptor = new OutlineNodeDescriptor(OutlineNodeKind.PageActionChange);
     PageActionChangeStepViewModel viewModel = new PageActionChangeStepViewModel() {
       HeaderVisualStyle = Typex_Map_HeaderVisualStyle.nyj(descriptor.kind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.PageActionChangeStepSyntaxName(descriptor).Invoke),
-      AnchorName = Vallavan.Syntax.Extensions.__nee2a6a9f9b06f0e74f9c8c35(step.Change).Name
+      AnchorName = step.Change.Name
     };
     // Additional names keep their source order; none gives an empty array, never null.
     viewModel.AdditionalNames = ImmutableArray.CreateRange<string>(SeqModule.Map<Identifier, string>(Typex_Map_NodePathStepViewModel.PageActionChangeAdditionalName.Instance, (IEnumerable<Identifier>)step.AdditionalIdentifiers));
@@ -813,13 +808,13 @@ public static partial class Typex_Map_NodePathStepViewModel {
   /// <summary>PageViewChange step with anchor name, additional name list and link id.</summary>
   public static PageViewChangeStepViewModel pageViewChangeStep(PageViewChangeStep step) {
     // The whole descriptor is kept for the label so its attributes are shown.
-    OutlineNodeDescriptor descriptor = Typex_Al_OutlineNodeType.mnu(step.Change);
+    OutlineNodeDescriptor descriptor = new OutlineNodeDescriptor(OutlineNodeKind.PageViewChange);
     PageViewChangeStepViewModel viewModel = new PageViewChangeStepViewModel() {
       HeaderVisualStyle = Typex_Map_HeaderVisualStyle.nyj(descriptor.kind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.PageViewChangeStepSyntaxName(descriptor).Invoke)
     };
     {
-      FSharpOption<Identifier> anchor = Vallavan.Syntax.Extensions.__nd0f763704f0ba91200eae59f(step.Change);
+      FSharpOption<Identifier> anchor = FSharpOption<Identifier>.Some(step.Change);
       // The anchor is optional for a view change, unlike the page control and action changes whose
       // anchor name is read directly.
       viewModel.AnchorName = anchor != null ? anchor.Value.Name : null;
@@ -845,13 +840,13 @@ public static partial class Typex_Map_NodePathStepViewModel {
   /// <summary>AnalysisViewChange step with anchor name, additional name list and link id.</summary>
   public static AnalysisViewChangeStepViewModel analysisViewChangeStep(AnalysisViewChangeStep step) {
     // The whole descriptor is kept for the label so its attributes are shown.
-    OutlineNodeDescriptor descriptor = Typex_Al_OutlineNodeType.mnv(step.Change);
+    OutlineNodeDescriptor descriptor = new OutlineNodeDescriptor(OutlineNodeKind.AnalysisViewChange);
     AnalysisViewChangeStepViewModel viewModel = new AnalysisViewChangeStepViewModel() {
       HeaderVisualStyle = Typex_Map_HeaderVisualStyle.nyj(descriptor.kind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.AnalysisViewChangeStepSyntaxName(descriptor).Invoke)
     };
     {
-      FSharpOption<Identifier> anchor = Vallavan.Syntax.Extensions.__nb473e6b5404b534fbf4a833a(step.Change);
+      FSharpOption<Identifier> anchor = FSharpOption<Identifier>.Some(step.Change);
       viewModel.AnchorName = anchor != null ? anchor.Value.Name : null;
     }
     // Additional names keep their source order; none gives an empty array, never null.
@@ -927,7 +922,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     };
     {
       // A reference with no resolvable name leaves ObjectName null while ObjectType is still set.
-      FSharpValueOption<string> fsOption = Typex_Reference.__n75a1764ce15a993845c6235f(step.ObjectReference.Reference);
+      FSharpValueOption<string> fsOption = ReferenceExtensions.TryGetName(step.ObjectReference.Reference);
       viewModel.ObjectName = fsOption.IsSome ? fsOption.Value : null;
     }
     return viewModel;
@@ -950,7 +945,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     DatabaseTriggerEventStepViewModel viewModel = new DatabaseTriggerEventStepViewModel() {
       HeaderVisualStyle = Typex_Map_HeaderVisualStyle.nyj(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.DatabaseTriggerEventStepSyntaxName(descriptorKind).Invoke),
-      Name = Typex_DatabaseTriggerEvent.__nad15f3869cf4c8ea941d093d(dte)
+      Name = dte.getText()
     };
     return viewModel;
   }
@@ -961,7 +956,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     PageTriggerEventStepViewModel viewModel = new PageTriggerEventStepViewModel() {
       HeaderVisualStyle = Typex_Map_HeaderVisualStyle.nyj(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.PageTriggerEventStepSyntaxName(descriptorKind).Invoke),
-      Name = Typex_PageTriggerEvent.__n243a8086d086a146ecd9bc2a(pte)
+      Name = pte.getText()
     };
     return viewModel;
   }
@@ -1000,7 +995,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     /// </summary>
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel _arg1) {
       ObjectReference objRef = objectReference.Object;
-      return global::Vallavan.Syntax.Typex_ObjectType.__n71623bf4e655cf3d56d47d9d(objRef.Type);
+      return global::Vallavan.Syntax.Typex_ObjectType.label(objRef.Type);
     }
   }
 

@@ -1,0 +1,74 @@
+using System.Collections.Immutable;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using Microsoft.FSharp.Core;
+using Vallavan.Index;
+using Vallavan.Prism.Mvvm.ViewModels.Al.NodePath;
+using Vallavan.Semantics;
+using Vallavan.Syntax;
+using Expression = Vallavan.Syntax.Expression;
+
+namespace Vallavan.Prism.ViewModel;
+
+public static partial class Typex_Map_NodePathStepViewModel
+{
+  /// <summary>
+  /// The label a step shows when its evaluator has nothing more particular: the node kind's display
+  /// name, as nodeKindToSyntaxName gives it. The step itself is not read.
+  /// </summary>
+  internal static string defaultSyntaxNameEvaluator(OutlineNodeKind nodeKind, NodePathStepViewModel node) =>
+    nodeKindToSyntaxName(nodeKind);
+
+  /// <summary>The database trigger event step (its compiled name).</summary>
+  public static DatabaseTriggerEventStepViewModel mnf(DatabaseTriggerEvent dte, FSharpOption<Identifier> fieldOpt) =>
+    databaseTriggerEventStep(dte, fieldOpt);
+
+  /// <summary>The page trigger event step (its compiled name).</summary>
+  public static PageTriggerEventStepViewModel mng(PageTriggerEvent pte, FSharpOption<Identifier> fieldOpt) =>
+    pageTriggerEventStep(pte, fieldOpt);
+
+  /// <summary>The property's name, when it has one.</summary>
+  internal static FSharpValueOption<Identifier> propertyIdentifier(Property property) =>
+    property.name() is { } id ? FSharpValueOption<Identifier>.NewValueSome(id) : FSharpValueOption<Identifier>.ValueNone;
+
+  /// <summary>The type a procedure returns, named or not.</summary>
+  internal static TypeDefinition returnTypeDefinition(ReturnType returnType) => returnType switch {
+    ReturnType.NamedReturn named => named.Item2,
+    ReturnType.UnNamedReturn unnamed => unnamed.Item,
+    _ => null,
+  };
+
+  /// <summary>Where an expression starts in its source (its first position), when it has one.</summary>
+  internal static FSharpOption<Position> expressionPosition(Expression expr) {
+    ImmutableArray<Position> positions = expr switch {
+      Expression.Identifier x => ImmutableArray.Create(x.Item.Position),
+      Expression.String x => x.Item2,
+      Expression.Integer x => x.Item2,
+      Expression.Decimal x => x.Item2,
+      Expression.Boolean x => x.Item2,
+      Expression.Literal x => x.Item2,
+      Expression.UnaryOp x => x.Item3,
+      Expression.BinaryOp x => x.Item4,
+      Expression.Call x => x.Item3,
+      Expression.Index x => x.Item3,
+      Expression.Parenthesized x => x.Item2,
+      Expression.Tuple x => x.Item3,
+      Expression.Range x => x.Item3,
+      _ => ImmutableArray<Position>.Empty,
+    };
+    return positions.IsDefaultOrEmpty ? null : FSharpOption<Position>.Some(positions[0]);
+  }
+
+  /// <summary>
+  /// An expression as the workspace draws it (its code lines, one under another), for a step that
+  /// shows the expression it stands on.
+  /// </summary>
+  internal static UIElement expressionUi(IMemorySafeWorkspaceService workspace, NodePath nodePath, Expression expr, Position position) {
+    var panel = new StackPanel();
+    foreach (var line in workspace.GetExpressionUi(nodePath, expr, position)) {
+      panel.Children.Add(line);
+    }
+    return panel;
+  }
+}
