@@ -42,6 +42,6 @@ namespace Vallavan.Prism.ViewModel
             set => node.IsExpanded = value;
         }
 
-        public abstract override IEnumerable<FileTreeNodeViewModel> GenerateChildren();
+        public abstract IEnumerable<FileTreeNodeViewModel> GenerateChildren();
     }
 }

@@ -3,7 +3,6 @@ using System.Runtime.CompilerServices;
 using Microsoft.FSharp.Core;
 using Vallavan.Index.Symbol;
 using Vallavan.Prism.Mvvm.ViewModels.History;
-using Vallavan.Prism.Mvvm.Services.Workspaces;
 using Vallavan.Prism.ViewModel;
 using Vallavan.Semantics;
 using Vallavan.Syntax;

@@ -16,7 +16,6 @@ using Vallavan.Prism.Mvvm.Messaging;
 using Vallavan.Prism.Mvvm.Messaging.Messages;
 using Vallavan.Prism.Mvvm.ViewModels;
 using Vallavan.Prism.Mvvm.ViewModels.History;
-using Vallavan.Prism.State.Utils;
 
 namespace Vallavan.Prism.ViewModel;
 
@@ -120,7 +119,7 @@ public sealed partial class NavigatorViewModel :
     /// thread.
     /// </summary>
     void IRecipient<RecentHistoryChangedMessage>.Receive(RecentHistoryChangedMessage message) =>
-        UIThread.Safe<Unit>(FuncConvert.FromAction(() => this.syncRecentFromServer(message.Value)), null);
+        UIThread.Safe<Unit>(FuncConvert.FromAction(() => this.syncRecentFromServer(message)), null);
 
     /// <summary>
     /// Unregisters only this message type, so the view-model stops listening once the workspace

@@ -34,6 +34,17 @@ public abstract class NodePathStepViewModel : TreeNodeViewModel
     /// <summary>Shown only in developer mode (root properties, variable declarations, action containers).</summary>
     public bool IsDeveloperCentric { get; set; }
 
+    /// <summary>Hangs a step under the last step of the chain that starts here.</summary>
+    public void AddLastInChain(NodePathStepViewModel step)
+    {
+        var last = this;
+        while (last.children.Count > 0 && last.children[last.children.Count - 1] is NodePathStepViewModel next)
+        {
+            last = next;
+        }
+        last.AddChild(step);
+    }
+
     /// <summary>
     /// The step's depth under the path's root; a step whose parent is a trigger sits one level deeper
     /// for each such trigger above it.

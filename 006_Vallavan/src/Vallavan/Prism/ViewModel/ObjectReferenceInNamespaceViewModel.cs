@@ -9,4 +9,11 @@ public sealed class ObjectReferenceInNamespaceViewModel : ViewModel, INamespaceE
 {
   internal ObjectReferenceViewModel objectRef;
   internal NamespaceViewModel context;
+
+  public ObjectReferenceViewModel ObjectRef => objectRef;
+
+  public NamespaceViewModel Namespace => context;
+
+  /// <summary>The module that declares the object (the namespace's object list counts them).</summary>
+  internal System.Guid module_ => objectRef.ModuleId;
 }

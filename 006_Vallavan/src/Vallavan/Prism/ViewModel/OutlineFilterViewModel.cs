@@ -65,7 +65,7 @@ public sealed partial class OutlineFilterViewModel : ValidatingViewModel
 			{
 				return null;
 			}
-			return FSharpOption<OutlineFilterGroup>.Some(new OutlineFilterGroup(group.Item2, ListModule.Map<OutlineFilterType, OutlineFilterItemViewModel>(FuncConvert.FromFunc<OutlineFilterType, OutlineFilterItemViewModel>(type => new OutlineFilterItemViewModel(this, type)), present)));
+			return FSharpOption<OutlineFilterGroup>.Some(new OutlineFilterGroup(group.Item2, ObservableList.Of<OutlineFilterItemViewModel>(ListModule.Map<OutlineFilterType, OutlineFilterItemViewModel>(FuncConvert.FromFunc<OutlineFilterType, OutlineFilterItemViewModel>(type => typeItem(type)), present))));
 		}), new Tuple<OutlineTypeGroup, string>[]
 		{
 			new Tuple<OutlineTypeGroup, string>(OutlineTypeGroup.Code, "Code"),
@@ -77,9 +77,9 @@ public sealed partial class OutlineFilterViewModel : ValidatingViewModel
 		FSharpMap<ProcedureAccess, int> counts = accessCounts;
 		// Access items follow the order of OutlineFilterTypes.allAccess, keeping only the levels
 		// that have counts.
-		FSharpList<OutlineFilterItemViewModel> fsharpList = ListModule.Map<ProcedureAccess, OutlineFilterItemViewModel>(FuncConvert.FromFunc<ProcedureAccess, OutlineFilterItemViewModel>(item => new OutlineFilterItemViewModel(this, item)), ListModule.Filter<ProcedureAccess>(FuncConvert.FromFunc<ProcedureAccess, bool>(item => counts.ContainsKey(item)), OutlineFilterTypes.allAccess));
+		FSharpList<OutlineFilterItemViewModel> fsharpList = ListModule.Map<ProcedureAccess, OutlineFilterItemViewModel>(FuncConvert.FromFunc<ProcedureAccess, OutlineFilterItemViewModel>(item => accessItem(item)), ListModule.Filter<ProcedureAccess>(FuncConvert.FromFunc<ProcedureAccess, bool>(item => counts.ContainsKey(item)), OutlineFilterTypes.allAccess));
 		accessItems = ObservableList.Of<OutlineFilterItemViewModel>((IEnumerable<OutlineFilterItemViewModel>)fsharpList);
-		presets = ArrayModule.OfList<FilterOption<string>>(ListModule.Map<Tuple<string, string, FSharpSet<OutlineFilterType>, FSharpSet<ProcedureAccess>>, FilterOption<string>>(FuncConvert.FromFunc<Tuple<string, string, FSharpSet<OutlineFilterType>, FSharpSet<ProcedureAccess>>, FilterOption<string>>(preset => new FilterOption<string>(preset.Item1, preset.Item2)), offeredPresets()));
+		presets = ArrayModule.OfList<FilterOption<string>>(ListModule.Map<Tuple<string, string, FSharpSet<OutlineFilterType>, FSharpSet<ProcedureAccess>>, FilterOption<string>>(FuncConvert.FromFunc<Tuple<string, string, FSharpSet<OutlineFilterType>, FSharpSet<ProcedureAccess>>, FilterOption<string>>(preset => new FilterOption<string>(preset.Item1, preset.Item2, "OutlineFilterPanel_Preset" + preset.Item1)), offeredPresets()));
 		// Every property derived from the counts is raised together, since new counts can change
 		// any of them.
 		this.OnPropertiesChanged(new[] { "TypeGroups", "AccessItems", "HasAccessChoice", "Presets", "ActivePreset", "HasObsoleteChoice", "ObsoleteCount", "HasExtensionImports", "CanShowPropertyValues", "CanShowFieldNumbers", "HasFilter", "FilterSummary" });
@@ -362,7 +362,7 @@ public sealed partial class OutlineFilterViewModel : ValidatingViewModel
 				textSearchKind = TextSearchKindSetting.parseOrDefault(instance.OutlineTextSearchKindString);
 				// The setting is saved and the filter expression rebuilt only on a real change, so
 				// reselecting the current syntax writes nothing.
-				if (!value2.Equals(textSearchKind, LanguagePrimitives.GenericEqualityComparer))
+				if (!value2.Equals(textSearchKind))
 				{
 					value2 = value.Value;
 					instance = PrismSettings.Instance;
@@ -428,7 +428,7 @@ public sealed partial class OutlineFilterViewModel : ValidatingViewModel
 		// stay as they were, so hiding them carries over to views that have them. Access is
 		// replaced as a whole, while the obsolete mode and the extension flag are kept.
 		OutlineFilterType[] array = presentTypes();
-		FSharpSet<OutlineFilterType> fsharpSet = state.filteredTypes;
+		FSharpSet<OutlineFilterType> fsharpSet = this.state.filteredTypes;
 		for (int i = 0; i < array.Length; i++)
 		{
 			OutlineFilterType outlineFilterType = array[i];
@@ -452,7 +452,7 @@ public sealed partial class OutlineFilterViewModel : ValidatingViewModel
 		{
 			// Keeps the current access set and narrows only the types, to the one item's type.
 			// Each read of this property builds a new command.
-			return Command.Sync<OutlineFilterItemViewModel>(FuncConvert.FromAction<OutlineFilterItemViewModel>(item => ShowOnly(SetModule.Singleton<OutlineFilterType>(item.Type), state.shownAccess)), null);
+			return Command.Sync<OutlineFilterItemViewModel>(FuncConvert.FromAction<OutlineFilterItemViewModel>(item => ShowOnly(SetModule.Singleton<OutlineFilterType>((OutlineFilterType)item.Key), state.shownAccess)), null);
 		}
 	}
 
@@ -536,7 +536,7 @@ public sealed partial class OutlineFilterViewModel : ValidatingViewModel
 				}
 				else
 				{
-					fsharpOption = FSharpOption<string>.Some(activePreset.Name);
+					fsharpOption = FSharpOption<string>.Some(activePreset.Title);
 				}
 			}
 			else if (item2.Length != 0)

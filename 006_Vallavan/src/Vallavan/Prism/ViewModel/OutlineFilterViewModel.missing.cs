@@ -1,0 +1,46 @@
+using Microsoft.FSharp.Collections;
+using Vallavan.Prism.Mvvm.ViewModels.Al.Outline;
+
+namespace Vallavan.Prism.ViewModel;
+
+public sealed partial class OutlineFilterViewModel
+{
+	/// <summary>How far the type's static fields are set up (the file-level start counts them).</summary>
+	internal static int jkm;
+
+	/// <summary>
+	/// Takes a new filter state: it is saved for the object type, the panel's derived properties are
+	/// raised and the outline is told to filter again. An equal state changes nothing.
+	/// </summary>
+	internal void SetState(OutlineFilterState newState)
+	{
+		if (newState.Equals(state))
+		{
+			return;
+		}
+		state = newState;
+		save();
+		this.OnPropertiesChanged(new[] { "TypeGroups", "AccessItems", "ObsoleteMode", "ExtensionChangesOnly", "ShowsOnlyExtensionChanges", "ActivePreset", "HasFilter", "FilterSummary" });
+		changed.Trigger(null);
+	}
+
+	/// <summary>A filter type's toggle: checked while the type is shown.</summary>
+	internal OutlineFilterItemViewModel typeItem(OutlineFilterType type)
+	{
+		OutlineFilterTypeInfo info = OutlineFilterTypes.infoOf(type);
+		return new OutlineFilterItemViewModel(type, info.Name, info.IconKey, info.AutomationId, typeCounts[type],
+			() => !state.filteredTypes.Contains(type),
+			shown => SetState(new OutlineFilterState(shown ? state.filteredTypes.Remove(type) : state.filteredTypes.Add(type),
+				state.shownAccess, state.obsoleteMode, state.extensionChangesOnly)));
+	}
+
+	/// <summary>An access level's toggle: checked while procedures of that access are shown.</summary>
+	internal OutlineFilterItemViewModel accessItem(ProcedureAccess access)
+	{
+		string name = OutlineFilterTypes.accessName(access);
+		return new OutlineFilterItemViewModel(access, name, "", "OutlineFilterPanel_Access" + name + "ToggleButton", accessCounts[access],
+			() => state.shownAccess.Contains(access),
+			shown => SetState(new OutlineFilterState(state.filteredTypes, shown ? state.shownAccess.Add(access) : state.shownAccess.Remove(access),
+				state.obsoleteMode, state.extensionChangesOnly)));
+	}
+}
