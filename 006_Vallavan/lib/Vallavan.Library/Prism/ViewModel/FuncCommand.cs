@@ -21,6 +21,12 @@ public sealed class FuncCommand : ICommand
         this.execute = execute;
     }
 
+    /// <summary>A command from a check and an action that take no parameter.</summary>
+    public FuncCommand(Func<bool> canExecute, Action execute)
+        : this(FuncConvert.FromFunc<object, bool>(_ => canExecute()), FuncConvert.FromAction<object>(_ => execute()))
+    {
+    }
+
     internal static readonly FSharpFunc<object, bool> always = FuncConvert.FromFunc<object, bool>(_ => true);
 
     /// <summary>A command that can always run.</summary>

@@ -216,7 +216,7 @@ public abstract class NamespaceTerm :
 /// </summary>
 [Serializable]
 [CompilationMapping(SourceConstructFlags.RecordType)]
-public sealed class LocationTerms :
+public sealed partial class LocationTerms :
     IEquatable<LocationTerms>, IComparable<LocationTerms>, IComparable, IStructuralEquatable, IStructuralComparable {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     internal FSharpList<NamespaceTerm> _namespaces;
