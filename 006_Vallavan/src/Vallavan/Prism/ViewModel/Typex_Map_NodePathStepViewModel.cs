@@ -122,13 +122,13 @@ public static partial class Typex_Map_NodePathStepViewModel {
     };
     // The same file path feeds both the full and the compact view; only the compact one passes
     // true.
-    viewModel.Path = Typex_Map_FileSystemPathViewModel.FromFilePath(compilationUnit.Filestamp.Path, null);
-    viewModel.CompactPath = Typex_Map_FileSystemPathViewModel.FromFilePath(compilationUnit.Filestamp.Path, FSharpOption<bool>.Some(true));
+    viewModel.Path = filePathViewModel(compilationUnit.Filestamp.Path, null);
+    viewModel.CompactPath = filePathViewModel(compilationUnit.Filestamp.Path, FSharpOption<bool>.Some(true));
     {
       FSharpOption<FilePath> fsOption = compilationUnit.Filestamp.PhysicalPath;
       // A compilation unit may have no physical path; then PhysicalPath is null while Path and
       // CompactPath are still set.
-      viewModel.PhysicalPath = fsOption != null ? Typex_Map_FileSystemPathViewModel.FromFilePath(fsOption.Value, null) : null;
+      viewModel.PhysicalPath = fsOption != null ? filePathViewModel(fsOption.Value, null) : null;
     }
     return viewModel;
   }

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Microsoft.FSharp.Core;
+using Vallavan.FileSystem;
 using Vallavan.Index;
 using Vallavan.Prism.Mvvm.ViewModels.Al.NodePath;
 using Vallavan.Semantics;
@@ -70,5 +71,23 @@ public static partial class Typex_Map_NodePathStepViewModel
       panel.Children.Add(line);
     }
     return panel;
+  }
+
+  /// <summary>
+  /// A file's path as a step shows it; compacted, the path starts with "." in place of its first
+  /// segment (of its first three under "packages").
+  /// </summary>
+  internal static FileSystemPathViewModel filePathViewModel(FilePath path, FSharpOption<bool> compact) {
+    if (compact == null || !compact.Value) {
+      return FileSystemPathViewModel.OfFilePath(path);
+    }
+    string[] all = path.Segments;
+    int drop = all.Length > 0 && string.Equals(all[0], "packages") ? 3 : 1;
+    var segments = ImmutableArray.CreateRange(new[] { "." }.Concat(all.Skip(drop)));
+    var viewModel = new FileSystemPathViewModel(path.Name, null);
+    foreach (var segment in FileSystemPathViewModel.OfSegmentStrings(segments, FSharpValueOption<FileKind>.ValueNone)) {
+      viewModel.segments.Add(segment);
+    }
+    return viewModel;
   }
 }
