@@ -96,6 +96,14 @@ namespace Vallavan.Prism.ViewModel
         [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
         internal readonly int _tag;
 
+        /// <summary>The case numbers, for switching on <c>Tag</c>.</summary>
+        public static class Tags
+        {
+            public const int Skip = 0;
+            public const int SkipTree = 1;
+            public const int Write = 2;
+        }
+
         /// <summary>
         /// Each case is a single shared instance built once, so Skip, SkipTree and Write can be
         /// told apart by reference as well as by Tag.

@@ -4,12 +4,9 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Windows.Controls;
-using Vallavan.Prism.Code;
-using Vallavan.Prism.Lookup;
 using Vallavan.Prism.Mvvm;
 using Vallavan.Prism.Mvvm.ViewModels;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
-using Vallavan.Prism.Session;
 using Serilog;
 
 namespace Vallavan.Prism.ViewModel;
@@ -24,7 +21,7 @@ public sealed partial class OutlineWriter
     /// </summary>
     public void Check(OutlineResult result)
     {
-        var nodes = result.Tree;
+        var nodes = result.Forest;
         while (nodes.TailOrNull is FSharpList<TreeNodeView<OutlineDataViewModel>> tail)
         {
             var node = nodes.HeadOrDefault;
@@ -117,17 +114,17 @@ public sealed partial class OutlineWriter
         var mergedDescriptor = this.current.Value.Data.Descriptor;
         // Baseline behavior always writes every node; other behaviors let the view settings choose
         // Write, Hoist or Skip.
-        var willInclude = this.behavior.Equals(OutlineWriterBehavior.Baseline) ? OutlineWriteAction.Write : this.objectViewSettings.WillInclude(this.current.Value.Data);
+        var willInclude = this.behavior.Equals(OutlineWriterBehavior.Baseline) ? OutlineWriteAction.Write : this.objectViewSettings.ToSettings_OutlineWriteAction(this.current.Value.Data);
         if (this.level == 1)
         {
             switch (willInclude.Tag)
             {
-                // Hoist drops the node but keeps its children: at top level each child goes to the
+                // Skip drops the node but keeps its children (hoists them): at top level each child goes to the
                 // root list, except a virtual child with no children of its own.
-                case OutlineWriteAction.Tags.Hoist:
+                case OutlineWriteAction.Tags.Skip:
                     { var find1 = this.current.Value; var children = Microsoft.FSharp.Collections.SeqModule.ToList<TreeNodeView<OutlineDataViewModel>>(find1.Children); while (children.TailOrNull is FSharpList<TreeNodeView<OutlineDataViewModel>> cons0) { var node = children.HeadOrDefault; { if (!node.Data.IsVirtual || node.node.Children.Count > 0) this.root = FSharpList<TreeNodeView<OutlineDataViewModel>>.Cons(node, this.root); } children = cons0; } this.current = FSharpValueOption<TreeNodeView<OutlineDataViewModel>>.ValueNone; }
                     break;
-                case OutlineWriteAction.Tags.Skip:
+                case OutlineWriteAction.Tags.SkipTree:
                     this.current = FSharpValueOption<TreeNodeView<OutlineDataViewModel>>.ValueNone;
                     break;
                 default:
@@ -141,12 +138,12 @@ public sealed partial class OutlineWriter
         {
             switch (willInclude.Tag)
             {
-                // Hoist below top level attaches the children straight to the parent node; the
+                // Skip below top level hoists the children straight to the parent node; the
                 // same rule drops childless virtual children.
-                case OutlineWriteAction.Tags.Hoist:
+                case OutlineWriteAction.Tags.Skip:
                     { var find2 = this.current.Value; var children = Microsoft.FSharp.Collections.SeqModule.ToList<TreeNodeView<OutlineDataViewModel>>(find2.Children); while (children.TailOrNull is FSharpList<TreeNodeView<OutlineDataViewModel>> cons0) { var node = children.HeadOrDefault; { if (!node.Data.IsVirtual || node.node.Children.Count > 0) { this.current.Value.Parent.Value.node.AddChild(node.node); } } children = cons0; } }
                     break;
-                case OutlineWriteAction.Tags.Skip:
+                case OutlineWriteAction.Tags.SkipTree:
                     break;
                 default:
                     // A node joins its parent only when it closes, so a skipped node takes its
@@ -169,7 +166,7 @@ public sealed partial class OutlineWriter
 
 [Serializable]
 [Sealed]
-public sealed class OutlineDataViewModel : ViewModel
+public sealed partial class OutlineDataViewModel : ViewModel
 {
     internal ObjectViewSettingsViewModel viewSettings;
     internal OutlineNodeDescriptor inheritedDescriptor;

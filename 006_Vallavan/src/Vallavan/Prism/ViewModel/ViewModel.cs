@@ -22,6 +22,14 @@ namespace Vallavan.Prism.ViewModel {
         /// Each access builds a new value, but equality compares only the tag, so separate
         /// instances of the same case are equal.
         /// </summary>
+        /// <summary>The case numbers, for switching on <c>Tag</c>.</summary>
+        public static class Tags
+        {
+            public const int Accept = 0;
+            public const int Reject = 1;
+            public const int RejectDescendantsAndSelf = 2;
+        }
+
         public static NodeMatch Accept => new NodeMatch(0);
 
         public bool IsAccept => Tag == 0;
