@@ -570,7 +570,7 @@ namespace Vallavan.Prism.ViewModel
     [RequireQualifiedAccess]
     [DebuggerDisplay("{__DebugDisplay(),nq}")]
     [CompilationMapping(SourceConstructFlags.SumType)]
-    public sealed class ObjectIndexFilter :
+    public sealed partial class ObjectIndexFilter :
         IEquatable<ObjectIndexFilter>,
         IStructuralEquatable,
         IComparable<ObjectIndexFilter>,

@@ -273,11 +273,11 @@ namespace Vallavan.Prism.ViewModel {
             string str = item2;
             // The text search kind is read from the shared settings on every call, so a settings
             // change takes effect only at the next search update.
-            global::Vallavan.Prism.Mvvm.ViewModels.PrismSettings instance = global::Vallavan.Prism.Mvvm.ViewModels.PrismSettings.Instance;
-            __.searchFilter = global::Vallavan.Syntax.IdNameFilter.Parse(str, global::Vallavan.Syntax.TextSearchKindSetting.parseOrDefault(instance.ObjectIndexTextSearchKindString), null, null);
+            global::Vallavan.Prism.PrismSettings instance = global::Vallavan.Prism.PrismSettings.Instance;
+            __.searchFilter = global::Vallavan.Syntax.IdNameFilter.Parse(str, global::Vallavan.Prism.ViewModel.TextSearchKindSetting.parseOrDefault(instance.ObjectIndexTextSearchKindString), null, null);
             // Validation errors are attached to SearchExpression so the view marks the search box.
             // An expression that fails to parse still raises FilterChanged.
-            global::Vallavan.Prism.Mvvm.ViewModels.DataErrorInfo.SetErrors(this.searchFilter.ValidationErrors, "SearchExpression");
+            this.SetPropertyErrors(this.searchFilter.ValidationErrors, "SearchExpression");
             __.filterChanged.Trigger(null);
         }
 
