@@ -45,5 +45,5 @@ public sealed class NamespaceNameViewModel : ViewModel {
     /// A new command is built on each read, each bound to the same namespace.
     /// </summary>
     public ICommand NavigateCommand =>
-        FuncCommand.New(FuncConvert.FromAction<object>(_ => workspaceService.NavigateToNamespace(nsName)));
+        FuncCommand.New(FuncConvert.FromAction<object>(_ => workspaceService.SelectNamespace(nsName)));
 }

@@ -8,6 +8,7 @@ using Vallavan.Index;
 using Vallavan.Prism.Mvvm.ViewModels.Al.NodePath;
 using Vallavan.Semantics;
 using Vallavan.Syntax;
+using Vallavan.Workspace;
 using Expression = Vallavan.Syntax.Expression;
 
 namespace Vallavan.Prism.ViewModel;
@@ -90,4 +91,35 @@ public static partial class Typex_Map_NodePathStepViewModel
     }
     return viewModel;
   }
+
+  /// <summary>
+  /// The data type step a built-in function's path starts from: the type, and the object the
+  /// function is called on when it has one.
+  /// </summary>
+  public static DataTypeStepViewModel mna(TypeId typeId, FSharpValueOption<QualifiedObjectReference> instanceObjectType) {
+    OutlineNodeKind descriptorKind = OutlineNodeKind.Type;
+    return new DataTypeStepViewModel() {
+      HeaderVisualStyle = Typex_Map_HeaderVisualStyle.nyj(descriptorKind),
+      SyntaxNameEvaluator = step => defaultSyntaxNameEvaluator(descriptorKind, step),
+      TypeId = typeId,
+      InstanceObjectTypeName = instanceObjectType.IsSome
+        ? ReferenceExtensions.ToNameString(instanceObjectType.Value.Object.Reference)
+        : "",
+    };
+  }
+
+  /// <summary>A built-in function called on its type, not on a value.</summary>
+  public static NodePathStepViewModel mnc(BuiltInFunctionDefinition bifd) =>
+    builtInFunctionStep(bifd, "Static method");
+
+  /// <summary>A built-in function called on a value in scope (a variable, a field, the object).</summary>
+  public static NodePathStepViewModel mnd(BuiltInFunctionDefinition bifd, FSharpOption<ScopeModule.Scope> scope) =>
+    builtInFunctionStep(bifd, "Method");
+
+  internal static NodePathStepViewModel builtInFunctionStep(BuiltInFunctionDefinition bifd, string syntaxName) =>
+    new SystemFunctionStepViewModel() {
+      HeaderVisualStyle = Typex_Map_HeaderVisualStyle.nyj(OutlineNodeKind.Procedure),
+      SyntaxName = syntaxName,
+      Name = bifd.Name,
+    };
 }
