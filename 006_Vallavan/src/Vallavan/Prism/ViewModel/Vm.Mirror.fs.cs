@@ -412,7 +412,7 @@ namespace Vallavan.Prism.ViewModel
 
     [Serializable]
     [CompilationMapping(SourceConstructFlags.ObjectType)]
-    public class ServiceTiersViewModel : ViewModel
+    public partial class ServiceTiersViewModel : ViewModel
     {
         internal MirrorViewModel mirrorViewModel;
 
