@@ -412,7 +412,7 @@ namespace Vallavan.Prism.ViewModel
 
     [Serializable]
     [CompilationMapping(SourceConstructFlags.ObjectType)]
-    public class ServiceTiersViewModel : ViewModel
+    public partial class ServiceTiersViewModel : ViewModel
     {
         internal MirrorViewModel mirrorViewModel;
 
@@ -570,7 +570,7 @@ namespace Vallavan.Prism.ViewModel
     [RequireQualifiedAccess]
     [DebuggerDisplay("{__DebugDisplay(),nq}")]
     [CompilationMapping(SourceConstructFlags.SumType)]
-    public sealed class ObjectIndexFilter :
+    public sealed partial class ObjectIndexFilter :
         IEquatable<ObjectIndexFilter>,
         IStructuralEquatable,
         IComparable<ObjectIndexFilter>,
