@@ -21,6 +21,27 @@ using System.Collections.Concurrent;
 [System.Serializable]
 public sealed class DataLengthViewModel
 {
+    internal static readonly string[] unitNames = { "B", "KB", "MB", "GB", "TB" };
+
+    /// <summary>
+    /// The length in the largest binary unit (1 KB = 1024 B) that keeps the value at or above 1;
+    /// bytes show whole, larger units with one decimal.
+    /// </summary>
+    public DataLengthViewModel(long lengthInBytes)
+    {
+        this.lengthInBytes = lengthInBytes;
+        var value = (double)lengthInBytes;
+        var unit = 0;
+        while (System.Math.Abs(value) >= 1024.0 && unit < unitNames.Length - 1)
+        {
+            value /= 1024.0;
+            unit++;
+        }
+        this.length = value;
+        this.unitName = unitNames[unit];
+        this.format = unit == 0 ? "0" : "0.0";
+    }
+
     public long LengthInBytes => lengthInBytes;
 
     internal long lengthInBytes;

@@ -21,6 +21,8 @@ namespace Vallavan.Prism.ViewModel
     {
         internal NestedProjectAdvisory advisory;
 
+        public NestedProjectAdvisoryViewModel(NestedProjectAdvisory advisory) => this.advisory = advisory;
+
         public string ParentModuleDir => advisory.ParentModuleDir.Name;
 
         public string NestedAppJsonPath => advisory.NestedAppJsonPath.Name;
@@ -60,6 +62,8 @@ namespace Vallavan.Prism.ViewModel
     {
         internal MissingPackageDirectory directory;
 
+        public MissingPackageDirectoryViewModel(MissingPackageDirectory directory) => this.directory = directory;
+
         public string Path => directory.Path.Name;
 
         /// <summary>
@@ -83,6 +87,12 @@ namespace Vallavan.Prism.ViewModel
     {
         internal FSharpList<string> requiredBy;
         internal Module md;
+
+        public TransitiveOnlyPackageModuleViewModel(Module md, FSharpList<string> requiredBy)
+        {
+            this.md = md;
+            this.requiredBy = requiredBy;
+        }
 
         /// <summary>
         /// Example: publisher P, name N and version 1.0 display as "P › N › 1.0".

@@ -391,9 +391,9 @@ namespace Vallavan.Prism.ViewModel
     /// <summary>
     /// A new command is created on every read of this property.
     /// </summary>
-    public ICommand SelectModuleCommand => FuncCommand.New(new Modules.SelectModule(this));
+    public ICommand SelectModuleCommand => FuncCommand.New(new Closures.Modules.SelectModule(this));
 
-    public ICommand NavigateToUriCommand => new FuncCommand(Modules.CanNavigateToUri<object>(), Modules.NavigateToUri<object>(this));
+    public ICommand NavigateToUriCommand => new FuncCommand(Closures.Modules.CanNavigateToUri<object>(), Closures.Modules.NavigateToUri<object>(this));
   }
 
   [Serializable]

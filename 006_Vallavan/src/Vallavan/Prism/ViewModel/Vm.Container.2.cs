@@ -102,29 +102,7 @@ namespace Vallavan.Prism.ViewModel
                                     // Modules without metrics still get a summary: the error count
                                     // comes first, and every other count is taken from
                                     // ObjectMetrics.Empty.
-                                    var empty = ObjectMetrics.Empty;
-                                    moduleAgentViewModel.ObjectMetrics = new ObjectMetrics(
-                                        errCount,
-                                        empty.AccessByValueCount,
-                                        empty.AssignmentCount,
-                                        empty.ControlAddInCount,
-                                        empty.CodeunitCount,
-                                        empty.DbObjectCount,
-                                        empty.EnumCount,
-                                        empty.EventSubscriberCount,
-                                        empty.ExtensionCount,
-                                        empty.InterfaceImplementationCount,
-                                        empty.PageCount,
-                                        empty.RecordReferenceCount,
-                                        empty.ReferenceCount,
-                                        empty.XmlItemCount,
-                                        empty.XmlPortCount,
-                                        empty.QueryCount,
-                                        empty.ReportCount,
-                                        empty.SourceRecordCount,
-                                        empty.TableCount,
-                                        empty.TableExtensionCount,
-                                        empty.VariableCount);
+                                    moduleAgentViewModel.ObjectMetrics = ObjectMetrics.OfCounts(Array.Empty<int>(), errCount);
                                     return builder.Zero();
                                 }
                             }))));
@@ -209,7 +187,7 @@ namespace Vallavan.Prism.ViewModel
 
         public static void UpdateRepositoryInformation(WorkspaceViewModel @this, RepositoryUpdateRequestedMessage message)
         {
-            @this.modules.UpdateRepositoryInformation(message.ForceDiff);
+            @this.modules.UpdateRepositoryInformation(true);
         }
 
         public static void ApplyHistoryChange(WorkspaceViewModel @this, HistoryChangedMessage message)

@@ -20,18 +20,14 @@ using Vallavan.Basis;
 using Vallavan.Basis.Cleanup;
 using Vallavan.Index.Symbol;
 using Vallavan.License;
-using Vallavan.Prism.Mvvm.Command;
 using Vallavan.Prism.Mvvm.Interfaces;
 using Vallavan.Prism.Mvvm.Messaging;
 using Vallavan.Prism.Mvvm.Messaging.Messages;
 using Vallavan.Prism.Mvvm.ViewModels;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Module;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
-using Vallavan.Prism.Mvvm.ViewModels.Dialog;
 using Vallavan.Prism.Mvvm.ViewModels.History;
-using Vallavan.Prism.Mvvm.ViewModels.Misc;
 using Vallavan.Prism.Mvvm.ViewModels.Pages;
-using Vallavan.Prism.Mvvm.ViewModels.Tooltip;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
 using Vallavan.Prism.Mvvm.ViewModels.Windows;
 using Vallavan.Syntax;
@@ -165,98 +161,98 @@ namespace Vallavan.Prism.ViewModel
         {
             var that = this;
 
-            Pages.Add(PageNavigationItems.Create(
+            Pages.Add(Mvvm.ViewModels.Pages.PageNavigationItems.Create(
                 kind: PrismPageKind.SolutionView,
-                isVisible: FSharpOption<bool>.Some(PrismSettings.Instance.OpenWorkspaceAction.Equals(WorkspaceOpenAction.ShowSolutionView)),
+                isSelected: FSharpOption<bool>.Some(PrismSettings.Instance.OpenWorkspaceAction.Equals(WorkspaceOpenAction.ShowSolutionView)),
                 dataContext: null
             ));
-            Pages.Add(PageNavigationItems.Create(
+            Pages.Add(Mvvm.ViewModels.Pages.PageNavigationItems.Create(
                 kind: PrismPageKind.NavigateTo,
-                isVisible: FSharpOption<bool>.Some(PrismSettings.Instance.OpenWorkspaceAction.Equals(WorkspaceOpenAction.NavigateToLastLocation)),
+                isSelected: FSharpOption<bool>.Some(PrismSettings.Instance.OpenWorkspaceAction.Equals(WorkspaceOpenAction.NavigateToLastLocation)),
                 dataContext: null
             ));
 
-            Pages.Add(PageNavigationItems.Create(
+            Pages.Add(Mvvm.ViewModels.Pages.PageNavigationItems.Create(
                 kind: PrismPageKind.ModuleRelations,
-                isVisible: null,
+                isSelected: null,
                 dataContext: null
             ));
-            Pages.Add(PageNavigationItems.Create(
+            Pages.Add(Mvvm.ViewModels.Pages.PageNavigationItems.Create(
                 kind: PrismPageKind.Discovery,
-                isVisible: null,
+                isSelected: null,
                 dataContext: null
             ));
 
-            Pages.Add(PageNavigationItems.Create(
+            Pages.Add(Mvvm.ViewModels.Pages.PageNavigationItems.Create(
                 kind: PrismPageKind.Namespaces,
-                isVisible: null,
+                isSelected: null,
                 dataContext: FSharpOption<object>.Some(namespacePage)
             ));
 
-            Pages.Add(PageNavigationItems.Create(
+            Pages.Add(Mvvm.ViewModels.Pages.PageNavigationItems.Create(
                 kind: PrismPageKind.References,
-                isVisible: null,
+                isSelected: null,
                 dataContext: null
             ));
 
-            Pages.Add(PageNavigationItems.Create(
+            Pages.Add(Mvvm.ViewModels.Pages.PageNavigationItems.Create(
                 kind: PrismPageKind.Index,
-                isVisible: null,
+                isSelected: null,
                 dataContext: null
             ));
 
-            Pages.Add(PageNavigationItems.Create(
+            Pages.Add(Mvvm.ViewModels.Pages.PageNavigationItems.Create(
                 kind: PrismPageKind.Developer,
-                isVisible: null,
+                isSelected: null,
                 dataContext: null
             ));
 
             // The solution-level pages get this workspace as their data context. The module pages
             // get theirs later through SelectSolutionModulePageByKind.
-            that.SolutionPages.Add(PageNavigationItems.Create(
+            that.SolutionPages.Add(Mvvm.ViewModels.Pages.PageNavigationItems.Create(
                 kind: PrismPageKind.SolutionDiagnostics,
-                isVisible: FSharpOption<bool>.Some(true),
+                isSelected: FSharpOption<bool>.Some(true),
                 dataContext: FSharpOption<object>.Some(this)
             ));
-            that.SolutionPages.Add(PageNavigationItems.Create(
+            that.SolutionPages.Add(Mvvm.ViewModels.Pages.PageNavigationItems.Create(
                 kind: PrismPageKind.SolutionMetrics,
-                isVisible: null,
+                isSelected: null,
                 dataContext: FSharpOption<object>.Some(this)
             ));
 
-            that.SolutionModulePages.Add(PageNavigationItems.Create(
+            that.SolutionModulePages.Add(Mvvm.ViewModels.Pages.PageNavigationItems.Create(
                 kind: PrismPageKind.Overview,
-                isVisible: FSharpOption<bool>.Some(true),
+                isSelected: FSharpOption<bool>.Some(true),
                 dataContext: null
             ));
-            that.SolutionModulePages.Add(PageNavigationItems.Create(
+            that.SolutionModulePages.Add(Mvvm.ViewModels.Pages.PageNavigationItems.Create(
                 kind: PrismPageKind.ModuleDiscovery,
-                isVisible: null,
+                isSelected: null,
                 dataContext: null
             ));
-            that.SolutionModulePages.Add(PageNavigationItems.Create(
+            that.SolutionModulePages.Add(Mvvm.ViewModels.Pages.PageNavigationItems.Create(
                 kind: PrismPageKind.Metrics,
-                isVisible: null,
+                isSelected: null,
                 dataContext: null
             ));
-            that.SolutionModulePages.Add(PageNavigationItems.Create(
+            that.SolutionModulePages.Add(Mvvm.ViewModels.Pages.PageNavigationItems.Create(
                 kind: PrismPageKind.ObjectMetrics,
-                isVisible: null,
+                isSelected: null,
                 dataContext: null
             ));
-            that.SolutionModulePages.Add(PageNavigationItems.Create(
+            that.SolutionModulePages.Add(Mvvm.ViewModels.Pages.PageNavigationItems.Create(
                 kind: PrismPageKind.Snippets,
-                isVisible: null,
+                isSelected: null,
                 dataContext: null
             ));
-            that.SolutionModulePages.Add(PageNavigationItems.Create(
+            that.SolutionModulePages.Add(Mvvm.ViewModels.Pages.PageNavigationItems.Create(
                 kind: PrismPageKind.PackageDependencies,
-                isVisible: null,
+                isSelected: null,
                 dataContext: null
             ));
-            that.SolutionModulePages.Add(PageNavigationItems.Create(
+            that.SolutionModulePages.Add(Mvvm.ViewModels.Pages.PageNavigationItems.Create(
                 kind: PrismPageKind.ModuleProperties,
-                isVisible: null,
+                isSelected: null,
                 dataContext: null
             ));
 
@@ -268,8 +264,8 @@ namespace Vallavan.Prism.ViewModel
 
             // The handlers hold this view-model, so the code graph and MCP host view-models keep
             // it reachable as long as they live.
-            workspaceCodeGraph.PropertyChanged += (sender, args) => CodeGraphActiveAreaObservations.onActiveServiceChanged(that, args);
-            mcpHostServiceViewModel.PropertyChanged += (sender, args) => McpObservations.onIsRunningChanged(that, args);
+            workspaceCodeGraph.PropertyChanged += (sender, args) => that.onCodeGraphChanged(args);
+            mcpHostServiceViewModel.PropertyChanged += (sender, args) => that.onMcpHostChanged(args);
         }
 
         public void EvaluateConditionalPages()
@@ -278,11 +274,9 @@ namespace Vallavan.Prism.ViewModel
 
             // The diagnostics page is shown or hidden from the current issue state, and its error
             // and warning badges are refreshed only if the page exists.
-            Pages.EvaluateConditionalPageByKind(PrismPageKind.DiagnosticsOverview, that.HasDiagnosticIssues, null, null);
+            Pages.EvaluateConditionalPageByKind(PrismPageKind.DiagnosticsOverview, that.HasDiagnosticIssues);
 
-            PageNavigationItemViewModel figure = null;
-
-            if (Pages.TryFindPageByKind(PrismPageKind.DiagnosticsOverview, ref figure))
+            if (Pages.TryFindPageByKind(PrismPageKind.DiagnosticsOverview) is { Value: var figure })
             {
                 figure.HasError = that.HasDiagnosticErrors;
                 figure.HasWarning = that.HasDiagnosticWarnings;
@@ -291,14 +285,14 @@ namespace Vallavan.Prism.ViewModel
             // The MCP page depends on the license profile. It is marked as running only when the
             // host is already running and the page could be found, so a page hidden by the license
             // is left alone.
-            Pages.EvaluateConditionalPageByKind(PrismPageKind.McpServer, workspaceService.Application.LicenseStatus.ActiveApplicationProfile.IsEnabled(PrismFeature.McpServer), mcpHostServiceViewModel, null);
-            if (mcpHostServiceViewModel.IsRunning)
+            Pages.EvaluateConditionalPageByKind(PrismPageKind.McpServer, workspaceService.Application.LicenseStatus.ActiveApplicationProfile.IsEnabled(PrismFeature.McpServer));
+            if (Pages.TryFindPageByKind(PrismPageKind.McpServer) is { Value: var mcpPage })
             {
-                PageNavigationItemViewModel figure1 = null;
+                mcpPage.DataContext = mcpHostServiceViewModel;
 
-                if (Pages.TryFindPageByKind(PrismPageKind.McpServer, ref figure1))
+                if (mcpHostServiceViewModel.IsRunning)
                 {
-                    figure1.ActivityStatus = PageActivityStatus.Running;
+                    mcpPage.ActivityStatus = PageActivityStatus.Success;
                 }
             }
         }
@@ -331,7 +325,7 @@ namespace Vallavan.Prism.ViewModel
         {
             var pages = solutionModulePages;
 
-            return SeqModule.TryFind<PageNavigationItemViewModel>(FSharpFunc<PageNavigationItemViewModel, bool>.FromConverter((PageNavigationItemViewModel page) => page.Kind == kind), (IEnumerable<PageNavigationItemViewModel>)pages);
+            return SeqModule.TryFind<PageNavigationItemViewModel>(FSharpFunc<PageNavigationItemViewModel, bool>.FromConverter((PageNavigationItemViewModel page) => page.PageKind == kind), (IEnumerable<PageNavigationItemViewModel>)pages);
         }
 
         /// <summary>
@@ -948,7 +942,7 @@ namespace Vallavan.Prism.ViewModel
             {
                 var advisories = nestedProjectAdvisories;
 
-                return SeqModule.Map<NestedProjectAdvisory, NestedProjectAdvisoryViewModel>(FSharpFunc<NestedProjectAdvisory, NestedProjectAdvisoryViewModel>.FromConverter((NestedProjectAdvisory a) => NestedProjectAdvisoryViewModel.New(a.Project, a.Location, a.Suggestion, a.Message)), (IEnumerable<NestedProjectAdvisory>)advisories);
+                return SeqModule.Map<NestedProjectAdvisory, NestedProjectAdvisoryViewModel>(FSharpFunc<NestedProjectAdvisory, NestedProjectAdvisoryViewModel>.FromConverter((NestedProjectAdvisory a) => new NestedProjectAdvisoryViewModel(a)), (IEnumerable<NestedProjectAdvisory>)advisories);
             }
         }
 
@@ -977,7 +971,7 @@ namespace Vallavan.Prism.ViewModel
             {
                 var directories = missingPackageDirectories;
 
-                return SeqModule.Map<MissingPackageDirectory, MissingPackageDirectoryViewModel>(FSharpFunc<MissingPackageDirectory, MissingPackageDirectoryViewModel>.FromConverter((MissingPackageDirectory d) => MissingPackageDirectoryViewModel.New(d.FileStamp, d.ResolvedModule, d.Suggestion)), (IEnumerable<MissingPackageDirectory>)directories);
+                return SeqModule.Map<MissingPackageDirectory, MissingPackageDirectoryViewModel>(FSharpFunc<MissingPackageDirectory, MissingPackageDirectoryViewModel>.FromConverter((MissingPackageDirectory d) => new MissingPackageDirectoryViewModel(d)), (IEnumerable<MissingPackageDirectory>)directories);
             }
         }
 
@@ -1021,7 +1015,7 @@ namespace Vallavan.Prism.ViewModel
 
                 // Ids without a known module are dropped, and the rest are sorted by module order
                 // before being mapped, so the list order does not depend on the order of the ids.
-                return SeqModule.Map<Vallavan.Workspace.Module, TransitiveOnlyPackageModuleViewModel>(FSharpFunc<Vallavan.Workspace.Module, TransitiveOnlyPackageModuleViewModel>.FromConverter((Vallavan.Workspace.Module m) => TransitiveOnlyPackageModuleViewModel.New(m.Name, m.Publisher, m.Version, register.RawIdBy(m))), SeqModule.SortBy<Vallavan.Workspace.Module, Tuple<string, string>>(FSharpFunc<Vallavan.Workspace.Module, Tuple<string, string>>.FromConverter((Vallavan.Workspace.Module m) => ModulesOrder.ModulesOrder(m)), SeqModule.Choose<Guid, Vallavan.Workspace.Module>(FSharpFunc<Guid, FSharpOption<Vallavan.Workspace.Module>>.FromConverter((Guid id) => register.TryModule(id)), (IEnumerable<Guid>)moduleIds)));
+                return SeqModule.Map<Vallavan.Workspace.Module, TransitiveOnlyPackageModuleViewModel>(new h.ae.Container.ToTransitiveOnlyViewModel(register), SeqModule.SortBy<Vallavan.Workspace.Module, Tuple<string, string>>(h.ae.Container.ToModulePublisherAndName.Instance, SeqModule.Choose<Guid, Vallavan.Workspace.Module>(new h.ae.Container.TryGetModuleById(register), (IEnumerable<Guid>)moduleIds)));
             }
         }
 
@@ -1174,7 +1168,6 @@ namespace Vallavan.Prism.ViewModel
                 case PrismViewChoice.Source:
                     return false;
                 case PrismViewChoice.Dependency:
-                case PrismViewChoice.Page:
 
                     // This relies on previousPrismViewChoice holding a content view when
                     // Dependency or Page is active.
@@ -1310,7 +1303,7 @@ namespace Vallavan.Prism.ViewModel
                 var that = this;
 
                 // Reopening reloads the sources, not only the current view.
-                return Command.Async<object>(ToAsyncCommandAction(_ => that.Context.ReloadAsync(ReloadPolicy.Sources)), null);
+                return Command.Async<object>(ToAsyncCommandAction(_ => that.Context.ReopenAsync()), null);
             }
         }
 
@@ -1339,12 +1332,7 @@ namespace Vallavan.Prism.ViewModel
             {
                 var that = this;
 
-                return Command.Sync<object>(ToCommandAction(_ =>
-                {
-                    var position = that.PromptForSourcePosition();
-
-                    if (position is not null) that.NavigateTo(position);
-                }), ToCanExecute(_ => that.CurrentObjectReference is not null));
+                return Command.Sync<object>(ToCommandAction(_ => that.Context.WorkspaceDialogService.GoToPositionDialog()), ToCanExecute(_ => that.CurrentObjectReference is not null));
             }
         }
 
@@ -1354,57 +1342,7 @@ namespace Vallavan.Prism.ViewModel
             {
                 var that = this;
 
-                return Command.Sync<object>(ToCommandAction(_ =>
-                {
-                    // The dialog starts at the current actual position.
-                    var form = new GotoPathWindowViewModel(that.Context.Code.CurrentActualPosition);
-
-                    var kind = that.App.ShowDialog(form);
-
-                    if (kind is null) return;
-
-                    // Case 0 means nothing to do. NotFound and ambiguous results only show a
-                    // tooltip, and an invalid result is treated as a misuse and throws.
-                    switch (kind.Value.Tag)
-                    {
-                        case 0:
-                            break;
-                        case 1:
-                            var notFound = kind.Value.Item;
-
-                            that.App.ShowTooltip(Tooltip.NotFound, notFound.Expression, notFound.Message);
-
-                            break;
-                        case 2:
-                            var location = kind.Value.Item;
-
-                            // The shorter text is used when every descendant is listed. Otherwise
-                            // the count shown is capped at the number of destinations, for example
-                            // "Found 120 objects. Showing first 50".
-                            that.App.ShowTooltip(Tooltip.GoToPathAmbiguous, location.Expression, String.Format(location.NumberOfDescendants == location.Destinations.Length ? "Found {0:N0} objects. Did you mean:" : "Found {0:N0} objects. Showing first {1:N0}. Did you mean:", location.NumberOfDescendants, location.Destinations.Length));
-
-                            break;
-                        case 3:
-                            var invalid = kind.Value.Item;
-
-                            throw new InvalidOperationException("Invalid use of " + invalid);
-                        default:
-                            var range = kind.Value.Item;
-
-                            // A range without an offset goes to the start of the object.
-                            int start = range.offset.Tag == 1 ? range.offset.Item.start : 0;
-
-                            that.Context.Code.CurrentActualPosition = FSharpOption<CodePosition>.Some(new CodePosition(range.obj, start));
-
-                            // The position is set first and then navigated to without a reload,
-                            // because only the location changes and not the sources.
-                            that.Navigator.GoToCurrent(ReloadPolicy.DoNotReload);
-
-                            that.App.ShowTooltip(Tooltip.GoToPathSuccess, that.Context.Code.CurrentActualPosition.Value.ToString(), "");
-
-                            break;
-                    }
-                }), null);
+                return Command.Sync<object>(ToCommandAction(_ => that.Context.WorkspaceDialogService.GoToPrismPathDialog()), null);
             }
         }
 
@@ -1414,11 +1352,7 @@ namespace Vallavan.Prism.ViewModel
             {
                 var that = this;
 
-                return Command.Sync<object>(ToCommandAction(_ =>
-                {
-                    that.searchPalette.Show();
-                    that.searchPalette.Focus();
-                }), null);
+                return Command.Sync<object>(ToCommandAction(_ => that.Context.WorkspaceDialogService.SearchPaletteDialog(FSharpList<string>.Empty)), null);
             }
         }
 
@@ -1441,30 +1375,12 @@ namespace Vallavan.Prism.ViewModel
             {
                 var that = this;
 
+                // The palette opens with the mode's text as its first token.
                 return Command.Sync<object>(ToCommandAction(arg00 =>
                 {
                     var mode = arg00 as string;
 
-                    // "File" switches to file mode. Any other argument is first tried as a global
-                    // prefix and, when no mode accepts it, typed into the palette as text.
-                    if (mode == "File")
-                    {
-                        that.searchPalette.SetMode(SearchMode.File);
-                    }
-                    else
-                    {
-                        if (!that.searchPalette.Mode.Equals(SearchMode.Global))
-                        {
-                            that.searchPalette.SetMode(SearchMode.Global);
-                        }
-                        if (!that.searchPalette.ActivateMode(mode, null).Equals(true))
-                        {
-                            that.searchPalette.ComposeText(mode);
-                        }
-                    }
-
-                    that.searchPalette.Show();
-                    that.searchPalette.Focus();
+                    that.Context.WorkspaceDialogService.SearchPaletteDialog(string.IsNullOrEmpty(mode) ? FSharpList<string>.Empty : FSharpList<string>.Cons(mode, FSharpList<string>.Empty));
                 }), null);
             }
         }
@@ -1527,14 +1443,7 @@ namespace Vallavan.Prism.ViewModel
 
                     if (query is null) return;
 
-                    var palette = that.searchPalette;
-
-                    palette.SetMode(SearchMode.Global);
-                    // The query is activated, then the palette is shown and forced to refresh, so
-                    // results appear even if the same query was already active.
-                    palette.ActivateMode(query, false);
-                    palette.Show();
-                    palette.ForceRefresh();
+                    that.Context.WorkspaceDialogService.PinnedSearchDialog(FSharpList<string>.Cons(query, FSharpList<string>.Empty));
                 }), null);
             }
         }
@@ -1555,7 +1464,7 @@ namespace Vallavan.Prism.ViewModel
             {
                 var that = this;
 
-                return Command.Sync<object>(ToCommandAction(_ => that.showFreeTextSearchDialog()), null);
+                return Command.Sync<object>(ToCommandAction(_ => that.Context.WorkspaceDialogService.FreeTextSearchDialog(SearchScopeEnum.AllObjects)), null);
             }
         }
 
@@ -1565,7 +1474,7 @@ namespace Vallavan.Prism.ViewModel
             {
                 var that = this;
 
-                return Command.Sync<object>(ToCommandAction(_ => that.App.RevealUri(that.WorkspacePath)), null);
+                return Command.Sync<object>(ToCommandAction(_ => that.Context.WorkspaceDialogService.ExploreWorkspacePath()), null);
             }
         }
 
@@ -1577,7 +1486,7 @@ namespace Vallavan.Prism.ViewModel
 
                 return Command.Sync<object>(ToCommandAction(_ =>
                 {
-                    var writer = that.Context.WorkspaceDialogService.GetSaveFileDialog(0);
+                    var writer = new Microsoft.Win32.SaveFileDialog { Filter = "CSV files (*.csv)|*.csv" };
 
                     writer.Title = "Save Solution Metrics as a CSV File";
 
@@ -1587,7 +1496,7 @@ namespace Vallavan.Prism.ViewModel
                     // lands next to the workspace.
                     dialog.FileName = Path.ChangeExtension(that.WorkspacePath, ".csv");
 
-                    var result = that.App.ShowDialog(dialog);
+                    var result = dialog.ShowDialog(that.Context.Window) == true;
 
                     // Nothing is saved when the dialog is cancelled.
                     if (result)
@@ -1604,7 +1513,7 @@ namespace Vallavan.Prism.ViewModel
             {
                 var that = this;
 
-                return Command.Sync<object>(ToCommandAction(_ => that.app.Explore(that.WorkspacePath)), null);
+                return Command.Sync<object>(ToCommandAction(_ => that.Context.WorkspaceDialogService.ExploreWorkspacePath()), null);
             }
         }
 
@@ -1614,7 +1523,7 @@ namespace Vallavan.Prism.ViewModel
             {
                 var that = this;
 
-                return Command.Sync<object>(ToCommandAction(_ => that.ExploreOutline()), ToCanExecute(_ => that.CurrentObject is not null));
+                return Command.Sync<object>(ToCommandAction(_ => Main.Container.ExploreOutline(that, null)), ToCanExecute(_ => that.CurrentObject is not null));
             }
         }
 
@@ -1634,7 +1543,7 @@ namespace Vallavan.Prism.ViewModel
             {
                 var that = this;
 
-                return Command.Sync<object>(ToCommandAction(_ => that.App.Show()), null);
+                return Command.Sync<object>(ToCommandAction(_ => Main.Container.FocusProductWindow(that, null)), null);
             }
         }
 
@@ -1645,7 +1554,7 @@ namespace Vallavan.Prism.ViewModel
                 var that = this;
 
                 // Closing without force may be refused, while ForceCloseCommand passes true.
-                return Command.Async<object>(ToAsyncCommandAction(_ => that.CloseWorkspace(false)), null);
+                return Command.Async<object>(ToAsyncCommandAction(_ => Main.Container.Close(that, null)), null);
             }
         }
 
@@ -1655,7 +1564,7 @@ namespace Vallavan.Prism.ViewModel
             {
                 var that = this;
 
-                return Command.Async<object>(ToAsyncCommandAction(_ => that.CloseWorkspace(true)), null);
+                return Command.Async<object>(ToAsyncCommandAction(_ => Main.Container.CloseForce(that, null)), null);
             }
         }
 
@@ -1750,7 +1659,7 @@ namespace Vallavan.Prism.ViewModel
 
                 // The name lookup repeats the symbol query, and the name is left empty when that
                 // query finds nothing.
-                var name = nameSymbol.Tag == 1 ? symbols.ObjectName(nameSymbol.Item) : "";
+                var name = nameSymbol.Tag == 1 ? symbols.Name(nameSymbol.Item) : "";
 
                 var model = new ObjectReferenceViewModel(workspaceService, new QualifiableObjectReference(FSharpValueOption<Guid>.NewValueSome(qoref.Module), qoref.Object), name, cuModel, designator, null);
 
@@ -1911,11 +1820,7 @@ namespace Vallavan.Prism.ViewModel
             {
                 var that = this;
 
-                return FeatureCommand.New(PrismFeature.ObjectDependenciesReport, ToCommandAction(_ =>
-                {
-                    foreach (var file in selectOnlyGeneratedSystemModule(that))
-                        that.CompilationUnitAstInGraphFormat(file);
-                }), null, null, null);
+                return FeatureCommand.New(PrismFeature.ObjectDependenciesReport, ToCommandAction(_ => Main.Container.SaveObjectDependenciesDialog(that, null)), null, null, null);
             }
         }
 
@@ -1925,11 +1830,7 @@ namespace Vallavan.Prism.ViewModel
             {
                 var that = this;
 
-                return FeatureCommand.New(PrismFeature.UnreferencedObjectsReport, ToCommandAction(_ =>
-                {
-                    foreach (var file in selectOnlyGeneratedSystemModule(that))
-                        that.SaveUnreferencedObjects(file);
-                }), null, null, null);
+                return FeatureCommand.New(PrismFeature.UnreferencedObjectsReport, ToCommandAction(_ => Main.Container.SaveUnreferencedObjectsDialog(that, null)), null, null, null);
             }
         }
 
@@ -1939,7 +1840,7 @@ namespace Vallavan.Prism.ViewModel
             {
                 var that = this;
 
-                return Command.Sync<object>(ToCommandAction(_ => that.App.RevealUri(that.RuntimePackageDocumentationUri)), null);
+                return Command.Sync<object>(ToCommandAction(_ => Browser.Open(that.RuntimePackageDocumentationUri.AbsoluteUri)), null);
             }
         }
 
@@ -1991,7 +1892,7 @@ namespace Vallavan.Prism.ViewModel
             {
                 var that = this;
 
-                return Command.Developer<object>(ToCommandAction(_ => that.Context.WorkspaceDialogService.PickObject()), null);
+                return Command.Developer<object>(ToCommandAction(_ => Main.Container.OpenTestObjectPicker(that, null)), null);
             }
         }
 
@@ -2021,7 +1922,7 @@ namespace Vallavan.Prism.ViewModel
             {
                 var that = this;
 
-                return FeatureCommand.New(PrismFeature.ObjectDependenciesReport, ToCommandAction(_ => SaveCompilationUnitAstToFileInGraphFormat(that.Context, selectCompilationUnits(that))), null, null, null);
+                return FeatureCommand.New(PrismFeature.ObjectDependenciesReport, ToCommandAction(_ => Main.Container.SaveDependenciesDialog(that, null)), null, null, null);
             }
         }
 
@@ -2031,7 +1932,7 @@ namespace Vallavan.Prism.ViewModel
             {
                 var that = this;
 
-                return FeatureCommand.New(PrismFeature.ObjectDependenciesReport, ToCommandAction(_ => SaveCompilationUnitAstToDatabase(that.Context, that.Context.Code.Compilation, selectCompilationUnits(that), logger)), null, null, null);
+                return FeatureCommand.New(PrismFeature.ObjectDependenciesReport, ToCommandAction(_ => Main.Container.SaveObjectDependencies(that, null)), null, null, null);
             }
         }
 
@@ -2041,7 +1942,7 @@ namespace Vallavan.Prism.ViewModel
             {
                 var that = this;
 
-                return FeatureCommand.New(PrismFeature.NameResolutionReport, ToCommandAction(_ => SaveCompilationUnitResolution(that.Context, workspaceService.LanguageAware, that.NameResolutionWorkspaceDependencies(), that.Context.Code, selectCompilationUnits(that))), null, null, null);
+                return FeatureCommand.New(PrismFeature.NameResolutionReport, ToCommandAction(_ => Main.Container.SaveNameResolutionDialog(that, null)), null, null, null);
             }
         }
 
@@ -2051,7 +1952,7 @@ namespace Vallavan.Prism.ViewModel
             {
                 var that = this;
 
-                return FeatureCommand.New(PrismFeature.NameResolutionReport, ToCommandAction(_ => SaveCompilationUnitResolutionToDatabase(that.Context, that.Context.Code, that.NameResolutionWorkspaceDependencies(), selectCompilationUnits(that), logger)), null, null, null);
+                return FeatureCommand.New(PrismFeature.NameResolutionReport, ToCommandAction(_ => Main.Container.SaveNameResolution(that, null)), null, null, null);
             }
         }
 
@@ -2062,7 +1963,7 @@ namespace Vallavan.Prism.ViewModel
                 var that = this;
 
                 // The name-resolution dependencies are computed twice, once for each argument.
-                return FeatureCommand.New(PrismFeature.NameResolutionReport, ToCommandAction(_ => that.Context.WorkspaceDialogService.SaveFileAsUnresolvedNameCsvFile(that.Context.Code.Workspace, that.NameResolutionWorkspaceDependencies().CompilationUnit, that.NameResolutionWorkspaceDependencies().Scope, selectCompilationUnits(that), FSharpOption<CancellationToken>.None)), null, null, null);
+                return FeatureCommand.New(PrismFeature.NameResolutionReport, ToCommandAction(_ => Main.Container.SaveUnresolvedNamesDialog(that, null)), null, null, null);
             }
         }
 
@@ -2072,12 +1973,7 @@ namespace Vallavan.Prism.ViewModel
             {
                 var that = this;
 
-                return Command.Developer<object>(ToCommandAction(_ =>
-                {
-                    var workspace = that.Context.Code.Workspace;
-
-                    CommonExtensions.SubscribeToObservable<CompilationUnitModelJson>(workspace.SignalCompilationUnitGraph(FSharpOption<Destination>.Some(Destination.File)), (FSharpFunc<CompilationUnitModelJson, Unit>)new ExecuteSaveObjectAst(Destination.File, workspace, logger));
-                }), null);
+                return Command.Developer<object>(ToCommandAction(_ => Main.Container.SaveObjectAstDialog(that, null)), null);
             }
         }
 
@@ -2087,7 +1983,7 @@ namespace Vallavan.Prism.ViewModel
             {
                 var that = this;
 
-                return FeatureCommand.New(PrismFeature.DeclarationUsagesReport, ToCommandAction(_ => SaveSymbolSourceObjectUsagesToFile(that.Context, that.Context.Code, selectCompilationUnits(that))), null, null, null);
+                return FeatureCommand.New(PrismFeature.DeclarationUsagesReport, ToCommandAction(_ => Main.Container.SaveUsagesDialog(that, null)), null, null, null);
             }
         }
 
@@ -2107,7 +2003,7 @@ namespace Vallavan.Prism.ViewModel
             {
                 var that = this;
 
-                return Command.DeveloperAsync<object>(ToAsyncCommandAction(arg00 => Utils.showPageLayoutAsync(that)), null);
+                return Command.DeveloperAsync<object>(ToAsyncCommandAction(arg00 => Main.Container.ShowPageLayout(that, arg00)), null);
             }
         }
 
@@ -2273,34 +2169,34 @@ namespace Vallavan.Prism.ViewModel
         /// </summary>
         ValueTask IAsyncDisposable.DisposeAsync()
         {
-            return usage.DisposeAsync(FSharpFunc<Unit, Task<Unit>>.FromConverter((Unit _) => NavigationWindow.asyncDisposeImpl(this, false)), null);
+            return usage.DisposeAsync(FSharpFunc<Unit, Task<Unit>>.FromConverter((Unit _) => disposeAsyncImpl()), null);
         }
 
         void IRecipient<DefaultTranslationLanguageChangedMessage>.Receive(DefaultTranslationLanguageChangedMessage message)
         {
             // Messages can arrive on any thread, so each handler is marshalled to the UI thread
             // before it touches bound state.
-            UIThread.Safe<Unit>(ToUIAction(() => TranslationSettingsObservations.onDefaultMappingChanged(this, announceOnInitialize: true, message.NewValue)), null);
+            UIThread.Safe<Unit>(ToUIAction(() => updateDefaultTranslationLanguage()), null);
         }
 
         void IRecipient<LicenseChangedMessage>.Receive(LicenseChangedMessage message)
         {
-            UIThread.Safe<Unit>(ToUIAction(() => LicenseObservations.onLicenseChanged(this)), null);
+            UIThread.Safe<Unit>(ToUIAction(() => Container.RefreshFeatures(this)), null);
         }
 
         void IRecipient<RepositoryUpdateRequestedMessage>.Receive(RepositoryUpdateRequestedMessage message)
         {
-            UIThread.Safe<Unit>(ToUIAction(() => MiscellaneousObservations.onRepositoryUpdateRequested(this, ((object)message.Value) as string)), null);
+            UIThread.Safe<Unit>(ToUIAction(() => Container.UpdateRepositoryInformation(this, message)), null);
         }
 
         void IRecipient<HistoryChangedMessage>.Receive(HistoryChangedMessage message)
         {
-            UIThread.Safe<Unit>(ToUIAction(() => HistoryObservations.onHistoryChanged(this, (ObjectVisitHistory)message.Value)), null);
+            UIThread.Safe<Unit>(ToUIAction(() => Container.ApplyHistoryChange(this, message)), null);
         }
 
         void IRecipient<GraphServiceChangedMessage>.Receive(GraphServiceChangedMessage message)
         {
-            UIThread.Safe<Unit>(ToUIAction(() => GraphServiceObservations.onGraphServiceChanged(this)), null);
+            UIThread.Safe<Unit>(ToUIAction(() => onGraphServiceChanged()), null);
         }
 
         /// <summary>
@@ -2316,12 +2212,12 @@ namespace Vallavan.Prism.ViewModel
 
         void IRecipient<ShowUsedGlobalVariablesChangedMessage>.Receive(ShowUsedGlobalVariablesChangedMessage message)
         {
-            UIThread.Safe<Unit>(ToUIAction(() => BinderSettingsObservations.onShowUsedGlobalVariablesChanged(this, message.Value)), null);
+            UIThread.Safe<Unit>(ToUIAction(() => workspaceService.Navigator.GoToCurrent(ReloadPolicy.Reload)), null);
         }
 
         void IRecipient<ShowInheritedInterfaceProceduresChangedMessage>.Receive(ShowInheritedInterfaceProceduresChangedMessage message)
         {
-            UIThread.Safe<Unit>(ToUIAction(() => BinderSettingsObservations.onShowInheritedInterfaceProcedures(this, message.Value)), null);
+            UIThread.Safe<Unit>(ToUIAction(() => workspaceService.Navigator.GoToCurrent(ReloadPolicy.Reload)), null);
         }
     }
 }
