@@ -107,6 +107,9 @@ namespace Vallavan.Workspace
 
         public abstract FSharpResult<Module, Exception> Result { get; }
 
+        /// <summary>The module the discovery read, or none when reading it failed.</summary>
+        public FSharpOption<Module> TryGetModule => this.Result.IsOk ? FSharpOption<Module>.Some(this.Result.ResultValue) : null;
+
         public static WorkspaceDiscovery NewWorkspaceModule(FilePath item1, long item2, DateTimeOffset item3, FSharpList<PackagePathSettingResolution> item4, FSharpResult<Module, Exception> item5) =>
             new WorkspaceModule(item1, item2, item3, item4, item5);
 

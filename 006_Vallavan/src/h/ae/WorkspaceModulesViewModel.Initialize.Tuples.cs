@@ -271,6 +271,12 @@ namespace h.ae
             public Vallavan.Prism.ViewModel.WorkspaceModulesViewModel @this;
             public System.Collections.Generic.Dictionary<Vallavan.FileSystem.FilePath, Vallavan.Prism.Mvvm.ViewModels.Git.RepositoryViewModel> repositoryMap;
 
+            internal MarkCommonRepositoriesStep(Vallavan.Prism.ViewModel.WorkspaceModulesViewModel @this, System.Collections.Generic.Dictionary<Vallavan.FileSystem.FilePath, Vallavan.Prism.Mvvm.ViewModels.Git.RepositoryViewModel> repositoryMap)
+            {
+                this.@this = @this;
+                this.repositoryMap = repositoryMap;
+            }
+
             public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> Invoke(Microsoft.FSharp.Core.Unit unitVar)
             {
                 // "Common" means exactly one distinct repository across all modules. With an empty
@@ -368,6 +374,13 @@ namespace h.ae
             public System.Collections.Generic.Dictionary<Vallavan.FileSystem.FilePath, Vallavan.Prism.Mvvm.ViewModels.Git.RepositoryViewModel> repositoryMap;
             public bool isSingleRepository;
 
+            internal CountObjectsStep(Vallavan.Prism.ViewModel.WorkspaceModulesViewModel @this, System.Collections.Generic.Dictionary<Vallavan.FileSystem.FilePath, Vallavan.Prism.Mvvm.ViewModels.Git.RepositoryViewModel> repositoryMap, bool isSingleRepository)
+            {
+                this.@this = @this;
+                this.repositoryMap = repositoryMap;
+                this.isSingleRepository = isSingleRepository;
+            }
+
             public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> Invoke(Microsoft.FSharp.Core.Unit unitVar)
             {
                 // The owner is reached through the contents of a reference cell. CheckThis raises
@@ -395,7 +408,7 @@ namespace h.ae
                 System.Collections.Generic.Dictionary<System.Guid, int[]> metricsByModule = new System.Collections.Generic.Dictionary<System.Guid, int[]>();
 
                 Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> computation1 = Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.For(
-                    this.@this.workspaceService.Symbols.ObjectNodes, 
+                    this.@this.workspaceService.Symbols.Objects, 
                     new h.ae.Container.CountModuleObject(metricsByModule));
 
                 Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> fuckedDelay = Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Microsoft.FSharp.Core.Unit>(

@@ -71,7 +71,11 @@ namespace Vallavan.Prism.ViewModel
             ResolvableVersionConstraints constraints;
             // A module with no recorded constraints is treated as unconstrained, so every
             // dependent is still listed.
-            if (!workspaceService.Symbols.ModuleVersionConstraints.TryGetValue(moduleDef.Id, out constraints))
+            if (workspaceService.Workspace.Discovery.Modules.TryFind(ModuleRef.NewModuleId(moduleDef.Id)) is { } required)
+            {
+                constraints = new ResolvableVersionConstraints(ImmutableHashSet.CreateRange(required.Value.Constraints));
+            }
+            else
             {
                 constraints = ResolvableVersionConstraints.Unconstrained;
             }
@@ -92,27 +96,27 @@ namespace Vallavan.Prism.ViewModel
                     WorkspaceModuleViewModel x = dependent.Value;
                     publisher = x.Module.Publisher;
                     name = x.Module.Name;
-                    version = toInvariantString(x.Module.Version);
+                    version = x.Module.Version.ToString();
                 }
                 InboundModuleDependencyViewModel inbound = new InboundModuleDependencyViewModel();
-                inbound.Id = depId;
-                inbound.Publisher = publisher;
-                inbound.Name = name;
+                inbound.workspace = workspace;
+                inbound.id = depId;
+                inbound.publisher = publisher;
+                inbound.name = name;
                 inbound.Version = version;
                 // A requirement without a constraint gets an empty constraint view model, so the
                 // row never holds null.
-                inbound.VersionConstraint = requirement.versionConstraint != null
-                    ? VersionConstraintViewModel.Create(requirement.versionConstraint.Value)
+                inbound.VersionConstraint = requirement.requirement != null
+                    ? VersionConstraintViewModel.Create(requirement.requirement.Value)
                     : new VersionConstraintViewModel();
                 inbound.IsDeciding = requirement.isDeciding;
                 // Inbound rows are always marked as resolved and carry no source. Only outbound
                 // rows can show unresolved state.
                 inbound.Source = null;
-                // The torvalio captures the loop's own depId, so each row selects its own dependent.
-                inbound.SelectModuleCommand = Command.Sync<object?>(param => SelectModule(this, depId));
-                inbound.IsResolved = true;
-                inbound.IsUnresolvedWorkspaceDependency = false;
-                inbound.IsUnresolvedNonWorkspaceDependency = false;
+                // The row's select command selects its own dependent, by the id set above.
+                inbound.isResolved = true;
+                inbound.isUnresolvedWorkspaceDependency = false;
+                inbound.isUnresolvedNonWorkspaceDependency = false;
                 usedByModules.Add(inbound);
             }
             ImmutableHashSet<Guid> dependencies = workspaceService.Symbols.ModuleDependencies(moduleDef.Id);
@@ -127,7 +131,7 @@ namespace Vallavan.Prism.ViewModel
                 FSharpOption<ModuleSource> source = null;
                 FSharpOption<DependencyMagic> magic = null;
                 VersionConstraintViewModel dependencyConstraint;
-                FSharpOption<RequiredModuleStatus> status = workspaceService.Symbols.DiscoveryModules.TryFind(ModuleRef.NewModuleId(depId));
+                FSharpOption<RequiredModuleStatus> status = workspaceService.Workspace.Discovery.Modules.TryFind(ModuleRef.NewModuleId(depId));
                 // When discovery has no entry, the row reuses this module's own constraint
                 // instance rather than a per-dependency one.
                 if (status == null)
@@ -142,7 +146,7 @@ namespace Vallavan.Prism.ViewModel
                         // The version is filled only when discovery resolved the dependency.
                         // Publisher and name come from the declaring dependency below, so they can
                         // be set while the version stays empty.
-                        version = resolved.Item.Module.Version;
+                        version = resolved.Item.Module.Version.ToString();
                     }
                     dependencyConstraint = new VersionConstraintViewModel();
                     // The first declared dependency with a matching id wins. Any later duplicates
@@ -161,13 +165,14 @@ namespace Vallavan.Prism.ViewModel
                         // The source recorded here is this module's own resolution source, not the
                         // dependency's. The unresolved-workspace and unresolved-non-workspace
                         // flags below depend on it.
-                        source = FSharpOption<ModuleSource>.Some(resolution.Source);
+                        source = FSharpOption<ModuleSource>.Some(resolution.Discovery is { } found && found.Value.IsWorkspaceModule ? ModuleSource.Workspace : ModuleSource.PackageCache);
                     }
                 }
                 OutboundModuleDependencyViewModel outbound = new OutboundModuleDependencyViewModel();
-                outbound.Id = depId;
-                outbound.Publisher = publisher;
-                outbound.Name = name;
+                outbound.workspace = workspace;
+                ((CommonModuleDependencyViewModel)outbound).id = depId;
+                outbound.publisher = publisher;
+                outbound.name = name;
                 outbound.Version = version;
                 outbound.VersionConstraint = dependencyConstraint;
                 outbound.Source = source != null ? source.Value : null;
@@ -177,17 +182,16 @@ namespace Vallavan.Prism.ViewModel
                 {
                     outbound.Magic = magic != null ? magic.Value : null;
                 }
-                outbound.SelectModuleCommand = Command.Sync<object?>(param => SelectModule(this, depId));
-                outbound.IsResolved = workspaceService.Symbols.ContainsModule(depId);
+                outbound.isResolved = workspaceService.Symbols.ContainsModule(depId);
                 // The two unresolved flags exclude each other. Both stay false when the dependency
                 // resolves or when no source was recorded, which happens when there is no
                 // declaring dependency or no discovery entry.
-                outbound.IsUnresolvedWorkspaceDependency = !workspaceService.Symbols.ContainsModule(depId)
+                outbound.isUnresolvedWorkspaceDependency = !workspaceService.Symbols.ContainsModule(depId)
                     && source != null
-                    && source.Value.Equals(ModuleSource.Workspace, LanguagePrimitives.GenericEqualityComparer);
-                outbound.IsUnresolvedNonWorkspaceDependency = !workspaceService.Symbols.ContainsModule(depId)
+                    && source.Value.Equals(ModuleSource.Workspace);
+                outbound.isUnresolvedNonWorkspaceDependency = !workspaceService.Symbols.ContainsModule(depId)
                     && source != null
-                    && !source.Value.Equals(ModuleSource.Workspace, LanguagePrimitives.GenericEqualityComparer);
+                    && !source.Value.Equals(ModuleSource.Workspace);
                 usingModules.Add(outbound);
             }
         }

@@ -185,7 +185,7 @@ namespace Vallavan.Prism.ViewModel
                 }
                 ObservableCollection<DiscoveredModuleViewModel> source = discoveries;
                 // False when there are no discoveries.
-                return SeqModule.Exists(Container.HasStatusMessage.Instance, source);
+                return SeqModule.Exists(FuncConvert.FromFunc<DiscoveredModuleViewModel, bool>(Container.HasStatusMessage), source);
             }
         }
 
@@ -264,7 +264,7 @@ namespace Vallavan.Prism.ViewModel
                 }
                 ObservableCollection<DiscoveredModuleViewModel> first = discoveries;
                 // Enumerates every discovery on each read and ignores the search filter.
-                return SeqModule.Length(SeqModule.Filter(Container.IsRuntimePackage.Instance, first));
+                return SeqModule.Length(SeqModule.Filter(FuncConvert.FromFunc<DiscoveredModuleViewModel, bool>(Container.HasRuntimePackageSignature), first));
             }
         }
 

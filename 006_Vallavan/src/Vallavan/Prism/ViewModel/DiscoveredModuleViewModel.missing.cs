@@ -1,0 +1,24 @@
+using Microsoft.FSharp.Core;
+using Vallavan.Workspace;
+
+namespace Vallavan.Prism.ViewModel
+{
+    public sealed partial class DiscoveredModuleViewModel
+    {
+        /// <summary>
+        /// A discovery as a row: its path, and the module it read (a workspace module from the
+        /// workspace's sources, a package module from a package) when reading it succeeded.
+        /// </summary>
+        public DiscoveredModuleViewModel(WorkspaceViewModel workspaceViewModel, WorkspaceDiscovery discovery, IMemorySafeWorkspaceService context)
+        {
+            this.workspaceViewModel = workspaceViewModel;
+            this.discovery = discovery;
+            this.context = context;
+            this.path = discovery.Path;
+            this.physicalPathOpt = null;
+            this.moduleDef = discovery.TryGetModule is { } module
+                ? Typex_Map_ModuleViewModel.ToModuleViewModel(context, module.Value, discovery.IsWorkspaceModule ? ModuleSourceType.WorkspaceSource : ModuleSourceType.Package)
+                : null;
+        }
+    }
+}
