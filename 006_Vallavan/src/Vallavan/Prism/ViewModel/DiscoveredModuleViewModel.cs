@@ -1,43 +1,19 @@
 using System;
 using System.Runtime.CompilerServices;
 using Vallavan.FileSystem;
-using Vallavan.Mvvm.ViewModels;
 using Vallavan.Workspace;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.ComponentModel;
 using Vallavan.Basis;
-using Vallavan.Mvvm.ViewModels.Tree;
-using Vallavan.Mvvm.Data.TreeMap;
 using Vallavan.Prism.Mvvm;
-using Vallavan.Navigation;
 using Vallavan.Prism.Mvvm.ViewModels.Pages;
-using Vallavan.AppServices.Search;
-using Vallavan.Ioc;
 using System.IO;
 using System.Windows.Media;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
-using Vallavan.AppServices.Package;
-using Vallavan.Runtime;
 using Vallavan.Prism.Mvvm.ViewModels;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
-using Vallavan.Prism.Mvvm.ViewModels.Widget;
-using Vallavan.BcClient;
-using Vallavan.WorkspaceWindow;
-using Vallavan.Diff;
-using Vallavan.Prism.Thp;
-using Vallavan.Linting;
-using Vallavan.AppServices.LanguageServices;
-using Vallavan.AppServices.Hover;
-using Vallavan.AppServices.Foldings;
-using Vallavan.Prism.Mvvm.ViewModels.Al.Attribute;
-using Vallavan.Prism.Mvvm.ViewModels.Foldings;
-using Vallavan.Prism.Mvvm.ViewModels.Widget.Composition;
-using Vallavan.Prism.Mvvm.ViewModels.Hover;
-using Vallavan.Workspace.Model;
 using static Vallavan.Prism.ViewModel.WorkspaceViewModel;
-using Vallavan.Prism.Mvvm.ViewModels.Factories;
-using Vallavan.Logging;
 
 namespace Vallavan.Prism.ViewModel
 {
@@ -372,7 +348,7 @@ namespace Vallavan.Prism.ViewModel
             {
                 // This asks the symbol service on every read and does not store the answer, so a
                 // changed usage only shows once the binding reads it again.
-                return this.context.Symbols.IsDiscoveryUsed(this.path);
+                return this.context.Workspace.Discovery.IsDiscoveryUsed(this.path);
             }
         }
         public bool IsOk
@@ -452,7 +428,7 @@ namespace Vallavan.Prism.ViewModel
                 {
                     // Usage is only checked once loading succeeded. A module that failed to load
                     // never counts as used, even if the symbol service lists it.
-                    return this.context.Symbols.IsDiscoveryUsed(this.path);
+                    return this.context.Workspace.Discovery.IsDiscoveryUsed(this.path);
                 }
                 return false;
             }
@@ -476,7 +452,7 @@ namespace Vallavan.Prism.ViewModel
                 // dimmed, and a failed load is critical.
                 if (this.IsOk)
                 {
-                    if (context.Symbols.IsDiscoveryUsed(path))
+                    if (context.Workspace.Discovery.IsDiscoveryUsed(path))
                     {
                         return SkinResources.lookupAs<SolidColorBrush>("SystemFillColorSuccessBrush");
                     }
@@ -496,7 +472,7 @@ namespace Vallavan.Prism.ViewModel
                 // unused one. The red status already marks the failure.
                 if (this.IsOk)
                 {
-                    if (context.Symbols.IsDiscoveryUsed(path))
+                    if (context.Workspace.Discovery.IsDiscoveryUsed(path))
                     {
                         return SkinResources.lookupAs<SolidColorBrush>("TextFillColorPrimaryBrush");
                     }

@@ -20,5 +20,15 @@ namespace Vallavan.Prism.ViewModel
                 ? Typex_Map_ModuleViewModel.ToModuleViewModel(context, module.Value, discovery.IsWorkspaceModule ? ModuleSourceType.WorkspaceSource : ModuleSourceType.Package)
                 : null;
         }
+
+        /// <summary>Opens the discovered file (app.json or package) with the program the shell gives it.</summary>
+        public void OpenPath() => Browser.Open(this.path.Name);
+
+        /// <summary>Shows the discovery selected on the workspace's discovery page.</summary>
+        public void Show()
+        {
+            this.workspaceViewModel.Modules.SelectedDiscovery = this;
+            this.workspaceViewModel.ShowDiscovery();
+        }
     }
 }

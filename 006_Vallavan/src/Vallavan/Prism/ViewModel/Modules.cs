@@ -78,7 +78,7 @@ namespace Vallavan.Prism.ViewModel
 
     public string Publisher => moduleDefinition.Publisher;
 
-    public string Version => moduleDefinition.Version;
+    public string Version => moduleDefinition.Version.ToString();
 
     public string Brief => moduleDefinition.Brief;
 
@@ -131,7 +131,7 @@ namespace Vallavan.Prism.ViewModel
         var fSharpOption = moduleDefinition.Platform;
         if (fSharpOption != null)
         {
-          return fSharpOption.Value;
+          return fSharpOption.Value.ToString();
         }
 
         return null;
@@ -145,7 +145,7 @@ namespace Vallavan.Prism.ViewModel
         var fSharpOption = moduleDefinition.Runtime;
         if (fSharpOption != null)
         {
-          return fSharpOption.Value;
+          return fSharpOption.Value.ToString();
         }
 
         return null;
@@ -177,7 +177,7 @@ namespace Vallavan.Prism.ViewModel
         // An unset ShowMyCode adds a second tooltip line saying the setting is undefined.
         if (moduleDefinition.ShowMyCode == null)
         {
-          return $"Allow show my code?{UnicodeChars.Linebreak}Current setting is undefined.";
+          return "Allow show my code?\nCurrent setting is undefined.";
         }
 
         return "Allow show my code?";
@@ -260,7 +260,7 @@ namespace Vallavan.Prism.ViewModel
         var fSharpOption = moduleDefinition.Application;
         if (fSharpOption != null)
         {
-          return fSharpOption.Value;
+          return fSharpOption.Value.ToString();
         }
 
         return null;
@@ -284,11 +284,11 @@ namespace Vallavan.Prism.ViewModel
 
     public string PrettyDescriptor => ModuleExtensions.GetPrettyDescriptor(moduleDefinition);
 
-    public FSharpSet<Vallavan.Syntax.PreprocessorSymbol> PreprocessorSymbols => moduleDefinition.PreprocessorSymbols;
+    public FSharpSet<Vallavan.Workspace.PreprocessorSymbol> PreprocessorSymbols => SetModule.OfSeq(moduleDefinition.PreprocessorSymbols);
 
-    public FSharpSet<string> KeyVaultURLs => moduleDefinition.KeyVaultUrls;
+    public FSharpSet<string> KeyVaultURLs => SetModule.OfSeq(moduleDefinition.KeyVaultUrls);
 
-    public FSharpSet<string> SuppressWarnings => moduleDefinition.SuppressWarnings;
+    public FSharpSet<string> SuppressWarnings => SetModule.OfSeq(moduleDefinition.SuppressWarnings);
 
     public FSharpOption<string> ApplicationInsightsKey => moduleDefinition.ApplicationInsightsKey;
 
@@ -308,26 +308,26 @@ namespace Vallavan.Prism.ViewModel
 
     public string[] Features => ListModule.ToArray(moduleDefinition.Features);
 
-    public string[] Screenshots => SetModule.ToArray(moduleDefinition.Screenshots);
+    public string[] Screenshots => ListModule.ToArray(moduleDefinition.Screenshots);
 
-    public string[] SupportedLocales => SetModule.ToArray(moduleDefinition.SupportedLocales);
+    public string[] SupportedLocales => ListModule.ToArray(moduleDefinition.SupportedLocales);
 
-    public string[] AlternateIds => ListModule.ToArray(moduleDefinition.AlternateIds);
+    public string[] AlternateIds => ListModule.ToArray(ListModule.Map(FuncConvert.FromFunc<Guid, string>(id => id.ToString()), moduleDefinition.AlternateIds));
 
     public string[] ResourceFolders => ListModule.ToArray(moduleDefinition.ResourceFolders);
 
-    public ModuleCommitViewModel Source
+    public Mvvm.ViewModels.Al.Module.ModuleCommitViewModel Source
     {
       get
       {
-        FSharpOption<ModuleCommitViewModel> fSharpOption;
+        FSharpOption<Mvvm.ViewModels.Al.Module.ModuleCommitViewModel> fSharpOption;
         // Each read wraps the commit in a new ModuleCommitViewModel, so two reads never return the
         // same instance.
         var fSharpOption2 = moduleDefinition.Source;
         if (fSharpOption2 != null)
         {
           var x = fSharpOption2.Value;
-          fSharpOption = FSharpOption<ModuleCommitViewModel>.Some(new ModuleCommitViewModel(x));
+          fSharpOption = FSharpOption<Mvvm.ViewModels.Al.Module.ModuleCommitViewModel>.Some(new Mvvm.ViewModels.Al.Module.ModuleCommitViewModel { RepositoryUrl = x.RepositoryUrl?.Value, Commit = x.Commit?.Value });
         }
         else
         {
@@ -343,17 +343,17 @@ namespace Vallavan.Prism.ViewModel
       }
     }
 
-    public ModuleBuildViewModel Build
+    public Mvvm.ViewModels.Al.Module.ModuleBuildViewModel Build
     {
       get
       {
-        FSharpOption<ModuleBuildViewModel> fSharpOption;
+        FSharpOption<Mvvm.ViewModels.Al.Module.ModuleBuildViewModel> fSharpOption;
         // Like Source, each read builds a new ModuleBuildViewModel, and a None build gives null.
         var fSharpOption2 = moduleDefinition.Build;
         if (fSharpOption2 != null)
         {
           var x = fSharpOption2.Value;
-          fSharpOption = FSharpOption<ModuleBuildViewModel>.Some(new ModuleBuildViewModel(x));
+          fSharpOption = FSharpOption<Mvvm.ViewModels.Al.Module.ModuleBuildViewModel>.Some(new Mvvm.ViewModels.Al.Module.ModuleBuildViewModel { By = x.By?.Value, Url = x.Url?.Value, Timestamp = x.Timestamp?.Value, CompilerVersion = x.CompilerVersion?.Value });
         }
         else
         {
@@ -376,7 +376,7 @@ namespace Vallavan.Prism.ViewModel
         var fSharpOption = moduleDefinition.Test;
         if (fSharpOption != null)
         {
-          return fSharpOption.Value;
+          return fSharpOption.Value.ToString();
         }
 
         return null;
@@ -431,7 +431,7 @@ namespace Vallavan.Prism.ViewModel
     {
       var pages = this.pages;
       // Returns the first page whose kind matches, or None when no page has that kind.
-      return SeqModule.TryFind(new PageKindPredicate(kind), pages);
+      return SeqModule.TryFind(new h.ae.Container.PageKindMatches(kind), pages);
     }
 
     public void SelectPage(PrismPageKind kind, [OptionalArgument] FSharpOption<object> dataContext)

@@ -13,7 +13,7 @@ namespace Vallavan.Prism.ViewModel
     /// </summary>
     [Serializable]
     [DebuggerDisplay("{__DebugDisplay(),nq}")]
-    public sealed class DeveloperOperationTag
+    public sealed partial class DeveloperOperationTag
         : IEquatable<DeveloperOperationTag>,
           IStructuralEquatable,
           IComparable<DeveloperOperationTag>,

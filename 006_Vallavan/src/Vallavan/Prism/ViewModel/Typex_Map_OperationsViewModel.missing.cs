@@ -1,6 +1,9 @@
 using System;
 using System.Runtime.CompilerServices;
+using System.Threading;
 using System.Threading.Tasks;
+using Vallavan.Basis;
+using Vallavan.Prism.Mvvm.ViewModels.Operation;
 using Microsoft.FSharp.Core;
 
 namespace Vallavan.Prism.ViewModel;
@@ -35,4 +38,14 @@ public static partial class Typex_Map_OperationsViewModel
       Data.MethodBuilder.SetResult(null);
     }
   }
+}
+
+public static partial class Typex_Map_OperationsViewModel
+{
+  /// <summary>Runs the work as a tracked operation in the list: the same as StartOperation.</summary>
+  public static OperationViewModel RunOperation(Mvvm.ViewModels.Operation.OperationsViewModel @this, FSharpFunc<OperationViewModel, Microsoft.FSharp.Control.FSharpAsync<Unit>> createOperation, Serilog.ILogger logger,
+    [OptionalArgument] FSharpOption<SuspendResumeTokenSource> suspendResumeTokenSource,
+    [OptionalArgument] FSharpOption<CancellationTokenSource> cancellationTokenSource,
+    [OptionalArgument] FSharpOption<bool> isVisible) =>
+    StartOperation(@this, createOperation, logger, suspendResumeTokenSource, cancellationTokenSource, isVisible);
 }

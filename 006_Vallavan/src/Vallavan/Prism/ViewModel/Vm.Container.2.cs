@@ -128,12 +128,12 @@ namespace Vallavan.Prism.ViewModel
 
         public static string ObjectIndexPath(ObjectIndexProperty property)
         {
-            return ObjectIndexPathCache.To(property);
+            return ObjectIndexPathCache.propertyPaths[property];
         }
 
         public static string ObjectIndexDataPath(ObjectIndexProperty property)
         {
-            return ObjectIndexPathCache.DataTo(property);
+            return ObjectIndexPathCache.dataPropertyPaths[property];
         }
 
         /// <summary>

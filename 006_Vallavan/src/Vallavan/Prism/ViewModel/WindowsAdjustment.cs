@@ -33,6 +33,12 @@ public sealed class WindowSnapshot : IEquatable<WindowSnapshot>, IStructuralEqua
 
     public double Height { get; }
 
+    // The snapshot's parts under the names the assistant's commands and comparisons read.
+    internal double ixm => this.Left;
+    internal double ixn => this.Top;
+    internal double ixo => this.Width;
+    internal double ixp => this.Height;
+
     /// <summary>
     /// Formats with the FSharp "%+A" pattern, which prints every property by name.
     /// </summary>
@@ -60,7 +66,7 @@ public sealed class WindowSnapshot : IEquatable<WindowSnapshot>, IStructuralEqua
                 }
                 else
                 {
-                    return WindowsAdjustment.CompareSnapshotRest(this, obj, null);
+                    return Comparisons.WindowsAdjustment.CompareSnapshots(this, obj, null);
                 }
             }
             else
@@ -104,7 +110,7 @@ public sealed class WindowSnapshot : IEquatable<WindowSnapshot>, IStructuralEqua
                 }
                 else
                 {
-                    return WindowsAdjustment.CompareSnapshotRestWith(comp, this, other, null);
+                    return Comparisons.WindowsAdjustment.CompareSnapshotsWithComparer(comp, this, other, null);
                 }
             }
             else
@@ -213,7 +219,7 @@ public sealed class WindowSnapshot : IEquatable<WindowSnapshot>, IStructuralEqua
             if (obj != null)
             {
                 // The fields after the null checks are compared in EqualsSnapshotRest.
-                return WindowsAdjustment.EqualsSnapshotRest(this, obj, null);
+                return Comparisons.WindowsAdjustment.EqualsSnapshot(this, obj, null);
             }
             else
             {
@@ -251,13 +257,16 @@ public sealed class WindowSnapshot : IEquatable<WindowSnapshot>, IStructuralEqua
 [Serializable]
 public sealed class WeakWindowsSet
 {
-    internal FSharpList<WeakReference<Window>> windows;
+    internal FSharpList<WeakReference<Window>> windows = FSharpList<WeakReference<Window>>.Empty;
+
+    /// <summary>Remembers the window without keeping it alive.</summary>
+    public void Add(Window window) => windows = FSharpList<WeakReference<Window>>.Cons(new WeakReference<Window>(window), windows);
 
     /// <summary>
     /// Windows that have already been collected are dropped by TryGetLiveWindow before matching, so
     /// Contains is only true for a window that is still alive.
     /// </summary>
-    public bool Contains(Window window) => SeqModule.Exists<Window>((FSharpFunc<Window, bool>)new WindowsAdjustment.IsSameWindow(window), SeqModule.Choose<WeakReference<Window>, Window>((FSharpFunc<WeakReference<Window>, FSharpOption<Window>>)WindowsAdjustment.TryGetLiveWindow.Instance, (System.Collections.Generic.IEnumerable<WeakReference<Window>>)windows));
+    public bool Contains(Window window) => SeqModule.Exists<Window>((FSharpFunc<Window, bool>)new Commands.WindowsAdjustment.IsSameWindow(window), SeqModule.Choose<WeakReference<Window>, Window>((FSharpFunc<WeakReference<Window>, FSharpOption<Window>>)Commands.WindowsAdjustment.TryGetWindow.Instance, (System.Collections.Generic.IEnumerable<WeakReference<Window>>)windows));
 }
 
 [Serializable]
@@ -265,10 +274,22 @@ public class WindowsAdjustmentViewModel : Vallavan.Prism.Mvvm.ViewModels.ViewMod
 {
     internal static WeakWindowsSet windowsWithDisabledToolTips;
 
+    /// <summary>Set to 2 once the set of windows with disabled tool tips exists.</summary>
+    internal static int ixr;
+
+    /// <summary>The assistant, on the window given (or none selected yet).</summary>
+    public WindowsAdjustmentViewModel(Window selectedWindow)
+    {
+        this.SelectedWindow = selectedWindow;
+    }
+
+    /// <summary>The selected window, as the assistant's commands read it.</summary>
+    internal Window ixq => this.window;
+
     /// <summary>
     /// Scans Application.Current.Windows on every read, so it must be read on the UI thread.
     /// </summary>
-    public static bool IsWindowOpen => SeqModule.Exists<Window>((FSharpFunc<Window, bool>)WindowsAdjustment.IsAdjustmentWindowOpen.Instance, System.Linq.Enumerable.Cast<Window>((global::System.Collections.IEnumerable)System.Windows.Application.Current.Windows));
+    public static bool IsWindowOpen => SeqModule.Exists<Window>((FSharpFunc<Window, bool>)Commands.WindowsAdjustment.IsRecordingAssistant.Instance, System.Linq.Enumerable.Cast<Window>((global::System.Collections.IEnumerable)System.Windows.Application.Current.Windows));
 
     /// <summary>
     /// Brings an already open assistant window to the front. Returns false when none is open so the
@@ -276,7 +297,7 @@ public class WindowsAdjustmentViewModel : Vallavan.Prism.Mvvm.ViewModels.ViewMod
     /// </summary>
     public static bool TryShowWindow()
     {
-        var found = SeqModule.TryFind<Window>((FSharpFunc<Window, bool>)WindowsAdjustment.IsAdjustmentWindow.Instance, System.Linq.Enumerable.Cast<Window>((global::System.Collections.IEnumerable)System.Windows.Application.Current.Windows));
+        var found = SeqModule.TryFind<Window>((FSharpFunc<Window, bool>)Commands.WindowsAdjustment.IsRecordingAssistantWindow.Instance, System.Linq.Enumerable.Cast<Window>((global::System.Collections.IEnumerable)System.Windows.Application.Current.Windows));
         if (found != null)
         {
             var window = found.Value;
@@ -297,7 +318,7 @@ public class WindowsAdjustmentViewModel : Vallavan.Prism.Mvvm.ViewModels.ViewMod
     /// Builds a new filtered collection on every read, so the list only changes when the property
     /// is raised again.
     /// </summary>
-    public ReadOnlyObservableCollection<Window> Windows => ObservableList.Of<Window>(SeqModule.Filter<Window>((FSharpFunc<Window, bool>)WindowsAdjustment.IsListedWindow.Instance, System.Linq.Enumerable.Cast<Window>((global::System.Collections.IEnumerable)System.Windows.Application.Current.Windows)));
+    public ReadOnlyObservableCollection<Window> Windows => ObservableList.Of<Window>(SeqModule.Filter<Window>((FSharpFunc<Window, bool>)Commands.WindowsAdjustment.IsNotRecordingAssistant.Instance, System.Linq.Enumerable.Cast<Window>((global::System.Collections.IEnumerable)System.Windows.Application.Current.Windows)));
 
     public Window SelectedWindow
     {
@@ -319,7 +340,7 @@ public class WindowsAdjustmentViewModel : Vallavan.Prism.Mvvm.ViewModels.ViewMod
         }
     }
 
-    private FSharpOption<WindowSnapshot> selectedWindowSnapshot;
+    internal FSharpOption<WindowSnapshot> selectedWindowSnapshot;
 
     public Rect CurrentScreenWorkingArea
     {
@@ -342,49 +363,49 @@ public class WindowsAdjustmentViewModel : Vallavan.Prism.Mvvm.ViewModels.ViewMod
 #nullable enable
     CommunityToolkit.Mvvm.Input.IRelayCommand<object> 
 #nullable restore
-    ResetPositionCommand => Command.Sync<object>(new WindowsAdjustment.ResetPosition(this), FSharpOption<FSharpFunc<object, bool>>.Some((FSharpFunc<object, bool>)new WindowsAdjustment.CanResetPosition(this)));
+    ResetPositionCommand => Command.Sync<object>(new Commands.WindowsAdjustment.MoveToSnapshot(this), FSharpOption<FSharpFunc<object, bool>>.Some((FSharpFunc<object, bool>)new Commands.WindowsAdjustment.CanMoveToSnapshot(this)));
 
     public
 #nullable enable
     CommunityToolkit.Mvvm.Input.IRelayCommand<object> 
 #nullable restore
-    ResetSizeCommand => Command.Sync<object>(new WindowsAdjustment.ResetSize(this), FSharpOption<FSharpFunc<object, bool>>.Some((FSharpFunc<object, bool>)new WindowsAdjustment.CanResetSize(this)));
+    ResetSizeCommand => Command.Sync<object>(new Commands.WindowsAdjustment.ResizeToSnapshot(this), FSharpOption<FSharpFunc<object, bool>>.Some((FSharpFunc<object, bool>)new Commands.WindowsAdjustment.CanResizeToSnapshot(this)));
 
     public
 #nullable enable
     CommunityToolkit.Mvvm.Input.IRelayCommand<object> 
 #nullable restore
-    CenterWindowOnScreenCommand => Command.Sync<object>(new WindowsAdjustment.CenterWindowOnScreen(this), FSharpOption<FSharpFunc<object, bool>>.Some((FSharpFunc<object, bool>)new WindowsAdjustment.CanCenterWindowOnScreen(this)));
+    CenterWindowOnScreenCommand => Command.Sync<object>(new Commands.WindowsAdjustment.ApplyWindowSetting(this), FSharpOption<FSharpFunc<object, bool>>.Some((FSharpFunc<object, bool>)new Commands.WindowsAdjustment.CanApplyWindowSetting(this)));
 
     public
 #nullable enable
     CommunityToolkit.Mvvm.Input.IRelayCommand<object> 
 #nullable restore
-    ResizeWindow720pCommand => Command.Sync<object>(new WindowsAdjustment.ResizeWindow720p(this), FSharpOption<FSharpFunc<object, bool>>.Some((FSharpFunc<object, bool>)new WindowsAdjustment.CanResizeWindow720p(this)));
+    ResizeWindow720pCommand => Command.Sync<object>(new Commands.WindowsAdjustment.ResizeTo720p(this), FSharpOption<FSharpFunc<object, bool>>.Some((FSharpFunc<object, bool>)new Commands.WindowsAdjustment.CanResizeTo720p(this)));
 
     public
 #nullable enable
     CommunityToolkit.Mvvm.Input.IRelayCommand<object> 
 #nullable restore
-    ResizeWindow1080pCommand => Command.Sync<object>(new WindowsAdjustment.ResizeWindow1080p(this), FSharpOption<FSharpFunc<object, bool>>.Some((FSharpFunc<object, bool>)new WindowsAdjustment.CanResizeWindow1080p(this)));
+    ResizeWindow1080pCommand => Command.Sync<object>(new Commands.WindowsAdjustment.ResizeTo1080p(this), FSharpOption<FSharpFunc<object, bool>>.Some((FSharpFunc<object, bool>)new Commands.WindowsAdjustment.CanResizeTo1080p(this)));
 
     public
 #nullable enable
     CommunityToolkit.Mvvm.Input.IRelayCommand<object> 
 #nullable restore
-    ScaleUpWindowCommand => Command.Sync<object>(new WindowsAdjustment.ScaleUpWindow(this), FSharpOption<FSharpFunc<object, bool>>.Some((FSharpFunc<object, bool>)new WindowsAdjustment.CanScaleUpWindow(this)));
+    ScaleUpWindowCommand => Command.Sync<object>(new Commands.WindowsAdjustment.Enlarge(this), FSharpOption<FSharpFunc<object, bool>>.Some((FSharpFunc<object, bool>)new Commands.WindowsAdjustment.CanEnlarge(this)));
 
     public
 #nullable enable
     CommunityToolkit.Mvvm.Input.IRelayCommand<object> 
 #nullable restore
-    ScaleDownWindowCommand => Command.Sync<object>(new WindowsAdjustment.ScaleDownWindow(this), FSharpOption<FSharpFunc<object, bool>>.Some((FSharpFunc<object, bool>)new WindowsAdjustment.CanScaleDownWindow(this)));
+    ScaleDownWindowCommand => Command.Sync<object>(new Commands.WindowsAdjustment.Shrink(this), FSharpOption<FSharpFunc<object, bool>>.Some((FSharpFunc<object, bool>)new Commands.WindowsAdjustment.CanShrink(this)));
 
     public
 #nullable enable
     CommunityToolkit.Mvvm.Input.IRelayCommand<object> 
 #nullable restore
-    DisableToolTipsCommand => Command.Sync<object>(new WindowsAdjustment.DisableToolTips(this), FSharpOption<FSharpFunc<object, bool>>.Some((FSharpFunc<object, bool>)new WindowsAdjustment.CanDisableToolTips(this)));
+    DisableToolTipsCommand => Command.Sync<object>(new Commands.WindowsAdjustment.DisableToolTips { @this = this }, FSharpOption<FSharpFunc<object, bool>>.Some((FSharpFunc<object, bool>)new Commands.WindowsAdjustment.CanDisableToolTips { @this = this }));
 
     /// <summary>
     /// Has no can-execute check, so it is always enabled, even with no window selected.
@@ -393,5 +414,5 @@ public class WindowsAdjustmentViewModel : Vallavan.Prism.Mvvm.ViewModels.ViewMod
 #nullable enable
     CommunityToolkit.Mvvm.Input.IRelayCommand<object> 
 #nullable restore
-    RefreshWindowsCommand => Command.Sync<object>(new WindowsAdjustment.RefreshWindows(this), null);
+    RefreshWindowsCommand => Command.Sync<object>(new Commands.WindowsAdjustment.NotifyWindowsChanged { @this = this }, null);
 }

@@ -5,9 +5,6 @@ using Vallavan.Basis;
 using Vallavan.License;
 using Vallavan.Prism.Mvvm.ViewModels;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
-using Vallavan.Prism.Mvvm.ViewModels.Code;
-using Vallavan.Prism.Mvvm.ViewModels.Misc.Search;
-using Vallavan.Prism.ViewModel.Misc;
 using Vallavan.Services.FeatureTelemetry;
 
 namespace Vallavan.Prism.ViewModel;
@@ -30,6 +27,15 @@ public sealed class WorkspaceCompilationUnitDiagnosticsViewModel : ViewModel
 	/// Holds the compilation units that have diagnostics; the view is exposed read-only.
 	/// </summary>
 	internal ListCollectionView<CompilationUnitViewModel, ObservableCollection<CompilationUnitViewModel>> diagnosticCompilationUnitsView;
+
+	/// <summary>The workspace's compilation units, those that failed to compile shown.</summary>
+	public WorkspaceCompilationUnitDiagnosticsViewModel(WorkspaceViewModel workspace)
+	{
+		filterExpr = "";
+		filter = FuncConvert.FromFunc<CompilationUnitViewModel, bool>(unit => unit.HasException);
+		diagnosticCompilationUnitsView = new ListCollectionView<CompilationUnitViewModel, ObservableCollection<CompilationUnitViewModel>>(workspace.CompilationUnits);
+		diagnosticCompilationUnitsView.Filter = item => filter.Invoke((CompilationUnitViewModel)item);
+	}
 
 	public ListCollectionView<CompilationUnitViewModel, ObservableCollection<CompilationUnitViewModel>> DiagnosticCompilationUnitsView => diagnosticCompilationUnitsView;
 
