@@ -2011,7 +2011,9 @@ namespace Vallavan.Prism.ViewModel
         {
             get
             {
-                return Command.Developer<object>(ToCommandAction(_ => DumpSymbolIndex(workspaceService, logger, destination: Destination.File)), ToCanExecute(_ => Sentinel.IsRunning || Sentinel.Flag));
+                var that = this;
+
+                return Command.Developer<object>(new h.ae.Container.DumpSymbolIndex<object> { @this = that }, FSharpOption<FSharpFunc<object, bool>>.Some(h.ae.Container.CanDumpSymbolIndex<object>.Instance));
             }
         }
 
@@ -2021,12 +2023,7 @@ namespace Vallavan.Prism.ViewModel
             {
                 var that = this;
 
-                return Command.Developer<object>(ToCommandAction(_ =>
-                {
-                    var workspace = that.Context.Code.Workspace;
-
-                    CommonExtensions.SubscribeToObservable<ProceduralInsightsModelJson>(workspace.SignalProceduralInsights(FSharpOption<Destination>.Some(Destination.File)), (FSharpFunc<ProceduralInsightsModelJson, Unit>)new ExecuteDumpProceduralInsights(Destination.File, workspace, logger));
-                }), ToCanExecute(_ => Sentinel.IsRunning));
+                return Command.Developer<object>(new h.ae.Container.DumpProceduralInsights<object> { @this = that }, FSharpOption<FSharpFunc<object, bool>>.Some(h.ae.Container.CanDumpProceduralInsights<object>.Instance));
             }
         }
 
@@ -2034,7 +2031,7 @@ namespace Vallavan.Prism.ViewModel
         {
             get
             {
-                return Command.DeveloperAsync<object>(ToAsyncCommandAction(arg00 => asyncThrowCatchableException()), null);
+                return Command.DeveloperAsync<object>(h.ae.Container.ThrowTestExceptionCommand.Instance, null);
             }
         }
 
@@ -2042,20 +2039,7 @@ namespace Vallavan.Prism.ViewModel
         {
             get
             {
-                var that = this;
-
-                return Command.Developer<object>(ToCommandAction(_ =>
-                {
-                    var session = ReportingUtils.createSession(that.Context);
-
-                    // A null session means no session was created, so the sweep is not started.
-                    // The same rule applies to the outline and scrolling sweeps.
-                    if (session == null) return;
-
-                    ICancellable what = session.Value;
-
-                    ObjectSweepAll(that.Context, that.filenameMap, what, logger);
-                }), null);
+                return Command.Developer<object>(new h.ae.Container.SweepAllObjects(this), null);
             }
         }
 
@@ -2063,18 +2047,8 @@ namespace Vallavan.Prism.ViewModel
         {
             get
             {
-                var that = this;
-
-                return Command.Developer<object>(ToCommandAction(_ =>
-                {
-                    var session = ReportingUtils.createSession(that.Context);
-
-                    if (session == null) return;
-
-                    ICancellable what = session.Value;
-
-                    ObjectSweepOutline(that.Context, that.filenameMap, what, logger);
-                }), null);
+                // The sweep that opens each object's outline.
+                return Command.Developer<object>(new h.ae.Container.SweepActiveObjects(this), null);
             }
         }
 
@@ -2082,18 +2056,8 @@ namespace Vallavan.Prism.ViewModel
         {
             get
             {
-                var that = this;
-
-                return Command.Developer<object>(ToCommandAction(_ =>
-                {
-                    var session = ReportingUtils.createSession(that.Context);
-
-                    if (session == null) return;
-
-                    ICancellable what = session.Value;
-
-                    ObjectSweepScrolling(that.Context, that.filenameMap, what, logger);
-                }), null);
+                // The sweep that scrolls through each object.
+                return Command.Developer<object>(new h.ae.Container.SweepStaticObjects(this), null);
             }
         }
 

@@ -278,10 +278,6 @@ namespace Vallavan.Prism.ViewModel
             return reference;
         }
 
-        /// <summary>The developer command's test failure: thrown on the thread pool, after the command returned.</summary>
-        internal static FSharpAsync<Unit> asyncThrowCatchableException() =>
-            FSharpAsync.AwaitTask(Task.Run(new Func<Task<Unit>>(() => throw new ExceptionHandlingTestException("Catchable error handling test via developer command"))));
-
         /// <summary>Reveals the current object's node in the object index.</summary>
         public void RevealCurrentObjectIndexNode()
         {
