@@ -49,3 +49,25 @@ public static partial class Typex_Map_OperationsViewModel
     [OptionalArgument] FSharpOption<bool> isVisible) =>
     StartOperation(@this, createOperation, logger, suspendResumeTokenSource, cancellationTokenSource, isVisible);
 }
+
+public static partial class Typex_Map_OperationsViewModel
+{
+  // The names other modules start operations under.
+
+  public static OperationViewModel startOperation(OperationsViewModel @this, FSharpFunc<OperationViewModel, Microsoft.FSharp.Control.FSharpAsync<Unit>> createOperation, Serilog.ILogger logger,
+    [OptionalArgument] FSharpOption<SuspendResumeTokenSource> suspendResumeTokenSource,
+    [OptionalArgument] FSharpOption<CancellationTokenSource> cancellationTokenSource,
+    [OptionalArgument] FSharpOption<bool> isVisible) =>
+    StartOperation(@this, createOperation, logger, suspendResumeTokenSource, cancellationTokenSource, isVisible);
+
+  public static OperationViewModel nts(OperationsViewModel @this, FSharpFunc<OperationViewModel, Microsoft.FSharp.Control.FSharpAsync<Unit>> createOperation, Serilog.ILogger logger,
+    [OptionalArgument] FSharpOption<SuspendResumeTokenSource> suspendResumeTokenSource,
+    [OptionalArgument] FSharpOption<CancellationTokenSource> cancellationTokenSource,
+    [OptionalArgument] FSharpOption<bool> isVisible) =>
+    StartOperation(@this, createOperation, logger, suspendResumeTokenSource, cancellationTokenSource, isVisible);
+
+  public static OperationViewModel ntt(OperationsViewModel @this, FSharpFunc<Tuple<OperationViewModel, Microsoft.FSharp.Control.FSharpAsync<Unit>>, Microsoft.FSharp.Control.FSharpAsync<Unit>> createOperation, Serilog.ILogger logger,
+    [OptionalArgument] FSharpOption<CancellationTokenSource> cancellationTokenSource,
+    [OptionalArgument] FSharpOption<bool> isVisible) =>
+    StartSuspendableOperation(@this, createOperation, logger, cancellationTokenSource, isVisible);
+}

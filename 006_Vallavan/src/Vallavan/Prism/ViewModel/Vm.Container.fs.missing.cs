@@ -32,8 +32,12 @@ namespace Vallavan.Prism.ViewModel
         /// <summary>Static initialisation state (h.ae sets it once the trace exists).</summary>
         internal static int jkh;
 
+        /// <summary>The view model itself, as the closures made in its constructor reach it.</summary>
+        internal FSharpRef<WorkspaceViewModel> @this;
+
         internal WorkspaceViewModel(IAppShell app, CodeGraphEphemeralSettingsViewModel graphSettings, IMemorySafeWorkspaceService workspaceService)
         {
+            this.@this = new FSharpRef<WorkspaceViewModel>(this);
             this.workspaceService = workspaceService;
             this.app = app;
             this.logger = workspaceService.Application.Logger;

@@ -4,7 +4,6 @@ using CommunityToolkit.Mvvm.Input;
 using Microsoft.FSharp.Core;
 using Vallavan.Prism.Mvvm.ViewModels;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
-using Vallavan.Prism.ViewModel.Extensions;
 
 namespace Vallavan.Prism.ViewModel;
 
@@ -91,6 +90,13 @@ public sealed class WorkspaceGraphTranslationError(
   internal IObjectReferenceViewModel oref = oref;
   internal WorkspaceGraphTranslationErrorKind kind = kind;
   internal Exception error = error;
+  internal bool busy;
+
+  /// <summary>Shown as busy (the diagnostics window's busy cycle flips it).</summary>
+  public bool Busy { get => busy; set => Set(ref busy, value, nameof(Busy)); }
+
+  /// <summary>The object, the stage and the error, as the clipboard gets them.</summary>
+  public string DiagnosticText => $"{oref.FullFormat}: {kind} error: {error}";
 
   /// <summary>
   /// The command computes a hash of this error and discards it; nothing reaches the clipboard in
@@ -123,4 +129,11 @@ public sealed class WorkspaceGraphTranslationErrorEqualityComparer
   /// </summary>
   public override int GetHashCode(WorkspaceGraphTranslationError err) =>
     HashCode.Combine(Typex_IObjectReferenceViewModel.ObjectId(err.oref), err.kind);
+}
+
+/// <summary>Functions on object references.</summary>
+public static class Typex_IObjectReferenceViewModel
+{
+  /// <summary>What tells the referenced object apart: its symbol in the index, none when it is not indexed.</summary>
+  public static Microsoft.FSharp.Core.FSharpValueOption<int> ObjectId(IObjectReferenceViewModel oref) => oref.TryObjectSymbol;
 }
