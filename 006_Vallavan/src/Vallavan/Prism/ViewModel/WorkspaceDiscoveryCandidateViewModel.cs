@@ -16,4 +16,18 @@ public sealed class WorkspaceDiscoveryCandidateViewModel : Vallavan.Prism.Mvvm.V
     internal bool isChosen;
 
     internal Vallavan.Prism.ViewModel.DiscoveredModuleViewModel discovery;
+
+    public WorkspaceDiscoveryCandidateViewModel(Vallavan.Prism.ViewModel.DiscoveredModuleViewModel discovery, bool isChosen)
+    {
+        this.discovery = discovery;
+        this.isChosen = isChosen;
+    }
+
+    public Vallavan.Prism.ViewModel.DiscoveredModuleViewModel Discovery => this.discovery;
+
+    public bool IsChosen
+    {
+        get => this.isChosen;
+        set => this.Set(ref this.isChosen, value, nameof(IsChosen));
+    }
 }

@@ -9,8 +9,6 @@ using Vallavan.Prism.ViewModel;
 using Vallavan.Workspace;
 using Vallavan.FileSystem;
 using Vallavan.Index.Symbol;
-using static Vallavan.Prism.Cli.PrismApp;
-using Command = Vallavan.Prism.Mvvm.ViewModels.Commands.Command;
 using CommunityToolkit.Mvvm.Input;
 using PrismEnv = Vallavan.Basis.PrismEnv;
 using static Vallavan.Basis.Typex_Object;
@@ -27,7 +25,7 @@ using ModuleRequirements = Vallavan.Prism.ViewModel.ModuleRequirements;
 namespace Vallavan.Prism.ViewModel
 {
     [Serializable]
-    public sealed class WorkspaceModuleViewModel : Mvvm.ViewModels.ViewModel, Mvvm.Interfaces.IClipboardTextFormattable
+    public sealed partial class WorkspaceModuleViewModel : Mvvm.ViewModels.ViewModel, Mvvm.Interfaces.IClipboardTextFormattable
     {
         internal IMemorySafeWorkspaceService workspaceService;
         internal WorkspaceViewModel workspace;
@@ -157,7 +155,7 @@ namespace Vallavan.Prism.ViewModel
                         publisher = dependency.Publisher;
                         name = dependency.Name;
                         magic = dependency.Magic;
-                        FSharpOption<VersionConstraint> constraint = dependency.PropertyVersionConstraint();
+                        FSharpOption<VersionConstraint> constraint = FSharpOption<VersionConstraint>.Some(VersionConstraint.NewAtLeast(dependency.Version));
                         if (constraint != null)
                         {
                             dependencyConstraint = VersionConstraintViewModel.Create(constraint.Value);
@@ -261,7 +259,7 @@ namespace Vallavan.Prism.ViewModel
         {
             get
             {
-                return physicalFileNameOpt != null ? physicalFileNameOpt.Value.Path.FileUri : null;
+                return physicalFileNameOpt != null ? new Uri(physicalFileNameOpt.Value.Path.Name) : null;
             }
         }
         /// <summary>
@@ -271,15 +269,15 @@ namespace Vallavan.Prism.ViewModel
         /// <summary>
         /// Gets the command that opens the physical module file in the configured editor.
         /// </summary>
-        public IAsyncRelayCommand<object> OpenPathCommand => Command.Async<object>(param => InvokeEditorPathAsync(this), null);
+        public IAsyncRelayCommand<object> OpenPathCommand => Command.Async<object>(FuncConvert.FromFunc<object, FSharpAsync<Unit>>(param => InvokeEditorPathAsync(this)), null);
         /// <summary>
         /// Gets the command that shows module-relationship analysis for the current module.
         /// </summary>
-        public IRelayCommand<object> ShowModuleRelationsCommand => Command.Sync<object>(param => ShowModuleRelations(this));
+        public IRelayCommand<object> ShowModuleRelationsCommand => Command.Sync<object>(FuncConvert.FromAction<object>(param => ShowModuleRelations(this)), null);
         /// <summary>
         /// Gets the command that selects this module in the workspace.
         /// </summary>
-        public IRelayCommand<object> SelectModuleCommand => Command.Sync<object>(param => SelectModule(this));
+        public IRelayCommand<object> SelectModuleCommand => Command.Sync<object>(FuncConvert.FromAction<object>(param => SelectModule(this)), null);
         /// <summary>
         /// Gets the discovery candidates associated with this module view model.
         /// </summary>
@@ -384,7 +382,7 @@ namespace Vallavan.Prism.ViewModel
         {
             get
             {
-                return Typex_Module.isPropagateIntent(moduleDef);
+                return ModuleExtensions.GetPropagateDependencies(moduleDef);
             }
         }
         /// <summary>
@@ -394,7 +392,7 @@ namespace Vallavan.Prism.ViewModel
         {
             get
             {
-                return Typex_Module.isShowMyCode(moduleDef);
+                return ModuleExtensions.GetShowMyCode(moduleDef);
             }
         }
         /// <summary>
@@ -477,7 +475,7 @@ namespace Vallavan.Prism.ViewModel
         /// <value>
         /// <see langword="true"/> if the module source is the workspace, otherwise <see langword="false"/>.
         /// </value>
-        public bool IsWorkspaceSource => resolution.Source.Equals(ModuleSource.Workspace, LanguagePrimitives.GenericEqualityComparer);
+        public bool IsWorkspaceSource => resolution.Discovery is { } found && found.Value.IsWorkspaceModule;
         /// <summary>
         /// A workspace module with no repository is neither tracked nor untracked, and SourceType
         /// falls back to Workspace.
