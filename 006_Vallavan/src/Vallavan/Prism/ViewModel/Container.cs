@@ -1,3 +1,4 @@
+#pragma warning disable WPF0001
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -34,10 +34,10 @@ namespace Vallavan.Prism.ViewModel
         {
             // When any trigger kind is present, the RaiseEvent pill is dropped and only the
             // trigger pills remain.
-            bool hasTrigger = Array.Exists(triggers, trigger => usage.Kinds.Item(trigger));
+            bool hasTrigger = Array.Exists(triggers, trigger => usage.Kinds.Contains(trigger));
             // Pills follow the order of kinds, not the order of usage.Kinds.
             KindEntry[] shown = Array.FindAll(kinds, entry =>
-                usage.Kinds.Item(entry.Item1) && (!hasTrigger || entry.Item1 != ObjectDependencyKind.RaiseEvent));
+                usage.Kinds.Contains(entry.Item1) && (!hasTrigger || entry.Item1 != ObjectDependencyKind.RaiseEvent));
 
             var pills = new ValueTuple<string, string, string, PillAccent>[shown.Length];
             for (int i = 0; i < shown.Length; i++)
