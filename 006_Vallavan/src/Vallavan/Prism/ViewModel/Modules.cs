@@ -572,7 +572,7 @@ namespace Vallavan.Prism.ViewModel
         var objectViewSettingsViewModel = viewSettings;
         // Virtual nodes are shown only when the view settings include Virtual among the visible
         // node types.
-        flag = objectViewSettingsViewModel.visibleNodeTypes.HasFlag(OutlineNodeTypes.Virtual);
+        flag = objectViewSettingsViewModel.IncludeVirtual;
         return flag;
       }
     }
