@@ -155,7 +155,7 @@ namespace Vallavan.Prism.ViewModel
                         publisher = dependency.Publisher;
                         name = dependency.Name;
                         magic = dependency.Magic;
-                        FSharpOption<VersionConstraint> constraint = FSharpOption<VersionConstraint>.Some(VersionConstraint.NewAtLeast(dependency.Version));
+                        FSharpOption<VersionConstraint> constraint = FSharpOption<VersionConstraint>.Some(Vallavan.Workspace.VersionConstraint.NewAtLeast(dependency.Version));
                         if (constraint != null)
                         {
                             dependencyConstraint = VersionConstraintViewModel.Create(constraint.Value);
