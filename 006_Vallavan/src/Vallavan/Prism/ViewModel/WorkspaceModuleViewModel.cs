@@ -614,13 +614,13 @@ namespace Vallavan.Prism.ViewModel
                 {
                     if (IsUntrackedGitWorkspaceSource)
                     {
-                        return ModuleSourceType.UntrackedGitWorkspace;
+                        return ModuleSourceType.WorkspaceSourceUntrackedGit;
                     }
                     if (IsTrackedGitWorkspaceSource)
                     {
-                        return ModuleSourceType.TrackedGitWorkspace;
+                        return ModuleSourceType.WorkspaceSourceTrackedGit;
                     }
-                    return ModuleSourceType.Workspace;
+                    return ModuleSourceType.WorkspaceSource;
                 }
                 // Package modules reachable only through other packages are told apart from direct
                 // packages. Both kinds are then marked as symbols-only when IsSymbolSource is
@@ -653,12 +653,12 @@ namespace Vallavan.Prism.ViewModel
                     // it is.
                     int appIndex = physicalPath.IndexOf(".app", StringComparison.OrdinalIgnoreCase);
                     string packagePath = appIndex == -1 ? physicalPath : physicalPath.Substring(0, appIndex + ".app".Length);
-                    return new ModuleSourceDetailsViewModel(SourceType, RecentItemPaths.ofFile(packagePath), null, null);
+                    return new ModuleSourceDetailsViewModel(SourceType, af.ae.Container.SplitRecentPath(packagePath), null, null);
                 }
                 string directory = IO.Path.GetDirectoryName(physicalPath);
                 RecentItemPathParts folderParts = directory == null
                     ? null
-                    : RecentItemContext.parts(FSharpList<string>.Empty, RecentItemPaths.ofDirectory(directory));
+                    : RecentItemContext.parts(FSharpList<string>.Empty, af.ae.Container.AliasPath(directory));
                 RecentItemPathParts repositoryParts;
                 RepositoryViewModel? repo = repository;
                 if (repo == null)
@@ -670,7 +670,7 @@ namespace Vallavan.Prism.ViewModel
                     // The working directory is preferred over the repository path. The repository
                     // path is used when the working directory is null.
                     string repositoryDirectory = repo.WorkingDirectory ?? repo.Path;
-                    repositoryParts = RecentItemContext.parts(FSharpList<string>.Empty, RecentItemPaths.ofDirectory(repositoryDirectory));
+                    repositoryParts = RecentItemContext.parts(FSharpList<string>.Empty, af.ae.Container.AliasPath(repositoryDirectory));
                 }
                 return new ModuleSourceDetailsViewModel(SourceType, folderParts, repository, repositoryParts);
             }
