@@ -164,7 +164,6 @@ namespace Vallavan.Prism.ViewModel
             {
                 if (before != PrismViewChoice.Dependency)
                     this.previousPrismViewChoice = before;
-                this.workspaceService.ViewChoice = value;
                 this.OnPropertiesChanged("ViewChoiceIndex", "IsObjectViewShown", "IsExtendedObjectViewShown", "IsObjectOrExtendedObjectViewShown", "IsDependencyViewShown", "IsSourceViewShown", "SelectViewCommand");
             }
         }
