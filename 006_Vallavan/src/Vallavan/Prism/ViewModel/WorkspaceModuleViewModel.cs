@@ -9,8 +9,6 @@ using Vallavan.Prism.ViewModel;
 using Vallavan.Workspace;
 using Vallavan.FileSystem;
 using Vallavan.Index.Symbol;
-using static Vallavan.Prism.Cli.PrismApp;
-using Command = Vallavan.Prism.Mvvm.ViewModels.Commands.Command;
 using CommunityToolkit.Mvvm.Input;
 using PrismEnv = Vallavan.Basis.PrismEnv;
 using static Vallavan.Basis.Typex_Object;
@@ -27,7 +25,7 @@ using ModuleRequirements = Vallavan.Prism.ViewModel.ModuleRequirements;
 namespace Vallavan.Prism.ViewModel
 {
     [Serializable]
-    public sealed class WorkspaceModuleViewModel : Mvvm.ViewModels.ViewModel, Mvvm.Interfaces.IClipboardTextFormattable
+    public sealed partial class WorkspaceModuleViewModel : Mvvm.ViewModels.ViewModel, Mvvm.Interfaces.IClipboardTextFormattable
     {
         internal IMemorySafeWorkspaceService workspaceService;
         internal WorkspaceViewModel workspace;
@@ -71,7 +69,11 @@ namespace Vallavan.Prism.ViewModel
             ResolvableVersionConstraints constraints;
             // A module with no recorded constraints is treated as unconstrained, so every
             // dependent is still listed.
-            if (!workspaceService.Symbols.ModuleVersionConstraints.TryGetValue(moduleDef.Id, out constraints))
+            if (workspaceService.Workspace.Discovery.Modules.TryFind(ModuleRef.NewModuleId(moduleDef.Id)) is { } required)
+            {
+                constraints = new ResolvableVersionConstraints(ImmutableHashSet.CreateRange(required.Value.Constraints));
+            }
+            else
             {
                 constraints = ResolvableVersionConstraints.Unconstrained;
             }
@@ -92,27 +94,27 @@ namespace Vallavan.Prism.ViewModel
                     WorkspaceModuleViewModel x = dependent.Value;
                     publisher = x.Module.Publisher;
                     name = x.Module.Name;
-                    version = toInvariantString(x.Module.Version);
+                    version = x.Module.Version.ToString();
                 }
                 InboundModuleDependencyViewModel inbound = new InboundModuleDependencyViewModel();
-                inbound.Id = depId;
-                inbound.Publisher = publisher;
-                inbound.Name = name;
+                inbound.workspace = workspace;
+                inbound.id = depId;
+                inbound.publisher = publisher;
+                inbound.name = name;
                 inbound.Version = version;
                 // A requirement without a constraint gets an empty constraint view model, so the
                 // row never holds null.
-                inbound.VersionConstraint = requirement.versionConstraint != null
-                    ? VersionConstraintViewModel.Create(requirement.versionConstraint.Value)
+                inbound.VersionConstraint = requirement.requirement != null
+                    ? VersionConstraintViewModel.Create(requirement.requirement.Value)
                     : new VersionConstraintViewModel();
                 inbound.IsDeciding = requirement.isDeciding;
                 // Inbound rows are always marked as resolved and carry no source. Only outbound
                 // rows can show unresolved state.
                 inbound.Source = null;
-                // The torvalio captures the loop's own depId, so each row selects its own dependent.
-                inbound.SelectModuleCommand = Command.Sync<object?>(param => SelectModule(this, depId));
-                inbound.IsResolved = true;
-                inbound.IsUnresolvedWorkspaceDependency = false;
-                inbound.IsUnresolvedNonWorkspaceDependency = false;
+                // The row's select command selects its own dependent, by the id set above.
+                inbound.isResolved = true;
+                inbound.isUnresolvedWorkspaceDependency = false;
+                inbound.isUnresolvedNonWorkspaceDependency = false;
                 usedByModules.Add(inbound);
             }
             ImmutableHashSet<Guid> dependencies = workspaceService.Symbols.ModuleDependencies(moduleDef.Id);
@@ -127,7 +129,7 @@ namespace Vallavan.Prism.ViewModel
                 FSharpOption<ModuleSource> source = null;
                 FSharpOption<DependencyMagic> magic = null;
                 VersionConstraintViewModel dependencyConstraint;
-                FSharpOption<RequiredModuleStatus> status = workspaceService.Symbols.DiscoveryModules.TryFind(ModuleRef.NewModuleId(depId));
+                FSharpOption<RequiredModuleStatus> status = workspaceService.Workspace.Discovery.Modules.TryFind(ModuleRef.NewModuleId(depId));
                 // When discovery has no entry, the row reuses this module's own constraint
                 // instance rather than a per-dependency one.
                 if (status == null)
@@ -142,7 +144,7 @@ namespace Vallavan.Prism.ViewModel
                         // The version is filled only when discovery resolved the dependency.
                         // Publisher and name come from the declaring dependency below, so they can
                         // be set while the version stays empty.
-                        version = resolved.Item.Module.Version;
+                        version = resolved.Item.Module.Version.ToString();
                     }
                     dependencyConstraint = new VersionConstraintViewModel();
                     // The first declared dependency with a matching id wins. Any later duplicates
@@ -153,7 +155,7 @@ namespace Vallavan.Prism.ViewModel
                         publisher = dependency.Publisher;
                         name = dependency.Name;
                         magic = dependency.Magic;
-                        FSharpOption<VersionConstraint> constraint = dependency.PropertyVersionConstraint();
+                        FSharpOption<VersionConstraint> constraint = FSharpOption<VersionConstraint>.Some(Vallavan.Workspace.VersionConstraint.NewAtLeast(dependency.Version));
                         if (constraint != null)
                         {
                             dependencyConstraint = VersionConstraintViewModel.Create(constraint.Value);
@@ -161,13 +163,14 @@ namespace Vallavan.Prism.ViewModel
                         // The source recorded here is this module's own resolution source, not the
                         // dependency's. The unresolved-workspace and unresolved-non-workspace
                         // flags below depend on it.
-                        source = FSharpOption<ModuleSource>.Some(resolution.Source);
+                        source = FSharpOption<ModuleSource>.Some(resolution.Discovery is { } found && found.Value.IsWorkspaceModule ? ModuleSource.Workspace : ModuleSource.PackageCache);
                     }
                 }
                 OutboundModuleDependencyViewModel outbound = new OutboundModuleDependencyViewModel();
-                outbound.Id = depId;
-                outbound.Publisher = publisher;
-                outbound.Name = name;
+                outbound.workspace = workspace;
+                ((CommonModuleDependencyViewModel)outbound).id = depId;
+                outbound.publisher = publisher;
+                outbound.name = name;
                 outbound.Version = version;
                 outbound.VersionConstraint = dependencyConstraint;
                 outbound.Source = source != null ? source.Value : null;
@@ -177,17 +180,16 @@ namespace Vallavan.Prism.ViewModel
                 {
                     outbound.Magic = magic != null ? magic.Value : null;
                 }
-                outbound.SelectModuleCommand = Command.Sync<object?>(param => SelectModule(this, depId));
-                outbound.IsResolved = workspaceService.Symbols.ContainsModule(depId);
+                outbound.isResolved = workspaceService.Symbols.ContainsModule(depId);
                 // The two unresolved flags exclude each other. Both stay false when the dependency
                 // resolves or when no source was recorded, which happens when there is no
                 // declaring dependency or no discovery entry.
-                outbound.IsUnresolvedWorkspaceDependency = !workspaceService.Symbols.ContainsModule(depId)
+                outbound.isUnresolvedWorkspaceDependency = !workspaceService.Symbols.ContainsModule(depId)
                     && source != null
-                    && source.Value.Equals(ModuleSource.Workspace, LanguagePrimitives.GenericEqualityComparer);
-                outbound.IsUnresolvedNonWorkspaceDependency = !workspaceService.Symbols.ContainsModule(depId)
+                    && source.Value.Equals(ModuleSource.Workspace);
+                outbound.isUnresolvedNonWorkspaceDependency = !workspaceService.Symbols.ContainsModule(depId)
                     && source != null
-                    && !source.Value.Equals(ModuleSource.Workspace, LanguagePrimitives.GenericEqualityComparer);
+                    && !source.Value.Equals(ModuleSource.Workspace);
                 usingModules.Add(outbound);
             }
         }
@@ -257,7 +259,7 @@ namespace Vallavan.Prism.ViewModel
         {
             get
             {
-                return physicalFileNameOpt != null ? physicalFileNameOpt.Value.Path.FileUri : null;
+                return physicalFileNameOpt != null ? new Uri(physicalFileNameOpt.Value.Path.Name) : null;
             }
         }
         /// <summary>
@@ -267,15 +269,15 @@ namespace Vallavan.Prism.ViewModel
         /// <summary>
         /// Gets the command that opens the physical module file in the configured editor.
         /// </summary>
-        public IAsyncRelayCommand<object> OpenPathCommand => Command.Async<object>(param => InvokeEditorPathAsync(this), null);
+        public IAsyncRelayCommand<object> OpenPathCommand => Command.Async<object>(FuncConvert.FromFunc<object, FSharpAsync<Unit>>(param => InvokeEditorPathAsync(this)), null);
         /// <summary>
         /// Gets the command that shows module-relationship analysis for the current module.
         /// </summary>
-        public IRelayCommand<object> ShowModuleRelationsCommand => Command.Sync<object>(param => ShowModuleRelations(this));
+        public IRelayCommand<object> ShowModuleRelationsCommand => Command.Sync<object>(FuncConvert.FromAction<object>(param => ShowModuleRelations(this)), null);
         /// <summary>
         /// Gets the command that selects this module in the workspace.
         /// </summary>
-        public IRelayCommand<object> SelectModuleCommand => Command.Sync<object>(param => SelectModule(this));
+        public IRelayCommand<object> SelectModuleCommand => Command.Sync<object>(FuncConvert.FromAction<object>(param => SelectModule(this)), null);
         /// <summary>
         /// Gets the discovery candidates associated with this module view model.
         /// </summary>
@@ -380,7 +382,7 @@ namespace Vallavan.Prism.ViewModel
         {
             get
             {
-                return Typex_Module.isPropagateIntent(moduleDef);
+                return ModuleExtensions.GetPropagateDependencies(moduleDef);
             }
         }
         /// <summary>
@@ -390,7 +392,7 @@ namespace Vallavan.Prism.ViewModel
         {
             get
             {
-                return Typex_Module.isShowMyCode(moduleDef);
+                return ModuleExtensions.GetShowMyCode(moduleDef);
             }
         }
         /// <summary>
@@ -473,7 +475,7 @@ namespace Vallavan.Prism.ViewModel
         /// <value>
         /// <see langword="true"/> if the module source is the workspace, otherwise <see langword="false"/>.
         /// </value>
-        public bool IsWorkspaceSource => resolution.Source.Equals(ModuleSource.Workspace, LanguagePrimitives.GenericEqualityComparer);
+        public bool IsWorkspaceSource => resolution.Discovery is { } found && found.Value.IsWorkspaceModule;
         /// <summary>
         /// A workspace module with no repository is neither tracked nor untracked, and SourceType
         /// falls back to Workspace.
@@ -612,13 +614,13 @@ namespace Vallavan.Prism.ViewModel
                 {
                     if (IsUntrackedGitWorkspaceSource)
                     {
-                        return ModuleSourceType.UntrackedGitWorkspace;
+                        return ModuleSourceType.WorkspaceSourceUntrackedGit;
                     }
                     if (IsTrackedGitWorkspaceSource)
                     {
-                        return ModuleSourceType.TrackedGitWorkspace;
+                        return ModuleSourceType.WorkspaceSourceTrackedGit;
                     }
-                    return ModuleSourceType.Workspace;
+                    return ModuleSourceType.WorkspaceSource;
                 }
                 // Package modules reachable only through other packages are told apart from direct
                 // packages. Both kinds are then marked as symbols-only when IsSymbolSource is
@@ -651,12 +653,12 @@ namespace Vallavan.Prism.ViewModel
                     // it is.
                     int appIndex = physicalPath.IndexOf(".app", StringComparison.OrdinalIgnoreCase);
                     string packagePath = appIndex == -1 ? physicalPath : physicalPath.Substring(0, appIndex + ".app".Length);
-                    return new ModuleSourceDetailsViewModel(SourceType, RecentItemPaths.ofFile(packagePath), null, null);
+                    return new ModuleSourceDetailsViewModel(SourceType, af.ae.Container.SplitRecentPath(packagePath), null, null);
                 }
                 string directory = IO.Path.GetDirectoryName(physicalPath);
                 RecentItemPathParts folderParts = directory == null
                     ? null
-                    : RecentItemContext.parts(FSharpList<string>.Empty, RecentItemPaths.ofDirectory(directory));
+                    : RecentItemContext.parts(FSharpList<string>.Empty, af.ae.Container.AliasPath(directory));
                 RecentItemPathParts repositoryParts;
                 RepositoryViewModel? repo = repository;
                 if (repo == null)
@@ -668,7 +670,7 @@ namespace Vallavan.Prism.ViewModel
                     // The working directory is preferred over the repository path. The repository
                     // path is used when the working directory is null.
                     string repositoryDirectory = repo.WorkingDirectory ?? repo.Path;
-                    repositoryParts = RecentItemContext.parts(FSharpList<string>.Empty, RecentItemPaths.ofDirectory(repositoryDirectory));
+                    repositoryParts = RecentItemContext.parts(FSharpList<string>.Empty, af.ae.Container.AliasPath(repositoryDirectory));
                 }
                 return new ModuleSourceDetailsViewModel(SourceType, folderParts, repository, repositoryParts);
             }
