@@ -89,6 +89,19 @@ namespace Vallavan.Syntax
             public Identifier Identifier => Identifier.Of(EventName);
         }
 
+        /// <summary>What an [EventSubscriber(ObjectType::X, X::"Name", 'Event', 'Field', ...)]
+        /// attribute subscribes to; none for other attributes or when the object or event is not given.</summary>
+        public static FSharpOption<EventSubscriberReference> TryEventSubscriberReference(Annotation annotation)
+        {
+            if (!annotation.IsEventSubscriber) return null;
+            var publisher = Index.Symbol.WorkspaceSymbolIndex.SubscribedObject(annotation);
+            var args = annotation.Arguments.ToList();
+            if (publisher == null || args.Count < 3 || args[2] is not Expression.String eventName) return null;
+            var field = args.Count > 3 && args[3] is Expression.String f && f.Item1.Length > 0
+                ? FSharpOption<Identifier>.Some(Identifier.Of(f.Item1)) : null;
+            return FSharpOption<EventSubscriberReference>.Some(new EventSubscriberReference(publisher, eventName.Item1, field));
+        }
+
         // ---- declarations -----------------------------------------------------------------------
 
         [Serializable]

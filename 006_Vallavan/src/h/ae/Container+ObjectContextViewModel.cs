@@ -57,6 +57,7 @@ namespace h.ae
 
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public FSharpAsync<ObjectLookupResult> computation;
+      internal drx(ObjectContextViewModel @this, List<InheritedInterfaceMetadata> metadata, int declaringInterface, FSharpAsync<ObjectLookupResult> computation) { this.@this = @this; this.metadata = metadata; this.declaringInterface = declaringInterface; this.computation = computation; }
 
       /// <summary>
       /// Runs the lookup computation and continues into drw with the same view model, list and
@@ -74,6 +75,7 @@ namespace h.ae
       public ObjectContextViewModel @this;
 
       public List<InheritedInterfaceMetadata> metadata;
+      internal dry(ObjectContextViewModel @this, List<InheritedInterfaceMetadata> metadata) { this.@this = @this; this.metadata = metadata; }
 
       public override FSharpAsync<ObjectContextViewModel> Invoke(Unit unitVar)
       {
@@ -313,6 +315,7 @@ namespace h.ae
     internal sealed class dsm<TArg> : FSharpFunc<TArg, CommandArgumentStatus>
     {
       public ObjectElementViewModel @this;
+      internal dsm(ObjectElementViewModel @this) { this.@this = @this; }
 
       public override CommandArgumentStatus Invoke(TArg parameter)
       {
@@ -328,6 +331,7 @@ namespace h.ae
     internal sealed class dsn<TArg> : FSharpFunc<TArg, Unit>
     {
       public ObjectElementViewModel @this;
+      internal dsn(ObjectElementViewModel @this) { this.@this = @this; }
 
       public override Unit Invoke(TArg parameter)
       {
@@ -346,6 +350,7 @@ namespace h.ae
     internal sealed class dso<TArg> : FSharpFunc<TArg, bool>
     {
       public ObjectElementViewModel @this;
+      internal dso(ObjectElementViewModel @this) { this.@this = @this; }
 
       public override bool Invoke(TArg parameter)
       {
@@ -357,6 +362,7 @@ namespace h.ae
     internal sealed class dsp<TArg> : FSharpFunc<TArg, FSharpAsync<Unit>>
     {
       public ObjectElementViewModel @this;
+      internal dsp(ObjectElementViewModel @this) { this.@this = @this; }
 
       public override FSharpAsync<Unit> Invoke(TArg parameter)
       {
@@ -368,6 +374,7 @@ namespace h.ae
     internal sealed class dsq : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
       public ObjectElementViewModel @this;
+      internal dsq(ObjectElementViewModel @this) { this.@this = @this; }
 
       public override FSharpAsync<Unit> Invoke(Unit unitVar)
       {
@@ -438,6 +445,7 @@ namespace h.ae
     internal sealed class dsu<TArg> : FSharpFunc<TArg, Unit>
     {
       public ObjectElementViewModel @this;
+      internal dsu(ObjectElementViewModel @this) { this.@this = @this; }
 
       public override Unit Invoke(TArg parameter)
       {
@@ -455,6 +463,7 @@ namespace h.ae
     internal sealed class dsv<TArg> : FSharpFunc<TArg, bool>
     {
       public ObjectElementViewModel @this;
+      internal dsv(ObjectElementViewModel @this) { this.@this = @this; }
 
       public override bool Invoke(TArg parameter)
       {
@@ -467,6 +476,7 @@ namespace h.ae
     internal sealed class dsw<TArg> : FSharpFunc<TArg, Unit>
     {
       public ObjectElementViewModel @this;
+      internal dsw(ObjectElementViewModel @this) { this.@this = @this; }
 
       public override Unit Invoke(TArg parameter)
       {
@@ -495,6 +505,7 @@ namespace h.ae
     internal sealed class dsx<TArg> : FSharpFunc<TArg, bool>
     {
       public ObjectElementViewModel @this;
+      internal dsx(ObjectElementViewModel @this) { this.@this = @this; }
 
       public override bool Invoke(TArg parameter)
       {
@@ -511,6 +522,7 @@ namespace h.ae
     internal sealed class dsy<TArg> : FSharpFunc<TArg, Unit>
     {
       public ObjectElementViewModel @this;
+      internal dsy(ObjectElementViewModel @this) { this.@this = @this; }
 
       public override Unit Invoke(TArg parameter)
       {
@@ -539,6 +551,7 @@ namespace h.ae
     internal sealed class dsz<TArg> : FSharpFunc<TArg, bool>
     {
       public ObjectElementViewModel @this;
+      internal dsz(ObjectElementViewModel @this) { this.@this = @this; }
 
       public override bool Invoke(TArg parameter)
       {

@@ -71,6 +71,7 @@ namespace h.ae
         internal sealed class edk : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             public ProcedureViewModel @this;
+      internal edk(ProcedureViewModel @this) { this.@this = @this; }
 
             public override FSharpAsync<Unit> Invoke(Unit unitVar)
             {
@@ -209,6 +210,7 @@ namespace h.ae
         internal sealed class edr<e> : FSharpFunc<e, bool>
         {
             public ProcedureViewModel @this;
+      internal edr(ProcedureViewModel @this) { this.@this = @this; }
 
             /// <summary>
             /// Command predicate: true when any annotation is one of the four event kinds listed in
@@ -230,7 +232,7 @@ namespace h.ae
 
             public override bool Invoke(AnnotationViewModel viewModel)
             {
-                FSharpValueOption<AnnotationKind> opt = Typex_Annotation.__n01a7d3b382ac2f26eb87943b(viewModel.Annotation);
+                FSharpValueOption<AnnotationKind> opt = Typex_Annotation.TryKind(viewModel.Annotation);
                 // Tag 1 is the ValueSome case, so a missing annotation kind always yields false.
                 if (opt.Tag == 1)
                 {
@@ -465,6 +467,7 @@ namespace h.ae
         internal sealed class eee<e> : FSharpFunc<e, Unit>
         {
             public DatabaseTriggerEventViewModel @this;
+      internal eee(DatabaseTriggerEventViewModel @this) { this.@this = @this; }
 
             /// <summary>
             /// Copies the object's path, extended with the runtime step for this event, to the
@@ -529,6 +532,7 @@ namespace h.ae
         internal sealed class eeh<e> : FSharpFunc<e, Unit>
         {
             public PageTriggerEventViewModel @this;
+      internal eeh(PageTriggerEventViewModel @this) { this.@this = @this; }
 
             /// <summary>
             /// Page-trigger counterpart of eee: it copies the runtime-step path URI and then

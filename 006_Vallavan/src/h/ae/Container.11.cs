@@ -47,7 +47,7 @@ namespace h.ae
         var container = new _Vallavan.Prism.ViewModel.TextContentContainer();
         // Pairs each argument with its zero-based position, so the renderers can choose a label by
         // index. For example, the third argument arrives as (2, expr).
-        var args = ImmutableArray.CreateRange<Tuple<int, Expression>>(_Microsoft.FSharp.Collections.SeqModule.MapIndexed(Container.eel.Instance, _Vallavan.Syntax.Extensions.__n27c33b4dd251be75ca02a0c0(@this.annotation.Arguments)));
+        var args = ImmutableArray.CreateRange<Tuple<int, Expression>>(_Microsoft.FSharp.Collections.SeqModule.MapIndexed(Container.eel.Instance, @this.annotation.Arguments));
         // The link is made once and shared. The subscriber renderer attaches it to the object and
         // event parts so that they point back to this annotation.
         var linkA = @this.context.ShowInBaseObject(@this.context.Globalize(Link.NewAnnotationLink(@this.annotation.Identifier)));
@@ -58,24 +58,24 @@ namespace h.ae
         }
         else
         {
-          _af.ae.Container.lkg(container, "[", _Vallavan.Services.WorkspaceQuery.CodeKind.Punctuation);
+          _af.ae.Container.AppendCode(container, "[", _Vallavan.Services.WorkspaceQuery.CodeKind.Punctuation);
         }
-        _af.ae.Container.lkg(container, _Vallavan.Syntax.Extensions.__n0c7bdf5df355abbfa6547603(@this.annotation.Identifier), _Vallavan.Services.WorkspaceQuery.CodeKind.Normal);
+        _af.ae.Container.AppendCode(container, _Vallavan.Syntax.Extensions.Text(@this.annotation.Identifier), _Vallavan.Services.WorkspaceQuery.CodeKind.Normal);
         // An annotation with no arguments shows no parentheses at all, not an empty "()". The
         // closing parenthesis below checks the same length.
         if (args.Length > 0)
         {
-          _af.ae.Container.lkg(container, "(", _Vallavan.Services.WorkspaceQuery.CodeKind.Punctuation);
+          _af.ae.Container.AppendCode(container, "(", _Vallavan.Services.WorkspaceQuery.CodeKind.Punctuation);
         }
         else
         {
         }
-        var annotationKind = Typex_Annotation.__n01a7d3b382ac2f26eb87943b(@this.annotation);
+        var annotationKind = Typex_Annotation.TryKind(@this.annotation);
         // An annotation of unknown kind is still displayed. Its arguments are shown without names,
         // as they are for kinds that have no name list.
         if (annotationKind.IsValueNone)
         {
-          _af.ae.Container.lkl(@this, container, args, null);
+          _af.ae.Container.AppendArgumentList(@this, container, args, null);
         }
         else
         {
@@ -84,33 +84,33 @@ namespace h.ae
         case AnnotationKind.Set:
 // The names are matched to arguments by position only. Reordering an array changes which label
 // each value gets, and arguments beyond the array are shown without a label.
-_af.ae.Container.lkm(@this, container, args, new string[2] { "IncludeSender", "Isolated" });
+_af.ae.Container.AppendNamedArguments(@this, container, args, new string[2] { "IncludeSender", "Isolated" });
           break;
         case AnnotationKind.Control:
-_af.ae.Container.lkm(@this, container, args, new string[4] { "Text", "Locked", "Comment", "MaxLength" });
+_af.ae.Container.AppendNamedArguments(@this, container, args, new string[4] { "Text", "Locked", "Comment", "MaxLength" });
           break;
         case AnnotationKind.EnumPerm:
-_af.ae.Container.lkm(@this, container, args, new string[1] { "Behavior" });
+_af.ae.Container.AppendNamedArguments(@this, container, args, new string[1] { "Behavior" });
           break;
         case AnnotationKind.InteractionGroup:
-_af.ae.Container.lkl(@this, container, args, null);
+_af.ae.Container.AppendArgumentList(@this, container, args, null);
           break;
         case AnnotationKind.InherentPerm:
-_af.ae.Container.lkm(@this, container, args, new string[1] { "Behavior" });
+_af.ae.Container.AppendNamedArguments(@this, container, args, new string[1] { "Behavior" });
           break;
         case AnnotationKind.Subscriber:
         {
           // The object and event parts of a subscriber are resolved here so that each can link to
           // its own declaration. If the argument cannot be read as a subscriber reference, the
           // arguments are shown without names, as for an unknown kind.
-          var objectRefArg = _Vallavan.Syntax.Extensions.__n1fe242fa0e9e2e7d129d0e5a(@this.annotation);
+          var objectRefArg = _Vallavan.Syntax.Extensions.TryEventSubscriberReference(@this.annotation);
           
         if (objectRefArg is FSharpOption<_Vallavan.Syntax.Extensions.EventSubscriberReference> someObjectRefArg)
           {
           }
           else
           {
-_af.ae.Container.lkl(@this, container, args, null);
+_af.ae.Container.AppendArgumentList(@this, container, args, null);
 break;
           }
           var objectRefArgValue = someObjectRefArg.Value;
@@ -167,7 +167,7 @@ break;
         if (objectDeclRef is FSharpOption<Vallavan.Semantics.DeclarationReference>)
             {
               var idName = subscriberRef.Identifier;
-              var resolved = Vallavan.Semantics.SemanticAnalysis.__nb820520e7c54e94cf88f173c(@this.context.jkz, idName, MemoryManagement.__nd5841f5f288749fd081883c0<_Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.context.jku).Context.Symbols);
+              var resolved = Vallavan.Semantics.SemanticAnalysis.resolveIdentifier(@this.context.jkz, idName, MemoryManagement.__nd5841f5f288749fd081883c0<_Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.context.jku).Context.Symbols);
               // The event name gets a declaration only when it resolves. The object declaration is
               // kept either way, so the object can still link when the event does not.
               if (resolved.IsResolvable)
@@ -219,107 +219,107 @@ break;
           var unqualifiedRef = new _Vallavan.Workspace.QualifiableObjectReference(FSharpValueOption<Guid>.ValueNone, objectRefArgValue.ObjectReference);
             objectRefViewModel = MemoryManagement.__nd5841f5f288749fd081883c0<_Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.context.jku).FindOrCreateObjectReference(unqualifiedRef);
           }
-          var name = _Vallavan.Syntax.Extensions.__n0c7bdf5df355abbfa6547603(objectRefArgValue.Identifier);
+          var name = _Vallavan.Syntax.Extensions.Text(objectRefArgValue.Identifier);
           // Subscriber arguments are shown by position with fixed labels (Object, EventName, and
           // so on) rather than through a name array.
-          _af.ae.Container.lkk(container, args, new eeo(@this, container, linkA, decRefRef, objectRefViewModel, name));
+          _af.ae.Container.AppendArguments(container, args, new eeo(@this, container, linkA, decRefRef, objectRefViewModel, name));
           break;
         }
       case AnnotationKind.Description:
-_af.ae.Container.lkm(@this, container, args, new string[5] { "Name", "DisplayName", "Description", "Category", "Version" });
+_af.ae.Container.AppendNamedArguments(@this, container, args, new string[5] { "Name", "DisplayName", "Description", "Category", "Version" });
           break;
         case AnnotationKind.Manipulable:
-_af.ae.Container.lkl(@this, container, args, null);
+_af.ae.Container.AppendArgumentList(@this, container, args, null);
           break;
         case AnnotationKind.ObjComment:
-_af.ae.Container.lkm(@this, container, args, new string[1] { "HandlerNames" });
+_af.ae.Container.AppendNamedArguments(@this, container, args, new string[1] { "HandlerNames" });
           break;
         case AnnotationKind.UsageLinking:
-_af.ae.Container.lkl(@this, container, args, null);
+_af.ae.Container.AppendArgumentList(@this, container, args, null);
           break;
         case AnnotationKind.GenerateDataItem:
-_af.ae.Container.lkl(@this, container, args, null);
+_af.ae.Container.AppendArgumentList(@this, container, args, null);
           break;
         case AnnotationKind.Permissions:
-_af.ae.Container.lkm(@this, container, args, new string[4] { "PermissionObjectType", "ObjectId", "Permissions", "InherentPermissionsScope" });
+_af.ae.Container.AppendNamedArguments(@this, container, args, new string[4] { "PermissionObjectType", "ObjectId", "Permissions", "InherentPermissionsScope" });
           break;
         case AnnotationKind.DataItemTracking:
-_af.ae.Container.lkm(@this, container, args, new string[3] { "IncludeSender", "GlobalVarAccess", "Isolated" });
+_af.ae.Container.AppendNamedArguments(@this, container, args, new string[3] { "IncludeSender", "GlobalVarAccess", "Isolated" });
           break;
         case AnnotationKind.ChangeLog:
-_af.ae.Container.lkm(@this, container, args, new string[2] { "IncludeSender", "Isolated" });
+_af.ae.Container.AppendNamedArguments(@this, container, args, new string[2] { "IncludeSender", "Isolated" });
           break;
         case AnnotationKind.ModificationLogging:
-_af.ae.Container.lkl(@this, container, args, null);
+_af.ae.Container.AppendArgumentList(@this, container, args, null);
           break;
         case AnnotationKind.EventSubscriberInstance:
-_af.ae.Container.lkl(@this, container, args, null);
+_af.ae.Container.AppendArgumentList(@this, container, args, null);
           break;
         case AnnotationKind.EventSubscriber:
-_af.ae.Container.lkl(@this, container, args, null);
+_af.ae.Container.AppendArgumentList(@this, container, args, null);
           break;
         case AnnotationKind.EventData:
-_af.ae.Container.lkl(@this, container, args, null);
+_af.ae.Container.AppendArgumentList(@this, container, args, null);
           break;
         case AnnotationKind.Concurrency:
-_af.ae.Container.lkl(@this, container, args, null);
+_af.ae.Container.AppendArgumentList(@this, container, args, null);
           break;
         case AnnotationKind.RequestControlsRecord:
-_af.ae.Container.lkm(@this, container, args, new string[2] { "Reason", "Tag" });
+_af.ae.Container.AppendNamedArguments(@this, container, args, new string[2] { "Reason", "Tag" });
           break;
         case AnnotationKind.BusinessEvent:
-_af.ae.Container.lkl(@this, container, args, null);
+_af.ae.Container.AppendArgumentList(@this, container, args, null);
           break;
         case AnnotationKind.BusinessUnincastEvent:
-_af.ae.Container.lkm(@this, container, args, new string[1] { "HandlerIsOptional" });
+_af.ae.Container.AppendNamedArguments(@this, container, args, new string[1] { "HandlerIsOptional" });
           break;
         case AnnotationKind.Actions:
-_af.ae.Container.lkl(@this, container, args, null);
+_af.ae.Container.AppendArgumentList(@this, container, args, null);
           break;
         case AnnotationKind.Initialization:
-_af.ae.Container.lkl(@this, container, args, null);
+_af.ae.Container.AppendArgumentList(@this, container, args, null);
           break;
         case AnnotationKind.DataPermissions:
-_af.ae.Container.lkm(@this, container, args, new string[3] { "PermissionObjectType", "ObjectId", "Permissions" });
+_af.ae.Container.AppendNamedArguments(@this, container, args, new string[3] { "PermissionObjectType", "ObjectId", "Permissions" });
           break;
         case AnnotationKind.Filters:
-_af.ae.Container.lkl(@this, container, args, null);
+_af.ae.Container.AppendArgumentList(@this, container, args, null);
           break;
         case AnnotationKind.OptionDomainMapping:
-_af.ae.Container.lkm(@this, container, args, new string[1] { "Kind" });
+_af.ae.Container.AppendNamedArguments(@this, container, args, new string[1] { "Kind" });
           break;
         case AnnotationKind.OptionDomainLabel:
-_af.ae.Container.lkm(@this, container, args, new string[1] { "Kind" });
+_af.ae.Container.AppendNamedArguments(@this, container, args, new string[1] { "Kind" });
           break;
         case AnnotationKind.BusinessGroupEvent:
-_af.ae.Container.lkm(@this, container, args, new string[1] { "HandlerIsOptional" });
+_af.ae.Container.AppendNamedArguments(@this, container, args, new string[1] { "HandlerIsOptional" });
           break;
         case AnnotationKind.DataItemClassification:
-_af.ae.Container.lkl(@this, container, args, null);
+_af.ae.Container.AppendArgumentList(@this, container, args, null);
           break;
         case AnnotationKind.PageExtension:
-_af.ae.Container.lkl(@this, container, args, null);
+_af.ae.Container.AppendArgumentList(@this, container, args, null);
           break;
         case AnnotationKind.Filter:
-_af.ae.Container.lkm(@this, container, args, new string[3] { "Options", "Choice", "Instruction" });
+_af.ae.Container.AppendNamedArguments(@this, container, args, new string[3] { "Options", "Choice", "Instruction" });
           break;
         case AnnotationKind.Guide:
-_af.ae.Container.lkl(@this, container, args, null);
+_af.ae.Container.AppendArgumentList(@this, container, args, null);
           break;
         case AnnotationKind.AccessKeys:
-_af.ae.Container.lkl(@this, container, args, null);
+_af.ae.Container.AppendArgumentList(@this, container, args, null);
           break;
         case AnnotationKind.StrMenu:
-_af.ae.Container.lkm(@this, container, args, new string[1] { "TestPermissions" });
+_af.ae.Container.AppendNamedArguments(@this, container, args, new string[1] { "TestPermissions" });
           break;
         case AnnotationKind.RequestControls:
-_af.ae.Container.lkm(@this, container, args, new string[1] { "TransactionModel" });
+_af.ae.Container.AppendNamedArguments(@this, container, args, new string[1] { "TransactionModel" });
           break;
         case AnnotationKind.Tool:
-_af.ae.Container.lkl(@this, container, args, null);
+_af.ae.Container.AppendArgumentList(@this, container, args, null);
           break;
         case AnnotationKind.Relationship:
-_af.ae.Container.lkl(@this, container, args, null);
+_af.ae.Container.AppendArgumentList(@this, container, args, null);
           break;
         default:
           // This is reached only for a kind value that none of the cases above handles.
@@ -329,7 +329,7 @@ _af.ae.Container.lkl(@this, container, args, null);
         // Closes the parenthesis that was opened only when there are arguments.
         if (args.Length > 0)
         {
-          _af.ae.Container.lkg(container, ")", _Vallavan.Services.WorkspaceQuery.CodeKind.Punctuation);
+          _af.ae.Container.AppendCode(container, ")", _Vallavan.Services.WorkspaceQuery.CodeKind.Punctuation);
         }
         else
         {
@@ -339,7 +339,7 @@ _af.ae.Container.lkl(@this, container, args, null);
         }
         else
         {
-          _af.ae.Container.lkg(container, "]", _Vallavan.Services.WorkspaceQuery.CodeKind.Punctuation);
+          _af.ae.Container.AppendCode(container, "]", _Vallavan.Services.WorkspaceQuery.CodeKind.Punctuation);
         }
         return container.textBlock;
       }
@@ -368,12 +368,13 @@ internal eel()
       public _Vallavan.Prism.ViewModel.AnnotationViewModel @this;
       [DebuggerBrowsableAttribute(DebuggerBrowsableState.Never)]
       public _Vallavan.Prism.ViewModel.TextContentContainer container;
+      internal eem(_Vallavan.Prism.ViewModel.AnnotationViewModel @this, _Vallavan.Prism.ViewModel.TextContentContainer container) { this.@this = @this; this.container = container; }
       /// <summary>
       /// Shows the argument without a name and always returns true.
       /// </summary>
       public override bool Invoke(int _arg17, Expression arg)
       {
-_af.ae.Container.lkj(@this, container, arg);
+_af.ae.Container.AppendExpressionValue(@this, container, arg);
         return true;
       }
     }
@@ -385,6 +386,7 @@ _af.ae.Container.lkj(@this, container, arg);
       [DebuggerBrowsableAttribute(DebuggerBrowsableState.Never)]
       public _Vallavan.Prism.ViewModel.TextContentContainer container;
       public string[] names;
+      internal een(_Vallavan.Prism.ViewModel.AnnotationViewModel @this, _Vallavan.Prism.ViewModel.TextContentContainer container, string[] names) { this.@this = @this; this.container = container; this.names = names; }
       /// <summary>
       /// Arguments at positions inside the name list are shown as "Name=value". Those past its end
       /// are shown as the value alone. For example, with names {"Behavior"} and two arguments, the
@@ -396,13 +398,13 @@ _af.ae.Container.lkj(@this, container, arg);
         if (index < names.Length)
         {
           var name = names[index];
-_af.ae.Container.lkh(container, name, _Vallavan.Prism.Skin.Header.TextElement.HintName);
-_af.ae.Container.lkh(container, "=", _Vallavan.Prism.Skin.Header.TextElement.HintName);
-_af.ae.Container.lkj(@this, container, arg);
+_af.ae.Container.AppendHeader(container, name, _Vallavan.Prism.Skin.Header.TextElement.HintName);
+_af.ae.Container.AppendHeader(container, "=", _Vallavan.Prism.Skin.Header.TextElement.HintName);
+_af.ae.Container.AppendExpressionValue(@this, container, arg);
         }
         else
         {
-_af.ae.Container.lkj(@this, container, arg);
+_af.ae.Container.AppendExpressionValue(@this, container, arg);
         }
         return true;
       }
@@ -417,6 +419,7 @@ _af.ae.Container.lkj(@this, container, arg);
       public _Microsoft.FSharp.Core.FSharpRef<FSharpOption<Vallavan.Semantics.DeclarationReference>> procedureDeclRefOpt;
       public _Vallavan.Prism.ViewModel.ObjectReferenceViewModel objectRefViewModel;
       public string procedureText;
+      internal eeo(_Vallavan.Prism.ViewModel.AnnotationViewModel @this, _Vallavan.Prism.ViewModel.TextContentContainer container, _Vallavan.Semantics.Link sourceLink, _Microsoft.FSharp.Core.FSharpRef<FSharpOption<Vallavan.Semantics.DeclarationReference>> procedureDeclRefOpt, _Vallavan.Prism.ViewModel.ObjectReferenceViewModel objectRefViewModel, string procedureText) { this.@this = @this; this.container = container; this.sourceLink = sourceLink; this.procedureDeclRefOpt = procedureDeclRefOpt; this.objectRefViewModel = objectRefViewModel; this.procedureText = procedureText; }
       /// <summary>
       /// The position decides the label. Position 2 is never shown. Position 3 is left out when it
       /// is empty. Positions from 6 up are shown without a label. For every other position this
@@ -427,18 +430,18 @@ _af.ae.Container.lkj(@this, container, arg);
         switch (i)
         {
         case 0:
-_af.ae.Container.lkh(container, "Object", _Vallavan.Prism.Skin.Header.TextElement.HintName);
-_af.ae.Container.lkh(container, "=", _Vallavan.Prism.Skin.Header.TextElement.HintName);
+_af.ae.Container.AppendHeader(container, "Object", _Vallavan.Prism.Skin.Header.TextElement.HintName);
+_af.ae.Container.AppendHeader(container, "=", _Vallavan.Prism.Skin.Header.TextElement.HintName);
           // The object reference links back to the annotation through sourceLink, so navigating
           // from the object leads to the annotation.
           container.Append(objectRefViewModel.ReferenceUI(FSharpOption<Link>.Some(sourceLink), FSharpOption<ObjectReferenceFormat>.Some(ObjectReferenceFormat.__n0b90c79939f933fd904f8e36), default, default));
           return true;
         case 1:
-_af.ae.Container.lkh(container, "EventName", _Vallavan.Prism.Skin.Header.TextElement.HintName);
-_af.ae.Container.lkh(container, "=", _Vallavan.Prism.Skin.Header.TextElement.HintName);
+_af.ae.Container.AppendHeader(container, "EventName", _Vallavan.Prism.Skin.Header.TextElement.HintName);
+_af.ae.Container.AppendHeader(container, "=", _Vallavan.Prism.Skin.Header.TextElement.HintName);
           // The cell contents are read now, at draw time. When the event did not resolve, the
           // contents are empty and the run carries no declaration.
-          var run = _af.ae.Container.lkd(@this, sourceLink, new global::System.Windows.Documents.Run(procedureText), procedureDeclRefOpt.contents);
+          var run = _af.ae.Container.StyleAnnotationRun(@this, sourceLink, new global::System.Windows.Documents.Run(procedureText), procedureDeclRefOpt.contents);
           run.BaselineAlignment = BaselineAlignment.Center;
           container.textBlock.Inlines.Add(run);
           return true;
@@ -482,24 +485,24 @@ var id = identifierArg.Item;
             // is false.
             return false;
           }
-_af.ae.Container.lkh(container, "ElementName", _Vallavan.Prism.Skin.Header.TextElement.HintName);
-_af.ae.Container.lkh(container, "=", _Vallavan.Prism.Skin.Header.TextElement.HintName);
+_af.ae.Container.AppendHeader(container, "ElementName", _Vallavan.Prism.Skin.Header.TextElement.HintName);
+_af.ae.Container.AppendHeader(container, "=", _Vallavan.Prism.Skin.Header.TextElement.HintName);
 _af.ae.Container.lki(@this, container, arg, _Vallavan.Services.WorkspaceQuery.CodeKind.Normal);
           return true;
         }
         case 4:
-_af.ae.Container.lkh(container, "SkipOnMissingLicense", _Vallavan.Prism.Skin.Header.TextElement.HintName);
-_af.ae.Container.lkh(container, "=", _Vallavan.Prism.Skin.Header.TextElement.HintName);
+_af.ae.Container.AppendHeader(container, "SkipOnMissingLicense", _Vallavan.Prism.Skin.Header.TextElement.HintName);
+_af.ae.Container.AppendHeader(container, "=", _Vallavan.Prism.Skin.Header.TextElement.HintName);
 // These two flags are drawn in the Boolean code style, not the Normal style used for ElementName.
 _af.ae.Container.lki(@this, container, arg, _Vallavan.Services.WorkspaceQuery.CodeKind.Boolean);
           return true;
         case 5:
-_af.ae.Container.lkh(container, "SkipOnMissingPermission", _Vallavan.Prism.Skin.Header.TextElement.HintName);
-_af.ae.Container.lkh(container, "=", _Vallavan.Prism.Skin.Header.TextElement.HintName);
+_af.ae.Container.AppendHeader(container, "SkipOnMissingPermission", _Vallavan.Prism.Skin.Header.TextElement.HintName);
+_af.ae.Container.AppendHeader(container, "=", _Vallavan.Prism.Skin.Header.TextElement.HintName);
 _af.ae.Container.lki(@this, container, arg, _Vallavan.Services.WorkspaceQuery.CodeKind.Boolean);
           return true;
         default:
-_af.ae.Container.lkj(@this, container, arg);
+_af.ae.Container.AppendExpressionValue(@this, container, arg);
           return true;
         }
       }
@@ -701,7 +704,7 @@ var context = @this.context;
       }
     }
     [SerializableAttribute]
-    internal sealed partial class eew : _Microsoft.FSharp.Core.FSharpFunc<object, _Microsoft.FSharp.Core.Unit>
+    internal sealed partial class SystemFieldFindUsages : _Microsoft.FSharp.Core.FSharpFunc<object, _Microsoft.FSharp.Core.Unit>
     {
       public _Vallavan.Prism.ViewModel.SystemFieldViewModel @this;
     }  

@@ -130,7 +130,7 @@ internal sealed class FieldModificationContent : Microsoft.FSharp.Core.FSharpFun
     Vallavan.Prism.ViewModel.ObjectContextViewModel context = this.@this.context;
     // The identifier is resolved against the workspace symbols in this object context to get the
     // declaration reference that the run will point to.
-    Vallavan.Semantics.DeclarationReference declarationReference = Vallavan.Semantics.SemanticAnalysis.__nb820520e7c54e94cf88f173c(context.jkz, this.@this.fieldIdentifier, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context.Symbols);
+    Vallavan.Semantics.DeclarationReference declarationReference = Vallavan.Semantics.SemanticAnalysis.resolveIdentifier(context.jkz, this.@this.fieldIdentifier, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context.Symbols);
     Vallavan.Semantics.Link link = context.ShowInBaseObject(context.Globalize(Vallavan.Semantics.Link.NewFieldModificationLink(this.@this.fieldIdentifier)));
     // Attaches reference behaviour to the run. Left-click navigation follows the context setting,
     // and otherwise the link is used.
@@ -155,7 +155,7 @@ internal sealed class FieldGroupHeaderContent : Microsoft.FSharp.Core.FSharpFunc
   {
     Vallavan.Prism.ViewModel.TextContentContainer container = new Vallavan.Prism.ViewModel.TextContentContainer();
     System.Windows.Documents.Run headerRun = new System.Windows.Documents.Run(this.@this.groupIdentifier.Name);
-    Vallavan.Prism.Typex_UI_Skin.ogh(headerRun, Vallavan.Prism.Skin.Header.TextElement.Title);
+    Vallavan.Prism.Typex_UI_Skin.ApplySkin(headerRun, Vallavan.Prism.Skin.Header.TextElement.Title);
     headerRun.BaselineAlignment = System.Windows.BaselineAlignment.Center;
     container.textBlock.Inlines.Add(headerRun);
     return container.textBlock;
@@ -200,7 +200,7 @@ internal sealed class FieldGroupFieldsContent : Microsoft.FSharp.Core.FSharpFunc
       }
       System.Windows.Documents.Run fieldRun = new System.Windows.Documents.Run(fieldId.Name);
       Vallavan.Prism.ViewModel.ObjectContextViewModel context = this.@this.context;
-      Vallavan.Semantics.DeclarationReference declarationReference = Vallavan.Semantics.SemanticAnalysis.__nb820520e7c54e94cf88f173c(context.jkz, fieldId, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context.Symbols);
+      Vallavan.Semantics.DeclarationReference declarationReference = Vallavan.Semantics.SemanticAnalysis.resolveIdentifier(context.jkz, fieldId, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context.Symbols);
       // Every field links to the enclosing field group, not to itself, so clicking any field shows
       // the group in the base object.
       Vallavan.Semantics.Link link = context.ShowInBaseObject(context.Globalize(Vallavan.Semantics.Link.NewFieldGroupLink(this.@this.groupIdentifier)));
@@ -283,7 +283,7 @@ internal sealed class FieldGroupModificationContent : Microsoft.FSharp.Core.FSha
     Vallavan.Prism.ViewModel.TextContentContainer container = new Vallavan.Prism.ViewModel.TextContentContainer();
     System.Windows.Documents.Run groupRun = new System.Windows.Documents.Run(this.@this.fieldGroupIdentifier.Name);
     Vallavan.Prism.ViewModel.ObjectContextViewModel context = this.@this.context;
-    Vallavan.Semantics.DeclarationReference groupReference = Vallavan.Semantics.SemanticAnalysis.__nb820520e7c54e94cf88f173c(context.jkz, this.@this.fieldGroupIdentifier, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context.Symbols);
+    Vallavan.Semantics.DeclarationReference groupReference = Vallavan.Semantics.SemanticAnalysis.resolveIdentifier(context.jkz, this.@this.fieldGroupIdentifier, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context.Symbols);
     Vallavan.Semantics.Link groupLink = context.ShowInBaseObject(context.Globalize(Vallavan.Semantics.Link.NewFieldGroupLink(this.@this.fieldGroupIdentifier)));
     Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.myf(groupReference, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context, groupRun, FSharpOption<Vallavan.Semantics.Link>.Some(groupLink), null, FSharpOption<bool>.Some(context.jlf.leftClickToNavigate));
     groupRun.BaselineAlignment = System.Windows.BaselineAlignment.Center;
@@ -310,7 +310,7 @@ internal sealed class FieldGroupModificationContent : Microsoft.FSharp.Core.FSha
       // The context is re-read on each pass. Every field is linked to the field group
       // modification, not to the field itself.
       context = this.@this.context;
-      Vallavan.Semantics.DeclarationReference fieldReference = Vallavan.Semantics.SemanticAnalysis.__nb820520e7c54e94cf88f173c(context.jkz, fieldId, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context.Symbols);
+      Vallavan.Semantics.DeclarationReference fieldReference = Vallavan.Semantics.SemanticAnalysis.resolveIdentifier(context.jkz, fieldId, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context.Symbols);
       System.Windows.Documents.Run fieldRun = new System.Windows.Documents.Run(fieldId.Name);
       Vallavan.Semantics.Link fieldLink = context.ShowInBaseObject(context.Globalize(Vallavan.Semantics.Link.NewFieldGroupModificationLink(this.@this.fieldGroupIdentifier)));
       Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.myf(fieldReference, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context, fieldRun, FSharpOption<Vallavan.Semantics.Link>.Some(fieldLink), null, FSharpOption<bool>.Some(context.jlf.leftClickToNavigate));
@@ -348,7 +348,7 @@ internal sealed class KeyFieldsContent : Microsoft.FSharp.Core.FSharpFunc<Micros
       Vallavan.Syntax.Identifier fieldId = entry.Item1;
       System.Windows.Documents.Run fieldRun = entry.Item2;
       Vallavan.Prism.ViewModel.ObjectContextViewModel context = this.@this.context;
-      Vallavan.Semantics.DeclarationReference declarationReference = Vallavan.Semantics.SemanticAnalysis.__nb820520e7c54e94cf88f173c(context.jkz, fieldId, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context.Symbols);
+      Vallavan.Semantics.DeclarationReference declarationReference = Vallavan.Semantics.SemanticAnalysis.resolveIdentifier(context.jkz, fieldId, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context.Symbols);
       Vallavan.Semantics.Link link = context.ShowInBaseObject(context.Globalize(Vallavan.Semantics.Link.NewKeyLink(this.@this.keyIdentifier)));
       Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.myf(declarationReference, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context, fieldRun, FSharpOption<Vallavan.Semantics.Link>.Some(link), null, FSharpOption<bool>.Some(context.jlf.leftClickToNavigate));
       fieldRun.BaselineAlignment = System.Windows.BaselineAlignment.Center;
@@ -449,7 +449,7 @@ internal sealed class PageControlHeaderContent : Microsoft.FSharp.Core.FSharpFun
   {
     Vallavan.Prism.ViewModel.TextContentContainer container = new Vallavan.Prism.ViewModel.TextContentContainer();
     System.Windows.Documents.Run headerRun = new System.Windows.Documents.Run(Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.CheckThis<Vallavan.Prism.ViewModel.PageControlViewModel>(this.@this.contents).Name);
-    Vallavan.Prism.Typex_UI_Skin.ogh(headerRun, Vallavan.Prism.Skin.Header.TextElement.Title);
+    Vallavan.Prism.Typex_UI_Skin.ApplySkin(headerRun, Vallavan.Prism.Skin.Header.TextElement.Title);
     // The context menu is attached before the run is added, so the run is complete when it enters
     // the text block.
     Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.CheckThis<Vallavan.Prism.ViewModel.PageControlViewModel>(this.@this.contents).AddDeclarationReferenceContextMenu(this.nodeLabel, this.globalDeclRef, headerRun);

@@ -58,12 +58,12 @@ namespace h.ae
                 else
                     direction = "Ascending";
                 global::System.Windows.Documents.Run run = new global::System.Windows.Documents.Run(direction);
-                global::Vallavan.Prism.Typex_UI_Skin.setRunSkin(run, global::Vallavan.Services.WorkspaceQuery.CodeKind.Keyword);
+                global::Vallavan.Prism.Typex_UI_Skin.ApplySkin(run, global::Vallavan.Services.WorkspaceQuery.CodeKind.Keyword);
                 global::System.Windows.Documents.Inline item = run;
                 item.BaselineAlignment = global::System.Windows.BaselineAlignment.Center;
                 tcc.textBlock.Inlines.Add(item);
                 global::System.Windows.Documents.Run spacer = new global::System.Windows.Documents.Run();
-                global::Vallavan.Prism.Typex_UI_Skin.setRunSkin(spacer, global::Vallavan.Prism.Skin.Code.Run.Default);
+                global::Vallavan.Prism.Typex_UI_Skin.ApplySkin(spacer, global::Vallavan.Prism.Skin.Code.Run.SingleSpace);
                 // A default-styled empty run is added after the direction keyword and before the
                 // field names.
                 tcc.Append(global::Vallavan.Prism.ViewModel.TextContent.NewInline(spacer));
@@ -78,7 +78,7 @@ namespace h.ae
                     else
                     {
                         global::System.Windows.Documents.Run separator = new global::System.Windows.Documents.Run(", ");
-                        global::Vallavan.Prism.Typex_UI_Skin.setRunSkin(separator, global::Vallavan.Services.WorkspaceQuery.CodeKind.Comma);
+                        global::Vallavan.Prism.Typex_UI_Skin.ApplySkin(separator, global::Vallavan.Services.WorkspaceQuery.CodeKind.Comma);
                         item = separator;
                         item.BaselineAlignment = global::System.Windows.BaselineAlignment.Center;
                         tcc.textBlock.Inlines.Add(item);
@@ -133,7 +133,7 @@ namespace h.ae
                 if (@this.cf.Negated)
                 {
                     global::System.Windows.Documents.Run run2 = new global::System.Windows.Documents.Run("-");
-                    global::Vallavan.Prism.Typex_UI_Skin.setRunSkin(run2, global::Vallavan.Services.WorkspaceQuery.CodeKind.Operator);
+                    global::Vallavan.Prism.Typex_UI_Skin.ApplySkin(run2, global::Vallavan.Services.WorkspaceQuery.CodeKind.Operator);
                     run = run2;
                     item = run;
                     item.BaselineAlignment = global::System.Windows.BaselineAlignment.Center;
@@ -141,13 +141,13 @@ namespace h.ae
                 }
                 global::Vallavan.Syntax.CalcMethod function = @this.cf.Function;
                 global::System.Windows.Documents.Run run3 = new global::System.Windows.Documents.Run(function.Name);
-                global::Vallavan.Prism.Typex_UI_Skin.setRunSkin(run3, global::Vallavan.Services.WorkspaceQuery.CodeKind.Keyword);
+                global::Vallavan.Prism.Typex_UI_Skin.ApplySkin(run3, global::Vallavan.Services.WorkspaceQuery.CodeKind.Keyword);
                 run = run3;
                 item = run;
                 item.BaselineAlignment = global::System.Windows.BaselineAlignment.Center;
                 textcontent.textBlock.Inlines.Add(item);
                 global::System.Windows.Documents.Run run4 = new global::System.Windows.Documents.Run("(");
-                global::Vallavan.Prism.Typex_UI_Skin.setRunSkin(run4, global::Vallavan.Services.WorkspaceQuery.CodeKind.Bracket);
+                global::Vallavan.Prism.Typex_UI_Skin.ApplySkin(run4, global::Vallavan.Services.WorkspaceQuery.CodeKind.Bracket);
                 run = run4;
                 item = run;
                 item.BaselineAlignment = global::System.Windows.BaselineAlignment.Center;
@@ -164,7 +164,7 @@ namespace h.ae
                 {
                     global::Vallavan.Syntax.Identifier value = tryField.Item;
                     global::System.Windows.Documents.Run dot = new global::System.Windows.Documents.Run(".");
-                    global::Vallavan.Prism.Typex_UI_Skin.setRunSkin(dot, global::Vallavan.Services.WorkspaceQuery.CodeKind.Dot);
+                    global::Vallavan.Prism.Typex_UI_Skin.ApplySkin(dot, global::Vallavan.Services.WorkspaceQuery.CodeKind.Dot);
                     run = dot;
                     item = run;
                     item.BaselineAlignment = global::System.Windows.BaselineAlignment.Center;
@@ -187,7 +187,7 @@ namespace h.ae
                 }
 
                 global::System.Windows.Documents.Run run5 = new global::System.Windows.Documents.Run(")");
-                global::Vallavan.Prism.Typex_UI_Skin.setRunSkin(run5, global::Vallavan.Services.WorkspaceQuery.CodeKind.Bracket);
+                global::Vallavan.Prism.Typex_UI_Skin.ApplySkin(run5, global::Vallavan.Services.WorkspaceQuery.CodeKind.Bracket);
                 run = run5;
                 item = run;
                 item.BaselineAlignment = global::System.Windows.BaselineAlignment.Center;
@@ -458,6 +458,7 @@ namespace h.ae
             public int pc;
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public global::Vallavan.Prism.ViewModel.TextContent current;
+        internal TypeDefinitionContentSequence(global::Vallavan.Prism.ViewModel.TypeDefinitionViewModel @this, global::Vallavan.Prism.ViewModel.ObjectViewSettingsViewModel objectViewSettings, global::Vallavan.Syntax.ObjectReferenceFormat objectRefFormatSansType, global::Vallavan.Syntax.ObjectReferenceFormat objectRefFormatSansTypeAndModule, string rawTypeName, global::System.Collections.Generic.IEnumerable<global::Vallavan.Prism.ViewModel.TextContent> typeName, global::Vallavan.Syntax.TypeDefinition tydef, bool omitModuleDetails, global::Vallavan.Syntax.ObjectReference oref, global::Vallavan.Semantics.DeclarationReference declRef, global::Vallavan.Syntax.QualifiedName nsQname, global::System.Collections.Generic.IEnumerator<global::Vallavan.Syntax.Identifier> @enum, int pc, global::Vallavan.Prism.ViewModel.TextContent current) { this.@this = @this; this.objectViewSettings = objectViewSettings; this.objectRefFormatSansType = objectRefFormatSansType; this.objectRefFormatSansTypeAndModule = objectRefFormatSansTypeAndModule; this.rawTypeName = rawTypeName; this.typeName = typeName; this.tydef = tydef; this.omitModuleDetails = omitModuleDetails; this.oref = oref; this.declRef = declRef; this.nsQname = nsQname; this.@enum = @enum; this.pc = pc; this.current = current; }
         }
     }
 }

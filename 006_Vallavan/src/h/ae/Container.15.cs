@@ -251,11 +251,13 @@ internal static partial class Container
     internal sealed partial class dom<e> : Microsoft.FSharp.Core.FSharpFunc<e, Microsoft.FSharp.Core.Unit>
     {
         public Vallavan.Prism.ViewModel.WorkspaceViewModel @this;
+    internal dom(Vallavan.Prism.ViewModel.WorkspaceViewModel @this) { this.@this = @this; }
     }
 
     [Serializable]
     internal sealed partial class dta<e> : Microsoft.FSharp.Core.FSharpFunc<e, Microsoft.FSharp.Core.Unit>
     {
         public Vallavan.Prism.ViewModel.ObjectElementViewModel @this;
+    internal dta(Vallavan.Prism.ViewModel.ObjectElementViewModel @this) { this.@this = @this; }
     }
 }

@@ -346,6 +346,7 @@ namespace h.ae
         {
             public global::Vallavan.Prism.ViewModel.WorkspaceViewModel @this;
             public T x;
+      internal ChangeViewChoiceHandlerBody(global::Vallavan.Prism.ViewModel.WorkspaceViewModel @this, T x) { this.@this = @this; this.x = x; }
 
             public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::Microsoft.FSharp.Core.Unit unitVar)
             {

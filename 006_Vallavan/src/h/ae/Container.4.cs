@@ -452,7 +452,7 @@ namespace h.ae
 				var value = symbol.Value;
 				// With no symbol the result is None, not an empty reference, so callers can tell
 				// unresolved objects apart.
-				return global::af.ae.Container.ljd(@this, value);
+				return global::af.ae.Container.TryGetSourceTable(@this, value);
 			}
 		}
 

@@ -98,6 +98,7 @@ namespace h.ae {
     [Serializable]
     internal sealed class @dyi : FSharpFunc<Unit,FSharpAsync<Unit>> {
       public ObjectReferenceViewModel @this;
+      internal dyi(ObjectReferenceViewModel @this) { this.@this = @this; }
       public override FSharpAsync<Unit> Invoke(Unit unitVar) {
         // Symbols are read at invocation, not capture time, so the current workspace index is
         // used.
@@ -106,7 +107,7 @@ namespace h.ae {
         // symbol.Value is read without checking for a value, so this path relies on the command
         // being enabled only for resolved references; an unresolved lazySymbol would throw here
         // rather than show a notification.
-        FSharpAsync<Vallavan.Workspace.SourceFileInfo> computation = Vallavan.Index.Symbol.Typex_WorkspaceSymbolIndex.__n3da2f17f3fd8be3f449f463f(symbols, symbol.Value);
+        FSharpAsync<Vallavan.Workspace.SourceFileInfo> computation = Vallavan.Workspace.ObjectLookup.SourceFileInfoAsync(symbols, symbol.Value);
         return AsyncPrimitives.MakeAsync<Unit>(new SourceInfoBindStep(computation));
       }
     }
@@ -131,6 +132,7 @@ namespace h.ae {
     [Serializable]
     internal sealed class RenderLayoutErrorHandler : FSharpFunc<Exception,FSharpOption<FSharpAsync<Unit>>> {
       public ObjectReferenceViewModel @this;
+      internal RenderLayoutErrorHandler(ObjectReferenceViewModel @this) { this.@this = @this; }
       public override FSharpOption<FSharpAsync<Unit>> Invoke(Exception ex) {
         Vallavan.Basis.Typex_ILogger.__n53029882100f748671efe218(@this.logger, ex, "Error rendering page layout for {ObjectReference}.", new object[]{@this.qualifiableObjectRef});
         // Returning Some(Zero) marks every exception as handled; returning None would rethrow it
@@ -143,6 +145,7 @@ namespace h.ae {
       public ObjectReferenceViewModel @this;
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public FSharpAsync<Unit> computation;
+      internal RenderLayoutTryWithStep(ObjectReferenceViewModel @this, FSharpAsync<Unit> computation) { this.@this = @this; this.computation = computation; }
       public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) {
         // Any exception raised by the object lookup, the outline query, the renderer or opening
         // the file is caught here, logged and turned into a normal completion, so the command
@@ -153,6 +156,7 @@ namespace h.ae {
     [Serializable]
     internal sealed class RenderLayoutBody : FSharpFunc<Unit,FSharpAsync<Unit>> {
       public ObjectReferenceViewModel @this;
+      internal RenderLayoutBody(ObjectReferenceViewModel @this) { this.@this = @this; }
       public override FSharpAsync<Unit> Invoke(Unit unitVar) {
         // The lookup is delayed inside the try/with so that exceptions thrown while starting it
         // are caught as well, not only those raised after the first await.
@@ -164,6 +168,7 @@ namespace h.ae {
     [Serializable]
     internal sealed class ObjectLookupContinuation : FSharpFunc<Vallavan.Workspace.ObjectLookupResult,FSharpAsync<Unit>> {
       public ObjectReferenceViewModel @this;
+      internal ObjectLookupContinuation(ObjectReferenceViewModel @this) { this.@this = @this; }
       public override FSharpAsync<Unit> Invoke(Vallavan.Workspace.ObjectLookupResult result) {
         FSharpValueOption<Vallavan.Syntax.AlObject> matchValue = result.Body;
         // Tag 1 is the branch that carries an object and falls through to the outline query; the
@@ -192,6 +197,7 @@ namespace h.ae {
       public ObjectReferenceViewModel @this;
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public FSharpAsync<Vallavan.Workspace.ObjectLookupResult> computation;
+      internal ObjectLookupBindStep(ObjectReferenceViewModel @this, FSharpAsync<Vallavan.Workspace.ObjectLookupResult> computation) { this.@this = @this; this.computation = computation; }
       public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) {
         return AsyncPrimitives.Bind<Unit,Vallavan.Workspace.ObjectLookupResult>(ctxt, computation, new ObjectLookupContinuation(@this));
       }
@@ -199,12 +205,13 @@ namespace h.ae {
     [Serializable]
     internal sealed class ObjectLookupBody : FSharpFunc<Unit,FSharpAsync<Unit>> {
       public ObjectReferenceViewModel @this;
+      internal ObjectLookupBody(ObjectReferenceViewModel @this) { this.@this = @this; }
       public override FSharpAsync<Unit> Invoke(Unit unitVar) {
         var symbols = @this.context.Symbols;
         FSharpValueOption<int> symbol = @this.lazySymbol.Value;
         // The object lookup must succeed before the outline query, because the outline
         // continuation needs the parsed object to decide the layout kind.
-        FSharpAsync<Vallavan.Workspace.ObjectLookupResult> computation = Vallavan.Index.Symbol.Typex_WorkspaceSymbolIndex.__n0b4b47c9e71c7e5cb3625168(symbols, symbol.Value);
+        FSharpAsync<Vallavan.Workspace.ObjectLookupResult> computation = Vallavan.Workspace.ObjectLookup.LookupObjectAsync(symbols, symbol.Value);
         return AsyncPrimitives.MakeAsync<Unit>(new ObjectLookupBindStep(this.@this, computation));
       }
     }
@@ -213,6 +220,7 @@ namespace h.ae {
     internal sealed class OutlineContinuation : FSharpFunc<Vallavan.Services.WorkspaceQuery.OutlineQueryResult,FSharpAsync<Unit>> {
       public ObjectReferenceViewModel @this;
       public Vallavan.Syntax.AlObject alObject;
+      internal OutlineContinuation(ObjectReferenceViewModel @this, Vallavan.Syntax.AlObject alObject) { this.@this = @this; this.alObject = alObject; }
       public override FSharpAsync<Unit> Invoke(Vallavan.Services.WorkspaceQuery.OutlineQueryResult outline) {
         // The outline trees are taken before the kind check so both later steps work from the same
         // query result.
@@ -312,6 +320,7 @@ namespace h.ae {
     [Serializable]
     internal sealed class VisualizerErrorHandler : FSharpFunc<Exception,FSharpOption<FSharpAsync<Unit>>> {
       public ObjectReferenceViewModel @this;
+      internal VisualizerErrorHandler(ObjectReferenceViewModel @this) { this.@this = @this; }
       public override FSharpOption<FSharpAsync<Unit>> Invoke(Exception ex) {
         // Same policy as the layout render handler: log with the object reference and complete
         // normally.
@@ -324,6 +333,7 @@ namespace h.ae {
       public ObjectReferenceViewModel @this;
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public FSharpAsync<Unit> computation;
+      internal dyz(ObjectReferenceViewModel @this, FSharpAsync<Unit> computation) { this.@this = @this; this.computation = computation; }
       public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) {
         return AsyncPrimitives.TryWith<Unit>(ctxt, computation, new VisualizerErrorHandler(@this));
       }
@@ -331,6 +341,7 @@ namespace h.ae {
     [Serializable]
     internal sealed partial class @dza : FSharpFunc<Unit,FSharpAsync<Unit>> {
       public ObjectReferenceViewModel @this;
+    internal dza(ObjectReferenceViewModel @this) { this.@this = @this; }
     }
   }
 }

@@ -54,6 +54,7 @@ internal static partial class Container
     public Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this;
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
     public Microsoft.FSharp.Control.FSharpAsync<Vallavan.Workspace.ObjectLookupResult> computation;
+    internal ObjectLookupBind(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this, Microsoft.FSharp.Control.FSharpAsync<Vallavan.Workspace.ObjectLookupResult> computation) { this.@this = @this; this.computation = computation; }
     public override Microsoft.FSharp.Control.AsyncReturn Invoke(Microsoft.FSharp.Control.AsyncActivation<Microsoft.FSharp.Core.Unit> ctxt)
     {
       // The lookup result goes to ObjectLookupContinuation only after the lookup async completes.
@@ -65,11 +66,12 @@ internal static partial class Container
   internal sealed class ObjectLookupStart : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>>
   {
     public Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this;
+    internal ObjectLookupStart(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this) { this.@this = @this; }
     public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> Invoke(Microsoft.FSharp.Core.Unit unitVar)
     {
       Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols = @this.context.Symbols;
       // The lookup runs against the workspace symbol index for the page's own symbol.
-      Microsoft.FSharp.Control.FSharpAsync<Vallavan.Workspace.ObjectLookupResult> computation = Vallavan.Index.Symbol.Typex_WorkspaceSymbolIndex.__n0b4b47c9e71c7e5cb3625168(symbols, @this.lazySymbol.Value.Value);
+      Microsoft.FSharp.Control.FSharpAsync<Vallavan.Workspace.ObjectLookupResult> computation = Vallavan.Workspace.ObjectLookup.LookupObjectAsync(symbols, @this.lazySymbol.Value.Value);
       return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<Microsoft.FSharp.Core.Unit>(new Container.ObjectLookupBind(@this, computation));
     }
   }
@@ -148,6 +150,7 @@ internal static partial class Container
     public Vallavan.Syntax.AlObject alObject;
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
     public Microsoft.FSharp.Control.FSharpAsync<Vallavan.Services.WorkspaceQuery.OutlineQueryResult> computation;
+    internal OutlineBind(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this, Vallavan.Syntax.AlObject alObject, Microsoft.FSharp.Control.FSharpAsync<Vallavan.Services.WorkspaceQuery.OutlineQueryResult> computation) { this.@this = @this; this.alObject = alObject; this.computation = computation; }
     public override Microsoft.FSharp.Control.AsyncReturn Invoke(Microsoft.FSharp.Control.AsyncActivation<Microsoft.FSharp.Core.Unit> ctxt)
     {
       // Bind resumes in OutlineContinuation once the outline task finishes.
@@ -161,11 +164,12 @@ internal static partial class Container
     public int baseSym;
     public System.Guid pageModuleId;
     public Microsoft.FSharp.Core.FSharpOption<int> tableSymOpt;
+    internal MarkFieldFunc(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this, int baseSym, System.Guid pageModuleId, Microsoft.FSharp.Core.FSharpOption<int> tableSymOpt) { this.@this = @this; this.baseSym = baseSym; this.pageModuleId = pageModuleId; this.tableSymOpt = tableSymOpt; }
     public override Vallavan.Services.WorkspaceQuery.LayoutField Invoke(Vallavan.Services.WorkspaceQuery.LayoutField f)
     {
       // Field marking needs the page symbol, its module and the optional source table symbol,
       // which are all captured at layout time.
-      return af.ae.Container.ljq(@this, baseSym, pageModuleId, tableSymOpt, f);
+      return af.ae.Container.EnrichLayoutField(@this, baseSym, pageModuleId, tableSymOpt, f);
     }
   }
   [System.Serializable]
@@ -173,6 +177,7 @@ internal static partial class Container
   {
     public Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this;
     public int n;
+    internal dzh(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this, int n) { this.@this = @this; this.n = n; }
     public override System.Tuple<string, Microsoft.FSharp.Core.FSharpOption<int>> Invoke(int i, System.Tuple<int, Vallavan.Services.WorkspaceQuery.ChangeVerb, string> tupledArg)
     {
       int sym = tupledArg.Item1;
@@ -380,6 +385,7 @@ internal static partial class Container
     public System.Guid pageModuleId;
     public Microsoft.FSharp.Core.FSharpOption<int> tableSymOpt;
     public Microsoft.FSharp.Core.FSharpFunc<Vallavan.Services.WorkspaceQuery.LayoutField, Vallavan.Services.WorkspaceQuery.LayoutField> markField;
+    internal MarkFastTabItemFunc(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this, int baseSym, System.Guid pageModuleId, Microsoft.FSharp.Core.FSharpOption<int> tableSymOpt, Microsoft.FSharp.Core.FSharpFunc<Vallavan.Services.WorkspaceQuery.LayoutField, Vallavan.Services.WorkspaceQuery.LayoutField> markField) { this.@this = @this; this.baseSym = baseSym; this.pageModuleId = pageModuleId; this.tableSymOpt = tableSymOpt; this.markField = markField; }
     public override Vallavan.Services.WorkspaceQuery.FastTabItem Invoke(Vallavan.Services.WorkspaceQuery.FastTabItem other)
     {
       // Tag 0 is a single field and tag 1 is a captioned sub-group. Tag 3 is a grid of cells. Any
@@ -388,7 +394,7 @@ internal static partial class Container
       {
         case 0:
           Vallavan.Services.WorkspaceQuery.LayoutField layoutField = ((Vallavan.Services.WorkspaceQuery.FastTabItem.Field) other).Item;
-          return Vallavan.Services.WorkspaceQuery.FastTabItem.NewField(af.ae.Container.ljq(@this, baseSym, pageModuleId, tableSymOpt, layoutField));
+          return Vallavan.Services.WorkspaceQuery.FastTabItem.NewField(af.ae.Container.EnrichLayoutField(@this, baseSym, pageModuleId, tableSymOpt, layoutField));
         case 1:
           Vallavan.Services.WorkspaceQuery.FastTabItem.SubGroup subGroup = (Vallavan.Services.WorkspaceQuery.FastTabItem.SubGroup) other;
           Microsoft.FSharp.Collections.FSharpList<Vallavan.Services.WorkspaceQuery.LayoutField> fields = subGroup.fields;

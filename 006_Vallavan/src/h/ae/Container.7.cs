@@ -13,6 +13,7 @@ internal static partial class Container
 {
   internal sealed partial class ShowResolvedLayout : FSharpFunc<Vallavan.Services.WorkspaceQuery.FactBox[], FSharpAsync<Unit>>
   {
+    internal ShowResolvedLayout(ObjectReferenceViewModel @this, int baseSym, FSharpOption<int> tableSymOpt, Vallavan.Services.WorkspaceQuery.PageLayout layout) { this.@this = @this; this.baseSym = baseSym; this.tableSymOpt = tableSymOpt; this.layout = layout; }
     public override FSharpAsync<Unit> Invoke(
       Vallavan.Services.WorkspaceQuery.FactBox[] resolvedFBArr)
     {
@@ -72,6 +73,7 @@ internal static partial class Container
     FSharpFunc<Tuple<int, string>, Unit>
   {
     public ObjectReferenceViewModel @this;
+    internal NavigateToPageElement(ObjectReferenceViewModel @this) { this.@this = @this; }
     public override Unit Invoke(Tuple<int, string> tupledArg)
     {
       int objectSym = tupledArg.Item1;
@@ -126,6 +128,7 @@ internal static partial class Container
     public int baseSym;
 
     public FSharpOption<int> tableSymOpt;
+    internal FindFieldUsages(ObjectReferenceViewModel @this, int baseSym, FSharpOption<int> tableSymOpt) { this.@this = @this; this.baseSym = baseSym; this.tableSymOpt = tableSymOpt; }
     public override FSharpList<Tuple<string, string>> Invoke(
       string fieldName)
     {
@@ -151,6 +154,7 @@ internal static partial class Container
     public ObjectReferenceViewModel @this;
 
     public int baseSym;
+    internal IsCandidatePage(ObjectReferenceViewModel @this, int baseSym) { this.@this = @this; this.baseSym = baseSym; }
     public override bool Invoke(int s)
     {
       // The page the layout was opened for is left out, so lookups never list the page being
@@ -178,6 +182,7 @@ internal static partial class Container
     public string fieldName;
 
     public int tableSym;
+    internal PageUsageOfField(ObjectReferenceViewModel @this, string fieldName, int tableSym) { this.@this = @this; this.fieldName = fieldName; this.tableSym = tableSym; }
     public override FSharpOption<Tuple<string, string>> Invoke(int s)
     {
       FSharpOption<int> sourceTable;
@@ -245,6 +250,7 @@ internal static partial class Container
 
     public FSharpFunc<string, FSharpList<Tuple<string, string>>>
       onFindFieldUsages;
+    internal ReloadPageLayout(ObjectReferenceViewModel @this, FSharpFunc<Tuple<int, string>, Unit> navigate, FSharpFunc<string, FSharpList<Tuple<string, string>>> onFindFieldUsages) { this.@this = @this; this.navigate = navigate; this.onFindFieldUsages = onFindFieldUsages; }
     public override Unit Invoke(
       Tuple<string, Vallavan.Services.WorkspaceQuery.PageLayout> tupledArg)
     {
@@ -561,13 +567,13 @@ internal static partial class Container
           (Vallavan.Prism.ViewModel.DeclarationLinkableViewModel)arg;
         Vallavan.Prism.ViewModel.DeclarationLinkViewModel link = declarationLinkableViewModel.link;
         if (link != null)
-        { af.ae.Container.ljy(@this, declarationLinkableViewModel.link.link);
+        { af.ae.Container.DereferenceFrom(@this, declarationLinkableViewModel.link.link);
           return null; }
       }
       else if (arg is Vallavan.Prism.ViewModel.DeclarationLinkViewModel)
       { Vallavan.Prism.ViewModel.DeclarationLinkViewModel declarationLinkViewModel =
           (Vallavan.Prism.ViewModel.DeclarationLinkViewModel)arg;
-        af.ae.Container.ljy(@this, declarationLinkViewModel.link);
+        af.ae.Container.DereferenceFrom(@this, declarationLinkViewModel.link);
         return null; }
       else if (arg is Vallavan.Prism.ViewModel.ObjectReferenceViewModel)
       { @this.Dereference(Vallavan.Prism.ReloadPolicy.Load, null);
@@ -643,7 +649,7 @@ internal static partial class Container
 
     public override Vallavan.Basis.XamlPath.XamlPath Invoke(Unit a)
     {
-      return af.ae.Container.lfo();
+      return af.ae.Container.ElementPath();
     }
 
     /// <summary>

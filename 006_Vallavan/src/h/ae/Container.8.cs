@@ -43,7 +43,7 @@ internal static partial class Container {
         internal ebi() {
         }
         public override global::System.Tuple<global::Vallavan.Index.ObjectDependencyKind, string, string>[] Invoke(global::Microsoft.FSharp.Core.Unit unit) {
-            return global::af.ae.Container.lfp();
+            return global::af.ae.Container.DependencyKinds();
         }
         internal static readonly global::h.ae.Container.ebi lqg = new global::h.ae.Container.ebi();
     }
@@ -80,7 +80,7 @@ internal static partial class Container {
         internal ebl() {
         }
         public override string[] Invoke(global::Microsoft.FSharp.Core.Unit unit) {
-            return global::af.ae.Container.lfq();
+            return global::af.ae.Container.DependencyKindTitles();
         }
         internal static readonly global::h.ae.Container.ebl lqj = new global::h.ae.Container.ebl();
     }

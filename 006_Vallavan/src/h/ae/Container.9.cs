@@ -107,6 +107,7 @@ namespace h.ae {
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public global::Vallavan.Prism.ViewModel.ObjectUsageListViewModel @this;
             public global::Vallavan.Prism.Mvvm.ViewModels.Al.Object.DependencyKindFilterViewModel filter;
+            internal ecm(global::Vallavan.Prism.ViewModel.ObjectUsageListViewModel @this, global::Vallavan.Prism.Mvvm.ViewModels.Al.Object.DependencyKindFilterViewModel filter) { this.@this = @this; this.filter = filter; }
             public override global::Microsoft.FSharp.Core.Unit Invoke(global::System.ComponentModel.PropertyChangedEventArgs e) {
                 // Only a change to the filter's selection re-runs onKindFilterChanged;
                 // notifications for any other property of the filter are ignored, so a filter
@@ -406,7 +407,7 @@ namespace h.ae {
             /// </summary>
             public override global::Microsoft.FSharp.Control.FSharpAsync<global::System.String> Invoke(global::Microsoft.FSharp.Core.Unit unitVar) {
                 var ws = global::Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<global::Vallavan.Prism.ViewModel.WorkspaceViewModel>(this.@_.context.jku);
-                var sourceInfo = global::Vallavan.Index.Symbol.Typex_WorkspaceSymbolIndex.__n3da2f17f3fd8be3f449f463f(ws.Context.Symbols, this.@_.context.DefinedInObject);
+                var sourceInfo = global::Vallavan.Workspace.ObjectLookup.SourceFileInfoAsync(ws.Context.Symbols, this.@_.context.DefinedInObject);
                 return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::System.String>(((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::System.String>, global::Microsoft.FSharp.Control.AsyncReturn>)(new global::h.ae.Container.ecz(this.@_, this.addTrailingSemicolon, sourceInfo))));
             }
         }
@@ -458,6 +459,7 @@ namespace h.ae {
         [global::System.Serializable]
         internal sealed class edf : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>> {
             public global::Vallavan.Prism.ViewModel.ProcedureViewModel @this;
+            internal edf(global::Vallavan.Prism.ViewModel.ProcedureViewModel @this) { this.@this = @this; }
             /// <summary>
             /// Telemetry is recorded as soon as the command runs, before the source is read, so it
             /// counts attempts even when nothing ends up copied.
@@ -474,6 +476,7 @@ namespace h.ae {
         [global::System.Serializable]
         internal sealed class edg : global::Microsoft.FSharp.Core.FSharpFunc<global::System.String, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>> {
             public global::Vallavan.Prism.ViewModel.ProcedureViewModel @this;
+            internal edg(global::Vallavan.Prism.ViewModel.ProcedureViewModel @this) { this.@this = @this; }
             /// <summary>
             /// Blank or whitespace-only source is skipped without writing to the clipboard and
             /// without a notification. Clipboard.SetText has to run on the UI thread, because WPF
@@ -498,6 +501,7 @@ namespace h.ae {
             public global::Vallavan.Prism.ViewModel.ProcedureViewModel @this;
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public global::Microsoft.FSharp.Control.FSharpAsync<global::System.String> computation;
+        internal edh(global::Vallavan.Prism.ViewModel.ProcedureViewModel @this, global::Microsoft.FSharp.Control.FSharpAsync<global::System.String> computation) { this.@this = @this; this.computation = computation; }
         }
     }
 }

@@ -108,7 +108,7 @@ namespace h.ae
                     ExtraTopLevelOperators.DefaultAsyncBuilder.For(
                         FrozenSet.ToFrozenSet(@this.jkx.Union(@this.jky)), FuncConvert.FromFunc((int extensionObject) =>
                         {
-                            var lookup = Typex_WorkspaceSymbolIndex.__n8587971cf247e3f6d12ad34a(MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.jku).Context.Symbols, extensionObject);
+                            var lookup = Vallavan.Workspace.ObjectLookup.LookupModuleObjectAsync(MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.jku).Context.Symbols, extensionObject);
 
                             return MakeAsync(FuncConvert.FromFunc((AsyncActivation<Unit> ctxt) =>
                                 AsyncPrimitives.Bind(ctxt, lookup, FuncConvert.FromFunc((ModuleItem<AlObject> mi) =>
@@ -156,7 +156,7 @@ namespace h.ae
                     ExtraTopLevelOperators.DefaultAsyncBuilder.For(
                         MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.jku).Context.Symbols.InterfacesDeclaringInheritedProcedures(@this.DefinedInObject), FuncConvert.FromFunc((int declaringInterface) =>
                         {
-                            var lookup = Typex_WorkspaceSymbolIndex.__n0b4b47c9e71c7e5cb3625168(MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.jku).Context.Symbols, declaringInterface);
+                            var lookup = Vallavan.Workspace.ObjectLookup.LookupObjectAsync(MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.jku).Context.Symbols, declaringInterface);
 
                             return MakeAsync(new Container.drx(@this, metadata, declaringInterface, lookup));
                         }));
@@ -182,6 +182,7 @@ namespace h.ae
             public ObjectContextViewModel @this;
             public List<InheritedInterfaceMetadata> metadata;
             public int declaringInterface;
+        internal drw(ObjectContextViewModel @this, List<InheritedInterfaceMetadata> metadata, int declaringInterface) { this.@this = @this; this.metadata = metadata; this.declaringInterface = declaringInterface; }
         }
     }
 }

@@ -231,7 +231,7 @@ internal static partial class Container {
     /// True when the type occurs in the current outline, judged by whether typeCounts has an entry
     /// for it.
     /// </summary>
-    public override bool Invoke(OutlineFilterTypeInfo info) => @this.typeCounts.ContainsKey(info.iwr);
+    public override bool Invoke(OutlineFilterTypeInfo info) => @this.typeCounts.ContainsKey(info.Type);
   }
 
   [Serializable]
@@ -239,9 +239,9 @@ internal static partial class Container {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public OutlineFilterViewModel @this;
     /// <summary>
-    /// True when the type is not in the hidden set iwx.
+    /// True when the type is not in the hidden set Hidden.
     /// </summary>
-    public override bool Invoke(OutlineFilterType filterType) => !@this.state.iwx.Contains(filterType);
+    public override bool Invoke(OutlineFilterType filterType) => !@this.state.Hidden.Contains(filterType);
   }
 
   [Serializable]
@@ -254,7 +254,7 @@ internal static partial class Container {
     /// <summary>
     /// Matches the group with F# generic structural equality.
     /// </summary>
-    public override bool Invoke(OutlineFilterTypeInfo info) => info.iwt.Equals(group, LanguagePrimitives.GenericEqualityComparer);
+    public override bool Invoke(OutlineFilterTypeInfo info) => info.Group.Equals(group, LanguagePrimitives.GenericEqualityComparer);
   }
 
   [Serializable]
@@ -317,7 +317,7 @@ internal static partial class Container {
   internal sealed class TypeToggleGetter {
     public OutlineFilterViewModel @this;
     public OutlineFilterTypeInfo info;
-    internal bool Invoke() => !@this.state.iwx.Contains(info.iwr);
+    internal bool Invoke() => !@this.state.Hidden.Contains(info.Type);
   }
 
   [Serializable]
@@ -329,12 +329,12 @@ internal static partial class Container {
     public OutlineFilterTypeInfo info;
     internal void Invoke(bool value) {
       var state = @this.state;
-      // The set in iwx holds hidden types, so turning a toggle on removes the type from it and
+      // The set in Hidden holds hidden types, so turning a toggle on removes the type from it and
       // turning it off adds it back; the getter reads it the same inverted way.
-      var types = value ? state.iwx.Remove(info.iwr) : state.iwx.Add(info.iwr);
+      var types = value ? state.Hidden.Remove(info.Type) : state.Hidden.Add(info.Type);
       // The state is replaced with a new OutlineFilterState that copies the other three fields
       // unchanged, and SetState receives that replacement.
-      @this.SetState(new OutlineFilterState(types, state.iwy, state.iwz, state.ixa));
+      @this.SetState(new OutlineFilterState(types, state.Access, state.Obsolete, state.ExtensionChangesOnly));
     }
   }
 
@@ -364,7 +364,7 @@ internal static partial class Container {
       // Maps each type in array to one toggle item by index; when array is empty the loop does not
       // run and the result is the shared empty array.
       while (length < result.Length) {
-        result[length] = af.ae.Container.lhg(this.@this, array[length]);
+        result[length] = af.ae.Container.CreateFilterItem(this.@this, array[length]);
         length = length + 1;
       }
 
@@ -379,11 +379,12 @@ internal static partial class Container {
   internal sealed partial class IsCountedInGroup : FSharpFunc<OutlineFilterTypeInfo, bool> {
     public OutlineFilterViewModel @this;
     public OutlineTypeGroup group;
+    internal IsCountedInGroup(OutlineFilterViewModel @this, OutlineTypeGroup group) { this.@this = @this; this.group = group; }
     public override bool Invoke(OutlineFilterTypeInfo info) {
       // Requires both group membership and a count, so a type in the group with no entry in
       // typeCounts is not counted.
-      if (info.iwt.Equals(group, LanguagePrimitives.GenericEqualityComparer)) {
-        return @this.typeCounts.ContainsKey(info.iwr);
+      if (info.Group.Equals(group, LanguagePrimitives.GenericEqualityComparer)) {
+        return @this.typeCounts.ContainsKey(info.Type);
       }
 
       return false;
@@ -422,10 +423,11 @@ internal static partial class Container {
   internal sealed partial class AccessToggleGetter {
     public OutlineFilterViewModel @this;
     public ProcedureAccess access;
+    internal AccessToggleGetter(OutlineFilterViewModel @this, ProcedureAccess access) { this.@this = @this; this.access = access; }
     /// <summary>
-    /// True when the access level is in the selected set iwy.
+    /// True when the access level is in the selected set Access.
     /// </summary>
-    internal bool Invoke() => this.@this.state.iwy.Contains(access);
+    internal bool Invoke() => this.@this.state.Access.Contains(access);
   }
 
   [Serializable]
@@ -435,12 +437,13 @@ internal static partial class Container {
   internal sealed partial class AccessToggleSetter {
     public OutlineFilterViewModel @this;
     public ProcedureAccess access;
+    internal AccessToggleSetter(OutlineFilterViewModel @this, ProcedureAccess access) { this.@this = @this; this.access = access; }
     internal void Invoke(bool value) {
       var state = @this.state;
-      // Unlike the type toggles, iwy holds the selected access levels, so turning a toggle on adds
+      // Unlike the type toggles, Access holds the selected access levels, so turning a toggle on adds
       // the level and turning it off removes it.
-      var accessSet = value ? state.iwy.Add(access) : state.iwy.Remove(access);
-      @this.SetState(new OutlineFilterState(state.iwx, accessSet, state.iwz, state.ixa));
+      var accessSet = value ? state.Access.Add(access) : state.Access.Remove(access);
+      @this.SetState(new OutlineFilterState(state.Hidden, accessSet, state.Obsolete, state.ExtensionChangesOnly));
     }
   }
 
@@ -468,7 +471,7 @@ internal static partial class Container {
     public OutlineFilterViewModel @this;
     public FSharpSet<OutlineFilterType> shown;
     public FSharpList<Tuple<string, string, FSharpSet<OutlineFilterType>, FSharpSet<ProcedureAccess>>> definitions;
-    public override bool Invoke(FilterOption<string> option) => af.ae.Container.lhj(@this, shown, option, definitions);
+    public override bool Invoke(FilterOption<string> option) => af.ae.Container.HasMatchingPreset(@this, shown, option, definitions);
   }
 
   [Serializable]

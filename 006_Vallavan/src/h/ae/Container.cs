@@ -403,7 +403,7 @@ namespace h.ae
       {
         // The command parameter is converted to a Serilog level through the shared lgf helper, so
         // this check and SetLogLevel map the same names to the same levels.
-        LogEventLevel obj1 = global::af.ae.Container.lgf<object>(levelName);
+        LogEventLevel obj1 = global::af.ae.Container.ParseLogLevel<object>(levelName);
         // The command is enabled only for levels other than the current minimum, so reselecting
         // the active level is disabled.
         return !this.@this.context.LogService.IsMinimumLevel(obj1);
@@ -416,7 +416,7 @@ namespace h.ae
       public MainWindowViewModel @this;
       public override Unit Invoke(object levelName)
       {
-        LogEventLevel obj1 = global::af.ae.Container.lgf<object>(levelName);
+        LogEventLevel obj1 = global::af.ae.Container.ParseLogLevel<object>(levelName);
         this.@this.context.LogService.UpdateEventLevel(obj1);
         // Raising change for SetLogLevelCommand makes bound UI re-query CanSetLogLevel, and the
         // three IsLogLevel flags refresh the checked menu items; dropping any of these leaves the

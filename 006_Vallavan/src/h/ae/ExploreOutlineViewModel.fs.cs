@@ -485,6 +485,7 @@ namespace h.ae {
 
       internal sealed partial class dqz : FSharpFunc<OutlineDataViewModel, NodeMatch> {
         public ExploreOutlineViewModel @this;
+      internal dqz(ExploreOutlineViewModel @this) { this.@this = @this; }
 
         public override NodeMatch Invoke(OutlineDataViewModel data) {
           return @this.matches(data);
@@ -494,6 +495,7 @@ namespace h.ae {
       internal sealed partial class dra : FSharpFunc<Unit, FSharpAsync<Unit>> {
         public ExploreOutlineViewModel @this;
         public CancellationTokenSource cts;
+      internal dra(ExploreOutlineViewModel @this, CancellationTokenSource cts) { this.@this = @this; this.cts = cts; }
 
         /// <summary>
         /// Refreshes the node counts after a search unless that search's token was cancelled, so a

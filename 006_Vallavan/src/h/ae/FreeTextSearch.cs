@@ -99,6 +99,7 @@ static partial class FreeTextSearch
     : FSharpFunc<Unit, FSharpAsync<Unit>>
   {
     public FtsDataViewModel @this;
+      internal NavigateToLinkBody(FtsDataViewModel @this) { this.@this = @this; }
 
     public override FSharpAsync<Unit> Invoke(Unit _)
     {
@@ -122,6 +123,7 @@ static partial class FreeTextSearch
     : FSharpFunc<Unit, FSharpAsync<Unit>>
   {
     public FtsDataViewModel @this;
+      internal SelectPageAfterNavigation(FtsDataViewModel @this) { this.@this = @this; }
 
     public override FSharpAsync<Unit> Invoke(Unit _)
     {
@@ -137,6 +139,7 @@ static partial class FreeTextSearch
     public FtsDataViewModel @this;
     [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
     public FSharpAsync<Unit> computation;
+      internal NavigateThenSelectPage(FtsDataViewModel @this, FSharpAsync<Unit> computation) { this.@this = @this; this.computation = computation; }
 
     /// <summary>
     /// The designer page is selected only after navigation completes.
@@ -544,6 +547,7 @@ static partial class FreeTextSearch
   {
     public FreeTextSearchViewModel @this;
     public LineFtsDataViewModel line;
+      internal LogPreviewError(FreeTextSearchViewModel @this, LineFtsDataViewModel line) { this.@this = @this; this.line = line; }
 
     public override FSharpOption<FSharpAsync<Unit>> Invoke(global::System.Exception ex)
     {
@@ -560,6 +564,7 @@ static partial class FreeTextSearch
     public LineFtsDataViewModel line;
     [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
     public FSharpAsync<Unit> computation;
+      internal LoadPreviewGuarded(FreeTextSearchViewModel @this, LineFtsDataViewModel line, FSharpAsync<Unit> computation) { this.@this = @this; this.line = line; this.computation = computation; }
 
     /// <summary>
     /// Errors while loading a preview are logged with the link and then swallowed by completing
@@ -600,6 +605,7 @@ static partial class FreeTextSearch
     public int version;
     public string title;
     public FSharpList<int> others;
+      internal LoadPreviewBody(FreeTextSearchViewModel @this, LineFtsDataViewModel line, int version, string title, FSharpList<int> others) { this.@this = @this; this.line = line; this.version = version; this.title = title; this.others = others; }
 
     public override FSharpAsync<Unit> Invoke(Unit _)
     {
@@ -641,10 +647,11 @@ static partial class FreeTextSearch
   {
     public FreeTextSearchViewModel @this;
     public int objectSymbol;
+      internal LocateSource(FreeTextSearchViewModel @this, int objectSymbol) { this.@this = @this; this.objectSymbol = objectSymbol; }
 
     public override FSharpAsync<string> Invoke(Unit _)
     {
-      FSharpAsync<SourceFileInfo> computation = Typex_WorkspaceSymbolIndex.__n3da2f17f3fd8be3f449f463f(@this.workspaceService.Symbols, objectSymbol);
+      FSharpAsync<SourceFileInfo> computation = Vallavan.Workspace.ObjectLookup.SourceFileInfoAsync(@this.workspaceService.Symbols, objectSymbol);
 
       return
         AsyncPrimitives.MakeAsync<string>
@@ -746,6 +753,7 @@ static partial class FreeTextSearch
     public string title;
     public FSharpList<int> others;
     public int objectSymbol;
+      internal ShowPreviewSource(FreeTextSearchViewModel @this, LineFtsDataViewModel line, int version, string title, FSharpList<int> others, int objectSymbol) { this.@this = @this; this.line = line; this.version = version; this.title = title; this.others = others; this.objectSymbol = objectSymbol; }
 
     public override FSharpAsync<Unit> Invoke(string source)
     {
@@ -770,6 +778,7 @@ static partial class FreeTextSearch
     public FSharpList<int> others;
     public int objectSymbol;
     public string source;
+      internal UpdatePreview(FreeTextSearchViewModel @this, LineFtsDataViewModel line, int version, string title, FSharpList<int> others, int objectSymbol, string source) { this.@this = @this; this.line = line; this.version = version; this.title = title; this.others = others; this.objectSymbol = objectSymbol; this.source = source; }
 
     public override FSharpAsync<Unit> Invoke(Unit _)
     {
@@ -812,6 +821,7 @@ static partial class FreeTextSearch
     public string source;
     [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
     public FSharpAsync<Unit> computation;
+      internal BindThreadThenUpdatePreview(FreeTextSearchViewModel @this, LineFtsDataViewModel line, int version, string title, FSharpList<int> others, int objectSymbol, string source, FSharpAsync<Unit> computation) { this.@this = @this; this.line = line; this.version = version; this.title = title; this.others = others; this.objectSymbol = objectSymbol; this.source = source; this.computation = computation; }
 
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) =>
       AsyncPrimitives.Bind<Unit, Unit>(ctxt, this.computation, (FSharpFunc<Unit, FSharpAsync<Unit>>)new UpdatePreview(@this, line, version, title, others, objectSymbol, source));
@@ -829,6 +839,7 @@ static partial class FreeTextSearch
     public int objectSymbol;
     [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
     public FSharpAsync<string> computation;
+      internal BindSourceThenShowPreview(FreeTextSearchViewModel @this, LineFtsDataViewModel line, int version, string title, FSharpList<int> others, int objectSymbol, FSharpAsync<string> computation) { this.@this = @this; this.line = line; this.version = version; this.title = title; this.others = others; this.objectSymbol = objectSymbol; this.computation = computation; }
 
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) =>
       AsyncPrimitives.Bind<Unit, string>(ctxt, this.computation, (FSharpFunc<string, FSharpAsync<Unit>>)new ShowPreviewSource(@this, line, version, title, others, objectSymbol));
@@ -839,6 +850,7 @@ static partial class FreeTextSearch
     : FSharpFunc<CodePreviewLine, FSharpAsync<Unit>>
   {
     public FreeTextSearchViewModel @this;
+      internal AddPreviewLine(FreeTextSearchViewModel @this) { this.@this = @this; }
 
     public override FSharpAsync<Unit> Invoke(CodePreviewLine previewLine)
     {
@@ -886,6 +898,7 @@ static partial class FreeTextSearch
   {
     public FreeTextSearchViewModel @this;
     public string title;
+      internal SetPreviewTitle(FreeTextSearchViewModel @this, string title) { this.@this = @this; this.title = title; }
 
     public override FSharpAsync<Unit> Invoke(Unit _)
     {
@@ -1010,6 +1023,7 @@ static partial class FreeTextSearch
   {
     public FreeTextSearchViewModel @this;
     public CancellationToken cancellationToken;
+      internal SwitchThenReset(FreeTextSearchViewModel @this, CancellationToken cancellationToken) { this.@this = @this; this.cancellationToken = cancellationToken; }
 
     public override FSharpAsync<Unit> Invoke(IDisposable _)
     {
@@ -1029,6 +1043,7 @@ static partial class FreeTextSearch
   {
     public FreeTextSearchViewModel @this;
     public CancellationToken cancellationToken;
+      internal UseCancelRegistration(FreeTextSearchViewModel @this, CancellationToken cancellationToken) { this.@this = @this; this.cancellationToken = cancellationToken; }
 
     public override FSharpAsync<Unit> Invoke(IDisposable registration) =>
       ExtraTopLevelOperators.DefaultAsyncBuilder.Using<IDisposable, Unit>(registration, (FSharpFunc<IDisposable, FSharpAsync<Unit>>)new SwitchThenReset(@this, cancellationToken));
@@ -1042,6 +1057,7 @@ static partial class FreeTextSearch
     public CancellationToken cancellationToken;
     [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
     public FSharpAsync<IDisposable> computation;
+      internal BindCancelRegistration(FreeTextSearchViewModel @this, CancellationToken cancellationToken, FSharpAsync<IDisposable> computation) { this.@this = @this; this.cancellationToken = cancellationToken; this.computation = computation; }
 
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) =>
       AsyncPrimitives.Bind<Unit, IDisposable>(ctxt, computation, (FSharpFunc<IDisposable, FSharpAsync<Unit>>)new UseCancelRegistration(@this, cancellationToken));
@@ -1052,6 +1068,7 @@ static partial class FreeTextSearch
     : FSharpFunc<CancellationToken, FSharpAsync<Unit>>
   {
     public FreeTextSearchViewModel @this;
+      internal RegisterCancel(FreeTextSearchViewModel @this) { this.@this = @this; }
 
     public override FSharpAsync<Unit> Invoke(CancellationToken cancellationToken)
     {
@@ -1075,6 +1092,7 @@ static partial class FreeTextSearch
     public FreeTextSearchViewModel @this;
     [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
     public FSharpAsync<CancellationToken> computation;
+      internal BindCancellationToken(FreeTextSearchViewModel @this, FSharpAsync<CancellationToken> computation) { this.@this = @this; this.computation = computation; }
 
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) =>
       AsyncPrimitives.Bind<Unit, CancellationToken>(ctxt, computation, (FSharpFunc<CancellationToken, FSharpAsync<Unit>>)new RegisterCancel(@this));
@@ -1106,6 +1124,7 @@ static partial class FreeTextSearch
   {
     public FreeTextSearchViewModel @this;
     public CancellationToken cancellationToken;
+      internal OnSearchCancelled(FreeTextSearchViewModel @this, CancellationToken cancellationToken) { this.@this = @this; this.cancellationToken = cancellationToken; }
 
     public override Unit Invoke(Unit _)
     {
@@ -1120,6 +1139,7 @@ static partial class FreeTextSearch
   {
     public FreeTextSearchViewModel @this;
     public CancellationToken cancellationToken;
+      internal ResetAndStartSearch(FreeTextSearchViewModel @this, CancellationToken cancellationToken) { this.@this = @this; this.cancellationToken = cancellationToken; }
 
     public override FSharpAsync<Unit> Invoke(Unit _)
     {
@@ -1163,6 +1183,7 @@ static partial class FreeTextSearch
     public CancellationToken cancellationToken;
     [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
     public FSharpAsync<Unit> computation;
+      internal BindThreadThenReset(FreeTextSearchViewModel @this, CancellationToken cancellationToken, FSharpAsync<Unit> computation) { this.@this = @this; this.cancellationToken = cancellationToken; this.computation = computation; }
 
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) =>
       AsyncPrimitives.Bind<Unit, Unit>(ctxt, computation, (FSharpFunc<Unit, FSharpAsync<Unit>>)new ResetAndStartSearch(@this, cancellationToken));
@@ -1174,6 +1195,7 @@ static partial class FreeTextSearch
   {
     public FreeTextSearchViewModel @this;
     public CancellationToken cancellationToken;
+      internal StartDataflow(FreeTextSearchViewModel @this, CancellationToken cancellationToken) { this.@this = @this; this.cancellationToken = cancellationToken; }
 
     public override FSharpAsync<Unit> Invoke(Unit _)
     {
@@ -1205,7 +1227,7 @@ static partial class FreeTextSearch
         ;
 
       return
-        ExtraTopLevelOperators.DefaultAsyncBuilder.Using<IDisposable, Unit>(uiTimer, (FSharpFunc<IDisposable, FSharpAsync<Unit>>)new UseProgressTimer(@this, cancellationToken, dataflow));
+        ExtraTopLevelOperators.DefaultAsyncBuilder.Using<IDisposable, Unit>(uiTimer, (FSharpFunc<IDisposable, FSharpAsync<Unit>>)new StartAndAwaitDataflow(@this, cancellationToken, dataflow));
     }
   }
 
@@ -1217,6 +1239,7 @@ static partial class FreeTextSearch
     public CancellationToken cancellationToken;
     [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
     public FSharpAsync<Unit> computation;
+      internal BindThreadPoolThenStart(FreeTextSearchViewModel @this, CancellationToken cancellationToken, FSharpAsync<Unit> computation) { this.@this = @this; this.cancellationToken = cancellationToken; this.computation = computation; }
 
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) =>
       AsyncPrimitives.Bind<Unit, Unit>(ctxt, computation, (FSharpFunc<Unit, FSharpAsync<Unit>>)new StartDataflow(@this, cancellationToken));
@@ -1227,6 +1250,7 @@ static partial class FreeTextSearch
     : FSharpFunc<int, bool>
   {
     public FreeTextSearchViewModel @this;
+      internal IsInScope(FreeTextSearchViewModel @this) { this.@this = @this; }
 
     public override bool Invoke(int candidateObject) =>
       this.@this.objectScope(candidateObject);
@@ -1240,6 +1264,7 @@ static partial class FreeTextSearch
   {
     public FreeTextSearchViewModel @this;
     public CancellationToken cancellationToken;
+      internal OnProgressTick(FreeTextSearchViewModel @this, CancellationToken cancellationToken) { this.@this = @this; this.cancellationToken = cancellationToken; }
 
     internal void Invoke(long obj) =>
       af.ae.FreeTextSearch.lax<long>(@this, cancellationToken, obj);
@@ -1275,6 +1300,7 @@ static partial class FreeTextSearch
     public FreeTextSearchViewModel @this;
     public CancellationToken cancellationToken;
     public FreeTextSearchDataflow dataflow;
+      internal SwitchAfterDataflow(FreeTextSearchViewModel @this, CancellationToken cancellationToken, FreeTextSearchDataflow dataflow) { this.@this = @this; this.cancellationToken = cancellationToken; this.dataflow = dataflow; }
 
     public override FSharpAsync<Unit> Invoke(Unit _)
     {
@@ -1295,6 +1321,7 @@ static partial class FreeTextSearch
     public FreeTextSearchViewModel @this;
     public CancellationToken cancellationToken;
     public FreeTextSearchDataflow dataflow;
+      internal FinishDataflow(FreeTextSearchViewModel @this, CancellationToken cancellationToken, FreeTextSearchDataflow dataflow) { this.@this = @this; this.cancellationToken = cancellationToken; this.dataflow = dataflow; }
 
     public override FSharpAsync<Unit> Invoke(Unit _)
     {
@@ -1317,6 +1344,7 @@ static partial class FreeTextSearch
     public FreeTextSearchDataflow dataflow;
     [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
     public FSharpAsync<Unit> computation;
+      internal BindThreadThenFinish(FreeTextSearchViewModel @this, CancellationToken cancellationToken, FreeTextSearchDataflow dataflow, FSharpAsync<Unit> computation) { this.@this = @this; this.cancellationToken = cancellationToken; this.dataflow = dataflow; this.computation = computation; }
 
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) =>
       AsyncPrimitives.Bind<Unit, Unit>(ctxt, computation, (FSharpFunc<Unit, FSharpAsync<Unit>>)new FinishDataflow(@this, cancellationToken, dataflow));
@@ -1331,6 +1359,7 @@ static partial class FreeTextSearch
     public FreeTextSearchDataflow dataflow;
     [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
     public FSharpAsync<Unit> computation;
+      internal BindCompletionThenSwitch(FreeTextSearchViewModel @this, CancellationToken cancellationToken, FreeTextSearchDataflow dataflow, FSharpAsync<Unit> computation) { this.@this = @this; this.cancellationToken = cancellationToken; this.dataflow = dataflow; this.computation = computation; }
 
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) =>
       AsyncPrimitives.Bind<Unit, Unit>(ctxt, computation, (FSharpFunc<Unit, FSharpAsync<Unit>>)new SwitchAfterDataflow(@this, cancellationToken, dataflow));
@@ -1372,6 +1401,7 @@ static partial class FreeTextSearch
   {
     public FreeTextSearchViewModel @this;
     public FSharpAsync<Unit> job;
+      internal RunJobWithBusyCursor(FreeTextSearchViewModel @this, FSharpAsync<Unit> job) { this.@this = @this; this.job = job; }
 
     public override FSharpAsync<Unit> Invoke(IDisposable _)
     {
@@ -1485,6 +1515,7 @@ static partial class FreeTextSearch
   {
     public FreeTextSearchViewModel @this;
     public FSharpAsync<Unit> job;
+      internal StartJob(FreeTextSearchViewModel @this, FSharpAsync<Unit> job) { this.@this = @this; this.job = job; }
 
     public override FSharpAsync<Unit> Invoke(Unit _)
     {
@@ -1842,6 +1873,7 @@ static partial class FreeTextSearch
     : FSharpFunc<TArg, bool>
   {
     public FreeTextSearchViewModel @this;
+      internal CanSearch(FreeTextSearchViewModel @this) { this.@this = @this; }
 
     /// <summary>
     /// A search needs a search expression that is not only whitespace, and no other search running.
@@ -1863,6 +1895,7 @@ static partial class FreeTextSearch
     : FSharpFunc<TArg, bool>
   {
     public FreeTextSearchViewModel @this;
+      internal CanCancel(FreeTextSearchViewModel @this) { this.@this = @this; }
 
     /// <summary>
     /// Cancel is disabled once a cancel was requested, even while the search is still winding down.
@@ -2058,6 +2091,7 @@ static partial class FreeTextSearch
     public int pc;
     [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
     public KeyBinding current;
+      internal SearchScopeKeyBindings(FreeTextSearchViewModel @this, int pc, KeyBinding current) { this.@this = @this; this.pc = pc; this.current = current; }
 
     /// <summary>
     /// Yields Ctrl+1, Ctrl+2 and Ctrl+3 for All, Filtered and This. These keys match the tooltips
@@ -2114,11 +2148,9 @@ static partial class FreeTextSearch
   }
 
   [global::System.Serializable]
-  internal sealed partial class UseProgressTimer
+  internal sealed partial class StartAndAwaitDataflow
     : FSharpFunc<IDisposable, FSharpAsync<Unit>>
   {
-    public FreeTextSearchViewModel @this;
-    public CancellationToken cancellationToken;
-    public FreeTextSearchDataflow dataflow;
+  internal StartAndAwaitDataflow(FreeTextSearchViewModel @this, CancellationToken cancellationToken, FreeTextSearchDataflow dataflow) { this.@this = @this; this.cancellationToken = cancellationToken; this.dataflow = dataflow; }
   }
 }

@@ -22,11 +22,16 @@ internal static partial class Container
 [Serializable]
 internal sealed partial class QueryDataItemHeader : FSharpFunc<Unit, UIElement>
 {
+    // The fields of this closure (Vallavan.Prism.Container.QueryDataItemHeaderBuilder holds the
+    // same two, without a body).
+    public QueryDataItemViewModel @this;
+    public FSharpRef<QueryDataItemViewModel> this0;
+
     public override UIElement Invoke(Unit unit)
     {
         var container = new TextContentContainer();
         var nameRun = new Run(LanguagePrimitives.IntrinsicFunctions.CheckThis(this0.contents).Name);
-        Typex_UI_Skin.ApplyStyle(nameRun, HeaderElement.Identifier);
+        Typex_UI_Skin.ApplySkin(nameRun, HeaderElement.Identifier);
         // The context menu targets the item's own global declaration, while the reference after
         // the separator targets the object the item reads.
         LanguagePrimitives.IntrinsicFunctions.CheckThis(this0.contents).AddDeclarationReferenceContextMenu(NodeLabel.QueryDataItem, @this.globalDeclRef, nameRun);
@@ -36,8 +41,7 @@ internal sealed partial class QueryDataItemHeader : FSharpFunc<Unit, UIElement>
         inline.BaselineAlignment = BaselineAlignment.Center;
         container.textBlock.Inlines.Add(inline);
 
-        var separator = new Run();
-        Typex_UI_Skin.ApplyStyle(separator, MiscElement.Separator);
+        var separator = UIHelper.DeclarationHeaderSeparator();
         inline = separator;
         inline.BaselineAlignment = BaselineAlignment.Center;
         container.textBlock.Inlines.Add(inline);
@@ -80,7 +84,7 @@ internal sealed class QueryColumnHeader : FSharpFunc<Unit, UIElement>
     {
         var container = new TextContentContainer();
         var nameRun = new Run(@this.identifier.Name);
-        Typex_UI_Skin.ApplyStyle(nameRun, HeaderElement.Identifier);
+        Typex_UI_Skin.ApplySkin(nameRun, HeaderElement.Identifier);
         LanguagePrimitives.IntrinsicFunctions.CheckThis(this0.contents).AddDeclarationReferenceContextMenu(NodeLabel.QueryColumn, @this.globalDeclRef, nameRun);
         Inline inline = nameRun;
         inline.BaselineAlignment = BaselineAlignment.Center;
@@ -92,8 +96,7 @@ internal sealed class QueryColumnHeader : FSharpFunc<Unit, UIElement>
         if (fieldOpt != null)
         {
             Identifier field = fieldOpt.Value;
-            var separator = new Run();
-            Typex_UI_Skin.ApplyStyle(separator, MiscElement.Separator);
+            var separator = UIHelper.DeclarationHeaderSeparator();
             inline = separator;
             inline.BaselineAlignment = BaselineAlignment.Center;
             container.textBlock.Inlines.Add(inline);
@@ -107,7 +110,7 @@ internal sealed class QueryColumnHeader : FSharpFunc<Unit, UIElement>
             // the resolved field declaration.
             Link link = Typex_DeclarationReference_Link.ToLink(@this.globalDeclRef, workspace.Context.Symbols);
             var fieldRun = new Run(field.Name);
-            Typex_UI_Skin.ApplyStyle(fieldRun, HeaderElement.Identifier);
+            Typex_UI_Skin.ApplySkin(fieldRun, HeaderElement.Identifier);
             DeclarationReferenceExtensions.Anchor(fieldDeclRef, workspace.Context, fieldRun, FSharpOption<Link>.Some(link), null, FSharpOption<bool>.Some(@this.context.options.leftClickToNavigate));
             inline = fieldRun;
             inline.BaselineAlignment = BaselineAlignment.Center;
@@ -128,14 +131,13 @@ internal sealed class QueryFilterHeader : FSharpFunc<Unit, UIElement>
     {
         var container = new TextContentContainer();
         var nameRun = new Run(@this.identifier.Name);
-        Typex_UI_Skin.ApplyStyle(nameRun, HeaderElement.Identifier);
+        Typex_UI_Skin.ApplySkin(nameRun, HeaderElement.Identifier);
         LanguagePrimitives.IntrinsicFunctions.CheckThis(this0.contents).AddDeclarationReferenceContextMenu(NodeLabel.QueryFilter, @this.globalDeclRef, nameRun);
         Inline inline = nameRun;
         inline.BaselineAlignment = BaselineAlignment.Center;
         container.textBlock.Inlines.Add(inline);
 
-        var separator = new Run();
-        Typex_UI_Skin.ApplyStyle(separator, MiscElement.Separator);
+        var separator = UIHelper.DeclarationHeaderSeparator();
         inline = separator;
         inline.BaselineAlignment = BaselineAlignment.Center;
         container.textBlock.Inlines.Add(inline);
@@ -148,7 +150,7 @@ internal sealed class QueryFilterHeader : FSharpFunc<Unit, UIElement>
         // The link comes from the filter's declaration reference, not from the field's.
         Link link = Typex_DeclarationReference_Link.ToLink(@this.globalDeclRef, workspace.Context.Symbols);
         var fieldRun = new Run(@this.field.Name);
-        Typex_UI_Skin.ApplyStyle(fieldRun, HeaderElement.Identifier);
+        Typex_UI_Skin.ApplySkin(fieldRun, HeaderElement.Identifier);
         DeclarationReferenceExtensions.Anchor(fieldDeclRef, workspace.Context, fieldRun, FSharpOption<Link>.Some(link), null, FSharpOption<bool>.Some(@this.context.options.leftClickToNavigate));
         inline = fieldRun;
         inline.BaselineAlignment = BaselineAlignment.Center;
@@ -168,14 +170,13 @@ internal sealed class XmlPortTableElementHeader : FSharpFunc<Unit, UIElement>
     {
         var container = new TextContentContainer();
         var nameRun = new Run(@this.identifier.Name);
-        Typex_UI_Skin.ApplyStyle(nameRun, HeaderElement.Identifier);
+        Typex_UI_Skin.ApplySkin(nameRun, HeaderElement.Identifier);
         LanguagePrimitives.IntrinsicFunctions.CheckThis(this0.contents).AddDeclarationReferenceContextMenu(NodeLabel.XmlPortTableElement, @this.globalDeclRef, nameRun);
         Inline inline = nameRun;
         inline.BaselineAlignment = BaselineAlignment.Center;
         container.textBlock.Inlines.Add(inline);
 
-        var separator = new Run();
-        Typex_UI_Skin.ApplyStyle(separator, MiscElement.Separator);
+        var separator = UIHelper.DeclarationHeaderSeparator();
         inline = separator;
         inline.BaselineAlignment = BaselineAlignment.Center;
         container.textBlock.Inlines.Add(inline);
@@ -219,7 +220,7 @@ internal sealed class XmlPortFieldAttributeHeader : FSharpFunc<Unit, UIElement>
     {
         var container = new TextContentContainer();
         var nameRun = new Run(@this.identifier.Name);
-        Typex_UI_Skin.ApplyStyle(nameRun, HeaderElement.Identifier);
+        Typex_UI_Skin.ApplySkin(nameRun, HeaderElement.Identifier);
         Inline inline = nameRun;
         inline.BaselineAlignment = BaselineAlignment.Center;
         container.textBlock.Inlines.Add(inline);
@@ -238,7 +239,7 @@ internal sealed class XmlPortTextAttributeHeader : FSharpFunc<Unit, UIElement>
     {
         var container = new TextContentContainer();
         var nameRun = new Run(@this.identifier.Name);
-        Typex_UI_Skin.ApplyStyle(nameRun, HeaderElement.Identifier);
+        Typex_UI_Skin.ApplySkin(nameRun, HeaderElement.Identifier);
         LanguagePrimitives.IntrinsicFunctions.CheckThis(this0.contents).AddDeclarationReferenceContextMenu(NodeLabel.XmlPortTextAttribute, @this.globalDeclRef, nameRun);
         Inline inline = nameRun;
         inline.BaselineAlignment = BaselineAlignment.Center;
@@ -258,7 +259,7 @@ internal sealed class XmlPortTextElementHeader : FSharpFunc<Unit, UIElement>
     {
         var container = new TextContentContainer();
         var nameRun = new Run(@this.identifier.Name);
-        Typex_UI_Skin.ApplyStyle(nameRun, HeaderElement.Identifier);
+        Typex_UI_Skin.ApplySkin(nameRun, HeaderElement.Identifier);
         LanguagePrimitives.IntrinsicFunctions.CheckThis(this0.contents).AddDeclarationReferenceContextMenu(NodeLabel.XmlPortTextElement, @this.globalDeclRef, nameRun);
         Inline inline = nameRun;
         inline.BaselineAlignment = BaselineAlignment.Center;
@@ -301,7 +302,7 @@ internal sealed class TableRelationHeader : FSharpFunc<Unit, UIElement>
             var dot = new Run(".");
             // The dot is styled as an operator rather than a separator, which makes the relation
             // read as Table.Field.
-            Typex_UI_Skin.ApplyStyle(dot, CodeKind.Operator);
+            Typex_UI_Skin.ApplySkin(dot, CodeKind.Operator);
             Inline inline = dot;
             inline.BaselineAlignment = BaselineAlignment.Center;
             container.textBlock.Inlines.Add(inline);
@@ -342,7 +343,7 @@ internal sealed class FieldListPropertyHeader : FSharpFunc<Unit, UIElement>
         foreach (Run run in runs.Tail)
         {
             var comma = new Run(", ");
-            Typex_UI_Skin.ApplyStyle(comma, CodeKind.Delimiter);
+            Typex_UI_Skin.ApplySkin(comma, CodeKind.Delimiter);
             inline = comma;
             inline.BaselineAlignment = BaselineAlignment.Center;
             container.textBlock.Inlines.Add(inline);
@@ -359,6 +360,7 @@ internal sealed class FieldListPropertyHeader : FSharpFunc<Unit, UIElement>
 internal sealed partial class FieldListPropertyFieldRun : FSharpFunc<Identifier, Run>
 {
     public FieldListPropertyViewModel @this;
+      internal FieldListPropertyFieldRun(FieldListPropertyViewModel @this) { this.@this = @this; }
 
     public override Run Invoke(Identifier field)
     {
@@ -368,7 +370,7 @@ internal sealed partial class FieldListPropertyFieldRun : FSharpFunc<Identifier,
         // only styled as an identifier and carries no anchor or link.
         if (nodeContextOpt == null)
         {
-            Typex_UI_Skin.ApplyStyle(run, HeaderElement.Identifier);
+            Typex_UI_Skin.ApplySkin(run, HeaderElement.Identifier);
             return run;
         }
 

@@ -18,6 +18,8 @@ namespace h.ae
   {
     internal sealed partial class duj : FSharpFunc<Unit, Unit>
     {
+      public ObjectViewModel @_;
+
       [global::System.Diagnostics.DebuggerNonUserCode]
       internal duj(ObjectViewModel @_)
         : base()
@@ -148,6 +150,7 @@ namespace h.ae
       public ObjectViewModel @this;
       
       public FSharpRef<bool> topSpaceBefore;
+      internal duq(ObjectViewModel @this, FSharpRef<bool> topSpaceBefore) { this.@this = @this; this.topSpaceBefore = topSpaceBefore; }
       
       public override Unit Invoke(Tuple<IEnumerable<e>, bool, bool> tupledArg)
       {
@@ -182,6 +185,7 @@ namespace h.ae
       
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public FSharpRef<bool> topSpaceBefore;
+      internal dus(ObjectViewModel @this, FSharpRef<bool> topSpaceBefore) { this.@this = @this; this.topSpaceBefore = topSpaceBefore; }
       
       public override Unit Invoke(IEnumerable<e> items)
       {
@@ -199,6 +203,7 @@ namespace h.ae
       public ObjectViewModel @this;
       
       public FSharpRef<bool> topSpaceBefore;
+      internal dut(ObjectViewModel @this, FSharpRef<bool> topSpaceBefore) { this.@this = @this; this.topSpaceBefore = topSpaceBefore; }
       
       public override Unit Invoke(Tuple<InheritedFromViewModel, IEnumerable<e>> tupledArg)
       {

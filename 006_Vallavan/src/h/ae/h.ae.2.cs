@@ -9,6 +9,7 @@ namespace h.ae {
   internal static partial class Container {
     internal sealed partial class CodeGraphPropertyChangedAdapter
     {
+      public global::Microsoft.FSharp.Core.FSharpFunc<object, global::Microsoft.FSharp.Core.FSharpFunc<global::System.ComponentModel.PropertyChangedEventArgs, global::Microsoft.FSharp.Core.Unit>> callback;
       /// <summary>
       /// This wraps a curried callback so it can be used as a PropertyChangedEventHandler, calling
       /// it with the sender and the arguments together.
@@ -363,6 +364,7 @@ namespace h.ae {
       public global::Vallavan.Workspace.QualifiedObjectReference objectRef;
       public global::Vallavan.Basis.LanguageToLanguage langMapping;
       public global::Vallavan.Prism.Mvvm.ViewModels.Operation.OperationViewModel op;
+      internal IndexTranslationsBody(global::Vallavan.Prism.ViewModel.WorkspaceViewModel @this, global::Vallavan.Workspace.QualifiedObjectReference objectRef, global::Vallavan.Basis.LanguageToLanguage langMapping, global::Vallavan.Prism.Mvvm.ViewModels.Operation.OperationViewModel op) { this.@this = @this; this.objectRef = objectRef; this.langMapping = langMapping; this.op = op; }
       public override FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::Microsoft.FSharp.Core.Unit unitVar) {
         // The title is set before indexing starts, so the operation shows what it is doing for the
         // whole wait.
@@ -383,6 +385,7 @@ namespace h.ae {
     [Serializable]
     internal sealed class ReloadAfterIndexing : global::Microsoft.FSharp.Core.FSharpFunc<Unit, FSharpAsync<global::Microsoft.FSharp.Core.Unit>> {
       public global::Vallavan.Prism.ViewModel.WorkspaceViewModel @this;
+      internal ReloadAfterIndexing(global::Vallavan.Prism.ViewModel.WorkspaceViewModel @this) { this.@this = @this; }
       public override FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::Microsoft.FSharp.Core.Unit result) {
         // The current object is reopened with Reload so that the view picks up the index just
         // built.
@@ -396,6 +399,7 @@ namespace h.ae {
       public global::Vallavan.Prism.ViewModel.WorkspaceViewModel @this;
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public FSharpAsync<global::Microsoft.FSharp.Core.Unit> computation;
+      internal BindIndexTranslations(global::Vallavan.Prism.ViewModel.WorkspaceViewModel @this, FSharpAsync<global::Microsoft.FSharp.Core.Unit> computation) { this.@this = @this; this.computation = computation; }
       public override AsyncReturn Invoke(AsyncActivation<global::Microsoft.FSharp.Core.Unit> ctxt) {
         // The reload runs only after indexing completes successfully. If indexing fails or is
         // cancelled, Bind skips the continuation and the view is not reloaded.

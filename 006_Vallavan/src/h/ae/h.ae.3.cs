@@ -47,6 +47,7 @@ namespace h.ae
 
       [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
       public Vallavan.Prism.ViewModel.TextContent current;
+      internal FormattedTextSequence(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this, FSharpOption<Vallavan.Syntax.ObjectReferenceFormat> format, FSharpOption<Vallavan.Prism.ViewModel.TextColorContext> accent, int pc, Vallavan.Prism.ViewModel.TextContent current) { this.@this = @this; this.format = format; this.accent = accent; this.pc = pc; this.current = current; }
 
       /// <summary>
       /// Yields the formatter's whole sequence in one step: state 0 returns 2 (a nested sequence in
@@ -224,7 +225,7 @@ namespace h.ae
       }
 
       public override Microsoft.FSharp.Core.Unit Invoke(global::System.Windows.Input.MouseButtonEventArgs arg00) {
-        af.ae.Container.ljf(this.@_, this.sourceLink, this.declRef, arg00);
+        af.ae.Container.NavigateToDeclaration(this.@_, this.sourceLink, this.declRef, arg00);
         return null;
       }
     }
@@ -399,6 +400,7 @@ namespace h.ae
     internal sealed partial class CopySourceErrorHandler : FSharpFunc<global::System.Exception, FSharpOption<FSharpAsync<Microsoft.FSharp.Core.Unit>>>
     {
       public Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this;
+      internal CopySourceErrorHandler(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this) { this.@this = @this; }
 
       /// <summary>
       /// Logs the failure with the reference and finishes quietly, so a failed copy never reaches
@@ -417,6 +419,7 @@ namespace h.ae
 
       [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
       public FSharpAsync<Microsoft.FSharp.Core.Unit> computation;
+      internal CopySourceTryWith(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this, FSharpAsync<Microsoft.FSharp.Core.Unit> computation) { this.@this = @this; this.computation = computation; }
 
       public override AsyncReturn Invoke(Microsoft.FSharp.Control.AsyncActivation<Microsoft.FSharp.Core.Unit> ctxt) {
         return global::Microsoft.FSharp.Control.AsyncPrimitives.TryWith<Microsoft.FSharp.Core.Unit>(ctxt, this.computation, new Container.CopySourceErrorHandler(this.@this));
@@ -427,6 +430,7 @@ namespace h.ae
     internal sealed partial class CopySourceBody : FSharpFunc<Microsoft.FSharp.Core.Unit, FSharpAsync<Microsoft.FSharp.Core.Unit>>
     {
       public Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this;
+      internal CopySourceBody(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this) { this.@this = @this; }
 
       public override FSharpAsync<Microsoft.FSharp.Core.Unit> Invoke(Microsoft.FSharp.Core.Unit unitVar0) {
         FSharpAsync<Microsoft.FSharp.Core.Unit> delay = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Microsoft.FSharp.Core.Unit>(new Container.ReadSymbolSource(this.@this));
@@ -510,6 +514,7 @@ namespace h.ae
     internal sealed partial class ReadSymbolSource : FSharpFunc<Microsoft.FSharp.Core.Unit, FSharpAsync<Microsoft.FSharp.Core.Unit>>
     {
       public Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this;
+      internal ReadSymbolSource(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this) { this.@this = @this; }
 
       public override FSharpAsync<Microsoft.FSharp.Core.Unit> Invoke(Microsoft.FSharp.Core.Unit unitVar0) {
         Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols = this.@this.context.Symbols;
@@ -547,6 +552,7 @@ namespace h.ae
     internal sealed partial class OpenInEditorErrorHandler : FSharpFunc<global::System.Exception, FSharpOption<FSharpAsync<Microsoft.FSharp.Core.Unit>>>
     {
       public Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this;
+      internal OpenInEditorErrorHandler(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this) { this.@this = @this; }
 
       public override FSharpOption<FSharpAsync<Microsoft.FSharp.Core.Unit>> Invoke(global::System.Exception ex) {
         Vallavan.Basis.Typex_ILogger.__n53029882100f748671efe218(this.@this.logger, ex, "Error opening source code for {ObjectReference} in text editor.", new object[] { this.@this.qualifiableObjectRef });
@@ -561,6 +567,7 @@ namespace h.ae
 
       [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
       public FSharpAsync<Microsoft.FSharp.Core.Unit> computation;
+      internal OpenInEditorTryWith(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this, FSharpAsync<Microsoft.FSharp.Core.Unit> computation) { this.@this = @this; this.computation = computation; }
 
       public override AsyncReturn Invoke(Microsoft.FSharp.Control.AsyncActivation<Microsoft.FSharp.Core.Unit> ctxt) {
         return global::Microsoft.FSharp.Control.AsyncPrimitives.TryWith<Microsoft.FSharp.Core.Unit>(ctxt, this.computation, new Container.OpenInEditorErrorHandler(this.@this));
@@ -571,6 +578,7 @@ namespace h.ae
     internal sealed partial class OpenInEditorBody : FSharpFunc<Microsoft.FSharp.Core.Unit, FSharpAsync<Microsoft.FSharp.Core.Unit>>
     {
       public Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this;
+      internal OpenInEditorBody(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this) { this.@this = @this; }
 
       /// <summary>
       /// Delays the editor steps inside try/with so any error from them is logged rather than

@@ -69,6 +69,7 @@ internal static partial class Container
 	internal sealed class dzv : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Services.WorkspaceQuery.FactBox, global::Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Services.WorkspaceQuery.FactBox>>
     {
         public global::Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this;
+      internal dzv(global::Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this) { this.@this = @this; }
 
 		/// <summary>
 		/// dzv maps one fact box to an async that resolves its related page and fills in a preview.
@@ -88,6 +89,7 @@ internal static partial class Container
         public global::Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this;
 
         public global::Vallavan.Services.WorkspaceQuery.FactBox fb;
+      internal dzw(global::Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this, global::Vallavan.Services.WorkspaceQuery.FactBox fb) { this.@this = @this; this.fb = fb; }
 
         public override global::Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Services.WorkspaceQuery.FactBox> Invoke(global::Microsoft.FSharp.Core.Unit unitVar)
 		{
@@ -116,7 +118,7 @@ internal static partial class Container
 			int item = fSharpOption3.Value;
 			// The object lookup result is passed to eaa, which needs the symbol again for the
 			// outline query and for stamping sources.
-			global::Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Workspace.ObjectLookupResult> computation = global::Vallavan.Index.Symbol.Typex_WorkspaceSymbolIndex.__n0b4b47c9e71c7e5cb3625168(@this.context.Symbols, item);
+			global::Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Workspace.ObjectLookupResult> computation = global::Vallavan.Workspace.ObjectLookup.LookupObjectAsync(@this.context.Symbols, item);
 			global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Workspace.ObjectLookupResult, global::Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Services.WorkspaceQuery.FactBox>> binder = new global::h.ae.Container.eaa(@this, fb, item);
 			return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Vallavan.Services.WorkspaceQuery.FactBox>(new global::h.ae.Container.eab(computation, binder));
 		}
@@ -146,6 +148,7 @@ internal static partial class Container
         public global::Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this;
 
         public string pageName;
+      internal dzy(global::Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this, string pageName) { this.@this = @this; this.pageName = pageName; }
 
         public override bool Invoke(int sym)
 		{
@@ -188,6 +191,7 @@ internal static partial class Container
         public global::Vallavan.Services.WorkspaceQuery.FactBox fb;
 
         public int sym;
+      internal eaa(global::Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this, global::Vallavan.Services.WorkspaceQuery.FactBox fb, int sym) { this.@this = @this; this.fb = fb; this.sym = sym; }
 
         public override global::Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Services.WorkspaceQuery.FactBox> Invoke(global::Vallavan.Workspace.ObjectLookupResult pageInfo)
 		{
@@ -310,7 +314,7 @@ internal static partial class Container
 					fSharpList = global::Microsoft.FSharp.Collections.ListModule.Truncate<global::Vallavan.Services.WorkspaceQuery.LayoutField>(8, global::Microsoft.FSharp.Collections.ListModule.Filter<global::Vallavan.Services.WorkspaceQuery.LayoutField>(global::h.ae.Container.eah.Instance, global::Microsoft.FSharp.Core.Operators.op_Append<global::Vallavan.Services.WorkspaceQuery.LayoutField>(list, item2.RepeaterColumns)));
 					// The mandatory flag is computed over the same ContentTabs and HeaderTabs as
 					// the field list. Repeater columns take no part in it.
-					showMandatoryFlat = global::af.ae.Container.ljr(global::Microsoft.FSharp.Core.Operators.op_Append<global::Vallavan.Services.WorkspaceQuery.FastTab>(item2.ContentTabs, item2.HeaderTabs));
+					showMandatoryFlat = global::af.ae.Container.HasCueGroup(global::Microsoft.FSharp.Core.Operators.op_Append<global::Vallavan.Services.WorkspaceQuery.FastTab>(item2.ContentTabs, item2.HeaderTabs));
 					pageLayout = global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Services.WorkspaceQuery.PageLayout>.Some(item2);
 				}
 			}
@@ -450,7 +454,7 @@ internal static partial class Container
 	}
 
 	[global::System.Serializable]
-	internal sealed partial class eak : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Services.WorkspaceQuery.FactBox[], global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>>
+	internal sealed partial class ShowResolvedLayout : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Services.WorkspaceQuery.FactBox[], global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>>
     {
         public global::Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this;
 

@@ -14,5 +14,24 @@ namespace Vallavan.Prism.ViewModel
             Typex_UI_Skin.ApplySkin(run, Skin.Header.TextElement.Title);
             return run;
         }
+
+        /// <summary>
+        /// The separator between a declaration's header and what follows it, ": ", in the skin's
+        /// separator style.
+        /// </summary>
+        public static Run DeclarationHeaderSeparator()
+        {
+            var run = new Run(": ");
+            Typex_UI_Skin.ApplySkin(run, Skin.Misc.TextElement.DeclarationHeaderSeparator);
+            return run;
+        }
+
+        /// <summary>The separator between the items of a declaration's list, ", ".</summary>
+        public static Run DeclarationListSeparator()
+        {
+            var run = new Run(", ");
+            Typex_UI_Skin.ApplySkin(run, Skin.Misc.TextElement.DeclarationListSeparator);
+            return run;
+        }
     }
 }

@@ -1,0 +1,128 @@
+using System.Globalization;
+using Microsoft.FSharp.Control;
+using Microsoft.FSharp.Core;
+using Vallavan.Basis;
+using Vallavan.Index.Xliff;
+
+namespace h.ae
+{
+    // Bodies of closures of h.ae.Container whose other piece (fields, constructor) stands in the
+    // group's files: the character's text for string joins, and the developer dump of a translation
+    // unit's file and unit scopes.
+    internal static partial class Container
+    {
+        internal sealed partial class CharToString
+        {
+            public override string Invoke(char c) => c.ToString();
+        }
+
+        internal sealed partial class dtc
+        {
+            /// <summary>The file the unit was read from, and the file its trans-unit names.</summary>
+            public override Unit Invoke(Unit unitVar0)
+            {
+                this.sb.AppendLine("Path = " + ctu.FilePath.Value);
+                this.sb.AppendLine("TranslationUnitFile = " + ctu.TranslationUnit.File.Value);
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// The trans-unit itself: its id, source, target (with its state) and notes, one line each.
+        /// </summary>
+        [System.Serializable]
+        internal sealed class dtd : FSharpFunc<Unit, Unit>
+        {
+            public PrettyTextBuilder sb;
+
+            public ContextualizedXliffTranslationUnit ctu;
+
+            internal dtd(PrettyTextBuilder sb, ContextualizedXliffTranslationUnit ctu)
+            {
+                this.sb = sb;
+                this.ctu = ctu;
+            }
+
+            public override Unit Invoke(Unit unitVar0)
+            {
+                XliffTranslationUnit unit = ctu.TranslationUnit;
+                this.sb.AppendLine("Id = " + unit.Id);
+                this.sb.AppendLine("Source = " + unit.Source);
+                if (unit.Target != null)
+                {
+                    this.sb.AppendLine("Target = " + unit.Target.Value.Text);
+                    if (unit.Target.Value.State != null)
+                    {
+                        this.sb.AppendLine("State = " + unit.Target.Value.State.Value);
+                    }
+                }
+
+                int index = 0;
+                foreach (XliffNote note in unit.Notes)
+                {
+                    string from = note.From.IsSome ? note.From.Value : "";
+                    this.sb.AppendLine("Note" + index.ToString(CultureInfo.InvariantCulture) + " = " + from + ": " + note.Text);
+                    index++;
+                }
+
+                return null;
+            }
+        }
+    }
+}
+
+namespace h.ae
+{
+    internal static partial class FreeTextSearch
+    {
+        // The view model's refresh as a callback (the body RefreshResults has).
+        internal sealed partial class ViewModelCallback
+        {
+            public override Unit Invoke(Unit _)
+            {
+                this.viewModel.Refresh();
+                return null;
+            }
+        }
+    }
+}
+
+namespace h.ae
+{
+    internal static partial class Container
+    {
+        // The system part control's header (the body Vallavan.Prism.Container.SystemPartContent
+        // has): its name, with the declaration's context menu, then the system part's type.
+        internal sealed partial class SystemPartControlContent
+        {
+            public override System.Windows.UIElement Invoke(Unit unitVar0)
+            {
+                Vallavan.Prism.ViewModel.SystemPartControlViewModel control = LanguagePrimitives.IntrinsicFunctions.CheckThis(this.this0.contents);
+                Vallavan.Prism.ViewModel.TextContentContainer container = new Vallavan.Prism.ViewModel.TextContentContainer();
+                System.Windows.Documents.Run nameRun = new System.Windows.Documents.Run(control.Name);
+                Vallavan.Prism.Typex_UI_Skin.ApplySkin(nameRun, Vallavan.Prism.Skin.Header.TextElement.Name);
+                control.AddDeclarationReferenceContextMenu(Vallavan.Graph.NodeLabel.SystemPartControl, this.@this.globalDeclRef, nameRun);
+                nameRun.BaselineAlignment = System.Windows.BaselineAlignment.Center;
+                container.textBlock.Inlines.Add(nameRun);
+                System.Windows.Documents.Run separator = Vallavan.Prism.ViewModel.UIHelper.DeclarationHeaderSeparator();
+                separator.BaselineAlignment = System.Windows.BaselineAlignment.Center;
+                container.textBlock.Inlines.Add(separator);
+                System.Windows.Documents.Run typeRun = new System.Windows.Documents.Run(this.@this.systemPartType.Name);
+                Vallavan.Prism.Typex_UI_Skin.ApplySkin(typeRun, Vallavan.Services.WorkspaceQuery.CodeKind.ObjectType);
+                typeRun.ToolTip = "System part";
+                typeRun.BaselineAlignment = System.Windows.BaselineAlignment.Center;
+                container.textBlock.Inlines.Add(typeRun);
+                return container.textBlock;
+            }
+        }
+
+        // The deferred developer command's body is not in this version: its closure stands without
+        // it (RunDeferredAsync, which would start it, is not used). It completes without effect.
+        internal sealed partial class DeferredAction
+        {
+            internal static readonly DeferredAction lme = new DeferredAction();
+
+            public override FSharpAsync<Unit> Invoke(Unit unitVar) => ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
+        }
+    }
+}
