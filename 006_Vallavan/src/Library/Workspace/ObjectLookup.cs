@@ -1,6 +1,6 @@
 // The WPF app's own library: the object lookups the object views run off the UI thread, from the
-// workspace's symbol index (the object of a symbol with its module and source text, and the file
-// that holds it). The object views name them under Typex_WorkspaceSymbolIndex's hashed names.
+// workspace's symbol index: the object of a symbol with its module and the file that holds
+// it, and that file.
 using System;
 using System.IO;
 using System.Threading.Tasks;
@@ -16,14 +16,14 @@ namespace Vallavan.Workspace
     public static class ObjectLookup
     {
         /// <summary>
-        /// The object of a symbol: its module, its parsed object and its source text (the object's
-        /// span of its file; none when the file cannot be read).
+        /// The object of a symbol: its module, its parsed object and the source file that holds it
+        /// (none when the object was not read from a file).
         /// </summary>
         public static FSharpAsync<ObjectLookupResult> LookupObjectAsync(WorkspaceSymbolIndex index, int symbol) =>
             FSharpAsync.AwaitTask(Task.Run(() =>
             {
                 ObjectSymbolIndexNode node = index.Object(symbol);
-                return new ObjectLookupResult(node.ModuleId, FSharpValueOption<AlObject>.NewValueSome(node.Object), ReadObjectSource(node));
+                return new ObjectLookupResult(node.ModuleId, FSharpValueOption<AlObject>.NewValueSome(node.Object), TrySourceFileOf(node));
             }));
 
         /// <summary>The parsed object of a symbol with the module it is in.</summary>
@@ -45,23 +45,9 @@ namespace Vallavan.Workspace
             return new SourceFileInfo(new SourceFile(new PhysicalFileProvider(options), FileName.FromFileName(Path.GetFileName(fullPath))));
         }
 
-        static FSharpValueOption<string> ReadObjectSource(ObjectSymbolIndexNode node)
-        {
-            string path = node.CompilationUnit.Filestamp.Path.Value;
-            if (string.IsNullOrEmpty(path) || !File.Exists(path))
-            {
-                return FSharpValueOption<string>.ValueNone;
-            }
-
-            string text = File.ReadAllText(path);
-            Position position = node.Object.Position;
-            // A position past the text (the file changed since it was parsed) gives the whole file.
-            if (position.StopIndex >= position.StartIndex && position.StopIndex < text.Length)
-            {
-                return FSharpValueOption<string>.NewValueSome(text.Substring(position.StartIndex, position.Length));
-            }
-
-            return FSharpValueOption<string>.NewValueSome(text);
-        }
+        static FSharpValueOption<SourceFileInfo> TrySourceFileOf(ObjectSymbolIndexNode node) =>
+            string.IsNullOrEmpty(node.CompilationUnit.Filestamp.Path.Value)
+                ? FSharpValueOption<SourceFileInfo>.ValueNone
+                : FSharpValueOption<SourceFileInfo>.NewValueSome(SourceFileOf(node));
     }
 }

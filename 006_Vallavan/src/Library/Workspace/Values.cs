@@ -22,8 +22,8 @@ namespace Vallavan.Workspace
 
     /// <summary>
     /// What looking an object up in the workspace finds: the module it is in, its parsed body and
-    /// its source text (None when the object is known only by its symbols).
+    /// the source file that holds it (None when the object is known only by its symbols).
     /// </summary>
     [Serializable]
-    public sealed record ObjectLookupResult(Guid ModuleId, FSharpValueOption<AlObject> Body, FSharpValueOption<string> SourceCode);
+    public sealed record ObjectLookupResult(Guid ModuleId, FSharpValueOption<AlObject> Body, FSharpValueOption<SourceFileInfo> SourceCode);
 }

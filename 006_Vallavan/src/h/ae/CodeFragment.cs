@@ -17,7 +17,7 @@ namespace h.ae
                 global::System.Windows.Clipboard.SetText(GetText(@this, null));
                 // Reached only if SetText did not throw, so the "copied" notice is never shown for
                 // a failed copy.
-                Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.NotifyCopied(@this.Notifications, null, null);
+                Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.CopiedToClipboard(@this.Notifications, null, null);
             }
             catch (Exception error)
             {

@@ -477,10 +477,10 @@ namespace h.ae
             public override Unit Invoke(e parameter)
             {
                 PrismPath path = this.@this.GetPrismPath();
-                PrismPath runtimePath = PrismPathResolution.appendRuntimeStep(Typex_DatabaseTriggerEvent.__ndc91b3f104d2f9dbfee29f55(this.@this.@event), path);
+                PrismPath runtimePath = PrismPathResolution.appendRuntimeStep(TriggerEventExtensions.getText(this.@this.@event), path);
                 string text = runtimePath.UriString;
                 Clipboard.SetText(text);
-                NotificationViewModel notificationViewModel = Typex_Map_NotificationViewModel.nwt(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.workspace).Context.Notifications, null, null);
+                NotificationViewModel notificationViewModel = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.workspace).Context.Notifications, null, null);
                 return null;
             }
         }
@@ -541,10 +541,10 @@ namespace h.ae
             public override Unit Invoke(e parameter)
             {
                 PrismPath path = this.@this.GetPrismPath();
-                PrismPath runtimePath = PrismPathResolution.appendRuntimeStep(Typex_PageTriggerEvent.__n9bf01fb0b9bdb0acf3929dda(this.@this.@event), path);
+                PrismPath runtimePath = PrismPathResolution.appendRuntimeStep(TriggerEventExtensions.getText(this.@this.@event), path);
                 string text = runtimePath.UriString;
                 Clipboard.SetText(text);
-                NotificationViewModel notificationViewModel = Typex_Map_NotificationViewModel.nwt(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.workspace).Context.Notifications, null, null);
+                NotificationViewModel notificationViewModel = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.workspace).Context.Notifications, null, null);
                 return null;
             }
         }

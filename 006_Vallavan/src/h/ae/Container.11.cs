@@ -533,7 +533,7 @@ internal eep(FSharpOption<_Vallavan.Basis.StringRange> bodyRange)
         var stmtRange = someBodyRange.Value;
         var k = link.LocalKey;
         
-        if (k.IsValueSome)
+        if (k >= 0)
         {
         }
         else
@@ -542,7 +542,7 @@ internal eep(FSharpOption<_Vallavan.Basis.StringRange> bodyRange)
           // dropped.
           return false;
         }
-        var offset = k.Item;
+        var offset = k;
         {
           var matchValue = offset;
           if (matchValue < stmtRange.StartIndex)

@@ -75,7 +75,7 @@ internal sealed class SystemFieldFlowsCanExecute : Microsoft.FSharp.Core.FSharpF
     Vallavan.Graph.CodeGraphDetail procedural = Vallavan.Graph.CodeGraphDetail.Procedural;
     // A procedural-detail graph is not enough for flows; only a fuller detail level enables the
     // command.
-    if (detail.Equals(procedural, Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer))
+    if (detail.Equals(procedural))
       return Vallavan.Prism.CommandArgumentStatus.NewConditionFailure("full graph required");
     return Vallavan.Prism.CommandArgumentStatus.Enabled;
   }

@@ -53,7 +53,7 @@ namespace h.ae
                 // The keyword is spelled out in full, "Descending" or "Ascending", never
                 // abbreviated.
                 string direction;
-                if (obe.Order.IsDescending)
+                if (obe.Direction == global::Vallavan.Syntax.SortDirection.Descending)
                     direction = "Descending";
                 else
                     direction = "Ascending";
@@ -157,19 +157,19 @@ namespace h.ae
                 // The table reference links to the property as a whole, with no field in the link,
                 // and is always shown with its table name in the thin reference format.
                 textcontent.Append(@this.tableOrefViewModel.ReferenceUI(global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Semantics.Link>.Some(link), global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.ObjectReferenceFormat>.Some(global::Vallavan.Syntax.ObjectReferenceFormat.TableRef_alwaysShowTable_thin), null, null));
-                global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Syntax.Identifier> tryField = @this.cf.TryField;
+                global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.Identifier> tryField = @this.cf.TryField;
                 // The field part is optional; without it the output is just "Function(Table)", and
                 // with it "Function(Table.Field)".
-                if (tryField.IsValueSome)
+                if (tryField != null)
                 {
-                    global::Vallavan.Syntax.Identifier value = tryField.Item;
+                    global::Vallavan.Syntax.Identifier value = tryField.Value;
                     global::System.Windows.Documents.Run dot = new global::System.Windows.Documents.Run(".");
                     global::Vallavan.Prism.Typex_UI_Skin.ApplySkin(dot, global::Vallavan.Services.WorkspaceQuery.CodeKind.Dot);
                     run = dot;
                     item = run;
                     item.BaselineAlignment = global::System.Windows.BaselineAlignment.Center;
                     textcontent.textBlock.Inlines.Add(item);
-                    global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Syntax.Identifier> tryField2 = @this.cf.TryField;
+                    global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.Identifier> tryField2 = @this.cf.TryField;
                     run = new global::System.Windows.Documents.Run(global::Vallavan.Syntax.Extensions.ToSource(tryField2.Value));
                     global::Vallavan.Semantics.NodePath item2 = @this.context.root_np;
                     global::Vallavan.Syntax.Identifier item3 = value;
@@ -177,7 +177,7 @@ namespace h.ae
                     global::Vallavan.Prism.ViewModel.ObjectContextViewModel context = @this.context;
                     // This link carries the formula's field, so clicking the field name navigates
                     // to the property with that field selected.
-                    global::Vallavan.Semantics.Link link2 = context.ShowInBaseObject(context.Globalize(global::Vallavan.Semantics.Link.NewPropertyLink(@this.propertyId, @this.cf.TryField)));
+                    global::Vallavan.Semantics.Link link2 = context.ShowInBaseObject(context.Globalize(global::Vallavan.Semantics.Link.NewPropertyLink(@this.propertyId, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Syntax.Identifier>.NewValueSome(value))));
                     global::Vallavan.Semantics.DeclarationReference declRef2 = declRef;
                     global::Vallavan.Prism.ViewModel.WorkspaceViewModel workspace = (global::Vallavan.Prism.ViewModel.WorkspaceViewModel)context.rootWorkspace;
                     global::Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.renderDeclarationReferenceUI(declRef2, workspace.Context, run, global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Semantics.Link>.Some(link2), null, global::Microsoft.FSharp.Core.FSharpOption<bool>.Some(context.config.leftClickToNavigate));
@@ -429,7 +429,7 @@ namespace h.ae
                 // nothing is produced until the result is enumerated. oref, nsQname, declRef and
                 // the enumerator start empty and pc starts at 0, the state from which enumeration
                 // begins.
-                return new TypeDefinitionContentSequence(@this, objectViewSettings, objectRefFormatSansType, objectRefFormatSansTypeAndModule, rawTypeName, typeName, tydef, omitModuleDetails2, oref, null, nsQname, null, 0, null);
+                return new ehv(@this, objectViewSettings, objectRefFormatSansType, objectRefFormatSansTypeAndModule, rawTypeName, typeName, tydef, omitModuleDetails2, oref, null, nsQname, null, 0, null);
             }
         }
 
@@ -437,28 +437,12 @@ namespace h.ae
         [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
         [global::System.Runtime.CompilerServices.SpecialName]
         [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
-        internal sealed partial class TypeDefinitionContentSequence
+        internal sealed partial class ehv
           : global::Microsoft.FSharp.Core.CompilerServices.GeneratedSequenceBase<global::Vallavan.Prism.ViewModel.TextContent>
         {
-            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public global::Vallavan.Prism.ViewModel.TypeDefinitionViewModel @this;
-            public global::Vallavan.Prism.ViewModel.ObjectViewSettingsViewModel objectViewSettings;
-            public global::Vallavan.Syntax.ObjectReferenceFormat objectRefFormatSansType;
-            public global::Vallavan.Syntax.ObjectReferenceFormat objectRefFormatSansTypeAndModule;
-            public string rawTypeName;
-            public global::System.Collections.Generic.IEnumerable<global::Vallavan.Prism.ViewModel.TextContent> typeName;
-            public global::Vallavan.Syntax.TypeDefinition tydef;
-            public bool omitModuleDetails;
-            public global::Vallavan.Syntax.ObjectReference oref;
-            public global::Vallavan.Semantics.DeclarationReference declRef;
-            public global::Vallavan.Syntax.QualifiedName nsQname;
-            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public global::System.Collections.Generic.IEnumerator<global::Vallavan.Syntax.Identifier> @enum;
-            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public int pc;
-            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public global::Vallavan.Prism.ViewModel.TextContent current;
-        internal TypeDefinitionContentSequence(global::Vallavan.Prism.ViewModel.TypeDefinitionViewModel @this, global::Vallavan.Prism.ViewModel.ObjectViewSettingsViewModel objectViewSettings, global::Vallavan.Syntax.ObjectReferenceFormat objectRefFormatSansType, global::Vallavan.Syntax.ObjectReferenceFormat objectRefFormatSansTypeAndModule, string rawTypeName, global::System.Collections.Generic.IEnumerable<global::Vallavan.Prism.ViewModel.TextContent> typeName, global::Vallavan.Syntax.TypeDefinition tydef, bool omitModuleDetails, global::Vallavan.Syntax.ObjectReference oref, global::Vallavan.Semantics.DeclarationReference declRef, global::Vallavan.Syntax.QualifiedName nsQname, global::System.Collections.Generic.IEnumerator<global::Vallavan.Syntax.Identifier> @enum, int pc, global::Vallavan.Prism.ViewModel.TextContent current) { this.@this = @this; this.objectViewSettings = objectViewSettings; this.objectRefFormatSansType = objectRefFormatSansType; this.objectRefFormatSansTypeAndModule = objectRefFormatSansTypeAndModule; this.rawTypeName = rawTypeName; this.typeName = typeName; this.tydef = tydef; this.omitModuleDetails = omitModuleDetails; this.oref = oref; this.declRef = declRef; this.nsQname = nsQname; this.@enum = @enum; this.pc = pc; this.current = current; }
+            // The fields and the body of this sequence are ehv's other piece (Vm.Container.cs);
+            // this piece is its constructor.
+        internal ehv(global::Vallavan.Prism.ViewModel.TypeDefinitionViewModel @this, global::Vallavan.Prism.ViewModel.ObjectViewSettingsViewModel objectViewSettings, global::Vallavan.Syntax.ObjectReferenceFormat objectRefFormatSansType, global::Vallavan.Syntax.ObjectReferenceFormat objectRefFormatSansTypeAndModule, string rawTypeName, global::System.Collections.Generic.IEnumerable<global::Vallavan.Prism.ViewModel.TextContent> typeName, global::Vallavan.Syntax.TypeDefinition tydef, bool omitModuleDetails, global::Vallavan.Syntax.ObjectReference oref, global::Vallavan.Semantics.DeclarationReference declRef, global::Vallavan.Syntax.QualifiedName nsQname, global::System.Collections.Generic.IEnumerator<global::Vallavan.Syntax.Identifier> @enum, int pc, global::Vallavan.Prism.ViewModel.TextContent current) { this.@this = @this; this.objectViewSettings = objectViewSettings; this.objectRefFormatSansType = objectRefFormatSansType; this.objectRefFormatSansTypeAndModule = objectRefFormatSansTypeAndModule; this.rawTypeName = rawTypeName; this.typeName = typeName; this.tydef = tydef; this.omitModuleDetails = omitModuleDetails; this.oref = oref; this.declRef = declRef; this.nsQname = nsQname; this.@enum = @enum; this.pc = pc; this.current = current; }
         }
     }
 }

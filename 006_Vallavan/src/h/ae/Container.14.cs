@@ -73,7 +73,7 @@ namespace h.ae
         {
           // The link is globalized before registration, with the type owner as the element it is
           // registered for.
-          var link = this.@this.context.Globalize(Link.NewOptionValueLink(identifier.Value));
+          var link = this.@this.context.Globalize(Link.NewOptionValueLink(identifier));
           MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.jku).Context.RegisterLink(link, typeOwner);
         }
         return null;

@@ -218,7 +218,7 @@ internal static partial class Container
             // shown instead.
             if (!sourceModule.IsWorkspaceSource && !workspace.Application.HasDeveloperFeature)
             {
-                Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.nwp(workspace.Notifications,
+                Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.InformationalTrace(workspace.Notifications,
                         "Cache protected",
                         FSharpOption<string>.Some(
                             "The package cache is protected but you can navigate to translation files in source modules."),

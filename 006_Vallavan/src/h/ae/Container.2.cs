@@ -60,13 +60,13 @@ namespace h.ae
                 }
                 if (filter.IsText)
                 {
-                    return af.ae.Container.MatchesText(viewModel, filter, null);
+                    return af.ae.Container.ModuleMatches(viewModel, filter, null);
                 }
                 if (viewModel.ModuleDefinition == null)
                 {
                     return false;
                 }
-                return af.ae.Container.MatchesModule(viewModel, filter, null);
+                return af.ae.Container.ModuleDefinitionMatchesFilter(viewModel, filter, null);
             }
         }
 
@@ -345,8 +345,8 @@ namespace h.ae
 
                 // Each module's repository is updated first, then the collected map is applied, so
                 // the view only receives the map after all updates complete.
-                FSharpAsync<Unit> updateEach = builder.For(@this.moduleSummaryArray, new RepositoryUpdater(@this, forceDiff, repositoryMap, foldersByRepository));
-                FSharpAsync<Unit> applyMap = builder.Delay(new RepositoryMapApplier(@this, repositoryMap));
+                FSharpAsync<Unit> updateEach = builder.For(@this.moduleSummaryArray, new AddRepositoryForModule { @this = @this, forceDiff = forceDiff, repositoryMap = repositoryMap, foldersByRepository = foldersByRepository });
+                FSharpAsync<Unit> applyMap = builder.Delay(new AssignRepositoriesStep { @this = @this, repositoryMap = repositoryMap });
                 return builder.Combine(updateEach, applyMap);
             }
         }

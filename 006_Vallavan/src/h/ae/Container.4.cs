@@ -404,7 +404,7 @@ namespace h.ae
 				if (symbol.IsSome)
 				{
 					var symbol2 = symbol.Value;
-					var objectState = @this.context.Symbols.TryObsoleteState(symbol2);
+					var objectState = @this.context.Symbols.Object(symbol2).TryObsoleteState();
 					var removed = ObsoleteState.Removed;
 					// Only a symbol whose obsolete state is Some Removed counts; a None state or
 					// any other state gives false, as does an unresolved symbol.
@@ -473,7 +473,7 @@ namespace h.ae
 				}
 
 				var symbol2 = symbol.Value;
-				return SeqModule.Length(@this.context.Symbols.FindObjectExtensions(symbol2));
+				return SeqModule.Length(@this.context.Symbols.Extensions(symbol2));
 			}
 		}
 

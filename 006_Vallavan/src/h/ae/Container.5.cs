@@ -168,7 +168,6 @@ namespace h.ae {
     [Serializable]
     internal sealed class ObjectLookupContinuation : FSharpFunc<Vallavan.Workspace.ObjectLookupResult,FSharpAsync<Unit>> {
       public ObjectReferenceViewModel @this;
-      internal ObjectLookupContinuation(ObjectReferenceViewModel @this) { this.@this = @this; }
       public override FSharpAsync<Unit> Invoke(Vallavan.Workspace.ObjectLookupResult result) {
         FSharpValueOption<Vallavan.Syntax.AlObject> matchValue = result.Body;
         // Tag 1 is the branch that carries an object and falls through to the outline query; the
@@ -179,7 +178,7 @@ namespace h.ae {
         else {
           // The notification result is not awaited or used; the workflow completes immediately
           // after posting it.
-          var notification = Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.nwq(@this.context.Notifications, "Show Page Layout", FSharpOption<string>.Some("Page layout preview is not available (no parsed AL object)."), null, null, null, null, null);
+          var notification = Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.WarningTrace(@this.context.Notifications, "Show Page Layout", FSharpOption<string>.Some("Page layout preview is not available (no parsed AL object)."), null, null, null, null, null);
           return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }
         Vallavan.Syntax.AlObject alObject = matchValue.Item;
@@ -220,7 +219,6 @@ namespace h.ae {
     internal sealed class OutlineContinuation : FSharpFunc<Vallavan.Services.WorkspaceQuery.OutlineQueryResult,FSharpAsync<Unit>> {
       public ObjectReferenceViewModel @this;
       public Vallavan.Syntax.AlObject alObject;
-      internal OutlineContinuation(ObjectReferenceViewModel @this, Vallavan.Syntax.AlObject alObject) { this.@this = @this; this.alObject = alObject; }
       public override FSharpAsync<Unit> Invoke(Vallavan.Services.WorkspaceQuery.OutlineQueryResult outline) {
         // The outline trees are taken before the kind check so both later steps work from the same
         // query result.
@@ -229,7 +227,7 @@ namespace h.ae {
         // kindOf yields nothing for objects that have no page layout of their own, which the
         // message describes as extensions or customizations.
         if (matchValue is null) {
-          var notification = Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.nwq(this.@this.context.Notifications, "Show Page Layout", FSharpOption<string>.Some("Page layout preview is only available for page objects (not extensions or customizations)."), null, null, null, null, null);
+          var notification = Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.WarningTrace(this.@this.context.Notifications, "Show Page Layout", FSharpOption<string>.Some("Page layout preview is only available for page objects (not extensions or customizations)."), null, null, null, null, null);
           return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }
         FSharpOption<Vallavan.Services.WorkspaceQuery.PageLayoutKind> value = matchValue;
@@ -238,7 +236,7 @@ namespace h.ae {
         // computeFromOutline can still yield nothing for a page whose outline gives no layout; the
         // same message as above is shown in that case too.
         if (matchValue1 is null) {
-          var notification1 = Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.nwq(this.@this.context.Notifications, "Show Page Layout", FSharpOption<string>.Some("Page layout preview is only available for page objects (not extensions or customizations)."), null, null, null, null, null);
+          var notification1 = Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.WarningTrace(this.@this.context.Notifications, "Show Page Layout", FSharpOption<string>.Some("Page layout preview is only available for page objects (not extensions or customizations)."), null, null, null, null, null);
           return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }
         FSharpOption<Vallavan.Services.WorkspaceQuery.PageLayout> value1 = matchValue1;

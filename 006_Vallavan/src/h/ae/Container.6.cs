@@ -26,6 +26,7 @@ internal static partial class Container
   internal sealed class ObjectLookupContinuation : Microsoft.FSharp.Core.FSharpFunc<Vallavan.Workspace.ObjectLookupResult, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>>
   {
     public Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this;
+    internal ObjectLookupContinuation(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this) { this.@this = @this; }
     public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> Invoke(Vallavan.Workspace.ObjectLookupResult result)
     {
       Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Syntax.AlObject> body = result.Body;
@@ -34,7 +35,7 @@ internal static partial class Container
       // is notified and nothing more runs.
       if (body.Tag != 1)
       {
-        notificationViewModel = Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.nwq(@this.context.Notifications, "Show Page Layout", Microsoft.FSharp.Core.FSharpOption<string>.Some("Page layout preview is not available (no parsed AL object)."), null, null, null, null, null);
+        notificationViewModel = Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.WarningTrace(@this.context.Notifications, "Show Page Layout", Microsoft.FSharp.Core.FSharpOption<string>.Some("Page layout preview is not available (no parsed AL object)."), null, null, null, null, null);
         // Zero completes the workflow normally, so a missing object ends with a notification
         // rather than an exception.
         return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
@@ -80,6 +81,7 @@ internal static partial class Container
   {
     public Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this;
     public Vallavan.Syntax.AlObject alObject;
+    internal OutlineContinuation(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this, Vallavan.Syntax.AlObject alObject) { this.@this = @this; this.alObject = alObject; }
     public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> Invoke(Vallavan.Services.WorkspaceQuery.OutlineQueryResult outline)
     {
       Microsoft.FSharp.Collections.FSharpList<Vallavan.Services.WorkspaceQuery.OutlineTree> trees = outline.Trees;
@@ -89,7 +91,7 @@ internal static partial class Container
       // before the outline trees are used.
       if (kindOpt == null)
       {
-        notificationViewModel = Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.nwq(@this.context.Notifications, "Show Page Layout", Microsoft.FSharp.Core.FSharpOption<string>.Some("Page layout preview is only available for page objects (not extensions or customizations)."), null, null, null, null, null);
+        notificationViewModel = Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.WarningTrace(@this.context.Notifications, "Show Page Layout", Microsoft.FSharp.Core.FSharpOption<string>.Some("Page layout preview is only available for page objects (not extensions or customizations)."), null, null, null, null, null);
         return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
       }
       Vallavan.Services.WorkspaceQuery.PageLayoutKind kind = kindOpt.Value;
@@ -98,7 +100,7 @@ internal static partial class Container
       // and nothing further runs.
       if (layoutOpt == null)
       {
-        notificationViewModel = Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.nwq(@this.context.Notifications, "Show Page Layout", Microsoft.FSharp.Core.FSharpOption<string>.Some("Page layout preview is only available for page objects (not extensions or customizations)."), null, null, null, null, null);
+        notificationViewModel = Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.WarningTrace(@this.context.Notifications, "Show Page Layout", Microsoft.FSharp.Core.FSharpOption<string>.Some("Page layout preview is only available for page objects (not extensions or customizations)."), null, null, null, null, null);
         return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
       }
       Vallavan.Services.WorkspaceQuery.PageLayout computed = layoutOpt.Value;
@@ -131,16 +133,16 @@ internal static partial class Container
       Microsoft.FSharp.Core.FSharpFunc<Vallavan.Services.WorkspaceQuery.ActionGroup, Vallavan.Services.WorkspaceQuery.ActionGroup> groupMap = new Container.dzu(nodeMap);
       // The content, header and footer tabs pass through the same tabMap, so all of them get field
       // links. The repeater, its columns and the fact boxes are copied through unchanged. The fact
-      // boxes are filled in afterwards by the parallel load. Only the action groups go through
-      // groupMap.
-      Vallavan.Services.WorkspaceQuery.PageLayout withLinks = new Vallavan.Services.WorkspaceQuery.PageLayout(computed.Kind, Microsoft.FSharp.Collections.ListModule.Map<Vallavan.Services.WorkspaceQuery.FastTab, Vallavan.Services.WorkspaceQuery.FastTab>(tabMap, computed.ContentTabs), Microsoft.FSharp.Collections.ListModule.Map<Vallavan.Services.WorkspaceQuery.FastTab, Vallavan.Services.WorkspaceQuery.FastTab>(tabMap, computed.HeaderTabs), computed.Repeater, computed.RepeaterColumns, Microsoft.FSharp.Collections.ListModule.Map<Vallavan.Services.WorkspaceQuery.FastTab, Vallavan.Services.WorkspaceQuery.FastTab>(tabMap, computed.FooterTabs), computed.FactBoxes, Microsoft.FSharp.Collections.ListModule.Map<Vallavan.Services.WorkspaceQuery.ActionGroup, Vallavan.Services.WorkspaceQuery.ActionGroup>(groupMap, computed.Actions));
+      // boxes are filled in afterwards by the parallel load. Only the actions go through
+      // nodeMap.
+      Vallavan.Services.WorkspaceQuery.PageLayout withLinks = new Vallavan.Services.WorkspaceQuery.PageLayout(computed.Kind, Microsoft.FSharp.Collections.ListModule.Map<Vallavan.Services.WorkspaceQuery.FastTab, Vallavan.Services.WorkspaceQuery.FastTab>(tabMap, computed.HeaderTabs), Microsoft.FSharp.Collections.ListModule.Map<Vallavan.Services.WorkspaceQuery.FastTab, Vallavan.Services.WorkspaceQuery.FastTab>(tabMap, computed.ContentTabs), Microsoft.FSharp.Collections.ListModule.Map<Vallavan.Services.WorkspaceQuery.FastTab, Vallavan.Services.WorkspaceQuery.FastTab>(tabMap, computed.FooterTabs), computed.Repeater, computed.RepeaterColumns, Microsoft.FSharp.Collections.ListModule.Map<Vallavan.Services.WorkspaceQuery.ActionNode, Vallavan.Services.WorkspaceQuery.ActionNode>(nodeMap, computed.Actions), computed.FactBoxes);
       // A null degree of parallelism puts no limit on concurrency, so every fact box loads at
       // once. Async.Parallel keeps results in the same order as withLinks.FactBoxes, whatever
       // order they finish in. If one load fails, the whole parallel step fails.
       Microsoft.FSharp.Control.FSharpAsync<Vallavan.Services.WorkspaceQuery.FactBox[]> fsharpAsync = Microsoft.FSharp.Control.FSharpAsync.Parallel<Vallavan.Services.WorkspaceQuery.FactBox>(Microsoft.FSharp.Collections.ListModule.Map<Vallavan.Services.WorkspaceQuery.FactBox, Microsoft.FSharp.Control.FSharpAsync<Vallavan.Services.WorkspaceQuery.FactBox>>(new Container.dzv(@this), withLinks.FactBoxes), null);
-      // eal receives the linked layout and the not-yet-started fact box computation. The fact
-      // boxes load only when eal binds that computation.
-      return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<Microsoft.FSharp.Core.Unit>(new Container.eal(@this, baseSym, tableSymOpt, withLinks, fsharpAsync));
+      // BindResolvedFactBoxes receives the linked layout and the not-yet-started fact box computation. The fact
+      // boxes load only when it binds that computation.
+      return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<Microsoft.FSharp.Core.Unit>(new Container.BindResolvedFactBoxes(@this, baseSym, tableSymOpt, withLinks, fsharpAsync));
     }
   }
   [System.Serializable]

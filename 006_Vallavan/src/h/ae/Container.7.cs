@@ -21,9 +21,9 @@ internal static partial class Container
       // part is copied as is.
       Vallavan.Services.WorkspaceQuery.PageLayout layout2 =
         new Vallavan.Services.WorkspaceQuery.PageLayout(layout.Kind,
-        layout.ContentTabs, layout.HeaderTabs, layout.Repeater,
-        layout.RepeaterColumns, layout.FooterTabs,
-        ArrayModule.ToList(resolvedFBArr), layout.Actions);
+        layout.HeaderTabs, layout.ContentTabs, layout.FooterTabs,
+        layout.Repeater, layout.RepeaterColumns, layout.Actions,
+        ArrayModule.ToList(resolvedFBArr));
       // The same navigate and usage-lookup callbacks are shared with the reload handler, so a
       // reloaded layout behaves like the first one.
       FSharpFunc<Tuple<int, string>, Unit> navigate =
@@ -59,6 +59,7 @@ internal static partial class Container
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     public FSharpAsync<Vallavan.Services.WorkspaceQuery.FactBox[]>
       computation;
+    internal BindResolvedFactBoxes(ObjectReferenceViewModel @this, int baseSym, FSharpOption<int> tableSymOpt, Vallavan.Services.WorkspaceQuery.PageLayout layout, FSharpAsync<Vallavan.Services.WorkspaceQuery.FactBox[]> computation) { this.@this = @this; this.baseSym = baseSym; this.tableSymOpt = tableSymOpt; this.layout = layout; this.computation = computation; }
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
     {
       // Once the fact-box computation finishes, its result is passed to ShowResolvedLayout, which
@@ -353,7 +354,7 @@ internal static partial class Container
       Clipboard.SetText(uriString);
 
       Vallavan.Prism.Mvvm.ViewModels.Notification.NotificationViewModel notification =
-        Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.nwt(_.context.Notifications,
+        Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.CopiedToClipboard(_.context.Notifications,
           null, null);
 
       return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();

@@ -126,3 +126,72 @@ namespace h.ae
         }
     }
 }
+
+namespace h.ae
+{
+    internal static partial class Container
+    {
+        /// <summary>Every case of the object index's sort property, in the order of their tags.</summary>
+        internal static Vallavan.Prism.ViewModel.ObjectIndexProperty[] AllObjectIndexProperties() => new[]
+        {
+            Vallavan.Prism.ViewModel.ObjectIndexProperty.Module_Publisher,
+            Vallavan.Prism.ViewModel.ObjectIndexProperty.Module_Name,
+            Vallavan.Prism.ViewModel.ObjectIndexProperty.Module_TopologicalSortOrder,
+            Vallavan.Prism.ViewModel.ObjectIndexProperty.ObjectType_SortOrder,
+            Vallavan.Prism.ViewModel.ObjectIndexProperty.Object_Name,
+            Vallavan.Prism.ViewModel.ObjectIndexProperty.Object_Id,
+            Vallavan.Prism.ViewModel.ObjectIndexProperty.Object_Type,
+            Vallavan.Prism.ViewModel.ObjectIndexProperty.Object_Module,
+            Vallavan.Prism.ViewModel.ObjectIndexProperty.Object_TopologicalSortOrder,
+        };
+    }
+}
+
+namespace h.ae
+{
+    internal static partial class Container
+    {
+        /// <summary>A count map's update: one more (a missing count is zero).</summary>
+        [System.Serializable]
+        internal sealed class drg : FSharpFunc<FSharpOption<int>, FSharpOption<int>>
+        {
+            internal static readonly drg lok = new drg();
+
+            public override FSharpOption<int> Invoke(FSharpOption<int> count) => Container.IncrementCount(count);
+        }
+
+        /// <summary>The indentation test of a code line's leading characters.</summary>
+        [System.Serializable]
+        internal sealed class eho : FSharpFunc<char, bool>
+        {
+            internal static readonly eho lro = new eho();
+
+            public override bool Invoke(char c) => char.IsWhiteSpace(c);
+        }
+
+        /// <summary>
+        /// The object usage list's filter: the text is read once as an id or name filter (substrings
+        /// with wildcards), which each row is then tested against.
+        /// </summary>
+        [System.Serializable]
+        internal sealed class dug<T> : FSharpFunc<string, FSharpFunc<T, bool>>
+        {
+            internal static readonly dug<T> low = new dug<T>();
+
+            public override FSharpFunc<T, bool> Invoke(string text)
+            {
+                Vallavan.Syntax.IdNameFilter filter = Vallavan.Syntax.IdNameFilter.Parse(text, Vallavan.Basis.TextSearchKind.SubstringWithWildcards, null, null);
+                return FuncConvert.FromFunc<T, bool>(candidate => af.ae.Container.ObjectUsageMatches(filter, candidate));
+            }
+        }
+    }
+}
+
+namespace h.ae
+{
+    internal static partial class CodeFragment
+    {
+        /// <summary>The code fragment's source text, as the copy puts it on the clipboard.</summary>
+        internal static string GetText(Vallavan.Prism.ViewModel.CodeFragmentViewModel @this, Unit unitVar0) => @this.source;
+    }
+}

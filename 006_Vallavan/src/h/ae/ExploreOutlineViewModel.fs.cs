@@ -127,8 +127,7 @@ namespace h.ae {
           {
             // Stop then Start restarts the delay from zero, so a burst of filter changes leads to
             // a single search once the changes stop.
-            sd.timer.Stop();
-            sd.timer.Start();
+            sd.Schedule();
           }
 
           return null;
@@ -282,7 +281,7 @@ namespace h.ae {
         /// CancellationTokenSource.
         /// </summary>
         public override Unit Invoke(FSharpHandler<CancellationTokenSource> eventDelegate) {
-          ((IDelegateEvent<FSharpHandler<CancellationTokenSource>>)eventTarget.onFire.Publish).AddHandler(eventDelegate);
+          eventTarget.OnFire += eventDelegate;
           return null;
         }
       }
@@ -297,7 +296,7 @@ namespace h.ae {
         }
         
         public override Unit Invoke(FSharpHandler<CancellationTokenSource> eventDelegate) {
-          ((IDelegateEvent<FSharpHandler<CancellationTokenSource>>)eventTarget.onFire.Publish).RemoveHandler(eventDelegate);
+          eventTarget.OnFire -= eventDelegate;
           return null;
         }
       }

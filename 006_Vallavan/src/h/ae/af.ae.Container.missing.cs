@@ -42,7 +42,7 @@ namespace af.ae
                 {
                     if (decl.staticAnalysis is object)
                     {
-                        @this.AddChild<Vallavan.Prism.ViewModel.DeclarationStaticAnalysisViewModel>(decl.staticAnalysis);
+                        @this.AddChild(decl.staticAnalysis);
                     }
 
                     if (!decl.UseStructuredAnnotations)
@@ -51,13 +51,13 @@ namespace af.ae
                     }
                 }
 
-                @this.AddChild<e>(decl);
+                @this.AddChild(decl);
             }
         }
 
         /// <summary>
         /// Adds the declarations inherited from another object: nothing for an empty group; else a
-        /// spacer, the object they come from, then the declarations as a group of their own.
+        /// spacer, then the declarations as a group of their own.
         /// </summary>
         internal static void liw<e>(Vallavan.Prism.ViewModel.ObjectViewModel @this, FSharpRef<bool> topSpaceBefore, Tuple<Vallavan.Prism.ViewModel.InheritedFromViewModel, IEnumerable<e>> tupledArg) where e : Vallavan.Prism.ViewModel.DeclarationViewModel
         {
@@ -68,7 +68,6 @@ namespace af.ae
             }
 
             Container.AddSpacerIfNeeded(@this, topSpaceBefore, null);
-            @this.AddChild<Vallavan.Prism.ViewModel.ObjectReferenceViewModel>(tupledArg.Item1.objectRef);
             Container.liu<e>(@this, topSpaceBefore, new Tuple<IEnumerable<e>, bool, bool>(items, false, true));
         }
     }

@@ -279,11 +279,11 @@ namespace h.ae {
                 null,
                 FSharpOption<global::Vallavan.Prism.LinkNavigationBehaviorOptions>.Some(
                   new global::Vallavan.Prism.LinkNavigationBehaviorOptions(
-                    defaults.DeveloperMode,
+                    defaults.ShowInBaseObject,
                     global::Vallavan.Prism.ReloadPolicy.Reload,
-                    defaults.IsAutomaticMode,
-                    defaults.WebView,
-                    defaults.AsProgram)));
+                    defaults.EnsureObjectPageShown,
+                    defaults.FocusInObjectIndex,
+                    defaults.ErrorPolicy)));
               FSharpAsync<global::Microsoft.FSharp.Core.Unit> task = navigator.GoToAsync(linkNavigationOptions);
               // The navigation is only started when the returned async runs. Building it here has
               // no effect until then.

@@ -520,7 +520,7 @@ namespace h.ae
         Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols = this.@this.context.Symbols;
         // Relies on a present symbol index; lazySymbol.Value.Value throws when it is absent, and
         // the try/with around it logs that.
-        FSharpAsync<Vallavan.Workspace.SourceFileInfo> s = symbols.SymbolSourceInfo(this.@this.lazySymbol.Value.Value);
+        FSharpAsync<Vallavan.Workspace.SourceFileInfo> s = Vallavan.Workspace.ObjectLookup.SourceFileInfoAsync(symbols, this.@this.lazySymbol.Value.Value);
         return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<Microsoft.FSharp.Core.Unit>(new Container.BindSourceFileInfo(s));
       }
     }

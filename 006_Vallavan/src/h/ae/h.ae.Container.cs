@@ -42,7 +42,7 @@ internal static partial class Container
 			// source keeps it, so a run over an already marked tree changes nothing.
 			if (leaf.source == null)
 			{
-				return global::Vallavan.Services.WorkspaceQuery.ActionNode.NewLeaf(leaf.name, leaf.caption, global::Microsoft.FSharp.Core.FSharpOption<int>.Some(baseSym));
+				return global::Vallavan.Services.WorkspaceQuery.ActionNode.NewLeaf(leaf.name, global::Microsoft.FSharp.Core.FSharpOption<int>.Some(baseSym));
 			}
 			return node;
 		}
@@ -312,15 +312,15 @@ internal static partial class Container
 					// repeater columns gives 7 + 4 = 11 candidates, and the first 8 are kept: all
 					// 7 tab fields and 1 repeater column.
 					fSharpList = global::Microsoft.FSharp.Collections.ListModule.Truncate<global::Vallavan.Services.WorkspaceQuery.LayoutField>(8, global::Microsoft.FSharp.Collections.ListModule.Filter<global::Vallavan.Services.WorkspaceQuery.LayoutField>(global::h.ae.Container.eah.Instance, global::Microsoft.FSharp.Core.Operators.op_Append<global::Vallavan.Services.WorkspaceQuery.LayoutField>(list, item2.RepeaterColumns)));
-					// The mandatory flag is computed over the same ContentTabs and HeaderTabs as
+					// The cue group flag is computed over the same ContentTabs and HeaderTabs as
 					// the field list. Repeater columns take no part in it.
 					showMandatoryFlat = global::af.ae.Container.HasCueGroup(global::Microsoft.FSharp.Core.Operators.op_Append<global::Vallavan.Services.WorkspaceQuery.FastTab>(item2.ContentTabs, item2.HeaderTabs));
 					pageLayout = global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Services.WorkspaceQuery.PageLayout>.Some(item2);
 				}
 			}
 			// The result keeps the fact box's name, caption, related name and sizing. Fields, the
-			// mandatory flag and the layout are always replaced, even on the empty path.
-			global::Vallavan.Services.WorkspaceQuery.FactBox fSharpChoiceResponse = new global::Vallavan.Services.WorkspaceQuery.FactBox(fb.Name, fb.Caption, fb.Related, fb.Sizing, global::Microsoft.FSharp.Collections.ListModule.Map<global::Vallavan.Services.WorkspaceQuery.LayoutField, global::Vallavan.Services.WorkspaceQuery.LayoutField>(new global::h.ae.Container.eaj(sym), fSharpList), showMandatoryFlat, pageLayout);
+			// cue group flag and the layout are always replaced, even on the empty path.
+			global::Vallavan.Services.WorkspaceQuery.FactBox fSharpChoiceResponse = new global::Vallavan.Services.WorkspaceQuery.FactBox(fb.Name, fb.Caption, fb.Related, global::Microsoft.FSharp.Collections.ListModule.Map<global::Vallavan.Services.WorkspaceQuery.LayoutField, global::Vallavan.Services.WorkspaceQuery.LayoutField>(new global::h.ae.Container.eaj(sym), fSharpList), showMandatoryFlat, fb.Sizing, pageLayout);
 			return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Vallavan.Services.WorkspaceQuery.FactBox>(new global::h.ae.Container.eai(fSharpChoiceResponse));
 		}
 	}
@@ -447,7 +447,7 @@ internal static partial class Container
 			// was built from. A source that is already set is never overwritten.
 			if (f.Source == null)
 			{
-				return new global::Vallavan.Services.WorkspaceQuery.LayoutField(f.Name, f.Caption, f.SourceExpr, f.Visibility, f.Column, f.Visible, f.IsFromExtension, f.ExtensionName, f.ShowMandatory, global::Microsoft.FSharp.Core.FSharpOption<int>.Some(sym), f.ExtensionMoveSources, f.ExtensionMoveItems, f.FieldClass, f.DataType, f.HasValidate, f.CalcFormula);
+				return f with { Source = global::Microsoft.FSharp.Core.FSharpOption<int>.Some(sym) };
 			}
 			return f;
 		}

@@ -83,7 +83,7 @@ namespace h.ae {
         /// order.
         /// </summary>
         static Container() {
-            Container.llh = LazyExtensions.Create<XamlPath>(Container.ebf.lqd);
+            Container.llh = LazyExtensions.Create<XamlPath>(Container.DefaultXamlPath.Instance);
             Container.lli = LazyExtensions.Create<ObjectDependencyKind[]>(Container.ebh.lqf);
             Container.llj = LazyExtensions.Create<Tuple<ObjectDependencyKind, string, string>[]>(Container.ebi.lqg);
             Container.llk = LazyExtensions.Create<string>(Container.ebj.lqh);
@@ -116,7 +116,7 @@ namespace h.ae {
             // Builds one path string per ObjectIndexProperty, resolved from an empty root. Every
             // enum value gets an entry, so lookups by any defined member find a key.
             Dictionary<ObjectIndexProperty, string> properties = new Dictionary<ObjectIndexProperty, string>();
-            ObjectIndexProperty[] values = Enum.GetValues<ObjectIndexProperty>();
+            ObjectIndexProperty[] values = Container.AllObjectIndexProperties();
             int i = 0;
             while (i < values.Length) {
                 var property = values[i];
@@ -137,7 +137,7 @@ namespace h.ae {
             // A new dictionary is needed here. Reusing the frozen source would mix the two path
             // sets.
             properties = new Dictionary<ObjectIndexProperty, string>();
-            values = Enum.GetValues<ObjectIndexProperty>();
+            values = Container.AllObjectIndexProperties();
             i = 0;
             while (i < values.Length) {
                 var property = values[i];

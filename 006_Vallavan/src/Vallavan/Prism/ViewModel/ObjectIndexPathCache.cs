@@ -13,4 +13,7 @@ public static class ObjectIndexPathCache
     /// </summary>
     internal static FrozenDictionary<ObjectIndexProperty, string> propertyPaths;
     internal static FrozenDictionary<ObjectIndexProperty, string> dataPropertyPaths;
+
+    /// <summary>How far h.ae.Container's static initialization has filled the two maps.</summary>
+    internal static int jmd;
 }
