@@ -274,6 +274,15 @@ public sealed class PrismFeature : IEquatable<PrismFeature>, IComparable<PrismFe
 
     public override string ToString() => caseNames[this._tag];
 
+    /// <summary>
+    /// The direction of a flow search feature: inbound for tags 33 to 42, outbound for 43 to 46;
+    /// none for the other features.
+    /// </summary>
+    public FSharpOption<FlowDirection> TryFindFlowsDirection =>
+        this._tag >= 33 && this._tag <= 42 ? FSharpOption<FlowDirection>.Some(FlowDirection.Inbound)
+        : this._tag >= 43 && this._tag <= 46 ? FSharpOption<FlowDirection>.Some(FlowDirection.Outbound)
+        : null;
+
     public bool Equals(PrismFeature other) => other is not null && other._tag == this._tag;
 
     public override bool Equals(object obj) => obj is PrismFeature other && this.Equals(other);

@@ -83,6 +83,10 @@ namespace Vallavan.Workspace
                 ? string.Equals(module.Name, "Application", StringComparison.OrdinalIgnoreCase)
                   && string.Equals(module.Publisher, "Microsoft", StringComparison.OrdinalIgnoreCase)
                 : module.Id == reference.Item;
+
+        /// <summary>What a dependency asks of the module it names: at least the version it gives (none without one).</summary>
+        public static FSharpOption<VersionConstraint> DependencyVersionConstraint(ModuleDependency dependency) =>
+            dependency.Version is null ? null : FSharpOption<VersionConstraint>.Some(VersionConstraint.NewAtLeast(dependency.Version));
     }
 
     /// <summary>

@@ -4,7 +4,6 @@ using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Linq.RuntimeHelpers;
 using Microsoft.FSharp.Quotations;
 using Vallavan.Basis;
-using Vallavan.BcClient;
 using Vallavan.Index;
 using Vallavan.Prism;
 using Vallavan.Prism.Mvvm.ViewModels.Al.NodePath;
@@ -15,9 +14,7 @@ using Vallavan.Services;
 using Vallavan.Services.FeatureTelemetry;
 using Vallavan.Syntax;
 using Vallavan.Syntax.PrismPath;
-using Vallavan.Syntax.Walk;
 using Vallavan.Workspace;
-using Vallavan.Workspace.Persistence.Workbench;
 using System;
 using System.Collections.Immutable;
 using System.ComponentModel;
@@ -269,7 +266,7 @@ namespace h.ae
                 // scenario with both fields left null.
                 EventPublisherScenario def = ((!(ann is EventPublisherDescriptor.BusinessEvent)) ? ((ann is EventPublisherDescriptor.ExternalBusinessEvent) ? EventPublisherScenario.NewExternalBusinessEvent(this.@this.name, ((EventPublisherDescriptor.ExternalBusinessEvent)ann).Item) : ((!(ann is EventPublisherDescriptor.IntegrationEvent)) ? ((!(ann is EventPublisherDescriptor.InternalEvent)) ? (ann.IsPageTriggerEvent ? EventPublisherScenario.NewPageTriggerEvent(null, null) : EventPublisherScenario.NewDatabaseTriggerEvent(null, null)) : EventPublisherScenario.NewInternalEvent(this.@this.name, ((EventPublisherDescriptor.InternalEvent)ann).Item)) : EventPublisherScenario.NewIntegrationEvent(this.@this.name, ((EventPublisherDescriptor.IntegrationEvent)ann).Item))) : EventPublisherScenario.NewBusinessEvent(this.@this.name, ((EventPublisherDescriptor.BusinessEvent)ann).Item));
                 ObjectContextViewModel context = this.@this.context;
-                EventSubscriberSourceGeneratorViewModel @viewModel = new EventSubscriberSourceGeneratorViewModel(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.workspace).Context, def, this.@this.context.DefinedInObject, ListModule.OfSeq(Vallavan.Syntax.Extensions.__nc2267f28bddacccb7fbf796e(this.@this.header.Item4)), FSharpOption<string>.Some("Event subscriber source generator"));
+                EventSubscriberSourceGeneratorViewModel @viewModel = new EventSubscriberSourceGeneratorViewModel(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.workspace).Context, def, this.@this.context.DefinedInObject, ListModule.OfSeq(Vallavan.Syntax.Extensions.SyntaxExtensions.GetParameters(this.@this.header.Item4)), FSharpOption<string>.Some("Event subscriber source generator"));
                 // The source has to be generated before either branch below, because both the
                 // clipboard copy and the window show it.
                 viewModel.UpdateEventSubscriberSource();

@@ -434,7 +434,7 @@ _af.ae.Container.AppendHeader(container, "Object", _Vallavan.Prism.Skin.Header.T
 _af.ae.Container.AppendHeader(container, "=", _Vallavan.Prism.Skin.Header.TextElement.HintName);
           // The object reference links back to the annotation through sourceLink, so navigating
           // from the object leads to the annotation.
-          container.Append(objectRefViewModel.ReferenceUI(FSharpOption<Link>.Some(sourceLink), FSharpOption<ObjectReferenceFormat>.Some(ObjectReferenceFormat.__n0b90c79939f933fd904f8e36), default, default));
+          container.Append(objectRefViewModel.ReferenceUI(FSharpOption<Link>.Some(sourceLink), FSharpOption<ObjectReferenceFormat>.Some(ObjectReferenceFormat.Default), default, default));
           return true;
         case 1:
 _af.ae.Container.AppendHeader(container, "EventName", _Vallavan.Prism.Skin.Header.TextElement.HintName);

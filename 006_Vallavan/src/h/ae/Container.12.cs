@@ -175,7 +175,7 @@ internal sealed class FieldGroupFieldsContent : Microsoft.FSharp.Core.FSharpFunc
   {
     Vallavan.Prism.ViewModel.TextContentContainer container = new Vallavan.Prism.ViewModel.TextContentContainer();
     bool isFirst = true;
-    Microsoft.FSharp.Collections.FSharpList<Vallavan.Syntax.Identifier> remaining = this.@this.node.Fields;
+    Microsoft.FSharp.Collections.FSharpList<Vallavan.Syntax.Identifier> remaining = this.@this.node.Node.Item2;
     Microsoft.FSharp.Collections.FSharpList<Vallavan.Syntax.Identifier> tail = remaining.TailOrNull;
     // An F# list node with a null tail is the empty list. Looping while the tail is non-null
     // therefore visits each element exactly once, and HeadOrDefault is read only on non-empty

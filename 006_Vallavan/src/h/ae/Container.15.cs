@@ -234,8 +234,8 @@ internal static partial class Container
             }
 
             IFileProvider fileProvider = workspace.Symbols.FileProvider;
-            Microsoft.FSharp.Core.FSharpOption<FileName> file = Vallavan.FileSystem.Typex_IFileProvider
-                .__nbb55db4a35ccf957c6a2648b(fileProvider, FileName.NewFile(@this.sourcePath));
+            Microsoft.FSharp.Core.FSharpOption<FileName> file = Vallavan.FileSystem.IFileProvider
+                .TryPhysicalFileName(fileProvider, FileName.NewFile(@this.sourcePath));
 
             // If the provider cannot resolve the path, the method returns quietly and no
             // notification is shown.

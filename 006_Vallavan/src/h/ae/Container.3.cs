@@ -635,7 +635,7 @@ namespace h.ae
             {
                 // The dialog returns None when no file is chosen; F# represents None as null,
                 // which is what the check below tests.
-                global::Microsoft.FSharp.Core.FSharpOption<global::System.IO.FileInfo> fi = global::Vallavan.Prism.Typex_IDialogService.nsz(global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.CheckThis<global::Vallavan.Prism.ViewModel.WorkspaceViewModel>(this.@this.@this.contents).Context.DialogService, "Save solution metrics to Excel file", ".xlsx", "Excel files (*.xlsx)|*.xlsx", null, null);
+                global::Microsoft.FSharp.Core.FSharpOption<global::System.IO.FileInfo> fi = global::Vallavan.Prism.Typex_IDialogService.TrySaveFileDialog(global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.CheckThis<global::Vallavan.Prism.ViewModel.WorkspaceViewModel>(this.@this.@this.contents).Context.DialogService, "Save solution metrics to Excel file", ".xlsx", "Excel files (*.xlsx)|*.xlsx", null, null);
 
                 global::System.Boolean matchVal = fi == null;
 
@@ -654,7 +654,7 @@ namespace h.ae
 
                     // The title is set on the object returned by the operation start, so it labels
                     // this export in the operations list.
-                    global::Vallavan.Prism.ViewModel.Typex_Map_OperationsViewModel.nts(this.@this.workspaceService.Operations, startFn, this.@this.logger, null, null, null).GeneralTitle = "Saving solution metrics (Excel)";
+                    global::Vallavan.Prism.ViewModel.Typex_Map_OperationsViewModel.StartOperation(this.@this.workspaceService.Operations, startFn, this.@this.logger, null, null, null).GeneralTitle = "Saving solution metrics (Excel)";
 
                     return null;
                 }

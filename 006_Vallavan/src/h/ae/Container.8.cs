@@ -244,7 +244,7 @@ internal static partial class Container {
             IEnumerable<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel> usages = tupledArg.Item2;
             global::Vallavan.Prism.ViewModel.ObjectReferenceViewModel objectViewModel = global::Microsoft.FSharp.Collections.SeqModule.Head<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel>(usages).Object;
             global::Vallavan.Syntax.ObjectReference reference = objectViewModel.qualifiableObjectRef.Object;
-            return global::Vallavan.Syntax.Typex_ObjectType.__nf25c01037e757f70541a0900(reference.Type);
+            return global::Vallavan.Syntax.ObjectTypeExtensions.SortOrder(reference.Type);
         }
         internal static readonly global::h.ae.Container.ebs lqo = new global::h.ae.Container.ebs();
     }
@@ -319,7 +319,7 @@ internal static partial class Container {
         public override global::System.Tuple<int, string> Invoke(global::Vallavan.Prism.ViewModel.ObjectUsageViewModel usage) {
             global::Vallavan.Prism.ViewModel.ObjectReferenceViewModel objectViewModel = usage.Object;
             global::Vallavan.Syntax.ObjectReference reference = objectViewModel.qualifiableObjectRef.Object;
-            return new global::System.Tuple<int, string>(global::Vallavan.Syntax.Typex_ObjectType.__nf25c01037e757f70541a0900(reference.Type), usage.Object.name);
+            return new global::System.Tuple<int, string>(global::Vallavan.Syntax.ObjectTypeExtensions.SortOrder(reference.Type), usage.Object.name);
         }
         internal static readonly global::h.ae.Container.ebw lqq = new global::h.ae.Container.ebw();
     }

@@ -757,7 +757,7 @@ static partial class FreeTextSearch
 
     public override FSharpAsync<Unit> Invoke(string source)
     {
-      FSharpAsync<Unit> part1 = Typex_Threading.orr();
+      FSharpAsync<Unit> part1 = Typex_Threading.switchToUI();
 
       return
         AsyncPrimitives.MakeAsync<Unit>
@@ -1027,7 +1027,7 @@ static partial class FreeTextSearch
 
     public override FSharpAsync<Unit> Invoke(IDisposable _)
     {
-      FSharpAsync<Unit> part2 = Typex_Threading.orr();
+      FSharpAsync<Unit> part2 = Typex_Threading.switchToUI();
 
       return
         AsyncPrimitives.MakeAsync<Unit>
@@ -1304,7 +1304,7 @@ static partial class FreeTextSearch
 
     public override FSharpAsync<Unit> Invoke(Unit _)
     {
-      FSharpAsync<Unit> part2 = Typex_Threading.orr();
+      FSharpAsync<Unit> part2 = Typex_Threading.switchToUI();
 
       return
         AsyncPrimitives.MakeAsync<Unit>
@@ -1850,7 +1850,7 @@ static partial class FreeTextSearch
     }
 
     public override int Invoke(KeyValuePair<ObjectType, int> kv) =>
-      Typex_ObjectType.__nf25c01037e757f70541a0900(kv.Key);
+      Vallavan.Syntax.ObjectTypeExtensions.SortOrder(kv.Key);
 
     internal static readonly ObjectTypeRank Instance = new ObjectTypeRank();
   }
@@ -2147,7 +2147,6 @@ static partial class FreeTextSearch
       new SearchScopeKeyBindings(this.@this, 0, null);
   }
 
-  [global::System.Serializable]
   internal sealed partial class StartAndAwaitDataflow
     : FSharpFunc<IDisposable, FSharpAsync<Unit>>
   {

@@ -634,7 +634,7 @@ namespace h.ae
         ModuleFile moduleFile = moduleFileOpt.Value;
         // The module text is read through the file provider from the path recorded in the module
         // file's filestamp.
-        FSharpAsync<string> moduleText = Typex_IFileProvider.__n62f945348644bf50f5d80d03(@_.fileProvider, moduleFile.Filestamp.Path);
+        FSharpAsync<string> moduleText = new Vallavan.Workspace.SourceFile(@_.fileProvider, Vallavan.FileSystem.FileName.NewFile(moduleFile.Filestamp.Path)).ReadTextAsync();
         // The read text is bound onward to open it as a temporary text file.
         return AsyncPrimitives.MakeAsync<Unit>(new dvu(moduleText));
       }
