@@ -152,6 +152,13 @@ namespace Vallavan.Semantics
             return FieldIn(symbols, symbols.ContextFreeObjectSymbol(o.Item), field) ?? Unresolved(table.Name + "." + field.Name);
         }
 
+        /// <summary>A field of the table an object reference names (a data item's table).</summary>
+        public static DeclarationReference ResolveTableField(NodePath ctx, Identifier field, ObjectReference table, WorkspaceSymbolIndex symbols)
+        {
+            if (ResolveObjectReference(ctx, table, symbols) is not DeclarationReference.ObjectReference o) return Unresolved(table.Format + "." + field.Name);
+            return FieldIn(symbols, symbols.ContextFreeObjectSymbol(o.Item), field) ?? Unresolved(table.Format + "." + field.Name);
+        }
+
         /// <summary>A field of the path's own table, or of the table its object is based on.</summary>
         public static DeclarationReference ResolveFieldIdentifier(NodePath ctx, Identifier field, WorkspaceSymbolIndex symbols)
         {

@@ -82,6 +82,15 @@ namespace Vallavan.Semantics.Xliff
             _ => t.ToString(),
         };
 
+        /// <summary>Whether a path names something inside its object that the language file has
+        /// a translation id for (a step the id is made of, past the object itself).</summary>
+        public static bool HasTranslationId(NodePath path)
+        {
+            var builder = new TranslationIdBuilder();
+            AppendNodePath(builder, path, FSharpOption<bool>.Some(false));
+            return builder.Count > 0;
+        }
+
         /// <summary>Appends the path's steps the way the language file names them; contextualize
         /// adds the object first.</summary>
         public static void AppendNodePath(TranslationIdBuilder builder, NodePath path, FSharpOption<bool> contextualize)

@@ -468,7 +468,7 @@ namespace h.ae
       public override bool Invoke(TArg parameter)
       {
         // Available only when the semantic check on the context's jkz holds.
-        return Typex_Xliff_Semantics.__n07db33961c5dcf14abeaaa2f(@this.context.jkz);
+        return Typex_Xliff_Semantics.HasTranslationId(@this.context.jkz);
       }
     }
 
@@ -511,7 +511,7 @@ namespace h.ae
       {
         // Needs both the semantic check on jkz and the developer feature of the application; the
         // check on jkz runs first and cuts off the second.
-        if (!Typex_Xliff_Semantics.__n07db33961c5dcf14abeaaa2f(@this.context.jkz))
+        if (!Typex_Xliff_Semantics.HasTranslationId(@this.context.jkz))
           return false;
         ObjectContextViewModel context = @this.context;
         return MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.jku).Context.Application.HasDeveloperFeature;
@@ -556,7 +556,7 @@ namespace h.ae
       public override bool Invoke(TArg parameter)
       {
         // Same gating as dsx: the semantic check on jkz first, then the developer feature.
-        if (!Typex_Xliff_Semantics.__n07db33961c5dcf14abeaaa2f(@this.context.jkz))
+        if (!Typex_Xliff_Semantics.HasTranslationId(@this.context.jkz))
           return false;
         ObjectContextViewModel context = @this.context;
         return MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.jku).Context.Application.HasDeveloperFeature;

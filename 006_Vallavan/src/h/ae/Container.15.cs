@@ -247,11 +247,10 @@ internal static partial class Container
         }
     }
 
-    [Serializable]
-    internal sealed partial class dom<e> : Microsoft.FSharp.Core.FSharpFunc<e, Microsoft.FSharp.Core.Unit>
+    internal sealed partial class DumpSymbolIndex<T> : Microsoft.FSharp.Core.FSharpFunc<T, Microsoft.FSharp.Core.Unit>
     {
-        public Vallavan.Prism.ViewModel.WorkspaceViewModel @this;
-    internal dom(Vallavan.Prism.ViewModel.WorkspaceViewModel @this) { this.@this = @this; }
+        // The workspace's symbol index dump (its body and field are in Container.Main.cs).
+    internal DumpSymbolIndex(Vallavan.Prism.ViewModel.WorkspaceViewModel @this) { this.@this = @this; }
     }
 
     [Serializable]

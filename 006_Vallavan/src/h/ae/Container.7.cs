@@ -607,7 +607,7 @@ internal static partial class Container
         // removes it.
         if (this.@this.isBookmarked)
         { this.@this.context.Application.WorkspaceMetadataManager.AddBookmark(this.@this.context.WorkspaceSource,
-            mayBeFragment, null);
+            mayBeFragment);
           return null; }
         this.@this.context.Application.WorkspaceMetadataManager.RemoveBookmark(this.@this.context.WorkspaceSource,
           mayBeFragment);

@@ -361,7 +361,7 @@ internal static partial class Container {
         /// Subscribes the handler to the settings object's PropertyChanged event.
         /// </summary>
         public override global::Microsoft.FSharp.Core.Unit Invoke(global::System.ComponentModel.PropertyChangedEventHandler eventDelegate) {
-            ((global::CommunityToolkit.Mvvm.ComponentModel.ObservableObject)eventTarget).PropertyChanged += eventDelegate;
+            ((global::System.ComponentModel.INotifyPropertyChanged)eventTarget).PropertyChanged += eventDelegate;
             return null;
         }
     }
@@ -379,7 +379,7 @@ internal static partial class Container {
         /// the converter below would not match and would leave the handler attached.
         /// </summary>
         public override global::Microsoft.FSharp.Core.Unit Invoke(global::System.ComponentModel.PropertyChangedEventHandler eventDelegate) {
-            ((global::CommunityToolkit.Mvvm.ComponentModel.ObservableObject)eventTarget).PropertyChanged -= eventDelegate;
+            ((global::System.ComponentModel.INotifyPropertyChanged)eventTarget).PropertyChanged -= eventDelegate;
             return null;
         }
     }

@@ -45,7 +45,7 @@ namespace h.ae {
             /// delegate, so both must act on the same filter instance.
             /// </summary>
             public override global::Microsoft.FSharp.Core.Unit Invoke(global::System.ComponentModel.PropertyChangedEventHandler eventDelegate) {
-                    ((global::CommunityToolkit.Mvvm.ComponentModel.ObservableObject)(this.filter)).PropertyChanged += eventDelegate;
+                    ((global::System.ComponentModel.INotifyPropertyChanged)(this.filter)).PropertyChanged += eventDelegate;
                 return null;
             }
         }
@@ -59,7 +59,7 @@ namespace h.ae {
                 this.filter = filter;
             }
             public override global::Microsoft.FSharp.Core.Unit Invoke(global::System.ComponentModel.PropertyChangedEventHandler eventDelegate) {
-                    ((global::CommunityToolkit.Mvvm.ComponentModel.ObservableObject)(this.filter)).PropertyChanged -= eventDelegate;
+                    ((global::System.ComponentModel.INotifyPropertyChanged)(this.filter)).PropertyChanged -= eventDelegate;
                 return null;
             }
         }

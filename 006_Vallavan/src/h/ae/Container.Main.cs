@@ -88,7 +88,7 @@ internal static partial class Container {
   }
 
   [Serializable]
-  internal sealed class DumpSymbolIndex<T> : FSharpFunc<T, Unit> {
+  internal sealed partial class DumpSymbolIndex<T> : FSharpFunc<T, Unit> {
     public WorkspaceViewModel @this;
     public override Unit Invoke(T _arg58) {
       this.@this.Context.WorkspaceDialogService.DumpSymbolIndex();

@@ -1,0 +1,24 @@
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Control;
+using Microsoft.FSharp.Core;
+using Vallavan.Workspace;
+
+namespace Vallavan.Prism.WorkspaceSession
+{
+    // What the view models ask of the workspace metadata: each is one message to the manager's
+    // agent, which holds the metadata and saves it.
+    public sealed partial class WorkspaceMetadataManager
+    {
+        /// <summary>The recent workspaces, as the metadata holds them.</summary>
+        public FSharpList<WorkspaceInfo> GetRecentItems() =>
+            this.agent.PostAndReply(FuncConvert.FromFunc<FSharpAsyncReplyChannel<FSharpList<WorkspaceInfo>>, Manager.Message>(Manager.Message.NewGetRecentItems), null);
+
+        /// <summary>Bookmarks the place the path names in the workspace.</summary>
+        public void AddBookmark(WorkspaceSourceRef source, NavigationPath path) =>
+            this.agent.Post(Manager.Message.NewBookmark(source, path, WorkspaceMetadata.BookmarkAction.Add));
+
+        /// <summary>Takes the bookmark of the place the path names off the workspace.</summary>
+        public void RemoveBookmark(WorkspaceSourceRef source, NavigationPath path) =>
+            this.agent.Post(Manager.Message.NewBookmark(source, path, WorkspaceMetadata.BookmarkAction.Remove));
+    }
+}
