@@ -240,7 +240,7 @@ namespace h.ae
             // narrows it to the last feature execution by its Ulid.
             FSharpOption<StoppedFeatureExecutionEvent> option = (FSharpOption<StoppedFeatureExecutionEvent>) obj1;
             StoppedFeatureExecutionEvent execution = option.Value;
-            this.@this.context.LogService.OpenInMemoryLog(FSharpOption<Ulid>.Some(execution.ixy));
+            this.@this.context.LogService.OpenInMemoryLog(FSharpOption<Ulid>.Some(execution.CorrelationId));
           }
           else
             this.@this.context.LogService.OpenInMemoryLog(null);

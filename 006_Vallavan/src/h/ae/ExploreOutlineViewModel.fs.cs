@@ -33,14 +33,14 @@ namespace h.ae {
 
         /// <summary>
         /// Narrows the filter to the single kind named by the clicked item and keeps the current
-        /// access exclusions; items whose key is not an OutlineFilterType do nothing.
+        /// shown access levels; items whose key is not an OutlineFilterType do nothing.
         /// </summary>
         public override Unit Invoke(OutlineFilterItemViewModel item) {
           object key = item.Key;
           OutlineFilterType o = key as OutlineFilterType;
           if (o != null) {
             OutlineFilterType value = o;
-            @this.ShowOnly(SetModule.Singleton(value), @this.state.excludedProcs);
+            @this.ShowOnly(SetModule.Singleton(value), @this.state.Access);
             return null;
           }
           else
@@ -81,7 +81,7 @@ namespace h.ae {
         /// A kind is shown when it is not in the excluded set, so an empty set shows every kind.
         /// </summary>
         public override bool Invoke(OutlineFilterType filterType) {
-          return !@this.state.excluded.Contains(filterType);
+          return !@this.state.Hidden.Contains(filterType);
         }
       }
 
@@ -89,11 +89,10 @@ namespace h.ae {
         public OutlineFilterViewModel @this;
 
         /// <summary>
-        /// An access level is shown when it is not in the excluded procedures set; an empty set
-        /// shows all of them.
+        /// An access level is shown when it is in the state's set of shown access levels.
         /// </summary>
         public override bool Invoke(ProcedureAccess access) {
-          return !@this.state.excludedProcs.Contains(access);
+          return @this.state.Access.Contains(access);
         }
       }
 
