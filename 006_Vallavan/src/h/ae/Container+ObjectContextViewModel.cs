@@ -57,6 +57,7 @@ namespace h.ae
 
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public FSharpAsync<ObjectLookupResult> computation;
+      internal drx(ObjectContextViewModel @this, List<InheritedInterfaceMetadata> metadata, int declaringInterface, FSharpAsync<ObjectLookupResult> computation) { this.@this = @this; this.metadata = metadata; this.declaringInterface = declaringInterface; this.computation = computation; }
 
       /// <summary>
       /// Runs the lookup computation and continues into drw with the same view model, list and
@@ -74,6 +75,7 @@ namespace h.ae
       public ObjectContextViewModel @this;
 
       public List<InheritedInterfaceMetadata> metadata;
+      internal dry(ObjectContextViewModel @this, List<InheritedInterfaceMetadata> metadata) { this.@this = @this; this.metadata = metadata; }
 
       public override FSharpAsync<ObjectContextViewModel> Invoke(Unit unitVar)
       {
@@ -313,6 +315,7 @@ namespace h.ae
     internal sealed class dsm<TArg> : FSharpFunc<TArg, CommandArgumentStatus>
     {
       public ObjectElementViewModel @this;
+      internal dsm(ObjectElementViewModel @this) { this.@this = @this; }
 
       public override CommandArgumentStatus Invoke(TArg parameter)
       {
@@ -328,6 +331,7 @@ namespace h.ae
     internal sealed class dsn<TArg> : FSharpFunc<TArg, Unit>
     {
       public ObjectElementViewModel @this;
+      internal dsn(ObjectElementViewModel @this) { this.@this = @this; }
 
       public override Unit Invoke(TArg parameter)
       {
@@ -337,7 +341,7 @@ namespace h.ae
           return null;
         Clipboard.SetText(source);
         ObjectContextViewModel context = @this.context;
-        _ = Typex_Map_NotificationViewModel.nwt(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.jku).Context.Notifications, null, null);
+        _ = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.jku).Context.Notifications, null, null);
         return null;
       }
     }
@@ -346,6 +350,7 @@ namespace h.ae
     internal sealed class dso<TArg> : FSharpFunc<TArg, bool>
     {
       public ObjectElementViewModel @this;
+      internal dso(ObjectElementViewModel @this) { this.@this = @this; }
 
       public override bool Invoke(TArg parameter)
       {
@@ -357,6 +362,7 @@ namespace h.ae
     internal sealed class dsp<TArg> : FSharpFunc<TArg, FSharpAsync<Unit>>
     {
       public ObjectElementViewModel @this;
+      internal dsp(ObjectElementViewModel @this) { this.@this = @this; }
 
       public override FSharpAsync<Unit> Invoke(TArg parameter)
       {
@@ -368,6 +374,7 @@ namespace h.ae
     internal sealed class dsq : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
       public ObjectElementViewModel @this;
+      internal dsq(ObjectElementViewModel @this) { this.@this = @this; }
 
       public override FSharpAsync<Unit> Invoke(Unit unitVar)
       {
@@ -438,6 +445,7 @@ namespace h.ae
     internal sealed class dsu<TArg> : FSharpFunc<TArg, Unit>
     {
       public ObjectElementViewModel @this;
+      internal dsu(ObjectElementViewModel @this) { this.@this = @this; }
 
       public override Unit Invoke(TArg parameter)
       {
@@ -446,7 +454,7 @@ namespace h.ae
         string uriString = prismPath.UriString;
         Clipboard.SetText(uriString);
         ObjectContextViewModel context = @this.context;
-        _ = Typex_Map_NotificationViewModel.nwt(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.jku).Context.Notifications, null, null);
+        _ = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.jku).Context.Notifications, null, null);
         return null;
       }
     }
@@ -455,11 +463,12 @@ namespace h.ae
     internal sealed class dsv<TArg> : FSharpFunc<TArg, bool>
     {
       public ObjectElementViewModel @this;
+      internal dsv(ObjectElementViewModel @this) { this.@this = @this; }
 
       public override bool Invoke(TArg parameter)
       {
         // Available only when the semantic check on the context's jkz holds.
-        return Typex_Xliff_Semantics.__n07db33961c5dcf14abeaaa2f(@this.context.jkz);
+        return Typex_Xliff_Semantics.HasTranslationId(@this.context.jkz);
       }
     }
 
@@ -467,6 +476,7 @@ namespace h.ae
     internal sealed class dsw<TArg> : FSharpFunc<TArg, Unit>
     {
       public ObjectElementViewModel @this;
+      internal dsw(ObjectElementViewModel @this) { this.@this = @this; }
 
       public override Unit Invoke(TArg parameter)
       {
@@ -481,12 +491,12 @@ namespace h.ae
           NotificationRequestBuilder title = NotificationRequestBuilderModule.notification;
           NotificationRequestBuilder warning = NotificationRequestBuilderModule.notification;
           NotificationRequest request = notification.message(title.title(warning.warning(null), "Translation key not found"), "No translation key found for node.");
-          _ = Typex_Map_NotificationViewModel.nwl(notifications, request);
+          _ = Typex_Map_NotificationViewModel.Notify(notifications, request);
           return null;
         }
         Clipboard.SetText(value);
         ObjectContextViewModel copiedContext = @this.context;
-        _ = Typex_Map_NotificationViewModel.nwt(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(copiedContext.jku).Context.Notifications, FSharpOption<string>.Some("Translation key copied to clipboard: " + value), null);
+        _ = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(copiedContext.jku).Context.Notifications, FSharpOption<string>.Some("Translation key copied to clipboard: " + value), null);
         return null;
       }
     }
@@ -495,12 +505,13 @@ namespace h.ae
     internal sealed class dsx<TArg> : FSharpFunc<TArg, bool>
     {
       public ObjectElementViewModel @this;
+      internal dsx(ObjectElementViewModel @this) { this.@this = @this; }
 
       public override bool Invoke(TArg parameter)
       {
         // Needs both the semantic check on jkz and the developer feature of the application; the
         // check on jkz runs first and cuts off the second.
-        if (!Typex_Xliff_Semantics.__n07db33961c5dcf14abeaaa2f(@this.context.jkz))
+        if (!Typex_Xliff_Semantics.HasTranslationId(@this.context.jkz))
           return false;
         ObjectContextViewModel context = @this.context;
         return MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.jku).Context.Application.HasDeveloperFeature;
@@ -511,6 +522,7 @@ namespace h.ae
     internal sealed class dsy<TArg> : FSharpFunc<TArg, Unit>
     {
       public ObjectElementViewModel @this;
+      internal dsy(ObjectElementViewModel @this) { this.@this = @this; }
 
       public override Unit Invoke(TArg parameter)
       {
@@ -525,12 +537,12 @@ namespace h.ae
           NotificationRequestBuilder title = NotificationRequestBuilderModule.notification;
           NotificationRequestBuilder warning = NotificationRequestBuilderModule.notification;
           NotificationRequest request = notification.message(title.title(warning.warning(null), "Translation key not found"), "No translation key found for node.");
-          _ = Typex_Map_NotificationViewModel.nwl(notifications, request);
+          _ = Typex_Map_NotificationViewModel.Notify(notifications, request);
           return null;
         }
         Clipboard.SetText(value);
         ObjectContextViewModel copiedContext = @this.context;
-        _ = Typex_Map_NotificationViewModel.nwt(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(copiedContext.jku).Context.Notifications, FSharpOption<string>.Some("Translation key copied to clipboard: " + value), null);
+        _ = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(copiedContext.jku).Context.Notifications, FSharpOption<string>.Some("Translation key copied to clipboard: " + value), null);
         return null;
       }
     }
@@ -539,11 +551,12 @@ namespace h.ae
     internal sealed class dsz<TArg> : FSharpFunc<TArg, bool>
     {
       public ObjectElementViewModel @this;
+      internal dsz(ObjectElementViewModel @this) { this.@this = @this; }
 
       public override bool Invoke(TArg parameter)
       {
         // Same gating as dsx: the semantic check on jkz first, then the developer feature.
-        if (!Typex_Xliff_Semantics.__n07db33961c5dcf14abeaaa2f(@this.context.jkz))
+        if (!Typex_Xliff_Semantics.HasTranslationId(@this.context.jkz))
           return false;
         ObjectContextViewModel context = @this.context;
         return MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.jku).Context.Application.HasDeveloperFeature;

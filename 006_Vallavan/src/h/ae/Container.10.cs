@@ -4,7 +4,6 @@ using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Linq.RuntimeHelpers;
 using Microsoft.FSharp.Quotations;
 using Vallavan.Basis;
-using Vallavan.BcClient;
 using Vallavan.Index;
 using Vallavan.Prism;
 using Vallavan.Prism.Mvvm.ViewModels.Al.NodePath;
@@ -15,9 +14,7 @@ using Vallavan.Services;
 using Vallavan.Services.FeatureTelemetry;
 using Vallavan.Syntax;
 using Vallavan.Syntax.PrismPath;
-using Vallavan.Syntax.Walk;
 using Vallavan.Workspace;
-using Vallavan.Workspace.Persistence.Workbench;
 using System;
 using System.Collections.Immutable;
 using System.ComponentModel;
@@ -71,6 +68,7 @@ namespace h.ae
         internal sealed class edk : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             public ProcedureViewModel @this;
+      internal edk(ProcedureViewModel @this) { this.@this = @this; }
 
             public override FSharpAsync<Unit> Invoke(Unit unitVar)
             {
@@ -209,6 +207,7 @@ namespace h.ae
         internal sealed class edr<e> : FSharpFunc<e, bool>
         {
             public ProcedureViewModel @this;
+      internal edr(ProcedureViewModel @this) { this.@this = @this; }
 
             /// <summary>
             /// Command predicate: true when any annotation is one of the four event kinds listed in
@@ -230,7 +229,7 @@ namespace h.ae
 
             public override bool Invoke(AnnotationViewModel viewModel)
             {
-                FSharpValueOption<AnnotationKind> opt = Typex_Annotation.__n01a7d3b382ac2f26eb87943b(viewModel.Annotation);
+                FSharpValueOption<AnnotationKind> opt = Typex_Annotation.TryKind(viewModel.Annotation);
                 // Tag 1 is the ValueSome case, so a missing annotation kind always yields false.
                 if (opt.Tag == 1)
                 {
@@ -267,7 +266,7 @@ namespace h.ae
                 // scenario with both fields left null.
                 EventPublisherScenario def = ((!(ann is EventPublisherDescriptor.BusinessEvent)) ? ((ann is EventPublisherDescriptor.ExternalBusinessEvent) ? EventPublisherScenario.NewExternalBusinessEvent(this.@this.name, ((EventPublisherDescriptor.ExternalBusinessEvent)ann).Item) : ((!(ann is EventPublisherDescriptor.IntegrationEvent)) ? ((!(ann is EventPublisherDescriptor.InternalEvent)) ? (ann.IsPageTriggerEvent ? EventPublisherScenario.NewPageTriggerEvent(null, null) : EventPublisherScenario.NewDatabaseTriggerEvent(null, null)) : EventPublisherScenario.NewInternalEvent(this.@this.name, ((EventPublisherDescriptor.InternalEvent)ann).Item)) : EventPublisherScenario.NewIntegrationEvent(this.@this.name, ((EventPublisherDescriptor.IntegrationEvent)ann).Item))) : EventPublisherScenario.NewBusinessEvent(this.@this.name, ((EventPublisherDescriptor.BusinessEvent)ann).Item));
                 ObjectContextViewModel context = this.@this.context;
-                EventSubscriberSourceGeneratorViewModel @viewModel = new EventSubscriberSourceGeneratorViewModel(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.workspace).Context, def, this.@this.context.DefinedInObject, ListModule.OfSeq(Vallavan.Syntax.Extensions.__nc2267f28bddacccb7fbf796e(this.@this.header.Item4)), FSharpOption<string>.Some("Event subscriber source generator"));
+                EventSubscriberSourceGeneratorViewModel @viewModel = new EventSubscriberSourceGeneratorViewModel(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.workspace).Context, def, this.@this.context.DefinedInObject, ListModule.OfSeq(Vallavan.Syntax.Extensions.SyntaxExtensions.GetParameters(this.@this.header.Item4)), FSharpOption<string>.Some("Event subscriber source generator"));
                 // The source has to be generated before either branch below, because both the
                 // clipboard copy and the window show it.
                 viewModel.UpdateEventSubscriberSource();
@@ -465,6 +464,7 @@ namespace h.ae
         internal sealed class eee<e> : FSharpFunc<e, Unit>
         {
             public DatabaseTriggerEventViewModel @this;
+      internal eee(DatabaseTriggerEventViewModel @this) { this.@this = @this; }
 
             /// <summary>
             /// Copies the object's path, extended with the runtime step for this event, to the
@@ -474,10 +474,10 @@ namespace h.ae
             public override Unit Invoke(e parameter)
             {
                 PrismPath path = this.@this.GetPrismPath();
-                PrismPath runtimePath = PrismPathResolution.appendRuntimeStep(Typex_DatabaseTriggerEvent.__ndc91b3f104d2f9dbfee29f55(this.@this.@event), path);
+                PrismPath runtimePath = PrismPathResolution.appendRuntimeStep(TriggerEventExtensions.getText(this.@this.@event), path);
                 string text = runtimePath.UriString;
                 Clipboard.SetText(text);
-                NotificationViewModel notificationViewModel = Typex_Map_NotificationViewModel.nwt(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.workspace).Context.Notifications, null, null);
+                NotificationViewModel notificationViewModel = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.workspace).Context.Notifications, null, null);
                 return null;
             }
         }
@@ -529,6 +529,7 @@ namespace h.ae
         internal sealed class eeh<e> : FSharpFunc<e, Unit>
         {
             public PageTriggerEventViewModel @this;
+      internal eeh(PageTriggerEventViewModel @this) { this.@this = @this; }
 
             /// <summary>
             /// Page-trigger counterpart of eee: it copies the runtime-step path URI and then
@@ -537,10 +538,10 @@ namespace h.ae
             public override Unit Invoke(e parameter)
             {
                 PrismPath path = this.@this.GetPrismPath();
-                PrismPath runtimePath = PrismPathResolution.appendRuntimeStep(Typex_PageTriggerEvent.__n9bf01fb0b9bdb0acf3929dda(this.@this.@event), path);
+                PrismPath runtimePath = PrismPathResolution.appendRuntimeStep(TriggerEventExtensions.getText(this.@this.@event), path);
                 string text = runtimePath.UriString;
                 Clipboard.SetText(text);
-                NotificationViewModel notificationViewModel = Typex_Map_NotificationViewModel.nwt(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.workspace).Context.Notifications, null, null);
+                NotificationViewModel notificationViewModel = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.workspace).Context.Notifications, null, null);
                 return null;
             }
         }

@@ -218,7 +218,7 @@ internal static partial class Container
             // shown instead.
             if (!sourceModule.IsWorkspaceSource && !workspace.Application.HasDeveloperFeature)
             {
-                Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.nwp(workspace.Notifications,
+                Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.InformationalTrace(workspace.Notifications,
                         "Cache protected",
                         FSharpOption<string>.Some(
                             "The package cache is protected but you can navigate to translation files in source modules."),
@@ -234,8 +234,8 @@ internal static partial class Container
             }
 
             IFileProvider fileProvider = workspace.Symbols.FileProvider;
-            Microsoft.FSharp.Core.FSharpOption<FileName> file = Vallavan.FileSystem.Typex_IFileProvider
-                .__nbb55db4a35ccf957c6a2648b(fileProvider, FileName.NewFile(@this.sourcePath));
+            Microsoft.FSharp.Core.FSharpOption<FileName> file = Vallavan.FileSystem.IFileProvider
+                .TryPhysicalFileName(fileProvider, FileName.NewFile(@this.sourcePath));
 
             // If the provider cannot resolve the path, the method returns quietly and no
             // notification is shown.
@@ -247,15 +247,16 @@ internal static partial class Container
         }
     }
 
-    [Serializable]
-    internal sealed partial class dom<e> : Microsoft.FSharp.Core.FSharpFunc<e, Microsoft.FSharp.Core.Unit>
+    internal sealed partial class DumpSymbolIndex<T> : Microsoft.FSharp.Core.FSharpFunc<T, Microsoft.FSharp.Core.Unit>
     {
-        public Vallavan.Prism.ViewModel.WorkspaceViewModel @this;
+        // The workspace's symbol index dump (its body and field are in Container.Main.cs).
+    internal DumpSymbolIndex(Vallavan.Prism.ViewModel.WorkspaceViewModel @this) { this.@this = @this; }
     }
 
     [Serializable]
     internal sealed partial class dta<e> : Microsoft.FSharp.Core.FSharpFunc<e, Microsoft.FSharp.Core.Unit>
     {
         public Vallavan.Prism.ViewModel.ObjectElementViewModel @this;
+    internal dta(Vallavan.Prism.ViewModel.ObjectElementViewModel @this) { this.@this = @this; }
     }
 }

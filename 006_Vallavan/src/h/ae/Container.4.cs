@@ -181,7 +181,7 @@ namespace h.ae
 				var dependencies = @this.moduleAgent.moduleDef.Dependencies;
 				// SeqModule.Find throws when no dependency matches targetId, so this only works
 				// while the owning module still declares a dependency on the target.
-				return Typex_Module.__nc0484e1338b6a11fd57b67b5(SeqModule.Find(new dwd(targetId), dependencies));
+				return Typex_Module.DependencyVersionConstraint(SeqModule.Find(new dwd(targetId), dependencies));
 			}
 		}
 
@@ -404,7 +404,7 @@ namespace h.ae
 				if (symbol.IsSome)
 				{
 					var symbol2 = symbol.Value;
-					var objectState = @this.context.Symbols.TryObsoleteState(symbol2);
+					var objectState = @this.context.Symbols.Object(symbol2).TryObsoleteState();
 					var removed = ObsoleteState.Removed;
 					// Only a symbol whose obsolete state is Some Removed counts; a None state or
 					// any other state gives false, as does an unresolved symbol.
@@ -452,7 +452,7 @@ namespace h.ae
 				var value = symbol.Value;
 				// With no symbol the result is None, not an empty reference, so callers can tell
 				// unresolved objects apart.
-				return global::af.ae.Container.ljd(@this, value);
+				return global::af.ae.Container.TryGetSourceTable(@this, value);
 			}
 		}
 
@@ -473,7 +473,7 @@ namespace h.ae
 				}
 
 				var symbol2 = symbol.Value;
-				return SeqModule.Length(@this.context.Symbols.FindObjectExtensions(symbol2));
+				return SeqModule.Length(@this.context.Symbols.Extensions(symbol2));
 			}
 		}
 

@@ -26,6 +26,7 @@ internal static partial class Container
   internal sealed class ObjectLookupContinuation : Microsoft.FSharp.Core.FSharpFunc<Vallavan.Workspace.ObjectLookupResult, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>>
   {
     public Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this;
+    internal ObjectLookupContinuation(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this) { this.@this = @this; }
     public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> Invoke(Vallavan.Workspace.ObjectLookupResult result)
     {
       Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Syntax.AlObject> body = result.Body;
@@ -34,7 +35,7 @@ internal static partial class Container
       // is notified and nothing more runs.
       if (body.Tag != 1)
       {
-        notificationViewModel = Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.nwq(@this.context.Notifications, "Show Page Layout", Microsoft.FSharp.Core.FSharpOption<string>.Some("Page layout preview is not available (no parsed AL object)."), null, null, null, null, null);
+        notificationViewModel = Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.WarningTrace(@this.context.Notifications, "Show Page Layout", Microsoft.FSharp.Core.FSharpOption<string>.Some("Page layout preview is not available (no parsed AL object)."), null, null, null, null, null);
         // Zero completes the workflow normally, so a missing object ends with a notification
         // rather than an exception.
         return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
@@ -54,6 +55,7 @@ internal static partial class Container
     public Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this;
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
     public Microsoft.FSharp.Control.FSharpAsync<Vallavan.Workspace.ObjectLookupResult> computation;
+    internal ObjectLookupBind(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this, Microsoft.FSharp.Control.FSharpAsync<Vallavan.Workspace.ObjectLookupResult> computation) { this.@this = @this; this.computation = computation; }
     public override Microsoft.FSharp.Control.AsyncReturn Invoke(Microsoft.FSharp.Control.AsyncActivation<Microsoft.FSharp.Core.Unit> ctxt)
     {
       // The lookup result goes to ObjectLookupContinuation only after the lookup async completes.
@@ -65,11 +67,12 @@ internal static partial class Container
   internal sealed class ObjectLookupStart : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>>
   {
     public Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this;
+    internal ObjectLookupStart(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this) { this.@this = @this; }
     public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> Invoke(Microsoft.FSharp.Core.Unit unitVar)
     {
       Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols = @this.context.Symbols;
       // The lookup runs against the workspace symbol index for the page's own symbol.
-      Microsoft.FSharp.Control.FSharpAsync<Vallavan.Workspace.ObjectLookupResult> computation = Vallavan.Index.Symbol.Typex_WorkspaceSymbolIndex.__n0b4b47c9e71c7e5cb3625168(symbols, @this.lazySymbol.Value.Value);
+      Microsoft.FSharp.Control.FSharpAsync<Vallavan.Workspace.ObjectLookupResult> computation = Vallavan.Workspace.ObjectLookup.LookupObjectAsync(symbols, @this.lazySymbol.Value.Value);
       return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<Microsoft.FSharp.Core.Unit>(new Container.ObjectLookupBind(@this, computation));
     }
   }
@@ -78,6 +81,7 @@ internal static partial class Container
   {
     public Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this;
     public Vallavan.Syntax.AlObject alObject;
+    internal OutlineContinuation(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this, Vallavan.Syntax.AlObject alObject) { this.@this = @this; this.alObject = alObject; }
     public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> Invoke(Vallavan.Services.WorkspaceQuery.OutlineQueryResult outline)
     {
       Microsoft.FSharp.Collections.FSharpList<Vallavan.Services.WorkspaceQuery.OutlineTree> trees = outline.Trees;
@@ -87,7 +91,7 @@ internal static partial class Container
       // before the outline trees are used.
       if (kindOpt == null)
       {
-        notificationViewModel = Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.nwq(@this.context.Notifications, "Show Page Layout", Microsoft.FSharp.Core.FSharpOption<string>.Some("Page layout preview is only available for page objects (not extensions or customizations)."), null, null, null, null, null);
+        notificationViewModel = Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.WarningTrace(@this.context.Notifications, "Show Page Layout", Microsoft.FSharp.Core.FSharpOption<string>.Some("Page layout preview is only available for page objects (not extensions or customizations)."), null, null, null, null, null);
         return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
       }
       Vallavan.Services.WorkspaceQuery.PageLayoutKind kind = kindOpt.Value;
@@ -96,7 +100,7 @@ internal static partial class Container
       // and nothing further runs.
       if (layoutOpt == null)
       {
-        notificationViewModel = Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.nwq(@this.context.Notifications, "Show Page Layout", Microsoft.FSharp.Core.FSharpOption<string>.Some("Page layout preview is only available for page objects (not extensions or customizations)."), null, null, null, null, null);
+        notificationViewModel = Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.WarningTrace(@this.context.Notifications, "Show Page Layout", Microsoft.FSharp.Core.FSharpOption<string>.Some("Page layout preview is only available for page objects (not extensions or customizations)."), null, null, null, null, null);
         return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
       }
       Vallavan.Services.WorkspaceQuery.PageLayout computed = layoutOpt.Value;
@@ -129,16 +133,16 @@ internal static partial class Container
       Microsoft.FSharp.Core.FSharpFunc<Vallavan.Services.WorkspaceQuery.ActionGroup, Vallavan.Services.WorkspaceQuery.ActionGroup> groupMap = new Container.dzu(nodeMap);
       // The content, header and footer tabs pass through the same tabMap, so all of them get field
       // links. The repeater, its columns and the fact boxes are copied through unchanged. The fact
-      // boxes are filled in afterwards by the parallel load. Only the action groups go through
-      // groupMap.
-      Vallavan.Services.WorkspaceQuery.PageLayout withLinks = new Vallavan.Services.WorkspaceQuery.PageLayout(computed.Kind, Microsoft.FSharp.Collections.ListModule.Map<Vallavan.Services.WorkspaceQuery.FastTab, Vallavan.Services.WorkspaceQuery.FastTab>(tabMap, computed.ContentTabs), Microsoft.FSharp.Collections.ListModule.Map<Vallavan.Services.WorkspaceQuery.FastTab, Vallavan.Services.WorkspaceQuery.FastTab>(tabMap, computed.HeaderTabs), computed.Repeater, computed.RepeaterColumns, Microsoft.FSharp.Collections.ListModule.Map<Vallavan.Services.WorkspaceQuery.FastTab, Vallavan.Services.WorkspaceQuery.FastTab>(tabMap, computed.FooterTabs), computed.FactBoxes, Microsoft.FSharp.Collections.ListModule.Map<Vallavan.Services.WorkspaceQuery.ActionGroup, Vallavan.Services.WorkspaceQuery.ActionGroup>(groupMap, computed.Actions));
+      // boxes are filled in afterwards by the parallel load. Only the actions go through
+      // nodeMap.
+      Vallavan.Services.WorkspaceQuery.PageLayout withLinks = new Vallavan.Services.WorkspaceQuery.PageLayout(computed.Kind, Microsoft.FSharp.Collections.ListModule.Map<Vallavan.Services.WorkspaceQuery.FastTab, Vallavan.Services.WorkspaceQuery.FastTab>(tabMap, computed.HeaderTabs), Microsoft.FSharp.Collections.ListModule.Map<Vallavan.Services.WorkspaceQuery.FastTab, Vallavan.Services.WorkspaceQuery.FastTab>(tabMap, computed.ContentTabs), Microsoft.FSharp.Collections.ListModule.Map<Vallavan.Services.WorkspaceQuery.FastTab, Vallavan.Services.WorkspaceQuery.FastTab>(tabMap, computed.FooterTabs), computed.Repeater, computed.RepeaterColumns, Microsoft.FSharp.Collections.ListModule.Map<Vallavan.Services.WorkspaceQuery.ActionNode, Vallavan.Services.WorkspaceQuery.ActionNode>(nodeMap, computed.Actions), computed.FactBoxes);
       // A null degree of parallelism puts no limit on concurrency, so every fact box loads at
       // once. Async.Parallel keeps results in the same order as withLinks.FactBoxes, whatever
       // order they finish in. If one load fails, the whole parallel step fails.
       Microsoft.FSharp.Control.FSharpAsync<Vallavan.Services.WorkspaceQuery.FactBox[]> fsharpAsync = Microsoft.FSharp.Control.FSharpAsync.Parallel<Vallavan.Services.WorkspaceQuery.FactBox>(Microsoft.FSharp.Collections.ListModule.Map<Vallavan.Services.WorkspaceQuery.FactBox, Microsoft.FSharp.Control.FSharpAsync<Vallavan.Services.WorkspaceQuery.FactBox>>(new Container.dzv(@this), withLinks.FactBoxes), null);
-      // eal receives the linked layout and the not-yet-started fact box computation. The fact
-      // boxes load only when eal binds that computation.
-      return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<Microsoft.FSharp.Core.Unit>(new Container.eal(@this, baseSym, tableSymOpt, withLinks, fsharpAsync));
+      // BindResolvedFactBoxes receives the linked layout and the not-yet-started fact box computation. The fact
+      // boxes load only when it binds that computation.
+      return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<Microsoft.FSharp.Core.Unit>(new Container.BindResolvedFactBoxes(@this, baseSym, tableSymOpt, withLinks, fsharpAsync));
     }
   }
   [System.Serializable]
@@ -148,6 +152,7 @@ internal static partial class Container
     public Vallavan.Syntax.AlObject alObject;
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
     public Microsoft.FSharp.Control.FSharpAsync<Vallavan.Services.WorkspaceQuery.OutlineQueryResult> computation;
+    internal OutlineBind(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this, Vallavan.Syntax.AlObject alObject, Microsoft.FSharp.Control.FSharpAsync<Vallavan.Services.WorkspaceQuery.OutlineQueryResult> computation) { this.@this = @this; this.alObject = alObject; this.computation = computation; }
     public override Microsoft.FSharp.Control.AsyncReturn Invoke(Microsoft.FSharp.Control.AsyncActivation<Microsoft.FSharp.Core.Unit> ctxt)
     {
       // Bind resumes in OutlineContinuation once the outline task finishes.
@@ -161,11 +166,12 @@ internal static partial class Container
     public int baseSym;
     public System.Guid pageModuleId;
     public Microsoft.FSharp.Core.FSharpOption<int> tableSymOpt;
+    internal MarkFieldFunc(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this, int baseSym, System.Guid pageModuleId, Microsoft.FSharp.Core.FSharpOption<int> tableSymOpt) { this.@this = @this; this.baseSym = baseSym; this.pageModuleId = pageModuleId; this.tableSymOpt = tableSymOpt; }
     public override Vallavan.Services.WorkspaceQuery.LayoutField Invoke(Vallavan.Services.WorkspaceQuery.LayoutField f)
     {
       // Field marking needs the page symbol, its module and the optional source table symbol,
       // which are all captured at layout time.
-      return af.ae.Container.ljq(@this, baseSym, pageModuleId, tableSymOpt, f);
+      return af.ae.Container.EnrichLayoutField(@this, baseSym, pageModuleId, tableSymOpt, f);
     }
   }
   [System.Serializable]
@@ -173,6 +179,7 @@ internal static partial class Container
   {
     public Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this;
     public int n;
+    internal dzh(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this, int n) { this.@this = @this; this.n = n; }
     public override System.Tuple<string, Microsoft.FSharp.Core.FSharpOption<int>> Invoke(int i, System.Tuple<int, Vallavan.Services.WorkspaceQuery.ChangeVerb, string> tupledArg)
     {
       int sym = tupledArg.Item1;
@@ -380,6 +387,7 @@ internal static partial class Container
     public System.Guid pageModuleId;
     public Microsoft.FSharp.Core.FSharpOption<int> tableSymOpt;
     public Microsoft.FSharp.Core.FSharpFunc<Vallavan.Services.WorkspaceQuery.LayoutField, Vallavan.Services.WorkspaceQuery.LayoutField> markField;
+    internal MarkFastTabItemFunc(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this, int baseSym, System.Guid pageModuleId, Microsoft.FSharp.Core.FSharpOption<int> tableSymOpt, Microsoft.FSharp.Core.FSharpFunc<Vallavan.Services.WorkspaceQuery.LayoutField, Vallavan.Services.WorkspaceQuery.LayoutField> markField) { this.@this = @this; this.baseSym = baseSym; this.pageModuleId = pageModuleId; this.tableSymOpt = tableSymOpt; this.markField = markField; }
     public override Vallavan.Services.WorkspaceQuery.FastTabItem Invoke(Vallavan.Services.WorkspaceQuery.FastTabItem other)
     {
       // Tag 0 is a single field and tag 1 is a captioned sub-group. Tag 3 is a grid of cells. Any
@@ -388,7 +396,7 @@ internal static partial class Container
       {
         case 0:
           Vallavan.Services.WorkspaceQuery.LayoutField layoutField = ((Vallavan.Services.WorkspaceQuery.FastTabItem.Field) other).Item;
-          return Vallavan.Services.WorkspaceQuery.FastTabItem.NewField(af.ae.Container.ljq(@this, baseSym, pageModuleId, tableSymOpt, layoutField));
+          return Vallavan.Services.WorkspaceQuery.FastTabItem.NewField(af.ae.Container.EnrichLayoutField(@this, baseSym, pageModuleId, tableSymOpt, layoutField));
         case 1:
           Vallavan.Services.WorkspaceQuery.FastTabItem.SubGroup subGroup = (Vallavan.Services.WorkspaceQuery.FastTabItem.SubGroup) other;
           Microsoft.FSharp.Collections.FSharpList<Vallavan.Services.WorkspaceQuery.LayoutField> fields = subGroup.fields;

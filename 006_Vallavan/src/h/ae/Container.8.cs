@@ -43,7 +43,7 @@ internal static partial class Container {
         internal ebi() {
         }
         public override global::System.Tuple<global::Vallavan.Index.ObjectDependencyKind, string, string>[] Invoke(global::Microsoft.FSharp.Core.Unit unit) {
-            return global::af.ae.Container.lfp();
+            return global::af.ae.Container.DependencyKinds();
         }
         internal static readonly global::h.ae.Container.ebi lqg = new global::h.ae.Container.ebi();
     }
@@ -80,7 +80,7 @@ internal static partial class Container {
         internal ebl() {
         }
         public override string[] Invoke(global::Microsoft.FSharp.Core.Unit unit) {
-            return global::af.ae.Container.lfq();
+            return global::af.ae.Container.DependencyKindTitles();
         }
         internal static readonly global::h.ae.Container.ebl lqj = new global::h.ae.Container.ebl();
     }
@@ -244,7 +244,7 @@ internal static partial class Container {
             IEnumerable<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel> usages = tupledArg.Item2;
             global::Vallavan.Prism.ViewModel.ObjectReferenceViewModel objectViewModel = global::Microsoft.FSharp.Collections.SeqModule.Head<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel>(usages).Object;
             global::Vallavan.Syntax.ObjectReference reference = objectViewModel.qualifiableObjectRef.Object;
-            return global::Vallavan.Syntax.Typex_ObjectType.__nf25c01037e757f70541a0900(reference.Type);
+            return global::Vallavan.Syntax.ObjectTypeExtensions.SortOrder(reference.Type);
         }
         internal static readonly global::h.ae.Container.ebs lqo = new global::h.ae.Container.ebs();
     }
@@ -319,7 +319,7 @@ internal static partial class Container {
         public override global::System.Tuple<int, string> Invoke(global::Vallavan.Prism.ViewModel.ObjectUsageViewModel usage) {
             global::Vallavan.Prism.ViewModel.ObjectReferenceViewModel objectViewModel = usage.Object;
             global::Vallavan.Syntax.ObjectReference reference = objectViewModel.qualifiableObjectRef.Object;
-            return new global::System.Tuple<int, string>(global::Vallavan.Syntax.Typex_ObjectType.__nf25c01037e757f70541a0900(reference.Type), usage.Object.name);
+            return new global::System.Tuple<int, string>(global::Vallavan.Syntax.ObjectTypeExtensions.SortOrder(reference.Type), usage.Object.name);
         }
         internal static readonly global::h.ae.Container.ebw lqq = new global::h.ae.Container.ebw();
     }
@@ -361,7 +361,7 @@ internal static partial class Container {
         /// Subscribes the handler to the settings object's PropertyChanged event.
         /// </summary>
         public override global::Microsoft.FSharp.Core.Unit Invoke(global::System.ComponentModel.PropertyChangedEventHandler eventDelegate) {
-            ((global::CommunityToolkit.Mvvm.ComponentModel.ObservableObject)eventTarget).PropertyChanged += eventDelegate;
+            ((global::System.ComponentModel.INotifyPropertyChanged)eventTarget).PropertyChanged += eventDelegate;
             return null;
         }
     }
@@ -379,7 +379,7 @@ internal static partial class Container {
         /// the converter below would not match and would leave the handler attached.
         /// </summary>
         public override global::Microsoft.FSharp.Core.Unit Invoke(global::System.ComponentModel.PropertyChangedEventHandler eventDelegate) {
-            ((global::CommunityToolkit.Mvvm.ComponentModel.ObservableObject)eventTarget).PropertyChanged -= eventDelegate;
+            ((global::System.ComponentModel.INotifyPropertyChanged)eventTarget).PropertyChanged -= eventDelegate;
             return null;
         }
     }

@@ -18,6 +18,8 @@ namespace h.ae
   {
     internal sealed partial class duj : FSharpFunc<Unit, Unit>
     {
+      public ObjectViewModel @_;
+
       [global::System.Diagnostics.DebuggerNonUserCode]
       internal duj(ObjectViewModel @_)
         : base()
@@ -148,6 +150,7 @@ namespace h.ae
       public ObjectViewModel @this;
       
       public FSharpRef<bool> topSpaceBefore;
+      internal duq(ObjectViewModel @this, FSharpRef<bool> topSpaceBefore) { this.@this = @this; this.topSpaceBefore = topSpaceBefore; }
       
       public override Unit Invoke(Tuple<IEnumerable<e>, bool, bool> tupledArg)
       {
@@ -182,6 +185,7 @@ namespace h.ae
       
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public FSharpRef<bool> topSpaceBefore;
+      internal dus(ObjectViewModel @this, FSharpRef<bool> topSpaceBefore) { this.@this = @this; this.topSpaceBefore = topSpaceBefore; }
       
       public override Unit Invoke(IEnumerable<e> items)
       {
@@ -199,6 +203,7 @@ namespace h.ae
       public ObjectViewModel @this;
       
       public FSharpRef<bool> topSpaceBefore;
+      internal dut(ObjectViewModel @this, FSharpRef<bool> topSpaceBefore) { this.@this = @this; this.topSpaceBefore = topSpaceBefore; }
       
       public override Unit Invoke(Tuple<InheritedFromViewModel, IEnumerable<e>> tupledArg)
       {
@@ -629,7 +634,7 @@ namespace h.ae
         ModuleFile moduleFile = moduleFileOpt.Value;
         // The module text is read through the file provider from the path recorded in the module
         // file's filestamp.
-        FSharpAsync<string> moduleText = Typex_IFileProvider.__n62f945348644bf50f5d80d03(@_.fileProvider, moduleFile.Filestamp.Path);
+        FSharpAsync<string> moduleText = new Vallavan.Workspace.SourceFile(@_.fileProvider, Vallavan.FileSystem.FileName.NewFile(moduleFile.Filestamp.Path)).ReadTextAsync();
         // The read text is bound onward to open it as a temporary text file.
         return AsyncPrimitives.MakeAsync<Unit>(new dvu(moduleText));
       }
