@@ -73,6 +73,9 @@ public sealed class FilePath : IEquatable<FilePath>, IComparable<FilePath>, ICom
         return segments.Length > 0 && name.Equals(segments[0].AsSpan(), comparison.StringComparison);
     }
 
+    /// <summary>The last segment (the file or folder name).</summary>
+    public ReadOnlySpan<char> LastName => this.Name.AsSpan();
+
     /// <summary>Whether the last segment is the name, compared as the comparison says.</summary>
     public bool HasLastName(string name, PathComparison comparison) => string.Equals(this.Name, name, comparison.StringComparison);
 

@@ -78,6 +78,13 @@ public abstract class ReleaseState
         public readonly FSharpOption<PublishedRelease> previewOffer;
         public UpToDate(FSharpOption<PublishedRelease> previewOffer) => this.previewOffer = previewOffer;
     }
+
+    /// <summary>A newer release of the installation's channel is published.</summary>
+    public sealed class UpdateAvailable : ReleaseState
+    {
+        public readonly PublishedRelease release;
+        public UpdateAvailable(PublishedRelease release) => this.release = release;
+    }
 }
 
 /// <summary>

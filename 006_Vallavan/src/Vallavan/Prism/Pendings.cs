@@ -569,6 +569,29 @@ public sealed class LicenseFileWatcher : IDisposable
     System.Windows.Threading.DispatcherTimer timer;
     System.IO.FileSystemWatcher watcher;
 
+    /// <summary>
+    /// Watches the licence file; when it is created or changed, onChange runs on the UI thread once
+    /// the file has been quiet for half a second.
+    /// </summary>
+    public LicenseFileWatcher(string licenseFilePath, FSharpFunc<Unit, Unit> onChange, Serilog.ILogger logger)
+    {
+        timer = new System.Windows.Threading.DispatcherTimer(System.Windows.Threading.DispatcherPriority.Background) { Interval = TimeSpan.FromMilliseconds(500) };
+        timer.Tick += (_, _) =>
+        {
+            timer.Stop();
+            logger.Information("License file {Path} changed", licenseFilePath);
+            onChange.Invoke(null);
+        };
+        string directory = Path.GetDirectoryName(Path.GetFullPath(licenseFilePath));
+        Directory.CreateDirectory(directory);
+        watcher = new System.IO.FileSystemWatcher(directory, Path.GetFileName(licenseFilePath));
+        FileSystemEventHandler changed = (_, _) => timer.Dispatcher.BeginInvoke(new Action(() => { timer.Stop(); timer.Start(); }));
+        watcher.Created += changed;
+        watcher.Changed += changed;
+        watcher.Renamed += (_, e) => changed(null, e);
+        watcher.EnableRaisingEvents = true;
+    }
+
     void IDisposable.Dispose()
     {
         // The timer is stopped before the watcher is released, so the debounce tick does not fire

@@ -541,7 +541,7 @@ public sealed partial class PrismService
     /// <summary>The site changed: what the service knows from the site (the product's versions) is asked again.</summary>
     internal void applySiteEnvironmentSetting()
     {
-        this.logger.Information("Site environment is now {SiteEnvironment}", VallavanSite.Current.Environment);
+        this.logger.Information("Site environment is now {SiteEnvironment}", global::Vallavan.Services.VallavanSite.Current.Environment);
         _ = this.checkProductVersionAsync();
     }
 

@@ -173,7 +173,7 @@ public sealed partial class PrismService : IPrismService, IRecipient<RemoveAllRe
         // Startup operations run through the operations view model; passing the developer flag
         // lets that view model decide on visibility, and cancelling is disabled because these
         // tasks must finish.
-        OperationViewModel operation = Typex_Map_OperationsViewModel.startOperation(viewModel.Operations, onActionAccepted, logger, null, null, FSharpOption<bool>.Some(((IPrismService)this).HasDeveloperFeature));
+        OperationViewModel operation = Typex_Map_OperationsViewModel.StartOperation(viewModel.Operations, onActionAccepted, logger, null, null, FSharpOption<bool>.Some(((IPrismService)this).HasDeveloperFeature));
         operation.AllowCancel = false;
     }
 
@@ -185,7 +185,7 @@ public sealed partial class PrismService : IPrismService, IRecipient<RemoveAllRe
     internal void InitializeCleanGraphTempDir()
     {
         var action = FuncConvert.FromFunc<OperationViewModel, FSharpAsync<Unit>>(cleanGraphTempDirAsync);
-        OperationViewModel operation = Typex_Map_OperationsViewModel.startOperation(viewModel.Operations, action, logger, null, null, FSharpOption<bool>.Some(((IPrismService)this).HasDeveloperFeature));
+        OperationViewModel operation = Typex_Map_OperationsViewModel.StartOperation(viewModel.Operations, action, logger, null, null, FSharpOption<bool>.Some(((IPrismService)this).HasDeveloperFeature));
         operation.AllowCancel = false;
     }
 
@@ -240,7 +240,7 @@ public sealed partial class PrismService : IPrismService, IRecipient<RemoveAllRe
     {
         var hasDeveloperFeature = ((IPrismService)this).HasDeveloperFeature;
         var check = FuncConvert.FromFunc<OperationViewModel, FSharpAsync<Unit>>(checkLicenseAsync);
-        OperationViewModel operation = Typex_Map_OperationsViewModel.startOperation(viewModel.Operations, check, logger, null, null, FSharpOption<bool>.Some(hasDeveloperFeature));
+        OperationViewModel operation = Typex_Map_OperationsViewModel.StartOperation(viewModel.Operations, check, logger, null, null, FSharpOption<bool>.Some(hasDeveloperFeature));
         operation.AllowCancel = false;
     }
 
@@ -256,7 +256,7 @@ public sealed partial class PrismService : IPrismService, IRecipient<RemoveAllRe
     internal void InitializeRemoveAbandonedTempPackageCacheDirectories()
     {
         var action = FuncConvert.FromFunc<OperationViewModel, FSharpAsync<Unit>>(removeAbandonedTempPackageCacheDirectoriesAsync);
-        OperationViewModel operation = Typex_Map_OperationsViewModel.startOperation(viewModel.Operations, action, logger, null, null, FSharpOption<bool>.Some(((IPrismService)this).HasDeveloperFeature));
+        OperationViewModel operation = Typex_Map_OperationsViewModel.StartOperation(viewModel.Operations, action, logger, null, null, FSharpOption<bool>.Some(((IPrismService)this).HasDeveloperFeature));
         operation.AllowCancel = false;
     }
 
@@ -603,7 +603,7 @@ public sealed partial class PrismService : IPrismService, IRecipient<RemoveAllRe
         {
             AccessControl.Read,
             AccessControl.Write
-        }), null, null, null, null, null));
+        })));
         var cancellation = new CancellationTokenSource();
         var completeProgressViewModel = new ProgressDialogViewModel("Partitioning " + filePath.Name + ".", "Processing object", cancellation);
         FSharpFunc<PackageCacheProcessingStatus, FSharpAsync<Unit>> action = FuncConvert.FromFunc<PackageCacheProcessingStatus, FSharpAsync<Unit>>(status => reportPartitionProgressAsync(completeProgressViewModel, status));

@@ -8,7 +8,7 @@ namespace Vallavan.Prism.WorkspaceSession
     [Serializable]
     [Sealed]
     [CompilationMapping(SourceConstructFlags.ObjectType)]
-    public sealed class WorkspaceMetadataManager
+    public sealed partial class WorkspaceMetadataManager
     {
         /// <summary>
         /// Shared trace for every manager instance.
