@@ -63,7 +63,7 @@ namespace Vallavan.Prism
                             FSharpOption<DispatcherPriority>.Some(DispatcherPriority.Send));
                     }
                 }
-                return Cleanup.Disposable.Sync(FuncConvert.FromAction(() =>
+                return Basis.Cleanup.Disposable.Sync(FuncConvert.FromAction(() =>
                 {
                     lock (gate)
                     {

@@ -17,8 +17,6 @@ namespace Vallavan.Prism
     using Vallavan.Semantics;
 
     using Vallavan.Prism.Mvvm;
-    using Vallavan.Prism.Model;
-    using Vallavan.Prism.SearchReplace;
 
     /// <summary>
     /// Contract for one open workspace window, covering navigation, link resolution, code-line
@@ -27,7 +25,7 @@ namespace Vallavan.Prism
     public interface IAppWorkspace : INotifyPropertyChanged
     {
         IApp Application { get; }
-        Mvvm.Notification.NotificationCollectionViewModel Notifications { get; }
+        Mvvm.ViewModels.Notification.NotificationCollectionViewModel Notifications { get; }
         Window Window { get; }
         void Initialize();
         void Show();
@@ -56,8 +54,8 @@ namespace Vallavan.Prism
         string Source { get; set; }
         FSharpOption<ObjectReference> CurrentObjectReference { get; }
         WorkspaceSymbolIndex SymbolIndex { get; }
-        Index.ObjectIndexNode.ObjectIndexNode<Semantics.NodePath> SymbolIndexNode { get; }
-        Index.ObjectIndexStore Workspace { get; }
+        global::Vallavan.Index.ObjectIndexNode.ObjectIndexNode<Semantics.NodePath> SymbolIndexNode { get; }
+        global::Vallavan.Index.ObjectIndexStore Workspace { get; }
         Syntax.ObjectFilter ObjectFilter { get; }
         FSharpOption<ApplicationVersion> ApplicationVersion { get; }
         void SynchronizationStatusUpdated();

@@ -14,6 +14,9 @@ namespace Vallavan.Prism.ViewModel
         [JetBrains.Annotations.NotNull]
         internal Vallavan.Syntax.Identifier identifier;
 
+        /// <summary>Whether the filter accepts the changed element's name.</summary>
+        public virtual bool Matches(Vallavan.Syntax.IdNameFilter searchExpression) => searchExpression.Matches(this.identifier);
+
     }
 
 }
@@ -27,6 +30,8 @@ namespace Vallavan.Prism.ViewModel
     {
         [JetBrains.Annotations.NotNull]
         internal MoveActionChangeViewModel change;
+
+        public override bool IsHeader => false;
 
     }
 
@@ -42,6 +47,8 @@ namespace Vallavan.Prism.ViewModel
         [JetBrains.Annotations.NotNull]
         internal MoveControlChangeViewModel change;
 
+        public override bool IsHeader => false;
+
     }
 
 }
@@ -55,6 +62,9 @@ namespace Vallavan.Prism.ViewModel
     {
         [JetBrains.Annotations.NotNull]
         internal Vallavan.Syntax.Identifier identifier;
+
+        /// <summary>Whether the filter accepts the changed element's name.</summary>
+        public virtual bool Matches(Vallavan.Syntax.IdNameFilter searchExpression) => searchExpression.Matches(this.identifier);
 
     }
 

@@ -64,6 +64,51 @@ public static class FeedbackClient
         return form;
     }
 
+    internal static void writeBase64Part(StreamWriter writer, string boundary, string contentType, string fileName, ReadOnlySpan<byte> data)
+    {
+        writer.Write("--" + boundary + "\r\n");
+        writer.Write("Content-Type: " + contentType + "; name=\"" + fileName + "\"\r\n");
+        writer.Write("Content-Transfer-Encoding: base64\r\n");
+        writer.Write("Content-Disposition: attachment; filename=\"" + fileName + "\"\r\n\r\n");
+        string encoded = Convert.ToBase64String(data);
+        for (int i = 0; i < encoded.Length; i += 76)
+            writer.Write(encoded.Substring(i, Math.Min(76, encoded.Length - i)) + "\r\n");
+    }
+
+    /// <summary>
+    /// Writes the feedback as an unsent e-mail message (MIME, .eml) to the stream: the message as
+    /// its text, and the log's tail, the attached file, the screenshot and the diagnostics as
+    /// attachments. The caller keeps the stream.
+    /// </summary>
+    public static FSharpAsync<Unit> writeEmlToStreamAsync(Feedback feedback, Stream output) =>
+        FSharpAsync.AwaitTask(Task.Run(async () =>
+        {
+            string boundary = "----=_Feedback_" + Guid.NewGuid().ToString("N");
+            string subject = string.IsNullOrWhiteSpace(feedback.subject) ? "Feedback: " + feedback.productName + " " + feedback.productVersion : feedback.subject;
+            var writer = new StreamWriter(output, new System.Text.UTF8Encoding(false), 4096, leaveOpen: true);
+            writer.Write("X-Unsent: 1\r\n");
+            if (!string.IsNullOrWhiteSpace(feedback.fromEmail))
+                writer.Write("From: " + feedback.fromEmail + "\r\n");
+            writer.Write("Subject: =?utf-8?B?" + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(subject)) + "?=\r\n");
+            writer.Write("MIME-Version: 1.0\r\n");
+            writer.Write("Content-Type: multipart/mixed; boundary=\"" + boundary + "\"\r\n\r\n");
+            writer.Write("--" + boundary + "\r\n");
+            writer.Write("Content-Type: text/plain; charset=utf-8\r\nContent-Transfer-Encoding: base64\r\n\r\n");
+            string body = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(feedback.description ?? ""));
+            for (int i = 0; i < body.Length; i += 76)
+                writer.Write(body.Substring(i, Math.Min(76, body.Length - i)) + "\r\n");
+            if (!feedback.log.IsDefaultOrEmpty)
+                writeBase64Part(writer, boundary, "text/plain", "log.txt", feedback.log.AsSpan());
+            if (!string.IsNullOrEmpty(feedback.attachmentFilePath) && File.Exists(feedback.attachmentFilePath))
+                writeBase64Part(writer, boundary, "application/octet-stream", Path.GetFileName(feedback.attachmentFilePath), File.ReadAllBytes(feedback.attachmentFilePath));
+            if (!feedback.imageAttachmentData.IsDefaultOrEmpty)
+                writeBase64Part(writer, boundary, "image/png", "screenshot.png", feedback.imageAttachmentData.AsSpan());
+            if (!feedback.diagnosticsData.IsDefaultOrEmpty)
+                writeBase64Part(writer, boundary, "application/json", "diagnostics.json", feedback.diagnosticsData.AsSpan());
+            writer.Write("--" + boundary + "--\r\n");
+            await writer.FlushAsync();
+        }));
+
     /// <summary>Posts the feedback to the service; a refusal or an unreachable service fails the workflow.</summary>
     public static FSharpAsync<Unit> sendAsync(Feedback feedback, Uri service, ILogger logger) =>
         FSharpAsync.AwaitTask(Task.Run(async () =>

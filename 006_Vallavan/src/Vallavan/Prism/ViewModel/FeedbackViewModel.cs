@@ -9,7 +9,6 @@ namespace Vallavan.Prism.ViewModel {
   using Vallavan.Prism.Automation;
   using Vallavan.Prism.Mvvm.ViewModels.Windows;
   using Vallavan.Services.Feedback;
-  using Vallavan.Services.Licensing;
   using System;
   using System.Collections.Generic;
   using System.Collections.Immutable;
@@ -21,7 +20,7 @@ namespace Vallavan.Prism.ViewModel {
   using System.Windows.Media.Imaging;
   
   [Serializable]
-  public sealed class FeedbackViewModel : WindowViewModel {
+  public sealed partial class FeedbackViewModel : WindowViewModel {
     internal FeedbackServices services;
     
     internal FSharpRef<FeedbackViewModel> @this;
@@ -330,19 +329,19 @@ namespace Vallavan.Prism.ViewModel {
     
     public IRelayCommand<object> RemoveLogCommand {
       get {
-        return Command.Sync<object>(new FeedbackModule.RemoveLog(this), null);
+        return Command.Sync<object>(new Closures.Feedback.ExcludeLogFile { @this = this }, null);
       }
     }
     
     public IRelayCommand<object> IncludeLogCommand {
       get {
-        return Command.Sync<object>(new FeedbackModule.IncludeLog(this), null);
+        return Command.Sync<object>(new Closures.Feedback.IncludeLogFile { @this = this }, null);
       }
     }
     
     public IRelayCommand<object> OpenLogCommand {
       get {
-        return Command.Sync<object>(new FeedbackModule.OpenLog(this), null);
+        return Command.Sync<object>(new Closures.Feedback.OpenLog(this), null);
       }
     }
     
@@ -423,14 +422,14 @@ namespace Vallavan.Prism.ViewModel {
     
     public IRelayCommand<object> AttachCommand {
       get {
-        return Command.Sync<object>(new FeedbackModule.Attach(this), null);
+        return Command.Sync<object>(new Closures.Feedback.PickAttachment { @this = this }, null);
       }
     }
     
     public void AttachDroppedFiles(IEnumerable<string> paths) {
       // Only the first path that passes IsAttachablePath is used. If none passes, the current
       // attachment stays.
-      FSharpOption<string> found = SeqModule.TryFind<string>(FeedbackModule.IsAttachablePath.Instance, paths);
+      FSharpOption<string> found = SeqModule.TryFind<string>(new Closures.Feedback.FileExists(), paths);
       if ((found != null)) {
         this.AttachmentFilePath = found.Value;
         return;
@@ -439,7 +438,7 @@ namespace Vallavan.Prism.ViewModel {
     
     public IRelayCommand<object> RemoveAttachmentCommand {
       get {
-        return Command.Sync<object>(new FeedbackModule.RemoveAttachment(this), null);
+        return Command.Sync<object>(new Closures.Feedback.ClearAttachment { @this = this }, null);
       }
     }
     
@@ -519,7 +518,7 @@ namespace Vallavan.Prism.ViewModel {
     
     public IRelayCommand<object> RemoveScreenshotCommand {
       get {
-        return Command.Sync<object>(new FeedbackModule.RemoveScreenshot(this), null);
+        return Command.Sync<object>(new Closures.Feedback.ClearScreenshot { @this = this }, null);
       }
     }
     
@@ -564,19 +563,19 @@ namespace Vallavan.Prism.ViewModel {
     
     public IRelayCommand<object> OpenDiagnosticsCommand {
       get {
-        return Command.Sync<object>(new FeedbackModule.OpenDiagnostics(this), null);
+        return Command.Sync<object>(new Closures.Feedback.ViewDiagnostics(this), null);
       }
     }
     
     public IRelayCommand<object> RemoveDiagnosticsCommand {
       get {
-        return Command.Sync<object>(new FeedbackModule.RemoveDiagnostics(this), null);
+        return Command.Sync<object>(new Closures.Feedback.ExcludeDiagnostics { @this = this }, null);
       }
     }
     
     public IRelayCommand<object> IncludeDiagnosticsCommand {
       get {
-        return Command.Sync<object>(new FeedbackModule.IncludeDiagnostics(this), null);
+        return Command.Sync<object>(new Closures.Feedback.IncludeDiagnostics { @this = this }, null);
       }
     }
     
@@ -647,11 +646,11 @@ namespace Vallavan.Prism.ViewModel {
     public FSharpList<string> ContextLines {
       get {
         ListCollector<string> lines = new Microsoft.FSharp.Core.CompilerServices.ListCollector<string>();
-        lines.Add((this.services.appName + (" " + this.services.appVersion)));
+        lines.Add((this.services.ProductName + (" " + this.services.ProductVersion)));
         lines.Add((("OS: " + RuntimeInformation.OSDescription) + (" (" + System.Runtime.InteropServices.RuntimeInformation.OSArchitecture.ToString() + ")")));
         lines.Add((".NET: " + RuntimeInformation.FrameworkDescription));
-        lines.Add(("Licence: " + FeedbackDialog.licenceDescription(this.services.licenceStatus)));
-        FSharpOption<string> origin = this.services.origin;
+        lines.Add(("Licence: " + FeedbackDialog.licenceDescription(this.services.LicenseStatus)));
+        FSharpOption<string> origin = this.services.Origin;
         if ((origin != null)) {
           string source = origin.Value;
           // An origin that is blank or whitespace adds no line.
@@ -659,14 +658,14 @@ namespace Vallavan.Prism.ViewModel {
             lines.Add(("Opened from: " + source));
           }
         }
-        lines.AddMany(ListModule.Map<WorkspaceSummary, string>(FeedbackModule.WorkspaceLine.Instance, this.workspaces));
+        lines.AddMany(ListModule.Map<WorkspaceSummary, string>(new Closures.Feedback.WorkspaceLine(), this.workspaces));
         FSharpOption<RecordedFailure> error = this.lastError;
         if ((error != null)) {
           // The last error goes into the context only when diagnostics are included, so excluding
           // them also drops it from the message.
           if (this.includeDiagnostics) {
             RecordedFailure failure = error.Value;
-            lines.Add(ReportedFailures.errorLine(this.services.timeProvider, failure));
+            lines.Add(ReportedFailures.errorLine(this.services.Clock, failure));
           }
         }
         return lines.Close();
@@ -711,7 +710,7 @@ namespace Vallavan.Prism.ViewModel {
         // The layout is an optional "Feedback type:" line and a blank line, then the trimmed
         // description, a blank line, a "--" separator, and one line per context entry. description
         // must not be null.
-        message.Append("Feedback type: ").AppendLine(kind.Value.value).AppendLine();
+        message.Append("Feedback type: ").AppendLine(kind.Value.Title).AppendLine();
       }
       message.AppendLine(this.description.Trim()).AppendLine().AppendLine("--");
       FSharpList<string> current = this.ContextLines;
@@ -784,7 +783,7 @@ namespace Vallavan.Prism.ViewModel {
     
     public IRelayCommand<object> EmailUsCommand {
       get {
-        return Command.Sync<object>(new FeedbackModule.EmailUs(this), null);
+        return Command.Sync<object>(new Closures.Feedback.OpenMailClient(this), null);
       }
     }
     
@@ -792,10 +791,10 @@ namespace Vallavan.Prism.ViewModel {
       if (this.includeLogFile) {
         // The log tail is collected again at send time, so the log that is sent is current. This
         // also replaces the stored tail that LogSizeText and the totals read.
-        this.logTail = this.services.collectLogTail.Invoke(null);
+        this.logTail = this.services.ReadLogTail.Invoke(null);
       }
-      string appName = this.services.appName;
-      string appVersion = this.services.appVersion;
+      string appName = this.services.ProductName;
+      string appVersion = this.services.ProductVersion;
       string message = this.ComposeMessage();
       string replyAddress = this.ReplyAddress;
       ImmutableArray<byte> log;
@@ -828,7 +827,7 @@ namespace Vallavan.Prism.ViewModel {
     }
     
     internal void Remember() {
-      FSharpFunc<System.Tuple<string, bool>, Unit> remember = this.services.remember;
+      FSharpFunc<System.Tuple<string, bool>, Unit> remember = this.services.SaveReplyAddress;
       string typed;
       if (this.rememberEmail) {
         // When remembering is off, an empty address is stored together with false.
@@ -840,29 +839,29 @@ namespace Vallavan.Prism.ViewModel {
       remember.Invoke(new System.Tuple<string, bool>(typed, this.rememberEmail));
       // Telemetry is only ever switched on here, and leaving the box unchecked calls nothing.
       if (this.shareTelemetry) {
-        this.services.setShareTelemetry.Invoke(null);
+        this.services.AllowTelemetry.Invoke(null);
         return;
       }
     }
     
     public FSharpAsync<Unit> SendAsync() {
-      return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new FeedbackModule.SendBody(this));
+      return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new Closures.Feedback.SendAsyncBody { @this = this });
     }
     
     public IAsyncRelayCommand<object> SendCommand {
       get {
-        return Command.Async<object>(new FeedbackModule.Send(this), FSharpOption<FSharpFunc<object, bool>>.Some(new FeedbackModule.CanSendCheck(this)));
+        return Command.Async<object>(new Closures.Feedback.SendCommand { @this = this }, FSharpOption<FSharpFunc<object, bool>>.Some(new Closures.Feedback.CanSendCommand { @this = this }));
       }
     }
     
     public IAsyncRelayCommand<object> SaveEmlCommand {
       get {
-        return Command.Async<object>(new FeedbackModule.SaveEml(this), null);
+        return Command.Async<object>(new Closures.Feedback.SaveAsEmailCommand { @this = this }, null);
       }
     }
     
     public static FeedbackServices Live(IPrismService context, FSharpOption<string> origin) {
-      return new Vallavan.Prism.ViewModel.FeedbackServices("Prism for AL", typeof(Vallavan.Basis.PrismEnv).Assembly.GetName().Version.ToString(3), context.LicenseStatus, origin, TimeProvider.System, FeedbackModule.LiveService06.Instance, FeedbackModule.LiveService07.Instance, new FeedbackModule.LiveService08(context), FeedbackModule.LiveService09.Instance, FeedbackModule.LiveService10.Instance, new FeedbackModule.CollectLogTail(context), new FeedbackModule.LiveService12(context), FeedbackModule.LiveService13.Instance, new FeedbackModule.LiveService14(context), new FeedbackModule.LiveService15(context), FeedbackModule.LiveService16.Instance, new FeedbackModule.LiveService17(context), FeedbackModule.LiveService18.Instance, FeedbackModule.RememberEmail.Instance, FeedbackModule.LiveService20.Instance, FeedbackModule.SetShareTelemetry.Instance, new FeedbackModule.LiveService22(context), new FeedbackModule.LiveService23(context), new FeedbackModule.LiveService24(context));
+      return new Vallavan.Prism.ViewModel.FeedbackServices("Prism for AL", typeof(Vallavan.Basis.PrismEnv).Assembly.GetName().Version.ToString(3), context.LicenseStatus, origin, TimeProvider.System, new Closures.Feedback.LastError(), new Closures.Feedback.LastLoadFailure(), new Closures.Feedback.WorkspaceSummaries(context), new Closures.Feedback.ChangedSettings(), new Closures.Feedback.OpenDiagnosticsFile(), new Closures.Feedback.LogTail(context), new Closures.Feedback.OpenLogFile(context), new Closures.Feedback.ClipboardPng(), new Closures.Feedback.ChooseAttachmentFile(context), new Closures.Feedback.SaveEml(context), new Closures.Feedback.OpenMailto(), new Closures.Feedback.SendWithBusyCursor(context), new Closures.Feedback.ReadReplyEmail(), new Closures.Feedback.SaveReplyEmail(), new Closures.Feedback.TelemetryAllowed(), new Closures.Feedback.AllowTelemetry(), new Closures.Feedback.NotifySent(context), new Closures.Feedback.NotifySaved(context), new Closures.Feedback.LogError(context));
     }
   }
 }

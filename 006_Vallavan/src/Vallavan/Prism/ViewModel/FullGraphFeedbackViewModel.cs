@@ -50,6 +50,7 @@ public sealed partial class FullGraphFeedbackViewModel : Mvvm.ViewModels.ViewMod
 {
     internal readonly FullGraphFeedbackServices services;
     internal static Vallavan.Basis.Trace<FullGraphFeedbackViewModel> trace;
+    internal static int jgz;
 
     internal string text;
     internal bool isOpen;
@@ -123,7 +124,7 @@ public sealed partial class FullGraphFeedbackViewModel : Mvvm.ViewModels.ViewMod
     /// </summary>
     public IAsyncRelayCommand<object?> SendCommand =>
         Command.Async<object?>(
-            FuncConvert.FromFunc<object?, Task>(async _ =>
+            FuncConvert.FromFunc<object?, FSharpAsync<Unit>>(_ => FSharpAsync.AwaitTask(new Func<Task>(async () =>
             {
                 // Set before any await so the can-execute check turns false at once and a second
                 // click cannot start a second send.
@@ -147,7 +148,7 @@ public sealed partial class FullGraphFeedbackViewModel : Mvvm.ViewModels.ViewMod
                     // well as after success.
                     this.IsSending = false;
                 }
-            }),
+            })())),
             FSharpOption<FSharpFunc<object?, bool>>.Some(
                 FuncConvert.FromFunc<object?, bool>(_ => this.HasSent == false && !this.IsSending)));
 }

@@ -32,6 +32,14 @@ namespace Vallavan.Prism.ViewModel
 
         internal ObservableCollection<string> errors = new ObservableCollection<string>();
 
+        /// <summary>A progress dialog with its window title and label; cancelling cancels the given source.</summary>
+        public ProgressDialogViewModel(string title, string label, CancellationTokenSource cancellation)
+        {
+            this.windowTitle = title;
+            this.label = label;
+            this.cts = cancellation;
+        }
+
         // UI Controls
 
         public string Label
@@ -207,12 +215,12 @@ namespace Vallavan.Prism.ViewModel
 
         // Commands
 
-        public IRelayCommand<object> CancelCommand => Command.Sync<object>(_ => cts.Cancel(), null);
+        public IRelayCommand<object> CancelCommand => Command.Sync<object>(FuncConvert.FromAction<object>(_ => cts.Cancel()), null);
 
-        public IRelayCommand<object> CopyCommand => Command.Sync<object>(_ =>
+        public IRelayCommand<object> CopyCommand => Command.Sync<object>(FuncConvert.FromAction<object>(_ =>
         {
-            foreach (var line in errors) Clipboard.trySetText(line);
-        }, null);
+            foreach (var line in errors) global::Vallavan.Prism.Commands.Clipboard.copy(line);
+        }), null);
 
         void IDisposable.Dispose()
         {

@@ -18,6 +18,7 @@ using Vallavan.Services.FeatureTelemetry;
 using static Microsoft.FSharp.Core.ExtraTopLevelOperators;
 using static Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions;
 using static Vallavan.Prism.ReportedFailures;
+using Vallavan.Basis.Application;
 using static Vallavan.Services.Feedback.FeedbackClient;
 
 namespace Vallavan.Prism.ViewModel.Closures
@@ -99,7 +100,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 
 			public override Unit Invoke(object _)
 			{
-				return this.@_.services.jgf.Invoke(null);
+				return this.@_.services.OpenLog.Invoke(null);
 			}
 		}
 
@@ -110,7 +111,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 
 			public override Unit Invoke(object _)
 			{
-				FSharpOption<string> chosen = this.@this.services.jgh.Invoke(null);
+				FSharpOption<string> chosen = this.@this.services.ChooseFile.Invoke(null);
 
 				// None from the picker means it was cancelled. The existing attachment path is
 				// then kept rather than cleared.
@@ -190,7 +191,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 
 			public override Unit Invoke(object _)
 			{
-				return this.@_.services.jgd.Invoke(this.@_.diagnostics);
+				return this.@_.services.OpenDiagnostics.Invoke(this.@_.diagnostics);
 			}
 		}
 
@@ -247,7 +248,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 
 			public override Unit Invoke(object _)
 			{
-				return this.@_.services.jgj.Invoke(null);
+				return this.@_.services.EmailUs.Invoke(null);
 			}
 		}
 
@@ -281,6 +282,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 		[Serializable]
 		internal sealed class SendWithSpan : FSharpFunc<Activity, FSharpAsync<Unit>>
 		{
+			internal SendWithSpan(FeedbackViewModel @this) { this.@this = @this; }
 			public FeedbackViewModel @this;
 
 			public override FSharpAsync<Unit> Invoke(Activity span)
@@ -303,6 +305,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 		[Serializable]
 		internal sealed class SendTryFinally : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
 		{
+			internal SendTryFinally(FeedbackViewModel @this, FSharpAsync<Unit> computation) { this.@this = @this; this.computation = computation; }
 			public FeedbackViewModel @this;
 
 			[DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -318,6 +321,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 		[Serializable]
 		internal sealed class SendErrorHandler : FSharpFunc<Exception, FSharpOption<FSharpAsync<Unit>>>
 		{
+			internal SendErrorHandler(FeedbackViewModel @this, Activity span) { this.@this = @this; this.span = span; }
 			public FeedbackViewModel @this;
 
 			public Activity span;
@@ -334,7 +338,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 				// user can act on it by removing an attachment.
 				if (x is FeedbackSizeExceededException)
 				{
-					Typex_OTel.__n700a802be56b8732f79b311e(span, x);
+					Typex_OTel.RecordException(span, x);
 					this.@this.SetSendError("Your feedback is larger than the service accepts. Remove an attachment, then send again.");
 
 					handled = DefaultAsyncBuilder.Zero();
@@ -344,8 +348,8 @@ namespace Vallavan.Prism.ViewModel.Closures
 					// Every other failure is recorded on the span and logged through the
 					// error-logging service. The user's text is kept so they can retry or fall
 					// back to e-mail.
-					Typex_OTel.__n700a802be56b8732f79b311e(span, x);
-					FSharpFunc<Exception, string>.InvokeFast<Unit>(this.@this.services.jgr, x, "Error sending feedback");
+					Typex_OTel.RecordException(span, x);
+					FSharpFunc<Exception, string>.InvokeFast<Unit>(this.@this.services.LogError, x, "Error sending feedback");
 					this.@this.SetSendError("Couldn't send your feedback. Your text is kept: try again, or save it as an e-mail and send it yourself.");
 
 					handled = DefaultAsyncBuilder.Zero();
@@ -358,6 +362,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 		[Serializable]
 		internal sealed class SendTryWith : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
 		{
+			internal SendTryWith(FeedbackViewModel @this, Activity span, FSharpAsync<Unit> computation) { this.@this = @this; this.span = span; this.computation = computation; }
 			public FeedbackViewModel @this;
 
 			public Activity span;
@@ -374,6 +379,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 		[Serializable]
 		internal sealed class SendGuarded : FSharpFunc<Unit, FSharpAsync<Unit>>
 		{
+			internal SendGuarded(FeedbackViewModel @this, Activity span) { this.@this = @this; this.span = span; }
 			public FeedbackViewModel @this;
 
 			public Activity span;
@@ -389,6 +395,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 		[Serializable]
 		internal sealed class AfterSent : FSharpFunc<Unit, FSharpAsync<Unit>>
 		{
+			internal AfterSent(FeedbackViewModel @this) { this.@this = @this; }
 			public FeedbackViewModel @this;
 
 			public override FSharpAsync<Unit> Invoke(Unit _)
@@ -398,7 +405,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 				// notification, so the notification does not appear over an open dialog.
 				this.@this.Remember();
 				this.@this.CloseWindow();
-				this.@this.services.jgp.Invoke(null);
+				this.@this.services.Thank.Invoke(null);
 
 				return DefaultAsyncBuilder.Zero();
 			}
@@ -407,6 +414,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 		[Serializable]
 		internal sealed class BindSent : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
 		{
+			internal BindSent(FeedbackViewModel @this, FSharpAsync<Unit> computation) { this.@this = @this; this.computation = computation; }
 			public FeedbackViewModel @this;
 
 			[DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -421,13 +429,14 @@ namespace Vallavan.Prism.ViewModel.Closures
 		[Serializable]
 		internal sealed class SendFeedback : FSharpFunc<Unit, FSharpAsync<Unit>>
 		{
+			internal SendFeedback(FeedbackViewModel @this) { this.@this = @this; }
 			public FeedbackViewModel @this;
 
 			public override FSharpAsync<Unit> Invoke(Unit _)
 			{
 				// GetFeedback is called when the delayed body starts, not when the command is
 				// created. Edits made up to the moment Send is pressed are therefore included.
-				FSharpAsync<Unit> send = this.@this.services.jgk.Invoke(this.@this.GetFeedback());
+				FSharpAsync<Unit> send = this.@this.services.Send.Invoke(this.@this.GetFeedback());
 
 				return AsyncPrimitives.MakeAsync<Unit>(new BindSent(this.@this, send));
 			}
@@ -436,6 +445,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 		[Serializable]
 		internal sealed class ResetSending : FSharpFunc<Unit, Unit>
 		{
+			internal ResetSending(FeedbackViewModel @this) { this.@this = @this; }
 			public FeedbackViewModel @this;
 
 			public override Unit Invoke(Unit _)
@@ -484,11 +494,12 @@ namespace Vallavan.Prism.ViewModel.Closures
 		[Serializable]
 		internal sealed class SaveErrorHandler : FSharpFunc<Exception, FSharpOption<FSharpAsync<Unit>>>
 		{
+			internal SaveErrorHandler(FeedbackViewModel @this) { this.@this = @this; }
 			public FeedbackViewModel @this;
 
 			public override FSharpOption<FSharpAsync<Unit>> Invoke(Exception ex)
 			{
-				FSharpFunc<Exception, string>.InvokeFast<Unit>(this.@this.services.jgr, ex, "Error saving feedback as an e-mail");
+				FSharpFunc<Exception, string>.InvokeFast<Unit>(this.@this.services.LogError, ex, "Error saving feedback as an e-mail");
 				// Unlike the send path, the exception message is shown to the user, because save
 				// failures are local file errors they can usually act on.
 				this.@this.SetSendError("Couldn't save the e-mail. " + ex.Message);
@@ -500,6 +511,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 		[Serializable]
 		internal sealed class SaveTryWith : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
 		{
+			internal SaveTryWith(FeedbackViewModel @this, FSharpAsync<Unit> computation) { this.@this = @this; this.computation = computation; }
 			public FeedbackViewModel @this;
 
 			[DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -514,6 +526,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 		[Serializable]
 		internal sealed class SaveGuarded : FSharpFunc<Unit, FSharpAsync<Unit>>
 		{
+			internal SaveGuarded(FeedbackViewModel @this) { this.@this = @this; }
 			public FeedbackViewModel @this;
 
 			public override FSharpAsync<Unit> Invoke(Unit _)
@@ -527,6 +540,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 		[Serializable]
 		internal sealed class AfterSaved : FSharpFunc<FSharpOption<string>, FSharpAsync<Unit>>
 		{
+			internal AfterSaved(FeedbackViewModel @this) { this.@this = @this; }
 			public FeedbackViewModel @this;
 
 			public override FSharpAsync<Unit> Invoke(FSharpOption<string> saved)
@@ -546,7 +560,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 					// notify.
 					this.@this.Remember();
 					this.@this.CloseWindow();
-					this.@this.services.jgq.Invoke(filePath);
+					this.@this.services.Saved.Invoke(filePath);
 
 					return DefaultAsyncBuilder.Zero();
 				}
@@ -558,6 +572,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 		[Serializable]
 		internal sealed class BindSaved : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
 		{
+			internal BindSaved(FeedbackViewModel @this, FSharpAsync<FSharpOption<string>> computation) { this.@this = @this; this.computation = computation; }
 			public FeedbackViewModel @this;
 
 			[DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -572,11 +587,12 @@ namespace Vallavan.Prism.ViewModel.Closures
 		[Serializable]
 		internal sealed class SaveFeedback : FSharpFunc<Unit, FSharpAsync<Unit>>
 		{
+			internal SaveFeedback(FeedbackViewModel @this) { this.@this = @this; }
 			public FeedbackViewModel @this;
 
 			public override FSharpAsync<Unit> Invoke(Unit _)
 			{
-				FSharpAsync<FSharpOption<string>> save = this.@this.services.jgi.Invoke(this.@this.GetFeedback());
+				FSharpAsync<FSharpOption<string>> save = this.@this.services.SaveEml.Invoke(this.@this.GetFeedback());
 
 				return AsyncPrimitives.MakeAsync<Unit>(new BindSaved(this.@this, save));
 			}
@@ -592,7 +608,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 
 			public override FSharpOption<RecordedFailure> Invoke(Unit _)
 			{
-				return lastErrorRecorded();
+				return ReportedFailures.lastError;
 			}
 
 			internal static readonly LastError Instance = new LastError();
@@ -608,7 +624,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 
 			public override FSharpOption<RecordedFailure> Invoke(Unit _)
 			{
-				return lastLoadFailureRecorded();
+				return ReportedFailures.lastLoadFailure;
 			}
 
 			internal static readonly LastLoadFailure Instance = new LastLoadFailure();
@@ -854,7 +870,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 			{
 				// The save target is asked for synchronously when the delayed body runs.
 				// Cancelling returns None straight away, and no stream is opened.
-				FSharpOption<FileInfo> target = Typex_IDialogService.nsz(context.DialogService, "Save feedback as an e-mail", ".eml", "E-mail message (*.eml)|*.eml", null, null);
+				FSharpOption<FileInfo> target = Typex_IDialogService.TrySaveFileDialog(context.DialogService, "Save feedback as an e-mail", ".eml", "E-mail message (*.eml)|*.eml", null, null);
 
 				if (target is null)
 				{
@@ -869,7 +885,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 
 					// The stream is opened before the write computation is built, so it exists
 					// whenever the cleanup computation is wired up to dispose it.
-					Stream s = Typex_IO_Types.__nc7d2ffc679c51665947c4a58(file.FullName);
+					Stream s = File.Create(file.FullName);
 
 					FSharpAsync<FSharpOption<string>> write;
 
@@ -930,6 +946,12 @@ namespace Vallavan.Prism.ViewModel.Closures
 			{
 				this.stream = stream;
 			}
+
+			public override FSharpAsync<Unit> Invoke(Unit _)
+			{
+				this.stream.Dispose();
+				return DefaultAsyncBuilder.Zero();
+			}
 		}
 
 		/// <summary>
@@ -937,6 +959,44 @@ namespace Vallavan.Prism.ViewModel.Closures
 		/// combines it with the main result. The type parameters carry the main result's three
 		/// cases.
 		/// </summary>
+		/// <summary>
+		/// Hands the main result on once the compensation has run: a main error or cancellation
+		/// goes on as it is; after a value, a failed or cancelled compensation is reported as the
+		/// error, else the value goes on.
+		/// </summary>
+		internal static void settle<TValue, TError, TCancel, TCompError, TCompCancel>(FSharpChoice<TValue, TError, TCancel> result, FSharpChoice<Unit, TCompError, TCompCancel> compensation, FSharpFunc<TValue, Unit> onNext, FSharpFunc<Exception, Unit> onError, FSharpFunc<TCancel, Unit> onCancel)
+			where TError : Exception where TCompError : Exception where TCompCancel : Exception
+		{
+			switch (result)
+			{
+				case FSharpChoice<TValue, TError, TCancel>.Choice2Of3 error:
+					onError.Invoke(error.Item);
+					break;
+				case FSharpChoice<TValue, TError, TCancel>.Choice3Of3 cancel:
+					onCancel.Invoke(cancel.Item);
+					break;
+				case FSharpChoice<TValue, TError, TCancel>.Choice1Of3 value:
+					if (compensation is FSharpChoice<Unit, TCompError, TCompCancel>.Choice2Of3 failed)
+						onError.Invoke(failed.Item);
+					else if (compensation is FSharpChoice<Unit, TCompError, TCompCancel>.Choice3Of3 cancelled)
+						onError.Invoke(cancelled.Item);
+					else
+						onNext.Invoke(value.Item);
+					break;
+			}
+		}
+
+		/// <summary>Runs the compensation, then hands the main result on (settle).</summary>
+		internal static void compensate<TValue, TError, TCancel>(FSharpAsync<Unit> compensation, FSharpChoice<TValue, TError, TCancel> result, FSharpFunc<TValue, Unit> onNext, FSharpFunc<Exception, Unit> onError, FSharpFunc<TCancel, Unit> onCancel)
+			where TError : Exception
+		{
+			FSharpAsync.StartWithContinuations<Unit>(compensation,
+				new CompensationDone<TValue, TError, TCancel>(result, onNext, onError, onCancel),
+				new CompensationFailed<TValue, TError, TCancel>(result, onNext, onError, onCancel),
+				new CompensationCancelled<TValue, TError, TCancel>(result, onNext, onError, onCancel),
+				null);
+		}
+
 		[Serializable]
 		internal sealed class CompensationDone<TValue, TError, TCancel> : FSharpFunc<Unit, Unit> where TError : Exception
 		{
@@ -965,7 +1025,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 			{
 				// Signals that the compensation finished normally. The original result held in
 				// compResult is then passed to the matching continuation.
-				af.ae.Feedback.mqz<TValue, TError, TCancel, Exception, Exception>(compResult, FSharpChoice<Unit, Exception, Exception>.NewChoice1Of3(null), onNext, onError, onCancel);
+				settle<TValue, TError, TCancel, Exception, Exception>(compResult, FSharpChoice<Unit, Exception, Exception>.NewChoice1Of3(null), onNext, onError, onCancel);
 
 				return null;
 			}
@@ -999,7 +1059,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 			{
 				// The compensation itself failed. That failure is passed along together with the
 				// original result, so the combiner can decide which one to report.
-				af.ae.Feedback.mqz<TValue, TError, TCancel, Exception, Exception>(compResult, FSharpChoice<Unit, Exception, Exception>.NewChoice2Of3(exn), onNext, onError, onCancel);
+				settle<TValue, TError, TCancel, Exception, Exception>(compResult, FSharpChoice<Unit, Exception, Exception>.NewChoice2Of3(exn), onNext, onError, onCancel);
 
 				return null;
 			}
@@ -1033,7 +1093,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 			{
 				// The compensation was cancelled. The cancellation is passed along with the
 				// original result, in the same way as the other two outcomes.
-				af.ae.Feedback.mqz<TValue, TError, TCancel, Exception, OperationCanceledException>(compResult, FSharpChoice<Unit, Exception, OperationCanceledException>.NewChoice3Of3(exn), onNext, onError, onCancel);
+				settle<TValue, TError, TCancel, Exception, OperationCanceledException>(compResult, FSharpChoice<Unit, Exception, OperationCanceledException>.NewChoice3Of3(exn), onNext, onError, onCancel);
 
 				return null;
 			}
@@ -1065,7 +1125,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 
 			public override Unit Invoke(FSharpOption<string> x)
 			{
-				af.ae.Feedback.mra<FSharpOption<string>, Exception, OperationCanceledException>(compensation, FSharpChoice<FSharpOption<string>, Exception, OperationCanceledException>.NewChoice1Of3(x), onNext, onError, onCancel);
+				compensate<FSharpOption<string>, Exception, OperationCanceledException>(compensation, FSharpChoice<FSharpOption<string>, Exception, OperationCanceledException>.NewChoice1Of3(x), onNext, onError, onCancel);
 
 				return null;
 			}
@@ -1097,7 +1157,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 
 			public override Unit Invoke(Exception exn)
 			{
-				af.ae.Feedback.mra<FSharpOption<string>, Exception, OperationCanceledException>(compensation, FSharpChoice<FSharpOption<string>, Exception, OperationCanceledException>.NewChoice2Of3(exn), onNext, onError, onCancel);
+				compensate<FSharpOption<string>, Exception, OperationCanceledException>(compensation, FSharpChoice<FSharpOption<string>, Exception, OperationCanceledException>.NewChoice2Of3(exn), onNext, onError, onCancel);
 
 				return null;
 			}
@@ -1129,7 +1189,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 
 			public override Unit Invoke(OperationCanceledException exn)
 			{
-				af.ae.Feedback.mra<FSharpOption<string>, Exception, OperationCanceledException>(compensation, FSharpChoice<FSharpOption<string>, Exception, OperationCanceledException>.NewChoice3Of3(exn), onNext, onError, onCancel);
+				compensate<FSharpOption<string>, Exception, OperationCanceledException>(compensation, FSharpChoice<FSharpOption<string>, Exception, OperationCanceledException>.NewChoice3Of3(exn), onNext, onError, onCancel);
 
 				return null;
 			}
@@ -1190,7 +1250,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 			{
 				// Start is deferred until the ambient cancellation token is known, so the inner
 				// write honours the same token as the surrounding workflow.
-				return FSharpAsync.FromContinuations<FSharpOption<string>>(af.ae.Feedback.mrb(computation, compensation, ct));
+				return FSharpAsync.FromContinuations<FSharpOption<string>>(new StartSave(computation, compensation, ct));
 			}
 		}
 
@@ -1535,7 +1595,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 				// count as a send.
 				FeatureTelemetry.Trigger(TelemetryEventKind.SendFeedback, null, null, null);
 
-				NotificationViewModel notification = Typex_Map_NotificationViewModel.nwn(context.Notifications, "Feedback sent", FSharpOption<string>.Some("Thanks for your feedback."), null, null, null, null, null);
+				NotificationViewModel notification = Typex_Map_NotificationViewModel.SuccessTrace(context.Notifications, "Feedback sent", FSharpOption<string>.Some("Thanks for your feedback."), null, null, null, null, null);
 
 				return null;
 			}
@@ -1556,7 +1616,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 			{
 				// The message names the file returned by the save step, which is a bare name
 				// rather than a path.
-				NotificationViewModel notification = Typex_Map_NotificationViewModel.nwn(context.Notifications, "Feedback saved", FSharpOption<string>.Some("Open " + fileName + " in your mail client and send it to " + "feedback@vendor.example" + "."), null, null, null, null, null);
+				NotificationViewModel notification = Typex_Map_NotificationViewModel.SuccessTrace(context.Notifications, "Feedback saved", FSharpOption<string>.Some("Open " + fileName + " in your mail client and send it to " + "feedback@vendor.example" + "."), null, null, null, null, null);
 
 				return null;
 			}
@@ -1650,7 +1710,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 
 			public override Unit Invoke(Unit _)
 			{
-				NotificationViewModel notification = Typex_Map_NotificationViewModel.nwn(context.Notifications, "Feedback sent", FSharpOption<string>.Some("Thank you, this helps us decide the full graph's future."), null, null, null, null, null);
+				NotificationViewModel notification = Typex_Map_NotificationViewModel.SuccessTrace(context.Notifications, "Feedback sent", FSharpOption<string>.Some("Thank you, this helps us decide the full graph's future."), null, null, null, null, null);
 
 				return null;
 			}
@@ -1673,7 +1733,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 				// form stays open because its state is not touched here.
 				Typex_ILogger.__n53029882100f748671efe218(context.Logger, ex, "Error sending full graph feedback", Array.Empty<object>());
 
-				NotificationViewModel notification = Typex_Map_NotificationViewModel.nwr(context.Notifications, "Error sending feedback", FSharpOption<string>.Some("Please try again. If the error persists, then please send an email to feedback@vendor.example"), null, null, null, null, null);
+				NotificationViewModel notification = Typex_Map_NotificationViewModel.ErrorTrace(context.Notifications, "Error sending feedback", FSharpOption<string>.Some("Please try again. If the error persists, then please send an email to feedback@vendor.example"), null, null, null, null, null);
 
 				return null;
 			}
@@ -1718,6 +1778,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 		[Serializable]
 		internal sealed class FullGraphSendWithSpan : FSharpFunc<Activity, FSharpAsync<Unit>>
 		{
+			internal FullGraphSendWithSpan(FullGraphFeedbackViewModel @this) { this.@this = @this; }
 			public FullGraphFeedbackViewModel @this;
 
 			public override FSharpAsync<Unit> Invoke(Activity span)
@@ -1735,6 +1796,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 		[Serializable]
 		internal sealed class FullGraphTryFinally : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
 		{
+			internal FullGraphTryFinally(FullGraphFeedbackViewModel @this, FSharpAsync<Unit> computation) { this.@this = @this; this.computation = computation; }
 			public FullGraphFeedbackViewModel @this;
 
 			[DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -1749,16 +1811,17 @@ namespace Vallavan.Prism.ViewModel.Closures
 		[Serializable]
 		internal sealed class FullGraphErrorHandler : FSharpFunc<Exception, FSharpOption<FSharpAsync<Unit>>>
 		{
+			internal FullGraphErrorHandler(FullGraphFeedbackViewModel @this, Activity span) { this.@this = @this; this.span = span; }
 			public FullGraphFeedbackViewModel @this;
 
 			public Activity span;
 
 			public override FSharpOption<FSharpAsync<Unit>> Invoke(Exception ex)
 			{
-				Typex_OTel.__n700a802be56b8732f79b311e(span, ex);
+				Typex_OTel.RecordException(span, ex);
 				// The error goes to the span and to the reporting service, and is then swallowed.
 				// The finally block above still clears IsSending.
-				this.@this.services.jgy.Invoke(ex);
+				this.@this.services.ReportError.Invoke(ex);
 
 				return FSharpOption<FSharpAsync<Unit>>.Some(DefaultAsyncBuilder.Zero());
 			}
@@ -1767,6 +1830,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 		[Serializable]
 		internal sealed class FullGraphTryWith : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
 		{
+			internal FullGraphTryWith(FullGraphFeedbackViewModel @this, Activity span, FSharpAsync<Unit> computation) { this.@this = @this; this.span = span; this.computation = computation; }
 			public FullGraphFeedbackViewModel @this;
 
 			public Activity span;
@@ -1783,6 +1847,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 		[Serializable]
 		internal sealed class FullGraphGuarded : FSharpFunc<Unit, FSharpAsync<Unit>>
 		{
+			internal FullGraphGuarded(FullGraphFeedbackViewModel @this, Activity span) { this.@this = @this; this.span = span; }
 			public FullGraphFeedbackViewModel @this;
 
 			public Activity span;
@@ -1798,6 +1863,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 		[Serializable]
 		internal sealed class FullGraphSend : FSharpFunc<Unit, FSharpAsync<Unit>>
 		{
+			internal FullGraphSend(FullGraphFeedbackViewModel @this) { this.@this = @this; }
 			public FullGraphFeedbackViewModel @this;
 
 			public override FSharpAsync<Unit> Invoke(Unit _)
@@ -1806,7 +1872,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 				// attachments, log or screenshot are sent, only the trimmed text.
 				Vallavan.Services.Feedback.Feedback feedback = new Vallavan.Services.Feedback.Feedback("Prism for AL", typeof(PrismEnv).Assembly.GetName().Version.ToString(3), "Full code graph: why I use it\n\n" + this.@this.text.Trim(), System.Collections.Immutable.ImmutableArray<byte>.Empty, "", System.Collections.Immutable.ImmutableArray<byte>.Empty, System.Collections.Immutable.ImmutableArray<byte>.Empty, "", "");
 
-				FSharpAsync<Unit> computation = this.@this.services.jgu.Invoke(feedback);
+				FSharpAsync<Unit> computation = this.@this.services.Send.Invoke(feedback);
 
 				return AsyncPrimitives.MakeAsync<Unit>(new FullGraphBindSent(this.@this, computation));
 			}
@@ -1815,18 +1881,19 @@ namespace Vallavan.Prism.ViewModel.Closures
 		[Serializable]
 		internal sealed class FullGraphAfterSent : FSharpFunc<Unit, FSharpAsync<Unit>>
 		{
+			internal FullGraphAfterSent(FullGraphFeedbackViewModel @this) { this.@this = @this; }
 			public FullGraphFeedbackViewModel @this;
 
 			public override FSharpAsync<Unit> Invoke(Unit _)
 			{
 				// The order is: mark as sent and persist, close the form, clear the text, raise
 				// HasSent so bindings hide the entry point, then notify.
-				this.@this.services.jgw.Invoke(null);
+				this.@this.services.MarkSent.Invoke(null);
 
 				this.@this.Set<bool>(ref this.@this.isOpen, false, "IsOpen");
-				this.@this.Text = "";
+				this.@this.Set<string>(ref this.@this.text, "", "Text");
 				this.@this.OnPropertyChanged("HasSent");
-				this.@this.services.jgx.Invoke(null);
+				this.@this.services.Thank.Invoke(null);
 
 				return DefaultAsyncBuilder.Zero();
 			}
@@ -1835,6 +1902,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 		[Serializable]
 		internal sealed class FullGraphBindSent : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
 		{
+			internal FullGraphBindSent(FullGraphFeedbackViewModel @this, FSharpAsync<Unit> computation) { this.@this = @this; this.computation = computation; }
 			public FullGraphFeedbackViewModel @this;
 
 			[DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -1849,6 +1917,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 		[Serializable]
 		internal sealed class FullGraphResetSending : FSharpFunc<Unit, Unit>
 		{
+			internal FullGraphResetSending(FullGraphFeedbackViewModel @this) { this.@this = @this; }
 			public FullGraphFeedbackViewModel @this;
 
 			public override Unit Invoke(Unit _)
