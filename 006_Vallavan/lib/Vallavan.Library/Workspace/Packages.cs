@@ -72,6 +72,12 @@ public static class PackageConstants
     /// <summary>The folder name the AL tools use when no al.packageCachePath is set.</summary>
     public const string DefaultPackageCacheDirectory = ".alpackages";
 
+    /// <summary>The folders a package is extracted into before it is moved to its place in the cache: "~tmp-" and a unique name.</summary>
+    public const string TempDirectoryPrefix = "~tmp-";
+
+    /// <summary>The search pattern of those temporary folders.</summary>
+    public const string TempDirectoryPattern = TempDirectoryPrefix + "*";
+
     /// <summary>A package cache path as the user gave it: whether it is rooted, and whether it names a folder rather than a file.</summary>
     public sealed class ParsedPackageCachePath
     {

@@ -26,7 +26,7 @@ namespace Vallavan.Prism
         asyncRun(WorkspaceDialogContext ctx, ObjectSweepOptions options)
         {
             var builder = ExtraTopLevelOperators.DefaultAsyncBuilder;
-            var symbols = ctx.Workspace.Symbols;
+            var symbols = ctx.WorkspaceService.Symbols;
             var filterExpr = ctx.Session.ObjectIndex.Filter.SearchExpression;
             var filter = ctx.Session.ObjectIndex.Filter.SearchFilter;
             var reportTitle = string.IsNullOrWhiteSpace(filterExpr)

@@ -865,7 +865,7 @@ public sealed partial class PrismService
 
     internal int exportObject(WorkspaceDialogContext context, Guid moduleId, Vallavan.Syntax.ObjectType objectType, string objectName)
     {
-        FSharpValueOption<int> symbol = context.Workspace.Symbols.TryObjectSymbol(moduleId, objectType, objectName);
+        FSharpValueOption<int> symbol = context.WorkspaceService.Symbols.TryObjectSymbol(moduleId, objectType, objectName);
         if (symbol.IsNone)
             throw new InvalidOperationException("No " + objectType + " " + objectName + " in module " + moduleId + ".");
         return symbol.Value;

@@ -110,7 +110,7 @@ namespace Vallavan.Services.ModelContextProtocol.Tools
 namespace Vallavan.Services.ModelContextProtocol
 {
     /// <summary>The MCP server of one open workspace.</summary>
-    public interface IMcpHostService : INotifyPropertyChanged
+    public interface IMcpHostService : INotifyPropertyChanged, IAsyncDisposable
     {
         bool IsRunning { get; }
 
@@ -178,6 +178,9 @@ namespace Vallavan.Services.ModelContextProtocol
         }
 
         public Task StopAsync() => this.host.StopAsync();
+
+        /// <summary>Stops serving.</summary>
+        public async ValueTask DisposeAsync() => await this.StopAsync();
 
         private WorkspaceSymbolIndex symbols()
         {
