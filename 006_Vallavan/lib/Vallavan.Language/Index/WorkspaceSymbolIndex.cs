@@ -116,7 +116,7 @@ namespace Vallavan.Index.Symbol
                 .Where(p => !IsIgnored(root, p))
                 .OrderBy(p => p, StringComparer.Ordinal)
                 .ToList();
-            var moduleFolders = appFiles.ToDictionary(p => Path.GetDirectoryName(p), p => Module.Parse(File.ReadAllText(p)));
+            var moduleFolders = appFiles.ToDictionary(p => Path.GetDirectoryName(p), p => global::Vallavan.Workspace.Module.Parse(File.ReadAllText(p)));
             var alFiles = Directory.EnumerateFiles(root, "*.al", SearchOption.AllDirectories)
                 .Where(p => !IsIgnored(root, p))
                 .OrderBy(p => p, StringComparer.Ordinal)

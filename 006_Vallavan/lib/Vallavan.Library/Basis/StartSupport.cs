@@ -38,6 +38,9 @@ public static class FSharpCore
 
 public static class Typex_IO_Types
 {
+    /// <summary>A new file at the path (an existing one is replaced), open for writing.</summary>
+    public static Stream createWriteStream(string path) => new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.Read);
+
     /// <summary>
     /// Deletes a directory (with its contents when recursive), trying again up to retries times,
     /// delay apart (none: at once), while files in it are still held; a directory that is not

@@ -267,6 +267,9 @@ namespace Vallavan.Workspace
         Module Module { get; }
 
         FSharpOption<PackageCommit> Commit { get; }
+
+        /// <summary>The package's own files.</summary>
+        IFileProvider FileProvider { get; }
     }
 
     /// <summary>
@@ -289,6 +292,8 @@ namespace Vallavan.Workspace
         private protected PackageWipeOutcome(int tag) => this.Tag = tag;
 
         public int Tag { get; }
+
+        public bool IsRemoved => this.Tag == Tags.Removed;
 
         public static PackageWipeOutcome Removed { get; } = new Simple(Tags.Removed);
 
@@ -401,5 +406,17 @@ namespace Vallavan.Workspace
         FSharpAsync<Unit> RefreshMetadata();
 
         void RestartWatching();
+
+        /// <summary>Reads the cache's packages again.</summary>
+        FSharpAsync<Unit> RescanAsync();
+
+        /// <summary>The pins other live processes hold, by package folder.</summary>
+        IReadOnlyDictionary<string, int> SnapshotForeignPinCounts();
+
+        /// <summary>Removes the package in that folder; fails while another process pins it.</summary>
+        FSharpAsync<Unit> WipeCleanPackageAsync(FilePath localPath);
+
+        /// <summary>Removes every package no other process pins, and the temporary folders.</summary>
+        FSharpAsync<Unit> WipeCleanAsync();
     }
 }

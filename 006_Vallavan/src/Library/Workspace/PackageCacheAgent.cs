@@ -41,6 +41,9 @@ namespace Vallavan.Workspace
             public Module Module { get; }
 
             public FSharpOption<PackageCommit> Commit { get; }
+
+            public IFileProvider FileProvider =>
+                new PhysicalFileProvider(PhysicalFileProviderOptions.Create(this.LocalPath, Serilog.Log.Logger, ListModule.OfArray(new[] { AccessControl.Read })));
         }
 
         internal readonly IFileProvider fileProvider;
@@ -214,6 +217,55 @@ namespace Vallavan.Workspace
             FSharpAsync.AwaitTask(Task.Run(() =>
             {
                 this.scan();
+                return (Unit)null;
+            }));
+
+        public FSharpAsync<Unit> RescanAsync() => this.RefreshMetadata();
+
+        public IReadOnlyDictionary<string, int> SnapshotForeignPinCounts() =>
+            this.Packages.ToDictionary(p => p.LocalPath.ToString(), p => otherPinOwners(p.LocalPath.ToString()).Count);
+
+        public FSharpAsync<Unit> WipeCleanPackageAsync(FilePath localPath) =>
+            FSharpAsync.AwaitTask(Task.Run(() =>
+            {
+                string folder = localPath.ToString();
+                try
+                {
+                    var owners = otherPinOwners(folder);
+                    if (owners.Count > 0)
+                        throw new IOException("The package " + folder + " is in use by " + string.Join(", ", owners.Select(o => o.Summary)) + ".");
+                    if (Directory.Exists(folder))
+                        Directory.Delete(folder, true);
+                    return (Unit)null;
+                }
+                finally
+                {
+                    this.scan();
+                }
+            }));
+
+        public FSharpAsync<Unit> WipeCleanAsync() =>
+            FSharpAsync.AwaitTask(Task.Run(() =>
+            {
+                string folder = this.root;
+                if (folder == null || !Directory.Exists(folder))
+                    return (Unit)null;
+                var failures = new List<Exception>();
+                foreach (string directory in Directory.EnumerateDirectories(folder))
+                {
+                    try
+                    {
+                        if (otherPinOwners(directory).Count == 0)
+                            Directory.Delete(directory, true);
+                    }
+                    catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+                    {
+                        failures.Add(ex);
+                    }
+                }
+                this.scan();
+                if (failures.Count > 0)
+                    throw new AggregateException("Some packages could not be removed.", failures);
                 return (Unit)null;
             }));
 

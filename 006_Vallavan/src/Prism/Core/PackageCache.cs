@@ -183,7 +183,7 @@ namespace Prism.Core
                 // after the last one.
                 string clipboard = StringModule.Concat(Environment.NewLine + Environment.NewLine, lines);
                 Clipboard.SetText(clipboard);
-                Typex_Map_NotificationViewModel.nwt(LanguagePrimitives.IntrinsicFunctions.CheckThis<PackagesInUseViewModel>(this.self.@this.contents).Notifications, null, null);
+                Typex_Map_NotificationViewModel.CopiedToClipboard(LanguagePrimitives.IntrinsicFunctions.CheckThis<PackagesInUseViewModel>(this.self.@this.contents).Notifications, null, null);
                 return null;
             }
         }
@@ -246,7 +246,7 @@ namespace Prism.Core
             public override Unit Invoke(object parameter)
             {
                 this.@this.copyDefenderScript.Invoke((Unit)null);
-                Typex_Map_NotificationViewModel.nwt(this.@this.Notifications, null, null);
+                Typex_Map_NotificationViewModel.CopiedToClipboard(this.@this.Notifications, null, null);
                 return null;
             }
         }
@@ -322,6 +322,7 @@ namespace Prism.Core
         }
         internal sealed partial class RescanJob : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
+            internal RescanJob(PackageCacheAgentViewModel @this) { this.@this = @this; }
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public PackageCacheAgentViewModel @this;
             public override FSharpAsync<Unit> Invoke(Unit unit)
@@ -356,6 +357,7 @@ namespace Prism.Core
         }
         internal sealed partial class DelayRescan : FSharpFunc<Unit, FSharpAsync<FSharpOption<Exception>>>
         {
+            internal DelayRescan(PackageCacheAgentViewModel @this) { this.@this = @this; }
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public PackageCacheAgentViewModel @this;
             public override FSharpAsync<FSharpOption<Exception>> Invoke(Unit unit)
@@ -396,6 +398,7 @@ namespace Prism.Core
         }
         internal sealed partial class StartRescan : FSharpFunc<Unit, FSharpAsync<FSharpOption<Exception>>>
         {
+            internal StartRescan(PackageCacheAgentViewModel @this) { this.@this = @this; }
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public PackageCacheAgentViewModel @this;
             public override FSharpAsync<FSharpOption<Exception>> Invoke(Unit unit)
@@ -416,6 +419,7 @@ namespace Prism.Core
         }
         internal sealed partial class AfterRescan : FSharpFunc<FSharpOption<Exception>, FSharpAsync<Unit>>
         {
+            internal AfterRescan(PackageCacheAgentViewModel @this) { this.@this = @this; }
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public PackageCacheAgentViewModel @this;
             public override FSharpAsync<Unit> Invoke(FSharpOption<Exception> rescanFailure)
@@ -424,12 +428,13 @@ namespace Prism.Core
                 // state is then refreshed from the same snapshot, not from counts that may change
                 // mid-loop.
                 IReadOnlyDictionary<string, int> foreignSnapshot = this.@this.agent.SnapshotForeignPinCounts();
-                FSharpAsync<Unit> await_ = Typex_Threading.orr();
+                FSharpAsync<Unit> await_ = Typex_Threading.switchToUI();
                 return AsyncPrimitives.MakeAsync(new BindReconcile(this.@this, rescanFailure, foreignSnapshot, await_));
             }
         }
         internal sealed partial class BindRescanResult : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
         {
+            internal BindRescanResult(PackageCacheAgentViewModel @this, FSharpAsync<FSharpOption<Exception>> computation) { this.@this = @this; this.computation = computation; }
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public PackageCacheAgentViewModel @this;
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -441,6 +446,7 @@ namespace Prism.Core
         }
         internal sealed partial class BindRescanJob : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
         {
+            internal BindRescanJob(PackageCacheAgentViewModel @this, FSharpAsync<Unit> computation) { this.@this = @this; this.computation = computation; }
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public PackageCacheAgentViewModel @this;
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -487,6 +493,7 @@ namespace Prism.Core
         }
         internal sealed partial class ReconcilePackages : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
+            internal ReconcilePackages(PackageCacheAgentViewModel @this, FSharpOption<Exception> rescanFailure, IReadOnlyDictionary<string, int> foreignSnapshot) { this.@this = @this; this.rescanFailure = rescanFailure; this.foreignSnapshot = foreignSnapshot; }
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public PackageCacheAgentViewModel @this;
             public FSharpOption<Exception> rescanFailure;
@@ -515,6 +522,7 @@ namespace Prism.Core
         }
         internal sealed partial class BindReconcile : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
         {
+            internal BindReconcile(PackageCacheAgentViewModel @this, FSharpOption<Exception> rescanFailure, IReadOnlyDictionary<string, int> foreignSnapshot, FSharpAsync<Unit> computation) { this.@this = @this; this.rescanFailure = rescanFailure; this.foreignSnapshot = foreignSnapshot; this.computation = computation; }
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public PackageCacheAgentViewModel @this;
             public FSharpOption<Exception> rescanFailure;
@@ -528,6 +536,7 @@ namespace Prism.Core
         }
         internal sealed partial class RefreshPinState : FSharpFunc<int, FSharpAsync<Unit>>
         {
+            internal RefreshPinState(PackageCacheAgentViewModel @this, IReadOnlyDictionary<string, int> foreignSnapshot) { this.@this = @this; this.foreignSnapshot = foreignSnapshot; }
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public PackageCacheAgentViewModel @this;
             public IReadOnlyDictionary<string, int> foreignSnapshot;
@@ -562,6 +571,7 @@ namespace Prism.Core
         }
         internal sealed partial class RefreshPinStates : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
+            internal RefreshPinStates(PackageCacheAgentViewModel @this, FSharpOption<Exception> rescanFailure, IReadOnlyDictionary<string, int> foreignSnapshot) { this.@this = @this; this.rescanFailure = rescanFailure; this.foreignSnapshot = foreignSnapshot; }
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public PackageCacheAgentViewModel @this;
             public FSharpOption<Exception> rescanFailure;
@@ -580,6 +590,7 @@ namespace Prism.Core
         }
         internal sealed partial class FinishRescan : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
+            internal FinishRescan(PackageCacheAgentViewModel @this, FSharpOption<Exception> rescanFailure) { this.@this = @this; this.rescanFailure = rescanFailure; }
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public PackageCacheAgentViewModel @this;
             public FSharpOption<Exception> rescanFailure;
@@ -595,7 +606,7 @@ namespace Prism.Core
                 if (this.rescanFailure != null)
                 {
                     Exception message = this.rescanFailure.Value;
-                    Typex_Map_NotificationViewModel.nwr(this.@this.notifications, "Could not re-read the package cache", FSharpOption<string>.Some(message.Message), null, null, null, null, null);
+                    Typex_Map_NotificationViewModel.ErrorTrace(this.@this.notifications, "Could not re-read the package cache", FSharpOption<string>.Some(message.Message), null, null, null, null, null);
                     return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                 }
 
@@ -825,16 +836,18 @@ namespace Prism.Core
         }
         internal sealed partial class AfterWipeOnce : FSharpFunc<PackageWipeOutcome, FSharpAsync<Unit>>
         {
+            internal AfterWipeOnce(PackageCacheAgentViewModel @this, PackageCacheModuleAgentViewModel target) { this.@this = @this; this.target = target; }
             public PackageCacheAgentViewModel @this;
             public PackageCacheModuleAgentViewModel target;
             public override FSharpAsync<Unit> Invoke(PackageWipeOutcome outcome)
             {
-                FSharpAsync<Unit> await_ = Typex_Threading.orr();
+                FSharpAsync<Unit> await_ = Typex_Threading.switchToUI();
                 return AsyncPrimitives.MakeAsync(new BindApplyWipeOutcome(this.@this, this.target, outcome, await_));
             }
         }
         internal sealed partial class ApplyWipeOutcome : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
+            internal ApplyWipeOutcome(PackageCacheAgentViewModel @this, PackageCacheModuleAgentViewModel target, PackageWipeOutcome outcome) { this.@this = @this; this.target = target; this.outcome = outcome; }
             public PackageCacheAgentViewModel @this;
             public PackageCacheModuleAgentViewModel target;
             public PackageWipeOutcome outcome;
@@ -848,7 +861,7 @@ namespace Prism.Core
                 if (this.outcome is PackageWipeOutcome.Failed failed)
                 {
                     Exception ex = failed.Item;
-                    Typex_Map_NotificationViewModel.nwr(this.@this.notifications, "Could not delete " + this.target.LocalPath, FSharpOption<string>.Some(ex.Message), null, null, null, null, null);
+                    Typex_Map_NotificationViewModel.ErrorTrace(this.@this.notifications, "Could not delete " + this.target.LocalPath, FSharpOption<string>.Some(ex.Message), null, null, null, null, null);
                     tmp = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                 }
                 else if (this.outcome.IsRemoved)
@@ -872,6 +885,7 @@ namespace Prism.Core
         }
         internal sealed partial class BindApplyWipeOutcome : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
         {
+            internal BindApplyWipeOutcome(PackageCacheAgentViewModel @this, PackageCacheModuleAgentViewModel target, PackageWipeOutcome outcome, FSharpAsync<Unit> computation) { this.@this = @this; this.target = target; this.outcome = outcome; this.computation = computation; }
             public PackageCacheAgentViewModel @this;
             public PackageCacheModuleAgentViewModel target;
             public PackageWipeOutcome outcome;
@@ -884,6 +898,7 @@ namespace Prism.Core
         }
         internal sealed partial class BindWipeOnce : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
         {
+            internal BindWipeOnce(PackageCacheAgentViewModel @this, PackageCacheModuleAgentViewModel target, FSharpAsync<PackageWipeOutcome> computation) { this.@this = @this; this.target = target; this.computation = computation; }
             public PackageCacheAgentViewModel @this;
             public PackageCacheModuleAgentViewModel target;
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -928,6 +943,7 @@ namespace Prism.Core
         }
         internal sealed partial class FinishWipe : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
+            internal FinishWipe(PackageCacheAgentViewModel @this, PackageCacheModuleAgentViewModel target, FSharpOption<BlockedPackageViewModel> blocked) { this.@this = @this; this.target = target; this.blocked = blocked; }
             public PackageCacheAgentViewModel @this;
             public PackageCacheModuleAgentViewModel target;
             public FSharpOption<BlockedPackageViewModel> blocked;
@@ -949,6 +965,7 @@ namespace Prism.Core
         }
         internal sealed partial class RetryWipe : FSharpFunc<Unit, Unit>
         {
+            internal RetryWipe(PackageCacheAgentViewModel @this, PackageCacheModuleAgentViewModel target) { this.@this = @this; this.target = target; }
             public PackageCacheAgentViewModel @this;
             public PackageCacheModuleAgentViewModel target;
             public override Unit Invoke(Unit unit)
@@ -1084,6 +1101,7 @@ namespace Prism.Core
         }
         internal sealed partial class HandleWipeAllFailure : FSharpFunc<Exception, FSharpOption<FSharpAsync<Unit>>>
         {
+            internal HandleWipeAllFailure(PackageCacheAgentViewModel @this, Activity wipeAllPackagesSpan, FSharpRef<bool> wipeFailed) { this.@this = @this; this.wipeAllPackagesSpan = wipeAllPackagesSpan; this.wipeFailed = wipeFailed; }
             public PackageCacheAgentViewModel @this;
             public Activity wipeAllPackagesSpan;
             public FSharpRef<bool> wipeFailed;
@@ -1091,7 +1109,7 @@ namespace Prism.Core
             {
                 // An exception that escapes the whole loop is recorded on the outer span, and
                 // wipeFailed is set.
-                Typex_OTel.__n700a802be56b8732f79b311e(this.wipeAllPackagesSpan, ex);
+                Typex_OTel.RecordException(this.wipeAllPackagesSpan, ex);
                 this.wipeFailed.contents = true;
                 // After a failure, WipeCleanAsync runs on the thread pool. Any error it raises is
                 // ignored, so the original failure stays the one recorded.
@@ -1101,6 +1119,7 @@ namespace Prism.Core
         }
         internal sealed partial class TryWipeAll : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
         {
+            internal TryWipeAll(PackageCacheAgentViewModel @this, Activity wipeAllPackagesSpan, FSharpRef<bool> wipeFailed, FSharpAsync<Unit> computation) { this.@this = @this; this.wipeAllPackagesSpan = wipeAllPackagesSpan; this.wipeFailed = wipeFailed; this.computation = computation; }
             public PackageCacheAgentViewModel @this;
             public Activity wipeAllPackagesSpan;
             public FSharpRef<bool> wipeFailed;
@@ -1136,6 +1155,7 @@ namespace Prism.Core
         }
         internal sealed partial class WipeAllWithSpan : FSharpFunc<Activity, FSharpAsync<Unit>>
         {
+            internal WipeAllWithSpan(PackageCacheAgentViewModel @this, Activity wipeAllPackagesSpan, Window progressWindow, ProgressDialogViewModel progressViewModel, FSharpRef<bool> wipeFailed, List<string> skippedInUse, List<BlockedPackageViewModel> blockedEntries, Dictionary<string, string> blockedDetails, List<Tuple<string, string>> failures) { this.@this = @this; this.wipeAllPackagesSpan = wipeAllPackagesSpan; this.progressWindow = progressWindow; this.progressViewModel = progressViewModel; this.wipeFailed = wipeFailed; this.skippedInUse = skippedInUse; this.blockedEntries = blockedEntries; this.blockedDetails = blockedDetails; this.failures = failures; }
             public PackageCacheAgentViewModel @this;
             public Activity wipeAllPackagesSpan;
             public Window progressWindow;
@@ -1166,6 +1186,7 @@ namespace Prism.Core
         }
         internal sealed partial class WipeEachPackage : FSharpFunc<IDisposable, FSharpAsync<Unit>>
         {
+            internal WipeEachPackage(PackageCacheAgentViewModel @this, ProgressDialogViewModel progressViewModel, List<string> skippedInUse, List<BlockedPackageViewModel> blockedEntries, Dictionary<string, string> blockedDetails, List<Tuple<string, string>> failures) { this.@this = @this; this.progressViewModel = progressViewModel; this.skippedInUse = skippedInUse; this.blockedEntries = blockedEntries; this.blockedDetails = blockedDetails; this.failures = failures; }
             public PackageCacheAgentViewModel @this;
             public ProgressDialogViewModel progressViewModel;
             public List<string> skippedInUse;
@@ -1196,6 +1217,7 @@ namespace Prism.Core
         }
         internal sealed partial class UseCancelRegistration : FSharpFunc<IDisposable, FSharpAsync<Unit>>
         {
+            internal UseCancelRegistration(PackageCacheAgentViewModel @this, ProgressDialogViewModel progressViewModel, List<string> skippedInUse, List<BlockedPackageViewModel> blockedEntries, Dictionary<string, string> blockedDetails, List<Tuple<string, string>> failures) { this.@this = @this; this.progressViewModel = progressViewModel; this.skippedInUse = skippedInUse; this.blockedEntries = blockedEntries; this.blockedDetails = blockedDetails; this.failures = failures; }
             public PackageCacheAgentViewModel @this;
             public ProgressDialogViewModel progressViewModel;
             public List<string> skippedInUse;
@@ -1217,6 +1239,7 @@ namespace Prism.Core
         }
         internal sealed partial class BindCancelRegistration : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
         {
+            internal BindCancelRegistration(PackageCacheAgentViewModel @this, ProgressDialogViewModel progressViewModel, List<string> skippedInUse, List<BlockedPackageViewModel> blockedEntries, Dictionary<string, string> blockedDetails, List<Tuple<string, string>> failures, FSharpAsync<IDisposable> computation) { this.@this = @this; this.progressViewModel = progressViewModel; this.skippedInUse = skippedInUse; this.blockedEntries = blockedEntries; this.blockedDetails = blockedDetails; this.failures = failures; this.computation = computation; }
             public PackageCacheAgentViewModel @this;
             public ProgressDialogViewModel progressViewModel;
             public List<string> skippedInUse;
@@ -1241,6 +1264,7 @@ namespace Prism.Core
         }
         internal sealed partial class RegisterCancel : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
+            internal RegisterCancel(PackageCacheAgentViewModel @this, Window progressWindow, ProgressDialogViewModel progressViewModel, List<string> skippedInUse, List<BlockedPackageViewModel> blockedEntries, Dictionary<string, string> blockedDetails, List<Tuple<string, string>> failures) { this.@this = @this; this.progressWindow = progressWindow; this.progressViewModel = progressViewModel; this.skippedInUse = skippedInUse; this.blockedEntries = blockedEntries; this.blockedDetails = blockedDetails; this.failures = failures; }
             public PackageCacheAgentViewModel @this;
             public Window progressWindow;
             public ProgressDialogViewModel progressViewModel;
@@ -1267,6 +1291,7 @@ namespace Prism.Core
         }
         internal sealed partial class BindWipeAllOnUiThread : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
         {
+            internal BindWipeAllOnUiThread(PackageCacheAgentViewModel @this, Window progressWindow, ProgressDialogViewModel progressViewModel, List<string> skippedInUse, List<BlockedPackageViewModel> blockedEntries, Dictionary<string, string> blockedDetails, List<Tuple<string, string>> failures, FSharpAsync<Unit> computation) { this.@this = @this; this.progressWindow = progressWindow; this.progressViewModel = progressViewModel; this.skippedInUse = skippedInUse; this.blockedEntries = blockedEntries; this.blockedDetails = blockedDetails; this.failures = failures; this.computation = computation; }
             public PackageCacheAgentViewModel @this;
             public Window progressWindow;
             public ProgressDialogViewModel progressViewModel;
@@ -1293,6 +1318,7 @@ namespace Prism.Core
         }
         internal sealed partial class WipeAllOnUiThread : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
+            internal WipeAllOnUiThread(PackageCacheAgentViewModel @this, Window progressWindow, ProgressDialogViewModel progressViewModel, List<string> skippedInUse, List<BlockedPackageViewModel> blockedEntries, Dictionary<string, string> blockedDetails, List<Tuple<string, string>> failures) { this.@this = @this; this.progressWindow = progressWindow; this.progressViewModel = progressViewModel; this.skippedInUse = skippedInUse; this.blockedEntries = blockedEntries; this.blockedDetails = blockedDetails; this.failures = failures; }
             public PackageCacheAgentViewModel @this;
             public Window progressWindow;
             public ProgressDialogViewModel progressViewModel;
@@ -1302,7 +1328,7 @@ namespace Prism.Core
             public List<Tuple<string, string>> failures;
             public override FSharpAsync<Unit> Invoke(Unit unit)
             {
-                FSharpAsync<Unit> await_ = Typex_Threading.orr();
+                FSharpAsync<Unit> await_ = Typex_Threading.switchToUI();
                 return AsyncPrimitives.MakeAsync(
                     new BindWipeAllOnUiThread(
                         this.@this,
@@ -1330,6 +1356,7 @@ namespace Prism.Core
         }
         internal sealed partial class WipePackage : FSharpFunc<PackageCacheModuleAgentViewModel, FSharpAsync<Unit>>
         {
+            internal WipePackage(PackageCacheAgentViewModel @this, ProgressDialogViewModel progressViewModel, List<string> skippedInUse, List<BlockedPackageViewModel> blockedEntries, Dictionary<string, string> blockedDetails, List<Tuple<string, string>> failures) { this.@this = @this; this.progressViewModel = progressViewModel; this.skippedInUse = skippedInUse; this.blockedEntries = blockedEntries; this.blockedDetails = blockedDetails; this.failures = failures; }
             public PackageCacheAgentViewModel @this;
             public ProgressDialogViewModel progressViewModel;
             public List<string> skippedInUse;
@@ -1356,6 +1383,7 @@ namespace Prism.Core
         }
         internal sealed partial class WipePackageWithSpan : FSharpFunc<Activity, FSharpAsync<Unit>>
         {
+            internal WipePackageWithSpan(PackageCacheAgentViewModel @this, ProgressDialogViewModel progressViewModel, List<string> skippedInUse, List<BlockedPackageViewModel> blockedEntries, Dictionary<string, string> blockedDetails, List<Tuple<string, string>> failures, PackageCacheModuleAgentViewModel packageToWipe) { this.@this = @this; this.progressViewModel = progressViewModel; this.skippedInUse = skippedInUse; this.blockedEntries = blockedEntries; this.blockedDetails = blockedDetails; this.failures = failures; this.packageToWipe = packageToWipe; }
             public PackageCacheAgentViewModel @this;
             public ProgressDialogViewModel progressViewModel;
             public List<string> skippedInUse;
@@ -1367,18 +1395,19 @@ namespace Prism.Core
             {
                 // The module id, publisher, name, version and file name are tagged on the span
                 // before deletion, so a failure can be traced to its package.
-                Typex_OTel.__nd5598b590e94e0eb360ec94c(wipePackageSpan, "module.id", this.packageToWipe.Module.Id);
-                Typex_OTel.__nd5598b590e94e0eb360ec94c(wipePackageSpan, "module.publisher", this.packageToWipe.Module.Publisher);
-                Typex_OTel.__nd5598b590e94e0eb360ec94c(wipePackageSpan, "module.name", this.packageToWipe.Module.Name);
-                Typex_OTel.__nd5598b590e94e0eb360ec94c(wipePackageSpan, "module.version", this.packageToWipe.Module.Version);
-                Typex_OTel.__nd5598b590e94e0eb360ec94c(wipePackageSpan, "file.name", this.packageToWipe.LocalPath);
+                Typex_OTel.AddTag(wipePackageSpan, "module.id", this.packageToWipe.Module.Id);
+                Typex_OTel.AddTag(wipePackageSpan, "module.publisher", this.packageToWipe.Module.Publisher);
+                Typex_OTel.AddTag(wipePackageSpan, "module.name", this.packageToWipe.Module.Name);
+                Typex_OTel.AddTag(wipePackageSpan, "module.version", this.packageToWipe.Module.Version);
+                Typex_OTel.AddTag(wipePackageSpan, "file.name", this.packageToWipe.LocalPath);
                 FilePath localPath = FilePath.New(this.packageToWipe.LocalPath);
-                FSharpAsync<Unit> await_ = Typex_Threading.orr();
+                FSharpAsync<Unit> await_ = Typex_Threading.switchToUI();
                 return AsyncPrimitives.MakeAsync(new BindStartPackageWipe(this.@this, this.progressViewModel, this.skippedInUse, this.blockedEntries, this.blockedDetails, this.failures, this.packageToWipe, wipePackageSpan, localPath, await_));
             }
         }
         internal sealed partial class StartPackageWipe : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
+            internal StartPackageWipe(PackageCacheAgentViewModel @this, ProgressDialogViewModel progressViewModel, List<string> skippedInUse, List<BlockedPackageViewModel> blockedEntries, Dictionary<string, string> blockedDetails, List<Tuple<string, string>> failures, PackageCacheModuleAgentViewModel packageToWipe, Activity wipePackageSpan, FilePath localPath) { this.@this = @this; this.progressViewModel = progressViewModel; this.skippedInUse = skippedInUse; this.blockedEntries = blockedEntries; this.blockedDetails = blockedDetails; this.failures = failures; this.packageToWipe = packageToWipe; this.wipePackageSpan = wipePackageSpan; this.localPath = localPath; }
             public PackageCacheAgentViewModel @this;
             public ProgressDialogViewModel progressViewModel;
             public List<string> skippedInUse;
@@ -1412,6 +1441,7 @@ namespace Prism.Core
         }
         internal sealed partial class BindStartPackageWipe : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
         {
+            internal BindStartPackageWipe(PackageCacheAgentViewModel @this, ProgressDialogViewModel progressViewModel, List<string> skippedInUse, List<BlockedPackageViewModel> blockedEntries, Dictionary<string, string> blockedDetails, List<Tuple<string, string>> failures, PackageCacheModuleAgentViewModel packageToWipe, Activity wipePackageSpan, FilePath localPath, FSharpAsync<Unit> computation) { this.@this = @this; this.progressViewModel = progressViewModel; this.skippedInUse = skippedInUse; this.blockedEntries = blockedEntries; this.blockedDetails = blockedDetails; this.failures = failures; this.packageToWipe = packageToWipe; this.wipePackageSpan = wipePackageSpan; this.localPath = localPath; this.computation = computation; }
             public PackageCacheAgentViewModel @this;
             public ProgressDialogViewModel progressViewModel;
             public List<string> skippedInUse;
@@ -1442,6 +1472,7 @@ namespace Prism.Core
         }
         internal sealed partial class AfterPackageWipe : FSharpFunc<PackageWipeOutcome, FSharpAsync<Unit>>
         {
+            internal AfterPackageWipe(PackageCacheAgentViewModel @this, ProgressDialogViewModel progressViewModel, List<string> skippedInUse, List<BlockedPackageViewModel> blockedEntries, Dictionary<string, string> blockedDetails, List<Tuple<string, string>> failures, PackageCacheModuleAgentViewModel packageToWipe, Activity wipePackageSpan, FilePath localPath) { this.@this = @this; this.progressViewModel = progressViewModel; this.skippedInUse = skippedInUse; this.blockedEntries = blockedEntries; this.blockedDetails = blockedDetails; this.failures = failures; this.packageToWipe = packageToWipe; this.wipePackageSpan = wipePackageSpan; this.localPath = localPath; }
             public PackageCacheAgentViewModel @this;
             public ProgressDialogViewModel progressViewModel;
             public List<string> skippedInUse;
@@ -1453,7 +1484,7 @@ namespace Prism.Core
             public FilePath localPath;
             public override FSharpAsync<Unit> Invoke(PackageWipeOutcome outcome)
             {
-                FSharpAsync<Unit> await_ = Typex_Threading.orr();
+                FSharpAsync<Unit> await_ = Typex_Threading.switchToUI();
                 return AsyncPrimitives.MakeAsync(
                     new BindRecordPackageWipeOutcome(
                         this.@this,
@@ -1494,6 +1525,7 @@ namespace Prism.Core
         }
         internal sealed partial class RecordPackageWipeOutcome : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
+            internal RecordPackageWipeOutcome(PackageCacheAgentViewModel @this, ProgressDialogViewModel progressViewModel, List<string> skippedInUse, List<BlockedPackageViewModel> blockedEntries, Dictionary<string, string> blockedDetails, List<Tuple<string, string>> failures, PackageCacheModuleAgentViewModel packageToWipe, Activity wipePackageSpan, FilePath localPath, PackageWipeOutcome outcome) { this.@this = @this; this.progressViewModel = progressViewModel; this.skippedInUse = skippedInUse; this.blockedEntries = blockedEntries; this.blockedDetails = blockedDetails; this.failures = failures; this.packageToWipe = packageToWipe; this.wipePackageSpan = wipePackageSpan; this.localPath = localPath; this.outcome = outcome; }
             public PackageCacheAgentViewModel @this;
             public ProgressDialogViewModel progressViewModel;
             public List<string> skippedInUse;
@@ -1523,7 +1555,7 @@ namespace Prism.Core
                 else if (this.outcome is PackageWipeOutcome.Failed failed)
                 {
                     Exception ex = failed.Item;
-                    Typex_OTel.__n700a802be56b8732f79b311e(this.wipePackageSpan, ex);
+                    Typex_OTel.RecordException(this.wipePackageSpan, ex);
                     this.failures.Add(new Tuple<string, string>(this.localPath.Name, ex.Message));
                     tmp = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                 }
@@ -1542,6 +1574,7 @@ namespace Prism.Core
         }
         internal sealed partial class BindRecordPackageWipeOutcome : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
         {
+            internal BindRecordPackageWipeOutcome(PackageCacheAgentViewModel @this, ProgressDialogViewModel progressViewModel, List<string> skippedInUse, List<BlockedPackageViewModel> blockedEntries, Dictionary<string, string> blockedDetails, List<Tuple<string, string>> failures, PackageCacheModuleAgentViewModel packageToWipe, Activity wipePackageSpan, FilePath localPath, PackageWipeOutcome outcome, FSharpAsync<Unit> computation) { this.@this = @this; this.progressViewModel = progressViewModel; this.skippedInUse = skippedInUse; this.blockedEntries = blockedEntries; this.blockedDetails = blockedDetails; this.failures = failures; this.packageToWipe = packageToWipe; this.wipePackageSpan = wipePackageSpan; this.localPath = localPath; this.outcome = outcome; this.computation = computation; }
             public PackageCacheAgentViewModel @this;
             public ProgressDialogViewModel progressViewModel;
             public List<string> skippedInUse;
@@ -1574,6 +1607,7 @@ namespace Prism.Core
         }
         internal sealed partial class BindPackageWipe : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
         {
+            internal BindPackageWipe(PackageCacheAgentViewModel @this, ProgressDialogViewModel progressViewModel, List<string> skippedInUse, List<BlockedPackageViewModel> blockedEntries, Dictionary<string, string> blockedDetails, List<Tuple<string, string>> failures, PackageCacheModuleAgentViewModel packageToWipe, Activity wipePackageSpan, FilePath localPath, FSharpAsync<PackageWipeOutcome> computation) { this.@this = @this; this.progressViewModel = progressViewModel; this.skippedInUse = skippedInUse; this.blockedEntries = blockedEntries; this.blockedDetails = blockedDetails; this.failures = failures; this.packageToWipe = packageToWipe; this.wipePackageSpan = wipePackageSpan; this.localPath = localPath; this.computation = computation; }
             public PackageCacheAgentViewModel @this;
             public ProgressDialogViewModel progressViewModel;
             public List<string> skippedInUse;
@@ -1674,6 +1708,7 @@ namespace Prism.Core
         }
         internal sealed partial class WipeCleanAll : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
+            internal WipeCleanAll(PackageCacheAgentViewModel @this) { this.@this = @this; }
             public PackageCacheAgentViewModel @this;
             public override FSharpAsync<Unit> Invoke(Unit unit)
             {
@@ -1683,6 +1718,7 @@ namespace Prism.Core
         }
         internal sealed partial class BindWipeCleanAllJob : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
         {
+            internal BindWipeCleanAllJob(PackageCacheAgentViewModel @this, FSharpAsync<Unit> computation) { this.@this = @this; this.computation = computation; }
             public PackageCacheAgentViewModel @this;
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public FSharpAsync<Unit> computation;
@@ -1690,6 +1726,7 @@ namespace Prism.Core
         }
         internal sealed partial class SwitchToThreadPoolForWipeClean : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
+            internal SwitchToThreadPoolForWipeClean(PackageCacheAgentViewModel @this) { this.@this = @this; }
             public PackageCacheAgentViewModel @this;
             public override FSharpAsync<Unit> Invoke(Unit unit)
             {
@@ -1708,7 +1745,7 @@ namespace Prism.Core
             }
             public override FSharpAsync<Unit> Invoke(Unit unit)
             {
-                FSharpAsync<Unit> await_ = Typex_Threading.orr();
+                FSharpAsync<Unit> await_ = Typex_Threading.switchToUI();
                 return AsyncPrimitives.MakeAsync(new BindStopProgress(this.progressWindow, this.progressViewModel, await_));
             }
         }
@@ -1764,6 +1801,7 @@ namespace Prism.Core
         }
         internal sealed partial class ApplyComputedSize : FSharpFunc<Unit, Unit>
         {
+            internal ApplyComputedSize(PackageCacheModuleAgentViewModel @this, int version, long size) { this.@this = @this; this.version = version; this.size = size; }
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public PackageCacheModuleAgentViewModel @this;
             public int version;
@@ -1895,6 +1933,7 @@ namespace Prism.Core
         }
         internal sealed partial class AwaitTask<TResult> : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
+            internal AwaitTask(TaskViewModel<TResult> @this) { this.@this = @this; }
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public TaskViewModel<TResult> @this;
             public override FSharpAsync<Unit> Invoke(Unit unit)
@@ -1905,6 +1944,7 @@ namespace Prism.Core
         }
         internal sealed partial class RaiseStatusChanged<TResult> : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
+            internal RaiseStatusChanged(TaskViewModel<TResult> @this, FSharpRef<TaskViewModel<TResult>> selfRef) { this.@this = @this; this.selfRef = selfRef; }
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public TaskViewModel<TResult> @this;
             public FSharpRef<TaskViewModel<TResult>> selfRef;
@@ -1957,6 +1997,7 @@ namespace Prism.Core
         }
         internal sealed partial class RaiseOutcomeChanged<TResult> : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
+            internal RaiseOutcomeChanged(TaskViewModel<TResult> @this, FSharpRef<TaskViewModel<TResult>> selfRef) { this.@this = @this; this.selfRef = selfRef; }
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public TaskViewModel<TResult> @this;
             public FSharpRef<TaskViewModel<TResult>> selfRef;

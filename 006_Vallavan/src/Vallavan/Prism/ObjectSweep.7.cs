@@ -475,6 +475,7 @@ public static partial class ObjectSweep
   [Serializable]
   internal sealed partial class bjo : FSharpFunc<Unit, FSharpAsync<Unit>>
   {
+      internal bjo(WorkspaceDialogContext ctx, ObjectSweepOptions options, CancellationTokenSource cts, WorkspaceSymbolIndex symbols, ProgressDialogViewModel progress, IBindingFailureMetrics bindingMetrics, List<ObjectSweepEntry> entries, Dictionary<string, int> rowCounts, List<ObjectSweepRowSample> rowSamples, FSharpRef<FSharpOption<string>> stoppedEarly, FSharpRef<int> index, QualifiedObjectReference qoref, IdAndName idAndName, Link link, int logged, int bindingFailures, List<string> errors, List<string> details, FSharpRef<int> declarations, FSharpRef<FSharpList<double>> pageTimes, FSharpRef<FSharpList<double>> jumpTimes, Stopwatch objectClock, FSharpRef<FSharpOption<double>> firstFrame) { this.ctx = ctx; this.options = options; this.cts = cts; this.symbols = symbols; this.progress = progress; this.bindingMetrics = bindingMetrics; this.entries = entries; this.rowCounts = rowCounts; this.rowSamples = rowSamples; this.stoppedEarly = stoppedEarly; this.index = index; this.qoref = qoref; this.idAndName = idAndName; this.link = link; this.logged = logged; this.bindingFailures = bindingFailures; this.errors = errors; this.details = details; this.declarations = declarations; this.pageTimes = pageTimes; this.jumpTimes = jumpTimes; this.objectClock = objectClock; this.firstFrame = firstFrame; }
     public WorkspaceDialogContext ctx;
 
     public ObjectSweepOptions options;

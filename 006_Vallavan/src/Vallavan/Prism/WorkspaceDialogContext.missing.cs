@@ -41,6 +41,6 @@ namespace Vallavan.Prism
 
 		public ILogger logger => Logger;
 
-		public Vallavan.Prism.Mvvm.ViewModels.Windows.IWindowService Windows => WindowService;
+		public IWindowService Windows => WindowService;
 	}
 }

@@ -458,6 +458,7 @@ namespace Vallavan.Prism
     [Serializable]
     internal sealed partial class bba : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
     {
+        internal bba(FSharpAsync<Unit> computation1, FSharpFunc<Unit, FSharpAsync<Unit>> part2) { this.computation1 = computation1; this.part2 = part2; }
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public FSharpAsync<Unit> computation1;
 

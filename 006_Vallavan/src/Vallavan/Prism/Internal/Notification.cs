@@ -28,18 +28,18 @@ internal static class Notification
         // Each step mixes the running value with shifts left by 6 and right by 2 plus the constant
         // -1640531527. Starting from num = 0, the first step yields -1640531527 plus the field's
         // hash.
-        num = -1640531527 + (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.hgs) + ((num << 6) + (num >> 2)));
-        num = -1640531527 + (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.hgr) + ((num << 6) + (num >> 2)));
-        num = -1640531527 + (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.hgq) + ((num << 6) + (num >> 2)));
-        num = -1640531527 + (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.hgp) + ((num << 6) + (num >> 2)));
-        num = -1640531527 + (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.hgo) + ((num << 6) + (num >> 2)));
-        num = -1640531527 + (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.hgn) + ((num << 6) + (num >> 2)));
-        num = -1640531527 + (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.hgm) + ((num << 6) + (num >> 2)));
+        num = -1640531527 + (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.dismissTag) + ((num << 6) + (num >> 2)));
+        num = -1640531527 + (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.tag) + ((num << 6) + (num >> 2)));
+        num = -1640531527 + (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.focusWindow) + ((num << 6) + (num >> 2)));
+        num = -1640531527 + (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.closeAfter) + ((num << 6) + (num >> 2)));
+        num = -1640531527 + (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.mouseDownCloses) + ((num << 6) + (num >> 2)));
+        num = -1640531527 + (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.status) + ((num << 6) + (num >> 2)));
+        num = -1640531527 + (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.messageUi) + ((num << 6) + (num >> 2)));
         // The two string fields are hashed with their own GetHashCode rather than the comparer,
         // and a null string counts as 0. Equality tests them with ordinal string.Equals, so the
         // two stay in step.
         int num2 = -1640531527;
-        string text = @this.hgl;
+        string text = @this.message;
         int num3;
         if (text != null)
             num3 = ((object)text).GetHashCode();
@@ -47,42 +47,42 @@ internal static class Notification
             num3 = 0;
         num = num2 + (num3 + ((num << 6) + (num >> 2)));
         int num4 = -1640531527;
-        text = @this.hgk;
+        text = @this.title;
         int num5;
         if (text != null)
             num5 = ((object)text).GetHashCode();
         else
             num5 = 0;
-        // hgk is folded in last, while equality tests it first. Order matters only within each
+        // title is folded in last, while equality tests it first. Order matters only within each
         // method: moving a field in the hash changes every stored hash value, not which requests
         // are equal.
         return num4 + (num5 + ((num << 6) + (num >> 2)));
     }
 
     /// <summary>
-    /// Structural equality under a supplied comparer. The strings hgk and hgl are tested first,
-    /// then hgm through hgs, and the first mismatch returns false. obj is not checked for null
+    /// Structural equality under a supplied comparer. The strings title and message are tested first,
+    /// then messageUi through dismissTag, and the first mismatch returns false. obj is not checked for null
     /// here, so callers must pass a non-null request.
     /// </summary>
     internal static bool RequestEqualsWithComparer(NotificationRequest @this, NotificationRequest obj, IEqualityComparer comp, Unit unitVar)
     {
-        if (string.Equals(@this.hgk, obj.hgk))
+        if (string.Equals(@this.title, obj.title))
         {
-            if (string.Equals(@this.hgl, obj.hgl))
+            if (string.Equals(@this.message, obj.message))
             {
-                if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.hgm, obj.hgm))
+                if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.messageUi, obj.messageUi))
                 {
-                    if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.hgn, obj.hgn))
+                    if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.status, obj.status))
                     {
-                        if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.hgo, obj.hgo))
+                        if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.mouseDownCloses, obj.mouseDownCloses))
                         {
-                            if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.hgp, obj.hgp))
+                            if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.closeAfter, obj.closeAfter))
                             {
-                                if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.hgq, obj.hgq))
+                                if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.focusWindow, obj.focusWindow))
                                 {
-                                    if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.hgr, obj.hgr))
+                                    if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.tag, obj.tag))
                                     {
-                                        return Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.hgs, obj.hgs);
+                                        return Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.dismissTag, obj.dismissTag);
                                     }
 
                                     return false;
@@ -117,23 +117,23 @@ internal static class Notification
     {
         if (obj != null)
         {
-            if (string.Equals(@this.hgk, obj.hgk))
+            if (string.Equals(@this.title, obj.title))
             {
-                if (string.Equals(@this.hgl, obj.hgl))
+                if (string.Equals(@this.message, obj.message))
                 {
-                    if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(@this.hgm, obj.hgm))
+                    if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(@this.messageUi, obj.messageUi))
                     {
-                        if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(@this.hgn, obj.hgn))
+                        if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(@this.status, obj.status))
                         {
-                            if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(@this.hgo, obj.hgo))
+                            if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(@this.mouseDownCloses, obj.mouseDownCloses))
                             {
-                                if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(@this.hgp, obj.hgp))
+                                if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(@this.closeAfter, obj.closeAfter))
                                 {
-                                    if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(@this.hgq, obj.hgq))
+                                    if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(@this.focusWindow, obj.focusWindow))
                                     {
-                                        if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(@this.hgr, obj.hgr))
+                                        if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(@this.tag, obj.tag))
                                         {
-                                            return Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(@this.hgs, obj.hgs);
+                                            return Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(@this.dismissTag, obj.dismissTag);
                                         }
 
                                         return false;
@@ -170,7 +170,7 @@ internal static class Notification
     static Notification()
     {
         NotificationViewModel.instanceCounter = 0;
-        NotificationViewModel.hgt = 3;
+        NotificationViewModel.staticInitCount = 3;
         notificationRequest = new NotificationRequestBuilder();
     }
 

@@ -28,6 +28,9 @@ public sealed partial class PackageCacheAgentViewModel : ViewModel
     internal Core.FSharpFunc<Core.Unit, Core.Unit> copyDefenderScript;
     internal IPackageCacheAgent agent;
     internal static Trace<PackageCacheAgentViewModel> trace;
+
+    /// <summary>Set once the trace above is made (by the static constructor of Prism.Core.PackageCache).</summary>
+    internal static int jfa;
     internal ObservableCollection<PackageCacheModuleAgentViewModel> packages;
     internal PackageCacheModuleAgentViewModel selectedPackage;
     internal DataLengthViewModel totalSize;

@@ -569,6 +569,13 @@ namespace Vallavan.Prism.ViewModel {
   public sealed class PackageResolutionDepthViewModel {
     internal PackageResolutionDepth depth;
 
+    /// <summary>How far of the four depths the static constructor of Prism.Core.PackageCache has made.</summary>
+    internal static int jfe;
+
+    internal PackageResolutionDepthViewModel(PackageResolutionDepth depth) {
+      this.depth = depth;
+    }
+
     internal static PackageResolutionDepthViewModel workspace;
 
     internal static PackageResolutionDepthViewModel workspaceToPackage;

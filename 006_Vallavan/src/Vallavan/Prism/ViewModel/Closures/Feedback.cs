@@ -959,34 +959,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 		/// combines it with the main result. The type parameters carry the main result's three
 		/// cases.
 		/// </summary>
-		/// <summary>
-		/// Hands the main result on once the compensation has run: a main error or cancellation
-		/// goes on as it is; after a value, a failed or cancelled compensation is reported as the
-		/// error, else the value goes on.
-		/// </summary>
-		internal static void settle<TValue, TError, TCancel, TCompError, TCompCancel>(FSharpChoice<TValue, TError, TCancel> result, FSharpChoice<Unit, TCompError, TCompCancel> compensation, FSharpFunc<TValue, Unit> onNext, FSharpFunc<Exception, Unit> onError, FSharpFunc<TCancel, Unit> onCancel)
-			where TError : Exception where TCompError : Exception where TCompCancel : Exception
-		{
-			switch (result)
-			{
-				case FSharpChoice<TValue, TError, TCancel>.Choice2Of3 error:
-					onError.Invoke(error.Item);
-					break;
-				case FSharpChoice<TValue, TError, TCancel>.Choice3Of3 cancel:
-					onCancel.Invoke(cancel.Item);
-					break;
-				case FSharpChoice<TValue, TError, TCancel>.Choice1Of3 value:
-					if (compensation is FSharpChoice<Unit, TCompError, TCompCancel>.Choice2Of3 failed)
-						onError.Invoke(failed.Item);
-					else if (compensation is FSharpChoice<Unit, TCompError, TCompCancel>.Choice3Of3 cancelled)
-						onError.Invoke(cancelled.Item);
-					else
-						onNext.Invoke(value.Item);
-					break;
-			}
-		}
-
-		/// <summary>Runs the compensation, then hands the main result on (settle).</summary>
+		/// <summary>Runs the compensation, then hands the main result on (WorkspaceReports.mergeOutcomes).</summary>
 		internal static void compensate<TValue, TError, TCancel>(FSharpAsync<Unit> compensation, FSharpChoice<TValue, TError, TCancel> result, FSharpFunc<TValue, Unit> onNext, FSharpFunc<Exception, Unit> onError, FSharpFunc<TCancel, Unit> onCancel)
 			where TError : Exception
 		{
@@ -1025,7 +998,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 			{
 				// Signals that the compensation finished normally. The original result held in
 				// compResult is then passed to the matching continuation.
-				settle<TValue, TError, TCancel, Exception, Exception>(compResult, FSharpChoice<Unit, Exception, Exception>.NewChoice1Of3(null), onNext, onError, onCancel);
+				WorkspaceReports.mergeOutcomes<TValue, TError, TCancel, Exception, Exception>(compResult, FSharpChoice<Unit, Exception, Exception>.NewChoice1Of3(null), onNext, onError, onCancel);
 
 				return null;
 			}
@@ -1059,7 +1032,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 			{
 				// The compensation itself failed. That failure is passed along together with the
 				// original result, so the combiner can decide which one to report.
-				settle<TValue, TError, TCancel, Exception, Exception>(compResult, FSharpChoice<Unit, Exception, Exception>.NewChoice2Of3(exn), onNext, onError, onCancel);
+				WorkspaceReports.mergeOutcomes<TValue, TError, TCancel, Exception, Exception>(compResult, FSharpChoice<Unit, Exception, Exception>.NewChoice2Of3(exn), onNext, onError, onCancel);
 
 				return null;
 			}
@@ -1093,7 +1066,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 			{
 				// The compensation was cancelled. The cancellation is passed along with the
 				// original result, in the same way as the other two outcomes.
-				settle<TValue, TError, TCancel, Exception, OperationCanceledException>(compResult, FSharpChoice<Unit, Exception, OperationCanceledException>.NewChoice3Of3(exn), onNext, onError, onCancel);
+				WorkspaceReports.mergeOutcomes<TValue, TError, TCancel, Exception, OperationCanceledException>(compResult, FSharpChoice<Unit, Exception, OperationCanceledException>.NewChoice3Of3(exn), onNext, onError, onCancel);
 
 				return null;
 			}
