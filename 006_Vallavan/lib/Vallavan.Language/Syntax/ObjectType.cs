@@ -100,6 +100,21 @@ namespace Vallavan.Syntax
             _ => true,
         };
 
+        /// <summary>True for the extension types (a page customization is none).</summary>
+        public static bool IsExtension(ObjectType t) => t is ObjectType.TableExtension or ObjectType.PageExtension or ObjectType.ReportExtension
+            or ObjectType.EnumExtension or ObjectType.ProfileExtension or ObjectType.PermissionSetExtension;
+
+        /// <summary>True for the types an extension type extends.</summary>
+        public static bool IsExtensible(ObjectType t) => t is ObjectType.Table or ObjectType.Page or ObjectType.Report
+            or ObjectType.Enum or ObjectType.Profile or ObjectType.PermissionSet;
+
+        /// <summary>The group a type is shown in: an extension or customization with the type it extends.</summary>
+        public static string GroupName(ObjectType t)
+        {
+            var extended = ExtendedType(t);
+            return Typex_ObjectType.label(extended.IsValueSome ? extended.Value : t);
+        }
+
         /// <summary>The type that an extension of the given type extends.</summary>
         public static FSharpValueOption<ObjectType> ExtendedType(ObjectType t) => t switch
         {

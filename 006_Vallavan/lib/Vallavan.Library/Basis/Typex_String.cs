@@ -13,6 +13,10 @@ public enum Quoting
 /// <summary>Slices, lines and quoting of strings, as the app's views cut and show source text.</summary>
 public static class Typex_String
 {
+    /// <summary>The name a text stands for: without the double quotes of a quoted name.</summary>
+    public static string ToName(string text) =>
+        text is { Length: >= 2 } && text[0] == '"' && text[^1] == '"' ? text.Substring(1, text.Length - 2) : text;
+
     /// <summary>The text from <paramref name="start"/> to its end (nothing when start lies past it).</summary>
     public static ReadOnlySpan<char> Slice(string text, int start) =>
         text.AsSpan(Math.Clamp(start, 0, text.Length));

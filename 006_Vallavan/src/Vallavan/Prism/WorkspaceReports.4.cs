@@ -397,10 +397,10 @@ namespace Vallavan.Prism
         ObjectType objectType_ = objectType;
         // The identifier gets a zero position because it is built from a symbol name rather than
         // parsed from source text.
-        Identifier identifier = new Identifier(Typex_String.__n0070b216c3ad52824cfbfe85(name), new Position(0, 0, 0, 0));
+        Identifier identifier = new Identifier(Typex_String.ToName(name), new Position(0, 0, 0, 0));
         // The reference is qualified by the module id so objects with the same type and name in
         // different modules stay distinct.
-        QualifiedObjectReference objectRef = new QualifiedObjectReference(guid, Typex_ObjectReference.__na7fd25e7791f63f07bfcc480(objectType_, Reference.NewNameReference(
+        QualifiedObjectReference objectRef = new QualifiedObjectReference(guid, Typex_ObjectReference.Create(objectType_, Reference.NewNameReference(
                                   new QualifiedName(ImmutableArray.Create<Identifier>(identifier)))));
         
         this.ctx.jqx.Information("Immediate insights report waiting for graph server to start");

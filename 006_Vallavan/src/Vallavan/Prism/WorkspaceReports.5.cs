@@ -299,6 +299,13 @@ public static partial class WorkspaceReports
     {
       this.streamWriter = streamWriter;
     }
+
+    /// <summary>Disposes the writer (flushing it), whatever the outcome of the writing.</summary>
+    public override FSharpAsync<Unit> Invoke(Unit unitVar)
+    {
+      this.streamWriter.Dispose();
+      return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
+    }
   }
 
   [Serializable]

@@ -379,7 +379,7 @@ namespace Vallavan.Prism
                     // Rimd results are handled by addRimdInsightLabel, which returns its own async
                     // step, so any label it adds may arrive after async work rather than
                     // immediately.
-                    return WorkspaceReports.addRimdInsightLabel(insightLabels, result, null);
+                    return WorkspaceReports.addInsightLabel(insightLabels, result, null);
                 }
                 else
                 {

@@ -94,7 +94,7 @@ namespace Vallavan.Prism
         /// </summary>
         internal static FSharpFunc<Tuple<FSharpFunc<Unit, Unit>, FSharpFunc<Exception, Unit>, FSharpFunc<OperationCanceledException, Unit>>, Unit> startWithCompensation(FSharpAsync<Unit> computation, FSharpAsync<Unit> compensation, CancellationToken ct)
         {
-            return new StartWithCompensationFunc(computation, compensation, ct);
+            return new StartWithCompensation(computation, compensation, ct);
         }
 
         /// <summary>
@@ -178,15 +178,15 @@ namespace Vallavan.Prism
         {
             FSharpAsync.StartWithContinuations<Unit>(
                 compensation,
-                new CompensationCompleted2<TResult, TError, TCancel>(compResult, onSuccess, onError, onCancelled),
-                new CompensationFailed2<TResult, TError, TCancel>(compResult, onSuccess, onError, onCancelled),
-                new CompensationCancelled2<TResult, TError, TCancel>(compResult, onSuccess, onError, onCancelled),
+                new CompensationCompleted<TResult, TError, TCancel>(compResult, onSuccess, onError, onCancelled),
+                new CompensationFaulted<TResult, TError, TCancel>(compResult, onSuccess, onError, onCancelled),
+                new CompensationCanceled<TResult, TError, TCancel>(compResult, onSuccess, onError, onCancelled),
                 null);
         }
 
         internal static FSharpFunc<Tuple<FSharpFunc<Unit, Unit>, FSharpFunc<Exception, Unit>, FSharpFunc<OperationCanceledException, Unit>>, Unit> startWithCompensation2(FSharpAsync<Unit> computation, FSharpAsync<Unit> compensation, CancellationToken ct)
         {
-            return new StartWithCompensationFunc2(computation, compensation, ct);
+            return new StartWithCompensation(computation, compensation, ct);
         }
 
         /// <summary>
@@ -229,15 +229,15 @@ namespace Vallavan.Prism
         {
             FSharpAsync.StartWithContinuations<Unit>(
                 compensation,
-                new CompensationCompleted3<TResult, TError, TCancel>(compResult, onSuccess, onError, onCancelled),
-                new CompensationFailed3<TResult, TError, TCancel>(compResult, onSuccess, onError, onCancelled),
-                new CompensationCancelled3<TResult, TError, TCancel>(compResult, onSuccess, onError, onCancelled),
+                new CompensationCompleted<TResult, TError, TCancel>(compResult, onSuccess, onError, onCancelled),
+                new CompensationFaulted<TResult, TError, TCancel>(compResult, onSuccess, onError, onCancelled),
+                new CompensationCanceled<TResult, TError, TCancel>(compResult, onSuccess, onError, onCancelled),
                 null);
         }
 
         internal static FSharpFunc<Tuple<FSharpFunc<Unit, Unit>, FSharpFunc<Exception, Unit>, FSharpFunc<OperationCanceledException, Unit>>, Unit> startWithCompensation3(FSharpAsync<Unit> computation, FSharpAsync<Unit> compensation, CancellationToken ct)
         {
-            return new StartWithCompensationFunc3(computation, compensation, ct);
+            return new StartWithCompensation(computation, compensation, ct);
         }
     }
 }

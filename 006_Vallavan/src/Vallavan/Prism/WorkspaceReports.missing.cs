@@ -43,25 +43,40 @@ namespace Vallavan.Prism
                 AsyncActivation<FSharpOption<Vallavan.Graph.CodeGraphStatus>>.Success(ctxt, this.value);
         }
 
-        /// <summary>Runs the compensation, then hands the work's outcome on together with the compensation's (mergeOutcomes).</summary>
+        /// <summary>The compensation steps under the other names their callers use (runCompensation, combineOutcomes, startWithCompensation).</summary>
         internal static void startEventContinuation<TValue, TError, TCancel>(FSharpAsync<Unit> compensation, FSharpChoice<TValue, TError, TCancel> result, FSharpFunc<TValue, Unit> onNext, FSharpFunc<Exception, Unit> onError, FSharpFunc<TCancel, Unit> onCancel)
-            where TError : Exception
-        {
-            FSharpAsync.StartWithContinuations<Unit>(compensation,
-                FuncConvert.FromAction<Unit>(_ => mergeOutcomes(result, FSharpChoice<Unit, Exception, OperationCanceledException>.NewChoice1Of3(null), onNext, onError, onCancel)),
-                FuncConvert.FromAction<Exception>(ex => mergeOutcomes(result, FSharpChoice<Unit, Exception, OperationCanceledException>.NewChoice2Of3(ex), onNext, onError, onCancel)),
-                FuncConvert.FromAction<OperationCanceledException>(oce => mergeOutcomes(result, FSharpChoice<Unit, Exception, OperationCanceledException>.NewChoice3Of3(oce), onNext, onError, onCancel)),
-                null);
-        }
+            where TError : Exception => runCompensation(compensation, result, onNext, onError, onCancel);
 
         internal static void kaw(FSharpAsync<Unit> compensation, FSharpChoice<Unit, Exception, OperationCanceledException> result, FSharpFunc<Unit, Unit> onNext, FSharpFunc<Exception, Unit> onError, FSharpFunc<OperationCanceledException, Unit> onCancel) =>
-            startEventContinuation(compensation, result, onNext, onError, onCancel);
+            runCompensation(compensation, result, onNext, onError, onCancel);
 
-        /// <summary>Starts the work with the continuations it is given, the compensation running after it.</summary>
+        internal static void kbg<TValue, TError, TCancel>(FSharpAsync<Unit> compensation, FSharpChoice<TValue, TError, TCancel> result, FSharpFunc<TValue, Unit> onNext, FSharpFunc<Exception, Unit> onError, FSharpFunc<TCancel, Unit> onCancel)
+            where TError : Exception => runCompensation(compensation, result, onNext, onError, onCancel);
+
+        internal static void kbf<TValue, TError, TCancel, TCompError, TCompCancel>(FSharpChoice<TValue, TError, TCancel> result, FSharpChoice<Unit, TCompError, TCompCancel> compensationResult, FSharpFunc<TValue, Unit> onNext, FSharpFunc<Exception, Unit> onError, FSharpFunc<TCancel, Unit> onCancel)
+            where TError : Exception where TCompError : Exception where TCompCancel : Exception => combineOutcomes(result, compensationResult, onNext, onError, onCancel);
+
+        internal static void kbc<TValue, TError, TCancel, TCompError, TCompCancel>(FSharpChoice<TValue, TError, TCancel> result, FSharpChoice<Unit, TCompError, TCompCancel> compensationResult, FSharpFunc<TValue, Unit> onNext, FSharpFunc<Exception, Unit> onError, FSharpFunc<TCancel, Unit> onCancel)
+            where TError : Exception where TCompError : Exception where TCompCancel : Exception => combineOutcomes(result, compensationResult, onNext, onError, onCancel);
+
         internal static FSharpFunc<Tuple<FSharpFunc<Unit, Unit>, FSharpFunc<Exception, Unit>, FSharpFunc<OperationCanceledException, Unit>>, Unit> kax(FSharpAsync<Unit> computation, FSharpAsync<Unit> compensation, CancellationToken ct) =>
-            new StartWithCompensation(computation, compensation, ct);
+            startWithCompensation(computation, compensation, ct);
+
+        internal static FSharpFunc<Tuple<FSharpFunc<Unit, Unit>, FSharpFunc<Exception, Unit>, FSharpFunc<OperationCanceledException, Unit>>, Unit> kbh(FSharpAsync<Unit> computation, FSharpAsync<Unit> compensation, CancellationToken ct) =>
+            startWithCompensation(computation, compensation, ct);
 
         internal static FSharpFunc<Tuple<FSharpFunc<Unit, Unit>, FSharpFunc<Exception, Unit>, FSharpFunc<OperationCanceledException, Unit>>, Unit> withCompensation(FSharpAsync<Unit> computation, FSharpAsync<Unit> compensation, CancellationToken ct) =>
-            new StartWithCompensation(computation, compensation, ct);
+            startWithCompensation(computation, compensation, ct);
+
+        internal sealed partial class bcp<a, b, c>
+        {
+            public FSharpChoice<a, b, c> compResult;
+
+            public FSharpFunc<a, Unit> tupledArg0;
+
+            public FSharpFunc<Exception, Unit> tupledArg1;
+
+            public FSharpFunc<c, Unit> tupledArg2;
+        }
     }
 }

@@ -57,7 +57,7 @@ namespace Vallavan.Prism.ViewModel {
       public bool IsBase {
           get {
               Syntax.ObjectType type = objectType;
-              if (Syntax.ObjectTypeExtensions.__ne4ab18a347d6f30eaaf5c875(type))
+              if (Syntax.ObjectTypeExtensions.IsExtension(type))
                 return false;
               // Page customizations are excluded here by hand because the extension check above
               // does not catch them.
@@ -67,13 +67,13 @@ namespace Vallavan.Prism.ViewModel {
 
       public bool IsExtensible {
           get {
-              return Syntax.ObjectTypeExtensions.__nd9b270e02592e9c8a0c45b6f(objectType);
+              return Syntax.ObjectTypeExtensions.IsExtensible(objectType);
           }
       }
 
       public bool IsExtension {
           get {
-              return Syntax.ObjectTypeExtensions.__ne4ab18a347d6f30eaaf5c875(objectType);
+              return Syntax.ObjectTypeExtensions.IsExtension(objectType);
           }
       }
 
@@ -94,7 +94,7 @@ namespace Vallavan.Prism.ViewModel {
 
       public string GroupName {
           get {
-              return Syntax.ObjectTypeExtensions.__n71623bf4e655cf3d56d47d9d(objectType);
+              return Syntax.ObjectTypeExtensions.GroupName(objectType);
           }
       }
 
@@ -313,15 +313,6 @@ namespace Vallavan.Prism.ViewModel {
                 LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
               return intrface;
           }
-      }
-
-      /// <summary>
-      /// Touching this field forces the static initialization elsewhere to run before any instance
-      /// getter is used.
-      /// </summary>
-      static ObjectTypeViewModel() {
-          h.ab.ObjectType.lgm = 0;
-          _ = h.ab.ObjectType.lgm;
       }
   }
 }
