@@ -970,7 +970,7 @@ namespace Prism.Core
             public PackageCacheModuleAgentViewModel target;
             public override Unit Invoke(Unit unit)
             {
-                af.ae.PackageCache.mst(this.@this, this.target);
+                global::Vallavan.Prism.ViewModel.Internal.PackageCache.StartWipe(this.@this, this.target);
                 return null;
             }
         }
@@ -987,7 +987,7 @@ namespace Prism.Core
                     return null;
                 }
 
-                af.ae.PackageCache.mst(this.@this, target);
+                global::Vallavan.Prism.ViewModel.Internal.PackageCache.StartWipe(this.@this, target);
                 return null;
             }
         }

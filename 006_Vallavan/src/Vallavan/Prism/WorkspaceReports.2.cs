@@ -116,7 +116,7 @@ public static partial class WorkspaceReports
       FSharpFunc<Exception, Unit>,
       FSharpFunc<OperationCanceledException, Unit>>, Unit> tryFinallyWithCompensation(FSharpAsync<Unit> computation,
       FSharpAsync<Unit> compensation, CancellationToken ct) =>
-        new CompensatedComputation(computation, compensation, ct);
+        new StartWithCompensation(computation, compensation, ct);
 
     /// <summary>
     /// First step of the report: turns the chosen object into a qualified reference, then reads the

@@ -414,21 +414,21 @@ namespace Vallavan.Prism
         }
         else
         {
-          bbi isGraphActive = bbi.kbs;
+          FSharpFunc<CodeGraphServiceSupervisorEvent, bool> isGraphActive = IsAwaitedStatus.Instance;
           var graphServiceSupervisor = this.ctx.jqv.GraphServiceSupervisor;
           // The supervisor's event is adapted into an F# event so it can be consumed as an async
           // sequence.
           IEvent<FSharpHandler<CodeGraphServiceSupervisorEvent>, CodeGraphServiceSupervisorEvent> supervisorEvent = RuntimeHelpers.CreateEvent<FSharpHandler<CodeGraphServiceSupervisorEvent>, CodeGraphServiceSupervisorEvent>(
-            new bbe(graphServiceSupervisor),
-            new bbf(graphServiceSupervisor),
-            bbh.kbr);
+            new AddServiceChangedHandler(graphServiceSupervisor),
+            new RemoveServiceChangedHandler(graphServiceSupervisor),
+            CreateServiceChangedHandler.Instance);
           // Buffered observation keeps events raised between subscription and the first pull, so
           // an activation signal arriving early is not lost. The first event passing the filter
           // ends the wait and its value is discarded; if the sequence ends without a match, the
           // wait also completes and the report proceeds.
           FSharpAsync<Unit> computation5 = FSharpAsync.Ignore<FSharpOption<CodeGraphServiceSupervisorEvent>>(AsyncSeq.tryFirst<CodeGraphServiceSupervisorEvent>(
                   AsyncSeq.filter<CodeGraphServiceSupervisorEvent>(isGraphActive, AsyncSeq.ofObservableBuffered<CodeGraphServiceSupervisorEvent>(supervisorEvent))));
-          computation2 = AsyncPrimitives.MakeAsync<Unit>(new bbd(computation5));
+          computation2 = computation5;
         }
         computation1 = computation2;
         // The report body is delayed so it only runs after the wait step has finished.

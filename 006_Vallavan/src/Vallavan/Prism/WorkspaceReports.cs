@@ -19,17 +19,17 @@ namespace Vallavan.Prism
         /// </summary>
         public static FSharpAsync<Unit> exportFindUsagesReportAsync(WorkspaceDialogContext ctx, Uri outputFile, int alObject)
         {
-            return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new ExportFindUsagesReportBody(ctx, outputFile, alObject));
+            return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new FindUsagesReportStart(ctx, outputFile, alObject));
         }
 
         public static FSharpAsync<Unit> exportWorkspaceDiagnosticsReportAsync(WorkspaceDialogContext ctx, Uri outputFile)
         {
-            return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new ExportWorkspaceDiagnosticsReportBody(ctx, outputFile));
+            return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new DiagnosticsReportBody(ctx, outputFile));
         }
 
         public static FSharpAsync<Unit> exportImmediateInsightsReportAsync(WorkspaceDialogContext ctx, Uri outputFile, int alObject)
         {
-            return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new ExportImmediateInsightsReportBody(ctx, outputFile, alObject));
+            return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new bay(ctx, outputFile, alObject));
         }
 
         /// <summary>

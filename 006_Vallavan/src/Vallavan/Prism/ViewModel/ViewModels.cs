@@ -138,7 +138,7 @@ public sealed class TextSearchViewModel : Vallavan.Prism.Mvvm.ViewModels.ViewMod
 public sealed partial class PackageHolderViewModel
 {
     private string title;
-    private string key;
+    internal string key;
     private bool isThisPrism;
     private string glyph;
     private FSharpList<PackageHolderDetailViewModel> details;
@@ -222,10 +222,18 @@ public sealed partial class PackageHolderViewModel
 [Serializable]
 public sealed class BlockedPackageViewModel
 {
-    private string publisher;
-    private FSharpList<PackageHolderViewModel> holders;
-    private string displayName;
-    private string cacheKey;
+    internal string publisher;
+    internal FSharpList<PackageHolderViewModel> holders;
+    internal string displayName;
+    internal string cacheKey;
+
+    public BlockedPackageViewModel(string displayName, string publisher, string cacheKey, FSharpList<PackageHolderViewModel> holders)
+    {
+        this.displayName = displayName;
+        this.publisher = publisher;
+        this.cacheKey = cacheKey;
+        this.holders = holders;
+    }
 
     public string ToPlainText()
     {
@@ -243,8 +251,14 @@ public sealed class BlockedPackageViewModel
 [Serializable]
 public sealed class BlockingHolderViewModel
 {
-    private FSharpList<BlockedPackageViewModel> packages;
-    private PackageHolderViewModel holder;
+    internal FSharpList<BlockedPackageViewModel> packages;
+    internal PackageHolderViewModel holder;
+
+    public BlockingHolderViewModel(PackageHolderViewModel holder, FSharpList<BlockedPackageViewModel> packages)
+    {
+        this.holder = holder;
+        this.packages = packages;
+    }
 
     public string PackageCountText
     {

@@ -19,7 +19,7 @@ namespace Vallavan.Prism.ViewModel.Internal
 
         internal static FSharpFunc<T, bool> CreateFirstCanExecute<T>(PackageCacheAgentViewModel @this)
         {
-            return new h.ae.PackageCache.gti<T>(@this);
+            return new global::Prism.Core.PackageCache.CanWipeSelectedPackage<T> { @this = @this };
         }
 
         internal static void StartWipe(PackageCacheAgentViewModel @this, PackageCacheModuleAgentViewModel target)
@@ -37,24 +37,24 @@ namespace Vallavan.Prism.ViewModel.Internal
             // Delay defers the wipe body until Start runs it; a null cancellation token uses the
             // default token, and StartWipe returns without waiting.
             FSharpAsync.Start(
-                ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(new h.ae.PackageCache.gtn(@this, target)),
+                ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(new global::Prism.Core.PackageCache.WipeSelectedPackageJob { @this = @this, target = target }),
                 null
             );
         }
 
         internal static FSharpFunc<T, Unit> CreateFirstExecute<T>(PackageCacheAgentViewModel @this)
         {
-            return new h.ae.PackageCache.gts<T>(@this);
+            return new global::Prism.Core.PackageCache.WipeSelectedPackage<T> { @this = @this };
         }
 
         internal static FSharpFunc<T, bool> CreateSecondCanExecute<T>(PackageCacheAgentViewModel @this)
         {
-            return new h.ae.PackageCache.gtt<T>(@this);
+            return new global::Prism.Core.PackageCache.CanWipeAllPackages<T> { @this = @this };
         }
 
         internal static FSharpFunc<T, Unit> CreateSecondExecute<T>(PackageCacheAgentViewModel @this)
         {
-            return new h.ae.PackageCache.gtu<T>(@this);
+            return new global::Prism.Core.PackageCache.WipeAllPackages<T> { @this = @this };
         }
 
         internal static void NotifyWorkStateChanged<T>(FSharpRef<PackageCacheModuleAgentViewModel> @this, T argument)
