@@ -92,6 +92,13 @@ namespace Vallavan.Prism.ViewModel {
           }
       }
 
+      /// <summary>The object type, under the name the object index's tree nodes read it by.</summary>
+      public Syntax.ObjectType Value {
+          get {
+              return objectType;
+          }
+      }
+
       public string GroupName {
           get {
               return Syntax.ObjectTypeExtensions.GroupName(objectType);
