@@ -6,6 +6,7 @@ using Microsoft.FSharp.Core.CompilerServices;
 using Vallavan.Basis;
 using Vallavan.Graph;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
+using Vallavan.Prism.ViewModel;
 using Vallavan.Services;
 using Vallavan.Syntax;
 using Vallavan.Workspace;
