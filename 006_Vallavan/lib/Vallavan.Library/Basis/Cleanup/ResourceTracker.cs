@@ -27,6 +27,9 @@ public static class GlobalResourceTracker
         internal int active;
         internal readonly ConcurrentDictionary<WeakReference, byte> disposed = new ConcurrentDictionary<WeakReference, byte>();
 
+        /// <summary>The objects TrackObject was given (alive or collected since the last reap).</summary>
+        internal readonly ConcurrentDictionary<WeakReference, byte> tracked = new ConcurrentDictionary<WeakReference, byte>();
+
         internal Metrics(Type type) => this.Type = type;
 
         public Type Type { get; }
@@ -40,12 +43,22 @@ public static class GlobalResourceTracker
 
     internal static Metrics of(Type type) => metrics.GetOrAdd(type, t => new Metrics(t));
 
+    /// <summary>Keeps a weak reference to the object under its type, so how many such objects are still alive can be told.</summary>
+    public static void TrackObject(object resource)
+    {
+        if (resource is not null)
+            of(resource.GetType()).tracked.TryAdd(new WeakReference(resource), 0);
+    }
+
     /// <summary>Forgets the disposed resources that have been collected.</summary>
     public static void ForceReap()
     {
         foreach (var entry in metrics.Values)
             foreach (var reference in entry.disposed.Keys.Where(reference => !reference.IsAlive).ToArray())
                 entry.disposed.TryRemove(reference, out _);
+        foreach (var entry in metrics.Values)
+            foreach (var reference in entry.tracked.Keys.Where(reference => !reference.IsAlive).ToArray())
+                entry.tracked.TryRemove(reference, out _);
     }
 
     /// <summary>The types that have resources in use or disposed ones still alive.</summary>
@@ -69,6 +82,9 @@ public sealed class ResourceTracker<T>
     }
 
     public bool IsDisposed => Volatile.Read(ref this.disposed) != 0;
+
+    /// <summary>Whether the resource is still in use (not disposed yet).</summary>
+    public bool IsUsing => !this.IsDisposed;
 
     /// <summary>Marks the resource disposed; true only the first time.</summary>
     internal bool markDisposed(object owner)
