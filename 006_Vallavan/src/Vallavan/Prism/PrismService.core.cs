@@ -541,7 +541,7 @@ public sealed partial class PrismService
     /// <summary>The site changed: what the service knows from the site (the product's versions) is asked again.</summary>
     internal void applySiteEnvironmentSetting()
     {
-        this.logger.Information("Site environment is now {SiteEnvironment}", VallavanSite.Current.Environment);
+        this.logger.Information("Site environment is now {SiteEnvironment}", global::Vallavan.Services.VallavanSite.Current.Environment);
         _ = this.checkProductVersionAsync();
     }
 
@@ -865,7 +865,7 @@ public sealed partial class PrismService
 
     internal int exportObject(WorkspaceDialogContext context, Guid moduleId, Vallavan.Syntax.ObjectType objectType, string objectName)
     {
-        FSharpValueOption<int> symbol = context.Workspace.Symbols.TryObjectSymbol(moduleId, objectType, objectName);
+        FSharpValueOption<int> symbol = context.WorkspaceService.Symbols.TryObjectSymbol(moduleId, objectType, objectName);
         if (symbol.IsNone)
             throw new InvalidOperationException("No " + objectType + " " + objectName + " in module " + moduleId + ".");
         return symbol.Value;

@@ -6,6 +6,7 @@ using Microsoft.FSharp.Core.CompilerServices;
 using Vallavan.Basis;
 using Vallavan.Graph;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
+using Vallavan.Prism.ViewModel;
 using Vallavan.Services;
 using Vallavan.Syntax;
 using Vallavan.Workspace;
@@ -397,10 +398,10 @@ namespace Vallavan.Prism
         ObjectType objectType_ = objectType;
         // The identifier gets a zero position because it is built from a symbol name rather than
         // parsed from source text.
-        Identifier identifier = new Identifier(Typex_String.__n0070b216c3ad52824cfbfe85(name), new Position(0, 0, 0, 0));
+        Identifier identifier = new Identifier(Typex_String.ToName(name), new Position(0, 0, 0, 0));
         // The reference is qualified by the module id so objects with the same type and name in
         // different modules stay distinct.
-        QualifiedObjectReference objectRef = new QualifiedObjectReference(guid, Typex_ObjectReference.__na7fd25e7791f63f07bfcc480(objectType_, Reference.NewNameReference(
+        QualifiedObjectReference objectRef = new QualifiedObjectReference(guid, Typex_ObjectReference.Create(objectType_, Reference.NewNameReference(
                                   new QualifiedName(ImmutableArray.Create<Identifier>(identifier)))));
         
         this.ctx.jqx.Information("Immediate insights report waiting for graph server to start");
@@ -414,21 +415,21 @@ namespace Vallavan.Prism
         }
         else
         {
-          bbi isGraphActive = bbi.kbs;
+          FSharpFunc<CodeGraphServiceSupervisorEvent, bool> isGraphActive = IsAwaitedStatus.Instance;
           var graphServiceSupervisor = this.ctx.jqv.GraphServiceSupervisor;
           // The supervisor's event is adapted into an F# event so it can be consumed as an async
           // sequence.
           IEvent<FSharpHandler<CodeGraphServiceSupervisorEvent>, CodeGraphServiceSupervisorEvent> supervisorEvent = RuntimeHelpers.CreateEvent<FSharpHandler<CodeGraphServiceSupervisorEvent>, CodeGraphServiceSupervisorEvent>(
-            new bbe(graphServiceSupervisor),
-            new bbf(graphServiceSupervisor),
-            bbh.kbr);
+            new AddServiceChangedHandler(graphServiceSupervisor),
+            new RemoveServiceChangedHandler(graphServiceSupervisor),
+            CreateServiceChangedHandler.Instance);
           // Buffered observation keeps events raised between subscription and the first pull, so
           // an activation signal arriving early is not lost. The first event passing the filter
           // ends the wait and its value is discarded; if the sequence ends without a match, the
           // wait also completes and the report proceeds.
           FSharpAsync<Unit> computation5 = FSharpAsync.Ignore<FSharpOption<CodeGraphServiceSupervisorEvent>>(AsyncSeq.tryFirst<CodeGraphServiceSupervisorEvent>(
                   AsyncSeq.filter<CodeGraphServiceSupervisorEvent>(isGraphActive, AsyncSeq.ofObservableBuffered<CodeGraphServiceSupervisorEvent>(supervisorEvent))));
-          computation2 = AsyncPrimitives.MakeAsync<Unit>(new bbd(computation5));
+          computation2 = computation5;
         }
         computation1 = computation2;
         // The report body is delayed so it only runs after the wait step has finished.
@@ -458,6 +459,7 @@ namespace Vallavan.Prism
     [Serializable]
     internal sealed partial class bba : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
     {
+        internal bba(FSharpAsync<Unit> computation1, FSharpFunc<Unit, FSharpAsync<Unit>> part2) { this.computation1 = computation1; this.part2 = part2; }
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public FSharpAsync<Unit> computation1;
 
