@@ -33,6 +33,12 @@ namespace Vallavan.Folder
             new Walker<TCtx, TAcc>(contextBuilder, recursion, SystemFields.None, initial,
                 Partial(stmtCombiners: stmtCombiners, expCombiners: expCombiners)).Stmt(context, statement).Result;
 
+        /// <summary>Folds an expression.</summary>
+        public static TAcc cataExpression<TCtx, TAcc>(Expression expression, TCtx context, ContextBuilder<TCtx> contextBuilder,
+            RecursionControl recursion, TAcc initial, ExpCombiners<TCtx, TAcc> expCombiners) =>
+            new Walker<TCtx, TAcc>(contextBuilder, recursion, SystemFields.None, initial,
+                Partial(expCombiners: expCombiners)).Exp(context, expression).Result;
+
         /// <summary>Combiners with only some groups given; a fold over a part of the syntax uses no others.</summary>
         static Combiners<TCtx, TAcc> Partial<TCtx, TAcc>(StmtCombiners<TCtx, TAcc> stmtCombiners = null, ExpCombiners<TCtx, TAcc> expCombiners = null,
             CodeCombiners<TCtx, TAcc> codeCombiners = null) =>

@@ -102,7 +102,7 @@ namespace Vallavan.Semantics
     }
 
     /// <summary>Scopes: where names are looked up from (the F# module beside Scope).</summary>
-    public static class ScopeModule
+    public static partial class ScopeModule
     {
         /// <summary>A scope: the object a name is read in, and the procedure or trigger around it.</summary>
         [Serializable]
@@ -133,7 +133,7 @@ namespace Vallavan.Semantics
     }
 
     /// <summary>Resolving names read in a node path to the declarations they mean.</summary>
-    public static class SemanticAnalysis
+    public static partial class SemanticAnalysis
     {
         static DeclarationReference Unresolved(string text) => DeclarationReference.NewUnresolvableReference(text);
 

@@ -10,6 +10,9 @@ public sealed record SourceFile(IFileProvider Provider, FileName Name)
     /// <summary>Reads the file's text when the workflow runs, off the calling thread.</summary>
     public FSharpAsync<string> ReadTextAsync() =>
         FSharpAsync.AwaitTask(Task.Run(() => IFileProvider.ReadAllText(this.Provider, this.Name)));
+
+    /// <summary>The file's text, read through its provider now (the provider holds the files it serves).</summary>
+    public string AssertCachedText => IFileProvider.ReadAllText(this.Provider, this.Name);
 }
 
 /// <summary>Where an object's source is: the file that holds it.</summary>

@@ -601,6 +601,17 @@ public static class Skin
         /// SingleSpace.
         /// </summary>
         public enum Run : byte { SingleSpace }
+
+        /// <summary>
+        /// The look of a piece of code by what it is; each member is styled by the skin's
+        /// Code&lt;Name&gt;TextElementStyle (Typex_UI_Skin.ApplySkin).
+        /// </summary>
+        public enum TextElement : byte
+        {
+            Default, Marker, Emphasized, Unresolvable, SemanticHint, LocalVariable, GlobalVariable, Parameter, ReturnValue,
+            BuiltInVariable, DataType, MemberReference, ObjectName, Field, Procedure, Method, Event, EnumValue, OptionValue,
+            BuiltInFunction, Commit, RecordRead, RecordInsert, RecordModify, RecordDelete,
+        }
     }
 
     #endregion

@@ -27,6 +27,22 @@ namespace Vallavan.Prism
             }
         }
 
+        /// <summary>A run of code styled by what it is (Code&lt;Name&gt;TextElementStyle).</summary>
+        public static void ApplySkin(Run @this, Skin.Code.TextElement key) =>
+            @this.Style = LookupStyle(key switch
+            {
+                Skin.Code.TextElement.LocalVariable => "CodeLocalVariableIdentifierTextElementStyle",
+                Skin.Code.TextElement.GlobalVariable => "CodeGlobalVariableIdentifierTextElementStyle",
+                Skin.Code.TextElement.Parameter => "CodeParameterIdentifierTextElementStyle",
+                Skin.Code.TextElement.ReturnValue => "CodeReturnVariableIdentifierTextElementStyle",
+                Skin.Code.TextElement.DataType => "CodeDataTypeIdentifierTextElementStyle",
+                Skin.Code.TextElement.MemberReference => "CodeMemberIdentifierTextElementStyle",
+                Skin.Code.TextElement.ObjectName => "CodeObjectReferenceIdentifierTextElementStyle",
+                Skin.Code.TextElement.Field => "CodeFieldIdentifierTextElementStyle",
+                Skin.Code.TextElement.Unresolvable => "CodeUnresolvedIdentifierTextElementStyle",
+                _ => "Code" + key + "TextElementStyle",
+            });
+
         /// <summary>
         /// A run of code styled by its kind: the kinds that mean the same (the several spellings of
         /// operators, numbers, strings, booleans, keywords and fields) share one style.

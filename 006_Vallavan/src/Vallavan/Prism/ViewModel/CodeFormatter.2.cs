@@ -80,7 +80,7 @@ namespace Vallavan.Prism.ViewModel
         {
             string name = usage.Name;
             Position position = usage.Position;
-            DeclarationReference reference = SemanticAnalysis.__nb820520e7c54e94cf88f173c(nodePath, usage, index);
+            DeclarationReference reference = SemanticAnalysis.resolveIdentifier(nodePath, usage, index);
             // Tag 54 is compared as a raw number here. Only when it holds and the token text is
             // exactly break or continue is the identifier shown as a keyword.
             if (reference.Tag == 54 && (CodeFormatter.IsTokenMatch(name, position, "break") || CodeFormatter.IsTokenMatch(name, position, "continue")))
@@ -110,7 +110,7 @@ namespace Vallavan.Prism.ViewModel
                         // object; a table with no base object keeps a plain identifier container.
                         if (baseSymbol.Tag == FSharpValueOption<int>.Tags.ValueSome)
                         {
-                            return Container.NewTableTriggerContainer(position, usage, reference, SemanticAnalysis.__n9c3b6a182f949a2043f64a57(nodePath, baseSymbol.Item, trigger, index));
+                            return Container.NewTableTriggerContainer(position, usage, reference, SemanticAnalysis.ResolveTableTrigger(nodePath, baseSymbol.Item, trigger, index));
                         }
                         return Container.NewIdentifierContainer(position, usage, reference);
                     }
@@ -128,7 +128,7 @@ namespace Vallavan.Prism.ViewModel
         internal static Container ResolveFunctionCallContainer(WorkspaceSymbolIndex index, NodePath nodePath, Identifier usage, Expression args)
         {
             Position position = usage.Position;
-            DeclarationReference reference = SemanticAnalysis.__nb820520e7c54e94cf88f173c(nodePath, usage, index);
+            DeclarationReference reference = SemanticAnalysis.resolveIdentifier(nodePath, usage, index);
             if (reference.Tag == DeclarationReference.Tags.BuiltInFunctionDeclarationReference)
             {
                 DeclarationReference.BuiltInFunctionDeclarationReference builtIn = (DeclarationReference.BuiltInFunctionDeclarationReference)reference;
@@ -142,14 +142,14 @@ namespace Vallavan.Prism.ViewModel
                     {
                         return Container.NewIdentifierContainer(position, usage, reference);
                     }
-                    FSharpOption<Expression> recordArgument = SeqModule.TryHead<Expression>(Vallavan.Syntax.Extensions.__n27c33b4dd251be75ca02a0c0(args));
+                    FSharpOption<Expression> recordArgument = SeqModule.TryHead<Expression>(Vallavan.Syntax.Extensions.ArgumentExpressions(args));
                     // With no argument the format call fails with a syntax error, so
                     // recordArgument.Value below is read only when an argument exists.
                     if (recordArgument == null)
                     {
                         PrintfModule.PrintFormatToStringThenFail<Unit, Unit>(new PrintfFormat<Unit, Unit, string, Unit, DeclarationReference>("Syntax error: Expected an argument to CLEAR function: %A%P()", new object[] { reference }, new Type[] { typeof(DeclarationReference) }));
                     }
-                    FSharpOption<ScopeModule.Scope> recordScope = SemanticAnalysis.__n4a6efa2f1ded95fed190acf9(nodePath, recordArgument.Value, index);
+                    FSharpOption<ScopeModule.Scope> recordScope = SemanticAnalysis.TryExpressionScope(nodePath, recordArgument.Value, index);
                     if (recordScope == null)
                     {
                         return Container.NewIdentifierContainer(position, usage, reference);
@@ -180,20 +180,20 @@ namespace Vallavan.Prism.ViewModel
                     {
                         // Only the first field identifier passed to SETCURRENTKEY is resolved;
                         // Truncate(1) drops the rest, and no fields gives an empty list.
-                        FSharpList<Identifier> keyFields = SeqModule.ToList<Identifier>(SeqModule.Truncate<Identifier>(1, Vallavan.Syntax.Extensions.__nd67096347ce7947f8083ed45(args)));
-                        return Container.NewSetCurrentKeyContainer(position, usage, reference, SemanticAnalysis.__n072d62572679ac537d70cecb(nodePath, tableSymbol.Item, keyFields, index));
+                        FSharpList<Identifier> keyFields = SeqModule.ToList<Identifier>(SeqModule.Truncate<Identifier>(1, Vallavan.Syntax.Extensions.ArgumentIdentifiers(args)));
+                        return Container.NewSetCurrentKeyContainer(position, usage, reference, SemanticAnalysis.ResolveKey(nodePath, tableSymbol.Item, keyFields, index));
                     }
                     return Container.NewIdentifierContainer(position, usage, reference);
                 }
 
                 if (string.Equals(definition.Name, "TRANSFERFIELDS", StringComparison.OrdinalIgnoreCase))
                 {
-                    FSharpOption<Expression> sourceArgument = SeqModule.TryHead<Expression>(Vallavan.Syntax.Extensions.__n27c33b4dd251be75ca02a0c0(args));
+                    FSharpOption<Expression> sourceArgument = SeqModule.TryHead<Expression>(Vallavan.Syntax.Extensions.ArgumentExpressions(args));
                     if (sourceArgument == null)
                     {
                         PrintfModule.PrintFormatToStringThenFail<Unit, Unit>(new PrintfFormat<Unit, Unit, string, Unit, DeclarationReference>("Syntax error: Expected an argument to TRANSFERFIELDS function: %A%P()", new object[] { reference }, new Type[] { typeof(DeclarationReference) }));
                     }
-                    FSharpOption<ScopeModule.Scope> sourceScope = SemanticAnalysis.__n4a6efa2f1ded95fed190acf9(nodePath, sourceArgument.Value, index);
+                    FSharpOption<ScopeModule.Scope> sourceScope = SemanticAnalysis.TryExpressionScope(nodePath, sourceArgument.Value, index);
                     // An argument with no scope still yields a TRANSFERFIELDS container, with no
                     // source object.
                     if (sourceScope == null)
@@ -222,7 +222,7 @@ namespace Vallavan.Prism.ViewModel
                         FSharpValueOption<int> baseSymbol = index.TryBasisObjectSymbol(tableSymbol.Item);
                         if (baseSymbol.Tag == FSharpValueOption<int>.Tags.ValueSome)
                         {
-                            return Container.NewTableTriggerContainer(position, usage, reference, SemanticAnalysis.__n9c3b6a182f949a2043f64a57(nodePath, baseSymbol.Item, trigger, index));
+                            return Container.NewTableTriggerContainer(position, usage, reference, SemanticAnalysis.ResolveTableTrigger(nodePath, baseSymbol.Item, trigger, index));
                         }
                         return Container.NewIdentifierContainer(position, usage, reference);
                     }
@@ -244,13 +244,13 @@ namespace Vallavan.Prism.ViewModel
             {
                 // ctx.Up is used because ctx points at the argument, while the function name is
                 // resolved from the call node.
-                DeclarationReference reference = SemanticAnalysis.__nb820520e7c54e94cf88f173c(ctx.Up, ce.Function, index);
+                DeclarationReference reference = SemanticAnalysis.resolveIdentifier(ctx.Up, ce.Function, index);
                 if (reference.Tag == DeclarationReference.Tags.BuiltInFunctionDeclarationReference)
                 {
                     DeclarationReference.BuiltInFunctionDeclarationReference builtIn = (DeclarationReference.BuiltInFunctionDeclarationReference)reference;
                     if (builtIn.Item2 != null)
                     {
-                        FSharpValueOption<Tuple<DataType, FSharpValueOption<QualifiedName>>> scopeType = ScopeModule.__n121b67b9ca1d865782ee7049(builtIn.Item2.Value);
+                        FSharpValueOption<Tuple<DataType, FSharpValueOption<QualifiedName>>> scopeType = ScopeModule.TryDataType(builtIn.Item2.Value);
                         if (scopeType.Tag == FSharpValueOption<int>.Tags.ValueSome && n > 0)
                         {
                             DataType dataType = scopeType.Item.Item1;

@@ -95,7 +95,7 @@ public static partial class CodeFormatter
         /// Applies semantic styling to an inline instance.
         /// </summary>
         /// <param name="run">A run that represents the textual content of an AL expression.</param>
-        /// <param name="forceTemporaryTable">See <see cref="DeclarationReferenceExtensions.ApplyStyle"/>.</param>
+        /// <param name="forceTemporaryTable">See <see cref="Vallavan.Prism.DeclarationReferenceExtensions.Skin(DeclarationReference, Run, FSharpValueOption{bool})"/>.</param>
         public void ApplySemanticStyle(Run run, FSharpValueOption<bool> forceTemporaryTable)
         {
             // Only containers that carry a declaration reference can yield one here. Punctuation,
@@ -105,7 +105,7 @@ public static partial class CodeFormatter
             // at no declaration. The run then keeps its current look unchanged.
             if (reference != null)
             {
-                DeclarationReferenceExtensions.ApplyStyle(reference.Value, run, forceTemporaryTable);
+                Vallavan.Prism.DeclarationReferenceExtensions.Skin(reference.Value, run, forceTemporaryTable);
             }
         }
 

@@ -18,7 +18,7 @@ namespace Vallavan.Prism.ViewModel
     public static partial class CodeFormatter
     {
         [Serializable]
-        public class CodeLine
+        public partial class CodeLine
         {
             internal string source;
             internal QualifiedObjectReference owner;
@@ -73,7 +73,7 @@ namespace Vallavan.Prism.ViewModel
         }
 
         [Serializable]
-        public class PipeLine
+        public partial class PipeLine
         {
             internal Options context;
             internal IEnumerable<Container> containers;
@@ -183,7 +183,7 @@ namespace Vallavan.Prism.ViewModel
         }
 
         [Serializable]
-        public sealed class SourceLine : IEquatable<SourceLine>, IStructuralEquatable, IComparable<SourceLine>, IComparable, IStructuralComparable
+        public sealed partial class SourceLine : IEquatable<SourceLine>, IStructuralEquatable, IComparable<SourceLine>, IComparable, IStructuralComparable
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)] internal readonly int lineStartIndex2;
             [DebuggerBrowsable(DebuggerBrowsableState.Never)] internal readonly string lineText;

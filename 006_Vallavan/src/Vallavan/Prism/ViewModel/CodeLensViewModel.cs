@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 
-using TabularLayout = System.Collections.Generic.IReadOnlyCollection<System.Collections.Generic.IReadOnlyCollection<Vallavan.Prism.ViewModel.ICodeLensItem>>;
 
 using Vallavan.Services;
 
@@ -109,9 +108,9 @@ namespace Vallavan.Prism.ViewModel
                     Options options = new Options(context.workspaceService, context.selectedObjectSymbol, context.nodeContext, showComments);
                     Vallavan.Workspace.QualifiedObjectReference objectRef = options.nodeContext.QualifiedObjectRef;
                     int objectSymbol = options.workspaceService.Symbols.ContextFreeObjectSymbol(objectRef);
-                    Vallavan.Workspace.SourceFileInfo sourceFile = options.workspaceService.ObjectSource(objectSymbol);
+                    Vallavan.Workspace.SourceFileInfo sourceFile = options.workspaceService.TryObjectSource(objectSymbol).Value;
                     string text = sourceFile.Source.AssertCachedText;
-                    IEnumerable<Container> containers = leq(exp, text, options.nodeContext, options.workspaceService.Symbols);
+                    IEnumerable<Container> containers = ExpressionContainers(exp, text, options.nodeContext, options.workspaceService.Symbols);
                     // An expression that yields no containers produces an empty sequence rather
                     // than a pipeline with nothing in it.
                     if (!SeqModule.IsEmpty(containers))
@@ -161,6 +160,7 @@ namespace DialogActions.Helpers
     using System;
     using Microsoft.FSharp.Core;
     using Microsoft.FSharp.Control;
+    using Vallavan.Prism.Mvvm.ViewModels.Windows;
     using Vallavan.Prism.ViewModel;
 
     internal static partial class TrialLicenseRequest
@@ -246,7 +246,7 @@ namespace DialogActions.Helpers
             {
                 // The request task is awaited inside the async, so a fault in SendRequestAsync
                 // surfaces as an async exception and passes through the Using above.
-                FSharpAsync<Unit> request = FSharpAsync.AwaitTask<Unit>(this.@this.SendRequestAsync());
+                FSharpAsync<Unit> request = FSharpAsync.AwaitTask(this.@this.SendRequestAsync());
                 return AsyncPrimitives.MakeAsync<Unit>(new BindComputation(request));
             }
         }

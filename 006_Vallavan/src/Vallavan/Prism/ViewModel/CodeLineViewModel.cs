@@ -11,7 +11,7 @@ using Vallavan.Services.FeatureTelemetry;
 using Vallavan.Services.WorkspaceQuery.Highlighting;
 using Vallavan.Syntax;
 using Vallavan.Workspace;
-using Closures = h.ae.Container;
+using LineClosures = global::h.ae.Container;
 
 namespace Vallavan.Prism.ViewModel;
 
@@ -107,23 +107,23 @@ public sealed class CodeLineViewModel : ObjectElementViewModel
     }
 
     /// <summary>The nodes at the line's level: its parent's children, the line among them.</summary>
-    public IEnumerable<ITreeNode> LevelNodes => new Closures.eic(this, null, 0, null);
+    public IEnumerable<ITreeNode> LevelNodes => new LineClosures.eic(this, null, 0, null);
 
     /// <summary>The code lines at the line's level, in order.</summary>
-    public IEnumerable<CodeLineViewModel> LevelCodeLines => new Closures.eid(this, null, 0, null);
+    public IEnumerable<CodeLineViewModel> LevelCodeLines => new LineClosures.eid(this, null, 0, null);
 
     /// <summary>How many lines at the line's level are marked.</summary>
-    public int LevelMarkedCount => SeqModule.Map(Closures.eih.lrt, LevelCodeLines).Sum();
+    public int LevelMarkedCount => SeqModule.Map(LineClosures.eih.lrt, LevelCodeLines).Sum();
 
     /// <summary>Each line at the line's level with where it sits in the marked range.</summary>
-    public IEnumerable<CodeLineAnnotation> LevelAnnotations => new Closures.eie(this, 0, null, null, null, 0, null);
+    public IEnumerable<CodeLineAnnotation> LevelAnnotations => new LineClosures.eie(this, 0, null, null, null, 0, null);
 
     /// <summary>The lines in the marked range at the line's level; this line alone when none is marked.</summary>
     public IEnumerable<CodeLineViewModel> LevelSelectedCodeLines
     {
         get
         {
-            List<CodeLineViewModel> selected = SeqModule.Map(Closures.eig.lrs, SeqModule.Filter(Closures.eif.lrr, LevelAnnotations)).ToList();
+            List<CodeLineViewModel> selected = SeqModule.Map(LineClosures.eig.lrs, SeqModule.Filter(LineClosures.eif.lrr, LevelAnnotations)).ToList();
             return selected.Count > 0 ? selected : new List<CodeLineViewModel> { this };
         }
     }
@@ -168,12 +168,12 @@ public sealed class CodeLineViewModel : ObjectElementViewModel
     {
         List<CodeLineViewModel> lines = (allLines ? LevelCodeLines : LevelSelectedCodeLines).ToList();
         List<string> texts = lines.Select(codeLine => codeLine.line.Text).ToList();
-        IEnumerable<int> indents = SeqModule.Map(Closures.IndentOf.Instance, SeqModule.Filter(Closures.IsNotEmpty.Instance, texts));
+        IEnumerable<int> indents = SeqModule.Map(LineClosures.IndentOf.Instance, SeqModule.Filter(LineClosures.IsNotEmpty.Instance, texts));
         int minIndent = indents.Any() ? indents.Min() : 0;
-        var strip = new Closures.StripIndent(minIndent);
+        var strip = new LineClosures.StripIndent(minIndent);
         int numberWidth = lines.Count == 0 ? 0 : lines.Max(codeLine => codeLine.line.ObjectLineNo).ToString().Length;
         var sb = new StringBuilder();
-        var append = new Closures.AppendLineTo(sb);
+        var append = new LineClosures.AppendLineTo(sb);
         for (int index = 0; index < lines.Count; index++)
         {
             string text = strip.Invoke(texts[index]);
@@ -210,19 +210,19 @@ public sealed class CodeLineViewModel : ObjectElementViewModel
 
     /// <summary>Marks or unmarks the line; a third line of a level can't be marked.</summary>
     public IRelayCommand<object> ToggleMarkedCommand =>
-        Command.Sync<object>(new Closures.eij { @this = this }, FSharpOption<FSharpFunc<object, bool>>.Some(new Closures.eii { @this = this }));
+        Command.Sync<object>(new LineClosures.eij { @this = this }, FSharpOption<FSharpFunc<object, bool>>.Some(new LineClosures.eii { @this = this }));
 
-    public IRelayCommand<object> ClearMarksCommand => Command.Sync<object>(new Closures.eip { @this = this }, null);
+    public IRelayCommand<object> ClearMarksCommand => Command.Sync<object>(new LineClosures.eip { @this = this }, null);
 
-    public IRelayCommand<object> CopyToClipboardCommand => Command.Sync<object>(new Closures.eil { @this = this }, null);
+    public IRelayCommand<object> CopyToClipboardCommand => Command.Sync<object>(new LineClosures.eil { @this = this }, null);
 
-    public IRelayCommand<object> CopyWithLineNumbersToClipboardCommand => Command.Sync<object>(new Closures.eim { @this = this }, null);
+    public IRelayCommand<object> CopyWithLineNumbersToClipboardCommand => Command.Sync<object>(new LineClosures.eim { @this = this }, null);
 
-    public IRelayCommand<object> OpenAsTextFileCommand => Command.Sync<object>(new Closures.ein { @this = this }, null);
+    public IRelayCommand<object> OpenAsTextFileCommand => Command.Sync<object>(new LineClosures.ein { @this = this }, null);
 
-    public IRelayCommand<object> CopyToNewWindowCommand => Command.Sync<object>(new Closures.eio { @this = this }, null);
+    public IRelayCommand<object> CopyToNewWindowCommand => Command.Sync<object>(new LineClosures.eio { @this = this }, null);
 
-    public IRelayCommand<object> DereferenceCommand => Command.Sync<object>(new Closures.DereferenceCodeLine { @this = this }, null);
+    public IRelayCommand<object> DereferenceCommand => Command.Sync<object>(new LineClosures.DereferenceCodeLine { @this = this }, null);
 
     public override string ToString() => line.Text;
 }
