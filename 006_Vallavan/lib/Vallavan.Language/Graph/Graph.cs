@@ -9,9 +9,9 @@ namespace Vallavan.Graph
     {
         public static class Tags
         {
-            public const int True = 0;
-            public const int False = 1;
-            public const int Maybe = 2;
+            public const int False = 0;
+            public const int Maybe = 1;
+            public const int True = 2;
         }
         Certainty(int tag) { Tag = tag; }
         public int Tag { get; }

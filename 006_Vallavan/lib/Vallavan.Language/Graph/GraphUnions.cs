@@ -56,11 +56,11 @@ namespace Vallavan.Graph
     {
         public static class Tags
         {
-            public const int Read = 0;
-            public const int Insert = 1;
-            public const int Modify = 2;
-            public const int Delete = 3;
-            public const int Rename = 4;
+            public const int Insert = 0;
+            public const int Read = 1;
+            public const int Rename = 2;
+            public const int Modify = 3;
+            public const int Delete = 4;
         }
 
         public abstract int Tag { get; }

@@ -168,7 +168,7 @@ namespace Vallavan.Prism
         {
             // Both functions are adapted to synchronous form so the command keeps a single shape
             // whether or not they are asynchronous.
-            FSharpFunc<T, bool> syncCanExecute = new RelayAdapters.AsyncCanExecuteAdapter<T>(canExecute);
+            FSharpFunc<T, bool> syncCanExecute = new global::Prism.Core.Commands.RelayCommand.AsyncCanExecutePredicate<T>(canExecute);
             FSharpFunc<T, Unit> syncExecute = new RelayAdapters.AsyncExecuteWrapper<T>(execute);
             return new RelayCommand<T>(syncExecute, FSharpOption<FSharpFunc<T, bool>>.Some(syncCanExecute));
         }
@@ -178,14 +178,14 @@ namespace Vallavan.Prism
         {
             // The caller's optional check is wrapped and the result is always passed as Some, so
             // the command never falls back to a missing check.
-            FSharpFunc<T, bool> developerCanExecute = new RelayAdapters.CanExecuteOptionAdapter<T>(canExecute);
+            FSharpFunc<T, bool> developerCanExecute = new global::Prism.Core.Commands.RelayCommand.DeveloperModeCanExecute<T>(canExecute);
             return new RelayCommand<T>(execute, FSharpOption<FSharpFunc<T, bool>>.Some(developerCanExecute));
         }
 
         public static RelayCommand<T> DeveloperAsync<T>(FSharpFunc<T, FSharpAsync<Unit>> execute,
                                                         [OptionalArgument] FSharpOption<FSharpFunc<T, bool>> canExecute)
         {
-            FSharpFunc<T, bool> developerCanExecute = new RelayAdapters.DeveloperCanExecuteAdapter<T>(canExecute);
+            FSharpFunc<T, bool> developerCanExecute = new global::Prism.Core.Commands.RelayCommand.DeveloperModeAsyncCanExecute<T>(canExecute);
             // Reuses the optional-check Async overload, giving the asynchronous action the same
             // adaptation as Async.
             return Async<T>(execute, FSharpOption<FSharpFunc<T, bool>>.Some(developerCanExecute));

@@ -151,7 +151,7 @@ namespace Prism.Core.Commands
       public override bool Invoke(T arg)
       {
         // Outside developer mode the command is always disabled, whatever its own check says.
-        if (global::Vallavan.Prism.Command.isDeveloperMode())
+        if (global::Vallavan.Prism.Command.isDeveloperMode.Invoke(null))
         {
           // An F# None option is represented as null, so a missing check means enabled in
           // developer mode.
@@ -186,7 +186,7 @@ namespace Prism.Core.Commands
       {
         // Same rule as the plain version: disabled outside developer mode, enabled by default when
         // no check is given.
-        if (global::Vallavan.Prism.Command.isDeveloperMode())
+        if (global::Vallavan.Prism.Command.isDeveloperMode.Invoke(null))
         {
           if (this.canExecute != null)
           {

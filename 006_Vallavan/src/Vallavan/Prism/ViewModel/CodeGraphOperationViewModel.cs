@@ -11,7 +11,7 @@ namespace Vallavan.Prism.ViewModel;
 /// may be None.
 /// </summary>
 [Serializable]
-public abstract class CodeGraphOperationViewModel : OperationViewModel
+public abstract partial class CodeGraphOperationViewModel : OperationViewModel
 {
   internal IMemorySafeWorkspaceService workspace;
 

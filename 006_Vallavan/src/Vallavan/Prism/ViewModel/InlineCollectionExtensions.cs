@@ -17,6 +17,14 @@ namespace Vallavan.Prism.ViewModel
     /// Sets only the properties listed for the key and leaves all others as they were, so a reused
     /// Run keeps any FontStyle or FontFamily an earlier key gave it.
     /// </summary>
+    /// <summary>Adds the text as a run in the look the style gives the key.</summary>
+    public static void Add(this InlineCollection @this, StyleKey key, string literal, CodeStyle style)
+    {
+      var run = new Run(literal);
+      ApplyStyle(run, key, style);
+      @this.Add(run);
+    }
+
     public static void ApplyStyle(Run @this, StyleKey key, CodeStyle style)
     {
       // Every StyleKey needs a case here; a key with no case reaches the default and throws

@@ -11,13 +11,13 @@ namespace Vallavan.Prism.ViewModel
     ///
     /// 1. Use the current active service when one is wired.
     /// 2. Otherwise use the existing starting service while its status is
-    ///    <c>Starting</c> or <c>Restarting</c>.
+    ///    <c>Provisioning</c> or <c>Activating</c> (the service is starting).
     /// 3. Otherwise report <c>None</c> so the caller treats the graph service as unavailable.
     /// </remarks>
     public static class McpGraphReadiness
     {
         /// <summary>
-        /// Precondition: startingService is only returned under Starting or Restarting, so any
+        /// Precondition: startingService is only returned under Provisioning or Activating, so any
         /// service passed with another status is ignored.
         /// </summary>
         public static FSharpOption<ICodeGraphService> resolveGraphService(FSharpOption<ICodeGraphService> activeService, ICodeGraphService startingService, CodeGraphStatusKind status)
@@ -31,8 +31,8 @@ namespace Vallavan.Prism.ViewModel
 
             switch (status)
             {
-                case CodeGraphStatusKind.Starting:
-                case CodeGraphStatusKind.Restarting:
+                case CodeGraphStatusKind.Provisioning:
+                case CodeGraphStatusKind.Activating:
                     return FSharpOption<ICodeGraphService>.Some(startingService);
                 default:
                     // A null return is FSharpOption None, which callers read as the graph service

@@ -27,6 +27,9 @@ namespace Vallavan.Prism.ViewModel {
             set => Set(ref hasTrue, value);
         }
 
+        /// <summary>True once any certainty of the operation was seen.</summary>
+        public bool HasAny => hasFalse || hasMaybe || hasTrue;
+
         /// <summary>
         /// Text is empty when no certainty is set. Otherwise it is written as
         /// Name(False,Maybe,True), using only the certainties present and always in that order;

@@ -18,7 +18,7 @@ using Vallavan.Syntax;
 
 namespace Vallavan.Prism.ViewModel{
     [Serializable]
-    public sealed class ProceduralRimdWindowViewModel : NavigationWindowViewModel {
+    public sealed partial class ProceduralRimdWindowViewModel : NavigationWindowViewModel {
         internal IMemorySafeWorkspaceService workspace;
         internal System.Collections.ObjectModel.ObservableCollection<
             RimdDetailViewModel> results;

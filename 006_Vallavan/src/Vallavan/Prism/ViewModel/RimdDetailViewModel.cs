@@ -9,7 +9,7 @@ namespace Vallavan.Prism.ViewModel {
     /// One table accessed by the procedure, with an aspect for each of the five operation kinds.
     /// </summary>
     [global::System.Serializable]
-    public sealed class RimdDetailViewModel
+    public sealed partial class RimdDetailViewModel
         : global::Vallavan.Prism.Mvvm.ViewModels.ViewModel {
         internal IMemorySafeWorkspaceService workspace;
         internal int tableSymbol;

@@ -50,5 +50,12 @@ namespace Vallavan.Prism.ViewModel {
 
         /// <summary>The operation the row groups its tables by.</summary>
         public RimdPlus Key => this.operation;
+
+        /// <summary>The row's data operation.</summary>
+        public RimdPlus RimdPlus => this.operation;
+
+        /// <summary>Whether the operation may run the table's trigger: it was seen with its
+        /// trigger argument true or unknown.</summary>
+        public bool CanTrigger => this.hasTrue || this.hasMaybe;
     }
 }
