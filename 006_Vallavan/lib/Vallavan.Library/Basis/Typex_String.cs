@@ -13,6 +13,39 @@ public enum Quoting
 /// <summary>Slices, lines and quoting of strings, as the app's views cut and show source text.</summary>
 public static class Typex_String
 {
+    /// <summary>
+    /// The text less the indentation all its non-blank lines share (tabs counted to the next
+    /// multiple of <paramref name="tabSize"/>), so it starts at column zero; blank lines stay empty.
+    /// </summary>
+    public static string TrimCommonIndent(string text, int tabSize, FSharpOption<string> newLine)
+    {
+        var lines = text.Split('\n');
+        int Width(string line, out int chars)
+        {
+            int col = 0;
+            chars = 0;
+            while (chars < line.Length && (line[chars] == ' ' || line[chars] == '\t'))
+            {
+                col = line[chars] == '\t' ? col + tabSize - col % tabSize : col + 1;
+                chars++;
+            }
+            return col;
+        }
+        int common = int.MaxValue;
+        foreach (var line in lines)
+            if (line.Trim().Length > 0)
+                common = Math.Min(common, Width(line, out _));
+        if (common == int.MaxValue || common == 0)
+            return text;
+        for (int i = 0; i < lines.Length; i++)
+        {
+            if (lines[i].Trim().Length == 0) { lines[i] = lines[i].EndsWith('\r') ? "\r" : ""; continue; }
+            int width = Width(lines[i], out int chars);
+            lines[i] = new string(' ', width - common) + lines[i].Substring(chars);
+        }
+        return string.Join(newLine?.Value ?? "\n", lines);
+    }
+
     /// <summary>The text from <paramref name="start"/> to its end (nothing when start lies past it).</summary>
     public static ReadOnlySpan<char> Slice(string text, int start) =>
         text.AsSpan(Math.Clamp(start, 0, text.Length));

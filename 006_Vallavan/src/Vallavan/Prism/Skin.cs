@@ -597,10 +597,10 @@ public static class Skin
     public static class Code
     {
         /// <summary>
-        /// Byte-backed, like every enum below. The only member is 0, so default(Run) is
-        /// SingleSpace.
+        /// Byte-backed, like every enum below. SingleSpace is 0, so default(Run) is SingleSpace;
+        /// Body is a run in the code body's font.
         /// </summary>
-        public enum Run : byte { SingleSpace }
+        public enum Run : byte { SingleSpace, Body }
 
         /// <summary>
         /// The look of a piece of code by what it is; each member is styled by the skin's

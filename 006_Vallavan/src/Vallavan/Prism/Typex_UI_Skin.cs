@@ -23,6 +23,7 @@ namespace Vallavan.Prism
             switch (key)
             {
                 case Skin.Code.Run.SingleSpace: @this.Style = LookupStyle("CodeSingleSpaceRunStyle"); return;
+                case Skin.Code.Run.Body: @this.Style = LookupStyle("CodeBodyRunStyle"); return;
                 default: throw new ArgumentOutOfRangeException(nameof(key));
             }
         }

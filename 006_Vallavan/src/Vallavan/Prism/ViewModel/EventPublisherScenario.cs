@@ -17,7 +17,7 @@ namespace Vallavan.Prism.ViewModel
   [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
   [DebuggerDisplay("{__DebugDisplay(),nq}")]
   [CompilationMapping(SourceConstructFlags.SumType)]
-  public abstract class EventPublisherScenario : System.IEquatable<EventPublisherScenario>, System.Collections.IStructuralEquatable, System.IComparable<EventPublisherScenario>, System.IComparable, System.Collections.IStructuralComparable
+  public abstract partial class EventPublisherScenario : System.IEquatable<EventPublisherScenario>, System.Collections.IStructuralEquatable, System.IComparable<EventPublisherScenario>, System.IComparable, System.Collections.IStructuralComparable
   {
     /// <summary>
     /// The tag identifies the case and must match the value each case class passes to the base
@@ -65,7 +65,7 @@ namespace Vallavan.Prism.ViewModel
       // order by tag alone, so every BusinessEvent (0) sorts before every PageTriggerEvent (5).
       // Tags stay within 0..5, so the subtraction cannot overflow; for example, tag 1 against tag
       // 4 gives -3. The fields are compared only when the tags match.
-      return (this is not object) ? ((obj is not object) ? 0 : -1) : ((obj is not object) ? 1 : ((this._tag != obj._tag) ? this._tag - obj._tag : EventSubscriberSourceGenerator.CompareScenarios(this,obj,null)));
+      return (this is not object) ? ((obj is not object) ? 0 : -1) : ((obj is not object) ? 1 : ((this._tag != obj._tag) ? this._tag - obj._tag : global::af.ae.EventSubscriberSourceGenerator.CompareTo(this,obj,null)));
     }
     public int CompareTo(object obj)
     {
@@ -81,14 +81,14 @@ namespace Vallavan.Prism.ViewModel
       // This uses the same tag-first ordering as CompareTo(EventPublisherScenario). Only the field
       // comparison is routed through comp, so a custom comparer cannot change how different kinds
       // are ordered.
-      return (this is not object) ? ((obj is not object) ? 0 : -1) : ((obj is not object) ? 1 : ((this._tag != eventPublisherScenario._tag) ? this._tag - eventPublisherScenario._tag : EventSubscriberSourceGenerator.CompareScenariosWithComparer(comp,this,eventPublisherScenario,null)));
+      return (this is not object) ? ((obj is not object) ? 0 : -1) : ((obj is not object) ? 1 : ((this._tag != eventPublisherScenario._tag) ? this._tag - eventPublisherScenario._tag : global::af.ae.EventSubscriberSourceGenerator.CompareTo(comp,this,eventPublisherScenario,null)));
     }
     public int GetHashCode(IEqualityComparer comp)
     {
       // A null receiver hashes to 0. Otherwise the hash comes from the shared helper, so it must
       // stay in step with the equality helpers. Two scenarios that are Equal must produce the same
       // value.
-      return (this is not object) ? 0 : EventSubscriberSourceGenerator.HashScenario(comp,this,null);
+      return (this is not object) ? 0 : global::af.ae.EventSubscriberSourceGenerator.GetHashCode(comp,this,null);
     }
     [DebuggerNonUserCode]
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -206,7 +206,7 @@ namespace Vallavan.Prism.ViewModel
     {
       // Two nulls are equal, and null never equals an instance. Different tags short-circuit to
       // false, so the field helper only ever sees two scenarios of the same kind.
-      return this is not object ? !(obj is object) : (obj is object ? this._tag == obj._tag && EventSubscriberSourceGenerator.EqualsScenariosWithComparer(this,obj,comp,null) : false);
+      return this is not object ? !(obj is object) : (obj is object ? this._tag == obj._tag && global::af.ae.EventSubscriberSourceGenerator.Equals(this,obj,comp,null) : false);
     }
     public bool Equals(object obj, IEqualityComparer comp)
     {
@@ -219,7 +219,7 @@ namespace Vallavan.Prism.ViewModel
     {
       // The tag check comes first. Scenarios of different kinds are never equal, even if their
       // field values look alike.
-      return this is not object ? !(obj is object) : (obj is object ? this._tag == obj._tag && EventSubscriberSourceGenerator.EqualsScenarios(this,obj,null) : false);
+      return this is not object ? !(obj is object) : (obj is object ? this._tag == obj._tag && global::af.ae.EventSubscriberSourceGenerator.Equals(this,obj,null) : false);
     }
     public sealed override bool Equals(object obj)
     {

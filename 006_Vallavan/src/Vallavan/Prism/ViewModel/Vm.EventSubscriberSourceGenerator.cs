@@ -13,7 +13,7 @@ using static Vallavan.Syntax.Extensions;
 
 namespace Vallavan.Prism.ViewModel {
   [Serializable] [Sealed] [CompilationMapping(SourceConstructFlags.ObjectType)]
-  public sealed class EventSubscriberSourceGeneratorViewModel : WindowViewModel {
+  public sealed partial class EventSubscriberSourceGeneratorViewModel : WindowViewModel {
     internal IMemorySafeWorkspaceService workspace;
     internal int sender;
     internal EventPublisherScenario scenario;
@@ -435,7 +435,7 @@ namespace Vallavan.Prism.ViewModel {
       // column zero.
       var a = Typex_String.TrimCommonIndent(eventSubscriberSource, 4, null);
       System.Windows.Clipboard.SetText(a);
-      var a2 = Typex_Map_NotificationViewModel.Notify(this.workspace.Notifications, null, null);
+      var a2 = Typex_Map_NotificationViewModel.Notify(this.workspace.Notifications, null, null, null, null, null, null, null, null);
       return;
     }
 
@@ -451,7 +451,7 @@ namespace Vallavan.Prism.ViewModel {
   /// collected.
   /// </summary>
   [Serializable] [Sealed] [CompilationMapping(SourceConstructFlags.ObjectType)]
-  public sealed class ViewUI {
+  public sealed partial class ViewUI {
     internal FSharpFunc<Unit, UIElement> build;
     internal WeakReference<UIElement> cached;
 
@@ -546,7 +546,7 @@ namespace Vallavan.Prism.ViewModel {
     public void AppendSpace() {
       var container = this;
       var run = new Run();
-      Typex_UI_Skin.ApplyStyle(run, Skin.Code.Run.Body);
+      Typex_UI_Skin.ApplySkin(run, Skin.Code.Run.Body);
       container.Append(TextContent.NewInline(run));
     }
   }
