@@ -16,6 +16,8 @@ namespace Vallavan.Graph
         public ImmutableArray<T> Items { get; }
         public static DataStream<T> Of(IEnumerable<T> items) => new(items.ToImmutableArray());
         public static DataStream<T> OfSingle(T item) => new(ImmutableArray.Create(item));
+        /// <summary>The items a channel gives until it completes.</summary>
+        public static DataStream<T> Of(ChannelReader<T> reader) => new(reader.ReadAllAsync().ToBlockingEnumerable().ToImmutableArray());
     }
 
     /// <summary>How a query's results are returned.</summary>
@@ -101,6 +103,59 @@ namespace Vallavan.Graph
             declaration.ObjectRef is { } o ? service.NodeFromDeclaration(DeclarationReference.NewObjectReference(o), symbols) : service.NodeFromDeclaration(declaration, symbols);
         public static FSharpOption<DeclarationReference> tryDeclarationAt(ICodeGraphService service, int node, WorkspaceSymbolIndex symbols) =>
             service.DeclarationOfNode(node, symbols);
+        /// <summary>
+        /// The flows to the nodes: each node with the nodes that contain it (ContextualizeNodesAsync),
+        /// as a forest from the modules down to the nodes.
+        /// </summary>
+        public static FSharpAsync<FindFlowsResultSet> FindFlowsAsync(ICodeGraphService service, DataStream<int> nodes, FSharpOption<CancellationToken> cancellationToken) =>
+            FSharpAsync.AwaitTask(Task.Run(async () =>
+            {
+                var token = cancellationToken?.Value ?? CancellationToken.None;
+                var forest = new Vallavan.Basis.Forest<int, GraphNode>(n => n.Id);
+                await foreach (var path in service.ContextualizeNodesAsync(nodes, cancellationToken).ReadAllAsync(token))
+                {
+                    var parent = FSharpValueOption<int>.ValueNone;
+                    foreach (var node in path.Nodes)
+                    {
+                        forest.Add(parent, node);
+                        parent = FSharpValueOption<int>.NewValueSome(node.Id);
+                    }
+                }
+                return new FindFlowsResultSet(forest);
+            }, cancellationToken?.Value ?? CancellationToken.None));
+
+        /// <summary>
+        /// The declaration a navigation key names: its object's procedure or trigger at the key's
+        /// place (procedures first, then triggers); the object when the key names no declaration.
+        /// </summary>
+        public static FSharpOption<DeclarationReference> DeclarationOfKey(NavigationKey key, WorkspaceSymbolIndex symbols)
+        {
+            if (!(symbols.TryContextFreeObjectSymbol(key.ObjectReference) is { IsSome: true } s))
+                return null;
+            var obj = symbols.Object(s.Item);
+            var qoref = obj.QualifiedNameReference;
+            if (key.LocalKey < 0)
+                return FSharpOption<DeclarationReference>.Some(DeclarationReference.NewObjectReference(qoref));
+            if (key.LocalKey < obj.Procedures.Length)
+                return FSharpOption<DeclarationReference>.Some(DeclarationReference.NewExternalReference(qoref, DeclarationReference.NewProcedureDeclarationReference(obj.Procedures[key.LocalKey].Node.Item1)));
+            if (key.LocalKey - obj.Procedures.Length < obj.Triggers.Length)
+                return FSharpOption<DeclarationReference>.Some(DeclarationReference.NewExternalReference(qoref, DeclarationReference.NewTriggerDeclarationReference(obj.Triggers[key.LocalKey - obj.Procedures.Length].Identifier)));
+            return null;
+        }
+
+        /// <summary>The node of the declaration a navigation key names.</summary>
+        public static FSharpValueOption<int> TryGetNodeId(ICodeGraphService service, NavigationKey key, WorkspaceSymbolIndex symbols) =>
+            DeclarationOfKey(key, symbols) is { } declaration ? service.NodeFromDeclaration(declaration.Value, symbols) : FSharpValueOption<int>.ValueNone;
+
+        /// <summary>The declaration a navigation key names, when the graph holds it.</summary>
+        public static FSharpAsync<FSharpOption<DeclarationReference>> DeclarationOfKeyAsync(ICodeGraphService service, NavigationKey key, WorkspaceSymbolIndex symbols) =>
+            FSharpAsync.AwaitTask(Task.Run(() =>
+                DeclarationOfKey(key, symbols) is { } declaration && service.NodeFromDeclaration(declaration.Value, symbols).IsSome ? declaration : null));
+
+        /// <summary>The declaration a node is.</summary>
+        public static FSharpAsync<FSharpOption<DeclarationReference>> DeclarationOfNodeAsync(ICodeGraphService service, int node, WorkspaceSymbolIndex symbols) =>
+            FSharpAsync.AwaitTask(Task.Run(() => service.DeclarationOfNode(node, symbols)));
+
         /// <summary>The node of the declaration whose name is written at a place in an object.</summary>
         public static FSharpValueOption<int> FindNodeIdByItemNameWithinDocumentAtPositionInSpan(ICodeGraphService service, Vallavan.Workspace.QualifiedObjectReference obj, int position, WorkspaceSymbolIndex symbols)
         {
@@ -146,6 +201,14 @@ namespace Vallavan.Graph
             };
             return t == null ? null : FSharpOption<Tuple<RimdPlus, Certainty>>.Some(t);
         }
+
+        /// <summary>The certainty of the data operation a label stands for.</summary>
+        public static FSharpValueOption<Certainty> TryCertainty(NodeLabel l) =>
+            TryRimdClassification(l) is { } r ? FSharpValueOption<Certainty>.NewValueSome(r.Value.Item2) : FSharpValueOption<Certainty>.ValueNone;
+
+        /// <summary>The data operation a label stands for, whatever its certainty.</summary>
+        public static FSharpValueOption<RimdPlus> TryRimd(NodeLabel l) =>
+            TryRimdClassification(l) is { } r ? FSharpValueOption<RimdPlus>.NewValueSome(r.Value.Item1) : FSharpValueOption<RimdPlus>.ValueNone;
 
         /// <summary>How much a label matters when a flow is shown: data operations most.</summary>
         public static int Severity(NodeLabel l) =>

@@ -97,6 +97,8 @@ namespace Vallavan.Graph
             }
         }
         public override bool Equals(object obj) => obj is RimdPlus other && Equals(other);
+        /// <summary>Structural equality (the comparer is not needed: the cases carry no values).</summary>
+        public bool Equals(object obj, System.Collections.IEqualityComparer comp) => Equals(obj);
         public override int GetHashCode()
         {
             var h = new HashCode();

@@ -53,6 +53,9 @@ namespace Vallavan.Syntax
         public FSharpValueOption<int> ReferenceId() =>
             this is IdReference i ? FSharpValueOption<int>.NewValueSome(i.item) : FSharpValueOption<int>.ValueNone;
 
+        /// <summary>The reference as a trace or debugger shows it (as AL writes it).</summary>
+        public string DebuggerDisplay => Format;
+
         /// <summary>The reference as AL writes it: the id, or the name quoted where needed.</summary>
         public string Format =>
             this is IdReference i ? i.item.ToString(CultureInfo.InvariantCulture) : qname.ToAlString(FSharpOption<char>.Some('"'));

@@ -13,6 +13,17 @@ public static class Typex_OTel
 
     public static void AddEvent(Activity activity, string name) => activity?.AddEvent(new ActivityEvent(name));
 
+    /// <summary>An event with its tags (name and value pairs).</summary>
+    public static void AddEvent<T>(Activity activity, string name, Microsoft.FSharp.Collections.FSharpList<Tuple<string, T>> tags)
+    {
+        if (activity == null)
+            return;
+        var eventTags = new ActivityTagsCollection();
+        foreach (var tag in tags)
+            eventTags[tag.Item1] = tag.Item2;
+        activity.AddEvent(new ActivityEvent(name, tags: eventTags));
+    }
+
     /// <summary>The exception as the span's error: its status, and an "exception" event with its type, message and stack.</summary>
     public static void RecordException(Activity activity, Exception exception)
     {

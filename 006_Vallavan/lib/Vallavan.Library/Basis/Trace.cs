@@ -18,5 +18,8 @@ public sealed class Trace<T>
 
     public Trace(ActivitySource source) => this.source = source;
 
+    /// <summary>Traces to an activity source of that name.</summary>
+    public Trace(string sourceName) : this(new ActivitySource(sourceName)) { }
+
     public Activity Info(string name) => this.source.StartActivity(typeof(T).Name + "." + name, ActivityKind.Internal);
 }

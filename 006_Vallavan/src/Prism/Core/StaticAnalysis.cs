@@ -25,7 +25,7 @@ namespace Prism.Core {
 
                 // The trace event carries each part of the navigation key as a tag so the missing
                 // target can be found from the trace alone.
-                Typex_OTel.__n51e122f443d5ae05e5787af9<object>(
+                Typex_OTel.AddEvent<object>(
                     Activity.Current,
                     "StaticAnalysisTargetNotFound",
                     ListModule.OfArray(new[] {
@@ -44,7 +44,7 @@ namespace Prism.Core {
         /// Passes the certainty taken from the node label to the trigger view.
         /// </summary>
         internal static void AddNodeCertainty(NodeLabel dispatch, RimdStaticAnalysisViewModel vm, FSharpValueOption<Certainty> tupledArg1) {
-            var certainty = Typex_NodeLabel_Classification.__n1a04659cde58e8bbf54f9f50(dispatch);
+            var certainty = Typex_NodeLabel_Classification.TryCertainty(dispatch);
             // A label with no certainty adds nothing to the trigger view. The tupledArg1 argument
             // is never read.
             if (certainty.IsValueNone) {

@@ -70,6 +70,13 @@ public sealed class ResourceTracker<T>
 
     public bool IsDisposed => Volatile.Read(ref this.disposed) != 0;
 
+    /// <summary>Refuses use of a disposed resource (ObjectDisposedException).</summary>
+    public void Guard(FSharpOption<object> owner)
+    {
+        if (this.IsDisposed)
+            throw new ObjectDisposedException(owner?.Value?.ToString() ?? typeof(T).Name);
+    }
+
     /// <summary>Marks the resource disposed; true only the first time.</summary>
     internal bool markDisposed(object owner)
     {

@@ -73,7 +73,7 @@ public partial class ActiveCodeGraphServiceViewModel
     get
     {
       var graphIndex = service.GraphIndex;
-      return graphIndex != null ? graphIndex.Value.SyntaxTranslationErrors.Count : 0;
+      return graphIndex != null ? graphIndex.Value.SyntaxTranslationErrors.Length : 0;
     }
   }
 
@@ -82,7 +82,7 @@ public partial class ActiveCodeGraphServiceViewModel
     get
     {
       var graphIndex = service.GraphIndex;
-      return graphIndex != null ? graphIndex.Value.NameResolutionTranslationErrors.Count : 0;
+      return graphIndex != null ? graphIndex.Value.NameResolutionTranslationErrors.Length : 0;
     }
   }
 

@@ -38,6 +38,23 @@ namespace Vallavan.Prism.ViewModel {
             this.OnAnalysisEnded();
         }
 
+        /// <summary>The search failed (or was canceled): the analysis ends in that state.</summary>
+        public void Fail(System.Exception ex) {
+            if (ex is System.OperationCanceledException) {
+                this.Status = StaticAnalysisStatus.Canceled;
+            } else {
+                this.logger.Error(ex, "The static analysis of {Object} failed", this.descriptor);
+                this.Status = StaticAnalysisStatus.Failed;
+            }
+            this.OnAnalysisEnded();
+        }
+
+        /// <summary>The search is over: the analysis is done.</summary>
+        public void Complete() {
+            this.Status = StaticAnalysisStatus.Ok;
+            this.OnAnalysisEnded();
+        }
+
         /// <summary>Hands an insight (its case's item) to the view model of the declaration it is about.</summary>
         internal void onStaticAnalysisResult<T>(StaticAnalysisResult result, T item) {
             FSharpFunc<DeclarationStaticAnalysisViewModel, Unit> action = item switch {

@@ -1,7 +1,7 @@
 using System.Linq;
 using Microsoft.FSharp.Collections;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
-using Closures = global::h.ae.Container;
+using UsageClosures = global::h.ae.Container;
 
 namespace Vallavan.Prism.ViewModel;
 
@@ -19,8 +19,8 @@ public sealed partial class ObjectUsageListViewModel
         this.kindFilters.Clear();
         this.moreKindFilters.Clear();
         this.selectedKinds.Clear();
-        var counts = SeqModule.CountBy(Closures.ecf.lqt, SeqModule.Collect(Closures.ece.lqs, this.items));
-        SeqModule.IterateIndexed(new Closures.ech { @this = this }, SeqModule.SortBy(Closures.ecg.lqu, counts));
+        var counts = SeqModule.CountBy(UsageClosures.ecf.lqt, SeqModule.Collect(UsageClosures.ece.lqs, this.items));
+        SeqModule.IterateIndexed(new UsageClosures.ech { @this = this }, SeqModule.SortBy(UsageClosures.ecg.lqu, counts));
     }
 
     /// <summary>
@@ -30,8 +30,8 @@ public sealed partial class ObjectUsageListViewModel
     internal void buildTree()
     {
         this.rootNodes.Clear();
-        var groups = SeqModule.SortWith(Closures.ebp.lqm, SeqModule.GroupBy(Closures.ebo.lql, this.items));
-        SeqModule.Iterate(new Closures.ebq { @this = this, roots = this.rootNodes }, groups);
+        var groups = SeqModule.SortWith(UsageClosures.ebp.lqm, SeqModule.GroupBy(UsageClosures.ebo.lql, this.items));
+        SeqModule.Iterate(new UsageClosures.ebq { @this = this, roots = this.rootNodes }, groups);
     }
 
     /// <summary>

@@ -118,7 +118,7 @@ FSharpAsync.OnCancel(FSharpFunc<Unit, Unit>.FromConverter(_ => null));
 /// Gives no value when there is no graph index yet or the object symbol is not in it.
 /// </summary>
 internal FSharpValueOption<int> tryObjectNode() {
-if (this.service.Current.GraphIndex is not { } t)
+if (this.service.Service.GraphIndex is not { } t)
 return FSharpValueOption<int>.ValueNone;
 if (t.Value is { ObjectIndex: var index }
 && index.TryGetValue(this.objectSymbol, out var item))

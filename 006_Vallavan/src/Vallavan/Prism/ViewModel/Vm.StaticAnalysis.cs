@@ -191,12 +191,12 @@ internal static partial class StaticAnalysis
             // Fails fast when the workspace has no graph index yet, because the insights query
             // cannot run without one. The exception then propagates out of the async workflow.
             WorkspaceCodeGraphIndex valueOrDefault =
-                (@this.service.jhk.GraphIndex ??
+                (@this.service.service.GraphIndex ??
                  throw new Exception("Graph index not available")).Value;
             // The query uses the view model's own cancellation token. Cancelling the view model
             // therefore stops the find, and not only the outer workflow.
             FSharpAsync<ImmutableArray<StaticAnalysisResult>> query = InsightsQuery.findAsync(
-                new InsightsQueryOptions(@this.service.jhk, valueOrDefault, @this.objectSymbol,
+                new InsightsQueryOptions(@this.service.service, valueOrDefault, @this.objectSymbol,
                     extendedObjectSet, @this.cancellationTokenSource.Token, @this.logger));
             return AsyncPrimitives.MakeAsync<ImmutableArray<StaticAnalysisResult>>(
                 new ImmediateInsightsBindQuery(span, query));
@@ -279,7 +279,7 @@ internal static partial class StaticAnalysis
             // Records an event on the span once results arrive. This happens before the results
             // are passed on, so the event marks when retrieval finished and not when consumption
             // finished.
-            Typex_OTel.__n51e122f443d5ae05e5787af9(span, "ImmediateInsightsRetrieved");
+            Typex_OTel.AddEvent(span, "ImmediateInsightsRetrieved");
             return AsyncPrimitives.MakeAsync<ImmutableArray<StaticAnalysisResult>>(new ImmediateInsightsReturn(
                 results));
         }
@@ -421,7 +421,7 @@ internal static partial class StaticAnalysis
         /// </summary>
         public override FSharpOption<FSharpAsync<Unit>> Invoke(Exception ex)
         {
-            Typex_OTel.__n700a802be56b8732f79b311e(span, ex);
+            Typex_OTel.RecordException(span, ex);
             @this.Fail(ex);
             return FSharpOption<FSharpAsync<Unit>>.Some(DefaultAsyncBuilder.Zero());
         }
@@ -454,9 +454,9 @@ internal static partial class StaticAnalysis
 
         public override FSharpAsync<Unit> Invoke(ImmutableArray<StaticAnalysisResult> immediateInsights)
         {
-            // Awaits Typex_Threading.orr before the results are processed. The insights are then
+            // Awaits Typex_Threading.switchToUI before the results are processed. The insights are then
             // added only after this step has finished.
-            FSharpAsync<Unit> part1 = Typex_Threading.orr();
+            FSharpAsync<Unit> part1 = Typex_Threading.switchToUI();
             return AsyncPrimitives.MakeAsync<Unit>(new ReaderJobBindSwitch(@this, cycleTicker, occurrenceTicker,
                 immediateInsights, part1));
         }
@@ -488,7 +488,7 @@ internal static partial class StaticAnalysis
             {
                 // Background priority lets pending input and render work run first. That keeps the
                 // UI responsive while a long result list is added.
-                FSharpAsync<Unit> part2 = Typex_Threading.ort(DispatcherPriority.Background);
+                FSharpAsync<Unit> part2 = Typex_Threading.cycleUI(DispatcherPriority.Background);
                 part1 = AsyncPrimitives.MakeAsync<Unit>(new YieldOnCycle(part2));
             }
 
@@ -729,7 +729,7 @@ internal static partial class StaticAnalysis
                 // StaticAnalysis.lxd is called on the view model before the background yield, so
                 // the refresh is queued before control goes back to the dispatcher.
                 global::af.ae.StaticAnalysis.lxd(@this, null);
-                FSharpAsync<Unit> computation = Typex_Threading.ort(DispatcherPriority.Background);
+                FSharpAsync<Unit> computation = Typex_Threading.cycleUI(DispatcherPriority.Background);
                 return AsyncPrimitives.MakeAsync<Unit>(new RefreshYield(computation));
             }
 
@@ -798,7 +798,7 @@ internal static partial class StaticAnalysis
             // ticker is in. This ensures the last insights are shown even if fewer than 1 s has
             // passed since the previous refresh.
             global::af.ae.StaticAnalysis.lxd(@this, null);
-            FSharpAsync<Unit> computation = Typex_Threading.ort(DispatcherPriority.Background);
+            FSharpAsync<Unit> computation = Typex_Threading.cycleUI(DispatcherPriority.Background);
             // Complete runs only after the background yield. The final refresh therefore reaches
             // the UI before the status leaves Pending.
             return AsyncPrimitives.MakeAsync<Unit>(new CompleteAfterYield(@this, computation));
@@ -937,7 +937,7 @@ internal static partial class StaticAnalysis
                 fSharpOption = @this.workspace.TryDeclarationReference(@this.key);
             if (fSharpOption == null)
             {
-                return Typex_ICodeGraphService.__n617ce1ea129eb5fe5b5b3111(@this.workspace.ActiveGraphService.Value,
+                return Typex_ICodeGraphService.DeclarationOfKeyAsync(@this.workspace.ActiveGraphService.Value,
                     @this.key, @this.workspace.Symbols);
             }
 
@@ -1000,7 +1000,7 @@ internal static partial class StaticAnalysis
             }
 
             DeclarationReference key = _arg20.Value;
-            FSharpValueOption<int> fSharpValueOption = Typex_ICodeGraphService.__n4f1d46e1a55f795db232a1b3(service,
+            FSharpValueOption<int> fSharpValueOption = Typex_ICodeGraphService.TryGetNodeId(service,
                 key, @this.workspace.Symbols);
             // A value-option tag of 1 means ValueSome. Any other tag means the reference has no
             // node in the graph, and the result is None.
@@ -1245,7 +1245,7 @@ internal static partial class StaticAnalysis
             {
                 RimdPlus rimdPlus = rimdStaticAnalysisViewModel.RimdPlus;
                 FSharpValueOption<RimdPlus> fSharpValueOption =
-                    Typex_NodeLabel_Classification.__n325a5bb75443b97a81dbb094(dispatch);
+                    Typex_NodeLabel_Classification.TryRimd(dispatch);
                 RimdPlus y = fSharpValueOption.Value;
                 // Uses F# generic equality, so RimdPlus is compared by value and not by reference.
                 if (rimdPlus.Equals(y, LanguagePrimitives.GenericEqualityComparer))
@@ -1327,7 +1327,7 @@ internal static partial class StaticAnalysis
             }
             FlowDirection flowDirection = value;
             ICodeGraphService value2 = @_.workspace.ActiveGraphService.Value;
-            FSharpValueOption<int> fSharpValueOption = Typex_ICodeGraphService.__n4f1d46e1a55f795db232a1b3(value2,
+            FSharpValueOption<int> fSharpValueOption = Typex_ICodeGraphService.TryGetNodeId(value2,
                 @_.key, @_.workspace.Symbols);
             // The declaration key is resolved to its graph node id, which is used as the root of
             // the procedural graph.
@@ -1551,7 +1551,7 @@ internal static partial class StaticAnalysis
                 new CommitDetailsOperation(@this);
             // Runs as a tracked operation, which gives it progress, cancellation and logging
             // through the workspace operations list.
-            OperationViewModel operation = Typex_Map_OperationsViewModel.nts(@this.workspace.Operations,
+            OperationViewModel operation = Typex_Map_OperationsViewModel.StartOperation(@this.workspace.Operations,
                 start0,
                 @this.workspace.Application.Logger, null, null, null);
             return null;
@@ -1600,11 +1600,11 @@ internal static partial class StaticAnalysis
             // only for telemetry.
             int objectSymbol =
                 @this.workspace.Symbols.ContextFreeObjectSymbol(@this.key.ObjectReference);
-            FSharpValueOption<int> fSharpValueOption = Typex_ICodeGraphService.__n4f1d46e1a55f795db232a1b3(value,
+            FSharpValueOption<int> fSharpValueOption = Typex_ICodeGraphService.TryGetNodeId(value,
                 @this.key, @this.workspace.Symbols);
             int declNodeId = fSharpValueOption.Value;
             FSharpAsync<FSharpOption<DeclarationReference>> computation =
-                Typex_ICodeGraphService.__n617ce1ea129eb5fe5b5b3111(value, declNodeId,
+                Typex_ICodeGraphService.DeclarationOfNodeAsync(value, declNodeId,
                     @this.workspace.Symbols);
             return AsyncPrimitives.MakeAsync<Unit>(new CommitDetailsBindReference(@this, viewModel, cancellationToken,
                 value, objectSymbol, declNodeId, computation));
@@ -1650,7 +1650,7 @@ internal static partial class StaticAnalysis
                 // When the reference cannot be resolved, a notification is shown for 3 s and the
                 // operation ends without telemetry or a search.
                 NotificationViewModel
-                    notification = Typex_Map_NotificationViewModel.nwr(@this.workspace.Notifications,
+                    notification = Typex_Map_NotificationViewModel.WarningTrace(@this.workspace.Notifications,
                         "Unresolved declaration",
                         FSharpOption<string>.Some("Could not resolve declaration"), null, null,
                         FSharpOption<TimeSpan>.Some(TimeSpan.FromSeconds(3.0)), null, null);
@@ -1711,7 +1711,7 @@ internal static partial class StaticAnalysis
         public override FSharpAsync<Unit> Invoke(ChannelReader<int> resultsReader)
         {
             FSharpAsync<FindFlowsResultSet>
-                computation = Typex_ICodeGraphService.__ne0872e7f40c9e2d788679014(service,
+                computation = Typex_ICodeGraphService.FindFlowsAsync(service,
                     DataStream<int>.Of(resultsReader), null);
             return AsyncPrimitives.MakeAsync<Unit>(new CommitDetailsBindFlows(@this, declRef, computation));
         }
@@ -1862,7 +1862,7 @@ internal static partial class StaticAnalysis
                 DeclarationReference item = fSharpOption.Value;
                 // Awaits Typex_Threading.orr before the title is written, so the title is set only
                 // after that step has finished.
-                FSharpAsync<Unit> part = Typex_Threading.orr();
+                FSharpAsync<Unit> part = Typex_Threading.switchToUI();
                 return AsyncPrimitives.MakeAsync<Unit>(new RimdWindowTitleBindUi(@this, this0, item, part));
             }
             return DefaultAsyncBuilder.Zero();
@@ -1917,7 +1917,7 @@ internal static partial class StaticAnalysis
         {
             ((WindowViewModel)this0.contents).WindowTitle =
                 "Table RIMD overview for " +
-                Typex_DeclarationReferenceFormat.myq(declRef, this.@this.workspace.Symbols);
+                Typex_DeclarationReferenceFormat.DisplayText(declRef, this.@this.workspace.Symbols);
             return DefaultAsyncBuilder.Zero();
         }
     }
@@ -2190,7 +2190,7 @@ internal static partial class StaticAnalysis
                 new InvocationSitesOperation(@_);
             // Starts the invocation-site search as a tracked operation in the workspace operations
             // list.
-            OperationViewModel operation = Typex_Map_OperationsViewModel.nts(@_.workspace.Operations, start0,
+            OperationViewModel operation = Typex_Map_OperationsViewModel.StartOperation(@_.workspace.Operations, start0,
                 @_.workspace.Application.Logger, null, null, null);
             return null;
         }
@@ -2235,11 +2235,11 @@ internal static partial class StaticAnalysis
             // Both the graph index and the origin node id must exist at this point. The operation
             // depends on them before any reference lookup is made.
             WorkspaceCodeGraphIndex valueOrDefault = value.GraphIndex.Value;
-            FSharpValueOption<int> fSharpValueOption = Typex_ICodeGraphService.__n4f1d46e1a55f795db232a1b3(value,
+            FSharpValueOption<int> fSharpValueOption = Typex_ICodeGraphService.TryGetNodeId(value,
                 @_.decl.key, @_.workspace.Symbols);
             int originNodeId = fSharpValueOption.Value;
             FSharpAsync<FSharpOption<DeclarationReference>>
-                computation = Typex_ICodeGraphService.__n617ce1ea129eb5fe5b5b3111(value, originNodeId,
+                computation = Typex_ICodeGraphService.DeclarationOfNodeAsync(value, originNodeId,
                     @_.workspace.Symbols);
             return AsyncPrimitives.MakeAsync<Unit>(new InvocationSitesBindReference(@_, viewModel, value, valueOrDefault,
                 originNodeId, computation));
@@ -2613,7 +2613,7 @@ internal static partial class StaticAnalysis
         {
             FSharpAsync<FindFlowsResultSet>
             computation =
-            Typex_ICodeGraphService.__ne0872e7f40c9e2d788679014(service, DataStream<int>.Of(invocationNodeIds), null);
+            Typex_ICodeGraphService.FindFlowsAsync(service, DataStream<int>.Of(invocationNodeIds), null);
             return AsyncPrimitives.MakeAsync<Unit>(new InvocationSitesBindFlows(@_, declRef, invocationNodeDescriptors,
                 computation));
         }
