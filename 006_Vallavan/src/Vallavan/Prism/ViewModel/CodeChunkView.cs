@@ -691,7 +691,7 @@ namespace Vallavan.Prism.ViewModel {
                     if (ru.IsRun) {
                         ChunkTarget.Run runTarget = ((ChunkTarget.Run)(ru));
                         CodeColoringView.RunInteraction o = runTarget._offered;
-                        FSharpValueOption<FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Core.Unit>> matchValue = o.OpenNavigates;
+                        FSharpValueOption<FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Core.Unit>> matchValue = o.Navigate;
                         if (matchValue.IsSome) {
                             FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Core.Unit> navigate = matchValue.Item;
                             navigate.Invoke(null);
@@ -726,7 +726,7 @@ namespace Vallavan.Prism.ViewModel {
                     CodeColoringView.RunInteraction o = runTarget._offered;
                     CodeChunkView view1 = this;
                     System.Windows.Controls.ToolTip tip1 = new System.Windows.Controls.ToolTip();
-                    tip1.Content = o.OpenTip;
+                    tip1.Content = o.ToolTip;
                     view1.ToolTip = tip1;
                 } else {
                     e.Handled = true;
@@ -755,8 +755,8 @@ namespace Vallavan.Prism.ViewModel {
                     ChunkTarget.Run runTarget = ((ChunkTarget.Run)(ru));
                     CodeColoringView.RunInteraction o = runTarget._offered;
                     // A run can build its own menu. Otherwise the row menu for its line is used.
-                    if (o.ContextMenu.IsSome) {
-                        FSharpFunc<Microsoft.FSharp.Core.Unit, System.Windows.Controls.ContextMenu> build = o.ContextMenu.Item;
+                    if (o.Menu.IsSome) {
+                        FSharpFunc<Microsoft.FSharp.Core.Unit, System.Windows.Controls.ContextMenu> build = o.Menu.Item;
                         menu = build.Invoke(null);
                     } else {
                         int runLine = runTarget._line;

@@ -24,3 +24,20 @@ namespace Vallavan.Prism.ViewModel
         }
     }
 }
+
+namespace Vallavan.Prism.ViewModel
+{
+    public partial class CodeChunkView
+    {
+        /// <summary>Back in the visual tree: listens to its chunk and lines again (once).</summary>
+        internal void OnLoaded(System.ComponentModel.PropertyChangedEventHandler lineHandler, System.ComponentModel.PropertyChangedEventHandler chunkHandler)
+        {
+            this.Detach();
+            this.Attach();
+        }
+
+        /// <summary>Out of the visual tree: stops listening, so a chunk that lives on does not hold the view.</summary>
+        internal void OnUnloaded(System.ComponentModel.PropertyChangedEventHandler lineHandler, System.ComponentModel.PropertyChangedEventHandler chunkHandler) =>
+            this.Detach();
+    }
+}

@@ -21,7 +21,7 @@ public interface IAutomationLines
 /// The invisible element that stands for one drawn line in the automation tree: its content is the
 /// line's item, so automation reads and clicks the line through it.
 /// </summary>
-public class AutomationLineStandIn : ContentControl
+public class AutomationLineStandIn : ContentPresenter
 {
     protected override AutomationPeer OnCreateAutomationPeer() => new FrameworkElementAutomationPeer(this);
 }
