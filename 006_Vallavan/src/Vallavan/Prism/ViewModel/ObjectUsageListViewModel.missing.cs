@@ -19,8 +19,9 @@ public sealed partial class ObjectUsageListViewModel
         this.kindFilters.Clear();
         this.moreKindFilters.Clear();
         this.selectedKinds.Clear();
-        var counts = SeqModule.CountBy(UsageClosures.ecf.lqt, SeqModule.Collect(UsageClosures.ece.lqs, this.items));
-        SeqModule.IterateIndexed(new UsageClosures.ech { @this = this }, SeqModule.SortBy(UsageClosures.ecg.lqu, counts));
+        var labels = SeqModule.Collect<ObjectUsageViewModel, string[], string>(UsageClosures.ece.lqs, this.items);
+        var counts = SeqModule.CountBy<string, string>(UsageClosures.ecf.lqt, labels);
+        SeqModule.IterateIndexed(new UsageClosures.ech { @this = this }, SeqModule.SortBy<System.Tuple<string, int>, int>(UsageClosures.ecg.lqu, counts));
     }
 
     /// <summary>

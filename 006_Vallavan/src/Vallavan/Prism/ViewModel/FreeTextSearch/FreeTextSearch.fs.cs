@@ -26,13 +26,13 @@ namespace Vallavan.Prism.ViewModel.FreeTextSearch;
 using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 
 
-public abstract class FtsDataViewModel : ViewModel
+public abstract partial class FtsDataViewModel : ViewModel
 {
     internal IMemorySafeWorkspaceService workspace;
 
-    public abstract override UsageForest.Key Key { get; }
-    public abstract override FSharpOption<Link> Link { get; }
-    public abstract override string GetClipboardLine(bool isDiagnostic);
+    public abstract UsageForest.Key Key { get; }
+    public abstract FSharpOption<Link> Link { get; }
+    public abstract string GetClipboardLine(bool isDiagnostic);
 
     /// <summary>
     /// Only text-line rows count as results; module, object and declaration rows group them.
