@@ -324,18 +324,18 @@ public sealed class UsagesFilterViewModel : ValidatingViewModel, IAsyncDisposabl
 }
 
 [Serializable]
-public abstract class UsageDataViewModel(IMemorySafeWorkspaceService workspace, bool isUsage) : Vallavan.Prism.Mvvm.ViewModels.ViewModel
+public abstract partial class UsageDataViewModel(IMemorySafeWorkspaceService workspace, bool isUsage) : Vallavan.Prism.Mvvm.ViewModels.ViewModel
 {
     internal readonly IMemorySafeWorkspaceService workspace = workspace;
     internal bool isUsage = isUsage;
 
-    public abstract override UsageForest.Key Key { get; }
+    public abstract UsageForest.Key Key { get; }
 
-    public abstract override FSharpOption<Link> Link { get; }
+    public abstract FSharpOption<Link> Link { get; }
 
-    public abstract override HeaderVisualStyle HeaderVisualStyle { get; }
+    public abstract HeaderVisualStyle HeaderVisualStyle { get; }
 
-    public override abstract string GetClipboardLine(bool isDiagnostic);
+    public abstract string GetClipboardLine(bool isDiagnostic);
 
     /// <summary>
     /// Produces one name per flag set, joined with ", "; a flag value not listed maps to "Unknown"
