@@ -311,8 +311,8 @@ public partial class ActiveCodeGraphServiceViewModel
       // An empty or null query disables the command with a required-argument error.
       CommandArgumentStatus canExecute(object parameter) =>
         !string.IsNullOrEmpty(SparqlQuery)
-          ? CommandArgumentStatus.Valid
-          : CommandArgumentStatus.NewError(Resources.CommandArgument_Required);
+          ? CommandArgumentStatus.Enabled
+          : CommandArgumentStatus.NewConditionFailure(Resources.CommandArgument_Required);
 
       return FeatureCommand.New(
         PrismFeature.Developer,
@@ -352,8 +352,8 @@ public partial class ActiveCodeGraphServiceViewModel
 
       CommandArgumentStatus canExecute(object parameter) =>
         NodeId.HasValue
-          ? CommandArgumentStatus.Valid
-          : CommandArgumentStatus.NewError(Resources.CommandArgument_Required);
+          ? CommandArgumentStatus.Enabled
+          : CommandArgumentStatus.NewConditionFailure(Resources.CommandArgument_Required);
 
       return FeatureCommand.New(
         PrismFeature.Developer,
@@ -389,8 +389,8 @@ public partial class ActiveCodeGraphServiceViewModel
 
       CommandArgumentStatus canExecute(object parameter) =>
         NodeId.HasValue
-          ? CommandArgumentStatus.Valid
-          : CommandArgumentStatus.NewError(Resources.CommandArgument_Required);
+          ? CommandArgumentStatus.Enabled
+          : CommandArgumentStatus.NewConditionFailure(Resources.CommandArgument_Required);
 
       return FeatureCommand.New(
         PrismFeature.Developer,
@@ -426,8 +426,8 @@ public partial class ActiveCodeGraphServiceViewModel
 
       CommandArgumentStatus canExecute(object parameter) =>
         NodeId.HasValue
-          ? CommandArgumentStatus.Valid
-          : CommandArgumentStatus.NewError(Resources.CommandArgument_Required);
+          ? CommandArgumentStatus.Enabled
+          : CommandArgumentStatus.NewConditionFailure(Resources.CommandArgument_Required);
 
       return FeatureCommand.New(
         PrismFeature.Developer,

@@ -349,13 +349,13 @@ namespace Vallavan.Prism.ViewModel
             FuncConvert.FromFunc<object, FSharpAsync<Unit>>(_ => StartServiceAsync()),
             FSharpOption<FSharpFunc<object, CommandArgumentStatus>>.Some(FuncConvert.FromFunc<object, CommandArgumentStatus>(_ => status switch
             {
-                CodeGraphStatusKind.Provisioning => CommandArgumentStatus.Disable("Operation already in progress."),
-                CodeGraphStatusKind.Activating => CommandArgumentStatus.Disable("Operation already in progress."),
-                CodeGraphStatusKind.Active => CommandArgumentStatus.Disable("Operation already in progress."),
-                CodeGraphStatusKind.Deactivating => CommandArgumentStatus.Disable("Operation already in progress."),
-                CodeGraphStatusKind.Inactive => CommandArgumentStatus.Enable(),
-                CodeGraphStatusKind.Failed => CommandArgumentStatus.Disable("Operation in fatal condition."),
-                CodeGraphStatusKind.Exit => CommandArgumentStatus.Disable("Operation in fatal condition.")
+                CodeGraphStatusKind.Provisioning => CommandArgumentStatus.NewConditionFailure("Operation already in progress."),
+                CodeGraphStatusKind.Activating => CommandArgumentStatus.NewConditionFailure("Operation already in progress."),
+                CodeGraphStatusKind.Active => CommandArgumentStatus.NewConditionFailure("Operation already in progress."),
+                CodeGraphStatusKind.Deactivating => CommandArgumentStatus.NewConditionFailure("Operation already in progress."),
+                CodeGraphStatusKind.Inactive => CommandArgumentStatus.Enabled,
+                CodeGraphStatusKind.Failed => CommandArgumentStatus.NewConditionFailure("Operation in fatal condition."),
+                CodeGraphStatusKind.Exit => CommandArgumentStatus.NewConditionFailure("Operation in fatal condition.")
             })),
             null,
             null
@@ -370,13 +370,13 @@ namespace Vallavan.Prism.ViewModel
             FuncConvert.FromFunc<object, FSharpAsync<Unit>>(_ => StopServiceAsync()),
             FSharpOption<FSharpFunc<object, CommandArgumentStatus>>.Some(FuncConvert.FromFunc<object, CommandArgumentStatus>(_ => status switch
             {
-                CodeGraphStatusKind.Provisioning => CommandArgumentStatus.Disable("There is no operation to stop."),
-                CodeGraphStatusKind.Activating => CommandArgumentStatus.Enable(),
-                CodeGraphStatusKind.Active => CommandArgumentStatus.Enable(),
-                CodeGraphStatusKind.Deactivating => CommandArgumentStatus.Disable("Operation already in progress."),
-                CodeGraphStatusKind.Inactive => CommandArgumentStatus.Disable("There is no operation to stop."),
-                CodeGraphStatusKind.Failed => CommandArgumentStatus.Disable("There is no operation to stop."),
-                CodeGraphStatusKind.Exit => CommandArgumentStatus.Disable("Already shut down.")
+                CodeGraphStatusKind.Provisioning => CommandArgumentStatus.NewConditionFailure("There is no operation to stop."),
+                CodeGraphStatusKind.Activating => CommandArgumentStatus.Enabled,
+                CodeGraphStatusKind.Active => CommandArgumentStatus.Enabled,
+                CodeGraphStatusKind.Deactivating => CommandArgumentStatus.NewConditionFailure("Operation already in progress."),
+                CodeGraphStatusKind.Inactive => CommandArgumentStatus.NewConditionFailure("There is no operation to stop."),
+                CodeGraphStatusKind.Failed => CommandArgumentStatus.NewConditionFailure("There is no operation to stop."),
+                CodeGraphStatusKind.Exit => CommandArgumentStatus.NewConditionFailure("Already shut down.")
             })),
             null,
             null
