@@ -16,6 +16,38 @@ public static class Typex_String
     /// <summary>The name a text stands for: without the double quotes of a quoted name.</summary>
     public static string ToName(string text) =>
         text is { Length: >= 2 } && text[0] == '"' && text[^1] == '"' ? text.Substring(1, text.Length - 2) : text;
+    /// <summary>
+    /// The text less the indentation all its non-blank lines share (tabs counted to the next
+    /// multiple of <paramref name="tabSize"/>), so it starts at column zero; blank lines stay empty.
+    /// </summary>
+    public static string TrimCommonIndent(string text, int tabSize, FSharpOption<string> newLine)
+    {
+        var lines = text.Split('\n');
+        int Width(string line, out int chars)
+        {
+            int col = 0;
+            chars = 0;
+            while (chars < line.Length && (line[chars] == ' ' || line[chars] == '\t'))
+            {
+                col = line[chars] == '\t' ? col + tabSize - col % tabSize : col + 1;
+                chars++;
+            }
+            return col;
+        }
+        int common = int.MaxValue;
+        foreach (var line in lines)
+            if (line.Trim().Length > 0)
+                common = Math.Min(common, Width(line, out _));
+        if (common == int.MaxValue || common == 0)
+            return text;
+        for (int i = 0; i < lines.Length; i++)
+        {
+            if (lines[i].Trim().Length == 0) { lines[i] = lines[i].EndsWith('\r') ? "\r" : ""; continue; }
+            int width = Width(lines[i], out int chars);
+            lines[i] = new string(' ', width - common) + lines[i].Substring(chars);
+        }
+        return string.Join(newLine?.Value ?? "\n", lines);
+    }
 
     /// <summary>The text from <paramref name="start"/> to its end (nothing when start lies past it).</summary>
     public static ReadOnlySpan<char> Slice(string text, int start) =>

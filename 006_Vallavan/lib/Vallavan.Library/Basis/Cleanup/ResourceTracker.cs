@@ -85,6 +85,12 @@ public sealed class ResourceTracker<T>
 
     /// <summary>Whether the resource is still in use (not disposed yet).</summary>
     public bool IsUsing => !this.IsDisposed;
+    /// <summary>Refuses use of a disposed resource (ObjectDisposedException).</summary>
+    public void Guard(FSharpOption<object> owner)
+    {
+        if (this.IsDisposed)
+            throw new ObjectDisposedException(owner?.Value?.ToString() ?? typeof(T).Name);
+    }
 
     /// <summary>Marks the resource disposed; true only the first time.</summary>
     internal bool markDisposed(object owner)

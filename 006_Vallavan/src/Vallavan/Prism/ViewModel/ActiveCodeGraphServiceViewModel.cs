@@ -73,7 +73,7 @@ public partial class ActiveCodeGraphServiceViewModel
     get
     {
       var graphIndex = service.GraphIndex;
-      return graphIndex != null ? graphIndex.Value.SyntaxTranslationErrors.Count : 0;
+      return graphIndex != null ? graphIndex.Value.SyntaxTranslationErrors.Length : 0;
     }
   }
 
@@ -82,7 +82,7 @@ public partial class ActiveCodeGraphServiceViewModel
     get
     {
       var graphIndex = service.GraphIndex;
-      return graphIndex != null ? graphIndex.Value.NameResolutionTranslationErrors.Count : 0;
+      return graphIndex != null ? graphIndex.Value.NameResolutionTranslationErrors.Length : 0;
     }
   }
 
@@ -311,8 +311,8 @@ public partial class ActiveCodeGraphServiceViewModel
       // An empty or null query disables the command with a required-argument error.
       CommandArgumentStatus canExecute(object parameter) =>
         !string.IsNullOrEmpty(SparqlQuery)
-          ? CommandArgumentStatus.Valid
-          : CommandArgumentStatus.NewError(Resources.CommandArgument_Required);
+          ? CommandArgumentStatus.Enabled
+          : CommandArgumentStatus.NewConditionFailure(Resources.CommandArgument_Required);
 
       return FeatureCommand.New(
         PrismFeature.Developer,
@@ -352,8 +352,8 @@ public partial class ActiveCodeGraphServiceViewModel
 
       CommandArgumentStatus canExecute(object parameter) =>
         NodeId.HasValue
-          ? CommandArgumentStatus.Valid
-          : CommandArgumentStatus.NewError(Resources.CommandArgument_Required);
+          ? CommandArgumentStatus.Enabled
+          : CommandArgumentStatus.NewConditionFailure(Resources.CommandArgument_Required);
 
       return FeatureCommand.New(
         PrismFeature.Developer,
@@ -389,8 +389,8 @@ public partial class ActiveCodeGraphServiceViewModel
 
       CommandArgumentStatus canExecute(object parameter) =>
         NodeId.HasValue
-          ? CommandArgumentStatus.Valid
-          : CommandArgumentStatus.NewError(Resources.CommandArgument_Required);
+          ? CommandArgumentStatus.Enabled
+          : CommandArgumentStatus.NewConditionFailure(Resources.CommandArgument_Required);
 
       return FeatureCommand.New(
         PrismFeature.Developer,
@@ -426,8 +426,8 @@ public partial class ActiveCodeGraphServiceViewModel
 
       CommandArgumentStatus canExecute(object parameter) =>
         NodeId.HasValue
-          ? CommandArgumentStatus.Valid
-          : CommandArgumentStatus.NewError(Resources.CommandArgument_Required);
+          ? CommandArgumentStatus.Enabled
+          : CommandArgumentStatus.NewConditionFailure(Resources.CommandArgument_Required);
 
       return FeatureCommand.New(
         PrismFeature.Developer,
