@@ -57,6 +57,13 @@ public sealed class PackageResolutionDepth : IEquatable<PackageResolutionDepth>,
 
     public int CompareTo(object obj) => this.CompareTo(obj as PackageResolutionDepth);
 
+    /// <summary>The structural forms: a case has no fields, so the comparer is not needed.</summary>
+    public int CompareTo(object obj, System.Collections.IComparer comp) => this.CompareTo(obj);
+
+    public int GetHashCode(System.Collections.IEqualityComparer comp) => this._tag;
+
+    public bool Equals(object obj, System.Collections.IEqualityComparer comp) => this.Equals(obj);
+
     public override string ToString() => this._tag switch
     {
         0 => "Workspace",

@@ -360,6 +360,10 @@ public sealed class UIThread
         get { return UIThread.Dispatcher.CheckAccess(); }
     }
 
+    /// <summary>Runs the action on the UI thread, as Safe does with a function.</summary>
+    public static void Safe(Action action, FSharpOption<System.Windows.Threading.DispatcherPriority> priority = null) =>
+        Safe(FuncConvert.FromAction(action), priority);
+
     /// <summary>Executes the specified delegate synchronously on the thread the Dispatcher is associated with.</summary>
     /// <param name="action">Delegate to execute.</param>
     /// <param name="priority">The priority, relative to the other pending operations in the Dispatcher event queue, the specified method is invoked.</param>

@@ -1,3 +1,4 @@
+#pragma warning disable WPF0001
 using System.Windows;
 using Microsoft.FSharp.Core;
 using Vallavan.Prism;

@@ -39,5 +39,9 @@ namespace Vallavan.Prism.Mvvm.ViewModels.Windows
         /// <summary>Opens the page in the user's web browser.</summary>
         public static void Browse(this IDialogService dialogService, Uri resource) =>
             Vallavan.Basis.Shell.openResourceProcess(resource.AbsoluteUri)?.Dispose();
+
+        /// <summary>Opens the product's release notes page on the site.</summary>
+        public static void ShowReleaseNotes(this IDialogService dialogService) =>
+            dialogService.Browse(Vallavan.Services.VallavanSite.Current.ReleaseNotes);
     }
 }

@@ -2,10 +2,9 @@ using System;
 using System.Windows;
 using System.Windows.Documents;
 using Microsoft.FSharp.Core;
-using Prism;
-using Prism.Learn;
-using Prism.UI;
-using Prism.UI.Wpf;
+using Vallavan.Prism;
+using Vallavan.Prism.Mvvm.ViewModels.Windows;
+using Vallavan.Prism.ViewModel;
 using Run = System.Windows.Documents.Run;
 using Vallavan.Services.FeatureTelemetry;
 
@@ -60,7 +59,7 @@ public sealed partial class FeatureInformationGenerator
             new FeatureInformation(FeatureEventKindMetadata.Find(feature), "Go to object", "Navigate to an object",
                 doc(para("Click any object reference to navigate to the object definition."))),
 
-        FeatureEventKind.GoToLineExt =>
+        FeatureEventKind.RemoteNavigation =>
             new FeatureInformation(FeatureEventKindMetadata.Find(feature), "Navigate from Visual Studio Code",
                 "Navigate to a code line in Prism from Visual Studio Code via the Prism for AL Connector",
                 doc(para("Browse and analyse in Prism—edit in Visual Studio Code!"),
@@ -73,7 +72,7 @@ public sealed partial class FeatureInformationGenerator
                         link("Reload workspace", "reload")
                     ))),
 
-        FeatureEventKind.SelectCodeLines =>
+        FeatureEventKind.CodeLineMarking =>
             new FeatureInformation(FeatureEventKindMetadata.Find(feature),
                 "Select code lines", "Select code lines to enable copying or to simply bookmark the lines",
                 doc(para("To select code lines, right-click the start of a code line just right to the line number."),
@@ -81,7 +80,7 @@ public sealed partial class FeatureInformationGenerator
                     seeAlso(link("Copy code to clipboard", "copy-code-to-clipboard-without-context"),
                         link("Copy code to clipboard with context", "copy-code-to-clipboard")))),
 
-        FeatureEventKind.CopyCodeToClipboard =>
+        FeatureEventKind.CodelineCopyToClipboard =>
             new FeatureInformation(FeatureEventKindMetadata.Find(feature), "Copy code line to clipboard",
                 "Copy lines of code to share or document.",
                 doc(para("Copy code lines to the clipboard when you want to share some code with a colleague or\r\n" +
@@ -90,7 +89,7 @@ public sealed partial class FeatureInformationGenerator
                         link("Copy code to clipboard with context", "copy-code-to-clipboard")),
                     seeAlso(link("Select code lines", "select-code-lines")))),
 
-        FeatureEventKind.CopyCodeToNewWindow =>
+        FeatureEventKind.CodelineCopyToNewWindow =>
             new FeatureInformation(FeatureEventKindMetadata.Find(feature), "Copy selected code lines to new window",
                 "Copy selected code lines to a new window to collect key code fragments.",
                 doc(para("Copy code lines to a new window to build a collection of code fragments that is relevant for\r\n" +
@@ -100,7 +99,7 @@ public sealed partial class FeatureInformationGenerator
                          """), readMore(link("Copy code to new window", "copy-code-to-new-window")),
                     seeAlso(link("Select code lines", "select-code-lines")))),
 
-        FeatureEventKind.GoToLine =>
+        FeatureEventKind.GoToLineInVsCode =>
             new FeatureInformation(FeatureEventKindMetadata.Find(feature), "Go to line in Visual Studio Code",
                 "Navigate to a line in Visual Studio Code",
                 doc(para("Navigate to a line of code in Visual Studio Code when you want to\r\n" +
@@ -122,7 +121,7 @@ public sealed partial class FeatureInformationGenerator
                         link("Find built-in function usages",
                             "workspace-windows_find-system-function-usages")))),
 
-        FeatureEventKind.FindDeclUsages =>
+        FeatureEventKind.FindDeclarationUsages =>
             new FeatureInformation(FeatureEventKindMetadata.Find(feature), "Find declaration usages",
                 "Find usages of any declaration. This helps you understand how e.g. a procedure or a key is used.",
                 doc(para("Find usages of any declaration, also keys, across the whole solution."),
@@ -133,7 +132,7 @@ public sealed partial class FeatureInformationGenerator
                         link("Usages window", "workspace-windows_usages")),
                     seeAlso(link("Flows window", "workspace-windows_flows")))),
 
-        FeatureEventKind.FindSystemFunctionUsages =>
+        FeatureEventKind.FindBuiltInFunctionObjectUsages =>
             new FeatureInformation(FeatureEventKindMetadata.Find(feature), "Find built-in function usages",
                 "Find where a built-in function is used on an object instance, e.g. 'Insert' on a certain table.",
                 doc(para("How did we get this data into the database?"),
@@ -201,7 +200,7 @@ public sealed partial class FeatureInformationGenerator
                 "graph"
             ),
 
-        FeatureEventKind.VisualizeInboundGraphEd =>
+        FeatureEventKind.InboundProceduralFlowGraph =>
             new FeatureInformation(FeatureEventKindMetadata.Find(feature),
                 "Visualize inbound procedural flow-graph",
                 "Gain insight into how a procedure or trigger may get called/executed.",
@@ -222,7 +221,7 @@ public sealed partial class FeatureInformationGenerator
                 "graph", "visualization"
             ),
 
-        FeatureEventKind.VisualizeOutboundGraphEd =>
+        FeatureEventKind.OutboundProceduralFlowGraph =>
             new FeatureInformation(FeatureEventKindMetadata.Find(feature),
                 "Visualize outbound procedural flow-graph",
                 "Gain insight into what may happen when the procedure/trigger is executed.",
@@ -242,7 +241,7 @@ public sealed partial class FeatureInformationGenerator
                 "graph", "visualization"
             ),
 
-        FeatureEventKind.VisualizeReachableCommittingProcedures =>
+        FeatureEventKind.FindReachableCommitting =>
             new FeatureInformation(FeatureEventKindMetadata.Find(feature), "Find reachable committing procedures",
                 "From a procedure or trigger, show which reachable procedures and triggers explicitly perform a commit.",
                 doc(
@@ -259,7 +258,7 @@ public sealed partial class FeatureInformationGenerator
                 "graph"
             ),
 
-        FeatureEventKind.VisualizeReachableRimdInvocationSites =>
+        FeatureEventKind.RimdOverview =>
             new FeatureInformation(FeatureEventKindMetadata.Find(feature),
                 "Find RIMD 'signature' of procedure/trigger",
                 "For a procedure or trigger, show how tables could be used (RIMD) when the procedure or trigger is executed.",
@@ -278,7 +277,7 @@ public sealed partial class FeatureInformationGenerator
                 "graph", "table"
             ),
 
-        FeatureEventKind.FilterFieldUsagesToAssign =>
+        FeatureEventKind.UsagesFieldFilterChange =>
             new FeatureInformation(FeatureEventKindMetadata.Find(feature),
                 "Filter field usages (assign vs. read)", "Filter field usages to where the field is assigned.",
                 doc(para("Where is a field assigned to a (new) value?"),
@@ -288,7 +287,7 @@ public sealed partial class FeatureInformationGenerator
                 )
             ),
 
-        FeatureEventKind.FilterRecordUsagesToNonTemporary =>
+        FeatureEventKind.UsagesTemporaryFilterChange =>
             new FeatureInformation(FeatureEventKindMetadata.Find(feature),
                 "Filter record usages to temporary/non-temporary",
                 "Zoom in on real (not temporary) usages of record built-in functions.",
@@ -298,7 +297,7 @@ public sealed partial class FeatureInformationGenerator
                 )
             ),
 
-        FeatureEventKind.CopyUsagesToClipboard =>
+        FeatureEventKind.UsagesCopyToClipboard =>
             new FeatureInformation(FeatureEventKindMetadata.Find(feature),
                 "Copy usages to clipboard", "Copy usages to clipboard to share or analyze further",
                 doc(
@@ -310,7 +309,7 @@ public sealed partial class FeatureInformationGenerator
                 )
             ),
 
-        FeatureEventKind.ExploreNamespaces =>
+        FeatureEventKind.NamespaceToNamespaceObjectUsages =>
             new FeatureInformation(FeatureEventKindMetadata.Find(feature), "Explore namespaces",
                 "Explore namespaces, their objects and dependencies.",
                 doc(para(
@@ -331,7 +330,7 @@ public sealed partial class FeatureInformationGenerator
                 "Namespace"
             ),
 
-        FeatureEventKind.ViewTransferFieldsMapping =>
+        FeatureEventKind.TransferFields =>
             new FeatureInformation(FeatureEventKindMetadata.Find(feature), "View TransferFields mapping",
                 "Provides an overview of which fields are mapped by the TransferFields function.",
                 doc(para("Fields not mapped correctly?"),
@@ -356,7 +355,7 @@ public sealed partial class FeatureInformationGenerator
                 ), "path", "URI", "URL"
             ),
 
-        FeatureEventKind.GoToSection =>
+        FeatureEventKind.GoToShortcut =>
             new FeatureInformation(FeatureEventKindMetadata.Find(feature), "Go to section shortcut",
                 "Shortcuts to declaration sections (e.g. Event Triggers) of the current object.",
                 doc(para("The shortcuts lists declaration sections such as Trigger Events, Procedure and Triggers\r\n" +
@@ -384,7 +383,7 @@ public sealed partial class FeatureInformationGenerator
                         link("Free text search", "workspace-windows_free-text-search")))
             ),
 
-        FeatureEventKind.SearchFields =>
+        FeatureEventKind.FindFields =>
             new FeatureInformation(FeatureEventKindMetadata.Find(feature), "Search fields",
                 "Find all table fields matching a name.",
                 doc(
@@ -394,7 +393,7 @@ public sealed partial class FeatureInformationGenerator
                 )
             ),
 
-        FeatureEventKind.SearchProcedures =>
+        FeatureEventKind.FindProcedures =>
             new FeatureInformation(FeatureEventKindMetadata.Find(feature), "Find procedures",
                 "Find all procedures matching a name.",
                 doc(
@@ -406,7 +405,7 @@ public sealed partial class FeatureInformationGenerator
                 )
             ),
 
-        FeatureEventKind.SearchEventPublishers =>
+        FeatureEventKind.FindPublishers =>
             new FeatureInformation(FeatureEventKindMetadata.Find(feature),
                 "Search event publishers", "Search event publishers matching a name.",
                 doc(
@@ -425,7 +424,7 @@ public sealed partial class FeatureInformationGenerator
                 )
             ),
 
-        FeatureEventKind.ViewModuleGraph =>
+        FeatureEventKind.ModuleGraph =>
             new FeatureInformation(FeatureEventKindMetadata.Find(feature), "View module graph",
                 "Visualization of the module dependencies.",
                 doc(
@@ -437,7 +436,7 @@ public sealed partial class FeatureInformationGenerator
                 ), "graph"
             ),
 
-        FeatureEventKind.ExploreTableRelations =>
+        FeatureEventKind.TableRelations =>
             new FeatureInformation(FeatureEventKindMetadata.Find(feature), "Explore table relations",
                 "Explore your data model visually.",
                 doc(para("Understanding the data model is crucial for efficient AL development.\r\n" +
@@ -450,7 +449,7 @@ public sealed partial class FeatureInformationGenerator
                 ), "graph"
             ),
 
-        FeatureEventKind.OpenOutlineInNewWindow =>
+        FeatureEventKind.Outline =>
             new FeatureInformation(FeatureEventKindMetadata.Find(feature), "Open outline in new window",
                 "Open the outline in a separate window, so it is pinned while browsing.",
                 doc(
@@ -463,7 +462,7 @@ public sealed partial class FeatureInformationGenerator
                         link("Object outline window", "workspace-windows_object-outline"))
                 )),
 
-        FeatureEventKind.ChangeOutlineSettings =>
+        FeatureEventKind.OutlineFilterChange =>
             new FeatureInformation(FeatureEventKindMetadata.Find(feature), "Change outline settings",
                 "Flexible settings for outline contents.",
                 doc(
@@ -477,7 +476,7 @@ public sealed partial class FeatureInformationGenerator
                 )
             ),
 
-        FeatureEventKind.OpenDependenciesView =>
+        FeatureEventKind.DependencyView =>
             new FeatureInformation(FeatureEventKindMetadata.Find(feature), "Open dependencies view",
                 "View incoming and outgoing dependencies of an object.",
                 doc(para("Understand the purpose of an object better by looking at how it relates to other objects."),
@@ -488,7 +487,7 @@ public sealed partial class FeatureInformationGenerator
                 )
             ),
 
-        FeatureEventKind.OpenSourceView =>
+        FeatureEventKind.SourceView =>
             new FeatureInformation(FeatureEventKindMetadata.Find(feature), "Open source view",
                 "View the source code as plain text",
                 doc(para("View source as plain text in Prism for AL when you want to see the exact syntax\r\n" +
@@ -505,7 +504,7 @@ public sealed partial class FeatureInformationGenerator
                 )
             ),
 
-        FeatureEventKind.OpenObjectsDependenciesReport =>
+        FeatureEventKind.ObjectDependencies =>
             new FeatureInformation(FeatureEventKindMetadata.Find(feature), "Find object dependencies (report)",
                 "Run the objects dependencies report to dump all object dependencies.",
                 doc(
@@ -519,7 +518,7 @@ public sealed partial class FeatureInformationGenerator
                 )
             ),
 
-        FeatureEventKind.OpenUnreferencedObjectsReport =>
+        FeatureEventKind.UnreferencedObjects =>
             new FeatureInformation(FeatureEventKindMetadata.Find(feature), "Find unreferenced objects (report)",
                 "Run the unreferenced objects report to find objects which are not referenced anywhere.",
                 doc(para("Analyzes a workspace and produces a tab-separated list of unreferenced objects."),
@@ -531,7 +530,7 @@ public sealed partial class FeatureInformationGenerator
                 )
             ),
 
-        FeatureEventKind.OpenInvocationsReport =>
+        FeatureEventKind.OnPremProcedureUsages =>
             new FeatureInformation(FeatureEventKindMetadata.Find(feature),
                 "Find usages of on-prem procedures (report)",
                 "Run the on-prem procedure usages report to keep OnPrem annotated code in check.",
@@ -579,7 +578,7 @@ public sealed partial class FeatureInformationGenerator
                         link("Feedback window", "control-windows_feedback")))
             ),
 
-        FeatureEventKind.ViewBuiltInFunctionDoc =>
+        FeatureEventKind.ViewDocumentation =>
             new FeatureInformation(FeatureEventKindMetadata.Find(feature), "View built-in function documentation",
                 "Click a built-in function of a code line to browse to its corresponding MSDN documentation.",
                 doc(para("While normal declarations are linked to their declaration\r\n" +
@@ -589,7 +588,7 @@ public sealed partial class FeatureInformationGenerator
                 )
             ),
 
-        FeatureEventKind.OpenSettings =>
+        FeatureEventKind.ViewSettings =>
             new FeatureInformation(FeatureEventKindMetadata.Find(feature), "View settings",
                 "Open the settings window to configure Prism for AL to your liking.",
                 doc(para(
@@ -600,7 +599,7 @@ public sealed partial class FeatureInformationGenerator
                 )
             ),
 
-        FeatureEventKind.CopyPowerShellScriptToClipboard =>
+        FeatureEventKind.OptimizePackageCache =>
             new FeatureInformation(FeatureEventKindMetadata.Find(feature), "Get anti-virus exclusion script",
                 "Copy the Windows Defender exclusion script to the clipboard for improved performance.",
                 doc(para("Prism uses the file system for various things such as:"),
@@ -636,7 +635,7 @@ public sealed partial class FeatureInformationGenerator
                 "xliff"
             ),
 
-        FeatureEventKind.ChangeObjectIndexGrouping =>
+        FeatureEventKind.ObjectIndexViewSettings =>
             new FeatureInformation(FeatureEventKindMetadata.Find(feature),
                 "Change object index grouping and sorting",
                 "Change how objects are grouped and ordered in the object index.",
@@ -652,7 +651,7 @@ public sealed partial class FeatureInformationGenerator
                 )
             ),
 
-        FeatureEventKind.ExpandExplanationDiagram =>
+        FeatureEventKind.ExploreTableRelationsNode =>
             new FeatureInformation(FeatureEventKindMetadata.Find(feature),
                 "Expand table relation diagram",
                 "Expand the current table relation diagram with more incoming or outgoing relations and tables.",
@@ -666,7 +665,7 @@ public sealed partial class FeatureInformationGenerator
                 ), "graph"
             ),
 
-        FeatureEventKind.UseTriggerOverview =>
+        FeatureEventKind.TriggerEvent =>
             new FeatureInformation(FeatureEventKindMetadata.Find(feature),
                 "Trigger events are shown when subscribed",
                 "Database and page trigger events are displayed when subscribers exist—use 'Find usages' to find subscribers.",
@@ -679,7 +678,7 @@ public sealed partial class FeatureInformationGenerator
                 )
             ),
 
-        FeatureEventKind.UseInlinedExtendedView =>
+        FeatureEventKind.ImportedExtensionDeclaration =>
             new FeatureInformation(FeatureEventKindMetadata.Find(feature),
                 "Declarations inlining (extended view)",
                 "In the extended view mode, base objects are displayed with declarations from extending objects merged in.",
@@ -694,7 +693,7 @@ public sealed partial class FeatureInformationGenerator
                 )
             ),
 
-        FeatureEventKind.GenerateEventSubscriberCode =>
+        FeatureEventKind.EventSubscriberSourceGenerated =>
             new FeatureInformation(FeatureEventKindMetadata.Find(feature),
                 "Generate event subscriber code",
                 "Generate event subscriber source code for event publishers and database/page trigger events.",
@@ -728,7 +727,7 @@ public sealed partial class FeatureInformationGenerator
         // The lookup returns an F# option, and None is represented as null. A missing
         // "DefaultHyperlink" resource therefore leaves the WPF default hyperlink style in place
         // instead of failing.
-        var style = ApplicationExtensions.TryFindResource<Style>(Application.Current, "DefaultHyperlink", null);
+        var style = ApplicationExtensions.TryGetResource<Style>(Application.Current, "DefaultHyperlink", null);
         if (style != null)
         {
             // Reached only for Some, so Value is always present here.

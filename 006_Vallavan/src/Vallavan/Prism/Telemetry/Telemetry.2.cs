@@ -180,6 +180,8 @@ namespace Vallavan.Services.FeatureTelemetry
         {
             this.metric = metric;
         }
+
+        public FeatureEventKind Metric => this.metric;
     }
 
     public interface ITelemetryContext

@@ -59,6 +59,12 @@ public sealed class FeatureInformation(
     /// </summary>
     public FSharpList<string> Tags { get; } = tags;
 
+    /// <summary>The form the help cards are written in: the tags, if any, as trailing strings.</summary>
+    public FeatureInformation(FeatureEventKindMetadata.FeatureInfo @event, string title, string shortDescription, UIElement longDescription, params string[] tags)
+        : this(@event, title, shortDescription, longDescription, ListModule.OfArray(tags))
+    {
+    }
+
     /// <summary>
     /// Formats with F#'s "%+A" structured printer, so the output lists every public property by
     /// name, including private ones where reflection permits. The long description is a UIElement,

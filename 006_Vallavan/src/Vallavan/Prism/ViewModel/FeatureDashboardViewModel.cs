@@ -23,7 +23,7 @@ using Microsoft.Msagl.Drawing;
 using Microsoft.Msagl.Layout.Layered;
 using Vallavan.Basis;
 using Vallavan.Basis.Cleanup;
-using Vallavan.Prism.FSharp;
+using Cleanup = Vallavan.Basis.Cleanup;
 using Vallavan.Prism.Mvvm;
 using Vallavan.Prism.Mvvm.ViewModels.Windows;
 using Vallavan.Prism.Mvvm.ViewModels.Pages;
@@ -285,7 +285,7 @@ namespace Vallavan.Prism.ViewModel
             // succeeds. If the save throws, the two stay apart and HasUnsavedChanges remains true.
             version++;
 
-            var dict = FSharpMap<FeatureEventKind, FeatureUsageData>.Empty;
+            var dict = MapModule.Empty<FeatureEventKind, FeatureUsageData>();
 
             foreach (var card in cards)
             {

@@ -14,6 +14,8 @@ namespace Vallavan.Prism.ViewModel
             this.filterExpression = "";
             this.groupedCardsReadOnly = new System.Collections.ObjectModel.ReadOnlyObservableCollection<GroupedFeatureCardViewModel>(this.groupedCards);
             this.groupedCardsReadOnlyView = new ListCollectionView<GroupedFeatureCardViewModel, System.Collections.ObjectModel.ReadOnlyObservableCollection<GroupedFeatureCardViewModel>>(this.groupedCardsReadOnly);
+            var filter = new global::h.ae.FeatureDashboard.FeatureFilterPredicate { _this = this };
+            this.groupedCardsReadOnlyView.Filter = item => filter.Invoke((GroupedFeatureCardViewModel)item);
         }
     }
 }

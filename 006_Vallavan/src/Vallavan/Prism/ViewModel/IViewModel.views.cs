@@ -10,6 +10,7 @@ namespace Vallavan.Prism.ViewModel
     // From IViewModel.cs: the interfaces and card that name the object, namespace and feature view models
     // (they build with those; the rest of IViewModel.cs does not wait for them).
     using Vallavan.Prism.Mvvm.ViewModels.Notification;
+    using Vallavan.Prism.Mvvm.ViewModels.Pages.FeatureDashboard;
   using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 
     public interface INamespaceElementViewModel
@@ -39,7 +40,7 @@ namespace Vallavan.Prism.ViewModel
     /// <summary>
     /// Pairs a card with one group, so a feature in two groups shows up as two of these.
     /// </summary>
-    public sealed class GroupedFeatureCardViewModel : ViewModel
+    public sealed partial class GroupedFeatureCardViewModel : ViewModel
     {
         internal Vallavan.Services.FeatureTelemetry.FeatureGroup group;
         internal FeatureCardViewModel card;

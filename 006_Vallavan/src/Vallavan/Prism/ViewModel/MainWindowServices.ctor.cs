@@ -19,6 +19,8 @@ namespace Vallavan.Prism.ViewModel
             this.channel = channel;
             this.browse = browse;
             this.status = ProductVersionStatus.Unchecked;
+            this.openStatusLinkCommand = Command.Sync<object>(ProductUpdate.openStatusLink(this), null);
+            this.openPreviewOfferCommand = Command.Sync<object>(ProductUpdate.showOfferNotes(this), null);
         }
     }
 
@@ -37,12 +39,12 @@ namespace Vallavan.Prism.ViewModel
     {
         public CodeGraphEphemeralSettingsViewModel()
         {
-            var details = new ObservableCollection<ListItemViewModel<CodeGraphDetail>>
+            var details = new ObservableCollection<global::Vallavan.Prism.Mvvm.ViewModels.ListItemViewModel<CodeGraphDetail>>
             {
-                new ListItemViewModel<CodeGraphDetail>("Procedural", CodeGraphDetail.Procedural, null),
-                new ListItemViewModel<CodeGraphDetail>("Full", CodeGraphDetail.Full, null),
+                new global::Vallavan.Prism.Mvvm.ViewModels.ListItemViewModel<CodeGraphDetail>("Procedural", CodeGraphDetail.Procedural, null),
+                new global::Vallavan.Prism.Mvvm.ViewModels.ListItemViewModel<CodeGraphDetail>("Full", CodeGraphDetail.Full, null),
             };
-            this.flowDetails = new ReadOnlyObservableCollection<ListItemViewModel<CodeGraphDetail>>(details);
+            this.flowDetails = new ReadOnlyObservableCollection<global::Vallavan.Prism.Mvvm.ViewModels.ListItemViewModel<CodeGraphDetail>>(details);
             this.flowDetail = this.flowDetails[PrismSettings.Instance.GraphFullDetail ? 1 : 0];
             this.autoBuildGraph = PrismSettings.Instance.GraphAutoLaunch;
         }

@@ -30,7 +30,7 @@ using Vallavan.Semantics;
 using Vallavan.Services;
 using Vallavan.Workspace;
 using Vallavan.Services.FeatureTelemetry;
-using Closures = global::h.ae.Container;
+using MainClosures = global::h.ae.Container;
 
 /// <summary>
 /// The MVVM Main Window.
@@ -265,7 +265,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.dev(this), null);
+            return Command.Sync<object>(new MainClosures.dev(this), null);
         }
     }
 
@@ -296,7 +296,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.dex { @this = this }, FSharpOption<FSharpFunc<object, bool>>.Some(new Closures.dew { @this = this }));
+            return Command.Sync<object>(new MainClosures.dex { @this = this }, FSharpOption<FSharpFunc<object, bool>>.Some(new MainClosures.dew { @this = this }));
         }
     }
 
@@ -304,7 +304,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.dey(this), null);
+            return Command.Sync<object>(new MainClosures.dey(this), null);
         }
     }
 
@@ -312,7 +312,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.dez(this), null);
+            return Command.Sync<object>(new MainClosures.dez(this), null);
         }
     }
 
@@ -323,7 +323,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.dfa(this), null);
+            return Command.Sync<object>(new MainClosures.dfa(this), null);
         }
     }
 
@@ -331,7 +331,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.dfb(this), null);
+            return Command.Sync<object>(new MainClosures.dfb(this), null);
         }
     }
 
@@ -339,7 +339,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.dfc { @_ = this }, null);
+            return Command.Sync<object>(new MainClosures.dfc { @_ = this }, null);
         }
     }
 
@@ -347,7 +347,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.BrowsePrivacyPolicy(this), null);
+            return Command.Sync<object>(new MainClosures.BrowsePrivacyPolicy(this), null);
         }
     }
 
@@ -355,7 +355,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.OpenFeedbackDialog(this), null);
+            return Command.Sync<object>(new MainClosures.OpenFeedbackDialog(this), null);
         }
     }
 
@@ -391,7 +391,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.OpenWorkspaceFile(this), null);
+            return Command.Sync<object>(new MainClosures.OpenWorkspaceFile(this), null);
         }
     }
 
@@ -399,7 +399,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.OpenWorkspace(this), null);
+            return Command.Sync<object>(new MainClosures.OpenWorkspace(this), null);
         }
     }
 
@@ -408,7 +408,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.OpenPackageFile(this), null);
+            return Command.Sync<object>(new MainClosures.OpenPackageFile(this), null);
         }
     }
 
@@ -416,7 +416,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Async<object>(new Closures.OpenFromBcAsync(this), null);
+            return Command.Async<object>(new MainClosures.OpenFromBcAsync(this), null);
         }
     }
 
@@ -449,7 +449,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.OpenEnvironmentExplorer(this), null);
+            return Command.Sync<object>(new MainClosures.OpenEnvironmentExplorer(this), null);
         }
     }
 
@@ -457,7 +457,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.OpenLogFile { @this = this }, null);
+            return Command.Sync<object>(new MainClosures.OpenLogFile { @this = this }, null);
         }
     }
 
@@ -465,7 +465,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.OpenInMemoryLog { @this = this }, null);
+            return Command.Sync<object>(new MainClosures.OpenInMemoryLog { @this = this }, null);
         }
     }
 
@@ -473,7 +473,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.OpenLastExecutionLog { @this = this }, null);
+            return Command.Sync<object>(new MainClosures.OpenLastExecutionLog { @this = this }, null);
         }
     }
 
@@ -481,7 +481,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.CheckVersion(this), null);
+            return Command.Sync<object>(new MainClosures.CheckVersion(this), null);
         }
     }
 
@@ -489,7 +489,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.WipeLogFile(this), null);
+            return Command.Sync<object>(new MainClosures.WipeLogFile(this), null);
         }
     }
 
@@ -497,7 +497,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.RevealLogDirectory(this), null);
+            return Command.Sync<object>(new MainClosures.RevealLogDirectory(this), null);
         }
     }
 
@@ -505,7 +505,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.CopyDefenderScriptWithNotice { @this = this }, null);
+            return Command.Sync<object>(new MainClosures.CopyDefenderScriptWithNotice { @this = this }, null);
         }
     }
 
@@ -513,7 +513,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.ShowTermsAndConditions(this), null);
+            return Command.Sync<object>(new MainClosures.ShowTermsAndConditions(this), null);
         }
     }
 
@@ -521,7 +521,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.ShowThirdPartyLicenses(this), null);
+            return Command.Sync<object>(new MainClosures.ShowThirdPartyLicenses(this), null);
         }
     }
 
@@ -529,7 +529,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.ShowOpenJdkLicenses(this), null);
+            return Command.Sync<object>(new MainClosures.ShowOpenJdkLicenses(this), null);
         }
     }
 
@@ -537,7 +537,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.ShowOpenJdkSourceOffer(this), null);
+            return Command.Sync<object>(new MainClosures.ShowOpenJdkSourceOffer(this), null);
         }
     }
 
@@ -569,7 +569,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.SetLogLevel { @this = this }, FSharpOption<FSharpFunc<object, bool>>.Some(new Closures.CanSetLogLevel { @this = this }));
+            return Command.Sync<object>(new MainClosures.SetLogLevel { @this = this }, FSharpOption<FSharpFunc<object, bool>>.Some(new MainClosures.CanSetLogLevel { @this = this }));
         }
     }
 
@@ -577,7 +577,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Async<object>(new Closures.CloseAllWorkspacesAsync(this), FSharpOption<FSharpFunc<object, bool>>.Some(new Closures.HasOpenWorkspaces(this)));
+            return Command.Async<object>(new MainClosures.CloseAllWorkspacesAsync(this), FSharpOption<FSharpFunc<object, bool>>.Some(new MainClosures.HasOpenWorkspaces(this)));
         }
     }
 
@@ -585,7 +585,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.BrowseLatestReleaseNotes<object>(this), FSharpOption<FSharpFunc<object, bool>>.Some(new Closures.CanBrowseLatestReleaseNotes<object>(this)));
+            return Command.Sync<object>(new MainClosures.BrowseLatestReleaseNotes<object>(this), FSharpOption<FSharpFunc<object, bool>>.Some(new MainClosures.CanBrowseLatestReleaseNotes<object>(this)));
         }
     }
 
@@ -593,7 +593,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.OpenRecentItem<object>(this), FSharpOption<FSharpFunc<object, bool>>.Some(new Closures.CanOpenRecentItem<object>(this)));
+            return Command.Sync<object>(new MainClosures.OpenRecentItem<object>(this), FSharpOption<FSharpFunc<object, bool>>.Some(new MainClosures.CanOpenRecentItem<object>(this)));
         }
     }
 
@@ -659,7 +659,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.DeveloperAsync<object>(Closures.CollectGarbageAsync.Instance, null);
+            return Command.DeveloperAsync<object>(MainClosures.CollectGarbageAsync.Instance, null);
         }
     }
 
@@ -667,7 +667,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.DeveloperAsync<object>(new Closures.LogLeakMetricsAsync(this), null);
+            return Command.DeveloperAsync<object>(new MainClosures.LogLeakMetricsAsync(this), null);
         }
     }
 
@@ -1085,7 +1085,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.DeveloperAsync<object>(Closures.ThrowTestExceptionCommand.Instance, null);
+            return Command.DeveloperAsync<object>(MainClosures.ThrowTestExceptionCommand.Instance, null);
         }
     }
 
@@ -1095,7 +1095,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     /// </summary>
     ValueTask IAsyncDisposable.DisposeAsync() =>
         usage.DisposeAsync(
-            next: new Closures.des(this));
+            next: new MainClosures.des(this));
 
     #region Messaging
 
@@ -1105,7 +1105,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     /// notice when the license expires soon.
     /// </summary>
     void IRecipient<LicenseChangedMessage>.Receive(LicenseChangedMessage message) =>
-        UIThread.Safe<Unit>(new Closures.deu { @this = this }, null);
+        UIThread.Safe<Unit>(new MainClosures.deu { @this = this }, null);
 
     #endregion
 

@@ -11,7 +11,7 @@ using Vallavan.Prism.Mvvm.Messaging;
 using Vallavan.Prism.Mvvm.ViewModels.Notification;
 using Vallavan.Prism.Mvvm.ViewModels.Operation;
 using Vallavan.Workspace;
-using Closures = global::h.ae.Container;
+using MainClosures = global::h.ae.Container;
 
 // The main window view model's constructor (New registers it with the messenger afterwards). Its
 // recent items, product update, site notices and troubleshooting take their functions from the
@@ -37,17 +37,17 @@ public sealed partial class MainWindowViewModel
         this.installedVersion = FSharpCore.informationalVersion;
         this.recentItems = new RecentItemsViewModel(
             RecentItemViewModelModule.createOpenContext(context),
-            new Closures.dem { @this = this, sourceRefComparer = new WorkspaceSourceRefEqualityComparer() },
-            new Closures.del { @this = this });
+            new MainClosures.dem { @this = this, sourceRefComparer = new WorkspaceSourceRefEqualityComparer() },
+            new MainClosures.del { @this = this });
         this.startup = new StartupViewModel();
         this.packageResolutionDepths = new ObservableCollection<PackageResolutionDepthViewModel>(PackageResolutionDepthViewModel.Items);
         this.packageResolutionDepth = PackageResolutionDepthViewModel.Workspace;
         this.licenseStatus = new LicenseStatusViewModel(TimeProvider.System, context.LicenseStatus);
-        this.productUpdate = new ProductUpdateViewModel(this.installedVersion, PrismEnv.ReleaseChannel, new Closures.deo { @this = this });
-        this.siteNotices = new SiteNoticeAnnouncer(this.notifications, new Closures.deq { @this = this });
+        this.productUpdate = new ProductUpdateViewModel(this.installedVersion, PrismEnv.ReleaseChannel, new MainClosures.deo { @this = this });
+        this.siteNotices = new SiteNoticeAnnouncer(this.notifications, new MainClosures.deq { @this = this });
         this.grapSettings = new CodeGraphEphemeralSettingsViewModel();
         this.fullGraphFeedback = new FullGraphFeedbackViewModel(FullGraphFeedbackServices.Live(context));
-        this.troubleshooting = new TroubleshootingViewModel(this.notifications, new Closures.der { @this = this }, this.dialogService);
+        this.troubleshooting = new TroubleshootingViewModel(this.notifications, new MainClosures.der { @this = this }, this.dialogService);
         this.WindowTitle = "Vallavan Prism " + this.installedVersion;
     }
 

@@ -23,6 +23,8 @@ namespace Vallavan.Prism.Mvvm.ViewModels.Recent {
     internal string key;
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     internal string trail;
+    /// <summary>The parts of an entry with no folder: all three empty.</summary>
+    public static RecentItemPathParts Empty { get; } = new RecentItemPathParts("", "", "");
     [CompilationMapping(SourceConstructFlags.Field, 0)]
     public string Lead { [DebuggerNonUserCode] get { return this.lead; } }
     [CompilationMapping(SourceConstructFlags.Field, 1)]

@@ -139,7 +139,7 @@ public static class RecentItemViewModelModule
             WorkspaceSourceRef.Service serviceCase = sourceRef as WorkspaceSourceRef.Service;
             AlFolderConfig config = serviceCase is not null
                 ? new AlFolderConfig(DownloadMethod.Prism, FSharpOption<ServiceInfo>.Some(serviceCase.serviceInfo))
-                : info.config;
+                : info.AlFolderConfig;
 
             DownloadMethod downloadMethod = config.DownloadMethod;
             FSharpOption<ServiceInfo> serviceOption = config.ServiceInfo;
@@ -176,7 +176,7 @@ public static class RecentItemViewModelModule
             VsCodeHelper.VsCodeHelperError error = commandResult.ErrorValue;
             // A launch error is dropped without notifying the user; only the setup error below is
             // reported.
-            if (error is VsCodeHelper.VsCodeHelperError._LaunchError)
+            if (error is VsCodeHelper.VsCodeHelperError.LaunchErrorCase)
             {
                 return;
             }

@@ -39,10 +39,10 @@ internal static partial class RecentItems {
         }
         // The fields are tried in order: name, abbreviated path, then application URL. The first
         // match decides, so later fields are read only when earlier ones miss.
-        if (matchesSearch(expression, item.Name) || matchesSearch(expression, item.AbbreviatedPath)) {
+        if (global::af.ae.RecentItems.containsQuery(expression, item.Name) || global::af.ae.RecentItems.containsQuery(expression, item.AbbreviatedPath)) {
             return true;
         }
-        return matchesSearch(expression, item.ApplicationUrl);
+        return global::af.ae.RecentItems.containsQuery(expression, item.ApplicationUrl);
     }
 
     /// <summary>
@@ -58,7 +58,7 @@ internal static partial class RecentItems {
     /// <summary>
     ///   Orders workspaces with the most recently opened first
     /// </summary>
-    internal static int newestFirst(WorkspaceInfo a, WorkspaceInfo b) => DateTime.Compare(b.RecentlyOpened, a.RecentlyOpened);
+    internal static int newestFirst(WorkspaceInfo a, WorkspaceInfo b) => DateTime.Compare(b.LastOpened, a.LastOpened);
 
     /// <summary>
     ///   Name of the workspace file

@@ -30,7 +30,7 @@ namespace Vallavan.Prism.ViewModel
             card.IntroducedInVersion = info2.IntroducedInVersion;
             var updatedInVersion = info2.UpdatedInVersion;
             // An F# option is unwrapped here: None becomes null on the card, Some gives its value.
-            card.UpdatedInVersion = updatedInVersion.IsSome ? updatedInVersion.Value : null;
+            card.UpdatedInVersion = updatedInVersion != null ? updatedInVersion.Value : null;
             card.Freshness = info2.Freshness;
             return card;
         }
