@@ -39,4 +39,19 @@ public interface IAppShell : System.ComponentModel.INotifyPropertyChanged
     /// A method rather than a property, so callers obtain the settings view model on demand.
     /// </summary>
     Vallavan.Prism.ViewModel.SettingsViewModel GetSettingsViewModel();
+
+    /// <summary>Shows the file or folder at the path selected in the file explorer.</summary>
+    void RevealUri(string path);
+
+    /// <summary>Opens the page in the web browser.</summary>
+    void RevealUri(System.Uri uri);
+
+    /// <summary>Opens the folder of the path (the path itself when it is a folder) in the file explorer.</summary>
+    void Explore(string path);
+
+    /// <summary>Shows the settings window over the main window, until it is closed.</summary>
+    void ShowConfigurationWindow();
+
+    /// <summary>Shows the file dialog over the main window; true when the user confirms.</summary>
+    bool ShowDialog(Microsoft.Win32.CommonDialog dialog);
 }

@@ -68,6 +68,7 @@ public class IndexLevelViewModel : ViewModel {
     }
     public IndexSortViewModel SelectedSorting {
         get { return this.selectedSorting; }
+        set { this.Set(ref this.selectedSorting, value, "SelectedSorting"); }
     }
     public ListSortDirection SelectedSortDirection {
         get { return this.selectedSortDirection; }
@@ -89,7 +90,7 @@ public class IndexLevelViewModel : ViewModel {
         }
     }
     public ICommand SelectSortingCommand {
-        get { return new FuncCommand(h.ab.ObjectIndexViewSettings.jqn<object>(), h.ab.ObjectIndexViewSettings.jqo<object>(this)); }
+        get { return new FuncCommand(Closures.ObjectIndexViewSettings.always<object>(), Closures.ObjectIndexViewSettings.selectSorting<object>(this)); }
     }
     internal void Swap() {
         var l = this;
@@ -107,10 +108,10 @@ public class IndexLevelViewModel : ViewModel {
         return;
     }
     public ICommand CanMoveUpCommand {
-        get { return new FuncCommand(h.ab.ObjectIndexViewSettings.jqp<object>(this), h.ab.ObjectIndexViewSettings.jqq<object>(this)); }
+        get { return new FuncCommand(Closures.ObjectIndexViewSettings.canMoveUp<object>(this), Closures.ObjectIndexViewSettings.moveUp<object>(this)); }
     }
     public ICommand CanMoveDownCommand {
-        get { return new FuncCommand(h.ab.ObjectIndexViewSettings.jqr<object>(this), h.ab.ObjectIndexViewSettings.jqs<object>(this)); }
+        get { return new FuncCommand(Closures.ObjectIndexViewSettings.canMoveDown<object>(this), Closures.ObjectIndexViewSettings.moveDown<object>(this)); }
     }
 }
 [Serializable]

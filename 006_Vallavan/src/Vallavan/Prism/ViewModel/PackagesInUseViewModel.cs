@@ -58,13 +58,13 @@ public sealed class PackagesInUseViewModel : WindowViewModel
         {
             // The dialog closes before the retry runs, so a retry that is blocked again opens a
             // fresh dialog rather than stacking on this one.
-            Close();
+            CloseWindow();
             if (retry != null)
                 retry.Value.Invoke(null);
         }), Core.FSharpOption<Core.FSharpFunc<object, bool>>.Some(FuncConvert.FromFunc<object, bool>(_ => CanRetry)));
     public IRelayCommand<object> CloseCommand =>
         Command.Sync<object>(FuncConvert.FromAction<object>(_ =>
         {
-            Close();
+            CloseWindow();
         }), null);
 }
