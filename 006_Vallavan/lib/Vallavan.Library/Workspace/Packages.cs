@@ -94,6 +94,9 @@ public static class PackageConstants
         public bool IsRooted { get; }
 
         public bool IsDir { get; }
+
+        /// <summary>The cache named by its folder name rather than by a path: the default .alpackages.</summary>
+        public bool IsCacheId => !this.IsRooted && string.Equals(this.Path.Value, DefaultPackageCacheDirectory, StringComparison.OrdinalIgnoreCase);
     }
 
     public static ParsedPackageCachePath TryParsePackageCachePath(string path)

@@ -24,5 +24,8 @@ namespace Vallavan.Prism
                     return Visibility.Visible;
             }
         }
+
+        /// <summary>Puts the text on the clipboard.</summary>
+        public static void CopyToClipboard(string text) => Clipboard.SetText(text);
     }
 }

@@ -15,8 +15,6 @@ using CommunityToolkit.Mvvm.Input;
 
 using Microsoft.Win32;
 
-using Vallavan.Core;
-using Vallavan.Core.Log;
 using Vallavan.Services;
 using Vallavan.Prism;
 using Vallavan.Prism.Properties;

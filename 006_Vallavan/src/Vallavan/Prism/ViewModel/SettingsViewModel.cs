@@ -1,3 +1,4 @@
+#pragma warning disable WPF0001
 namespace Vallavan.Prism.ViewModel;
 
 using System;
@@ -13,17 +14,12 @@ using System.Threading;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Control;
-using TypecoreUI = Vallavan.Typecore.UI;
 using Basis;
-using Basis.Data;
-using Basis.Segmentation;
-using Controls.Native.Settings;
-using Driver.Server.Operations;
 using Workspace = Vallavan.Workspace;
 using Microsoft.Win32;
 using Vallavan.Site.SharedNavigation;
+using Vallavan.FileSystem;
 using CommunityToolkit.Mvvm.Input;
-using Controls;
 using Vallavan.Prism.Mvvm.ViewModels.Pages;
 using Vallavan.Prism.Mvvm.ViewModels.Windows;
 
