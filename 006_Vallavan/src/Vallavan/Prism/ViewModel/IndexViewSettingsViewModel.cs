@@ -17,7 +17,7 @@ using Vallavan.Services.FeatureTelemetry;
 
 #pragma warning disable 3261
 [Serializable]
-public class IndexLevelViewModel : ViewModel {
+public partial class IndexLevelViewModel : ViewModel {
     internal IndexViewSettingsViewModel settings;
     internal IndexLevel level;
     internal bool isEnabled;
@@ -375,7 +375,7 @@ public sealed class TranslationLanguageViewModel : SelectableTranslationLanguage
             // Each upper-case letter of the two-letter region code is mapped on its own and the
             // results are joined into a single string.
             string countryCode = regInfo.TwoLetterISORegionName.ToUpper();
-            return string.Concat(Microsoft.FSharp.Collections.SeqModule.Map<char, string>(h.ab.Translation.dpg.jpv, countryCode));
+            return string.Concat(Microsoft.FSharp.Collections.SeqModule.Map<char, string>(Closures.Translation.ToRegionalIndicator.Instance, countryCode));
         }
     }
 }

@@ -12,7 +12,7 @@ using Vallavan.Prism.Mvvm.ViewModels.Pages;
 
 [Serializable]
 [CompilationMapping(SourceConstructFlags.ObjectType)]
-public class NavigationWindowViewModel : WindowViewModel
+public partial class NavigationWindowViewModel : WindowViewModel
 {
     internal PageCollection? pages = null;
     internal PageNavigationItemViewModel? currentPage = null;

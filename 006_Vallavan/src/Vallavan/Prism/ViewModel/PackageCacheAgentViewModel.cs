@@ -28,6 +28,8 @@ public sealed partial class PackageCacheAgentViewModel : ViewModel
     internal Core.FSharpFunc<Core.Unit, Core.Unit> copyDefenderScript;
     internal IPackageCacheAgent agent;
     internal static Trace<PackageCacheAgentViewModel> trace;
+    /// <summary>How far the start-up code (Prism.Core.PackageCache) has come in setting trace.</summary>
+    internal static int jfa;
     internal ObservableCollection<PackageCacheModuleAgentViewModel> packages;
     internal PackageCacheModuleAgentViewModel selectedPackage;
     internal DataLengthViewModel totalSize;

@@ -23,7 +23,10 @@ public sealed class TroubleshootingViewModel : Vallavan.Prism.Mvvm.ViewModels.Vi
 	/// <summary>
 	/// All commands in this class log through this one shared static trace.
 	/// </summary>
-	internal static Vallavan.Basis.Trace<TroubleshootingViewModel> trace = Vallavan.Basis.Trace<TroubleshootingViewModel>.Create("InWorkspaceRecorder.trace");
+	internal static Vallavan.Basis.Trace<TroubleshootingViewModel> trace = new Vallavan.Basis.Trace<TroubleshootingViewModel>(Vallavan.Basis.PrismActivitySources.activitySource);
+
+	/// <summary>How far the start-up code (Prism.Core.Troubleshooting) has come in setting trace.</summary>
+	internal static int init;
 
 	/// <summary>
 	/// Recordings are looked for under the per-user application data folder, for example

@@ -480,6 +480,17 @@ namespace Vallavan.Prism.ViewModel {
   public sealed class TaskViewModel<TResult> : Vallavan.Prism.Mvvm.ViewModels.ViewModel {
     internal Task<TResult> task;
 
+    /// <summary>Wraps the task; once it ends, every member that reads it is announced as changed.</summary>
+    public TaskViewModel(Task<TResult> task) {
+      this.task = task;
+      if (!task.IsCompleted) {
+        task.ContinueWith(_ => this.OnPropertiesChanged(
+          nameof(this.Result), nameof(this.Status), nameof(this.IsCompleted), nameof(this.IsNotCompleted),
+          nameof(this.IsSuccessfullyCompleted), nameof(this.IsCanceled), nameof(this.IsFaulted),
+          nameof(this.Exception), nameof(this.InnerException), nameof(this.ErrorMessage)), TaskScheduler.Default);
+      }
+    }
+
     public Task<TResult> Task {
       get {
         return this.task;
@@ -579,6 +590,18 @@ namespace Vallavan.Prism.ViewModel {
     internal static PackageResolutionDepthViewModel transitive;
 
     internal static FSharpList<PackageResolutionDepthViewModel> items;
+
+    /// <summary>How far the start-up code (Prism.Core.PackageCache) has come in setting the depths above.</summary>
+    internal static int jfe;
+
+    /// <summary>The depths are set by the package cache's start-up code, which reading them first runs.</summary>
+    static PackageResolutionDepthViewModel() {
+      _ = global::Prism.Core.PackageCache.workspaceSymbolGuids;
+    }
+
+    internal PackageResolutionDepthViewModel(PackageResolutionDepth depth) {
+      this.depth = depth;
+    }
 
     public static PackageResolutionDepthViewModel Workspace {
       get {
