@@ -18,6 +18,7 @@ public partial class NavigationWindowViewModel : WindowViewModel
     internal PageNavigationItemViewModel? currentPage = null;
     public PageNavigationItemViewModel? CurrentPage
     {
+        get => this.currentPage;
         set
         {
             var before = this.currentPage;

@@ -61,7 +61,7 @@ public static class RecentItemViewModelModule
         public void NotifyError(string caption, string message)
         {
             // The result of NotifyError is discarded; this method only raises the notification.
-            var _ = Typex_Map_NotificationViewModel.NotifyError(prism.Notifications, caption, FSharpOption<string>.Some(message), null, null, null, null, null);
+            var _ = Typex_Map_NotificationViewModel.ErrorTrace(prism.Notifications, caption, FSharpOption<string>.Some(message), null, null, null, null, null);
         }
 
         public IDialogService DialogService => prism.DialogService;
@@ -86,7 +86,7 @@ public static class RecentItemViewModelModule
                 // fetch from the server first.
                 bool downloadIt = reDownload is not null
                     ? reDownload.Value
-                    : Typex_Map_OpenFromServiceWindowViewModel.DefaultReDownload(prism);
+                    : Typex_Map_OpenFromServiceWindowViewModel.ShouldRedownload(prism);
                 // Without a download the workspace opens directly from its existing local copy.
                 if (!downloadIt)
                 {
@@ -94,7 +94,7 @@ public static class RecentItemViewModelModule
                 }
 
                 FSharpAsync<FSharpResult<Unit, Unit>> workflow =
-                    Typex_Map_OpenFromServiceWindowViewModel.OpenFromServiceAsync(prism, sourceRef, serviceInfo);
+                    Typex_Map_OpenFromServiceWindowViewModel.ConnectWorkspaceAsync(prism, sourceRef, serviceInfo);
 
                 // The workspace is opened only when the server fetch succeeds; on error the
                 // workflow completes with no result and nothing is opened.
