@@ -54,4 +54,7 @@ public interface IAppShell : System.ComponentModel.INotifyPropertyChanged
 
     /// <summary>Shows the file dialog over the main window; true when the user confirms.</summary>
     bool ShowDialog(Microsoft.Win32.CommonDialog dialog);
+
+    /// <summary>Shows a short-lived tip: what kind of answer, the expression it is about, and the message.</summary>
+    void ShowTooltip(Vallavan.Prism.Mvvm.ViewModels.Tooltip.Tooltip kind, string expression, string message);
 }

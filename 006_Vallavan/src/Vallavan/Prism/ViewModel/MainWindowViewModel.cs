@@ -11,6 +11,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
+using Microsoft.FSharp.Control;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using Prism;
@@ -25,6 +26,8 @@ using Vallavan.Prism.Mvvm.ViewModels.Pages;
 using Vallavan.Prism.Mvvm.ViewModels.Windows;
 using Vallavan.Prism.Mvvm.Messaging;
 using Vallavan.Prism.Mvvm.Messaging.Messages;
+using Vallavan.Prism.Mvvm;
+using Vallavan.Prism.Mvvm.ViewModels.Notification;
 using Vallavan.Prism.ViewModel;
 using Vallavan.Semantics;
 using Vallavan.Services;
@@ -428,19 +431,19 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         Vallavan.Services.FeatureTelemetry.FeatureTelemetry.Trigger(Vallavan.Services.FeatureTelemetry.TelemetryEventKind.OpenPackageCacheDialog, null, null, null);
 
-        // The same refresh function is given to both the agent and the view model so either can
-        // trigger a cache refresh.
-        FSharpFunc<Unit, Unit> refreshPackageCache = FuncConvert.FromAction<Unit>(_ => this.context.RefreshPackageCache());
+        // The same function is given to both the agent and the view model: each one's "copy the
+        // Windows Defender script" command runs it.
+        FSharpFunc<Unit, Unit> copyDefenderScript = FuncConvert.FromAction<Unit>(_ => this.context.CopyWindowsDefenderScriptToClipboard());
 
         var agent = new PackageCacheAgentViewModel(
             messenger: this.context.Notifications,
             dialogService: this.context.DialogService,
             windowService: this.context.WindowService,
-            notifyExternalTrigger: refreshPackageCache,
+            notifyExternalTrigger: copyDefenderScript,
             packageCache: this.context.PackageCache
             );
 
-        var packageCacheViewModel = new PackageCacheViewModel(refreshPackageCache, agent);
+        var packageCacheViewModel = new PackageCacheViewModel(copyDefenderScript, agent);
 
         return (packageCacheViewModel);
     }
@@ -597,6 +600,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
         }
     }
 
+#if OTHER_VERSION // the Prism SE download: its task queue and RetrievePrismSE stand nowhere, and nothing binds the command
     public IRelayCommand<object> DownloadPrismSECommand
     {
         get
@@ -634,6 +638,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
             );
         }
     }
+#endif
 
 
     public bool HasDeveloperFeature =>
@@ -671,6 +676,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
         }
     }
 
+#if OTHER_VERSION // the other version of this command, on members that stand nowhere; the built one follows
     public IAsyncRelayCommand<object> ShowResourceMetricsSnapshotCommand
     {
         get
@@ -701,7 +707,31 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
             );
         }
     }
+#else
+    public IAsyncRelayCommand<object> ShowResourceMetricsSnapshotCommand
+    {
+        get
+        {
+            return Command.DeveloperAsync<object>
+            (
+                execute: FuncConvert.FromFunc<object, FSharpAsync<Unit>>(_ =>
+                {
+                    var message = $"Metrics: {this.UsagePhysical}";
 
+                    // The dialog's primary button saves the same metrics to a file.
+                    var answer = this.context.DialogService.ContentDialog("Memory in use", message, null, "Save to file", null, "Ok", ContentDialogButton.Close);
+                    if (answer == ContentDialogResult.Primary)
+                        this.SaveResourceMetricsSnapshotCommand.Execute(this);
+
+                    return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
+                }),
+                canExecute: null
+            );
+        }
+    }
+#endif
+
+#if OTHER_VERSION // the other version of this command, on members that stand nowhere; the built one follows
     public IAsyncRelayCommand<object> SaveResourceMetricsSnapshotCommand
     {
         get
@@ -752,7 +782,48 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
             );
         }
     }
+#else
+    public IAsyncRelayCommand<object> SaveResourceMetricsSnapshotCommand
+    {
+        get
+        {
+            return Command.DeveloperAsync<object>
+            (
+                execute: FuncConvert.FromFunc<object, FSharpAsync<Unit>>(_ => FSharpAsync.AwaitTask(this.saveResourceMetricsSnapshotAsync())),
+                canExecute: null
+            );
+        }
+    }
 
+    internal async Task saveResourceMetricsSnapshotAsync()
+    {
+        try
+        {
+            var text = $"Metrics: {this.UsagePhysical}.";
+
+            // The name comes from the type's hash code in hexadecimal, so repeated saves in one
+            // process write to the same file and overwrite it.
+            var fileName = $"Dump-{this.GetType().GetHashCode():X}.txt";
+            var outputDirectory = Path.Combine(PrismEnv.LocalApplicationDataPath, "Usage");
+            _ = Directory.CreateDirectory(outputDirectory);
+            var path = Path.Combine(outputDirectory, fileName);
+
+            await File.WriteAllTextAsync(path, text);
+
+            var message = $"Dump information has been saved to {fileName}.";
+            this.logger.Information(message);
+            this.context.Notifications.Publish(message, null, null, null, null, null, null);
+
+            Shell.openResourceProcess(path)?.Dispose();
+        }
+        catch (Exception err)
+        {
+            this.logger.Error(err, "Saving the resource metrics snapshot failed");
+        }
+    }
+#endif
+
+#if OTHER_VERSION // the other version of this command, on members that stand nowhere; the built one follows
     public IRelayCommand<object> CollectTelemetryCommand
     {
         get
@@ -818,7 +889,17 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
             );
         }
     }
+#else
+    public IRelayCommand<object> CollectTelemetryCommand
+    {
+        get
+        {
+            return Command.Developer<object>(new global::Vallavan.Prism.ViewModel.Container.ForceTelemetryCollectionHandler(this), null);
+        }
+    }
+#endif
 
+#if OTHER_VERSION // the other version of this command, on members that stand nowhere; the built one follows
     public IAsyncRelayCommand<object> WipeCleanPackageCacheCommand
     {
         get
@@ -844,6 +925,15 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
             );
         }
     }
+#else
+    public IAsyncRelayCommand<object> WipeCleanPackageCacheCommand
+    {
+        get
+        {
+            return Command.DeveloperAsync<object>(new global::Vallavan.Prism.ViewModel.Container.ClearPackageCacheHandler { @this = this }, null);
+        }
+    }
+#endif
 
     public IRelayCommand<object> PartitionSymbolReferenceFileCommand
     {
@@ -861,6 +951,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
         }
     }
 
+#if OTHER_VERSION // the other version of this command, on members that stand nowhere; the built one follows
     public IRelayCommand<System.Runtime.GCLatencyMode> SetGCLatencyModeCommand
     {
         get
@@ -878,9 +969,23 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
             );
         }
     }
+#else
+    public IRelayCommand<System.Runtime.GCLatencyMode> SetGCLatencyModeCommand
+    {
+        get
+        {
+            return Command.Developer<System.Runtime.GCLatencyMode>
+            (
+                new global::Vallavan.Prism.ViewModel.Container.SetGCLatencyModeHandler { @this = this },
+                FSharpOption<FSharpFunc<System.Runtime.GCLatencyMode, bool>>.Some(global::Vallavan.Prism.ViewModel.Container.CanSetGCLatencyMode.Instance)
+            );
+        }
+    }
+#endif
 
     internal string LirumLarum => "Lorem ipsum dolor sit amet, consectetur adipiscing elit, sed do eiusmod tempor incididunt ut labore et dolore magna aliqua. Ut enim ad minim veniam, quis nostrud exercitation ullamco laboris nisi ut aliquip ex ea commodo consequat. Duis aute irure dolor in reprehenderit in voluptate velit esse cillum dolore eu fugiat nulla pariatur. Excepteur sint occaecat cupidatat non proident, sunt in culpa qui officia deserunt mollit anim id est laborum.";
 
+#if OTHER_VERSION // the other version of this command, on members that stand nowhere; the built one follows
     public IRelayCommand<object> NotifyCommand
     {
         get
@@ -895,7 +1000,24 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
             );
         }
     }
+#else
+    public IRelayCommand<object> NotifyCommand
+    {
+        get
+        {
+            return Command.Sync<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ =>
+                {
+                    this.context.Notifications.Publish("Your message a-m-a-z-i-n-g message what's in it? An actual message!", null, null, null, null, null, null);
+                }),
+                canExecute: null
+            );
+        }
+    }
+#endif
 
+#if OTHER_VERSION // the other version of this command, on members that stand nowhere; the built one follows
     public IRelayCommand<string> ContentDialogCommand
     {
         get
@@ -934,7 +1056,49 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
                 );
         }
     }
+#else
+    public IRelayCommand<string> ContentDialogCommand
+    {
+        get
+        {
+            return
+                Command.Developer<string>(
+                    execute: FuncConvert.FromAction<string>(type =>
+                    {
+                        // Takes the text before the first '^'; a parameter without '^' makes
+                        // IndexOf return -1 and Substring throw. For example "3^x" selects "3".
+                        var caret = type.IndexOf('^', StringComparison.Ordinal);
+                        var str = type.Substring(0, caret);
 
+                        // Digits 1 to 9 and 0 each pick one dialog's buttons; any other prefix
+                        // shows no dialog.
+                        (string caption, string primary, string secondary, string close, ContentDialogButton focus)? dialog = str switch
+                        {
+                            "1" => ("Restart required", "Restart now", null, "Later", ContentDialogButton.Primary),
+                            "2" => ("Restart required", "Restart now", null, "Close", ContentDialogButton.Close),
+                            "3" => ("Parameter", string.Empty, null, "Close", ContentDialogButton.Primary),
+                            "4" => ("Content", "Ok", "No", "Cancel", ContentDialogButton.Primary),
+                            "5" => ("Shut down?", "Shut down", null, "Cancel", ContentDialogButton.Close),
+                            "6" => ("Shutting down", "Shut down now", null, null, ContentDialogButton.Primary),
+                            "7" => ("Content", "Ok", "No", null, ContentDialogButton.Primary),
+                            "8" => ("Owned content", "Ok", "No", "Cancel", ContentDialogButton.Primary),
+                            "9" => ("Owned, shutting down", "Shut down now", null, null, ContentDialogButton.Primary),
+                            "0" => ("Custom title bar", "Ok", null, "Cancel", ContentDialogButton.Primary),
+                            _ => null,
+                        };
+
+                        if(dialog is { } d)
+                        {
+                            _ = this.context.DialogService.ContentDialog(d.caption, this.LirumLarum, null, d.primary, d.secondary, d.close, d.focus);
+                        }
+                    }),
+                    canExecute: null
+                );
+        }
+    }
+#endif
+
+#if OTHER_VERSION // the other version of this command, on members that stand nowhere; the built one follows
     public IRelayCommand<object> ScreenRecordingCommand
     {
         get
@@ -951,7 +1115,26 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
             );
         }
     }
+#else
+    public IRelayCommand<object> ScreenRecordingCommand
+    {
+        get
+        {
+            return Command.Sync<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ =>
+                {
+                    // False records the whole window rather than the chrome alone.
+                    var captureChromeOnly = false;
+                    global::Vallavan.Prism.ViewModel.Controls.SpectorWindow.Enact(context.WindowService.GetWindow(PrismWindowKind.Main), app: context, captureChromeOnly:captureChromeOnly);
+                }),
+                canExecute: null
+            );
+        }
+    }
+#endif
 
+#if OTHER_VERSION // the other version of this command, on members that stand nowhere; the built one follows
     public IRelayCommand<object> OpenTelemetryConsentCommand
     {
         get
@@ -1004,7 +1187,17 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
             );
         }
     }
+#else
+    public IRelayCommand<object> OpenTelemetryConsentCommand
+    {
+        get
+        {
+            return Command.Developer<object>(new global::Vallavan.Prism.ViewModel.Container.AskTelemetryConsentHandler(this), null);
+        }
+    }
+#endif
 
+#if OTHER_VERSION // the other version of this command, on members that stand nowhere; the built one follows
     public IRelayCommand<System.Windows.ThemeMode> ThemeModeCommand
     {
         get
@@ -1020,6 +1213,15 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
             );
         }
     }
+#else
+    public IRelayCommand<System.Windows.ThemeMode> ThemeModeCommand
+    {
+        get
+        {
+            return Command.Developer<System.Windows.ThemeMode>(global::Vallavan.Prism.ViewModel.Container.SwitchApplicationThemeModeHandler.Instance, null);
+        }
+    }
+#endif
 
     public IRelayCommand<object> RestartCommand
     {

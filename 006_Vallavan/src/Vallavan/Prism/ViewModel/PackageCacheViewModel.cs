@@ -15,6 +15,11 @@ public sealed class PackageCacheViewModel : WindowViewModel
 {
     internal PackageCacheAgentViewModel packageCache;
     internal Core.FSharpFunc<Core.Unit, Core.Unit> copyDefenderScript;
+    public PackageCacheViewModel(Core.FSharpFunc<Core.Unit, Core.Unit> copyDefenderScript, PackageCacheAgentViewModel packageCache)
+    {
+        this.copyDefenderScript = copyDefenderScript;
+        this.packageCache = packageCache;
+    }
     public IRelayCommand<object> CopyPowershellScriptToClipboardCommand =>
         Command.Sync<object>(FuncConvert.FromAction<object>(_ =>
         {
