@@ -249,7 +249,7 @@ namespace Vallavan.Services.FeatureTelemetry
         /// </summary>
         internal async Task<FSharpOption<TimeSpan>> collectAsync()
         {
-            if (this.isDisabledByServer || !this.context.IsTelemetryAllowed)
+            if (this.isDisabledByServer || !this.context.IsTelemetryAllowed || !EnvironmentVariables.SendTelemetry)
             {
                 lock (this.pendingGate)
                     this.pending.Clear();
@@ -288,6 +288,7 @@ namespace Vallavan.Services.FeatureTelemetry
                 {
                     using var response = await http.PostAsJsonAsync(ServiceUri, collection, FeatureTelemetry.JsonSerializerOptions).ConfigureAwait(false);
                     response.EnsureSuccessStatusCode();
+                    OutboundActivity.record(RecordedFlow.FeatureUsage);
                     if (file is not null)
                         File.Delete(file);
                     using var answer = JsonDocument.Parse(await response.Content.ReadAsStringAsync().ConfigureAwait(false));

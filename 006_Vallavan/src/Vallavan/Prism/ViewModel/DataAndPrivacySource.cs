@@ -25,6 +25,24 @@ public sealed class DataAndPrivacySource : IDataAndPrivacySource
 
     internal FSharpEvent<EventHandler, EventArgs> changed;
 
+    /// <summary>
+    /// Listens to the telemetry settings and to each recorded send, and raises Changed when either
+    /// moves.
+    /// </summary>
+    public DataAndPrivacySource(FeatureTelemetryCollector collector)
+    {
+        this.collector = collector;
+        this.@this = new FSharpRef<DataAndPrivacySource>(this);
+        this.changed = new FSharpEvent<EventHandler, EventArgs>();
+        PrismSettings.Instance.PropertyChanged += (_, e) =>
+        {
+            // Only these two settings affect the data and privacy section.
+            if (e.PropertyName == nameof(PrismSettings.AllowTelemetry) || e.PropertyName == nameof(PrismSettings.IsInitialTelemetryPingSent))
+                this.raiseChanged();
+        };
+        OutboundActivity.Recorded += _ => this.raiseChanged();
+    }
+
     event EventHandler? IDataAndPrivacySource.Changed
     {
         add => this.changed.Publish.AddHandler(value);

@@ -31,7 +31,11 @@ namespace Vallavan.Prism.ViewModel
     /// </summary>
     public void SaveIfModified (object sender)
     {
+#if OTHER_VERSION // the other version: the view model holds no window; the built one runs on the application's dispatcher
       window.Dispatcher.Invoke (() =>
+#else
+      Application.Current.Dispatcher.Invoke (() =>
+#endif
       {
         if (HasUnsavedChanges)
         {
@@ -90,6 +94,7 @@ namespace Vallavan.Prism.ViewModel
   {
     #region Properties for Settings
 
+#if OTHER_VERSION // the mirror's post-update hook setting stands nowhere (the mirror runs no hook), and nothing binds the command
     [RelayCommand]
     private void BrowseMirrorPostUpdateHook ()
     {
@@ -102,6 +107,7 @@ namespace Vallavan.Prism.ViewModel
       if (dialog.ShowDialog () == true)
         MirrorPostUpdateHookPath = dialog.FileName;
     }
+#endif
 
     [RelayCommand]
     private void CopyMirrorPostUpdateHookSample ()
@@ -159,7 +165,11 @@ exit $LASTEXITCODE
       if (env is not null)
       {
         VallavanSite.SetCurrent (env, context.Logger);
+#if OTHER_VERSION // the other version: IPrismService.Toast stands nowhere; the built one raises a notice
         context.Toast ("Site Environment", $"Switched to {env}", MessageBoxImage.Information);
+#else
+        Vallavan.Prism.Mvvm.ViewModels.Notification.NotificationPublishExtensions.Publish (context.Notifications, "Site Environment", Microsoft.FSharp.Core.FSharpOption<string>.Some ($"Switched to {env}"), null, null, null, null, null);
+#endif
       }
     }
 

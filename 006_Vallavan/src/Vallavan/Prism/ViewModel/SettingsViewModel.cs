@@ -298,6 +298,7 @@ public sealed partial class SettingsViewModel : WindowViewModel
 		return;
 	}, null);
 
+#if OTHER_VERSION // the other version, on a credentials manager that stands nowhere; the built one clears the service connection's credential store
 	public IAsyncRelayCommand<object> ClearCredentialsCache => Command.Async<object>(async (_parameter) => {
 		// Credential caches are cleared only when a credentials manager exists. The manager is
 		// then re-initialised, and the task configuration's cache is cleared as well when one is
@@ -318,6 +319,21 @@ public sealed partial class SettingsViewModel : WindowViewModel
 		}
 		return;
 	}, null);
+#else
+	public IAsyncRelayCommand<object> ClearCredentialsCache => Command.Async<object>(async (_parameter) => {
+		// Declining the confirmation leaves the cached credentials untouched. The remembered
+		// identifiers of the signed-out accounts are forgotten only after the clear has completed.
+		if (this.context.DialogService.ConfirmDialog("Clear credentials cache", "This will clear all cached access tokens for BC Online stored in Prism, do you wish to proceed?"))
+		{
+			var credentialManager = this.context.BcService.CredentialManager;
+
+			await FSharpAsync.StartAsTask(credentialManager.ClearEntraIdCredentialsAsync(), null, null);
+
+			credentialManager.PruneEntraIdentifiers();
+		}
+		return;
+	}, null);
+#endif
 
 	public IAsyncRelayCommand<object> OpenWindowsCredentialManager => Command.Async<object>(async (_parameter) => {
 		try
@@ -535,7 +551,7 @@ public sealed partial class SettingsViewModel : WindowViewModel
 
 			// Only valid values reach the model and trigger an auto-save. An invalid entry leaves
 			// the previously stored language untouched.
-			if (this.DataErrorInfo.IsValid("DefaultTranslationLanguage"))
+			if (this.DataErrorInfo.IsPropertyValid("DefaultTranslationLanguage"))
 			{
 				this.model.DefaultTranslationLanguage = value;
 
@@ -990,6 +1006,7 @@ public sealed partial class SettingsViewModel : WindowViewModel
 			// Reloads the stored settings into the same model instance, so existing bindings keep
 			// working, and then persists them. If nothing was ever saved, the user is told so, and
 			// the privacy section is still reverted and the unsaved flag still cleared.
+#if OTHER_VERSION // the other version, on PrismSettings members that stand nowhere; the built one reloads the same instance
 			var savedSettings = PrismSettings.tryLoad(this.context);
 			if (savedSettings != null)
 			{
@@ -999,6 +1016,13 @@ public sealed partial class SettingsViewModel : WindowViewModel
 
 				this.model.trySave(this.context);
 			}
+#else
+			this.model.Reload();
+			if (this.model.LastUpdated != DateTime.MinValue)
+			{
+				this.trySaveLocal();
+			}
+#endif
 			else
 			{
 				Interaction.notifyUser("The PRISM settings were never saved.", "Revert", NotificationState.Information);
@@ -1012,7 +1036,12 @@ public sealed partial class SettingsViewModel : WindowViewModel
 		}
 		catch (Exception exn)
 		{
+#if OTHER_VERSION // the other version: IPrismService.handle stands nowhere; the built one logs and shows the error
 			this.context.handle("Revert", exn);
+#else
+			this.context.Logger.Error(exn, "Revert failed");
+			this.context.DialogService.ExceptionToast("Revert", exn);
+#endif
 
 			return;
 		}
@@ -1035,6 +1064,7 @@ Additionally, please enable Diagnostic Data in VS Code:
 https://code.visualstudio.com/docs/getstarted/telemetry";
 
 		// The message box is built on the UI thread and centred on the main window as its owner.
+#if OTHER_VERSION // the other version, on a message box window that stands nowhere; the built one shows the dialog service's message
 		UIThread.Safe(() => {
 			var messageBox = new MessageBox();
 
@@ -1057,6 +1087,16 @@ https://code.visualstudio.com/docs/getstarted/telemetry";
 
 			messageBox.ShowDialog();
 		}, null);
+#else
+		// The message is shown on the UI thread, over the main window.
+		UIThread.Safe(() => {
+			var question = "";
+
+			var messageBoxText = string.Join(Environment.NewLine, new[] { question, "", whatsSentMessage });
+
+			this.context.DialogService.InformationDialog("Telemetry", messageBoxText, null);
+		}, null);
+#endif
 	}
 
 	/// <summary>

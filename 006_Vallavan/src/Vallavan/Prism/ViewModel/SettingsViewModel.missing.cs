@@ -16,6 +16,8 @@ public sealed partial class SettingsViewModel
 		this.packageResolutionDepths = new ObservableCollection<PackageResolutionDepthViewModel>(PackageResolutionDepthViewModel.Items);
 		this.initialPackageCachePath = this.model.PackageCachePath;
 		this.defaultTranslationLanguage = this.model.DefaultTranslationLanguage;
+		this.dataAndPrivacySource = new DataAndPrivacySource(context.FeatureTelemetryCollector);
+		this.dataAndPrivacy = new DataAndPrivacyViewModel(this.dataAndPrivacySource);
 	}
 
 	/// <summary>Tells the bindings that every setting, every setting-dependent member and the unsaved state may have changed.</summary>
