@@ -98,7 +98,9 @@ namespace Vallavan.Prism.ViewModel
 
             // The usage statistic is sent before any cards exist. A failure here propagates, and
             // cards are not built.
+#if OTHER_VERSION // the usage statistic of another version: IPrismService.RemoteLogging and KnownViews stand nowhere
             await app.RemoteLogging.SendUsageStatisticsAsync(KnownViews.FeatureDashboard);
+#endif
 
             LoadCards(app);
 
@@ -370,9 +372,17 @@ namespace Vallavan.Prism.ViewModel
 
         public IRelayCommand<object> ResetCommand => Command.Sync<object>(_ => Reset());
         public IRelayCommand<object> DismissCommand => Command.Sync<object>(_ => Dismiss());
+#if OTHER_VERSION // the other version, on a process starter that stands nowhere; the built one opens the page in the browser
         public IRelayCommand<object> SuggestFeatureCommand => Command.Sync<object>(sender => Vallavan.Basis.Reflection.System.String.Start("https://support.example/servicedesk/customer/portal/3/group/5"));
+#else
+        public IRelayCommand<object> SuggestFeatureCommand => Command.Sync<object>(sender => dialogService.Browse(new Uri("https://support.example/servicedesk/customer/portal/3/group/5")));
+#endif
         public IRelayCommand<object> ShowReleaseNotesCommand => Command.Sync<object>(_ => dialogService.ShowReleaseNotes());
+#if OTHER_VERSION // the other version, on a details panel that stands nowhere; the built one's details are the selected card's, closed by deselecting it
         public IRelayCommand<object> CloseDetailsCommand => Command.Sync<object>(_ => Details.CloseAsync());
+#else
+        public IRelayCommand<object> CloseDetailsCommand => Command.Sync<object>(_ => SelectedItem = null);
+#endif
 
         void IRecipient<FeatureTelemetryPrismMessage>.Receive(FeatureTelemetryPrismMessage message)
         {

@@ -148,11 +148,11 @@ public sealed partial class IndexViewSettingsViewModel : ViewModel {
             var level = ls.HeadOrDefault;
             // Each level may give no grouping; then only its sort descriptions are added, so the
             // groupings array can end up shorter than the number of levels.
-            var grouping = level.Grouping.ToGroupDescription(FSharpOption<string>.Some(openString));
+            var grouping = level.Level.ToGroupDescription(FSharpOption<string>.Some(openString));
             if (grouping != null) {
                 newGroupings.Add(grouping.Value);
             }
-            for (var d = level.Sortings.ToSortDescriptions(level.Grouping, FSharpOption<string>.Some(openString)); !d.IsEmpty; d = d.TailOrNull) {
+            for (var d = level.Sort.ToSortDescriptions(level.Level, FSharpOption<string>.Some(openString)); !d.IsEmpty; d = d.TailOrNull) {
                 var d2 = d.HeadOrDefault;
                 newSortings.Add(d2);
             }

@@ -28,3 +28,18 @@ public partial class IndexLevelViewModel
         this.selectedSorting = this.sortings.FirstOrDefault();
     }
 }
+
+// The levels as the index view applies them: each level switched on, in the order shown, with
+// the sort and direction chosen for it.
+public sealed partial class IndexViewSettingsViewModel
+{
+    public Microsoft.FSharp.Collections.FSharpList<IndexLevelDescriptor> CalculateDescriptors() =>
+        Microsoft.FSharp.Collections.ListModule.OfSeq(
+            this.levels
+                .Where(level => level.isEnabled)
+                .Select(level => new IndexLevelDescriptor(
+                    level.level,
+                    new IndexSortDescriptor(
+                        level.selectedSorting == null ? null : Microsoft.FSharp.Core.FSharpOption<IndexSort>.Some(level.selectedSorting.sort),
+                        level.selectedSortDirection))));
+}

@@ -20,6 +20,21 @@ public sealed class PackagesInUseViewModel : WindowViewModel
     internal Core.FSharpOption<Core.FSharpFunc<Core.Unit, Core.Unit>> retry;
     internal FSharpList<BlockedPackageViewModel> packages;
     internal FSharpList<BlockingHolderViewModel> holders;
+    internal FSharpRef<PackagesInUseViewModel> @this;
+    /// <summary>
+    /// The holders are the blocked packages regrouped by what holds them (each package once per
+    /// holder), the holder blocking the most packages first.
+    /// </summary>
+    public PackagesInUseViewModel(FSharpList<BlockedPackageViewModel> packages, Core.FSharpOption<Core.FSharpFunc<Core.Unit, Core.Unit>> retry)
+    {
+        this.@this = new FSharpRef<PackagesInUseViewModel>(null);
+        this.packages = packages;
+        this.retry = retry;
+        var pairs = ListModule.Collect(global::Prism.Core.PackageCache.PairHoldersWithPackage.Instance, packages);
+        var groups = ListModule.GroupBy(global::Prism.Core.PackageCache.HolderKeyOfPair.Instance, pairs);
+        this.holders = ListModule.SortWith(global::Prism.Core.PackageCache.CompareByPackageCountDescending.Instance, ListModule.Map(global::Prism.Core.PackageCache.ToBlockingHolder.Instance, groups));
+        this.@this.contents = this;
+    }
     public FSharpList<BlockingHolderViewModel> Holders => holders;
     public string Headline
     {
