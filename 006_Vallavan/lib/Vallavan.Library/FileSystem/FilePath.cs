@@ -51,6 +51,9 @@ public sealed class FilePath : IEquatable<FilePath>, IComparable<FilePath>, ICom
 
     public bool HasName => this.Name.Length > 0;
 
+    /// <summary>The last segment as a path of its own (a relative one).</summary>
+    public FilePath LastNameAsPath => new FilePath(this.Name);
+
     /// <summary>The path without its last segment; Empty when there is none.</summary>
     public FilePath Parent
     {

@@ -47,6 +47,12 @@ public sealed class PackageResolutionDepth : IEquatable<PackageResolutionDepth>,
 
     public bool IsTransitive => this._tag == 3;
 
+    /// <summary>
+    /// The depth "AL: Download symbols" in Visual Studio Code gives: the direct dependencies and
+    /// the propagated ones.
+    /// </summary>
+    public bool IsVisualStudioCodeDefault => this._tag == 2;
+
     public bool Equals(PackageResolutionDepth other) => other is not null && other._tag == this._tag;
 
     public override bool Equals(object obj) => obj is PackageResolutionDepth other && this.Equals(other);

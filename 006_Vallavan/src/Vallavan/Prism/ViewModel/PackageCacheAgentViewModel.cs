@@ -246,10 +246,14 @@ public sealed partial class PackageCacheAgentViewModel : ViewModel
     internal void ShowPackagesInUse(FSharpList<BlockedPackageViewModel> blocked, Core.FSharpOption<Core.FSharpFunc<Core.Unit, Core.Unit>> retry) =>
         UIThread.Safe<Core.Unit>(FuncConvert.FromFunc<Core.Unit, Core.Unit>(_ =>
         {
+#if OTHER_VERSION // the other version, on a view binder that stands nowhere; the built one shows the window through the package cache's closure
             var viewModel = new PackagesInUseViewModel(blocked, retry);
             var binder = requireViewBinder();
             binder.show<PackagesInUseViewModel>(viewModel);
             return null;
+#else
+            return new global::Prism.Core.PackageCache.ShowPackagesInUse(this, blocked, retry).Invoke(null);
+#endif
         }), null);
     public IRelayCommand<object> WipeSelectedPackageCommand
     {
@@ -326,7 +330,11 @@ public sealed partial class PackageCacheAgentViewModel : ViewModel
                 {
                     // Any exception from the prompt or the wipe is reported and the row goes back
                     // to idle rather than staying stuck in an interim state.
+#if OTHER_VERSION // IWindowService.showError stands nowhere; the built one shows the dialog service's message
                     windowService.showError(string.Concat("Package wipe failed at ", e.StackTrace, Environment.NewLine, e.Message));
+#else
+                    dialogService.InformationDialog("Package cache", string.Concat("Package wipe failed at ", e.StackTrace, Environment.NewLine, e.Message), null);
+#endif
                     packageViewModel.SetDeleteState(PackageDeleteState.Idle, null);
                     return Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                 }));
@@ -353,9 +361,15 @@ public sealed partial class PackageCacheAgentViewModel : ViewModel
                     // Taken before the wipe so the success branch can reset the total without
                     // building a new value there.
                     var emptyTotalSize = DataLengthViewModel.OfLength(0L);
+#if OTHER_VERSION // IWindowService.showYesNoQuestion stands nowhere; the built one asks through the dialog service
                     var confirmed = windowService.showYesNoQuestion(
                         $"You are about to wipe package directory {VisualPackageCachePath}.\nTotal Size: {totalSize.VisualFormat}\nPackage Count: {packages.Count}\nHighest: {head.DisplayName} ({head.Size.Name})\n",
                         false);
+#else
+                    var confirmed = dialogService.ConfirmDialog(
+                        "Wipe package cache",
+                        $"You are about to wipe package directory {VisualPackageCachePath}.\nTotal Size: {totalSize.VisualFormat}\nPackage Count: {packages.Count}\nHighest: {head.DisplayName} ({head.Size.Name})\n");
+#endif
                     if (confirmed != true)
                         return Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                     var wipedOutcome = agent.Wipe();
@@ -391,7 +405,11 @@ public sealed partial class PackageCacheAgentViewModel : ViewModel
                             {
                                 var failed = (PackageWipeOutcome.Failed)outcome;
                                 var error = failed.Item;
+#if OTHER_VERSION // IWindowService.showError stands nowhere; the built one shows the dialog service's message
                                 windowService.showError(string.Concat("Package wipe failed: ", error.Message));
+#else
+                                dialogService.InformationDialog("Package cache", string.Concat("Package wipe failed: ", error.Message), null);
+#endif
                                 SetStatusError(error);
                                 return Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                             }
@@ -431,7 +449,7 @@ public sealed partial class PackageCacheAgentViewModel : ViewModel
     internal Tuple<string, string, string> sortOrder(IPackageCacheModuleAgent p)
     {
         var module = p.Module;
-        return new Tuple<string, string, string>(module.Publisher, module.Name, module.Version);
+        return new Tuple<string, string, string>(module.Publisher, module.Name, module.Version.ToString());
     }
     internal ListCollectionView createPackagesView()
     {

@@ -49,6 +49,12 @@ namespace Vallavan.Prism.ViewModel {
       }
     }
 
+    /// <summary>The module's id, which the cache agent wipes a package by.</summary>
+    public Guid Id => this.agent.Module.Id;
+
+    /// <summary>The module as the user knows it: publisher, name and version.</summary>
+    public String DisplayName => $"{this.agent.Module.Publisher} {this.agent.Module.Name} {this.agent.Module.Version}";
+
     public String WorkState {
       get {
         return this.agent.WorkState.Descriptor;
