@@ -47,6 +47,12 @@ public sealed class PackageResolutionDepth : IEquatable<PackageResolutionDepth>,
 
     public bool IsTransitive => this._tag == 3;
 
+    /// <summary>
+    /// The depth "AL: Download symbols" in Visual Studio Code gives: the direct dependencies and
+    /// the propagated ones.
+    /// </summary>
+    public bool IsVisualStudioCodeDefault => this._tag == 2;
+
     public bool Equals(PackageResolutionDepth other) => other is not null && other._tag == this._tag;
 
     public override bool Equals(object obj) => obj is PackageResolutionDepth other && this.Equals(other);
@@ -56,6 +62,13 @@ public sealed class PackageResolutionDepth : IEquatable<PackageResolutionDepth>,
     public int CompareTo(PackageResolutionDepth other) => other is null ? 1 : this._tag.CompareTo(other._tag);
 
     public int CompareTo(object obj) => this.CompareTo(obj as PackageResolutionDepth);
+
+    /// <summary>The structural forms: a case has no fields, so the comparer is not needed.</summary>
+    public int CompareTo(object obj, System.Collections.IComparer comp) => this.CompareTo(obj);
+
+    public int GetHashCode(System.Collections.IEqualityComparer comp) => this._tag;
+
+    public bool Equals(object obj, System.Collections.IEqualityComparer comp) => this.Equals(obj);
 
     public override string ToString() => this._tag switch
     {
@@ -93,6 +106,9 @@ public static class PackageConstants
         public bool IsRooted { get; }
 
         public bool IsDir { get; }
+
+        /// <summary>The cache named by its folder name rather than by a path: the default .alpackages.</summary>
+        public bool IsCacheId => !this.IsRooted && string.Equals(this.Path.Value, DefaultPackageCacheDirectory, StringComparison.OrdinalIgnoreCase);
     }
 
     public static ParsedPackageCachePath TryParsePackageCachePath(string path)

@@ -17,7 +17,7 @@ using Vallavan.Services.FeatureTelemetry;
 
 #pragma warning disable 3261
 [Serializable]
-public class IndexLevelViewModel : ViewModel {
+public partial class IndexLevelViewModel : ViewModel {
     internal IndexViewSettingsViewModel settings;
     internal IndexLevel level;
     internal bool isEnabled;
@@ -68,6 +68,7 @@ public class IndexLevelViewModel : ViewModel {
     }
     public IndexSortViewModel SelectedSorting {
         get { return this.selectedSorting; }
+        set { this.Set(ref this.selectedSorting, value, "SelectedSorting"); }
     }
     public ListSortDirection SelectedSortDirection {
         get { return this.selectedSortDirection; }
@@ -89,7 +90,7 @@ public class IndexLevelViewModel : ViewModel {
         }
     }
     public ICommand SelectSortingCommand {
-        get { return new FuncCommand(h.ab.ObjectIndexViewSettings.jqn<object>(), h.ab.ObjectIndexViewSettings.jqo<object>(this)); }
+        get { return new FuncCommand(Closures.ObjectIndexViewSettings.always<object>(), Closures.ObjectIndexViewSettings.selectSorting<object>(this)); }
     }
     internal void Swap() {
         var l = this;
@@ -107,10 +108,10 @@ public class IndexLevelViewModel : ViewModel {
         return;
     }
     public ICommand CanMoveUpCommand {
-        get { return new FuncCommand(h.ab.ObjectIndexViewSettings.jqp<object>(this), h.ab.ObjectIndexViewSettings.jqq<object>(this)); }
+        get { return new FuncCommand(Closures.ObjectIndexViewSettings.canMoveUp<object>(this), Closures.ObjectIndexViewSettings.moveUp<object>(this)); }
     }
     public ICommand CanMoveDownCommand {
-        get { return new FuncCommand(h.ab.ObjectIndexViewSettings.jqr<object>(this), h.ab.ObjectIndexViewSettings.jqs<object>(this)); }
+        get { return new FuncCommand(Closures.ObjectIndexViewSettings.canMoveDown<object>(this), Closures.ObjectIndexViewSettings.moveDown<object>(this)); }
     }
 }
 [Serializable]
@@ -147,11 +148,11 @@ public sealed partial class IndexViewSettingsViewModel : ViewModel {
             var level = ls.HeadOrDefault;
             // Each level may give no grouping; then only its sort descriptions are added, so the
             // groupings array can end up shorter than the number of levels.
-            var grouping = level.Grouping.ToGroupDescription(FSharpOption<string>.Some(openString));
+            var grouping = level.Level.ToGroupDescription(FSharpOption<string>.Some(openString));
             if (grouping != null) {
                 newGroupings.Add(grouping.Value);
             }
-            for (var d = level.Sortings.ToSortDescriptions(level.Grouping, FSharpOption<string>.Some(openString)); !d.IsEmpty; d = d.TailOrNull) {
+            for (var d = level.Sort.ToSortDescriptions(level.Level, FSharpOption<string>.Some(openString)); !d.IsEmpty; d = d.TailOrNull) {
                 var d2 = d.HeadOrDefault;
                 newSortings.Add(d2);
             }
@@ -374,7 +375,7 @@ public sealed class TranslationLanguageViewModel : SelectableTranslationLanguage
             // Each upper-case letter of the two-letter region code is mapped on its own and the
             // results are joined into a single string.
             string countryCode = regInfo.TwoLetterISORegionName.ToUpper();
-            return string.Concat(Microsoft.FSharp.Collections.SeqModule.Map<char, string>(h.ab.Translation.dpg.jpv, countryCode));
+            return string.Concat(Microsoft.FSharp.Collections.SeqModule.Map<char, string>(Closures.Translation.ToRegionalIndicator.Instance, countryCode));
         }
     }
 }

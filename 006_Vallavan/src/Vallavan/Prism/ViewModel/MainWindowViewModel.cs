@@ -11,6 +11,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
+using Microsoft.FSharp.Control;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using Prism;
@@ -25,12 +26,14 @@ using Vallavan.Prism.Mvvm.ViewModels.Pages;
 using Vallavan.Prism.Mvvm.ViewModels.Windows;
 using Vallavan.Prism.Mvvm.Messaging;
 using Vallavan.Prism.Mvvm.Messaging.Messages;
+using Vallavan.Prism.Mvvm;
+using Vallavan.Prism.Mvvm.ViewModels.Notification;
 using Vallavan.Prism.ViewModel;
 using Vallavan.Semantics;
 using Vallavan.Services;
 using Vallavan.Workspace;
 using Vallavan.Services.FeatureTelemetry;
-using Closures = global::h.ae.Container;
+using MainClosures = global::h.ae.Container;
 
 /// <summary>
 /// The MVVM Main Window.
@@ -265,7 +268,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.dev(this), null);
+            return Command.Sync<object>(new MainClosures.dev(this), null);
         }
     }
 
@@ -296,7 +299,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.dex { @this = this }, FSharpOption<FSharpFunc<object, bool>>.Some(new Closures.dew { @this = this }));
+            return Command.Sync<object>(new MainClosures.dex { @this = this }, FSharpOption<FSharpFunc<object, bool>>.Some(new MainClosures.dew { @this = this }));
         }
     }
 
@@ -304,7 +307,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.dey(this), null);
+            return Command.Sync<object>(new MainClosures.dey(this), null);
         }
     }
 
@@ -312,7 +315,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.dez(this), null);
+            return Command.Sync<object>(new MainClosures.dez(this), null);
         }
     }
 
@@ -323,7 +326,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.dfa(this), null);
+            return Command.Sync<object>(new MainClosures.dfa(this), null);
         }
     }
 
@@ -331,7 +334,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.dfb(this), null);
+            return Command.Sync<object>(new MainClosures.dfb(this), null);
         }
     }
 
@@ -339,7 +342,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.dfc { @_ = this }, null);
+            return Command.Sync<object>(new MainClosures.dfc { @_ = this }, null);
         }
     }
 
@@ -347,7 +350,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.BrowsePrivacyPolicy(this), null);
+            return Command.Sync<object>(new MainClosures.BrowsePrivacyPolicy(this), null);
         }
     }
 
@@ -355,7 +358,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.OpenFeedbackDialog(this), null);
+            return Command.Sync<object>(new MainClosures.OpenFeedbackDialog(this), null);
         }
     }
 
@@ -391,7 +394,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.OpenWorkspaceFile(this), null);
+            return Command.Sync<object>(new MainClosures.OpenWorkspaceFile(this), null);
         }
     }
 
@@ -399,7 +402,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.OpenWorkspace(this), null);
+            return Command.Sync<object>(new MainClosures.OpenWorkspace(this), null);
         }
     }
 
@@ -408,7 +411,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.OpenPackageFile(this), null);
+            return Command.Sync<object>(new MainClosures.OpenPackageFile(this), null);
         }
     }
 
@@ -416,7 +419,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Async<object>(new Closures.OpenFromBcAsync(this), null);
+            return Command.Async<object>(new MainClosures.OpenFromBcAsync(this), null);
         }
     }
 
@@ -428,19 +431,19 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         Vallavan.Services.FeatureTelemetry.FeatureTelemetry.Trigger(Vallavan.Services.FeatureTelemetry.TelemetryEventKind.OpenPackageCacheDialog, null, null, null);
 
-        // The same refresh function is given to both the agent and the view model so either can
-        // trigger a cache refresh.
-        FSharpFunc<Unit, Unit> refreshPackageCache = FuncConvert.FromAction<Unit>(_ => this.context.RefreshPackageCache());
+        // The same function is given to both the agent and the view model: each one's "copy the
+        // Windows Defender script" command runs it.
+        FSharpFunc<Unit, Unit> copyDefenderScript = FuncConvert.FromAction<Unit>(_ => this.context.CopyWindowsDefenderScriptToClipboard());
 
         var agent = new PackageCacheAgentViewModel(
             messenger: this.context.Notifications,
             dialogService: this.context.DialogService,
             windowService: this.context.WindowService,
-            notifyExternalTrigger: refreshPackageCache,
+            notifyExternalTrigger: copyDefenderScript,
             packageCache: this.context.PackageCache
             );
 
-        var packageCacheViewModel = new PackageCacheViewModel(refreshPackageCache, agent);
+        var packageCacheViewModel = new PackageCacheViewModel(copyDefenderScript, agent);
 
         return (packageCacheViewModel);
     }
@@ -449,7 +452,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.OpenEnvironmentExplorer(this), null);
+            return Command.Sync<object>(new MainClosures.OpenEnvironmentExplorer(this), null);
         }
     }
 
@@ -457,7 +460,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.OpenLogFile { @this = this }, null);
+            return Command.Sync<object>(new MainClosures.OpenLogFile { @this = this }, null);
         }
     }
 
@@ -465,7 +468,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.OpenInMemoryLog { @this = this }, null);
+            return Command.Sync<object>(new MainClosures.OpenInMemoryLog { @this = this }, null);
         }
     }
 
@@ -473,7 +476,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.OpenLastExecutionLog { @this = this }, null);
+            return Command.Sync<object>(new MainClosures.OpenLastExecutionLog { @this = this }, null);
         }
     }
 
@@ -481,7 +484,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.CheckVersion(this), null);
+            return Command.Sync<object>(new MainClosures.CheckVersion(this), null);
         }
     }
 
@@ -489,7 +492,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.WipeLogFile(this), null);
+            return Command.Sync<object>(new MainClosures.WipeLogFile(this), null);
         }
     }
 
@@ -497,7 +500,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.RevealLogDirectory(this), null);
+            return Command.Sync<object>(new MainClosures.RevealLogDirectory(this), null);
         }
     }
 
@@ -505,7 +508,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.CopyDefenderScriptWithNotice { @this = this }, null);
+            return Command.Sync<object>(new MainClosures.CopyDefenderScriptWithNotice { @this = this }, null);
         }
     }
 
@@ -513,7 +516,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.ShowTermsAndConditions(this), null);
+            return Command.Sync<object>(new MainClosures.ShowTermsAndConditions(this), null);
         }
     }
 
@@ -521,7 +524,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.ShowThirdPartyLicenses(this), null);
+            return Command.Sync<object>(new MainClosures.ShowThirdPartyLicenses(this), null);
         }
     }
 
@@ -529,7 +532,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.ShowOpenJdkLicenses(this), null);
+            return Command.Sync<object>(new MainClosures.ShowOpenJdkLicenses(this), null);
         }
     }
 
@@ -537,7 +540,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.ShowOpenJdkSourceOffer(this), null);
+            return Command.Sync<object>(new MainClosures.ShowOpenJdkSourceOffer(this), null);
         }
     }
 
@@ -569,7 +572,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.SetLogLevel { @this = this }, FSharpOption<FSharpFunc<object, bool>>.Some(new Closures.CanSetLogLevel { @this = this }));
+            return Command.Sync<object>(new MainClosures.SetLogLevel { @this = this }, FSharpOption<FSharpFunc<object, bool>>.Some(new MainClosures.CanSetLogLevel { @this = this }));
         }
     }
 
@@ -577,7 +580,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Async<object>(new Closures.CloseAllWorkspacesAsync(this), FSharpOption<FSharpFunc<object, bool>>.Some(new Closures.HasOpenWorkspaces(this)));
+            return Command.Async<object>(new MainClosures.CloseAllWorkspacesAsync(this), FSharpOption<FSharpFunc<object, bool>>.Some(new MainClosures.HasOpenWorkspaces(this)));
         }
     }
 
@@ -585,7 +588,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.BrowseLatestReleaseNotes<object>(this), FSharpOption<FSharpFunc<object, bool>>.Some(new Closures.CanBrowseLatestReleaseNotes<object>(this)));
+            return Command.Sync<object>(new MainClosures.BrowseLatestReleaseNotes<object>(this), FSharpOption<FSharpFunc<object, bool>>.Some(new MainClosures.CanBrowseLatestReleaseNotes<object>(this)));
         }
     }
 
@@ -593,10 +596,11 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new Closures.OpenRecentItem<object>(this), FSharpOption<FSharpFunc<object, bool>>.Some(new Closures.CanOpenRecentItem<object>(this)));
+            return Command.Sync<object>(new MainClosures.OpenRecentItem<object>(this), FSharpOption<FSharpFunc<object, bool>>.Some(new MainClosures.CanOpenRecentItem<object>(this)));
         }
     }
 
+#if OTHER_VERSION // the Prism SE download: its task queue and RetrievePrismSE stand nowhere, and nothing binds the command
     public IRelayCommand<object> DownloadPrismSECommand
     {
         get
@@ -634,6 +638,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
             );
         }
     }
+#endif
 
 
     public bool HasDeveloperFeature =>
@@ -659,7 +664,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.DeveloperAsync<object>(Closures.CollectGarbageAsync.Instance, null);
+            return Command.DeveloperAsync<object>(MainClosures.CollectGarbageAsync.Instance, null);
         }
     }
 
@@ -667,10 +672,11 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.DeveloperAsync<object>(new Closures.LogLeakMetricsAsync(this), null);
+            return Command.DeveloperAsync<object>(new MainClosures.LogLeakMetricsAsync(this), null);
         }
     }
 
+#if OTHER_VERSION // the other version of this command, on members that stand nowhere; the built one follows
     public IAsyncRelayCommand<object> ShowResourceMetricsSnapshotCommand
     {
         get
@@ -701,7 +707,31 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
             );
         }
     }
+#else
+    public IAsyncRelayCommand<object> ShowResourceMetricsSnapshotCommand
+    {
+        get
+        {
+            return Command.DeveloperAsync<object>
+            (
+                execute: FuncConvert.FromFunc<object, FSharpAsync<Unit>>(_ =>
+                {
+                    var message = $"Metrics: {this.UsagePhysical}";
 
+                    // The dialog's primary button saves the same metrics to a file.
+                    var answer = this.context.DialogService.ContentDialog("Memory in use", message, null, "Save to file", null, "Ok", ContentDialogButton.Close);
+                    if (answer == ContentDialogResult.Primary)
+                        this.SaveResourceMetricsSnapshotCommand.Execute(this);
+
+                    return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
+                }),
+                canExecute: null
+            );
+        }
+    }
+#endif
+
+#if OTHER_VERSION // the other version of this command, on members that stand nowhere; the built one follows
     public IAsyncRelayCommand<object> SaveResourceMetricsSnapshotCommand
     {
         get
@@ -752,7 +782,48 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
             );
         }
     }
+#else
+    public IAsyncRelayCommand<object> SaveResourceMetricsSnapshotCommand
+    {
+        get
+        {
+            return Command.DeveloperAsync<object>
+            (
+                execute: FuncConvert.FromFunc<object, FSharpAsync<Unit>>(_ => FSharpAsync.AwaitTask(this.saveResourceMetricsSnapshotAsync())),
+                canExecute: null
+            );
+        }
+    }
 
+    internal async Task saveResourceMetricsSnapshotAsync()
+    {
+        try
+        {
+            var text = $"Metrics: {this.UsagePhysical}.";
+
+            // The name comes from the type's hash code in hexadecimal, so repeated saves in one
+            // process write to the same file and overwrite it.
+            var fileName = $"Dump-{this.GetType().GetHashCode():X}.txt";
+            var outputDirectory = Path.Combine(PrismEnv.LocalApplicationDataPath, "Usage");
+            _ = Directory.CreateDirectory(outputDirectory);
+            var path = Path.Combine(outputDirectory, fileName);
+
+            await File.WriteAllTextAsync(path, text);
+
+            var message = $"Dump information has been saved to {fileName}.";
+            this.logger.Information(message);
+            this.context.Notifications.Publish(message, null, null, null, null, null, null);
+
+            Shell.openResourceProcess(path)?.Dispose();
+        }
+        catch (Exception err)
+        {
+            this.logger.Error(err, "Saving the resource metrics snapshot failed");
+        }
+    }
+#endif
+
+#if OTHER_VERSION // the other version of this command, on members that stand nowhere; the built one follows
     public IRelayCommand<object> CollectTelemetryCommand
     {
         get
@@ -818,7 +889,17 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
             );
         }
     }
+#else
+    public IRelayCommand<object> CollectTelemetryCommand
+    {
+        get
+        {
+            return Command.Developer<object>(new global::Vallavan.Prism.ViewModel.Container.ForceTelemetryCollectionHandler(this), null);
+        }
+    }
+#endif
 
+#if OTHER_VERSION // the other version of this command, on members that stand nowhere; the built one follows
     public IAsyncRelayCommand<object> WipeCleanPackageCacheCommand
     {
         get
@@ -844,6 +925,15 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
             );
         }
     }
+#else
+    public IAsyncRelayCommand<object> WipeCleanPackageCacheCommand
+    {
+        get
+        {
+            return Command.DeveloperAsync<object>(new global::Vallavan.Prism.ViewModel.Container.ClearPackageCacheHandler { @this = this }, null);
+        }
+    }
+#endif
 
     public IRelayCommand<object> PartitionSymbolReferenceFileCommand
     {
@@ -861,6 +951,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
         }
     }
 
+#if OTHER_VERSION // the other version of this command, on members that stand nowhere; the built one follows
     public IRelayCommand<System.Runtime.GCLatencyMode> SetGCLatencyModeCommand
     {
         get
@@ -878,9 +969,23 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
             );
         }
     }
+#else
+    public IRelayCommand<System.Runtime.GCLatencyMode> SetGCLatencyModeCommand
+    {
+        get
+        {
+            return Command.Developer<System.Runtime.GCLatencyMode>
+            (
+                new global::Vallavan.Prism.ViewModel.Container.SetGCLatencyModeHandler { @this = this },
+                FSharpOption<FSharpFunc<System.Runtime.GCLatencyMode, bool>>.Some(global::Vallavan.Prism.ViewModel.Container.CanSetGCLatencyMode.Instance)
+            );
+        }
+    }
+#endif
 
     internal string LirumLarum => "Lorem ipsum dolor sit amet, consectetur adipiscing elit, sed do eiusmod tempor incididunt ut labore et dolore magna aliqua. Ut enim ad minim veniam, quis nostrud exercitation ullamco laboris nisi ut aliquip ex ea commodo consequat. Duis aute irure dolor in reprehenderit in voluptate velit esse cillum dolore eu fugiat nulla pariatur. Excepteur sint occaecat cupidatat non proident, sunt in culpa qui officia deserunt mollit anim id est laborum.";
 
+#if OTHER_VERSION // the other version of this command, on members that stand nowhere; the built one follows
     public IRelayCommand<object> NotifyCommand
     {
         get
@@ -895,7 +1000,24 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
             );
         }
     }
+#else
+    public IRelayCommand<object> NotifyCommand
+    {
+        get
+        {
+            return Command.Sync<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ =>
+                {
+                    this.context.Notifications.Publish("Your message a-m-a-z-i-n-g message what's in it? An actual message!", null, null, null, null, null, null);
+                }),
+                canExecute: null
+            );
+        }
+    }
+#endif
 
+#if OTHER_VERSION // the other version of this command, on members that stand nowhere; the built one follows
     public IRelayCommand<string> ContentDialogCommand
     {
         get
@@ -934,7 +1056,49 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
                 );
         }
     }
+#else
+    public IRelayCommand<string> ContentDialogCommand
+    {
+        get
+        {
+            return
+                Command.Developer<string>(
+                    execute: FuncConvert.FromAction<string>(type =>
+                    {
+                        // Takes the text before the first '^'; a parameter without '^' makes
+                        // IndexOf return -1 and Substring throw. For example "3^x" selects "3".
+                        var caret = type.IndexOf('^', StringComparison.Ordinal);
+                        var str = type.Substring(0, caret);
 
+                        // Digits 1 to 9 and 0 each pick one dialog's buttons; any other prefix
+                        // shows no dialog.
+                        (string caption, string primary, string secondary, string close, ContentDialogButton focus)? dialog = str switch
+                        {
+                            "1" => ("Restart required", "Restart now", null, "Later", ContentDialogButton.Primary),
+                            "2" => ("Restart required", "Restart now", null, "Close", ContentDialogButton.Close),
+                            "3" => ("Parameter", string.Empty, null, "Close", ContentDialogButton.Primary),
+                            "4" => ("Content", "Ok", "No", "Cancel", ContentDialogButton.Primary),
+                            "5" => ("Shut down?", "Shut down", null, "Cancel", ContentDialogButton.Close),
+                            "6" => ("Shutting down", "Shut down now", null, null, ContentDialogButton.Primary),
+                            "7" => ("Content", "Ok", "No", null, ContentDialogButton.Primary),
+                            "8" => ("Owned content", "Ok", "No", "Cancel", ContentDialogButton.Primary),
+                            "9" => ("Owned, shutting down", "Shut down now", null, null, ContentDialogButton.Primary),
+                            "0" => ("Custom title bar", "Ok", null, "Cancel", ContentDialogButton.Primary),
+                            _ => null,
+                        };
+
+                        if(dialog is { } d)
+                        {
+                            _ = this.context.DialogService.ContentDialog(d.caption, this.LirumLarum, null, d.primary, d.secondary, d.close, d.focus);
+                        }
+                    }),
+                    canExecute: null
+                );
+        }
+    }
+#endif
+
+#if OTHER_VERSION // the other version of this command, on members that stand nowhere; the built one follows
     public IRelayCommand<object> ScreenRecordingCommand
     {
         get
@@ -951,7 +1115,26 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
             );
         }
     }
+#else
+    public IRelayCommand<object> ScreenRecordingCommand
+    {
+        get
+        {
+            return Command.Sync<object>
+            (
+                execute: FuncConvert.FromAction<object>(_ =>
+                {
+                    // False records the whole window rather than the chrome alone.
+                    var captureChromeOnly = false;
+                    global::Vallavan.Prism.ViewModel.Controls.SpectorWindow.Enact(context.WindowService.GetWindow(PrismWindowKind.Main), app: context, captureChromeOnly:captureChromeOnly);
+                }),
+                canExecute: null
+            );
+        }
+    }
+#endif
 
+#if OTHER_VERSION // the other version of this command, on members that stand nowhere; the built one follows
     public IRelayCommand<object> OpenTelemetryConsentCommand
     {
         get
@@ -1004,7 +1187,17 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
             );
         }
     }
+#else
+    public IRelayCommand<object> OpenTelemetryConsentCommand
+    {
+        get
+        {
+            return Command.Developer<object>(new global::Vallavan.Prism.ViewModel.Container.AskTelemetryConsentHandler(this), null);
+        }
+    }
+#endif
 
+#if OTHER_VERSION // the other version of this command, on members that stand nowhere; the built one follows
     public IRelayCommand<System.Windows.ThemeMode> ThemeModeCommand
     {
         get
@@ -1020,6 +1213,15 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
             );
         }
     }
+#else
+    public IRelayCommand<System.Windows.ThemeMode> ThemeModeCommand
+    {
+        get
+        {
+            return Command.Developer<System.Windows.ThemeMode>(global::Vallavan.Prism.ViewModel.Container.SwitchApplicationThemeModeHandler.Instance, null);
+        }
+    }
+#endif
 
     public IRelayCommand<object> RestartCommand
     {
@@ -1085,7 +1287,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.DeveloperAsync<object>(Closures.ThrowTestExceptionCommand.Instance, null);
+            return Command.DeveloperAsync<object>(MainClosures.ThrowTestExceptionCommand.Instance, null);
         }
     }
 
@@ -1095,7 +1297,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     /// </summary>
     ValueTask IAsyncDisposable.DisposeAsync() =>
         usage.DisposeAsync(
-            next: new Closures.des(this));
+            next: new MainClosures.des(this));
 
     #region Messaging
 
@@ -1105,7 +1307,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     /// notice when the license expires soon.
     /// </summary>
     void IRecipient<LicenseChangedMessage>.Receive(LicenseChangedMessage message) =>
-        UIThread.Safe<Unit>(new Closures.deu { @this = this }, null);
+        UIThread.Safe<Unit>(new MainClosures.deu { @this = this }, null);
 
     #endregion
 

@@ -12,12 +12,13 @@ using Vallavan.Prism.Mvvm.ViewModels.Pages;
 
 [Serializable]
 [CompilationMapping(SourceConstructFlags.ObjectType)]
-public class NavigationWindowViewModel : WindowViewModel
+public partial class NavigationWindowViewModel : WindowViewModel
 {
     internal PageCollection? pages = null;
     internal PageNavigationItemViewModel? currentPage = null;
     public PageNavigationItemViewModel? CurrentPage
     {
+        get => this.currentPage;
         set
         {
             var before = this.currentPage;
