@@ -196,6 +196,8 @@ namespace Vallavan.Syntax
         public static NamespaceName Parse(string dotted) => Of(QualifiedName.Of(dotted));
 
         public bool IsGlobal => Identifiers.Length == 0;
+        /// <summary>The namespace's names, unquoted, outermost first.</summary>
+        public IEnumerable<string> RawNames => Identifiers.Select(i => Identifier.Unquote(i.Name));
         /// <summary>The last part of the name ("" for the global namespace).</summary>
         public string LocalName => IsGlobal ? "" : Identifier.Unquote(Last.Name);
     }

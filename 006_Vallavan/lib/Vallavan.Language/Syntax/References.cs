@@ -122,6 +122,8 @@ namespace Vallavan.Syntax
         public ObjectType ObjectType => Type;
         public int Tag => (int)Type;
         public bool IsTable => Type == ObjectType.Table;
+        /// <summary>True for the types written in AL source (all but .NET types, which come from assemblies).</summary>
+        public bool IsSource => Type != ObjectType.DotNet;
         public string TypeName => Type.ToString();
         public int TypeSortOrder => ObjectTypeExtensions.SortOrder(Type);
 

@@ -14,6 +14,10 @@ namespace Vallavan.Workspace
     public sealed record QualifiableObjectReference(FSharpValueOption<Guid> Module, ObjectReference Object)
     {
         public override string ToString() => this.Module.IsSome ? this.Module.Value + "/" + this.Object : this.Object.ToString();
+
+        /// <summary>The reference with its module; None when the module is not known.</summary>
+        public FSharpOption<QualifiedObjectReference> TryQualifiedObjectReference() =>
+            this.Module.IsSome ? FSharpOption<QualifiedObjectReference>.Some(new QualifiedObjectReference(this.Module.Value, this.Object)) : null;
     }
 
     /// <summary>A value of one module: the module's id with the item.</summary>

@@ -5,13 +5,9 @@ using System.Windows.Controls;
 using ALParser.LexYacc;
 using Microsoft.FSharp.Core;
 using Serilog;
-using Vallavan.Mvvm.Inject.Faults;
 using static Vallavan.Prism.Command;
-using Vallavan.Prism.View;
 using Vallavan.Semantics;
 using Vallavan.Syntax;
-using Vallavan.Util;
-using static Vallavan.Prism.ViewModel.CommandConditions;
 using static Vallavan.Syntax.Extensions;
 using Window = System.Windows.Window;
 

@@ -5,17 +5,13 @@ using System.Windows.Controls;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.FSharp.Core;
 using Vallavan.Prism.Mvvm.ViewModels.Async;
-using Vallavan.Prism.View;
-using static Vallavan.Prism.ViewModel.CommandConditions;
 using Vallavan.Graph;
 using Vallavan.Index;
 using Vallavan.License;
 using static Vallavan.Prism.Command;
 using Vallavan.Semantics;
 using Vallavan.Syntax;
-using Vallavan.Util;
 using Window = System.Windows.Window;
-using Vallavan.Mvvm.Inject.Faults;
 
 #nullable enable
 

@@ -26,7 +26,12 @@ namespace Vallavan.Prism.ViewModel
         public abstract DeclarationViewModel UIClone(
             [OptionalArgument] FSharpOption<ObjectContextViewModel> context);
 
-        public abstract void Outline(OutlineWriter writer);
+        /// <summary>Writes the declaration's own outline entry; kinds with items under them write those too.</summary>
+        public virtual void Outline(OutlineWriter writer)
+        {
+            writer.StartWriteOutline(context, OutlineDescriptor, this);
+            writer.StopWriteOutline();
+        }
 
         public DeclarationStaticAnalysisViewModel? StaticAnalysis
         {

@@ -1,6 +1,13 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
 using Microsoft.FSharp.Core;
+using Vallavan.Basis;
+using Vallavan.Graph;
+using Vallavan.License;
 using Vallavan.Semantics;
 using Vallavan.Syntax;
 
@@ -23,6 +30,86 @@ public abstract partial class DeclarationViewModel
 	/// out as rows of their own above it.
 	/// </summary>
 	public virtual bool UseStructuredAnnotations => true;
+
+	/// <summary>Writes each item's outline under the node being written, in their order.</summary>
+	public void WriteItemsOutline<d>(OutlineWriter writer, IEnumerable<d> items)
+		where d : DeclarationViewModel
+	{
+		foreach (var item in items)
+			item.Outline(writer);
+	}
+
+	/// <summary>
+	/// The search of the kind for this declaration, the reference searched for being the one given
+	/// (None when no label is given or the search matrix offers no such search).
+	/// </summary>
+	public FSharpOption<FeatureCommand> TryCreateSearchCommand(NodeLabel? nodeLabel, SearchKind searchKind, DeclarationReference? declarationRef) =>
+		nodeLabel is null ? null : TryDefaultSearchCommand(nodeLabel.Value, searchKind, declarationRef is null ? null : FSharpOption<DeclarationReference>.Some(declarationRef), null, null);
+
+	/// <summary>Shows the declaration's node in the code graph (its outbound procedural flow); disabled while no graph is active.</summary>
+	public FeatureCommand CreateFindGraphNodeCommand(DeclarationReference declarationRef) =>
+		FeatureCommand.New(
+			PrismFeature.ShowOutboundProceduralFlowGraph,
+			FuncConvert.FromAction<object>(_ =>
+			{
+				var workspace = MemoryManagement.deref(context.WorkspaceCache).Context;
+				if (workspace.ActiveGraphService is { } graph && graph.Value.NodeFromDeclaration(declarationRef, workspace.Symbols) is { IsSome: true } node)
+					workspace.WorkspaceDialogService.ProceduralGraphWindow(node.Item, Vallavan.License.FlowDirection.Outbound, null);
+			}),
+			FSharpOption<FSharpFunc<object, CommandArgumentStatus>>.Some(FuncConvert.FromFunc<object, CommandArgumentStatus>(_ =>
+				IsCodeGraphReady ? CommandArgumentStatus.Enabled : CommandArgumentStatus.NewConditionFailure("No code graph is active."))),
+			FSharpOption<string>.Some("Find Node"),
+			null);
+
+	/// <summary>Shows the declaration in the object's source view; nothing happens when it has no position.</summary>
+	public ICommand GoToPositionInSourceViewCommand => new CommunityToolkit.Mvvm.Input.RelayCommand(() =>
+	{
+		if (TryPosition is { } position)
+			MemoryManagement.deref(context.WorkspaceCache).Context.GoToPositionInSourceView(position.Value.StartIndex);
+	});
+
+	/// <summary>Copies the declaration's Prism path to the clipboard.</summary>
+	public ICommand CopyPrismPathToClipboardCommand => new CommunityToolkit.Mvvm.Input.RelayCommand(() => Clipboard.SetText(GetPrismPath().ToString()));
+
+	/// <summary>Adds a menu item for the search when there is one; the gesture text names the click that runs it too.</summary>
+	internal static void addSearchMenuItem(ContextMenu menu, FSharpOption<FeatureCommand> command, UIElement icon, string? inputGestureText)
+	{
+		if (command is null)
+			return;
+		menu.Items.Add(new MenuItem
+		{
+			Header = command.Value.Title,
+			Icon = icon,
+			Command = command.Value,
+			InputGestureText = inputGestureText ?? "",
+		});
+	}
+
+	internal static MenuItem addCommandMenuItem(ContextMenu menu, ICommand command, string header, UIElement icon)
+	{
+		var item = new MenuItem { Header = header, Icon = icon, Command = command };
+		menu.Items.Add(item);
+		return item;
+	}
+
+	/// <summary>
+	/// The developer's item that copies the declaration's path key (the translation key of its node
+	/// path), hashed or as written.
+	/// </summary>
+	internal MenuItem createDeveloperMenuItem(bool hashed) =>
+		new MenuItem
+		{
+			Header = hashed ? "Copy Hashed Path Key" : "Copy Path Key",
+			Command = new CommunityToolkit.Mvvm.Input.RelayCommand(() => Clipboard.SetText(CreatePathKey(hashed, true))),
+		};
+
+	/// <summary>Runs the command on each event when it can run (the event's arguments are not passed on).</summary>
+	internal static FSharpFunc<T, Unit> executeOnEvent<T>(FeatureCommand command) =>
+		FuncConvert.FromAction<T>(_ =>
+		{
+			if (command.CanExecute(null))
+				command.Execute(null);
+		});
 }
 
 /// <summary>The links of a declaration that can be navigated to.</summary>

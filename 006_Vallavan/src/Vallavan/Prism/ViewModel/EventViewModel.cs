@@ -6,14 +6,10 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
-using static Vallavan.Prism.ViewModel.CommandConditions;
 using Vallavan.Graph;
 using Vallavan.License;
-using Vallavan.Prism.View.Graph;
 using Vallavan.Syntax;
-using Vallavan.Util;
 using Window = System.Windows.Window;
-using Vallavan.Mvvm.Inject.Faults;
 
 namespace Vallavan.Prism.ViewModel;
 

@@ -154,6 +154,11 @@ namespace Vallavan.Prism.ViewModel
         /// ObjectIndexRequiresHistoric filtering.
         /// </summary>
         bool IsHistoric { get; set; }
+        Guid? ModuleId { get; }
+        Vallavan.Syntax.ObjectType Type { get; }
+        int? Id { get; }
+        bool IsBookmarked { get; set; }
+        Vallavan.Syntax.ObsoleteState? ObsoleteState { get; }
     }
 
     public interface IComputationViewModel<T> : INotifyPropertyChanged

@@ -5,7 +5,6 @@ using Vallavan.License;
 using Vallavan.Prism.Mvvm.ViewModels;
 using Vallavan.Prism.Mvvm.ViewModels.Al.ObjectIndex;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
-using Vallavan.Prism.Mvvm.ViewModels.Al.Table;
 using Vallavan.Site.SharedNavigation;
 
 namespace Vallavan.Prism.ViewModel;

@@ -25,6 +25,7 @@ namespace Vallavan.Prism.ViewModel {
     using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
 
     using Vallavan.Prism.Mvvm.ViewModels.Tree;
+using Vallavan.Index.Symbol;
   using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
     [Serializable]
     [Sealed]

@@ -196,7 +196,7 @@ public sealed class ObjectContextViewModel
 				|| (info.View == LinkView.Current && MemoryManagement.Deref(jku).Context.ViewChoice == PrismViewChoice.ExtendedObject);
 			if (inExtendedObject)
 			{
-				return Link.NewExternalReferenceLink(info with { ShowInBaseObject = true, ShownIn = FSharpOption<Link>.Some(Link.NewExternalObjectLink(Q(jkw))) });
+				return Link.NewExternalReferenceLink(info with { ShowInBaseObject = true, ShownIn = FSharpValueOption<QualifiedObjectReference>.NewValueSome(Q(jkw)) });
 			}
 		}
 		return link;

@@ -2,6 +2,8 @@ using CommunityToolkit.Mvvm.Input;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Control;
 using Vallavan.License;
+using Vallavan.Semantics;
+using Vallavan.Workspace;
 
 namespace Vallavan.Prism.ViewModel;
 

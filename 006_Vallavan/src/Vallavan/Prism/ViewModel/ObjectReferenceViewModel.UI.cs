@@ -7,6 +7,11 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
+using Vallavan.Index.Symbol;
+using Vallavan.Semantics;
+using Vallavan.Syntax;
+using Vallavan.Workspace;
+using Vallavan.Prism.Mvvm.ViewModels.Al.Module;
 
 namespace Vallavan.Prism.ViewModel;
 
@@ -97,9 +102,9 @@ public sealed partial class ObjectReferenceViewModel
     /// </summary>
     public string CaptionText => String.Equals(caption.Value, name, StringComparison.OrdinalIgnoreCase) ? "" : caption.Value;
 
-    public string ExtendsText => extendsObject.Value is FSharpOption<ObjectReference> some ? some.Value.Reference.ReferenceText : "";
+    public string ExtendsText => extendsObject.Value is FSharpOption<ObjectReference> some ? some.Value.Reference.Format : "";
 
-    public string SourceTableText => sourceTable.Value is FSharpOption<ObjectReference> some ? some.Value.Reference.ReferenceText : "";
+    public string SourceTableText => sourceTable.Value is FSharpOption<ObjectReference> some ? some.Value.Reference.Format : "";
 
     /// <summary>
     /// A zero count shows as empty instead of "0".
@@ -134,7 +139,7 @@ public sealed partial class ObjectReferenceViewModel
         {
             if (lazySymbol.Value is var sym && sym.IsValueSome)
             {
-                if (ObjectSourceFolder.segments(context.Symbols, sym.Value) is FSharpOption<IReadOnlyList<string>> some)
+                if (ObjectSourceFolder.segments(FuncConvert.FromFunc<Guid, FSharpOption<string[]>>(m => ObjectSourceFolder.moduleRoot(context.Symbols, m)), context.Symbols, sym.Value) is FSharpOption<IReadOnlyList<string>> some)
                 {
                     var folder = some.Value;
                     return string.Join("/", folder);
@@ -178,13 +183,11 @@ public sealed partial class ObjectReferenceViewModel
             return;
         var qualifiedRef = some.Value;
         // We are creating an external link since the type is explicit by the name reference.
-        context.Navigator.GoTo(new LinkNavigationOptions(
-            SourceLink: sourceLink,
-            Link: Link.NewExternalObjectLink(qualifiedRef, FSharpValueOption<ObjectUsageMetadata>.ValueNone),
-            Behavior: LinkNavigationBehaviorOptions.Default with
-            {
-                ReloadPolicy = reloadPolicy
-            }));
+        var behavior = LinkNavigationBehaviorOptions.Default;
+        context.NavigateToLink(new LinkNavigationOptions(
+            Link.NewExternalObjectLink(qualifiedRef, FSharpValueOption<ObjectUsageMetadata>.ValueNone),
+            sourceLink,
+            FSharpOption<LinkNavigationBehaviorOptions>.Some(new LinkNavigationBehaviorOptions(behavior.ShowInBaseObject, reloadPolicy, behavior.EnsureObjectPageShown, behavior.FocusInObjectIndex, behavior.ErrorPolicy))));
     }
 
     //
@@ -557,7 +560,7 @@ public sealed partial class ObjectReferenceViewModel
     {
         // Defaults to the full format and unaccented colors when arguments are omitted.
         var fmt = format?.Value ?? ObjectReferenceFormat.Full;
-        var hint = accent?.Value ?? TextColorContext.Unaccented;
+        var hint = accent?.Value ?? TextColorContext.Default;
         foreach (var h in qualifiableObjectRef.TextHeadings(context.Symbols, fmt, hint))
         {
             yield return h;
@@ -576,9 +579,7 @@ public sealed partial class ObjectReferenceViewModel
                     handler => (_, args) => handler(args),
                     handler => ui.MouseLeftButtonUp += handler,
                     handler => ui.MouseLeftButtonUp -= handler)
-                .Subscribe(_ => context.GoTo(new LinkNavigationOptions(
-                    SourceLink: sourceLink,
-                    Link: Link.NewExternalObjectLink(declRef, FSharpValueOption<ObjectUsageMetadata>.ValueNone)))));
+                .Subscribe(_ => context.NavigateToLink(new LinkNavigationOptions(declRef.Link, sourceLink, null))));
             return true;
         }
         return false;

@@ -9,6 +9,11 @@ using Serilog;
 
 namespace Vallavan.Prism.ViewModel;
 using Vallavan.Prism.Mvvm.ViewModels.Async;
+using Vallavan.Index;
+using Vallavan.Index.Symbol;
+using Vallavan.Semantics;
+using Vallavan.Syntax;
+using Vallavan.Workspace;
 
 public sealed partial class ObjectReferenceViewModel
 {
@@ -81,7 +86,7 @@ public sealed partial class ObjectReferenceViewModel
 
     ObjectType Vallavan.Prism.ViewModel.IObjectReferenceViewModel.Type => qualifiableObjectRef.Object.Type;
 
-    Vallavan.Prism.Mvvm.ViewModels.ViewModel Vallavan.Prism.ViewModel.IObjectReferenceViewModel.TypeView => ObjectTypeViewModel.Lookup(qualifiableObjectRef.Object.Type);
+    Vallavan.Prism.Mvvm.ViewModels.ViewModel Vallavan.Prism.ViewModel.IObjectReferenceViewModel.ObjectTypeView => ObjectTypeViewModel.Lookup(qualifiableObjectRef.Object.Type);
 
     int? Vallavan.Prism.ViewModel.IObjectReferenceViewModel.Id =>
         lazyNode.Value is FSharpOption<ObjectSymbolIndexNode> some && some.Value.Id.IsValueSome ? some.Value.Id.Value : null;

@@ -7,6 +7,11 @@ using System.Windows;
 
 namespace Vallavan.Prism.ViewModel;
 using Vallavan.Prism.Mvvm.ViewModels.Async;
+using Vallavan.Index.Symbol;
+using Vallavan.Semantics;
+using Vallavan.Syntax;
+using Vallavan.Workspace;
+using Vallavan.Prism.Mvvm.ViewModels.Al.Module;
 
 /// <summary>
 /// Represents UI view model of an object reference such as a table, page, or codeunit.

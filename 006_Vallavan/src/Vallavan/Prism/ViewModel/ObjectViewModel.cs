@@ -13,14 +13,9 @@ using Vallavan.Syntax;
 using Vallavan.Index;
 using Vallavan.Semantics;
 using Vallavan.Index.Symbol;
-using static Vallavan.Basis.Preconditions;
 using Vallavan.Basis;
-using Vallavan.Basis.Syntax;
-using Vallavan.Basis.Serialization;
 using Vallavan.Basis.Cleanup;
-using Vallavan.Basis.Logging.Recipes;
 using Vallavan.Services.FeatureTelemetry;
-using Vallavan.Reporting;
 
 namespace Vallavan.Prism.ViewModel
 {

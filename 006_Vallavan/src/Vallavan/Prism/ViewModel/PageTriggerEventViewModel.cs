@@ -10,14 +10,9 @@ using Vallavan.Index;
 using Vallavan.License;
 using static Vallavan.Prism.Command;
 using Vallavan.Prism.Mvvm.ViewModels.Async;
-using Vallavan.Prism.View;
-using Vallavan.Prism.View.AppSummary;
 using Vallavan.Semantics;
 using Vallavan.Syntax;
-using Vallavan.Util;
 using Window = System.Windows.Window;
-using Vallavan.Mvvm.Inject.Faults;
-using Vallavan.Mvvm.Command;
 
 namespace Vallavan.Prism.ViewModel;
 

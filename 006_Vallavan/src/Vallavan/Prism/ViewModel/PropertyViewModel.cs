@@ -1,8 +1,6 @@
 using System;
 using PrismCs;
 using PrismCs.ViewModel;
-using Vallavan.Prism.Mvvm.ViewModels.Statics;
-using Vallavan.Prism.View.Uc;
 using Vallavan.Syntax;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Core.CompilerServices;

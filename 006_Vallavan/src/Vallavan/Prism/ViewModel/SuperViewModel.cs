@@ -14,5 +14,12 @@ namespace Vallavan.Prism.Mvvm.ViewModels.Al.Object
     public sealed class SuperViewModel : TreeNodeViewModel
     {
         internal string name;
+
+        /// <summary>The group's heading.</summary>
+        public string Name
+        {
+            get => name;
+            set => Set(ref name, value, nameof(Name));
+        }
     }
 }

@@ -59,6 +59,22 @@ public abstract class TreeNodeViewModel : ViewModel, Vallavan.Prism.Mvvm.Interfa
         children.Add(child);
     }
 
+    /// <summary>Adds the children in their order, each as AddChild does.</summary>
+    public void AddChildren(System.Collections.Generic.IEnumerable<TreeNodeViewModel> items)
+    {
+        foreach (var child in items)
+            AddChild(child);
+    }
+
+    /// <summary>Takes every child away (their back links go too), so the node can be built anew.</summary>
+    public void ClearChildren()
+    {
+        foreach (var child in children)
+            child.parent = null;
+
+        children.Clear();
+    }
+
     public void ApplyLevels() => Vallavan.Prism.ViewModel.TreeNodeWalk.ApplyLevels(this, 0);
 
     public System.Collections.Immutable.ImmutableArray<TreeNodeViewModel> Flatten()

@@ -7,19 +7,14 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using Microsoft.FSharp.Core;
 using Vallavan.Prism.Mvvm.ViewModels.Async;
-using Vallavan.Prism.View;
 using static Vallavan.Prism.KnownStyles;
 using Vallavan.Graph;
 using Vallavan.Index;
 using Vallavan.License;
 using static Vallavan.Prism.Command;
-using Vallavan.Prism.View.Graph;
-using Vallavan.Prism.View.Outline;
 using Vallavan.Semantics;
 using Vallavan.Syntax;
-using Vallavan.Util;
 using Vallavan.Workspace;
-using static Vallavan.Prism.ViewModel.CommandConditions;
 
 #nullable enable
 

@@ -6,7 +6,6 @@ namespace Vallavan.Prism.ViewModel
     using System.Windows.Controls;
     using System.Windows.Documents;
     using Microsoft.FSharp.Core;
-    using Vallavan.Controls;
     using Vallavan.Folder;
     using Vallavan.Index;
     using Vallavan.Index.Snapshot;

@@ -9,7 +9,6 @@ using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Vallavan.Basis;
 using Vallavan.Syntax;
-using Vallavan.Prism.Shell;
 using Vallavan.Graph;
 using Vallavan.License;
 using Vallavan.Semantics;

@@ -7,19 +7,13 @@ using Vallavan.Basis;
 using Vallavan.Graph;
 using Vallavan.License;
 using Vallavan.Prism;
-using Vallavan.Prism.Mvvm.Collections;
-using Vallavan.Prism.Mvvm.Collections.Casted;
 using Vallavan.Prism.Mvvm.ViewModels;
 using Vallavan.Prism.Mvvm.ViewModels.Async;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
-using Vallavan.Prism.Search;
-using Vallavan.Prism.ViewModel.Misc;
-using Vallavan.Reporting.Visual.ExtensionMethods;
 using Vallavan.Semantics;
 using Vallavan.Semantics.PrismPath;
 using Vallavan.Semantics.Xliff;
 using Vallavan.Services.FeatureTelemetry;
-using Vallavan.Services.Telemetry;
 using Vallavan.Syntax;
 using Vallavan.Syntax.PrismPath;
 using Vallavan.Syntax.Xliff;
@@ -33,7 +27,8 @@ public abstract partial class ObjectElementViewModel : TreeNodeViewModel, IObjec
 {
 	internal ObjectContextViewModel context;
 
-	public abstract override bool IsHeader { get; }
+	/// <summary>Elements are plain rows unless their kind says they head the rows under them.</summary>
+	public override bool IsHeader => false;
 
 	/// <summary>
 	/// Logger, WindowService and the members below dereference the workspace on every access rather
@@ -52,7 +47,7 @@ public abstract partial class ObjectElementViewModel : TreeNodeViewModel, IObjec
 		get
 		{
 			var workspace = MemoryManagement.Deref<WorkspaceViewModel>(context.workspace);
-			var reference = workspace.Context.Symbols.Object(context.DefinedInObject).QualifiableNameReference;
+			var reference = workspace.Context.Symbols.Object(context.DefinedInObject).QualifiedNameReference;
 			return workspace.FindOrCreateObjectReference(reference);
 		}
 	}
