@@ -2,7 +2,6 @@ using System;
 using System.Collections.Immutable;
 using System.Windows;
 using System.Windows.Controls;
-using ALParser.LexYacc;
 using Microsoft.FSharp.Core;
 using Serilog;
 using static Vallavan.Prism.Command;
@@ -22,6 +21,27 @@ public sealed partial class AnnotationViewModel : DeclarationLinkableViewModel
 	internal Annotation annotation;
 	internal bool isStructured;
 	internal Lazy<UIElement> cache;
+
+	public AnnotationViewModel(ObjectContextViewModel context, Annotation annotation)
+	{
+		Initialize(context, OutlineNodeKind.Annotation);
+		this.context = context;
+		this.annotation = annotation;
+		this.cache = new Lazy<UIElement>(() => new TextBlock { Text = SourceText });
+	}
+
+	/// <summary>The annotation as written in the object's source ([Name(arguments)]); its name alone when it has no place there.</summary>
+	internal string SourceText
+	{
+		get
+		{
+			var positions = this.annotation.Positions;
+			var source = Vallavan.Basis.MemoryManagement.Deref<WorkspaceViewModel>(this.context.workspace).Context.Source;
+			if (positions.IsDefaultOrEmpty || source is null || positions[^1].StopIndex > source.Length || positions[0].StartIndex > positions[^1].StopIndex)
+				return "[" + this.annotation.Identifier.Name + "]";
+			return source.Substring(positions[0].StartIndex, positions[^1].StopIndex - positions[0].StartIndex);
+		}
+	}
 
 	public override bool IsHeader => false;
 

@@ -25,6 +25,15 @@ public sealed partial class DatabaseTriggerEventViewModel : DeclarationLinkableV
 	internal DatabaseTriggerEvent @event;
 	internal ObjectContextViewModel context;
 
+	public DatabaseTriggerEventViewModel(ObjectContextViewModel context, DatabaseTriggerEvent @event, DeclarationReference ownerDeclRef, FSharpOption<Identifier> fieldOpt)
+	{
+		Initialize(context, OutlineNodeKind.TriggerEvent);
+		this.context = context;
+		this.@event = @event;
+		this.ownerDeclRef = ownerDeclRef;
+		this.fieldOpt = fieldOpt;
+	}
+
 	public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
 	{
 		var context = replaceContextOpt is { } ctx ? ctx.Value : this.context;
@@ -47,7 +56,7 @@ public sealed partial class DatabaseTriggerEventViewModel : DeclarationLinkableV
 	/// After the search runs, the handler refreshes the visual node path so it reflects the result.
 	/// </summary>
 	internal FeatureCommand CreateSearchCommand(NodeLabel nodeLabel, SearchKind searchKind) =>
-		this.DefaultSearchCommand(nodeLabel, searchKind, base.DeclarationReference, null, null).WithHandler(args => { base.RefreshVisualNodePath(args); });
+		this.DefaultSearchCommand(nodeLabel, searchKind, base.DeclarationReference, null, null).WithHandler(FSharpFunc<FSharpFunc<object, Unit>, FSharpFunc<object, Unit>>.FromConverter(handler => FuncConvert.FromAction<object>(arg => { handler.Invoke(arg); RefreshVisualNodePath(arg); })));
 
 	public IRelayCommand<object?> OpenTriggerEventSubscriberSourceGeneratorCommand
 	{
@@ -55,7 +64,7 @@ public sealed partial class DatabaseTriggerEventViewModel : DeclarationLinkableV
 		{
 			// With a field, the scenario targets that field's event element; without one the
 			// element is left empty and the whole event is used.
-			var scenario = EventPublisherScenario.NewDatabaseTriggerEvent(FSharpOption<DatabaseTriggerEvent>.Some(this.@event), this.fieldOpt is {Value: var field} ? FSharpOption<TableEventElement>.Some(TableEventElement.NewField(field.Name)) : null);
+			var scenario = EventPublisherScenario.NewDatabaseTriggerEvent(FSharpOption<DatabaseTriggerEvent>.Some(this.@event), this.fieldOpt is {Value: var fieldId} ? FSharpOption<TableEventElement>.Some(TableEventElement.NewField(fieldId.Name)) : null);
 			return EventPublisherCommands.CreateScenarioCommand<object>(this.context, scenario);
 		}
 	}

@@ -174,8 +174,9 @@ namespace Vallavan.Prism.ViewModel
 
                 return Typex_ICodeGraphService.FindNodeIdByItemNameWithinDocumentAtPositionInSpan(
                     codeGraphService,
-                    this.context.DefinedInObject,
-                    position.StartIndex);
+                    this.context.Q(this.context.DefinedInObject),
+                    position.StartIndex,
+                    deref(context.WorkspaceCache).Context.Symbols);
             }
         }
 
@@ -491,7 +492,7 @@ namespace Vallavan.Prism.ViewModel
             void addCode(string text, CodeKind kind)
             {
                 var codeRun = new Run(text);
-                Typex_UI_Skin.ApplyCodeStyle(codeRun, kind);
+                Typex_UI_Skin.ApplySkin(codeRun, kind);
                 addInline(codeRun);
             }
 

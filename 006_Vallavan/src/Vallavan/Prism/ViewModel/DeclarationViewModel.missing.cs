@@ -31,6 +31,47 @@ public abstract partial class DeclarationViewModel
 	/// </summary>
 	public virtual bool UseStructuredAnnotations => true;
 
+	/// <summary>
+	/// Hands the object context to every level of the declaration (each level keeps the context it
+	/// was made with) and sets the kind the declaration is outlined as.
+	/// </summary>
+	internal void Initialize(ObjectContextViewModel context, OutlineNodeKind defaultKind)
+	{
+		((ObjectElementViewModel)this).context = context;
+		this.context = context;
+		this.defaultKind = defaultKind;
+		if (this is DeclarationLinkableViewModel linkable)
+			linkable.context = context;
+	}
+
+	/// <summary>Opens the usages window for the search (by default: every usage of this declaration).</summary>
+	public void CreateViewModelFromShowSearch(DeclarationReferenceSearchOptions options = null)
+	{
+		if (options is null)
+		{
+			if (DeclarationReference is not { } declarationRef)
+				return;
+			options = new DeclarationReferenceSearchOptions(DeclarationTarget.NewSingle(declarationRef.Value), FSharpValueOption<int>.ValueNone,
+				SearchObjectFilter.All, FSharpValueOption<bool>.ValueNone, FuncConvert.FromFunc<Link, bool>(_ => true));
+		}
+		MemoryManagement.deref(context.WorkspaceCache).Context.WorkspaceDialogService.UsagesWindow(options, null);
+	}
+
+	/// <summary>Runs the search of the kind on this declaration, when the search matrix offers it and it can run.</summary>
+	internal void ShowSearch(NodeLabel nodeLabel, SearchKind searchKind)
+	{
+		if (TryDefaultSearchCommand(nodeLabel, searchKind, DeclarationReference, null, null) is { } command && command.Value.CanExecute(null))
+			command.Value.Execute(null);
+	}
+
+	/// <summary>Flow searches need the code graph.</summary>
+	internal CommandArgumentStatus FlowSearchArgumentStatus() =>
+		IsCodeGraphReady ? CommandArgumentStatus.Enabled : CommandArgumentStatus.NewConditionFailure("No code graph is active.");
+
+	/// <summary>The usages search of the declaration; kinds that can be searched for say which.</summary>
+	public virtual FeatureCommand FindUsagesCommand =>
+		FeatureCommand.Disabled(PrismFeature.FindObjectUsages, FSharpOption<string>.Some("This declaration has no usages search."));
+
 	/// <summary>Writes each item's outline under the node being written, in their order.</summary>
 	public void WriteItemsOutline<d>(OutlineWriter writer, IEnumerable<d> items)
 		where d : DeclarationViewModel

@@ -23,6 +23,27 @@ public sealed partial class EventViewModel : DeclarationLinkableViewModel
 	internal List<ParameterViewModel> parameters;
 	internal bool cached;
 
+	public EventViewModel(ObjectContextViewModel context, string name, Tuple<FSharpList<Annotation>, Identifier, ParameterDeclaration, ImmutableArray<Position>> header)
+	{
+		Initialize(context, OutlineNodeKind.Event);
+		this.context = context;
+		this.name = name;
+		this.header = header;
+		this.annotations = new List<AnnotationViewModel>();
+		this.parameters = new List<ParameterViewModel>();
+	}
+
+	/// <summary>An event heads its annotations and parameters, as a procedure does.</summary>
+	public override bool IsHeader => true;
+
+	public override void Outline(OutlineWriter writer)
+	{
+		writer.StartWriteOutline(this.context, OutlineDescriptor, this);
+		WriteItemsOutline(writer, this.annotations);
+		WriteItemsOutline(writer, this.parameters);
+		writer.StopWriteOutline();
+	}
+
 	/// <summary>
 	/// The clone receives only name and header; the annotation and parameter lists and cached flag
 	/// are not carried over.

@@ -16,6 +16,11 @@ using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 public sealed class LazyViewModel : ViewModel, IComputationViewModel
 {
     internal Lazy<object>? eval = null;
+
+    public LazyViewModel() { }
+
+    /// <summary>The value is the evaluator's result, computed the first time it is read.</summary>
+    public LazyViewModel(Func<object> evaluate) => this.eval = new Lazy<object>(evaluate);
     /// <summary>
     /// Reading Value forces the Lazy, so the first binding read runs the computation on the reading
     /// thread.

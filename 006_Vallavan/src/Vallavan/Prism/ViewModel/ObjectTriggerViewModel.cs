@@ -27,11 +27,20 @@ public sealed partial class ObjectTriggerViewModel : TriggerViewModel
 	internal ObjectContextViewModel context;
 	internal FSharpOption<Identifier> returnIdOpt;
 
+	public ObjectTriggerViewModel(ObjectContextViewModel context, TriggerHeader header, FSharpOption<TypeDefinitionViewModel> returnTypeOpt)
+		: base(context, header, returnTypeOpt)
+	{
+		this.context = context;
+		this.header = header;
+		this.returnTypeOpt = returnTypeOpt;
+		this.returnIdOpt = base.returnIdOpt;
+	}
+
 	public override bool IsHeader => true;
 
 	public FSharpOption<DeclarationReference> ReturnDeclarationReference =>
 		this.returnIdOpt is not { Value: var returnId } ? null :
-		FSharpOption<DeclarationReference>.Some(DeclarationReference.NewExternalReference(this.context.Q(this.context.jkw), DeclarationReference.NewReturnDeclarationReference(new TypedIdentifier(returnId, this.returnTypeOpt.Value.TypeDefinition), ReturnKind.Trigger)));
+		FSharpOption<DeclarationReference>.Some(Vallavan.Semantics.DeclarationReference.NewExternalReference(this.context.Q(this.context.jkw), Vallavan.Semantics.DeclarationReference.NewReturnDeclarationReference(new TypedIdentifier(returnId, this.returnTypeOpt.Value.TypeDefinition), ReturnKind.Trigger)));
 
 	/// <summary>
 	/// Restricts usage search to the object the trigger is defined in, unlike the base class which

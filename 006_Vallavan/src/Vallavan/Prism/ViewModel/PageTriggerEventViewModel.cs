@@ -24,6 +24,15 @@ public sealed partial class PageTriggerEventViewModel : DeclarationLinkableViewM
 	internal PageTriggerEvent @event;
 	internal ObjectContextViewModel context;
 
+	public PageTriggerEventViewModel(ObjectContextViewModel context, PageTriggerEvent @event, DeclarationReference ownerDeclRef, FSharpOption<Identifier> fieldOpt)
+	{
+		Initialize(context, OutlineNodeKind.TriggerEvent);
+		this.context = context;
+		this.@event = @event;
+		this.ownerDeclRef = ownerDeclRef;
+		this.fieldOpt = fieldOpt;
+	}
+
 	public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
 	{
 		var context = replaceContextOpt is { } ctx ? ctx.Value : this.context;
@@ -39,7 +48,7 @@ public sealed partial class PageTriggerEventViewModel : DeclarationLinkableViewM
 	});
 
 	internal FeatureCommand CreateSearchCommand(NodeLabel nodeLabel, SearchKind searchKind) =>
-		this.DefaultSearchCommand(nodeLabel, searchKind, base.DeclarationReference, null, null).WithHandler(args => { base.RefreshVisualNodePath(args); });
+		this.DefaultSearchCommand(nodeLabel, searchKind, base.DeclarationReference, null, null).WithHandler(FSharpFunc<FSharpFunc<object, Unit>, FSharpFunc<object, Unit>>.FromConverter(handler => FuncConvert.FromAction<object>(arg => { handler.Invoke(arg); RefreshVisualNodePath(arg); })));
 
 	public IRelayCommand<object?> OpenTriggerEventSubscriberSourceGeneratorCommand
 	{
@@ -48,10 +57,10 @@ public sealed partial class PageTriggerEventViewModel : DeclarationLinkableViewM
 			// Open and close events map the name to a field element, after-get-record events to an
 			// action element; any other event with a field throws, while an event without a field
 			// never reaches the switch.
-			var scenario = EventPublisherScenario.NewPageTriggerEvent(FSharpOption<PageTriggerEvent>.Some(this.@event), this.fieldOpt is {Value: var field} ? FSharpOption<PageEventElement>.Some(@event switch
+			var scenario = EventPublisherScenario.NewPageTriggerEvent(FSharpOption<PageTriggerEvent>.Some(this.@event), this.fieldOpt is {Value: var fieldId} ? FSharpOption<PageEventElement>.Some(@event switch
 				{
-					PageTriggerEvent.OnOpenPage or PageTriggerEvent.OnClosePage => PageEventElement.NewField(field.Name),
-					PageTriggerEvent.OnAfterGetRecord or PageTriggerEvent.OnAfterGetCurrRecord => PageEventElement.NewAction(field.Name),
+					PageTriggerEvent.OnOpenPage or PageTriggerEvent.OnClosePage => PageEventElement.NewField(fieldId.Name),
+					PageTriggerEvent.OnAfterGetRecord or PageTriggerEvent.OnAfterGetCurrRecord => PageEventElement.NewAction(fieldId.Name),
                     _ => throw new Exception($"Unexpected discriminator")
                 }) : null);
 			return EventPublisherCommands.CreateScenarioCommand<object>(this.context, scenario);

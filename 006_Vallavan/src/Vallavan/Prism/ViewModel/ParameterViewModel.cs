@@ -16,6 +16,15 @@ public sealed partial class ParameterViewModel : DeclarationLinkableViewModel
 	internal Identifier identifier;
 	internal ObjectContextViewModel context;
 
+	public ParameterViewModel(ObjectContextViewModel context, Identifier identifier, TypeDefinitionViewModel paramType, ParameterEvaluation paramEval)
+	{
+		Initialize(context, OutlineNodeKind.Parameter);
+		this.context = context;
+		this.identifier = identifier;
+		this.paramType = paramType;
+		this.paramEval = paramEval;
+	}
+
 	public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
 	{
 		var context = replaceContextOpt is { } ctx ? ctx.Value : this.context;

@@ -35,13 +35,28 @@ public partial class TriggerViewModel : DeclarationLinkableViewModel
 	internal List<CodeLineViewModel> codelines;
 	internal FSharpOption<Identifier> returnIdOpt;
 
+	public TriggerViewModel(ObjectContextViewModel context, TriggerHeader header, FSharpOption<TypeDefinitionViewModel> returnTypeOpt)
+	{
+		Initialize(context, OutlineNodeKind.Trigger);
+		this.context = context;
+		this.header = header;
+		this.returnTypeOpt = returnTypeOpt;
+		this.returnIdOpt = header.ReturnType is { Value: ReturnType.NamedReturn named } ? FSharpOption<Identifier>.Some(named.Item1) : null;
+		this.annotations = new List<AnnotationViewModel>();
+		this.parameters = new List<ParameterViewModel>();
+		this.textConsts = new List<TextConstViewModel>();
+		this.variables = new List<VariableViewModel>();
+		this.usedGlobalVariables = new List<UsedGlobalVariableViewModel>();
+		this.codelines = new List<CodeLineViewModel>();
+	}
+
 	public override bool IsHeader => true;
 	public string Name => this.header.Identifier.Name;
 	public TriggerType TriggerType => TriggerType.OfName(this.header.Identifier.Name);
 	public string ReturnNameText =>
 		this.header.ReturnType is { } returnType
 			&& returnType.Value is ReturnType.NamedReturn nr
-			? nr.Item.Item1.Name
+			? nr.Item1.Name
 			: "";
 	/// <summary>
 	/// A return type can exist without a name; HasNamedReturnType and HasUnnamedReturnType split on
@@ -53,7 +68,7 @@ public partial class TriggerViewModel : DeclarationLinkableViewModel
 	/// Without a return type an empty default Style is returned, so bindings always receive a
 	/// non-null value.
 	/// </summary>
-	public Style ReturnVariableStyle => this.returnTypeOpt is { Value: var returnType } ? GetReturnVariableStyle(returnType.TypeDefinition.IsControlType_) : new();
+	public Style ReturnVariableStyle => this.returnTypeOpt is { Value: var returnType } ? KnownStyles.GetReturnVariableStyle(returnType.TypeDefinition.IsEntityType_TypeDefinition) : new();
 	public bool HasUnnamedReturnType => this.returnTypeOpt != null && this.returnIdOpt == null;
 	/// <summary>
 	/// Falls back to an empty TextBlock so the view always has an element to host.
@@ -190,7 +205,7 @@ public partial class TriggerViewModel : DeclarationLinkableViewModel
 	/// </summary>
 	public FSharpOption<DeclarationReference> ReturnDeclarationReference =>
 		this.returnIdOpt is not { Value: var returnId } ? null :
-		FSharpOption<DeclarationReference>.Some(DeclarationReference.NewExternalReference(this.context.Q(this.context.jkw), DeclarationReference.NewReturnDeclarationReference(new TypedIdentifier(returnId, this.returnTypeOpt.Value.TypeDefinition), ReturnKind.Trigger)));
+		FSharpOption<DeclarationReference>.Some(Vallavan.Semantics.DeclarationReference.NewExternalReference(this.context.Q(this.context.jkw), Vallavan.Semantics.DeclarationReference.NewReturnDeclarationReference(new TypedIdentifier(returnId, this.returnTypeOpt.Value.TypeDefinition), ReturnKind.Trigger)));
 
 	public override FeatureCommand FindUsagesCommand =>
 		this.DefaultSearchCommand(NodeLabel.Trigger, SearchKind.FindUsages, base.DeclarationReference, null, null);

@@ -147,8 +147,8 @@ namespace Vallavan.Prism.ViewModel
                 CommandArgumentStatus argumentStatus(object item)
                 {
                     if (declarationReference != null)
-                        return CommandArgumentStatus.Validated;
-                    return CommandArgumentStatus.NotValidated;
+                        return CommandArgumentStatus.Enabled;
+                    return CommandArgumentStatus.NewConditionFailure("The variable has no declaration to search for.");
                 }
                 PrismFeature findVariableUsages = PrismFeature.FindVariableUsages;
                 // The command is gated by the FindVariableUsages feature; the last two optional
@@ -283,7 +283,7 @@ namespace Vallavan.Prism.ViewModel
             {
                 FieldClass current = this.fieldClass;
                 FieldClass flowField = FieldClass.FlowField;
-                bool result = current.Equals(flowField, LanguagePrimitives.GenericEqualityComparer);
+                bool result = current == flowField;
                 return result;
 
             }
@@ -294,7 +294,7 @@ namespace Vallavan.Prism.ViewModel
             {
                 FieldClass current = this.fieldClass;
                 FieldClass flowFilter = FieldClass.FlowFilter;
-                bool result = current.Equals(flowFilter, LanguagePrimitives.GenericEqualityComparer);
+                bool result = current == flowFilter;
                 return result;
 
             }
@@ -580,9 +580,9 @@ namespace Vallavan.Prism.ViewModel
                 FSharpList<FieldViewModel> fields = this_.Fields;
                 if (!fields.IsEmpty)
                 {
-                    status = CommandArgumentStatus.Validated;
+                    status = CommandArgumentStatus.Enabled;
                 }
-                else status = CommandArgumentStatus.NotValidated;
+                else status = CommandArgumentStatus.NewConditionFailure("The field group has no fields.");
                 return status;
             }
             FeatureCommand result = FeatureCommand.New(feature_, FuncConvert.FromFunc<object, Unit>(commandAction), FSharpOption<FSharpFunc<object, CommandArgumentStatus>>.Some(FuncConvert.FromFunc<object, CommandArgumentStatus>(argumentStatus)), null, null);

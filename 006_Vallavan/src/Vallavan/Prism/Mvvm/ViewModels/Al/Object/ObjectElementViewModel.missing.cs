@@ -1,5 +1,6 @@
 using System;
 using Microsoft.FSharp.Core;
+using Vallavan.Basis;
 using Vallavan.Graph;
 using Vallavan.License;
 using Vallavan.Semantics;
@@ -33,5 +34,24 @@ public abstract partial class ObjectElementViewModel
 			throw new InvalidOperationException($"The search matrix has no feature for {nodeLabel} and {searchKind}.");
 		}
 		return command.Value;
+	}
+
+	internal LazyViewModel visualNodePath;
+
+	/// <summary>
+	/// The element's node path as the path bar shows it, built the first time it is read (which
+	/// also counts the path as shown).
+	/// </summary>
+	public virtual LazyViewModel VisualNodePath => visualNodePath ??= new LazyViewModel(() =>
+	{
+		OnVisualNodePathShown();
+		return NodePathTranslation.toViewModel(MemoryManagement.Deref<WorkspaceViewModel>(context.workspace).Context, context.nodePath, false);
+	});
+
+	/// <summary>Drops the built path (a search has run on the element), so the next read builds it anew.</summary>
+	public void RefreshVisualNodePath(object args)
+	{
+		visualNodePath = null;
+		RaisePropertyChanged(nameof(VisualNodePath));
 	}
 }
