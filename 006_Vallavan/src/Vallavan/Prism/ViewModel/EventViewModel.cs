@@ -36,6 +36,33 @@ public sealed partial class EventViewModel : DeclarationLinkableViewModel
 	/// <summary>An event heads its annotations and parameters, as a procedure does.</summary>
 	public override bool IsHeader => true;
 
+	/// <summary>Rebuilds the children (the annotations when they are shown structured, then the parameters) when something was added.</summary>
+	public void Snapshot()
+	{
+		if (this.cached)
+			return;
+		this.ClearChildren();
+		if (this.UseStructuredAnnotations)
+			this.WriteDeclarations(this.annotations);
+		this.WriteDeclarations(this.parameters);
+		this.cached = true;
+	}
+
+	public void AddAnnotation(AnnotationViewModel item)
+	{
+		this.annotations.Add(item);
+		item.IsStructured = this.UseStructuredAnnotations;
+		this.cached = false;
+	}
+
+	public void AddParameter(ParameterViewModel item)
+	{
+		this.parameters.Add(item);
+		this.cached = false;
+	}
+
+	public string Name => this.name;
+
 	public override void Outline(OutlineWriter writer)
 	{
 		writer.StartWriteOutline(this.context, OutlineDescriptor, this);

@@ -70,7 +70,7 @@ namespace Vallavan.Prism.ViewModel
         /// </summary>
         public static IRelayCommand<T> CreateCommand<T>(ObjectContextViewModel context, [OptionalArgument] FSharpOption<TriggerEvent> triggerEvent)
         {
-            var objectType = context.workspace.Value.Context.Symbols.Object(context.objectReference).ObjectType;
+            var objectType = context.workspace.Value.Context.Symbols.Object(context.objectId).ObjectType;
 
             FSharpValueOption<EventPublisherScenario> scenarioOpt;
             switch (objectType)
@@ -121,7 +121,7 @@ namespace Vallavan.Prism.ViewModel
     /// Snapshot rebuilds derived state from them.
     /// </summary>
     [Serializable]
-    public sealed class ObjectViewModel : DeclarationLinkableViewModel, IAsyncDisposable
+    public sealed partial class ObjectViewModel : DeclarationLinkableViewModel, IAsyncDisposable
     {
         public override bool IsHeader { get => false; }
 
@@ -144,7 +144,7 @@ namespace Vallavan.Prism.ViewModel
             OutlineResult doc = writer.Output;
             string type = reference.ObjectType.ToString();
 
-            return ExploreOutlineViewModel.New(context.workspace.Value.Context, title, viewSettings, type, () => doc);
+            return ExploreOutlineViewModel.New(context.workspace.Value.Context, title, viewSettings, type, FSharpFunc<Tuple<ObjectViewSettingsViewModel, ILogger>, OutlineResult>.FromConverter(_ => doc));
         }
 
         internal List<TopViewModel> tops;
@@ -213,7 +213,7 @@ namespace Vallavan.Prism.ViewModel
         /// section of that kind.
         /// </summary>
         public FSharpOption<TopViewModel> GetDeclarationTitle(OutlineNodeKind outlineType) =>
-            SeqModule.TryFind(FSharpFunc<TopViewModel, bool>.FromConverter(x => x.outlineType == outlineType), this.tops);
+            SeqModule.TryFind(FSharpFunc<TopViewModel, bool>.FromConverter(x => x.OutlineType.Equals(outlineType)), this.tops);
 
         public void GoToDeclarationTitle(OutlineNodeKind outlineType)
         {
@@ -229,7 +229,7 @@ namespace Vallavan.Prism.ViewModel
             var title = x2.Value;
 
             // Telemetry is recorded only when a matching section title exists.
-            FeatureTelemetry.Trigger(TelemetryEventKind.GoToShortcut, FSharpOption<Vallavan.Workspace.WorkspaceId>.Some(context.workspace.Value.Context.Id));
+            FeatureTelemetry.Trigger(TelemetryEventKind.GoToShortcut, FSharpOption<Vallavan.Workspace.WorkspaceId>.Some(context.workspace.Value.Context.Id), null, null);
 
             // IsNavigating is true only while the selection is assigned. Handlers reacting to the
             // selection change can tell it came from a shortcut.
@@ -696,7 +696,11 @@ namespace Vallavan.Prism.ViewModel
         /// Disposal is delegated to the usage tracker. The callback passed returns a null task.
         /// </summary>
         ValueTask IAsyncDisposable.DisposeAsync() => usage.DisposeAsync(
-            FSharpFunc<Unit, Task>.FromConverter(_ => null),
+            FSharpFunc<Unit, Task<Unit>>.FromConverter(async _ =>
+            {
+                await new global::Prism.Core.Closures.Container.DisposeObjectView(this).Invoke(null);
+                return null;
+            }),
             null
         );
     }
@@ -813,9 +817,9 @@ namespace Vallavan.Prism.ViewModel
         /// </summary>
         public void Dereference([OptionalArgument] FSharpOption<Link> sourceLink)
         {
-            var itinerary = new LinkNavigationOptions(link: this.link, sourceLink: sourceLink);
+            var itinerary = new LinkNavigationOptions(this.link, sourceLink, null);
 
-            this.context.workspace.Value.Context.Navigator.GoTo(itinerary);
+            this.context.workspace.Value.Context.NavigateToLink(itinerary);
         }
 
         public IRelayCommand<object> NavigateCommand => Command.Sync<object>(x => this.Dereference(null), null);

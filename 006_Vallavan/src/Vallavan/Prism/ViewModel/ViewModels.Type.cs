@@ -1,5 +1,6 @@
 namespace Vallavan.Prism.ViewModel;
 
+using Vallavan.Basis;
 using System;
 using System.Collections.Generic;
 using System.Windows;
