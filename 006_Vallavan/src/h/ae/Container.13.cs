@@ -28,7 +28,7 @@ namespace h.ae
                 global::Vallavan.Prism.ViewModel.WorkspaceViewModel workspace = (global::Vallavan.Prism.ViewModel.WorkspaceViewModel)context.rootWorkspace;
                 // Turns the run into a clickable declaration reference; left-click navigation
                 // follows the context's configuration.
-                global::Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.renderDeclarationReferenceUI(declRef1, workspace.Context, name, global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Semantics.Link>.Some(link), null, global::Microsoft.FSharp.Core.FSharpOption<bool>.Some(context.config.leftClickToNavigate));
+                global::Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.DecorateRun(declRef1, workspace.Context, name, global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Semantics.Link>.Some(link), null, global::Microsoft.FSharp.Core.FSharpOption<bool>.Some(context.config.leftClickToNavigate));
                 global::System.Windows.Documents.Inline inline = name;
                 // Every inline is centred on the baseline so keyword, bracket and linked runs line
                 // up in one text block.
@@ -89,7 +89,7 @@ namespace h.ae
                     // Each field gets its own link to the property declaration with that field
                     // selected, so every name navigates on its own.
                     global::Vallavan.Semantics.Link link = context.ShowInBaseObject(context.Globalize(global::Vallavan.Semantics.Link.NewPropertyLink(((global::Vallavan.Index.Snapshot.AbstractDeclarationIndexNode<global::Vallavan.Semantics.NodePath>)@this.node).Identifier, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Syntax.Identifier>.NewValueSome(fieldId))));
-                    global::Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.renderDeclarationReferenceUI(declRef, workspace.Context, name, global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Semantics.Link>.Some(link), null, global::Microsoft.FSharp.Core.FSharpOption<bool>.Some(context.config.leftClickToNavigate));
+                    global::Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.DecorateRun(declRef, workspace.Context, name, global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Semantics.Link>.Some(link), null, global::Microsoft.FSharp.Core.FSharpOption<bool>.Some(context.config.leftClickToNavigate));
                     item = name;
                     item.BaselineAlignment = global::System.Windows.BaselineAlignment.Center;
                     tcc.textBlock.Inlines.Add(item);
@@ -180,7 +180,7 @@ namespace h.ae
                     global::Vallavan.Semantics.Link link2 = context.ShowInBaseObject(context.Globalize(global::Vallavan.Semantics.Link.NewPropertyLink(@this.propertyId, @this.cf.TryField)));
                     global::Vallavan.Semantics.DeclarationReference declRef2 = declRef;
                     global::Vallavan.Prism.ViewModel.WorkspaceViewModel workspace = (global::Vallavan.Prism.ViewModel.WorkspaceViewModel)context.rootWorkspace;
-                    global::Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.renderDeclarationReferenceUI(declRef2, workspace.Context, run, global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Semantics.Link>.Some(link2), null, global::Microsoft.FSharp.Core.FSharpOption<bool>.Some(context.config.leftClickToNavigate));
+                    global::Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.DecorateRun(declRef2, workspace.Context, run, global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Semantics.Link>.Some(link2), null, global::Microsoft.FSharp.Core.FSharpOption<bool>.Some(context.config.leftClickToNavigate));
                     item = run;
                     item.BaselineAlignment = global::System.Windows.BaselineAlignment.Center;
                     textcontent.textBlock.Inlines.Add(item);
@@ -217,7 +217,7 @@ namespace h.ae
                 context.ShowInBaseObject(context.Globalize(global::Vallavan.Semantics.Link.NewConditionLink(@this.field, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Syntax.Identifier>.ValueNone)));
                 global::Vallavan.Semantics.DeclarationReference declRef1 = declRef;
                 global::Vallavan.Prism.ViewModel.WorkspaceViewModel workspace = (global::Vallavan.Prism.ViewModel.WorkspaceViewModel)context.rootWorkspace;
-                global::Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.renderDeclarationReferenceUI(declRef1, workspace.Context, name, global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Semantics.Link>.Some(link), null, global::Microsoft.FSharp.Core.FSharpOption<bool>.Some(context.config.leftClickToNavigate));
+                global::Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.DecorateRun(declRef1, workspace.Context, name, global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Semantics.Link>.Some(link), null, global::Microsoft.FSharp.Core.FSharpOption<bool>.Some(context.config.leftClickToNavigate));
                 global::System.Windows.Documents.Inline inline = name;
                 inline.BaselineAlignment = global::System.Windows.BaselineAlignment.Center;
                 tcc.textBlock.Inlines.Add(inline);

@@ -108,7 +108,7 @@ internal sealed class QueryColumnHeader : FSharpFunc<Unit, UIElement>
             Link link = Typex_DeclarationReference_Link.ToLink(@this.globalDeclRef, workspace.Context.Symbols);
             var fieldRun = new Run(field.Name);
             Typex_UI_Skin.ApplyStyle(fieldRun, HeaderElement.Identifier);
-            DeclarationReferenceExtensions.Anchor(fieldDeclRef, workspace.Context, fieldRun, FSharpOption<Link>.Some(link), null, FSharpOption<bool>.Some(@this.context.options.leftClickToNavigate));
+            DeclarationReferenceExtensions.DecorateRun(fieldDeclRef, workspace.Context, fieldRun, FSharpOption<Link>.Some(link), null, FSharpOption<bool>.Some(@this.context.options.leftClickToNavigate));
             inline = fieldRun;
             inline.BaselineAlignment = BaselineAlignment.Center;
             container.textBlock.Inlines.Add(inline);
@@ -149,7 +149,7 @@ internal sealed class QueryFilterHeader : FSharpFunc<Unit, UIElement>
         Link link = Typex_DeclarationReference_Link.ToLink(@this.globalDeclRef, workspace.Context.Symbols);
         var fieldRun = new Run(@this.field.Name);
         Typex_UI_Skin.ApplyStyle(fieldRun, HeaderElement.Identifier);
-        DeclarationReferenceExtensions.Anchor(fieldDeclRef, workspace.Context, fieldRun, FSharpOption<Link>.Some(link), null, FSharpOption<bool>.Some(@this.context.options.leftClickToNavigate));
+        DeclarationReferenceExtensions.DecorateRun(fieldDeclRef, workspace.Context, fieldRun, FSharpOption<Link>.Some(link), null, FSharpOption<bool>.Some(@this.context.options.leftClickToNavigate));
         inline = fieldRun;
         inline.BaselineAlignment = BaselineAlignment.Center;
         container.textBlock.Inlines.Add(inline);
@@ -311,7 +311,7 @@ internal sealed class TableRelationHeader : FSharpFunc<Unit, UIElement>
             WorkspaceViewModel workspace = MemoryManagement.Deref<WorkspaceViewModel>(context.workspaceRef);
             DeclarationReference fieldDeclRef = SemanticAnalysis.ResolveFieldIdentifier(context.nodePath, field, workspace.Context.Symbols);
             Link fieldLink = @this.context.ShowInBaseObject(@this.context.Globalize(Link.NewTableRelationLink(analysis.LocalTableId, FSharpValueOption<Identifier>.NewValueSome(field))));
-            DeclarationReferenceExtensions.Anchor(fieldDeclRef, workspace.Context, fieldRun, FSharpOption<Link>.Some(fieldLink), null, FSharpOption<bool>.Some(@this.context.options.leftClickToNavigate));
+            DeclarationReferenceExtensions.DecorateRun(fieldDeclRef, workspace.Context, fieldRun, FSharpOption<Link>.Some(fieldLink), null, FSharpOption<bool>.Some(@this.context.options.leftClickToNavigate));
             inline = fieldRun;
             inline.BaselineAlignment = BaselineAlignment.Center;
             container.textBlock.Inlines.Add(inline);
@@ -379,7 +379,7 @@ internal sealed partial class FieldListPropertyFieldRun : FSharpFunc<Identifier,
         // The property link names both the node and the field, so each field in the list gets its
         // own target.
         Link link = @this.context.ShowInBaseObject(@this.context.Globalize(Link.NewPropertyLink(@this.node.Identifier, FSharpValueOption<Identifier>.NewValueSome(field))));
-        DeclarationReferenceExtensions.Anchor(fieldDeclRef, workspace.Context, run, FSharpOption<Link>.Some(link), null, FSharpOption<bool>.Some(@this.context.options.leftClickToNavigate));
+        DeclarationReferenceExtensions.DecorateRun(fieldDeclRef, workspace.Context, run, FSharpOption<Link>.Some(link), null, FSharpOption<bool>.Some(@this.context.options.leftClickToNavigate));
         return run;
     }
 }

@@ -123,7 +123,7 @@ namespace Vallavan.Prism
 
                     // Code appearance turns the run into a navigable reference;
                     // leftClickToNavigate decides whether a plain click navigates.
-                    DeclarationReferenceExtensions.ApplyCodeAppearance(DeclarationReference.NewObjectReference(r), MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context, controlRefInline, @this.GetLink(), null, FSharpOption<bool>.Some(@this.context.settings.leftClickToNavigate));
+                    DeclarationReferenceExtensions.DecorateRun(DeclarationReference.NewObjectReference(r), MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context, controlRefInline, @this.GetLink(), null, FSharpOption<bool>.Some(@this.context.settings.leftClickToNavigate));
                 }
 
                 return outerInlines.textBlock;
@@ -179,7 +179,7 @@ namespace Vallavan.Prism
                 var moveActionInline = new Run(@this.referencedActionId.Name);
                 // The referenced action is resolved relative to this node's path, so the same
                 // action name resolves to different targets on different pages.
-                DeclarationReferenceExtensions.ApplyCodeAppearance(
+                DeclarationReferenceExtensions.DecorateRun(
                         SemanticAnalysis.Combine(@this.context.nodePath, @this.referencedActionId, MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context.Symbols),
                         MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context, moveActionInline, @this.GetLink(), null, FSharpOption<bool>.Some(@this.context.settings.leftClickToNavigate));
                 moveActionInline.BaselineAlignment = BaselineAlignment.Center;
@@ -229,7 +229,7 @@ namespace Vallavan.Prism
                 var anchorLinkInline = new Run(@this.anchorId.Name);
                 // The anchor is resolved against the current node path; if it cannot be resolved
                 // the run keeps its text but navigation depends on what Combine returns.
-                DeclarationReferenceExtensions.ApplyCodeAppearance(
+                DeclarationReferenceExtensions.DecorateRun(
                         SemanticAnalysis.Combine(@this.context.nodePath, @this.anchorId, MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context.Symbols),
                         MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context, anchorLinkInline, @this.GetLink(), null, FSharpOption<bool>.Some(@this.context.settings.leftClickToNavigate));
                 anchorLinkInline.BaselineAlignment = BaselineAlignment.Center;
@@ -271,7 +271,7 @@ namespace Vallavan.Prism
                 var anchorLinkInline = new Run(@this.actionId.Name);
                 // Resolved like the control anchor above, using the modified action's id under
                 // this node's path.
-                DeclarationReferenceExtensions.ApplyCodeAppearance(
+                DeclarationReferenceExtensions.DecorateRun(
                         SemanticAnalysis.Combine(@this.context.nodePath, @this.actionId, MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context.Symbols),
                         MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context, anchorLinkInline, @this.GetLink(), null, FSharpOption<bool>.Some(@this.context.settings.leftClickToNavigate));
                 anchorLinkInline.BaselineAlignment = BaselineAlignment.Center;
@@ -318,7 +318,7 @@ namespace Vallavan.Prism
                 // A view modification has no separate label: the header is only the linked view
                 // name, with no context menu of its own.
                 var nameInline = new Run(@this.viewId.Name);
-                DeclarationReferenceExtensions.ApplyCodeAppearance(
+                DeclarationReferenceExtensions.DecorateRun(
                         SemanticAnalysis.Combine(@this.context.nodePath, @this.viewId, MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context.Symbols),
                         MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context, nameInline, @this.GetLink(), null, FSharpOption<bool>.Some(@this.context.settings.leftClickToNavigate));
                 nameInline.BaselineAlignment = BaselineAlignment.Center;

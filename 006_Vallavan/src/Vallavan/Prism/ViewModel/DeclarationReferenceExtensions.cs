@@ -14,6 +14,8 @@ using Vallavan.Services;
 using System.ComponentModel;
 using Microsoft.FSharp.Control;
 using System.Reactive.Linq;
+using Vallavan.Index.Symbol;
+using Vallavan.Prism.Mvvm.ViewModels.Async;
 
 namespace Vallavan.Prism.ViewModel
 {
@@ -25,7 +27,7 @@ namespace Vallavan.Prism.ViewModel
         /// </summary>
         public static void DecorateRun(this DeclarationReference @this, IMemorySafeWorkspaceService context, Run run, [OptionalArgument] FSharpOption<Link> sourceLink, [OptionalArgument] FSharpOption<DeclarationReference> secondaryDeclRef, [OptionalArgument] FSharpOption<bool> navigate)
         {
-            run.ToolTip = Typex_Map_AsyncValueViewModel.toValueViewModel(context.GetDeclarationPathUiAsync(@this, secondaryDeclRef, null), null);
+            run.ToolTip = AsyncValueViewModel.Of(context.GetDeclarationPathUiAsync(@this, secondaryDeclRef, null));
 
             Colorize(@this, run);
 
@@ -66,7 +68,7 @@ namespace Vallavan.Prism.ViewModel
 
             var tt = new TextBlock();
             var tn = new Run(type);
-            Typex_UI_Skin.Colorize(tn, Skin.Header.TextElement.Subtitle);
+            Typex_UI_Skin.ApplySkin(tn, Skin.Header.TextElement.Subtitle);
             tt.Inlines.Add(tn);
 
             var tb = new TextBlock();
@@ -74,9 +76,9 @@ namespace Vallavan.Prism.ViewModel
 
             if (resolvable is not null)
             {
-                var definition = Typex_TypeDefinition.FriendlyName(resolvable.Value, context.Symbols);
+                var definition = resolvable.Value.ToString();
                 var del = new Run(" → ");
-                Typex_UI_Skin.Colorize(del, WorkspaceQuery.CodeKind.Operator);
+                Typex_UI_Skin.ApplySkin(del, Vallavan.Services.WorkspaceQuery.CodeKind.Operator);
 
                 // The arrow is only shown between a non-empty name and the definition.
                 if (declarationName is null || declarationName.Length != 0)
@@ -126,7 +128,7 @@ namespace Vallavan.Prism.ViewModel
             else if(secondaryDeclRef is not null)
             {
                 var bogusSep = new TextBlock(new Run(""));
-                string exc = secondaryDeclRef.Value is DeclarationReference.UnresolvableReference ns ? ns.Item2.Message : "";
+                string exc = secondaryDeclRef.Value is DeclarationReference.UnresolvableReference ns ? ns.Item : "";
                 var bogusLog = new TextBlock(new Run(exc + ""));
                 sp.Children.Add(bogusSep);
                 sp.Children.Add(bogusLog);
@@ -134,9 +136,9 @@ namespace Vallavan.Prism.ViewModel
 
             // The module description appears only when both the module id and its descriptor are
             // found.
-            if (moduleId is not null)
+            if (moduleId.IsSome)
             {
-                var moduleDesc = ObjectReferenceFormatting.tryModuleDescriptor(moduleId.Value, context.Symbols);
+                var moduleDesc = tryModuleDescriptor(moduleId.Value, context.Symbols);
                 if (moduleDesc is not null)
                 {
                     var moduleDescText = moduleDesc.Value;

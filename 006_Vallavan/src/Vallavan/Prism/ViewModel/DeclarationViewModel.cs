@@ -504,7 +504,7 @@ namespace Vallavan.Prism.ViewModel
                 var linkRun = new Run(Vallavan.Syntax.Extensions.ToFormatted(identifier));
 
                 var reference =
-                    SemanticAnalysis.ResolveDeclarationReference(
+                    SemanticAnalysis.resolveIdentifier(
                         context.NodePath,
                         identifier,
                         deref(context.WorkspaceCache).Context.Symbols);
@@ -514,7 +514,7 @@ namespace Vallavan.Prism.ViewModel
                         context.Globalize(
                             Link.NewConditionLink(identifier, FSharpValueOption<Identifier>.ValueNone)));
 
-                DeclarationReferenceExtensions.AttachNavigation(
+                DeclarationReferenceExtensions.DecorateRun(
                     reference,
                     deref(context.WorkspaceCache).Context,
                     linkRun,
