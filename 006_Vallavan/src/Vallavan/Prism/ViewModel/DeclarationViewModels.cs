@@ -14,6 +14,14 @@ namespace Vallavan.Prism.ViewModel {
   [global::Microsoft.FSharp.Core.Sealed]
   [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
   public sealed partial class AddColumnsReportChangeViewModel : ReportDataItemChangeViewModel {
+        public AddColumnsReportChangeViewModel(ObjectContextViewModel context, Identifier anchorId)
+        {
+            Initialize(context, OutlineNodeKind.ReportAddColumns);
+            this.context = context;
+            this.anchorId = anchorId;
+            this.columns = new List<ReportColumnViewModel>();
+        }
+
     internal ObjectContextViewModel context;
 
     internal Identifier anchorId;
@@ -116,6 +124,15 @@ namespace Vallavan.Prism.ViewModel {
   [global::Microsoft.FSharp.Core.Sealed]
   [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
   public sealed partial class AddDataItemsReportChangeViewModel : ReportDataItemChangeViewModel {
+        public AddDataItemsReportChangeViewModel(ObjectContextViewModel context, Identifier anchorId, Positioning positioning)
+        {
+            Initialize(context, OutlineNodeKind.ReportAddDataItems);
+            this.context = context;
+            this.anchorId = anchorId;
+            this.positioning = positioning;
+            this.dataItems = new List<ReportDataItemViewModel>();
+        }
+
     internal Positioning positioning;
 
     internal ObjectContextViewModel context;
@@ -221,6 +238,15 @@ namespace Vallavan.Prism.ViewModel {
   [global::Microsoft.FSharp.Core.Sealed]
   [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
   public sealed partial class ModifyDataSetItemReportChangeViewModel : ReportDataItemChangeViewModel {
+        public ModifyDataSetItemReportChangeViewModel(ObjectContextViewModel context, Identifier anchorId)
+        {
+            Initialize(context, OutlineNodeKind.ReportModifyDataItem);
+            this.context = context;
+            this.anchorId = anchorId;
+            this.properties = new List<PropertyViewModel>();
+            this.triggers = new List<TriggerViewModel>();
+        }
+
     internal ObjectContextViewModel context;
 
     internal Identifier anchorId;
@@ -322,6 +348,19 @@ namespace Vallavan.Prism.ViewModel {
   [global::Microsoft.FSharp.Core.Sealed]
   [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
   public sealed partial class QueryDataItemViewModel : DeclarationLinkableViewModel {
+        public QueryDataItemViewModel(ObjectContextViewModel context, DeclarationReference globalDeclRef, Identifier identifier, ObjectReference oref)
+        {
+            Initialize(context, OutlineNodeKind.QueryDataItem);
+            this.context = context;
+            this.globalDeclRef = globalDeclRef;
+            this.identifier = identifier;
+            this.oref = oref;
+            this.properties = new List<PropertyViewModel>();
+            this.columns = new List<QueryColumnViewModel>();
+            this.filters = new List<QueryFilterViewModel>();
+            this.subitems = new List<QueryDataItemViewModel>();
+        }
+
     internal ObjectReference oref;
 
     internal Identifier identifier;
@@ -457,6 +496,19 @@ namespace Vallavan.Prism.ViewModel {
   [global::Microsoft.FSharp.Core.Sealed]
   [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
   public sealed partial class QueryColumnViewModel : DeclarationLinkableViewModel {
+        public QueryColumnViewModel(ObjectContextViewModel context, DeclarationReference globalDeclRef, Identifier identifier, ObjectReference dataItemTable, FSharpOption<Identifier> fieldOpt, bool enabled, ObsoleteState obsoleteState)
+        {
+            Initialize(context, OutlineNodeKind.QueryColumn);
+            this.context = context;
+            this.globalDeclRef = globalDeclRef;
+            this.identifier = identifier;
+            this.dataItemTable = dataItemTable;
+            this.fieldOpt = fieldOpt;
+            this.enabled = enabled;
+            this.obsoleteState = obsoleteState;
+            this.properties = new List<PropertyViewModel>();
+        }
+
     internal ObsoleteState obsoleteState;
 
     internal Identifier identifier;
@@ -572,6 +624,19 @@ namespace Vallavan.Prism.ViewModel {
   [global::Microsoft.FSharp.Core.Sealed]
   [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
   public sealed partial class QueryFilterViewModel : DeclarationLinkableViewModel {
+        public QueryFilterViewModel(ObjectContextViewModel context, DeclarationReference globalDeclRef, Identifier identifier, ObjectReference dataItemTable, Identifier @field, bool enabled, ObsoleteState obsoleteState)
+        {
+            Initialize(context, OutlineNodeKind.QueryFilter);
+            this.context = context;
+            this.globalDeclRef = globalDeclRef;
+            this.identifier = identifier;
+            this.dataItemTable = dataItemTable;
+            this.@field = @field;
+            this.enabled = enabled;
+            this.obsoleteState = obsoleteState;
+            this.properties = new List<PropertyViewModel>();
+        }
+
     internal ObsoleteState obsoleteState;
 
     internal Identifier identifier;

@@ -14,6 +14,17 @@ namespace Vallavan.Prism.ViewModel
     /// </summary>
     public sealed partial class ReportExtensionRequestPageViewModel : DeclarationLinkableViewModel
     {
+        public ReportExtensionRequestPageViewModel(ObjectContextViewModel context)
+        {
+            Initialize(context, OutlineNodeKind.ReportExtensionRequestPage);
+            this.context = context;
+            this.triggers = new List<TriggerViewModel>();
+            this.variables = new List<VariableViewModel>();
+            this.procedures = new List<ProcedureViewModel>();
+            this.controlChanges = new List<ControlChangeViewModel>();
+            this.actionChanges = new List<ActionChangeViewModel>();
+        }
+
         internal ObjectContextViewModel context;
         internal List<TriggerViewModel> triggers;
         internal List<VariableViewModel> variables;
@@ -95,6 +106,18 @@ namespace Vallavan.Prism.ViewModel
     /// </summary>
     public sealed partial class PageControlAreaViewModel : PageControlViewModel
     {
+        public PageControlAreaViewModel(ObjectContextViewModel context, DeclarationReference globalDeclRef, Identifier identifier)
+        {
+            Initialize(context, OutlineNodeKind.PageControlArea);
+            this.context = context;
+            this.globalDeclRef = globalDeclRef;
+            this.identifier = identifier;
+            this.properties = new List<PropertyViewModel>();
+            this.controls = new List<PageControlViewModel>();
+            ((PageControlViewModel)this).identifier = identifier;
+            ((PageControlViewModel)this).appliedMoves = new ObservableCollection<AppliedMoveControlChangeViewModel>();
+        }
+
         internal Identifier identifier;
         internal DeclarationReference globalDeclRef;
         internal ObjectContextViewModel context;
@@ -123,6 +146,19 @@ namespace Vallavan.Prism.ViewModel
     /// </summary>
     public sealed partial class LabelControlViewModel : PageControlViewModel
     {
+        public LabelControlViewModel(ObjectContextViewModel context, DeclarationReference globalDeclRef, Identifier identifier, bool enabled, ObsoleteState obsoleteState)
+        {
+            Initialize(context, OutlineNodeKind.PageLabel);
+            this.context = context;
+            this.globalDeclRef = globalDeclRef;
+            this.identifier = identifier;
+            this.enabled = enabled;
+            this.obsoleteState = obsoleteState;
+            this.properties = new List<PropertyViewModel>();
+            ((PageControlViewModel)this).identifier = identifier;
+            ((PageControlViewModel)this).appliedMoves = new ObservableCollection<AppliedMoveControlChangeViewModel>();
+        }
+
         internal ObsoleteState obsoleteState;
         internal Identifier identifier;
         internal DeclarationReference globalDeclRef;
@@ -150,6 +186,23 @@ namespace Vallavan.Prism.ViewModel
     /// </summary>
     public sealed partial class FieldControlViewModel : PageControlViewModel
     {
+        public FieldControlViewModel(ObjectContextViewModel context, DeclarationReference globalDeclRef, Identifier identifier, bool enabled, ObsoleteState obsoleteState)
+        {
+            Initialize(context, OutlineNodeKind.PageField);
+            this.context = context;
+            this.globalDeclRef = globalDeclRef;
+            this.identifier = identifier;
+            this.enabled = enabled;
+            this.obsoleteState = obsoleteState;
+            this.properties = new List<PropertyViewModel>();
+            this.tableRelations = new List<TableRelationViewModel>();
+            this.triggers = new List<TriggerViewModel>();
+            this.pageTriggerEvents = new List<PageTriggerEventViewModel>();
+            this.codeLines = new List<CodeLineViewModel>();
+            ((PageControlViewModel)this).identifier = identifier;
+            ((PageControlViewModel)this).appliedMoves = new ObservableCollection<AppliedMoveControlChangeViewModel>();
+        }
+
         internal ObsoleteState obsoleteState;
         internal Identifier identifier;
         internal DeclarationReference globalDeclRef;
@@ -181,6 +234,20 @@ namespace Vallavan.Prism.ViewModel
     /// </summary>
     public sealed partial class ChartPartControlViewModel : PageControlViewModel
     {
+        public ChartPartControlViewModel(ObjectContextViewModel context, DeclarationReference globalDeclRef, Identifier identifier, Identifier chartPartType, bool enabled, ObsoleteState obsoleteState)
+        {
+            Initialize(context, OutlineNodeKind.PageChartPart);
+            this.context = context;
+            this.globalDeclRef = globalDeclRef;
+            this.identifier = identifier;
+            this.chartPartType = chartPartType;
+            this.enabled = enabled;
+            this.obsoleteState = obsoleteState;
+            this.properties = new List<PropertyViewModel>();
+            ((PageControlViewModel)this).identifier = identifier;
+            ((PageControlViewModel)this).appliedMoves = new ObservableCollection<AppliedMoveControlChangeViewModel>();
+        }
+
         internal ObsoleteState obsoleteState;
         internal Identifier identifier;
         internal DeclarationReference globalDeclRef;
@@ -209,6 +276,22 @@ namespace Vallavan.Prism.ViewModel
     /// </summary>
     public sealed partial class PageGroupControlViewModel : PageControlViewModel
     {
+        public PageGroupControlViewModel(ObjectContextViewModel context, PageGroupKind kind, DeclarationReference globalDeclRef, Identifier identifier, bool enabled, ObsoleteState obsoleteState)
+        {
+            Initialize(context, OutlineNodeKind.PageControlGroup);
+            this.context = context;
+            this.kind = kind;
+            this.globalDeclRef = globalDeclRef;
+            this.identifier = identifier;
+            this.enabled = enabled;
+            this.obsoleteState = obsoleteState;
+            this.properties = new List<PropertyViewModel>();
+            this.controls = new List<PageControlViewModel>();
+            this.actions = new List<BasePageActionViewModel>();
+            ((PageControlViewModel)this).identifier = identifier;
+            ((PageControlViewModel)this).appliedMoves = new ObservableCollection<AppliedMoveControlChangeViewModel>();
+        }
+
         internal ObsoleteState obsoleteState;
         internal PageGroupKind kind;
         internal Identifier identifier;
@@ -245,6 +328,20 @@ namespace Vallavan.Prism.ViewModel
     /// </summary>
     public sealed partial class SystemPartControlViewModel : PageControlViewModel
     {
+        public SystemPartControlViewModel(ObjectContextViewModel context, DeclarationReference globalDeclRef, Identifier identifier, Identifier systemPartType, bool enabled, ObsoleteState obsoleteState)
+        {
+            Initialize(context, OutlineNodeKind.PageSystemPart);
+            this.context = context;
+            this.globalDeclRef = globalDeclRef;
+            this.identifier = identifier;
+            this.systemPartType = systemPartType;
+            this.enabled = enabled;
+            this.obsoleteState = obsoleteState;
+            this.properties = new List<PropertyViewModel>();
+            ((PageControlViewModel)this).identifier = identifier;
+            ((PageControlViewModel)this).appliedMoves = new ObservableCollection<AppliedMoveControlChangeViewModel>();
+        }
+
         internal Identifier systemPartType;
         internal ObsoleteState obsoleteState;
         internal Identifier identifier;
@@ -326,6 +423,20 @@ namespace Vallavan.Prism.ViewModel
     /// </summary>
     public sealed partial class PagePartViewModel : PageControlViewModel
     {
+        public PagePartViewModel(ObjectContextViewModel context, DeclarationReference globalDeclRef, Identifier identifier, ObjectReferenceViewModel partRef, bool enabled, ObsoleteState obsoleteState)
+        {
+            Initialize(context, OutlineNodeKind.PagePart);
+            this.context = context;
+            this.globalDeclRef = globalDeclRef;
+            this.identifier = identifier;
+            this.partRef = partRef;
+            this.enabled = enabled;
+            this.obsoleteState = obsoleteState;
+            this.properties = new List<PropertyViewModel>();
+            ((PageControlViewModel)this).identifier = identifier;
+            ((PageControlViewModel)this).appliedMoves = new ObservableCollection<AppliedMoveControlChangeViewModel>();
+        }
+
         internal ObjectReferenceViewModel partRef;
         internal ObsoleteState obsoleteState;
         internal Identifier identifier;
@@ -396,6 +507,20 @@ namespace Vallavan.Prism.ViewModel
     /// </summary>
     public sealed partial class PageUserControlViewModel : PageControlViewModel
     {
+        public PageUserControlViewModel(ObjectContextViewModel context, DeclarationReference globalDeclRef, Identifier identifier, string controlRefName, ObjectReferenceViewModel controlRef)
+        {
+            Initialize(context, OutlineNodeKind.PageUserControl);
+            this.context = context;
+            this.globalDeclRef = globalDeclRef;
+            this.identifier = identifier;
+            this.controlRefName = controlRefName;
+            this.controlRef = controlRef;
+            this.properties = new List<PropertyViewModel>();
+            this.triggers = new List<TriggerViewModel>();
+            ((PageControlViewModel)this).identifier = identifier;
+            ((PageControlViewModel)this).appliedMoves = new ObservableCollection<AppliedMoveControlChangeViewModel>();
+        }
+
         internal Identifier identifier;
         internal DeclarationReference globalDeclRef;
         internal string controlRefName;

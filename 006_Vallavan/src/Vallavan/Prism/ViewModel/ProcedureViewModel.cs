@@ -141,7 +141,7 @@ namespace Vallavan.Prism.ViewModel
             if (this.codelines.Count > 0)
             {
                 CodeBlockViewModel block = new CodeBlockViewModel(this.context, this.codelines);
-                block.AddChildren<CodeLineViewModel>(this.codelines);
+                block.AddChildren(this.codelines);
                 this.AddChild(block);
 
                 // Property calculation starts from the first line only. The Count check above
@@ -245,9 +245,9 @@ namespace Vallavan.Prism.ViewModel
                     return null;
                 var tid = new TypedIdentifier(id.Value, this.returnType.Value.TypeDefinition);
                 return FSharpOption<DeclarationReference>.Some(
-                    DeclarationReference.NewExternalReference(
+                    Vallavan.Semantics.DeclarationReference.NewExternalReference(
                         this.context.Q(this.context.DefinedInObject),
-                        DeclarationReference.NewReturnDeclarationReference(tid, ReturnKind.Procedure)
+                        Vallavan.Semantics.DeclarationReference.NewReturnDeclarationReference(tid, ReturnKind.Procedure)
                     )
                 );
             }

@@ -23,6 +23,20 @@ namespace Vallavan.Prism.ViewModel;
 [CompilationMapping(SourceConstructFlags.ObjectType)]
 public partial class PropertyViewModel : DeclarationLinkableViewModel
 {
+        protected PropertyViewModel() { }
+
+        public PropertyViewModel(ObjectContextViewModel context, Position position, string name, string @value, SyntaxView syntaxView, FSharpOption<FSharpFunc<ObjectContextViewModel, UIElement>> generate, [OptionalArgument] FSharpOption<bool> isStringLiteral)
+        {
+            Initialize(context, OutlineNodeKind.Property);
+            this.context = context;
+            this.position = position;
+            this.name = name;
+            this.@value = @value;
+            this.syntaxView = syntaxView;
+            this.generate = generate;
+            this.isStringLiteral = isStringLiteral;
+        }
+
     internal string value;
     internal SyntaxView syntaxView;
     internal Position position;

@@ -15,6 +15,14 @@ namespace Vallavan.Prism.ViewModel
     [System.Serializable]
     public sealed partial class TypeDefinitionViewModel : ObjectElementViewModel
     {
+        public TypeDefinitionViewModel(ObjectContextViewModel context, TypeDefinitionIndexNode<NodePath> node, Link ownerLink)
+        {
+            ((ObjectElementViewModel)this).context = context;
+            this.context = context;
+            this.node = node;
+            this.ownerLink = ownerLink;
+        }
+
         internal Link ownerLink;
 
         internal TypeDefinitionIndexNode<NodePath> node;

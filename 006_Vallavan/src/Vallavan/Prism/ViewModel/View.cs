@@ -12,6 +12,15 @@ using Microsoft.FSharp.Collections;
 [Serializable]
 public sealed partial class AddViewChangeViewModel : ViewChangeViewModel
 {
+        public AddViewChangeViewModel(ObjectContextViewModel context, FSharpOption<Identifier> anchorIdOpt, Positioning positioning, FSharpList<PageViewViewModel> views)
+        {
+            Initialize(context, OutlineNodeKind.AddViews);
+            this.context = context;
+            this.anchorIdOpt = anchorIdOpt;
+            this.positioning = positioning;
+            this.views = views;
+        }
+
     internal FSharpList<PageViewViewModel> views;
     internal Positioning positioning;
     internal ObjectContextViewModel context;
@@ -150,6 +159,14 @@ public sealed partial class AddViewChangeViewModel : ViewChangeViewModel
 [Serializable]
 public sealed partial class ModifyViewChangeViewModel : ViewChangeViewModel
 {
+        public ModifyViewChangeViewModel(ObjectContextViewModel context, Identifier viewId)
+        {
+            Initialize(context, OutlineNodeKind.ModifyView);
+            this.context = context;
+            this.viewId = viewId;
+            this.properties = new List<PropertyViewModel>();
+        }
+
     internal Identifier viewId;
     internal ObjectContextViewModel context;
     internal List<PropertyViewModel> properties;
@@ -236,6 +253,15 @@ public sealed partial class ModifyViewChangeViewModel : ViewChangeViewModel
 [Serializable]
 public sealed partial class MoveViewChangeViewModel : ViewChangeViewModel
 {
+        public MoveViewChangeViewModel(ObjectContextViewModel context, FSharpOption<Identifier> anchorViewIdOpt, Positioning positioning, FSharpList<Identifier> viewsToMoveIds)
+        {
+            Initialize(context, OutlineNodeKind.MoveViews);
+            this.context = context;
+            this.anchorViewIdOpt = anchorViewIdOpt;
+            this.positioning = positioning;
+            this.viewsToMoveIds = viewsToMoveIds;
+        }
+
     internal FSharpList<Identifier> viewsToMoveIds;
     internal Positioning positioning;
     internal ObjectContextViewModel context;
@@ -337,6 +363,15 @@ public sealed partial class MoveViewChangeViewModel : ViewChangeViewModel
 [Serializable]
 public sealed partial class AnalysisViewViewModel : DeclarationLinkableViewModel
 {
+        public AnalysisViewViewModel(ObjectContextViewModel context, Vallavan.Semantics.DeclarationReference globalDeclRef, Vallavan.Syntax.Identifier identifier)
+        {
+            Initialize(context, OutlineNodeKind.AnalysisView);
+            this.context = context;
+            this.globalDeclRef = globalDeclRef;
+            this.identifier = identifier;
+            this.properties = new List<PropertyViewModel>();
+        }
+
     internal Vallavan.Syntax.Identifier identifier;
     internal Vallavan.Semantics.DeclarationReference globalDeclRef;
     internal ObjectContextViewModel context;
@@ -425,6 +460,15 @@ public sealed partial class AnalysisViewViewModel : DeclarationLinkableViewModel
 [Serializable]
 public sealed partial class AddAnalysisViewChangeViewModel : AnalysisViewChangeViewModel
 {
+        public AddAnalysisViewChangeViewModel(ObjectContextViewModel context, FSharpOption<Identifier> anchorIdOpt, Positioning positioning, FSharpList<AnalysisViewViewModel> views)
+        {
+            Initialize(context, OutlineNodeKind.AddAnalysisViews);
+            this.context = context;
+            this.anchorIdOpt = anchorIdOpt;
+            this.positioning = positioning;
+            this.views = views;
+        }
+
     internal FSharpList<AnalysisViewViewModel> views;
     internal Positioning positioning;
     internal ObjectContextViewModel context;
@@ -550,6 +594,14 @@ public sealed partial class AddAnalysisViewChangeViewModel : AnalysisViewChangeV
 [Serializable]
 public sealed partial class ModifyAnalysisViewChangeViewModel : AnalysisViewChangeViewModel
 {
+        public ModifyAnalysisViewChangeViewModel(ObjectContextViewModel context, Identifier viewId)
+        {
+            Initialize(context, OutlineNodeKind.ModifyAnalysisView);
+            this.context = context;
+            this.viewId = viewId;
+            this.properties = new List<PropertyViewModel>();
+        }
+
     internal Identifier viewId;
     internal ObjectContextViewModel context;
     internal List<PropertyViewModel> properties;

@@ -5,6 +5,15 @@ namespace Vallavan.Prism.ViewModel
   [global::System.Serializable]
   public sealed partial class MoveAnalysisViewChangeViewModel : global::Vallavan.Prism.ViewModel.AnalysisViewChangeViewModel
   {
+        public MoveAnalysisViewChangeViewModel(ObjectContextViewModel context, global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.Identifier> anchorViewIdOpt, global::Vallavan.Syntax.Positioning positioning, global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Syntax.Identifier> viewsToMoveIds)
+        {
+            Initialize(context, OutlineNodeKind.MoveAnalysisViews);
+            this.context = context;
+            this.anchorViewIdOpt = anchorViewIdOpt;
+            this.positioning = positioning;
+            this.viewsToMoveIds = viewsToMoveIds;
+        }
+
     internal global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Syntax.Identifier> viewsToMoveIds;
     internal global::Vallavan.Syntax.Positioning positioning;
     internal global::Vallavan.Prism.ViewModel.ObjectContextViewModel context;
@@ -149,6 +158,17 @@ namespace Vallavan.Prism.ViewModel
   [global::System.Serializable]
   public sealed partial class EnumValueViewModel : global::Vallavan.Prism.ViewModel.DeclarationLinkableViewModel
   {
+        public EnumValueViewModel(ObjectContextViewModel context, global::Vallavan.Syntax.Identifier identifier, int number, bool enabled, global::Vallavan.Syntax.ObsoleteState obsoleteState)
+        {
+            Initialize(context, OutlineNodeKind.EnumValue);
+            this.context = context;
+            this.identifier = identifier;
+            this.number = number;
+            this.enabled = enabled;
+            this.obsoleteState = obsoleteState;
+            this.properties = new global::System.Collections.Generic.List<global::Vallavan.Prism.ViewModel.PropertyViewModel>();
+        }
+
     internal global::Vallavan.Syntax.ObsoleteState obsoleteState;
     internal int number;
     internal global::Vallavan.Syntax.Identifier identifier;
@@ -194,6 +214,16 @@ namespace Vallavan.Prism.ViewModel
   [global::System.Serializable]
   public sealed partial class DotNetTypeViewModel : global::Vallavan.Prism.ViewModel.DeclarationLinkableViewModel
   {
+        public DotNetTypeViewModel(ObjectContextViewModel context, global::Vallavan.Semantics.DeclarationReference globalDeclRef, global::Vallavan.Syntax.Identifier identifier, global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.Identifier> alias)
+        {
+            Initialize(context, OutlineNodeKind.DotNetType);
+            this.context = context;
+            this.globalDeclRef = globalDeclRef;
+            this.identifier = identifier;
+            this.alias = alias;
+            this.properties = new global::System.Collections.Generic.List<global::Vallavan.Prism.ViewModel.PropertyViewModel>();
+        }
+
     internal global::Vallavan.Syntax.Identifier identifier;
     internal global::Vallavan.Semantics.DeclarationReference globalDeclRef;
     internal global::Vallavan.Prism.ViewModel.ObjectContextViewModel context;
@@ -294,6 +324,15 @@ namespace Vallavan.Prism.ViewModel
   [global::System.Serializable]
   public sealed partial class DotNetAssemblyViewModel : global::Vallavan.Prism.ViewModel.DeclarationLinkableViewModel
   {
+        public DotNetAssemblyViewModel(ObjectContextViewModel context, global::Vallavan.Syntax.Identifier identifier)
+        {
+            Initialize(context, OutlineNodeKind.DotNetAssembly);
+            this.context = context;
+            this.identifier = identifier;
+            this.properties = new global::System.Collections.Generic.List<global::Vallavan.Prism.ViewModel.PropertyViewModel>();
+            this.dotNetTypes = new global::System.Collections.Generic.List<global::Vallavan.Prism.ViewModel.DotNetTypeViewModel>();
+        }
+
     internal global::Vallavan.Syntax.Identifier identifier;
     internal global::Vallavan.Prism.ViewModel.ObjectContextViewModel context;
     internal bool cached;
@@ -335,6 +374,21 @@ namespace Vallavan.Prism.ViewModel
   [global::System.Serializable]
   public sealed partial class ReportDataItemViewModel : global::Vallavan.Prism.ViewModel.DeclarationLinkableViewModel
   {
+        public ReportDataItemViewModel(ObjectContextViewModel context, global::Vallavan.Semantics.DeclarationReference globalDeclRef, global::Vallavan.Syntax.Identifier identifier, global::Vallavan.Syntax.ObjectReference oref, bool enabled, global::Vallavan.Syntax.ObsoleteState obsoleteState)
+        {
+            Initialize(context, OutlineNodeKind.ReportDataItem);
+            this.context = context;
+            this.globalDeclRef = globalDeclRef;
+            this.identifier = identifier;
+            this.oref = oref;
+            this.enabled = enabled;
+            this.obsoleteState = obsoleteState;
+            this.properties = new global::System.Collections.Generic.List<global::Vallavan.Prism.ViewModel.PropertyViewModel>();
+            this.columns = new global::System.Collections.Generic.List<global::Vallavan.Prism.ViewModel.ReportColumnViewModel>();
+            this.subitems = new global::System.Collections.Generic.List<global::Vallavan.Prism.ViewModel.ReportDataItemViewModel>();
+            this.triggers = new global::System.Collections.Generic.List<global::Vallavan.Prism.ViewModel.TriggerViewModel>();
+        }
+
     internal global::Vallavan.Syntax.ObjectReference oref;
     internal global::Vallavan.Syntax.ObsoleteState obsoleteState;
     internal global::Vallavan.Syntax.Identifier identifier;
@@ -510,6 +564,19 @@ namespace Vallavan.Prism.ViewModel
   [global::System.Serializable]
   public sealed partial class ReportColumnViewModel : global::Vallavan.Prism.ViewModel.DeclarationLinkableViewModel
   {
+        public ReportColumnViewModel(ObjectContextViewModel context, global::Vallavan.Semantics.DeclarationReference globalDeclRef, global::Vallavan.Syntax.Identifier identifier, global::Vallavan.Syntax.Position expressionPosition, bool enabled, global::Vallavan.Syntax.ObsoleteState obsoleteState)
+        {
+            Initialize(context, OutlineNodeKind.ReportColumn);
+            this.context = context;
+            this.globalDeclRef = globalDeclRef;
+            this.identifier = identifier;
+            this.expressionPosition = expressionPosition;
+            this.enabled = enabled;
+            this.obsoleteState = obsoleteState;
+            this.expCodeLines = new global::System.Collections.Generic.List<global::Vallavan.Prism.ViewModel.CodeLineViewModel>();
+            this.properties = new global::System.Collections.Generic.List<global::Vallavan.Prism.ViewModel.PropertyViewModel>();
+        }
+
     internal global::Vallavan.Syntax.ObsoleteState obsoleteState;
     internal global::Vallavan.Syntax.Identifier identifier;
     internal global::Vallavan.Semantics.DeclarationReference globalDeclRef;
@@ -589,8 +656,8 @@ namespace Vallavan.Prism.ViewModel
         global::Vallavan.Prism.Mvvm.ViewModels.Al.Object.SuperViewModel css = new global::Vallavan.Prism.Mvvm.ViewModels.Al.Object.SuperViewModel();
         {
           css.Name = "Expression";
-          css.AddChildren<global::Vallavan.Prism.ViewModel.CodeLineViewModel>(expCodeLines);
-          this.AddChild<global::Vallavan.Prism.Mvvm.ViewModels.Al.Object.SuperViewModel>(css);
+          css.AddChildren(expCodeLines);
+          this.AddChild(css);
         }
       }
       // The properties follow the expression group, so the expression always appears first among
@@ -671,6 +738,14 @@ namespace Vallavan.Prism.ViewModel
   [global::System.Serializable]
   public sealed partial class ReportLayoutViewModel : global::Vallavan.Prism.ViewModel.DeclarationLinkableViewModel
   {
+        public ReportLayoutViewModel(ObjectContextViewModel context, global::Vallavan.Syntax.Identifier identifier)
+        {
+            Initialize(context, OutlineNodeKind.ReportLayout);
+            this.context = context;
+            this.identifier = identifier;
+            this.properties = new global::System.Collections.Generic.List<global::Vallavan.Prism.ViewModel.PropertyViewModel>();
+        }
+
     internal global::Vallavan.Syntax.Identifier identifier;
     internal global::Vallavan.Prism.ViewModel.ObjectContextViewModel context;
     internal bool cached;
@@ -761,6 +836,16 @@ namespace Vallavan.Prism.ViewModel
   [global::System.Serializable]
   public sealed partial class ReportLabelViewModel : global::Vallavan.Prism.ViewModel.DeclarationLinkableViewModel
   {
+        public ReportLabelViewModel(ObjectContextViewModel context, global::Vallavan.Syntax.Identifier identifier, global::Microsoft.FSharp.Core.FSharpValueOption<string> sourceText, global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.LabelAttributes> attributes, global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Syntax.IdentifierEqualsString> translations)
+        {
+            Initialize(context, OutlineNodeKind.ReportLabel);
+            this.context = context;
+            this.identifier = identifier;
+            this.sourceText = sourceText;
+            this.attributes = attributes;
+            this.translations = translations;
+        }
+
     internal global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Syntax.IdentifierEqualsString> translations;
     internal global::Microsoft.FSharp.Core.FSharpValueOption<string> sourceText;
     internal global::Vallavan.Syntax.Identifier identifier;

@@ -17,6 +17,22 @@ using Vallavan.Syntax.Xliff;
 
 public sealed partial class LabelPropertyViewModel : PropertyViewModel
 {
+        public LabelPropertyViewModel(ObjectContextViewModel context, Position position, string name, string @value, FSharpOption<LabelAttributes> attrs, SyntaxView syntaxView)
+        {
+            Initialize(context, OutlineNodeKind.Property);
+            this.context = context;
+            this.position = position;
+            this.name = name;
+            this.@value = @value;
+            this.attrs = attrs;
+            this.syntaxView = syntaxView;
+            ((PropertyViewModel)this).context = context;
+            ((PropertyViewModel)this).position = position;
+            ((PropertyViewModel)this).name = name;
+            ((PropertyViewModel)this).@value = @value;
+            ((PropertyViewModel)this).syntaxView = syntaxView;
+        }
+
     internal string value;
     internal SyntaxView syntaxView;
     internal Position position;
@@ -92,6 +108,16 @@ public sealed partial class LabelPropertyViewModel : PropertyViewModel
 
 public sealed partial class TableRelationViewModel : DeclarationLinkableViewModel
 {
+        public TableRelationViewModel(ObjectContextViewModel context, FSharpValueOption<Vallavan.Semantics.TableRelationAnalysis> tableRelationAnalysisOpt, ObjectReferenceViewModel relatedTableVm)
+        {
+            Initialize(context, OutlineNodeKind.TableRelation);
+            this.context = context;
+            this.tableRelationAnalysisOpt = tableRelationAnalysisOpt;
+            this.relatedTableVm = relatedTableVm;
+            this.conditions = new List<ConditionViewModel>();
+            this.filters = new List<ConditionViewModel>();
+        }
+
     internal FSharpValueOption<Vallavan.Semantics.TableRelationAnalysis> tableRelationAnalysisOpt;
     internal ObjectReferenceViewModel relatedTableVm;
     internal ObjectContextViewModel context;
@@ -251,6 +277,15 @@ public sealed class ViewPropertyViewModel : PropertyViewModel
 
 public sealed partial class FieldListPropertyViewModel : PropertyViewModel
 {
+        public FieldListPropertyViewModel(ObjectContextViewModel context, PropertyIndexNode<NodePath> node, FSharpList<Identifier> ids)
+        {
+            Initialize(context, OutlineNodeKind.Property);
+            this.context = context;
+            this.node = node;
+            this.ids = ids;
+            ((PropertyViewModel)this).context = context;
+        }
+
     internal PropertyIndexNode<NodePath> node;
     internal FSharpList<Identifier> ids;
     internal ObjectContextViewModel context;
@@ -279,6 +314,15 @@ public sealed partial class FieldListPropertyViewModel : PropertyViewModel
 
 public sealed partial class PageFieldReferencePropertyViewModel : PropertyViewModel
 {
+        public PageFieldReferencePropertyViewModel(ObjectContextViewModel context, PropertyIndexNode<NodePath> node, Identifier pageField)
+        {
+            Initialize(context, OutlineNodeKind.Property);
+            this.context = context;
+            this.node = node;
+            this.pageField = pageField;
+            ((PropertyViewModel)this).context = context;
+        }
+
     internal Identifier pageField;
     internal PropertyIndexNode<NodePath> node;
     internal ObjectContextViewModel context;
@@ -305,6 +349,15 @@ public sealed partial class PageFieldReferencePropertyViewModel : PropertyViewMo
 
 public sealed partial class OrderByPropertyViewModel : PropertyViewModel
 {
+        public OrderByPropertyViewModel(ObjectContextViewModel context, PropertyIndexNode<NodePath> node, FSharpList<OrderByExpression> obes)
+        {
+            Initialize(context, OutlineNodeKind.Property);
+            this.context = context;
+            this.node = node;
+            this.obes = obes;
+            ((PropertyViewModel)this).context = context;
+        }
+
     internal FSharpList<OrderByExpression> obes;
     internal PropertyIndexNode<NodePath> node;
     internal ObjectContextViewModel context;
@@ -325,6 +378,17 @@ public sealed partial class OrderByPropertyViewModel : PropertyViewModel
 
 public sealed partial class CalcFormulaPropertyViewModel : PropertyViewModel
 {
+        public CalcFormulaPropertyViewModel(ObjectContextViewModel context, Identifier propertyId, ObjectReferenceViewModel tableOrefViewModel, CalcFormula cf)
+        {
+            Initialize(context, OutlineNodeKind.Property);
+            this.context = context;
+            this.propertyId = propertyId;
+            this.tableOrefViewModel = tableOrefViewModel;
+            this.cf = cf;
+            this.filters = new List<ConditionViewModel>();
+            ((PropertyViewModel)this).context = context;
+        }
+
     internal ObjectReferenceViewModel tableOrefViewModel;
     internal Identifier propertyId;
     internal ObjectContextViewModel context;
@@ -394,6 +458,14 @@ public sealed partial class CalcFormulaPropertyViewModel : PropertyViewModel
 
 public sealed partial class ConditionViewModel : DeclarationLinkableViewModel
 {
+        public ConditionViewModel(ObjectContextViewModel context, Identifier @field, ConditionExpression @value)
+        {
+            Initialize(context, OutlineNodeKind.Generic);
+            this.context = context;
+            this.@field = @field;
+            this.@value = @value;
+        }
+
     internal ConditionExpression value;
     internal Identifier @field;
     internal ObjectContextViewModel context;

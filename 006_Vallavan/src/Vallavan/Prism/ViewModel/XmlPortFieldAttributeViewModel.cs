@@ -24,6 +24,17 @@ namespace Vallavan.Prism.ViewModel;
 [Serializable]
 public sealed partial class XmlPortFieldAttributeViewModel : XmlPortNodeViewModel
 {
+        public XmlPortFieldAttributeViewModel(ObjectContextViewModel context, Identifier identifier, Position expressionPosition)
+        {
+            Initialize(context, OutlineNodeKind.XmlPortFieldAttribute);
+            this.context = context;
+            this.identifier = identifier;
+            this.expressionPosition = expressionPosition;
+            this.expCodeLines = new List<CodeLineViewModel>();
+            this.properties = new List<PropertyViewModel>();
+            this.triggers = new List<TriggerViewModel>();
+        }
+
     /// <summary>
     /// Unlike the text nodes, this class has no init-state guard, so members run even before
     /// construction has finished.

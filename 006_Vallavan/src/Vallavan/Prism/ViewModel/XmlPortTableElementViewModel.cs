@@ -26,6 +26,18 @@ namespace Vallavan.Prism.ViewModel;
 [Serializable]
 public sealed partial class XmlPortTableElementViewModel : XmlPortNodeViewModel
 {
+        public XmlPortTableElementViewModel(ObjectContextViewModel context, DeclarationReference globalDeclRef, Identifier identifier, ObjectReference oref)
+        {
+            Initialize(context, OutlineNodeKind.XmlPortTableElement);
+            this.context = context;
+            this.globalDeclRef = globalDeclRef;
+            this.identifier = identifier;
+            this.oref = oref;
+            this.properties = new List<PropertyViewModel>();
+            this.subNodes = new List<XmlPortNodeViewModel>();
+            this.triggers = new List<TriggerViewModel>();
+        }
+
     /// <summary>
     /// Reference and identifier below are passed unchanged into the clone so the copy points at the
     /// same declaration.

@@ -25,6 +25,16 @@ namespace Vallavan.Prism.ViewModel;
 [Serializable]
 public sealed partial class XmlPortTextAttributeViewModel : XmlPortNodeViewModel
 {
+        public XmlPortTextAttributeViewModel(ObjectContextViewModel context, DeclarationReference globalDeclRef, Identifier identifier)
+        {
+            Initialize(context, OutlineNodeKind.XmlPortTextAttribute);
+            this.context = context;
+            this.globalDeclRef = globalDeclRef;
+            this.identifier = identifier;
+            this.properties = new List<PropertyViewModel>();
+            this.triggers = new List<TriggerViewModel>();
+        }
+
     internal Identifier identifier;
     internal DeclarationReference globalDeclRef;
     internal ObjectContextViewModel context;

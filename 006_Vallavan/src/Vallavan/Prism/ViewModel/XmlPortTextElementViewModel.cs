@@ -26,6 +26,17 @@ namespace Vallavan.Prism.ViewModel;
 [Serializable]
 public sealed partial class XmlPortTextElementViewModel : XmlPortNodeViewModel
 {
+        public XmlPortTextElementViewModel(ObjectContextViewModel context, DeclarationReference globalDeclRef, Identifier identifier)
+        {
+            Initialize(context, OutlineNodeKind.XmlPortTextElement);
+            this.context = context;
+            this.globalDeclRef = globalDeclRef;
+            this.identifier = identifier;
+            this.properties = new List<PropertyViewModel>();
+            this.subNodes = new List<XmlPortNodeViewModel>();
+            this.triggers = new List<TriggerViewModel>();
+        }
+
     internal Identifier identifier;
     internal DeclarationReference globalDeclRef;
     internal ObjectContextViewModel context;
