@@ -68,6 +68,17 @@ public abstract partial class DeclarationViewModel
 	internal CommandArgumentStatus FlowSearchArgumentStatus() =>
 		IsCodeGraphReady ? CommandArgumentStatus.Enabled : CommandArgumentStatus.NewConditionFailure("No code graph is active.");
 
+	/// <summary>
+	/// Whether the search filter takes the declaration by its own name (the identifier its link
+	/// is keyed by); a declaration with no name is taken only when nothing is filtered.
+	/// </summary>
+	public virtual bool Matches(IdNameFilter searchExpression)
+	{
+		if (this is DeclarationLinkableViewModel linkable && linkable.GetLink() is { } link && link.Value.TryKeyIdentifier is { } id)
+			return searchExpression.Accept(id.Value.Name);
+		return searchExpression.IsNotFiltered;
+	}
+
 	/// <summary>The usages search of the declaration; kinds that can be searched for say which.</summary>
 	public virtual FeatureCommand FindUsagesCommand =>
 		FeatureCommand.Disabled(PrismFeature.FindObjectUsages, FSharpOption<string>.Some("This declaration has no usages search."));

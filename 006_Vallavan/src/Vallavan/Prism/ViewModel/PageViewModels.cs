@@ -307,7 +307,7 @@ namespace Vallavan.Prism.ViewModel
         /// The display name is derived from the group kind on each read, so a different kind yields
         /// a different name.
         /// </summary>
-        public override string SyntaxName => OutlineNodeKind.OfPageGroupKind(kind).ToPrettyStringWithAttrs(OutlineNodeAttrs.None, true, false);
+        public override string SyntaxName => OutlineNodeKind.ToPrettyStringWithAttrs(OutlineNodeKind.OfPageGroupKind(kind), OutlineNodeAttrs.None, true, false);
 
         public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
         {

@@ -1,6 +1,4 @@
 using System;
-using PrismCs;
-using PrismCs.ViewModel;
 using Vallavan.Syntax;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Core.CompilerServices;

@@ -19,6 +19,7 @@ public sealed partial class AddViewChangeViewModel : ViewChangeViewModel
             this.anchorIdOpt = anchorIdOpt;
             this.positioning = positioning;
             this.views = views;
+            this._init_Flags_ = 1;
         }
 
     internal FSharpList<PageViewViewModel> views;
@@ -165,6 +166,7 @@ public sealed partial class ModifyViewChangeViewModel : ViewChangeViewModel
             this.context = context;
             this.viewId = viewId;
             this.properties = new List<PropertyViewModel>();
+            this._init_Flags_ = 1;
         }
 
     internal Identifier viewId;
@@ -191,8 +193,8 @@ public sealed partial class ModifyViewChangeViewModel : ViewChangeViewModel
             OutlineNodeKind kind = OutlineNodeKind.ModifyView;
             // There are no positioning attributes for a modify, so the name is printed with empty
             // attrs.
-            return kind.ToPrettyStringWithAttrs(
-              OutlineNodeAttrs.None, true, false);
+            return OutlineNodeKind.ToPrettyStringWithAttrs(
+              kind, OutlineNodeAttrs.None, true, false);
         }
     }
     
@@ -260,6 +262,7 @@ public sealed partial class MoveViewChangeViewModel : ViewChangeViewModel
             this.anchorViewIdOpt = anchorViewIdOpt;
             this.positioning = positioning;
             this.viewsToMoveIds = viewsToMoveIds;
+            this._init_Flags_ = 1;
         }
 
     internal FSharpList<Identifier> viewsToMoveIds;
@@ -370,6 +373,7 @@ public sealed partial class AnalysisViewViewModel : DeclarationLinkableViewModel
             this.globalDeclRef = globalDeclRef;
             this.identifier = identifier;
             this.properties = new List<PropertyViewModel>();
+            this._init_Flags_ = 1;
         }
 
     internal Vallavan.Syntax.Identifier identifier;
@@ -467,6 +471,7 @@ public sealed partial class AddAnalysisViewChangeViewModel : AnalysisViewChangeV
             this.anchorIdOpt = anchorIdOpt;
             this.positioning = positioning;
             this.views = views;
+            this._init_Flags_ = 1;
         }
 
     internal FSharpList<AnalysisViewViewModel> views;
@@ -600,6 +605,7 @@ public sealed partial class ModifyAnalysisViewChangeViewModel : AnalysisViewChan
             this.context = context;
             this.viewId = viewId;
             this.properties = new List<PropertyViewModel>();
+            this._init_Flags_ = 1;
         }
 
     internal Identifier viewId;
@@ -625,8 +631,8 @@ public sealed partial class ModifyAnalysisViewChangeViewModel : AnalysisViewChan
               System.Threading.Volatile.Read(ref _init_Flags_) < 1) Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailInit();
             OutlineNodeKind kind = OutlineNodeKind.ModifyAnalysisView;
             // A modify carries no positioning, so empty attrs are used.
-            return kind.ToPrettyStringWithAttrs(
-              OutlineNodeAttrs.None, true, false);
+            return OutlineNodeKind.ToPrettyStringWithAttrs(
+              kind, OutlineNodeAttrs.None, true, false);
         }
     }
     

@@ -12,6 +12,7 @@ namespace Vallavan.Prism.ViewModel
             this.anchorViewIdOpt = anchorViewIdOpt;
             this.positioning = positioning;
             this.viewsToMoveIds = viewsToMoveIds;
+            this.initState = 1;
         }
 
     internal global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Syntax.Identifier> viewsToMoveIds;
@@ -222,6 +223,7 @@ namespace Vallavan.Prism.ViewModel
             this.identifier = identifier;
             this.alias = alias;
             this.properties = new global::System.Collections.Generic.List<global::Vallavan.Prism.ViewModel.PropertyViewModel>();
+            this.initState = 1;
         }
 
     internal global::Vallavan.Syntax.Identifier identifier;
@@ -387,6 +389,7 @@ namespace Vallavan.Prism.ViewModel
             this.columns = new global::System.Collections.Generic.List<global::Vallavan.Prism.ViewModel.ReportColumnViewModel>();
             this.subitems = new global::System.Collections.Generic.List<global::Vallavan.Prism.ViewModel.ReportDataItemViewModel>();
             this.triggers = new global::System.Collections.Generic.List<global::Vallavan.Prism.ViewModel.TriggerViewModel>();
+            this.initState = 1;
         }
 
     internal global::Vallavan.Syntax.ObjectReference oref;
@@ -575,6 +578,7 @@ namespace Vallavan.Prism.ViewModel
             this.obsoleteState = obsoleteState;
             this.expCodeLines = new global::System.Collections.Generic.List<global::Vallavan.Prism.ViewModel.CodeLineViewModel>();
             this.properties = new global::System.Collections.Generic.List<global::Vallavan.Prism.ViewModel.PropertyViewModel>();
+            this.initState = 1;
         }
 
     internal global::Vallavan.Syntax.ObsoleteState obsoleteState;
@@ -844,6 +848,7 @@ namespace Vallavan.Prism.ViewModel
             this.sourceText = sourceText;
             this.attributes = attributes;
             this.translations = translations;
+            this.initState = 1;
         }
 
     internal global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Syntax.IdentifierEqualsString> translations;

@@ -7,8 +7,6 @@ using Microsoft.FSharp.Data.UnitSystems.SI.UnitNames;
 using Microsoft.FSharp.Linq;
 using Microsoft.FSharp.Quotations;
 using Microsoft.FSharp.Reflection;
-using PrismCs;
-using PrismCs.ViewModel;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
 using Vallavan.Semantics;

@@ -7,8 +7,6 @@ using Microsoft.FSharp.Data.UnitSystems.SI.UnitNames;
 using Microsoft.FSharp.Linq;
 using Microsoft.FSharp.Quotations;
 using Microsoft.FSharp.Reflection;
-using PrismCs;
-using PrismCs.ViewModel;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
 using Vallavan.Semantics;
@@ -33,6 +31,7 @@ public sealed partial class XmlPortTextAttributeViewModel : XmlPortNodeViewModel
             this.identifier = identifier;
             this.properties = new List<PropertyViewModel>();
             this.triggers = new List<TriggerViewModel>();
+            this.initState = 1;
         }
 
     internal Identifier identifier;
