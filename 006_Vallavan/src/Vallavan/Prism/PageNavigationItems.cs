@@ -247,8 +247,15 @@ namespace Vallavan.Prism
       new PageNavigationItemProvider ();
 
     /// <summary>Accessor for the shared provider instance.</summary>
-    public static Vallavan.Prism.Mvvm.ViewModels.Pages.IPageNavigationItemProvider provider =>
+    public static Vallavan.Prism.Mvvm.ViewModels.Pages.IPageNavigationItemProvider Provider =>
       PageNavigationItems.providerInstance;
+
+    /// <summary>The item of a page kind, selected or not, showing the data context given (the library's form, with options).</summary>
+    public static Vallavan.Prism.Mvvm.ViewModels.Pages.PageNavigationItemViewModel Create (
+      Vallavan.Prism.Mvvm.ViewModels.Pages.PrismPageKind kind,
+      FSharpOption<bool> isSelected,
+      FSharpOption<object> dataContext) =>
+      Vallavan.Prism.Mvvm.ViewModels.Pages.PageNavigationItems.Create (kind, isSelected, dataContext);
 
     /// <summary>Adapter type satisfying <see cref="Vallavan.Prism.Mvvm.ViewModels.Pages.IPageNavigationItemProvider"/>.</summary>
     private sealed class PageNavigationItemProvider

@@ -35,7 +35,20 @@ public sealed class PageNavigationItemViewModel : ViewModel
 
     internal int? dataItemCount;
 
-    public PrismPageKind PageKind => this.kind;
+    /// <summary>Made for the page resolver the navigation window finds its pages' types with.</summary>
+    public PageNavigationItemViewModel(ResolvePageType resolvePageType) => this.resolvePageType = resolvePageType;
+
+    internal ResolvePageType resolvePageType;
+    internal string? automationId;
+    internal bool isFooterItem;
+
+    public PrismPageKind PageKind { get => this.kind; set => this.Set(ref this.kind, value); }
+
+    /// <summary>The name UI automation finds the item by.</summary>
+    public string? AutomationId { get => this.automationId; set => this.Set(ref this.automationId, value); }
+
+    /// <summary>Whether the item stands at the foot of the menu, apart from the main list (Settings).</summary>
+    public bool IsFooterItem { get => this.isFooterItem; set => this.Set(ref this.isFooterItem, value); }
 
     /// <summary>
     /// Only the Diagnostics kind counts as an error page.

@@ -71,7 +71,7 @@ public partial class PropertyViewModel : DeclarationLinkableViewModel
         }
     }
 
-    public override UIElement UI
+    public virtual UIElement UI
     {
         get
         {
@@ -85,7 +85,7 @@ public partial class PropertyViewModel : DeclarationLinkableViewModel
         }
     }
 
-    public override UIElement NewUI()
+    public virtual UIElement NewUI()
     {
         FSharpOption<FSharpFunc<ObjectContextViewModel, UIElement>> fSharpOption = generate;
         // With no generator, the value is drawn as styled text; otherwise the generator builds the

@@ -362,7 +362,7 @@ public sealed partial class OrderByPropertyViewModel : PropertyViewModel
     internal PropertyIndexNode<NodePath> node;
     internal ObjectContextViewModel context;
 
-    public string Name => node.Identifier.toString();
+    public string Name => node.Identifier.Name;
 
     public override DeclarationViewModel UIClone(FSharpOption<ObjectContextViewModel>? replaceContextOpt)
     {
@@ -485,9 +485,9 @@ public sealed partial class ConditionViewModel : DeclarationLinkableViewModel
         // Any condition kind not listed falls back to the "const" label.
         get => value switch
         {
-            ConditionExpression.Const => "const",
-            ConditionExpression.Filter => "filter",
-            ConditionExpression.Field => "field",
+            ConditionExpression.CONST => "const",
+            ConditionExpression.FILTER => "filter",
+            ConditionExpression.FIELD => "field",
             ConditionExpression.DataItemField => "data item field",
             _ => "const"
         };
