@@ -717,6 +717,16 @@ namespace Vallavan.Prism.ViewModel
         internal OutlineNodeKind nodeKind;
         internal int itemCount;
 
+        /// <summary>The shortcut to a section of the object page: named for the kind in the plural, with the section's item count.</summary>
+        public DeclarationGroupShortcutViewModel(ObjectContextViewModel context, OutlineNodeKind nodeKind, int itemCount)
+        {
+            ((ObjectElementViewModel)this).context = context;
+            this.context = context;
+            this.nodeKind = nodeKind;
+            this.itemCount = itemCount;
+            this.name = OutlineNodeKind.ToPrettyStringWithAttrs(nodeKind.CollectionType, OutlineNodeAttrs.None, true, true);
+        }
+
         public override bool IsHeader => false;
 
         public string Name => name;

@@ -125,17 +125,23 @@ namespace Vallavan.Prism.ViewModel
             this.ClearChildren();
             this.tops.Clear();
             this.shortcuts.Clear();
+            var topSpaceBefore = new FSharpRef<bool>(false);
             foreach (var section in Sections())
-                AddSection(section, null);
+                AddSection(section, null, topSpaceBefore);
             foreach (var group in this.inheritedProcedureGroups)
-                AddSection(group.Item2, group.Item1);
+                AddSection(group.Item2, group.Item1, topSpaceBefore);
             this.cached = true;
         }
 
-        internal void AddSection(IReadOnlyList<DeclarationViewModel> items, InheritedFromViewModel inheritedFrom)
+        /// <summary>
+        /// A section: a spacer after the one before, its title, each declaration under it (its
+        /// static analysis and annotations above it), and its shortcut.
+        /// </summary>
+        internal void AddSection(IReadOnlyList<DeclarationViewModel> items, InheritedFromViewModel inheritedFrom, FSharpRef<bool> topSpaceBefore)
         {
             if (items.Count == 0)
                 return;
+            af.ae.Container.AddSpacerIfNeeded(this, topSpaceBefore, null);
             var kind = items[0].OutlineDescriptor.kind;
             var name = new OutlineNodeDescriptor(kind.CollectionType, OutlineNodeAttrs.None).ToPrettyString(FSharpOption<bool>.Some(true), FSharpOption<bool>.Some(true));
             var top = new TopViewModel
@@ -145,15 +151,11 @@ namespace Vallavan.Prism.ViewModel
                 inheritedFrom = inheritedFrom is null ? null : FSharpOption<InheritedFromViewModel>.Some(inheritedFrom),
                 fmtName = inheritedFrom is null ? name : name + " (" + inheritedFrom.objectRef.Name + ")",
             };
-            foreach (var item in items)
-            {
-                if (item.staticAnalysis is not null)
-                    top.AddChild(item.staticAnalysis);
-                top.AddChild(item);
-            }
             this.AddChild(top);
             this.tops.Add(top);
-            this.shortcuts.Add(new DeclarationGroupShortcutViewModel { context = this.context, name = top.Name, nodeKind = kind, itemCount = items.Count });
+            foreach (var item in items)
+                af.ae.Container.AddDeclaration(top, item);
+            af.ae.Container.AddShortcut(this, kind, items.OfType<DeclarationLinkableViewModel>());
         }
 
         /// <summary>The object's outline: its own entry with every section's declarations under it, in the page's order.</summary>

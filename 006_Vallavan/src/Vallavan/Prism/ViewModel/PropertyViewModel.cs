@@ -23,7 +23,7 @@ public partial class PropertyViewModel : DeclarationLinkableViewModel
 {
         protected PropertyViewModel() { }
 
-        public PropertyViewModel(ObjectContextViewModel context, Position position, string name, string @value, SyntaxView syntaxView, FSharpOption<FSharpFunc<ObjectContextViewModel, UIElement>> generate, [OptionalArgument] FSharpOption<bool> isStringLiteral)
+        public PropertyViewModel(ObjectContextViewModel context, Position position, string name, string @value, SyntaxView syntaxView, FSharpOption<FSharpFunc<ObjectContextViewModel, UIElement>> generate = null, FSharpOption<bool> isStringLiteral = null)
         {
             Initialize(context, OutlineNodeKind.Property);
             this.context = context;

@@ -52,7 +52,7 @@ public abstract class TreeNodeViewModel : ViewModel, Vallavan.Prism.Mvvm.Interfa
     /// Sets the back link before adding, so that handlers reacting to the collection change already
     /// see the parent. Adding the same node twice puts it in the list twice.
     /// </summary>
-    public void AddChild(TreeNodeViewModel /*!*/ child)
+    public void AddChild<T>(T /*!*/ child) where T : TreeNodeViewModel
     {
         child.parent = this;
 
@@ -60,7 +60,7 @@ public abstract class TreeNodeViewModel : ViewModel, Vallavan.Prism.Mvvm.Interfa
     }
 
     /// <summary>Adds the children in their order, each as AddChild does.</summary>
-    public void AddChildren(System.Collections.Generic.IEnumerable<TreeNodeViewModel> items)
+    public void AddChildren<T>(System.Collections.Generic.IEnumerable<T> items) where T : TreeNodeViewModel
     {
         foreach (var child in items)
             AddChild(child);
