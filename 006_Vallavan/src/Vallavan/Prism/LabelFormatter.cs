@@ -12,6 +12,7 @@ using Microsoft.FSharp.Collections;
 using Vallavan.Basis;
 using Vallavan.Index.Xliff;
 using Vallavan.Prism.Mvvm.ViewModels.Async;
+using Vallavan.Prism.ViewModel;
 using Vallavan.Services;
 using Vallavan.Services.WorkspaceQuery;
 using Vallavan.Syntax;
@@ -753,7 +754,7 @@ public static partial class LabelFormatter
                 case LabelToken.Placeholder placeholder:
                 {
                     Run run = new Run(placeholder.text) { ToolTip = placeholderDescription(descriptions, placeholder.index) };
-                    Typex_UI_Skin.style(run, CodeKind.Placeholder);
+                    Typex_UI_Skin.ApplySkin(run, CodeKind.Placeholder);
                     return run;
                 }
                 case LabelToken.DialogField dialogField:
@@ -763,7 +764,7 @@ public static partial class LabelFormatter
                         ToolTip = "Dialog field " + dialogField.index.ToString(global::System.Globalization.CultureInfo.InvariantCulture) + ", " +
                             dialogField.text.Length.ToString(global::System.Globalization.CultureInfo.InvariantCulture) + " characters wide"
                     };
-                    Typex_UI_Skin.style(run, CodeKind.Placeholder);
+                    Typex_UI_Skin.ApplySkin(run, CodeKind.Placeholder);
                     return run;
                 }
                 case LabelToken.ProgressIndicator progressIndicator:
@@ -772,13 +773,13 @@ public static partial class LabelFormatter
                     {
                         ToolTip = "Dialog progress indicator " + progressIndicator.index.ToString(global::System.Globalization.CultureInfo.InvariantCulture)
                     };
-                    Typex_UI_Skin.style(run, CodeKind.Placeholder);
+                    Typex_UI_Skin.ApplySkin(run, CodeKind.Placeholder);
                     return run;
                 }
                 default:
                 {
                     Run run = new Run("\\") { ToolTip = "Line break" };
-                    Typex_UI_Skin.style(run, Skin.Type.TextElement.LineBreak);
+                    Typex_UI_Skin.ApplySkin(run, Skin.Type.TextElement.LineBreak);
                     return run;
                 }
             }
@@ -847,9 +848,8 @@ public static partial class LabelFormatter
     {
         if (fluentSystemIconsRegular == null)
         {
-            FSharpOption<FontFamily> iconsFont = Typex_Application.tryFindResource<FontFamily>(
-                Application.Current, "FluentSystemIcons-Regular", null);
-            fluentSystemIconsRegular = iconsFont != null ? iconsFont.Value :
+            FontFamily iconsFont = Application.Current?.TryFindResource("FluentSystemIcons-Regular") as FontFamily;
+            fluentSystemIconsRegular = iconsFont ??
                 new FontFamily("FluentSystemIcons-Regular,Segoe Fluent Icons,Segoe MDL2 Assets");
         }
 
@@ -876,7 +876,7 @@ public static partial class LabelFormatter
                 TextBlock textBlock = new TextBlock();
                 textBlock.Inlines.Add(new Run("Text has a comment: "));
                 Run commentRun = new Run(comment.Value);
-                Typex_UI_Skin.style(commentRun, CodeKind.LiteralStr);
+                Typex_UI_Skin.ApplySkin(commentRun, CodeKind.LiteralStr);
                 textBlock.Inlines.Add(commentRun);
                 return textBlock;
             });
@@ -950,15 +950,15 @@ public static partial class LabelFormatter
             {
                 if (isTranslated)
                 {
-                    Typex_UI_Skin.style(run, Skin.Type.TextElement.TranslatedText);
+                    Typex_UI_Skin.ApplySkin(run, Skin.Type.TextElement.TranslatedTextLiteral);
                     return null;
                 }
 
-                Typex_UI_Skin.style(run, Skin.Type.TextElement.UntranslatedText);
+                Typex_UI_Skin.ApplySkin(run, Skin.Type.TextElement.UntranslatedTextLiteral);
             }
             else
             {
-                Typex_UI_Skin.style(run, CodeKind.Value);
+                Typex_UI_Skin.ApplySkin(run, CodeKind.Value);
             }
 
             return null;

@@ -20,7 +20,7 @@ public static partial class TypeDefinitionFormatter
     internal static IEnumerable<TextContent> typeToken(string typeName, bool indent)
     {
         var run = new Run((indent ? " " : "") + typeName);
-        Typex_UI_Skin.ApplyStyle(run, Skin.Type.TextElement.TypeName);
+        Typex_UI_Skin.ApplySkin(run, Skin.Type.TextElement.TypeName);
         yield return TextContent.NewInline(run);
     }
 
@@ -57,7 +57,7 @@ public static partial class TypeDefinitionFormatter
         {
             // A named item renders as "name = text". Without a name, only the text is kept, so
             // items with and without names can sit side by side in one list.
-            return Extensions.ToText(id.Value) + " = " + ies.String;
+            return Extensions.ToText(id) + " = " + ies.String;
         }
         return ies.String;
     }
@@ -97,7 +97,7 @@ public static partial class TypeDefinitionFormatter
                 // The empty run carries the default code style and sits between the "Option" name
                 // and the first member.
                 var emptyRun = new Run();
-                Typex_UI_Skin.ApplyStyle(emptyRun, Skin.Code.Run.Default);
+                Typex_UI_Skin.ApplySkin(emptyRun, Vallavan.Services.WorkspaceQuery.CodeKind.Default);
                 yield return TextContent.NewInline(emptyRun);
                 var itemIndex = 0;
                 // Option members are shown in declaration order. A separator goes before every
@@ -113,7 +113,7 @@ public static partial class TypeDefinitionFormatter
                     // keeps the index and count in later tooltips matching the member's position.
                     string idString = idOpt != null ? Extensions.ToText(idOpt.Value) : "";
                     var valueRun = new Run(idString);
-                    Typex_UI_Skin.ApplyStyle(valueRun, Skin.Type.TextElement.EnumMember);
+                    Typex_UI_Skin.ApplySkin(valueRun, Skin.Type.TextElement.OptionLiteral);
                     // The tooltip gives both the zero-based index and the one-based position. For
                     // example, the second of three members reads "Option value at index 1 (2 of 3)
                     // : x". Invariant culture keeps the digits the same whatever the UI locale is.
@@ -175,7 +175,7 @@ public static partial class TypeDefinitionFormatter
                 // The context callback receives the display name, the pieces already built for the
                 // keyword, and the type definition. The callback decides how those pieces become a
                 // reference, so this method does not build links itself.
-                foreach (var x in ctx.formatObjectReference.Invoke(new Tuple<bool, string, IEnumerable<TextContent>, TypeDefinition>(false, "Record", typeToken("Record", false), ty))) yield return x;
+                foreach (var x in ctx.formatObjectReferenceType.Invoke(new Tuple<bool, string, IEnumerable<TextContent>, TypeDefinition>(false, "Record", typeToken("Record", false), ty))) yield return x;
                 break;
             case 37:
                 {
@@ -183,29 +183,29 @@ public static partial class TypeDefinitionFormatter
                     // and "Record" form one label. They are collected into a list because the
                     // callback takes a single sequence of pieces.
                     var runElem = new Run("Temporary ");
-                    Typex_UI_Skin.ApplyStyle(runElem, Skin.Type.TextElement.TypeName);
+                    Typex_UI_Skin.ApplySkin(runElem, Skin.Type.TextElement.TypeName);
                     var content = new List<TextContent> { TextContent.NewInline(runElem) };
                     content.AddRange(typeToken("Record", false));
-                    foreach (var x in ctx.formatObjectReference.Invoke(new Tuple<bool, string, IEnumerable<TextContent>, TypeDefinition>(false, "Temporary Record", content, ty))) yield return x;
+                    foreach (var x in ctx.formatObjectReferenceType.Invoke(new Tuple<bool, string, IEnumerable<TextContent>, TypeDefinition>(false, "Temporary Record", content, ty))) yield return x;
                     break;
                 }
             case 38:
-                foreach (var x in ctx.formatObjectReference.Invoke(new Tuple<bool, string, IEnumerable<TextContent>, TypeDefinition>(false, "Codeunit", typeToken("Codeunit", false), ty))) yield return x;
+                foreach (var x in ctx.formatObjectReferenceType.Invoke(new Tuple<bool, string, IEnumerable<TextContent>, TypeDefinition>(false, "Codeunit", typeToken("Codeunit", false), ty))) yield return x;
                 break;
             case 39:
-                foreach (var x in ctx.formatObjectReference.Invoke(new Tuple<bool, string, IEnumerable<TextContent>, TypeDefinition>(false, "Interface", typeToken("Interface", false), ty))) yield return x;
+                foreach (var x in ctx.formatObjectReferenceType.Invoke(new Tuple<bool, string, IEnumerable<TextContent>, TypeDefinition>(false, "Interface", typeToken("Interface", false), ty))) yield return x;
                 break;
             case 40:
-                foreach (var x in ctx.formatObjectReference.Invoke(new Tuple<bool, string, IEnumerable<TextContent>, TypeDefinition>(false, "ControlAddIn", typeToken("ControlAddIn", false), ty))) yield return x;
+                foreach (var x in ctx.formatObjectReferenceType.Invoke(new Tuple<bool, string, IEnumerable<TextContent>, TypeDefinition>(false, "ControlAddIn", typeToken("ControlAddIn", false), ty))) yield return x;
                 break;
             case 41:
-                foreach (var x in ctx.formatObjectReference.Invoke(new Tuple<bool, string, IEnumerable<TextContent>, TypeDefinition>(false, "Page", typeToken("Page", false), ty))) yield return x;
+                foreach (var x in ctx.formatObjectReferenceType.Invoke(new Tuple<bool, string, IEnumerable<TextContent>, TypeDefinition>(false, "Page", typeToken("Page", false), ty))) yield return x;
                 break;
             case 42:
-                foreach (var x in ctx.formatObjectReference.Invoke(new Tuple<bool, string, IEnumerable<TextContent>, TypeDefinition>(false, "TestPage", typeToken("TestPage", false), ty))) yield return x;
+                foreach (var x in ctx.formatObjectReferenceType.Invoke(new Tuple<bool, string, IEnumerable<TextContent>, TypeDefinition>(false, "TestPage", typeToken("TestPage", false), ty))) yield return x;
                 break;
             case 43:
-                foreach (var x in ctx.formatObjectReference.Invoke(new Tuple<bool, string, IEnumerable<TextContent>, TypeDefinition>(false, "TestRequestPage", typeToken("TestRequestPage", false), ty))) yield return x;
+                foreach (var x in ctx.formatObjectReferenceType.Invoke(new Tuple<bool, string, IEnumerable<TextContent>, TypeDefinition>(false, "TestRequestPage", typeToken("TestRequestPage", false), ty))) yield return x;
                 break;
 
             case 44: foreach (var x in typeToken("TestPermissions", false)) yield return x; break;
@@ -218,18 +218,18 @@ public static partial class TypeDefinitionFormatter
             case 51: foreach (var x in typeToken("Verbosity", false)) yield return x; break;
 
             case 52:
-                foreach (var x in ctx.formatObjectReference.Invoke(new Tuple<bool, string, IEnumerable<TextContent>, TypeDefinition>(false, "Report", typeToken("Report", false), ty))) yield return x;
+                foreach (var x in ctx.formatObjectReferenceType.Invoke(new Tuple<bool, string, IEnumerable<TextContent>, TypeDefinition>(false, "Report", typeToken("Report", false), ty))) yield return x;
                 break;
             case 53:
-                foreach (var x in ctx.formatObjectReference.Invoke(new Tuple<bool, string, IEnumerable<TextContent>, TypeDefinition>(false, "XMLport", typeToken("XMLport", false), ty))) yield return x;
+                foreach (var x in ctx.formatObjectReferenceType.Invoke(new Tuple<bool, string, IEnumerable<TextContent>, TypeDefinition>(false, "XMLport", typeToken("XMLport", false), ty))) yield return x;
                 break;
             case 54:
-                foreach (var x in ctx.formatObjectReference.Invoke(new Tuple<bool, string, IEnumerable<TextContent>, TypeDefinition>(false, "Query", typeToken("Query", false), ty))) yield return x;
+                foreach (var x in ctx.formatObjectReferenceType.Invoke(new Tuple<bool, string, IEnumerable<TextContent>, TypeDefinition>(false, "Query", typeToken("Query", false), ty))) yield return x;
                 break;
             case 55:
                 // This tag is formatted from the whole index node rather than from the type
                 // definition alone, so the callback can use the node's path.
-                foreach (var x in ctx.formatNode.Invoke(tydefNode)) yield return x;
+                foreach (var x in ctx.formatDotNet.Invoke(tydefNode)) yield return x;
                 break;
 
             case 56:
@@ -259,7 +259,7 @@ public static partial class TypeDefinitionFormatter
                 break;
 
             case 57:
-                foreach (var x in ctx.formatObjectReference.Invoke(new Tuple<bool, string, IEnumerable<TextContent>, TypeDefinition>(false, "Enum", typeToken("Enum", false), ty))) yield return x;
+                foreach (var x in ctx.formatObjectReferenceType.Invoke(new Tuple<bool, string, IEnumerable<TextContent>, TypeDefinition>(false, "Enum", typeToken("Enum", false), ty))) yield return x;
                 break;
 
             case 58:
