@@ -74,7 +74,7 @@ namespace Vallavan.Prism
                 // The link is computed against the workspace symbols at build time, so it reflects
                 // the workspace as it stood when the header was constructed.
                 var linkString = @this.context.ShowInBaseObject(Zalleren_DeclarationReference_Link.GetLink(globalDeclRef, MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context.Symbols));
-                var referenceInline = @this.partRef.ReferenceUI(FSharpOption<Link>.Some(linkString), FSharpOption<ObjectReferenceFormat>.Some(ObjectReferenceFormat.Reference), FSharpOption<bool>.Some(@this.context.settings.leftClickToNavigate), null);
+                var referenceInline = @this.partRef.ReferenceUI(FSharpOption<Link>.Some(linkString), FSharpOption<ObjectReferenceFormat>.Some(ObjectReferenceFormat.Reference), FSharpOption<bool>.Some(@this.context.ViewSettings.leftClickToNavigate), null);
 
                 // Append is used instead of adding a Run because ReferenceUI returns its own UI,
                 // which may hold more than one inline.
@@ -123,7 +123,7 @@ namespace Vallavan.Prism
 
                     // Code appearance turns the run into a navigable reference;
                     // leftClickToNavigate decides whether a plain click navigates.
-                    DeclarationReferenceExtensions.DecorateRun(DeclarationReference.NewObjectReference(r), MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context, controlRefInline, @this.GetLink(), null, FSharpOption<bool>.Some(@this.context.settings.leftClickToNavigate));
+                    DeclarationReferenceExtensions.DecorateRun(DeclarationReference.NewObjectReference(r), MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context, controlRefInline, @this.GetLink(), null, FSharpOption<bool>.Some(@this.context.ViewSettings.leftClickToNavigate));
                 }
 
                 return outerInlines.textBlock;
@@ -181,7 +181,7 @@ namespace Vallavan.Prism
                 // action name resolves to different targets on different pages.
                 DeclarationReferenceExtensions.DecorateRun(
                         SemanticAnalysis.Combine(@this.context.nodePath, @this.referencedActionId, MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context.Symbols),
-                        MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context, moveActionInline, @this.GetLink(), null, FSharpOption<bool>.Some(@this.context.settings.leftClickToNavigate));
+                        MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context, moveActionInline, @this.GetLink(), null, FSharpOption<bool>.Some(@this.context.ViewSettings.leftClickToNavigate));
                 moveActionInline.BaselineAlignment = BaselineAlignment.Center;
                 outerInlines.textBlock.Inlines.Add(moveActionInline);
                 return outerInlines.textBlock;
@@ -231,7 +231,7 @@ namespace Vallavan.Prism
                 // the run keeps its text but navigation depends on what Combine returns.
                 DeclarationReferenceExtensions.DecorateRun(
                         SemanticAnalysis.Combine(@this.context.nodePath, @this.anchorId, MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context.Symbols),
-                        MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context, anchorLinkInline, @this.GetLink(), null, FSharpOption<bool>.Some(@this.context.settings.leftClickToNavigate));
+                        MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context, anchorLinkInline, @this.GetLink(), null, FSharpOption<bool>.Some(@this.context.ViewSettings.leftClickToNavigate));
                 anchorLinkInline.BaselineAlignment = BaselineAlignment.Center;
                 outerInlines.textBlock.Inlines.Add(anchorLinkInline);
                 return outerInlines.textBlock;
@@ -273,7 +273,7 @@ namespace Vallavan.Prism
                 // this node's path.
                 DeclarationReferenceExtensions.DecorateRun(
                         SemanticAnalysis.Combine(@this.context.nodePath, @this.actionId, MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context.Symbols),
-                        MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context, anchorLinkInline, @this.GetLink(), null, FSharpOption<bool>.Some(@this.context.settings.leftClickToNavigate));
+                        MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context, anchorLinkInline, @this.GetLink(), null, FSharpOption<bool>.Some(@this.context.ViewSettings.leftClickToNavigate));
                 anchorLinkInline.BaselineAlignment = BaselineAlignment.Center;
                 outerInlines.textBlock.Inlines.Add(anchorLinkInline);
                 return outerInlines.textBlock;
@@ -320,7 +320,7 @@ namespace Vallavan.Prism
                 var nameInline = new Run(@this.viewId.Name);
                 DeclarationReferenceExtensions.DecorateRun(
                         SemanticAnalysis.Combine(@this.context.nodePath, @this.viewId, MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context.Symbols),
-                        MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context, nameInline, @this.GetLink(), null, FSharpOption<bool>.Some(@this.context.settings.leftClickToNavigate));
+                        MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context, nameInline, @this.GetLink(), null, FSharpOption<bool>.Some(@this.context.ViewSettings.leftClickToNavigate));
                 nameInline.BaselineAlignment = BaselineAlignment.Center;
                 outerInlines.textBlock.Inlines.Add(nameInline);
                 return outerInlines.textBlock;

@@ -47,6 +47,11 @@ public sealed class PageNavigationItemViewModel : ViewModel
     /// <summary>The name UI automation finds the item by.</summary>
     public string? AutomationId { get => this.automationId; set => this.Set(ref this.automationId, value); }
 
+    internal PageActivityStatus activityStatus;
+
+    /// <summary>The mark the item shows for its page's work (busy, done, failed), hidden when there is none.</summary>
+    public PageActivityStatus ActivityStatus { get => this.activityStatus; set => this.Set(ref this.activityStatus, value); }
+
     /// <summary>Whether the item stands at the foot of the menu, apart from the main list (Settings).</summary>
     public bool IsFooterItem { get => this.isFooterItem; set => this.Set(ref this.isFooterItem, value); }
 
@@ -73,7 +78,7 @@ public sealed class PageNavigationItemViewModel : ViewModel
     /// <summary>
     /// Looks up the page type by kind; a kind missing from the table throws on read.
     /// </summary>
-    public Type PageType => PrismPages.Types[this.kind];
+    public Type PageType => PrismPages.types[this.kind];
 
     public bool HasBorder { get => this.hasBorder; set => this.Set(ref this.hasBorder, value); }
     public bool IsExpanded { get => this.isExpanded; set => this.Set(ref this.isExpanded, value); }

@@ -21,5 +21,9 @@ return provider;}}
 /// Touching the startup init field forces the shared startup code to run before any member is read.
 /// </summary>
 static PageNavigationItems()
-{StartupCode.ViewModel.PageNavigationItem.init=0;_=StartupCode.ViewModel.PageNavigationItem.init;}}
+{_=Startup.PageNavigationItem.pageTypes;}
+
+/// <summary>The item of a page kind, selected or not, showing the data context given.</summary>
+public static PageNavigationItemViewModel Create(PrismPageKind kind, FSharpOption<bool> isSelected, FSharpOption<object> dataContext) =>
+    Vallavan.Prism.Mvvm.ViewModels.Pages.PageNavigationItems.Create(kind, isSelected, dataContext);}
 }

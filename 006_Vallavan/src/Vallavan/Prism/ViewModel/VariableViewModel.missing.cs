@@ -29,6 +29,11 @@ namespace Vallavan.Prism.ViewModel
 
         public string Name => this.identifier.Name;
 
+        /// <summary>The name's look: local or global, and temporary records apart.</summary>
+        public System.Windows.Style Style => KnownStyles.GetVariableStyle(this.scope, this.varType.TypeDefinition.IsTypeTemporaryRecord);
+
+        public string AccessModifierTooltipText => "Protected: the object's extensions can use this variable";
+
         public override void Outline(OutlineWriter writer)
         {
             writer.StartWriteOutline(this.context, this.OutlineDescriptor, this);
@@ -51,6 +56,9 @@ namespace Vallavan.Prism.ViewModel
         }
 
         public string Name => this.identifier.Name;
+
+        /// <summary>The name's look, as a global variable's.</summary>
+        public System.Windows.Style Style => KnownStyles.GetVariableStyle(this.scope, this.varType.TypeDefinition.IsTypeTemporaryRecord);
 
         /// <summary>
         /// A usage is local when it lies in the range the variable is used in (the body that uses
