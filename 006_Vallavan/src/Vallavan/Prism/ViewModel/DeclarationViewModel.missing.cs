@@ -82,6 +82,9 @@ public abstract partial class DeclarationViewModel
 	/// <summary>What the extension glyph beside the declaration tells: the extension it was imported from (the context's descriptor).</summary>
 	public virtual object ExtensionTooltip => context.ExtensionDescriptor;
 
+	/// <summary>The declaration's text as written in the source, for the kinds that show it (labels); ValueNone for the others.</summary>
+	public virtual FSharpValueOption<string> SourceText => FSharpValueOption<string>.ValueNone;
+
 	/// <summary>The usages search of the declaration; kinds that can be searched for say which.</summary>
 	public virtual FeatureCommand FindUsagesCommand =>
 		FeatureCommand.Disabled(PrismFeature.FindObjectUsages, FSharpOption<string>.Some("This declaration has no usages search."));

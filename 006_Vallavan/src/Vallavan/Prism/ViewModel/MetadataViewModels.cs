@@ -104,7 +104,7 @@ using Vallavan.Index.Symbol;
             {
                 var moduleId = this.workspaceService.Symbols.TryGetCompilationUnitModule(this.cuf.Filestamp.Path);
                 // Null when the symbol index has no module for this file path.
-                return moduleId == null ? null : this.workspace.GetTarget().GetModuleDefinitionOrDefault(moduleId.Value);
+                return moduleId == null ? null : this.workspace.Value.GetModuleDefinitionOrDefault(moduleId.Value);
             }
         }
         public ModuleSourceType ModuleSourceType => this.Module.sourceType;

@@ -47,7 +47,7 @@ public sealed partial class AddViewChangeViewModel : ViewChangeViewModel
         get {
             if (
               System.Threading.Volatile.Read(ref _init_Flags_) < 1) Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailInit();
-            return positioning.pArrow();
+            return Vallavan.Syntax.Extensions.PositioningArrow(positioning);
         }
     }
     
@@ -296,7 +296,7 @@ public sealed partial class MoveViewChangeViewModel : ViewChangeViewModel
         get {
             if (
               System.Threading.Volatile.Read(ref _init_Flags_) < 1) Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailInit();
-            return positioning.pArrow();
+            return Vallavan.Syntax.Extensions.PositioningArrow(positioning);
         }
     }
     
@@ -496,7 +496,7 @@ public sealed partial class AddAnalysisViewChangeViewModel : AnalysisViewChangeV
         get {
             if (
               System.Threading.Volatile.Read(ref _init_Flags_) < 1) Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailInit();
-            return positioning.pArrow();
+            return Vallavan.Syntax.Extensions.PositioningArrow(positioning);
         }
     }
     

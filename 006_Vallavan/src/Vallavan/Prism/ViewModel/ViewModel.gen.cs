@@ -50,7 +50,7 @@ namespace Vallavan.Prism.ViewModel
       {
         if (global::System.Threading.Volatile.Read(ref initState) < 1)
           global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailInit();
-        return global::Vallavan.Syntax.Extensions.ToArrow(this.@positioning);
+        return global::Vallavan.Syntax.Extensions.PositioningArrow(this.@positioning);
       }
     }
     public override string SyntaxName

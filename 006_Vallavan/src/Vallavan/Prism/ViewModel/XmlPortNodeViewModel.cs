@@ -12,5 +12,5 @@ public abstract class XmlPortNodeViewModel : Vallavan.Prism.ViewModel.Declaratio
     /// Overrides the base SubNodes with a narrower element type so the tree holds only xmlport
     /// nodes.
     /// </summary>
-    public override abstract System.Collections.Generic.IEnumerable<XmlPortNodeViewModel> SubNodes { get; }
+    public abstract System.Collections.Generic.IEnumerable<XmlPortNodeViewModel> SubNodes { get; }
 }
