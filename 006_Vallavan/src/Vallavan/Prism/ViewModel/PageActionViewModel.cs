@@ -10,6 +10,11 @@ namespace Vallavan.Prism.ViewModel;
 [CompilationMapping(SourceConstructFlags.ObjectType)]
 [Serializable]
 public sealed class PageActionViewModel : BasePageActionViewModel {
+	/// <summary>Generates event subscriber code for the page's events on this action.</summary>
+	public CommunityToolkit.Mvvm.Input.IRelayCommand<object> OpenEventSubscriberSourceGeneratorCommand =>
+		EventPublisherCommands.CreateScenarioCommand<object>(this.context,
+			EventPublisherScenario.NewPageTriggerEvent(null, FSharpOption<PageEventElement>.Some(PageEventElement.NewAction(this.identifier.Name))));
+
 	/// <summary>
 	/// All four child lists start empty and cached is false until a tree is built.
 	/// </summary>

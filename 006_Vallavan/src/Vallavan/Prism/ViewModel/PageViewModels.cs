@@ -186,6 +186,11 @@ namespace Vallavan.Prism.ViewModel
     /// </summary>
     public sealed partial class FieldControlViewModel : PageControlViewModel
     {
+        /// <summary>Generates event subscriber code for the page's events on this field.</summary>
+        public CommunityToolkit.Mvvm.Input.IRelayCommand<object> OpenEventSubscriberSourceGeneratorCommand =>
+            EventPublisherCommands.CreateScenarioCommand<object>(this.context,
+                EventPublisherScenario.NewPageTriggerEvent(null, FSharpOption<PageEventElement>.Some(PageEventElement.NewField(this.identifier.Name))));
+
         public FieldControlViewModel(ObjectContextViewModel context, DeclarationReference globalDeclRef, Identifier identifier, bool enabled, ObsoleteState obsoleteState)
         {
             Initialize(context, OutlineNodeKind.PageField);
