@@ -36,7 +36,7 @@ namespace Vallavan.Prism.ViewModel
             // Fallback when no scenario applies: the action does nothing and CanExecute always
             // returns false, so any bound control stays disabled.
             return Command.Sync<T>(
-                x => { },
+                FuncConvert.FromAction<T>(x => { }),
                 FSharpOption<FSharpFunc<T, bool>>.Some(FSharpFunc<T, bool>.FromConverter(x => false))
             );
         }
@@ -664,7 +664,7 @@ namespace Vallavan.Prism.ViewModel
         /// </summary>
         public ICommand OpenDependencyWindowCommand =>
             Command.Sync<object>(
-                x => DependencyWindow.Open(this.context),
+                FuncConvert.FromAction<object>(x => this.context.workspace.Value.Context.WorkspaceDialogService.OpenDependencyWindow()),
                 FSharpOption<FSharpFunc<object, bool>>.Some(FSharpFunc<object, bool>.FromConverter(x => this.HasObjectDependencies))
             );
 
@@ -676,10 +676,10 @@ namespace Vallavan.Prism.ViewModel
                 // Once the context or workspace has been collected, CanExecute returns false.
                 var weakContext = new WeakReference<ObjectContextViewModel>(this.context);
                 return Command.Sync<object>(
-                    x => LinkRegistrationErrorWindow.Show(weakContext),
+                    FuncConvert.FromAction<object>(x => { if (weakContext.TryGetTarget(out var context) && context.workspace.TryGetTarget(out var workspace)) workspace.Context.ShowLinkRegistrationErrors(); }),
                     FSharpOption<FSharpFunc<object, bool>>.Some(FSharpFunc<object, bool>.FromConverter(x => weakContext.TryGetTarget(out var context) &&
                                                                          context.workspace.TryGetTarget(out var workspace) &&
-                                                                         workspace.LinkRegistrationErrors.Count > 0))
+                                                                         workspace.Context.HasLinkRegistrationErrors))
                 );
             }
         }
@@ -787,7 +787,7 @@ namespace Vallavan.Prism.ViewModel
         /// No CanExecute predicate is given, and a missing section is handled inside
         /// GoToDeclarationTitle.
         /// </summary>
-        public IRelayCommand<object> GoToCommand { get => Command.Sync<object>(x => this.context.workspace.Value.CurrentObject.GoToDeclarationTitle(this.nodeKind), null); }
+        public IRelayCommand<object> GoToCommand { get => Command.Sync<object>(FuncConvert.FromAction<object>(x => this.context.workspace.Value.CurrentObject.GoToDeclarationTitle(this.nodeKind)), null); }
     }
 
     /// <summary>
@@ -832,7 +832,7 @@ namespace Vallavan.Prism.ViewModel
             this.context.workspace.Value.Context.NavigateToLink(itinerary);
         }
 
-        public IRelayCommand<object> NavigateCommand => Command.Sync<object>(x => this.Dereference(null), null);
+        public IRelayCommand<object> NavigateCommand => Command.Sync<object>(FuncConvert.FromAction<object>(x => this.Dereference(null)), null);
     }
 
 }
