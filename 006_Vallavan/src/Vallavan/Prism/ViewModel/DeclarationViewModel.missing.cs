@@ -150,16 +150,14 @@ public abstract partial class DeclarationViewModel
 		return item;
 	}
 
-	/// <summary>
-	/// The developer's item that copies the declaration's path key (the translation key of its node
-	/// path), hashed or as written.
-	/// </summary>
-	internal MenuItem createDeveloperMenuItem(bool hashed) =>
-		new MenuItem
-		{
-			Header = hashed ? "Copy Hashed Path Key" : "Copy Path Key",
-			Command = new CommunityToolkit.Mvvm.Input.RelayCommand(() => Clipboard.SetText(CreatePathKey(hashed, true))),
-		};
+	/// <summary>The developer's item that copies the declaration's translation key, hashed or as its source.</summary>
+	internal MenuItem createDeveloperMenuItem(bool hashed) => af.ae.Container.CreateCopyTranslationKeyMenuItem(this, hashed);
+
+	/// <summary>Copies the hashed translation key of the declaration's node path.</summary>
+	public ICommand CopyTranslationIdToClipboardCommand => new CommunityToolkit.Mvvm.Input.RelayCommand(() => Clipboard.SetText(CreatePathKey(true, true)));
+
+	/// <summary>Copies the translation key of the declaration's node path as written, before hashing.</summary>
+	public ICommand CopyTranslationKeySourceToClipboardCommand => new CommunityToolkit.Mvvm.Input.RelayCommand(() => Clipboard.SetText(CreatePathKey(false, true)));
 
 	/// <summary>Runs the command on each event when it can run (the event's arguments are not passed on).</summary>
 	internal static FSharpFunc<T, Unit> executeOnEvent<T>(FeatureCommand command) =>

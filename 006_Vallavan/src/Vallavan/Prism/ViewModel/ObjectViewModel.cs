@@ -21,6 +21,14 @@ namespace Vallavan.Prism.ViewModel
 {
     public static class EventPublisherCommands
     {
+        /// <summary>Shows the event subscriber generator in its window.</summary>
+        public static void Show(IWindowService windowService, EventSubscriberSourceGeneratorViewModel generator)
+        {
+            var window = windowService.GetWindow(Vallavan.Prism.Mvvm.ViewModels.Windows.PrismWindowKind.EventSubscriberPanel);
+            window.DataContext = generator;
+            window.Show();
+        }
+
         /// <summary>
         /// Resolves an optional scenario to a command. A missing scenario still yields a usable
         /// command object rather than null, so bindings never see a null command.
