@@ -5,17 +5,13 @@ using System.Windows.Controls;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.FSharp.Core;
 using Vallavan.Prism.Mvvm.ViewModels.Async;
-using Vallavan.Prism.View;
-using static Vallavan.Prism.ViewModel.CommandConditions;
 using Vallavan.Graph;
 using Vallavan.Index;
 using Vallavan.License;
 using static Vallavan.Prism.Command;
 using Vallavan.Semantics;
 using Vallavan.Syntax;
-using Vallavan.Util;
 using Window = System.Windows.Window;
-using Vallavan.Mvvm.Inject.Faults;
 
 #nullable enable
 
@@ -28,6 +24,15 @@ public sealed partial class DatabaseTriggerEventViewModel : DeclarationLinkableV
 	internal FSharpOption<Identifier> fieldOpt;
 	internal DatabaseTriggerEvent @event;
 	internal ObjectContextViewModel context;
+
+	public DatabaseTriggerEventViewModel(ObjectContextViewModel context, DatabaseTriggerEvent @event, DeclarationReference ownerDeclRef, FSharpOption<Identifier> fieldOpt)
+	{
+		Initialize(context, OutlineNodeKind.TriggerEvent);
+		this.context = context;
+		this.@event = @event;
+		this.ownerDeclRef = ownerDeclRef;
+		this.fieldOpt = fieldOpt;
+	}
 
 	public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
 	{
@@ -51,7 +56,7 @@ public sealed partial class DatabaseTriggerEventViewModel : DeclarationLinkableV
 	/// After the search runs, the handler refreshes the visual node path so it reflects the result.
 	/// </summary>
 	internal FeatureCommand CreateSearchCommand(NodeLabel nodeLabel, SearchKind searchKind) =>
-		this.DefaultSearchCommand(nodeLabel, searchKind, base.DeclarationReference, null, null).WithHandler(args => { base.RefreshVisualNodePath(args); });
+		this.DefaultSearchCommand(nodeLabel, searchKind, base.DeclarationReference, null, null).WithHandler(FSharpFunc<FSharpFunc<object, Unit>, FSharpFunc<object, Unit>>.FromConverter(handler => FuncConvert.FromAction<object>(arg => { handler.Invoke(arg); RefreshVisualNodePath(arg); })));
 
 	public IRelayCommand<object?> OpenTriggerEventSubscriberSourceGeneratorCommand
 	{
@@ -59,7 +64,7 @@ public sealed partial class DatabaseTriggerEventViewModel : DeclarationLinkableV
 		{
 			// With a field, the scenario targets that field's event element; without one the
 			// element is left empty and the whole event is used.
-			var scenario = EventPublisherScenario.NewDatabaseTriggerEvent(FSharpOption<DatabaseTriggerEvent>.Some(this.@event), this.fieldOpt is {Value: var field} ? FSharpOption<TableEventElement>.Some(TableEventElement.NewField(field.Name)) : null);
+			var scenario = EventPublisherScenario.NewDatabaseTriggerEvent(FSharpOption<DatabaseTriggerEvent>.Some(this.@event), this.fieldOpt is {Value: var fieldId} ? FSharpOption<TableEventElement>.Some(TableEventElement.NewField(fieldId.Name)) : null);
 			return EventPublisherCommands.CreateScenarioCommand<object>(this.context, scenario);
 		}
 	}

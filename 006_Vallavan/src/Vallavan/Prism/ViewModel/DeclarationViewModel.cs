@@ -26,7 +26,12 @@ namespace Vallavan.Prism.ViewModel
         public abstract DeclarationViewModel UIClone(
             [OptionalArgument] FSharpOption<ObjectContextViewModel> context);
 
-        public abstract void Outline(OutlineWriter writer);
+        /// <summary>Writes the declaration's own outline entry; kinds with items under them write those too.</summary>
+        public virtual void Outline(OutlineWriter writer)
+        {
+            writer.StartWriteOutline(context, OutlineDescriptor, this);
+            writer.StopWriteOutline();
+        }
 
         public DeclarationStaticAnalysisViewModel? StaticAnalysis
         {
@@ -169,8 +174,9 @@ namespace Vallavan.Prism.ViewModel
 
                 return Typex_ICodeGraphService.FindNodeIdByItemNameWithinDocumentAtPositionInSpan(
                     codeGraphService,
-                    this.context.DefinedInObject,
-                    position.StartIndex);
+                    this.context.Q(this.context.DefinedInObject),
+                    position.StartIndex,
+                    deref(context.WorkspaceCache).Context.Symbols);
             }
         }
 
@@ -486,7 +492,7 @@ namespace Vallavan.Prism.ViewModel
             void addCode(string text, CodeKind kind)
             {
                 var codeRun = new Run(text);
-                Typex_UI_Skin.ApplyCodeStyle(codeRun, kind);
+                Typex_UI_Skin.ApplySkin(codeRun, kind);
                 addInline(codeRun);
             }
 
@@ -498,7 +504,7 @@ namespace Vallavan.Prism.ViewModel
                 var linkRun = new Run(Vallavan.Syntax.Extensions.ToFormatted(identifier));
 
                 var reference =
-                    SemanticAnalysis.ResolveDeclarationReference(
+                    SemanticAnalysis.resolveIdentifier(
                         context.NodePath,
                         identifier,
                         deref(context.WorkspaceCache).Context.Symbols);
@@ -508,7 +514,7 @@ namespace Vallavan.Prism.ViewModel
                         context.Globalize(
                             Link.NewConditionLink(identifier, FSharpValueOption<Identifier>.ValueNone)));
 
-                DeclarationReferenceExtensions.AttachNavigation(
+                DeclarationReferenceExtensions.DecorateRun(
                     reference,
                     deref(context.WorkspaceCache).Context,
                     linkRun,

@@ -6,14 +6,10 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
-using static Vallavan.Prism.ViewModel.CommandConditions;
 using Vallavan.Graph;
 using Vallavan.License;
-using Vallavan.Prism.View.Graph;
 using Vallavan.Syntax;
-using Vallavan.Util;
 using Window = System.Windows.Window;
-using Vallavan.Mvvm.Inject.Faults;
 
 namespace Vallavan.Prism.ViewModel;
 
@@ -26,6 +22,54 @@ public sealed partial class EventViewModel : DeclarationLinkableViewModel
 	internal List<AnnotationViewModel> annotations;
 	internal List<ParameterViewModel> parameters;
 	internal bool cached;
+
+	public EventViewModel(ObjectContextViewModel context, string name, Tuple<FSharpList<Annotation>, Identifier, ParameterDeclaration, ImmutableArray<Position>> header)
+	{
+		Initialize(context, OutlineNodeKind.Event);
+		this.context = context;
+		this.name = name;
+		this.header = header;
+		this.annotations = new List<AnnotationViewModel>();
+		this.parameters = new List<ParameterViewModel>();
+	}
+
+	/// <summary>An event heads its annotations and parameters, as a procedure does.</summary>
+	public override bool IsHeader => true;
+
+	/// <summary>Rebuilds the children (the annotations when they are shown structured, then the parameters) when something was added.</summary>
+	public void Snapshot()
+	{
+		if (this.cached)
+			return;
+		this.ClearChildren();
+		if (this.UseStructuredAnnotations)
+			this.WriteDeclarations(this.annotations);
+		this.WriteDeclarations(this.parameters);
+		this.cached = true;
+	}
+
+	public void AddAnnotation(AnnotationViewModel item)
+	{
+		this.annotations.Add(item);
+		item.IsStructured = this.UseStructuredAnnotations;
+		this.cached = false;
+	}
+
+	public void AddParameter(ParameterViewModel item)
+	{
+		this.parameters.Add(item);
+		this.cached = false;
+	}
+
+	public string Name => this.name;
+
+	public override void Outline(OutlineWriter writer)
+	{
+		writer.StartWriteOutline(this.context, OutlineDescriptor, this);
+		WriteItemsOutline(writer, this.annotations);
+		WriteItemsOutline(writer, this.parameters);
+		writer.StopWriteOutline();
+	}
 
 	/// <summary>
 	/// The clone receives only name and header; the annotation and parameter lists and cached flag

@@ -25,6 +25,7 @@ namespace Vallavan.Prism.ViewModel {
     using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
 
     using Vallavan.Prism.Mvvm.ViewModels.Tree;
+using Vallavan.Index.Symbol;
   using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
     [Serializable]
     [Sealed]
@@ -103,7 +104,7 @@ namespace Vallavan.Prism.ViewModel {
             {
                 var moduleId = this.workspaceService.Symbols.TryGetCompilationUnitModule(this.cuf.Filestamp.Path);
                 // Null when the symbol index has no module for this file path.
-                return moduleId == null ? null : this.workspace.GetTarget().GetModuleDefinitionOrDefault(moduleId.Value);
+                return moduleId == null ? null : this.workspace.Value.GetModuleDefinitionOrDefault(moduleId.Value);
             }
         }
         public ModuleSourceType ModuleSourceType => this.Module.sourceType;

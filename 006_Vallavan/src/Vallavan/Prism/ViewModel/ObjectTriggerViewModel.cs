@@ -4,18 +4,13 @@ using System.Windows;
 using System.Windows.Controls;
 using Microsoft.FSharp.Core;
 using Vallavan.Index;
-using Vallavan.Prism.View;
-using static Vallavan.Prism.ViewModel.CommandConditions;
 using static Vallavan.Prism.KnownStyles;
 using Vallavan.Graph;
 using Vallavan.License;
 using static Vallavan.Prism.Command;
 using Vallavan.Prism.Mvvm.ViewModels.Async;
-using Vallavan.Prism.View.Graph;
-using Vallavan.Prism.View.Outline;
 using Vallavan.Semantics;
 using Vallavan.Syntax;
-using Vallavan.Util;
 using Vallavan.Workspace;
 using Window = System.Windows.Window;
 using Vallavan.Prism;
@@ -32,11 +27,20 @@ public sealed partial class ObjectTriggerViewModel : TriggerViewModel
 	internal ObjectContextViewModel context;
 	internal FSharpOption<Identifier> returnIdOpt;
 
+	public ObjectTriggerViewModel(ObjectContextViewModel context, TriggerHeader header, FSharpOption<TypeDefinitionViewModel> returnTypeOpt)
+		: base(context, header, returnTypeOpt)
+	{
+		this.context = context;
+		this.header = header;
+		this.returnTypeOpt = returnTypeOpt;
+		this.returnIdOpt = base.returnIdOpt;
+	}
+
 	public override bool IsHeader => true;
 
 	public FSharpOption<DeclarationReference> ReturnDeclarationReference =>
 		this.returnIdOpt is not { Value: var returnId } ? null :
-		FSharpOption<DeclarationReference>.Some(DeclarationReference.NewExternalReference(this.context.Q(this.context.jkw), DeclarationReference.NewReturnDeclarationReference(new TypedIdentifier(returnId, this.returnTypeOpt.Value.TypeDefinition), ReturnKind.Trigger)));
+		FSharpOption<DeclarationReference>.Some(Vallavan.Semantics.DeclarationReference.NewExternalReference(this.context.Q(this.context.jkw), Vallavan.Semantics.DeclarationReference.NewReturnDeclarationReference(new TypedIdentifier(returnId, this.returnTypeOpt.Value.TypeDefinition), ReturnKind.Trigger)));
 
 	/// <summary>
 	/// Restricts usage search to the object the trigger is defined in, unlike the base class which

@@ -13,19 +13,22 @@ using Vallavan.Syntax;
 using Vallavan.Index;
 using Vallavan.Semantics;
 using Vallavan.Index.Symbol;
-using static Vallavan.Basis.Preconditions;
 using Vallavan.Basis;
-using Vallavan.Basis.Syntax;
-using Vallavan.Basis.Serialization;
 using Vallavan.Basis.Cleanup;
-using Vallavan.Basis.Logging.Recipes;
 using Vallavan.Services.FeatureTelemetry;
-using Vallavan.Reporting;
 
 namespace Vallavan.Prism.ViewModel
 {
     public static class EventPublisherCommands
     {
+        /// <summary>Shows the event subscriber generator in its window.</summary>
+        public static void Show(IWindowService windowService, EventSubscriberSourceGeneratorViewModel generator)
+        {
+            var window = windowService.GetWindow(Vallavan.Prism.Mvvm.ViewModels.Windows.PrismWindowKind.EventSubscriberPanel);
+            window.DataContext = generator;
+            window.Show();
+        }
+
         /// <summary>
         /// Resolves an optional scenario to a command. A missing scenario still yields a usable
         /// command object rather than null, so bindings never see a null command.
@@ -41,7 +44,7 @@ namespace Vallavan.Prism.ViewModel
             // Fallback when no scenario applies: the action does nothing and CanExecute always
             // returns false, so any bound control stays disabled.
             return Command.Sync<T>(
-                x => { },
+                FuncConvert.FromAction<T>(x => { }),
                 FSharpOption<FSharpFunc<T, bool>>.Some(FSharpFunc<T, bool>.FromConverter(x => false))
             );
         }
@@ -75,7 +78,7 @@ namespace Vallavan.Prism.ViewModel
         /// </summary>
         public static IRelayCommand<T> CreateCommand<T>(ObjectContextViewModel context, [OptionalArgument] FSharpOption<TriggerEvent> triggerEvent)
         {
-            var objectType = context.workspace.Value.Context.Symbols.Object(context.objectReference).ObjectType;
+            var objectType = context.workspace.Value.Context.Symbols.Object(context.objectId).ObjectType;
 
             FSharpValueOption<EventPublisherScenario> scenarioOpt;
             switch (objectType)
@@ -126,7 +129,7 @@ namespace Vallavan.Prism.ViewModel
     /// Snapshot rebuilds derived state from them.
     /// </summary>
     [Serializable]
-    public sealed class ObjectViewModel : DeclarationLinkableViewModel, IAsyncDisposable
+    public sealed partial class ObjectViewModel : DeclarationLinkableViewModel, IAsyncDisposable
     {
         public override bool IsHeader { get => false; }
 
@@ -149,7 +152,7 @@ namespace Vallavan.Prism.ViewModel
             OutlineResult doc = writer.Output;
             string type = reference.ObjectType.ToString();
 
-            return ExploreOutlineViewModel.New(context.workspace.Value.Context, title, viewSettings, type, () => doc);
+            return ExploreOutlineViewModel.New(context.workspace.Value.Context, title, viewSettings, type, FSharpFunc<Tuple<ObjectViewSettingsViewModel, ILogger>, OutlineResult>.FromConverter(_ => doc));
         }
 
         internal List<TopViewModel> tops;
@@ -218,7 +221,7 @@ namespace Vallavan.Prism.ViewModel
         /// section of that kind.
         /// </summary>
         public FSharpOption<TopViewModel> GetDeclarationTitle(OutlineNodeKind outlineType) =>
-            SeqModule.TryFind(FSharpFunc<TopViewModel, bool>.FromConverter(x => x.outlineType == outlineType), this.tops);
+            SeqModule.TryFind(FSharpFunc<TopViewModel, bool>.FromConverter(x => x.OutlineType.Equals(outlineType)), this.tops);
 
         public void GoToDeclarationTitle(OutlineNodeKind outlineType)
         {
@@ -234,7 +237,7 @@ namespace Vallavan.Prism.ViewModel
             var title = x2.Value;
 
             // Telemetry is recorded only when a matching section title exists.
-            FeatureTelemetry.Trigger(TelemetryEventKind.GoToShortcut, FSharpOption<Vallavan.Workspace.WorkspaceId>.Some(context.workspace.Value.Context.Id));
+            FeatureTelemetry.Trigger(TelemetryEventKind.GoToShortcut, FSharpOption<Vallavan.Workspace.WorkspaceId>.Some(context.workspace.Value.Context.Id), null, null);
 
             // IsNavigating is true only while the selection is assigned. Handlers reacting to the
             // selection change can tell it came from a shortcut.
@@ -669,7 +672,7 @@ namespace Vallavan.Prism.ViewModel
         /// </summary>
         public ICommand OpenDependencyWindowCommand =>
             Command.Sync<object>(
-                x => DependencyWindow.Open(this.context),
+                FuncConvert.FromAction<object>(x => this.context.workspace.Value.Context.WorkspaceDialogService.OpenDependencyWindow()),
                 FSharpOption<FSharpFunc<object, bool>>.Some(FSharpFunc<object, bool>.FromConverter(x => this.HasObjectDependencies))
             );
 
@@ -681,10 +684,10 @@ namespace Vallavan.Prism.ViewModel
                 // Once the context or workspace has been collected, CanExecute returns false.
                 var weakContext = new WeakReference<ObjectContextViewModel>(this.context);
                 return Command.Sync<object>(
-                    x => LinkRegistrationErrorWindow.Show(weakContext),
+                    FuncConvert.FromAction<object>(x => { if (weakContext.TryGetTarget(out var context) && context.workspace.TryGetTarget(out var workspace)) workspace.Context.ShowLinkRegistrationErrors(); }),
                     FSharpOption<FSharpFunc<object, bool>>.Some(FSharpFunc<object, bool>.FromConverter(x => weakContext.TryGetTarget(out var context) &&
                                                                          context.workspace.TryGetTarget(out var workspace) &&
-                                                                         workspace.LinkRegistrationErrors.Count > 0))
+                                                                         workspace.Context.HasLinkRegistrationErrors))
                 );
             }
         }
@@ -701,7 +704,11 @@ namespace Vallavan.Prism.ViewModel
         /// Disposal is delegated to the usage tracker. The callback passed returns a null task.
         /// </summary>
         ValueTask IAsyncDisposable.DisposeAsync() => usage.DisposeAsync(
-            FSharpFunc<Unit, Task>.FromConverter(_ => null),
+            FSharpFunc<Unit, Task<Unit>>.FromConverter(async _ =>
+            {
+                await new global::Prism.Core.Closures.Container.DisposeObjectView(this).Invoke(null);
+                return null;
+            }),
             null
         );
     }
@@ -717,6 +724,16 @@ namespace Vallavan.Prism.ViewModel
         internal string name;
         internal OutlineNodeKind nodeKind;
         internal int itemCount;
+
+        /// <summary>The shortcut to a section of the object page: named for the kind in the plural, with the section's item count.</summary>
+        public DeclarationGroupShortcutViewModel(ObjectContextViewModel context, OutlineNodeKind nodeKind, int itemCount)
+        {
+            ((ObjectElementViewModel)this).context = context;
+            this.context = context;
+            this.nodeKind = nodeKind;
+            this.itemCount = itemCount;
+            this.name = OutlineNodeKind.ToPrettyStringWithAttrs(nodeKind.CollectionType, OutlineNodeAttrs.None, true, true);
+        }
 
         public override bool IsHeader => false;
 
@@ -778,7 +795,7 @@ namespace Vallavan.Prism.ViewModel
         /// No CanExecute predicate is given, and a missing section is handled inside
         /// GoToDeclarationTitle.
         /// </summary>
-        public IRelayCommand<object> GoToCommand { get => Command.Sync<object>(x => this.context.workspace.Value.CurrentObject.GoToDeclarationTitle(this.nodeKind), null); }
+        public IRelayCommand<object> GoToCommand { get => Command.Sync<object>(FuncConvert.FromAction<object>(x => this.context.workspace.Value.CurrentObject.GoToDeclarationTitle(this.nodeKind)), null); }
     }
 
     /// <summary>
@@ -818,12 +835,12 @@ namespace Vallavan.Prism.ViewModel
         /// </summary>
         public void Dereference([OptionalArgument] FSharpOption<Link> sourceLink)
         {
-            var itinerary = new LinkNavigationOptions(link: this.link, sourceLink: sourceLink);
+            var itinerary = new LinkNavigationOptions(this.link, sourceLink, null);
 
-            this.context.workspace.Value.Context.Navigator.GoTo(itinerary);
+            this.context.workspace.Value.Context.NavigateToLink(itinerary);
         }
 
-        public IRelayCommand<object> NavigateCommand => Command.Sync<object>(x => this.Dereference(null), null);
+        public IRelayCommand<object> NavigateCommand => Command.Sync<object>(FuncConvert.FromAction<object>(x => this.Dereference(null)), null);
     }
 
 }

@@ -35,7 +35,25 @@ public sealed class PageNavigationItemViewModel : ViewModel
 
     internal int? dataItemCount;
 
-    public PrismPageKind PageKind => this.kind;
+    /// <summary>Made for the page resolver the navigation window finds its pages' types with.</summary>
+    public PageNavigationItemViewModel(ResolvePageType resolvePageType) => this.resolvePageType = resolvePageType;
+
+    internal ResolvePageType resolvePageType;
+    internal string? automationId;
+    internal bool isFooterItem;
+
+    public PrismPageKind PageKind { get => this.kind; set => this.Set(ref this.kind, value); }
+
+    /// <summary>The name UI automation finds the item by.</summary>
+    public string? AutomationId { get => this.automationId; set => this.Set(ref this.automationId, value); }
+
+    internal PageActivityStatus activityStatus;
+
+    /// <summary>The mark the item shows for its page's work (busy, done, failed), hidden when there is none.</summary>
+    public PageActivityStatus ActivityStatus { get => this.activityStatus; set => this.Set(ref this.activityStatus, value); }
+
+    /// <summary>Whether the item stands at the foot of the menu, apart from the main list (Settings).</summary>
+    public bool IsFooterItem { get => this.isFooterItem; set => this.Set(ref this.isFooterItem, value); }
 
     /// <summary>
     /// Only the Diagnostics kind counts as an error page.
@@ -60,7 +78,7 @@ public sealed class PageNavigationItemViewModel : ViewModel
     /// <summary>
     /// Looks up the page type by kind; a kind missing from the table throws on read.
     /// </summary>
-    public Type PageType => PrismPages.Types[this.kind];
+    public Type PageType => PrismPages.types[this.kind];
 
     public bool HasBorder { get => this.hasBorder; set => this.Set(ref this.hasBorder, value); }
     public bool IsExpanded { get => this.isExpanded; set => this.Set(ref this.isExpanded, value); }

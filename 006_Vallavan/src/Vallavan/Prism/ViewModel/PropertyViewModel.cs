@@ -1,8 +1,4 @@
 using System;
-using PrismCs;
-using PrismCs.ViewModel;
-using Vallavan.Prism.Mvvm.ViewModels.Statics;
-using Vallavan.Prism.View.Uc;
 using Vallavan.Syntax;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Core.CompilerServices;
@@ -25,6 +21,20 @@ namespace Vallavan.Prism.ViewModel;
 [CompilationMapping(SourceConstructFlags.ObjectType)]
 public partial class PropertyViewModel : DeclarationLinkableViewModel
 {
+        protected PropertyViewModel() { }
+
+        public PropertyViewModel(ObjectContextViewModel context, Position position, string name, string @value, SyntaxView syntaxView, FSharpOption<FSharpFunc<ObjectContextViewModel, UIElement>> generate = null, FSharpOption<bool> isStringLiteral = null)
+        {
+            Initialize(context, OutlineNodeKind.Property);
+            this.context = context;
+            this.position = position;
+            this.name = name;
+            this.@value = @value;
+            this.syntaxView = syntaxView;
+            this.generate = generate;
+            this.isStringLiteral = isStringLiteral;
+        }
+
     internal string value;
     internal SyntaxView syntaxView;
     internal Position position;
@@ -61,7 +71,7 @@ public partial class PropertyViewModel : DeclarationLinkableViewModel
         }
     }
 
-    public override UIElement UI
+    public virtual UIElement UI
     {
         get
         {
@@ -75,7 +85,7 @@ public partial class PropertyViewModel : DeclarationLinkableViewModel
         }
     }
 
-    public override UIElement NewUI()
+    public virtual UIElement NewUI()
     {
         FSharpOption<FSharpFunc<ObjectContextViewModel, UIElement>> fSharpOption = generate;
         // With no generator, the value is drawn as styled text; otherwise the generator builds the

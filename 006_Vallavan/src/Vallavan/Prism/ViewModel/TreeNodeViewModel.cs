@@ -52,11 +52,27 @@ public abstract class TreeNodeViewModel : ViewModel, Vallavan.Prism.Mvvm.Interfa
     /// Sets the back link before adding, so that handlers reacting to the collection change already
     /// see the parent. Adding the same node twice puts it in the list twice.
     /// </summary>
-    public void AddChild(TreeNodeViewModel /*!*/ child)
+    public void AddChild<T>(T /*!*/ child) where T : TreeNodeViewModel
     {
         child.parent = this;
 
         children.Add(child);
+    }
+
+    /// <summary>Adds the children in their order, each as AddChild does.</summary>
+    public void AddChildren<T>(System.Collections.Generic.IEnumerable<T> items) where T : TreeNodeViewModel
+    {
+        foreach (var child in items)
+            AddChild(child);
+    }
+
+    /// <summary>Takes every child away (their back links go too), so the node can be built anew.</summary>
+    public void ClearChildren()
+    {
+        foreach (var child in children)
+            child.parent = null;
+
+        children.Clear();
     }
 
     public void ApplyLevels() => Vallavan.Prism.ViewModel.TreeNodeWalk.ApplyLevels(this, 0);

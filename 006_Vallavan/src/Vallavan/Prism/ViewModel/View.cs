@@ -12,6 +12,16 @@ using Microsoft.FSharp.Collections;
 [Serializable]
 public sealed partial class AddViewChangeViewModel : ViewChangeViewModel
 {
+        public AddViewChangeViewModel(ObjectContextViewModel context, FSharpOption<Identifier> anchorIdOpt, Positioning positioning, FSharpList<PageViewViewModel> views)
+        {
+            Initialize(context, OutlineNodeKind.AddViews);
+            this.context = context;
+            this.anchorIdOpt = anchorIdOpt;
+            this.positioning = positioning;
+            this.views = views;
+            this._init_Flags_ = 1;
+        }
+
     internal FSharpList<PageViewViewModel> views;
     internal Positioning positioning;
     internal ObjectContextViewModel context;
@@ -37,7 +47,7 @@ public sealed partial class AddViewChangeViewModel : ViewChangeViewModel
         get {
             if (
               System.Threading.Volatile.Read(ref _init_Flags_) < 1) Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailInit();
-            return positioning.pArrow();
+            return Vallavan.Syntax.Extensions.PositioningArrow(positioning);
         }
     }
     
@@ -150,6 +160,15 @@ public sealed partial class AddViewChangeViewModel : ViewChangeViewModel
 [Serializable]
 public sealed partial class ModifyViewChangeViewModel : ViewChangeViewModel
 {
+        public ModifyViewChangeViewModel(ObjectContextViewModel context, Identifier viewId)
+        {
+            Initialize(context, OutlineNodeKind.ModifyView);
+            this.context = context;
+            this.viewId = viewId;
+            this.properties = new List<PropertyViewModel>();
+            this._init_Flags_ = 1;
+        }
+
     internal Identifier viewId;
     internal ObjectContextViewModel context;
     internal List<PropertyViewModel> properties;
@@ -174,8 +193,8 @@ public sealed partial class ModifyViewChangeViewModel : ViewChangeViewModel
             OutlineNodeKind kind = OutlineNodeKind.ModifyView;
             // There are no positioning attributes for a modify, so the name is printed with empty
             // attrs.
-            return kind.ToPrettyStringWithAttrs(
-              OutlineNodeAttrs.None, true, false);
+            return OutlineNodeKind.ToPrettyStringWithAttrs(
+              kind, OutlineNodeAttrs.None, true, false);
         }
     }
     
@@ -236,6 +255,16 @@ public sealed partial class ModifyViewChangeViewModel : ViewChangeViewModel
 [Serializable]
 public sealed partial class MoveViewChangeViewModel : ViewChangeViewModel
 {
+        public MoveViewChangeViewModel(ObjectContextViewModel context, FSharpOption<Identifier> anchorViewIdOpt, Positioning positioning, FSharpList<Identifier> viewsToMoveIds)
+        {
+            Initialize(context, OutlineNodeKind.MoveViews);
+            this.context = context;
+            this.anchorViewIdOpt = anchorViewIdOpt;
+            this.positioning = positioning;
+            this.viewsToMoveIds = viewsToMoveIds;
+            this._init_Flags_ = 1;
+        }
+
     internal FSharpList<Identifier> viewsToMoveIds;
     internal Positioning positioning;
     internal ObjectContextViewModel context;
@@ -267,7 +296,7 @@ public sealed partial class MoveViewChangeViewModel : ViewChangeViewModel
         get {
             if (
               System.Threading.Volatile.Read(ref _init_Flags_) < 1) Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailInit();
-            return positioning.pArrow();
+            return Vallavan.Syntax.Extensions.PositioningArrow(positioning);
         }
     }
     
@@ -337,6 +366,16 @@ public sealed partial class MoveViewChangeViewModel : ViewChangeViewModel
 [Serializable]
 public sealed partial class AnalysisViewViewModel : DeclarationLinkableViewModel
 {
+        public AnalysisViewViewModel(ObjectContextViewModel context, Vallavan.Semantics.DeclarationReference globalDeclRef, Vallavan.Syntax.Identifier identifier)
+        {
+            Initialize(context, OutlineNodeKind.AnalysisView);
+            this.context = context;
+            this.globalDeclRef = globalDeclRef;
+            this.identifier = identifier;
+            this.properties = new List<PropertyViewModel>();
+            this._init_Flags_ = 1;
+        }
+
     internal Vallavan.Syntax.Identifier identifier;
     internal Vallavan.Semantics.DeclarationReference globalDeclRef;
     internal ObjectContextViewModel context;
@@ -425,6 +464,16 @@ public sealed partial class AnalysisViewViewModel : DeclarationLinkableViewModel
 [Serializable]
 public sealed partial class AddAnalysisViewChangeViewModel : AnalysisViewChangeViewModel
 {
+        public AddAnalysisViewChangeViewModel(ObjectContextViewModel context, FSharpOption<Identifier> anchorIdOpt, Positioning positioning, FSharpList<AnalysisViewViewModel> views)
+        {
+            Initialize(context, OutlineNodeKind.AddAnalysisViews);
+            this.context = context;
+            this.anchorIdOpt = anchorIdOpt;
+            this.positioning = positioning;
+            this.views = views;
+            this._init_Flags_ = 1;
+        }
+
     internal FSharpList<AnalysisViewViewModel> views;
     internal Positioning positioning;
     internal ObjectContextViewModel context;
@@ -447,7 +496,7 @@ public sealed partial class AddAnalysisViewChangeViewModel : AnalysisViewChangeV
         get {
             if (
               System.Threading.Volatile.Read(ref _init_Flags_) < 1) Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailInit();
-            return positioning.pArrow();
+            return Vallavan.Syntax.Extensions.PositioningArrow(positioning);
         }
     }
     
@@ -550,6 +599,15 @@ public sealed partial class AddAnalysisViewChangeViewModel : AnalysisViewChangeV
 [Serializable]
 public sealed partial class ModifyAnalysisViewChangeViewModel : AnalysisViewChangeViewModel
 {
+        public ModifyAnalysisViewChangeViewModel(ObjectContextViewModel context, Identifier viewId)
+        {
+            Initialize(context, OutlineNodeKind.ModifyAnalysisView);
+            this.context = context;
+            this.viewId = viewId;
+            this.properties = new List<PropertyViewModel>();
+            this._init_Flags_ = 1;
+        }
+
     internal Identifier viewId;
     internal ObjectContextViewModel context;
     internal List<PropertyViewModel> properties;
@@ -573,8 +631,8 @@ public sealed partial class ModifyAnalysisViewChangeViewModel : AnalysisViewChan
               System.Threading.Volatile.Read(ref _init_Flags_) < 1) Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailInit();
             OutlineNodeKind kind = OutlineNodeKind.ModifyAnalysisView;
             // A modify carries no positioning, so empty attrs are used.
-            return kind.ToPrettyStringWithAttrs(
-              OutlineNodeAttrs.None, true, false);
+            return OutlineNodeKind.ToPrettyStringWithAttrs(
+              kind, OutlineNodeAttrs.None, true, false);
         }
     }
     

@@ -1,5 +1,6 @@
 namespace Vallavan.Prism.ViewModel;
 
+using Vallavan.Basis;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -16,6 +17,22 @@ using Vallavan.Syntax.Xliff;
 
 public sealed partial class LabelPropertyViewModel : PropertyViewModel
 {
+        public LabelPropertyViewModel(ObjectContextViewModel context, Position position, string name, string @value, FSharpOption<LabelAttributes> attrs, SyntaxView syntaxView)
+        {
+            Initialize(context, OutlineNodeKind.Property);
+            this.context = context;
+            this.position = position;
+            this.name = name;
+            this.@value = @value;
+            this.attrs = attrs;
+            this.syntaxView = syntaxView;
+            ((PropertyViewModel)this).context = context;
+            ((PropertyViewModel)this).position = position;
+            ((PropertyViewModel)this).name = name;
+            ((PropertyViewModel)this).@value = @value;
+            ((PropertyViewModel)this).syntaxView = syntaxView;
+        }
+
     internal string value;
     internal SyntaxView syntaxView;
     internal Position position;
@@ -91,6 +108,16 @@ public sealed partial class LabelPropertyViewModel : PropertyViewModel
 
 public sealed partial class TableRelationViewModel : DeclarationLinkableViewModel
 {
+        public TableRelationViewModel(ObjectContextViewModel context, FSharpValueOption<Vallavan.Semantics.TableRelationAnalysis> tableRelationAnalysisOpt, ObjectReferenceViewModel relatedTableVm)
+        {
+            Initialize(context, OutlineNodeKind.TableRelation);
+            this.context = context;
+            this.tableRelationAnalysisOpt = tableRelationAnalysisOpt;
+            this.relatedTableVm = relatedTableVm;
+            this.conditions = new List<ConditionViewModel>();
+            this.filters = new List<ConditionViewModel>();
+        }
+
     internal FSharpValueOption<Vallavan.Semantics.TableRelationAnalysis> tableRelationAnalysisOpt;
     internal ObjectReferenceViewModel relatedTableVm;
     internal ObjectContextViewModel context;
@@ -250,6 +277,15 @@ public sealed class ViewPropertyViewModel : PropertyViewModel
 
 public sealed partial class FieldListPropertyViewModel : PropertyViewModel
 {
+        public FieldListPropertyViewModel(ObjectContextViewModel context, PropertyIndexNode<NodePath> node, FSharpList<Identifier> ids)
+        {
+            Initialize(context, OutlineNodeKind.Property);
+            this.context = context;
+            this.node = node;
+            this.ids = ids;
+            ((PropertyViewModel)this).context = context;
+        }
+
     internal PropertyIndexNode<NodePath> node;
     internal FSharpList<Identifier> ids;
     internal ObjectContextViewModel context;
@@ -278,6 +314,15 @@ public sealed partial class FieldListPropertyViewModel : PropertyViewModel
 
 public sealed partial class PageFieldReferencePropertyViewModel : PropertyViewModel
 {
+        public PageFieldReferencePropertyViewModel(ObjectContextViewModel context, PropertyIndexNode<NodePath> node, Identifier pageField)
+        {
+            Initialize(context, OutlineNodeKind.Property);
+            this.context = context;
+            this.node = node;
+            this.pageField = pageField;
+            ((PropertyViewModel)this).context = context;
+        }
+
     internal Identifier pageField;
     internal PropertyIndexNode<NodePath> node;
     internal ObjectContextViewModel context;
@@ -304,11 +349,20 @@ public sealed partial class PageFieldReferencePropertyViewModel : PropertyViewMo
 
 public sealed partial class OrderByPropertyViewModel : PropertyViewModel
 {
+        public OrderByPropertyViewModel(ObjectContextViewModel context, PropertyIndexNode<NodePath> node, FSharpList<OrderByExpression> obes)
+        {
+            Initialize(context, OutlineNodeKind.Property);
+            this.context = context;
+            this.node = node;
+            this.obes = obes;
+            ((PropertyViewModel)this).context = context;
+        }
+
     internal FSharpList<OrderByExpression> obes;
     internal PropertyIndexNode<NodePath> node;
     internal ObjectContextViewModel context;
 
-    public string Name => node.Identifier.toString();
+    public string Name => node.Identifier.Name;
 
     public override DeclarationViewModel UIClone(FSharpOption<ObjectContextViewModel>? replaceContextOpt)
     {
@@ -324,6 +378,17 @@ public sealed partial class OrderByPropertyViewModel : PropertyViewModel
 
 public sealed partial class CalcFormulaPropertyViewModel : PropertyViewModel
 {
+        public CalcFormulaPropertyViewModel(ObjectContextViewModel context, Identifier propertyId, ObjectReferenceViewModel tableOrefViewModel, CalcFormula cf)
+        {
+            Initialize(context, OutlineNodeKind.Property);
+            this.context = context;
+            this.propertyId = propertyId;
+            this.tableOrefViewModel = tableOrefViewModel;
+            this.cf = cf;
+            this.filters = new List<ConditionViewModel>();
+            ((PropertyViewModel)this).context = context;
+        }
+
     internal ObjectReferenceViewModel tableOrefViewModel;
     internal Identifier propertyId;
     internal ObjectContextViewModel context;
@@ -393,6 +458,14 @@ public sealed partial class CalcFormulaPropertyViewModel : PropertyViewModel
 
 public sealed partial class ConditionViewModel : DeclarationLinkableViewModel
 {
+        public ConditionViewModel(ObjectContextViewModel context, Identifier @field, ConditionExpression @value)
+        {
+            Initialize(context, OutlineNodeKind.Generic);
+            this.context = context;
+            this.@field = @field;
+            this.@value = @value;
+        }
+
     internal ConditionExpression value;
     internal Identifier @field;
     internal ObjectContextViewModel context;
@@ -412,9 +485,9 @@ public sealed partial class ConditionViewModel : DeclarationLinkableViewModel
         // Any condition kind not listed falls back to the "const" label.
         get => value switch
         {
-            ConditionExpression.Const => "const",
-            ConditionExpression.Filter => "filter",
-            ConditionExpression.Field => "field",
+            ConditionExpression.CONST => "const",
+            ConditionExpression.FILTER => "filter",
+            ConditionExpression.FIELD => "field",
             ConditionExpression.DataItemField => "data item field",
             _ => "const"
         };

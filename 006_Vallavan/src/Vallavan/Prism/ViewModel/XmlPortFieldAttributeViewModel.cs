@@ -7,12 +7,8 @@ using Microsoft.FSharp.Data.UnitSystems.SI.UnitNames;
 using Microsoft.FSharp.Linq;
 using Microsoft.FSharp.Quotations;
 using Microsoft.FSharp.Reflection;
-using PrismCs;
-using PrismCs.ViewModel;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
-using Vallavan.Prism.Mvvm.ViewModels.Statics;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
-using Vallavan.Prism.View.Uc;
 using Vallavan.Semantics;
 using Vallavan.Syntax;
 using System;
@@ -26,6 +22,17 @@ namespace Vallavan.Prism.ViewModel;
 [Serializable]
 public sealed partial class XmlPortFieldAttributeViewModel : XmlPortNodeViewModel
 {
+        public XmlPortFieldAttributeViewModel(ObjectContextViewModel context, Identifier identifier, Position expressionPosition)
+        {
+            Initialize(context, OutlineNodeKind.XmlPortFieldAttribute);
+            this.context = context;
+            this.identifier = identifier;
+            this.expressionPosition = expressionPosition;
+            this.expCodeLines = new List<CodeLineViewModel>();
+            this.properties = new List<PropertyViewModel>();
+            this.triggers = new List<TriggerViewModel>();
+        }
+
     /// <summary>
     /// Unlike the text nodes, this class has no init-state guard, so members run even before
     /// construction has finished.

@@ -7,12 +7,8 @@ using Microsoft.FSharp.Data.UnitSystems.SI.UnitNames;
 using Microsoft.FSharp.Linq;
 using Microsoft.FSharp.Quotations;
 using Microsoft.FSharp.Reflection;
-using PrismCs;
-using PrismCs.ViewModel;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
-using Vallavan.Prism.Mvvm.ViewModels.Statics;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
-using Vallavan.Prism.View.Uc;
 using Vallavan.Semantics;
 using Vallavan.Syntax;
 using System;
@@ -28,6 +24,19 @@ namespace Vallavan.Prism.ViewModel;
 [Serializable]
 public sealed partial class XmlPortTableElementViewModel : XmlPortNodeViewModel
 {
+        public XmlPortTableElementViewModel(ObjectContextViewModel context, DeclarationReference globalDeclRef, Identifier identifier, ObjectReference oref)
+        {
+            Initialize(context, OutlineNodeKind.XmlPortTableElement);
+            this.context = context;
+            this.globalDeclRef = globalDeclRef;
+            this.identifier = identifier;
+            this.oref = oref;
+            this.properties = new List<PropertyViewModel>();
+            this.subNodes = new List<XmlPortNodeViewModel>();
+            this.triggers = new List<TriggerViewModel>();
+            this.initState = 1;
+        }
+
     /// <summary>
     /// Reference and identifier below are passed unchanged into the clone so the copy points at the
     /// same declaration.

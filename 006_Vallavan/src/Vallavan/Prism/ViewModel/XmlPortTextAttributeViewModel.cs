@@ -7,12 +7,8 @@ using Microsoft.FSharp.Data.UnitSystems.SI.UnitNames;
 using Microsoft.FSharp.Linq;
 using Microsoft.FSharp.Quotations;
 using Microsoft.FSharp.Reflection;
-using PrismCs;
-using PrismCs.ViewModel;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
-using Vallavan.Prism.Mvvm.ViewModels.Statics;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
-using Vallavan.Prism.View.Uc;
 using Vallavan.Semantics;
 using Vallavan.Syntax;
 using System;
@@ -27,6 +23,17 @@ namespace Vallavan.Prism.ViewModel;
 [Serializable]
 public sealed partial class XmlPortTextAttributeViewModel : XmlPortNodeViewModel
 {
+        public XmlPortTextAttributeViewModel(ObjectContextViewModel context, DeclarationReference globalDeclRef, Identifier identifier)
+        {
+            Initialize(context, OutlineNodeKind.XmlPortTextAttribute);
+            this.context = context;
+            this.globalDeclRef = globalDeclRef;
+            this.identifier = identifier;
+            this.properties = new List<PropertyViewModel>();
+            this.triggers = new List<TriggerViewModel>();
+            this.initState = 1;
+        }
+
     internal Identifier identifier;
     internal DeclarationReference globalDeclRef;
     internal ObjectContextViewModel context;
