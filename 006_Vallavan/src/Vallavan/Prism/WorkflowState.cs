@@ -13,19 +13,19 @@ namespace Vallavan.Prism
     [NoComparison]
     [RequireQualifiedAccess]
     [DebuggerDisplay("{__DebugDisplay(),nq}")]
-    public class WorkflowState : IEquatable<WorkflowState>, IStructuralEquatable
+    public partial class WorkflowState : IEquatable<WorkflowState>, IStructuralEquatable
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal readonly int _tag;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        internal static readonly WorkflowState _unique_Working = new WorkflowState(0);
+        internal static readonly WorkflowState _unique_Working = new Running();
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal static readonly WorkflowState _unique_Result = new WorkflowState(1);
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        internal static readonly WorkflowState _unique_Cancelled = new WorkflowState(2);
+        internal static readonly WorkflowState _unique_Cancelled = new Cancelation();
 
         /// <summary>
         /// Tags 0 to 2 are shared singletons and 3 marks the Exception subclass. Any other tag

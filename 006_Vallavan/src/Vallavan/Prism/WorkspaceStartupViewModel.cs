@@ -13,18 +13,12 @@ using Vallavan.Basis.Cleanup;
 using Vallavan.FileSystem;
 using Vallavan.Index;
 using Vallavan.Index.Symbol;
-using Vallavan.Prism.FileSystem;
-using Vallavan.Prism.DependencyInjection;
-using Vallavan.Prism.Serilog;
 using Vallavan.Prism.Mvvm.ViewModels.Windows;
 using Serilog;
 using Serilog.Events;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
-using Vallavan.Parsing;
-using Vallavan.Parsing.CompilationUnitParsing;
-using Vallavan.Parsing.Parser.SourceCodeParsing;
 using Vallavan.Prism.ViewModel;
 using Vallavan.Syntax;
 using Vallavan.Workspace;
@@ -276,7 +270,7 @@ namespace Vallavan.Prism
 							result = text;
 							break;
 						}
-						case WorkspaceStartupStage.Completed _:
+						case WorkspaceStartupStage.Completed:
 							step = "";
 							result = "Symbol indexing completed...";
 							break;
@@ -442,11 +436,11 @@ namespace Vallavan.Prism
 		/// `ok`; TrySetCanceled makes a second call harmless.
 		/// </summary>
 		public IAsyncRelayCommand<object?> CancelCommand => Command.Async<object?>(
-			FuncConvert.FromFunc<object?, Task>(_ =>
+			FuncConvert.FromFunc<object?, FSharpAsync<Unit>>(_ =>
 			{
 				this.WorkflowState = new WorkflowState.Canceling();
 				ok.TrySetCanceled();
-				return Task.CompletedTask;
+				return FSharpAsync.AwaitTask(Task.CompletedTask);
 			}),
 			FSharpOption<FSharpFunc<object?, bool>>.Some(
 				FuncConvert.FromFunc<object?, bool>(_ =>
@@ -473,7 +467,7 @@ namespace Vallavan.Prism
 		
 		ValueTask IAsyncDisposable.DisposeAsync() => ValueTask.CompletedTask;
 
-		internal WorkspaceStartupContext startupAgent;
+		internal WorkspaceStartupAgent startupAgent;
 
 		internal void createDiagnosticViewModels(Exception ex)
 		{
@@ -494,7 +488,7 @@ namespace Vallavan.Prism
 		/// The ULID makes each instance's log lines distinguishable when several dialogs are open.
 		/// </summary>
 		internal string descriptor = nameof(WorkspaceStartupViewModel) + "[" + Ulid.NewUlid() + "]";
-		internal CleanupQueue<string> cleanup = [];
+		internal CleanupQueue<string> cleanup = new();
 
 		internal string [] clockfaces = [ "◴", "◷", "◶", "◵" ];
 		internal Stopwatch clock = new ();
@@ -518,8 +512,7 @@ namespace Vallavan.Prism
 		internal string remainingTimeText = "";
 		internal DateTime lastEtaTextUpdate = DateTime.UnixEpoch;
 		internal ObservableCollection<ModuleStatusViewModel> modules = [];
-		internal ListCollectionView<ModuleStatusViewModel, ObservableCollection<ModuleStatusViewModel>> modulesView =
-			new (self => self.workspaceStartup.modules, ShouldRenderModuleRow);
+		internal ListCollectionView<ModuleStatusViewModel, ObservableCollection<ModuleStatusViewModel>> modulesView;
 		#endregion
 	}
 

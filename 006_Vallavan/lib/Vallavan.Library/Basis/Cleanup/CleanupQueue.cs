@@ -17,10 +17,31 @@ public sealed class CleanupQueue<TTag>
     /// <summary>Where the next cleanups go, under the given tag.</summary>
     public TaggedCleanupQueue<TTag> WithTag(TTag tag) => new TaggedCleanupQueue<TTag>(this, tag);
 
+    internal bool addingCompleted;
+
     internal void push(TTag tag, FSharpAsync<Unit> cleanup)
     {
         lock (this.gate)
+        {
+            if (this.addingCompleted)
+                throw new InvalidOperationException($"The cleanup queue takes no more cleanups (adding {tag}).");
             this.entries.Add(Tuple.Create(tag, cleanup));
+        }
+    }
+
+    /// <summary>Adds a cleanup that logs, when it runs, that what the name says is cleaned up for the tag.</summary>
+    public void Add(string name, TTag tag) =>
+        this.push(tag, ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(FuncConvert.FromFunc<Unit, FSharpAsync<Unit>>(_ =>
+        {
+            Log.Debug("{Tag} cleanup: {Name}", tag, name);
+            return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
+        })));
+
+    /// <summary>Closes the queue: no cleanup is added after this (a later one throws).</summary>
+    public void CompleteAdding()
+    {
+        lock (this.gate)
+            this.addingCompleted = true;
     }
 
     public FSharpAsync<Unit> DisposeAsync() => FSharpAsync.AwaitTask(this.disposeTask());

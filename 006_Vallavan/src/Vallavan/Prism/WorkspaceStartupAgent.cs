@@ -1,0 +1,324 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reactive.Subjects;
+using System.Threading;
+using System.Threading.Tasks;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Core;
+using Vallavan.Basis;
+using Vallavan.FileSystem;
+using Vallavan.Index.Symbol;
+using Vallavan.Workspace;
+
+namespace Vallavan.Prism
+{
+    /// <summary>Where a workspace's startup is: finding its modules, their packages, resolving them, indexing its symbols, done.</summary>
+    public enum WorkspaceStartupStage
+    {
+        DiscoverModules,
+        ExtractingReferences,
+        ExtractingSymbols,
+        IndexSymbols,
+        Completed,
+    }
+
+    /// <summary>What the discovery is doing: reading the workspace's app.json files, or registering the packages beside them.</summary>
+    public enum WorkspaceDiscoveryPhase
+    {
+        DiscoverModules,
+        RegisterPackages,
+    }
+
+    /// <summary>One step of the indexing that is shown by its description.</summary>
+    public sealed record WorkspaceIndexingStep(string Description);
+
+    /// <summary>Where the indexing is: resolving a module (its step), loading and indexing the files, or keeping the index.</summary>
+    public abstract class WorkspaceIndexingStage
+    {
+        private protected WorkspaceIndexingStage()
+        {
+        }
+
+        public sealed class Resolve(WorkspaceIndexingStep item) : WorkspaceIndexingStage
+        {
+            public WorkspaceIndexingStep Item { get; } = item;
+        }
+
+        public sealed class Loading : WorkspaceIndexingStage
+        {
+        }
+
+        public sealed class Saving : WorkspaceIndexingStage
+        {
+        }
+    }
+
+    /// <summary>A workspace as its startup has seen it so far: whether the scan of its files has ended.</summary>
+    public interface IWorkspaceSnapshot
+    {
+        bool ScanCompleted { get; }
+    }
+
+    /// <summary>A module the workspace cannot open without: its app.json (or package) and why it failed.</summary>
+    public sealed record CriticalModuleError(string Path, string Message)
+    {
+        public bool EquivalentTo(CriticalModuleError other) =>
+            other is not null
+            && string.Equals(this.Path, other.Path, PathComparison.Platform.StringComparison)
+            && this.Message == other.Message;
+
+        public override string ToString() => $"{this.Path}: {this.Message}";
+    }
+
+    /// <summary>The parsing of a workspace's AL files: how many are parsed of how many.</summary>
+    public sealed class CompilationUnitParserAgent
+    {
+        internal ProgressIndex progress = ProgressIndex.Unknown;
+
+        public ProgressIndex Progress => this.progress;
+    }
+
+    /// <summary>
+    /// Opens a workspace for its startup window: discovers its modules (each app.json under the
+    /// workspace folder, then the packages of its .alpackages folders), checks that each module's
+    /// dependencies are found, and indexes its AL files through the language model's
+    /// WorkspaceSymbolIndex. Stage, phase and progress tell the window where it is.
+    /// </summary>
+    public sealed class WorkspaceStartupAgent : IAsyncDisposable
+    {
+        internal readonly WorkspaceSourceRef sourceRef;
+        internal readonly CancellationTokenSource cancellation = new();
+        internal readonly StartupWorkspace workspace;
+        internal readonly CompilationUnitParserAgent parser = new();
+        internal readonly List<CriticalModuleError> criticalErrors = new();
+        internal readonly List<Module> modules = new();
+        internal readonly List<FilePath> packages = new();
+        internal FSharpOption<ResetRef<WorkspaceSymbolIndex>> index;
+
+        public WorkspaceStartupAgent(WorkspaceSourceRef sourceRef)
+        {
+            this.sourceRef = sourceRef;
+            this.workspace = new StartupWorkspace(sourceRef.ToString());
+        }
+
+        public WorkspaceStartupStage Stage { get; private set; } = WorkspaceStartupStage.DiscoverModules;
+
+        public WorkspaceDiscoveryPhase DiscoveryPhase { get; private set; } = WorkspaceDiscoveryPhase.DiscoverModules;
+
+        public WorkspaceIndexingStage IndexingStage { get; private set; } = new WorkspaceIndexingStage.Loading();
+
+        /// <summary>The current stage's progress.</summary>
+        public ProgressIndex Progress { get; private set; } = ProgressIndex.Unknown;
+
+        /// <summary>The packages registered of those found.</summary>
+        public ProgressIndex Packages { get; private set; } = ProgressIndex.Unknown;
+
+        public IWorkspace Workspace => this.workspace;
+
+        public CompilationUnitParserAgent Parser => this.parser;
+
+        /// <summary>The index once startup has completed; none before.</summary>
+        public FSharpOption<ResetRef<WorkspaceSymbolIndex>> Index => this.index;
+
+        public FSharpList<CriticalModuleError> CriticalErrors
+        {
+            get
+            {
+                lock (this.criticalErrors)
+                    return ListModule.OfSeq(this.criticalErrors.ToArray());
+            }
+        }
+
+        /// <summary>The folder whose files the workspace is; a package or a provider's files have none.</summary>
+        internal string folder() => this.sourceRef switch
+        {
+            WorkspaceSourceRef.Directory d => d.Item.Value,
+            WorkspaceSourceRef.Service s => s.Item1.Value,
+            WorkspaceSourceRef.WorkspaceFile w => w.Item1.Parent.Value,
+            WorkspaceSourceRef.SingleCompilationUnit u => u.modulePath.Value,
+            _ => throw new InvalidOperationException($"{this.sourceRef} is not a folder of AL files, which is what a workspace is opened from."),
+        };
+
+        /// <summary>Finds the workspace's modules and the packages beside them.</summary>
+        public Task discover() => Task.Run(() =>
+        {
+            var token = this.cancellation.Token;
+            var root = this.folder();
+            if (!Directory.Exists(root))
+                throw new DirectoryNotFoundException($"The workspace folder {root} does not exist.");
+            this.Stage = WorkspaceStartupStage.DiscoverModules;
+            this.DiscoveryPhase = WorkspaceDiscoveryPhase.DiscoverModules;
+            var appFiles = Directory.EnumerateFiles(root, "app.json", SearchOption.AllDirectories)
+                .Where(p => !ignored(root, p)).OrderBy(p => p, StringComparer.Ordinal).ToList();
+            this.Stage = WorkspaceStartupStage.ExtractingReferences;
+            this.Progress = new ProgressIndex(0u, FSharpValueOption<uint>.NewValueSome((uint)appFiles.Count));
+            foreach (var appFile in appFiles)
+            {
+                token.ThrowIfCancellationRequested();
+                var info = new FileInfo(appFile);
+                FSharpResult<Module, Exception> result;
+                try
+                {
+                    var module = Module.Parse(File.ReadAllText(appFile));
+                    result = FSharpResult<Module, Exception>.NewOk(module);
+                    this.modules.Add(module);
+                }
+                catch (Exception ex) when (ex is not OperationCanceledException)
+                {
+                    result = FSharpResult<Module, Exception>.NewError(ex);
+                    lock (this.criticalErrors)
+                        this.criticalErrors.Add(new CriticalModuleError(appFile, ex.Message));
+                }
+                this.workspace.discover(WorkspaceDiscovery.NewWorkspaceModule(
+                    FilePath.New(appFile), info.Length, info.LastWriteTimeUtc, FSharpList<PackagePathSettingResolution>.Empty, result));
+                this.Progress = this.Progress.Increment;
+            }
+
+            this.DiscoveryPhase = WorkspaceDiscoveryPhase.RegisterPackages;
+            var packageFiles = Directory.EnumerateDirectories(root, ".alpackages", SearchOption.AllDirectories)
+                .SelectMany(d => Directory.EnumerateFiles(d, "*.app")).OrderBy(p => p, StringComparer.Ordinal).ToList();
+            this.Packages = new ProgressIndex(0u, FSharpValueOption<uint>.NewValueSome((uint)packageFiles.Count));
+            foreach (var package in packageFiles)
+            {
+                token.ThrowIfCancellationRequested();
+                this.packages.Add(FilePath.New(package));
+                this.Packages = this.Packages.Increment;
+            }
+            this.workspace.scanCompleted = true;
+            if (this.criticalErrors.Count > 0)
+                throw new InvalidOperationException($"{this.criticalErrors.Count} module(s) of the workspace could not be read.");
+        });
+
+        /// <summary>
+        /// Resolves each module's dependencies against the workspace's modules and packages, then
+        /// indexes the AL files; updateUI is called between the steps.
+        /// </summary>
+        public Task start(Stopwatch clock, Action updateUI) => Task.Run(() =>
+        {
+            var token = this.cancellation.Token;
+            clock.Start();
+            this.Stage = WorkspaceStartupStage.ExtractingSymbols;
+            this.Progress = new ProgressIndex(0u, FSharpValueOption<uint>.NewValueSome((uint)this.modules.Count));
+            var packageNames = this.packages.Select(p => p.Name).ToList();
+            foreach (var module in this.modules)
+            {
+                token.ThrowIfCancellationRequested();
+                // A dependency is met by a module of the workspace or a package whose file names it
+                // ("Publisher_Name_Version.app").
+                var missing = module.Dependencies.Where(d =>
+                    !this.modules.Any(m => m.Id == d.Id)
+                    && !packageNames.Any(n => n.Contains(d.Name, StringComparison.OrdinalIgnoreCase))).ToList();
+                this.workspace.newModule.OnNext(new StartupModule(module, missing.Count == 0));
+                this.Progress = this.Progress.Increment;
+                updateUI();
+            }
+
+            this.Stage = WorkspaceStartupStage.IndexSymbols;
+            var root = this.folder();
+            var files = (uint)Directory.EnumerateFiles(root, "*.al", SearchOption.AllDirectories).Count();
+            this.parser.progress = new ProgressIndex(0u, FSharpValueOption<uint>.NewValueSome(files));
+            this.Progress = this.parser.progress;
+            foreach (var module in this.modules)
+            {
+                this.IndexingStage = new WorkspaceIndexingStage.Resolve(new WorkspaceIndexingStep($"Resolving {module.Name}"));
+                updateUI();
+            }
+            this.IndexingStage = new WorkspaceIndexingStage.Loading();
+            updateUI();
+            var symbols = WorkspaceSymbolIndex.LoadFolder(root, token);
+            this.parser.progress = this.parser.progress.Completed;
+            this.Progress = this.parser.progress;
+            this.IndexingStage = new WorkspaceIndexingStage.Saving();
+            updateUI();
+            this.index = FSharpOption<ResetRef<WorkspaceSymbolIndex>>.Some(new ResetRef<WorkspaceSymbolIndex>(symbols));
+            this.Stage = WorkspaceStartupStage.Completed;
+            clock.Stop();
+            updateUI();
+            this.workspace.complete();
+        });
+
+        public void Cancel() => this.cancellation.Cancel();
+
+        public ValueTask DisposeAsync()
+        {
+            this.cancellation.Cancel();
+            this.workspace.complete();
+            return ValueTask.CompletedTask;
+        }
+
+        static bool ignored(string root, string path) =>
+            Path.GetRelativePath(root, path).Split(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar)
+                .Any(s => s is ".alpackages" or ".snapshots" or ".git" or ".vscode" or "node_modules");
+
+        /// <summary>The workspace as the startup loads it: its modules as they are resolved and their discovery.</summary>
+        internal sealed class StartupWorkspace(string descriptor) : IWorkspace, IWorkspaceSnapshot, IWorkspaceDiscoveryAgent
+        {
+            internal readonly Subject<WorkspaceDiscovery> discovered = new();
+            internal readonly ReplaySubject<IWorkspaceModule> newModule = new();
+            internal readonly List<WorkspaceDiscovery> discoveries = new();
+            internal volatile bool scanCompleted;
+
+            public string Descriptor => descriptor;
+
+            public IEnumerable<IWorkspaceModule> Modules
+            {
+                get
+                {
+                    var list = new List<IWorkspaceModule>();
+                    using (this.newModule.Subscribe(list.Add))
+                        return list;
+                }
+            }
+
+            public IObservable<IWorkspaceModule> OnNewModule => this.newModule;
+
+            public IWorkspaceDiscoveryAgent Discovery => this;
+
+            public IObservable<WorkspaceDiscovery> OnDiscovery => this.discovered;
+
+            public bool ScanCompleted => this.scanCompleted;
+
+            /// <summary>Whether the module found at the path was read, so the workspace uses it.</summary>
+            public bool IsDiscoveryUsed(FilePath path)
+            {
+                lock (this.discoveries)
+                    return this.discoveries.Any(d => d.Path.Equals(path) && d.Result.IsOk);
+            }
+
+            FSharpMap<ModuleRef, RequiredModuleStatus> IWorkspaceDiscoveryAgent.Modules =>
+                MapModule.OfSeq(this.Modules.Select(m => Tuple.Create(ModuleRef.NewModuleId(m.Id), m.Module)));
+
+            internal void discover(WorkspaceDiscovery discovery)
+            {
+                lock (this.discoveries)
+                    this.discoveries.Add(discovery);
+                this.discovered.OnNext(discovery);
+            }
+
+            internal void complete()
+            {
+                this.discovered.OnCompleted();
+                this.newModule.OnCompleted();
+            }
+        }
+
+        /// <summary>A module of the workspace once its dependencies were looked for.</summary>
+        internal sealed class StartupModule(Module module, bool resolved) : IWorkspaceModule
+        {
+            public Guid Id => module.Id;
+
+            public RequiredModuleStatus Module => new RequiredModuleStatus(
+                FSharpList<TraceableVersionConstraint>.Empty,
+                resolved
+                    ? FSharpValueOption<ResolvedModule>.NewValueSome(new ResolvedModule(module, null, 0u))
+                    : FSharpValueOption<ResolvedModule>.ValueNone);
+
+            public FSharpOption<IPackageCacheModuleAgent> Cache => null;
+
+            public Task Completion => Task.CompletedTask;
+        }
+    }
+}
