@@ -16,9 +16,8 @@ namespace Vallavan.Workspace
         public override string ToString() => this.Module.IsSome ? this.Module.Value + "/" + this.Object : this.Object.ToString();
     }
 
-    /// <summary>A value of one module: the module's id with the item.</summary>
-    [Serializable]
-    public sealed record ModuleItem<T>(Guid ModuleId, T Item);
+    // A value of one module (ModuleItem<T>: the module's id with the item) is the language
+    // model's record, in this namespace (lib/Vallavan.Language).
 
     /// <summary>
     /// What looking an object up in the workspace finds: the module it is in, its parsed body and

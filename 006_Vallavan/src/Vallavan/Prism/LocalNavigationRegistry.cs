@@ -16,7 +16,7 @@ namespace Vallavan.Prism
   [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
   [global::System.Serializable]
   [global::Microsoft.FSharp.Core.SealedAttribute]
-  public sealed class LocalNavigationRegistry
+  public sealed partial class LocalNavigationRegistry
   {
     internal global::Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols;
     internal global::Serilog.ILogger logger;

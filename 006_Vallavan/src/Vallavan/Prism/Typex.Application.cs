@@ -19,5 +19,22 @@ namespace Vallavan.Prism
         return Typex_Application.applicationTrace;
       }
     }
+
+    /// <summary>The window a dialog of the application is owned by: the active one, else the main window (None without either).</summary>
+    public static FSharpOption<System.Windows.Window> getParentWindow(System.Windows.Application application)
+    {
+      if (application is null)
+      {
+        return null;
+      }
+      foreach (System.Windows.Window window in application.Windows)
+      {
+        if (window.IsActive)
+        {
+          return FSharpOption<System.Windows.Window>.Some(window);
+        }
+      }
+      return application.MainWindow is { } main ? FSharpOption<System.Windows.Window>.Some(main) : null;
+    }
   }
 }

@@ -37,7 +37,7 @@ namespace Vallavan.Prism
 			ViewModel = viewModel;
 			Window = window;
 			WindowService = windowService;
-			Workspace = workspace;
+			WorkspaceAgent = workspace;
 			WorkspaceSource = workspaceSource;
 			WorkspaceId = workspaceId;
 			Application = application;
@@ -56,7 +56,11 @@ namespace Vallavan.Prism
 
 		public IWindowService WindowService { get; }
 
-		public IWorkspace Workspace { get; }
+		/// <summary>The workspace's agent: its modules and their discovery.</summary>
+		public IWorkspace WorkspaceAgent { get; }
+
+		/// <summary>The workspace the dialogs work on: its service (symbols, operations, navigation).</summary>
+		public IMemorySafeWorkspaceService Workspace => WorkspaceService;
 
 		public WorkspaceSourceRef WorkspaceSource { get; }
 

@@ -161,17 +161,17 @@ public sealed partial class WorkspaceService :
         var parseExplicitly = new FSharpRef<bool>(false);
         // With no behavior options the link opens its view and is not parsed explicitly; given
         // options replace both defaults.
-        if (options.BehaviorOpt == null)
+        if (options.Behavior == null)
         {
             openView.contents = true;
             parseExplicitly.contents = false;
         }
         else
         {
-            var behaviorOpt = options.BehaviorOpt;
+            var behaviorOpt = options.Behavior;
             var behavior = behaviorOpt.Value;
-            openView.contents = behavior.OpenView;
-            parseExplicitly.contents = behavior.Parse;
+            openView.contents = behavior.EnsureObjectPageShown;
+            parseExplicitly.contents = behavior.ReloadPolicy.IsReload;
         }
         // Delay defers all navigation work until the returned async is started, so calling this
         // method alone has no effect.
@@ -368,7 +368,7 @@ public sealed partial class WorkspaceService :
     /// A new dialog service is created on each access; it reaches this instance through callbacks
     /// and holds no state of its own.
     /// </summary>
-    IWorkspaceDialogService IMemoryUnsafeWorkspaceService.WorkspaceDialogService => new WorkspaceDialogService(new DialogContextCallback(this), new DialogOwnerCallback(this), new DialogResultCallback(this));
+    IWorkspaceDialogService IMemoryUnsafeWorkspaceService.WorkspaceDialogService => new WorkspaceDialogService(new GoToPrismPathCallback(this), new GoToPositionCallback(this), new DialogContextCallback(this));
 
     IMcpHostService IMemoryUnsafeWorkspaceService.McpHostService => mcpHostService;
 
@@ -734,7 +734,7 @@ public sealed partial class WorkspaceService :
     {
         // Launch errors produce no notification; only a missing code command file is reported to
         // the user.
-        if (vsCodeError is VsCodeHelper.VsCodeHelperError._LaunchError)
+        if (vsCodeError is VsCodeHelper.VsCodeHelperError.LaunchErrorCase)
         {
             // ignore
         }
