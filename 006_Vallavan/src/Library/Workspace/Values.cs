@@ -20,9 +20,8 @@ namespace Vallavan.Workspace
             this.Module.IsSome ? FSharpOption<QualifiedObjectReference>.Some(new QualifiedObjectReference(this.Module.Value, this.Object)) : null;
     }
 
-    /// <summary>A value of one module: the module's id with the item.</summary>
-    [Serializable]
-    public sealed record ModuleItem<T>(Guid ModuleId, T Item);
+    // A value of one module (ModuleItem<T>: the module's id with the item) is the language
+    // model's record, in this namespace (lib/Vallavan.Language).
 
     /// <summary>
     /// What looking an object up in the workspace finds: the module it is in, its parsed body and
