@@ -135,7 +135,11 @@ namespace Vallavan.Index.Symbol
             }
             foreach (var module in moduleFolders.Values)
                 if (!byModule.ContainsKey(module)) byModule[module] = new List<ParsedCompilationUnit>();
-            return Create(root, byModule.Select(kv => (kv.Key, (IEnumerable<ParsedCompilationUnit>)kv.Value)));
+            var index = Create(root, byModule.Select(kv => (kv.Key, (IEnumerable<ParsedCompilationUnit>)kv.Value)));
+            foreach (var appFile in appFiles)
+                index.moduleFiles[moduleFolders[Path.GetDirectoryName(appFile)].Id] =
+                    new ModuleFile(moduleFolders[Path.GetDirectoryName(appFile)].Id, new Filestamp(FileSystem.FilePath.New(appFile), File.GetLastWriteTimeUtc(appFile)));
+            return index;
         }
 
         static Module ModuleOf(string path, Dictionary<string, Module> moduleFolders)

@@ -74,6 +74,10 @@ namespace Vallavan.Workspace
         public override string ToString() => Tag switch { Tags.Static => "Static", Tags.SymbolReference => "SymbolReference", _ => "SymbolReferenceObject" };
     }
 
+    /// <summary>The file a module is described by (its app.json), as last read.</summary>
+    [Serializable]
+    public sealed record ModuleFile(Guid ModuleId, Filestamp Filestamp);
+
     /// <summary>A file of a module and what reading it gave: its compilation unit, or the exception
     /// that stopped it from being read.</summary>
     [Serializable]

@@ -61,6 +61,9 @@ public sealed class FilePath : IEquatable<FilePath>, IComparable<FilePath>, ICom
         }
     }
 
+    /// <summary>The path without its last segment; None when there is none.</summary>
+    public FSharpOption<FilePath> TryParent => this.Parent is { IsEmpty: false } parent ? FSharpOption<FilePath>.Some(parent) : null;
+
     public FilePath Combine(params string[] segments) => New(new[] { this.path }.Concat(segments).ToArray());
 
     /// <summary>Whether a file or a folder is at the path.</summary>

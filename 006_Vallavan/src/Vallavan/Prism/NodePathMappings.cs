@@ -15,7 +15,7 @@ internal static class NodePathMappings
     /// The suffix is shown only with the developer feature, e.g. "Customer" with extra "18" becomes
     /// "Customer [18]"; otherwise orig is returned as is.
     /// </summary>
-    internal static string appendDeveloperSuffix(string extra, IAppWorkspace context, string orig) =>
+    internal static string appendDeveloperSuffix(string extra, IMemorySafeWorkspaceService context, string orig) =>
         context.Application.HasDeveloperFeature ? orig + " [" + extra + "]" : orig;
 
     /// <summary>

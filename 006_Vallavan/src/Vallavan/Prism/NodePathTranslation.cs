@@ -12,6 +12,7 @@ using Vallavan.Index.Symbol;
 using Vallavan.Prism.Mvvm.ViewModels.Cal.NodePath;
 using NodePathTags = Vallavan.Semantics.NodePath.Tags;
 using Expression = Vallavan.Syntax.Expression;
+using Vallavan.Prism.ViewModel;
 
 
 namespace Vallavan.Prism
@@ -46,38 +47,31 @@ namespace Vallavan.Prism
         /// the step gets no item, and the caller skips it. fullPath is passed through only for the
         /// expression UI.
         /// </summary>
-        public static FSharpOption<NodePathStepViewModel> tryToStepViewModel(IAppWorkspace context, Vallavan.Semantics.NodePath fullPath, Vallavan.Semantics.NodePath stepPath, WorkspaceSymbolIndex index)
+        public static FSharpOption<NodePathStepViewModel> tryToStepViewModel(IMemorySafeWorkspaceService context, Vallavan.Semantics.NodePath fullPath, Vallavan.Semantics.NodePath stepPath, WorkspaceSymbolIndex index)
         {
             switch (stepPath.Tag)
             {
                 case NodePathTags.ObjectStep:
-                {
-                    var objStep = (Vallavan.Semantics.NodePath.ObjectStep)stepPath;
-                    ObjectReference reference = objStep.Item.Node.NavObject.Reference;
-                    return FSharpOption<NodePathStepViewModel>.Some(NodePathBuilder.objectStep(reference, index));
-                }
+                    return FSharpOption<NodePathStepViewModel>.Some(Typex_Map_NodePathStepViewModel.objectStep(context, stepPath.QualifiedObjectRef));
                 case NodePathTags.ProcedureStep:
                 {
                     var procStep = (Vallavan.Semantics.NodePath.ProcedureStep)stepPath;
                     // A procedure step whose node is not a full procedure declaration gives no
                     // item.
-                    if (procStep.Item.Node is Vallavan.Syntax.ProcedureDeclaration.ProcedureDeclaration declaration)
+                    if (procStep.Item.Node is Vallavan.Syntax.ProcedureDeclaration.Procedure declaration)
                     {
                         var parts = declaration.Item1;
-                        return FSharpOption<NodePathStepViewModel>.Some(NodePathBuilder.procedureStep(context, parts.Item1, parts.Item2, parts.Item3, parts.Item4, parts.Item5, parts.Item6));
+                        return FSharpOption<NodePathStepViewModel>.Some(Typex_Map_NodePathStepViewModel.procedureStep(context, stepPath, parts.Item3, parts.Item2, parts.Item5));
                     }
                     return null;
                 }
                 case NodePathTags.EventStep:
                 {
                     var eventStep = (Vallavan.Semantics.NodePath.EventStep)stepPath;
-                    // The same applies to events: only an event declaration yields an item, built
-                    // from its publisher and event name.
-                    if (eventStep.Item.Node is Vallavan.Syntax.EventDeclaration.EventDeclaration declaration)
+                    // The same applies to events: only an event declaration yields an item.
+                    if (eventStep.Item.Node is Vallavan.Syntax.EventDeclaration.Event declaration)
                     {
-                        Identifier publisher = declaration.Item1.Item1;
-                        Identifier eventName = declaration.Item1.Item2;
-                        return FSharpOption<NodePathStepViewModel>.Some(NodePathBuilder.eventStep(publisher, eventName));
+                        return FSharpOption<NodePathStepViewModel>.Some(Typex_Map_NodePathStepViewModel.eventStep(declaration.Item2));
                     }
                     return null;
                 }
@@ -91,7 +85,7 @@ namespace Vallavan.Prism
                     var fieldStep = (Vallavan.Semantics.NodePath.FieldStep)stepPath;
                     Tuple<int, bool, Identifier, TypeDefinition> field = fieldStep.Item.Node;
                     // The type UI is built against the top path rather than the full path.
-                    UIElement typeUI = context.WorkspaceDialogService.GetTypeDefinitionUi(Vallavan.Semantics.NodePath.Top, field.Item4);
+                    UIElement typeUI = context.GetTypeDefinitionUi(Vallavan.Semantics.NodePath.Top, field.Item4);
                     NodePathStepViewModel stepViewModel = new FieldStepViewModel() { SyntaxName = "Field", Number = field.Item1, Name = SyntaxExtensions.ToSyntaxString(field.Item3), TypeUI = typeUI, IsDeclarationEnabled = field.Item2 };
                     return FSharpOption<NodePathStepViewModel>.Some(stepViewModel);
                 }
@@ -105,107 +99,57 @@ namespace Vallavan.Prism
                 case NodePathTags.ExpressionPropertyStep:
                 {
                     var exPropStep = (Vallavan.Semantics.NodePath.ExpressionPropertyStep)stepPath;
-                    Vallavan.Syntax.Property property = exPropStep.Item.Node;
-                    UIElement propUi = null;
-                    // An expression UI is built only for an expression property that has at least
-                    // one position, because a non-null tail means the list is non-empty. The first
-                    // position is used. All other properties get a null UI.
-                    if (property is Vallavan.Syntax.Property.ExpressionProperty expressionProperty && expressionProperty.Item3.TailOrNull != null)
-                    {
-                        FSharpList<Position> list = expressionProperty.Item3;
-                        Position head = list.HeadOrDefault;
-                        Expression expr = expressionProperty.Item2;
-                        FSharpOption<UIElement> uiOpt = SeqModule.TryHead<UIElement>(context.WorkspaceDialogService.GetExpressionUi(fullPath, expr, head));
-                        // Only the first UI element produced is used, and a null UI is kept when
-                        // the sequence is empty.
-                        propUi = uiOpt != null ? (uiOpt.Value) : (null);
-                    }
-                    return FSharpOption<NodePathStepViewModel>.Some(NodePathBuilder.propertyStep(context, property, propUi));
+                    // The expression UI is built against the full path.
+                    return FSharpOption<NodePathStepViewModel>.Some(Typex_Map_NodePathStepViewModel.expressionPropertyStep(context, fullPath, exPropStep.Item.Node));
                 }
                 case NodePathTags.ReportDataItemStep:
                 {
                     var reportDataItemStep = (Vallavan.Semantics.NodePath.ReportDataItemStep)stepPath;
-                    var node = reportDataItemStep.Item.Node;
-                    string dataItemName;
-                    // The name is chosen in this order: the explicit data item name, then the
-                    // table's indexed name, then the formatted table reference. If neither a name
-                    // nor a table is given, the name stays null.
-                    if (node.DataItemName != null)
-                    {
-                        dataItemName = node.DataItemName.Value;
-                    }
-                    else if (node.TableReference != null)
-                    {
-                        FSharpOption<string> tableNameOpt = index.SearchObjectName(node.TableReference.Value);
-                        dataItemName = (tableNameOpt != null) ? (tableNameOpt.Value) : (node.TableReference.Value.Format);
-                    }
-                    else
-                    {
-                        dataItemName = null;
-                    }
-                    // The table type UI exists only when the data item references a table.
-                    UIElement tableUi = (node.TableReference != null) ? (context.WorkspaceDialogService.GetTypeDefinitionUi(Vallavan.Semantics.NodePath.Top, node.TableReference.Value.Type)) : (null);
-                    var stepViewModel = new ReportDataItemStepViewModel { SyntaxName = "Data Item", DataItemName = dataItemName, TypeUI = tableUi };
+                    // The language model keeps a data item by its name only.
+                    var stepViewModel = new ReportDataItemStepViewModel { SyntaxName = "Data Item", DataItemName = reportDataItemStep.Item.Node.Name };
                     return FSharpOption<NodePathStepViewModel>.Some(stepViewModel);
                 }
                 case NodePathTags.QueryDataItemStep:
                 {
                     var queryDataItemStep = (Vallavan.Semantics.NodePath.QueryDataItemStep)stepPath;
-                    var node = queryDataItemStep.Item.Node;
-                    // The table name comes from the index when the index knows the table, and
-                    // otherwise from the formatted reference.
-                    string tableDisplayName = null;
-                    if (node.TableReference != null)
-                    {
-                        FSharpOption<string> tableNameOpt = index.SearchObjectName(node.TableReference.Value);
-                        tableDisplayName = (tableNameOpt != null) ? (tableNameOpt.Value) : (node.TableReference.Value.Format);
-                    }
-                    // An unnamed query data item is shown under its table's display name. Both
-                    // names can be null.
-                    string dataItemDisplayName = (node.DataItemName != null) ? (node.DataItemName.Value) : (tableDisplayName);
-                    var stepViewModel = new QueryDataItemStepViewModel { SyntaxName = "Data Item", Name = dataItemDisplayName, TableName = tableDisplayName };
+                    // The language model keeps a data item by its name only.
+                    var stepViewModel = new QueryDataItemStepViewModel { SyntaxName = "Data Item", Name = queryDataItemStep.Item.Node.Name };
                     return FSharpOption<NodePathStepViewModel>.Some(stepViewModel);
                 }
                 case NodePathTags.QueryColumnStep:
                 {
                     var queryColumnStep = (Vallavan.Semantics.NodePath.QueryColumnStep)stepPath;
-                    var node = queryColumnStep.Item.Node;
-                    Vallavan.Semantics.QueryColumnKind columnKind = node.ColumnKind;
-                    // Filter maps to Filter and Unknown maps to Unknown. Every other kind is shown
-                    // as a plain Column.
-                    QueryColumnKind columnKindViewModel = (columnKind.IsFilter) ? (QueryColumnKind.Filter) : ((columnKind is Vallavan.Semantics.QueryColumnKind.Unknown) ? (QueryColumnKind.Unknown) : (QueryColumnKind.Column));
-                    var stepViewModel = new QueryColumnStepViewModel { SyntaxName = node.ColumnKind.DisplayName, Name = (node.Name != null) ? (node.Name.Value) : (null), ColumnKind = columnKindViewModel };
-                    return FSharpOption<NodePathStepViewModel>.Some(stepViewModel);
+                    return FSharpOption<NodePathStepViewModel>.Some(Typex_Map_NodePathStepViewModel.queryColumnStep(queryColumnStep.Item.Node));
                 }
                 case NodePathTags.ReportColumnStep:
                 {
                     var reportColumnStep = (Vallavan.Semantics.NodePath.ReportColumnStep)stepPath;
-                    var node = reportColumnStep.Item.Node;
-                    var stepViewModel = new ReportColumnStepViewModel { SyntaxName = "Column", Name = (node.Name != null) ? (node.Name.Value) : (null) };
-                    return FSharpOption<NodePathStepViewModel>.Some(stepViewModel);
+                    return FSharpOption<NodePathStepViewModel>.Some(Typex_Map_NodePathStepViewModel.reportColumnStep(reportColumnStep.Item.Node));
                 }
                 case NodePathTags.DataportDataItemStep:
                 {
                     var dataportDataItemStep = (Vallavan.Semantics.NodePath.DataportDataItemStep)stepPath;
                     var node = dataportDataItemStep.Item.Node;
-                    return FSharpOption<NodePathStepViewModel>.Some(NodePathBuilder.dataportDataItemStep(index, node.DataItemName, node.TableReference));
+                    return FSharpOption<NodePathStepViewModel>.Some(new DataportDataItemStepViewModel { SyntaxName = "Data Item", Name = node.Name });
                 }
                 case NodePathTags.KeyStep:
                 {
                     var keyStep = (Vallavan.Semantics.NodePath.KeyStep)stepPath;
-                    var node = keyStep.Item.Node;
-                    // Key fields are converted from identifiers to their syntax text before the
-                    // step is built.
-                    FSharpFunc<Identifier, string> toName = FSharpFunc<Identifier, string>.FromConverter(id => SyntaxExtensions.ToSyntaxString(id));
-                    return FSharpOption<NodePathStepViewModel>.Some(NodePathBuilder.keyStep(node.Name, ListModule.Map<Identifier, string>(toName, node.Fields)));
+                    // Only a key definition names its fields.
+                    if (keyStep.Item.Node is Vallavan.Syntax.Key.KeyDefinition key)
+                    {
+                        return FSharpOption<NodePathStepViewModel>.Some(Typex_Map_NodePathStepViewModel.keyStep(key.Item2, key.Item3));
+                    }
+                    return null;
                 }
                 case NodePathTags.FieldGroupStep:
                 {
                     var fieldGroupStep = (Vallavan.Semantics.NodePath.FieldGroupStep)stepPath;
-                    var node = fieldGroupStep.Item.Node;
-                    ImmutableArray<string> fieldsImmutable = ImmutableArray.CreateRange<string>(node.Fields);
-                    NodePathStepViewModel stepViewModel = new FieldGroupStepViewModel { SyntaxName = "Field Group", Name = node.Name, FieldNames = fieldsImmutable };
-                    return FSharpOption<NodePathStepViewModel>.Some(stepViewModel);
+                    if (fieldGroupStep.Item.Node is Vallavan.Syntax.FieldGroup.FieldGroupDefinition fieldGroup)
+                    {
+                        return FSharpOption<NodePathStepViewModel>.Some(Typex_Map_NodePathStepViewModel.fieldGroupStep(fieldGroup.Item1, fieldGroup.Item2));
+                    }
+                    return null;
                 }
                 case NodePathTags.VariableDeclarationsStep:
                 {
@@ -217,13 +161,21 @@ namespace Vallavan.Prism
                 {
                     var varStep = (Vallavan.Semantics.NodePath.VariableStep)stepPath;
                     var node = varStep.Item.Node;
-                    return FSharpOption<NodePathStepViewModel>.Some(NodePathBuilder.variableStep(context, node.Identifier, node.TypeDefinition, node.IsGlobal, node.IsProtected));
+                    // A variable declared under a procedure or trigger is local; any other is
+                    // global, and protected when its declaration says so.
+                    VariableScope scope = isInCode(stepPath)
+                        ? VariableScope.Local
+                        : VariableScope.NewGlobal(node.AccessModifier == VariableAccessModifier.Protected && node.Positions.Length > 0 ? FSharpOption<Position>.Some(node.Positions[0]) : null);
+                    return FSharpOption<NodePathStepViewModel>.Some(Typex_Map_NodePathStepViewModel.variableStep(context, stepPath, scope, node.TypedIdentifier));
                 }
                 case NodePathTags.ParameterStep:
                 {
                     var paramStep = (Vallavan.Semantics.NodePath.ParameterStep)stepPath;
-                    var node = paramStep.Item.Node;
-                    return FSharpOption<NodePathStepViewModel>.Some(NodePathBuilder.parameterStep(context, node.Identifier, node.TypeDefinition, node.Evaluation));
+                    if (paramStep.Item.Node is Vallavan.Syntax.ParameterDeclaration.Parameter parameter)
+                    {
+                        return FSharpOption<NodePathStepViewModel>.Some(Typex_Map_NodePathStepViewModel.parameterStep(context, stepPath, new TypedIdentifier(parameter.Item2, parameter.Item3), parameter.Item1));
+                    }
+                    return null;
                 }
                 case NodePathTags.RequestPageStep:
                     return FSharpOption<NodePathStepViewModel>.Some(new RequestPageStepViewModel() { SyntaxName = "Request Page", Keyword = "requestpage" });
@@ -231,39 +183,24 @@ namespace Vallavan.Prism
                     return FSharpOption<NodePathStepViewModel>.Some(new RequestFormStepViewModel() { SyntaxName = "Request Form" });
                 case NodePathTags.FormControlStep:
                 {
+                    // A form is the C/AL page: its control is shown as a page control.
                     var formControlStep = (Vallavan.Semantics.NodePath.FormControlStep)stepPath;
-                    return FSharpOption<NodePathStepViewModel>.Some(NodePathBuilder.formControlStep(formControlStep.Item.Node));
+                    return FSharpOption<NodePathStepViewModel>.Some(Typex_Map_NodePathStepViewModel.pageControlStep(new Vallavan.Semantics.PageControlNode(formControlStep.Item.Node, null)));
                 }
                 case NodePathTags.PageControlStep:
                 {
                     var pageControlStep = (Vallavan.Semantics.NodePath.PageControlStep)stepPath;
-                    return FSharpOption<NodePathStepViewModel>.Some(NodePathBuilder.pageControlStep(index, pageControlStep.Item.Node));
+                    return FSharpOption<NodePathStepViewModel>.Some(Typex_Map_NodePathStepViewModel.pageControlStep(pageControlStep.Item.Node));
                 }
                 case NodePathTags.PageActionStep:
                 {
                     var pActionStep = (Vallavan.Semantics.NodePath.PageActionStep)stepPath;
-                    var node = pActionStep.Item.Node;
-                    FSharpOption<ObjectReference> runnerRefOpt = node.RunObjectReference;
-                    ObjectType? runObjTypeOpt = null;
-                    string runObjDisplayNameOpt = null;
-                    // Without a run-object reference, both the run-object type and name stay null.
-                    // With one, the type is always set, and the name only when the index resolves
-                    // it.
-                    if (runnerRefOpt != null)
-                    {
-                        runObjTypeOpt = new Nullable<ObjectType>(runnerRefOpt.Value.ObjectType);
-                        FSharpOption<string> nameOpt = index.SearchObjectName(runnerRefOpt.Value);
-                        runObjDisplayNameOpt = (nameOpt != null) ? (nameOpt.Value) : (null);
-                    }
-                    // Accelerator markers are removed from the action name before it is displayed.
-                    var stepViewModel = new PageActionStepViewModel { SyntaxName = node.ActionType.DisplayName, Name = NodePathMappings.stripAccelerator(node.Name), RunObjectType = runObjTypeOpt, RunObjectName = runObjDisplayNameOpt };
-
-                    return FSharpOption<NodePathStepViewModel>.Some(stepViewModel);
+                    return FSharpOption<NodePathStepViewModel>.Some(Typex_Map_NodePathStepViewModel.pageActionStep(pActionStep.Item.Node));
                 }
                 case NodePathTags.PropertyStep:
                 {
                     var propertyStep = (Vallavan.Semantics.NodePath.PropertyStep)stepPath;
-                    return FSharpOption<NodePathStepViewModel>.Some(NodePathBuilder.propertyStep(context, propertyStep.Item.Node, null));
+                    return FSharpOption<NodePathStepViewModel>.Some(Typex_Map_NodePathStepViewModel.propertyStep(propertyStep.Item.Node));
                 }
                 case NodePathTags.ActionsContainerStep:
                 {
@@ -277,36 +214,23 @@ namespace Vallavan.Prism
                 case NodePathTags.XmlPortElementStep:
                 {
                     var xmlPortStep = (Vallavan.Semantics.NodePath.XmlPortElementStep)stepPath;
-                    var node = xmlPortStep.Item.Node;
-                    Vallavan.Semantics.XmlPortElementKind elementKind = node.ElementKind;
-                    // Attribute maps to Attribute and Unknown maps to Unknown. Every other kind is
-                    // treated as Element.
-                    XmlPortElementKind elementKindViewModel = (elementKind.IsAttribute) ? (XmlPortElementKind.Attribute) : ((elementKind is Vallavan.Semantics.XmlPortElementKind.Unknown) ? (XmlPortElementKind.Unknown) : (XmlPortElementKind.Element));
-                    var sourceKind = node.SourceKind;
-                    // Table, Field and Unknown map one-to-one, and any remaining source kind is
-                    // shown as Text.
-                    XmlPortSourceKind sourceKindViewModel = (sourceKind.IsTable) ? (XmlPortSourceKind.Table) : ((sourceKind.IsField) ? (XmlPortSourceKind.Field) : ((sourceKind.IsUnknown) ? (XmlPortSourceKind.Unknown) : (XmlPortSourceKind.Text)));
-                    var stepViewModel = new XmlPortElementStepViewModel { SyntaxName = node.ElementKind.DisplayName, Name = node.Name, ElementKind = elementKindViewModel, SourceKind = sourceKindViewModel };
+                    // The language model keeps an element by its name only, so its kind is the
+                    // family's.
+                    var stepViewModel = new XmlPortElementStepViewModel { SyntaxName = "Element", Name = xmlPortStep.Item.Node.Name, ElementKind = XmlPortElementKind.Element, SourceKind = XmlPortSourceKind.Unknown };
                     return FSharpOption<NodePathStepViewModel>.Some(stepViewModel);
                 }
                 case NodePathTags.SectionStep:
                 {
                     var sectionStep = (Vallavan.Semantics.NodePath.SectionStep)stepPath;
-                    var node = sectionStep.Item.Node;
-                    // A section without a type gets a null type name.
-                    string sectionName = (node.SectionType != null) ? (node.SectionType.Value.DisplayName) : (null);
-                    var stepViewModel = new SectionStepViewModel { SyntaxName = "Section", SectionType = NodePathMappings.mapSectionType(node.SectionType), SectionTypeName = sectionName };
+                    // The language model keeps a section by its name only: the name stands for
+                    // its type.
+                    var stepViewModel = new SectionStepViewModel { SyntaxName = "Section", SectionType = null, SectionTypeName = sectionStep.Item.Node.Name };
                     return FSharpOption<NodePathStepViewModel>.Some(stepViewModel);
                 }
                 case NodePathTags.SectionControlStep:
                 {
                     var sectionCtrlStep = (Vallavan.Semantics.NodePath.SectionControlStep)stepPath;
-                    var node = sectionCtrlStep.Item.Node;
-                    var kindVm = NodePathMappings.mapSectionControlKind(node.Kind);
-                    string typeName = (node.Name != null) ? (node.Name.Value) : (null);
-
-                    var stepViewModel = new SectionControlStepViewModel { SyntaxName = node.Kind.DisplayName, Kind = kindVm, Name = typeName };
-
+                    var stepViewModel = new SectionControlStepViewModel { SyntaxName = "Control", Kind = SectionControlKind.Unknown, Name = sectionCtrlStep.Item.Node.Name };
                     return FSharpOption<NodePathStepViewModel>.Some(stepViewModel);
                 }
                 // Step kinds not listed above get no breadcrumb item.
@@ -319,7 +243,7 @@ namespace Vallavan.Prism
         /// Builds a linear chain of step items in list order and returns its first item. Every
         /// later item hangs as a child of the one before it.
         /// </summary>
-        internal static NodePathStepViewModel buildChainFromList(IAppWorkspace context, WorkspaceSymbolIndex index, Vallavan.Semantics.NodePath fullPath, FSharpList<Vallavan.Semantics.NodePath> steps, bool compacted)
+        internal static NodePathStepViewModel buildChainFromList(IMemorySafeWorkspaceService context, WorkspaceSymbolIndex index, Vallavan.Semantics.NodePath fullPath, FSharpList<Vallavan.Semantics.NodePath> steps, bool compacted)
         {
             // Developer-centric items are filtered here again by flag, independent of how the list
             // was built.
@@ -358,16 +282,15 @@ namespace Vallavan.Prism
               return committedRoot.contents.Value;
             }
 
-            ObjectReference oref = fullPath.Object.Reference;
-            return NodePathBuilder.objectStep(oref, index);
+            return Typex_Map_NodePathStepViewModel.objectStep(context, fullPath.QualifiedObjectRef);
         }
 
         /// <summary>
         /// Builds the full breadcrumb, a compact breadcrumb and a navigate command for one path.
         /// </summary>
-        public static NodePathViewModel toViewModel(IAppWorkspace context, Vallavan.Semantics.NodePath nodePath, bool compacted)
+        public static NodePathViewModel toViewModel(IMemorySafeWorkspaceService context, Vallavan.Semantics.NodePath nodePath, bool compacted)
         {
-            WorkspaceSymbolIndex index = context.SymbolIndex;
+            WorkspaceSymbolIndex index = context.Symbols;
             bool isDeveloperMode = context.Application.HasDeveloperFeature;
             FSharpList<Vallavan.Semantics.NodePath> allVisibleSteps = collectVisibleSteps(isDeveloperMode, nodePath);
             NodePathStepViewModel fullRoot = buildChainFromList(context, index, nodePath, allVisibleSteps, false);
@@ -389,7 +312,7 @@ namespace Vallavan.Prism
                       // Unresolved references and references without a link are skipped.
                       if (item.IsUnresolved) {
                           return null;
-                      } else if (item.Link.IsNoLink) {
+                      } else if (item.Link.IsVoidLink) {
                           return null;
                       } else {
                           return FSharpOption<Vallavan.Semantics.Link>.Some(Vallavan.Semantics.FindUsages.computeObjectLinkToInContext(item, oref).Link);
@@ -398,8 +321,8 @@ namespace Vallavan.Prism
               // The declaration references are reversed so the first usable link comes from the
               // end of the list. If none qualifies, the command falls back to an external link to
               // the object itself.
-              FSharpOption<Vallavan.Semantics.Link> pickedLink = ListModule.TryPick<Vallavan.Semantics.DeclarationReference, Vallavan.Semantics.Link>(pickLink, ListModule.Reverse<Vallavan.Semantics.DeclarationReference>(nodePath.DeclarationReferences()));
-              Vallavan.Semantics.Link externalLink = Vallavan.Semantics.Link.NewExternalObjectLink(oref);
+              FSharpOption<Vallavan.Semantics.Link> pickedLink = ListModule.TryPick<Vallavan.Semantics.DeclarationReference, Vallavan.Semantics.Link>(pickLink, ListModule.Reverse<Vallavan.Semantics.DeclarationReference>(declarationReferences(nodePath)));
+              Vallavan.Semantics.Link externalLink = Vallavan.Semantics.Link.NewExternalObjectLink(nodePath.QualifiedObjectRef);
               link = FSharpOption<Vallavan.Semantics.Link>.Some((pickedLink != null) ? (pickedLink.Value) : (externalLink));
             }
             else
@@ -424,6 +347,104 @@ namespace Vallavan.Prism
             vm.NavigateCommand = new FuncCommand(canNavigate, execute);
 
             return vm;
+        }
+
+        /// <summary>
+        /// The steps of the path that the breadcrumb shows in the mode, root first.
+        /// </summary>
+        internal static FSharpList<Vallavan.Semantics.NodePath> collectVisibleSteps(bool isDeveloperMode, Vallavan.Semantics.NodePath nodePath)
+        {
+            var steps = new List<Vallavan.Semantics.NodePath>();
+            expand(isDeveloperMode, steps, nodePath);
+            return ListModule.OfSeq(steps);
+        }
+
+        /// <summary>
+        /// The compact breadcrumb keeps the outermost visible step (the object) and the innermost
+        /// one (the declaration the path ends in); a path of two visible steps or fewer stays whole.
+        /// </summary>
+        internal static FSharpList<Vallavan.Semantics.NodePath> compactSteps(bool isDeveloperMode, Vallavan.Semantics.NodePath nodePath)
+        {
+            var visible = collectVisibleSteps(isDeveloperMode, nodePath);
+            if (visible.Length <= 2)
+            {
+                return visible;
+            }
+            return ListModule.OfArray(new[] { visible.Head, ListModule.Last(visible) });
+        }
+
+        /// <summary>
+        /// Adds the step when the breadcrumb shows it in the mode.
+        /// </summary>
+        internal static void addPath(bool isDeveloperMode, List<Vallavan.Semantics.NodePath> steps, Vallavan.Semantics.NodePath cursor)
+        {
+            if (isVisibleIn(isDeveloperMode, cursor))
+            {
+                steps.Add(cursor);
+            }
+        }
+
+        /// <summary>
+        /// Whether the step lies in a procedure or a trigger (its variables are local ones).
+        /// </summary>
+        internal static bool isInCode(Vallavan.Semantics.NodePath stepPath)
+        {
+            for (var up = stepPath.TryUp; up != null; up = up.Value.TryUp)
+            {
+                if (up.Value.IsProcedureStep || up.Value.IsTriggerStep || up.Value.IsEventStep)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// The declarations the path's steps stand for, root first; steps that declare nothing are
+        /// left out.
+        /// </summary>
+        internal static FSharpList<Vallavan.Semantics.DeclarationReference> declarationReferences(Vallavan.Semantics.NodePath nodePath)
+        {
+            var refs = new List<Vallavan.Semantics.DeclarationReference>();
+            foreach (var step in nodePath.Descend)
+            {
+                Vallavan.Semantics.DeclarationReference declRef = step switch
+                {
+                    Vallavan.Semantics.NodePath.ProcedureStep s when s.Item.Node is Vallavan.Syntax.ProcedureDeclaration.Procedure p => Vallavan.Semantics.DeclarationReference.NewProcedureDeclarationReference(p.Item1),
+                    Vallavan.Semantics.NodePath.TriggerStep s => Vallavan.Semantics.DeclarationReference.NewTriggerDeclarationReference(s.Item.Node.Identifier),
+                    Vallavan.Semantics.NodePath.FieldStep s => Vallavan.Semantics.DeclarationReference.NewFieldDeclarationReference(new TypedIdentifier(s.Item.Node.Item3, s.Item.Node.Item4)),
+                    Vallavan.Semantics.NodePath.FieldModificationStep s => Vallavan.Semantics.DeclarationReference.NewFieldModificationDeclarationReference(s.Item.Node),
+                    Vallavan.Semantics.NodePath.FieldGroupModificationStep s => Vallavan.Semantics.DeclarationReference.NewFieldGroupModificationDeclarationReference(s.Item.Node),
+                    Vallavan.Semantics.NodePath.KeyStep s when s.Item.Node is Vallavan.Syntax.Key.KeyDefinition k => Vallavan.Semantics.DeclarationReference.NewKeyDeclarationReference(k.Item2),
+                    Vallavan.Semantics.NodePath.VariableStep s => Vallavan.Semantics.DeclarationReference.NewVariableDeclarationReference(s.Item.Node.TypedIdentifier, isInCode(step) ? VariableScope.Local : VariableScope.NewGlobal(null)),
+                    Vallavan.Semantics.NodePath.ParameterStep s when s.Item.Node is Vallavan.Syntax.ParameterDeclaration.Parameter p => Vallavan.Semantics.DeclarationReference.NewParameterDeclarationReference(new TypedIdentifier(p.Item2, p.Item3), p.Item1),
+                    Vallavan.Semantics.NodePath.PageControlStep s => Vallavan.Semantics.DeclarationReference.NewPageControlDeclarationReference(s.Item.Node.Control),
+                    Vallavan.Semantics.NodePath.PageActionStep s => Vallavan.Semantics.DeclarationReference.NewPageActionDeclarationReference(s.Item.Node.Action),
+                    Vallavan.Semantics.NodePath.PageViewStep s => Vallavan.Semantics.DeclarationReference.NewPageViewDeclarationReference(s.Item.Node),
+                    Vallavan.Semantics.NodePath.AnalysisViewStep s => Vallavan.Semantics.DeclarationReference.NewAnalysisViewDeclarationReference(s.Item.Node),
+                    Vallavan.Semantics.NodePath.ReportColumnStep s => Vallavan.Semantics.DeclarationReference.NewReportColumnDeclarationReference(s.Item.Node),
+                    Vallavan.Semantics.NodePath.QueryFilterStep s => Vallavan.Semantics.DeclarationReference.NewQueryFilterDeclarationReference(s.Item.Node),
+                    Vallavan.Semantics.NodePath.XmlPortTextElementStep s => Vallavan.Semantics.DeclarationReference.NewXmlPortTextElementDeclarationReference(s.Item.Node),
+                    Vallavan.Semantics.NodePath.XmlPortTextAttributeStep s => Vallavan.Semantics.DeclarationReference.NewXmlPortTextAttributeDeclarationReference(s.Item.Node),
+                    _ => null,
+                };
+                if (declRef != null)
+                {
+                    refs.Add(declRef);
+                }
+            }
+            return ListModule.OfSeq(refs);
+        }
+
+        /// <summary>
+        /// Navigates to the link, when there is one.
+        /// </summary>
+        internal static void UnwrapLink(IMemorySafeWorkspaceService context, FSharpOption<Vallavan.Semantics.Link> link, Unit unitVar)
+        {
+            if (link != null)
+            {
+                context.NavigateToLink(new LinkNavigationOptions(link.Value, null, null));
+            }
         }
 
         /// <summary>
@@ -483,7 +504,7 @@ namespace Vallavan.Prism
                }
                if (cursor is Vallavan.Semantics.NodePath.ObjectStep) {
                    var objStep = (Vallavan.Semantics.NodePath.ObjectStep)cursor;
-                   Vallavan.Semantics.Step<Vallavan.Semantics.SemanticAnalysis.ObjectStep> item = objStep.Item;
+                   Vallavan.Semantics.Step<AlObject> item = objStep.Item;
                    var node = item.Node;
                    return FSharpOption<ObjectReference>.Some(node.NavObject.Reference);
                }

@@ -79,7 +79,7 @@ public sealed class NamespacesPageViewModel : global::Vallavan.Prism.Mvvm.ViewMo
 	public FSharpOption<global::Vallavan.Prism.Mvvm.ViewModels.Pages.PageNavigationItemViewModel> TryFindNamespacePageByKind(global::Vallavan.Prism.Mvvm.ViewModels.Pages.PrismPageKind kind)
 	{
 		ObservableCollection<global::Vallavan.Prism.Mvvm.ViewModels.Pages.PageNavigationItemViewModel> list = namespacePages;
-		return global::Microsoft.FSharp.Collections.SeqModule.TryFind<global::Vallavan.Prism.Mvvm.ViewModels.Pages.PageNavigationItemViewModel>(new NamespacePageKindPredicate(kind), list);
+		return global::Microsoft.FSharp.Collections.SeqModule.TryFind<global::Vallavan.Prism.Mvvm.ViewModels.Pages.PageNavigationItemViewModel>(new global::h.ae.Namespaces.PageKindMatches(kind), list);
 	}
 
 	public void SelectNamespacePageByKind(global::Vallavan.Prism.Mvvm.ViewModels.Pages.PrismPageKind kind, [global::Microsoft.FSharp.Core.OptionalArgumentAttribute] global::Microsoft.FSharp.Core.FSharpOption<object> dataContext)
@@ -111,7 +111,7 @@ public sealed class NamespacesPageViewModel : global::Vallavan.Prism.Mvvm.ViewMo
 		get
 		{
 			// Each read of this property builds a new command instance.
-			return global::Vallavan.Prism.Command.Sync<object>(new ShowNamespacesWindowAction(this), null);
+			return global::Vallavan.Prism.Command.Sync<object>(new global::h.ae.Namespaces.OpenNamespacesWindow(this), null);
 		}
 	}
 }

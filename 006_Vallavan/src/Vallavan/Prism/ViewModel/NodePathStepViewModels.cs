@@ -34,6 +34,9 @@ public abstract class NodePathStepViewModel : TreeNodeViewModel
     /// <summary>Shown only in developer mode (root properties, variable declarations, action containers).</summary>
     public bool IsDeveloperCentric { get; set; }
 
+    /// <summary>Whether the step belongs to the compact chain of its path.</summary>
+    public bool IsCompactMode { get; set; }
+
     /// <summary>Hangs a step under the last step of the chain that starts here.</summary>
     public void AddLastInChain(NodePathStepViewModel step)
     {

@@ -23,7 +23,7 @@ public static partial class PageLayoutVisualizer
             // The shared ref is updated before filtering so the filter reads the new text together
             // with whatever extension filter the other handlers last stored.
             currentSearch.Value = searchBox.Text;
-            ApplyFilter(fieldRows, collapseWhenEmpty, currentSearch, currentExtFilter);
+            applyFilter(fieldRows, collapseWhenEmpty, currentSearch, currentExtFilter, null);
         };
     }
 
@@ -40,7 +40,7 @@ public static partial class PageLayoutVisualizer
             // Search and extension filter live in separate refs, so clearing the extension keeps
             // the current search text applied.
             currentExtFilter.Value = FSharpOption<int>.None;
-            ApplyFilter(fieldRows, collapseWhenEmpty, currentSearch, currentExtFilter);
+            applyFilter(fieldRows, collapseWhenEmpty, currentSearch, currentExtFilter, null);
         };
     }
 
@@ -58,7 +58,7 @@ public static partial class PageLayoutVisualizer
             // The button's own extension replaces any earlier one; filters from different buttons
             // never combine.
             currentExtFilter.Value = extSrc;
-            ApplyFilter(fieldRows, collapseWhenEmpty, currentSearch, currentExtFilter);
+            applyFilter(fieldRows, collapseWhenEmpty, currentSearch, currentExtFilter, null);
         };
     }
 
@@ -95,7 +95,7 @@ public static partial class PageLayoutVisualizer
         FSharpOption<Window> ownerWindow)
     {
         // Nothing is shown until the returned action runs; the arguments are captured now and
-        // passed unchanged to LaunchFor each time it is invoked.
-        return () => LaunchFor(objectName, layout, onNavigate, onFindFieldUsages, onOpenPage, ownerWindow);
+        // passed unchanged to showWindow each time it is invoked.
+        return () => showWindow(objectName, layout, onNavigate, onFindFieldUsages, onOpenPage, ownerWindow, null);
     }
 }

@@ -283,13 +283,13 @@ namespace Vallavan.Prism.Vm
             // Application or no dispatcher, it falls through and runs on the calling thread.
             if (value is not null && value.Dispatcher is not null && !value.Dispatcher.CheckAccess())
             {
-                // Invoke blocks until showCore finishes on the UI thread, so show returns only
-                // after the window has been handled there. Any exception from showCore comes back
+                // Invoke blocks until showWindow finishes on the UI thread, so show returns only
+                // after the window has been handled there. Any exception from showWindow comes back
                 // to this caller.
-                value.Dispatcher.Invoke(new global::System.Action(() => global::Vallavan.Prism.Vm.PageLayoutVisualizer.showCore(objectName, layout, onNavigate, onFindFieldUsages, onOpenPage, ownerWindow)));
+                value.Dispatcher.Invoke(new global::System.Action(() => global::Vallavan.Prism.Vm.PageLayoutVisualizer.showWindow(objectName, layout, onNavigate, onFindFieldUsages, onOpenPage, ownerWindow, null)));
                 return;
             }
-            global::Vallavan.Prism.Vm.PageLayoutVisualizer.showCore(objectName, layout, onNavigate, onFindFieldUsages, onOpenPage, ownerWindow);
+            global::Vallavan.Prism.Vm.PageLayoutVisualizer.showWindow(objectName, layout, onNavigate, onFindFieldUsages, onOpenPage, ownerWindow, null);
         }
     }
 }

@@ -100,7 +100,7 @@ namespace Vallavan.Prism.Vm
                 }
                 if (f.IsFromExtension || !ListModule.IsEmpty(f.ExtensionMoveItems))
                 {
-                    SectionBadge(onNavigate, f, metaPanel, null);
+                    addExtensionMarker(onNavigate, f, metaPanel, null);
                 }
                 Grid.SetColumn(metaPanel, 0);
                 grid.Children.Add(metaPanel);
@@ -367,9 +367,9 @@ namespace Vallavan.Prism.Vm
                 }
                 else
                 {
-                    // classifySourceExpr may return null. Then no strip is shown and nothing is
+                    // describeSourceExpr may return null. Then no strip is shown and nothing is
                     // added to dtElements.
-                    strip = classifySourceExpr(exprTrim, null);
+                    strip = describeSourceExpr(exprTrim, null);
                 }
             }
 
