@@ -61,7 +61,7 @@ namespace Vallavan.Prism.Vm
                             panel.Children.Add(label);
                             // When every shown field is Additional, the label is hidden together
                             // with its rows, so no caption appears over an empty section.
-                            if (allFieldsAdditional(visible))
+                            if (allAdditional(visible))
                             {
                                 label.Visibility = Visibility.Collapsed;
                                 additionalElements.Add(label);
@@ -130,8 +130,8 @@ namespace Vallavan.Prism.Vm
             int fieldRowsStart = fieldRows.Count;
             bool isCueGroup = Equals(tab.Kind, FSharpOption<string>.Some("CueGroup"));
             UIElement type1Panel = isCueGroup
-                ? mkCueGroupPanel(tab)
-                : mkFastTabType1Panel(onNavigate, onFindFieldUsages, fieldRows, collapseWhenEmpty, dtElements, labelWidth, tab);
+                ? renderFieldCards(tab, null)
+                : renderTwoColumnTab(onNavigate, onFindFieldUsages, fieldRows, collapseWhenEmpty, dtElements, labelWidth, tab, null);
             var groupRowList = new List<UIElement>();
             for (int idx = fieldRowsStart; idx <= fieldRows.Count - 1; idx++)
                 groupRowList.Add(fieldRows[idx].Item4);
@@ -153,7 +153,7 @@ namespace Vallavan.Prism.Vm
                     collapseWhenEmpty.Add(Tuple.Create<UIElement, FSharpList<UIElement>>(containerBorder, groupRows));
                 return containerBorder;
             }
-            return mkFastTabExpanderBorder(collapseWhenEmpty, tab, type1Panel, groupRows, caption);
+            return BuildTabExpander(collapseWhenEmpty, tab, type1Panel, groupRows, caption);
         }
 
         /// Renders a fact box as a compact bordered block.
@@ -224,7 +224,7 @@ namespace Vallavan.Prism.Vm
             {
                 // With fields present, headerPanel is passed on rather than added here, so the
                 // helper decides where the caption row goes.
-                renderFactBoxFields(onNavigate, fb, descPanel, headerPanel);
+                appendFactBox(onNavigate, fb, descPanel, headerPanel, null);
             }
             var box = new Border();
             box.BorderThickness = new Thickness(0.0, 0.0, 0.0, 1.0);

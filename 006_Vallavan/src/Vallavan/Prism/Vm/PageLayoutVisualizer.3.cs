@@ -143,7 +143,7 @@ namespace Vallavan.Prism.Vm
             searchBox.TextChanged += (sender, e) =>
             {
                 fieldSearchText.Value = searchBox.Text;
-                global::Vallavan.Prism.Vm.PageLayoutVisualizer.applyRepeaterFilter(captionCells, allFieldTabPairs, fieldSearchText, fieldSearchTypeFilter);
+                global::Vallavan.Prism.Vm.PageLayoutVisualizer.applyFilter(captionCells, allFieldTabPairs, fieldSearchText, fieldSearchTypeFilter, null);
             };
             _ = searchBar.Children.Add(searchGrid);
             // The All and per-type buttons are built only when at least one item has a type
@@ -164,7 +164,7 @@ namespace Vallavan.Prism.Vm
                 {
                     // Clearing to None removes the type filter but keeps the search text.
                     fieldSearchTypeFilter.Value = null;
-                    global::Vallavan.Prism.Vm.PageLayoutVisualizer.applyRepeaterFilter(captionCells, allFieldTabPairs, fieldSearchText, fieldSearchTypeFilter);
+                    global::Vallavan.Prism.Vm.PageLayoutVisualizer.applyFilter(captionCells, allFieldTabPairs, fieldSearchText, fieldSearchTypeFilter, null);
                 };
                 _ = searchBar.Children.Add(allButton);
                 foreach (var (typeName, typeIndex) in typeGroups)
@@ -186,12 +186,12 @@ namespace Vallavan.Prism.Vm
                         // Stores the term index captured for this button. The index may itself be
                         // None when the type has no term index.
                         fieldSearchTypeFilter.Value = typeIndex;
-                        global::Vallavan.Prism.Vm.PageLayoutVisualizer.applyRepeaterFilter(captionCells, allFieldTabPairs, fieldSearchText, fieldSearchTypeFilter);
+                        global::Vallavan.Prism.Vm.PageLayoutVisualizer.applyFilter(captionCells, allFieldTabPairs, fieldSearchText, fieldSearchTypeFilter, null);
                     };
                     _ = searchBar.Children.Add(filterButton);
                 }
             }
-            // Starts true, meaning the type labels are shown. toggleTypeVisibility receives the
+            // Starts true, meaning the type labels are shown. WireDataTypeToggle receives the
             // same cell, so the shown state persists across clicks.
             global::Microsoft.FSharp.Core.FSharpRef<bool> typesVisible;
             typesVisible = new global::Microsoft.FSharp.Core.FSharpRef<bool>(true);
@@ -206,8 +206,8 @@ namespace Vallavan.Prism.Vm
                 button.ToolTip = "Toggle data type annotations";
                 toggleTypesButton = button;
             }
-            // Acts on the card grids that renderTab registers in fastTabCardGrids.
-            toggleTypesButton.Click += (sender, e) => global::Vallavan.Prism.Vm.PageLayoutVisualizer.toggleTypeVisibility(fastTabCardGrids, typesVisible);
+            // Acts on the data type labels that renderTab registers in fastTabCardGrids.
+            global::Vallavan.Prism.Vm.PageLayoutVisualizer.WireDataTypeToggle(toggleTypesButton, fastTabCardGrids, typesVisible);
             _ = searchBar.Children.Add(toggleTypesButton);
             _ = dockPanel.Children.Add(searchBar);
             double labelColWidth;

@@ -64,7 +64,7 @@ namespace Vallavan.Prism.Vm {
                     int value4 = value3.Value;
                     FSharpFunc<Tuple<int, string>, Unit> value5 = value2.Value;
                     // The click handler captures the field, the source number and the callback.
-                    CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<RoutedEventHandler, RoutedEventArgs>(new global::Vallavan.Prism.Vm.PageLayoutVisualizer.eke(menuItem), new global::Vallavan.Prism.Vm.PageLayoutVisualizer.ekf(menuItem), PageLayoutVisualizer.ekh.ltq), new global::Vallavan.Prism.Vm.PageLayoutVisualizer.eki(f, value4, value5));
+                    CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<RoutedEventHandler, RoutedEventArgs>(new global::Vallavan.Prism.Vm.PageLayoutVisualizer.AddFindItemClick(menuItem), new global::Vallavan.Prism.Vm.PageLayoutVisualizer.RemoveFindItemClick(menuItem), PageLayoutVisualizer.FindItemClickHandlerFactory.Instance), new global::Vallavan.Prism.Vm.PageLayoutVisualizer.NavigateToFieldOnClick(f, value4, value5));
                 }
                 else
                 {
@@ -96,7 +96,7 @@ namespace Vallavan.Prism.Vm {
                         var tag2 = t.Item2;
                         int item5 = tag2.Value;
                         FSharpFunc<Tuple<int, string>, Unit> item8 = tag.Value;
-                        CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<RoutedEventHandler, RoutedEventArgs>(new global::Vallavan.Prism.Vm.PageLayoutVisualizer.ekj(menuItem), new global::Vallavan.Prism.Vm.PageLayoutVisualizer.ekk(menuItem), PageLayoutVisualizer.ekm.ltr), new global::Vallavan.Prism.Vm.PageLayoutVisualizer.ekn(f, item5, item8));
+                        CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<RoutedEventHandler, RoutedEventArgs>(new global::Vallavan.Prism.Vm.PageLayoutVisualizer.AddFindItemClick(menuItem), new global::Vallavan.Prism.Vm.PageLayoutVisualizer.RemoveFindItemClick(menuItem), PageLayoutVisualizer.FindItemClickHandlerFactory.Instance), new global::Vallavan.Prism.Vm.PageLayoutVisualizer.NavigateToFieldOnClick(f, item5, item8));
                         int item6 = ((ItemCollection)contextMenu.Items).Add((object)menuItem);
                         extensionMoveItems = tailOrNull;
                         tailOrNull = extensionMoveItems.TailOrNull;
@@ -115,7 +115,7 @@ namespace Vallavan.Prism.Vm {
             ((FrameworkElement)textBlock).ContextMenu = contextMenu;
             // The mouse handler gets both the marker and its menu. The menu is also set as
             // ContextMenu above, so a right-click opens it as well.
-            CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<MouseButtonEventHandler, MouseButtonEventArgs>(new global::Vallavan.Prism.Vm.PageLayoutVisualizer.eko(textBlock), new global::Vallavan.Prism.Vm.PageLayoutVisualizer.ekp(textBlock), PageLayoutVisualizer.ekr.lts), new global::Vallavan.Prism.Vm.PageLayoutVisualizer.eks(textBlock, contextMenu));
+            CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<MouseButtonEventHandler, MouseButtonEventArgs>(new global::Vallavan.Prism.Vm.PageLayoutVisualizer.AddBadgeMouseLeftButtonDown(textBlock), new global::Vallavan.Prism.Vm.PageLayoutVisualizer.RemoveBadgeMouseLeftButtonDown(textBlock), PageLayoutVisualizer.BadgeClickHandlerFactory.Instance), new global::Vallavan.Prism.Vm.PageLayoutVisualizer.OpenMarkerMenu(textBlock, contextMenu));
             int item9 = ((Panel)markerPanel).Children.Add((UIElement)(object)textBlock);
         }
 
@@ -364,7 +364,7 @@ namespace Vallavan.Prism.Vm {
                 Button toggleBtn = button;
                 ((FrameworkElement)toggleBtn).SetResourceReference(Control.ForegroundProperty, (object)"TextFillColorSecondaryBrush");
                 // The click handler receives the collected sub-elements and the button itself.
-                CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<RoutedEventHandler, RoutedEventArgs>(new global::Vallavan.Prism.Vm.PageLayoutVisualizer.elw(toggleBtn), new global::Vallavan.Prism.Vm.PageLayoutVisualizer.elx(toggleBtn), PageLayoutVisualizer.elz.lua), new global::Vallavan.Prism.Vm.PageLayoutVisualizer.ema(allSubElements, toggleBtn));
+                CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<RoutedEventHandler, RoutedEventArgs>(new global::Vallavan.Prism.Vm.PageLayoutVisualizer.AddButtonClick(toggleBtn), new global::Vallavan.Prism.Vm.PageLayoutVisualizer.RemoveButtonClick(toggleBtn), PageLayoutVisualizer.FindItemClickHandlerFactory.Instance), new global::Vallavan.Prism.Vm.PageLayoutVisualizer.ToggleShowMore(allSubElements, toggleBtn));
                 int item2 = ((Panel)stackPanel3).Children.Add((UIElement)(object)toggleBtn);
             }
 

@@ -184,9 +184,9 @@ namespace Vallavan.Prism.Vm
                     var target = source.Value;
                     var navigate = onNavigate.Value;
                     tile.Cursor = Cursors.Hand;
-                    // Navigation passes the raw f.Caption, not the fieldCaption(f) text shown on
+                    // Navigation passes the control name (as NavigateToField does), not the fieldCaption(f) text shown on
                     // the tile.
-                    tile.MouseLeftButtonUp += (sender, e) => navigate.Invoke(Tuple.Create(target, f.Caption));
+                    tile.MouseLeftButtonUp += (sender, e) => navigate.Invoke(Tuple.Create(target, f.Name));
                 }
 
                 wrap.Children.Add(tile);
@@ -246,7 +246,7 @@ namespace Vallavan.Prism.Vm
                     name.Cursor = Cursors.Hand;
                     name.MouseEnter += (sender, e) => name.Foreground = Theme.Colors.AccentBrush(Theme.Colors.i500);
                     name.MouseLeave += (sender, e) => name.ClearValue(TextBlock.ForegroundProperty);
-                    name.MouseLeftButtonUp += (sender, e) => navigate.Invoke(Tuple.Create(target, f.Caption));
+                    name.MouseLeftButtonUp += (sender, e) => navigate.Invoke(Tuple.Create(target, f.Name));
                 }
 
                 // Name and value sit in separate columns of a one-row grid. The label trims with

@@ -66,11 +66,11 @@ public static partial class PageLayoutVisualizer
         // Cue groups get their own view and ignore the computed column width.
         if (fb.IsCueGroup)
         {
-            sw = cueGroupView(onNavigate, fb, null);
+            sw = BuildFactBoxTiles(onNavigate, fb);
         }
         else
         {
-            sw = fieldListView(onNavigate, fb, colWidth, null);
+            sw = BuildFactBoxRows(onNavigate, fb, colWidth);
         }
 
         // The handler keeps this reference, so later clicks act on the same section content.
