@@ -212,6 +212,11 @@ namespace Vallavan.Workspace
 
         public bool IsResolved => this.Resolution.IsValueSome;
 
+        /// <summary>The module the requirement was resolved to (an error while it is unresolved).</summary>
+        public Module ModuleInfo => this.Resolution.Value.Module;
+
+        public string Publisher => this.ModuleInfo.Publisher;
+
         public bool Equals(RequiredModuleStatus other) =>
             other is not null && Equals(other.Constraints, this.Constraints) && other.Resolution.Equals(this.Resolution);
 

@@ -18,6 +18,12 @@ public static class Typex_Threading
         return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(Typex_Threading.SwitchToUIBody.Instance);
     }
 
+    /// <summary>The switch to the UI thread under the name its callers use.</summary>
+    public static FSharpAsync<Unit> orr() => switchToUI();
+
+    /// <summary>The wait for a dispatcher cycle under the name its callers use.</summary>
+    public static FSharpAsync<Unit> cycle(System.Windows.Threading.DispatcherPriority priority) => cycleUI(priority);
+
     /// <summary>
     /// Runs callback on the UI thread through UIThread.InvokeAsync and yields its result; priority
     /// is passed through unchanged when omitted.

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
+using Feedback = Vallavan.Prism.ViewModel.FeedbackRecords;
 
 namespace Vallavan.Prism.ViewModel;
 

@@ -62,15 +62,15 @@ namespace Vallavan.Prism.ViewModel
         case StyleKey.TextLiteral: @this.Foreground = style.textLiteralForeground; @this.FontWeight = style.textLiteralFontWeight; return;
         // The untranslated and translated cases also set FontStyle, so one can be shown in italics
         // against the other.
-        case StyleKey.UntranslatedTextLiteral: @this.Foreground = style.typeStyles.untranslatedTextLiteralForeground; @this.FontWeight = style.typeStyles.untranslatedTextLiteralFontWeight; @this.FontStyle = style.typeStyles.untranslatedTextLiteralFontStyle; return;
-        case StyleKey.TranslatedTextLiteral: @this.Foreground = style.typeStyles.translatedTextLiteralForeground; @this.FontWeight = style.typeStyles.translatedTextLiteralFontWeight; @this.FontStyle = style.typeStyles.translatedTextLiteralFontStyle; return;
+        case StyleKey.Type_UntranslatedTextLiteral: @this.Foreground = style.typeStyles.untranslatedTextLiteralForeground; @this.FontWeight = style.typeStyles.untranslatedTextLiteralFontWeight; @this.FontStyle = style.typeStyles.untranslatedTextLiteralFontStyle; return;
+        case StyleKey.Type_TranslatedTextLiteral: @this.Foreground = style.typeStyles.translatedTextLiteralForeground; @this.FontWeight = style.typeStyles.translatedTextLiteralFontWeight; @this.FontStyle = style.typeStyles.translatedTextLiteralFontStyle; return;
         case StyleKey.NumericLiteral: @this.Foreground = style.numericLiteralForeground; @this.FontWeight = style.numericLiteralFontWeight; return;
         case StyleKey.DateTimeLiteral: @this.Foreground = style.dateTimeLiteralForeground; @this.FontWeight = style.dateTimeLiteralFontWeight; return;
         case StyleKey.BooleanLiteral: @this.Foreground = style.booleanLiteralForeground; @this.FontWeight = style.booleanLiteralFontWeight; return;
         case StyleKey.Identifier: @this.Foreground = style.identifierForeground; @this.FontWeight = style.identifierFontWeight; return;
         // Attribute is drawn from typeStyles, not from the top-level fields like the other
         // literals and identifiers.
-        case StyleKey.Attribute: @this.Foreground = style.typeStyles.attributeForeground; @this.FontWeight = style.typeStyles.attributeFontWeight; return;
+        case StyleKey.Type_Attribute: @this.Foreground = style.typeStyles.attributeForeground; @this.FontWeight = style.typeStyles.attributeFontWeight; return;
         case StyleKey.TemporaryRecord: @this.Foreground = style.temporaryRecordForeground; @this.FontWeight = style.temporaryRecordFontWeight; return;
         case StyleKey.ObjectReference: @this.Foreground = style.objectReferenceForeground; @this.FontWeight = style.objectReferenceFontWeight; return;
         case StyleKey.TransferFields: @this.Foreground = style.transferFieldsForeground; @this.FontWeight = style.transferFieldsFontWeight; return;
@@ -91,22 +91,22 @@ namespace Vallavan.Prism.ViewModel
         case StyleKey.ClearRecord: @this.Foreground = style.clearRecordForeground; @this.FontWeight = style.clearRecordFontWeight; return;
         // Array brackets and commas use the typeStyles fields, kept apart from the plain Bracket
         // and Comma colours.
-        case StyleKey.ArrayBracket: @this.Foreground = style.typeStyles.bracketForeground; @this.FontWeight = style.typeStyles.bracketFontWeight; return;
-        case StyleKey.ArrayComma: @this.Foreground = style.typeStyles.commaForeground; @this.FontWeight = style.typeStyles.commaFontWeight; return;
-        case StyleKey.ArrayTypeName: @this.Foreground = style.typeStyles.typeNameForeground; @this.FontWeight = style.typeStyles.typeNameFontWeight; return;
-        case StyleKey.ObjectNameQuote: @this.Foreground = style.typeStyles.objectNameQuoteForeground; @this.FontWeight = style.typeStyles.objectNameQuoteFontWeight; return;
-        case StyleKey.LabelQuote: @this.Foreground = style.typeStyles.labelQuoteForeground; @this.FontWeight = style.typeStyles.labelQuoteFontWeight; return;
+        case StyleKey.Type_Bracket: @this.Foreground = style.typeStyles.bracketForeground; @this.FontWeight = style.typeStyles.bracketFontWeight; return;
+        case StyleKey.Type_Comma: @this.Foreground = style.typeStyles.commaForeground; @this.FontWeight = style.typeStyles.commaFontWeight; return;
+        case StyleKey.Type_TypeName: @this.Foreground = style.typeStyles.typeNameForeground; @this.FontWeight = style.typeStyles.typeNameFontWeight; return;
+        case StyleKey.Type_ObjectNameQuote: @this.Foreground = style.typeStyles.objectNameQuoteForeground; @this.FontWeight = style.typeStyles.objectNameQuoteFontWeight; return;
+        case StyleKey.Type_LabelQuote: @this.Foreground = style.typeStyles.labelQuoteForeground; @this.FontWeight = style.typeStyles.labelQuoteFontWeight; return;
         // ModuleProperty is the only key that changes FontFamily; a Run reused for another key
         // keeps that family.
-        case StyleKey.ModuleProperty: @this.Foreground = style.typeStyles.modulePropertyForeground; @this.FontWeight = style.typeStyles.modulePropertyFontWeight; @this.FontFamily = style.typeStyles.modulePropertyFontFamily; return;
-        case StyleKey.ObjectId: @this.Foreground = style.typeStyles.objectIdForeground; @this.FontWeight = style.typeStyles.objectIdFontWeight; return;
+        case StyleKey.Type_ModuleProperty: @this.Foreground = style.typeStyles.modulePropertyForeground; @this.FontWeight = style.typeStyles.modulePropertyFontWeight; @this.FontFamily = style.typeStyles.modulePropertyFontFamily; return;
+        case StyleKey.Type_ObjectId: @this.Foreground = style.typeStyles.objectIdForeground; @this.FontWeight = style.typeStyles.objectIdFontWeight; return;
         // Header keys read headerStyles, a HeaderCodeStyle, so header punctuation is styled apart
         // from code punctuation.
-        case StyleKey.HeaderSeparator: @this.Foreground = style.headerStyles.separatorForeground; @this.FontWeight = style.headerStyles.separatorFontWeight; return;
-        case StyleKey.HeaderSemicolon: @this.Foreground = style.headerStyles.semicolonForeground; @this.FontWeight = style.headerStyles.semicolonFontWeight; return;
-        case StyleKey.HeaderColon: @this.Foreground = style.headerStyles.colonForeground; @this.FontWeight = style.headerStyles.colonFontWeight; return;
-        case StyleKey.HeaderComma: @this.Foreground = style.headerStyles.commaForeground; @this.FontWeight = style.headerStyles.commaFontWeight; return;
-        case StyleKey.HintName: @this.Foreground = style.headerStyles.hintNameForeground; @this.FontWeight = style.headerStyles.hintNameFontWeight; return;
+        case StyleKey.Header_Separator: @this.Foreground = style.headerStyles.separatorForeground; @this.FontWeight = style.headerStyles.separatorFontWeight; return;
+        case StyleKey.Header_Semicolon: @this.Foreground = style.headerStyles.semicolonForeground; @this.FontWeight = style.headerStyles.semicolonFontWeight; return;
+        case StyleKey.Header_Colon: @this.Foreground = style.headerStyles.colonForeground; @this.FontWeight = style.headerStyles.colonFontWeight; return;
+        case StyleKey.Header_Comma: @this.Foreground = style.headerStyles.commaForeground; @this.FontWeight = style.headerStyles.commaFontWeight; return;
+        case StyleKey.Header_HintName: @this.Foreground = style.headerStyles.hintNameForeground; @this.FontWeight = style.headerStyles.hintNameFontWeight; return;
 
         // Reached only by a StyleKey value with no case above, such as an added key or a cast
         // integer.
@@ -146,13 +146,13 @@ namespace Vallavan.Prism.ViewModel
 
         case StyleKey.TextLiteral: @this.Foreground = style.textLiteralForeground; @this.FontWeight = style.textLiteralFontWeight; return;
         // Sets FontStyle as well as colour and weight, as in the Run overload.
-        case StyleKey.UntranslatedTextLiteral: @this.Foreground = style.typeStyles.untranslatedTextLiteralForeground; @this.FontWeight = style.typeStyles.untranslatedTextLiteralFontWeight; @this.FontStyle = style.typeStyles.untranslatedTextLiteralFontStyle; return;
-        case StyleKey.TranslatedTextLiteral: @this.Foreground = style.typeStyles.translatedTextLiteralForeground; @this.FontWeight = style.typeStyles.translatedTextLiteralFontWeight; @this.FontStyle = style.typeStyles.translatedTextLiteralFontStyle; return;
+        case StyleKey.Type_UntranslatedTextLiteral: @this.Foreground = style.typeStyles.untranslatedTextLiteralForeground; @this.FontWeight = style.typeStyles.untranslatedTextLiteralFontWeight; @this.FontStyle = style.typeStyles.untranslatedTextLiteralFontStyle; return;
+        case StyleKey.Type_TranslatedTextLiteral: @this.Foreground = style.typeStyles.translatedTextLiteralForeground; @this.FontWeight = style.typeStyles.translatedTextLiteralFontWeight; @this.FontStyle = style.typeStyles.translatedTextLiteralFontStyle; return;
         case StyleKey.NumericLiteral: @this.Foreground = style.numericLiteralForeground; @this.FontWeight = style.numericLiteralFontWeight; return;
         case StyleKey.DateTimeLiteral: @this.Foreground = style.dateTimeLiteralForeground; @this.FontWeight = style.dateTimeLiteralFontWeight; return;
         case StyleKey.BooleanLiteral: @this.Foreground = style.booleanLiteralForeground; @this.FontWeight = style.booleanLiteralFontWeight; return;
         case StyleKey.Identifier: @this.Foreground = style.identifierForeground; @this.FontWeight = style.identifierFontWeight; return;
-        case StyleKey.Attribute: @this.Foreground = style.typeStyles.attributeForeground; @this.FontWeight = style.typeStyles.attributeFontWeight; return;
+        case StyleKey.Type_Attribute: @this.Foreground = style.typeStyles.attributeForeground; @this.FontWeight = style.typeStyles.attributeFontWeight; return;
         case StyleKey.TemporaryRecord: @this.Foreground = style.temporaryRecordForeground; @this.FontWeight = style.temporaryRecordFontWeight; return;
         case StyleKey.ObjectReference: @this.Foreground = style.objectReferenceForeground; @this.FontWeight = style.objectReferenceFontWeight; return;
         case StyleKey.TransferFields: @this.Foreground = style.transferFieldsForeground; @this.FontWeight = style.transferFieldsFontWeight; return;
@@ -168,19 +168,19 @@ namespace Vallavan.Prism.ViewModel
         case StyleKey.DeleteRecord: @this.Foreground = style.deleteRecordForeground; @this.FontWeight = style.deleteRecordFontWeight; return;
         case StyleKey.Commit: @this.Foreground = style.commitForeground; @this.FontWeight = style.commitFontWeight; return;
         case StyleKey.ClearRecord: @this.Foreground = style.clearRecordForeground; @this.FontWeight = style.clearRecordFontWeight; return;
-        case StyleKey.ArrayBracket: @this.Foreground = style.typeStyles.bracketForeground; @this.FontWeight = style.typeStyles.bracketFontWeight; return;
-        case StyleKey.ArrayComma: @this.Foreground = style.typeStyles.commaForeground; @this.FontWeight = style.typeStyles.commaFontWeight; return;
-        case StyleKey.ArrayTypeName: @this.Foreground = style.typeStyles.typeNameForeground; @this.FontWeight = style.typeStyles.typeNameFontWeight; return;
-        case StyleKey.ObjectNameQuote: @this.Foreground = style.typeStyles.objectNameQuoteForeground; @this.FontWeight = style.typeStyles.objectNameQuoteFontWeight; return;
-        case StyleKey.LabelQuote: @this.Foreground = style.typeStyles.labelQuoteForeground; @this.FontWeight = style.typeStyles.labelQuoteFontWeight; return;
+        case StyleKey.Type_Bracket: @this.Foreground = style.typeStyles.bracketForeground; @this.FontWeight = style.typeStyles.bracketFontWeight; return;
+        case StyleKey.Type_Comma: @this.Foreground = style.typeStyles.commaForeground; @this.FontWeight = style.typeStyles.commaFontWeight; return;
+        case StyleKey.Type_TypeName: @this.Foreground = style.typeStyles.typeNameForeground; @this.FontWeight = style.typeStyles.typeNameFontWeight; return;
+        case StyleKey.Type_ObjectNameQuote: @this.Foreground = style.typeStyles.objectNameQuoteForeground; @this.FontWeight = style.typeStyles.objectNameQuoteFontWeight; return;
+        case StyleKey.Type_LabelQuote: @this.Foreground = style.typeStyles.labelQuoteForeground; @this.FontWeight = style.typeStyles.labelQuoteFontWeight; return;
         // Changes FontFamily for the whole block.
-        case StyleKey.ModuleProperty: @this.Foreground = style.typeStyles.modulePropertyForeground; @this.FontWeight = style.typeStyles.modulePropertyFontWeight; @this.FontFamily = style.typeStyles.modulePropertyFontFamily; return;
-        case StyleKey.ObjectId: @this.Foreground = style.typeStyles.objectIdForeground; @this.FontWeight = style.typeStyles.objectIdFontWeight; return;
-        case StyleKey.HeaderSeparator: @this.Foreground = style.headerStyles.separatorForeground; @this.FontWeight = style.headerStyles.separatorFontWeight; return;
-        case StyleKey.HeaderSemicolon: @this.Foreground = style.headerStyles.semicolonForeground; @this.FontWeight = style.headerStyles.semicolonFontWeight; return;
-        case StyleKey.HeaderColon: @this.Foreground = style.headerStyles.colonForeground; @this.FontWeight = style.headerStyles.colonFontWeight; return;
-        case StyleKey.HeaderComma: @this.Foreground = style.headerStyles.commaForeground; @this.FontWeight = style.headerStyles.commaFontWeight; return;
-        case StyleKey.HintName: @this.Foreground = style.headerStyles.hintNameForeground; @this.FontWeight = style.headerStyles.hintNameFontWeight; return;
+        case StyleKey.Type_ModuleProperty: @this.Foreground = style.typeStyles.modulePropertyForeground; @this.FontWeight = style.typeStyles.modulePropertyFontWeight; @this.FontFamily = style.typeStyles.modulePropertyFontFamily; return;
+        case StyleKey.Type_ObjectId: @this.Foreground = style.typeStyles.objectIdForeground; @this.FontWeight = style.typeStyles.objectIdFontWeight; return;
+        case StyleKey.Header_Separator: @this.Foreground = style.headerStyles.separatorForeground; @this.FontWeight = style.headerStyles.separatorFontWeight; return;
+        case StyleKey.Header_Semicolon: @this.Foreground = style.headerStyles.semicolonForeground; @this.FontWeight = style.headerStyles.semicolonFontWeight; return;
+        case StyleKey.Header_Colon: @this.Foreground = style.headerStyles.colonForeground; @this.FontWeight = style.headerStyles.colonFontWeight; return;
+        case StyleKey.Header_Comma: @this.Foreground = style.headerStyles.commaForeground; @this.FontWeight = style.headerStyles.commaFontWeight; return;
+        case StyleKey.Header_HintName: @this.Foreground = style.headerStyles.hintNameForeground; @this.FontWeight = style.headerStyles.hintNameFontWeight; return;
 
         // Reached only by a StyleKey with no case above.
         default: throw new MatchFailureException("C:\\workspace\\repos\\vallavan-prism\\PrismForAL\\src\\Prism.Core\\CodeStyleFormatter.fs", 175, 18);

@@ -49,7 +49,7 @@ namespace Vallavan.Prism.ViewModel
     {
       switch (viewModel.ServiceType)
       {
-        case BcServiceType.OnPrem:
+        case Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.BcServiceType.OnPrem:
           {
             // An empty tenant becomes None rather than an empty tenant name.
             FSharpOption<string> tenant = viewModel.OnPremTenant.Length > 0 ? FSharpOption<string>.Some(viewModel.OnPremTenant) : null;
@@ -82,9 +82,9 @@ namespace Vallavan.Prism.ViewModel
               EndPointInfo.DefaultOf(ServiceEndPoint.ODataServices, FSharpOption<ushort>.Some(viewModel.ODataPort), FSharpOption<bool>.Some(viewModel.ODataPortUseSslInput)),
               EndPointInfo.DefaultOf(ServiceEndPoint.DevServices, FSharpOption<ushort>.Some(viewModel.DevPort), FSharpOption<bool>.Some(viewModel.DevPortUseSslInput))));
           }
-        case BcServiceType.Cloud:
+        case Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.BcServiceType.Cloud:
           return ServiceInfo.NewCloud(new CloudServiceInfo(viewModel.Environment, viewModel.CloudTenant, viewModel.AccountId));
-        case BcServiceType.CosmoAlpaca:
+        case Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.BcServiceType.CosmoAlpaca:
           return ServiceInfo.NewCosmoAlpaca(new CosmoAlpacaServiceInfo(viewModel.CosmoAlpacaHostName, viewModel.CosmoAlpacaContainer, viewModel.CosmoAlpacaTenant, CredentialIdentifier.NewBasic(viewModel.CosmoAlpacaUserName)));
         default:
           // Any BcServiceType value outside the three named ones throws MatchFailureException.
@@ -386,7 +386,7 @@ namespace Vallavan.Prism.ViewModel
         if (serviceInfo is ServiceInfo.OnPrem onPrem)
         {
           OnPremServiceInfo info = onPrem.Item;
-          this.@this.ServiceType = BcServiceType.OnPrem;
+          this.@this.ServiceType = Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.BcServiceType.OnPrem;
           this.@this.HostName = info.HostName;
           this.@this.UseHttps = info.ApplicationService.UseSsl;
           this.@this.Instance = info.Instance;
@@ -422,7 +422,7 @@ namespace Vallavan.Prism.ViewModel
         else if (serviceInfo is ServiceInfo.CosmoAlpaca cosmoAlpaca)
         {
           CosmoAlpacaServiceInfo info = cosmoAlpaca.Item;
-          this.@this.ServiceType = BcServiceType.CosmoAlpaca;
+          this.@this.ServiceType = Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.BcServiceType.CosmoAlpaca;
           this.@this.CosmoAlpacaHostName = info.HostName;
           this.@this.CosmoAlpacaContainer = info.Container;
           this.@this.AuthType = authType;
@@ -436,7 +436,7 @@ namespace Vallavan.Prism.ViewModel
         else
         {
           CloudServiceInfo info = ((ServiceInfo.Cloud)serviceInfo).Item;
-          this.@this.ServiceType = BcServiceType.Cloud;
+          this.@this.ServiceType = Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.BcServiceType.Cloud;
           this.@this.CloudTenant = info.Tenant;
           // An empty environment in the input keeps the Environment already in the form.
           if (info.Environment.Length > 0)
@@ -815,8 +815,8 @@ namespace Vallavan.Prism.ViewModel
         CredentialIdentifier identifier;
         switch (this.@this.ServiceType)
         {
-          case BcServiceType.OnPrem:
-          case BcServiceType.CosmoAlpaca:
+          case Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.BcServiceType.OnPrem:
+          case Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.BcServiceType.CosmoAlpaca:
             {
               // Only Basic auth gets a user-name identifier. Every other auth type on on-prem and
               // CosmoAlpaca uses CredentialIdentifier.Windows.
@@ -833,7 +833,7 @@ namespace Vallavan.Prism.ViewModel
             }
 
             break;
-          case BcServiceType.Cloud:
+          case Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.BcServiceType.Cloud:
             // Cloud credentials are keyed by the selected AccountId.
             identifier = CredentialIdentifier.NewEntraId(this.@this.AccountId);
             break;
@@ -1603,7 +1603,7 @@ namespace Vallavan.Prism.ViewModel
         bool serverFilled;
         switch (this.viewModel.contents.ServiceType)
         {
-          case BcServiceType.OnPrem:
+          case Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.BcServiceType.OnPrem:
             {
               // On-prem needs both host name and instance.
               if (this.viewModel.contents.HostName.Length > 0)
@@ -1617,14 +1617,14 @@ namespace Vallavan.Prism.ViewModel
             }
 
             break;
-          case BcServiceType.Cloud:
+          case Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.BcServiceType.Cloud:
             {
               // Cloud needs only an environment. Tenant and account are not checked here.
               serverFilled = this.viewModel.contents.Environment.Length > 0;
             }
 
             break;
-          case BcServiceType.CosmoAlpaca:
+          case Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.BcServiceType.CosmoAlpaca:
             {
               // CosmoAlpaca needs both host name and container.
               if (this.viewModel.contents.CosmoAlpacaHostName.Length > 0)

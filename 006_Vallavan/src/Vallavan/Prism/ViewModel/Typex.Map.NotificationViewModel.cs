@@ -155,6 +155,41 @@ public static class Typex_Map_NotificationViewModel
             tag);
     }
 
+    /// <summary>The error notice under the names its callers use.</summary>
+    public static NotificationViewModel nwr(
+        NotificationCollectionViewModel @this,
+        string title,
+        [OptionalArgument] FSharpOption<string> message,
+        [OptionalArgument] FSharpOption<UIElement> messageUi,
+        [OptionalArgument] FSharpOption<bool> mouseDownCloses,
+        [OptionalArgument] FSharpOption<TimeSpan> closeAfter,
+        [OptionalArgument] FSharpOption<bool> focusWindow,
+        [OptionalArgument] FSharpOption<object> tag) =>
+        ErrorTrace(@this, title, message, messageUi, mouseDownCloses, closeAfter, focusWindow, tag);
+
+    public static NotificationViewModel NotifyError(
+        NotificationCollectionViewModel @this,
+        string title,
+        [OptionalArgument] FSharpOption<string> message,
+        [OptionalArgument] FSharpOption<UIElement> messageUi,
+        [OptionalArgument] FSharpOption<bool> mouseDownCloses,
+        [OptionalArgument] FSharpOption<TimeSpan> closeAfter,
+        [OptionalArgument] FSharpOption<bool> focusWindow,
+        [OptionalArgument] FSharpOption<object> tag) =>
+        ErrorTrace(@this, title, message, messageUi, mouseDownCloses, closeAfter, focusWindow, tag);
+
+    /// <summary>A notice from loose options, with no tag (Notify).</summary>
+    public static NotificationViewModel addNotification(
+        NotificationCollectionViewModel @this,
+        string title,
+        [OptionalArgument] FSharpOption<string> message,
+        [OptionalArgument] FSharpOption<UIElement> messageUi,
+        [OptionalArgument] FSharpOption<NotificationStatus> status,
+        [OptionalArgument] FSharpOption<bool> mouseDownCloses,
+        [OptionalArgument] FSharpOption<TimeSpan> closeAfter,
+        [OptionalArgument] FSharpOption<bool> focusWindow) =>
+        Notify(@this, title, message, messageUi, status, mouseDownCloses, closeAfter, focusWindow, null);
+
     public static NotificationViewModel SuccessTrace(
         NotificationCollectionViewModel @this,
         string title,

@@ -307,7 +307,7 @@ namespace Vallavan.Prism.ViewModel
                 );
                 var viewModel = tuple.Item1;
                 var window = tuple.Item2;
-                viewModel.OnOkClicked = new Action(new CopyAndOpenDeviceCode(prismService, result).Invoke);
+                viewModel.OnOkClicked = FuncConvert.FromAction(new Action(new CopyAndOpenDeviceCode(prismService, result).Invoke));
                 viewModel.OkCaption = "Copy and open";
                 window.Owner = prismService.WindowService.GetWindow(PrismWindowKind.StartWindow);
                 window.ShowDialog();

@@ -23,6 +23,8 @@ public static class Typex_Map_MessageWindowViewModel
         string titleText = title != null ? title.Value : "";
         Window window = context.WindowService.GetWindow(PrismWindowKind.Message);
         MessageWindowViewModel viewModel = new MessageWindowViewModel(PrismSettings.Instance, titleText);
+        // OK closes the window through this reference.
+        viewModel.window = new WeakReference<Window>(window);
         viewModel.Message = message != null ? message.Value : "";
         // Owning the message window by the main window keeps it above the main window and tied to
         // its lifetime.

@@ -1,0 +1,26 @@
+using Microsoft.FSharp.Control;
+using Microsoft.FSharp.Core;
+using Vallavan.Workspace;
+using ConnectResult = global::Microsoft.FSharp.Core.FSharpOption<global::Microsoft.FSharp.Core.FSharpResult<global::Vallavan.Prism.BcService.BcServiceInfo.Credentials, global::Vallavan.Prism.ViewModel.Typex_Map_ConnectToServiceWindowViewModel.ConnectToServiceError>>;
+using CredentialIdentifier = global::Vallavan.Prism.BcService.BcServiceInfo.CredentialIdentifier;
+using ServiceInfo = global::Vallavan.Prism.BcService.BcServiceInfo.ServiceInfo;
+
+namespace Vallavan.Prism.ViewModel
+{
+    // The connect window module's functions under the names the open-from-service window calls them
+    // by, and the error's message (the connect view model's record words it).
+    public static partial class Typex_Map_ConnectToServiceWindowViewModel
+    {
+        public static FSharpAsync<ConnectResult> mpv(IPrismService prismService, WorkspaceSourceRef sourceRef, ServiceInfo serviceInfo, CredentialIdentifier identifier, [OptionalArgument] FSharpOption<bool> storeEntraCredentials) =>
+            ConnectToService(prismService, sourceRef, serviceInfo, identifier, storeEntraCredentials);
+
+        public static FSharpAsync<bool> mpw(IPrismService prismService, string connectionString) =>
+            CheckCosmoAlpacaApi(prismService, connectionString);
+
+        public sealed partial class ConnectToServiceError
+        {
+            public string ErrorMessage() =>
+                new global::Vallavan.Prism.ViewModel.ConnectToServiceError(this.service, this.endpoint, this.error).ErrorMessage();
+        }
+    }
+}
