@@ -12,6 +12,7 @@ using Vallavan.Prism.Mvvm.ViewModels.Al.Module;
 using Vallavan.Services;
 using Vallavan.Syntax;
 using Vallavan.Workspace;
+using WorkspaceQuery = Vallavan.Services.WorkspaceQuery;
 
 namespace Vallavan.Prism.ViewModel
 {
@@ -91,8 +92,8 @@ public static ModuleViewModel ToModuleViewModel(IMemorySafeWorkspaceService work
 
     // A missing policy gives null for the whole object. Inside a present policy, each flag stays
     // null when unset, so the screen can tell "not specified" apart from false.
-    ResourceExposurePolicyViewModel resourceExposurePolicy = moduleDefinition.ResourceExposurePolicy != null
-        ? new ResourceExposurePolicyViewModel
+    Vallavan.Prism.Mvvm.ViewModels.Al.Module.ResourceExposurePolicyViewModel resourceExposurePolicy = moduleDefinition.ResourceExposurePolicy != null
+        ? new Vallavan.Prism.Mvvm.ViewModels.Al.Module.ResourceExposurePolicyViewModel
         {
             AllowDebugging = moduleDefinition.ResourceExposurePolicy.Value.AllowDebugging != null
                 ? new bool?(moduleDefinition.ResourceExposurePolicy.Value.AllowDebugging.Value)
