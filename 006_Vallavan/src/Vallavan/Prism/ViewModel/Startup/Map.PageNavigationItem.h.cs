@@ -30,7 +30,7 @@ internal static class PageNavigationItem
         /// </summary>
         PageNavigationItemViewModel global::Vallavan.Prism.Mvvm.ViewModels.Pages.IPageNavigationItemProvider.Create(PrismPageKind kind, [global::System.Runtime.InteropServices.Optional] bool isSelected, [global::System.Runtime.InteropServices.Optional] object dataContext)
         {
-            return Create(kind, FSharpOption<bool>.Some(isSelected), FSharpOption<object>.Some(dataContext));
+            return global::Vallavan.Prism.Mvvm.ViewModels.Pages.PageNavigationItems.Create(kind, FSharpOption<bool>.Some(isSelected), FSharpOption<object>.Some(dataContext));
         }
     }
 }
