@@ -1831,6 +1831,7 @@ namespace af.ae
             return new h.ae.Container.ChangeViewChoiceHandler<T> { @this = @this };
         }
 
+#if OTHER_VERSION // nothing calls these command wrappers and their closures stand nowhere: the view models build these commands themselves
         internal static FSharpFunc<T, Unit> WorkspaceExecute1<T>(Vallavan.Prism.ViewModel.WorkspaceViewModel workspace)
         {
             return new h.ae.Container.dnn<T>(workspace);
@@ -1864,6 +1865,7 @@ namespace af.ae
         {
             return new h.ae.Container.don<T>(@this);
         }
+#endif
 
         internal static FSharpFunc<T, bool> WorkspaceCanExecuteStatic2<T>()
         {
@@ -2769,6 +2771,7 @@ namespace af.ae
             objectReference.context.Navigator.GoTo(new Vallavan.Prism.LinkNavigationOptions(Vallavan.Semantics.Typex_DeclarationReference_Link.ToLink(declRef, objectReference.context.Symbols), sourceLink, null));
         }
 
+#if OTHER_VERSION // nothing calls these command wrappers and their closures stand nowhere: the view models build these commands themselves
         internal static FSharpFunc<T, Vallavan.Prism.CommandArgumentStatus> ObjectReferenceArgumentStatus1<T>(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this)
         {
             return new h.ae.Container.dxk<T>(@this);
@@ -2798,20 +2801,21 @@ namespace af.ae
         {
             return new h.ae.Container.dxx<T>(@this);
         }
+#endif
 
         internal static FSharpFunc<T, Vallavan.Prism.CommandArgumentStatus> ObjectReferenceArgumentStatus4<T>(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this)
         {
-            return new h.ae.Container.dyj<T>(@this);
+            return new h.ae.Container.dyj<T> { @this = @this };
         }
 
         internal static FSharpFunc<T, Microsoft.FSharp.Control.FSharpAsync<Unit>> ObjectReferenceExecuteAsync3<T>(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this)
         {
-            return new h.ae.Container.dyk<T>(@this);
+            return new h.ae.Container.dyk<T> { @this = @this };
         }
 
         internal static FSharpFunc<T, Vallavan.Prism.CommandArgumentStatus> ObjectReferenceArgumentStatus5<T>(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this)
         {
-            return new h.ae.Container.dyw<T>(@this);
+            return new h.ae.Container.dyw<T> { @this = @this };
         }
 
         /// <summary>
@@ -3047,9 +3051,10 @@ namespace af.ae
 
         internal static FSharpFunc<T, Microsoft.FSharp.Control.FSharpAsync<Unit>> ObjectReferenceExecuteAsync4<T>(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this)
         {
-            return new h.ae.Container.dyx<T>(@this);
+            return new h.ae.Container.dyx<T> { @this = @this };
         }
 
+#if OTHER_VERSION // nothing calls these command wrappers and their closures stand nowhere: the view models build these commands themselves
         internal static FSharpFunc<T, Microsoft.FSharp.Control.FSharpAsync<Unit>> ObjectReferenceExecuteAsync5<T>(Vallavan.Prism.ViewModel.ObjectReferenceViewModel objectReference)
         {
             return new h.ae.Container.eas<T>(objectReference);
@@ -3074,6 +3079,7 @@ namespace af.ae
         {
             return new h.ae.Container.eba<T>(objectReference);
         }
+#endif
 
         /// <summary>
         /// Always loads with ReloadPolicy.Load and records the link it came from.
@@ -3083,10 +3089,12 @@ namespace af.ae
             @this.Dereference(Vallavan.Prism.ReloadPolicy.Load, FSharpOption<Vallavan.Semantics.Link>.Some(source));
         }
 
+#if OTHER_VERSION // nothing calls these command wrappers and their closures stand nowhere: the view models build these commands themselves
         internal static FSharpFunc<T, Unit> ObjectReferenceExecute4<T>(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this)
         {
             return new h.ae.Container.ebe<T>(@this);
         }
+#endif
 
         internal static FSharpFunc<T, bool> ProcedureCanExecute<T>(Vallavan.Prism.ViewModel.ProcedureViewModel @this)
         {

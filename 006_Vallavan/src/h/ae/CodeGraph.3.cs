@@ -72,7 +72,7 @@ internal static partial class CodeGraph
             FSharpValueOption<CodeGraphDetail> required = x.RequiresFlowDetail;
             if (required.IsNone)
                 return true;
-            FSharpOption<CodeGraphDetail> detail = this.@this.jhk.Detail;
+            FSharpOption<CodeGraphDetail> detail = this.@this.Service.Detail;
             // If the service reports no detail at all, any query that needs one is unavailable.
             if (detail == null)
                 return false;
@@ -296,7 +296,7 @@ internal static partial class CodeGraph
         {
             // The stop is started with the caller's progress reporter, and completes with unit
             // once the service's StopAsync finishes.
-            FSharpAsync<Unit> stop = viewModel.jhk.StopAsync(progress);
+            FSharpAsync<Unit> stop = viewModel.Service.StopAsync(progress);
             return AsyncPrimitives.MakeAsync<Unit>(new BindStop(stop));
         }
     }
@@ -406,7 +406,7 @@ internal static partial class CodeGraph
 
         public override FSharpAsync<FSharpResult<string, string>> Invoke(CancellationToken cancellationToken)
         {
-            FSharpOption<ISparqlService> sparqlService = viewModel.jhk.Sparql;
+            FSharpOption<ISparqlService> sparqlService = viewModel.Service.Sparql;
             // A service without SPARQL support gives an Error result instead of throwing.
             if (sparqlService == null)
             {

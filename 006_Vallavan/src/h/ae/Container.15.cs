@@ -251,6 +251,7 @@ internal static partial class Container
     {
         // The workspace's symbol index dump (its body and field are in Container.Main.cs).
     internal DumpSymbolIndex(Vallavan.Prism.ViewModel.WorkspaceViewModel @this) { this.@this = @this; }
+    internal DumpSymbolIndex() { }
     }
 
     [Serializable]

@@ -25,7 +25,7 @@ using XamlPath = Vallavan.Basis.XamlPath.XamlPath;
 using CodePreviewLine = Vallavan.Prism.ViewModel.FreeTextSearch.CodePreviewLine;
 using ObjectTypeChipViewModel = Vallavan.Prism.ViewModel.FreeTextSearch.ObjectTypeChipViewModel;
 using SearchScopeEnum = Vallavan.Prism.ViewModel.SearchScopeEnum;
-using SearchScopeOption = Vallavan.Prism.ViewModel.FreeTextSearch.SearchScopeOption;
+using SearchScopeOption = Vallavan.Prism.ViewModel.SearchScopeOption;
 using Key = System.Windows.Input.Key;
 
 namespace h.ae;
@@ -38,7 +38,7 @@ static partial class FreeTextSearch
   static FreeTextSearch()
   {
     // The list order This, Filtered, All is the order in which the scope options are offered.
-    SearchScopeOption.jpo =
+    SearchScopeOption.all =
       FSharpList<SearchScopeOption>.Cons(
         new SearchScopeOption
         (
@@ -67,7 +67,7 @@ static partial class FreeTextSearch
 
     // The flag is written with Volatile.Write after the list is assigned. A thread that reads the
     // flag with a volatile read therefore also sees the list.
-    Volatile.Write(ref SearchScopeOption.jpp, 3);
+    Volatile.Write(ref SearchScopeOption.init, 3);
 
     FreeTextSearchViewModel.trace = new Trace<FreeTextSearchViewModel>(PrismActivitySources.activitySource);
 

@@ -5,19 +5,11 @@ using Microsoft.FSharp.Core;
 
 namespace af.ae
 {
-    // The module functions of af.ae.Container that its closures call and that the file lacks: an
-    // annotation argument in a given code style, and the object view's declaration groups (its
-    // own, and those inherited from another object).
+    // The module functions of af.ae.Container that its closures call and that the file lacks: the
+    // object view's declaration groups (its own, and those inherited from another object); lki
+    // (an annotation argument in a code style) is in af/ae/Container.missing.cs.
     internal static partial class Container
     {
-        /// <summary>
-        /// Appends the argument's source text as one code run in the given style.
-        /// </summary>
-        internal static void lki(Vallavan.Prism.ViewModel.AnnotationViewModel @this, Vallavan.Prism.ViewModel.TextContentContainer container, Vallavan.Syntax.Expression arg, Vallavan.Services.WorkspaceQuery.CodeKind kind)
-        {
-            Container.AppendCode(container, Vallavan.Syntax.Extensions.__na9b3517fdb328541d9347dcc(arg), kind);
-        }
-
         /// <summary>
         /// Adds a group of declarations to the object view: nothing for an empty group; else a
         /// spacer before it when the first flag is set (not before the first group), then each

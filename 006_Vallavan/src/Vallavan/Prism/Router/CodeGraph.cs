@@ -37,7 +37,7 @@ namespace Vallavan.Prism.Router
 
             public override CommandArgumentStatus Invoke(object argument)
             {
-                var status = this.@this.graphService.Status;
+                var status = this.@this.Service.Status;
                 var active = CodeGraphStatus.Active;
 
                 // Status is compared by value with Equals, not by reference. Any status other than
@@ -113,7 +113,7 @@ namespace Vallavan.Prism.Router
                 // Unlike navigation, contextualize passes no cancellation token, so cancelling the
                 // operation does not stop the graph service call once it has started.
                 var contextualize = ChannelReader.toBlockAsync(
-                                    this.@this.graphService.ContextualizeNodesAsync(DataStream<int>.OfSingle(nodeId), FSharpOption<CancellationToken>.None));
+                                    this.@this.Service.ContextualizeNodesAsync(DataStream<int>.OfSingle(nodeId), FSharpOption<CancellationToken>.None));
                 return AsyncPrimitives.MakeAsync<Unit>(new CodeGraph.ContextualizeBindStep(this.@this, nodeId, contextualize));
             }
         }
@@ -161,7 +161,7 @@ namespace Vallavan.Prism.Router
             {
                 // Same gate as ContextualizeCanExecute. Both commands need an active service and a
                 // selected node, so changes to one condition belong in both places.
-                var status = this.@this.graphService.Status;
+                var status = this.@this.Service.Status;
                 var active = CodeGraphStatus.Active;
 
                 if (Equals(status, active) == false)
@@ -358,7 +358,7 @@ namespace Vallavan.Prism.Router
                 var nodeIds = ImmutableArray.CreateRange<int>(
                                     FSharpList<int>.Cons(this.nodeId, FSharpList<int>.Empty)
                                     );
-                var contextualize = ChannelReader.toBlockAsync(this.@this.graphService.ContextualizeNodesAsync(
+                var contextualize = ChannelReader.toBlockAsync(this.@this.Service.ContextualizeNodesAsync(
                                     DataStream<int>.Of(nodeIds), FSharpOption<CancellationToken>.Some(
                                                                                                    this.cancellationToken
                                                                                                    )

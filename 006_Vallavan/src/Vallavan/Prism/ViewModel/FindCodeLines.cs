@@ -204,7 +204,7 @@ public partial class FindCodeLinesViewModel : Prism.Mvvm.ViewModels.Tree.TreeNod
 }
 
 [Serializable]
-public class SearchScopeOption
+public partial class SearchScopeOption
 {
 	internal string title;
 

@@ -7,7 +7,7 @@ namespace Vallavan.Prism.ViewModel;
 [System.Serializable]
 [Microsoft.FSharp.Core.SealedAttribute(true)]
 [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
-public sealed class KnownQueryViewModel : Vallavan.Prism.Mvvm.ViewModels.ViewModel
+public sealed partial class KnownQueryViewModel : Vallavan.Prism.Mvvm.ViewModels.ViewModel
 {
     /// <summary>
     /// Query body applied to the workspace when the user picks this entry.

@@ -102,31 +102,34 @@ namespace Vallavan.Prism.ViewModel
     {
         public static XamlPath resolve(XamlPath root, ObjectIndexProperty property)
         {
-            switch (property)
+            // ObjectIndexProperty is a union: its cases are told apart by their tags.
+            switch (property.Tag)
             {
-                case ObjectIndexProperty.ModulePublisher:
+                case 0: // Module_Publisher
                     return root.Property<ModuleViewModel>(PropertyName<ModuleViewModel>("Publisher"));
-                case ObjectIndexProperty.ModuleName:
+                case 1: // Module_Name
                     return root.Property<ModuleViewModel>(PropertyName<ModuleViewModel>("Name"));
-                case ObjectIndexProperty.ModuleOrder:
+                case 2: // Module_TopologicalSortOrder
                     return root.Property<ModuleViewModel>(PropertyName<ModuleViewModel>("TopologicalSortOrderBottomUp"));
-                case ObjectIndexProperty.ObjectType:
+                case 3: // ObjectType_SortOrder
                     // Object type resolves to its sort order, so sorting follows type order rather
                     // than type name.
                     return root.Property<ObjectTypeViewModel>(PropertyName<ObjectTypeViewModel>("TypeSortOrder"));
+#if OTHER_VERSION // the object index path groups' sort keys: another version's cases, which the union does not have
                 case ObjectIndexProperty.PathRank:
                     return root.Property<ObjectIndexPathGroupViewModel>(PropertyName<ObjectIndexPathGroupViewModel>("Rank"));
                 case ObjectIndexProperty.PathName:
                     return root.Property<ObjectIndexPathGroupViewModel>(PropertyName<ObjectIndexPathGroupViewModel>("Name"));
-                case ObjectIndexProperty.ObjectName:
+#endif
+                case 4: // Object_Name
                     return root.Property<ObjectReferenceViewModel>(PropertyName<ObjectReferenceViewModel>("Name"));
-                case ObjectIndexProperty.ObjectId:
+                case 5: // Object_Id
                     return root.Property<ObjectReferenceViewModel>(PropertyName<ObjectReferenceViewModel>("Id"));
-                case ObjectIndexProperty.ObjectTypeView:
+                case 6: // Object_Type
                     return root.Property<ObjectReferenceViewModel>(PropertyName<ObjectReferenceViewModel>("ObjectTypeView"));
-                case ObjectIndexProperty.ObjectModule:
+                case 7: // Object_Module
                     return root.Property<ObjectReferenceViewModel>(PropertyName<ObjectReferenceViewModel>("Module"));
-                case ObjectIndexProperty.ObjectOrder:
+                case 8: // Object_TopologicalSortOrder
                     return root.Property<ObjectReferenceViewModel>(PropertyName<ObjectReferenceViewModel>("TopologicalSortOrderBottomUp"));
                 default:
                     // Any property value not mapped above throws.

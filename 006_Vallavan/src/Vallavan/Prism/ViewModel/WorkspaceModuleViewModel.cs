@@ -308,7 +308,7 @@ namespace Vallavan.Prism.ViewModel
         /// <value>
         /// <c>true</c> if the module identifier matches the defined system module identifier; otherwise, <c>false</c>.
         /// </value>
-        public bool IsSystemModule => moduleDef.Id == Modules.System.Id;
+        public bool IsSystemModule => moduleDef.Id == global::Vallavan.Workspace.Modules.System.Id;
         /// <summary>
         /// Gets the classified role of the module.
         /// </summary>
@@ -319,19 +319,19 @@ namespace Vallavan.Prism.ViewModel
                 Guid id = moduleDef.Id;
                 // SystemApplication is grouped with System as the same role. Identity checks come
                 // before the Test check, so a well-known module is never classified as Test.
-                if (id == Modules.System.Id)
+                if (id == global::Vallavan.Workspace.Modules.System.Id)
                 {
                     return ModuleRoleKind.System;
                 }
-                else if (id == Modules.SystemApplication.Id)
+                else if (id == global::Vallavan.Workspace.Modules.SystemApplication.Id)
                 {
                     return ModuleRoleKind.System;
                 }
-                else if (id == Modules.BaseApplication.Id)
+                else if (id == global::Vallavan.Workspace.Modules.BaseApplication.Id)
                 {
                     return ModuleRoleKind.Base;
                 }
-                else if (id == Modules.Application.Id)
+                else if (id == global::Vallavan.Workspace.Modules.Application.Id)
                 {
                     return ModuleRoleKind.Application;
                 }
@@ -354,7 +354,7 @@ namespace Vallavan.Prism.ViewModel
             {
                 // The System module never shows its inbound list, however many modules depend on
                 // it.
-                if (moduleDef.Id == Modules.System.Id)
+                if (moduleDef.Id == global::Vallavan.Workspace.Modules.System.Id)
                 {
                     return false;
                 }

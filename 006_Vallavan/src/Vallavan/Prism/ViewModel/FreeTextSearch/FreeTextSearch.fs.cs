@@ -244,6 +244,7 @@ public sealed class FreeTextSearchOptions
 }
 
 
+#if OTHER_VERSION // another version of the scope options (All, Classes, Enums); the built copies are Vallavan.Prism.ViewModel.SearchScopeEnum and SearchScopeOption (FindCodeLines.cs), whose scopes every caller names
 public enum SearchScopeEnum
 {
     All     = 0,
@@ -276,7 +277,7 @@ public sealed class SearchScopeOption
             new SearchScopeOption("Enums", SearchScopeEnum.Enums, "Find lines matching pattern in enums")
         });
 }
-
+#endif
 
 /// <summary>
 /// Thin pass-through over the text query so the view sees only its progress counters, candidates,
