@@ -89,6 +89,14 @@ namespace Vallavan.Syntax
         /// <summary>The referenced name, or the id as text.</summary>
         public static string ToNameString(Reference r) => r.IsNameReference ? r.qname.ToString() : r.Format;
         public static string DisplayName(Reference r) => ToNameString(r);
+        /// <summary>The namespace a name reference is qualified with (its name without the last
+        /// part); None for an id reference.</summary>
+        public static FSharpValueOption<QualifiedName> TryNamespace(Reference r) =>
+            r.IsNameReference && r.qname.Identifiers.Length > 0
+                ? FSharpValueOption<QualifiedName>.NewValueSome(new QualifiedName(r.qname.Identifiers.RemoveAt(r.qname.Identifiers.Length - 1)))
+                : FSharpValueOption<QualifiedName>.ValueNone;
+        /// <summary>The last part of the referenced name, or the id as text.</summary>
+        public static string SimpleName(Reference r) => r.Name.IsSome ? r.Name.Item : r.Format;
     }
 
     /// <summary>A reference to an object: its type and its id or name.</summary>

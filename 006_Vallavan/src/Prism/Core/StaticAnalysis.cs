@@ -54,6 +54,7 @@ namespace Prism.Core {
             vm.AddTriggerCertainty(certainty.Item);
         }
 
+#if OTHER_VERSION // nothing calls these; their closures (h.ae.StaticAnalysis) stand nowhere: the static analysis view models build these functions themselves
         internal static FSharpFunc<T, bool> MatchesResult<T>(DeclarationStaticAnalysisViewModel @this) => new h.ae.StaticAnalysis.evo<T>(@this);
 
         internal static FSharpFunc<T, bool> MatchesVertex<T>(DeclarationStaticAnalysisViewModel @this) => new h.ae.StaticAnalysis.evq<T>(@this);
@@ -63,6 +64,7 @@ namespace Prism.Core {
         internal static FSharpFunc<T, Unit> HighlightVertex<T>(DeclarationStaticAnalysisViewModel @this) => new h.ae.StaticAnalysis.evw<T>(@this);
 
         internal static FSharpFunc<T, bool> MatchesHighlightedEdge<T>(DeclarationStaticAnalysisViewModel @this) => new h.ae.StaticAnalysis.ewh<T>(@this);
+#endif
 
         internal static bool HasAcceptedRimd(ProceduralRimdWindowViewModel @this, RimdDetailViewModel vm, FSharpList<RimdPlus> list) {
             // Walks the F# list cell by cell: the empty list is the cell whose tail is null, so an
@@ -81,6 +83,7 @@ namespace Prism.Core {
             return false;
         }
 
+#if OTHER_VERSION // nothing calls these; their closures (h.ae.StaticAnalysis) stand nowhere: the static analysis view models build these functions themselves
         internal static FSharpFunc<T, bool> DefaultPredicate<T>() => h.ae.StaticAnalysis.ewu<T>.lyi;
 
         internal static FSharpFunc<T, Unit> DefaultAction<T>() => h.ae.StaticAnalysis.ewv<T>.lyj;
@@ -88,5 +91,6 @@ namespace Prism.Core {
         internal static FSharpFunc<T, bool> DefaultFilter<T>() => h.ae.StaticAnalysis.ewy<T>.lyl;
 
         internal static FSharpFunc<T, Unit> AddTriggeringRimd<T>(RimdDetailViewModel @this) => new h.ae.StaticAnalysis.ewz<T>(@this);
+#endif
     }
 }

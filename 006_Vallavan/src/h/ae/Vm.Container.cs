@@ -75,9 +75,9 @@ internal static partial class Container
                                 var resolvedObjectRef = (this.declRef.ObjectRef);
                                 if (MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.jku).Context.Application.Logger.IsEnabled(LogEventLevel.Debug))
                                 {
-                                    var oldQN = Typex_Reference.__na768f7e4e9bf62c1e73de9f7((oref.Reference));
+                                    var oldQN = Vallavan.Syntax.ReferenceExtensions.TryQualifiedName((oref.Reference));
                                     var objRefNewQN = (resolvedObjectRef.Object);
-                                    var newQN = Typex_Reference.__na768f7e4e9bf62c1e73de9f7((objRefNewQN.Reference));
+                                    var newQN = Vallavan.Syntax.ReferenceExtensions.TryQualifiedName((objRefNewQN.Reference));
                                     // Names are compared structurally. A mismatch means resolution
                                     // changed the qualified name, and that is logged at error
                                     // level.
@@ -113,7 +113,7 @@ internal static partial class Container
                             textContainer.Append(typeName);
 
                             var runQuote = new Run();
-                            Vallavan.Prism.Typex_UI_Skin.ogh(runQuote, Skin.Code.Run.Space);
+                            Vallavan.Prism.Typex_UI_Skin.ogh(runQuote, Skin.Code.Run.SingleSpace);
                             textContainer.Append(TextContent.NewInline(runQuote));
 
                             var objectReferenceFormat  = omitModuleDetails
@@ -147,10 +147,10 @@ internal static partial class Container
                         switch (MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.jku).QualifiedNameFormat)
                         {
                             case QualifiedNameFormat.AsWritten:
-                                qname = Typex_Reference.__n369fd396524fe5059537207e((oref.Reference));
+                                qname = Vallavan.Syntax.ReferenceExtensions.TryNamespace((oref.Reference));
                                 break;
                             case QualifiedNameFormat.Resolved:
-                                qname = Typex_Reference.__n369fd396524fe5059537207e((oref.Reference));
+                                qname = Vallavan.Syntax.ReferenceExtensions.TryNamespace((oref.Reference));
                                 break;
                             case QualifiedNameFormat.Unqualified:
                                 qname = FSharpValueOption<QualifiedName>.ValueNone;
@@ -167,14 +167,14 @@ internal static partial class Container
                             nsQname=patternInput.Item;
                             pc=3;
                             var runQuote = new Run();
-                            Vallavan.Prism.Typex_UI_Skin.ogh(runQuote, Skin.Code.Run.Space);
+                            Vallavan.Prism.Typex_UI_Skin.ogh(runQuote, Skin.Code.Run.SingleSpace);
                             this.current = (TextContent.NewInline(runQuote));
                             return 1;
                         }
 
                         pc=7;
                         var spaceRun = new Run();
-                        Vallavan.Prism.Typex_UI_Skin.ogh(spaceRun, Skin.Code.Run.Space);
+                        Vallavan.Prism.Typex_UI_Skin.ogh(spaceRun, Skin.Code.Run.SingleSpace);
                         this.current = (TextContent.NewInline(spaceRun));
                         return 1;
                     }
@@ -226,7 +226,7 @@ internal static partial class Container
                     {
                         // The name run is linked to its declaration, and left-click navigation
                         // follows the object view settings.
-                        var run = new Run(Typex_Reference.__nfad686a228ad8fc88589e1f5(oref.Reference));
+                        var run = new Run(Vallavan.Syntax.ReferenceExtensions.SimpleName(oref.Reference));
                         var reference = new DeclarationReferenceUI(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.jku).Context, declRef, null);
                         var ownerLink = this.@this.context.ShowInBaseObject((this.@this.context.Globalize(this.@this.ownerLink)));
                         reference.Adorn(run, FSharpOption<Link>.Some(ownerLink), FSharpOption<bool>.Some((objectViewSettings.leftClickToNavigate)));
@@ -451,14 +451,14 @@ internal static partial class Container
                             nsQname=patternInput.Item;
                             pc=2;
                             var runQuote = new Run();
-                            Vallavan.Prism.Typex_UI_Skin.ogh(runQuote, Skin.Code.Run.Space);
+                            Vallavan.Prism.Typex_UI_Skin.ogh(runQuote, Skin.Code.Run.SingleSpace);
                             this.current = (TextContent.NewInline(runQuote));
                             return 1;
                         }
 
                         pc=6;
                         var spaceRun = new Run();
-                        Vallavan.Prism.Typex_UI_Skin.ogh(spaceRun, Skin.Code.Run.Space);
+                        Vallavan.Prism.Typex_UI_Skin.ogh(spaceRun, Skin.Code.Run.SingleSpace);
                         this.current = (TextContent.NewInline(spaceRun));
                         return 1;
                     }

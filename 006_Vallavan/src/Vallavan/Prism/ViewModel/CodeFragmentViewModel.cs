@@ -8,14 +8,11 @@ using Vallavan.FileSystem;
 using Vallavan.Semantics;
 using Vallavan.Workspace;
 using CommunityToolkit.Mvvm.Input;
-using Vallavan.Prism.Mvvm.ViewModels.Programming;
-using Vallavan.Prism.Mvvm.Services.Extraction;
 using Vallavan.Prism.Mvvm.ViewModels.Windows;
 using Microsoft.Win32;
 
 namespace Vallavan.Prism.ViewModel;
 
-using Prism.Services;
 
 [Serializable]
 public sealed class CodeFragmentViewModel : WindowViewModel

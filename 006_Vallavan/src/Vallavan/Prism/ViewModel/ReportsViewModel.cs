@@ -2,7 +2,6 @@ namespace Vallavan.Prism.ViewModel
 {
 	using Microsoft.FSharp.Control;
 	using Microsoft.FSharp.Core;
-	using global::Vallavan.Prism.Mvvm.Extensions;
 	using global::System.Collections.Immutable;
 	using global::System.Collections.ObjectModel;
 	using System.Linq;

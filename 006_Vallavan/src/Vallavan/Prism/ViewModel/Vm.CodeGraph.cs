@@ -10,13 +10,10 @@ using Vallavan.Graph;
 using Vallavan.Graph.Rdf;
 using Vallavan.Graph.Sparql;
 using Vallavan.Graph.Services;
-using Prism.Settings;
-using Vallavan.Prism.ViewModel.Protocol;
 using Vallavan.Prism.Mvvm.Messaging.Messages;
 using Vallavan.Basis;
 using static Vallavan.Basis.Functions;
 using Vallavan.Basis.Cleanup;
-using Vallavan.Prism.DevFeature;
 using Vallavan.Prism.Mvvm.Messaging;
 
 namespace Vallavan.Prism.ViewModel

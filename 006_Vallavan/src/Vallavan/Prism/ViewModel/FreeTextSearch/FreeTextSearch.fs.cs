@@ -14,12 +14,7 @@ using Vallavan.Semantics;
 using Vallavan.Workspace;
 using Vallavan.Syntax;
 using Vallavan.Services.WorkspaceQuery;
-using Vallavan.Prism.Mvvm.ViewModels.Semantics;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
-using Vallavan.Prism.Mvvm.ViewModels.FreeTextSearch;
-using Vallavan.Prism.Mvvm.Commands;
-using Vallavan.Prism.Mvvm.Services;
-using Vallavan.Prism.Common.Extensions;
 using Vallavan.Prism.Mvvm.ViewModels;
 
 namespace Vallavan.Prism.ViewModel.FreeTextSearch;

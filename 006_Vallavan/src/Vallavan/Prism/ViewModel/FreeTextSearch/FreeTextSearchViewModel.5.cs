@@ -1,7 +1,5 @@
 using System.Windows.Threading;
 using Microsoft.FSharp.Core;
-using Vallavan.Tools.Cache;
-using Vallavan.Prism.Mvvm.GraphControls;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
 
 namespace Vallavan.Prism.ViewModel.FreeTextSearch

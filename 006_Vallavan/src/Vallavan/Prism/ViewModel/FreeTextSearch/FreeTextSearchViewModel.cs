@@ -19,18 +19,11 @@ using Vallavan.Index.Symbol;
 using Vallavan.Workspace;
 using Vallavan.Graph;
 using Vallavan.Semantics;
-using Vallavan.Reporting;
-using Vallavan.Folding;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
 using Vallavan.Prism.Mvvm.ViewModels.Windows;
 using Vallavan.Prism.Mvvm.ViewModels.Pages;
 using Vallavan.Prism.Mvvm.Interfaces;
-using Vallavan.Services.Messaging;
-using Vallavan.Services.Layout;
-using Vallavan.Services.OperationNotification;
-using Vallavan.Services.Git;
 using Vallavan.Services.FeatureTelemetry;
-using Vallavan.Tools.Cache;
 using static Vallavan.Prism.Command;
 using static Vallavan.Prism.Commands.Clipboard;
 
