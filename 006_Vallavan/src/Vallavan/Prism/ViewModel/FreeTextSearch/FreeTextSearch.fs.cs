@@ -14,12 +14,7 @@ using Vallavan.Semantics;
 using Vallavan.Workspace;
 using Vallavan.Syntax;
 using Vallavan.Services.WorkspaceQuery;
-using Vallavan.Prism.Mvvm.ViewModels.Semantics;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
-using Vallavan.Prism.Mvvm.ViewModels.FreeTextSearch;
-using Vallavan.Prism.Mvvm.Commands;
-using Vallavan.Prism.Mvvm.Services;
-using Vallavan.Prism.Common.Extensions;
 using Vallavan.Prism.Mvvm.ViewModels;
 
 namespace Vallavan.Prism.ViewModel.FreeTextSearch;
@@ -244,6 +239,7 @@ public sealed class FreeTextSearchOptions
 }
 
 
+#if OTHER_VERSION // another version of the scope options (All, Classes, Enums); the built copies are Vallavan.Prism.ViewModel.SearchScopeEnum and SearchScopeOption (FindCodeLines.cs), whose scopes every caller names
 public enum SearchScopeEnum
 {
     All     = 0,
@@ -276,7 +272,7 @@ public sealed class SearchScopeOption
             new SearchScopeOption("Enums", SearchScopeEnum.Enums, "Find lines matching pattern in enums")
         });
 }
-
+#endif
 
 /// <summary>
 /// Thin pass-through over the text query so the view sees only its progress counters, candidates,
