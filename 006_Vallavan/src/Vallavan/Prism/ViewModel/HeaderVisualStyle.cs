@@ -300,55 +300,62 @@ public struct HeaderVisualStyle : IEquatable<HeaderVisualStyle>, IStructuralEqua
   }
 
   /// <summary>
-  /// Order matters: the HasFlag tests go first, so a value carrying the RequestPage or
+  /// Order matters: the tests run in turn, so a value carrying the RequestPage or
   /// ReportExtensionRequestPage bit maps to RequestPage even when other bits would have matched a
-  /// later equality test. Anything matching nothing maps to Uncategorized.
+  /// later test. Anything matching nothing maps to Uncategorized.
   /// </summary>
   public static HeaderVisualStyle Of(OutlineNodeTypes nodeType) {
-    if (nodeType.HasFlag(OutlineNodeTypes.RequestPage))
-      return Vallavan.Prism.ViewModel.HeaderVisualStyle.RequestPage;
-    if (nodeType.HasFlag(OutlineNodeTypes.ReportExtensionRequestPage))
-      return Vallavan.Prism.ViewModel.HeaderVisualStyle.RequestPage;
-    if (nodeType == OutlineNodeTypes.Procedure || nodeType == OutlineNodeTypes.TriggerEvent)
-      return Vallavan.Prism.ViewModel.HeaderVisualStyle.Procedure;
-    if (nodeType == OutlineNodeTypes.Key)
-      return Vallavan.Prism.ViewModel.HeaderVisualStyle.Key;
-    if (nodeType == OutlineNodeTypes.FieldGroup || nodeType == OutlineNodeTypes.XmlPortSimpleNode)
-      return Vallavan.Prism.ViewModel.HeaderVisualStyle.FieldGroup;
-    if (nodeType == OutlineNodeTypes.Field || nodeType == OutlineNodeTypes.SimpleNode)
-      return Vallavan.Prism.ViewModel.HeaderVisualStyle.Field;
-    if (nodeType == OutlineNodeTypes.Trigger)
-      return Vallavan.Prism.ViewModel.HeaderVisualStyle.Trigger;
-    if (nodeType == OutlineNodeTypes.Property)
-      return Vallavan.Prism.ViewModel.HeaderVisualStyle.Property;
-    if (nodeType == OutlineNodeTypes.Event)
-      return Vallavan.Prism.ViewModel.HeaderVisualStyle.Event;
-    if (nodeType == OutlineNodeTypes.PageControl || nodeType == OutlineNodeTypes.ReportExtensionPageControl || nodeType == OutlineNodeTypes.ReportExtensionPageViewControl)
-      return Vallavan.Prism.ViewModel.HeaderVisualStyle.PageControl;
-    // ReportExtensionProcessingRule, like Columns and Rows below, is tested with HasFlag rather
-    // than equality, so any value containing those bits that reaches this point is caught here or
-    // there.
-    if (nodeType == OutlineNodeTypes.ProcessingRule || nodeType.HasFlag(OutlineNodeTypes.ReportExtensionProcessingRule) || (nodeType == OutlineNodeTypes.Action || nodeType == OutlineNodeTypes.XmlPortHtmlEditor))
-      return Vallavan.Prism.ViewModel.HeaderVisualStyle.PageAction;
-    if (nodeType == OutlineNodeTypes.View || nodeType == OutlineNodeTypes.ReportExtensionPageView)
-      return Vallavan.Prism.ViewModel.HeaderVisualStyle.PageView;
-    if (nodeType == OutlineNodeTypes.Module)
-      return Vallavan.Prism.ViewModel.HeaderVisualStyle.Module;
-    if (nodeType == OutlineNodeTypes.Layout || nodeType == OutlineNodeTypes.ReportExtensionLayout)
-      return Vallavan.Prism.ViewModel.HeaderVisualStyle.ReportLayout;
-    if (nodeType == OutlineNodeTypes.Label || nodeType == OutlineNodeTypes.Labels || nodeType == OutlineNodeTypes.ReportExtensionLabels)
-      return Vallavan.Prism.ViewModel.HeaderVisualStyle.ReportLabel;
-    if (nodeType == OutlineNodeTypes.DataSetColumn || nodeType == OutlineNodeTypes.DataItem || (nodeType == OutlineNodeTypes.ReportExtensionDataItem || nodeType == OutlineNodeTypes.ReportExtensionDataItemColumn) || (nodeType == OutlineNodeTypes.ReportExtensionDataset || nodeType == OutlineNodeTypes.XmlPortElement))
-      return Vallavan.Prism.ViewModel.HeaderVisualStyle.DataItem;
-    // HasFlag is true when the argument is zero, so a zero-valued Columns or Rows member would
-    // make every value reaching this line return XmlPortTextNode.
-    if (nodeType == OutlineNodeTypes.XmlPortHtmlText || nodeType == OutlineNodeTypes.XmlPortTextElement || (nodeType.HasFlag(OutlineNodeTypes.Columns) || nodeType.HasFlag(OutlineNodeTypes.Rows)))
-      return Vallavan.Prism.ViewModel.HeaderVisualStyle.XmlPortTextNode;
-    if (nodeType == OutlineNodeTypes.EnumValue)
-      return Vallavan.Prism.ViewModel.HeaderVisualStyle.EnumValue;
-    if (nodeType == OutlineNodeTypes.DotNetAssembly)
-      return Vallavan.Prism.ViewModel.HeaderVisualStyle.DotNetAssembly;
-    return nodeType == OutlineNodeTypes.DotNetType ? Vallavan.Prism.ViewModel.HeaderVisualStyle.DotNetType : Vallavan.Prism.ViewModel.HeaderVisualStyle.Uncategorized;
+    // The kinds are the outline's flags (OutlineNodeTypes.Generated.cs): a type is one kind with
+    // its scope, positioning and state bits, so each test asks whether the kind is among them.
+    bool any(params OutlineNodeTypes[] kinds) {
+      foreach (OutlineNodeTypes kind in kinds)
+        if (!kind.Equals(OutlineNodeTypes.None) && nodeType.HasFlag(kind))
+          return true;
+      return false;
+    }
+    if (any(OutlineNodeTypes.RequestPage, OutlineNodeTypes.ReportExtensionRequestPage))
+      return RequestPage;
+    if (any(OutlineNodeTypes.Procedure, OutlineNodeTypes.TriggerEvent))
+      return Procedure;
+    if (any(OutlineNodeTypes.TableKey))
+      return Key;
+    if (any(OutlineNodeTypes.TableFieldGroup, OutlineNodeTypes.TableFieldGroupModification))
+      return FieldGroup;
+    if (any(OutlineNodeTypes.TableField, OutlineNodeTypes.SystemField, OutlineNodeTypes.TableFieldModification))
+      return Field;
+    if (any(OutlineNodeTypes.Trigger))
+      return Trigger;
+    if (any(OutlineNodeTypes.Property, OutlineNodeTypes.TableRelation))
+      return Property;
+    if (any(OutlineNodeTypes.EventPublisher, OutlineNodeTypes.EventSubscriber, OutlineNodeTypes.Event))
+      return Event;
+    if (any(OutlineNodeTypes.PageControlDeclaration, OutlineNodeTypes.PageControlArea, OutlineNodeTypes.PageControlChange, OutlineNodeTypes.ReportSectionControl))
+      return PageControl;
+    if (any(OutlineNodeTypes.PageActionDeclaration, OutlineNodeTypes.PageActionArea, OutlineNodeTypes.PageActionChange))
+      return PageAction;
+    if (any(OutlineNodeTypes.PageView, OutlineNodeTypes.PageViewChange, OutlineNodeTypes.AnalysisView, OutlineNodeTypes.AnalysisViewChange))
+      return PageView;
+    if (any(OutlineNodeTypes.Module))
+      return Module;
+    if (any(OutlineNodeTypes.CompilationUnit))
+      return CompilationUnit;
+    if (any(OutlineNodeTypes.ReportLayout))
+      return ReportLayout;
+    if (any(OutlineNodeTypes.ReportLabel))
+      return ReportLabel;
+    if (any(OutlineNodeTypes.ReportColumn, OutlineNodeTypes.ReportDataItem, OutlineNodeTypes.ReportDataItemChange, OutlineNodeTypes.QueryDataItem, OutlineNodeTypes.QueryColumn, OutlineNodeTypes.XmlPortTableElement, OutlineNodeTypes.XmlPortFieldElement, OutlineNodeTypes.XmlPortFieldAttribute))
+      return DataItem;
+    if (any(OutlineNodeTypes.XmlPortTextElement, OutlineNodeTypes.XmlPortTextAttribute))
+      return XmlPortTextNode;
+    if (any(OutlineNodeTypes.EnumValue, OutlineNodeTypes.OptionValue))
+      return EnumValue;
+    if (any(OutlineNodeTypes.DotNetAssembly))
+      return DotNetAssembly;
+    if (any(OutlineNodeTypes.DotNetType))
+      return DotNetType;
+    if (any(OutlineNodeTypes.Variable, OutlineNodeTypes.Parameter, OutlineNodeTypes.TextConstant))
+      return FieldLike;
+    return Uncategorized;
   }
 
   /// <summary>
@@ -361,13 +368,13 @@ public struct HeaderVisualStyle : IEquatable<HeaderVisualStyle>, IStructuralEqua
     switch (nodeLabel) {
       case NodeLabel.Action:
       case NodeLabel.FieldTrigger:
-        headerVisualStyle = Vallavan.Prism.ViewModel.HeaderVisualStyle.Trigger;
+        headerVisualStyle = HeaderVisualStyle.Trigger;
         break;
       case NodeLabel.CaptionMLEntry:
       case NodeLabel.CaptionML:
       case NodeLabel.CodeSymbol:
       case NodeLabel.ContainingCorePageRefCandidate:
-        headerVisualStyle = Vallavan.Prism.ViewModel.HeaderVisualStyle.Field;
+        headerVisualStyle = HeaderVisualStyle.Field;
         break;
       case NodeLabel.ControlAddin:
       case NodeLabel.ControlTrigger:
@@ -375,7 +382,7 @@ public struct HeaderVisualStyle : IEquatable<HeaderVisualStyle>, IStructuralEqua
       case NodeLabel.ControlTriggerMethod:
       case NodeLabel.XmlMethodReturnRefCandidate:
       case NodeLabel.XmlPortType:
-        headerVisualStyle = Vallavan.Prism.ViewModel.HeaderVisualStyle.Object;
+        headerVisualStyle = HeaderVisualStyle.Object;
         break;
       case NodeLabel.Code:
       case NodeLabel.Controls:
@@ -383,7 +390,7 @@ public struct HeaderVisualStyle : IEquatable<HeaderVisualStyle>, IStructuralEqua
       case NodeLabel.ReportExtensionNewContainingReportRef:
       case NodeLabel.ReportExtensionNewReportRef:
       case NodeLabel.ReportExtensionReportRef:
-        headerVisualStyle = Vallavan.Prism.ViewModel.HeaderVisualStyle.FieldLike;
+        headerVisualStyle = HeaderVisualStyle.FieldLike;
         break;
       case NodeLabel.DataItem:
       case NodeLabel.DataSetField:
@@ -405,41 +412,41 @@ public struct HeaderVisualStyle : IEquatable<HeaderVisualStyle>, IStructuralEqua
       case NodeLabel.TableVarDataItemRef:
       case NodeLabel.XmlPortFieldWithXmlPortCDataOrText:
       case NodeLabel.XmlPortRef:
-        headerVisualStyle = Vallavan.Prism.ViewModel.HeaderVisualStyle.DataItem;
+        headerVisualStyle = HeaderVisualStyle.DataItem;
         break;
       case NodeLabel.EnumValue:
-        headerVisualStyle = Vallavan.Prism.ViewModel.HeaderVisualStyle.EnumValue;
+        headerVisualStyle = HeaderVisualStyle.EnumValue;
         break;
       case NodeLabel.Event:
-        headerVisualStyle = Vallavan.Prism.ViewModel.HeaderVisualStyle.Event;
+        headerVisualStyle = HeaderVisualStyle.Event;
         break;
       case NodeLabel.Field:
       case NodeLabel.JsonMethodRetValRefCandidate:
-        headerVisualStyle = Vallavan.Prism.ViewModel.HeaderVisualStyle.Field;
+        headerVisualStyle = HeaderVisualStyle.Field;
         break;
       case NodeLabel.FieldGroup:
-        headerVisualStyle = Vallavan.Prism.ViewModel.HeaderVisualStyle.FieldGroup;
+        headerVisualStyle = HeaderVisualStyle.FieldGroup;
         break;
       case NodeLabel.Key:
-        headerVisualStyle = Vallavan.Prism.ViewModel.HeaderVisualStyle.Key;
+        headerVisualStyle = HeaderVisualStyle.Key;
         break;
       case NodeLabel.LabelTranslation:
       case NodeLabel.Labels:
       case NodeLabel.ReportExtensionLabelRef:
-        headerVisualStyle = Vallavan.Prism.ViewModel.HeaderVisualStyle.ReportLabel;
+        headerVisualStyle = HeaderVisualStyle.ReportLabel;
         break;
       case NodeLabel.Layout:
       case NodeLabel.ReportDesignAttributeContainingRdlcNode:
-        headerVisualStyle = Vallavan.Prism.ViewModel.HeaderVisualStyle.ReportLayout;
+        headerVisualStyle = HeaderVisualStyle.ReportLayout;
         break;
       case NodeLabel.Module:
-        headerVisualStyle = Vallavan.Prism.ViewModel.HeaderVisualStyle.Module;
+        headerVisualStyle = HeaderVisualStyle.Module;
         break;
       case NodeLabel.Procedure:
-        headerVisualStyle = Vallavan.Prism.ViewModel.HeaderVisualStyle.Procedure;
+        headerVisualStyle = HeaderVisualStyle.Procedure;
         break;
       case NodeLabel.Property:
-        headerVisualStyle = Vallavan.Prism.ViewModel.HeaderVisualStyle.Property;
+        headerVisualStyle = HeaderVisualStyle.Property;
         break;
       case NodeLabel.RequestPage:
       case NodeLabel.RequestPageActionRef:
@@ -458,37 +465,37 @@ public struct HeaderVisualStyle : IEquatable<HeaderVisualStyle>, IStructuralEqua
       case NodeLabel.ReportExtReqPageWRBRef:
       case NodeLabel.XmlPortRequestPageXmlPort:
       case NodeLabel.XmlPortRequestPageXmlPortStaticRef:
-        headerVisualStyle = Vallavan.Prism.ViewModel.HeaderVisualStyle.RequestPage;
+        headerVisualStyle = HeaderVisualStyle.RequestPage;
         break;
       case NodeLabel.TableRef:
-        headerVisualStyle = Vallavan.Prism.ViewModel.HeaderVisualStyle.Module;
+        headerVisualStyle = HeaderVisualStyle.Module;
         break;
       case NodeLabel.TriggerEvent:
       case NodeLabel.TriggerEventSubscriber:
       case NodeLabel.TableTriggerEvtSubr:
       case NodeLabel.ReportTrigEvtSubsc:
       case NodeLabel.XmlPortTrigEvtSubr:
-        headerVisualStyle = Vallavan.Prism.ViewModel.HeaderVisualStyle.TriggerEvent;
+        headerVisualStyle = HeaderVisualStyle.TriggerEvent;
         break;
       case NodeLabel.Variable:
-        headerVisualStyle = Vallavan.Prism.ViewModel.HeaderVisualStyle.Property;
+        headerVisualStyle = HeaderVisualStyle.Property;
         break;
       case NodeLabel.View:
-        headerVisualStyle = Vallavan.Prism.ViewModel.HeaderVisualStyle.PageView;
+        headerVisualStyle = HeaderVisualStyle.PageView;
         break;
       case NodeLabel.XmlPortCDataOrXmlPortText:
       case NodeLabel.XmlPortCDataOrXmlText:
       case NodeLabel.XmlPortElement:
-        headerVisualStyle = Vallavan.Prism.ViewModel.HeaderVisualStyle.XmlPortTextNode;
+        headerVisualStyle = HeaderVisualStyle.XmlPortTextNode;
         break;
       case NodeLabel.DotNetAssembly:
-        headerVisualStyle = Vallavan.Prism.ViewModel.HeaderVisualStyle.DotNetAssembly;
+        headerVisualStyle = HeaderVisualStyle.DotNetAssembly;
         break;
       case NodeLabel.DotNetType:
-        headerVisualStyle = Vallavan.Prism.ViewModel.HeaderVisualStyle.DotNetType;
+        headerVisualStyle = HeaderVisualStyle.DotNetType;
         break;
       default:
-        headerVisualStyle = Vallavan.Prism.ViewModel.HeaderVisualStyle.Uncategorized;
+        headerVisualStyle = HeaderVisualStyle.Uncategorized;
         break;
     }
     return headerVisualStyle;

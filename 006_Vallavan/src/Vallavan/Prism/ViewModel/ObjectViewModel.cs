@@ -808,6 +808,12 @@ namespace Vallavan.Prism.ViewModel
         internal Link link;
         internal ObjectContextViewModel context;
 
+        public DeclarationLinkViewModel(ObjectContextViewModel context, Link link)
+        {
+            this.context = context;
+            this.link = link;
+        }
+
         public ObjectReferenceViewModel ObjectReference
         {
             get

@@ -1,0 +1,201 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Immutable;
+using System.Diagnostics;
+using System.Linq;
+using System.Reactive.Disposables;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Core;
+using Vallavan.Basis;
+using Vallavan.Index;
+using Vallavan.Index.Snapshot;
+using Vallavan.Index.Symbol;
+using Vallavan.Semantics;
+using Vallavan.Syntax;
+using Vallavan.Workspace;
+
+namespace Vallavan.Prism.ViewModel;
+
+/// <summary>
+/// The object page's projection: the shown object's declarations, read from the language model's
+/// object (its index nodes in the object's node path), made into the page's view models. The
+/// workspace's current object is the page this builds (the Build stage of opening an object);
+/// ExtensionProjection makes an extension's properties and triggers with the same pieces.
+/// </summary>
+public static class ViewModelProjection
+{
+	internal static ATrace trace => ProjectionTraces.ViewModelProjectionTrace;
+
+	/// <summary>The object page of the workspace's object with this symbol.</summary>
+	public static ObjectViewModel project(WorkspaceViewModel workspace, int objectSymbol)
+	{
+		WorkspaceSymbolIndex symbols = workspace.Context.Symbols;
+		var node = symbols.Object(objectSymbol);
+		AlObject alObject = node.Object;
+		QualifiedObjectReference qoref = node.QualifiedNameReference;
+		var analysis = new ObjectStaticAnalysisViewModel(workspace.Context, workspace.WorkspaceCodeGraph.ActiveService, objectSymbol, true);
+		NodePath top = NodePath.NewTop(new ObjectMetadataStep(node.ModuleId, objectSymbol));
+		NodePath path = NodePath.NewObjectStep(new Step<AlObject>(top, alObject, ImmutableArray.Create(alObject.Position)));
+		var context = new ObjectContextViewModel(
+			new WeakReference<WorkspaceViewModel>(workspace), qoref, objectSymbol,
+			Enumerable.Empty<int>(), Enumerable.Empty<int>(), path,
+			FSharpList<ExtensionObjectMetadata>.Empty, FSharpList<InheritedInterfaceMetadata>.Empty,
+			analysis, false, new CompositeDisposable(), workspace.ObjectViewSettings, null);
+		var reference = workspace.FindOrCreateObjectReference(
+			new QualifiableObjectReference(FSharpValueOption<Guid>.NewValueSome(node.ModuleId), node.NameReference));
+		var page = new ObjectViewModel(context, reference);
+		page.Link = new DeclarationLinkViewModel(context, Link.NewExternalObjectLink(qoref));
+		addDeclarations(page, context, context.CreateSnapshotIndex(node.ModuleId, alObject));
+		page.Snapshot();
+		return page;
+	}
+
+	/// <summary>The object's own declarations, in the order the object is read: properties,
+	/// fields, keys, field groups, global variables, triggers, procedures.</summary>
+	internal static void addDeclarations(ObjectViewModel page, ObjectContextViewModel context, ObjectSnapshotIndexNode<NodePath> snapshot)
+	{
+		foreach (IndexNode<NodePath> node in snapshot.Nodes)
+		{
+			NodePath at = node.Context?.Value;
+			switch (node)
+			{
+				case PropertyIndexNode<NodePath> p when at != null && parentIs<NodePath.ObjectStep>(at):
+					page.AddProperty(createProperty(context, p, SyntaxView.Active));
+					break;
+				case FieldIndexNode<NodePath> f:
+					page.AddField(createField(context, f));
+					break;
+				case KeyIndexNode<NodePath> k:
+					page.AddKey(createKey(context, k));
+					break;
+				case VariableIndexNode<NodePath> v when at != null && !within(at):
+					page.AddVariable(createVariable(context, v.Node, VariableScope.NewGlobal(null)));
+					break;
+				case TriggerIndexNode<NodePath> t when at != null && parentIs<NodePath.ObjectStep>(at):
+					page.AddTrigger(createObjectTrigger(context, t));
+					break;
+				case ProcedureIndexNode<NodePath> pr:
+					page.AddProcedure(createProcedure(context, pr));
+					break;
+			}
+		}
+	}
+
+	/// <summary>Whether the path's last step hangs directly under a step of this kind.</summary>
+	static bool parentIs<TStep>(NodePath path) where TStep : NodePath =>
+		path.StepItem?.Parent is TStep;
+
+	/// <summary>Whether the path runs through a procedure or trigger (a local declaration).</summary>
+	static bool within(NodePath path)
+	{
+		for (NodePath p = path.StepItem?.Parent; p != null && !p.IsTop; p = p.StepItem?.Parent)
+		{
+			if (p is NodePath.ProcedureStep || p is NodePath.TriggerStep || p is NodePath.TriggerCodeStep || p is NodePath.EventStep)
+				return true;
+		}
+		return false;
+	}
+
+	static TypeDefinitionViewModel typeOf(ObjectContextViewModel context, TypeDefinition type, Link owner) =>
+		new TypeDefinitionViewModel(context, new TypeDefinitionIndexNode<NodePath>(FSharpOption<NodePath>.Some(context.NodePath), type, ImmutableArray<Position>.Empty), owner);
+
+	static T linked<T>(T item, ObjectContextViewModel context, Link link) where T : DeclarationLinkableViewModel
+	{
+		item.Link = new DeclarationLinkViewModel(context, link);
+		return item;
+	}
+
+	public static PropertyViewModel createProperty(ObjectContextViewModel context, PropertyIndexNode<NodePath> property, SyntaxView syntaxView)
+	{
+		Property p = property.Node;
+		return new PropertyViewModel(context, property.Identifier.Position, property.Identifier.Name, p.ValueText, syntaxView);
+	}
+
+	static FieldViewModel createField(ObjectContextViewModel context, FieldIndexNode<NodePath> field)
+	{
+		var symbol = new FieldSymbolNode<NodePath>(context.NodePath, field.Node);
+		Link link = Link.NewFieldLink(field.Identifier);
+		var vm = new FieldViewModel(context, field.Identifier, field.Index, typeOf(context, field.TypeDefinition, link), symbol.Enabled, symbol.ObsoleteState, symbol.FieldClass);
+		foreach (var p in symbol.Properties)
+			vm.AddProperty(new PropertyViewModel(context, p.Identifier.Position, p.Identifier.Name, p.Node.ValueText, SyntaxView.Active));
+		foreach (var t in symbol.Triggers)
+			vm.AddTrigger(createTrigger(context, t));
+		return linked(vm, context, link);
+	}
+
+	static KeyViewModel createKey(ObjectContextViewModel context, KeyIndexNode<NodePath> key)
+	{
+		var properties = key.Node.Item4.SimpleProperties().ToList();
+		bool flag(string name) =>
+			!properties.OfType<Property.BooleanProperty>().Any(b => string.Equals(b.Item1.Name, name, StringComparison.OrdinalIgnoreCase) && !b.Item2);
+		ObsoleteState obsolete = properties.FirstOrDefault(p => string.Equals(p.name().Name, "ObsoleteState", StringComparison.OrdinalIgnoreCase)) is { } o
+			&& Enum.TryParse<ObsoleteState>(o.ValueText, true, out var s) ? s : ObsoleteState.No;
+		var vm = new KeyViewModel(context, key.Identifier, key.Fields, key.Node.Item1, obsolete, flag("MaintainSqlIndex"), flag("MaintainSiftIndex"));
+		return linked(vm, context, Link.NewKeyLink(key.Identifier));
+	}
+
+	static VariableViewModel createVariable(ObjectContextViewModel context, VariableDeclaration variable, VariableScope scope)
+	{
+		Link link = Link.NewVariableLink(variable.Identifier);
+		return linked(new VariableViewModel(context, variable.Identifier, typeOf(context, variable.TypeDefinition, link), scope), context, link);
+	}
+
+	static ParameterViewModel createParameter(ObjectContextViewModel context, ParameterSymbolNode<NodePath> parameter)
+	{
+		Link link = Link.NewParameterLink(parameter.Identifier);
+		return linked(new ParameterViewModel(context, parameter.Identifier, typeOf(context, parameter.TypeDefinition, link), parameter.Evaluation), context, link);
+	}
+
+	static ProcedureViewModel createProcedure(ObjectContextViewModel context, ProcedureIndexNode<NodePath> procedure)
+	{
+		var symbol = new ProcedureSymbolNode<NodePath>(context.NodePath, procedure.Node);
+		var header = procedure.Header;
+		Link link = Link.NewProcedureLink(procedure.Identifier, FSharpValueOption<Identifier>.ValueNone, CodeUsageFlags.None);
+		FSharpOption<ReturnType> returns = header.Item5;
+		var returnType = returns == null ? null : FSharpOption<TypeDefinitionViewModel>.Some(typeOf(context, returns.Value.ToTypeDefinition(), link));
+		var positions = procedure.Node.Item3;
+		var range = positions.IsDefaultOrEmpty ? new StringRange(0, 0) : new StringRange(positions[0].StartIndex, positions[^1].StopIndex);
+		var vm = new ProcedureViewModel(context, procedure.Identifier.Name, returns?.Value.TryIdentifier, returnType, header.Item2, header, range, obsoleteOf(header.Item1));
+		foreach (var p in symbol.Parameters)
+			vm.AddParameter(createParameter(context, p));
+		foreach (var v in symbol.Variables)
+			vm.AddVariable(createVariable(context, v.Node, VariableScope.Local));
+		return linked(vm, context, link);
+	}
+
+	/// <summary>A procedure is obsolete (pending) when it carries the Obsolete attribute.</summary>
+	static ObsoleteState obsoleteOf(FSharpList<Annotation> annotations) =>
+		annotations.Any(a => string.Equals(a.Identifier.Name, "Obsolete", StringComparison.OrdinalIgnoreCase)) ? ObsoleteState.Pending : ObsoleteState.No;
+
+	static void addTriggerParts(ObjectContextViewModel context, TriggerViewModel vm, Property.TriggerProperty trigger)
+	{
+		foreach (var p in trigger.Item3.Flatten())
+			vm.AddParameter(createParameter(context, new ParameterSymbolNode<NodePath>(context.NodePath, p)));
+		foreach (var v in new TriggerSymbolNode<NodePath>(context.NodePath, trigger).Variables)
+			vm.AddVariable(createVariable(context, v.Node, VariableScope.Local));
+	}
+
+	static FSharpOption<TypeDefinitionViewModel> returnOf(ObjectContextViewModel context, Property.TriggerProperty trigger, Link link) =>
+		trigger.Item4 == null ? null : FSharpOption<TypeDefinitionViewModel>.Some(typeOf(context, trigger.Item4.Value.ToTypeDefinition(), link));
+
+	static ObjectTriggerViewModel createObjectTrigger(ObjectContextViewModel context, TriggerIndexNode<NodePath> trigger)
+	{
+		Property.TriggerProperty t = trigger.Node;
+		Link link = Link.NewTriggerLink(t.Item2, FSharpValueOption<Identifier>.ValueNone, CodeUsageFlags.None);
+		var vm = new ObjectTriggerViewModel(context, new TriggerHeader(t.Item2, t.Item4), returnOf(context, t, link));
+		addTriggerParts(context, vm, t);
+		return linked(vm, context, link);
+	}
+
+	static TriggerViewModel createTrigger(ObjectContextViewModel context, Property.TriggerProperty t)
+	{
+		Link link = Link.NewTriggerLink(t.Item2, FSharpValueOption<Identifier>.ValueNone, CodeUsageFlags.None);
+		var vm = new TriggerViewModel(context, new TriggerHeader(t.Item2, t.Item4), returnOf(context, t, link));
+		addTriggerParts(context, vm, t);
+		return linked(vm, context, link);
+	}
+
+	/// <summary>A trigger of an extension (ExtensionProjection); the syntax view is not shown on triggers.</summary>
+	public static TriggerViewModel createTrigger(ObjectContextViewModel context, TriggerIndexNode<NodePath> trigger, FSharpOption<SyntaxView> syntaxView) =>
+		createTrigger(context, trigger.Node);
+}
