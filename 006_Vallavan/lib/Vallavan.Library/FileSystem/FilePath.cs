@@ -41,6 +41,9 @@ public sealed class FilePath : IEquatable<FilePath>, IComparable<FilePath>, ICom
 
     public string Value => this.path;
 
+    /// <summary>The file: URI of the path (made absolute first).</summary>
+    public Uri FileUri => new Uri(Path.GetFullPath(this.path));
+
     public bool IsEmpty => this.path.Length == 0;
 
     public string[] Segments =>

@@ -194,7 +194,24 @@ namespace Vallavan.Workspace
 
     /// <summary>A module a requirement was resolved to: the module, the discovery it came from, and in which order it was resolved.</summary>
     [Serializable]
-    public sealed record ResolvedModule(Module Module, FSharpOption<WorkspaceDiscovery> Discovery, uint ResolutionOrder);
+    public sealed record ResolvedModule(Module Module, FSharpOption<WorkspaceDiscovery> Discovery, uint ResolutionOrder)
+    {
+        public Version Version => this.Module.Version;
+
+        /// <summary>Where the module was found (empty when it was not discovered).</summary>
+        public FilePath Path => this.Discovery == null ? FilePath.Empty : this.Discovery.Value.Path;
+
+        /// <summary>The path, when it names a file or folder on this machine's disk.</summary>
+        public FSharpOption<FilePath> PhysicalPath =>
+            !this.Path.IsEmpty && (System.IO.File.Exists(this.Path.ToString()) || System.IO.Directory.Exists(this.Path.ToString())) ? FSharpOption<FilePath>.Some(this.Path) : null;
+
+        /// <summary>The package cache for a package module, the workspace for a module of the workspace's own.</summary>
+        public ModuleSource Source => this.Discovery != null && this.Discovery.Value is WorkspaceDiscovery.PackageModule ? ModuleSource.PackageCache : ModuleSource.Workspace;
+
+        /// <summary>The package cache's commit of a package module (its folder's commit.json).</summary>
+        public FSharpOption<PackageCommit> PackageCommit =>
+            this.Discovery != null && this.Discovery.Value is WorkspaceDiscovery.PackageModule package ? PackageCacheAgent.readCommit(package.Item4.ToString()) : null;
+    }
 
     /// <summary>What a workspace requires of one module: the version constraints put on it, and the module it was resolved to, if any.</summary>
     [Serializable]
@@ -260,7 +277,17 @@ namespace Vallavan.Workspace
 
     /// <summary>A package's extraction into the package cache: its file's write time, the Prism version and when it was done.</summary>
     [Serializable]
-    public sealed record PackageCommit(DateTimeOffset PackageFileLastWrite, Version PrismVersion, DateTimeOffset Timestamp);
+    public sealed record PackageCommit(DateTimeOffset PackageFileLastWrite, Version PrismVersion, DateTimeOffset Timestamp)
+    {
+        /// <summary>The package file's length in bytes.</summary>
+        public long PackageFileLength { get; init; }
+
+        /// <summary>The package file's signature.</summary>
+        public PackageSignature PackageFileSignature { get; init; } = new PackageSignature("");
+
+        /// <summary>How many entries were extracted from the package file.</summary>
+        public int EntryCount { get; init; }
+    }
 
     /// <summary>One package of the package cache and the module it holds.</summary>
     public interface IPackageCacheModuleAgent
@@ -277,6 +304,9 @@ namespace Vallavan.Workspace
 
         /// <summary>The package's own files.</summary>
         IFileProvider FileProvider { get; }
+
+        /// <summary>The package's state in the cache.</summary>
+        PackageCacheModuleAgentState WorkState { get; }
     }
 
     /// <summary>
@@ -425,5 +455,11 @@ namespace Vallavan.Workspace
 
         /// <summary>Removes every package no other process pins, and the temporary folders.</summary>
         FSharpAsync<Unit> WipeCleanAsync();
+
+        /// <summary>Takes the cache's lock (waiting for the holder before); the handle releases it.</summary>
+        LockHandle Lock();
+
+        /// <summary>Wipes the whole cache: refused while a package is pinned (by this process or others).</summary>
+        PackageCacheWipe Wipe();
     }
 }

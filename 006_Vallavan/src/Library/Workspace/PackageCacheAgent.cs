@@ -5,6 +5,8 @@ using System.IO;
 using System.Linq;
 using System.Text.Json;
 using System.Threading.Tasks;
+using System.Threading;
+using System.Globalization;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
@@ -44,6 +46,9 @@ namespace Vallavan.Workspace
 
             public IFileProvider FileProvider =>
                 new PhysicalFileProvider(PhysicalFileProviderOptions.Create(this.LocalPath, Serilog.Log.Logger, ListModule.OfArray(new[] { AccessControl.Read })));
+
+            /// <summary>A package the agent lists was read from its folder: it is ready.</summary>
+            public PackageCacheModuleAgentState WorkState => PackageCacheModuleAgentState.Ready;
         }
 
         internal readonly IFileProvider fileProvider;
@@ -51,6 +56,7 @@ namespace Vallavan.Workspace
         internal readonly object gate = new object();
         internal IPackageCacheModuleAgent[] packages = Array.Empty<IPackageCacheModuleAgent>();
         internal FileSystemWatcher watcher;
+        internal readonly SemaphoreSlim cacheLock = new SemaphoreSlim(1, 1);
 
         public PackageCacheAgent(IFileProvider fileProvider, ILogger logger)
         {
@@ -80,7 +86,12 @@ namespace Vallavan.Workspace
             return FSharpOption<PackageCommit>.Some(new PackageCommit(
                 commit.GetProperty("packageFileLastWrite").GetDateTimeOffset(),
                 Version.Parse(commit.GetProperty("prismVersion").GetString()),
-                commit.GetProperty("timestamp").GetDateTimeOffset()));
+                commit.GetProperty("timestamp").GetDateTimeOffset())
+            {
+                PackageFileLength = commit.TryGetProperty("packageFileLength", out JsonElement length) ? length.GetInt64() : 0L,
+                PackageFileSignature = new PackageSignature(commit.TryGetProperty("packageFileSignature", out JsonElement signature) ? signature.GetString() ?? "" : ""),
+                EntryCount = commit.TryGetProperty("entryCount", out JsonElement entries) ? entries.GetInt32() : 0,
+            });
         }
 
         /// <summary>Reads the packages from the cache's folders; a folder that is no package (no app.json, or one that does not read) is left out.</summary>
@@ -268,6 +279,43 @@ namespace Vallavan.Workspace
                     throw new AggregateException("Some packages could not be removed.", failures);
                 return (Unit)null;
             }));
+
+        public LockHandle Lock() => new LockHandle(this.cacheLock);
+
+        /// <summary>
+        /// Removes every package: refused (nothing removed) while other processes pin packages, or
+        /// while this process does (its open workspaces, named by the pinned packages).
+        /// </summary>
+        public PackageCacheWipe Wipe() =>
+            new PackageCacheWipe(FSharpAsync.AwaitTask(Task.Run(() =>
+            {
+                IPackageCacheModuleAgent[] targets = this.Packages;
+                var owners = targets.SelectMany(p => otherPinOwners(p.LocalPath.ToString())).ToList();
+                if (owners.Count > 0)
+                    return PackageWipeOutcome.NewBlockedAcrossProcesses(ListModule.OfSeq(owners));
+                string self = Environment.ProcessId.ToString(CultureInfo.InvariantCulture) + ".json";
+                var holders = targets.Where(p => File.Exists(Path.Combine(p.LocalPath.ToString(), ".pins", self))).Select(p => p.Descriptor).ToList();
+                if (holders.Count > 0)
+                    return PackageWipeOutcome.NewBlockedLocally(ListModule.OfSeq(holders));
+                try
+                {
+                    foreach (IPackageCacheModuleAgent package in targets)
+                    {
+                        this.logger.Information("Wiping package {Package} from the package cache", package.Descriptor);
+                        Directory.Delete(package.LocalPath.ToString(), true);
+                    }
+                    return PackageWipeOutcome.Removed;
+                }
+                catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+                {
+                    this.logger.Warning(ex, "Could not wipe the package cache");
+                    return PackageWipeOutcome.NewFailed(ex);
+                }
+                finally
+                {
+                    this.scan();
+                }
+            })));
 
         /// <summary>Watches the cache's folder again (a folder made since is picked up); each change rescans it.</summary>
         public void RestartWatching()

@@ -20,4 +20,11 @@ public static class Disposable
 
     /// <summary>A disposable that runs <paramref name="dispose"/> on the calling thread, the first time it is disposed.</summary>
     public static IDisposable Sync(FSharpFunc<Unit, Unit> dispose) => new SyncDisposable(dispose);
+
+    /// <summary>One disposable that disposes each of <paramref name="disposables"/> in turn, the first time it is disposed.</summary>
+    public static IDisposable Combine(params IDisposable[] disposables) =>
+        new SyncDisposable(FuncConvert.FromAction(() =>
+        {
+            foreach (IDisposable d in disposables) d?.Dispose();
+        }));
 }

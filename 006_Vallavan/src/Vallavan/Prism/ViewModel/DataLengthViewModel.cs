@@ -29,6 +29,24 @@ public sealed class DataLengthViewModel
     /// </summary>
     public DataLengthViewModel(long lengthInBytes)
     {
+        this.setLength(lengthInBytes);
+    }
+
+    /// <summary>A new zero length (each call a new one, since Add changes it).</summary>
+    public static DataLengthViewModel OfZero => new DataLengthViewModel(0L);
+
+    public static DataLengthViewModel OfLength(long lengthInBytes) => new DataLengthViewModel(lengthInBytes);
+
+    /// <summary>Adds the other length to this one.</summary>
+    public void Add(DataLengthViewModel other) => this.setLength(this.lengthInBytes + other.lengthInBytes);
+
+    /// <summary>The length with its unit, e.g. "1.5 MB".</summary>
+    public string VisualFormat => this.FormattedLength + " " + this.unitName;
+
+    public string Name => this.VisualFormat;
+
+    internal void setLength(long lengthInBytes)
+    {
         this.lengthInBytes = lengthInBytes;
         var value = (double)lengthInBytes;
         var unit = 0;
@@ -42,7 +60,11 @@ public sealed class DataLengthViewModel
         this.format = unit == 0 ? "0" : "0.0";
     }
 
-    public long LengthInBytes => lengthInBytes;
+    public long LengthInBytes
+    {
+        get => lengthInBytes;
+        set => this.setLength(value);
+    }
 
     internal long lengthInBytes;
 

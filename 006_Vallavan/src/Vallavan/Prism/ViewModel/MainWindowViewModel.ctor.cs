@@ -66,6 +66,6 @@ public sealed partial class MainWindowViewModel
             }
         };
         processing.CollectionChanged += handler;
-        return Disposable.Create(() => processing.CollectionChanged -= handler);
+        return System.Reactive.Disposables.Disposable.Create(() => processing.CollectionChanged -= handler);
     }
 }

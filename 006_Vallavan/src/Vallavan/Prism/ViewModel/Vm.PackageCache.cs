@@ -16,7 +16,7 @@ using WorkspaceModule = Vallavan.Workspace.Module;
 
 namespace Vallavan.Prism.ViewModel {
   [Serializable()]
-  public sealed class PackageCacheModuleAgentViewModel : Vallavan.Prism.Mvvm.ViewModels.ViewModel, IClipboardTextFormattable {
+  public sealed partial class PackageCacheModuleAgentViewModel : Vallavan.Prism.Mvvm.ViewModels.ViewModel, IClipboardTextFormattable {
     internal PackageCacheAgentViewModel cache;
 
     internal IPackageCacheModuleAgent agent;
@@ -469,6 +469,9 @@ namespace Vallavan.Prism.ViewModel {
     public IRelayCommand<Object> OpenPathCommand {
       get { return Command.Sync<Object>(this.OpenPath, null); }
     }
+
+    /// <summary>Shows the module's file in the file explorer (or through its file provider).</summary>
+    internal FSharpFunc<Object, Unit> OpenPath => new global::Prism.Core.PackageCache.RevealResolvedModule(this);
   }
 
   [Serializable()]
@@ -585,13 +588,6 @@ namespace Vallavan.Prism.ViewModel {
   [Serializable()]
   public sealed class PackageResolutionDepthViewModel {
     internal PackageResolutionDepth depth;
-
-    /// <summary>How far of the four depths the static constructor of Prism.Core.PackageCache has made.</summary>
-    internal static int jfe;
-
-    internal PackageResolutionDepthViewModel(PackageResolutionDepth depth) {
-      this.depth = depth;
-    }
 
     internal static PackageResolutionDepthViewModel workspace;
 

@@ -13,6 +13,10 @@ namespace Vallavan.Prism.WorkspaceSession
         public FSharpList<WorkspaceInfo> GetRecentItems() =>
             this.agent.PostAndReply(FuncConvert.FromFunc<FSharpAsyncReplyChannel<FSharpList<WorkspaceInfo>>, Manager.Message>(Manager.Message.NewGetRecentItems), null);
 
+        /// <summary>The workspace's metadata (a new entry when it has none yet).</summary>
+        public FSharpAsync<WorkspaceInfo> LoadWorkspaceInfoAsync(WorkspaceSourceRef source) =>
+            this.agent.PostAndAsyncReply(FuncConvert.FromFunc<FSharpAsyncReplyChannel<WorkspaceInfo>, Manager.Message>(reply => Manager.Message.NewLoadWorkspaceInfo(source, reply)), null);
+
         /// <summary>Bookmarks the place the path names in the workspace.</summary>
         public void AddBookmark(WorkspaceSourceRef source, NavigationPath path) =>
             this.agent.Post(Manager.Message.NewBookmark(source, path, WorkspaceMetadata.BookmarkAction.Add));
