@@ -8,6 +8,7 @@ using Vallavan.Graph;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
 using Vallavan.Prism.ViewModel;
 using Vallavan.Services;
+using WorkspaceQuery = Vallavan.Services.WorkspaceQuery;
 using Vallavan.Syntax;
 using Vallavan.Workspace;
 using System;
