@@ -19,6 +19,16 @@ public sealed partial class ObservableForest
         Volatile.Write(ref ixb, 2);
     }
 
+    /// <summary>An empty forest: no roots, no pinned nodes, nothing selected.</summary>
+    public ObservableForest()
+    {
+        this.selectedNodeChanged = new Microsoft.FSharp.Control.FSharpEvent<System.EventHandler<SelectedNodeChangedEventArgs>, SelectedNodeChangedEventArgs>();
+        this.rootNodes = new System.Collections.ObjectModel.ObservableCollection<ObservableTreeNode>();
+        this.rootNodesView = new ListCollectionView<ObservableTreeNode, System.Collections.ObjectModel.ObservableCollection<ObservableTreeNode>>(this.rootNodes);
+        this.pinnedNodes = new System.Collections.ObjectModel.ObservableCollection<ObservableTreeNode>();
+        this.pinnedNodesView = new System.Collections.ObjectModel.ReadOnlyObservableCollection<ObservableTreeNode>(this.pinnedNodes);
+    }
+
     /// <summary>
     /// Applies an expansion command to every node of the forest. The test gives a node's data its
     /// expansion level (module, object); with none given, no node has a level.
