@@ -273,6 +273,11 @@ public sealed class WorkspaceSummary :
         get { return filesWithErrors; }
     }
 
+    /// <summary>SourceType and Objects under the names the feedback dialog's workspace line reads.</summary>
+    public string Source => sourceType;
+
+    public int ObjectCount => objects;
+
     /// <summary>
     /// Nothing is validated, so null strings or lists and negative counts are stored as given.
     /// </summary>
