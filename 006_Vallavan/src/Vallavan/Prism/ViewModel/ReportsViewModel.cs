@@ -83,7 +83,7 @@ namespace Vallavan.Prism.ViewModel
 		{
 			get
 			{
-				return (global::System.Collections.Immutable.ImmutableArray.CreateRange<global::System.Tuple<global::Vallavan.Prism.Reporting.ReportKind, global::Vallavan.Prism.Reporting.ReportOutputSpec>>(new global::h.ae.Reports.fqw(this, null, null, null, 0, null)));
+				return (global::System.Collections.Immutable.ImmutableArray.CreateRange<global::System.Tuple<global::Vallavan.Prism.Reporting.ReportKind, global::Vallavan.Prism.Reporting.ReportOutputSpec>>(new global::h.ae.Reports.EnabledOutputSpecs(this, null, null, null, 0, null)));
 			}
 		}
 		
@@ -96,7 +96,7 @@ namespace Vallavan.Prism.ViewModel
 			get
 			{
 				var self = this;
-				return (global::Vallavan.Basis.Block.map<global::System.Tuple<global::Vallavan.Prism.Reporting.ReportKind, global::Vallavan.Prism.Reporting.ReportOutputSpec>, global::System.Tuple<global::Vallavan.Prism.Reporting.ReportKind, global::Microsoft.FSharp.Core.FSharpResult<global::Vallavan.Prism.Reporting.ReportOutputSpec, global::System.String>>>(new global::h.ae.Reports.fqx(this), self.EnabledTargets));
+				return (global::Vallavan.Basis.Block.map<global::System.Tuple<global::Vallavan.Prism.Reporting.ReportKind, global::Vallavan.Prism.Reporting.ReportOutputSpec>, global::System.Tuple<global::Vallavan.Prism.Reporting.ReportKind, global::Microsoft.FSharp.Core.FSharpResult<global::Vallavan.Prism.Reporting.ReportOutputSpec, global::System.String>>>(new global::h.ae.Reports.CheckTarget { @this = this }, self.EnabledTargets));
 			}
 		}
 		
@@ -107,7 +107,7 @@ namespace Vallavan.Prism.ViewModel
 		{
 			get
 			{
-				return (Command.Sync<global::System.Object>(new global::h.ae.Reports.fqy(this), null));
+				return (Command.Sync<global::System.Object>(new global::h.ae.Reports.EnableAllReports { @this = this }, null));
 			}
 		}
 		
@@ -115,7 +115,7 @@ namespace Vallavan.Prism.ViewModel
 		{
 			get
 			{
-				return (Command.Sync<global::System.Object>(new global::h.ae.Reports.fqz(this), null));
+				return (Command.Sync<global::System.Object>(new global::h.ae.Reports.DisableAllReports { @this = this }, null));
 			}
 		}
 		
@@ -123,20 +123,20 @@ namespace Vallavan.Prism.ViewModel
 		{
 			get
 			{
-				return (Command.Sync<global::System.Object>(new global::h.ae.Reports.fra(this), null));
+				return (Command.Sync<global::System.Object>(new global::h.ae.Reports.RevealLastReport(this), null));
 			}
 		}
 		
 		public global::Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> ExecuteAsync()
 		{
-			return (global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new global::h.ae.Reports.frb(this)));
+			return (global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new global::h.ae.Reports.ExecuteBatch { @this = this }));
 		}
 		
 		public global::CommunityToolkit.Mvvm.Input.IAsyncRelayCommand<global::System.Object> RunCommand
 		{
 			get
 			{
-				return (Command.Async<global::System.Object>(new global::h.ae.Reports.fsn(this), null));
+				return (Command.Async<global::System.Object>(new global::h.ae.Reports.ExecuteCommand { @this = this }, null));
 			}
 		}
 		
@@ -145,7 +145,7 @@ namespace Vallavan.Prism.ViewModel
 		/// </summary>
 		void global::CommunityToolkit.Mvvm.Messaging.IRecipient<GraphServiceChangedMessage>.Receive(global::Vallavan.Prism.Mvvm.Messaging.Messages.GraphServiceChangedMessage message)
 		{
-			UIThread.Safe<global::Microsoft.FSharp.Core.Unit>(new global::h.ae.Reports.fso(this), null);
+			UIThread.Safe<global::Microsoft.FSharp.Core.Unit>(new global::h.ae.Reports.RefreshAvailability(this), null);
 		}
 		
 		/// <summary>
