@@ -189,6 +189,8 @@ namespace Vallavan.Syntax
         SimpleNameOrId,
         TableRef_alwaysShowTable_thin,
         general,
+        /// <summary>The object's type and name; with the object id (WithObjectId) it is Full.</summary>
+        Verbose,
     }
 
     /// <summary>How a qualified name is shown.</summary>

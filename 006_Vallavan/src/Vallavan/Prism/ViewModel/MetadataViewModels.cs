@@ -117,7 +117,7 @@ using Vallavan.Index.Symbol;
         /// </summary>
         public bool Matches(string filterText) => this.Message.Contains(filterText, StringComparison.OrdinalIgnoreCase)
                                                ? true 
-                                               : this.DiagnosticError.Contains(filterText, StringComparison.OrdinalIgnoreCase);
+                                               : this.DiagnosticMessage?.Contains(filterText, StringComparison.OrdinalIgnoreCase) == true;
         /// <summary>
         /// Only the unit's own parse result sets the colour, so a file with only an index error
         /// still uses the primary text brush.
@@ -213,24 +213,18 @@ using Vallavan.Index.Symbol;
             this.readOnlyChildren.Cast<ObjectIndexNodeViewModel>();
 
         /// <summary>
-        /// Classification and module levels sort on the node's own properties. Every other level
-        /// sorts through the "ObjectReference." prefix, so its sort paths resolve on the referenced
-        /// object.
+        /// Type (classification) and module levels sort on the node's own properties. The object
+        /// level sorts through the "ObjectReference." prefix, so its sort paths resolve on the
+        /// referenced object.
         /// </summary>
         public static void SetupChilrenView(ICollectionView view, IndexLevelDescriptor viewLevelDescriptor)
         {
-            IndexSortDescriptor sortDescriptor = viewLevelDescriptor.sortDescriptor;
-            FSharpList<SortDescription> sortDescriptions;
-            switch (viewLevelDescriptor.metadata.Tag)
-            {
-                case IndexMetadata.Tags.Classification:
-                case IndexMetadata.Tags.Module:
-                    sortDescriptions = sortDescriptor.ToSortDescriptions(viewLevelDescriptor.metadata, null);
-                    break;
-                default:
-                    sortDescriptions = sortDescriptor.ToSortDescriptions(viewLevelDescriptor.metadata, FSharpOption<string>.Some("ObjectReference."));
-                    break;
-            }
+            IndexSortDescriptor sortDescriptor = viewLevelDescriptor.Sort;
+            IndexLevel level = viewLevelDescriptor.Level;
+            FSharpList<SortDescription> sortDescriptions =
+                level.IsType || level.IsModule
+                    ? sortDescriptor.ToSortDescriptions(level, null)
+                    : sortDescriptor.ToSortDescriptions(level, FSharpOption<string>.Some("ObjectReference."));
             foreach (var description in sortDescriptions)
             {
                 view.SortDescriptions.Add(description);
@@ -482,7 +476,8 @@ using Vallavan.Index.Symbol;
 
         internal IWorkspaceService workspaceService;
         internal NamespaceViewModel @using;
-        internal NamespaceViewModel context;
+        internal NamespaceCollectionViewModel context;
+        public NamespaceViewModel Namespace => this.@using;
         /// <summary>
         /// Selects the target namespace in the collection held as context. The target must be
         /// present in that collection's map.
@@ -505,7 +500,8 @@ using Vallavan.Index.Symbol;
 
         internal IWorkspaceService workspaceService;
         internal NamespaceViewModel usage;
-        internal NamespaceViewModel context;
+        internal NamespaceCollectionViewModel context;
+        public NamespaceViewModel Namespace => this.usage;
         public ICommand DetailsCommand =>
             FuncCommand.New(FuncConvert.FromAction<object>(_ => {
                 this.context.Select(this.usage.name.nsName);
@@ -524,6 +520,7 @@ using Vallavan.Index.Symbol;
             this.workspaceService = workspaceService;
         }
         public NamespaceName NamespaceName => this.name.nsName;
+        public NamespaceViewModel Namespace => this;
 
         internal IWorkspaceService workspaceService;
         internal NamespaceNameViewModel name;

@@ -615,8 +615,8 @@ public sealed partial class ObjectReferenceViewModel
     }
 
     //
-    public UIElement VerboseUnlinkReferenceUI => ReferenceUI(default, format: ObjectReferenceFormat.Verbose.WithObjectId(PrismSettings.Instance.ShowObjectNumbers), navigate: false);
+    public UIElement VerboseUnlinkReferenceUI => ReferenceUI(null, FSharpOption<ObjectReferenceFormat>.Some(ObjectReferenceFormat.Verbose.WithObjectId(PrismSettings.Instance.ShowObjectNumbers)), FSharpOption<bool>.Some(false), null);
 
     //
-    public UIElement VerboseUnlinkReferenceOnAccentUI => ReferenceUI(default, format: ObjectReferenceFormat.Verbose.WithObjectId(PrismSettings.Instance.ShowObjectNumbers), navigate: false, accent: TextColorContext.Accented);
+    public UIElement VerboseUnlinkReferenceOnAccentUI => ReferenceUI(null, FSharpOption<ObjectReferenceFormat>.Some(ObjectReferenceFormat.Verbose.WithObjectId(PrismSettings.Instance.ShowObjectNumbers)), FSharpOption<bool>.Some(false), FSharpOption<TextColorContext>.Some(TextColorContext.Accented));
 }
