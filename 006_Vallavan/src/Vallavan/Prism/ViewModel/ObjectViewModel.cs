@@ -56,10 +56,15 @@ namespace Vallavan.Prism.ViewModel
         public static IRelayCommand<T> CreateScenarioCommand<T>(ObjectContextViewModel context, EventPublisherScenario scenario)
         {
             return Command.Sync<T>(
-                x => EventPublisherScenarioCodeGeneratorWindow.Open(
-                        null,
-                        context,
-                        scenario),
+                x =>
+                {
+                    // The generator of the object's own events: the scenario names the event, so
+                    // no procedure parameters go with it.
+                    var workspace = context.workspace.Value.Context;
+                    var generator = new EventSubscriberSourceGeneratorViewModel(workspace, scenario, context.DefinedInObject, FSharpList<Vallavan.Syntax.Extensions.ParameterDeclarationMeta>.Empty, null);
+                    generator.UpdateEventSubscriberSource();
+                    Show(workspace.Application.WindowService, generator);
+                },
                 FSharpOption<FSharpFunc<T, bool>>.Some(
                     FSharpFunc<T, bool>.FromConverter(x => {
                         // CanExecute does not trust the captured scenario. It asks the current
@@ -67,7 +72,7 @@ namespace Vallavan.Prism.ViewModel
                         // the command follows later changes to the workspace.
                         var symbols = context.workspace.Value.Context.Symbols;
                         var scenarioOpt = EventPublisherScenario.OfObjectReference(symbols, context.objectReference);
-                        return scenarioOpt.IsSome;
+                        return scenarioOpt != null;
                     }))
             );
         }

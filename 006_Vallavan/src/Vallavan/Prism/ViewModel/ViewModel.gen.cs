@@ -100,7 +100,7 @@ namespace Vallavan.Prism.ViewModel
         global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Syntax.Identifier> viewsToMoveIds = this.@viewsToMoveIds;
         // The local copy shadows the field with the same value. An empty id list makes this fall
         // back to whatever IdentifierMatches returns for no identifiers.
-        return global::Prism.Mvvm.ViewModels.QueryExtensions.IdentifierMatches(searchExpression, viewsToMoveIds);
+        return global::af.ae.Container.AnyIdentifierMatches(searchExpression, viewsToMoveIds);
       }
     }
     public override global::Vallavan.Prism.ViewModel.DeclarationViewModel UIClone([global::Microsoft.FSharp.Core.OptionalArgumentAttribute] global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Prism.ViewModel.ObjectContextViewModel> replaceContextOpt)
