@@ -391,14 +391,14 @@ namespace Vallavan.Prism.ViewModel
                 case ConditionExpression.CONST constExpr:
                     addCode("const", CodeKind.ControlKeyword);
                     addCode("(", CodeKind.Punctuation);
-                    writeExpression(container, constExpr.Item);
+                    addCode(constExpr.Item, CodeKind.StringLiteral);
                     addCode(")", CodeKind.Punctuation);
                     break;
 
                 case ConditionExpression.FILTER filterExpr:
                     addCode("filter", CodeKind.ControlKeyword);
                     addCode("(", CodeKind.Punctuation);
-                    writeFilterExpression(container, filterExpr.Item);
+                    addCode(filterExpr.Item, CodeKind.StringLiteral);
                     addCode(")", CodeKind.Punctuation);
                     break;
 
@@ -406,8 +406,8 @@ namespace Vallavan.Prism.ViewModel
                 // separately.
                 case ConditionExpression.DataItemField dataItemField:
                     {
-                        var field = dataItemField.Field;
-                        var dataItem = dataItemField.DataItem;
+                        var dataItem = dataItemField.Item1;
+                        var field = dataItemField.Item2;
 
                         addLink(dataItem);
                         addCode(".", CodeKind.Operator);
@@ -415,10 +415,13 @@ namespace Vallavan.Prism.ViewModel
                     }
                     break;
 
-                case ConditionExpression.FIELD fieldExpr:
+                // An upper limit is the field with the upper-limit flag, as the folder reads it.
+                case ConditionExpression.FIELD or ConditionExpression.UPPERLIMIT:
                     {
-                        var field = fieldExpr.Item1;
-                        var flter = fieldExpr.Item2;
+                        var field = expr is ConditionExpression.FIELD fieldExpr ? fieldExpr.Item : Identifier.Of(((ConditionExpression.UPPERLIMIT)expr).Item);
+                        var flter = expr is ConditionExpression.UPPERLIMIT
+                            ? FSharpOption<FieldFilterExpressionExtra>.Some(new FieldFilterExpressionExtra(false, true))
+                            : null;
 
                         addCode("field", CodeKind.ControlKeyword);
                         addCode("(", CodeKind.Punctuation);
