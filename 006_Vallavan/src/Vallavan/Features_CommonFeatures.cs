@@ -92,7 +92,7 @@ namespace Vallavan {
 
       /// <summary>The feature command to go to the source line of a object, in Visual Studio Code.</summary>
       public static FeatureCommand goToLineInVSCodeCommand(IMemorySafeWorkspaceService context, SourceLocation sourceLocation) {
-        QualifiedObjectReference locationObjRef = sourceLocation.ObjectReference;
+        QualifiedObjectReference locationObjRef = sourceLocation.Object;
         bool isVsCodeWorkspace;
         WorkspaceSourceRef matchValue = context.WorkspaceSource;
         if (matchValue.IsDirectory || matchValue.IsService) {
@@ -115,6 +115,7 @@ namespace Vallavan {
 
   namespace Prism.Features {
     internal static partial class Reports {
+#if OTHER_VERSION // the developer page's report commands of another version: their closure types stand nowhere and nothing calls these helpers
       /// <summary>
       /// Each of these helpers wraps the view model in a closure type, so the command sees the view
       /// model's state at the moment it runs.
@@ -158,6 +159,7 @@ namespace Vallavan {
       internal static FSharpFunc<T, Unit> reportsDiagnosticsNeedsReportToRunExecute<T>(DeveloperOperationsViewModel @this) {
         return new Reports.ReportsDiagnosticsNeedsReportToRunExecuteFunc<T>(@this);
       }
+#endif
 
       /// <summary>
       /// Keeps the pairs whose result is Ok, ignoring the key.
