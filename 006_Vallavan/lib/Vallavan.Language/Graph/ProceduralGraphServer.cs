@@ -175,6 +175,9 @@ namespace Vallavan.Graph.Server
         public List<List<(int Source, NodeLabel Label)>> In { get; } = new();
         public List<string> SyntaxErrors { get; } = new();
         public List<string> NameResolutionErrors { get; } = new();
+        /// <summary>The first syntax error of each object's file, and the first name that did not resolve in each object, by the object's symbol.</summary>
+        public Dictionary<int, string> ObjectSyntaxErrors { get; } = new();
+        public Dictionary<int, string> ObjectNameResolutionErrors { get; } = new();
         public int EdgeCount { get; private set; }
         readonly Dictionary<Guid, int> moduleNodes = new();
         readonly Dictionary<int, int> objectNodes = new();
@@ -211,7 +214,11 @@ namespace Vallavan.Graph.Server
             var g = new ProceduralGraph();
             foreach (var unit in symbols.CompilationUnits)
                 foreach (var d in unit.Diagnostics)
-                    if (d.IsError) g.SyntaxErrors.Add($"{unit}: {d}");
+                    if (d.IsError)
+                    {
+                        g.SyntaxErrors.Add($"{unit}: {d}");
+                        foreach (var o in unit.AlObjects) g.ObjectSyntaxErrors.TryAdd(o.ObjectSymbol, $"{unit}: {d}");
+                    }
             foreach (var module in symbols.AllModules)
                 g.moduleNodes[module.Id] = g.Add(id => GraphNode.NewModule(id, module.Id), -1, null);
             var count = symbols.ObjectCount;
@@ -403,7 +410,10 @@ namespace Vallavan.Graph.Server
                         else if (isRecord && recordOperations.TryGetValue(member.Item.Name, out var operation))
                             Operation(symbols, source, targetSymbol.Item, temporary && temporaryOperations.TryGetValue(operation, out var t) ? t : operation, call.Item2);
                         else if (symbols.ObjectType(targetSymbol.Item) == Syntax.ObjectType.Codeunit && !string.Equals(member.Item.Name, "Run", StringComparison.OrdinalIgnoreCase))
+                        {
                             NameResolutionErrors.Add($"{symbols.Name(s)}: {name}.{member.Item.Name} is not a procedure of codeunit {symbols.Name(targetSymbol.Item)}");
+                            ObjectNameResolutionErrors.TryAdd(s, NameResolutionErrors[^1]);
+                        }
                         break;
                 }
             }

@@ -18,9 +18,17 @@ namespace Vallavan.Graph
         /// its object's symbol and its place in the object.</summary>
         internal ConcurrentDictionary<(int, int), FSharpOption<FSharpList<int>>> Cycles { get; } = new();
 
+        /// <summary>The first syntax error of each object's file, by the object's symbol.</summary>
+        public IReadOnlyDictionary<int, string> ObjectSyntaxTranslationErrors { get; init; } = FrozenDictionary<int, string>.Empty;
+
+        /// <summary>The first name that did not resolve in each object, by the object's symbol.</summary>
+        public IReadOnlyDictionary<int, string> ObjectNameResolutionTranslationErrors { get; init; } = FrozenDictionary<int, string>.Empty;
+
         internal static WorkspaceCodeGraphIndex Of(ProceduralGraph graph) =>
             new(ListModule.OfSeq(graph.SyntaxErrors), ListModule.OfSeq(graph.NameResolutionErrors))
             {
+                ObjectSyntaxTranslationErrors = graph.ObjectSyntaxErrors.ToFrozenDictionary(),
+                ObjectNameResolutionTranslationErrors = graph.ObjectNameResolutionErrors.ToFrozenDictionary(),
                 ObjectIndex = graph.ObjectNodes.ToFrozenDictionary(),
                 Graph = graph,
             };

@@ -34,7 +34,7 @@ public static class DeclarationSearchCommands {
       return null;
     }
     var searchFeature = searchFeatureOption.Value;
-    var feature = searchFeature.iuc;
+    var feature = searchFeature.Feature;
     var execute = FuncConvert.FromAction<object> (arg => {
       switch (searchKind) {
         case SearchKind.Usages: {
