@@ -53,6 +53,7 @@ namespace Vallavan.Prism.Mvvm.ViewModels.Operation
             {
                 this.processing.Add(op);
                 this.OnPropertiesChanged(nameof(this.ProcessingVisibleCount));
+                this.OperationStarted?.Invoke(this, new OperationStartedEventArgs(op));
             });
             try
             {
