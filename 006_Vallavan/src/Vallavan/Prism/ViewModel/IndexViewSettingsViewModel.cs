@@ -287,6 +287,10 @@ public class SelectableTranslationLanguageViewModel : TranslationTreeNodeViewMod
             return null;
         }
     }
+    /// <summary>
+    /// Whether picking this node translates nothing: a blank node, or the source language itself.
+    /// </summary>
+    public bool IsIdentity => this is not TranslationLanguageViewModel x || x.isSource;
     public bool IsBlank {
         get {
             var x = this as BlankTranslationLanguageViewModel;
@@ -305,6 +309,12 @@ public sealed class TranslationLanguageViewModel : SelectableTranslationLanguage
     internal bool isSource;
     internal bool isApplicable;
     internal Lazy<System.Globalization.CultureInfo> culture;
+    public TranslationLanguageViewModel(Vallavan.Basis.LanguageTag language, bool isSource, bool isApplicable) {
+        this.language = language;
+        this.isSource = isSource;
+        this.isApplicable = isApplicable;
+        this.culture = new Lazy<System.Globalization.CultureInfo>(() => System.Globalization.CultureInfo.GetCultureInfo(language.Name));
+    }
     public string Role {
         get {
             var l = this;
