@@ -86,6 +86,7 @@ public sealed partial class WorkspaceService
                 this.messenger.Send(new ObjectChangingMessage());
                 this.currentObject.symbol = FSharpOption<int>.Some(objectSymbol);
                 this.viewModel.IncrementObjectChangeCount();
+                this.presentCurrentObject();
             }
             if (openView)
             {
