@@ -85,9 +85,6 @@ public sealed class FilePath : IEquatable<FilePath>, IComparable<FilePath>, ICom
     /// <summary>The last segment (the file or folder name).</summary>
     public ReadOnlySpan<char> LastName => this.Name.AsSpan();
 
-    /// <summary>The last segment alone, as a relative path.</summary>
-    public FilePath LastNameAsPath => New(this.Name);
-
     /// <summary>Whether the last segment is the name, compared as the comparison says.</summary>
     public bool HasLastName(string name, PathComparison comparison) => string.Equals(this.Name, name, comparison.StringComparison);
 
