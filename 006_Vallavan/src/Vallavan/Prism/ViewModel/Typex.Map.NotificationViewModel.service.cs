@@ -15,7 +15,7 @@ public static partial class Typex_Map_NotificationViewModel
             FSharpOption<string>.Some("Your licence does not include this feature."),
             null, FSharpOption<NotificationStatus>.Some(NotificationStatus.Warning), null, null, null, null);
 
-    /// <summary>An error notice from loose options (Notify with the error status).</summary>
+    /// <summary>An error notice from loose options: ErrorTrace under the name its callers use.</summary>
     public static NotificationViewModel ErrorF(
         NotificationCollectionViewModel @this,
         string title,
@@ -25,5 +25,5 @@ public static partial class Typex_Map_NotificationViewModel
         [OptionalArgument] FSharpOption<TimeSpan> closeAfter,
         [OptionalArgument] FSharpOption<bool> focusWindow,
         [OptionalArgument] FSharpOption<object> tag) =>
-        Notify(@this, title, message, messageUi, FSharpOption<NotificationStatus>.Some(NotificationStatus.Error), mouseDownCloses, closeAfter, focusWindow, tag);
+        ErrorTrace(@this, title, message, messageUi, mouseDownCloses, closeAfter, focusWindow, tag);
 }
