@@ -1,4 +1,5 @@
 using System.IO;
+using Microsoft.FSharp.Core;
 
 namespace Vallavan.FileSystem;
 
@@ -24,4 +25,48 @@ public static class Typex_IFileProvider
     /// <summary>Deletes the file when it is on disk.</summary>
     public static void __nf71320538a5f937a2330ca6f(IFileProvider provider, FileName name) =>
         __n53b104bf75b35f6eba0276ec(provider, name, PathRecursionDepth.NewDownTo(0U));
+
+    /// <summary>
+    /// The bytes of the files below the folder (the provider's workspace folder when none is given),
+    /// down to the depth (all the way without one); cancelled with the token.
+    /// </summary>
+    public static Task<long> __n027fa683c28fa86036410f21(IFileProvider provider, FSharpOption<FilePath> directory,
+        FSharpOption<PathRecursionDepth> depth, FSharpOption<CancellationToken> cancellationToken)
+    {
+        var token = cancellationToken == null ? CancellationToken.None : cancellationToken.Value;
+        return Task.Run(() =>
+        {
+            var folder = directory != null ? directory.Value : provider.GetWorkspaceDirectory()?.Value;
+            if (folder == null)
+                return 0L;
+            long total = 0;
+            foreach (var name in provider.List(folder, depth == null ? PathRecursionDepth.Infinity : depth.Value))
+            {
+                token.ThrowIfCancellationRequested();
+                if (!name.IsFile)
+                    continue;
+                var physical = provider.TryGetPhysicalFileName(name);
+                if (physical != null)
+                {
+                    var info = new FileInfo(physical.Value.Path.Value);
+                    if (info.Exists)
+                        total += info.Length;
+                }
+                else
+                {
+                    using var stream = provider.OpenRead(name);
+                    total += stream.Length;
+                }
+            }
+            return total;
+        }, token);
+    }
+
+    /// <summary>Shows the path in the file explorer where the provider has it on disk; otherwise nothing is shown.</summary>
+    public static void __n66b3d396949e4c8227b69184(IFileProvider provider, FilePath path)
+    {
+        var physical = provider.TryGetPhysicalFileName(FileName.NewFile(path)) ?? provider.TryGetPhysicalFileName(FileName.NewDirectory(path));
+        if (physical != null)
+            Vallavan.Basis.Shell.revealInFileExplorer(physical.Value.Path.Value);
+    }
 }

@@ -32,6 +32,14 @@ public sealed record Mirror(
 {
     /// <summary>The mirror's name; without one, its database as "server.database".</summary>
     public string DisplayName => !string.IsNullOrWhiteSpace(this.Name) ? this.Name : $"{this.DbServer}.{this.DbName}";
+
+    /// <summary>When the mirror was last brought up to date from its database; null before the first time.</summary>
+    public DateTime? LastSynchronized { get; init; }
+
+    /// <summary>What the mirror's NAV adapter connects to (a new one each time, for its caller to set the timeout on).</summary>
+    public Vallavan.NavAdapter.NavEnvironment NavEnvironment =>
+        new(this.FinSqlPath, this.DbServer, this.DbName, this.DbUserId, this.DbPassword, this.DbTrustServerCertificate,
+            this.NavServerName, this.NavServerInstance, this.NavServerManagementPort);
 }
 
 /// <summary>A range of object ids a mirror takes; an open end takes every id on that side.</summary>

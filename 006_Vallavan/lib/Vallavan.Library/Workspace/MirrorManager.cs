@@ -176,6 +176,7 @@ public sealed class MirrorManager
         public bool SynchronizationEnabled { get; set; }
         public int?[][] ObjectRanges { get; set; } = Array.Empty<int?[]>();
         public string[] VersionExclusions { get; set; } = Array.Empty<string>();
+        public DateTime? LastSynchronized { get; set; }
     }
 
     private static readonly JsonSerializerOptions jsonOptions = new() { WriteIndented = true };
@@ -190,6 +191,7 @@ public sealed class MirrorManager
             ObjectRanges = (m.ObjectRanges ?? FSharpList<MirrorObjectRange>.Empty)
                 .Select(r => new[] { r.From == null ? (int?)null : r.From.Value, r.To == null ? (int?)null : r.To.Value }).ToArray(),
             VersionExclusions = (m.VersionExclusions ?? FSharpList<string>.Empty).ToArray(),
+            LastSynchronized = m.LastSynchronized,
         }).ToArray(), jsonOptions);
 
     /// <summary>Reads mirrors as Write (or Export) wrote them; used by Load and by importing a configuration file.</summary>
@@ -201,7 +203,7 @@ public sealed class MirrorManager
                 ListModule.OfSeq((s.ObjectRanges ?? Array.Empty<int?[]>()).Select(r => new MirrorObjectRange(
                     r.Length > 0 && r[0].HasValue ? FSharpOption<int>.Some(r[0].Value) : null,
                     r.Length > 1 && r[1].HasValue ? FSharpOption<int>.Some(r[1].Value) : null))),
-                ListModule.OfSeq(s.VersionExclusions ?? Array.Empty<string>())))
+                ListModule.OfSeq(s.VersionExclusions ?? Array.Empty<string>())) { LastSynchronized = s.LastSynchronized })
             .ToList();
 
     /// <summary>Tells the subscribers of UpdatesApplied that an update was applied to the mirror's folder.</summary>

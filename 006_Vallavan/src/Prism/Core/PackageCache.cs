@@ -2050,6 +2050,12 @@ namespace Prism.Core
         internal sealed partial class WipeAllPackages<T> : FSharpFunc<T, Unit>
         {
             public PackageCacheAgentViewModel @this;
+            /// <summary>Wipes the whole cache as the view model's command does (confirmation, lock, outcome).</summary>
+            public override Unit Invoke(T parameter)
+            {
+                this.@this.WipeAllPackagesCommand.Execute(parameter);
+                return null;
+            }
         }
     }
 }

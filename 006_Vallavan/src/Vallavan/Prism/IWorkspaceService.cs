@@ -296,5 +296,6 @@ namespace Vallavan.Prism
         DownloadSymbolsProgressWindow = 44,
         MessageWindow = 45,
         EventSubscriberSourceGeneratorWindow = 46,
+        ServiceTierView = 47,
     }
 }

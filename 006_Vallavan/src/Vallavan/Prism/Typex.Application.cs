@@ -36,5 +36,8 @@ namespace Vallavan.Prism
       }
       return application.MainWindow is { } main ? FSharpOption<System.Windows.Window>.Some(main) : null;
     }
+
+    /// <summary>The application's main window, which owns the app's modal windows.</summary>
+    public static System.Windows.Window ooo(System.Windows.Application application) => application.MainWindow;
   }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Text;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
@@ -13,9 +14,12 @@ namespace Vallavan.Prism.ViewModel;
 [RequireQualifiedAccess]
 public static partial class FeedbackDialog
 {
-    public static FSharpList<FeedbackKindOption> Kinds => Feedback.kinds;
+    public static FSharpList<FeedbackKindOption> Kinds => Closures.Feedback.kindOptions;
 
-    public static long AttachmentCapacityBytes => Feedback.attachmentsMaxBytes;
+    public static long AttachmentCapacityBytes => attachmentsMaxBytes;
+
+    /// <summary>The most the feedback service takes in one request (FeedbackViewModel.IsOverSizeLimit checks it).</summary>
+    internal const long attachmentsMaxBytes = 2500000L;
 
     public static string formatBytes(long bytes)
     {
@@ -94,11 +98,16 @@ public static partial class FeedbackDialog
             symbols.ObjectCount,
             workspaceModules.Length,
             modules.Length - workspaceModules.Length,
-            uniqueLabels(workspaceModules, FuncConvert.FromFunc<Module, FSharpOption<string>>(m => m.Runtime)),
-            uniqueLabels(workspaceModules, FuncConvert.FromFunc<Module, FSharpOption<string>>(m => m.Platform)),
-            uniqueLabels(workspaceModules, FuncConvert.FromFunc<Module, FSharpOption<string>>(m => m.Application)),
+            uniqueLabels(workspaceModules, FuncConvert.FromFunc<Module, FSharpOption<Version>>(m => m.Runtime)),
+            uniqueLabels(workspaceModules, FuncConvert.FromFunc<Module, FSharpOption<Version>>(m => m.Platform)),
+            uniqueLabels(workspaceModules, FuncConvert.FromFunc<Module, FSharpOption<Version>>(m => m.Application)),
             symbols.CompilationUnitErrorCount);
     }
+
+    /// <summary>The distinct versions the modules give (those without one left out), lowest first.</summary>
+    static FSharpList<string> uniqueLabels(FSharpList<Module> modules, FSharpFunc<Module, FSharpOption<Version>> label) =>
+        ListModule.OfSeq(modules.Select(m => label.Invoke(m)).Where(v => v != null).Select(v => v.Value).Distinct().OrderBy(v => v)
+            .Select(v => v.ToString()));
 
     public static string workspaceLine(WorkspaceSummary workspace) =>
         $"Workspace: {workspace.Source} · {workspace.ObjectCount.ToString(CultureInfo.InvariantCulture)} objects";

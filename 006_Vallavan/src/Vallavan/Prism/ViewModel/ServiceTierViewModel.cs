@@ -8,7 +8,7 @@ namespace Vallavan.Prism.ViewModel
     /// Wraps a service tier for selection in a list.
     /// </summary>
     [Serializable]
-    public class ServiceTierViewModel : ViewModel
+    public partial class ServiceTierViewModel : ViewModel
     {
         internal NavServiceTier navServiceTier;
         internal bool isSelected;

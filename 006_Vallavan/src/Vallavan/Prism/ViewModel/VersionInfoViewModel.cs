@@ -6,12 +6,12 @@ namespace Vallavan.Prism.ViewModel;
 [Serializable]
 public abstract class VersionInfoViewModel : Vallavan.Prism.Mvvm.ViewModels.ViewModel
 {
-	public abstract override string Label
+	public abstract string Label
 	{
 		get;
 	}
 
-	public abstract override TextBlock ToolTipUI
+	public abstract TextBlock ToolTipUI
 	{
 		get;
 	}

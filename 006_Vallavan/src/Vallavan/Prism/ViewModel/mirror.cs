@@ -242,7 +242,7 @@ static class MirrorModule
             // into a toast; only the tier query and the dialog are covered.
             var tier = ntt.ServiceTiers();
             st.Add(tier);
-            var forceActivationi1 = @this.context.WindowService.ShowDialog(WindowKind.ServiceTierView, FSharpOption<Window>.Some(@this.context.WindowService.Application.MainWindow()), FSharpOption<object>.Some(st));
+            var forceActivationi1 = @this.context.WindowService.ShowDialog(WindowKind.ServiceTierView, FSharpOption<Window>.Some(@this.context.WindowService.Application.MainWindow), FSharpOption<object>.Some(st));
         }
         catch (Exception e)
         {
@@ -325,7 +325,7 @@ static class MirrorModule
                 {
                     var selectedFile = fileOption.Value;
                     var file = selectedFile;
-                    @this.context.MirrorManager.Export( file );
+                    @this.context.MirrorManager.Export( file.FullName );
                 }
             }
     }
