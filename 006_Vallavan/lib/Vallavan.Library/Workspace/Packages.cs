@@ -53,6 +53,9 @@ public sealed class PackageResolutionDepth : IEquatable<PackageResolutionDepth>,
     /// </summary>
     public bool IsVisualStudioCodeDefault => this._tag == 2;
 
+    /// <summary>Only the workspace modules are read, so of the packages only their metadata is needed.</summary>
+    public bool IsMetadataOnly => this._tag == 0;
+
     public bool Equals(PackageResolutionDepth other) => other is not null && other._tag == this._tag;
 
     public override bool Equals(object obj) => obj is PackageResolutionDepth other && this.Equals(other);
