@@ -18,6 +18,9 @@ public class WpfDispatcher : IDispatcher
     /// Must be assigned before either method runs, or both throw NullReferenceException.
     /// </summary>
     internal Dispatcher disp = null!;
+
+    /// <summary>Runs the work on the given dispatcher's thread (the main window's).</summary>
+    public WpfDispatcher(Dispatcher disp) => this.disp = disp;
     /// <summary>
     /// Blocks the caller until the action has run on the dispatcher thread.
     /// </summary>

@@ -23,7 +23,7 @@ namespace Vallavan.Prism.ViewModel
   public sealed partial class MirrorViewModel
   {
     /// <summary>The stored mirror this view edits (its id; empty for a mirror not saved yet).</summary>
-    internal Guid mirrorId;
+    internal Guid mirrorId => this.mirror.Guid;
 
     /// <summary>Whether this mirror has edits that are not saved yet.</summary>
     internal bool hasUnsavedChanges;
@@ -45,7 +45,6 @@ namespace Vallavan.Prism.ViewModel
       this.context = context;
       this.master = master;
       this.mirror = mirror;
-      this.mirrorId = mirror.Guid;
       this.tsos = TreeSearchObjects.TryCreate(context, this, mirror).Value;
       this.SetStatusUI();
       this.SetOpenStatusColor();
