@@ -62,6 +62,15 @@ public static class Typex_IFileProvider
         }, token);
     }
 
+    /// <summary>Where the provider's file is: its place on disk, else the path under the provider's address.</summary>
+    public static Uri ToUri(IFileProvider provider, FilePath path)
+    {
+        var physical = provider.TryGetPhysicalFileName(FileName.NewFile(path));
+        if (physical != null)
+            return new Uri(Path.GetFullPath(physical.Value.Path.Value));
+        return Uri.TryCreate(provider.Address, path.Value.Replace('\\', '/').TrimStart('/'), out var uri) ? uri : new Uri(path.Value, UriKind.RelativeOrAbsolute);
+    }
+
     /// <summary>Shows the path in the file explorer where the provider has it on disk; otherwise nothing is shown.</summary>
     public static void __n66b3d396949e4c8227b69184(IFileProvider provider, FilePath path)
     {
