@@ -68,6 +68,9 @@ public sealed class PrismApplicationProfile
 
     public bool HasDeveloperFeatures => this.IsEnabled(PrismFeature.Developer);
 
+    /// <summary>Whether the usages searches ("used by") are offered: the profile enables finding an object's usages.</summary>
+    public ApplicationFeature UsedByFeature => this.IsEnabled(PrismFeature.FindObjectUsages) ? ApplicationFeature.Enabled : ApplicationFeature.Disabled;
+
     /// <summary>The name and every enabled feature, one a line, for the log.</summary>
     public string ToVerboseString() =>
         this.name + " (" + this.edition + ")" + Environment.NewLine

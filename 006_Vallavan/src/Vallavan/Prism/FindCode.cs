@@ -5,7 +5,6 @@ using Vallavan.Index;
 using Vallavan.Index.Symbol;
 using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 using Vallavan.Services.WorkspaceQuery;
-using Vallavan.Services.WorkspaceQuery.CodeColoring;
 using Vallavan.Syntax;
 using static Vallavan.Syntax.Extensions;
 using Vallavan.Workspace;
@@ -14,7 +13,9 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Text.RegularExpressions;
-using CodeFragment = Vallavan.Services.WorkspaceQuery.CodeColoring.Fragment;
+using System.Collections.Immutable;
+using CodeFragment = Vallavan.Prism.ViewModel.CodeFormatter.CodeFragment;
+using NavObject = Vallavan.Syntax.AlObject;
 
 namespace Vallavan.Prism;
 
@@ -26,11 +27,9 @@ public static partial class FindCode
         // The empty sequence with Append makes an identity and a join, so every node left to the
         // default combiners gives no links and parents concatenate their children's results in
         // order.
-        var superCombiner = SuperCombiner.SuperCombiner<NodePath, IEnumerable<Link>>(
-            NodePath.Top,
+        var superCombiner = SuperCombiner.Defaults<NodePath, IEnumerable<Link>>(
             SeqModule.Empty<Link>(),
-            FuncConvert.FromFunc<IEnumerable<Link>, IEnumerable<Link>, IEnumerable<Link>>(
-                (first, second) => SeqModule.Append(first, second)));
+            (first, second) => SeqModule.Append(first, second));
         var codeCombiners = superCombiner.CodeCombiners;
         // Every combiner is passed through unchanged except the statement-body one, which is the
         // only place lines are matched; its place in this argument list must match the
@@ -43,10 +42,11 @@ public static partial class FindCode
                 codeCombiners.fVariableDeclarationSequence,
                 codeCombiners.fVariableDeclaration,
                 codeCombiners.fVariableDeclarations,
+                codeCombiners.fVariableDeclarationsList,
                 codeCombiners.fParameterDeclarationEmpty,
                 codeCombiners.fParameterDeclarationSequence,
                 codeCombiners.fParameterDeclaration,
-                FuncConvert.FromFunc<NodePath, FSharpOption<Folded<VariableDeclarations, IEnumerable<Link>>>, Folded<Statement, IEnumerable<Link>>, FSharpList<Position>, IEnumerable<Link>>(
+                FuncConvert.FromFunc<NodePath, FSharpOption<Folded<VariableDeclarations, IEnumerable<Link>>>, Folded<Statement, IEnumerable<Link>>, ImmutableArray<Position>, IEnumerable<Link>>(
                     (nodePath, _, stmt, positions) =>
                     {
                         // The body text comes from the cache keyed by the object's reference, and
@@ -55,6 +55,7 @@ public static partial class FindCode
                         var codeFragment = CodeFragment.OfBody(source, positions);
                         return findCodeFragmentsLinesInStatement(no, nodePath, codeFragment, regex, index);
                     }),
+                codeCombiners.fReturnType,
                 codeCombiners.fProcedureHeader,
                 codeCombiners.fProcedureDeclarationEmpty,
                 codeCombiners.fProcedureDeclarationSequence,
@@ -63,16 +64,25 @@ public static partial class FindCode
                 codeCombiners.fEventDeclarationEmpty,
                 codeCombiners.fEventDeclarationSequence,
                 codeCombiners.fEventDeclaration,
-                codeCombiners.fCode),
+                codeCombiners.fCode,
+                codeCombiners.fTypeDotNet,
+                codeCombiners.fTypeOption,
+                codeCombiners.fOptionValue,
+                codeCombiners.fOptionValues,
+                codeCombiners.fTypeArray,
+                codeCombiners.fTypeDictionary,
+                codeCombiners.fTypeList,
+                codeCombiners.fTypeDefault,
+                codeCombiners.fAnnotation,
+                codeCombiners.fAnnotations),
             superCombiner.PropertyCombiners,
-            superCombiner.FormCombiners,
             superCombiner.PageCombiners,
             superCombiner.ReportCombiners,
             superCombiner.TableCombiners,
-            superCombiner.MenuSuiteCombiners,
             superCombiner.QueryCombiners,
             superCombiner.XmlPortCombiners,
-            superCombiner.DataportCombiners,
+            superCombiner.EnumCombiners,
+            superCombiner.DotNetCombiners,
             superCombiner.ObjectCombiners);
         return findCodeLines(no, sourceCache, regex, index, combiners);
     }
@@ -95,19 +105,18 @@ public static partial class FindCode
 
 
     private static IEnumerable<Link> findCodeFragmentsLinesInStatement(NavObject no, NodePath nodePath,
-        Fragment codeFragment, Regex regex, WorkspaceSymbolIndex index)
+        CodeFragment codeFragment, Regex regex, WorkspaceSymbolIndex index)
     {
         foreach (var fragmLine in codeFragment.Lines)
         {
             if (regex.IsMatch(fragmLine.Text))
             {
-                // Each match gets a "codeline" identifier whose single position carries the line's
-                // start index; only that index tells matches apart.
-                var identifierId = Identifier.NewId("codeline",
-                    ListModule.OfSeq(new[] { new Position("(codeline)", 0, 0, fragmLine.StartIndex, 0) }));
+                // Each match is a code line link keyed by the line's start in the object's source
+                // (the fragment's lines count from the fragment's start).
+                var lineStart = codeFragment.Range.StartIndex + fragmLine.StartIndex;
                 // The link is made from the node path, so it points into the procedure that holds
                 // the matched line.
-                yield return nodePath.Link(identifierId, no.Reference, index, null);
+                yield return codeLineLink(nodePath, lineStart, no, index);
             }
         }
     }
@@ -129,11 +138,12 @@ public static partial class FindCode
             {
                 if (regex.IsMatch(fragmLine.Text))
                 {
-                    var documentationTriggerLink = Link.NewDocumentationTriggerLink(fragmLine.StartIndex);
+                    var documentationTriggerLink = Link.NewDocumentationTriggerLink(cf.Range.StartIndex + fragmLine.StartIndex);
                     // A documentation link carries only a start index, so it is made global with
                     // the object's own reference as its declaration scope.
-                    yield return documentationTriggerLink.Globalize(no.Reference,
-                        ListModule.OfSeq(new[] { DeclarationReference.NewObjectReference(no.Reference) }));
+                    var qoref = new QualifiedObjectReference(Guid.Empty, no.Reference);
+                    yield return documentationTriggerLink.Globalize(qoref,
+                        FSharpOption<ImmutableArray<DeclarationReference>>.Some(ImmutableArray.Create(DeclarationReference.NewObjectReference(qoref))));
                 }
             }
         }

@@ -18,6 +18,9 @@ public static partial class MlParsing
                     }),
                 trimBrackets(body).Split(';')));
 
+    // An ML body is written in brackets ([ENU=Customer;DEU=Kunde]); the entries are what stands inside them.
+    internal static string trimBrackets(string body) => stripEnclosing('[', ']').Invoke((body ?? "").Trim());
+
     // Removes one enclosing lhs … rhs pair from a string, if present.
     internal static FSharpFunc<string, string> stripEnclosing(char lhs, char rhs) =>
         FSharpFunc<string, string>.FromConverter(s =>

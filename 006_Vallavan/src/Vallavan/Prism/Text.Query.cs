@@ -195,7 +195,7 @@ public sealed class TextQueryOptions {
 /// Represents the state of a text query at the current moment in time.
 /// </summary>
 [Sealed]
-public sealed class TextQueryDataflow {
+public sealed partial class TextQueryDataflow {
   /// <summary>
   /// Options that configure the text query operation.
   /// </summary>

@@ -8,7 +8,7 @@ namespace Vallavan.Prism.ViewModel
     /// match.
     /// </summary>
     [Serializable]
-    public class CodePreviewLine
+    public partial class CodePreviewLine
     {
         internal string text;
         internal int number;

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Windows.Input;
 using System.Windows.Threading;
 using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 using Serilog;
 using Vallavan.Basis;
@@ -68,10 +69,10 @@ public partial class FindCodeLinesViewModel : Prism.Mvvm.ViewModels.Tree.TreeNod
 		{
 			int value = key.Value;
 			ObjectReference usageObject = usage.UsageGroup.usageObject;
-			string text = new SourceCache(context.Workspace).Source(usageObject);
+			string text = new FindCode.SourceCache(context.Workspace).Source(usageObject);
 			// These are the line numbers of every result in the same object, so the preview can
 			// mark other hits that fall inside the context window.
-			IEnumerable<int> fSharpList = SeqModule.Choose((FSharpFunc<UsageViewModel, FSharpOption<int>>)FindCodeLines.LineNumberOfUsage.Instance, SeqModule.Filter((FSharpFunc<UsageViewModel, bool>)new FindCodeLines.IsUsageInObject(usageObject), (IEnumerable<UsageViewModel>)results));
+			IEnumerable<int> fSharpList = SeqModule.Choose((FSharpFunc<UsageViewModel, FSharpOption<int>>)FindCodeLines.UsageKey.Instance, SeqModule.Filter((FSharpFunc<UsageViewModel, bool>)new FindCodeLines.UsageInObject(usageObject), (IEnumerable<UsageViewModel>)results));
 			FSharpList<CodePreviewLine> fSharpList2 = CodePreviewLine.Around(text, value, fSharpList, previewContextLines);
 			// This walks the F# list until the empty tail sentinel, whose TailOrNull is null, and
 			// appends each head in order.
@@ -109,7 +110,7 @@ public partial class FindCodeLinesViewModel : Prism.Mvvm.ViewModels.Tree.TreeNod
 	/// <summary>
 	/// When no option matches the current scope, Find throws rather than returning a default.
 	/// </summary>
-	public SearchScopeOption SelectedScopeOption => ListModule.Find((FSharpFunc<SearchScopeOption, bool>)new FindCodeLines.IsSelectedScope(this), SearchScopeOption.All);
+	public SearchScopeOption SelectedScopeOption => ListModule.Find((FSharpFunc<SearchScopeOption, bool>)new FindCodeLines.IsCurrentScope(this), SearchScopeOption.All);
 
 	public bool CanSubmitSearch
 	{
@@ -156,7 +157,7 @@ public partial class FindCodeLinesViewModel : Prism.Mvvm.ViewModels.Tree.TreeNod
 		}
 		string text2 = text;
 
-		FindCode.CodeSearch search = new FindCode.CodeSearch(text2, new FindCodeLines.IsInScope(this));
+		FindCode.CodeSearch search = new FindCode.CodeSearch(text2, new FindCodeLines.InSearchScope(this));
 		// These caches are created fresh for each search and shared with the background run, so
 		// that path steps, groups and roots are reused within one search only.
 		var hoisted = new Dictionary<string, NodePathStepViewModel>();
@@ -165,39 +166,39 @@ public partial class FindCodeLinesViewModel : Prism.Mvvm.ViewModels.Tree.TreeNod
 		var hoisted4 = new List<ObjectReference>();
 		WorkspaceSymbolIndex symbolIndex = context.SymbolIndex;
 		Dispatcher dispatcher = global::System.Windows.Application.Current.Dispatcher;
-		currentOp = context.Application.Operations.StartAndMonitor((OperationViewModel o) => new FindCodeLines.RunSearch(this, search, hoisted, hoisted2, hoisted3, hoisted4, symbolIndex, dispatcher).Invoke(o), null, null, null);
+		currentOp = context.Application.Operations.StartAndMonitor(FSharpFunc<OperationViewModel, FSharpAsync<Unit>>.FromConverter(new FindCodeLines.SearchOperation(this, search, hoisted, hoisted2, hoisted3, hoisted4, symbolIndex, dispatcher).Invoke), null, null, null);
 	}
 
-	public FuncCommand SearchCommand => new FuncCommand(new FindCodeLines.CanSearch(this), new FindCodeLines.StartSearch(this));
+	public FuncCommand SearchCommand => new FuncCommand(new FindCodeLines.CanSearch(this), new FindCodeLines.DoSearch(this));
 
-	public FuncCommand CancelCommand => new FuncCommand(new FindCodeLines.CanCancel(this), new FindCodeLines.CancelSearch(this));
+	public FuncCommand CancelCommand => new FuncCommand(new FindCodeLines.CanCancel(this), new FindCodeLines.DoCancel(this));
 
-	public ICommand ChangeSearchScopeCommand => new FuncCommand(FindCodeLines.ScopeAlwaysEnabled.Instance, new FindCodeLines.ChangeSearchScope(this));
+	public ICommand ChangeSearchScopeCommand => new FuncCommand(FindCodeLines.AlwaysTrue.Instance, new FindCodeLines.SelectScope(this));
 
-	public ICommand ChangeExpansionStateCommand => new FuncCommand(FindCodeLines.ExpansionAlwaysEnabled.Instance, new FindCodeLines.ChangeExpansionState(this));
+	public ICommand ChangeExpansionStateCommand => new FuncCommand(FindCodeLines.AlwaysEnabled.Instance, new FindCodeLines.ApplyExpansion(this));
 
-	public ICommand CopyToClipboardCommand => new FuncCommand(new FindCodeLines.CanCopyToClipboard(this), new FindCodeLines.CopyToClipboard(this));
+	public ICommand CopyToClipboardCommand => new FuncCommand(new FindCodeLines.AnyResults(this), new FindCodeLines.ResultsAction(this));
 
 	internal string foundText()
 	{
-		// For example, 5 results across 2 object roots gives "5 lines in 2 objects", assuming
-		// Pluralize adds the plural form.
-		return FindCodeLines.Pluralize(results.Count, "line") + " in " + FindCodeLines.Pluralize(rootTypes.Count, "object");
+		// For example, 5 results across 2 object roots gives "5 lines in 2 objects" (countText adds
+		// the plural s).
+		return FindCodeLines.countText(results.Count, "line") + " in " + FindCodeLines.countText(rootTypes.Count, "object");
 	}
 
 	internal ObjectTypeChipViewModel chipFor(ObjectReference oref)
 	{
 		// There is one chip per object type, and an existing chip is reused.
-		FSharpOption<ObjectTypeChipViewModel> fSharpOption = SeqModule.TryFind((FSharpFunc<ObjectTypeChipViewModel, bool>)new FindCodeLines.HasSameObjectType(oref), (IEnumerable<ObjectTypeChipViewModel>)typeChips);
+		FSharpOption<ObjectTypeChipViewModel> fSharpOption = SeqModule.TryFind((FSharpFunc<ObjectTypeChipViewModel, bool>)new FindCodeLines.ChipOfType(oref), (IEnumerable<ObjectTypeChipViewModel>)typeChips);
 		if (fSharpOption != null)
 		{
 			return fSharpOption.Value;
 		}
-		ObjectTypeChipViewModel objectTypeChipViewModel = new ObjectTypeChipViewModel(oref, new FindCodeLines.RefreshFilter(this));
+		ObjectTypeChipViewModel objectTypeChipViewModel = new ObjectTypeChipViewModel(oref, new FindCodeLines.ApplyTypeFilter(this));
 		ObservableCollection<ObjectTypeChipViewModel> observableCollection = typeChips;
 		// The new chip goes before the first chip that sorts after it, or at the end when none
 		// does, which keeps the chips ordered.
-		FSharpOption<int> fSharpOption2 = SeqModule.TryFindIndex((FSharpFunc<ObjectTypeChipViewModel, bool>)new FindCodeLines.SortsAfter(oref), (IEnumerable<ObjectTypeChipViewModel>)observableCollection);
+		FSharpOption<int> fSharpOption2 = SeqModule.TryFindIndex((FSharpFunc<ObjectTypeChipViewModel, bool>)new FindCodeLines.ChipAfterType(oref), (IEnumerable<ObjectTypeChipViewModel>)observableCollection);
 		typeChips.Insert(Operators.DefaultArg<int>(fSharpOption2, typeChips.Count), objectTypeChipViewModel);
 		return objectTypeChipViewModel;
 	}
@@ -224,7 +225,7 @@ public partial class SearchScopeOption
 }
 
 [Serializable]
-public class ObjectTypeChipViewModel : Prism.Mvvm.ViewModels.Tree.TreeNodeViewModel
+public partial class ObjectTypeChipViewModel : Prism.Mvvm.ViewModels.Tree.TreeNodeViewModel
 {
 	internal ObjectReference oref;
 

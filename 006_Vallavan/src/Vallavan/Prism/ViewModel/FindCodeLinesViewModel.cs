@@ -78,7 +78,7 @@ internal static partial class FindCodeLines
 
             i.Data = new UsageObjectGroupData(
                 f, b, g,
-                UsageGroupFindUsages.forObject(@this.context, e));
+                FSharpOption<System.Windows.Input.ICommand>.Some(UsageGroupFindUsages.forObject(@this.context, e)));
 
             h = i;
             var k = new Tuple<ObservableTreeNode, UsageGroupViewModel>(h, a);
@@ -250,12 +250,12 @@ internal static partial class FindCodeLines
         public override bool Invoke(UsageViewModel r)
         {
             // Matches are compared to the object by F# generic equality, not by reference.
-            return r.UsageGroup.usageObject.Equals(oref, LanguagePrimitives.GenericEqualityComparer);
+            return r.UsageGroup.usageObject.Equals(oref);
         }
     }
 
     [Serializable]
-    internal sealed class IsCurrentScope : FSharpFunc<SearchScopeOption, bool>
+    internal sealed partial class IsCurrentScope : FSharpFunc<SearchScopeOption, bool>
     {
         public FindCodeLinesViewModel @this;
 
@@ -266,7 +266,7 @@ internal static partial class FindCodeLines
     }
 
     [Serializable]
-    internal sealed class InSearchScope : FSharpFunc<ObjectReference, bool>
+    internal sealed partial class InSearchScope : FSharpFunc<ObjectReference, bool>
     {
         public FindCodeLinesViewModel @this;
 
@@ -320,7 +320,7 @@ internal static partial class FindCodeLines
 
         internal void Invoke()
         {
-            this.@this.context.Navigator.GoTo(Link.NewExternalObjectLink(oref), null);
+            this.@this.context.Navigator.GoTo(new LinkNavigationOptions(Link.NewExternalObjectLink(UsageGroupViewModel.qualified(this.@this.context, oref)), null, null));
         }
     }
 
@@ -644,7 +644,7 @@ internal static partial class FindCodeLines
 
             IProgress<ProgressInfo> progress = new SearchProgress(@this, dispatcher, op, ct);
             // The pattern is compiled once per search and shared by every object scan.
-            Regex regex = new NavPattern(searchDescriptor.Pattern).RegexCompiled;
+            Regex regex = new NavPattern(searchDescriptor.LinePattern).RegexCompiled;
 
             FSharpFunc<Tuple<Link, string>, Unit> procf = new HandleMatch(@this, cache, objectNodes, declNodes, objectOrder, symIndex, dispatcher, ct);
 
@@ -652,7 +652,7 @@ internal static partial class FindCodeLines
 
             // The dataflow drives the scan: objects pass through the filter, each is scanned with
             // ofref, and each match goes to procf.
-            TextQueryOptions options = new TextQueryOptions(this.@this.context.Workspace, symIndex, searchDescriptor.Filter, ofref, procf, progress, this.@this.context.Application.Logger, ct);
+            TextQueryOptions options = new TextQueryOptions(this.@this.context.Workspace, symIndex, searchDescriptor.ObjectScope, ofref, procf, progress, this.@this.context.Application.Logger, ct);
 
             TextQueryDataflow dataflow = new TextQueryDataflow(options);
 
@@ -719,7 +719,7 @@ internal static partial class FindCodeLines
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     [SpecialName]
     [CompilationMapping(SourceConstructFlags.Closure)]
-    internal sealed class SearchOperation
+    internal sealed partial class SearchOperation
     {
         public FindCodeLinesViewModel @this;
         public CodeSearch searchDescriptor;
@@ -737,7 +737,7 @@ internal static partial class FindCodeLines
     }
 
     [Serializable]
-    internal sealed class CanSearch : FSharpFunc<object, bool>
+    internal sealed partial class CanSearch : FSharpFunc<object, bool>
     {
         public FindCodeLinesViewModel @this;
 
@@ -748,7 +748,7 @@ internal static partial class FindCodeLines
     }
 
     [Serializable]
-    internal sealed class DoSearch : FSharpFunc<object, Unit>
+    internal sealed partial class DoSearch : FSharpFunc<object, Unit>
     {
         public FindCodeLinesViewModel @this;
 
@@ -760,7 +760,7 @@ internal static partial class FindCodeLines
     }
 
     [Serializable]
-    internal sealed class CanCancel : FSharpFunc<object, bool>
+    internal sealed partial class CanCancel : FSharpFunc<object, bool>
     {
         public FindCodeLinesViewModel @this;
 
@@ -780,7 +780,7 @@ internal static partial class FindCodeLines
     }
 
     [Serializable]
-    internal sealed class DoCancel : FSharpFunc<object, Unit>
+    internal sealed partial class DoCancel : FSharpFunc<object, Unit>
     {
         public FindCodeLinesViewModel @this;
 
@@ -808,7 +808,7 @@ internal static partial class FindCodeLines
     }
 
     [Serializable]
-    internal sealed class SelectScope : FSharpFunc<object, Unit>
+    internal sealed partial class SelectScope : FSharpFunc<object, Unit>
     {
         public FindCodeLinesViewModel @this;
 
@@ -842,7 +842,7 @@ internal static partial class FindCodeLines
     }
 
     [Serializable]
-    internal sealed class ApplyExpansion : FSharpFunc<object, Unit>
+    internal sealed partial class ApplyExpansion : FSharpFunc<object, Unit>
     {
         public FindCodeLinesViewModel @this;
 
@@ -860,7 +860,7 @@ internal static partial class FindCodeLines
     }
 
     [Serializable]
-    internal sealed class AnyResults : FSharpFunc<object, bool>
+    internal sealed partial class AnyResults : FSharpFunc<object, bool>
     {
         public FindCodeLinesViewModel @this;
 
@@ -927,7 +927,7 @@ internal static partial class FindCodeLines
     }
 
     [Serializable]
-    internal sealed class ApplyTypeFilter : FSharpFunc<Unit, Unit>
+    internal sealed partial class ApplyTypeFilter : FSharpFunc<Unit, Unit>
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public FindCodeLinesViewModel @this;

@@ -77,7 +77,7 @@ public sealed class ObjectUsingViewModel(
 }
 
 [Serializable]
-public class UsageViewModel(
+public partial class UsageViewModel(
     Link link,
     string line,
     IMemorySafeWorkspaceService context
@@ -95,9 +95,9 @@ public class UsageViewModel(
     {
         get
         {
-            var localKey = this.localLink.LocalKey;
+            var localKey = this.localLink.Key;
             // A link without a local key reports 0.
-            return localKey.IsSome ? localKey.Value : 0;
+            return localKey != null ? localKey.Value : 0;
         }
     }
 
@@ -106,7 +106,7 @@ public class UsageViewModel(
     /// <summary>
     /// Selecting the node goes straight to its link, with both other navigation options left null.
     /// </summary>
-    internal void Dereference() => this.context.Navigator.GoTo(new LinkNavigationOptions(this.link, null, null));
+    internal void Dereference() => (this.context?.Navigator ?? this.appContext.Navigator).GoTo(new LinkNavigationOptions(this.link, null, null));
 
     public override void OnSelect() => this.Dereference();
 

@@ -27,7 +27,7 @@ public static class UsageDeclarationRows
 			text = text + "|" + usageGroupViewModel.Level2Key;
 			// Prefixing the formatted usage object keeps keys from different objects apart within
 			// the shared dictionary.
-			string text2 = ((ContextWorkspaceSymbolIndex<Unit>)usageGroupViewModel.context.SymbolIndex).Format(usageGroupViewModel.usageObject) + text;
+			string text2 = usageGroupViewModel.context.SymbolIndex.Format(usageGroupViewModel.usageObject) + text;
 			ObservableTreeNode observableTreeNode2 = null;
 			ObservableTreeNode observableTreeNode3;
 			if (rows.TryGetValue(text2, out observableTreeNode2))

@@ -24,7 +24,7 @@ public static class UsageGroupFindUsages
 	{
 		// A null first argument is None: no owning object, so every object and every link is
 		// accepted for this object reference.
-		DeclarationReferenceSearch declarationReferenceSearch = new DeclarationReferenceSearch(null, UsageGroupFindUsages.AcceptAnyObject.Instance, FSharpList<DeclarationReference>.Cons(DeclarationReference.NewObjectReference(oref), FSharpList<DeclarationReference>.Empty), UsageGroupFindUsages.AcceptAnyLink.Instance);
+		DeclarationReferenceSearch declarationReferenceSearch = new DeclarationReferenceSearch(null, UsageGroupFindUsages.AcceptAnyObject.Instance, FSharpList<DeclarationReference>.Cons(DeclarationReference.NewObjectReference(new Vallavan.Workspace.QualifiedObjectReference(System.Guid.Empty, oref)), FSharpList<DeclarationReference>.Empty), UsageGroupFindUsages.AcceptAnyLink.Instance);
 		return UsageGroupFindUsages.command(context, declarationReferenceSearch);
 	}
 
@@ -38,11 +38,11 @@ public static class UsageGroupFindUsages
 		// Only the last element of the path decides whether a usages search is possible and what
 		// it targets.
 		DeclarationReference value = ListModule.Last<DeclarationReference>(path);
-		if (FindUsages.__n3f84912a83255506d189a983(value))
+		if (FindUsages.isSupported(value))
 		{
 			// Unlike forObject, this search is scoped to oref, and the reference it looks for is
 			// built from the last element and oref.
-			DeclarationReferenceSearch declarationReferenceSearch = new DeclarationReferenceSearch(FSharpOption<ObjectReference>.Some(oref), UsageGroupFindUsages.AcceptAnyDeclarationObject.Instance, FSharpList<DeclarationReference>.Cons(FindUsages.__n1034f576cfd8ffbb83316c27(value, oref), FSharpList<DeclarationReference>.Empty), UsageGroupFindUsages.AcceptAnyDeclarationLink.Instance);
+			DeclarationReferenceSearch declarationReferenceSearch = new DeclarationReferenceSearch(FSharpOption<ObjectReference>.Some(oref), UsageGroupFindUsages.AcceptAnyDeclarationObject.Instance, FSharpList<DeclarationReference>.Cons(FindUsages.resolveReference(value, oref), FSharpList<DeclarationReference>.Empty), UsageGroupFindUsages.AcceptAnyDeclarationLink.Instance);
 			return FSharpOption<ICommand>.Some(UsageGroupFindUsages.command(context, declarationReferenceSearch));
 		}
 		return null;
@@ -79,7 +79,10 @@ public static class UsageGroupFindUsages
 
 		public override Unit Invoke(object _arg2)
 		{
-			this.context.WorkspaceDialogService.UsagesWindow(this.search);
+			// The window searches for the first declaration, in every object (the search's object
+			// filters accept all), keeping the links the search accepts.
+			DeclarationReferenceSearchOptions options = new DeclarationReferenceSearchOptions(DeclarationTarget.NewSingle(this.search.DeclarationReferences.Head), FSharpValueOption<int>.ValueNone, SearchObjectFilter.All, FSharpValueOption<bool>.ValueNone, this.search.AcceptLink);
+			this.context.WorkspaceDialogService.UsagesWindow(options, null);
 			// Returning null is the F# unit value.
 			return null;
 		}

@@ -1,0 +1,31 @@
+using Vallavan.Graph;
+
+namespace Vallavan.Prism
+{
+    /// <summary>
+    /// The label groups the search matrix (SearchMatrix.tryFeature and its chain) dispatches on:
+    /// the subscribers to a table's database trigger events, and those to a page's (its controls')
+    /// trigger events.
+    /// </summary>
+    public static class DispatchActivePatterns
+    {
+        /// <summary>A database trigger event: a table trigger event or a subscriber to one.</summary>
+        public static bool __n521f14468765e61801284217(NodeLabel label) =>
+            label is NodeLabel.TableTriggerEvtSubr or NodeLabel.TriggerEvent;
+
+        /// <summary>A page trigger event: a subscriber to a page control's trigger, or the trigger's method.</summary>
+        public static bool __n619aeecee18302f56dcc9bfa(NodeLabel label) =>
+            label is NodeLabel.ControlTriggerEvtSubr or NodeLabel.ControlTriggerMethod;
+    }
+
+    /// <summary>The page element label groups: page controls (parts, user controls, system parts) and user actions.</summary>
+    public static class NodeLabelActivePatterns
+    {
+        /// <summary>A page control.</summary>
+        public static bool __n4288db4b7bd36facbf3f4d16(NodeLabel label) =>
+            label is NodeLabel.PagePartControl or NodeLabel.PageUserControl or NodeLabel.SystemPartControl or NodeLabel.Controls;
+
+        /// <summary>A page action (the same labels as IsUserAction).</summary>
+        public static bool __n4f249f72c54979f6c61dacb6(NodeLabel label) => label.IsUserAction();
+    }
+}
