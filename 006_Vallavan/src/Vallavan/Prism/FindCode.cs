@@ -52,7 +52,7 @@ public static partial class FindCode
                         // The body text comes from the cache keyed by the object's reference, and
                         // the positions delimit this procedure's body within it.
                         var source = sourceCache.Source(no.Reference);
-                        var codeFragment = CodeFragment.OfBody(source, positions);
+                        var codeFragment = CodeFragment.OfBody(source, bodyMarkers(positions));
                         return findCodeFragmentsLinesInStatement(no, nodePath, codeFragment, regex, index);
                     }),
                 codeCombiners.fReturnType,
