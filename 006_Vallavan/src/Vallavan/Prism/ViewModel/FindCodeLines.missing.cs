@@ -24,6 +24,9 @@ public partial class FindCodeLinesViewModel
 {
     public FindCodeLinesViewModel(IAppWorkspace context, string windowTitle)
     {
+        // The module's initialization publishes the scope options (SearchScopeOption.All) the
+        // window offers; reading its flag runs it before the window first asks for them.
+        _ = FindCodeLines.init;
         this.windowTitle = windowTitle;
         this.context = context;
         this.logger = context.Application.Logger;
