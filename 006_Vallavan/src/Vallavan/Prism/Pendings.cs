@@ -556,7 +556,8 @@ public sealed class UIThread
 [Serializable]
 public static class UIThreadSynchronizationContext
 {
-    static Lazy<System.Windows.Threading.DispatcherSynchronizationContext> context;
+    static Lazy<System.Windows.Threading.DispatcherSynchronizationContext> context =
+        new Lazy<System.Windows.Threading.DispatcherSynchronizationContext>(() => new System.Windows.Threading.DispatcherSynchronizationContext(UIThread.Dispatcher));
 
     /// <summary>
     /// Gets a lazy-initialized <see cref="System.Windows.Threading.DispatcherSynchronizationContext"/> view of the UI thread.

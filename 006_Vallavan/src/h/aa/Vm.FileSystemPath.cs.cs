@@ -228,6 +228,7 @@ namespace h.aa
 namespace Vallavan.Prism.ViewModel
 {
     using Microsoft.FSharp.Core;
+    using Vallavan.Prism.Mvvm.ViewModels;
 
     [global::Microsoft.FSharp.Core.RequireQualifiedAccess()]
     [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Module)]

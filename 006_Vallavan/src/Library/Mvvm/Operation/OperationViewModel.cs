@@ -78,6 +78,17 @@ namespace Vallavan.Prism.Mvvm.ViewModels.Operation
             }, TaskScheduler.Default);
         }
 
+        /// <summary>
+        /// Throws when the operation can no longer hand on a result: it was disposed
+        /// (ObjectDisposedException) or cancelled (OperationCanceledException).
+        /// </summary>
+        public void Validate()
+        {
+            this.checkDisposed();
+            if (this.cancellationTokenSource is not null)
+                this.cancellationTokenSource.Value.Token.ThrowIfCancellationRequested();
+        }
+
         /// <summary>Cancels what still runs and lets go of the registrations; later changes throw.</summary>
         public void Dispose()
         {

@@ -35,5 +35,14 @@ namespace Vallavan.Prism.Msagl
       else
         return FSharpValueOption<IViewerEdge>.ValueNone;
     }
+
+    /// <summary>
+    /// ValueSome with the object's user data, ValueNone when it has none or the object is null.
+    /// </summary>
+    public static FSharpValueOption<object> UserData(DrawingObject drawingObject)
+    {
+      object userData = drawingObject?.UserData;
+      return userData != null ? FSharpValueOption<object>.NewValueSome(userData) : FSharpValueOption<object>.ValueNone;
+    }
   }
 }

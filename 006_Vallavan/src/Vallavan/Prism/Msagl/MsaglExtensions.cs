@@ -168,9 +168,28 @@ namespace Vallavan.Prism.Msagl
       {
         Tuple<string, VoidDelegate>[] menuItems = new Tuple<string, VoidDelegate>[items.Length];
         for (int index = 0; index < menuItems.Length; ++index)
-          menuItems[index] = new Tuple<string, VoidDelegate>(items[index].Text, items[index].Action);
+          menuItems[index] = new Tuple<string, VoidDelegate>(items[index].Name, items[index].Action);
         @this.PopupMenus(menuItems);
       }
+    }
+
+    /// <summary>
+    /// Adds the object to the layout editor's drag group through its non-public selection method.
+    /// </summary>
+    public static void MarkForDragging(LayoutEditor @this, IViewerObject viewerObject)
+    {
+      MsaglExtensions.LayoutEditor_SelectObjectForDragging.Value.Invoke((object) @this, new object[1]
+      {
+        (object) viewerObject
+      });
+    }
+
+    public static void UnmarkForDragging(LayoutEditor @this, IViewerObject viewerObject)
+    {
+      MsaglExtensions.LayoutEditor_UnselectObjectForDragging.Value.Invoke((object) @this, new object[1]
+      {
+        (object) viewerObject
+      });
     }
 
     internal static Lazy<MethodInfo> LayoutEditor_SelectObjectForDragging

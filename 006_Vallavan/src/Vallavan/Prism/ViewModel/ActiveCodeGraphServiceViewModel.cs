@@ -226,10 +226,9 @@ public partial class ActiveCodeGraphServiceViewModel
 
     return builder.Delay(FuncConvert.FromFunc<Unit, FSharpAsync<Unit>>(start =>
     {
-      Operation.progress(
-        progress,
-        15,
-        Resources.OperationHost_CodeGraph_DisposingGraphService);
+      progress?.Report(new ProgressInfo(
+        Resources.OperationHost_CodeGraph_DisposingGraphService,
+        new ProgressIndex(15u, FSharpValueOption<uint>.NewValueSome(100u))));
 
       service.Dispose();
       return builder.Zero();
@@ -245,7 +244,7 @@ public partial class ActiveCodeGraphServiceViewModel
       var sparql = service.Sparql;
 
       if (sparql != null)
-        return sparql.Value.QueryAsync(query);
+        return service.ExecuteSparqlAsync(query, SparqlResultFormat.Tabular, null);
 
       // Without SPARQL support, the result is an error value rather than an exception, so callers
       // handle both cases in the same way.
@@ -273,7 +272,7 @@ public partial class ActiveCodeGraphServiceViewModel
               ExecuteSparqlAsync(query),
               FuncConvert.FromFunc<FSharpResult<string, string>, FSharpAsync<Unit>>(resultText =>
                 builder.Bind(
-                  FSharpAsync.SwitchToContext(UIThread.context),
+                  FSharpAsync.SwitchToContext(UIThreadSynchronizationContext.Current),
                   FuncConvert.FromFunc<Unit, FSharpAsync<Unit>>(switched =>
                   {
                     ctx.Validate();

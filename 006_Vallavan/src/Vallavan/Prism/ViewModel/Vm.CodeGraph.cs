@@ -94,12 +94,12 @@ namespace Vallavan.Prism.ViewModel
         {
             var @this = this;
 
-            // Under DeactivateUnprovided the reload is only flagged and left for later. Every
+            // Under NotifyAvailabilityChanged the reload is only flagged and left for later. Every
             // other behaviour clears the flag and reloads at once, so the flag cannot stay set for
             // those behaviours after this call.
             switch (@this.availabilityBehavior.Tag)
             {
-                case GraphAvailabilityChangeBehavior.Tags.DeactivateUnprovided:
+                case 0: // NotifyAvailabilityChanged
                     @this.IsReloadPending = true;
                     break;
                 default:
@@ -258,7 +258,7 @@ namespace Vallavan.Prism.ViewModel
         /// </summary>
         internal ActiveCodeGraphServiceViewModel activeService;
 
-        internal IProgress<CodeGraphStartProgressInfo> startProgress;
+        internal IProgress<WorkspaceCodeGraphTranslatorProgress> startProgress;
         internal IProgress<ProgressInfo> stopProgress;
 
         public StartCodeGraphServiceOperationViewModel StartOperation
@@ -433,6 +433,8 @@ namespace Vallavan.Prism.ViewModel
     {
         internal string name;
         internal string typeError;
+
+        public string Name => name;
 
         public string TypeError { set => Set(ref typeError, value); }
 

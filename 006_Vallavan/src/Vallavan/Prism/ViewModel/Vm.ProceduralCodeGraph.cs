@@ -484,12 +484,12 @@ public sealed partial class ProceduralGraphViewModel : WindowViewModel, IPrismGr
         FSharpFunc<GraphHostPointer, Unit> cardActivate = FSharpFunc<GraphHostPointer, Unit>.FromConverter(ptr =>
             ProceduralCodeGraph.activateCard(this, ptr));
 
-        // Only the card create, activate and update hooks are replaced. Search, drain and release
-        // keep their empty defaults.
+        // Only the click, right-click and background-click hooks are replaced (card create,
+        // activate and update). Hover and the layout hooks keep their empty defaults.
         GraphHostHooks emptyHooks = GraphHostHooks.Empty;
         GraphHostInteractions.attach(control, cancellationToken, new GraphHostHooks(
-            emptyHooks.CardSearch, cardCreate, cardActivate, cardUpdate,
-            emptyHooks.CardDrain, emptyHooks.CardRelease));
+            emptyHooks.Hover, cardCreate, cardActivate, cardUpdate,
+            emptyHooks.LayoutStarted, emptyHooks.LayoutComplete));
     }
 
     /// <summary>
@@ -1163,7 +1163,7 @@ public sealed partial class ProceduralGraphViewModel : WindowViewModel, IPrismGr
         if (viewerNodeOption.Tag == 1)
         {
             IViewerNode viewerNode = viewerNodeOption.Item;
-            MsaglExtensions.setCursor(viewerNode, Cursors.Hand);
+            global::Vallavan.Prism.Msagl.MsaglExtensions.SetCursor(viewerNode, Cursors.Hand);
         }
 
         proceduralGraphViewModel.applyDrawingObjectStyle(viewerObject.DrawingObject);

@@ -28,7 +28,7 @@ public sealed class WorkspaceGraphDiagnosticsViewModel : Mvvm.ViewModels.ViewMod
   {
     var viewModel = new WorkspaceGraphDiagnosticsViewModel();
 
-    foreach (var kvp in graphIndex.SyntaxTranslationErrors)
+    foreach (var kvp in graphIndex.ObjectSyntaxTranslationErrors)
     {
       // Each object key is resolved through the workspace so the row can show the object it points
       // to.
@@ -39,12 +39,12 @@ public sealed class WorkspaceGraphDiagnosticsViewModel : Mvvm.ViewModels.ViewMod
           workspaceService,
           oref,
           WorkspaceGraphTranslationErrorKind.Syntax,
-          kvp.Value);
+          new Exception(kvp.Value));
 
       viewModel.Errors.Add(err);
     }
 
-    foreach (var kvp in graphIndex.NameResolutionTranslationErrors)
+    foreach (var kvp in graphIndex.ObjectNameResolutionTranslationErrors)
     {
       var oref = workspaceService.GetObjectReference(kvp.Key);
 
@@ -53,7 +53,7 @@ public sealed class WorkspaceGraphDiagnosticsViewModel : Mvvm.ViewModels.ViewMod
           workspaceService,
           oref,
           WorkspaceGraphTranslationErrorKind.NameResolution,
-          kvp.Value);
+          new Exception(kvp.Value));
 
       viewModel.Errors.Add(err);
     }
@@ -64,6 +64,12 @@ public sealed class WorkspaceGraphDiagnosticsViewModel : Mvvm.ViewModels.ViewMod
       viewModel.SelectedItem = viewModel.Errors[0];
 
     return viewModel;
+  }
+
+  internal WorkspaceGraphDiagnosticsViewModel()
+  {
+    errors = new ObservableCollection<WorkspaceGraphTranslationError>();
+    errorsView = new ListCollectionView<WorkspaceGraphTranslationError, ObservableCollection<WorkspaceGraphTranslationError>>(errors);
   }
 
   public ObservableCollection<WorkspaceGraphTranslationError> Errors => errors;

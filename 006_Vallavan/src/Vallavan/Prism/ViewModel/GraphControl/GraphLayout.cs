@@ -20,13 +20,13 @@ namespace Vallavan.Prism.ViewModel.GraphControl
             // Any kind not matched below falls back to Sugiyama layered layout.
             switch (layout.Tag)
             {
-                // DotLayout is not handled and raises an exception.
-                case MsaglLayoutKind.Tags.DotLayout:
+                // LargeGraph is not handled and raises an exception.
+                case 0: // LargeGraph
                     throw new Exception("TODO");
-                case MsaglLayoutKind.Tags.MassTransitLayout:
+                case 1: // Mds
                     graph.LayoutAlgorithmSettings = new MdsLayoutSettings();
                     break;
-                case MsaglLayoutKind.Tags.IncrementalLayout:
+                case 2: // FastIncremental
                     graph.LayoutAlgorithmSettings = new FastIncrementalLayoutSettings();
                     break;
                 default:

@@ -134,7 +134,7 @@ namespace Vallavan.Prism.ViewModel.GraphControl
     }
 
     /// <summary>
-    /// These properties forward to shared values held in the Startup module. The setters write
+    /// These properties forward to shared values held in the static fields of this module's other piece (MsaglGraphLayoutConfigModule.2.cs). The setters write
     /// through, so a change is seen by every user of these lists.
     /// </summary>
     [CompilationMapping(SourceConstructFlags.Value)]
@@ -142,7 +142,7 @@ namespace Vallavan.Prism.ViewModel.GraphControl
     {
       get
       {
-        return Vallavan.Prism.Startup.MsaglGraphLayoutConfig.allLayerDirectionChoices;
+        return MsaglGraphLayoutConfigModule.layerDirections;
       }
     }
 
@@ -151,11 +151,11 @@ namespace Vallavan.Prism.ViewModel.GraphControl
     {
       get
       {
-        return Vallavan.Prism.Startup.MsaglGraphLayoutConfig.allLayerDirectionItem1;
+        return MsaglGraphLayoutConfigModule.auto;
       }
       set
       {
-        Vallavan.Prism.Startup.MsaglGraphLayoutConfig.allLayerDirectionItem1 = value;
+        MsaglGraphLayoutConfigModule.auto = value;
       }
     }
 
@@ -164,11 +164,11 @@ namespace Vallavan.Prism.ViewModel.GraphControl
     {
       get
       {
-        return Vallavan.Prism.Startup.MsaglGraphLayoutConfig.allLayerDirectionItem2;
+        return MsaglGraphLayoutConfigModule.lr;
       }
       set
       {
-        Vallavan.Prism.Startup.MsaglGraphLayoutConfig.allLayerDirectionItem2 = value;
+        MsaglGraphLayoutConfigModule.lr = value;
       }
     }
 
@@ -177,11 +177,11 @@ namespace Vallavan.Prism.ViewModel.GraphControl
     {
       get
       {
-        return Vallavan.Prism.Startup.MsaglGraphLayoutConfig.allLayerDirectionItem3;
+        return MsaglGraphLayoutConfigModule.rl;
       }
       set
       {
-        Vallavan.Prism.Startup.MsaglGraphLayoutConfig.allLayerDirectionItem3 = value;
+        MsaglGraphLayoutConfigModule.rl = value;
       }
     }
 
@@ -190,11 +190,11 @@ namespace Vallavan.Prism.ViewModel.GraphControl
     {
       get
       {
-        return Vallavan.Prism.Startup.MsaglGraphLayoutConfig.allLayerDirectionItem4;
+        return MsaglGraphLayoutConfigModule.tb;
       }
       set
       {
-        Vallavan.Prism.Startup.MsaglGraphLayoutConfig.allLayerDirectionItem4 = value;
+        MsaglGraphLayoutConfigModule.tb = value;
       }
     }
 
@@ -203,11 +203,11 @@ namespace Vallavan.Prism.ViewModel.GraphControl
     {
       get
       {
-        return Vallavan.Prism.Startup.MsaglGraphLayoutConfig.allLayerDirectionItem5;
+        return MsaglGraphLayoutConfigModule.bt;
       }
       set
       {
-        Vallavan.Prism.Startup.MsaglGraphLayoutConfig.allLayerDirectionItem5 = value;
+        MsaglGraphLayoutConfigModule.bt = value;
       }
     }
 
@@ -220,7 +220,7 @@ namespace Vallavan.Prism.ViewModel.GraphControl
     {
       get
       {
-        return Vallavan.Prism.Startup.MsaglGraphLayoutConfig.concreteLayerDirectionChoices;
+        return MsaglGraphLayoutConfigModule.edgeRoutingChoices;
       }
     }
 
@@ -229,11 +229,11 @@ namespace Vallavan.Prism.ViewModel.GraphControl
     {
       get
       {
-        return Vallavan.Prism.Startup.MsaglGraphLayoutConfig.concreteLayerDirectionItem1;
+        return MsaglGraphLayoutConfigModule.edgeLr;
       }
       set
       {
-        Vallavan.Prism.Startup.MsaglGraphLayoutConfig.concreteLayerDirectionItem1 = value;
+        MsaglGraphLayoutConfigModule.edgeLr = value;
       }
     }
 
@@ -242,11 +242,11 @@ namespace Vallavan.Prism.ViewModel.GraphControl
     {
       get
       {
-        return Vallavan.Prism.Startup.MsaglGraphLayoutConfig.concreteLayerDirectionItem2;
+        return MsaglGraphLayoutConfigModule.edgeRl;
       }
       set
       {
-        Vallavan.Prism.Startup.MsaglGraphLayoutConfig.concreteLayerDirectionItem2 = value;
+        MsaglGraphLayoutConfigModule.edgeRl = value;
       }
     }
 
@@ -255,11 +255,11 @@ namespace Vallavan.Prism.ViewModel.GraphControl
     {
       get
       {
-        return Vallavan.Prism.Startup.MsaglGraphLayoutConfig.concreteLayerDirectionItem3;
+        return MsaglGraphLayoutConfigModule.edgeTb;
       }
       set
       {
-        Vallavan.Prism.Startup.MsaglGraphLayoutConfig.concreteLayerDirectionItem3 = value;
+        MsaglGraphLayoutConfigModule.edgeTb = value;
       }
     }
 
@@ -268,11 +268,11 @@ namespace Vallavan.Prism.ViewModel.GraphControl
     {
       get
       {
-        return Vallavan.Prism.Startup.MsaglGraphLayoutConfig.concreteLayerDirectionItem4;
+        return MsaglGraphLayoutConfigModule.edgeBt;
       }
       set
       {
-        Vallavan.Prism.Startup.MsaglGraphLayoutConfig.concreteLayerDirectionItem4 = value;
+        MsaglGraphLayoutConfigModule.edgeBt = value;
       }
     }
 
@@ -297,7 +297,7 @@ namespace Vallavan.Prism.ViewModel.GraphControl
     }
 
     [CompilationArgumentCounts(new int[] { 1, 1 })]
-    public static void applyToGraph(MsaglGraphLayoutConfig config, Graph graph)
+    public static void applyToGraph(MsaglGraphLayoutConfig config, Microsoft.Msagl.Drawing.Graph graph)
     {
       // SelectedEdgeRouting is read as an option, and .Value throws when nothing is selected.
       EdgeRoutingChoice value = config.SelectedEdgeRouting.Value;

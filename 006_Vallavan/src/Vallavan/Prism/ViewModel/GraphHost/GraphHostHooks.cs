@@ -81,8 +81,14 @@ public sealed class GraphHostHooks
     }
 
     /// <summary>
-    /// Builds a fresh instance on every read from six separate callbacks, one per field, whose
-    /// bodies are defined elsewhere.
+    /// Builds a fresh instance on every read from six separate callbacks, one per field, each of
+    /// which does nothing.
     /// </summary>
-    public static GraphHostHooks Empty => new GraphHostHooks(h.ae.GraphHost.Types.fey.mdf, h.ae.GraphHost.Types.fez.mdg, h.ae.GraphHost.Types.ffa.mdh, h.ae.GraphHost.Types.ffb.mdi, h.ae.GraphHost.Types.ffc.mdj, h.ae.GraphHost.Types.ffd.mdk);
+    public static GraphHostHooks Empty => new GraphHostHooks(
+        FSharpFunc<FSharpOption<IViewerObject>, Unit>.FromConverter(_ => null),
+        FSharpFunc<GraphHostPointer, Unit>.FromConverter(_ => null),
+        FSharpFunc<GraphHostPointer, Unit>.FromConverter(_ => null),
+        FSharpFunc<GraphHostPointer, Unit>.FromConverter(_ => null),
+        FSharpFunc<Unit, Unit>.FromConverter(_ => null),
+        FSharpFunc<Unit, Unit>.FromConverter(_ => null));
 }

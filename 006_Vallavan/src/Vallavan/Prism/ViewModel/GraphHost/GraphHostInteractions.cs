@@ -83,13 +83,13 @@ namespace Vallavan.Prism.ViewModel.GraphHost
                         if (!isDrag)
                         {
                             GraphHostPointer pointer = clickFromMouseUp(control, e.X, e.Y);
-                            if ((object)pointer.Hit != (object)null)
+                            if ((object)pointer.ViewerObject != (object)null)
                             {
-                                effectiveHooks.OnObjectClicked.Invoke(pointer);
+                                effectiveHooks.Click.Invoke(pointer);
                             }
                             else
                             {
-                                effectiveHooks.OnEmptyClicked.Invoke(pointer);
+                                effectiveHooks.BackgroundClick.Invoke(pointer);
                             }
                         }
 
@@ -106,7 +106,7 @@ namespace Vallavan.Prism.ViewModel.GraphHost
                     h => hoverTarget.ObjectUnderMouseCursorChanged += h,
                     h => hoverTarget.ObjectUnderMouseCursorChanged -= h)
                 .Subscribe(
-                    _ => effectiveHooks.OnHoverChanged.Invoke(toOption<IViewerObject>(viewer.ObjectUnderMouseCursor)),
+                    _ => effectiveHooks.Hover.Invoke(toOption<IViewerObject>(viewer.ObjectUnderMouseCursor)),
                     cancellationToken);
 
             GraphViewer layoutStartedTarget = control.GraphViewer;
@@ -116,7 +116,7 @@ namespace Vallavan.Prism.ViewModel.GraphHost
                     h => layoutStartedTarget.LayoutStarted += h,
                     h => layoutStartedTarget.LayoutStarted -= h)
                 .Subscribe(
-                    _ => effectiveHooks.OnLayoutStarted.Invoke(null),
+                    _ => effectiveHooks.LayoutStarted.Invoke(null),
                     cancellationToken);
 
             GraphViewer layoutCompleteTarget = control.GraphViewer;
@@ -126,16 +126,16 @@ namespace Vallavan.Prism.ViewModel.GraphHost
                     h => layoutCompleteTarget.LayoutComplete += h,
                     h => layoutCompleteTarget.LayoutComplete -= h)
                 .Subscribe(
-                    _ => effectiveHooks.OnLayoutComplete.Invoke(null),
+                    _ => effectiveHooks.LayoutComplete.Invoke(null),
                     cancellationToken);
 
-            // Every right-click is reported through OnEmptyRightClicked.
+            // Every right-click is reported through RightClick.
             Observable.FromEvent<EventHandler, EventArgs>(
                     handler => (sender, e) => handler(e),
                     h => control.RightMouseUp += h,
                     h => control.RightMouseUp -= h)
                 .Subscribe(
-                    _ => effectiveHooks.OnEmptyRightClicked.Invoke(clickFromRightMouseUp(control)),
+                    _ => effectiveHooks.RightClick.Invoke(clickFromRightMouseUp(control)),
                     cancellationToken);
         }
     }

@@ -80,15 +80,51 @@ namespace Vallavan.Prism.ViewModel.GraphHost
         // InvalidCastException.
         if (drawingObject is Node)
         {
-          MsaglExtensions.restoreNodeAttr((Node)drawingObject, (NodeAttr)value);
+          global::Vallavan.Prism.Msagl.MsaglExtensions.SetAttr((Node)drawingObject, (NodeAttr)value);
           return;
         }
         if (drawingObject is Edge)
         {
-          MsaglExtensions.restoreEdgeAttr((Edge)drawingObject, (EdgeAttr)value);
+          global::Vallavan.Prism.Msagl.MsaglExtensions.SetAttr((Edge)drawingObject, (EdgeAttr)value);
           return;
         }
       }
+    }
+
+    /// <summary>
+    /// Draws the node under the cursor in the hover colour with a thicker line and returns a copy
+    /// of its attributes before the change, for restoreSavedAttr. A node drawn as a card
+    /// (nodeCards) keeps its look, and None is returned.
+    /// </summary>
+    public static FSharpOption<AttributeBase> beginNodeHover(Node node, Microsoft.Msagl.Drawing.Color color, double extraLineWidth, bool nodeCards)
+    {
+      if (nodeCards || node.Attr == null)
+      {
+        return null;
+      }
+      NodeAttr saved = node.Attr.Clone();
+      node.Attr.Color = color;
+      node.Attr.LineWidth += extraLineWidth;
+      return FSharpOption<AttributeBase>.Some(saved);
+    }
+
+    /// <summary>
+    /// Draws the edge under the cursor in the hover colour and returns a copy of its attributes
+    /// before the change.
+    /// </summary>
+    public static FSharpOption<AttributeBase> beginEdgeHover(Edge edge, Microsoft.Msagl.Drawing.Color color)
+    {
+      EdgeAttr saved = edge.Attr.Clone();
+      edge.Attr.Color = color;
+      return FSharpOption<AttributeBase>.Some(saved);
+    }
+
+    /// <summary>
+    /// The node or edge under the viewer's mouse cursor (see cursorObjectUnderMouse).
+    /// </summary>
+    public static CursorObject resolveCursor(GraphViewer viewer)
+    {
+      return cursorObjectUnderMouse(viewer, null);
     }
 
     /// <summary>
