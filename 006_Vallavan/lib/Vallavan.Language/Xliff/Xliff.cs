@@ -145,12 +145,25 @@ namespace Vallavan.Index.Xliff
 
     /// <summary>One trans-unit of an XLIFF file.</summary>
     [Serializable]
-    public sealed record XliffTranslationUnit(string Id, string Source, FSharpOption<XliffTarget> Target, FSharpList<XliffNote> Notes, FilePath File);
+    public sealed record XliffTranslationUnit(string Id, string Source, FSharpOption<XliffTarget> Target, FSharpList<XliffNote> Notes, FilePath File)
+    {
+        /// <summary>The attributes of the &lt;file&gt; element the unit stands in.</summary>
+        public XliffFileHeader Header { get; init; }
+    }
+
+    /// <summary>The attributes of an XLIFF &lt;file&gt; element: the original it translates, its
+    /// source and target languages and its data type (empty when absent).</summary>
+    [Serializable]
+    public sealed record XliffFileHeader(string Original, string SourceLanguage, string TargetLanguage, string Datatype);
 
     /// <summary>A translation unit with the module and file it was read from.</summary>
     [Serializable]
     public sealed record ContextualizedXliffTranslationUnit(
-        XliffTranslationUnit TranslationUnit, FilePath FilePath, Guid ContainerModuleId, string ContainerModuleName, bool IsExclusiveToContainerModule);
+        XliffTranslationUnit TranslationUnit, FilePath FilePath, Guid ContainerModuleId, string ContainerModuleName, bool IsExclusiveToContainerModule)
+    {
+        /// <summary>The &lt;file&gt; element the unit was read from.</summary>
+        public XliffFileHeader File => TranslationUnit.Header;
+    }
 
     /// <summary>How a translation unit was found: by its id, or by its source text.</summary>
     public enum TranslationUnitMatch { ById, BySource }
@@ -215,6 +228,7 @@ namespace Vallavan.Index.Xliff
             {
                 var target = (string)f.Attribute("target-language") ?? "";
                 if (language.Length > 0 && !string.Equals(target, language, StringComparison.OrdinalIgnoreCase)) continue;
+                var header = new XliffFileHeader((string)f.Attribute("original") ?? "", (string)f.Attribute("source-language") ?? "", target, (string)f.Attribute("datatype") ?? "");
                 foreach (var tu in f.Descendants().Where(e => e.Name.LocalName == "trans-unit"))
                 {
                     var t = tu.Elements().FirstOrDefault(e => e.Name.LocalName == "target");
@@ -226,7 +240,7 @@ namespace Vallavan.Index.Xliff
                             .Select(n => new XliffNote(Attr(n, "from"), Attr(n, "annotates"), Attr(n, "lang"),
                                 int.TryParse((string)n.Attribute("priority"), out var priority) ? FSharpValueOption<int>.NewValueSome(priority) : FSharpValueOption<int>.ValueNone,
                                 n.Value)).ToList()),
-                        FilePath.New(file));
+                        FilePath.New(file)) { Header = header };
                 }
             }
         }

@@ -149,7 +149,7 @@ namespace h.ae
     {
       internal static bool Invoke(CompilationUnitViewModel compilationUnit)
       {
-        return compilationUnit.HasParseException;
+        return compilationUnit.HasConversionException;
       }
     }
 

@@ -134,7 +134,7 @@ internal sealed class FieldModificationContent : Microsoft.FSharp.Core.FSharpFun
     Vallavan.Semantics.Link link = context.ShowInBaseObject(context.Globalize(Vallavan.Semantics.Link.NewFieldModificationLink(this.@this.fieldIdentifier)));
     // Attaches reference behaviour to the run. Left-click navigation follows the context setting,
     // and otherwise the link is used.
-    Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.myf(declarationReference, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context, nameRun, FSharpOption<Vallavan.Semantics.Link>.Some(link), null, FSharpOption<bool>.Some(context.jlf.leftClickToNavigate));
+    Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.DecorateRun(declarationReference, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context, nameRun, FSharpOption<Vallavan.Semantics.Link>.Some(link), null, FSharpOption<bool>.Some(context.jlf.leftClickToNavigate));
     // Every run in these text blocks is centred on the baseline so that names and separators line
     // up.
     nameRun.BaselineAlignment = System.Windows.BaselineAlignment.Center;
@@ -204,7 +204,7 @@ internal sealed class FieldGroupFieldsContent : Microsoft.FSharp.Core.FSharpFunc
       // Every field links to the enclosing field group, not to itself, so clicking any field shows
       // the group in the base object.
       Vallavan.Semantics.Link link = context.ShowInBaseObject(context.Globalize(Vallavan.Semantics.Link.NewFieldGroupLink(this.@this.groupIdentifier)));
-      Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.myf(declarationReference, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context, fieldRun, FSharpOption<Vallavan.Semantics.Link>.Some(link), null, FSharpOption<bool>.Some(context.jlf.leftClickToNavigate));
+      Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.DecorateRun(declarationReference, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context, fieldRun, FSharpOption<Vallavan.Semantics.Link>.Some(link), null, FSharpOption<bool>.Some(context.jlf.leftClickToNavigate));
       fieldRun.BaselineAlignment = System.Windows.BaselineAlignment.Center;
       container.textBlock.Inlines.Add(fieldRun);
       // The tail is advanced only after the body, so the last element is processed before the loop
@@ -285,7 +285,7 @@ internal sealed class FieldGroupModificationContent : Microsoft.FSharp.Core.FSha
     Vallavan.Prism.ViewModel.ObjectContextViewModel context = this.@this.context;
     Vallavan.Semantics.DeclarationReference groupReference = Vallavan.Semantics.SemanticAnalysis.resolveIdentifier(context.jkz, this.@this.fieldGroupIdentifier, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context.Symbols);
     Vallavan.Semantics.Link groupLink = context.ShowInBaseObject(context.Globalize(Vallavan.Semantics.Link.NewFieldGroupLink(this.@this.fieldGroupIdentifier)));
-    Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.myf(groupReference, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context, groupRun, FSharpOption<Vallavan.Semantics.Link>.Some(groupLink), null, FSharpOption<bool>.Some(context.jlf.leftClickToNavigate));
+    Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.DecorateRun(groupReference, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context, groupRun, FSharpOption<Vallavan.Semantics.Link>.Some(groupLink), null, FSharpOption<bool>.Some(context.jlf.leftClickToNavigate));
     groupRun.BaselineAlignment = System.Windows.BaselineAlignment.Center;
     container.textBlock.Inlines.Add(groupRun);
     bool isFirst = true;
@@ -313,7 +313,7 @@ internal sealed class FieldGroupModificationContent : Microsoft.FSharp.Core.FSha
       Vallavan.Semantics.DeclarationReference fieldReference = Vallavan.Semantics.SemanticAnalysis.resolveIdentifier(context.jkz, fieldId, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context.Symbols);
       System.Windows.Documents.Run fieldRun = new System.Windows.Documents.Run(fieldId.Name);
       Vallavan.Semantics.Link fieldLink = context.ShowInBaseObject(context.Globalize(Vallavan.Semantics.Link.NewFieldGroupModificationLink(this.@this.fieldGroupIdentifier)));
-      Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.myf(fieldReference, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context, fieldRun, FSharpOption<Vallavan.Semantics.Link>.Some(fieldLink), null, FSharpOption<bool>.Some(context.jlf.leftClickToNavigate));
+      Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.DecorateRun(fieldReference, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context, fieldRun, FSharpOption<Vallavan.Semantics.Link>.Some(fieldLink), null, FSharpOption<bool>.Some(context.jlf.leftClickToNavigate));
       fieldRun.BaselineAlignment = System.Windows.BaselineAlignment.Center;
       container.textBlock.Inlines.Add(fieldRun);
       remaining = tail;
@@ -350,7 +350,7 @@ internal sealed class KeyFieldsContent : Microsoft.FSharp.Core.FSharpFunc<Micros
       Vallavan.Prism.ViewModel.ObjectContextViewModel context = this.@this.context;
       Vallavan.Semantics.DeclarationReference declarationReference = Vallavan.Semantics.SemanticAnalysis.resolveIdentifier(context.jkz, fieldId, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context.Symbols);
       Vallavan.Semantics.Link link = context.ShowInBaseObject(context.Globalize(Vallavan.Semantics.Link.NewKeyLink(this.@this.keyIdentifier)));
-      Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.myf(declarationReference, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context, fieldRun, FSharpOption<Vallavan.Semantics.Link>.Some(link), null, FSharpOption<bool>.Some(context.jlf.leftClickToNavigate));
+      Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.DecorateRun(declarationReference, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context, fieldRun, FSharpOption<Vallavan.Semantics.Link>.Some(link), null, FSharpOption<bool>.Some(context.jlf.leftClickToNavigate));
       fieldRun.BaselineAlignment = System.Windows.BaselineAlignment.Center;
       container.textBlock.Inlines.Add(fieldRun);
       // fields.Length walks the whole F# list on every pass, so this comparison costs time

@@ -259,5 +259,26 @@ internal static partial class Container
     {
         public Vallavan.Prism.ViewModel.ObjectElementViewModel @this;
     internal dta(Vallavan.Prism.ViewModel.ObjectElementViewModel @this) { this.@this = @this; }
+
+        /// <summary>
+        /// Copies the element's hashed translation key (the key with its context) to the
+        /// clipboard, like dsy does with the plain key; with no key a warning notice is shown.
+        /// </summary>
+        public override Microsoft.FSharp.Core.Unit Invoke(e parameter)
+        {
+            string value = @this.CreatePathKey(true, true);
+            Vallavan.Prism.ViewModel.ObjectContextViewModel context = @this.context;
+            Vallavan.Prism.Mvvm.ViewModels.Notification.NotificationCollectionViewModel notifications = Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context.Notifications;
+            if (value == null)
+            {
+                Vallavan.Prism.ViewModel.NotificationRequestBuilder notification = Vallavan.Prism.ViewModel.NotificationRequestBuilderModule.notification;
+                Vallavan.Prism.ViewModel.NotificationRequest request = notification.message(notification.title(notification.warning(null), "Translation key not found"), "No translation key found for node.");
+                _ = Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.Notify(notifications, request);
+                return null;
+            }
+            System.Windows.Clipboard.SetText(value);
+            _ = Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.CopiedToClipboard(notifications, Microsoft.FSharp.Core.FSharpOption<string>.Some("Translation key copied to clipboard: " + value), null);
+            return null;
+        }
     }
 }

@@ -172,7 +172,7 @@ namespace h.ae
 		internal sealed class dwc : FSharpFunc<Unit, FSharpOption<VersionConstraint>>
 		{
 			[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-			public UsedByDependencyViewModel @this;
+			public InboundModuleDependencyViewModel @this;
 
 			public Guid targetId;
 
@@ -255,7 +255,18 @@ namespace h.ae
 			{
 				// Resolution happens without a surrounding context; ValueNone here makes every
 				// dependent lookup below report its empty result.
-				return @this.context.Symbols.TryContextFreeObjectSymbol(@this.qualifiableObjectRef);
+				// A reference with its module is looked up from that module; one without is looked
+				// up anywhere, the first match counting.
+				var qoref = @this.qualifiableObjectRef;
+				if (qoref.Module.IsSome)
+				{
+					return @this.context.Symbols.TryContextFreeObjectSymbol(new QualifiedObjectReference(qoref.Module.Value, qoref.Object));
+				}
+				foreach (int symbol in @this.context.Symbols.Lookup(qoref.Object))
+				{
+					return FSharpValueOption<int>.NewValueSome(symbol);
+				}
+				return FSharpValueOption<int>.ValueNone;
 			}
 		}
 
@@ -431,7 +442,7 @@ namespace h.ae
 
 				// The base object reference comes straight from the node and may itself be None
 				// for objects without a base.
-				return node.Value.BaseObjectReference;
+				return node.Value.Extends;
 			}
 		}
 

@@ -74,7 +74,7 @@ namespace h.ae
 
         public static Unit ApplyExpansion(Vallavan.Prism.ViewModel.ExploreOutlineViewModel @this, Vallavan.Prism.ViewModel.ExpansionCommand command)
         {
-            @this.SetExpansion(command);
+            @this.Forest.ChangeExpansionState(command);
 
             return null;
         }
@@ -126,7 +126,7 @@ namespace h.ae
                     // Sorting runs only after every lookup has finished, so the list holds all
                     // extension objects; ordering is bottom-up by the module each one came from,
                     // per the symbol index's topological order.
-                    var definedIn = SeqModule.ToList(SeqModule.SortBy(FuncConvert.FromFunc((ExtensionObjectMetadata listing) => MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.jku).Context.Symbols.TopologicalSortOrder(listing.jkp.ModuleId, TopologicalDirection.BottomUp)), metadata));
+                    var definedIn = SeqModule.ToList(SeqModule.SortBy(FuncConvert.FromFunc((ExtensionObjectMetadata listing) => MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.jku).Context.Symbols.TopologicalSortOrder(listing.IndexNode.ModuleId, TopologicalDirection.BottomUp)), metadata));
 
                     var result = new ObjectContextViewModel(@this.jku, @this.jkv, @this.jkw, @this.jkx, @this.jky, @this.jkz, definedIn, @this.jlb, @this.jlc, @this.jld, @this.jle, @this.jlf, @this.jlg);
 

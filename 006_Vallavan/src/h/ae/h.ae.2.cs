@@ -49,7 +49,7 @@ namespace h.ae {
           global::Vallavan.Prism.Mvvm.ViewModels.Pages.PageNavigationItemViewModel pageNavigationItem = null;
           // If the workspace has no page of this kind, the status change is dropped and nothing
           // else is updated.
-          if (this.@this.Pages.TryFindPageByKind(global::Vallavan.Prism.Mvvm.ViewModels.Pages.PrismPageKind.Ws__sql, out pageNavigationItem)) {
+          if (this.@this.Pages.TryFindPageByKind(global::Vallavan.Prism.Mvvm.ViewModels.Pages.PrismPageKind.Ws__sql) is { } foundPage && (pageNavigationItem = foundPage.Value) != null) {
             global::Vallavan.Prism.Mvvm.ViewModels.Pages.PageActivityStatus activityStatus;
             // The status is read as its underlying integer less one, so cases 0 and 1 are raw
             // values 1 and 2 (both Busy), case 2 is raw 3 (Success) and case 3 is raw 4 (Failure).
@@ -164,7 +164,7 @@ namespace h.ae {
         if (global::System.String.Equals(e.PropertyName, "IsRunning") || global::System.String.Equals(e.PropertyName, "IsChangingState")) {
           global::Vallavan.Prism.Mvvm.ViewModels.Pages.PageNavigationItemViewModel pageNavigationItem = null;
           // If there is no server page, both flags are left unread and no badge is touched.
-          if (this.@this.Pages.TryFindPageByKind(global::Vallavan.Prism.Mvvm.ViewModels.Pages.PrismPageKind.Ws__mcp_server, out pageNavigationItem)) {
+          if (this.@this.Pages.TryFindPageByKind(global::Vallavan.Prism.Mvvm.ViewModels.Pages.PrismPageKind.Ws__mcp_server) is { } foundPage && (pageNavigationItem = foundPage.Value) != null) {
             bool isRunning = this.@this.mcpHostServiceViewModel.IsRunning;
             bool isChangingState = this.@this.mcpHostServiceViewModel.IsChangingState;
             // Running while still changing state shows Failure, running and settled shows Success,

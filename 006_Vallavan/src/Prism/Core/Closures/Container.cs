@@ -605,7 +605,7 @@ namespace Prism.Core.Closures
                 // a WPF view and may only be touched on its thread. The disposables are registered
                 // in this order and the clear step is added last, so the service is cleared only
                 // after usages, usings and the outline explorer have been released.
-                return Cleanup.Dispose.AdHoc(FSharpOption<SynchronizationContext>.Some(UIThreadSynchronizationContext.Current))
+                return global::Vallavan.Basis.Cleanup.Dispose.AdHoc(FSharpOption<SynchronizationContext>.Some(UIThreadSynchronizationContext.Current))
                     .AddDisposable(@_.context.disposables)
                     .AddDisposable(@_.objectUsages)
                     .AddDisposable(@_.objectUsings)
@@ -619,6 +619,22 @@ namespace Prism.Core.Closures
         internal sealed partial class ClearService : FSharpFunc<Unit, Unit>
         {
             public ObjectViewModel @_;
+
+            internal ClearService(ObjectViewModel @_)
+            {
+                this.@_ = @_;
+            }
+
+            public override Unit Invoke(Unit unitVar0)
+            {
+                // The workspace service forgets the code line marks registered for the object whose
+                // view goes; a workspace already collected has nothing to clear.
+                if (@_.context.jku.TryGetTarget(out WorkspaceViewModel workspace))
+                {
+                    workspace.Context.ClearCodeLineMarkRegistrations(FSharpOption<int>.Some(@_.context.jkw));
+                }
+                return null;
+            }
         }
     }
 }

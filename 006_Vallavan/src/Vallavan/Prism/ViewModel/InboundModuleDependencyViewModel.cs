@@ -11,6 +11,9 @@ public sealed class InboundModuleDependencyViewModel : CommonModuleDependencyVie
   internal bool isDeciding;
   internal Vallavan.Workspace.ModuleSource source;
 
+  /// <summary>The module that declares this dependency (the one that uses the module shown).</summary>
+  internal WorkspaceModuleViewModel moduleAgent;
+
   public string Version { get => version; set => Set(ref version, value, nameof(Version)); }
 
   /// <summary>The version the dependent module asks for.</summary>
