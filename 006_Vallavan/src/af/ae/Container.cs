@@ -2603,11 +2603,11 @@ namespace af.ae
                 Vallavan.FileSystem.FilePath physicalPath =
                     tempParent.Combine(new string[] { relativePath });
 
-                var result = new Vallavan.Prism.Mvvm.ViewModels.PackageCache.PackageCachePathSettingViewModel();
+                var result = new Vallavan.Prism.ViewModel.PackageCachePathSettingViewModel();
 
-                result.RelativePath = relativePath;
-                result.PhysicalPath = physicalPath.Name;
-                result.Kind = kind;
+                result.relativePath = relativePath;
+                result.physicalPath = physicalPath.Name;
+                result.kind = kind;
 
                 obj = result;
             }

@@ -265,7 +265,7 @@ internal static partial class Container {
             global::Vallavan.Prism.Mvvm.ViewModels.Tree.ObservableTreeNode typeGroup;
             global::Vallavan.Prism.Mvvm.ViewModels.Tree.ObservableTreeNode node = new global::Vallavan.Prism.Mvvm.ViewModels.Tree.ObservableTreeNode();
             global::Vallavan.Prism.ViewModel.ObjectReferenceViewModel firstObject = global::Microsoft.FSharp.Collections.SeqModule.Head<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel>(usages).Object;
-            node.Data = new global::Vallavan.Prism.Mvvm.ViewModels.Al.Object.DependencyTypeGroupViewModel(objectType, global::Vallavan.Syntax.Typex_ObjectReference.__n6e3fa2f8a64381d34ef9bdc9(firstObject.qualifiableObjectRef.Object), 0);
+            node.Data = new global::Vallavan.Prism.Mvvm.ViewModels.Al.Object.DependencyTypeGroupViewModel(objectType, global::Vallavan.Syntax.ObjectTypeExtensions.Keyword(firstObject.qualifiableObjectRef.Object.Type), 0);
             typeGroup = node;
             // Inside a type group, usages are sorted by object Id and then by name. Name only
             // breaks ties between equal Ids.

@@ -74,7 +74,7 @@ namespace h.ae
 
         public static Unit ApplyExpansion(Vallavan.Prism.ViewModel.ExploreOutlineViewModel @this, Vallavan.Prism.ViewModel.ExpansionCommand command)
         {
-            @this.Forest.ChangeExpansionState(command);
+            @this.ChangeExpansionStateCommand.Execute(command);
 
             return null;
         }

@@ -54,14 +54,14 @@ internal static partial class Container
                     {
                         // A type definition without an object reference is rejected, because
                         // everything below reads oref.
-                        var patternInput = Vallavan.Syntax.Extensions.__n4513c889cf724ffe3b16df8f(tydef);
+                        var patternInput = Vallavan.Syntax.Extensions.TryGetContextFreeReference(tydef);
                         if (patternInput.Tag == 0)
                         {
                             throw new Exception("Expected typedef to contain object reference");
                         }
 
                         oref=patternInput.Value;
-                        this.declRef = SemanticAnalysis.__n20374748015d851eadf4dd38(this.@this.context.jkz, oref, MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.jku).Context.Symbols);
+                        this.declRef = SemanticAnalysis.ResolveObjectReference(this.@this.context.jkz, oref, MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.jku).Context.Symbols);
                         // A resolvable reference is rendered as one UI container, and the sequence
                         // ends through state 1. An unresolvable one is shown as the raw name, then
                         // a space, the namespace path and a linked name.
@@ -110,7 +110,7 @@ internal static partial class Container
                             // text. omitModuleDetails picks the format that leaves out the module
                             // as well as the type.
                             var textContainer = objectReference.ReferenceContainer(FSharpOption<Link>.Some(this.@this.ownerLink), null);
-                            textContainer.Append(typeName);
+                            foreach (TextContent typeNameText in typeName) textContainer.Append(typeNameText);
 
                             var runQuote = new Run();
                             Vallavan.Prism.Typex_UI_Skin.ogh(runQuote, Skin.Code.Run.SingleSpace);
@@ -119,7 +119,7 @@ internal static partial class Container
                             var objectReferenceFormat  = omitModuleDetails
                                                              ? objectRefFormatSansTypeAndModule
                                                              : objectRefFormatSansType;
-                            textContainer.Append(objectReference.ReferenceTextContents(FSharpOption<ObjectReferenceFormat>.Some(objectReferenceFormat), null));
+                            foreach (TextContent referenceText in objectReference.ReferenceTextContents(FSharpOption<ObjectReferenceFormat>.Some(objectReferenceFormat), null)) textContainer.Append(referenceText);
                             pc=1;
                             this.current = (TextContent.NewUI((textContainer.textBlock)));
                             return 1;
@@ -190,7 +190,7 @@ internal static partial class Container
                     {
                         pc=6;
                         var runQuote = new Run(".");
-                        Vallavan.Prism.Typex_UI_Skin.ogh(runQuote, Skin.Type.TextElement.Separator);
+                        Vallavan.Prism.Typex_UI_Skin.ogh(runQuote, Skin.Type.TextElement.Punctuation);
                         this.current = (TextContent.NewInline(runQuote));
                         return 1;
                     }
@@ -342,7 +342,7 @@ internal static partial class Container
                 Identifier identifier = chunk.Identifiers[chunk.Identifiers.Length - 1];
                 // The node's context is read without a check, so it has to be present for .NET
                 // type definitions.
-                var declRef = SemanticAnalysis.__nb820520e7c54e94cf88f173c((tydefNode.Context.Value), (identifier), (MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.jku).Context.Symbols));
+                var declRef = SemanticAnalysis.resolveIdentifier((tydefNode.Context.Value), (identifier), (MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.jku).Context.Symbols));
                 return new ehx(this.@this, chunk, identifier, declRef, default(QualifiedName), null, 0, null);
             }
             return SeqModule.Empty<TextContent>();
@@ -380,7 +380,7 @@ internal static partial class Container
                     {
                         pc=1;
                         var runQuote = new Run("dotnet");
-                        Vallavan.Prism.Typex_UI_Skin.ogh(runQuote, Skin.Type.TextElement.Keyword);
+                        Vallavan.Prism.Typex_UI_Skin.ogh(runQuote, CodeKind.Keyword);
                         this.current = (TextContent.NewInline(runQuote));
                         return 1;
                     }
@@ -472,7 +472,7 @@ internal static partial class Container
                     {
                         pc=5;
                         var runQuote = new Run(".");
-                        Vallavan.Prism.Typex_UI_Skin.ogh(runQuote, Skin.Type.TextElement.Separator);
+                        Vallavan.Prism.Typex_UI_Skin.ogh(runQuote, Skin.Type.TextElement.Punctuation);
                         this.current = (TextContent.NewInline(runQuote));
                         return 1;
                     }
@@ -505,7 +505,7 @@ internal static partial class Container
                         var reference = new DeclarationReferenceUI(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.jku).Context, declRef, null);
                         // The unqualified identifier is styled as a type name whatever format is
                         // chosen. Left-click navigation here follows the context's settings.
-                        var run = new Run(Vallavan.Syntax.Extensions.__n0c7bdf5df355abbfa6547603(unqualifiedId));
+                        var run = new Run(Vallavan.Syntax.Extensions.ToSource(unqualifiedId));
                         Vallavan.Prism.Typex_UI_Skin.ogh(run, CodeKind.TypeName);
                         var ownerLink = this.@this.context.ShowInBaseObject((this.@this.context.Globalize(this.@this.ownerLink)));
                         reference.Adorn(run, FSharpOption<Link>.Some(ownerLink), FSharpOption<bool>.Some(this.@this.context.jlf.leftClickToNavigate));
