@@ -87,9 +87,8 @@ internal static partial class Container
       if (pageControl != null)
       { Vallavan.Index.Symbol.IPageControlSymbolNode<Vallavan.Index.Symbol.SymbolContext> value =
           pageControl.Value;
-        link = FSharpOption<Vallavan.Semantics.Link>.Some(Vallavan.Semantics.Typex_SymbolNodes_Link.__n6afd9c6dff4f452377beeea7<Vallavan.Index.Symbol.SymbolContext>(value,
-          null).Globalize(objectSym, @this.context.Symbols,
-          null, null, null));
+        link = FSharpOption<Vallavan.Semantics.Link>.Some(Vallavan.Semantics.Link.NewPageControlLink(value.Identifier,
+          FSharpValueOption<Vallavan.Syntax.Identifier>.ValueNone).Globalize(objectSym, @this.context.Symbols));
       }
       else
       { link = null; }
@@ -99,8 +98,7 @@ internal static partial class Container
         if (pageAction != null)
         { Vallavan.Index.Symbol.IPageActionSymbolNode<Vallavan.Index.Symbol.SymbolContext> value2 =
             pageAction.Value;
-          link = FSharpOption<Vallavan.Semantics.Link>.Some(Vallavan.Semantics.Link.NewPageActionLink(value2.Identifier).Globalize(objectSym, @this.context.Symbols,
-            null, null, null));
+          link = FSharpOption<Vallavan.Semantics.Link>.Some(Vallavan.Semantics.Link.NewPageActionLink(value2.Identifier).Globalize(objectSym, @this.context.Symbols));
         }
       }
       // Fallback: when no element matched the name, the navigation goes to the object as a whole.
