@@ -76,10 +76,15 @@ namespace h.ae
 
             public IEnumerator<WorkspaceModuleViewModel> GetEnumerator()
             {
-                foreach (KeyValuePair<Guid, ResolvedModule> pair in @this.workspaceService.Symbols.ResolvedModules)
+                // The workspace's required modules that were resolved, as its discovery holds them.
+                foreach (KeyValuePair<ModuleRef, RequiredModuleStatus> required in @this.workspaceService.Workspace.Discovery.Modules)
                 {
-                    Guid moduleId = pair.Key;
-                    ResolvedModule resolved = pair.Value;
+                    if (required.Value.Resolution.IsNone)
+                    {
+                        continue;
+                    }
+                    ResolvedModule resolved = required.Value.Resolution.Value;
+                    Guid moduleId = resolved.Module.Id;
 
                     DiscoveredModuleViewModel selectedDiscovery = null;
                     FSharpOption<WorkspaceDiscovery> discovery = resolved.Discovery;
@@ -97,10 +102,15 @@ namespace h.ae
 
                     // The package cache provider is optional; None means the module has no cached
                     // package files.
-                    FSharpOption<IFileProvider> fileProvider =
-                        @this.workspaceService.Symbols.PackageCacheFileProviders.TryGetValue(moduleId, out IFileProvider provider)
-                            ? FSharpOption<IFileProvider>.Some(provider)
-                            : FSharpOption<IFileProvider>.None;
+                    FSharpOption<IFileProvider> fileProvider = null;
+                    foreach (IWorkspaceModule loaded in @this.workspaceService.Workspace.Modules)
+                    {
+                        if (loaded.Id == moduleId && loaded.Cache != null)
+                        {
+                            fileProvider = FSharpOption<IFileProvider>.Some(loaded.Cache.Value.FileProvider);
+                            break;
+                        }
+                    }
 
                     var viewModel = new WorkspaceModuleViewModel(@this.workspaceService, moduleId, fileProvider, @this.workspace, selectedDiscovery);
 
