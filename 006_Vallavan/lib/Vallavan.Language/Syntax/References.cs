@@ -140,6 +140,8 @@ namespace Vallavan.Syntax
 
         /// <summary>"Table Customer" or "Codeunit 80": the type and the reference as AL writes them.</summary>
         public string Format => Typex_ObjectType.ObjectTypeToAlStringHack(Type) + " " + Reference.Format;
+        public FSharpValueOption<int> Id => Reference.ReferenceId();
+        public FSharpValueOption<QualifiedName> QualifiedName => ReferenceExtensions.TryQualifiedName(Reference);
 
         /// <summary>The referenced name (or id) as an identifier.</summary>
         public Identifier Display() =>
@@ -162,5 +164,9 @@ namespace Vallavan.Syntax
     public interface IFormattableObjectReference
     {
         string Format { get; }
+        /// <summary>The object's id, when it is known.</summary>
+        FSharpValueOption<int> Id { get; }
+        /// <summary>The object's (qualified) name, when it is known.</summary>
+        FSharpValueOption<QualifiedName> QualifiedName { get; }
     }
 }

@@ -166,7 +166,8 @@ namespace Vallavan.Index.Xliff
 
         public WorkspaceLanguageTranslationIndexAgent(WorkspaceSymbolIndex symbols) { this.symbols = symbols; }
 
-        static string Key(object mapping) => mapping?.ToString()?.ToLowerInvariant() ?? "";
+        // The app hands in a LanguageToLanguage pair: its target language is the one the XLIFF files are read for.
+        static string Key(object mapping) => (mapping is Vallavan.Basis.LanguageToLanguage pair ? pair.Target.ToString() : mapping?.ToString())?.ToLowerInvariant() ?? "";
 
         /// <summary>Reads the XLIFF files of the object's module whose target language is the
         /// mapping's, and keeps their units for the object.</summary>

@@ -71,6 +71,15 @@ public static class Typex_String
     }
 
     /// <summary>
+    /// A text as one line of the object page shows it (a text constant's or a property's value): its
+    /// line breaks as ⮒, so a value written over several lines stays on one.
+    /// </summary>
+    public static string ToDisplayText(string text) => (text ?? "").ReplaceLineEndings("⮒");
+
+    /// <summary>The name the property view compiled against for <see cref="ToDisplayText"/>.</summary>
+    public static string __nc7398d0ccd3d94c4c8fd492c(string text) => ToDisplayText(text);
+
+    /// <summary>
     /// The text in quotes (<paramref name="quote"/>, else a double quote) when the quoting asks for
     /// them, a quote inside it doubled as AL writes it; WhenRequired quotes a text that is not a plain
     /// name (letters, digits and underscores, not starting with a digit).

@@ -826,7 +826,7 @@ public static partial class LabelFormatter
             sourceCell.TextDecorations = System.Windows.TextDecorations.Strikethrough;
         }
 
-        sourceCell.Inlines.AddRange(unstyledTextRuns.Invoke(tu.TranslationUnit.Source.Text));
+        sourceCell.Inlines.AddRange(unstyledTextRuns.Invoke(tu.TranslationUnit.Source));
         sourceCell.TextWrapping = TextWrapping.Wrap;
         tooltip_addCell(tooltip, sourceCell, row.contents, 3);
 
@@ -898,7 +898,7 @@ public static partial class LabelFormatter
 
         if (isTranslated || options.Translations.Length > 0)
         {
-            TextBlock translationsIcon = createIcon("\uF4F2 ");
+            Run translationsIcon = createIcon("\uF4F2 ");
             if (isTranslated)
             {
                 translationsIcon.Foreground = Vallavan.Prism.SkinResources.lookupAs<SolidColorBrush>("SystemFillColorSuccessBrush");
@@ -965,11 +965,11 @@ public static partial class LabelFormatter
         });
 
         options.Workspace.ManageCurrentObjectResource(
-            Typex_Wpf.mouseLeftClicks(labelTextBlock)
+            Typex_Wpf.ooz(labelTextBlock)
                 .Subscribe((Action<MouseButtonEventArgs>)delegate (MouseButtonEventArgs _arg1) { System.Windows.Clipboard.SetText(textToShow); }));
 
         options.Workspace.ManageCurrentObjectResource(
-            Typex_Wpf.mouseDoubleClicks(labelTextBlock)
+            Typex_Wpf.opa(labelTextBlock)
                 .Subscribe((Action<MouseButtonEventArgs>)delegate (MouseButtonEventArgs _arg2) { FSharpAsync.StartImmediate(
                 Shell.openTemporaryTextFileAsync(LanguageTranslation.printTranslations(options.Workspace.Symbols,
                 options.TranslationId, sourceText, FSharpOption<string>.Some(textToShow), options.Translations, true)), null); }));

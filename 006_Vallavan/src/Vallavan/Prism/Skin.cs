@@ -639,11 +639,11 @@ public static class Skin
         /// <summary>
         /// The values are explicit and not contiguous. Punctuation 1, OptionLiteral 2, TypeName 3,
         /// Bracket 4, ModuleLabel 6, Attribute 9, UntranslatedTextLiteral 10, TranslatedTextLiteral
-        /// 11. The values 0, 5, 7 and 8 have no name, so default(TextElement) is 0 and matches no
+        /// 11, LineBreak 12. The values 0, 5, 7 and 8 have no name, so default(TextElement) is 0 and matches no
         /// member. Adding a member without an explicit value takes the next number after the one
         /// before it. For example, a member placed after Bracket would become 5.
         /// </summary>
-        public enum TextElement : byte { Punctuation = 1, OptionLiteral, TypeName, Bracket, ModuleLabel = 6, Attribute = 9, UntranslatedTextLiteral, TranslatedTextLiteral, }
+        public enum TextElement : byte { Punctuation = 1, OptionLiteral, TypeName, Bracket, ModuleLabel = 6, Attribute = 9, UntranslatedTextLiteral, TranslatedTextLiteral, LineBreak, }
     }
 
     #endregion

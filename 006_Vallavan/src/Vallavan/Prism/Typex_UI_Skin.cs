@@ -108,6 +108,7 @@ namespace Vallavan.Prism
                 case Skin.Type.TextElement.Bracket: @this.Style = LookupStyle("TypeBracketTextElementStyle"); return;
                 case Skin.Type.TextElement.UntranslatedTextLiteral: @this.Style = LookupStyle("TypeUntranslatedTextLiteralTextElementStyle"); return;
                 case Skin.Type.TextElement.TranslatedTextLiteral: @this.Style = LookupStyle("TypeTranslatedTextLiteralTextElementStyle"); return;
+                case Skin.Type.TextElement.LineBreak: @this.Style = LookupStyle("TypeLineBreakTextElementStyle"); return;
                 default: throw new ArgumentOutOfRangeException(nameof(key));
             }
         }

@@ -37,7 +37,7 @@ public sealed class CodeFragmentViewModel : WindowViewModel
                 // Localize may throw for a link that cannot be resolved; the catch keeps the title
                 // getter from failing the window binding and shows a fixed title instead.
                 var localized = link.Localize;
-                return localized.Group + " " + localized.Name;
+                return localized.Kind + " " + localized.Name;
             }
             catch
             {
@@ -72,7 +72,7 @@ public sealed class CodeFragmentViewModel : WindowViewModel
         if (vm.LineNo is not int lineNo) return;
 
         var link = this.link.WithCodeLineLink(lineNo);
-        context.Navigator.GoTo(new IncrementalLinkNavigationOptions(link));
+        context.Navigator.GoTo(new LinkNavigationOptions(link, null, null));
     });
 
 

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
-using TextContent = global::TextContent;
+using TextContent = global::Vallavan.Prism.ViewModel.TextContent;
 using Identifier = global::Vallavan.Syntax.Identifier;
 using IFormattableObjectReference = global::Vallavan.Syntax.IFormattableObjectReference;
 using ObjectGraphNode = global::Vallavan.Index.ObjectGraphNode;
@@ -37,15 +37,7 @@ public static class ObjectReferenceFormatter
             yield return TextContent.Run($"{id.Item.ToString(null, System.Globalization.CultureInfo.InvariantCulture)} ", global::Vallavan.Services.WorkspaceQuery.CodeKind.Number, accent);
         }
 
-        FSharpValueOption<QualifiedName> qname = formattable.QualifiedName;
-        if (qname.Tag == 1)
-        {
-            foreach (TextContent item in mvw(symbols, qualifiedNameFormat, node, accent, qname, null))
-            {
-                yield return item;
-            }
-        }
-
+        // The qualifier and member runs come from mvx, which gives them only when there is a qualified name.
         foreach (TextContent item in SeqModule.Delay<TextContent>(FSharpFunc<Unit, IEnumerable<TextContent>>.FromConverter(_ => mvx(symbols, qualifiedNameFormat, node, formattable, accent, null))))
         {
             yield return item;

@@ -14,4 +14,16 @@ public sealed class PackageHolderDetailViewModel
     internal string label;
 
     internal string value;
+
+    public PackageHolderDetailViewModel(string label, string value)
+    {
+        this.label = label;
+        this.value = value;
+    }
+
+    /// <summary>The row's label, e.g. "PID".</summary>
+    public string Key => label;
+
+    /// <summary>The row's value, e.g. "4242".</summary>
+    public string Value => value;
 }

@@ -67,7 +67,7 @@ namespace Vallavan.Prism.ViewModel
     {
         /// <summary>The event subscriber generator runs for a procedure that publishes an event.</summary>
         public static FSharpFunc<T, bool> CanOpenEventSubscriberSourceGenerator<T>(ProcedureViewModel procedure) =>
-            new h.ae.Container.edr<T> { @this = procedure };
+            new h.ae.Container.edr<T>(procedure);
     }
 
     public sealed partial class ProcedureOverloadSetViewModel

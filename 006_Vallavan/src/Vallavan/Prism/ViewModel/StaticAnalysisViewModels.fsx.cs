@@ -99,7 +99,7 @@ t);
 this.workspace.ManageCurrentObjectResource(this);
 var completion = Typex_Map_OperationsViewModel.StartOperation(
 this.workspace.Operations,
-FSharpFunc<Operation, FSharpAsync<Unit>>.FromConverter(_ => writeInsightsAsync),
+FSharpFunc<OperationViewModel, FSharpAsync<Unit>>.FromConverter(_ => writeInsightsAsync),
 this.logger,
 null,
 FSharpOption<CancellationTokenSource>.Some(this.cancellationTokenSource),
@@ -183,7 +183,7 @@ FSharpFunc<FSharpOption<DeclarationReference>, FSharpAsync<object>>.FromConverte
 var t3 = t2;
 // Application declarations show their header kind; anything else, including no reference, falls
 // back to the key's kind.
-if (t3 is { Value: var x } && x is Declaration.App { Item.header.kind: var x1 })
+if (t3 is { Value: var x } && declarationKind(x) is { } x1)
 return DefaultAsyncBuilder.Return<object>(x1);
 return DefaultAsyncBuilder.Return<object>(this.Key.Kind);
 }))));
@@ -312,15 +312,15 @@ public IRelayCommand<object> ProceduralGraphCommand =>
 Command.Sync<object>(
 FSharpFunc<object, Unit>.FromConverter(_ => {
 if (this.ObjectAnalysis.tryObjectNode() is { IsValueSome: true, Value: var id })
-Typex_ProceduralFlow.ShowGraph(id);
+this.workspace.WorkspaceDialogService.ProceduralGraphWindow(id, Vallavan.License.FlowDirection.Outbound, null);
 return null;
 }),
 FSharpOption<FSharpFunc<object, bool>>.Some(this.canExecuteProceduralGraph<object>()));
 public IAsyncRelayCommand<object> ProceduralFlowCommand =>
 Command.Async<object>(
 FSharpFunc<object, FSharpAsync<Unit>>.FromConverter(_ => {
-if (this.ObjectAnalysis.tryObjectNode() is { IsValueSome: true, Value: var id })
-return Typex_ProceduralFlow.ShowFlowAsync(id);
+if (this.ObjectAnalysis.tryObjectNode() is { IsValueSome: true })
+return this.showOutboundFlowsAsync();
 // Finishes with no effect when no node id is found.
 return DefaultAsyncBuilder.Zero();
 }),

@@ -91,7 +91,7 @@ namespace Vallavan.Prism.ViewModel
                             // Only the option-value combiner is replaced; every other combiner is
                             // a unit no-op, so folding has the single side effect of registering
                             // one dependency per option value reached.
-                            typeOwner.AddValueDependency(this, new OptionValueLink(v));
+                            typeOwner.AddValueDependency(this, Link.NewOptionValueLink(v.Identifier));
                         })),
                     SuperCombiner.UnitCombiners.CodeCombiners.fOptionValues,
                     SuperCombiner.UnitCombiners.CodeCombiners.fTypeArray,
@@ -140,11 +140,14 @@ namespace Vallavan.Prism.ViewModel
             var container = new TextContentContainer();
             var run = new Run();
             // The leading empty run carries the code skin ahead of the formatted text.
-            Typex_UI_Skin.sskin(run, Skin.Code.Run.Multiple);
+            Typex_UI_Skin.ApplySkin(run, Skin.Code.Run.Body);
             container.Append(TextContent.NewInline(run));
             // Formatted content is appended after the styled run, so it follows it in the
             // resulting text block.
-            container.Append(self.generateTextContents(node));
+            foreach (var content in self.generateTextContents(node))
+            {
+                container.Append(content);
+            }
 
             return container.textBlock;
         }

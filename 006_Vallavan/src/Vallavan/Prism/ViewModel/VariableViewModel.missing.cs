@@ -297,3 +297,29 @@ namespace Vallavan.Prism.ViewModel
         }
     }
 }
+
+namespace Vallavan.Prism.ViewModel
+{
+    public sealed partial class FieldGroupViewModel
+    {
+        /// <summary>
+        /// The fields of the group, in the group's order: the object page's field rows named by the
+        /// group (a name the page has no field for is left out).
+        /// </summary>
+        public Microsoft.FSharp.Collections.FSharpList<FieldViewModel> Fields
+        {
+            get
+            {
+                var page = this.context.workspace.Value.CurrentObject;
+                var rows = page == null ? new System.Collections.Generic.List<FieldViewModel>() : System.Linq.Enumerable.ToList(page.Fields);
+                var fields = new System.Collections.Generic.List<FieldViewModel>();
+                foreach (var id in this.node.Node.Item2)
+                {
+                    var field = rows.Find(f => string.Equals(f.fieldIdentifier.Name, id.Name, System.StringComparison.OrdinalIgnoreCase));
+                    if (field != null) fields.Add(field);
+                }
+                return Microsoft.FSharp.Collections.ListModule.OfSeq(fields);
+            }
+        }
+    }
+}

@@ -18,7 +18,7 @@ using Vallavan.Workspace;
 namespace Vallavan.Prism.ViewModel;
 
 [Serializable]
-public sealed class TextSearchViewModel : Vallavan.Prism.Mvvm.ViewModels.ViewModel
+public sealed partial class TextSearchViewModel : Vallavan.Prism.Mvvm.ViewModels.ViewModel
 {
     private Serilog.ILogger logger;
     private FSharpFunc<string, FSharpFunc<Object, bool>> filterGenerator;
@@ -220,7 +220,7 @@ public sealed partial class PackageHolderViewModel
 }
 
 [Serializable]
-public sealed class BlockedPackageViewModel
+public sealed partial class BlockedPackageViewModel
 {
     internal string publisher;
     internal FSharpList<PackageHolderViewModel> holders;
@@ -288,9 +288,9 @@ public sealed class BlockingHolderViewModel
 }
 
 /// <summary>
-/// This is a tag-only union whose four cases are singletons. Equality, hashing and ordering all
-/// compare only the tag, so the order Idle &lt; Deleting &lt; Blocked &lt; Failed follows the
-/// declaration order.
+/// This is a tag-only union whose six cases are singletons. Equality, hashing and ordering all
+/// compare only the tag, so the order Idle &lt; Deleting &lt; Blocked &lt; Failed &lt;
+/// ConfirmingDelete &lt; PendingDelete follows the tags.
 /// </summary>
 [Serializable]
 [DebuggerDisplay("{__DebugDisplay(),nq}")]
@@ -313,8 +313,14 @@ public sealed class PackageDeleteState : IEquatable<PackageDeleteState>, IStruct
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     internal static readonly PackageDeleteState _unique_Failed = new PackageDeleteState(3);
 
+    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+    internal static readonly PackageDeleteState _unique_ConfirmingDelete = new PackageDeleteState(4);
+
+    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+    internal static readonly PackageDeleteState _unique_PendingDelete = new PackageDeleteState(5);
+
     /// <summary>
-    /// The tag must stay within 0 to 3. Any other value would match none of the Is* properties.
+    /// The tag must stay within 0 to 5. Any other value would match none of the Is* properties.
     /// </summary>
     internal PackageDeleteState(Int32 tag) { _tag = tag; }
 
@@ -374,6 +380,36 @@ public sealed class PackageDeleteState : IEquatable<PackageDeleteState>, IStruct
         get { return _tag == 3; }
     }
 
+    /// <summary>The user is being asked whether the package is to be deleted.</summary>
+    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+    public static PackageDeleteState ConfirmingDelete
+    {
+        [DebuggerNonUserCode]
+        get { return _unique_ConfirmingDelete; }
+    }
+
+    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+    public Boolean IsConfirmingDelete
+    {
+        [DebuggerNonUserCode]
+        get { return _tag == 4; }
+    }
+
+    /// <summary>The delete is confirmed and waits out its undo window before the wipe starts.</summary>
+    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+    public static PackageDeleteState PendingDelete
+    {
+        [DebuggerNonUserCode]
+        get { return _unique_PendingDelete; }
+    }
+
+    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+    public Boolean IsPendingDelete
+    {
+        [DebuggerNonUserCode]
+        get { return _tag == 5; }
+    }
+
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     public Int32 Tag
     {
@@ -407,7 +443,7 @@ public sealed class PackageDeleteState : IEquatable<PackageDeleteState>, IStruct
                     return 0;
                 }
 
-                // Tags run 0 to 3, so the difference is always between -3 and 3 and cannot
+                // Tags run 0 to 5, so the difference is always between -5 and 5 and cannot
                 // overflow; callers should test only the sign.
                 return _tag - _tag2;
             }
