@@ -234,7 +234,7 @@ static partial class FreeTextSearch
     internal SourcePositionMapper(string source) => this.source = source;
 
     public override int Invoke(int pos) =>
-      af.ae.FreeTextSearch.lap(source, pos);
+      FreeTextSearchModule.lineOfPosition(source, pos);
   }
 
   [global::System.Serializable]
@@ -369,7 +369,7 @@ static partial class FreeTextSearch
     }
 
     public override FSharpOption<ObservableTreeNode> Invoke(ObservableTreeNode node) =>
-      af.ae.FreeTextSearch.las(node);
+      FreeTextSearchModule.findLineNode(node);
 
     internal static readonly NodeResolver Instance = new NodeResolver();
   }
@@ -447,7 +447,7 @@ static partial class FreeTextSearch
             {
               // Each child's positions come from a nested sequence. That sequence is disposed
               // before moving to the next child.
-              positions = af.ae.FreeTextSearch.lav(children.Current).GetEnumerator();
+              positions = FreeTextSearchModule.collectHighlightLines(children.Current).GetEnumerator();
               pc = 3;
             }
             else
@@ -1128,7 +1128,7 @@ static partial class FreeTextSearch
 
     public override Unit Invoke(Unit _)
     {
-      af.ae.FreeTextSearch.law(@this, cancellationToken);
+      FreeTextSearchModule.finishSearch(@this, cancellationToken);
       return null;
     }
   }
@@ -1267,7 +1267,7 @@ static partial class FreeTextSearch
       internal OnProgressTick(FreeTextSearchViewModel @this, CancellationToken cancellationToken) { this.@this = @this; this.cancellationToken = cancellationToken; }
 
     internal void Invoke(long obj) =>
-      af.ae.FreeTextSearch.lax<long>(@this, cancellationToken, obj);
+      FreeTextSearchModule.progressTick<long>(@this, cancellationToken, obj);
   }
 
   [global::System.Serializable]
@@ -1330,7 +1330,7 @@ static partial class FreeTextSearch
       this.@this.Progress = dataflow.inner.Progress;
       // The end of a normal run goes through the same call as the OnCancel handler in
       // OnSearchCancelled.
-      af.ae.FreeTextSearch.law(this.@this, cancellationToken);
+      FreeTextSearchModule.finishSearch(this.@this, cancellationToken);
       return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
     }
   }
@@ -2025,7 +2025,7 @@ static partial class FreeTextSearch
 
     public override Unit Invoke(Unit _)
     {
-      af.ae.FreeTextSearch.lbh(this.loop, node.Children, null);
+      FreeTextSearchModule.copyNodes(this.loop, node.Children, null);
       return null;
     }
   }

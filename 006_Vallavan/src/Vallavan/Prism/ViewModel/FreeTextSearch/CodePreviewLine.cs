@@ -8,7 +8,7 @@ namespace Vallavan.Prism.ViewModel.FreeTextSearch;
 [System.Serializable]
 [Microsoft.FSharp.Core.SealedAttribute(true)]
 [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
-public sealed class CodePreviewLine
+public sealed partial class CodePreviewLine
 {
     /// <summary>
     /// number is the line number shown beside the text; isMatch and isOtherMatch are independent

@@ -47,7 +47,7 @@ public sealed partial class ModuleFtsDataViewModel : FtsDataViewModel
     internal Module details;
 
     public override ICommand NavigateCommand =>
-        Command.Sync<object>(_ => workspace.Navigator.GoTo(moduleId));
+        Command.Sync<object>(_ => workspace.SelectModule(moduleId));
 
     public override string GetClipboardLine(bool isDiagnostic)
     {
@@ -67,13 +67,13 @@ public sealed partial class ObjectFtsDataViewModel : FtsDataViewModel
     internal QualifiedObjectReference objectReference;
 
     public ObjectType Type => objectReference.Object.Type;
-    public int TypeSortOrder => objectReference.Object.Type.SortOrder;
+    public int TypeSortOrder => objectReference.Object.Type.SortOrder();
 
     public override string Name
     {
         get
         {
-            var qualifiedName = objectReference.Object.Reference.qualifiedName;
+            var qualifiedName = ReferenceExtensions.TryQualifiedName(objectReference.Object.Reference);
             // Without a qualified name there is no display name and null is returned.
             if (!qualifiedName.IsSome) return null;
             var identifiers = qualifiedName.Value.Identifiers;
@@ -115,7 +115,7 @@ public sealed class DeclarationFtsDataViewModel : FtsDataViewModel
     public override UsageForest.Key Key => key;
     public override FSharpOption<Link> Link => FSharpOption<Link>.Some(link);
 
-    public HeaderVisualStyle HeaderVisualStyle => globalDeclRef.HeaderVisualStyle;
+    public HeaderVisualStyle HeaderVisualStyle => Typex_Map_HeaderVisualStyle.toHeaderVisualStyle(globalDeclRef);
 
     public string Kind => local.Kind;
     public int LocalKey => key.LocalSortKey;
@@ -161,10 +161,10 @@ public sealed class LineFtsDataViewModel : FtsDataViewModel
     {
         if (isDiagnostic)
         {
-            var sortKey = link.LocalKey;
+            var sortKey = link.Key;
             // The detailed skipped form needs sort key, line number and skip flag all present;
             // otherwise the shorter tags below are used.
-            if (sortKey.IsSome && lineNo.IsSome && isSkipped.IsSome)
+            if (sortKey != null && lineNo.IsSome && isSkipped.IsSome)
             {
                 if (isSkipped.Value)
                     return "[Text/L#" + lineNo.Value.ToString(CultureInfo.InvariantCulture) + "@" + sortKey.Value.ToString(CultureInfo.InvariantCulture) + "↷] " + line;
@@ -278,7 +278,7 @@ public sealed class SearchScopeOption
 /// Thin pass-through over the text query so the view sees only its progress counters, candidates,
 /// completion and result stream.
 /// </summary>
-public sealed class FreeTextSearchDataflow
+public sealed partial class FreeTextSearchDataflow
 {
     internal TextQuery inner;
 

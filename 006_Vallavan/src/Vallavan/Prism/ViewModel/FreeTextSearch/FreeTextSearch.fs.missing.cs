@@ -39,3 +39,51 @@ public sealed partial class ObjectFtsDataViewModel
 
     public override FSharpOption<Link> Link => FSharpOption<Link>.Some(link);
 }
+
+public sealed partial class FreeTextSearchDataflow
+{
+    /// <summary>The search the options ask for: their pattern in the objects their scope accepts, up to their line limit.</summary>
+    public FreeTextSearchDataflow(FreeTextSearchOptions options)
+        : this(new Vallavan.Services.WorkspaceQuery.TextQuery(options.Context.Symbols, options.LinePattern, options.IsCaseSensitive, options.ObjectScope, options.MaxLineCount, options.CancellationToken, options.Logger))
+    {
+    }
+}
+
+public sealed partial class CodePreviewLine
+{
+    public CodePreviewLine(int number, string text, bool isMatch, bool isOtherMatch)
+    {
+        this.number = number;
+        this.text = text;
+        this.isMatch = isMatch;
+        this.isOtherMatch = isOtherMatch;
+    }
+
+    /// <summary>
+    /// The lines of the source around the line at <paramref name="position"/>: contextLines lines
+    /// before and after it, numbered from 1; the line itself is the match, the lines at the other
+    /// positions are the other matches.
+    /// </summary>
+    public static System.Collections.Generic.IEnumerable<CodePreviewLine> Around(string source, int position, Microsoft.FSharp.Collections.FSharpList<int> others, int contextLines)
+    {
+        source ??= "";
+        var starts = new System.Collections.Generic.List<int> { 0 };
+        for (int i = 0; i < source.Length; i++)
+            if (source[i] == '\n') starts.Add(i + 1);
+        int LineOf(int at)
+        {
+            int index = starts.BinarySearch(System.Math.Clamp(at, 0, source.Length));
+            return index >= 0 ? index : ~index - 1;
+        }
+        int match = LineOf(position);
+        var otherLines = new System.Collections.Generic.HashSet<int>(System.Linq.Enumerable.Select(others, LineOf));
+        int first = System.Math.Max(0, match - contextLines);
+        int last = System.Math.Min(starts.Count - 1, match + contextLines);
+        for (int line = first; line <= last; line++)
+        {
+            int start = starts[line];
+            int end = line + 1 < starts.Count ? starts[line + 1] : source.Length;
+            yield return new CodePreviewLine(line + 1, source.Substring(start, end - start).TrimEnd('\r', '\n'), line == match, line != match && otherLines.Contains(line));
+        }
+    }
+}

@@ -220,7 +220,7 @@ public sealed class FreeTextSearchFilterChanged: System.IEquatable<FreeTextSearc
 [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
 [System.Serializable]
 [Microsoft.FSharp.Core.Sealed]
-public sealed class FreeTextSearchFilterViewModel: ValidatingViewModel 
+public sealed partial class FreeTextSearchFilterViewModel: ValidatingViewModel 
 {
     /// <summary>
     /// FilterChanged is the public face of this field, and only the SearchExpression and

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Immutable;
 using System.Windows.Input;
 using CommunityToolkit.Mvvm.Input;
+using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Vallavan.Prism.Mvvm.Interfaces;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
@@ -58,7 +59,8 @@ namespace Vallavan.Prism.ViewModel.FreeTextSearch
         void IDisposable.Dispose() {
             usage.DisposeSync(FuncConvert.FromAction(() => {})); }
 
-        ImmutableArray<KeyBinding> IKeyBindingsProvider.KeyBindings =>
-            [];
+        /// <summary>Ctrl+1, Ctrl+2 and Ctrl+3 pick the All, Filtered and This scopes (as the scope options' tooltips say).</summary>
+        FSharpList<KeyBinding> IKeyBindingsProvider.KeyBindings =>
+            ListModule.OfSeq(new h.ae.FreeTextSearch.SearchScopeKeyBindings(this, 0, null));
     }
 }

@@ -135,14 +135,17 @@ namespace Vallavan.Prism.ViewModel.FreeTextSearch
                 ? SeqModule.ToList(FreeTextSearchModule.collectHighlightLines(objectNode.Value))
                 : FSharpList<int>.Empty;
 
-            FSharpAsync<Unit> preview = FSharpAsync.AwaitTask(
-                LoadPreviewAsync(dataViewModel, version, breadcrumb, highlightAnchors));
+            FSharpAsync<Unit> preview = new h.ae.FreeTextSearch.LoadPreview
+            {
+                @this = this, line = dataViewModel, version = version, title = breadcrumb, others = highlightAnchors,
+            }.Invoke(null);
 
             // Starts on the calling thread, so the work before the first await runs synchronously;
-            // exceptions from the load are not observed here.
+            // the load logs its own errors.
             FSharpAsync.StartImmediate(preview, null);
         }
 
+#if OTHER_VERSION // the preview read through a language server gateway (LspGateway, CodePreviewHelper stand nowhere); the built preview reads the object's source (h.ae.FreeTextSearch.LoadPreview)
         async Task LoadPreviewAsync(LineFtsDataViewModel dataViewModel, int version, string breadcrumb, FSharpList<int> highlightAnchors)
         {
             var folded = await FSharpAsync.StartAsTask(LspGateway.fileContext(dataViewModel.location), null, null);
@@ -153,6 +156,7 @@ namespace Vallavan.Prism.ViewModel.FreeTextSearch
             CodePreviewHelper.apply(previewLines, folded, highlightAnchors);
             OnPropertiesChanged(nameof(PreviewTitle), nameof(HasPreview));
         }
+#endif
 
         public bool IsSearching
         {
