@@ -1,11 +1,10 @@
-// The WPF app's own library: the free text search over the workspace's source (FreeTextSearchDataflow's
+// The free text search over the workspace's source (FreeTextSearchDataflow's
 // query), written from its callers (the search view model's closures, h/ae/FreeTextSearch.cs).
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.IO;
 using System.Linq;
-using System.Reactive.Subjects;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.FSharp.Core;
@@ -32,7 +31,7 @@ namespace Vallavan.Services.WorkspaceQuery
         readonly int maxLineCount;
         readonly CancellationToken cancellationToken;
         readonly ILogger logger;
-        readonly ReplaySubject<Link> results = new ReplaySubject<Link>();
+        readonly ReplayedResults results = new ReplayedResults();
         readonly TaskCompletionSource completion = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
         readonly List<Tuple<Link, int, string>> collected = new List<Tuple<Link, int, string>>();
         ImmutableList<int> sortedCandidates = ImmutableList<int>.Empty;
@@ -167,5 +166,53 @@ namespace Vallavan.Services.WorkspaceQuery
         public IObservable<Link> Results => this.results;
         /// <summary>The lines found so far, in the order they were found: each line's link, number (from 1) and text.</summary>
         public IReadOnlyList<Tuple<Link, int, string>> CollectedLines { get { lock (this.collected) return this.collected.ToList(); } }
+
+        /// <summary>The found links as an observable: a new observer is first handed the links found before it came.</summary>
+        sealed class ReplayedResults : IObservable<Link>
+        {
+            readonly List<Link> links = new List<Link>();
+            readonly List<IObserver<Link>> observers = new List<IObserver<Link>>();
+            Exception error;
+            bool completed;
+
+            public IDisposable Subscribe(IObserver<Link> observer)
+            {
+                Link[] earlier;
+                lock (this.links)
+                {
+                    earlier = this.links.ToArray();
+                    if (!this.completed && this.error == null) this.observers.Add(observer);
+                }
+                foreach (var link in earlier) observer.OnNext(link);
+                if (this.error != null) observer.OnError(this.error);
+                else if (this.completed) observer.OnCompleted();
+                return new Unsubscriber(this, observer);
+            }
+
+            IObserver<Link>[] Observers() { lock (this.links) return this.observers.ToArray(); }
+
+            public void OnNext(Link link)
+            {
+                lock (this.links) this.links.Add(link);
+                foreach (var observer in this.Observers()) observer.OnNext(link);
+            }
+
+            public void OnCompleted()
+            {
+                lock (this.links) this.completed = true;
+                foreach (var observer in this.Observers()) observer.OnCompleted();
+            }
+
+            public void OnError(Exception error)
+            {
+                lock (this.links) this.error = error;
+                foreach (var observer in this.Observers()) observer.OnError(error);
+            }
+
+            sealed class Unsubscriber(ReplayedResults results, IObserver<Link> observer) : IDisposable
+            {
+                public void Dispose() { lock (results.links) results.observers.Remove(observer); }
+            }
+        }
     }
 }
