@@ -36,7 +36,7 @@ public static partial class ObjectSweep {
                         }))))));
 
     /// Settles one opened object. It stops the object's clock and records the settle stage. It then
-    /// records every link error that is not marked as ignorable and shows the object's errors in the
+    /// records every link registration error and shows the object's errors in the
     /// progress dialog. Last, it hands the settled stages and the errors logged since the object
     /// opened to the entry recorder.
     static FSharpAsync<Unit> settleObjectAsync(
@@ -58,14 +58,10 @@ public static partial class ObjectSweep {
             // Settle is the time from opening to now, e.g. 1250 ms elapsed with opened at 900 ms
             // records 350 ms.
             var stages = openStages.Add(ObjectOpenStage.Settle, objectClock.Elapsed.TotalMilliseconds - opened);
-            var linkErrors = ctx.LinkDiagnostics.HasErrors
+            var linkErrors = ctx.LocalNavRegistry.HasErrors
                 ? ExtraTopLevelOperators.DefaultAsyncBuilder.For(
-                    ctx.LinkDiagnostics.errors,
+                    ctx.LocalNavRegistry.errors,
                     FSharpFunc<Exception, FSharpAsync<Unit>>.FromConverter(err => {
-                        // Ignorable registration errors are dropped and never reach the errors or
-                        // details lists.
-                        if (err is LinkRegistrationException { ignore: true })
-                            return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                         recordLinkError(ctx, symbols, link, errors, details, err);
                         return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                     }))
@@ -75,7 +71,7 @@ public static partial class ObjectSweep {
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Combine(
                 linkErrors,
                 ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter(afterLink => {
-                    var loggedErrors = loggedErrorsSince(logged);
+                    var loggedErrors = loggedErrorsSince(ctx, logged);
                     var shownErrors = ExtraTopLevelOperators.DefaultAsyncBuilder.For(
                         errors,
                         FSharpFunc<string, FSharpAsync<Unit>>.FromConverter(error => {

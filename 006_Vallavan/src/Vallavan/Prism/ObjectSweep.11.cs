@@ -105,7 +105,7 @@ namespace Vallavan.Prism
         // Rows are counted and sampled only when event counts are requested and this object opened
         // without errors. A failed object may have no list, or only a partial one, and would skew
         // the shared totals.
-        if (options.IncludeEventCounts && errors.Count == 0)
+        if (options.RowCosts && errors.Count == 0)
         {
           ListCollectionView currentObjectLines = ctx.ViewModel.CurrentObjectLines;
           FSharpOption<ListView> objectList = ObjectSweep.objectList(ctx.Window, currentObjectLines);
@@ -291,7 +291,7 @@ namespace Vallavan.Prism
     }
 
     [Serializable]
-    internal sealed class RunSweep : FSharpFunc<Unit, FSharpAsync<ObjectSweepReport>>
+    internal sealed partial class RunSweep : FSharpFunc<Unit, FSharpAsync<ObjectSweepReport>>
     {
 
       [DebuggerNonUserCode]

@@ -11,11 +11,20 @@ public static partial class ObjectSweep
 {
     internal sealed partial class blr : FSharpFunc<AsyncActivation<Microsoft.FSharp.Core.Unit>, AsyncReturn>
     {
+        public WorkspaceDialogContext ctx;
+        public FSharpAsync<Microsoft.FSharp.Core.Unit> computation;
+
+        internal blr(WorkspaceDialogContext ctx, FSharpAsync<Microsoft.FSharp.Core.Unit> computation)
+        {
+            this.ctx = ctx;
+            this.computation = computation;
+        }
+
         public override AsyncReturn Invoke(AsyncActivation<Microsoft.FSharp.Core.Unit> ctxt)
         {
             // The workflow for the user-chosen file is wrapped in a handler as well, so its
             // failures are caught in the same way.
-            return AsyncPrimitives.TryWith(ctxt, computation, new blq(ctx));
+            return AsyncPrimitives.TryWith(ctxt, computation, new bmc(ctx));
         }
     }
 
@@ -287,7 +296,7 @@ public static partial class ObjectSweep
         {
             // Each failure is logged before the dialog is shown, so the log entry exists even if
             // showing the dialog fails.
-            ctx.jqx.LogError(ex, "Object Sweep failed");
+            ctx.jqx.Error(ex, "Object Sweep failed");
             // Bind first to the computation returned by orr, then show the dialog in bmk; the
             // dialog call runs only after that computation has completed.
             var switchComputation = Typex_Threading.orr();
@@ -364,17 +373,8 @@ public static partial class ObjectSweep
 
         public override FSharpAsync<Microsoft.FSharp.Core.Unit> Invoke(Microsoft.FSharp.Core.Unit unitVar)
         {
-            // Explicit sweep settings: propagated entries are always shown and the graph is capped
-            // at 10000 nodes, whatever the caller passed; every other option is copied from the
-            // caller's options.
-            var sweepOptions = new ObjectSweepOptions(
-                onprem: options.onprem,
-                entryPointTypes: options.entryPointTypes,
-                applyUIFilter: options.applyUIFilter,
-                showPropagated: true,
-                dropTableCaps: options.dropTableCaps,
-                graphNodeCap: 10000,
-                elbowSubEntryPointMultiProjects: options.elbowSubEntryPointMultiProjects);
+            // The desktop sweep runs with the caller's options.
+            var sweepOptions = options;
             FSharpAsync<ObjectSweepReport> reportComputation = runAsync(
                 ctx: ctx,
                 options: sweepOptions,
@@ -401,8 +401,8 @@ public static partial class ObjectSweep
 
         public override FSharpAsync<Unit> Invoke(ObjectSweepReport report)
         {
-            string fileName = ObjectSweepReportModule.defaultFileName(report.onprem, report.isComplete);
-            // The name is derived from the report's onprem and isComplete flags and is then made
+            string fileName = ObjectSweepReportModule.defaultFileName(report.Stopped, report.PrismBuild);
+            // The name is derived from the report's stop time and build and is then made
             // unique within the desktop folder, so repeated sweeps do not overwrite earlier
             // reports.
             var path = Shell.generateUniqueFileName(Path.Combine(Environment.GetFolderPath(
@@ -504,10 +504,7 @@ public static partial class ObjectSweep
         {
             // The dialog shows only the exception message; the full exception has already gone to
             // the log.
-            ctx.jqw.InformationDialog(
-                description: "Object Sweep failed",
-                informativeText: ex.Message,
-                customButtonTitle: null);
+            ctx.jqw.InformationDialog("Object Sweep failed", ex.Message, null);
             // Zero ends the handler with unit after the dialog.
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }

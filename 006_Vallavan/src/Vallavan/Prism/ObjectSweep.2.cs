@@ -37,16 +37,7 @@ public static partial class ObjectSweep
     internal static ObjectSweepBuild build
     {
         get;
-    } = new ObjectSweepBuild(
-        prismVersion: Brand.InformationalVersion,
-        brandCommit: Brand.Commit,
-
-        operatingSystem: Environment.OSVersion.VersionString,
-        os: typeof(Environment).Assembly.GetCustomAttribute<AssemblyProductAttribute>()?.Product,
-        runtimeVersion: Environment.Version.ToString(),
-        runtimeName: typeof(Environment).Assembly.GetCustomAttribute<AssemblyTitleAttribute>()?.Title,
-        architecture: Environment.Is64BitProcess ? "x64" : "x86"
-    );
+    } = new ObjectSweepBuild(BuildMetadata.Git.Sha, BuildMetadata.Git.Branch, BuildMetadata.Git.HasPendingChanges);
 
     /// <summary>
     /// Limits for the settle waits; the build limit bounds the whole graph wait, including the
@@ -128,7 +119,7 @@ public static partial class ObjectSweep
         {
             // Fires once: the flag is cleared before scheduling, so later CodeFrame changes never
             // record again, and the frame must be non-null to count.
-            if (first.contents && args.PropertyName == "CodeFrame" && viewModel.EditingSurface.CodeFrame is not null)
+            if (first.contents && args.PropertyName == "CurrentObject" && viewModel.CurrentObject is not null)
             {
                 first.contents = false;
                 // Recording waits for the next rendered frame so the measurement covers the frame
@@ -267,7 +258,7 @@ public static partial class ObjectSweep
     {
         // Both options stay None, so the whole in-memory buffer is read without filtering or
         // removal.
-        FSharpOption<int> remove = null;
+        bool remove = false;
         FSharpOption<Ulid> browseLogId = null;
         ImmutableArray<string> logLines = ctx.environment.LogService.GetInMemoryLogLines(browseLogId, remove);
         // Takes the last count lines; when count is at least the buffered length the skip is
@@ -293,7 +284,9 @@ public static partial class ObjectSweep
     })]
     public static FSharpAsync<ObjectSweepReport> runAsync(WorkspaceDialogContext ctx, ObjectSweepOptions options, CancellationToken cancellationToken)
     {
-        return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<ObjectSweepReport>(new RunSweep(ctx, options, cancellationToken));
+        // The sweep opens a window and objects, so it runs on the UI thread.
+        return ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(Typex_Threading.switchToUI(),
+            FSharpFunc<Unit, FSharpAsync<ObjectSweepReport>>.FromConverter(_ => asyncRun(ctx, options, cancellationToken)));
     }
 
     [CompilationArgumentCounts(new int[]
@@ -305,7 +298,7 @@ public static partial class ObjectSweep
     })]
     internal static FSharpAsync<ObjectSweepReport> saveAsync(WorkspaceDialogContext ctx, string path, ObjectSweepOptions options, ObjectSweepReport report)
     {
-        return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<ObjectSweepReport>(new SaveReport(ctx, path, options, report));
+        return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<ObjectSweepReport>(new SaveReportInBackground(ctx, path, options, report));
     }
 
     [CompilationArgumentCounts(new int[]
@@ -316,7 +309,7 @@ public static partial class ObjectSweep
     })]
     public static FSharpAsync<Unit> exportAsync(WorkspaceDialogContext ctx, Uri outputFile, ObjectSweepOptions options)
     {
-        return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new ExportReport(ctx, outputFile, options));
+        return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new bls(ctx, outputFile, options));
     }
 
     [CompilationArgumentCounts(new int[]
@@ -326,7 +319,7 @@ public static partial class ObjectSweep
     })]
     public static void sweepToDesktop(WorkspaceDialogContext ctx, ObjectSweepOptions options)
     {
-        FSharpAsync<Unit> sweep = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new SweepToDesktop(ctx, options));
+        FSharpAsync<Unit> sweep = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new bme(ctx, options));
         // Starts without waiting and without a cancellation token, so the caller returns at once
         // and the sweep cannot be stopped from here.
         FSharpAsync.Start(sweep, null);
@@ -346,11 +339,10 @@ public static partial class ObjectSweep
                     return clock.Elapsed < graphStartLimit;
                 }
                 return false;
-            // Only these three states mean work is under way; any other status ends the wait at
+            // Only these two states mean work is under way; any other status ends the wait at
             // once.
             case CodeGraphStatusKind.Provisioning:
             case CodeGraphStatusKind.Activating:
-            case CodeGraphStatusKind.Updating:
                 return true;
             default:
                 return false;
@@ -394,7 +386,7 @@ public static partial class ObjectSweep
         try
         {
             CompilationUnitInfo unit = symbols.CompilationUnit(symbols.ContextFreeObjectSymbol(link.ObjectReference));
-            Uri file = Typex_IFileProvider.ToUri(((IWorkspaceFileScope)ctx.fileScope).FileProvider, unit.Filestamp.Path);
+            Uri file = new Uri(unit.Filestamp.Path.Value);
             description = printAny(file) + " / " + printAny(link) + ": " + ex.GetType().Name + ": " + ex.Message;
         }
         catch (Exception)

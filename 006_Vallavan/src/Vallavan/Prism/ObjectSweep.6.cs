@@ -23,7 +23,7 @@ namespace Vallavan.Prism
         /// produce the report.
         /// </summary>
         public static FSharpAsync<ObjectSweepReport>
-        asyncRun(WorkspaceDialogContext ctx, ObjectSweepOptions options)
+        asyncRun(WorkspaceDialogContext ctx, ObjectSweepOptions options, CancellationToken cancellationToken)
         {
             var builder = ExtraTopLevelOperators.DefaultAsyncBuilder;
             var symbols = ctx.WorkspaceService.Symbols;
@@ -32,10 +32,11 @@ namespace Vallavan.Prism
             var reportTitle = string.IsNullOrWhiteSpace(filterExpr)
                 ? "Object Sweep"
                 : $"Object Sweep ({filterExpr})";
-            var cts = new CancellationTokenSource();
+            // Cancelling the caller's token cancels the sweep as closing its window does.
+            var cts = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
             var progress = new ProgressDialogViewModel(reportTitle, "Opening objects...", cts);
             var selected = ObjectSweepReportModule.select(
-                options.GraphFilter,
+                options.Sample,
                 symbols.ObjectReferences
                     .Select(qoref =>
                     {
@@ -66,23 +67,22 @@ namespace Vallavan.Prism
             var settings = ExtraTopLevelOperators.CreateDictionary(
                                 PrismSettings.Instance.NonDefaultSettings());
 
-            // Left null means no git state; it is set only for a file-based workspace URI with the
-            // git option on.
+            // Left null means no git state; it is set only for a workspace on disk with the git
+            // option on.
             FSharpOption<ObjectSweepGitState> git = null;
-            var workspaceUri = ctx.Workspace.WorkspaceSource.WorkspaceUri;
-            if (workspaceUri != null
-                && options.IncludeGitState
-                && workspaceUri.Value.IsFile)
-                git = gitState(workspaceUri.Value.LocalPath);
+            var workspacePath = ctx.Workspace.WorkspaceSource.WorkspacePath;
+            if (workspacePath != null
+                && options.Git)
+                git = gitState(workspacePath.Value.Value);
 
-            var systemInfoComputation = options.IncludeSystemInfo
+            var systemInfoComputation = options.SystemInfo
                 ? builder.Delay(FuncConvert.FromFunc((Unit unit) =>
                     {
                         progress.Label = "Capturing system info...";
                         // After the system-info lines arrive, execution returns to the UI thread,
                         // because the steps that follow touch the progress view model and window.
                         return builder.Bind(systemInfoAsync(), FuncConvert.FromFunc((FSharpList<string> lines) =>
-                            builder.Bind(Typex_Threading.ResumeOnUiThread(), FuncConvert.FromFunc((Unit resumed) =>
+                            builder.Bind(Typex_Threading.switchToUI(), FuncConvert.FromFunc((Unit resumed) =>
                                 builder.Return(FSharpOption<FSharpList<string>>.Some(lines))))));
                     }))
                 : builder.Delay(FuncConvert.FromFunc((Unit unit) =>
@@ -93,9 +93,7 @@ namespace Vallavan.Prism
             // begin then, not when asyncRun is called.
             return builder.Bind(systemInfoComputation, FuncConvert.FromFunc((FSharpOption<FSharpList<string>> systemInfo) =>
             {
-                var bindingMetricsListener =
-                    BindingDiagnostics
-                        .RegisterMetricsListener(IgnoredBindingErrors.Filter);
+                var bindingMetricsListener = BindingFailureListener.Start();
                 progress.Label = "Waiting for the code graph";
                 var sw = Stopwatch.StartNew();
                 var codeGraphLoaded =

@@ -41,7 +41,7 @@ public static partial class ObjectSweep
       }
       // These baselines are taken before the page opens. Later counts for this object are
       // differences from them, for example 12 log events now minus 9 here gives 3.
-      int logEventCount = ObjectSweep.logEventCount();
+      int logEventCount = ObjectSweep.logEventCount(ctx);
       int errorCount = bindingMetrics.ErrorCount;
       List<string> errors = new List<string>();
       List<string> details = new List<string>();
@@ -186,7 +186,7 @@ public static partial class ObjectSweep
   }
 
   /// <summary>
-  /// Hands a navigation exception to kcl, which receives the errors and details lists. It then
+  /// Hands a navigation exception to recordLinkError, which receives the errors and details lists. It then
   /// reports success, so the sweep moves on to the result step instead of failing.
   /// </summary>
   [Serializable]
@@ -214,7 +214,7 @@ public static partial class ObjectSweep
 
     public override FSharpOption<FSharpAsync<Unit>> Invoke(Exception x)
     {
-      kcl(ctx, symbols, link, errors, details, x);
+      recordLinkError(ctx, symbols, link, errors, details, x);
       // Returning Some marks the exception as handled. Returning None would rethrow it and abort
       // the whole sweep.
       return FSharpOption<FSharpAsync<Unit>>.Some(ExtraTopLevelOperators.DefaultAsyncBuilder.Zero());

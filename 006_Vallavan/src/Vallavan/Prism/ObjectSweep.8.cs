@@ -85,7 +85,7 @@ public static partial class ObjectSweep {
 
             FSharpAsync<Unit> linesPass;
             // Lines are only followed when the option is set and no error has been recorded yet.
-            if ( options.izn && errors.Count == 0 ) {
+            if ( options.Outline && errors.Count == 0 ) {
                 var objectLines = ctx.jqp.CurrentObjectLines;
                 // A missing line collection becomes an empty list, so the loop below does nothing.
                 var lines =
@@ -132,10 +132,10 @@ public static partial class ObjectSweep {
                                 return builder.Zero ();
                             } ) ) ) );
 
-                    // A failing link is handed to kcl and swallowed, so one bad declaration
+                    // A failing link is handed to recordLinkError and swallowed, so one bad declaration
                     // doesn't end the sweep.
                     navigate = builder.TryWith ( navigation, FuncConvert.FromFunc<Exception, FSharpAsync<Unit>> ( x => {
-                        kcl ( ctx, symbols, link, errors, details, x );
+                        recordLinkError( ctx, symbols, link, errors, details, x );
                         return builder.Zero ();
                     } ) );
                 }

@@ -211,10 +211,10 @@ namespace Vallavan.Prism
         FSharpAsync<Unit> part1;
           FSharpAsync<Unit> cancellableTask;
           FSharpFunc<Unit, FSharpAsync<Unit>> part2;
-          // Scrolling and jumping run only when options.izo is set and no error has been recorded
+          // Scrolling and jumping run only when options.Scroll is set and no error has been recorded
           // for this object yet. Otherwise part1 is an empty async, and the object is still
           // recorded, only without page or jump timings.
-          if ((options.izo && (errors.Count == 0)))
+          if ((options.Scroll && (errors.Count == 0)))
           {
             // Each virtualized view under ctx.jqq is scrolled through in turn, one after another
             // and never in parallel. All of them use the same cts, so cancelling it stops the
@@ -223,7 +223,7 @@ namespace Vallavan.Prism
 
             // The jump step is wrapped in Delay so that it is only built when the scrolling has
             // finished. It shares jumpTimes and the idle ref with the scroll step.
-            FSharpAsync<Unit> computation1 = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new ObjectSweep.bko(ctx, cts, jumpTimes, idle));
+            FSharpAsync<Unit> computation1 = ObjectSweep.jumpThroughViewsAsync(ctx, cts, jumpTimes, idle);
 
             part2 = new ObjectSweep.bkj(computation1);
 

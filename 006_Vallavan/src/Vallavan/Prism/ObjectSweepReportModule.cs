@@ -81,7 +81,7 @@ namespace Vallavan.Prism
       int bindingFailures = 0;
       foreach (ObjectSweepEntry entry in entries)
       {
-        bindingFailures = checked(bindingFailures + entry.jaq);
+        bindingFailures = checked(bindingFailures + entry.BindingFailures);
       }
       return new ObjectSweepSummary(
         entries.Length,
@@ -131,8 +131,8 @@ namespace Vallavan.Prism
     {
       // Only the first eight characters are kept to keep the name short. Shorter values are used
       // whole.
-      string compiler = build.jcn.Length > 8 ? build.jcn.Substring(0, 8) : build.jcn;
-      string projectChanges = build.jcp ? "_changes" : "";
+      string compiler = build.Sha.Length > 8 ? build.Sha.Substring(0, 8) : build.Sha;
+      string projectChanges = build.HasPendingChanges ? "_changes" : "";
       // The colon of the offset is removed, because some file systems do not allow colons in file
       // names. An offset of +02:00 ends the stamp in "+0200".
       return "object-sweep_"
@@ -157,9 +157,9 @@ namespace Vallavan.Prism
     {
       // A zero count means no page was measured, and the percentiles would then be 0 placeholders,
       // so the line is left out.
-      if (s.jcc > 0)
+      if (s.PagesScrolled > 0)
       {
-        return FSharpOption<string>.Some("  Pages shown: median " + s.jcd.ToString("F0", CultureInfo.InvariantCulture) + " ms, p95 " + s.jce.ToString("F0", CultureInfo.InvariantCulture) + " ms, max " + s.jcf.ToString("F0", CultureInfo.InvariantCulture) + " ms; " + s.jcg.ToString(CultureInfo.InvariantCulture) + " of " + s.jcc.ToString(CultureInfo.InvariantCulture) + " over " + s.jch.ToString("F0", CultureInfo.InvariantCulture) + " ms");
+        return FSharpOption<string>.Some("  Pages shown: median " + s.MedianPageMilliseconds.ToString("F0", CultureInfo.InvariantCulture) + " ms, p95 " + s.P95PageMilliseconds.ToString("F0", CultureInfo.InvariantCulture) + " ms, max " + s.MaxPageMilliseconds.ToString("F0", CultureInfo.InvariantCulture) + " ms; " + s.SlowPages.ToString(CultureInfo.InvariantCulture) + " of " + s.PagesScrolled.ToString(CultureInfo.InvariantCulture) + " over " + s.SlowPageMilliseconds.ToString("F0", CultureInfo.InvariantCulture) + " ms");
       }
       else
       {
@@ -173,9 +173,9 @@ namespace Vallavan.Prism
     {
       // The jump line follows the same rule as the page line. It prints the shared threshold
       // stored in the summary.
-      if (s.jci > 0)
+      if (s.Jumps > 0)
       {
-        return FSharpOption<string>.Some("  Jumps shown: median " + s.jcj.ToString("F0", CultureInfo.InvariantCulture) + " ms, p95 " + s.jck.ToString("F0", CultureInfo.InvariantCulture) + " ms, max " + s.jcl.ToString("F0", CultureInfo.InvariantCulture) + " ms; " + s.jcm.ToString(CultureInfo.InvariantCulture) + " of " + s.jci.ToString(CultureInfo.InvariantCulture) + " over " + s.jch.ToString("F0", CultureInfo.InvariantCulture) + " ms");
+        return FSharpOption<string>.Some("  Jumps shown: median " + s.MedianJumpMilliseconds.ToString("F0", CultureInfo.InvariantCulture) + " ms, p95 " + s.P95JumpMilliseconds.ToString("F0", CultureInfo.InvariantCulture) + " ms, max " + s.MaxJumpMilliseconds.ToString("F0", CultureInfo.InvariantCulture) + " ms; " + s.SlowJumps.ToString(CultureInfo.InvariantCulture) + " of " + s.Jumps.ToString(CultureInfo.InvariantCulture) + " over " + s.SlowPageMilliseconds.ToString("F0", CultureInfo.InvariantCulture) + " ms");
       }
       else
       {
@@ -186,14 +186,14 @@ namespace Vallavan.Prism
     /// <summary>The summary of a completed sweep, as lines.</summary>
     public static FSharpList<string> summaryLines(ObjectSweepReport report)
     {
-      ObjectSweepSummary s = report.jdr;
-      string swept = "Swept " + s.jbo.ToString(CultureInfo.InvariantCulture) + " of " + report.jdm.ToString(CultureInfo.InvariantCulture) + " objects in " + s.jbt.ToString("F1", CultureInfo.InvariantCulture) + " s";
-      string errors = "  Objects with errors:  " + s.jbp.ToString(CultureInfo.InvariantCulture);
-      string logged = "  With logged errors:   " + s.jbq.ToString(CultureInfo.InvariantCulture);
-      string failed = "  Binding failures:     " + s.jbr.ToString(CultureInfo.InvariantCulture);
-      string idle = "  Idle waits timed out: " + s.jbs.ToString(CultureInfo.InvariantCulture);
-      string opened = "  Per object: median " + s.jbw.ToString("F0", CultureInfo.InvariantCulture) + " ms, p95 " + s.jbx.ToString("F0", CultureInfo.InvariantCulture) + " ms, max " + s.jby.ToString("F0", CultureInfo.InvariantCulture) + " ms";
-      string first = "  First shown: median " + s.jca.ToString("F0", CultureInfo.InvariantCulture) + " ms, p95 " + s.jcb.ToString("F0", CultureInfo.InvariantCulture) + " ms";
+      ObjectSweepSummary s = report.Summary;
+      string swept = "Swept " + s.Objects.ToString(CultureInfo.InvariantCulture) + " of " + report.Selected.ToString(CultureInfo.InvariantCulture) + " objects in " + s.ElapsedSeconds.ToString("F1", CultureInfo.InvariantCulture) + " s";
+      string errors = "  Objects with errors:  " + s.ObjectsWithErrors.ToString(CultureInfo.InvariantCulture);
+      string logged = "  With logged errors:   " + s.ObjectsWithLoggedErrors.ToString(CultureInfo.InvariantCulture);
+      string failed = "  Binding failures:     " + s.BindingFailures.ToString(CultureInfo.InvariantCulture);
+      string idle = "  Idle waits timed out: " + s.IdleWaitsTimedOut.ToString(CultureInfo.InvariantCulture);
+      string opened = "  Per object: median " + s.MedianMilliseconds.ToString("F0", CultureInfo.InvariantCulture) + " ms, p95 " + s.P95Milliseconds.ToString("F0", CultureInfo.InvariantCulture) + " ms, max " + s.MaxMilliseconds.ToString("F0", CultureInfo.InvariantCulture) + " ms";
+      string first = "  First shown: median " + s.MedianFirstFrameMilliseconds.ToString("F0", CultureInfo.InvariantCulture) + " ms, p95 " + s.P95FirstFrameMilliseconds.ToString("F0", CultureInfo.InvariantCulture) + " ms";
       // Cons builds the list from the front, so the lines come out in the order they are written
       // here.
       FSharpList<string> headline = FSharpList<string>.Cons(swept, FSharpList<string>.Cons(errors, FSharpList<string>.Cons(logged, FSharpList<string>.Cons(failed, FSharpList<string>.Cons(idle, FSharpList<string>.Cons(opened, FSharpList<string>.Cons(first, FSharpList<string>.Empty)))))));
@@ -202,9 +202,9 @@ namespace Vallavan.Prism
       FSharpOption<string> jl = jumpsLine(s);
       FSharpList<string> jumpsRow = jl != null ? FSharpList<string>.Cons(jl.Value, FSharpList<string>.Empty) : FSharpList<string>.Empty;
       // The wait is kept in milliseconds and shown in seconds, so 2500 is printed as "2.5 s".
-      string graph = "  Code graph:           " + (report.jdq ? "active" : "not active") + " after a " + (report.jdp / 1000.0).ToString("F1", CultureInfo.InvariantCulture) + " s wait";
+      string graph = "  Code graph:           " + (report.CodeGraphActive ? "active" : "not active") + " after a " + (report.CodeGraphWaitMilliseconds / 1000.0).ToString("F1", CultureInfo.InvariantCulture) + " s wait";
       FSharpList<string> graphRow = FSharpList<string>.Cons(graph, FSharpList<string>.Empty);
-      FSharpOption<string> stop = report.jdo;
+      FSharpOption<string> stop = report.StoppedEarly;
       // The early stop line is present only when a reason was given.
       FSharpList<string> stopRow = stop != null ? FSharpList<string>.Cons("  Stopped early: " + stop.Value, FSharpList<string>.Empty) : FSharpList<string>.Empty;
       // The optional rows are empty lists when absent, so Append simply skips them and keeps the
@@ -310,7 +310,7 @@ namespace Vallavan.Prism
       {
         // An F# list is non-empty exactly when its tail is not null, so this tests for at least
         // one error.
-        return entry.jar.TailOrNull != null;
+        return entry.Errors.TailOrNull != null;
       }
       internal static readonly HasErrorsCheck Instance = new HasErrorsCheck();
     }
@@ -326,7 +326,7 @@ namespace Vallavan.Prism
       public override FSharpList<Tuple<ObjectOpenStage, double>> Invoke(ObjectSweepEntry entry)
       {
         // The map yields its stages in key order, so the grouping below sees stages in enum order.
-        return MapModule.ToList(entry.jak);
+        return MapModule.ToList(entry.Stages);
       }
       internal static readonly StageTimings Instance = new StageTimings();
     }
@@ -388,7 +388,7 @@ namespace Vallavan.Prism
       }
       public override double Invoke(ObjectSweepEntry _arg1)
       {
-        return _arg1.jaj;
+        return _arg1.Milliseconds;
       }
       internal static readonly EntryMilliseconds Instance = new EntryMilliseconds();
     }
@@ -403,7 +403,7 @@ namespace Vallavan.Prism
       }
       public override FSharpOption<double> Invoke(ObjectSweepEntry _arg2)
       {
-        return _arg2.jal;
+        return _arg2.FirstFrameMilliseconds;
       }
       internal static readonly FirstShownMilliseconds Instance = new FirstShownMilliseconds();
     }
@@ -418,7 +418,7 @@ namespace Vallavan.Prism
       }
       public override FSharpList<double> Invoke(ObjectSweepEntry _arg3)
       {
-        return _arg3.jan;
+        return _arg3.PageMilliseconds;
       }
       internal static readonly PageMilliseconds Instance = new PageMilliseconds();
     }
@@ -433,7 +433,7 @@ namespace Vallavan.Prism
       }
       public override FSharpList<double> Invoke(ObjectSweepEntry _arg4)
       {
-        return _arg4.jao;
+        return _arg4.JumpMilliseconds;
       }
       internal static readonly JumpMilliseconds Instance = new JumpMilliseconds();
     }
@@ -464,7 +464,7 @@ namespace Vallavan.Prism
       }
       public override bool Invoke(ObjectSweepEntry entry)
       {
-        return entry.jar.TailOrNull != null;
+        return entry.Errors.TailOrNull != null;
       }
       internal static readonly HasErrors Instance = new HasErrors();
     }
@@ -480,7 +480,7 @@ namespace Vallavan.Prism
       public override bool Invoke(ObjectSweepEntry entry)
       {
         // This applies the same non-empty test to the logged errors.
-        return entry.jat.TailOrNull != null;
+        return entry.LoggedErrors.TailOrNull != null;
       }
       internal static readonly HasLoggedErrors Instance = new HasLoggedErrors();
     }
@@ -495,7 +495,7 @@ namespace Vallavan.Prism
       }
       public override bool Invoke(ObjectSweepEntry _arg6)
       {
-        return _arg6.jap;
+        return _arg6.IdleWaitTimedOut;
       }
       internal static readonly IdleWaitTimedOut Instance = new IdleWaitTimedOut();
     }
@@ -510,7 +510,7 @@ namespace Vallavan.Prism
       }
       public override string Invoke(ObjectSweepRowSample _arg1)
       {
-        return _arg1.izu;
+        return _arg1.RowType;
       }
       internal static readonly SampleRow Instance = new SampleRow();
     }
@@ -533,10 +533,10 @@ namespace Vallavan.Prism
         // often as it was sampled.
         FSharpOption<int> found = MapModule.TryFind(identifier, rows);
         int count = found != null ? found.Value : samples.Length;
-        double median = ObjectSweepReportModule.mzh(ListModule.Map(SampleMilliseconds.Instance, samples));
+        double median = ObjectSweepReportModule.median(ListModule.Map(SampleMilliseconds.Instance, samples));
         // The total is the count times the median. A row counted 40 times with a median of 2.5 ms
         // totals 100 ms, even if it was sampled only 4 times.
-        return new ObjectSweepRowCost(identifier, count, samples.Length, median, (int)ObjectSweepReportModule.mzh(ListModule.Map(SampleSecondValue.Instance, samples)), (int)ObjectSweepReportModule.mzh(ListModule.Map(SampleThirdValue.Instance, samples)), count * median);
+        return new ObjectSweepRowCost(identifier, count, samples.Length, median, (int)ObjectSweepReportModule.median(ListModule.Map(SampleSecondValue.Instance, samples)), (int)ObjectSweepReportModule.median(ListModule.Map(SampleThirdValue.Instance, samples)), count * median);
       }
     }
 
@@ -550,7 +550,7 @@ namespace Vallavan.Prism
       }
       public override double Invoke(ObjectSweepRowSample _arg2)
       {
-        return _arg2.izv;
+        return _arg2.Milliseconds;
       }
       internal static readonly SampleMilliseconds Instance = new SampleMilliseconds();
     }
@@ -564,7 +564,7 @@ namespace Vallavan.Prism
       }
       public override double Invoke(ObjectSweepRowSample x)
       {
-        return x.izw;
+        return x.Elements;
       }
       internal static readonly SampleSecondValue Instance = new SampleSecondValue();
     }
@@ -578,7 +578,7 @@ namespace Vallavan.Prism
       }
       public override double Invoke(ObjectSweepRowSample x)
       {
-        return x.izx;
+        return x.Inlines;
       }
       internal static readonly SampleThirdValue Instance = new SampleThirdValue();
     }
@@ -595,8 +595,8 @@ namespace Vallavan.Prism
       {
         // Comparing b to a, rather than a to b, reverses the order, so the largest total comes
         // first.
-        double fsharpTemp = b.jae;
-        double fsharpTemp1 = a.jae;
+        double fsharpTemp = b.EstimatedMilliseconds;
+        double fsharpTemp1 = a.EstimatedMilliseconds;
         if (fsharpTemp < fsharpTemp1)
         {
           return -1;
@@ -632,8 +632,8 @@ namespace Vallavan.Prism
       public override int Invoke(ObjectSweepEntry a, ObjectSweepEntry b)
       {
         // The operands are swapped here as well, so the longest-running object sorts first.
-        double fsharpTemp = b.jaj;
-        double fsharpTemp1 = a.jaj;
+        double fsharpTemp = b.Milliseconds;
+        double fsharpTemp1 = a.Milliseconds;
         if (fsharpTemp < fsharpTemp1)
         {
           return -1;

@@ -57,7 +57,7 @@ namespace Vallavan.Prism
         /// </summary>
         public static string errorLine(TimeProvider clock, RecordedFailure failure)
         {
-            return "Last error: " + timeAndAge(clock, failure.Occurrence) + " · " + summary(failure.Exception);
+            return "Last error: " + timeAndAge(clock, failure.Time) + " · " + summary(failure.Exception);
         }
     }
 }

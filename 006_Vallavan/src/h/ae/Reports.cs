@@ -679,7 +679,7 @@ internal static partial class Reports
       this.output = output;
     }
     public override Unit Invoke(PropertyChangedEventHandler eventDelegate) {
-      ((CommunityToolkit.Mvvm.ComponentModel.ObservableObject)(output)).PropertyChanged += eventDelegate;
+      ((INotifyPropertyChanged)(output)).PropertyChanged += eventDelegate;
       return null;
     }
   }
@@ -692,7 +692,7 @@ internal static partial class Reports
       this.output = output;
     }
     public override Unit Invoke(PropertyChangedEventHandler eventDelegate) {
-      ((CommunityToolkit.Mvvm.ComponentModel.ObservableObject)(output)).PropertyChanged -= eventDelegate;
+      ((INotifyPropertyChanged)(output)).PropertyChanged -= eventDelegate;
       return null;
     }
   }
@@ -1523,11 +1523,11 @@ internal static partial class Reports
     public FSharpRef<bool> hasCancelations;
     public override FSharpAsync<Unit> Invoke(Unit unitVar) {
       NotificationStatus status;
-      // Errors outrank cancellations: any error gives a critical notification, otherwise any
+      // Errors outrank cancellations: any error gives an error notification, otherwise any
       // cancellation gives a warning, otherwise success.
       if(hasErrors.contents) 
       {
-        status = NotificationStatus.Critical;
+        status = NotificationStatus.Error;
       } else if(hasCancelations.contents) 
       {
         status = NotificationStatus.Warning;
@@ -1543,7 +1543,7 @@ internal static partial class Reports
         NotificationRequestBuilder builder = NotificationRequestBuilderModule.notification;
         // The builder chain sets status, then title, then the results grid as the message content.
         NotificationRequest request = notification.messageUi(builder.title(NotificationRequestBuilderModule.notification.status(null, FSharpOption<NotificationStatus>.Some(status)), "Report batch completed"), resultsTable);
-        Typex_Map_NotificationViewModel.nwl(notifications, request);
+        Typex_Map_NotificationViewModel.Notify(notifications, request);
       }
       return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
     }
