@@ -175,7 +175,7 @@ public static class SolutionMetricsReport
 }
 
 /// <summary>Every dependency between objects (object dependency graph), as CSV or XML; a target outside the workspace is named by its reference.</summary>
-public static class ObjectDependenciesReport
+public static partial class ObjectDependenciesReport
 {
     public class Options
     {

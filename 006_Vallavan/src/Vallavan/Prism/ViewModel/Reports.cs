@@ -274,7 +274,7 @@ namespace Vallavan.Prism.ViewModel
     /// unavailable outputs never affect the summary or the tri-state checkbox.
     /// </summary>
     [Serializable]
-    public class ReportGroupViewModel : Vallavan.Prism.Mvvm.ViewModels.ViewModel
+    public partial class ReportGroupViewModel : Vallavan.Prism.Mvvm.ViewModels.ViewModel
     {
         internal ReadOnlyObservableCollection<ReportViewModel> reports = default !;
         internal string                                        name    = default !;
