@@ -59,7 +59,9 @@ namespace Vallavan.Prism
         progress.Label = "Opening objects...";
         FSharpAsync<Unit> loop = builder.While(
           FSharpFunc<Unit, bool>.FromConverter(_ => stoppedEarly.contents == null && index.contents < selected.Length),
-          builder.Delay(new biz(ctx, options, cts, symbols, progress, bindingMetrics, entries, rowCounts, rowSamples, stoppedEarly, index, selected)));
+          // Each object starts on the UI thread, whichever thread the last wait ended on.
+          builder.Bind(Typex_Threading.switchToUI(), FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter(_ =>
+            builder.Delay(new biz(ctx, options, cts, symbols, progress, bindingMetrics, entries, rowCounts, rowSamples, stoppedEarly, index, selected)))));
         // The window closes and the binding listener is detached also when the loop fails.
         FSharpAsync<Unit> swept = builder.TryFinally(
           AsyncPrimitives.MakeAsync(new RunLogged(ctx, loop)),
@@ -233,6 +235,12 @@ namespace Vallavan.Prism
           }));
     }
 
+    /// <summary>The computation's result, handed on on the UI thread (the steps after it touch the window).</summary>
+    static FSharpAsync<T> onUiThread<T>(FSharpAsync<T> computation) =>
+      ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(computation, FSharpFunc<T, FSharpAsync<T>>.FromConverter(result =>
+        ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(Typex_Threading.switchToUI(), FSharpFunc<Unit, FSharpAsync<T>>.FromConverter(_ =>
+          ExtraTopLevelOperators.DefaultAsyncBuilder.Return(result)))));
+
     /// <summary>How many events the log holds now; the errors an object logs are those after this count.</summary>
     internal static int logEventCount(WorkspaceDialogContext ctx) =>
       ctx.environment.LogService.GetInMemoryLogLines(null, false).Length;
@@ -281,7 +289,7 @@ namespace Vallavan.Prism
     {
       internal static readonly WaitForDeferredWork Instance = new WaitForDeferredWork();
 
-      public override FSharpAsync<bool> Invoke(Unit unitVar) => waitForNoImageSourceSizeChangedAsync();
+      public override FSharpAsync<bool> Invoke(Unit unitVar) => onUiThread(waitForNoImageSourceSizeChangedAsync());
     }
 
     /// <summary>The scroll viewer of a view; none when the view is missing or hidden.</summary>
@@ -361,7 +369,7 @@ namespace Vallavan.Prism
       }
 
       public override FSharpAsync<Tuple<FSharpList<double>, bool>> Invoke(Unit unitVar) =>
-        FSharpAsync.AwaitTask(scrollAsync());
+        onUiThread(FSharpAsync.AwaitTask(scrollAsync()));
 
       async Task<Tuple<FSharpList<double>, bool>> scrollAsync()
       {
@@ -400,7 +408,7 @@ namespace Vallavan.Prism
       }
 
       public override FSharpAsync<Tuple<FSharpList<double>, bool>> Invoke(Unit unitVar) =>
-        FSharpAsync.AwaitTask(jumpAsync());
+        onUiThread(FSharpAsync.AwaitTask(jumpAsync()));
 
       async Task<Tuple<FSharpList<double>, bool>> jumpAsync()
       {
