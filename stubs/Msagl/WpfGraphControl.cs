@@ -138,6 +138,10 @@ namespace Microsoft.Msagl.WpfGraphControl
 
         public void PopupMenus(params Tuple<string, VoidDelegate>[] menuItems) => PopupMenuItems = menuItems;
 
+        /// <summary>Makes the object's drawing (a node's card) with the function instead of its label.</summary>
+        public void RegisterLabelCreator(DrawingObject drawingObject, Func<DrawingObject, FrameworkElement> creator) =>
+            registeredCreators[drawingObject] = creator;
+
         /// <summary>Redraws one object; nothing is drawn by this stand-in.</summary>
         public void Invalidate(IViewerObject objectToInvalidate) { }
 

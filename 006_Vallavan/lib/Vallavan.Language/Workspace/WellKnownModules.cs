@@ -26,5 +26,14 @@ namespace Vallavan.Workspace
         {
             public static readonly global::System.Guid Id = new("c1335042-3002-4257-bf8a-75c898ccb1b8");
         }
+
+        /// <summary>
+        /// The module that stands for no app of its own (the all-zero id an empty module has): the
+        /// module views draw it for requirements that no real module puts.
+        /// </summary>
+        public static class Artificial
+        {
+            public static readonly global::System.Guid Id = global::System.Guid.Empty;
+        }
     }
 }

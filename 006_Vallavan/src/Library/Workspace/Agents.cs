@@ -77,6 +77,9 @@ namespace Vallavan.Workspace
         /// <summary>A module with no id, name or dependencies.</summary>
         public static Module Empty() => new Module();
 
+        /// <summary>Whether the module hands its dependencies on to the modules that depend on it (propagateDependencies in its app.json).</summary>
+        public static bool isPropagator(Module module) => module.PropagateDependencies is { Value: true };
+
         /// <summary>Whether a module is the one a reference names: by its id, or, for the base application, by name and publisher.</summary>
         public static bool Matches(Module module, ModuleRef reference) =>
             reference.IsApplication

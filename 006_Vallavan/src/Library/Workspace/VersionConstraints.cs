@@ -243,6 +243,10 @@ namespace Vallavan.Workspace
         public ResolvableVersionConstraints Add(TraceableVersionConstraint constraint) =>
             new ResolvableVersionConstraints(this.Item.Add(constraint));
 
+        /// <summary>The constraints other modules put, without those a module puts on its own version.</summary>
+        public ResolvableVersionConstraints ExceptIntrinsic =>
+            new ResolvableVersionConstraints(this.Item.Except(this.Item.OfType<TraceableVersionConstraint.Intrinsic>()));
+
         public FSharpResult<VersionConstraint, VersionConstraintsConflict> Resolve
         {
             get

@@ -11,4 +11,9 @@ public partial class WindowViewModel
     {
         this.windowTitle = title;
     }
+
+    public WindowViewModel(string title)
+    {
+        this.windowTitle = title;
+    }
 }

@@ -3,7 +3,7 @@ using Microsoft.FSharp.Core;
 namespace Vallavan.Prism.ViewModel.GraphHost
 {
     [RequireQualifiedAccess]
-    public static class GraphStyler
+    public static partial class GraphStyler
     {
         /// <summary>
         /// Makes a node invisible but still present for layout: transparent outline and fill, zero

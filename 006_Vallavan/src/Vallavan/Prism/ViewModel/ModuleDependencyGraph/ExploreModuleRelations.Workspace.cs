@@ -20,6 +20,8 @@ using ModuleSkinColor = Vallavan.Prism.Skin.Graph.Module.Color;
 
 namespace Vallavan.Prism.ViewModel.ModuleDependencyGraph
 {
+	using Modules = Vallavan.Workspace.Modules;
+
 	internal static partial class ExploreModuleRelations
 	{
 		internal static int StepIndex(KeyValuePair<int, WorkspaceResolutionStep> entry)

@@ -17,20 +17,13 @@ using CommunityToolkit.Mvvm.Input;
 using IcedTasks;
 using Vallavan.Basis;
 using Vallavan.Basis.Graph;
-using Vallavan.Basis.Filesystem;
 using Vallavan.Prism.Mvvm;
 using Vallavan.Prism.Mvvm.ViewModels;
-using Vallavan.Prism.Dialog;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Module;
 using Vallavan.Prism.Mvvm.ViewModels.Windows;
-using Vallavan.Prism.Mvvm.ViewModels.Semantics.Dialogs;
 using Vallavan.Prism.ViewModel.GraphHost;
 using Vallavan.Prism.ViewModel.GraphControl;
 using Vallavan.Prism.ViewModel.Msagl;
-using Vallavan.ALSAParser.Semantics.Statements;
-using Vallavan.Accel.Integration;
-using Vallavan.Reporting.Hypermedia;
-using Vallavan.Reporting.Hypermedia.Request;
 using Vallavan.Semantics;
 using Vallavan.Syntax;
 using Vallavan.Workspace;
@@ -40,18 +33,14 @@ using Microsoft.Msagl.Drawing;
 using Microsoft.Msagl.Layout.Initial;
 using Microsoft.Msagl.Layout.Layered;
 using Microsoft.Msagl.WpfGraphControl;
-using Skin.Basis;
 using Microsoft.Msagl.Core.Layout;
 using Microsoft.Msagl.Layout.MDS;
 using Microsoft.Msagl.Layout.Incremental;
 using static Typex_Graph_Types;
 using static Typex_Workspace_Ext;
-using static MultiValue;
 using Microsoft.Win32;
-using Path = Vallavan.Basis.Filesystem.Path;
 using Microsoft.Msagl.Layout.LargeGraphLayout;
 using System.Windows.Media;
-using Vallavan.Reporting.Telemetry.OpenTelemetryInfrastructure;
 using Vallavan.Prism.Msagl;
 using Color = Microsoft.Msagl.Drawing.Color;
 using Http = System.Net.Http;
@@ -59,7 +48,6 @@ using static Skin.Graph;
 using Node = Microsoft.Msagl.Drawing.Node;
 using Edge = Microsoft.Msagl.Drawing.Edge;
 using Point = Microsoft.Msagl.Core.Geometry.Point;
-using Vallavan.Prism.Dialog.Mvvm;
 using System.Text.Json;
 using Module = Vallavan.Workspace.Module;
 
@@ -94,8 +82,8 @@ public sealed partial class ModuleDependencyGraphViewModel(WeakReference<Workspa
     internal bool showTestModules;
     internal MsaglGraphLayoutConfig layoutConfig;
     internal LayerDirection computedLayerDirection;
-    internal ReadOnlyObservableCollection<ListItemViewModel<RelationalEmphasis>> relationalEmphases;
-    internal ListItemViewModel<RelationalEmphasis> selectedRelationalEmphasis;
+    internal ReadOnlyObservableCollection<Prism.ViewModel.ListItemViewModel<RelationalEmphasis>> relationalEmphases;
+    internal Prism.ViewModel.ListItemViewModel<RelationalEmphasis> selectedRelationalEmphasis;
     internal Color dottedRed;
     internal DrawingObject selectedModuleDrawingObject;
     internal ModuleViewModel activelySelectedModule;
@@ -455,9 +443,9 @@ public sealed partial class ModuleDependencyGraphViewModel(WeakReference<Workspa
         return ActiveSelectedModule is not null && moduleId.Equals(activelySelectedModule.Id);
     }
 
-    public ReadOnlyObservableCollection<ListItemViewModel<MsaglLayoutKind>> Layouts => layoutConfig.layouts;
+    public ReadOnlyObservableCollection<Prism.ViewModel.ListItemViewModel<MsaglLayoutKind>> Layouts => layoutConfig.layouts;
 
-    public ListItemViewModel<MsaglLayoutKind> SelectedLayout
+    public Prism.ViewModel.ListItemViewModel<MsaglLayoutKind> SelectedLayout
     {
         get => layoutConfig.selectedLayout;
 
@@ -473,9 +461,9 @@ public sealed partial class ModuleDependencyGraphViewModel(WeakReference<Workspa
         }
     }
 
-    public ReadOnlyObservableCollection<ListItemViewModel<EdgeRoutingChoice>> EdgeRoutings => layoutConfig.edgeRoutings;
+    public ReadOnlyObservableCollection<Prism.ViewModel.ListItemViewModel<EdgeRoutingChoice>> EdgeRoutings => layoutConfig.edgeRoutings;
 
-    public ListItemViewModel<EdgeRoutingChoice> SelectedEdgeRouting
+    public Prism.ViewModel.ListItemViewModel<EdgeRoutingChoice> SelectedEdgeRouting
     {
         get => layoutConfig.selectedEdgeRouting;
 
@@ -489,9 +477,9 @@ public sealed partial class ModuleDependencyGraphViewModel(WeakReference<Workspa
         }
     }
 
-    public ReadOnlyObservableCollection<ListItemViewModel<LayerDirectionChoice>> LayerDirections => layoutConfig.layerDirections;
+    public ReadOnlyObservableCollection<Prism.ViewModel.ListItemViewModel<LayerDirectionChoice>> LayerDirections => layoutConfig.layerDirections;
 
-    public ListItemViewModel<LayerDirectionChoice> SelectedLayerDirection
+    public Prism.ViewModel.ListItemViewModel<LayerDirectionChoice> SelectedLayerDirection
     {
         get => layoutConfig.selectedLayerDirection;
 
@@ -507,9 +495,9 @@ public sealed partial class ModuleDependencyGraphViewModel(WeakReference<Workspa
         }
     }
 
-    public ReadOnlyObservableCollection<ListItemViewModel<RelationalEmphasis>> RelationalEmphases => relationalEmphases;
+    public ReadOnlyObservableCollection<Prism.ViewModel.ListItemViewModel<RelationalEmphasis>> RelationalEmphases => relationalEmphases;
 
-    public ListItemViewModel<RelationalEmphasis> SelectedRelationalEmphasis
+    public Prism.ViewModel.ListItemViewModel<RelationalEmphasis> SelectedRelationalEmphasis
     {
         get => selectedRelationalEmphasis;
 
