@@ -14,5 +14,8 @@ namespace Vallavan.Prism
         {
             internal RemoveMouseDownHandler(UIElement @this) => this.@this = @this;
         }
+
+        /// <summary>The window shown modally, its result as a PrismDialogResult (the form the view models call).</summary>
+        public static Vallavan.Prism.ViewModel.PrismDialogResult ShowPrismDialog(this Window window) => oox(window);
     }
 }

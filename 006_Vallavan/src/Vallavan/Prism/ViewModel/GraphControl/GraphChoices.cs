@@ -46,6 +46,8 @@ public sealed class InclusionChoice : GraphChoice<InclusionChoice>
     InclusionChoice(int tag) : base(tag) { }
     public static InclusionChoice Included { get; } = new(Tags.Included);
     public static InclusionChoice Excluded { get; } = new(Tags.Excluded);
+    /// <summary>The other choice: Excluded for Included and Included for Excluded.</summary>
+    public InclusionChoice Opposite => Tag == Tags.Included ? Excluded : Included;
     public override string ToString() => Tag == Tags.Included ? "Included" : "Excluded";
 }
 

@@ -73,6 +73,9 @@ public sealed class InvariantLevel : IEquatable<InvariantLevel>, IStructuralEqua
 		}
 	}
 
+	/// <summary>The strict level as the graph pages name it: every invariant, not only the cheap ones.</summary>
+	public static InvariantLevel Superstrict => _unique_Strict;
+
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 	[DebuggerNonUserCode]
 	public bool IsStrict

@@ -20,7 +20,6 @@ using Serilog;
 using Vallavan.Basis;
 using Vallavan.Index;
 using Vallavan.Index.Symbol;
-using Vallavan.Prism.GlobalConfiguration;
 using Vallavan.Prism.Msagl;
 using Vallavan.Prism.Mvvm;
 using Vallavan.Prism.Mvvm.Holographic;
@@ -29,7 +28,6 @@ using Vallavan.Prism.Mvvm.ViewModels.Windows;
 using Vallavan.Prism.ViewModel.GraphControl;
 using Vallavan.Prism.ViewModel.GraphHost;
 using Vallavan.Prism.ViewModel.Msagl;
-using Vallavan.Prism.Workspaces;
 using Vallavan.Semantics;
 using Vallavan.Services.FeatureTelemetry;
 using Vallavan.Syntax;
@@ -1815,7 +1813,7 @@ namespace Vallavan.Prism.ViewModel.TableRelationsGraph
                 graphControlRef,
                 FuncConvert.FromFunc<PrismGraphControl.ViewportSnapshot, FSharpOption<Tuple<double, double>>>(snapshot => null),
                 action,
-                FuncConvert.FromAction<Unit>(_ => { }));
+                FuncConvert.FromAction<Exception>(_ => { }));
         }
 
         /// <summary>

@@ -15,7 +15,7 @@ namespace Vallavan.Prism.ViewModel.TableRelationsGraph
     [Serializable]
     [Sealed]
     [CompilationMapping(SourceConstructFlags.ObjectType)]
-    public sealed class GraphObjectReferenceViewModel : ViewModel
+    public sealed partial class GraphObjectReferenceViewModel : ViewModel
     {
         internal ExploreTableRelationsViewModel parent;
 
