@@ -34,5 +34,11 @@ namespace Vallavan.Workspace
     {
         /// <summary>Why the dependency is there when app.json does not list it; None for a listed one.</summary>
         public FSharpOption<DependencyMagic> Magic { get; init; }
+
+        /// <summary>The lowest version the dependency accepts, where app.json gives one apart from its version.</summary>
+        public FSharpOption<Version> MinVersion { get; init; }
+
+        /// <summary>The dependency's compatibility id, where app.json gives one.</summary>
+        public FSharpOption<string> CompatibilityId { get; init; }
     }
 }

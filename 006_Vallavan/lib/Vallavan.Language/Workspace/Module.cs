@@ -139,7 +139,11 @@ namespace Vallavan.Workspace
                 IdRanges = idRanges,
                 Dependencies = List("dependencies", e => new ModuleDependency(
                     ParseGuid(Text(e, "id") ?? Text(e, "appId")), Text(e, "name") ?? "", Text(e, "publisher") ?? "",
-                    Version.TryParse(Text(e, "version"), out var v) ? v : new Version(0, 0, 0, 0))),
+                    Version.TryParse(Text(e, "version"), out var v) ? v : new Version(0, 0, 0, 0))
+                {
+                    MinVersion = Version.TryParse(Text(e, "minVersion"), out var minVersion) ? FSharpOption<Version>.Some(minVersion) : null,
+                    CompatibilityId = Text(e, "compatibilityId") is { } compatibilityId ? FSharpOption<string>.Some(compatibilityId) : null,
+                }),
                 InternalsVisibleTo = List("internalsVisibleTo", e => new ModuleVisibility(ParseGuid(Text(e, "id") ?? Text(e, "appId")), Text(e, "name") ?? "", Text(e, "publisher") ?? "")),
                 PreprocessorSymbols = List("preprocessorSymbols", e => new PreprocessorSymbol(e.GetString())),
                 KeyVaultUrls = List("keyVaultUrls", e => e.GetString()),

@@ -20,7 +20,7 @@ namespace Vallavan.Prism;
 [global::System.Serializable]
 [global::Microsoft.FSharp.Core.SealedAttribute]
 [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
-public sealed class ModuleStatusViewModel : Mvvm.ViewModels.ViewModel
+public sealed partial class ModuleStatusViewModel : Mvvm.ViewModels.ViewModel
 {
   internal ILogger logger;
   internal ModuleDataModel data;
@@ -277,7 +277,7 @@ public sealed class ModuleStatusViewModel : Mvvm.ViewModels.ViewModel
     moduleStatusViewModel.safe<Unit>("CheckProgressUpdate", FSharpFunc<Unit, Unit>.FromConverter(_ =>
     {
       if (!(moduleStatusViewModel.data is ModuleDataModel.Unresolved))
-        ResolvedModule.UpdateProgress(((ModuleDataModel.Agent) moduleStatusViewModel.data)._agent.Module);
+        moduleStatusViewModel.UpdateProgress((ModuleDataModel.Agent) moduleStatusViewModel.data);
       return (Unit) null;
     }));
   }

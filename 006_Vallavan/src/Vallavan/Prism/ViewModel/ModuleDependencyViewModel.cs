@@ -8,7 +8,7 @@ using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 /// copied.
 /// </summary>
 [System.Serializable, System.Diagnostics.CodeAnalysis.SuppressMessage("Style", "IDE1006:Naming Styles", Justification = "Because of MVVM")]
-public sealed class ModuleDependencyViewModel : ViewModel
+public sealed partial class ModuleDependencyViewModel : ViewModel
 {
   internal ModuleDependency dependency;
 }

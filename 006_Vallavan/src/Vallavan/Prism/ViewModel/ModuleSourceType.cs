@@ -10,4 +10,9 @@ public enum ModuleSourceType
   WorkspaceSource,
   WorkspaceSourceUntrackedGit,
   WorkspaceSourceTrackedGit,
+  /// <summary>A package that only other packages require, none of the workspace's modules.</summary>
+  TransitivePackage,
+  /// <summary>A package whose symbols the workspace's index holds.</summary>
+  PackageSymbolsOnly,
+  TransitivePackageSymbolsOnly,
 }

@@ -7,7 +7,7 @@ using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 /// Wraps a workspace module visibility value for display.
 /// </summary>
 [System.Serializable, System.Diagnostics.CodeAnalysis.SuppressMessage("Style", "IDE1006:Naming Styles", Justification = "Because of MVVM")]
-public sealed class ModuleVisibilityViewModel : ViewModel
+public sealed partial class ModuleVisibilityViewModel : ViewModel
 {
   internal ModuleVisibility moduleVisibility;
 }
