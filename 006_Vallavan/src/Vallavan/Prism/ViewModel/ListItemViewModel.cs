@@ -7,7 +7,7 @@ using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 /// One selectable list entry; value is the item itself and title is its shown text.
 /// </summary>
 [System.Serializable, System.Diagnostics.CodeAnalysis.SuppressMessage ("Style", "IDE1006:Naming Styles", Justification = "Because of MVVM")]
-public sealed partial class ListItemViewModel<T> : ViewModel
+public sealed class ListItemViewModel<T> : ViewModel
 {
   internal T value;
   /// <summary>

@@ -48,19 +48,6 @@ namespace Vallavan.Prism.ViewModel.ModuleDependencyGraph
 		internal static FSharpFunc<T, Unit> saveGraphAsPngAction<T>(ModuleDependencyGraphViewModel vm) =>
 			FuncConvert.FromAction<T>(_ => SaveGraphImage(vm));
 
-		// The graph host's gestures on a node, as the page logs them.
-		internal static void onInstantaneousNodeGestureStarted(ModuleDependencyGraphViewModel vm) =>
-			vm.logger.Debug(nameof(onInstantaneousNodeGestureStarted));
-
-		internal static void onInstantaneousNodeGestureCompleted(ModuleDependencyGraphViewModel vm) =>
-			vm.logger.Debug(nameof(onInstantaneousNodeGestureCompleted));
-
-		internal static void onInstantaneousNodeGestureSuppressedMoveCallout(ModuleDependencyGraphViewModel vm) =>
-			vm.logger.Debug(nameof(onInstantaneousNodeGestureSuppressedMoveCallout));
-
-		internal static void onInstantaneousNodeGestureException(ModuleDependencyGraphViewModel vm, Exception exception) =>
-			vm.logger.Warning(exception, nameof(onInstantaneousNodeGestureException));
-
 		/// <summary>
 		/// A click selects the module under the cursor, or clears the selection when it is the
 		/// selected one (or nothing is under the cursor); the graph is restyled either way.

@@ -82,8 +82,8 @@ public sealed partial class ModuleDependencyGraphViewModel(WeakReference<Workspa
     internal bool showTestModules;
     internal MsaglGraphLayoutConfig layoutConfig;
     internal LayerDirection computedLayerDirection;
-    internal ReadOnlyObservableCollection<Prism.ViewModel.ListItemViewModel<RelationalEmphasis>> relationalEmphases;
-    internal Prism.ViewModel.ListItemViewModel<RelationalEmphasis> selectedRelationalEmphasis;
+    internal ReadOnlyObservableCollection<ListItemViewModel<RelationalEmphasis>> relationalEmphases;
+    internal ListItemViewModel<RelationalEmphasis> selectedRelationalEmphasis;
     internal Color dottedRed;
     internal DrawingObject selectedModuleDrawingObject;
     internal ModuleViewModel activelySelectedModule;
@@ -410,7 +410,7 @@ public sealed partial class ModuleDependencyGraphViewModel(WeakReference<Workspa
     /// when the module is not drawn.
     /// </summary>
     internal FSharpOption<IViewerObject> TryFindViewerEntity(Guid moduleId) =>
-        SeqModule.TryPick(FSharpFunc<IViewerObject, FSharpOption<IViewerObject>>.FromConverter(obj => MsaglGraphControlOps.trySelectNode(obj) is NodeSelection.Module id && id.id == moduleId ? FSharpOption<IViewerObject>.Some(obj) : null), GetViewer().Entities);
+        SeqModule.TryPick(FSharpFunc<IViewerObject, FSharpOption<IViewerObject>>.FromConverter(obj => ExploreModuleRelations.TryFindModuleEntity(moduleId, obj)), GetViewer().Entities);
 
     public void UpdateObjectMarking(Guid moduleId, MarkingChoice marking)
     {
@@ -427,11 +427,11 @@ public sealed partial class ModuleDependencyGraphViewModel(WeakReference<Workspa
         {
             if (wantMarked)
             {
-                MsaglExtensions.MarkForDragging(GetViewer().LayoutEditor, viewerEntity);
+                GetViewer().LayoutEditor.TryToStartDraggingForOurDragObject(viewerEntity);
             }
             else
             {
-                MsaglExtensions.UnmarkForDragging(GetViewer().LayoutEditor, viewerEntity);
+                GetViewer().LayoutEditor.DoNotDragThisObject(viewerEntity);
             }
         }
     }
@@ -443,9 +443,9 @@ public sealed partial class ModuleDependencyGraphViewModel(WeakReference<Workspa
         return ActiveSelectedModule is not null && moduleId.Equals(activelySelectedModule.Id);
     }
 
-    public ReadOnlyObservableCollection<Prism.ViewModel.ListItemViewModel<MsaglLayoutKind>> Layouts => layoutConfig.layouts;
+    public ReadOnlyObservableCollection<ListItemViewModel<MsaglLayoutKind>> Layouts => layoutConfig.layouts;
 
-    public Prism.ViewModel.ListItemViewModel<MsaglLayoutKind> SelectedLayout
+    public ListItemViewModel<MsaglLayoutKind> SelectedLayout
     {
         get => layoutConfig.selectedLayout;
 
@@ -461,9 +461,9 @@ public sealed partial class ModuleDependencyGraphViewModel(WeakReference<Workspa
         }
     }
 
-    public ReadOnlyObservableCollection<Prism.ViewModel.ListItemViewModel<EdgeRoutingChoice>> EdgeRoutings => layoutConfig.edgeRoutings;
+    public ReadOnlyObservableCollection<ListItemViewModel<EdgeRoutingChoice>> EdgeRoutings => layoutConfig.edgeRoutings;
 
-    public Prism.ViewModel.ListItemViewModel<EdgeRoutingChoice> SelectedEdgeRouting
+    public ListItemViewModel<EdgeRoutingChoice> SelectedEdgeRouting
     {
         get => layoutConfig.selectedEdgeRouting;
 
@@ -477,9 +477,9 @@ public sealed partial class ModuleDependencyGraphViewModel(WeakReference<Workspa
         }
     }
 
-    public ReadOnlyObservableCollection<Prism.ViewModel.ListItemViewModel<LayerDirectionChoice>> LayerDirections => layoutConfig.layerDirections;
+    public ReadOnlyObservableCollection<ListItemViewModel<LayerDirectionChoice>> LayerDirections => layoutConfig.layerDirections;
 
-    public Prism.ViewModel.ListItemViewModel<LayerDirectionChoice> SelectedLayerDirection
+    public ListItemViewModel<LayerDirectionChoice> SelectedLayerDirection
     {
         get => layoutConfig.selectedLayerDirection;
 
@@ -495,9 +495,9 @@ public sealed partial class ModuleDependencyGraphViewModel(WeakReference<Workspa
         }
     }
 
-    public ReadOnlyObservableCollection<Prism.ViewModel.ListItemViewModel<RelationalEmphasis>> RelationalEmphases => relationalEmphases;
+    public ReadOnlyObservableCollection<ListItemViewModel<RelationalEmphasis>> RelationalEmphases => relationalEmphases;
 
-    public Prism.ViewModel.ListItemViewModel<RelationalEmphasis> SelectedRelationalEmphasis
+    public ListItemViewModel<RelationalEmphasis> SelectedRelationalEmphasis
     {
         get => selectedRelationalEmphasis;
 
@@ -1056,25 +1056,15 @@ public sealed partial class ModuleDependencyGraphViewModel(WeakReference<Workspa
                 handler => viewer.ObjectUnderMouseCursorChanged -= handler)
             .Subscribe(_ => UpdateObjectUnderCursor(), cancellationToken);
 
-        GraphHostInteractions.attach(control, cancellationToken, GraphHostHooks.Empty with
-        {
-            onInstantaneousNodeGestureStarted = _ =>
-            {
-                logger.Debug(nameof(ExploreModuleRelations.onInstantaneousNodeGestureStarted));
-            },
-            onInstantaneousNodeGestureCompleted = _ =>
-            {
-                logger.Debug(nameof(ExploreModuleRelations.onInstantaneousNodeGestureCompleted));
-            },
-            onInstantaneousNodeGestureSuppressedMoveCallout = _ =>
-            {
-                logger.Debug(nameof(ExploreModuleRelations.onInstantaneousNodeGestureSuppressedMoveCallout));
-            },
-            onInstantaneousNodeGestureException = exception =>
-            {
-                logger.Warning(nameof(ExploreModuleRelations.onInstantaneousNodeGestureException));
-            },
-        });
+        // A click selects (or unselects) the module under the cursor, a right click offers its
+        // menu, and the layout's start and end drive the progress shown.
+        GraphHostInteractions.attach(control, cancellationToken, new GraphHostHooks(
+            FSharpFunc<FSharpOption<IViewerObject>, Unit>.FromConverter(_ => null),
+            FSharpFunc<GraphHostPointer, Unit>.FromConverter(pointer => { ExploreModuleRelations.OnGraphHostPointer(this, pointer); return null; }),
+            FSharpFunc<GraphHostPointer, Unit>.FromConverter(pointer => { ExploreModuleRelations.OnGraphHostPointer(this, control, pointer); return null; }),
+            FSharpFunc<GraphHostPointer, Unit>.FromConverter(_ => null),
+            FSharpFunc<Unit, Unit>.FromConverter(_ => { ExploreModuleRelations.BeginLayout(this); return null; }),
+            FSharpFunc<Unit, Unit>.FromConverter(_ => { ExploreModuleRelations.EndLayout(this); return null; })));
 
         // The graph is built only once a control is attached, since layout and styling need the
         // viewer.

@@ -49,7 +49,7 @@ public sealed partial class ModuleDependencyGraphViewModel
             Microsoft.Msagl.Core.Routing.EdgeRoutingMode.SugiyamaSplines,
             MsaglGraphLayoutConfigModule.layerDirections,
             LayerDirectionChoice.Auto);
-        this.relationalEmphases = new ReadOnlyObservableCollection<Prism.ViewModel.ListItemViewModel<RelationalEmphasis>>(new ObservableCollection<Prism.ViewModel.ListItemViewModel<RelationalEmphasis>>
+        this.relationalEmphases = new ReadOnlyObservableCollection<ListItemViewModel<RelationalEmphasis>>(new ObservableCollection<ListItemViewModel<RelationalEmphasis>>
         {
             new("Depends on the selected module", RelationalEmphasis.DependsOnlyOnSelected, null),
             new("The selected module depends on", RelationalEmphasis.DependsOnOnlySelected, null),
