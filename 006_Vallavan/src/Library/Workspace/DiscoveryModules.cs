@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Immutable;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Vallavan.FileSystem;
@@ -55,32 +56,34 @@ namespace Vallavan
             /// module of the index puts its own version (intrinsic), and each dependency the
             /// version it asks for at least.
             /// </summary>
-            public FSharpMap<ModuleRef, DiscoveryModule> DiscoveryModules
+            public FSharpMap<ModuleRef, DiscoveryModule> DiscoveryModules => discoveryModulesByIndex.GetValue(symbols, DiscoveryModulesOf);
+        }
+
+        /// <summary>Kept per index (weakly, so an entry lives as long as its index), as each edge of a module graph asks.</summary>
+        static readonly ConditionalWeakTable<WorkspaceSymbolIndex, FSharpMap<ModuleRef, DiscoveryModule>> discoveryModulesByIndex = new();
+
+        static FSharpMap<ModuleRef, DiscoveryModule> DiscoveryModulesOf(WorkspaceSymbolIndex symbols)
+        {
+            var required = ImmutableDictionary.CreateBuilder<ModuleRef, (bool own, ResolvableVersionConstraints constraints)>();
+
+            void put(ModuleRef module, bool own, TraceableVersionConstraint constraint)
             {
-                get
+                (bool own, ResolvableVersionConstraints constraints) current = required.TryGetValue(module, out var found) ? found : (false, ResolvableVersionConstraints.Unconstrained);
+                required[module] = (current.own || own, constraint is null ? current.constraints : current.constraints.Add(constraint));
+            }
+
+            foreach (var module in symbols.AllModules)
+            {
+                var path = symbols.TryGetModuleFile(module.Id) is { Value: { } file } ? file.Filestamp.Path : FilePath.Empty;
+                put(ModuleRef.NewModuleId(module.Id), true, new TraceableVersionConstraint.Intrinsic(path, module, VersionConstraint.NewExact(module.Version)));
+                foreach (var dependency in module.Dependencies)
                 {
-                    var required = ImmutableDictionary.CreateBuilder<ModuleRef, (bool own, ResolvableVersionConstraints constraints)>();
-
-                    void put(ModuleRef module, bool own, TraceableVersionConstraint constraint)
-                    {
-                        (bool own, ResolvableVersionConstraints constraints) current = required.TryGetValue(module, out var found) ? found : (false, ResolvableVersionConstraints.Unconstrained);
-                        required[module] = (current.own || own, constraint is null ? current.constraints : current.constraints.Add(constraint));
-                    }
-
-                    foreach (var module in symbols.AllModules)
-                    {
-                        var path = symbols.TryGetModuleFile(module.Id) is { Value: { } file } ? file.Filestamp.Path : FilePath.Empty;
-                        put(ModuleRef.NewModuleId(module.Id), true, new TraceableVersionConstraint.Intrinsic(path, module, VersionConstraint.NewExact(module.Version)));
-                        foreach (var dependency in module.Dependencies)
-                        {
-                            var asked = dependency.Version is null ? null : new TraceableVersionConstraint.Dependency(path, module, dependency, VersionConstraint.NewAtLeast(dependency.Version), ModuleSource.Workspace);
-                            put(ModuleRef.NewModuleId(dependency.Id), false, asked);
-                        }
-                    }
-
-                    return MapModule.OfSeq(required.Select(kv => Tuple.Create(kv.Key, new DiscoveryModule(kv.Key, kv.Value.own, kv.Value.constraints))));
+                    var asked = dependency.Version is null ? null : new TraceableVersionConstraint.Dependency(path, module, dependency, VersionConstraint.NewAtLeast(dependency.Version), ModuleSource.Workspace);
+                    put(ModuleRef.NewModuleId(dependency.Id), false, asked);
                 }
             }
+
+            return MapModule.OfSeq(required.Select(kv => Tuple.Create(kv.Key, new DiscoveryModule(kv.Key, kv.Value.own, kv.Value.constraints))));
         }
     }
 }

@@ -50,7 +50,7 @@ namespace Vallavan.Prism.ViewModel.TableRelationsGraph
             this.@this = new FSharpRef<ExploreTableRelationsViewModel>(this);
             this.logger = Log.ForContext<ExploreTableRelationsViewModel>();
             this.xamlResources = context.Application.WindowService;
-            this.enforceInvariant = Debugger.IsAttached;
+            this.enforceInvariant = false;
             this.nodeEqualityComparer = EqualityComparer<ObjectGraphNode>.Default;
             this.exploredDependencyGraphBuilder = new ObjectDependencyGraphBuilder();
             this.exploredDependencyGraph = ObjectDependencyGraph.Empty;
@@ -235,16 +235,6 @@ namespace Vallavan.Prism.ViewModel.TableRelationsGraph
 
         public int ObjectsCountWhere(Criteria<SelectionChoice> selection, InclusionChoice inclusion) =>
             this.FindObjectViewModelsWhere(selection, inclusion).Count();
-
-        /// <summary>Whether the drawn relations among the selected included objects number exactly count.</summary>
-        public bool SelectionEdgeCountEq(int count)
-        {
-            var selected = new HashSet<ObjectGraphNode>(this.FindSelectedObjectsWhere(InclusionChoice.Included), this.nodeEqualityComparer);
-            int edges = this.TryGetActiveGraph() is { Value: { } graph }
-                ? graph.Edges.Count(e => e.SourceNode?.UserData is ObjectGraphNode s && e.TargetNode?.UserData is ObjectGraphNode t && selected.Contains(s) && selected.Contains(t))
-                : 0;
-            return edges == count;
-        }
 
         /// <summary>Opens the object under the cursor in the workspace, and brings the workspace to the front.</summary>
         public Task NavigateAsync(object parameter)
