@@ -281,8 +281,10 @@ public sealed partial class ModuleDependencyGraphViewModel
         : ExplorerDependencyType.Propagated;
 
     /// <summary>
-    /// Styles a module's node by its status (fill), its selection or highlight (stroke), and the
-    /// hover (a wider stroke).
+    /// Styles a module's node from the theme's module colours: by its status (artificial and
+    /// propagator fills, unresolved and unused strokes and texts), the module resolved at the
+    /// selected step, the actively selected module, and the highlighted and hovered ones (wider
+    /// strokes).
     /// </summary>
     public void FormatNode(Node node)
     {
@@ -291,20 +293,57 @@ public sealed partial class ModuleDependencyGraphViewModel
             return;
         }
 
+        static Color skin(string key) => SkinColors.lookupMsaglColor(key);
+
         try
         {
-            var status = ResolveModuleStatus(data.moduleId);
-            var (statusColor, _) = ModuleNodeCardFactory.statusInfo(status);
-            node.Attr.FillColor = new Color(statusColor.R, statusColor.G, statusColor.B);
-            node.Attr.Color = SkinColors.lookupMsaglColor(Skin.Graph.Color.DefaultEdgeStrokeColor.ResourceKey);
-            node.Attr.LineWidth = 1;
+            var moduleId = data.moduleId;
+            var stroke = skin(Skin.Graph.Color.DefaultNodeStrokeColor.ResourceKey);
+            var fill = skin(Skin.Graph.Color.DefaultNodeBackgroundColor.ResourceKey);
+            var text = skin(Skin.Graph.Color.DefaultNodeTextFillColor.ResourceKey);
+            var status = ResolveModuleStatus(moduleId);
 
-            if (IsHighlightedModule(data.moduleId) || this.highlightedModules.Contains(data.moduleId))
+            if (status.Equals(ModuleNodeStatus.Artificial))
             {
-                node.Attr.Color = SkinColors.lookupMsaglColor(Skin.Graph.Module.Color.ActivelySelectedIsEdgeTargetStrokeColor.ResourceKey);
-                node.Attr.LineWidth = 2.5;
+                fill = skin(Skin.Graph.Module.Color.ArtificialNodeBackgroundColor.ResourceKey);
+            }
+            else if (status.Equals(ModuleNodeStatus.Propagator))
+            {
+                fill = skin(Skin.Graph.Module.Color.DependencyPropagatorNodeBackgroundColor.ResourceKey);
+            }
+            else if (status.Equals(ModuleNodeStatus.UnresolvedUnknown))
+            {
+                stroke = skin(Skin.Graph.Module.Color.UnresolvedUnknownNodeStepStrokeColor.ResourceKey);
+                text = skin(Skin.Graph.Module.Color.UnresolvedUnknownNodeStepTextFillColor.ResourceKey);
+            }
+            else if (status.Equals(ModuleNodeStatus.UnresolvedKnown))
+            {
+                stroke = skin(Skin.Graph.Module.Color.UnresolvedKnownNodeStepStrokeColor.ResourceKey);
+                text = skin(Skin.Graph.Module.Color.UnresolvedKnownNodeStepTextFillColor.ResourceKey);
+            }
+            else if (status.Equals(ModuleNodeStatus.UnusedDiscovery))
+            {
+                stroke = skin(Skin.Graph.Module.Color.UnusedDiscoveryNodeStrokeColor.ResourceKey);
+                text = skin(Skin.Graph.Module.Color.UnusedDiscoveryNodeTextFillColor.ResourceKey);
             }
 
+            // The module the selected step resolved stands out from the ones resolved before it.
+            if (this.lastResolvedAtStep.Value is { } atStep && atStep.Module.Id == moduleId)
+            {
+                stroke = skin(Skin.Graph.Module.Color.ResolutionStepNodeStrokeColor.ResourceKey);
+                text = skin(Skin.Graph.Module.Color.ResolutionStepNodeTextFillColor.ResourceKey);
+            }
+
+            if (IsHighlightedModule(moduleId))
+            {
+                fill = skin(Skin.Graph.Module.Color.SelectedNodeBackgroundColor.ResourceKey);
+                text = skin(Skin.Graph.Module.Color.SelectedNodeTextFillColor.ResourceKey);
+            }
+
+            node.Attr.Color = stroke;
+            node.Attr.FillColor = fill;
+            node.Label.FontColor = text;
+            node.Attr.LineWidth = this.highlightedModules.Contains(moduleId) ? 2.5 : 1;
             if (object.ReferenceEquals(node, this.nodeUnderCursor))
             {
                 node.Attr.LineWidth = Math.Max(node.Attr.LineWidth, 2);
