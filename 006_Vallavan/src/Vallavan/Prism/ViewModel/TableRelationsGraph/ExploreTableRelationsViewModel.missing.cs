@@ -25,6 +25,9 @@ namespace Vallavan.Prism.ViewModel.TableRelationsGraph
     // the lists kept in step.
     public sealed partial class ExploreTableRelationsViewModel
     {
+        /// <summary>The handler waiting for the drawn graph's layout to end, if any.</summary>
+        private EventHandler pendingLayoutComplete;
+
         static ExploreTableRelationsViewModel()
         {
             coreRelationKinds = new[] { ObjectDependencyKind.StructuralApplicationObjectReference };
@@ -161,6 +164,23 @@ namespace Vallavan.Prism.ViewModel.TableRelationsGraph
                 this.graphUpdateCount++;
                 this.lastGraphUpdateWasAsync = runAsync;
                 viewer.RunLayoutAsync = runAsync;
+                // The layout's end (raised by the viewer once the new graph is laid out) ends the
+                // progress shown and gives its time; a graph swapped in before then takes over.
+                if (this.pendingLayoutComplete != null)
+                {
+                    viewer.LayoutComplete -= this.pendingLayoutComplete;
+                }
+                var layoutWatch = Stopwatch.StartNew();
+                EventHandler layoutComplete = null;
+                layoutComplete = (_, _) =>
+                {
+                    viewer.LayoutComplete -= layoutComplete;
+                    this.pendingLayoutComplete = null;
+                    this.LayoutElapsed = layoutWatch.Elapsed;
+                    this.LayoutInProgress = false;
+                };
+                this.pendingLayoutComplete = layoutComplete;
+                viewer.LayoutComplete += layoutComplete;
                 this.LayoutInProgress = true;
                 viewer.Graph = graph;
             }
@@ -264,6 +284,11 @@ namespace Vallavan.Prism.ViewModel.TableRelationsGraph
         {
             if (MsaglGraphControlOps.tryResolveViewer(this.graphControlRef) is { Value: { } viewer })
             {
+                if (this.pendingLayoutComplete != null)
+                {
+                    viewer.LayoutComplete -= this.pendingLayoutComplete;
+                    this.pendingLayoutComplete = null;
+                }
                 viewer.Graph = null;
             }
             this.LayoutInProgress = false;
