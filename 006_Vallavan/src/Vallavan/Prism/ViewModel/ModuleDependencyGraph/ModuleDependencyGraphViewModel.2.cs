@@ -17,20 +17,13 @@ using CommunityToolkit.Mvvm.Input;
 using IcedTasks;
 using Vallavan.Basis;
 using Vallavan.Basis.Graph;
-using Vallavan.Basis.Filesystem;
 using Vallavan.Prism.Mvvm;
 using Vallavan.Prism.Mvvm.ViewModels;
-using Vallavan.Prism.Dialog;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Module;
 using Vallavan.Prism.Mvvm.ViewModels.Windows;
-using Vallavan.Prism.Mvvm.ViewModels.Semantics.Dialogs;
 using Vallavan.Prism.ViewModel.GraphHost;
 using Vallavan.Prism.ViewModel.GraphControl;
 using Vallavan.Prism.ViewModel.Msagl;
-using Vallavan.ALSAParser.Semantics.Statements;
-using Vallavan.Accel.Integration;
-using Vallavan.Reporting.Hypermedia;
-using Vallavan.Reporting.Hypermedia.Request;
 using Vallavan.Semantics;
 using Vallavan.Syntax;
 using Vallavan.Workspace;
@@ -40,18 +33,14 @@ using Microsoft.Msagl.Drawing;
 using Microsoft.Msagl.Layout.Initial;
 using Microsoft.Msagl.Layout.Layered;
 using Microsoft.Msagl.WpfGraphControl;
-using Skin.Basis;
 using Microsoft.Msagl.Core.Layout;
 using Microsoft.Msagl.Layout.MDS;
 using Microsoft.Msagl.Layout.Incremental;
 using static Typex_Graph_Types;
 using static Typex_Workspace_Ext;
-using static MultiValue;
 using Microsoft.Win32;
-using Path = Vallavan.Basis.Filesystem.Path;
 using Microsoft.Msagl.Layout.LargeGraphLayout;
 using System.Windows.Media;
-using Vallavan.Reporting.Telemetry.OpenTelemetryInfrastructure;
 using Vallavan.Prism.Msagl;
 using Color = Microsoft.Msagl.Drawing.Color;
 using Http = System.Net.Http;
@@ -59,7 +48,6 @@ using static Skin.Graph;
 using Node = Microsoft.Msagl.Drawing.Node;
 using Edge = Microsoft.Msagl.Drawing.Edge;
 using Point = Microsoft.Msagl.Core.Geometry.Point;
-using Vallavan.Prism.Dialog.Mvvm;
 using System.Text.Json;
 using Module = Vallavan.Workspace.Module;
 
@@ -422,7 +410,7 @@ public sealed partial class ModuleDependencyGraphViewModel(WeakReference<Workspa
     /// when the module is not drawn.
     /// </summary>
     internal FSharpOption<IViewerObject> TryFindViewerEntity(Guid moduleId) =>
-        SeqModule.TryPick(FSharpFunc<IViewerObject, FSharpOption<IViewerObject>>.FromConverter(obj => MsaglGraphControlOps.trySelectNode(obj) is NodeSelection.Module id && id.id == moduleId ? FSharpOption<IViewerObject>.Some(obj) : null), GetViewer().Entities);
+        SeqModule.TryPick(FSharpFunc<IViewerObject, FSharpOption<IViewerObject>>.FromConverter(obj => ExploreModuleRelations.TryFindModuleEntity(moduleId, obj)), GetViewer().Entities);
 
     public void UpdateObjectMarking(Guid moduleId, MarkingChoice marking)
     {
@@ -439,11 +427,11 @@ public sealed partial class ModuleDependencyGraphViewModel(WeakReference<Workspa
         {
             if (wantMarked)
             {
-                MsaglExtensions.MarkForDragging(GetViewer().LayoutEditor, viewerEntity);
+                GetViewer().LayoutEditor.TryToStartDraggingForOurDragObject(viewerEntity);
             }
             else
             {
-                MsaglExtensions.UnmarkForDragging(GetViewer().LayoutEditor, viewerEntity);
+                GetViewer().LayoutEditor.DoNotDragThisObject(viewerEntity);
             }
         }
     }
@@ -1068,25 +1056,15 @@ public sealed partial class ModuleDependencyGraphViewModel(WeakReference<Workspa
                 handler => viewer.ObjectUnderMouseCursorChanged -= handler)
             .Subscribe(_ => UpdateObjectUnderCursor(), cancellationToken);
 
-        GraphHostInteractions.attach(control, cancellationToken, GraphHostHooks.Empty with
-        {
-            onInstantaneousNodeGestureStarted = _ =>
-            {
-                logger.Debug(nameof(ExploreModuleRelations.onInstantaneousNodeGestureStarted));
-            },
-            onInstantaneousNodeGestureCompleted = _ =>
-            {
-                logger.Debug(nameof(ExploreModuleRelations.onInstantaneousNodeGestureCompleted));
-            },
-            onInstantaneousNodeGestureSuppressedMoveCallout = _ =>
-            {
-                logger.Debug(nameof(ExploreModuleRelations.onInstantaneousNodeGestureSuppressedMoveCallout));
-            },
-            onInstantaneousNodeGestureException = exception =>
-            {
-                logger.Warning(nameof(ExploreModuleRelations.onInstantaneousNodeGestureException));
-            },
-        });
+        // A click selects (or unselects) the module under the cursor, a right click offers its
+        // menu, and the layout's start and end drive the progress shown.
+        GraphHostInteractions.attach(control, cancellationToken, new GraphHostHooks(
+            FSharpFunc<FSharpOption<IViewerObject>, Unit>.FromConverter(_ => null),
+            FSharpFunc<GraphHostPointer, Unit>.FromConverter(pointer => { ExploreModuleRelations.OnGraphHostPointer(this, pointer); return null; }),
+            FSharpFunc<GraphHostPointer, Unit>.FromConverter(pointer => { ExploreModuleRelations.OnGraphHostPointer(this, control, pointer); return null; }),
+            FSharpFunc<GraphHostPointer, Unit>.FromConverter(_ => null),
+            FSharpFunc<Unit, Unit>.FromConverter(_ => { ExploreModuleRelations.BeginLayout(this); return null; }),
+            FSharpFunc<Unit, Unit>.FromConverter(_ => { ExploreModuleRelations.EndLayout(this); return null; })));
 
         // The graph is built only once a control is attached, since layout and styling need the
         // viewer.
