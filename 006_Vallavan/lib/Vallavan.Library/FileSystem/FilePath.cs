@@ -75,6 +75,27 @@ public sealed class FilePath : IEquatable<FilePath>, IComparable<FilePath>, ICom
     /// <summary>Whether a file or a folder is at the path.</summary>
     public bool Exists => File.Exists(this.path) || Directory.Exists(this.path);
 
+    /// <summary>The path in double quotes, as one argument of a command line.</summary>
+    public string NameStringEscaped => "\"" + this.path.Replace("\"", "\\\"") + "\"";
+
+    /// <summary>Deletes the file; false when it could not (missing, in use, not allowed).</summary>
+    public bool TryDeleteFile()
+    {
+        try
+        {
+            if (!File.Exists(this.path))
+            {
+                return false;
+            }
+            File.Delete(this.path);
+            return true;
+        }
+        catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+        {
+            return false;
+        }
+    }
+
     /// <summary>Whether the first segment is the name, compared as the comparison says.</summary>
     public bool HasFirstName(ReadOnlySpan<char> name, PathComparison comparison)
     {

@@ -466,5 +466,8 @@ namespace Vallavan.Workspace
 
         /// <summary>Wipes the whole cache: refused while a package is pinned (by this process or others).</summary>
         PackageCacheWipe Wipe();
+
+        /// <summary>What the agent reports while it works (a package a wipe clean left in place).</summary>
+        IObservable<PackageCacheAgentEvent> OnEvent { get; }
     }
 }

@@ -57,6 +57,9 @@ namespace Vallavan.Workspace
         internal IPackageCacheModuleAgent[] packages = Array.Empty<IPackageCacheModuleAgent>();
         internal FileSystemWatcher watcher;
         internal readonly SemaphoreSlim cacheLock = new SemaphoreSlim(1, 1);
+        internal readonly FSharpEvent<PackageCacheAgentEvent> onEvent = new FSharpEvent<PackageCacheAgentEvent>();
+
+        public IObservable<PackageCacheAgentEvent> OnEvent => this.onEvent.Publish;
 
         public PackageCacheAgent(IFileProvider fileProvider, ILogger logger)
         {
@@ -268,6 +271,8 @@ namespace Vallavan.Workspace
                     {
                         if (otherPinOwners(directory).Count == 0)
                             Directory.Delete(directory, true);
+                        else
+                            this.onEvent.Trigger(PackageCacheAgentEvent.NewWipeCleanPackageRejected(FilePath.New(directory)));
                     }
                     catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
                     {

@@ -1,4 +1,6 @@
 using System;
+using Microsoft.FSharp.Control;
+using Microsoft.FSharp.Core;
 using Vallavan.FileSystem;
 
 namespace Vallavan.Workspace
@@ -30,5 +32,17 @@ namespace Vallavan.Workspace
 
             public FilePath Item1 { get; }
         }
+    }
+
+    /// <summary>Subscribing to an agent's events as a step of an async workflow.</summary>
+    public static class AgentEventSubscription
+    {
+        /// <summary>
+        /// Subscribes the handler when the async runs (not before); disposing the result
+        /// unsubscribes it.
+        /// </summary>
+        public static FSharpAsync<IDisposable> SubscribeAsync<T>(this IObservable<T> source, FSharpFunc<T, Unit> handler) =>
+            FSharpAsync.FromContinuations(FuncConvert.FromAction<Tuple<FSharpFunc<IDisposable, Unit>, FSharpFunc<Exception, Unit>, FSharpFunc<OperationCanceledException, Unit>>>(k =>
+                k.Item1.Invoke(ObservableModule.Subscribe(handler, source))));
     }
 }

@@ -27,7 +27,7 @@ namespace Vallavan.Prism
             txt.FontFamily = SkinResources.lookupAs<FontFamily>(toStaticResourceName(font));
             // A glyph code that does not convert leaves the text block empty but still returned,
             // so a bad code shows as a blank icon rather than an error.
-            char? ch = UnicodeConverter.glyphCodeChar(glyphCode.AsSpan());
+            char? ch = UnicodeConverter.GlyphCodeChar(glyphCode.AsSpan());
             if (ch.HasValue)
             {
                 txt.Text = ch.Value.ToString();

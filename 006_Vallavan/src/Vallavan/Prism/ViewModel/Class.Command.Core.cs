@@ -123,10 +123,10 @@ public static class DeclarationSearchCommands {
         }
         var localize = declarationRef.Localize;
         if (localize.IsTriggerDeclarationReference) {
-          var trigger = ((DeclarationReference.TriggerDeclarationReference) localize).Item1;
-          // An OnRun trigger stays searchable; any other kind of trigger is rejected for usage
+          var trigger = TriggerType.OfName(((DeclarationReference.TriggerDeclarationReference) localize).Item.Name);
+          // An OnRun trigger stays searchable; a trigger of no known kind is rejected for usage
           // search.
-          if (!trigger.IsOnRunTrigger && trigger.IsOtherTrigger) {
+          if (trigger != TriggerType.OnRun && trigger == TriggerType.Other) {
             return CommandArgumentStatus.NewConditionFailure ("not applicable");
           }
         }

@@ -129,7 +129,7 @@ namespace Vallavan.Prism.ViewModel
         }
     }
 
-    public sealed class ExploreFileProviderViewModel : WindowViewModel, IDisposable
+    public sealed partial class ExploreFileProviderViewModel : WindowViewModel, IDisposable
     {
         private readonly ObservableCollection<FileViewModel> files = new ObservableCollection<FileViewModel>();
         private readonly CompositeDisposable disposable = new CompositeDisposable();

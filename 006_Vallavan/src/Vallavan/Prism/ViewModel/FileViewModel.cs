@@ -16,7 +16,7 @@ namespace Vallavan.Prism.ViewModel
     /// file.
     /// </summary>
     [global::System.Serializable()]
-    public class FileViewModel : FileTreeNodeViewModel
+    public partial class FileViewModel : FileTreeNodeViewModel
     {
         internal ExploreFileProviderViewModel root;
 
@@ -597,7 +597,7 @@ namespace Vallavan.Prism.ViewModel
                 virtualFile = source.Value;
                 if (virtualFile.Tag != 1)
                 {
-                    return File.ReadAllText(virtualFile.filePath.Name);
+                    return File.ReadAllText(virtualFile.Path.Name);
                 }
             }
             else
@@ -631,7 +631,7 @@ namespace Vallavan.Prism.ViewModel
                                 (DateTime.Now.ToString("yyyyMMddHHmmss")).Invoke
                                     (source.LastName.ToString()) });
             // A byte-for-byte copy, unlike WriteToTempTextFilePath, which goes through text.
-            byte[] bytes = IFileProvider.ReadAllBytes(__.provider, source);
+            byte[] bytes = IFileProvider.ReadAllBytes(__.provider, __.fileName);
             File.WriteAllBytes(tempPath.Name, bytes);
             return tempPath;
         }
@@ -659,7 +659,7 @@ namespace Vallavan.Prism.ViewModel
                     if (virtualFile.Tag != 1)
                     {
 
-                        return FSharpOption<Tuple<FilePath, bool>>.Some(new Tuple<FilePath, bool>(virtualFile.filePath, false));
+                        return FSharpOption<Tuple<FilePath, bool>>.Some(new Tuple<FilePath, bool>(virtualFile.Path, false));
                     }
                 }
                 else
@@ -729,7 +729,7 @@ namespace Vallavan.Prism.ViewModel
                     // Reads through the provider, so virtual entries work too. Enabled only when
                     // IsTextFile holds.
                     string text = IFileProvider.ReadAllText(this.provider, this.fileName.Path);
-                    Reporting.App.copyToClipboard(text);
+                    XamlHelpers.CopyToClipboard(text);
                     return null;
                 }),
                                              FSharpOption<FSharpFunc<object, bool>>.Some(FSharpFunc<object, bool>.FromConverter((_) => this.IsTextFile)));
@@ -771,7 +771,7 @@ namespace Vallavan.Prism.ViewModel
                 {
                     // The clipboard gets the temp file's path, not its contents.
                     string tempFileName = this.WriteToTempFilePath().Name;
-                    Reporting.App.copyToClipboard(tempFileName);
+                    XamlHelpers.CopyToClipboard(tempFileName);
                     return null;
                 }),
                                              null);

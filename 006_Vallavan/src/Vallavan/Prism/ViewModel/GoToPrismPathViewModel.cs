@@ -15,7 +15,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using System.Text.Json;
 using System.Collections.Immutable;
-using Vallavan.Controls;
 using Vallavan.Syntax;
 using Vallavan.Basis;
 using System.Text.Json.Serialization;
@@ -26,7 +25,7 @@ using System.Collections.Concurrent;
 /// the starting one.
 /// </summary>
 [System.Serializable]
-public sealed class GoToPrismPathViewModel : WindowViewModel
+public sealed partial class GoToPrismPathViewModel : WindowViewModel
 {
     public string Path
     {

@@ -11,7 +11,7 @@ namespace Vallavan.Prism.ViewModel;
 [System.Serializable]
 [Microsoft.FSharp.Core.SealedAttribute]
 [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
-public sealed class NamespacesPageViewModel : global::Vallavan.Prism.Mvvm.ViewModels.Pages.PageViewModel
+public sealed partial class NamespacesPageViewModel : global::Vallavan.Prism.Mvvm.ViewModels.Pages.PageViewModel
 {
 	internal global::Vallavan.Prism.IMemorySafeWorkspaceService workspaceService;
 

@@ -84,6 +84,7 @@ public sealed partial class ObjectTypeCountGridViewModel : ViewModel, IDisposabl
       // context.
       subscriptions.Add(vm.countChanged.Publish.ObserveOn(UIThreadSynchronizationContext.Current).Subscribe(_ =>
       {
+         vm.recount();
       }));
 
       return vm;
