@@ -9,19 +9,13 @@ using Microsoft.FSharp.Core;
 using Serilog;
 using Vallavan.Basis;
 using Vallavan.Basis.Cleanup;
-using Vallavan.Index.Object;
 using Vallavan.Index.Snapshot;
 using Vallavan.Index.Symbol;
-using Vallavan.Index.Text;
-using Vallavan.Mvvm.ViewModels.Input;
 using Vallavan.Prism.Mvvm.ViewModels.Windows;
 using Vallavan.Prism.Views;
 using Vallavan.Semantics;
-using Vallavan.Semantics.Symbol;
 using Vallavan.Syntax;
 using Vallavan.Workspace;
-using Vallavan.Workspace.Document;
-using Vallavan.Workspace.Event;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
 
 namespace Vallavan.Prism.ViewModel;
@@ -115,7 +109,8 @@ public sealed partial class ExploreOutlineViewModel : WindowViewModel, IAsyncDis
     }
 
     /// <summary>
-    /// Counts every node the depth-first traversal visits and publishes both totals.
+    /// Counts the outline's nodes (virtual ones left out), and those the filter accepts, and
+    /// publishes both totals.
     /// </summary>
     internal void UpdateNodeCounts()
     {
@@ -123,14 +118,7 @@ public sealed partial class ExploreOutlineViewModel : WindowViewModel, IAsyncDis
         
         var totalRef = new FSharpRef<int>(0);
 
-        forest.RecurseDepthFirst(node =>
-        {
-            shownRef.Value++;
-
-            totalRef.Value++;
-
-            return ObservableTreeTraversal.Continue;
-        });
+        forest.RecurseDepthFirst<OutlineDataViewModel>(new h.ae.Container.dqx(shownRef, totalRef));
 
         shownNodeCount = shownRef.Value;
 
@@ -164,14 +152,7 @@ public sealed partial class ExploreOutlineViewModel : WindowViewModel, IAsyncDis
         // Takes the first depth-first node whose declaration matches the key; nodes without a
         // declaration are skipped.
         var found = SeqModule.TryFind(FuncConvert.FromFunc<ObservableTreeNode, bool>(node =>
-        {
-            if (node.data.declaration is not { } leadDeclaration)
-            {
-                return false;
-            }
-
-            return symbolIndex.DeclarationMatchesNavigationKey(leadDeclaration.symbolIndexKey, target);
-        }), forest.DepthFirstDescendants);
+            h.ae.Container.MatchesNavigationTarget(node, target, symbolIndex)), forest.DepthFirstDescendants);
 
         // No match leaves selection unchanged and raises no NodeRevealed event.
         if (found is null)
@@ -188,9 +169,7 @@ public sealed partial class ExploreOutlineViewModel : WindowViewModel, IAsyncDis
             revealedNode = targetNode;
 
             // Ancestors are expanded before selecting so the selected node is visible in the tree.
-            Typex_ObservableTreeNode.ExpandAncestors(targetNode);
-
-            forest.SelectedNode = targetNode;
+            forest.ExpandToAndSelect(targetNode);
         }
 
         nodeRevealed.Trigger(targetNode);
@@ -203,7 +182,7 @@ public sealed partial class ExploreOutlineViewModel : WindowViewModel, IAsyncDis
     {
         var self = this;
 
-        self.forest.ChangeExpansionState(@this);
+        self.SetExpansion(@this);
     }), null);
 
     /// <summary>
@@ -211,16 +190,8 @@ public sealed partial class ExploreOutlineViewModel : WindowViewModel, IAsyncDis
     /// </summary>
     public IRelayCommand<object?> RefreshCommand => Command.Sync<object?>(FuncConvert.FromAction<object?>(@this =>
     {
-        // Change detection is disposed and reset to Default only when a full view was generated,
-        // before the current object is reloaded.
-        if (workspaceService.ObjectChangeDetection.State == ObjectViewState.FullViewGenerated)
-        {
-            workspaceService.ObjectChangeDetection.Dispose();
-
-            workspaceService.ObjectChangeDetection.State = ObjectViewState.Default;
-        }
-
-        workspaceService.ReloadCurrentObject();
+        // The current object is loaded again (its page and outline are built anew).
+        workspaceService.Navigator.GoToCurrent(ReloadPolicy.Reload);
     }), null);
 
     /// <summary>
@@ -235,9 +206,9 @@ public sealed partial class ExploreOutlineViewModel : WindowViewModel, IAsyncDis
 
         var referenceCount = new FSharpRef<int>(0);
 
-        Generator.iter_counting(typeCounts, accessCounts, referenceCount, outlineResult.nodeViews);
+        Generator.iter_counting(typeCounts, accessCounts, referenceCount, outlineResult.Forest);
 
-        filter.SetCounts(typeCounts.Value, accessCounts.Value, referenceCount.Value, outlineResult.varEvent);
+        filter.SetCounts(typeCounts.Value, accessCounts.Value, referenceCount.Value, outlineResult.HasExtensionImports);
     }
 
     /// <summary>
@@ -245,7 +216,7 @@ public sealed partial class ExploreOutlineViewModel : WindowViewModel, IAsyncDis
     /// </summary>
     ValueTask IAsyncDisposable.DisposeAsync()
     {
-        return ((IAsyncDisposable)cleanup).DisposeAsync();
+        return new ValueTask(FSharpAsync.StartAsTask(cleanup.DisposeAsync(), null, null));
     }
 
     internal NodeMatch matches(OutlineDataViewModel data)
@@ -320,6 +291,9 @@ public sealed class ExtensionObjectMetadata
     public AlObject Object => _object;
 
     public ObjectSnapshotIndexNode<NodePath> IndexNode => indexNode;
+
+    /// <summary>The index node under the name the extension-object loading reads it by.</summary>
+    internal ObjectSnapshotIndexNode<NodePath> jkp => indexNode;
 
     /// <summary>
     /// Keeps all fields and properties of this type when trimming, since %+A formatting reads them

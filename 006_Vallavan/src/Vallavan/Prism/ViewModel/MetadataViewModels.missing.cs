@@ -16,4 +16,10 @@ namespace Vallavan.Prism.ViewModel
         public override bool NodeMatches(string searchText, StringComparison stringComparison) =>
             this.Name.AsSpan().Contains(searchText.AsSpan(), stringComparison);
     }
+
+    public sealed partial class CompilationUnitViewModel
+    {
+        /// <summary>Whether the file did not parse (it has no compilation unit, only the parser's error).</summary>
+        public bool HasParseException => this.cuf.CompilationUnit.IsError;
+    }
 }

@@ -6,7 +6,7 @@ using Vallavan.Syntax;
 namespace Vallavan.Prism.ViewModel;
 
 [global::Microsoft.FSharp.Core.RequireQualifiedAccessAttribute()]
-public static class PathGroup
+public static partial class PathGroup
 {
     /// <summary>
     /// A path tree node: segment holds this node's part of the path, children are keyed by the next

@@ -18,7 +18,7 @@ namespace Vallavan.Prism.ViewModel
     [RequireQualifiedAccess]
     [DebuggerDisplay("{__DebugDisplay(),nq}")]
     [CompilationMapping(SourceConstructFlags.SumType)]
-    public sealed class ObjectIndexLevel : IEquatable<ObjectIndexLevel>, IStructuralEquatable, IComparable<ObjectIndexLevel>, IComparable, IStructuralComparable
+    public sealed partial class ObjectIndexLevel : IEquatable<ObjectIndexLevel>, IStructuralEquatable, IComparable<ObjectIndexLevel>, IComparable, IStructuralComparable
     {
         /// <summary>
         /// Tag order gives the ordering used by CompareTo: Module (0) before Type (1) before Object

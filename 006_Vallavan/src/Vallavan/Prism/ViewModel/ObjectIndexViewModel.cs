@@ -172,7 +172,7 @@ namespace Vallavan.Prism.ViewModel
         public void RestoreViewState(ObjectIndexViewState state)
         {
             // Restores the view settings before the columns. ApplyViewSettings is not called here.
-            this.viewSettings.Restore([.. from level in state.levels select new ObjectIndexLevelSnapshot(level.kind, level.isReversed, OptionModule.ToObj<string>(level.text), level.orderByName)]);
+            this.viewSettings.Restore([.. from level in state.levels select new ObjectIndexLevelSnapshot(level.level, level.isEnabled, OptionModule.ToObj<string>(level.sort), level.descending)]);
 
             foreach (var column in this.columns)
             {
@@ -185,8 +185,8 @@ namespace Vallavan.Prism.ViewModel
                 // both lists keeps its default, so adding new columns leaves old saved state
                 // valid.
                 column.IsShown = column.IsShownByDefault
-                    ? !ListModule.Contains(name, state.columnsShownExceptDefaults)
-                    : ListModule.Contains(name, state.columnsNotShownExceptTheRest);
+                    ? !ListModule.Contains(name, state.hiddenColumns)
+                    : ListModule.Contains(name, state.shownColumns);
             }
         }
 
@@ -307,9 +307,8 @@ namespace Vallavan.Prism.ViewModel
 
         internal IRelayCommand<Unit> filterToGroup(ObjectIndexLevel level, string fullName)
         {
-            switch (level)
+            if (level.IsPathSegment)
             {
-                case ObjectIndexLevel.PathSegment:
                     // Namespace groups filter by a namespace term; every other level, including
                     // Module, filters by a location term with the full name.
                     var text = FSharpOption<string>.Some(fullName);
@@ -317,8 +316,9 @@ namespace Vallavan.Prism.ViewModel
                     // The lambdas ignore the current search text, so choosing a group replaces the
                     // whole search rather than adding to it.
                     return this.filterTo(FuncConvert.FromFunc<string, string>(_ => ObjectIndexSearchText.namespaceTerm(text)));
-
-                default:
+            }
+            else
+            {
                     return this.filterTo(FuncConvert.FromFunc<string, string>(_ => ObjectIndexSearchText.locationTerm(fullName)));
             }
         }
@@ -326,9 +326,8 @@ namespace Vallavan.Prism.ViewModel
         internal Tuple<PathGroups<int>, ObjectIndexPathGroupViewModel, ObjectIndexPathGroupViewModel> pathGroups(
             ObjectIndexLevel level, IReadOnlyList<int> symbols)
         {
-            switch (level)
+            if (level.IsPathSegment)
             {
-                case ObjectIndexLevel.PathSegment:
                     // Namespaces split on "." and compare ordinal ignore-case regardless of
                     // platform, unlike folders below.
                     var path = PathGroup.build<int>(
@@ -349,8 +348,9 @@ namespace Vallavan.Prism.ViewModel
                     // distinguish objects without source from those at the module root.
                     return Tuple.Create(
                         path, globalNamespacePathGroup, globalNamespacePathGroup);
-
-                default:
+            }
+            else
+            {
                     // Folder grouping follows the platform's path case sensitivity, so two folders
                     // differing only in case merge on Windows but not elsewhere.
                     var comparer = PathComparison.Platform.IsCaseInsensitive
@@ -384,7 +384,7 @@ namespace Vallavan.Prism.ViewModel
             // An unfiltered search accepts everything without calling Accept.
             bool rejectedByText =
                 !this.filter.SearchFilter.IsNotFiltered
-                && !this.filter.SearchFilter.Accept(oref.Id, oref.Name);
+                && !this.filter.SearchFilter.Accept(oref.Id is int id ? FSharpValueOption<int>.NewValueSome(id) : FSharpValueOption<int>.ValueNone, oref.Name);
 
             bool rejectedByType = !this.filter.ShowsObjectType(oref.Type);
 
@@ -449,9 +449,7 @@ namespace Vallavan.Prism.ViewModel
             // in place to take effect.
             if (!object.ReferenceEquals(this.compiledLocationTerms.Item1, terms))
             {
-                var isCaseInsensitive = PathComparison.Platform.Equals(
-                    PathComparison.CaseInsensitive,
-                    LanguagePrimitives.GenericEqualityComparer);
+                var isCaseInsensitive = PathComparison.Platform.IsCaseInsensitive;
 
                 this.compiledLocationTerms = Tuple.Create(
                     terms,
@@ -471,7 +469,7 @@ namespace Vallavan.Prism.ViewModel
 
             if (node.Data is IObjectReferenceViewModel oref)
             {
-                FSharpValueOption<int> symbol = IObjectReferenceViewModelExtensions.TrySymbol(oref);
+                FSharpValueOption<int> symbol = oref.TryObjectSymbol;
 
                 // Nodes whose reference yields no symbol are always rejected, since the custom
                 // filter and location check both need the symbol.

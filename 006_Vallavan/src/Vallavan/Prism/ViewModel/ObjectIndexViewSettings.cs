@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using Vallavan.Prism.Mvvm.ViewModels;
-using Vallavan.Prism.Site;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
@@ -386,7 +385,7 @@ public sealed class ObjectIndexSortViewModel : global::Vallavan.Prism.Mvvm.ViewM
 [global::System.Serializable]
 [global::Microsoft.FSharp.Core.SealedAttribute]
 [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
-public sealed class ObjectIndexLevelViewModel : global::Vallavan.Prism.Mvvm.ViewModels.ViewModel {
+public sealed partial class ObjectIndexLevelViewModel : global::Vallavan.Prism.Mvvm.ViewModels.ViewModel {
 
   internal global::Vallavan.Prism.ViewModel.ObjectIndexViewSettingsViewModel settings;
   internal global::Vallavan.Prism.ViewModel.ObjectIndexLevel level;
@@ -445,7 +444,7 @@ public sealed class ObjectIndexLevelViewModel : global::Vallavan.Prism.Mvvm.View
       // Telemetry fires only when the value actually changes, so setting the same value again
       // reports nothing.
       if (this.SetAndThen<bool>(ref this.isEnabled, value, "IsEnabled")) {
-        global::Vallavan.Prism.Site.FeatureTelemetry.FeatureTelemetry.Trigger(global::Vallavan.Prism.Site.FeatureTelemetry.TelemetryEventKind.ObjectIndexViewSettings, (global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Workspace.WorkspaceId>) null, (global::Microsoft.FSharp.Core.FSharpOption<int>) null, (global::Microsoft.FSharp.Core.FSharpOption<object>) null);
+        global::Vallavan.Services.FeatureTelemetry.FeatureTelemetry.Trigger(global::Vallavan.Services.FeatureTelemetry.TelemetryEventKind.ObjectIndexViewSettings, null, null, null);
       } else {
       }
     }
@@ -569,7 +568,7 @@ public sealed class ObjectIndexLevelViewModel : global::Vallavan.Prism.Mvvm.View
     // This raises the events only on this instance. The other swapped level does not refresh its
     // move commands from here.
     this.OnPropertiesChanged(new string[] { "CanMoveUpCommand", "CanMoveDownCommand" });
-    global::Vallavan.Prism.Site.FeatureTelemetry.FeatureTelemetry.Trigger(global::Vallavan.Prism.Site.FeatureTelemetry.TelemetryEventKind.ObjectIndexViewSettings, (global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Workspace.WorkspaceId>) null, (global::Microsoft.FSharp.Core.FSharpOption<int>) null, (global::Microsoft.FSharp.Core.FSharpOption<object>) null);
+    global::Vallavan.Services.FeatureTelemetry.FeatureTelemetry.Trigger(global::Vallavan.Services.FeatureTelemetry.TelemetryEventKind.ObjectIndexViewSettings, null, null, null);
   }
   /// <summary>
   /// A new command is built on each read. Raising the property change above is what makes the view

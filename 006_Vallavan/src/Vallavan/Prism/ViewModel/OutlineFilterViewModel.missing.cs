@@ -1,4 +1,6 @@
 using Microsoft.FSharp.Collections;
+using Vallavan.Prism.Mvvm.ViewModels;
+using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Outline;
 
 namespace Vallavan.Prism.ViewModel;
@@ -7,6 +9,27 @@ public sealed partial class OutlineFilterViewModel
 {
 	/// <summary>How far the type's static fields are set up (the file-level start counts them).</summary>
 	internal static int jkm;
+
+	/// <summary>
+	/// The filter of an outline of the object type (the key): it starts from the state saved for
+	/// that type, or the defaults, with no counts until SetCounts.
+	/// </summary>
+	public OutlineFilterViewModel(ObjectViewSettingsViewModel objectViewSettings, string objectTypeKey)
+	{
+		this.objectViewSettings = objectViewSettings;
+		this.objectTypeKey = objectTypeKey;
+		changed = new Microsoft.FSharp.Control.FSharpEvent<Microsoft.FSharp.Core.Unit>();
+		var saved = objectTypeKey == null ? null : OutlineFilterStateModule.parse(PrismSettings.Instance.OutlineFilters).TryFind(objectTypeKey);
+		state = saved != null ? saved.Value : OutlineFilterStateModule.defaults;
+		typeCounts = MapModule.Empty<OutlineFilterType, int>();
+		accessCounts = MapModule.Empty<ProcedureAccess, int>();
+		groups = new System.Collections.ObjectModel.ReadOnlyObservableCollection<OutlineFilterGroup>(new System.Collections.ObjectModel.ObservableCollection<OutlineFilterGroup>());
+		accessItems = new System.Collections.ObjectModel.ReadOnlyObservableCollection<OutlineFilterItemViewModel>(new System.Collections.ObjectModel.ObservableCollection<OutlineFilterItemViewModel>());
+		presets = new FilterOption<string>[0];
+		allAccess = SetModule.OfSeq(OutlineFilterTypes.allAccess);
+		// The API surface of an object: what other objects may call.
+		apiAccess = SetModule.Singleton(ProcedureAccess.Public);
+	}
 
 	/// <summary>
 	/// Takes a new filter state: it is saved for the object type, the panel's derived properties are

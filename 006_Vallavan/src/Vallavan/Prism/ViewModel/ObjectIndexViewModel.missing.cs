@@ -1,0 +1,242 @@
+using System;
+using System.Collections.Frozen;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Data;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Control;
+using Microsoft.FSharp.Core;
+using Vallavan.Basis;
+using Vallavan.Basis.Cleanup;
+using Vallavan.Prism.Mvvm.ViewModels.Al.ObjectIndex;
+using Vallavan.Prism.Mvvm.ViewModels.Tree;
+using Vallavan.Workspace;
+
+using MModule = Vallavan.Prism.Mvvm.ViewModels.Al.Module.ModuleViewModel;
+
+namespace Vallavan.Prism.ViewModel
+{
+    public sealed partial class ObjectIndexViewModel
+    {
+        /// <summary>
+        /// The index over the workspace's objects (those the prefilter accepts, all without one),
+        /// grouped by the levels of its view settings; a change of the filter filters it again.
+        /// </summary>
+        internal ObjectIndexViewModel(
+            IMemorySafeWorkspaceService workspace,
+            IEnumerable<MModule> modules,
+            FSharpFunc<ObjectIndexProperty, string> resolveDataProperty,
+            FSharpOption<FSharpFunc<int, bool>> prefilter)
+        {
+            this.workspace = workspace;
+            this.modules = modules;
+            this.resolveDataProperty = resolveDataProperty;
+            this.@this = new FSharpRef<ObjectIndexViewModel>(this);
+            this.usage = ResourceTracker.CreateSync<ObjectIndexViewModel>();
+            var symbols = workspace.Symbols.ObjectSymbols;
+            this.prefilteredObjectSymbols = SetModule.OfSeq(prefilter == null ? symbols : symbols.Where(prefilter.Value.Invoke));
+            this.forest = new ObservableForest();
+            this.filter = new ObjectIndexFilterViewModel();
+            this.viewSettings = new ObjectIndexViewSettingsViewModel();
+            this.viewSettingsChanged = new FSharpEvent<Unit>();
+            this.refreshed = new FSharpEvent<EventHandler, EventArgs>();
+            this.columnsChanged = new FSharpEvent<EventHandler, EventArgs>();
+            this.objects = FrozenDictionary<int, ObservableTreeNode>.Empty;
+            this.levelDescriptors = this.viewSettings.CalculateDescriptors();
+            this.moduleRoots = new Dictionary<Guid, FSharpOption<string[]>>();
+            this.previewChildCount = 3;
+            this.compiledLocationTerms = Tuple.Create<LocationTerms, FSharpFunc<FSharpOption<IReadOnlyList<string>>, FSharpFunc<FSharpFunc<Unit, FSharpOption<IReadOnlyList<string>>>, bool>>>(null, null);
+            this.columns =
+            [
+                new ObjectIndexColumnViewModel(ObjectIndexColumn.Namespace, "Namespace", false),
+                new ObjectIndexColumnViewModel(ObjectIndexColumn.Folder, "Folder", false),
+                new ObjectIndexColumnViewModel(ObjectIndexColumn.Module, "Module", true),
+            ];
+            this.columnsView = new ReadOnlyObservableCollection<ObjectIndexColumnViewModel>(new ObservableCollection<ObjectIndexColumnViewModel>(this.columns));
+            foreach (var column in this.columns)
+            {
+                column.PropertyChanged += (_, _) => this.columnsChanged.Trigger(this, EventArgs.Empty);
+            }
+            FSharpHandler<Unit> onFilterChanged = (_, _) => this.search();
+            this.filter.FilterChanged += onFilterChanged;
+            this.filterSubscription = System.Reactive.Disposables.Disposable.Create(() => this.filter.FilterChanged -= onFilterChanged);
+            this.refresh();
+        }
+
+        /// <summary>Shows the node: its ancestors are expanded and it is selected.</summary>
+        public void RevealNode(ObservableTreeNode node) => this.forest.ExpandToAndSelect(node);
+
+        internal void expansionState(ExpansionCommand command) => this.SetExpansion(command);
+
+        /// <summary>Groups the index by the levels chosen, and tells that the view settings changed.</summary>
+        internal void applyViewSettings()
+        {
+            this.ApplyViewSettings();
+            this.viewSettingsChanged.Trigger(null);
+        }
+
+        /// <summary>Builds the index again when the levels differ from those it is grouped by.</summary>
+        internal void UpdateLevels(FSharpList<ObjectIndexLevelDescriptor> levels)
+        {
+            if (!levels.SequenceEqual(this.levelDescriptors))
+            {
+                this.levelDescriptors = levels;
+                this.refresh();
+            }
+        }
+
+        internal Task<Unit> cleanupAsync()
+        {
+            this.filterSubscription.Dispose();
+            return Task.FromResult<Unit>(null);
+        }
+
+        /// <summary>
+        /// Builds the tree: the objects grouped by each level in turn (modules, object types,
+        /// namespaces or folders), the object nodes at the bottom; the selected object stays
+        /// selected, and the filter is applied.
+        /// </summary>
+        internal void refresh()
+        {
+            this.usage.Guard(null);
+            var selected = (this.forest.SelectedNode?.Data as IObjectReferenceViewModel)?.TryObjectSymbol;
+            var newObjects = new Dictionary<int, ObservableTreeNode>();
+            var roots = new List<ObservableTreeNode>();
+            var modules = this.modules.GroupBy(module => module.Id).ToDictionary(group => group.Key, group => group.First());
+            this.addLevel(roots.Add, this.levelDescriptors, this.prefilteredObjectSymbols.ToList(), newObjects, modules);
+            this.objects = newObjects.ToFrozenDictionary();
+            this.forest.RootNodes.Clear();
+            foreach (var root in roots)
+            {
+                this.forest.RootNodes.Add(root);
+            }
+            if (selected is { IsSome: true } symbol && newObjects.TryGetValue(symbol.Value, out var selectedNode))
+            {
+                this.forest.ExpandToAndSelect(selectedNode);
+            }
+            this.UpdateMarkCounts();
+            this.search();
+            this.refreshed.Trigger(this, EventArgs.Empty);
+        }
+
+        /// <summary>Marks the object nodes the filter accepts, and the groups that hold one.</summary>
+        internal void search()
+        {
+            foreach (var root in this.forest.RootNodes)
+            {
+                this.accept(root);
+            }
+            this.OnPropertyChanged(nameof(IsNarrowed));
+        }
+
+        bool accept(ObservableTreeNode node)
+        {
+            var accepted = node.Data is IObjectReferenceViewModel
+                ? this.matches(node).Equals(NodeMatch.Accept)
+                : node.Children.Aggregate(false, (any, child) => this.accept(child) | any);
+            node.IsAccepted = accepted;
+            return accepted;
+        }
+
+        void addLevel(Action<ObservableTreeNode> add, FSharpList<ObjectIndexLevelDescriptor> levels, IReadOnlyList<int> symbols, Dictionary<int, ObservableTreeNode> newObjects, Dictionary<Guid, MModule> modules)
+        {
+            var symbolIndex = this.workspace.Symbols;
+            if (levels.IsEmpty || levels.Head.Level.IsObject)
+            {
+                foreach (var symbol in symbols)
+                {
+                    var node = new ObservableTreeNode { Data = this.objectReference(symbol, modules) };
+                    newObjects[symbol] = node;
+                    add(node);
+                }
+                return;
+            }
+            var level = levels.Head;
+            var rest = levels.Tail;
+            ObservableTreeNode group(object data, IReadOnlyList<int> members)
+            {
+                var node = new ObservableTreeNode { Data = data };
+                this.setupChildren(node, rest);
+                this.addLevel(node.AddChild, rest, members, newObjects, modules);
+                return node;
+            }
+            if (level.Level.IsModule)
+            {
+                foreach (var members in symbols.GroupBy(symbolIndex.ModuleId))
+                {
+                    object data = modules.TryGetValue(members.Key, out var module) ? module : ObjectIndexPathGroupViewModel.NoSource;
+                    add(group(data, members.ToList()));
+                }
+            }
+            else if (level.Level.IsType)
+            {
+                foreach (var members in symbols.GroupBy(symbolIndex.ObjectType))
+                {
+                    var name = members.Key.ToString();
+                    add(group(ObjectIndexPathGroupViewModel.Group(level.Level, name, name, null), members.ToList()));
+                }
+            }
+            else
+            {
+                var grouped = this.pathGroups(level.Level, symbols);
+                if (grouped.Item1.unplaced.Count > 0)
+                {
+                    add(group(grouped.Item2, grouped.Item1.unplaced));
+                }
+                if (grouped.Item1.atRoot.Count > 0)
+                {
+                    add(group(grouped.Item3, grouped.Item1.atRoot));
+                }
+                foreach (var pathGroup in grouped.Item1.groups)
+                {
+                    add(this.pathGroupNode(level, rest, pathGroup, newObjects, modules));
+                }
+            }
+        }
+
+        ObservableTreeNode pathGroupNode(ObjectIndexLevelDescriptor level, FSharpList<ObjectIndexLevelDescriptor> rest, PathGroup<int> pathGroup, Dictionary<int, ObservableTreeNode> newObjects, Dictionary<Guid, MModule> modules)
+        {
+            var node = new ObservableTreeNode
+            {
+                Data = ObjectIndexPathGroupViewModel.Group(level.Level, pathGroup.name, pathGroup.fullName, this.filterToGroup(level.Level, pathGroup.fullName)),
+            };
+            foreach (var child in pathGroup.children)
+            {
+                node.AddChild(this.pathGroupNode(level, rest, child, newObjects, modules));
+            }
+            this.addLevel(node.AddChild, rest, pathGroup.members, newObjects, modules);
+            return node;
+        }
+
+        /// <summary>A group's children are sorted as the next level's sort says.</summary>
+        void setupChildren(ObservableTreeNode node, FSharpList<ObjectIndexLevelDescriptor> rest)
+        {
+            if (!rest.IsEmpty)
+            {
+                var next = rest.Head;
+                node.ChildrenViewSetup = view => this.setupViewSorting(view, next);
+            }
+        }
+
+        internal void setupViewSorting(ICollectionView view, ObjectIndexLevelDescriptor level)
+        {
+            view.SortDescriptions.Clear();
+            foreach (var description in level.Sort.ToSortDescriptions(level.Level, this.resolveDataProperty))
+            {
+                view.SortDescriptions.Add(description);
+            }
+        }
+
+        IObjectReferenceViewModel objectReference(int symbol, Dictionary<Guid, MModule> modules)
+        {
+            var symbols = this.workspace.Symbols;
+            var reference = symbols.Dereference(symbol);
+            var qualifiable = new QualifiableObjectReference(FSharpValueOption<Guid>.NewValueSome(reference.Module), reference.Object);
+            modules.TryGetValue(reference.Module, out var module);
+            return new ObjectReferenceViewModel(this.workspace, qualifiable, symbols.Name(symbol), null, module, null);
+        }
+    }
+}
