@@ -18,25 +18,6 @@ namespace Vallavan.Prism.ViewModel
         NamespaceViewModel Namespace { get; }
     }
 
-    public interface IObjectIndexViewModelContext : INodeViewModelContext<ObjectIndexNodeViewModel>
-    {
-        IWorkspaceService WorkspaceService { get; }
-        ObjectViewModel Object { get; }
-        Syntax.ObjectFilterEvaluator ObjectFilter { get; }
-        bool ObjectIndexShowsObjectType(Syntax.ObjectType objectType);
-        /// <summary>
-        /// Historic and bookmarked act as required filters: when true, objects without that state
-        /// are hidden from the index.
-        /// </summary>
-        bool ObjectIndexRequiresHistoric { get; }
-        bool ObjectIndexRequiresBookmarked { get; }
-        /// <summary>
-        /// An obsolete state is meant to sit in the accepted set or the rejected set, not both.
-        /// </summary>
-        FSharpSet<Syntax.ObsoleteState> ObjectIndexAcceptedObsoleteStates { get; }
-        FSharpSet<Syntax.ObsoleteState> ObjectIndexRejectedObsoleteStates { get; }
-    }
-
     /// <summary>
     /// Pairs a card with one group, so a feature in two groups shows up as two of these.
     /// </summary>

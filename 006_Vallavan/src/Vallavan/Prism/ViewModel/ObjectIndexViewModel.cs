@@ -172,7 +172,7 @@ namespace Vallavan.Prism.ViewModel
         public void RestoreViewState(ObjectIndexViewState state)
         {
             // Restores the view settings before the columns. ApplyViewSettings is not called here.
-            this.viewSettings.Restore([.. from level in state.levels select new ObjectIndexLevelSnapshot(level.level, level.isEnabled, OptionModule.ToObj<string>(level.sort), level.descending)]);
+            this.viewSettings.Restore([.. from level in state.levels select new ObjectIndexLevelSnapshot(level.level, level.isEnabled, OptionModule.ToObj<string>(level.sort), level.@descending)]);
 
             foreach (var column in this.columns)
             {

@@ -21,6 +21,9 @@ namespace Vallavan.Prism.ViewModel
 {
     public sealed partial class ObjectIndexViewModel
     {
+        /// <summary>How far the type's static fields are set up (the file-level start counts them).</summary>
+        internal static int jjn;
+
         /// <summary>
         /// The index over the workspace's objects (those the prefilter accepts, all without one),
         /// grouped by the levels of its view settings; a change of the filter filters it again.

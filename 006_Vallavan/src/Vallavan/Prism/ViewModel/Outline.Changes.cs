@@ -56,7 +56,7 @@ namespace Vallavan.Prism.ViewModel
             {
                 var kind = OutlineNodeKind.ModifyControl;
                 return OutlineNodeKind.ToPrettyStringWithAttrs(
-                    ref kind,
+                    kind,
                     OutlineNodeAttrs.None,
                     true,
                     false
@@ -96,7 +96,7 @@ namespace Vallavan.Prism.ViewModel
             writer.StartWriteOutline(
                 this.context,
                 this.OutlineDescriptor,
-                declVM: this
+                declaration: this
             );
             this.WriteItemsOutline(writer, this.properties);
             this.WriteItemsOutline(writer, this.triggers);
@@ -207,7 +207,7 @@ namespace Vallavan.Prism.ViewModel
             writer.StartWriteOutline(
                 this.context,
                 this.OutlineDescriptor,
-                declVM: this
+                declaration: this
             );
             // Nothing is written between start and stop, so a move shows in the outline as one
             // node with no children.
@@ -304,7 +304,7 @@ namespace Vallavan.Prism.ViewModel
             writer.StartWriteOutline(
                 this.context,
                 this.OutlineDescriptor,
-                declVM: this
+                declaration: this
             );
             this.WriteItemsOutline(writer, this.actions);
             writer.StopWriteOutline();
@@ -338,7 +338,7 @@ namespace Vallavan.Prism.ViewModel
             {
                 var kind = OutlineNodeKind.ModifyAction;
                 return OutlineNodeKind.ToPrettyStringWithAttrs(
-                    ref kind,
+                    kind,
                     OutlineNodeAttrs.None,
                     true,
                     false
@@ -382,7 +382,7 @@ namespace Vallavan.Prism.ViewModel
             writer.StartWriteOutline(
                 this.context,
                 this.OutlineDescriptor,
-                declVM: this
+                declaration: this
             );
             this.WriteItemsOutline(writer, this.properties);
             this.WriteItemsOutline(writer, this.triggers);
@@ -488,7 +488,7 @@ namespace Vallavan.Prism.ViewModel
             writer.StartWriteOutline(
                 this.context,
                 this.OutlineDescriptor,
-                declVM: this
+                declaration: this
             );
             writer.StopWriteOutline();
         }

@@ -55,6 +55,15 @@ public sealed class PageNavigationItemViewModel : ViewModel
     /// <summary>Whether the item stands at the foot of the menu, apart from the main list (Settings).</summary>
     public bool IsFooterItem { get => this.isFooterItem; set => this.Set(ref this.isFooterItem, value); }
 
+    internal bool hasError;
+    internal bool hasWarning;
+
+    /// <summary>Whether the page's badge shows that it holds errors (the diagnostics page).</summary>
+    public bool HasError { get => this.hasError; set => this.Set(ref this.hasError, value); }
+
+    /// <summary>Whether the page's badge shows that it holds warnings.</summary>
+    public bool HasWarning { get => this.hasWarning; set => this.Set(ref this.hasWarning, value); }
+
     /// <summary>
     /// Only the Diagnostics kind counts as an error page.
     /// </summary>
