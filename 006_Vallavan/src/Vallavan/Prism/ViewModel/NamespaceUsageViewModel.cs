@@ -5,12 +5,9 @@ using Vallavan.Semantics;
 using static Vallavan.Prism.UsageForest;
 using Microsoft.FSharp.Collections;
 using System.Collections.ObjectModel;
-using Usages = Vallavan.Prism.NamespaceUsages.ExpandedUsages;
-using Vallavan.Prism.NamespaceUsages;
 using static Vallavan.Semantics.SemanticAnalysis;
 using Vallavan.Syntax;
 using System.Windows.Data;
-using Vallavan.Base;
 
 namespace Vallavan.Prism.ViewModel {
   using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
@@ -29,25 +26,17 @@ namespace Vallavan.Prism.ViewModel {
 		public NamespaceUsageDetailsCollectionViewModel Collection => collection;
 		public ObjectReferenceViewModel SourceObject => sourceObject;
 		public ObjectReferenceViewModel TargetObject => targetObject;
-		public FeatureCommand FindUsagesCommand => FeatureCommand.New(Vallavan.License.PrismFeature.FindObjectUsages,null,null,null,null).SetHandler<object>(FSharpFunc<FSharpOption<object>,Unit>.FromConverter(_=>{
-			var client=workspaceService.Client;
-			var commonAppRef=client.CommonAppRef;
-			var checksum=workspaceService.Checksum;
-			// The search runs on a worker task and its result is never awaited or observed, so the
-			// command returns at once and any exception stays inside the task.
-			Task.Run<ObjectUsage[]>(async()=>{
-                                        var options = new ObjectUsageSearchOptions
-                                        {
-                                              SizeLimit=1000,
-                                        };
-                                        ObjectUsage?[] searchResults = await client.SearchObjectUsages(commonAppRef,checksum,sourceObjectSymbol,targetObjectSymbol,PrismTracing.Activity.Id,options);
-                                        // Each result must convert to the common type; a null
-                                        // conversion throws, which faults the task instead of
-                                        // returning a partial array.
-                                        return searchResults.Apply(result => result.ToCommonResultType(client)??throw new ArgumentException("SyntaxTree cannot be null. Request failed", nameof(result.UsageDetails.SyntaxTree)));
-                                  });
+		/// <summary>
+		/// Finds the usages of the target object in the source object: the workspace's usage search
+		/// for the target's declaration, with its object filter set to the source object.
+		/// </summary>
+		public FeatureCommand FindUsagesCommand => FeatureCommand.New(Vallavan.License.PrismFeature.FindObjectUsages,FSharpFunc<object,Unit>.FromConverter(_=>{
+			var target=targetObject.declarationReference.Value;
+			if(target!=null){
+				workspaceService.UsagesWindow(new DeclarationReferenceSearchOptions(DeclarationTarget.NewSingle(target.Value),FSharpValueOption<int>.ValueNone,SearchObjectFilter.NewSingle(sourceObjectSymbol),FSharpValueOption<bool>.ValueNone,h.ae.Container.AcceptAnyLink.Instance),null);
+			}
 			return (Unit)null;
-		}));
+		}),null,null,null);
 	}
 	[Serializable]
 	public sealed class NamespaceUsageDetailsCollectionViewModel:ViewModel{

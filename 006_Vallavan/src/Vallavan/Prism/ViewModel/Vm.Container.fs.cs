@@ -1364,7 +1364,9 @@ namespace Vallavan.Prism.ViewModel
 
                 return Command.Sync<object>(ToCommandAction(_ =>
                 {
-                    that.objectViewSettings.Update(that.objectViewSettings.ObjectViewMode == ObjectViewMode.Expanded ? ObjectViewMode.Simple : ObjectViewMode.Expanded);
+                    // Expands or collapses the object index, as the other workspace view model's
+                    // command of this name does.
+                    that.objectIndex.IsExpanded = !that.objectIndex.IsExpanded;
                 }), null);
             }
         }
