@@ -12,3 +12,20 @@ internal static partial class Container
     internal static FSharpFunc<T, Unit> RevealInExplorer<T>(PackageCachePathSettingViewModel setting) =>
         FuncConvert.FromAction<T>(_ => Shell.revealInFileExplorer(setting.physicalPath));
 }
+
+internal static partial class Container
+{
+    /// <summary>Selects the dependency's module in the workspace (its page and the object index follow).</summary>
+    internal sealed class SelectDependencyModule : FSharpFunc<object, Unit>
+    {
+        internal readonly CommonModuleDependencyViewModel dependency;
+
+        internal SelectDependencyModule(CommonModuleDependencyViewModel dependency) => this.dependency = dependency;
+
+        public override Unit Invoke(object _)
+        {
+            this.dependency.workspace.Context.SelectModule(this.dependency.id);
+            return null;
+        }
+    }
+}

@@ -48,7 +48,7 @@ public sealed partial class ExploreOutlineViewModel
     /// <summary>
     /// A change of the settings writes the outline anew and searches it again; a change of the
     /// filter searches again after the typing pause; each search the debouncer fires runs here.
-    /// Closing the explorer unhooks them.
+    /// Closing the explorer unhooks them. The first search is scheduled here.
     /// </summary>
     internal void handleSettingsChanged(ExploreOutlineViewModel vm)
     {
@@ -72,6 +72,8 @@ public sealed partial class ExploreOutlineViewModel
             vm.searchDebouncer.CancelAndReset();
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         })));
+        // The outline written by the constructor is filtered once the search is hooked.
+        vm.searchDebouncer.Schedule();
     }
 
     /// <summary>Picking a node in the outline goes to its declaration (unless revealing picked it).</summary>

@@ -132,6 +132,7 @@ namespace Vallavan.Prism.ViewModel
             {
                 this.accept(root);
             }
+            this.forest.MatchNodeCount = this.objects.Values.Count(node => node.IsAccepted);
             this.OnPropertyChanged(nameof(IsNarrowed));
         }
 
