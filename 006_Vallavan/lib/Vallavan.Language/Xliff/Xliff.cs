@@ -166,7 +166,8 @@ namespace Vallavan.Index.Xliff
 
         public WorkspaceLanguageTranslationIndexAgent(WorkspaceSymbolIndex symbols) { this.symbols = symbols; }
 
-        static string Key(object mapping) => mapping?.ToString()?.ToLowerInvariant() ?? "";
+        // A language mapping (source to target) reads the files of its target language.
+        static string Key(object mapping) => (mapping is Vallavan.Basis.LanguageToLanguage languages ? languages.Target.Name : mapping?.ToString())?.ToLowerInvariant() ?? "";
 
         /// <summary>Reads the XLIFF files of the object's module whose target language is the
         /// mapping's, and keeps their units for the object.</summary>
