@@ -347,7 +347,7 @@ public static partial class NodePathViewModelTypeExtensions
             // is never shown without its namespace.
             if (compilationUnit.Namespace != null)
             {
-                ns = NamespaceNameViewModelTypeExtensions.CreateNamespaceNameViewModel(workspace, compilationUnit.Namespace.Value);
+                ns = NamespaceNameViewModel.Of(workspace, compilationUnit.Namespace.Value);
                 cu = FSharpOption<CompilationUnitInfo>.Some(compilationUnit);
             }
         }

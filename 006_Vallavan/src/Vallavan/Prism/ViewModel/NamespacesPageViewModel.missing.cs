@@ -20,7 +20,7 @@ public sealed partial class NamespacesPageViewModel
 		this.namespaces = new global::System.Lazy<NamespaceCollectionViewModel>(() =>
 			new NamespaceCollectionViewModel(workspaceService.Symbols.Namespaces.All
 				.Select(name => (INamespaceElementViewModel)new NamespaceViewModel(
-					NamespaceNameViewModelTypeExtensions.CreateNamespaceNameViewModel(service, name), null, service))
+					NamespaceNameViewModel.Of(service, name), null, service))
 				.ToList()));
 	}
 }

@@ -315,8 +315,8 @@ namespace Vallavan.Prism.ViewModel
                 var fields = new System.Collections.Generic.List<FieldViewModel>();
                 foreach (var id in this.node.Node.Item2)
                 {
-                    var field = rows.Find(f => string.Equals(f.fieldIdentifier.Name, id.Name, System.StringComparison.OrdinalIgnoreCase));
-                    if (field != null) fields.Add(field);
+                    var row = rows.Find(f => string.Equals(f.fieldIdentifier.Name, id.Name, System.StringComparison.OrdinalIgnoreCase));
+                    if (row != null) fields.Add(row);
                 }
                 return Microsoft.FSharp.Collections.ListModule.OfSeq(fields);
             }
