@@ -67,6 +67,12 @@ namespace Vallavan.Prism
         // ObjectStore mirror management
         MirrorManager MirrorManager { get; }
 
+        /// <summary>Whether the backend server the mirror synchronizes with is running.</summary>
+        bool BackendServerRunning();
+
+        /// <summary>How many application windows are open; a window that closes counts itself out.</summary>
+        int ApplicationCount { get; set; }
+
         // Mirror Synchronizer
         MirrorSynchronizer MirrorSynchronizer { get; }
         Vallavan.Workspace.MirrorSyncStatus MirrorSynchronizerStatus { get; }

@@ -14,6 +14,7 @@ using System.Globalization;
 using System.Diagnostics;
 using Microsoft.FSharp.Collections;
 using FSharp.Control;
+using OpenTelemetry.Trace;
 using Vallavan.Workspace;
 using Vallavan.Syntax;
 

@@ -42,5 +42,43 @@ namespace Vallavan.Prism
 		public ILogger logger => Logger;
 
 		public IWindowService Windows => WindowService;
+
+		// The lower-case names the dialog functions and the source view read the same values under.
+		public IMemorySafeWorkspaceService workspace => WorkspaceService;
+
+		public IMemorySafeWorkspaceService page => WorkspaceService;
+
+		public Window mainWindow => Window;
+
+		public Window viewDialog => Window;
+
+		public WorkspaceViewModel prismWindow => ViewModel;
+
+		public WorkspaceViewModel mainViewModel => ViewModel;
+
+		public Vallavan.Workspace.WorkspaceId workspaceId => WorkspaceId;
+
+		public Vallavan.Workspace.WorkspaceId ws => WorkspaceId;
+
+		public IWindowService windowManager => WindowService;
+
+		public CurrentObjectContext activeObjectRef => CurrentObject;
+
+		public CurrentObjectContext currentObj => CurrentObject;
+
+		/// <summary>The logger the dialogs' operations report to (OperationsViewModel.StartOperation's logger).</summary>
+		public ILogger synchronizationContext => Logger;
+
+		public ILogger OperationContext => Logger;
+
+		public Vallavan.Workspace.WorkspaceSourceRef workspaceSourceRef => WorkspaceSource;
+
+		public Vallavan.Prism.Mvvm.ViewModels.Windows.IDialogService dialogService => DialogService;
+
+		/// <summary>The workspace's files: its symbol index, which holds the workspace folder's file provider.</summary>
+		public Vallavan.Index.Symbol.WorkspaceSymbolIndex workspaceFileScope => WorkspaceService.Symbols;
+
+		/// <summary>What the workspace queries take as their context: the workspace service.</summary>
+		public object QueryContext => WorkspaceService;
 	}
 }

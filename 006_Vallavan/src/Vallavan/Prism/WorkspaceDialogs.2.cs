@@ -238,7 +238,7 @@ namespace Vallavan.Prism
             else
             {
                 singleTarget = (targetDeclarations as global::Vallavan.Semantics.DeclarationTarget.Single);
-                if (singleTarget.Item.Tag == global::Vallavan.Semantics.DeclarationReference.Tags.Object)
+                if (singleTarget.Item.Tag == global::Vallavan.Semantics.DeclarationReference.Tags.ObjectReference)
                 {
                     telemetryEventKind = TelemetryEventKind.FindObjectUsages;
                 }
@@ -296,12 +296,12 @@ namespace Vallavan.Prism
             // Notifications given in the options take priority. The workspace-wide collection is
             // used only when none are given.
             Vallavan.Prism.Mvvm.ViewModels.Notification.NotificationCollectionViewModel notifications = options.Notifications == null ? ctx.Workspace.Notifications : options.Notifications.Value;
-            Microsoft.FSharp.Core.FSharpOption<Vallavan.Semantics.DeclarationReference> anyDeclRef = options.Kind.TryAnyDeclarationReference;
+            Microsoft.FSharp.Core.FSharpOption<Vallavan.Semantics.DeclarationReference> anyDeclRef = options.Scenario.TryAnyDeclarationReference;
             // Flow kinds without any declaration reference send telemetry with no symbol. The same
             // happens when the reference cannot be resolved to an object symbol.
             if (anyDeclRef == null)
             {
-                Vallavan.Services.FeatureTelemetry.FeatureTelemetry.Trigger(options.Kind.TelemetryEventKind, Microsoft.FSharp.Core.FSharpOption<Vallavan.Workspace.WorkspaceId>.Some(ctx.WorkspaceId), null, null);
+                Vallavan.Services.FeatureTelemetry.FeatureTelemetry.Trigger(options.Scenario.TelemetryEventKind, Microsoft.FSharp.Core.FSharpOption<Vallavan.Workspace.WorkspaceId>.Some(ctx.WorkspaceId), null, null);
             }
             else
             {
@@ -317,7 +317,7 @@ namespace Vallavan.Prism
                 {
                     telemetrySymbol = null;
                 }
-                Vallavan.Services.FeatureTelemetry.FeatureTelemetry.Trigger(options.Kind.TelemetryEventKind, Microsoft.FSharp.Core.FSharpOption<Vallavan.Workspace.WorkspaceId>.Some(ctx.WorkspaceId), telemetrySymbol, null);
+                Vallavan.Services.FeatureTelemetry.FeatureTelemetry.Trigger(options.Scenario.TelemetryEventKind, Microsoft.FSharp.Core.FSharpOption<Vallavan.Workspace.WorkspaceId>.Some(ctx.WorkspaceId), telemetrySymbol, null);
             }
             // The same source is passed to the job and used as the Start token. The job can
             // therefore cancel its own run, for example when its window closes.

@@ -26,6 +26,10 @@ using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using CommunityToolkit.Mvvm.Input;
 using SearchScopeEnum = Vallavan.Prism.ViewModel.SearchScopeEnum;
+using FeatureTelemetry = Vallavan.Services.FeatureTelemetry;
+using WorkspaceQuery = Vallavan.Services.WorkspaceQuery;
+using FuzzyQuery = Vallavan.Services.WorkspaceQuery.FuzzyQuery;
+using FuzzyScore = Vallavan.Services.WorkspaceQuery.FuzzyScore;
 
 namespace Vallavan.Prism;
 
@@ -44,10 +48,12 @@ public static partial class WorkspaceDialogs
       // Settings whose component name does not match the query are dropped.
       return ListModule.Map(FuncConvert.FromFunc<Tuple<ValueTuple<int, int, int>, Tuple<SettingEntry, int[]>>, Tuple<SettingEntry, int[]>>(tuple => tuple.Item2), ListModule.SortBy(FuncConvert.FromFunc<Tuple<ValueTuple<int, int, int>, Tuple<SettingEntry, int[]>>, ValueTuple<int, int, int>>(tuple => tuple.Item1), ListModule.Choose(FuncConvert.FromFunc<Tuple<int, SettingEntry>, FSharpOption<Tuple<ValueTuple<int, int, int>, Tuple<SettingEntry, int[]>>>>(tuple2 =>
       {
-        var value = FuzzyString.Match(tuple2.Item2.ComponentName, parsed);
+        var name = tuple2.Item2.ComponentName;
+        var value = FuzzyScore.score(parsed, name);
 
-        // A failed match becomes None, which makes Choose skip the entry.
-        return value != null ? FSharpOption<Tuple<ValueTuple<int, int, int>, Tuple<SettingEntry, int[]>>>.Some(value.Value.ToTuple()) : null;
+        // A failed match becomes None, which makes Choose skip the entry. The score is the match
+        // (best first), then the shorter name, then the entry's place in the settings list.
+        return value.IsSome ? FSharpOption<Tuple<ValueTuple<int, int, int>, Tuple<SettingEntry, int[]>>>.Some(Tuple.Create((-value.Item, name.Length, tuple2.Item1), Tuple.Create(tuple2.Item2, FuzzyScore.positions(parsed, name)))) : null;
       }), ListModule.MapIndexed(FuncConvert.FromFunc<int, SettingEntry, Tuple<int, SettingEntry>>(Tuple.Create), settings))));
     }
 

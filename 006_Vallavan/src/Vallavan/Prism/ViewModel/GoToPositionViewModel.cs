@@ -22,7 +22,7 @@ using System.Text.Json.Serialization;
 using System.Collections.Concurrent;
 
 [System.Serializable]
-public sealed class GoToPositionViewModel : WindowViewModel
+public sealed partial class GoToPositionViewModel : WindowViewModel
 {
     /// <summary>
     /// IsChanged follows whether the new value differs from the starting position; going back to it

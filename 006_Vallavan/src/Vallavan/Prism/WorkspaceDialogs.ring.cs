@@ -1,0 +1,134 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Controls;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Control;
+using Microsoft.FSharp.Core;
+using Vallavan.Index.Symbol;
+using Vallavan.Prism.Mvvm.Interfaces;
+using Vallavan.Prism.Mvvm.ViewModels.History;
+using Vallavan.Prism.Mvvm.ViewModels.Pages;
+using Vallavan.Prism.Mvvm.ViewModels.Windows;
+using Vallavan.Prism.ViewModel;
+using Vallavan.Services.WorkspaceQuery;
+using Vallavan.Workspace;
+
+namespace Vallavan.Prism;
+
+// The dialogs the workspace's dialog service opens through WorkspaceDialogClosures: the object
+// picker, the built-in function search, the transfer-fields mapping, the search palette (all or
+// pinned hits) and the code fragment window.
+public static partial class WorkspaceDialogs
+{
+    /// <summary>
+    /// Lets the user pick one object of the workspace (those the filter accepts); the picked object's
+    /// symbol, or none when the dialog is cancelled or nothing is selected.
+    /// </summary>
+    public static FSharpValueOption<int> openObjectPicker(WorkspaceDialogContext ctx, string title, FSharpOption<FSharpFunc<int, bool>> filter, FSharpOption<string> searchExpression)
+    {
+        var window = ctx.Windows.GetWindow(PrismWindowKind.SelectObjects);
+        window.Owner = ctx.MainWindow;
+        var picker = ObjectPickerViewModel.New(ctx.Workspace, ctx.ViewModel.ModuleDefinitions, filter);
+        picker.WindowTitle = title;
+        if (searchExpression != null)
+        {
+            picker.ObjectIndex.Filter.SearchExpression = searchExpression.Value;
+        }
+        picker.AddDefaultPages();
+        window.DataContext = picker;
+        try
+        {
+            return window.ShowDialog() == true ? picker.Result : FSharpValueOption<int>.ValueNone;
+        }
+        finally
+        {
+            ((IDisposable)picker).Dispose();
+        }
+    }
+
+    /// <summary>
+    /// The built-in function search of the target object: the user picks built-in functions from
+    /// the catalogue and finds where the object calls them.
+    /// </summary>
+    public static void builtInFunctionSearchWindow(WorkspaceDialogContext ctx, QualifiedObjectReference target)
+    {
+        var symbol = ctx.Workspace.Symbols.TryContextFreeObjectSymbol(target);
+        if (!symbol.IsSome)
+        {
+            return;
+        }
+        var window = ctx.Windows.GetWindow(PrismWindowKind.NavigationWindow);
+        window.Owner = ctx.MainWindow;
+        var search = new BuiltInFunctionSearchViewModel(ctx.Workspace, symbol.Item);
+        search.AddDefaultPages();
+        window.DataContext = search;
+        window.Show();
+    }
+
+    /// <summary>Opens the field mapping between two tables (TransferFields from the source to the target).</summary>
+    public static void openTransferFieldsDialog(WorkspaceDialogContext ctx, int sourceTable, int targetTable, FSharpOption<Guid> searchFromModuleId)
+    {
+        var window = ctx.Windows.GetWindow(PrismWindowKind.TransferFieldsWindow);
+        window.Owner = ctx.MainWindow;
+        window.DataContext = new TransferFieldsViewModel(ctx.Workspace, sourceTable, targetTable, searchFromModuleId);
+        window.Show();
+    }
+
+    public static void searchPaletteDialog(WorkspaceDialogContext ctx, FSharpFunc<Vallavan.Syntax.PrismPath.PrismPath, FSharpAsync<bool>> goToPrismPath, FSharpFunc<int, bool> goToPosition, FSharpList<string> initialTokens) =>
+        showSearchPalette(ctx, initialTokens, false);
+
+    /// <summary>The search palette showing only the pinned hits (shortcuts and recent items).</summary>
+    public static void pinnedSearchDialog(WorkspaceDialogContext ctx, FSharpFunc<Vallavan.Syntax.PrismPath.PrismPath, FSharpAsync<bool>> goToPrismPath, FSharpFunc<int, bool> goToPosition, FSharpList<string> initialTokens) =>
+        showSearchPalette(ctx, initialTokens, true);
+
+    /// <summary>
+    /// The search palette over the workspace: its objects and members (the member index is built
+    /// once per symbol index, paletteMembers), the recent items, the main menu's commands, the
+    /// settings and the open object's lines; each query runs searchPaletteResults.
+    /// </summary>
+    internal static void showSearchPalette(WorkspaceDialogContext ctx, FSharpList<string> initialTokens, bool pinned)
+    {
+        var symbols = ctx.Workspace.Symbols;
+        var members = paletteMembers.GetValue(symbols, buildPaletteMembers);
+        if (paletteSettings == null)
+        {
+            paletteSettings = FSharpOption<Task<FSharpList<SettingEntry>>>.Some(Task.Run(Settings));
+        }
+        var settings = paletteSettings.Value;
+        var recents = ListModule.OfSeq(ctx.ViewModel.NavigateBackHistory);
+        var visited = new HashSet<int>(recents.Select(item => historyObjectSymbol(symbols, item)).Where(s => s != null).Select(s => s.Value));
+        var bookmarked = new HashSet<int>();
+        var menu = tryFindMainMenu(ctx.MainWindow);
+        var commands = menu == null ? FSharpList<Tuple<string, string, MenuItem>>.Empty : commandsOf(" > ", menu.Value.Items);
+        var pages = FSharpList<Tuple<PrismPageKind, string>>.Empty;
+        var current = ctx.CurrentObject.symbol;
+        var currentName = current == null ? null : FSharpOption<string>.Some(symbols.Name(current.Value));
+        var knownInsights = new ConcurrentDictionary<ValueTuple<int, int>, FSharpList<SearchPaletteInsight>>();
+        var knownCycleNames = new ConcurrentDictionary<ValueTuple<int, int>, string>();
+        var knownUsages = new ConcurrentDictionary<string, ValueTuple<SearchPaletteUsage, string>>();
+        var lastMatches = new FSharpRef<FSharpOption<PaletteMatches>>(null);
+        var palette = new SearchPaletteViewModel(
+            (request, ct) => searchPaletteResults(ctx, symbols, members, recents, bookmarked, visited, PaletteUsage.None, pages, commands, settings,
+                current, currentName, knownInsights, knownCycleNames, knownUsages, lastMatches, request, ct),
+            initialTokens);
+        palette.Pinned = pinned;
+        var window = ctx.Windows.GetWindow(PrismWindowKind.UniversalSearchWindow);
+        window.Owner = ctx.MainWindow;
+        window.DataContext = palette;
+        window.Show();
+        palette.Refresh();
+    }
+
+    /// <summary>Shows a piece of code (the nodes of one declaration) in its own window.</summary>
+    public static void codeFragmentWindow(WorkspaceDialogContext ctx, FSharpList<ITreeNode> nodes, ITreeNode declNode, string source)
+    {
+        var window = ctx.Windows.GetWindow(PrismWindowKind.CodeFragmentWindow);
+        window.Owner = ctx.MainWindow;
+        window.DataContext = new CodeFragmentViewModel(ListModule.ToArray(nodes), declNode, source);
+        window.Show();
+    }
+}
