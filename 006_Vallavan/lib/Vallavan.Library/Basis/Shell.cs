@@ -77,6 +77,9 @@ public static class Typex_ILogger
     public static void Error(ILogger logger, Exception exception, string messageTemplate, object[] propertyValues) =>
         LogError(logger, exception, messageTemplate, propertyValues);
 
+    public static void error(ILogger logger, Exception exception, string messageTemplate, object[] propertyValues) =>
+        LogError(logger, exception, messageTemplate, propertyValues);
+
     public static void __n53029882100f748671efe218(ILogger logger, Exception exception, string messageTemplate, object[] propertyValues) =>
         LogError(logger, exception, messageTemplate, propertyValues);
 }

@@ -5,7 +5,7 @@ namespace Vallavan.Prism {
   /// fields rather than by reference.
   /// </summary>
   [global::System.Serializable, global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
-  public sealed class WindowCaptureOptions : global::System.IEquatable<WindowCaptureOptions>, global::System.Collections.IStructuralEquatable, global::System.IComparable<WindowCaptureOptions>, global::System.IComparable, global::System.Collections.IStructuralComparable {
+  public sealed partial class WindowCaptureOptions : global::System.IEquatable<WindowCaptureOptions>, global::System.Collections.IStructuralEquatable, global::System.IComparable<WindowCaptureOptions>, global::System.IComparable, global::System.Collections.IStructuralComparable {
     [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
     internal readonly string file;
     [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
@@ -360,7 +360,7 @@ namespace Vallavan.Prism {
   /// hashed but never ordered. Lists and tuples are compared by content, not by reference.
   /// </summary>
   [global::System.Serializable, global::Microsoft.FSharp.Core.NoComparison, global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
-  public sealed class WindowCaptureResult : global::System.IEquatable<WindowCaptureResult>, global::System.Collections.IStructuralEquatable {
+  public sealed partial class WindowCaptureResult : global::System.IEquatable<WindowCaptureResult>, global::System.Collections.IStructuralEquatable {
     [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
     internal readonly string file;
     [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]

@@ -78,6 +78,34 @@ namespace Vallavan.Prism
 		/// <summary>The workspace's files: its symbol index, which holds the workspace folder's file provider.</summary>
 		public Vallavan.Index.Symbol.WorkspaceSymbolIndex workspaceFileScope => WorkspaceService.Symbols;
 
+		/// <summary>The logger the operations the dialogs make themselves report to.</summary>
+		public ILogger Operation => Logger;
+
+		/// <summary>Dialogs opened from a workspace show their failures as notices in it.</summary>
+		public bool NotifyOnError => true;
+
+		public IMemorySafeWorkspaceService RevisionInfo => WorkspaceService;
+
+		public IMemorySafeWorkspaceService S => WorkspaceService;
+
+		public IMemorySafeWorkspaceService App => WorkspaceService;
+
+		public IWindowService W => WindowService;
+
+		public IPrismService Services => Application;
+
+		public IPrismService SessionLog => Application;
+
+		public WorkspaceViewModel MainViewModel => ViewModel;
+
+		public WorkspaceViewModel mainWindowViewModel => ViewModel;
+
+		public Window Owner => Window;
+
+		public Window AppWindow => Window;
+
+		public IWindowService Prism => WindowService;
+
 		/// <summary>What the workspace queries take as their context: the workspace service.</summary>
 		public object QueryContext => WorkspaceService;
 	}

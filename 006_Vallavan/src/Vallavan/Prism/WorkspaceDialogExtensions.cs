@@ -80,4 +80,10 @@ namespace Vallavan.Prism
 		public static string Qualify(this Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols, Vallavan.Workspace.QualifiableObjectReference qoref, Vallavan.Syntax.ObjectReferenceFormat format) =>
 			ObjectReferenceTexts.ObjectReferenceTextOf(symbols, qoref, format);
 	}
+
+	/// <summary>Observables of the app: a resource disposed at the first event.</summary>
+	public static class Typex_IObservable
+	{
+		public static IDisposable disposeOnFirst<T>(IObservable<T> trigger, IDisposable resource) => trigger.AddDisposable(resource);
+	}
 }

@@ -10,6 +10,7 @@ using Vallavan.Prism.Mvvm.ViewModels.Operation;
 using Vallavan.Prism.ViewModel;
 using Vallavan.Semantics;
 using Vallavan.Services;
+using FeatureTelemetry = Vallavan.Services.FeatureTelemetry;
 
 namespace Vallavan.Prism
 {
@@ -28,7 +29,7 @@ namespace Vallavan.Prism
 
             // An operation with a matching tag is already running for this declaration, so return
             // without creating or monitoring a second one.
-            if (context.Workspace.Operations.TagExists(x => tag.GetPredicate(context.Workspace.Symbols, x)))
+            if (context.Workspace.Operations.TagExists(FuncConvert.FromFunc<object, bool>(x => tag.GetPredicate(context.Workspace.Symbols, x))))
                 return;
 
             var operationViewModel = new OperationViewModel(context.Operation, null, cts);

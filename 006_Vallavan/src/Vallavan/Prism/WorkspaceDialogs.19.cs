@@ -39,7 +39,7 @@ public static partial class WorkspaceDialogs
 
         if (ctx.NotifyOnError)
         {
-            var link = OpenSessionLogLink.WithMessage(ctx.Session, ex.Message.Trim() + "\n\n", null);
+            var link = OpenSessionLogLink.WithMessage(ctx.SessionLog, ex.Message.Trim() + "\n\n", null);
 
             Typex_Map_NotificationViewModel.Show(
                 ctx.Shell.Notifications,

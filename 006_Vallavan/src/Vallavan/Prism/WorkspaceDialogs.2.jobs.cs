@@ -115,7 +115,10 @@ namespace Vallavan.Prism
                 UnreferencedObjectsReport.saveCsvFileAsync(new UnreferencedObjectsReport.Options(this.file.FullName, this.ctx.Workspace.Symbols, Progress(operation, "Saving unreferenced objects (CSV)")));
         }
 
-        /// <summary>The OnPrem usages report (onPremUsagesOperation reveals the file itself).</summary>
+        /// <summary>
+        /// The OnPrem usages report (the calls the code graph finds of procedures scoped OnPrem), as
+        /// CSV; it needs the active code graph, and writes nothing without one.
+        /// </summary>
         internal sealed class SaveOnPremProcedureUsagesJob : FSharpFunc<OperationViewModel, FSharpAsync<Unit>>
         {
             internal readonly WorkspaceDialogContext ctx;
@@ -127,8 +130,23 @@ namespace Vallavan.Prism
                 this.file = file;
             }
 
-            public override FSharpAsync<Unit> Invoke(OperationViewModel operation) =>
-                onPremUsagesOperation(this.ctx, this.file, operation, ExtraTopLevelOperators.DefaultAsyncBuilder.Zero());
+            public override FSharpAsync<Unit> Invoke(OperationViewModel operation)
+            {
+                var builder = ExtraTopLevelOperators.DefaultAsyncBuilder;
+                var graphService = this.ctx.Workspace.ActiveGraphService;
+                if (graphService == null)
+                {
+                    return builder.Zero();
+                }
+                var options = new OnPremUsagesReport.Options(graphService.Value, this.ctx.Workspace.Symbols,
+                    FuncConvert.FromFunc(() => (Stream)File.Create(this.file.FullName)), builder.Zero(),
+                    ReportJob.Progress(operation, "Saving OnPrem usages (CSV)"), this.ctx.Logger);
+                return builder.Bind(OnPremUsagesReport.saveCsvAsync(options), FuncConvert.FromFunc<Unit, FSharpAsync<Unit>>(_ =>
+                {
+                    Shell.revealInFileExplorer(this.file.FullName);
+                    return builder.Zero();
+                }));
+            }
         }
 
         /// <summary>Saves the syntax tree of one object as XML; a failure becomes an error notice.</summary>
@@ -186,7 +204,7 @@ namespace Vallavan.Prism
                     var node = symbols.Object(symbol);
                     var name = new string((node.ObjectType + " " + node.Name).Select(c => invalid.Contains(c) ? '_' : c).ToArray());
                     XmlXform.ToXml(node.Object).Save(new FileInfo(Path.Combine(folder.FullName, symbol.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + name + ".xml")));
-                    operation.Progress = total == 0 ? 1.0 : (symbol + 1) / (double)total;
+                    operation.Progress = new ProgressIndex((uint)(symbol + 1), FSharpValueOption<uint>.NewValueSome((uint)total));
                 }
                 Shell.revealInFileExplorer(folder.FullName);
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();

@@ -44,12 +44,12 @@ public static partial class WorkspaceDialogs
     /// <summary>The single object symbol the history item's target refers to, if any.</summary>
     private static FSharpOption<int> historyObjectSymbol(WorkspaceSymbolIndex symbols, HistoryItemViewModel item)
     {
-        var reference = item.Target.TryObjectReference;
+        var reference = item.Link.ObjectReference;
         if (reference == null)
             return null;
 
         // Only an unambiguous reference yields a symbol. Zero or several matches both return None.
-        var found = symbols.TryExactlyOneObjectSymbol(reference.Value);
+        var found = symbols.TryExactlyOneObjectSymbol(reference);
         return found.IsSome ? FSharpOption<int>.Some(found.Item) : null;
     }
 
@@ -159,7 +159,7 @@ public static partial class WorkspaceDialogs
             // know) falls through to the None result below.
             var nodes = InsightsQuery.tryDeclarationNodes(service.Value.GraphIndex.Value, key);
             if (nodes != null)
-                return Typex_ICodeGraphService.tryDeclarationAt(service.Value, nodes.Value.Item2, symbols);
+                return ExtraTopLevelOperators.DefaultAsyncBuilder.Return(Typex_ICodeGraphService.tryDeclarationAt(service.Value, nodes.Value.Item2, symbols));
         }
 
         // Return None as a completed async, so callers always get an FSharpAsync and never null.

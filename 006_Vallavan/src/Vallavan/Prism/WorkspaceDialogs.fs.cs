@@ -173,7 +173,7 @@ namespace Vallavan.Prism
       }
 
       // Track operation
-      if (ctx.WorkspaceViewModel.Operations.TagExists(x => Object.Equals(x, operationTag)))
+      if (ctx.WorkspaceViewModel.Operations.TagExists(FuncConvert.FromFunc<object, bool>(x => Object.Equals(x, operationTag))))
       {
         return builder.Zero();
       }

@@ -474,7 +474,43 @@ namespace Vallavan.Services.FeatureTelemetry
         /// <summary>
         /// Represents the action of requesting a trial license.
         /// </summary>
-        TrialLicenseRequest
+        TrialLicenseRequest,
+        /// <summary>
+        /// The search palette opened a hit: object.
+        /// </summary>
+        SearchPaletteOpenedObject,
+        /// <summary>
+        /// The search palette opened a hit: member.
+        /// </summary>
+        SearchPaletteOpenedMember,
+        /// <summary>
+        /// The search palette opened a hit: recent.
+        /// </summary>
+        SearchPaletteOpenedRecent,
+        /// <summary>
+        /// The search palette opened a hit: page.
+        /// </summary>
+        SearchPaletteOpenedPage,
+        /// <summary>
+        /// The search palette opened a hit: setting.
+        /// </summary>
+        SearchPaletteOpenedSetting,
+        /// <summary>
+        /// The search palette opened a hit: command.
+        /// </summary>
+        SearchPaletteOpenedCommand,
+        /// <summary>
+        /// The search palette opened a hit: text search.
+        /// </summary>
+        SearchPaletteOpenedTextSearch,
+        /// <summary>
+        /// The search palette opened a hit: line.
+        /// </summary>
+        SearchPaletteOpenedLine,
+        /// <summary>
+        /// The search palette opened a hit: copy path.
+        /// </summary>
+        SearchPaletteOpenedCopyPath
     }
 
     /// <summary>
@@ -604,6 +640,15 @@ namespace Vallavan.Services.FeatureTelemetry
             TelemetryEventKind.ActivateLicense => "activate-license",
             TelemetryEventKind.ActivateLicenseFailed => "activate-license-failed",
             TelemetryEventKind.TrialLicenseRequest => "trial-license-request",
+            TelemetryEventKind.SearchPaletteOpenedObject => "search-palette.opened-object",
+            TelemetryEventKind.SearchPaletteOpenedMember => "search-palette.opened-member",
+            TelemetryEventKind.SearchPaletteOpenedRecent => "search-palette.opened-recent",
+            TelemetryEventKind.SearchPaletteOpenedPage => "search-palette.opened-page",
+            TelemetryEventKind.SearchPaletteOpenedSetting => "search-palette.opened-setting",
+            TelemetryEventKind.SearchPaletteOpenedCommand => "search-palette.opened-command",
+            TelemetryEventKind.SearchPaletteOpenedTextSearch => "search-palette.opened-text-search",
+            TelemetryEventKind.SearchPaletteOpenedLine => "search-palette.opened-line",
+            TelemetryEventKind.SearchPaletteOpenedCopyPath => "search-palette.opened-copy-path",
             _ => "ping"
         };
     }

@@ -1,6 +1,9 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Automation.Peers;
 using System.Windows.Controls;
+using System.Windows.Media;
 
 namespace Vallavan.Prism.Mvvm.Interfaces;
 
@@ -15,6 +18,11 @@ public interface IAutomationLines
 
     /// <summary>The stand-in of the selected line; null when none is selected or realised.</summary>
     FrameworkElement SelectedLineElement { get; }
+
+    /// <summary>The stand-ins made so far (the element's visual children that stand for lines), in line order.</summary>
+    IEnumerable<FrameworkElement> LineElements => this is Visual visual
+        ? Enumerable.Range(0, VisualTreeHelper.GetChildrenCount(visual)).Select(i => VisualTreeHelper.GetChild(visual, i)).OfType<AutomationLineStandIn>()
+        : Enumerable.Empty<FrameworkElement>();
 }
 
 /// <summary>
