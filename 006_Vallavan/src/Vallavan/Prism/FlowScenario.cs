@@ -24,7 +24,7 @@ namespace Vallavan.Prism
     [RequireQualifiedAccess]
     [DebuggerDisplay("{__DebugDisplay(),nq}")]
     [CompilationMapping(SourceConstructFlags.SumType)]
-    public abstract class FlowScenario
+    public abstract partial class FlowScenario
     {
         /// <summary>
         /// The case number of this value: 0 inbound, 1 outbound, 2 shortest path, 3 shortest cycle,

@@ -85,5 +85,7 @@ namespace Vallavan.Prism
 	public static class Typex_IObservable
 	{
 		public static IDisposable disposeOnFirst<T>(IObservable<T> trigger, IDisposable resource) => trigger.AddDisposable(resource);
+
+		public static IDisposable once<T>(IObservable<T> trigger, IDisposable resource) => disposeOnFirst(trigger, resource);
 	}
 }

@@ -252,9 +252,22 @@ namespace Vallavan.Prism
             public override FSharpAsync<Unit> Invoke(Unit _) => runDeclarationFlows(this.ctx, this.options, this.notifications, this.cancellation);
         }
 
-        /// <summary>The procedural flow graph of a declaration, as an operation (DeclarationGraphWarmup).</summary>
-        internal static FSharpFunc<T, FSharpAsync<Unit>> findProceduralGraph<T>(WorkspaceDialogContext ctx, FSharpOption<int> limit, Vallavan.License.FlowDirection direction, int declNodeId, TelemetryEventKind telemetryEventKind) =>
-            DeclarationGraphWarmup<T>(ctx, limit, direction, declNodeId, telemetryEventKind);
+        /// <summary>
+        /// The procedural flow graph of a declaration, as an operation: the active code graph's
+        /// search from the declaration (at most limit steps, 1000 without one), handed to
+        /// HandleFlowResults, which shows the graph or says that there is no flow (bzr, bzq). Telemetry as in
+        /// performTelemetryFeatureOperation: the start, and a cancelled search's outcome.
+        /// </summary>
+        internal static FSharpFunc<T, FSharpAsync<Unit>> findProceduralGraph<T>(WorkspaceDialogContext ctx, FSharpOption<int> limit, Vallavan.License.FlowDirection direction, int declNodeId, TelemetryEventKind telemetryEventKind)
+        {
+            var builder = ExtraTopLevelOperators.DefaultAsyncBuilder;
+            return FuncConvert.FromFunc<T, FSharpAsync<Unit>>(_ => builder.Delay(FuncConvert.FromFunc<Unit, FSharpAsync<Unit>>(__ =>
+            {
+                FeatureTelemetry.Trigger(telemetryEventKind, FSharpOption<Vallavan.Workspace.WorkspaceId>.Some(ctx.WorkspaceId), null, null);
+                return AsyncPrimitives.MakeAsync(new bzr(ctx, limit, direction, declNodeId, telemetryEventKind,
+                    FeatureTelemetry.TriggerOutcomeOnCancel(telemetryEventKind, FSharpOption<Vallavan.Workspace.WorkspaceId>.Some(ctx.WorkspaceId))));
+            })));
+        }
 
         /// <summary>The main menu among a node's logical children (tryFindMainMenu for each child).</summary>
         internal sealed class MainMenuSearch : FSharpFunc<object, FSharpOption<Menu>>
