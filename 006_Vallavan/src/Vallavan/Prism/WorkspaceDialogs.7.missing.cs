@@ -72,3 +72,25 @@ public static partial class WorkspaceDialogs
             performTelemetryFeatureOperation<A>(this.ctx, this.telemetryKind, this.limit, this.direction, this.declNodeId).Invoke(argument);
     }
 }
+
+public static partial class WorkspaceDialogs
+{
+    /// <summary>Puts the found flows into the results, each as a root of its forest (AddRootNodeAsync).</summary>
+    internal sealed class FlowSearchResultsSubmission : FSharpFunc<Unit, Microsoft.FSharp.Control.FSharpAsync<Unit>>
+    {
+        internal readonly WorkspaceDialogContext ctx;
+        internal readonly Vallavan.Prism.ViewModel.FlowSearchResultsViewModel flowSearchResultsViewModel;
+        internal readonly System.Collections.Immutable.ImmutableArray<Vallavan.Prism.ViewModel.TreeNodeView<Vallavan.Prism.ViewModel.GraphDataViewModel>> items;
+
+        internal FlowSearchResultsSubmission(WorkspaceDialogContext ctx, Vallavan.Prism.ViewModel.FlowSearchResultsViewModel flowSearchResultsViewModel, System.Collections.Immutable.ImmutableArray<Vallavan.Prism.ViewModel.TreeNodeView<Vallavan.Prism.ViewModel.GraphDataViewModel>> items)
+        {
+            this.ctx = ctx;
+            this.flowSearchResultsViewModel = flowSearchResultsViewModel;
+            this.items = items;
+        }
+
+        public override Microsoft.FSharp.Control.FSharpAsync<Unit> Invoke(Unit unitVar) =>
+            ExtraTopLevelOperators.DefaultAsyncBuilder.For(this.items, FuncConvert.FromFunc<Vallavan.Prism.ViewModel.TreeNodeView<Vallavan.Prism.ViewModel.GraphDataViewModel>, Microsoft.FSharp.Control.FSharpAsync<Unit>>(
+                item => AddRootNodeAsync(this.flowSearchResultsViewModel, item)));
+    }
+}

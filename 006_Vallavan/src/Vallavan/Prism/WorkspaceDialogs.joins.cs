@@ -16,4 +16,8 @@ public static partial class WorkspaceDialogs
     /// <summary>The declaration the active code graph holds for the palette key (tryGraphDeclaration).</summary>
     internal static FSharpAsync<FSharpOption<DeclarationReference>> findRootAsync(WorkspaceDialogContext ctx, WorkspaceSymbolIndex symbols, ValueTuple<int, int> key) =>
         tryGraphDeclaration(ctx, symbols, key);
+
+    /// <summary>Goes to what the palette hit stands for (activateHit).</summary>
+    internal static System.Threading.Tasks.Task NavigateToHitAsync(WorkspaceDialogContext ctx, FSharpFunc<Vallavan.Syntax.PrismPath.PrismPath, FSharpAsync<bool>> goToPrismPath, FSharpFunc<int, bool> goToPosition, Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteHit hit) =>
+        activateHit(ctx, goToPrismPath, goToPosition, hit);
 }
