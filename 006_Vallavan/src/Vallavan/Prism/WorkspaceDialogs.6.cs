@@ -196,7 +196,7 @@ public static partial class WorkspaceDialogs
             // The menu's DataContext is set first, and its items are read later at Loaded
             // priority, so work queued at higher priorities, such as binding updates from the new
             // DataContext, can run before the hits are built.
-            return semList.Dispatcher.InvokeAsync(new Func<IReadOnlyList<SearchPaletteHit>>(new WorkspaceDialogs.bpv(openAction, semList).Invoke), System.Windows.Threading.DispatcherPriority.Loaded).Task;
+            return semList.Dispatcher.InvokeAsync(new Func<IReadOnlyList<SearchPaletteHit>>(new WorkspaceDialogs.PaletteActionsClosure(openAction, semList).Invoke), System.Windows.Threading.DispatcherPriority.Loaded).Task;
         }
         else {
            // If no ContextMenu resource exists under that key, or it is another type, the only
@@ -208,7 +208,7 @@ public static partial class WorkspaceDialogs
 
     internal static FSharpAsync<FSharpList<SearchPaletteHit>> pathActionsAsync(Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols, FSharpFunc<NodePath, FSharpFunc<Vallavan.License.SearchKind, FSharpOption<FeatureCommand>>> tryMemberSearch, Vallavan.Syntax.PrismPath.PrismPath path)
     {
-        return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<FSharpList<SearchPaletteHit>>(new WorkspaceDialogs.bqb(symbols, tryMemberSearch, path));
+        return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<FSharpList<SearchPaletteHit>>(new WorkspaceDialogs.ResolvePathHits(symbols, tryMemberSearch, path));
     }
 
 
@@ -226,7 +226,7 @@ public static partial class WorkspaceDialogs
 
     internal static Task<IReadOnlyList<SearchPaletteHit>> linkActions(WorkspaceDialogContext ctx, Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols, FSharpFunc<NodePath, FSharpFunc<Vallavan.License.SearchKind, FSharpOption<FeatureCommand>>> tryMemberSearch, CancellationToken ct, SearchPaletteHit openAction, FSharpList<SearchPaletteHit> insightActions, Vallavan.Semantics.Link link)
     {
-        FSharpAsync<IReadOnlyList<SearchPaletteHit>> ActionsAsync = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<IReadOnlyList<SearchPaletteHit>>(new WorkspaceDialogs.bqe(ctx, symbols, tryMemberSearch, openAction, insightActions, link));
+        FSharpAsync<IReadOnlyList<SearchPaletteHit>> ActionsAsync = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<IReadOnlyList<SearchPaletteHit>>(new WorkspaceDialogs.LinkHits(ctx, symbols, tryMemberSearch, openAction, insightActions, link));
         // The cancellation token is handed to the async workflow so that it can stop when the
         // palette request is abandoned.
         return FSharpAsync.StartImmediateAsTask(ActionsAsync, FSharpOption<CancellationToken>.Some(ct));
@@ -235,7 +235,7 @@ public static partial class WorkspaceDialogs
     internal static Task<FSharpResult<Tuple<Vallavan.Services.WorkspaceQuery.CodeColoring.LoadedObject, Vallavan.Services.WorkspaceQuery.CodeSpan[]>, string>> loadColouredObject(Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols, int objectSymbol)
     {
         FSharpAsync<FSharpResult<Tuple<Vallavan.Services.WorkspaceQuery.CodeColoring.LoadedObject, Vallavan.Services.WorkspaceQuery.CodeSpan[]>, string>> loadAsync =
-            ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<FSharpResult<Tuple<Vallavan.Services.WorkspaceQuery.CodeColoring.LoadedObject, Vallavan.Services.WorkspaceQuery.CodeSpan[]>, string>>(new WorkspaceDialogs.bqr(symbols, objectSymbol));
+            ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<FSharpResult<Tuple<Vallavan.Services.WorkspaceQuery.CodeColoring.LoadedObject, Vallavan.Services.WorkspaceQuery.CodeSpan[]>, string>>(new WorkspaceDialogs.ColoringBody(symbols, objectSymbol));
         // StartAsTask runs the load on the thread pool, unlike the StartImmediateAsTask calls,
         // which begin on the calling thread.
         return FSharpAsync.StartAsTask(loadAsync, null, null);
@@ -248,11 +248,11 @@ public static partial class WorkspaceDialogs
         FSharpOption<Vallavan.Syntax.PrismPath.PrismPath> path = hit.Target switch
         {
             Vallavan.Syntax.PrismPath.PrismPath p => FSharpOption<Vallavan.Syntax.PrismPath.PrismPath>.Some(p),
-            Vallavan.Workspace.QualifiedObjectReference qor => FSharpOption<Vallavan.Syntax.PrismPath.PrismPath>.Some(Vallavan.Services.WorkspaceQuery.SymbolsQuery.objectHeaderPath(symbols.Dereference(qor))),
+            Vallavan.Workspace.QualifiedObjectReference qor => FSharpOption<Vallavan.Syntax.PrismPath.PrismPath>.Some(Vallavan.Services.WorkspaceQuery.SymbolsQuery.objectHeaderPath(symbols.Object(symbols.ContextFreeObjectSymbol(qor)))),
             _ => null
         };
         if (path != null) {
-            FSharpAsync<string> async = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<string>(new WorkspaceDialogs.bqw(symbols, previewOrigins, hit, path.Value));
+            FSharpAsync<string> async = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<string>(new WorkspaceDialogs.PreviewSourceDelay(symbols, previewOrigins, hit, path.Value));
             return FSharpAsync.StartAsTask(async, null, FSharpOption<CancellationToken>.Some(ct));
         }
         return Task.FromResult<string>("");
@@ -272,7 +272,7 @@ public static partial class WorkspaceDialogs
             // The newest requested hit is recorded before the background work starts, so the
             // queued work can tell whether a newer preview has replaced it.
             latestColouring.contents = hit;
-            return Task.Run<IReadOnlyList<Vallavan.Prism.Mvvm.AttachedProperties.SnippetStyleSpan>>(new Func<Task<IReadOnlyList<Vallavan.Prism.Mvvm.AttachedProperties.SnippetStyleSpan>>>(new WorkspaceDialogs.brc(symbols, loadedObjects, colouring, latestColouring, hit, ct, symbol, selectionEnd, selectionPath, selectionStart).Invoke), ct);
+            return Task.Run<IReadOnlyList<Vallavan.Prism.Mvvm.AttachedProperties.SnippetStyleSpan>>(new Func<Task<IReadOnlyList<Vallavan.Prism.Mvvm.AttachedProperties.SnippetStyleSpan>>>(new WorkspaceDialogs.ColouringTask(symbols, loadedObjects, colouring, latestColouring, hit, ct, symbol, selectionEnd, selectionPath, selectionStart).Invoke), ct);
         }
         else {
           return Task.FromResult<IReadOnlyList<Vallavan.Prism.Mvvm.AttachedProperties.SnippetStyleSpan>>(null);

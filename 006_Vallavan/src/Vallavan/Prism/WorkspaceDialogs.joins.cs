@@ -20,4 +20,32 @@ public static partial class WorkspaceDialogs
     /// <summary>Goes to what the palette hit stands for (activateHit).</summary>
     internal static System.Threading.Tasks.Task NavigateToHitAsync(WorkspaceDialogContext ctx, FSharpFunc<Vallavan.Syntax.PrismPath.PrismPath, FSharpAsync<bool>> goToPrismPath, FSharpFunc<int, bool> goToPosition, Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteHit hit) =>
         activateHit(ctx, goToPrismPath, goToPosition, hit);
+
+    /// <summary>The hits of a node path: open, insights, searches and copy-path (pathActions).</summary>
+    internal static System.Collections.Generic.IReadOnlyList<Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteHit> paletteHits(Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteHit openAction, Microsoft.FSharp.Collections.FSharpList<Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteHit> insightActions, Microsoft.FSharp.Collections.FSharpList<Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteHit> searches, Vallavan.Syntax.PrismPath.PrismPath path) =>
+        pathActions(openAction, insightActions, searches, path);
+
+    /// <summary>The searches offered for a path, once it is resolved (pathActionsAsync).</summary>
+    internal static FSharpAsync<Microsoft.FSharp.Collections.FSharpList<Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteHit>> searchesForPath(WorkspaceSymbolIndex symbols, FSharpFunc<NodePath, FSharpFunc<Vallavan.License.SearchKind, FSharpOption<FeatureCommand>>> tryMemberSearch, Vallavan.Syntax.PrismPath.PrismPath path) =>
+        pathActionsAsync(symbols, tryMemberSearch, path);
+
+    /// <summary>
+    /// The searches a node offers: for each kind of search, the command tryMemberSearch gives when
+    /// it can run now, as a hit (one per command title).
+    /// </summary>
+    internal static Microsoft.FSharp.Collections.FSharpList<Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteHit> nodeSearches(FSharpFunc<NodePath, FSharpFunc<Vallavan.License.SearchKind, FSharpOption<FeatureCommand>>> tryMemberSearch, NodePath node)
+    {
+        var hits = new System.Collections.Generic.List<Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteHit>();
+        var titles = new System.Collections.Generic.HashSet<string>();
+        foreach (var kind in Enum.GetValues<Vallavan.License.SearchKind>())
+        {
+            var command = FSharpFunc<NodePath, Vallavan.License.SearchKind>.InvokeFast(tryMemberSearch, node, kind);
+            if (command != null && CanExecuteCommand.Instance.Invoke(command.Value) && titles.Add(command.Value.Title))
+                hits.Add(FeatureCommandToHit.Instance.Invoke(command.Value));
+        }
+        return Microsoft.FSharp.Collections.ListModule.OfSeq(hits);
+    }
+
+    internal static Microsoft.FSharp.Collections.FSharpList<Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteHit> kft(FSharpFunc<NodePath, FSharpFunc<Vallavan.License.SearchKind, FSharpOption<FeatureCommand>>> tryMemberSearch, NodePath node) =>
+        nodeSearches(tryMemberSearch, node);
 }

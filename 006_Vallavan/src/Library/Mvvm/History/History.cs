@@ -50,6 +50,9 @@ namespace Vallavan.Prism.Mvvm.ViewModels.History
     public interface IHistoryService
     {
         bool IsCurrent(HistoryId id);
+
+        /// <summary>Goes back to where the history item was.</summary>
+        void GoTo(HistoryItemViewModel item);
     }
 
     /// <summary>A history item as the history lists show it: its label and group, and whether it is where the user is now.</summary>
@@ -92,6 +95,9 @@ namespace Vallavan.Prism.Mvvm.ViewModels.History
         }
 
         public bool IsCurrent => this.Id is not null && this.historyService.IsCurrent(this.Id);
+
+        /// <summary>Goes back to where this item was.</summary>
+        public void GoTo() => this.historyService.GoTo(this);
 
         public override string ToString() => this.label;
     }

@@ -65,5 +65,8 @@ public static class HistoryItemViewModelModule
             // F# generic equality compares the ids structurally, not by reference.
             return LanguagePrimitives.HashCompare.GenericEqualityIntrinsic(current.Value.Id, id);
         }
+
+        void IHistoryService.GoTo(global::Vallavan.Prism.Mvvm.ViewModels.History.HistoryItemViewModel item) =>
+            workspace.Navigator.GoTo(new LinkNavigationOptions(item.Link, null, null));
     }
 }
