@@ -30,4 +30,24 @@ public static class LineWindow
         }
         return text.Length;
     }
+
+    /// <summary>
+    /// The lines from first (from 0) on, at most count of them, of a text with lineCount lines:
+    /// their text (without the line break after the last) and where they start and end.
+    /// </summary>
+    public static LineSlice slice(string text, int lineCount, int first, int count)
+    {
+        first = System.Math.Clamp(first, 0, lineCount);
+        int last = System.Math.Min(lineCount, first + System.Math.Max(0, count));
+        int start = offsetOfLine(text, first);
+        int end = last >= lineCount ? text.Length : offsetOfLine(text, last);
+        // The break that ends the last line taken is not part of the slice.
+        while (end > start && (text[end - 1] == '\n' || text[end - 1] == '\r'))
+            end--;
+        return new LineSlice(text.Substring(start, end - start), start, end, first, last - first);
+    }
 }
+
+/// <summary>A run of whole lines of a text: their text, its start and end offsets, the first line's index and how many lines.</summary>
+public sealed record LineSlice(string Text, int Start, int End, int FirstLine, int LineCount);
+
