@@ -7,6 +7,7 @@ using Vallavan.Basis;
 using Vallavan.Services;
 using Vallavan.Services.FeatureTelemetry;
 using Vallavan.Services.Trial;
+using Vallavan.Prism.Mvvm.ViewModels.Windows;
 
 namespace Vallavan.Prism.ViewModel;
 

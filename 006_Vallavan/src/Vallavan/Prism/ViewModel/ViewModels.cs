@@ -25,7 +25,7 @@ public sealed partial class TextSearchViewModel : Vallavan.Prism.Mvvm.ViewModels
     private FSharpEvent<TextSearchViewModel> filterUpdated;
     private int loggedErrorCount;
     private string filterText;
-    private FSharpFunc<Object, bool> filterTorvalio;
+    internal FSharpFunc<Object, bool> filterTorvalio;
     private Predicate<Object> filterPredicate;
     private FilterEventHandler filterEventHandler;
 
@@ -106,7 +106,7 @@ public sealed partial class TextSearchViewModel : Vallavan.Prism.Mvvm.ViewModels
         return true;
     }
 
-    bool tryCatchFilter(FSharpFunc<object, bool> filter, object input)
+    internal bool tryCatchFilter(FSharpFunc<object, bool> filter, object input)
     {
         bool accepted;
         try
