@@ -40,14 +40,12 @@ public static class TrialLicenseClient
             public string Reason { get; } = reason;
         }
 
-        public bool IsIssued => this is Issued;
-
         public bool IsLicenseExists => this is LicenseExists;
 
         public bool IsFailed => this is Failed;
     }
 
-    public static Uri Service => new Uri(VallavanSite.Current.Environment.BaseUri, "api/trial-license");
+    internal static Uri Service => new Uri(VallavanSite.Current.Environment.BaseUri, "api/trial-license");
 
     /// <summary>
     /// Posts the request: a success status means issued, Conflict means a trial was issued
