@@ -54,7 +54,7 @@ namespace Vallavan.Index.Symbol
 
     /// <summary>A table field (or a field added by a table extension).</summary>
     [Serializable]
-    public sealed class FieldSymbolNode<T> : AbstractDeclarationSymbolNode<T>
+    public sealed partial class FieldSymbolNode<T> : AbstractDeclarationSymbolNode<T>
     {
         public FieldSymbolNode(T context, Field.FieldDefinition node)
             : base(context, node.Item1.Item3, node.Item3)

@@ -3021,7 +3021,8 @@ namespace af.ae
             // argument order.
             return new Vallavan.Services.WorkspaceQuery.LayoutField(f.Name, f.Caption, f.SourceExpr,
                 f.Visibility, f.Column, f.Visible, fromExtension, extensionName, f.ShowMandatory,
-                source, f.ExtensionMoveSources, moves, fieldClass, fieldType, hasTrigger, calcFormulaText);
+                source, f.ExtensionMoveSources, moves, fieldClass, fieldType, hasTrigger, calcFormulaText)
+                with { Id = f.Id, FieldName = f.FieldName, NameAndCaption = f.NameAndCaption, Width = f.Width };
         }
 
         /// <summary>

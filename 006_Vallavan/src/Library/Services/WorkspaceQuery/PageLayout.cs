@@ -79,7 +79,7 @@ public sealed class FieldVisibility : IEquatable<FieldVisibility>
 /// extension adds or moves it, and how it shows.
 /// </summary>
 [Serializable]
-public sealed record LayoutField(
+public sealed partial record LayoutField(
     int Id,
     string Name,
     FSharpOption<string> Caption,

@@ -95,7 +95,7 @@ public static partial class CodeFormatter
         /// Applies semantic styling to an inline instance.
         /// </summary>
         /// <param name="run">A run that represents the textual content of an AL expression.</param>
-        /// <param name="forceTemporaryTable">See <see cref="Vallavan.Prism.DeclarationReferenceExtensions.Skin(DeclarationReference, Run, FSharpValueOption{bool})"/>.</param>
+        /// <param name="forceTemporaryTable">ValueSome(true) emphasizes the run as a temporary table's.</param>
         public void ApplySemanticStyle(Run run, FSharpValueOption<bool> forceTemporaryTable)
         {
             // Only containers that carry a declaration reference can yield one here. Punctuation,
@@ -105,7 +105,12 @@ public static partial class CodeFormatter
             // at no declaration. The run then keeps its current look unchanged.
             if (reference != null)
             {
-                Vallavan.Prism.DeclarationReferenceExtensions.Skin(reference.Value, run, forceTemporaryTable);
+                // A temporary table, or a caller forcing one, is emphasized; any other reference is
+                // colored as the kind of code it names.
+                if (reference.Value.IsTemporaryRecordType || (forceTemporaryTable.IsValueSome && forceTemporaryTable.Item))
+                    Typex_UI_Skin.ApplySkin(run, Skin.Code.TextElement.Emphasized);
+                else
+                    DeclarationReferenceExtensions.Colorize(reference.Value, run);
             }
         }
 

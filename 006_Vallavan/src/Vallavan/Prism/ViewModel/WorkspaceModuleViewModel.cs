@@ -655,7 +655,7 @@ namespace Vallavan.Prism.ViewModel
                     string packagePath = appIndex == -1 ? physicalPath : physicalPath.Substring(0, appIndex + ".app".Length);
                     return new ModuleSourceDetailsViewModel(SourceType, af.ae.Container.SplitRecentPath(packagePath), null, null);
                 }
-                string directory = IO.Path.GetDirectoryName(physicalPath);
+                string directory = System.IO.Path.GetDirectoryName(physicalPath);
                 RecentItemPathParts folderParts = directory == null
                     ? null
                     : RecentItemContext.parts(FSharpList<string>.Empty, af.ae.Container.AliasPath(directory));
