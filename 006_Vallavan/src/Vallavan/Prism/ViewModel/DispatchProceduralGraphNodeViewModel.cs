@@ -17,22 +17,30 @@ public sealed class DispatchProceduralGraphNodeViewModel : ProceduralGraphNodeVi
 
     public override NodeLabel Label { get => label; }
 
+    /// <summary>A dispatch node is named by its label (a Runtime node's or a flow label's).</summary>
+    public DispatchProceduralGraphNodeViewModel(ProceduralGraphViewModel graph, int nodeId, NodeLabel label)
+    {
+        InitNode(graph, nodeId, false);
+        this.label = label;
+        this.baseName = label.ToString();
+    }
+
     /// <summary>
-    /// Strips a trailing suffix from baseName whose length depends on the certainty: 4 characters
-    /// for Possible, 5 for every other case. A baseName shorter than that throws
+    /// Strips the certainty's word from the end of baseName (the label's name, e.g. "InsertMaybe"):
+    /// 4 characters for True, 5 for every other case. A baseName shorter than that throws
     /// ArgumentOutOfRangeException.
     /// </summary>
     public override string Name {
         get {
-            var triggerCertainty = Vallavan.Graph.Typex_NodeLabel_Classification.__n1a04659cde58e8bbf54f9f50(label);
+            var triggerCertainty = Vallavan.Graph.Typex_NodeLabel_Classification.TryCertainty(label);
             if (triggerCertainty.IsValueSome) {
                 var certainty = triggerCertainty.Item;
                 switch (certainty.Tag) {
-                    case Certainty.Tags.Always:
+                    case Certainty.Tags.False:
                         return baseName.Substring(0, baseName.Length - 5);
                     case Certainty.Tags.Maybe:
                         return baseName.Substring(0, baseName.Length - 5);
-                    case Certainty.Tags.Possible:
+                    case Certainty.Tags.True:
                         return baseName.Substring(0, baseName.Length - 4);
                     default:
                         return baseName.Substring(0, baseName.Length - 5);
@@ -50,7 +58,7 @@ public sealed class DispatchProceduralGraphNodeViewModel : ProceduralGraphNodeVi
     /// </summary>
     public string? Symbol {
         get {
-            var triggerCertainty = Vallavan.Graph.Typex_NodeLabel_Classification.__n1a04659cde58e8bbf54f9f50(label);
+            var triggerCertainty = Vallavan.Graph.Typex_NodeLabel_Classification.TryCertainty(label);
             if (triggerCertainty.IsValueSome) {
                 var certainty = triggerCertainty.Item;
                 return certainty.ToString(PrismSettings.Instance.CertaintyStringKind);
@@ -66,7 +74,7 @@ public sealed class DispatchProceduralGraphNodeViewModel : ProceduralGraphNodeVi
     /// </summary>
     public string FormattedName {
         get {
-            var triggerCertainty = Vallavan.Graph.Typex_NodeLabel_Classification.__n1a04659cde58e8bbf54f9f50(label);
+            var triggerCertainty = Vallavan.Graph.Typex_NodeLabel_Classification.TryCertainty(label);
             if (triggerCertainty.IsValueSome) {
                 var certainty = triggerCertainty.Item;
                 return Name + "(" + certainty.ToString(PrismSettings.Instance.CertaintyStringKind) + ")";
@@ -77,11 +85,11 @@ public sealed class DispatchProceduralGraphNodeViewModel : ProceduralGraphNodeVi
     }
 
     public bool IsRimd {
-        get =>  Vallavan.Graph.Typex_NodeLabel_Classification.__n2c8b5faa7a5df530cf3f416d(label);
+        get =>  ProceduralFlowPattern.IsRimd(label);
     }
 
     public bool IsRimdPlus {
-        get => Vallavan.Graph.Typex_NodeLabel_Classification.__n0a4345420c83d9b2de99692b(label);
+        get => ProceduralFlowPattern.IsRimdPlus(label);
     }
 
     /// <summary>
@@ -89,7 +97,7 @@ public sealed class DispatchProceduralGraphNodeViewModel : ProceduralGraphNodeVi
     /// </summary>
     public System.Nullable<Vallavan.Graph.Certainty> RimdPlusTriggerCertainty {
         get {
-            var triggerCertainty = Vallavan.Graph.Typex_NodeLabel_Classification.__n1a04659cde58e8bbf54f9f50(label);
+            var triggerCertainty = Vallavan.Graph.Typex_NodeLabel_Classification.TryCertainty(label);
             if (triggerCertainty.IsValueSome) {
                 var certainty = triggerCertainty.Item;
                 return new System.Nullable<Vallavan.Graph.Certainty>(certainty);
@@ -101,7 +109,7 @@ public sealed class DispatchProceduralGraphNodeViewModel : ProceduralGraphNodeVi
 
     public bool IsEventPublisherDispatch
     {
-        get => Vallavan.Graph.Typex_NodeLabel_Classification.__n6e632f9d8dd2bce0b7d78fd4(label);
+        get => ProceduralFlowPattern.IsEventPublisherDispatch(label);
     }
 
 }

@@ -4,7 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 using Microsoft.FSharp.Core.CompilerServices;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
-using Skin.Graph.Procedural;
 using Vallavan.Syntax;
 using System.Windows;
 using System.Windows.Controls;
@@ -107,7 +106,7 @@ namespace Vallavan.Prism.ViewModel {
     /// </summary>
     internal static Brush strokeBrushForCard(NodeCardData data) {
       if (data.IsMatch) {
-        global::Skin.Graph.Procedural.Color matchStroke = global::Skin.Graph.Procedural.Color.MatchNodeStrokeColor;
+        Vallavan.Prism.Skin.Graph.Procedural.Color matchStroke = Vallavan.Prism.Skin.Graph.Procedural.Color.MatchNodeStrokeColor;
         return ProceduralNodeCardFactory.skinBrush(matchStroke.ResourceKey, 34, 197, 94);
       }
       else if (data.IsDimmed) {
@@ -118,47 +117,47 @@ namespace Vallavan.Prism.ViewModel {
         // neither a match nor dimmed has a border the same colour as its badge.
         switch (data.VisualKind.Tag) {
           case 2:
-          global::Skin.Graph.Procedural.Color triggerStroke = global::Skin.Graph.Procedural.Color.TriggerStrokeColor;
+          Vallavan.Prism.Skin.Graph.Procedural.Color triggerStroke = Vallavan.Prism.Skin.Graph.Procedural.Color.TriggerStrokeColor;
           return ProceduralNodeCardFactory.skinBrush(triggerStroke.ResourceKey, 66, 200, 180);
           case 3:
           // Only the exact name "Commit" gets the static-method warning colour. Overloads or other
           // spellings use the ordinary static colour.
           if (data.NameText == "Commit") {
-            global::Skin.Graph.Procedural.Color commitStroke = global::Skin.Graph.Procedural.Color.CommitStaticMethodStrokeColor;
+            Vallavan.Prism.Skin.Graph.Procedural.Color commitStroke = Vallavan.Prism.Skin.Graph.Procedural.Color.CommitStaticMethodStrokeColor;
             return ProceduralNodeCardFactory.skinBrush(commitStroke.ResourceKey, 245, 158, 11);
           }
           else {
-            global::Skin.Graph.Procedural.Color staticStroke = global::Skin.Graph.Procedural.Color.StaticMethodStrokeColor;
+            Vallavan.Prism.Skin.Graph.Procedural.Color staticStroke = Vallavan.Prism.Skin.Graph.Procedural.Color.StaticMethodStrokeColor;
             return ProceduralNodeCardFactory.skinBrush(staticStroke.ResourceKey, 139, 255, 139);
           }
           case 7:
           // This matches "Delete" and calls written as "Delete(...)". It does not match names that
           // only begin with Delete, such as "DeleteAll".
           if (data.NameText == "Delete" || data.NameText.StartsWith("Delete(")) {
-            global::Skin.Graph.Procedural.Color deleteStroke = global::Skin.Graph.Procedural.Color.DeleteDispatchStrokeColor;
+            Vallavan.Prism.Skin.Graph.Procedural.Color deleteStroke = Vallavan.Prism.Skin.Graph.Procedural.Color.DeleteDispatchStrokeColor;
             return ProceduralNodeCardFactory.skinBrush(deleteStroke.ResourceKey, 208, 58, 58);
           }
           else {
-            global::Skin.Graph.Procedural.Color dispatchStroke = global::Skin.Graph.Procedural.Color.DispatchStrokeColor;
+            Vallavan.Prism.Skin.Graph.Procedural.Color dispatchStroke = Vallavan.Prism.Skin.Graph.Procedural.Color.DispatchStrokeColor;
             return ProceduralNodeCardFactory.skinBrush(dispatchStroke.ResourceKey, 112, 112, 130);
           }
           case 8:
-          global::Skin.Graph.Procedural.Color eventStroke = global::Skin.Graph.Procedural.Color.DispatchIsEventPublisherStrokeColor;
+          Vallavan.Prism.Skin.Graph.Procedural.Color eventStroke = Vallavan.Prism.Skin.Graph.Procedural.Color.DispatchIsEventPublisherStrokeColor;
           return ProceduralNodeCardFactory.skinBrush(eventStroke.ResourceKey, 245, 158, 11);
           case 4:
-          global::Skin.Graph.Procedural.Color queryStroke = global::Skin.Graph.Procedural.Color.QueryDataItemStrokeColor;
+          Vallavan.Prism.Skin.Graph.Procedural.Color queryStroke = Vallavan.Prism.Skin.Graph.Procedural.Color.QueryDataItemStrokeColor;
           return ProceduralNodeCardFactory.skinBrush(queryStroke.ResourceKey, 20, 184, 166);
           case 5:
-          global::Skin.Graph.Procedural.Color pageStroke = global::Skin.Graph.Procedural.Color.PagePartControlStrokeColor;
+          Vallavan.Prism.Skin.Graph.Procedural.Color pageStroke = Vallavan.Prism.Skin.Graph.Procedural.Color.PagePartControlStrokeColor;
           return ProceduralNodeCardFactory.skinBrush(pageStroke.ResourceKey, 96, 205, 255);
           case 6:
-          global::Skin.Graph.Procedural.Color propStroke = global::Skin.Graph.Procedural.Color.PropertyStrokeColor;
+          Vallavan.Prism.Skin.Graph.Procedural.Color propStroke = Vallavan.Prism.Skin.Graph.Procedural.Color.PropertyStrokeColor;
           return ProceduralNodeCardFactory.skinBrush(propStroke.ResourceKey, 200, 144, 64);
           case 9:
-          global::Skin.Graph.Procedural.Color unknownStroke = global::Skin.Graph.Procedural.Color.UnknownStrokeColor;
+          Vallavan.Prism.Skin.Graph.Procedural.Color unknownStroke = Vallavan.Prism.Skin.Graph.Procedural.Color.UnknownStrokeColor;
           return ProceduralNodeCardFactory.skinBrush(unknownStroke.ResourceKey, 112, 112, 130);
           default:
-          global::Skin.Graph.Procedural.Color procStroke = global::Skin.Graph.Procedural.Color.ProcedureStrokeColor;
+          Vallavan.Prism.Skin.Graph.Procedural.Color procStroke = Vallavan.Prism.Skin.Graph.Procedural.Color.ProcedureStrokeColor;
           return ProceduralNodeCardFactory.skinBrush(procStroke.ResourceKey, 96, 205, 255);
         }
       }
@@ -172,43 +171,43 @@ namespace Vallavan.Prism.ViewModel {
     internal static Brush kindStripeColorBrush(NodeCardData data) {
       switch (data.VisualKind.Tag) {
         case 2:
-        global::Skin.Graph.Procedural.Color triggerStroke = global::Skin.Graph.Procedural.Color.TriggerStrokeColor;
+        Vallavan.Prism.Skin.Graph.Procedural.Color triggerStroke = Vallavan.Prism.Skin.Graph.Procedural.Color.TriggerStrokeColor;
         return ProceduralNodeCardFactory.skinBrush(triggerStroke.ResourceKey, 66, 200, 180);
         case 3:
         if (data.NameText == "Commit") {
-          global::Skin.Graph.Procedural.Color commitStroke = global::Skin.Graph.Procedural.Color.CommitStaticMethodStrokeColor;
+          Vallavan.Prism.Skin.Graph.Procedural.Color commitStroke = Vallavan.Prism.Skin.Graph.Procedural.Color.CommitStaticMethodStrokeColor;
           return ProceduralNodeCardFactory.skinBrush(commitStroke.ResourceKey, 245, 158, 11);
         }
         else {
-          global::Skin.Graph.Procedural.Color staticStroke = global::Skin.Graph.Procedural.Color.StaticMethodStrokeColor;
+          Vallavan.Prism.Skin.Graph.Procedural.Color staticStroke = Vallavan.Prism.Skin.Graph.Procedural.Color.StaticMethodStrokeColor;
           return ProceduralNodeCardFactory.skinBrush(staticStroke.ResourceKey, 139, 255, 139);
         }
         case 7:
         if (data.NameText == "Delete" || data.NameText.StartsWith("Delete(")) {
-          global::Skin.Graph.Procedural.Color deleteStroke = global::Skin.Graph.Procedural.Color.DeleteDispatchStrokeColor;
+          Vallavan.Prism.Skin.Graph.Procedural.Color deleteStroke = Vallavan.Prism.Skin.Graph.Procedural.Color.DeleteDispatchStrokeColor;
           return ProceduralNodeCardFactory.skinBrush(deleteStroke.ResourceKey, 208, 58, 58);
         }
         else {
-          global::Skin.Graph.Procedural.Color dispatchStroke = global::Skin.Graph.Procedural.Color.DispatchStrokeColor;
+          Vallavan.Prism.Skin.Graph.Procedural.Color dispatchStroke = Vallavan.Prism.Skin.Graph.Procedural.Color.DispatchStrokeColor;
           return ProceduralNodeCardFactory.skinBrush(dispatchStroke.ResourceKey, 112, 112, 130);
         }
         case 8:
-        global::Skin.Graph.Procedural.Color eventStroke = global::Skin.Graph.Procedural.Color.DispatchIsEventPublisherStrokeColor;
+        Vallavan.Prism.Skin.Graph.Procedural.Color eventStroke = Vallavan.Prism.Skin.Graph.Procedural.Color.DispatchIsEventPublisherStrokeColor;
         return ProceduralNodeCardFactory.skinBrush(eventStroke.ResourceKey, 245, 158, 11);
         case 4:
-        global::Skin.Graph.Procedural.Color queryStroke = global::Skin.Graph.Procedural.Color.QueryDataItemStrokeColor;
+        Vallavan.Prism.Skin.Graph.Procedural.Color queryStroke = Vallavan.Prism.Skin.Graph.Procedural.Color.QueryDataItemStrokeColor;
         return ProceduralNodeCardFactory.skinBrush(queryStroke.ResourceKey, 20, 184, 166);
         case 5:
-        global::Skin.Graph.Procedural.Color pageStroke = global::Skin.Graph.Procedural.Color.PagePartControlStrokeColor;
+        Vallavan.Prism.Skin.Graph.Procedural.Color pageStroke = Vallavan.Prism.Skin.Graph.Procedural.Color.PagePartControlStrokeColor;
         return ProceduralNodeCardFactory.skinBrush(pageStroke.ResourceKey, 96, 205, 255);
         case 6:
-        global::Skin.Graph.Procedural.Color propStroke = global::Skin.Graph.Procedural.Color.PropertyStrokeColor;
+        Vallavan.Prism.Skin.Graph.Procedural.Color propStroke = Vallavan.Prism.Skin.Graph.Procedural.Color.PropertyStrokeColor;
         return ProceduralNodeCardFactory.skinBrush(propStroke.ResourceKey, 200, 144, 64);
         case 9:
-        global::Skin.Graph.Procedural.Color unknownStroke = global::Skin.Graph.Procedural.Color.UnknownStrokeColor;
+        Vallavan.Prism.Skin.Graph.Procedural.Color unknownStroke = Vallavan.Prism.Skin.Graph.Procedural.Color.UnknownStrokeColor;
         return ProceduralNodeCardFactory.skinBrush(unknownStroke.ResourceKey, 112, 112, 130);
         default:
-        global::Skin.Graph.Procedural.Color procStroke = global::Skin.Graph.Procedural.Color.ProcedureStrokeColor;
+        Vallavan.Prism.Skin.Graph.Procedural.Color procStroke = Vallavan.Prism.Skin.Graph.Procedural.Color.ProcedureStrokeColor;
         return ProceduralNodeCardFactory.skinBrush(procStroke.ResourceKey, 96, 205, 255);
       }
     }

@@ -8,7 +8,6 @@ using Vallavan.Prism.Mvvm.ViewModels.Pages;
 using Vallavan.Prism.ViewModel;
 using Vallavan.Semantics;
 using Vallavan.Syntax;
-using Typex = Vallavan.Prism.Mvvm.ViewModels.Typex_Declaration_PropertyChanged_EventArgs;
 
 namespace Vallavan.Prism.ViewModel;
 using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
@@ -24,4 +23,11 @@ public sealed class ShortestPathScenarioViewModel
     internal IMemorySafeWorkspaceService workspaceService;
     internal NodeDescriptor target;
     internal NodeDescriptor source;
+
+    public ShortestPathScenarioViewModel(IMemorySafeWorkspaceService workspaceService, NodeDescriptor source, NodeDescriptor target)
+    {
+        this.workspaceService = workspaceService;
+        this.source = source;
+        this.target = target;
+    }
 }
