@@ -34,6 +34,9 @@ namespace Vallavan.Prism
       }
     }
 
+    /// <summary>The searched scenario under the name the flow dialogs read (telemetry kind, titles).</summary>
+    public FlowScenario FeatureKind => this.scenario;
+
     /// <summary>
     /// Keeps this type's fields and properties from being trimmed, because the "%+A" formatter in
     /// ToString reaches them through reflection.

@@ -80,7 +80,7 @@ public static partial class WorkspaceDialogs
                 // Showing results creates WPF elements and changes view-model state, so the
                 // continuation first moves onto the UI thread; skipping this switch would touch
                 // controls from a background thread.
-                FSharpAsync<Unit> switchToUi = Typex_Threading.SwitchToUi();
+                FSharpAsync<Unit> switchToUi = Typex_Threading.switchToUI();
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(
                     switchToUi,
                     FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter(_ => ShowFlowItemsAsync(ctx, options, notifications, operationViewModel, flowSearchResultsViewModel, items))
@@ -114,7 +114,7 @@ public static partial class WorkspaceDialogs
             elem.FontStyle = FontStyles.Italic;
             message.Inlines.Add(elem);
             message.Inlines.Add(new Run(" did not return any data."));
-            var notification = Prism.ViewModel.Typex_Map_NotificationViewModel.Map(notifications, "No data found", null, FSharpOption<UIElement>.Some(message), FSharpOption<bool>.Some(true), null, null, null);
+            var notification = Prism.ViewModel.Typex_Map_NotificationViewModel.showContent(notifications, "No data found", null, FSharpOption<UIElement>.Some(message), FSharpOption<bool>.Some(true), null, null, null);
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }
 

@@ -215,7 +215,7 @@ namespace Vallavan.Prism
                     // other kind would throw InvalidCastException here.
                     GraphSearchStep.FrontierNode frontier = (GraphSearchStep.FrontierNode)result;
                     int node = frontier.node;
-                    int count = frontier.count;
+                    int count = frontier.depth;
                     // Map.Add replaces an existing key, so if the same frontier node is reported
                     // twice, the later count wins.
                     unexplored.contents = unexplored.contents.Add(node, count);

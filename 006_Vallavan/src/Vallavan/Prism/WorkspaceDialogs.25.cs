@@ -112,7 +112,7 @@ namespace Vallavan.Prism
                             StringBuilderOperators.op_AdditionAssignment(sb, " @" + genericNode.localKey.Item.ToString(null, CultureInfo.InvariantCulture));
                         break;
                     case GraphNode.Runtime runtimeNode:
-                        StringBuilderOperators.op_AdditionAssignment(sb, runtimeNode.label.ToString());
+                        StringBuilderOperators.op_AdditionAssignment(sb, runtimeNode.Label.ToString());
                         StringBuilderOperators.op_AdditionAssignment(sb, '~');
                         break;
                 }
