@@ -7,7 +7,6 @@ using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Collections;
 using Vallavan.Graph;
 using Vallavan.Prism.Mvvm.ViewModels;
-using static Vallavan.Prism.Mvvm.ViewModels.Typex_PropertyChanged_EventArgs;
 
 namespace Vallavan.Prism.ViewModel;
 
@@ -94,11 +93,9 @@ public sealed class FlowSearchResultsFilterViewModel : ValidatingViewModel
                 // with wildcards, rather than on every match.
                 searchRegularExpression = String.IsNullOrWhiteSpace(searchExpression) ?
                     null :
-                    FSharpOption<Regex>.Some(Vallavan.Basis.TextSearchPattern.Regex(
-                        Vallavan.Basis.TextSearchKind.SubstringWithWildcards,
+                    FSharpOption<Regex>.Some(Vallavan.Syntax.TextPattern.ToRegex(
                         searchExpression,
-                        FSharpOption<bool>.Some(true),
-                        FSharpOption<bool>.Some(false)));
+                        Vallavan.Basis.TextSearchKind.SubstringWithWildcards));
 
                 filterChanged.Trigger(null);
             }
@@ -183,4 +180,34 @@ public sealed class FlowSearchResultsFilterViewModel : ValidatingViewModel
     }
 
     public bool HasFilterSettings => hasFilterSettings;
+
+    /// <summary>
+    /// Starts with nothing filtered out: the General mode, no text, unpinned nodes and flow child
+    /// steps included and every record access kind on. The modes share the results' label counter,
+    /// so a mode with no hits shows as having no data.
+    /// </summary>
+    public FlowSearchResultsFilterViewModel(NodeLabelCounter counter, CodeGraphDetail flowDetail)
+    {
+        this.flowDetail = flowDetail;
+        this.filterChanged = new FSharpEvent<Unit>();
+        var modes = new ObservableCollection<FlowFilterModeViewModel>();
+        foreach (var mode in new[] { FlowFilterMode.General, FlowFilterMode.UserAction, FlowFilterMode.EventPublisher, FlowFilterMode.RIMD })
+        {
+            modes.Add(new FlowFilterModeViewModel { mode = mode, counter = counter });
+        }
+        this.filterModes = new ReadOnlyObservableCollection<FlowFilterModeViewModel>(modes);
+        this.filterMode = modes[0];
+        this.searchExpression = "";
+        this.searchRegularExpression = null;
+        this.includeUnpinned = true;
+        this.includeFlowChildSteps = true;
+        this.includeIntermediateFlowChildSteps = true;
+        this.rimdFilter = RimdFilter.Insert | RimdFilter.Read | RimdFilter.Modify | RimdFilter.Delete;
+    }
+
+    /// <summary>
+    /// Drops every FilterChanged listener (the results view that is being closed), so the filter
+    /// holds no reference to it any more.
+    /// </summary>
+    public void Cleanup() => filterChanged = new FSharpEvent<Unit>();
 }

@@ -13,8 +13,6 @@ namespace Vallavan.Prism.ViewModel
     using Vallavan;
     using Vallavan.Basis;
     using Vallavan.Basis.Cleanup;
-    using Vallavan.Configurations;
-    using Vallavan.Controls;
     using Vallavan.Graph;
     using Vallavan.Index;
     using Vallavan.Prism.Automation;
@@ -44,6 +42,8 @@ namespace Vallavan.Prism.ViewModel
         internal FlowOptions searchOptions;
         internal FSharpOption<int> resultLimitCount;
         internal static Trace<FlowSearchResultsViewModel> trace;
+        /// <summary>Set once the type's static part (the trace) is initialised; see FlowSearchClosures.FlowSearchResults.</summary>
+        internal static int jqa;
         internal ResourceTracker<FlowSearchResultsViewModel> usage;
         internal ILogger logger;
         internal NodeLabelCounter counter;
@@ -57,43 +57,64 @@ namespace Vallavan.Prism.ViewModel
         internal IDisposable handleSelectedNodeChanged;
 
         /// <summary>
-        /// The forest is walked once here with every node accepted, so the label counts and
-        /// visibleResultCount start out covering all nodes that Collect yields.
+        /// One results view per query: the forest starts empty and is filled by the flow dialog;
+        /// its nodes are counted by label as each view pass runs (CountResults). maxResultCount is
+        /// the count the search gave before the limit, isLimitationApplied whether the limit cut it.
         /// </summary>
-        public FlowSearchResultsViewModel(ObservableForest forest, FlowSearchResultsFilterViewModel filter, FlowOptions searchOptions, ILogger logger)
+        public FlowSearchResultsViewModel(
+            IMemorySafeWorkspaceService workspaceService,
+            FlowOptions searchOptions,
+            [OptionalArgument] FSharpOption<int> maxResultCount,
+            [OptionalArgument] FSharpOption<bool> isLimitationApplied)
             : base()
         {
             var counter = new NodeLabelCounter();
-            var isFilterPanelVisible = PrismSettings.Instance.FindUsagesShowFilterPanelOnStartup;
-            var totalResultCount = forest.TotalNodeCount;
-            var visibleResultCount = 0;
-            // Every collected node counts as visible before any filter runs. Each node's label is
-            // also counted for the Rimd, event publisher and user action totals.
-            foreach (var view in forest.Collect(true, (view, _) => NodeMatch.Accept))
-            {
-                // Counting label occurrence to display on UI.
-                counter.Count(view.Data.Label);
-                visibleResultCount++;
-            }
-
             // The limit is the UI upper bound plus one, so a bound of 1000 gives a Limit of 1001.
-            this.resultLimitCount = FSharpOption<int>.Some(PrismSettings.Instance.FlowResultUpperBoundUI + 1);
-            this.workspaceService = searchOptions.Service;
-            this.unlimitedResultCount = searchOptions.MaxResultCount;
+            this.resultLimitCount = FSharpOption<int>.Some(PrismSettings.Instance.MaximumFlowResultSetCount + 1);
+            this.workspaceService = workspaceService;
+            this.unlimitedResultCount = maxResultCount;
             // The tracker is disposed in Dispose, which runs the cleanup steps that release this
             // instance's shared state.
             this.usage = ResourceTracker.CreateSync<FlowSearchResultsViewModel>();
-            this.logger = logger.ForContext<FlowSearchResultsViewModel>();
+            this.logger = Log.Logger.ForContext<FlowSearchResultsViewModel>();
             this.counter = counter;
-            this.forest = forest;
-            this.filter = filter;
+            this.forest = new ObservableForest();
+            this.filter = new FlowSearchResultsFilterViewModel(counter, CodeGraphDetail.Full);
             this.searchOptions = searchOptions;
-            this.isLimited = searchOptions.IsLimitationApplied;
-            this.isFilterPanelVisible = isFilterPanelVisible;
+            this.isLimited = isLimitationApplied != null && isLimitationApplied.Value;
+            this.isFilterPanelVisible = PrismSettings.Instance.FindUsagesFilterPanelExpanded;
             this.refreshSubscription = null;
-            this.totalResultCount = totalResultCount;
-            this.visibleResultCount = visibleResultCount;
+            this.totalResultCount = 0;
+            this.visibleResultCount = 0;
             this.handleSelectedNodeChanged = null;
+        }
+
+        /// <summary>
+        /// Walks the whole forest with every node accepted: the label counts and the total start
+        /// out covering all nodes, and every node counts as visible before any filter runs.
+        /// </summary>
+        internal void CountResults()
+        {
+            Array.Clear(this.counter.counters);
+            this.counter.eventPublisherCount = 0;
+            this.counter.rimdCount = 0;
+            this.counter.userActionCount = 0;
+            var count = this.forest.Count<GraphDataViewModel>(FuncConvert.FromFunc<TreeNodeView<GraphDataViewModel>, bool>(view =>
+            {
+                if (!view.HasData)
+                {
+                    return false;
+                }
+                // Counting label occurrence to display on UI.
+                this.counter.Increment(view.Data.Label);
+                if (view.Data.IsEventPublisher)
+                {
+                    this.counter.IncrementEventPublisher();
+                }
+                return true;
+            }));
+            this.totalResultCount = count;
+            this.visibleResultCount = count;
         }
 
         public void AddDefaultPages()
@@ -118,7 +139,9 @@ namespace Vallavan.Prism.ViewModel
 
             // Runs the match filter over every node before expansion and selection are restored,
             // so both act on the tree as filtered by the current settings.
+            this.CountResults();
             this.forest.Search<GraphDataViewModel>(FuncConvert.FromFunc<TreeNodeView<GraphDataViewModel>, NodeMatch>(this.matches));
+            this.visibleResultCount = this.forest.MatchNodeCount;
 
             // expansion
             this.ApplyDefaultExpansion();
@@ -317,8 +340,8 @@ namespace Vallavan.Prism.ViewModel
         /// The bindings are rebuilt on each read. Plus and minus expand or collapse the node,
         /// period and comma do the same for children, and Ctrl+C copies.
         /// </summary>
-        ImmutableArray<KeyBinding> IKeyBindingsProvider.KeyBindings =>
-            ImmutableArray.CreateRange(new[]
+        FSharpList<KeyBinding> IKeyBindingsProvider.KeyBindings =>
+            ListModule.OfArray(new[]
             {
                 new KeyBinding(
                     this.ChangeExpansionStateCommand,
@@ -370,15 +393,15 @@ namespace Vallavan.Prism.ViewModel
             // The filter mode picks which node kinds qualify. Any mode not listed here lets every
             // node pass this check.
             bool byFilterMode;
-            if (mode.IsDataFieldFlowMode)
+            if (mode.IsUserAction)
             {
-                byFilterMode = data.Label.IsField();
+                byFilterMode = data.Label.IsUserAction();
             }
-            else if (mode.IsEventSubscriberMode)
+            else if (mode.IsEventPublisher)
             {
                 byFilterMode = data.IsEventPublisher;
             }
-            else if (mode.IsRimdOperationsMode)
+            else if (mode.IsRIMD)
             {
                 // Only Rimd labels can pass in this mode. Each listed label is gated by one
                 // RimdFilter flag, and any other label fails.
@@ -386,14 +409,14 @@ namespace Vallavan.Prism.ViewModel
                 {
                     switch (data.Label)
                     {
-                        case NodeLabel.InsertRecord: byFilterMode = this.filter.rimdFilter.HasFlag(RimdFilter.Read); break;
-                        case NodeLabel.ReadRecord: byFilterMode = this.filter.rimdFilter.HasFlag(RimdFilter.Insert); break;
-                        case NodeLabel.ModifyRecord: byFilterMode = this.filter.rimdFilter.HasFlag(RimdFilter.Insert); break;
-                        case NodeLabel.DeleteRecord: byFilterMode = this.filter.rimdFilter.HasFlag(RimdFilter.Insert); break;
-                        case NodeLabel.InsertTempRec: byFilterMode = this.filter.rimdFilter.HasFlag(RimdFilter.Modify); break;
+                        case NodeLabel.InsertRecord: byFilterMode = this.filter.rimdFilter.HasFlag(RimdFilter.Insert); break;
+                        case NodeLabel.ReadRecord: byFilterMode = this.filter.rimdFilter.HasFlag(RimdFilter.Read); break;
+                        case NodeLabel.ModifyRecord: byFilterMode = this.filter.rimdFilter.HasFlag(RimdFilter.Modify); break;
+                        case NodeLabel.DeleteRecord: byFilterMode = this.filter.rimdFilter.HasFlag(RimdFilter.Delete); break;
+                        case NodeLabel.InsertTempRec: byFilterMode = this.filter.rimdFilter.HasFlag(RimdFilter.Insert); break;
                         case NodeLabel.ModifyTempRec: byFilterMode = this.filter.rimdFilter.HasFlag(RimdFilter.Modify); break;
-                        case NodeLabel.ReadTempRec: byFilterMode = this.filter.rimdFilter.HasFlag(RimdFilter.Modify); break;
-                        case NodeLabel.InsertShare: byFilterMode = this.filter.rimdFilter.HasFlag(RimdFilter.Delete); break;
+                        case NodeLabel.ReadTempRec: byFilterMode = this.filter.rimdFilter.HasFlag(RimdFilter.Read); break;
+                        case NodeLabel.InsertShare: byFilterMode = this.filter.rimdFilter.HasFlag(RimdFilter.Insert); break;
                         case NodeLabel.DeleteShare: byFilterMode = this.filter.rimdFilter.HasFlag(RimdFilter.Delete); break;
                         case NodeLabel.DeleteTempRec: byFilterMode = this.filter.rimdFilter.HasFlag(RimdFilter.Delete); break;
                         default: byFilterMode = false; break;
@@ -409,17 +432,17 @@ namespace Vallavan.Prism.ViewModel
                 byFilterMode = true;
             }
 
-            // A node passes when it is pinned or unpinned nodes are included. In all-flows mode,
+            // A node passes when it is pinned or unpinned nodes are included. In the general mode,
             // flow child steps also need includeFlowChildSteps, and a child that is not the last
             // sibling needs includeIntermediateFlowChildSteps. A missing isLastSibling counts as
             // last.
             var pinned =
                 (view.node.IsPinned || this.filter.includeUnpinned)
-                && (!mode.IsAllFlowsMode
+                && (!mode.IsGeneral
                     || ((this.filter.includeFlowChildSteps || !data.isFlowChild)
                         && (this.filter.includeIntermediateFlowChildSteps
                             || !data.isFlowChild
-                            || DefaultValueOperators.defaultOfNullable<bool>(data.isLastSibling, true))));
+                            || (data.isLastSibling ?? true))));
 
             var regex = this.filter.searchRegularExpression;
             // With no pattern set, every node passes the text check.
