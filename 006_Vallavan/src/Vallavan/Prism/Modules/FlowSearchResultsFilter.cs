@@ -9,7 +9,7 @@ namespace Vallavan.Prism.Modules;
 
 static class FlowSearchResultsFilter {
 	internal static bool delegateeAnyFlowMode(FlowOptions searchOptions, FlowFilterModeViewModel x) {
-		return x.IsApplicable(searchOptions.FlowMode);
+		return x.IsApplicable(searchOptions.Scenario);
 	}
 	internal static bool flowMode(FlowFilterMode mode, FlowFilterModeViewModel x) {
 		return x.mode.Equals(mode, LanguagePrimitives.GenericEqualityComparer);

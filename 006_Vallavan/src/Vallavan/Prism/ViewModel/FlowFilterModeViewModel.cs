@@ -34,22 +34,21 @@ public sealed class FlowFilterModeViewModel : ViewModel
         };
 
     /// <summary>
-    /// Decides which filter modes fit a scenario. General fits every scenario. An event-publisher
-    /// scenario and any unlisted scenario allow only General.
+    /// Decides which filter modes fit a scenario. General fits every scenario. Flows into a target
+    /// (which start at user actions) also allow UserAction; flows out of a source (which end at
+    /// record operations and event publishers) allow EventPublisher and RIMD; any other scenario
+    /// allows only General.
     /// </summary>
     public bool IsApplicable(FlowScenario flowScenario)
     {
-        switch (flowScenario.Tag)
+        switch (flowScenario)
         {
-            case FlowScenario.Tags.FromUiAction:
+            case FlowScenario.InboundFlows:
                 return mode == FlowFilterMode.General || mode == FlowFilterMode.UserAction;
 
-            case FlowScenario.Tags.FromRimdOperation:
+            case FlowScenario.OutboundFlows:
                 return mode == FlowFilterMode.General || mode == FlowFilterMode.EventPublisher || mode == FlowFilterMode.RIMD;
 
-            case FlowScenario.Tags.FromEventPublisher:
-                return mode == FlowFilterMode.General;
-            
             default:
                 return mode == FlowFilterMode.General;
         }

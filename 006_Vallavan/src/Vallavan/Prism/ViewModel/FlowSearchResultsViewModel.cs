@@ -87,6 +87,7 @@ namespace Vallavan.Prism.ViewModel
             this.totalResultCount = 0;
             this.visibleResultCount = 0;
             this.handleSelectedNodeChanged = null;
+            this.Subscribe();
         }
 
         /// <summary>
@@ -295,7 +296,7 @@ namespace Vallavan.Prism.ViewModel
 
         public IRelayCommand<Unit> CopyToClipboardCommand =>
             Command.Sync<Unit>(FuncConvert.FromAction<Unit>(_ =>
-                TextClipboard.Set(
+                XamlHelpers.CopyToClipboard(
                     string.Join(
                         Environment.NewLine,
                         this.Forest.Collect(true, (view, _) => view.Data.NormalMatch(this.filter.searchRegularExpression))

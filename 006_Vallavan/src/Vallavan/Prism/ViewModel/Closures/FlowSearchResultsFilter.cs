@@ -116,7 +116,7 @@ namespace Vallavan.Prism.ViewModel.Closures
         }
 
         /// <summary>
-        /// Predicate that keeps filter modes whose IsApplicable accepts the SearchKind in the
+        /// Predicate that keeps filter modes whose IsApplicable accepts the scenario in the
         /// captured options.
         /// </summary>
         [global::System.Serializable]
@@ -132,9 +132,9 @@ namespace Vallavan.Prism.ViewModel.Closures
 
             public override bool Invoke(global::Vallavan.Prism.ViewModel.FlowFilterModeViewModel x)
             {
-                // The options are captured at construction, so the predicate sees the SearchKind
+                // The options are captured at construction, so the predicate sees the scenario
                 // they held then.
-                return x.IsApplicable(searchOptions.SearchKind);
+                return x.IsApplicable(searchOptions.Scenario);
             }
         }
 

@@ -1,0 +1,49 @@
+namespace Vallavan.Prism.ViewModel
+{
+    using System;
+    using System.Reactive.Disposables;
+    using Microsoft.FSharp.Control;
+    using Microsoft.FSharp.Core;
+    using Vallavan.Prism.Mvvm.ViewModels.Tree;
+
+    // The flow results view's listeners: a filter change redraws the view, a selected node is
+    // opened in the workspace window.
+    public sealed partial class FlowSearchResultsViewModel
+    {
+        /// <summary>
+        /// Subscribes the view to its filter's changes and its forest's selection; both are released
+        /// by ClearSubscriptions when the view is disposed.
+        /// </summary>
+        internal void Subscribe()
+        {
+            FSharpHandler<Unit> refresh = (_, __) => this.InvalidateView();
+            this.filter.FilterChanged += refresh;
+            this.refreshSubscription = Disposable.Create(() => this.filter.FilterChanged -= refresh);
+
+            EventHandler<SelectedNodeChangedEventArgs> selected = (_, __) => this.NavigateToSelectedNode(false);
+            this.forest.SelectedNodeChanged += selected;
+            this.handleSelectedNodeChanged = Disposable.Create(() => this.forest.SelectedNodeChanged -= selected);
+        }
+
+        internal void ClearSubscriptions()
+        {
+            this.refreshSubscription?.Dispose();
+            this.refreshSubscription = null;
+            this.handleSelectedNodeChanged?.Dispose();
+            this.handleSelectedNodeChanged = null;
+        }
+
+        /// <summary>
+        /// Goes to the code of the selected flow node in the workspace window; nodes without a link
+        /// go nowhere.
+        /// </summary>
+        internal void NavigateToSelectedNode(bool ensureObjectPageShown)
+        {
+            if (this.forest.SelectedNode?.Data is GraphDataViewModel data && data.Link.IsValueSome)
+            {
+                var behavior = new LinkNavigationBehaviorOptions(FSharpValueOption<bool>.ValueNone, ReloadPolicy.Load, ensureObjectPageShown, false, NavigationErrorPolicy.Dialog);
+                this.workspaceService.NavigateToLink(new LinkNavigationOptions(data.Link.Item, null, FSharpOption<LinkNavigationBehaviorOptions>.Some(behavior)));
+            }
+        }
+    }
+}
