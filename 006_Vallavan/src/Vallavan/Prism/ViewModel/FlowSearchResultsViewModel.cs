@@ -294,13 +294,16 @@ namespace Vallavan.Prism.ViewModel
         public IRelayCommand<ExpansionCommand> ChangeExpansionStateCommand =>
             Command.Sync<ExpansionCommand>(FuncConvert.FromAction<ExpansionCommand>(status => this.SetExpansion(status)), null);
 
+        /// <summary>Copies the nodes the text filter matches, one CSV line each.</summary>
+        public void CopyToClipboard() =>
+            XamlHelpers.CopyToClipboard(
+                string.Join(
+                    Environment.NewLine,
+                    this.Forest.Collect(true, (view, _) => view.Data.NormalMatch(this.filter.searchRegularExpression))
+                        .Select(v => v.ToCsvString(runtimeObjectAsFileName: true, detailed: true))));
+
         public IRelayCommand<Unit> CopyToClipboardCommand =>
-            Command.Sync<Unit>(FuncConvert.FromAction<Unit>(_ =>
-                XamlHelpers.CopyToClipboard(
-                    string.Join(
-                        Environment.NewLine,
-                        this.Forest.Collect(true, (view, _) => view.Data.NormalMatch(this.filter.searchRegularExpression))
-                            .Select(v => v.ToCsvString(runtimeObjectAsFileName: true, detailed: true))))), null);
+            Command.Sync<Unit>(FuncConvert.FromAction<Unit>(_ => this.CopyToClipboard()), null);
 
         public IAsyncRelayCommand<Unit> SaveToExcelFileCommand =>
             Command.Async<Unit>(FuncConvert.FromFunc<Unit, FSharpAsync<Unit>>(_ => this.SaveToExcelFileAsync()), null);

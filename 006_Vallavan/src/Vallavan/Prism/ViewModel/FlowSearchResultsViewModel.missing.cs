@@ -25,6 +25,26 @@ namespace Vallavan.Prism.ViewModel
             this.handleSelectedNodeChanged = Disposable.Create(() => this.forest.SelectedNodeChanged -= selected);
         }
 
+        /// <summary>
+        /// Opens or closes the module and object groups as the find-usages setting for result
+        /// groups says.
+        /// </summary>
+        internal void ApplyDefaultExpansion()
+            => this.SetExpansion(PrismSettings.Instance.FindUsagesResultGroupsExpanded ? ExpansionCommand.ExpandAll : ExpansionCommand.CollapseAll);
+
+        /// <summary>
+        /// Brings the node that was selected before the view pass back into sight when the filter
+        /// still shows it.
+        /// </summary>
+        internal void RestoreSelectedNode()
+        {
+            var selected = this.forest.SelectedNode;
+            if (selected != null && selected.IsVisible)
+            {
+                this.forest.ExpandToAndSelect(selected);
+            }
+        }
+
         internal void ClearSubscriptions()
         {
             this.refreshSubscription?.Dispose();

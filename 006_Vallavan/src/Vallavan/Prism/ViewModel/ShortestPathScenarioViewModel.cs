@@ -24,4 +24,11 @@ public sealed class ShortestPathScenarioViewModel
     internal IMemorySafeWorkspaceService workspaceService;
     internal NodeDescriptor target;
     internal NodeDescriptor source;
+
+    public ShortestPathScenarioViewModel(IMemorySafeWorkspaceService workspaceService, NodeDescriptor source, NodeDescriptor target)
+    {
+        this.workspaceService = workspaceService;
+        this.source = source;
+        this.target = target;
+    }
 }
