@@ -45,6 +45,13 @@ namespace Vallavan.Prism.ViewModel
             }
         }
 
+        /// <summary>
+        /// Writes every flow row of the forest (roots in order, visible or not) with the query's
+        /// scenario into an Excel report; nothing runs until the returned async starts.
+        /// </summary>
+        public FSharpAsync<Unit> SaveToExcelFileAsync()
+            => ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(new global::FlowSearchClosures.FlowSearchResults.ExportFlowRows { @this = this });
+
         internal void ClearSubscriptions()
         {
             this.refreshSubscription?.Dispose();

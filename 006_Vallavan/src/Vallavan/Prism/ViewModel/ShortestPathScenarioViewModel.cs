@@ -8,7 +8,6 @@ using Vallavan.Prism.Mvvm.ViewModels.Pages;
 using Vallavan.Prism.ViewModel;
 using Vallavan.Semantics;
 using Vallavan.Syntax;
-using Typex = Vallavan.Prism.Mvvm.ViewModels.Typex_Declaration_PropertyChanged_EventArgs;
 
 namespace Vallavan.Prism.ViewModel;
 using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
