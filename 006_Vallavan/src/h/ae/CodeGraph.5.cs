@@ -78,7 +78,7 @@ namespace h.ae
 			{
 				// The navigator call runs when this function is invoked, which happens after the
 				// preceding computation completes.
-				Microsoft.FSharp.Control.FSharpAsync<Unit> navigation = @this.workspace.Navigator.GoToAsync(af.ae.CodeGraph.mfc(link));
+				Microsoft.FSharp.Control.FSharpAsync<Unit> navigation = @this.workspace.Navigator.GoToAsync(new LinkNavigationOptions(link, null, null));
 				return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<Microsoft.FSharp.Control.AsyncActivation<Unit>, Microsoft.FSharp.Control.AsyncReturn>)(object)new AwaitThenReturnUnit(navigation));
 			}
 		}
@@ -216,7 +216,7 @@ namespace h.ae
 					int originId = origin.Item;
 					NodeDescriptor source = null;
 					NodeDescriptor target = null;
-					FSharpOption<FlowDirection> direction = @this.context.SearchOptions.jen.TryDirection;
+					FSharpOption<FlowDirection> direction = @this.context.SearchOptions.Scenario.TryDirection;
 					bool isForward;
 					// A null FSharpOption means no direction was chosen; that case and any
 					// direction other than Forward are both treated as backward.
@@ -236,19 +236,19 @@ namespace h.ae
 					if (isForward)
 					{
 						source = new NodeDescriptor(@this.Id, null);
-						target = new NodeDescriptor(originId, @this.context.SearchOptions.jen.TryTargetDeclarationReference);
+						target = new NodeDescriptor(originId, @this.context.SearchOptions.Scenario.TryTargetDeclarationReference);
 					}
 					else
 					{
-						source = new NodeDescriptor(originId, @this.context.SearchOptions.jen.TrySourceDeclarationReference);
+						source = new NodeDescriptor(originId, @this.context.SearchOptions.Scenario.TrySourceDeclarationReference);
 						target = new NodeDescriptor(@this.Id, null);
 					}
 					FlowScenario scenario = FlowScenario.NewShortestPath(source, target);
 					IWorkspaceDialogService dialogs = @this.context.Workspace.WorkspaceDialogService;
 					FlowOptions searchOptions = @this.context.SearchOptions;
-					// The new options keep the current search settings from jeo but replace the
+					// The new options keep the current search's notifications but replace the
 					// scenario with the shortest path between the two descriptors.
-					dialogs.FlowsWindow(new FlowOptions(scenario, searchOptions.jeo));
+					dialogs.FlowsWindow(new FlowOptions(scenario, searchOptions.Notifications));
 				}
 				return null;
 			}

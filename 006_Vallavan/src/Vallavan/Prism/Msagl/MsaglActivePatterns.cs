@@ -4,7 +4,7 @@ using Microsoft.Msagl.Drawing;
 namespace Vallavan.Prism.Msagl
 {
   [AutoOpen]
-  public static class MsaglActivePatterns
+  public static partial class MsaglActivePatterns
   {
     /// <summary>
     /// ValueSome only when the object implements IViewerNode, for use as an F# active pattern.

@@ -41,15 +41,14 @@ public abstract partial class GraphDataViewModel : ViewModel
   public abstract ICommand NavigateCommand { get; }
 
   /// <summary>
-  /// Tag 5 of the label classification marks a dispatch node; CanCodeTrigger in the generic view
-  /// model tests the same tag.
+  /// A dispatch node: a data operation or a raised event (NodeLabelClassification.isDispatch).
   /// </summary>
   public bool IsDispatch
   {
     get
     {
       NodeLabel label = Label;
-      return NodeLabelClassification.Classify(label).Tag == 5;
+      return NodeLabelClassification.isDispatch(label);
     }
   }
 
@@ -57,7 +56,7 @@ public abstract partial class GraphDataViewModel : ViewModel
   {
     get
     {
-      return NodeLabelClassification.IsRimd(Label);
+      return NodeLabelClassification.isRimd(Label);
     }
   }
 
@@ -103,7 +102,7 @@ public abstract partial class GraphDataViewModel : ViewModel
       // Reading .Value assumes the workspace has an active graph service.
       ICodeGraphService codeGraphService = context.Workspace.ActiveGraphService.Value;
       WorkspaceSymbolIndex symbols = context.Workspace.Symbols;
-      FSharpValueOption<int> originNode = context.SearchOptions.Value.TryOriginNode(codeGraphService, symbols);
+      FSharpValueOption<int> originNode = context.SearchOptions.Scenario.TryOriginNode(codeGraphService, symbols);
       return FeatureCommand.New(
         Vallavan.License.PrismFeature.FindShortestPath,
         FindShortestPathAction(originNode),

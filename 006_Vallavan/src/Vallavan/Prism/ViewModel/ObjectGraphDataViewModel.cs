@@ -1,11 +1,9 @@
 using System;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
-using Vallavan.Analysis;
 using Vallavan.Graph;
 using Vallavan.Index.Symbol;
 using Vallavan.Prism.Mvvm.ViewModels;
-using Vallavan.Prism.Remoting.Interface.Services;
 using Vallavan.Semantics;
 using Vallavan.Syntax;
 using Vallavan.Workspace;

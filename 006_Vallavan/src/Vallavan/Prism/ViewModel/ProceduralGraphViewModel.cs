@@ -92,31 +92,31 @@ namespace Vallavan.Prism.ViewModel
                         // the node kind. Reordering them changes the kind of any label that
                         // matches more than one pattern. A label that matches none becomes an
                         // Unknown node that keeps its raw label.
-                        if (ProceduralFlowPattern.__n9a3d95030cdb760e605675d3(nodeLabel) != null)
+                        if (ProceduralFlowPattern.Procedure(nodeLabel) != null)
                         {
                             nodeModel = new ProcedureProceduralGraphNodeViewModel(proceduralGraph, nodeId, name, isPublisher, localKey);
                         }
-                        else if (ProceduralFlowPattern.__n12fccbe582f86973a4990c4a(nodeLabel) != null)
+                        else if (ProceduralFlowPattern.Trigger(nodeLabel) != null)
                         {
                             nodeModel = new TriggerProceduralGraphNodeViewModel(proceduralGraph, nodeId, name, localKey);
                         }
-                        else if (ProceduralFlowPattern.__n253eb60e68e0a3669bd7e1df(nodeLabel) != null)
+                        else if (ProceduralFlowPattern.StaticMethod(nodeLabel) != null)
                         {
                             nodeModel = new StaticMethodProceduralGraphNodeViewModel(proceduralGraph, nodeId, name);
                         }
-                        else if (ProceduralFlowPattern.__n18864e5bb1e9ed970120a1ef(nodeLabel) != null)
+                        else if (ProceduralFlowPattern.QueryDataItem(nodeLabel) != null)
                         {
                             nodeModel = new QueryDataItemProceduralGraphNodeViewModel(proceduralGraph, nodeId, name, localKey);
                         }
-                        else if (ProceduralFlowPattern.__n63f4cf255bd34c0e1745f4df(nodeLabel) != null)
+                        else if (ProceduralFlowPattern.PagePartControl(nodeLabel) != null)
                         {
                             nodeModel = new PagePartControlProceduralGraphNodeViewModel(proceduralGraph, nodeId, name, localKey);
                         }
-                        else if (ProceduralFlowPattern.__n79746e7655e7f5bce7253ca7(nodeLabel) != null)
+                        else if (ProceduralFlowPattern.PropertyGetter(nodeLabel) != null)
                         {
                             nodeModel = new PropertyProceduralGraphNodeViewModel(proceduralGraph, nodeId, name, localKey);
                         }
-                        else if (ProceduralFlowPattern.__n335f6faa7c70b605dbce3469(nodeLabel) != null)
+                        else if (ProceduralFlowPattern.DispatchMethod(nodeLabel) != null)
                         {
                             nodeModel = new DispatchProceduralGraphNodeViewModel(proceduralGraph, nodeId, nodeLabel);
                         }
@@ -141,7 +141,7 @@ namespace Vallavan.Prism.ViewModel
 
                 // Object symbol
 
-                var objectSymbol = lzy(forest, symbols, node.Id);
+                var objectSymbol = tryObjectSymbol(forest, symbols, node);
                 // When no symbol is found, the node keeps the ObjectSymbol value it was
                 // constructed with.
                 if (objectSymbol.IsSome)

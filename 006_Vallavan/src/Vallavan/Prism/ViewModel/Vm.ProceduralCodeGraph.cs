@@ -652,7 +652,7 @@ public sealed partial class ProceduralGraphViewModel : WindowViewModel, IPrismGr
     internal void applyDefaultDrawingNodeStyle(Node drawingNode, VisualFlowNodeKind visualKind)
     {
         Skin.Graph.Procedural.Color color;
-        switch (visualKind.Tag)
+        switch ((int)visualKind)
         {
             case 0:
                 drawingNode.Attr.Shape = Shape.Box;
@@ -779,7 +779,7 @@ public sealed partial class ProceduralGraphViewModel : WindowViewModel, IPrismGr
         VisualFlowNodeKind visualKind = nodeViewModel.VisualKind;
         this.applyDefaultDrawingNodeStyle(drawingNode, visualKind);
         Skin.Graph.Procedural.Color color;
-        switch (nodeViewModel.VisualKind.Tag)
+        switch ((int)nodeViewModel.VisualKind)
         {
             case 0:
             {
@@ -989,7 +989,7 @@ public sealed partial class ProceduralGraphViewModel : WindowViewModel, IPrismGr
             str = nodeVm.Name;
 
         string str3 = str;
-        switch (nodeVm.VisualKind.Tag)
+        switch ((int)nodeVm.VisualKind)
         {
             case 0:
             {
@@ -1018,7 +1018,7 @@ public sealed partial class ProceduralGraphViewModel : WindowViewModel, IPrismGr
 
     internal string buildCardNameSuffix(ProceduralGraphNodeViewModel nodeVm)
     {
-        switch (nodeVm.VisualKind.Tag)
+        switch ((int)nodeVm.VisualKind)
         {
             case 7:
             case 8:
@@ -1098,7 +1098,7 @@ public sealed partial class ProceduralGraphViewModel : WindowViewModel, IPrismGr
         if (objectSymbol.HasValue)
         {
             Vallavan.Workspace.Module module = this.workspace.Symbols.Module(objectSymbol.Value);
-            string moduleVersion = module.Version;
+            string moduleVersion = module.Version?.ToString();
             if (moduleVersion == null || string.Equals(moduleVersion, "0.0.0.0"))
                 return "";
             return moduleVersion;
