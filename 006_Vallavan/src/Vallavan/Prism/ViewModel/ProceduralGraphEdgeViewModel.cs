@@ -18,6 +18,17 @@ public sealed class ProceduralGraphEdgeViewModel : ProceduralGraphEntityViewMode
     internal ProceduralGraphNodeViewModel source;
     internal int depth;
     internal Vallavan.Prism.ViewModel.EdgeId id;
+
+    /// <summary>The edge from source to target, met at the given depth of the flow search.</summary>
+    public ProceduralGraphEdgeViewModel(ProceduralGraphViewModel graph, ProceduralGraphNodeViewModel source, ProceduralGraphNodeViewModel target, int depth)
+    {
+        this.graph = graph;
+        this.source = source;
+        this.target = target;
+        this.depth = depth;
+        this.id = new EdgeId(source.nodeId, target.nodeId);
+    }
+
     public Vallavan.Prism.ViewModel.EdgeId Id { get => id; }
     public ProceduralGraphNodeViewModel Source { get => source; }
     public ProceduralGraphNodeViewModel Target { get => target; }
