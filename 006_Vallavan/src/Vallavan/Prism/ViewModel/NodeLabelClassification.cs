@@ -13,4 +13,11 @@ public static partial class NodeLabelClassification
   /// <summary>A read, insert, modify or delete (a rename is not one).</summary>
   public static bool isRimd( NodeLabel label )
     => Typex_NodeLabel_Classification.TryRimd( label ) is { IsValueSome: true } rimd && !rimd.Item.IsRename;
+
+  /// <summary>A dispatch the user sets off: a trigger event the runtime raises on a user's action
+  /// (the data operations are dispatched by code).</summary>
+  public static bool isUserTrigger( NodeLabel label )
+    => label == NodeLabel.TriggerEvent;
+
+  public static bool IsUserTriggered( NodeLabel label ) => isUserTrigger( label );
 }

@@ -120,17 +120,26 @@ namespace Vallavan.Prism.ViewModel
             graph.OnPropertiesChanged("Graph", "Version");
             if (MsaglGraphControlOps.tryResolveViewer(graph.graphControl) is { Value: { } viewer })
             {
-                graph.clearRegisteredCreators();
-                graph.withViewportPreserved(FuncConvert.FromAction(() =>
+                // The redraw is started on a pool thread; the control is touched on its own.
+                Action draw = () =>
                 {
-                    viewer.RunLayoutAsync = graph.RunLayoutAsync;
-                    viewer.Graph = drawing;
-                }));
+                    graph.clearRegisteredCreators();
+                    graph.withViewportPreserved(FuncConvert.FromAction(() =>
+                    {
+                        viewer.RunLayoutAsync = graph.RunLayoutAsync;
+                        viewer.Graph = drawing;
+                    }));
+                };
+                System.Windows.Threading.Dispatcher dispatcher = System.Windows.Application.Current?.Dispatcher;
+                if (dispatcher == null || dispatcher.CheckAccess())
+                    draw();
+                else
+                    dispatcher.Invoke(draw);
             }
             return ret<Unit>(null);
         }
 
-        /// <summary>Puts the pointer's highlight on the node and scrolls it into view.</summary>
+        /// <summary>Highlights the node with its neighbours and repaints it.</summary>
         public static FSharpAsync<Unit> goToNode(ProceduralGraphViewModel graph, ProceduralGraphNodeViewModel targetNode)
         {
             highlight(graph, targetNode);
