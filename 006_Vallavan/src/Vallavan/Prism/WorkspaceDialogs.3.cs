@@ -22,6 +22,7 @@ using Vallavan.Syntax.PrismPath;
 [RequireQualifiedAccess]
 #endif
 public static partial class WorkspaceDialogs {
+#if OTHER_VERSION // another version's palette searches; the build uses commandHits and settingHits (WorkspaceDialogs.Palette.cs)
     internal static FSharpList<SearchPaletteHit> SearchFlags(
             FSharpList<Tuple<string, string, MenuItem>> commands,
             FuzzyQuery fuzzy,
@@ -52,6 +53,8 @@ public static partial class WorkspaceDialogs {
                         target.Page, target.ScrollTarget,
                         target.Focus, target.Reveal), null);
             });
+
+#endif
 
     internal static int[] GuardedFuzzyPositions(
         FSharpValueOption<FuzzyQuery> highlight,

@@ -50,7 +50,7 @@ public static partial class WorkspaceDialogs
     // A Workspace source wins outright, so the module scope is never consulted for workspace
     // modules.
     if (source != null && source.Value.Equals(ModuleSource.Workspace))
-      return ModuleSourceType.Workspace;
+      return ModuleSourceType.WorkspaceSource;
 
     bool symbols0;
     var tmp2 = symbols.FindModuleScope(node.ModuleId);
@@ -63,9 +63,9 @@ public static partial class WorkspaceDialogs
     else
       symbols0 = false;
 
-    // Only the symbols-only bit can be set here; a module whose source is not Workspace and that
-    // has no symbol usage gives ModuleSourceType.None rather than null.
-    return ModuleSourceTypeExtensions.WithSymbolsOnly(ModuleSourceType.None, symbols0);
+    // Only the symbols-only bit can be set here; a module whose source is not Workspace is a
+    // package (its symbols-only kind when the module scope uses its symbols), never null.
+    return ModuleSourceTypeExtensions.WithSymbolsOnly(ModuleSourceType.Package, symbols0);
   }
 
   internal static IReadOnlyList<ObjectPillViewModel> PillsOrNull(FSharpList<PaletteFlag> flags)

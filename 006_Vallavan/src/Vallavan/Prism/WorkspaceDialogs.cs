@@ -242,8 +242,8 @@ public static partial class WorkspaceDialogs
       window.Owner = ctx.mainWindow;
       var navigationWindowViewModel = new NavigationWindowViewModel(PageNavigationItems.Provider, PrismSettings.Instance, "Namespace usage details");
       var collection = new NamespaceUsageDetailsCollectionViewModel();
-      collection.Source = (NamespaceViewModel)ctx.prismWindow.Namespaces.namespaces.Value[source];
-      collection.Target = (NamespaceViewModel)ctx.prismWindow.Namespaces.namespaces.Value[target];
+      collection.source = (NamespaceViewModel)ctx.prismWindow.Namespaces.namespaces.Value[source];
+      collection.target = (NamespaceViewModel)ctx.prismWindow.Namespaces.namespaces.Value[target];
       var collection2 = collection;
       var fsharpList = WorkspaceQuery.NamespaceQuery.findObjectPairsByNamespaces(ctx.workspace.Symbols, source, target);
       // This walks the F# list by hand. The empty list's TailOrNull is null, so the loop ends
@@ -258,9 +258,12 @@ public static partial class WorkspaceDialogs
         var objectReference2 = (ObjectReferenceViewModel)ctx.workspace.GetObjectReference(item);
         collection2.Items.Add(new NamespaceUsageObjectDetailsViewModel
         {
-          Collection = collection2,
-          SourceObject = objectReference,
-          TargetObject = objectReference2
+          workspaceService = ctx.workspace as IWorkspaceService,
+          collection = collection2,
+          sourceObject = objectReference,
+          targetObject = objectReference2,
+          sourceObjectSymbol = item2,
+          targetObjectSymbol = item
         });
         // Moving on only here means the head read above always belongs to the current node.
         fsharpList = fsharpList2;

@@ -18,9 +18,6 @@ using Vallavan.Prism.ViewModel;
 using Vallavan.Semantics;
 using Vallavan.Syntax;
 using Vallavan.Workspace;
-using static Vallavan.Prism.Mvvm.ViewModels.Async.Typex_Map_AsyncValueViewModel;
-using CsToFs = Vallavan.Prism.Mvvm.ViewModels.Async.CsToFs;
-using ObservableAsync = Vallavan.Prism.Mvvm.ViewModels.Async.Typex_AsyncValueViewModel;
 
 namespace Vallavan.Prism.ViewModel;
 using Vallavan.Prism.Mvvm.ViewModels.Async;
@@ -38,13 +35,9 @@ public sealed partial class BuiltInFunctionSearchViewModel : NavigationWindowVie
 
     public void AddDefaultPages()
     {
-        // Only the search page allows navigating forward, which takes the user on to the result
-        // page added next.
-        Pages.Add(PageNavigationItems.Create(
-            kind: PrismPageKind.BuiltInFunctionSearch,
-            canNavigateForwardIn: true));
-        Pages.Add(PageNavigationItems.Create(
-            kind: PrismPageKind.BuiltInFunctionResult));
+        // The search page opens selected; the result page is added next.
+        Pages.Add(PageNavigationItems.Create(PrismPageKind.BuiltInFunctionSearch, FSharpOption<bool>.Some(true), null));
+        Pages.Add(PageNavigationItems.Create(PrismPageKind.BuiltInFunctionResult, null, null));
     }
 
     public AsyncValueViewModel TargetNodePath
@@ -89,17 +82,17 @@ public sealed partial class BuiltInFunctionSearchViewModel : NavigationWindowVie
 
     /// <summary>
     /// Builds a fresh view over its own copy of the function list, so two views from this method
-    /// can filter the same items independently. Groups come from RimdGroup and order within the
-    /// view from GroupSort.
+    /// can filter the same items independently. Groups come from the RimdGroup property and order
+    /// within the view from the GroupSort property (both by property path).
     /// </summary>
     internal ListCollectionView<BuiltInFunctionViewModel, ObservableCollection<BuiltInFunctionViewModel>> newView(FSharpFunc<BuiltInFunctionViewModel, bool> filter)
     {
         ObservableCollection<BuiltInFunctionViewModel> collection = new(systemFunctionViewModels);
         ListCollectionView<BuiltInFunctionViewModel, ObservableCollection<BuiltInFunctionViewModel>> view = new(collection);
 
-        view.AddGroupBy(FuncConvert.FromFunc<BuiltInFunctionViewModel, string>(e => e.RimdGroup));
-        view.AddSortByAscending(FuncConvert.FromFunc<BuiltInFunctionViewModel, int>(e => e.GroupSort));
-        view.Filter = FilterPredicate.Of(filter, null, null);
+        view.AddGroupBy(FuncConvert.FromFunc<BuiltInFunctionViewModel, string>(e => nameof(e.RimdGroup)));
+        view.AddSortByAscending(FuncConvert.FromFunc<BuiltInFunctionViewModel, string>(e => nameof(e.GroupSort)));
+        view.Filter = FilterPredicate.Of(filter);
         return view;
     }
 

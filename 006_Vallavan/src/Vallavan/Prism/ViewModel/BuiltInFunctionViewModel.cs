@@ -14,6 +14,9 @@ public sealed class BuiltInFunctionViewModel : ViewModel
     internal BuiltInFunctionSearchViewModel parent;
     internal bool chosen;
 
+    /// <summary>The function's name, as the catalogue lists it and the filter text matches it.</summary>
+    public string Name => systemFunction.Name;
+
     /// <summary>
     /// Group label for the function's Rimd kind; any tag not listed (including Insert) falls into
     /// "Insert", and functions without a Rimd value go to "Other".
@@ -82,6 +85,7 @@ public sealed class BuiltInFunctionViewModel : ViewModel
     /// </summary>
     public bool Chosen
     {
+        get => chosen;
         set
         {
             if (SetAndThen(ref chosen, value, nameof(Chosen)))

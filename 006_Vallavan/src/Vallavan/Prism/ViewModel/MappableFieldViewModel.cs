@@ -83,7 +83,7 @@ namespace Vallavan.Prism.ViewModel
 
         /// Gets the version of the module associated with this instance.
         public string ModuleVersion =>
-            this.context.Symbols.Module(this.definedInObject).Version;
+            this.context.Symbols.Module(this.definedInObject).Version?.ToString();
 
         /// Gets a value indicating whether this instance originates from an extension import.
         public bool IsExtensionImport => this.baseTable != this.definedInObject;
@@ -116,9 +116,8 @@ namespace Vallavan.Prism.ViewModel
                 this.isObsoleteRemoved,
                 this.isFlowFieldClass);
 
-        /// Gets a command that navigates to the object containing this item.
+        /// Gets a command that navigates to this field's declaration (in the object containing it).
         public IAsyncRelayCommand<object> NavigateCommand =>
-            Command.Async<object>(FuncConvert.FromFunc<object, FSharpAsync<Unit>>(_ =>
-                FSharpAsync.AwaitTask(this.context.FireNavigateAsync(this.definedInObject))), null);
+            Command.Async<object>(new global::Prism.Core.Vm.Closures.TransferFields.navigateToField(this), null);
     }
 }
