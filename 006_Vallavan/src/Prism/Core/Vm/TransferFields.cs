@@ -8,7 +8,7 @@ namespace Prism.Core.Vm;
 /// Helpers behind the field-mapping screen: the filter test, the field search test and factories
 /// for the command functions.
 /// </summary>
-internal static class TransferFields
+internal static partial class TransferFields
 {
   /// <summary>
   /// Tells whether the chosen side or sides of a mapping have the aspect; Any passes every mapping

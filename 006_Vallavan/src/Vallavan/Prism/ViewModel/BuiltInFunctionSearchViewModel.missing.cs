@@ -8,7 +8,7 @@ using Vallavan.Prism.Mvvm.ViewModels;
 using Vallavan.Prism.Mvvm.ViewModels.Async;
 using Vallavan.Semantics;
 using Vallavan.Syntax;
-using Closures = Vallavan.Prism.ViewModel.Closures.BuiltInFunctionSearch;
+using SearchClosures = Vallavan.Prism.ViewModel.Closures.BuiltInFunctionSearch;
 
 namespace Vallavan.Prism.ViewModel;
 
@@ -41,8 +41,8 @@ public sealed partial class BuiltInFunctionSearchViewModel
                 parent = this,
             })
             .ToList();
-        this.systemFunctionsView = newView(new Closures.NameMatchesFilter { @this = this });
-        this.systemFunctionsChosenView = newView(Closures.IsChosen.Instance);
+        this.systemFunctionsView = newView(new SearchClosures.NameMatchesFilter { @this = this });
+        this.systemFunctionsChosenView = newView(SearchClosures.IsChosen.Instance);
     }
 
     /// <summary>True while at least one function of the catalogue is chosen.</summary>
@@ -68,7 +68,7 @@ public sealed partial class BuiltInFunctionSearchViewModel
                 FSharpValueOption<int>.ValueNone,
                 SearchObjectFilter.NewSingle(targetObjectSymbol),
                 FSharpValueOption<bool>.ValueNone,
-                Closures.AcceptAnyLink.Instance),
+                SearchClosures.AcceptAnyLink.Instance),
             null);
     }
 

@@ -12,8 +12,8 @@ using Microsoft.FSharp.Core.CompilerServices;
 using Vallavan.Basis;
 using Vallavan.Index.Symbol;
 using Vallavan.Prism.Mvvm.ViewModels.Windows;
-using Vallavan.Remoting.Interface.Session;
 using Vallavan.Syntax;
+using TransferFields = global::Prism.Core.Vm.TransferFields;
 
 namespace Vallavan.Prism.ViewModel
 {

@@ -348,6 +348,18 @@ internal static partial class TransferFields
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     public FieldSymbolNode<SymbolContext> current;
 
+    public searchCandidateFields(TransferFieldsViewModel viewModel, FSharpSet<FieldMappingChoice> mappings, FSharpOption<Guid> searchFromModuleId, IEnumerator<FieldMappingChoice> mappingEnumerator, IEnumerator<FieldSymbolNode<SymbolContext>> sourceFieldEnumerator, IEnumerator<FieldSymbolNode<SymbolContext>> targetFieldEnumerator, int pc, FieldSymbolNode<SymbolContext> current)
+    {
+      this.viewModel = viewModel;
+      this.mappings = mappings;
+      this.searchFromModuleId = searchFromModuleId;
+      this.mappingEnumerator = mappingEnumerator;
+      this.sourceFieldEnumerator = sourceFieldEnumerator;
+      this.targetFieldEnumerator = targetFieldEnumerator;
+      this.pc = pc;
+      this.current = current;
+    }
+
     /// <summary>
     /// States: 0 start, 1 between mapping choices, 2-3 reading source fields, 4-5 reading target
     /// fields, 6 done. For every choice in the set it yields all fields found for that choice's
@@ -614,6 +626,12 @@ internal static partial class TransferFields
   {
     public TransferFieldsViewModel viewModel;
 
+    [DebuggerNonUserCode]
+    internal toggleShowExtExclusive(TransferFieldsViewModel viewModel)
+    {
+      this.viewModel = viewModel;
+    }
+
     public override Unit Invoke(T _arg3)
     {
       // Only flips the property; any rebuild is left to the property setter.
@@ -675,6 +693,12 @@ internal static partial class TransferFields
   internal sealed class swapTables<T> : FSharpFunc<T, Unit>
   {
     public TransferFieldsViewModel viewModel;
+
+    [DebuggerNonUserCode]
+    internal swapTables(TransferFieldsViewModel viewModel)
+    {
+      this.viewModel = viewModel;
+    }
 
     /// <summary>
     /// Table ids and table references are swapped together so both sides stay consistent before the
