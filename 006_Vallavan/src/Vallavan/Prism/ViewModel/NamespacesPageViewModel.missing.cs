@@ -1,5 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Linq;
+using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
 
 namespace Vallavan.Prism.ViewModel;
 

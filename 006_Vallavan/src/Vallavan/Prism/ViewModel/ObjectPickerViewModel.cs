@@ -29,8 +29,8 @@ public sealed partial class ObjectPickerViewModel : NavigationWindowViewModel, I
 
     public void AddDefaultPages()
     {
-        // The close page is added first and receives Some(true); the info page gets no options.
-        Pages.Add(PageNavigationItems.Create(PrismPageKind.closeView, FSharpOption<bool>.Some(true), null));
+        // The objects page is added first and receives Some(true); the info page gets no options.
+        Pages.Add(PageNavigationItems.Create(PrismPageKind.Objects, FSharpOption<bool>.Some(true), null));
         Pages.Add(PageNavigationItems.Create(PrismPageKind.Info, null, null));
     }
 
