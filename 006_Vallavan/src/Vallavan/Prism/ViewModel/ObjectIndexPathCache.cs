@@ -16,4 +16,10 @@ public static class ObjectIndexPathCache
 
     /// <summary>How far h.ae.Container's static initialization has filled the two maps.</summary>
     internal static int jmd;
+
+    /// <summary>The property's path in the object index.</summary>
+    public static string To(ObjectIndexProperty property) => propertyPaths[property];
+
+    /// <summary>The property's `data.` path (the node's data object).</summary>
+    public static string DataTo(ObjectIndexProperty property) => dataPropertyPaths[property];
 }
