@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Input;
 using Vallavan.Graph;
 using Vallavan.Prism.Mvvm.ViewModels;
-using Vallavan.Prism.Remoting.Interface.Services;
 using Vallavan.Semantics;
 using Vallavan.Workspace;
 using Microsoft.FSharp.Core;
@@ -72,7 +71,7 @@ public sealed partial class GenericGraphDataViewModel : GraphDataViewModel
       if (symbolId.IsSome && localKey.IsSome)
       {
         // Wraps the async lookup so the view can bind to it while the path loads.
-        declarationPathUiAsync = AsyncValueViewModelExtensions.ToAsyncValueViewModel<object>(((IMemoryUnsafeWorkspaceService)context.Workspace).GetDeclarationPathUiAsync(symbolId.Item, localKey.Item, FSharpOption<bool>.Some(false)), null);
+        declarationPathUiAsync = AsyncValueViewModelTypeExtensions.ToAsyncValueViewModel<object>(((IMemoryUnsafeWorkspaceService)context.Workspace).GetDeclarationPathUiAsync(symbolId.Item, localKey.Item, FSharpOption<bool>.Some(false)), null);
       }
       else
       {
@@ -216,7 +215,7 @@ public sealed partial class GenericGraphDataViewModel : GraphDataViewModel
       if (IsDispatch)
       {
         NodeLabel label = this.label;
-        nullable = new bool?(NodeLabelClassification.Classify(label).Tag == 5 && !NodeLabelClassification.IsUserTriggered(label));
+        nullable = new bool?(NodeLabelClassification.isDispatch(label) && !NodeLabelClassification.IsUserTriggered(label));
       }
       else
       {

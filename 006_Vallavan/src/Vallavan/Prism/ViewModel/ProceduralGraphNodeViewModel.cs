@@ -170,7 +170,7 @@ public abstract partial class ProceduralGraphNodeViewModel
         // Trigger nodes keep their outward marker after handling; all other nodes have both
         // hidden-flow markers cleared.
         currentNode.hasHiddenOutFlow = currentNode is TriggerProceduralGraphNodeViewModel;
-        currentNode.Version = graph.Model.Version;
+        currentNode.Version = graph.Version;
 
         // Once this stack is empty there is no caller left to resume, so the loop ends when
         // heNodesStack is also empty.

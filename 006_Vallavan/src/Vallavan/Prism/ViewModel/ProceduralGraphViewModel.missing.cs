@@ -5,6 +5,7 @@ using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Vallavan.Prism.Mvvm;
 using Vallavan.Prism.ViewModel.GraphControl;
+using Vallavan.Prism.ViewModel.Msagl;
 
 namespace Vallavan.Prism.ViewModel;
 
