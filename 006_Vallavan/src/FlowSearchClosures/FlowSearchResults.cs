@@ -62,7 +62,7 @@ internal sealed class ShortestPathNodeView : FSharpFunc<Unit, FSharpAsync<object
   /// </summary>
   public override FSharpAsync<object> Invoke(Unit unitVar)
   {
-    FSharpOption<DeclarationReference> declRef = this.nodeDescriptor.jem;
+    FSharpOption<DeclarationReference> declRef = this.nodeDescriptor.DeclarationReference;
     
     if (declRef != null)
       return ((IMemoryUnsafeWorkspaceService)this.@this.workspaceService).GetDeclarationPathUiAsync(declRef.Value, (FSharpOption<DeclarationReference>)null, FSharpOption<bool>.Some(true));
@@ -601,7 +601,7 @@ internal sealed class AppendVisibleNode : OptimizedClosures.FSharpFunc<Unit, Tre
   {
     // An invisible node is skipped together with its whole subtree unless includeInvisible is set.
     if (node.node.IsVisible || this.includeInvisible)
-      af.ae.FlowSearchResults.kyi(this.sb, this.includeInvisible, this, node, null);
+      Vallavan.Prism.ViewModel.FlowSearch.FlowSearchResults.AppendNode(this.sb, this.includeInvisible, this, node, null);
     
     return null;
   }
@@ -625,7 +625,7 @@ internal sealed class AppendChildren : FSharpFunc<Unit, Unit>
   public override Unit Invoke(Unit unitVar0)
   {
     // The children are appended with the same loop, so the nesting matches the tree depth.
-    af.ae.FlowSearchResults.kyf(this.loop, this.node.Children, null);
+    Vallavan.Prism.ViewModel.FlowSearch.FlowSearchResults.FoldChildren(this.loop, this.node.Children, null);
     return null;
   }
 }
@@ -752,7 +752,7 @@ internal sealed class CollectFlowRows : OptimizedClosures.FSharpFunc<Unit, TreeN
         if (module != null && qualifiedObject != null)
         {
           Vallavan.Syntax.ObjectReference objectReference = qualifiedObject.Value.Object;
-          FSharpValueOption<Vallavan.Syntax.QualifiedName> qualifiedName = Vallavan.Syntax.Typex_Reference.__na768f7e4e9bf62c1e73de9f7(objectReference.Reference);
+          FSharpValueOption<Vallavan.Syntax.QualifiedName> qualifiedName = Vallavan.Syntax.ReferenceExtensions.TryQualifiedName(objectReference.Reference);
           // The object name stays empty unless the reference resolves to a qualified name (tag 1).
           // In that case it is the last identifier, so "A.B.C" gives "C".
           string objectName = "";
@@ -777,7 +777,7 @@ internal sealed class CollectFlowRows : OptimizedClosures.FSharpFunc<Unit, TreeN
         this.flowResults.Add(
           new FlowRow(
           flowContext,
-          af.ae.FlowSearchResults.kyk(this.currentPath, null),
+          Vallavan.Prism.ViewModel.FlowSearch.FlowSearchResults.FormatPath(this.currentPath, null),
           ""));
       }
     }
@@ -786,7 +786,7 @@ internal sealed class CollectFlowRows : OptimizedClosures.FSharpFunc<Unit, TreeN
     
     // Children are visited before the context is restored, so they see this node's module, object,
     // type and path.
-    af.ae.FlowSearchResults.kyl(this, node.Children, null);
+    Vallavan.Prism.ViewModel.FlowSearch.FlowSearchResults.FoldNestedChildren(this, node.Children, null);
     
     // Restore all four references, even when this node changed only one of them. This keeps the
     // refs balanced across recursion.
@@ -803,6 +803,12 @@ internal sealed class CollectFlowRows : OptimizedClosures.FSharpFunc<Unit, TreeN
 internal sealed class ToPrismPathOption : FSharpFunc<FSharpValueOption<NodePath>, FSharpAsync<FSharpOption<PrismPath>>>
 {
   public FlowSearchResultsViewModel @this;
+
+  [DebuggerNonUserCode]
+  internal ToPrismPathOption(FlowSearchResultsViewModel @this)
+  {
+    this.@this = @this;
+  }
 
   public override FSharpAsync<FSharpOption<PrismPath>> Invoke(FSharpValueOption<NodePath> _arg3)
   {
@@ -833,6 +839,13 @@ internal sealed class BindNodePath : FSharpFunc<AsyncActivation<FSharpOption<Pri
 
   [DebuggerBrowsable(DebuggerBrowsableState.Never)]
   public FSharpAsync<FSharpValueOption<NodePath>> computation;
+
+  [DebuggerNonUserCode]
+  internal BindNodePath(FlowSearchResultsViewModel @this, FSharpAsync<FSharpValueOption<NodePath>> computation)
+  {
+    this.@this = @this;
+    this.computation = computation;
+  }
   public override AsyncReturn Invoke(AsyncActivation<FSharpOption<PrismPath>> ctxt)
   {
     return AsyncPrimitives.Bind<FSharpOption<PrismPath>, FSharpValueOption<NodePath>>(
@@ -848,6 +861,13 @@ internal sealed class TryPrismPathAsync : FSharpFunc<Unit, FSharpAsync<FSharpOpt
   public FlowSearchResultsViewModel @this;
 
   public DeclarationReference declRef;
+
+  [DebuggerNonUserCode]
+  internal TryPrismPathAsync(FlowSearchResultsViewModel @this, DeclarationReference declRef)
+  {
+    this.@this = @this;
+    this.declRef = declRef;
+  }
 
   public override FSharpAsync<FSharpOption<PrismPath>> Invoke(Unit unitVar)
   {
@@ -900,6 +920,13 @@ internal sealed class DescribeNode : FSharpFunc<Unit, FSharpAsync<NodeDescriptor
 
   public Vallavan.Prism.NodeDescriptor desc;
 
+  [DebuggerNonUserCode]
+  internal DescribeNode(FlowSearchResultsViewModel @this, Vallavan.Prism.NodeDescriptor desc)
+  {
+    this.@this = @this;
+    this.desc = desc;
+  }
+
   /// <summary>
   /// Three ways to describe a node, in order of preference. A declared node gets a resolved path.
   /// Otherwise, when a graph service is active, the node is contextualized into a forest. Failing
@@ -907,13 +934,13 @@ internal sealed class DescribeNode : FSharpFunc<Unit, FSharpAsync<NodeDescriptor
   /// </summary>
   public override FSharpAsync<NodeDescriptor> Invoke(Unit unitVar)
   {
-    FSharpOption<DeclarationReference> jem = this.desc.jem;
+    FSharpOption<DeclarationReference> jem = this.desc.DeclarationReference;
     
     if (jem is FSharpOption<DeclarationReference> fSharpOption1)
     {
       DeclarationReference item = fSharpOption1.Value;
       
-      FSharpAsync<FSharpOption<PrismPath>> computation = af.ae.FlowSearchResults.kym(this.@this, item);
+      FSharpAsync<FSharpOption<PrismPath>> computation = Vallavan.Prism.ViewModel.FlowSearch.FlowSearchResults.GetDeclarationPath(this.@this, item);
       
       return AsyncPrimitives.MakeAsync<NodeDescriptor>(
         new BindDescriptorPath(this.desc, computation));
@@ -936,7 +963,7 @@ internal sealed class DescribeNode : FSharpFunc<Unit, FSharpAsync<NodeDescriptor
       else
       {
         // Neither a forest nor a path is available, so the report gets only the node id.
-        NodeDescriptor desc = new NodeDescriptor(this.desc.jel, (FSharpOption<Forest<int, GraphNode>>)null, (FSharpOption<PrismPath>)null);
+        NodeDescriptor desc = new NodeDescriptor(this.desc.Id, (FSharpOption<Forest<int, GraphNode>>)null, (FSharpOption<PrismPath>)null);
         
         return AsyncPrimitives.MakeAsync<NodeDescriptor>(new ReturnUnresolvedDescriptor(desc));
       }
@@ -982,7 +1009,7 @@ internal sealed class ContextualizeNode : FSharpFunc<CancellationToken, FSharpAs
     // forest is built.
     FSharpAsync<ImmutableArray<GraphNodePath>> computation = ChannelReader.toBlockAsync<GraphNodePath>(
       this.graphService.ContextualizeNodesAsync(
-      DataStream<int>.OfSingle(this.desc.jel),
+      DataStream<int>.OfSingle(this.desc.Id),
       FSharpOption<CancellationToken>.Some(cancellationToken)));
     
     return AsyncPrimitives.MakeAsync<NodeDescriptor>(new BindNodePaths(this.desc, computation));
@@ -1004,7 +1031,7 @@ internal sealed class ToForestDescriptor : FSharpFunc<ImmutableArray<GraphNodePa
   {
     Forest<int, GraphNode> forest = GraphNodePaths.toForest((IEnumerable<GraphNodePath>)(object)nodePaths);
     
-    NodeDescriptor desc = new NodeDescriptor(this.desc.jel, FSharpOption<Forest<int, GraphNode>>.Some(forest), (FSharpOption<PrismPath>)null);
+    NodeDescriptor desc = new NodeDescriptor(this.desc.Id, FSharpOption<Forest<int, GraphNode>>.Some(forest), (FSharpOption<PrismPath>)null);
     
     return AsyncPrimitives.MakeAsync<NodeDescriptor>(new ReturnForestDescriptor(desc));
   }
@@ -1092,7 +1119,7 @@ internal sealed class ToPathDescriptor : FSharpFunc<FSharpOption<PrismPath>, FSh
   
   public override FSharpAsync<NodeDescriptor> Invoke(FSharpOption<PrismPath> path)
   {
-    NodeDescriptor desc = new NodeDescriptor(this.desc.jel, (FSharpOption<Forest<int, GraphNode>>)null, path);
+    NodeDescriptor desc = new NodeDescriptor(this.desc.Id, (FSharpOption<Forest<int, GraphNode>>)null, path);
     return AsyncPrimitives.MakeAsync<NodeDescriptor>(new ReturnPathDescriptor(desc));
   }
 }
@@ -1143,9 +1170,15 @@ internal sealed class CreateReportScenario : FSharpFunc<Unit, FSharpAsync<Vallav
 {
   public FlowSearchResultsViewModel @this;
 
+  [DebuggerNonUserCode]
+  internal CreateReportScenario(FlowSearchResultsViewModel @this)
+  {
+    this.@this = @this;
+  }
+
   public override FSharpAsync<Vallavan.Prism.Reporting.FlowResultsExcelReport.FlowScenario> Invoke(Unit unitVar)
   {
-    Vallavan.Prism.FlowScenario scenario = this.@this.searchOptions.jen;
+    Vallavan.Prism.FlowScenario scenario = this.@this.searchOptions.Scenario;
     
     // Tag 1 and any tag not listed below take the outbound branch. The cast there fails for any
     // other case type.
@@ -1155,7 +1188,7 @@ internal sealed class CreateReportScenario : FSharpFunc<Unit, FSharpAsync<Vallav
       default:
         Vallavan.Prism.FlowScenario.OutboundFlows outboundFlows = (Vallavan.Prism.FlowScenario.OutboundFlows)scenario;
         DeclarationReference aDeclarationReference1 = outboundFlows._source;
-        FSharpAsync<FSharpOption<PrismPath>> fSharpAsync1 = af.ae.FlowSearchResults.kym(this.@this, aDeclarationReference1);
+        FSharpAsync<FSharpOption<PrismPath>> fSharpAsync1 = Vallavan.Prism.ViewModel.FlowSearch.FlowSearchResults.GetDeclarationPath(this.@this, aDeclarationReference1);
         
         return AsyncPrimitives.MakeAsync<Vallavan.Prism.Reporting.FlowResultsExcelReport.FlowScenario>(new BindOutboundScenario(fSharpAsync1));
       
@@ -1164,7 +1197,7 @@ internal sealed class CreateReportScenario : FSharpFunc<Unit, FSharpAsync<Vallav
         
         DeclarationReference aDeclarationReference2 = inboundFlows._target;
         
-        FSharpAsync<FSharpOption<PrismPath>> fSharpAsync2 = af.ae.FlowSearchResults.kym(this.@this, aDeclarationReference2);
+        FSharpAsync<FSharpOption<PrismPath>> fSharpAsync2 = Vallavan.Prism.ViewModel.FlowSearch.FlowSearchResults.GetDeclarationPath(this.@this, aDeclarationReference2);
         
         return AsyncPrimitives.MakeAsync<Vallavan.Prism.Reporting.FlowResultsExcelReport.FlowScenario>(new BindInboundScenario(fSharpAsync2));
       
@@ -1174,7 +1207,7 @@ internal sealed class CreateReportScenario : FSharpFunc<Unit, FSharpAsync<Vallav
         
         Vallavan.Prism.NodeDescriptor nodeDescriptor = shortestPath._source;
         
-        FSharpAsync<NodeDescriptor> fSharpAsync3 = af.ae.FlowSearchResults.kyn(this.@this, nodeDescriptor);
+        FSharpAsync<NodeDescriptor> fSharpAsync3 = Vallavan.Prism.ViewModel.FlowSearch.FlowSearchResults.DescribeNode(this.@this, nodeDescriptor);
         
         // The shortest-path source is described first. The target is described only after the
         // source descriptor is available, in DescribeShortestPathTarget.
@@ -1189,7 +1222,7 @@ internal sealed class CreateReportScenario : FSharpFunc<Unit, FSharpAsync<Vallav
         // A cycle is described from its first node, so the cycle list must not be empty.
         // ListModule.Head throws on an empty list.
         Vallavan.Prism.NodeDescriptor desc = new Vallavan.Prism.NodeDescriptor(ListModule.Head<int>(_cycle), FSharpOption<DeclarationReference>.Some(aDeclarationReference3));
-        FSharpAsync<NodeDescriptor> fSharpAsync4 = af.ae.FlowSearchResults.kyn(this.@this, desc);
+        FSharpAsync<NodeDescriptor> fSharpAsync4 = Vallavan.Prism.ViewModel.FlowSearch.FlowSearchResults.DescribeNode(this.@this, desc);
         
         return AsyncPrimitives.MakeAsync<Vallavan.Prism.Reporting.FlowResultsExcelReport.FlowScenario>(new BindShortestCycleScenario(fSharpAsync4));
       
@@ -1197,7 +1230,7 @@ internal sealed class CreateReportScenario : FSharpFunc<Unit, FSharpAsync<Vallav
         Vallavan.Prism.FlowScenario.ReachableCommitting reachableCommitting = (Vallavan.Prism.FlowScenario.ReachableCommitting)scenario;
         DeclarationReference aDeclarationReference4 = reachableCommitting._source;
         
-        FSharpAsync<FSharpOption<PrismPath>> fSharpAsync5 = af.ae.FlowSearchResults.kym(this.@this, aDeclarationReference4);
+        FSharpAsync<FSharpOption<PrismPath>> fSharpAsync5 = Vallavan.Prism.ViewModel.FlowSearch.FlowSearchResults.GetDeclarationPath(this.@this, aDeclarationReference4);
         
         return AsyncPrimitives.MakeAsync<Vallavan.Prism.Reporting.FlowResultsExcelReport.FlowScenario>(new BindReachableCommittingScenario(fSharpAsync5));
       
@@ -1209,7 +1242,7 @@ internal sealed class CreateReportScenario : FSharpFunc<Unit, FSharpAsync<Vallav
         
         IReadOnlyDictionary<int, object> _descriptors = reachableRimding._descriptors;
         
-        FSharpAsync<FSharpOption<PrismPath>> fSharpAsync6 = af.ae.FlowSearchResults.kym(this.@this, aDeclarationReference5);
+        FSharpAsync<FSharpOption<PrismPath>> fSharpAsync6 = Vallavan.Prism.ViewModel.FlowSearch.FlowSearchResults.GetDeclarationPath(this.@this, aDeclarationReference5);
         
         return AsyncPrimitives.MakeAsync<Vallavan.Prism.Reporting.FlowResultsExcelReport.FlowScenario>(new BindReachableRimdingScenario(_table, _descriptors, fSharpAsync6));
     }
@@ -1337,9 +1370,16 @@ internal sealed class DescribeShortestPathTarget : FSharpFunc<Vallavan.Prism.Rep
 
   public Vallavan.Prism.NodeDescriptor target;
 
+  [DebuggerNonUserCode]
+  internal DescribeShortestPathTarget(FlowSearchResultsViewModel @this, Vallavan.Prism.NodeDescriptor target)
+  {
+    this.@this = @this;
+    this.target = target;
+  }
+
   public override FSharpAsync<Vallavan.Prism.Reporting.FlowResultsExcelReport.FlowScenario> Invoke(Vallavan.Prism.Reporting.FlowResultsExcelReport.NodeDescriptor sourcePath)
   {
-    FSharpAsync<NodeDescriptor> fSharpAsync = af.ae.FlowSearchResults.kyn(this.@this, this.target);
+    FSharpAsync<NodeDescriptor> fSharpAsync = Vallavan.Prism.ViewModel.FlowSearch.FlowSearchResults.DescribeNode(this.@this, this.target);
     
     return AsyncPrimitives.MakeAsync<Vallavan.Prism.Reporting.FlowResultsExcelReport.FlowScenario>(
       new BindShortestPathTarget(sourcePath, fSharpAsync));
@@ -1416,6 +1456,14 @@ internal sealed class BindShortestPathSource : FSharpFunc<AsyncActivation<Vallav
 
   [DebuggerBrowsable(DebuggerBrowsableState.Never)]
   public FSharpAsync<Vallavan.Prism.Reporting.FlowResultsExcelReport.NodeDescriptor> computation;
+
+  [DebuggerNonUserCode]
+  internal BindShortestPathSource(FlowSearchResultsViewModel @this, Vallavan.Prism.NodeDescriptor target, FSharpAsync<Vallavan.Prism.Reporting.FlowResultsExcelReport.NodeDescriptor> computation)
+  {
+    this.@this = @this;
+    this.target = target;
+    this.computation = computation;
+  }
   public override AsyncReturn Invoke(AsyncActivation<Vallavan.Prism.Reporting.FlowResultsExcelReport.FlowScenario> ctxt)
   {
     return AsyncPrimitives.Bind<Vallavan.Prism.Reporting.FlowResultsExcelReport.FlowScenario, Vallavan.Prism.Reporting.FlowResultsExcelReport.NodeDescriptor>(
@@ -1619,6 +1667,13 @@ internal sealed class WriteExcelReport : FSharpFunc<Vallavan.Prism.Reporting.Flo
 
   public ImmutableArray<FlowRow>.Builder flowResults;
 
+  [DebuggerNonUserCode]
+  internal WriteExcelReport(FlowSearchResultsViewModel @this, ImmutableArray<FlowRow>.Builder flowResults)
+  {
+    this.@this = @this;
+    this.flowResults = flowResults;
+  }
+
   public override FSharpAsync<Unit> Invoke(Vallavan.Prism.Reporting.FlowResultsExcelReport.FlowScenario scenario)
   {
     // A unique name is generated next to "Flows.xlsx" on the desktop, so an existing report is
@@ -1651,6 +1706,14 @@ internal sealed class BindReportScenario : FSharpFunc<AsyncActivation<Unit>, Asy
 
   [DebuggerBrowsable(DebuggerBrowsableState.Never)]
   public FSharpAsync<FlowResultsExcelReport.FlowScenario> computation;
+
+  [DebuggerNonUserCode]
+  internal BindReportScenario(FlowSearchResultsViewModel @this, ImmutableArray<FlowRow>.Builder flowResults, FSharpAsync<FlowResultsExcelReport.FlowScenario> computation)
+  {
+    this.@this = @this;
+    this.flowResults = flowResults;
+    this.computation = computation;
+  }
   public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
   {
     return AsyncPrimitives.Bind<Unit, FlowResultsExcelReport.FlowScenario>(
@@ -1722,6 +1785,14 @@ internal sealed partial class KeyBindingSequence : GeneratedSequenceBase<KeyBind
 
   [DebuggerBrowsable(DebuggerBrowsableState.Never)]
   public KeyBinding current;
+
+  [DebuggerNonUserCode]
+  internal KeyBindingSequence(FlowSearchResultsViewModel @this, int pc, KeyBinding current)
+  {
+    this.@this = @this;
+    this.pc = pc;
+    this.current = current;
+  }
 
   /// <summary>
   /// State machine yielding exactly one binding. pc 0 is fresh, 1 means the binding was just
@@ -1810,6 +1881,19 @@ internal sealed class ViewModelCapture : FSharpFunc<Unit, Unit>
   internal ViewModelCapture(FlowSearchResultsViewModel viewModel)
   {
     this.viewModel = viewModel;
+  }
+
+  /// <summary>
+  /// The view's teardown: subscriptions go before the shared store, tracker and filter are
+  /// released, so no handler runs against state that is half torn down.
+  /// </summary>
+  public override Unit Invoke(Unit unitVar0)
+  {
+    this.viewModel.ClearSubscriptions();
+    UniqueTreeDataStore.Instance.RemoveTokensOf(this.viewModel.forest);
+    FlowBrowserTracker.Remove(this.viewModel.searchOptions.Scenario);
+    this.viewModel.filter.Cleanup();
+    return null;
   }
 }
     }

@@ -69,7 +69,7 @@ public static partial class WorkspaceDialogs
         {
             // The result count is capped by PrismSettings.Instance.MaximumFlowResultSetCount, read
             // at the moment the search starts, so a settings change affects only later searches.
-            FSharpAsync<ChannelReader<int>> resultsReaderAsync = service.FindNodesAsync(originId, options.jen.TryDirection.Value, CodeGraphDetail.Full, FSharpOption<int>.Some(PrismSettings.Instance.MaximumFlowResultSetCount), FSharpOption<CancellationToken>.Some(cancellationToken));
+            FSharpAsync<ChannelReader<int>> resultsReaderAsync = service.FindNodesAsync(originId, options.Scenario.TryDirection.Value, CodeGraphDetail.Full, FSharpOption<int>.Some(PrismSettings.Instance.MaximumFlowResultSetCount), FSharpOption<CancellationToken>.Some(cancellationToken));
             // The search is only described here; FindNodesBind runs it and hands the resulting
             // reader to ContextualizeResultsStep.
             return AsyncPrimitives.MakeAsync<ImmutableArray<TreeNodeView<GraphDataViewModel>>>((FSharpFunc<AsyncActivation<ImmutableArray<TreeNodeView<GraphDataViewModel>>>, AsyncReturn>)new FindNodesBind(service, flowSearchResultsViewModel, resultsReaderAsync));
@@ -281,7 +281,7 @@ public static partial class WorkspaceDialogs
             this.operationViewModel.Title = operationTitle;
             // Argument order is source then target, the reverse of the constructor order, so the
             // direction of the path depends on keeping this order.
-            FSharpAsync<ChannelReader<int>> shortestPathReaderAsync = service.FindShortestPathAsync(source.jel, target.jel, service.Detail.Value, null);
+            FSharpAsync<ChannelReader<int>> shortestPathReaderAsync = service.FindShortestPathAsync(source.Id, target.Id, service.Detail.Value, null);
             return AsyncPrimitives.MakeAsync<ImmutableArray<TreeNodeView<GraphDataViewModel>>>((FSharpFunc<AsyncActivation<ImmutableArray<TreeNodeView<GraphDataViewModel>>>, AsyncReturn>)new bym(service, flowSearchResultsViewModel, shortestPathReaderAsync));
         }
     }

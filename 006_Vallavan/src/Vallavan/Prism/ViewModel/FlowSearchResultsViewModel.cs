@@ -378,15 +378,7 @@ namespace Vallavan.Prism.ViewModel
 
         void IDisposable.Dispose()
         {
-            // Subscriptions are cleared before the shared store, tracker and filter are released,
-            // so no handler runs against state that is half torn down.
-            this.usage.DisposeSync(FuncConvert.FromAction(() =>
-            {
-                this.ClearSubscriptions();
-                UniqueTreeDataStore.Instance.RemoveTokensOf(this.forest);
-                FlowBrowserTracker.Remove(this.searchOptions.Scenario);
-                this.filter.Cleanup();
-            }));
+            this.usage.DisposeSync(new global::FlowSearchClosures.FlowSearchResults.ViewModelCapture(this));
         }
 
         internal NodeMatch matches(TreeNodeView<GraphDataViewModel> view)

@@ -118,6 +118,10 @@ namespace Vallavan.Prism.ViewModel
         ExpandModules = 3,
         ExpandObjects = 4,
         ExpandPinned = 5,
+        Expand = 6,
+        Collapse = 7,
+        ExpandChildren = 8,
+        CollapseChildren = 9,
     }
 
     public interface IFilterBarDataProvider : INotifyPropertyChanged

@@ -29,9 +29,9 @@ namespace Vallavan.Prism.ViewModel.FlowSearch
         {
             @this.totalResultCount = 
                 @this.forest.CountData<GraphDataViewModel>(
-                    h.ae.FlowSearchResults.cqs.kys);
+                    global::FlowSearchClosures.FlowSearchResults.IsFlowNodeData.Instance);
             @this.visibleResultCount = @this.forest.Count<GraphDataViewModel>(
-                h.ae.FlowSearchResults.cqt.kyt);
+                global::FlowSearchClosures.FlowSearchResults.IsAcceptedFlowNode.Instance);
         }
 
         /// <summary>
@@ -230,7 +230,7 @@ namespace Vallavan.Prism.ViewModel.FlowSearch
             // Children are written inside a nested scope after the node's own line, so their
             // indent shows the tree depth.
             sb.Scope(
-                new h.ae.FlowSearchResults.crb(loop, node), null);
+                new global::FlowSearchClosures.FlowSearchResults.AppendChildren(loop, node), null);
         }
 
         internal static void WriteFlows(
@@ -255,10 +255,10 @@ namespace Vallavan.Prism.ViewModel.FlowSearch
             // through children by way of AppendNode.
             IEnumerable<TreeNodeView<GraphDataViewModel>>
                 roots = K.Map<ObservableTreeNode, TreeNodeView<GraphDataViewModel>>(
-                    h.ae.FlowSearchResults.cqz.kyu, 
+                    global::FlowSearchClosures.FlowSearchResults.ToTreeNodeView.Instance, 
                     forest.rootNodes);
             FSharpFunc<Unit, FSharpFunc<TreeNodeView<GraphDataViewModel>, Unit>> loop
-                = new h.ae.FlowSearchResults.cra(sb, includeInvisible);
+                = new global::FlowSearchClosures.FlowSearchResults.AppendVisibleNode(sb, includeInvisible);
             K.Fold<
                 TreeNodeView<GraphDataViewModel>, 
                 Unit>(loop, null, roots);
@@ -340,7 +340,7 @@ namespace Vallavan.Prism.ViewModel.FlowSearch
             Vallavan.Semantics.DeclarationReference declRef)
         {
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<FSharpOption<Vallavan.Syntax.PrismPath.PrismPath>>(
-                new h.ae.FlowSearchResults.crh(@this, declRef));
+                new global::FlowSearchClosures.FlowSearchResults.TryPrismPathAsync(@this, declRef));
         }
 
         internal static FSharpAsync<
@@ -350,7 +350,7 @@ namespace Vallavan.Prism.ViewModel.FlowSearch
         {
             // Like GetDeclarationPath, nothing is done until the async is started.
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<FlowsExRep.NodeDescriptor>(
-                new h.ae.FlowSearchResults.crl(@this, desc));
+                new global::FlowSearchClosures.FlowSearchResults.DescribeNode(@this, desc));
         }
 
     }
