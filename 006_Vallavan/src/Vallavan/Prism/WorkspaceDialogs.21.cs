@@ -4,18 +4,13 @@ using System.Diagnostics;
 using System.Threading;
 using System.Threading.Channels;
 using System.Windows;
-using FileSystem;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
-using Semantics;
 using Vallavan.Basis;
 using Vallavan.Graph;
 using Vallavan.Prism.Mvvm.ViewModels.Operation;
 using Vallavan.Prism.ViewModel;
 using Vallavan.Prism.Views;
-using Vallavan.Prism.Views.Flow;
-using Vallavan.Prism.Views.FlowSearch;
-using Vallavan.Prism.Views.Operation;
 
 namespace Vallavan.Prism;
 
@@ -37,7 +32,7 @@ public static partial class WorkspaceDialogs
 
         public override AsyncReturn Invoke(AsyncActivation<ImmutableArray<TreeNodeView<GraphDataViewModel>>> ctxt)
         {
-            return AsyncPrimitives.Bind(ctxt, computation, (FSharpFunc<Unit, FSharpAsync<ImmutableArray<TreeNodeView<GraphDataViewModel>>>>)new bxy(options, service, operationViewModel, flowSearchResultsViewModel, operationTitle, originId));
+            return AsyncPrimitives.Bind(ctxt, computation, (FSharpFunc<Unit, FSharpAsync<ImmutableArray<TreeNodeView<GraphDataViewModel>>>>)new FindFlowsStep(options, service, operationViewModel, flowSearchResultsViewModel, operationTitle, originId));
         }
     }
 
@@ -282,7 +277,7 @@ public static partial class WorkspaceDialogs
             // Argument order is source then target, the reverse of the constructor order, so the
             // direction of the path depends on keeping this order.
             FSharpAsync<ChannelReader<int>> shortestPathReaderAsync = service.FindShortestPathAsync(source.Id, target.Id, service.Detail.Value, null);
-            return AsyncPrimitives.MakeAsync<ImmutableArray<TreeNodeView<GraphDataViewModel>>>((FSharpFunc<AsyncActivation<ImmutableArray<TreeNodeView<GraphDataViewModel>>>, AsyncReturn>)new bym(service, flowSearchResultsViewModel, shortestPathReaderAsync));
+            return AsyncPrimitives.MakeAsync<ImmutableArray<TreeNodeView<GraphDataViewModel>>>((FSharpFunc<AsyncActivation<ImmutableArray<TreeNodeView<GraphDataViewModel>>>, AsyncReturn>)new FindShortestPathReaderBind(service, flowSearchResultsViewModel, shortestPathReaderAsync));
         }
     }
 
@@ -374,7 +369,7 @@ public static partial class WorkspaceDialogs
             // away.
             Forest<TreeTrace.SequentialTopologyIndex, GraphNode> sequenceForest = GraphNodePaths.toSequentialForest(ctxShortestPath);
             ImmutableArray<TreeNodeView<GraphDataViewModel>> items = GraphNodeViewModelTranslation.translateShortestPathForest(flowSearchResultsViewModel, sequenceForest, null);
-            return AsyncPrimitives.MakeAsync<ImmutableArray<TreeNodeView<GraphDataViewModel>>>((FSharpFunc<AsyncActivation<ImmutableArray<TreeNodeView<GraphDataViewModel>>>, AsyncReturn>)new byn(items));
+            return AsyncPrimitives.MakeAsync<ImmutableArray<TreeNodeView<GraphDataViewModel>>>((FSharpFunc<AsyncActivation<ImmutableArray<TreeNodeView<GraphDataViewModel>>>, AsyncReturn>)new ReturnItems(items));
         }
     }
 
