@@ -35,5 +35,29 @@ namespace Vallavan.Graph
             }
             return forest;
         }
+
+        /// <summary>
+        /// The paths as one forest keyed by place (the node ids from the path's first node down):
+        /// paths that start alike share those nodes, and a node met again along a path keeps a
+        /// place of its own, so the forest keeps every path's order. A value's own key is the first
+        /// place it was given.
+        /// </summary>
+        public static Forest<TreeTrace.SequentialTopologyIndex, GraphNode> toSequentialForest(IEnumerable<GraphNodePath> paths)
+        {
+            var firstPlace = new Dictionary<GraphNode, TreeTrace.SequentialTopologyIndex>(ReferenceEqualityComparer.Instance);
+            var forest = new Forest<TreeTrace.SequentialTopologyIndex, GraphNode>(node => firstPlace[node]);
+            foreach (var path in paths)
+            {
+                var parent = FSharpValueOption<TreeTrace.SequentialTopologyIndex>.ValueNone;
+                foreach (var node in path.Nodes)
+                {
+                    var place = parent.IsSome ? parent.Value.Then(nodeIdOf(node)) : TreeTrace.SequentialTopologyIndex.Root(nodeIdOf(node));
+                    firstPlace.TryAdd(node, place);
+                    forest.Add(parent, place, node);
+                    parent = FSharpValueOption<TreeTrace.SequentialTopologyIndex>.NewValueSome(place);
+                }
+            }
+            return forest;
+        }
     }
 }

@@ -37,9 +37,11 @@ public sealed class Forest<TKey, TValue>
     public TKey KeyOf(TValue value) => this.keyOf(value);
 
     /// <summary>Adds the value under the parent (None: as a root); a key already present is left as it is.</summary>
-    public void Add(FSharpValueOption<TKey> parent, TValue value)
+    public void Add(FSharpValueOption<TKey> parent, TValue value) => this.Add(parent, this.keyOf(value), value);
+
+    /// <summary>As Add, under a key given by the caller (a forest whose keys are places, not values).</summary>
+    public void Add(FSharpValueOption<TKey> parent, TKey key, TValue value)
     {
-        var key = this.keyOf(value);
         if (this.Nodes.ContainsKey(key))
             return;
         this.Nodes.Add(key, value);
