@@ -1,6 +1,7 @@
 using System.Text.RegularExpressions;
 using Microsoft.FSharp.Core;
 using Vallavan.Graph;
+using Vallavan.Semantics;
 
 namespace Vallavan.Prism.ViewModel;
 

@@ -202,7 +202,7 @@ namespace Vallavan.Prism.ViewModel.FlowSearch
                     + FlowSearchResults.QuoteIfSpaced(xm.details.Name) 
                     + 
                     " " 
-                    + FlowSearchResults.QuoteIfSpaced(xm.details.Version));
+                    + FlowSearchResults.QuoteIfSpaced(xm.details.Version?.ToString()));
                 AppendVisibilityFlags(sb, includeInvisible, node);
             }
             else if (xobj is ObjectGraphDataViewModel xo)
