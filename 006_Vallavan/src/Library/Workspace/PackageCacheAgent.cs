@@ -201,31 +201,44 @@ namespace Vallavan.Workspace
         /// process pins one of them; a failure to delete is the outcome, not an exception.
         /// </summary>
         public FSharpAsync<PackageWipeOutcome> WipeAsync(Guid id) =>
-            FSharpAsync.AwaitTask(Task.Run(() =>
+            FSharpAsync.AwaitTask(Task.Run(() => this.deletePackages(this.Packages.Where(p => p.Module.Id == id).ToArray(), false,
+                ex => this.logger.Warning(ex, "Could not wipe package {Id}", id))));
+
+        /// <summary>
+        /// Deletes the packages' folders and rescans: refused (nothing removed) while another process pins one
+        /// of them, or, when <paramref name="refuseLocalPins"/>, while this process does.
+        /// </summary>
+        PackageWipeOutcome deletePackages(IPackageCacheModuleAgent[] targets, bool refuseLocalPins, Action<Exception> logFailure)
+        {
+            var owners = targets.SelectMany(p => otherPinOwners(p.LocalPath.ToString())).ToList();
+            if (owners.Count > 0)
+                return PackageWipeOutcome.NewBlockedAcrossProcesses(ListModule.OfSeq(owners));
+            if (refuseLocalPins)
             {
-                IPackageCacheModuleAgent[] targets = this.Packages.Where(p => p.Module.Id == id).ToArray();
-                var owners = targets.SelectMany(p => otherPinOwners(p.LocalPath.ToString())).ToList();
-                if (owners.Count > 0)
-                    return PackageWipeOutcome.NewBlockedAcrossProcesses(ListModule.OfSeq(owners));
-                try
+                string self = Environment.ProcessId.ToString(CultureInfo.InvariantCulture) + ".json";
+                var holders = targets.Where(p => File.Exists(Path.Combine(p.LocalPath.ToString(), ".pins", self))).Select(p => p.Descriptor).ToList();
+                if (holders.Count > 0)
+                    return PackageWipeOutcome.NewBlockedLocally(ListModule.OfSeq(holders));
+            }
+            try
+            {
+                foreach (IPackageCacheModuleAgent package in targets)
                 {
-                    foreach (IPackageCacheModuleAgent package in targets)
-                    {
-                        this.logger.Information("Wiping package {Package} from the package cache", package.Descriptor);
-                        Directory.Delete(package.LocalPath.ToString(), true);
-                    }
-                    return PackageWipeOutcome.Removed;
+                    this.logger.Information("Wiping package {Package} from the package cache", package.Descriptor);
+                    Directory.Delete(package.LocalPath.ToString(), true);
                 }
-                catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
-                {
-                    this.logger.Warning(ex, "Could not wipe package {Id}", id);
-                    return PackageWipeOutcome.NewFailed(ex);
-                }
-                finally
-                {
-                    this.scan();
-                }
-            }));
+                return PackageWipeOutcome.Removed;
+            }
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+            {
+                logFailure(ex);
+                return PackageWipeOutcome.NewFailed(ex);
+            }
+            finally
+            {
+                this.scan();
+            }
+        }
 
         public FSharpAsync<Unit> RefreshMetadata() =>
             FSharpAsync.AwaitTask(Task.Run(() =>
@@ -292,35 +305,8 @@ namespace Vallavan.Workspace
         /// while this process does (its open workspaces, named by the pinned packages).
         /// </summary>
         public PackageCacheWipe Wipe() =>
-            new PackageCacheWipe(FSharpAsync.AwaitTask(Task.Run(() =>
-            {
-                IPackageCacheModuleAgent[] targets = this.Packages;
-                var owners = targets.SelectMany(p => otherPinOwners(p.LocalPath.ToString())).ToList();
-                if (owners.Count > 0)
-                    return PackageWipeOutcome.NewBlockedAcrossProcesses(ListModule.OfSeq(owners));
-                string self = Environment.ProcessId.ToString(CultureInfo.InvariantCulture) + ".json";
-                var holders = targets.Where(p => File.Exists(Path.Combine(p.LocalPath.ToString(), ".pins", self))).Select(p => p.Descriptor).ToList();
-                if (holders.Count > 0)
-                    return PackageWipeOutcome.NewBlockedLocally(ListModule.OfSeq(holders));
-                try
-                {
-                    foreach (IPackageCacheModuleAgent package in targets)
-                    {
-                        this.logger.Information("Wiping package {Package} from the package cache", package.Descriptor);
-                        Directory.Delete(package.LocalPath.ToString(), true);
-                    }
-                    return PackageWipeOutcome.Removed;
-                }
-                catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
-                {
-                    this.logger.Warning(ex, "Could not wipe the package cache");
-                    return PackageWipeOutcome.NewFailed(ex);
-                }
-                finally
-                {
-                    this.scan();
-                }
-            })));
+            new PackageCacheWipe(FSharpAsync.AwaitTask(Task.Run(() => this.deletePackages(this.Packages, true,
+                ex => this.logger.Warning(ex, "Could not wipe the package cache")))));
 
         /// <summary>Watches the cache's folder again (a folder made since is picked up); each change rescans it.</summary>
         public void RestartWatching()
