@@ -8,6 +8,8 @@ public enum Quoting
     Never,
     WhenRequired,
     Always,
+    /// <summary>The name the flow results' path compiled against for <see cref="WhenRequired"/>.</summary>
+    quot = WhenRequired,
 }
 
 /// <summary>Slices, lines and quoting of strings, as the app's views cut and show source text.</summary>
@@ -96,4 +98,7 @@ public static class Typex_String
         };
         return needed ? q + text.Replace(q.ToString(), new string(q, 2)) + q : text;
     }
+
+    /// <summary>The name the flow results' path compiled against for <see cref="quote"/>.</summary>
+    public static string __ne28c53626ae3d2ab7c35f2d7(string text, Quoting quoting, FSharpOption<char> quote) => Typex_String.quote(text, quoting, quote);
 }

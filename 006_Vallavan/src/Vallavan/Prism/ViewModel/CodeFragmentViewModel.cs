@@ -27,6 +27,28 @@ public sealed class CodeFragmentViewModel : WindowViewModel
     internal ObservableCollection<CodeLineViewModel> codelines;
     internal string notes;
 
+    /// <summary>
+    /// A piece of code in its own window: its code lines among the nodes, the declaration node that
+    /// names it (its link, object and workspace) and its source text.
+    /// </summary>
+    public CodeFragmentViewModel(Vallavan.Prism.Mvvm.Interfaces.ITreeNode[] nodes, Vallavan.Prism.Mvvm.Interfaces.ITreeNode declNode, string source)
+    {
+        this.source = source;
+        this.codelines = new ObservableCollection<CodeLineViewModel>(System.Linq.Enumerable.OfType<CodeLineViewModel>(nodes));
+        this.notes = string.Empty;
+        if (declNode is ObjectElementViewModel element)
+        {
+            var workspace = MemoryManagement.Deref<WorkspaceViewModel>(element.context.workspace);
+            this.context = workspace.Context;
+            this.logger = element.Logger;
+            this.orefViewModel = element.DefinedInObject;
+            var declaration = element.DeclarationReference;
+            this.link = declaration != null
+                ? declaration.Value.Link
+                : DeclarationReference.NewObjectReference(workspace.Context.Symbols.Object(element.context.DefinedInObject).QualifiedNameReference).Link;
+        }
+    }
+
 
     public override string WindowTitle
     {

@@ -68,9 +68,15 @@ namespace Vallavan.Prism.ViewModel
         {
             if (this.forest.SelectedNode?.Data is GraphDataViewModel data && data.Link.IsValueSome)
             {
-                var behavior = new LinkNavigationBehaviorOptions(FSharpValueOption<bool>.ValueNone, ReloadPolicy.Load, ensureObjectPageShown, false, NavigationErrorPolicy.Dialog);
-                this.workspaceService.NavigateToLink(new LinkNavigationOptions(data.Link.Item, null, FSharpOption<LinkNavigationBehaviorOptions>.Some(behavior)));
+                this.workspaceService.NavigateToLink(new LinkNavigationOptions(data.Link.Item, null, FSharpOption<LinkNavigationBehaviorOptions>.Some(NavigationBehavior(ensureObjectPageShown))));
             }
         }
+
+        /// <summary>Links open the loaded document (no reload) and report a missing target in a dialog.</summary>
+        static LinkNavigationBehaviorOptions NavigationBehavior(bool ensureObjectPageShown) =>
+            new LinkNavigationBehaviorOptions(FSharpValueOption<bool>.ValueNone, ReloadPolicy.Load, ensureObjectPageShown, false, NavigationErrorPolicy.Dialog);
+
+        /// <summary>A node's own navigate command opens its link as a selected node does.</summary>
+        FSharpOption<LinkNavigationBehaviorOptions> IGraphNodeViewModelContext.UxState => FSharpOption<LinkNavigationBehaviorOptions>.Some(NavigationBehavior(false));
     }
 }

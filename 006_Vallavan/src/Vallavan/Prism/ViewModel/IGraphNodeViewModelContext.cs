@@ -9,4 +9,6 @@ public interface IGraphNodeViewModelContext
 {
     IMemorySafeWorkspaceService Workspace { get; }
     FlowOptions SearchOptions { get; }
+    /// <summary>How the view's nodes open their links (reload, object page, error reporting); None for the defaults.</summary>
+    Microsoft.FSharp.Core.FSharpOption<LinkNavigationBehaviorOptions> UxState { get; }
 }

@@ -545,6 +545,25 @@ public readonly struct TreeNodeView<TData> where TData : class
         { node.IsSelected = value; }
     }
 
+    /// <summary>
+    /// Makes the node's children view (the visible children, as ChildrenViewSetup sorts and filters
+    /// them) if it is not made yet, so Items gives what a window bound to the node shows.
+    /// </summary>
+    public void EnsureOperation() => _ = this.node.ChildrenView;
+
+    /// <summary>The children the node's view shows, in its order, given when the async runs.</summary>
+    public Lazy<FSharpAsync<System.Collections.Immutable.ImmutableArray<TreeNodeView<TData>>>> Items
+    {
+        get
+        {
+            ObservableTreeNode node = this.node;
+            return new Lazy<FSharpAsync<System.Collections.Immutable.ImmutableArray<TreeNodeView<TData>>>>(() =>
+                ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(FSharpFunc<global::Microsoft.FSharp.Core.Unit, FSharpAsync<System.Collections.Immutable.ImmutableArray<TreeNodeView<TData>>>>.FromConverter(_ =>
+                    ExtraTopLevelOperators.DefaultAsyncBuilder.Return(System.Collections.Immutable.ImmutableArray.CreateRange(
+                        node.ChildrenView.Cast<ObservableTreeNode>().Select(child => new TreeNodeView<TData>(child)))))));
+        }
+    }
+
     public void TracePathData<T>(
         FSharpFunc<TreeNodeView<TData>,global::Microsoft.FSharp.Core.Unit> action)
     {

@@ -96,13 +96,13 @@ namespace Vallavan.Prism.ViewModel
             });
 
         /// <summary>
-        /// Draws the nodes and the edges up to the selected depth limit, styled, into the attached
+        /// Draws the nodes and the edges up to the selected depth limit (or as their nodes were expanded), styled, into the attached
         /// control; without a control only the graph is built.
         /// </summary>
         public static FSharpAsync<Unit> invalidateView(ProceduralGraphViewModel graph)
         {
             var drawing = new Microsoft.Msagl.Drawing.Graph();
-            foreach (ProceduralGraphEdgeViewModel edge in graph.Edges.Where(e => e.depth <= graph.SelectedDepthLimit))
+            foreach (ProceduralGraphEdgeViewModel edge in graph.Edges.Where(graph.IsEdgeShown))
             {
                 string sourceId = toMsaglNodeId.Invoke(edge.source.nodeId);
                 string targetId = toMsaglNodeId.Invoke(edge.target.nodeId);

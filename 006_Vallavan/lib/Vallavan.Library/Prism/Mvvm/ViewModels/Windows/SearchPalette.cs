@@ -74,12 +74,38 @@ public sealed class SearchPaletteOwner
 [Serializable]
 public sealed class SearchPaletteInsight
 {
+    public SearchPaletteInsight(string text, System.Windows.Input.ICommand command)
+    {
+        this.Text = text;
+        this.Command = command;
+    }
+
+    /// <summary>What the insight says ("Commits", "Modifies Customer, Vendor"...).</summary>
+    public string Text { get; }
+
+    /// <summary>Shows the insight's details; null when there are none to show.</summary>
+    public System.Windows.Input.ICommand Command { get; }
+
+    public override string ToString() => this.Text;
 }
 
 /// <summary>How much a member is used, as the palette measured it.</summary>
 [Serializable]
 public sealed class SearchPaletteUsage
 {
+    public SearchPaletteUsage(int count, bool isComplete)
+    {
+        this.Count = count;
+        this.IsComplete = isComplete;
+    }
+
+    /// <summary>How many usages were found.</summary>
+    public int Count { get; }
+
+    /// <summary>Whether every usage was counted (false: the count stopped at its time limit, so there may be more).</summary>
+    public bool IsComplete { get; }
+
+    public override string ToString() => this.IsComplete ? this.Count.ToString(System.Globalization.CultureInfo.InvariantCulture) : this.Count.ToString(System.Globalization.CultureInfo.InvariantCulture) + "+";
 }
 
 /// <summary>
