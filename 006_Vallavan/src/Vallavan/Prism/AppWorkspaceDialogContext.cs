@@ -6,7 +6,6 @@ using Vallavan.Index.Symbol;
 using Vallavan.Prism;
 using Vallavan.Prism.ViewModel;
 using Vallavan.Syntax;
-using Vallavan.Syntax.Relational;
 using Vallavan.Workspace;
 using System;
 using System.Diagnostics;
@@ -25,7 +24,7 @@ namespace Vallavan.Prism
     /// dialog; the parts are fixed at construction.
     /// </summary>
     [Serializable]
-    public sealed class AppWorkspaceDialogContext
+    public sealed partial class AppWorkspaceDialogContext
     {
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]

@@ -6,7 +6,6 @@ using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 using Serilog;
 using Vallavan.Basis;
-using Vallavan.Controls;
 using Vallavan.FileSystem;
 using Vallavan.Graph;
 using Vallavan.Index;
@@ -188,7 +187,7 @@ public sealed partial class WorkspaceServiceResource : IWorkspaceService
         return inner.DereferencePathAsync(x, FSharpOption<NavigationBehaviorOptions>.Some(o.Value));
     }
 
-    IDialogService IWorkspaceService.DialogService => resolve().DialogService;
+    Vallavan.Prism.Mvvm.ViewModels.Windows.IDialogService IWorkspaceService.DialogService => resolve().DialogService;
 
     void IDisposable.Dispose()
     {
@@ -338,7 +337,7 @@ public sealed partial class WorkspaceServiceResource : IWorkspaceService
 
     INavigator IWorkspaceService.Navigator => resolve().Navigator;
 
-    ObjectFilterEvaluator IWorkspaceService.ObjectFilter => resolve().ObjectFilter;
+    ObjectFilterEvaluator IWorkspaceService.ObjectIndexFilter => resolve().ObjectIndexFilter;
 
     SourceFileInfo IWorkspaceService.ObjectSource(int arg1) =>
         resolve().ObjectSource(arg1);
@@ -473,7 +472,7 @@ public sealed partial class WorkspaceServiceResource : IWorkspaceService
     FSharpValueOption<int> IWorkspaceService.OpenObjectPicker(string title, FSharpOption<FSharpFunc<int, bool>> filter, FSharpOption<FSharpList<int>> favourites, FSharpOption<string> searchExpression) =>
         resolve().OpenObjectPicker(title, filter, favourites, searchExpression);
 
-    void IWorkspaceService.UsagesWindow(DeclarationReferenceSearchOptions arg1) => resolve().UsagesWindow(arg1);
+    void IWorkspaceService.UsagesWindow(DeclarationReferenceSearchOptions arg1, FSharpOption<Window> ownerWindow) => resolve().UsagesWindow(arg1, ownerWindow);
 
     PrismViewChoice IWorkspaceService.ViewChoice
     {
