@@ -2,13 +2,14 @@ using System;
 using Microsoft.FSharp.Core;
 using Vallavan.Basis;
 using Vallavan.Index;
+using Vallavan.Prism.ViewModel;
 
 namespace Vallavan.Prism;
 
 [Serializable]
 [Sealed]
 [CompilationMapping(SourceConstructFlags.ObjectType)]
-public sealed partial class ObjectStoreLoaderViewModel : ViewModel.ViewModel, IProgress<LoadProgress>
+public sealed partial class ObjectStoreLoaderViewModel : Mvvm.ViewModels.ViewModel, IProgress<LoadProgress>
 {
     internal FSharpFunc<Unit, Unit> cancel;
     internal string address;
@@ -45,7 +46,7 @@ public sealed partial class ObjectStoreLoaderViewModel : ViewModel.ViewModel, IP
             }
             else
             {
-                var funcCommand = new FuncCommand(new ObjectStoreLoading.CancelCommandExecute(this), new ObjectStoreLoading.CancelCommandCanExecute(this));
+                var funcCommand = new FuncCommand(new ObjectStoreLoading.CanCancel { @this = this }, new ObjectStoreLoading.RequestCancel { @this = this });
                 cancelCommand = FSharpOption<FuncCommand>.Some(funcCommand);
                 return funcCommand;
             }

@@ -17,4 +17,6 @@ public static class Typex_Exception
             AggregateException aggregate => Array.Exists(aggregate.InnerExceptions.ToArray(), @is<T>),
             _ => @is<T>(exception.InnerException),
         };
+
+    public static bool Is<T>(Exception exception) where T : Exception => @is<T>(exception);
 }

@@ -9,13 +9,10 @@ using Vallavan.Prism.Mvvm.ViewModels;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Module;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
 namespace Vallavan.Prism.ViewModel {
-  using static Vallavan.Workspace.__AutoOpen;
-  using static Vallavan.FileSystem.__AutoOpen;
-  using static Vallavan.Prism.ViewModel.__AutoOpen;
   [System.Serializable()]
   [Microsoft.FSharp.Core.SealedAttribute()]
   [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
-  public sealed class WorkspaceDiscoveryViewModel2 : TreeNodeViewModel {
+  public sealed partial class WorkspaceDiscoveryViewModel2 : TreeNodeViewModel {
     internal WorkspaceViewModel workspaceViewModel;
 
     internal WorkspaceDiscovery discovery;
