@@ -12,17 +12,6 @@ namespace Vallavan.Prism
         public static Window GetWindow(this IWindowService windowService, WindowKind kind) =>
             windowService.GetWindow(kind.ToPrismWindowKind());
 
-        /// <summary>The window of the given kind, owned by the given window when one is given (None keeps its owner).</summary>
-        public static Window GetWindow(this IWindowService windowService, WindowKind kind, Microsoft.FSharp.Core.FSharpOption<Window> owner)
-        {
-            var window = windowService.GetWindow(kind);
-            if (owner != null)
-            {
-                window.Owner = owner.Value;
-            }
-            return window;
-        }
-
         /// <summary>The window service's kind for a telemetry window kind; kinds with no window say so.</summary>
         public static PrismWindowKind ToPrismWindowKind(this WindowKind kind) => kind switch
         {

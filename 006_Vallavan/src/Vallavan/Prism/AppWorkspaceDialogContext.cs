@@ -6,6 +6,7 @@ using Vallavan.Index.Symbol;
 using Vallavan.Prism;
 using Vallavan.Prism.ViewModel;
 using Vallavan.Syntax;
+using Vallavan.Syntax.Relational;
 using Vallavan.Workspace;
 using System;
 using System.Diagnostics;
@@ -24,7 +25,7 @@ namespace Vallavan.Prism
     /// dialog; the parts are fixed at construction.
     /// </summary>
     [Serializable]
-    public sealed partial class AppWorkspaceDialogContext
+    public sealed class AppWorkspaceDialogContext
     {
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]

@@ -108,8 +108,6 @@ namespace Vallavan.Prism
         NotificationCollectionViewModel Notifications { get; }
 
         PrismViewChoice ViewChoice { get; set; }
-        SolutionViewChoice SolutionViewChoice { get; set; }
-        bool IsSolutionViewVisible { get; set; }
         void SelectPage(PrismPageKind page);
         FSharpOption<PrismPageKind> CurrentPage { get; }
 
@@ -204,8 +202,6 @@ namespace Vallavan.Prism
         void FreeTextSearchDialog(SearchScopeEnum scope);
         void SearchFieldsDialog();
         void WorkspaceExplorerDialog();
-        void WorkspaceDiagnosticsDialog();
-        void WorkspaceGraphDiagnosticsDialog();
         void SearchProceduresDialog();
         void SearchPublishersDialog();
 

@@ -6,6 +6,7 @@ using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 using Serilog;
 using Vallavan.Basis;
+using Vallavan.Controls;
 using Vallavan.FileSystem;
 using Vallavan.Graph;
 using Vallavan.Index;
@@ -187,7 +188,7 @@ public sealed partial class WorkspaceServiceResource : IWorkspaceService
         return inner.DereferencePathAsync(x, FSharpOption<NavigationBehaviorOptions>.Some(o.Value));
     }
 
-    Vallavan.Prism.Mvvm.ViewModels.Windows.IDialogService IWorkspaceService.DialogService => resolve().DialogService;
+    IDialogService IWorkspaceService.DialogService => resolve().DialogService;
 
     void IDisposable.Dispose()
     {
@@ -337,7 +338,7 @@ public sealed partial class WorkspaceServiceResource : IWorkspaceService
 
     INavigator IWorkspaceService.Navigator => resolve().Navigator;
 
-    ObjectFilterEvaluator IWorkspaceService.ObjectIndexFilter => resolve().ObjectIndexFilter;
+    ObjectFilterEvaluator IWorkspaceService.ObjectFilter => resolve().ObjectFilter;
 
     SourceFileInfo IWorkspaceService.ObjectSource(int arg1) =>
         resolve().ObjectSource(arg1);
@@ -472,7 +473,7 @@ public sealed partial class WorkspaceServiceResource : IWorkspaceService
     FSharpValueOption<int> IWorkspaceService.OpenObjectPicker(string title, FSharpOption<FSharpFunc<int, bool>> filter, FSharpOption<FSharpList<int>> favourites, FSharpOption<string> searchExpression) =>
         resolve().OpenObjectPicker(title, filter, favourites, searchExpression);
 
-    void IWorkspaceService.UsagesWindow(DeclarationReferenceSearchOptions arg1, FSharpOption<Window> ownerWindow) => resolve().UsagesWindow(arg1, ownerWindow);
+    void IWorkspaceService.UsagesWindow(DeclarationReferenceSearchOptions arg1) => resolve().UsagesWindow(arg1);
 
     PrismViewChoice IWorkspaceService.ViewChoice
     {
