@@ -61,12 +61,12 @@ namespace Vallavan.Graph
         /// <summary>The translated workspace, once the graph is built.</summary>
         FSharpOption<WorkspaceCodeGraphIndex> GraphIndex { get; }
         /// <summary>The query endpoint, when the service has one.</summary>
-        object Sparql { get; }
+        FSharpOption<Vallavan.Graph.Sparql.ISparqlService> Sparql { get; }
         int NodeCount { get; }
         int EdgeCount { get; }
 
         FSharpAsync<Unit> StartAsync(CodeGraphDetail detail, IProgress<WorkspaceCodeGraphTranslatorProgress> progress);
-        FSharpAsync<Unit> StopAsync(IProgress<WorkspaceCodeGraphTranslatorProgress> progress);
+        FSharpAsync<Unit> StopAsync(IProgress<Vallavan.Basis.ProgressInfo> progress);
         /// <summary>The node a declaration is, if it is in the graph.</summary>
         FSharpValueOption<int> NodeFromDeclaration(DeclarationReference declaration, WorkspaceSymbolIndex symbols);
         /// <summary>The declaration a node is.</summary>

@@ -66,7 +66,7 @@ namespace Vallavan.Graph
         public CodeGraphStatus Status => current?.Status ?? CodeGraphStatus.Inactive;
         public event FSharpHandler<CodeGraphStatusChangedEvent> StatusChanged;
         public FSharpOption<WorkspaceCodeGraphIndex> GraphIndex => current?.GraphIndex;
-        public object Sparql => current?.Sparql;
+        public FSharpOption<Vallavan.Graph.Sparql.ISparqlService> Sparql => current?.Sparql;
         public int NodeCount => current?.NodeCount ?? 0;
         public int EdgeCount => current?.EdgeCount ?? 0;
 
@@ -90,7 +90,7 @@ namespace Vallavan.Graph
                 var replaced = current;
                 current = null;
                 replaced.StatusChanged -= Forward;
-                await FSharpAsync.StartAsTask(replaced.StopAsync(progress), null, null);
+                await FSharpAsync.StartAsTask(replaced.StopAsync(null), null, null);
                 replaced.Dispose();
             }
             var service = (detail.IsProcedural ? createProvisioningService : createRuntimeService).Invoke(Id);
@@ -99,9 +99,9 @@ namespace Vallavan.Graph
             await FSharpAsync.StartAsTask(service.StartAsync(detail, progress), null, null);
         }
 
-        public FSharpAsync<Unit> StopAsync(IProgress<WorkspaceCodeGraphTranslatorProgress> progress) => FSharpAsync.AwaitTask(StopCoreAsync(progress));
+        public FSharpAsync<Unit> StopAsync(IProgress<Vallavan.Basis.ProgressInfo> progress) => FSharpAsync.AwaitTask(StopCoreAsync(progress));
 
-        async Task StopCoreAsync(IProgress<WorkspaceCodeGraphTranslatorProgress> progress)
+        async Task StopCoreAsync(IProgress<Vallavan.Basis.ProgressInfo> progress)
         {
             var service = current;
             if (service == null) return;

@@ -61,10 +61,10 @@ namespace Vallavan.Graph
 
 namespace Vallavan.Graph.Server
 {
-    /// <summary>A stored query of the graph server: its file and text, and whether it needs the
-    /// full graph.</summary>
+    /// <summary>A stored query of the graph server: its file and text, and the flow detail it
+    /// needs, if any.</summary>
     [Serializable]
-    public sealed record KnownQuery(string FileName, string Sparql, bool RequiresFlowDetail);
+    public sealed record KnownQuery(string FileName, string Sparql, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Graph.CodeGraphDetail> RequiresFlowDetail);
 }
 
 namespace Vallavan.Graph.Sparql

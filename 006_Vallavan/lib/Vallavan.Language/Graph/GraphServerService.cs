@@ -54,7 +54,10 @@ namespace Vallavan.Graph.Server
         }
 
         /// <summary>The service's query endpoint.</summary>
-        public override object Sparql => new Uri(graphUri + "/sparql");
+        public override FSharpOption<Vallavan.Graph.Sparql.ISparqlService> Sparql =>
+            FSharpOption<Vallavan.Graph.Sparql.ISparqlService>.Some(new Vallavan.Graph.Sparql.SparqlEndpoint(http, SparqlUri));
+
+        Uri SparqlUri => new Uri(graphUri + "/sparql");
 
         protected override CodeGraphDetail DetailFor(CodeGraphDetail requested) => requested;
 
@@ -95,7 +98,7 @@ namespace Vallavan.Graph.Server
             if (!Status.IsActive) return FSharpResult<string, string>.NewError("The code graph is not active.");
             try
             {
-                using var request = new HttpRequestMessage(HttpMethod.Post, (Uri)Sparql) { Content = new StringContent(query, Encoding.UTF8, "application/sparql-query") };
+                using var request = new HttpRequestMessage(HttpMethod.Post, SparqlUri) { Content = new StringContent(query, Encoding.UTF8, "application/sparql-query") };
                 request.Headers.Accept.Add(new MediaTypeWithQualityHeaderValue(MediaType(format)));
                 using var response = await http.SendAsync(request);
                 var text = await response.Content.ReadAsStringAsync();

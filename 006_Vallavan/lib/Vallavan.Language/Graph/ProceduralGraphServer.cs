@@ -59,7 +59,7 @@ namespace Vallavan.Graph.Server
         public event FSharpHandler<CodeGraphStatusChangedEvent> StatusChanged;
         public FSharpOption<WorkspaceCodeGraphIndex> GraphIndex => graphIndex;
         /// <summary>The query endpoint; an in-process graph has none.</summary>
-        public virtual object Sparql => null;
+        public virtual FSharpOption<Vallavan.Graph.Sparql.ISparqlService> Sparql => null;
         public int NodeCount => graph?.Nodes.Count ?? 0;
         public int EdgeCount => graph?.EdgeCount ?? 0;
         internal ProceduralGraph Graph => graph;
@@ -98,7 +98,7 @@ namespace Vallavan.Graph.Server
                 }
             }));
 
-        public FSharpAsync<Unit> StopAsync(IProgress<WorkspaceCodeGraphTranslatorProgress> progress) =>
+        public FSharpAsync<Unit> StopAsync(IProgress<Vallavan.Basis.ProgressInfo> progress) =>
             FSharpAsync.AwaitTask(Task.Run(async () =>
             {
                 if (status.IsExit) return;

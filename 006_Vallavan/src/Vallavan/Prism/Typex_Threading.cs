@@ -24,6 +24,9 @@ public static class Typex_Threading
     /// <summary>The wait for a dispatcher cycle under the name its callers use.</summary>
     public static FSharpAsync<Unit> cycle(System.Windows.Threading.DispatcherPriority priority) => cycleUI(priority);
 
+    /// <summary>The wait for a dispatcher cycle (e.g. until the UI is idle) under another name its callers use.</summary>
+    public static FSharpAsync<Unit> ort(System.Windows.Threading.DispatcherPriority priority) => cycleUI(priority);
+
     /// <summary>
     /// Runs callback on the UI thread through UIThread.InvokeAsync and yields its result; priority
     /// is passed through unchanged when omitted.

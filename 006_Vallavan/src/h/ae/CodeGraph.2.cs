@@ -39,15 +39,15 @@ internal static partial class CodeGraph
                 FSharpAsync<Unit> a =
                     ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(
                         (FSharpFunc<Unit, FSharpAsync<Unit>>)
-                        new CodeGraph.fkd(this.@this, computation));
+                        new CodeGraph.RunWithCancellation(this.@this, computation));
                 return AsyncPrimitives.MakeAsync<Unit>(
                     (FSharpFunc<AsyncActivation<Unit>, AsyncReturn>)
-                    new CodeGraph.fjz(a));
+                    new CodeGraph.TryIgnoreErrors(a));
             }
         }
 
         [Serializable]
-        internal sealed class StartServiceErrorHandler : FSharpFunc<Exception, FSharpOption<FSharpAsync<Unit>>>
+        internal sealed partial class StartServiceErrorHandler : FSharpFunc<Exception, FSharpOption<FSharpAsync<Unit>>>
         {
             public WorkspaceCodeGraphViewModel @this;
             public Activity span;
@@ -56,7 +56,7 @@ internal static partial class CodeGraph
             {
                 // The error is recorded on the span and in telemetry and the log before any check
                 // for cancellation, so cancelled starts are still recorded there.
-                Typex_OTel.__n700a802be56b8732f79b311e(this.span, ex);
+                Typex_OTel.RecordException(this.span, ex);
                 FeatureTelemetry.Trigger(
                     TelemetryEventKind.CodegraphStartupError,
                     FSharpOption<WorkspaceId>.Some(this.@this.workspace.Id),
@@ -78,7 +78,7 @@ internal static partial class CodeGraph
         }
 
         [Serializable]
-        internal sealed class StartServiceTryWith :
+        internal sealed partial class StartServiceTryWith :
             FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
         {
             public WorkspaceCodeGraphViewModel @this;
@@ -99,7 +99,7 @@ internal static partial class CodeGraph
         }
 
         [Serializable]
-        internal sealed class StartServiceTry :
+        internal sealed partial class StartServiceTry :
             FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             public WorkspaceCodeGraphViewModel @this;
@@ -117,7 +117,7 @@ internal static partial class CodeGraph
         }
 
         [Serializable]
-        internal sealed class RunServiceWithPeriodic :
+        internal sealed partial class RunServiceWithPeriodic :
             FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             public WorkspaceCodeGraphViewModel @this;
@@ -146,7 +146,7 @@ internal static partial class CodeGraph
         }
 
         [Serializable]
-        internal sealed class RefreshCounts :
+        internal sealed partial class RefreshCounts :
             FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             public WorkspaceCodeGraphViewModel @this;
@@ -169,7 +169,7 @@ internal static partial class CodeGraph
         }
 
         [Serializable]
-        internal sealed class SetCounts :
+        internal sealed partial class SetCounts :
             FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             public WorkspaceCodeGraphViewModel @this;
@@ -186,7 +186,7 @@ internal static partial class CodeGraph
         }
 
         [Serializable]
-        internal sealed class SetCountsBind :
+        internal sealed partial class SetCountsBind :
             FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
         {
             public WorkspaceCodeGraphViewModel @this;
@@ -303,7 +303,7 @@ internal static partial class CodeGraph
         }
 
         [Serializable]
-        internal sealed class ReportErrorUnlessCancelled : FSharpFunc<Unit, FSharpAsync<Unit>>
+        internal sealed partial class ReportErrorUnlessCancelled : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             public WorkspaceCodeGraphViewModel @this;
             public Exception ex;
@@ -331,7 +331,7 @@ internal static partial class CodeGraph
         }
 
         [Serializable]
-        internal sealed class ReportErrorBind :
+        internal sealed partial class ReportErrorBind :
             FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
         {
             public WorkspaceCodeGraphViewModel @this;
@@ -348,7 +348,7 @@ internal static partial class CodeGraph
         }
 
         [Serializable]
-        internal sealed class TrimStackTrace : FSharpFunc<Unit, FSharpAsync<Unit>>
+        internal sealed partial class TrimStackTrace : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             public WorkspaceCodeGraphViewModel @this;
             public Exception ex;
@@ -392,7 +392,7 @@ internal static partial class CodeGraph
         }
 
         [Serializable]
-        internal sealed class TrimStackTraceBind :
+        internal sealed partial class TrimStackTraceBind :
             FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
         {
             public WorkspaceCodeGraphViewModel @this;
@@ -455,7 +455,7 @@ internal static partial class CodeGraph
         }
 
         [Serializable]
-        internal sealed class TruncateMessage : FSharpFunc<Unit, FSharpAsync<Unit>>
+        internal sealed partial class TruncateMessage : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             public WorkspaceCodeGraphViewModel @this;
             public Exception ex;
@@ -480,7 +480,7 @@ internal static partial class CodeGraph
                     ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(
                         (FSharpFunc<Unit, FSharpAsync<Unit>>)
                         new
-                            fjw(
+                            ReportFailure(
                                 this.@this,
                                 this.ex,
                                 this.msg));
@@ -490,7 +490,7 @@ internal static partial class CodeGraph
                 return AsyncPrimitives.MakeAsync<Unit>(
                     (FSharpFunc<AsyncActivation<Unit>, AsyncReturn>)
                     new
-                        fjt(computation1, part2));
+                        BindContinuation(computation1, part2));
             }
         }
 

@@ -336,7 +336,7 @@ internal static partial class CodeGraph
                     ex.StackTrace
                 });
                 FSharpResult<string, string> error = FSharpResult<string, string>.NewError(txt);
-                handled = AsyncPrimitives.MakeAsync<FSharpResult<string, string>>(new flz(error));
+                handled = AsyncPrimitives.MakeAsync<FSharpResult<string, string>>(new ReturnResult(error));
             }
             else
             {
@@ -494,7 +494,7 @@ internal static partial class CodeGraph
     }
 
     [Serializable]
-    internal sealed class WriteResultStream : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed partial class WriteResultStream : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
         public SparqlResultsStream sparqlResultStream;
 

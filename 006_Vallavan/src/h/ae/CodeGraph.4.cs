@@ -10,13 +10,13 @@ namespace h.ae
 {
   internal static partial class CodeGraph
   {
-    internal sealed partial class flj<a, b, c> : FSharpFunc<Unit, Unit> where b : Exception
+    internal sealed partial class ContinuationDispatch<TResult, TError, TCancelled> : FSharpFunc<Unit, Unit> where TError : Exception
     {
       public override Unit Invoke(Unit unitVar0)
       {
         // Compensation finished normally, so the original outcome held in compResult is passed on
         // unchanged.
-        af.ae.CodeGraph.mev<a, b, c, Exception, Exception>(
+        af.ae.CodeGraph.mev<TResult, TError, TCancelled, Exception, Exception>(
           compResult,
           FSharpChoice<Unit, Exception, Exception>.NewChoice1Of3(null),
           tupledArg0,
@@ -466,12 +466,12 @@ namespace h.ae
           reader,
           new CodeGraph.flv(query, cancellationToken)
         );
-        // Compensation is only delayed here, not run; fli is invoked later by mew after the
+        // Compensation is only delayed here, not run; WriteResultStream is invoked later by mew after the
         // computation settles, so the result stream is closed on every outcome and not just on
         // success.
         FSharpAsync<Unit> compensation =
           ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(
-            new CodeGraph.fli(sparqlResultStream)
+            new CodeGraph.WriteResultStream(sparqlResultStream)
           );
         return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<FSharpResult<string, string>>(
           new CodeGraph.fls(computation, compensation)

@@ -372,7 +372,7 @@ namespace h.ae
                 // Starts from the default navigation options and overrides the reload policy to
                 // Reload and the third flag to false. This makes returning to the current location
                 // rebuild the view instead of reusing what is shown.
-                options = new LinkNavigationBehaviorOptions(defaults.iyn, ReloadPolicy.Reload, false, defaults.iyq, defaults.iyr);
+                options = new LinkNavigationBehaviorOptions(defaults.ShowInBaseObject, ReloadPolicy.Reload, false, defaults.FocusInObjectIndex, defaults.ErrorPolicy);
                 FSharpAsync<Unit> navigation = this.@this.workspace.Navigator.GoToCurrentAsync(options);
                 return AsyncPrimitives.MakeAsync<Unit>(new NavigateBind(navigation));
             }
@@ -479,7 +479,7 @@ namespace h.ae
             {
                 global::Vallavan.FileSystem.IFileProvider fileProvider = this.workspace.Symbols.FileProvider;
                 FSharpOption<global::Vallavan.FileSystem.FilePath> workspacePath;
-                FSharpOption<WorkspaceSourceRef> sourceRef = this.workspace.Symbols.SourceRef;
+                FSharpOption<WorkspaceSourceRef> sourceRef = OptionModule.OfObj(this.workspace.WorkspaceSource);
                 // A workspace without a source reference has no workspace path.
                 if (sourceRef != null)
                 {

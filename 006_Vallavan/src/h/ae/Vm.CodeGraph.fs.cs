@@ -81,7 +81,7 @@ internal static partial class CodeGraph
     }
   }
   [Serializable]
-  internal sealed class ReportFailure : FSharpFunc<Unit, FSharpAsync<Unit>>
+  internal sealed partial class ReportFailure : FSharpFunc<Unit, FSharpAsync<Unit>>
   {
     public WorkspaceCodeGraphViewModel @this;
 
@@ -132,7 +132,7 @@ internal static partial class CodeGraph
       // The error notification carries the message together with a link that opens the session
       // log.
       NotificationRequest request = builder.messageUi(builder.title(builder.error(null), "Graph initialization failure"), OpenSessionLogLink.WithMessage(@this.workspace.Application, msg.contents, null));
-      Typex_Map_NotificationViewModel.nwl(notifications, request);
+      Typex_Map_NotificationViewModel.Notify(notifications, request);
       return DefaultAsyncBuilder.Zero();
     }
   }
@@ -220,7 +220,7 @@ internal static partial class CodeGraph
     }
   }
   [Serializable]
-  internal sealed class RunWithCancellation : FSharpFunc<Unit, FSharpAsync<Unit>>
+  internal sealed partial class RunWithCancellation : FSharpFunc<Unit, FSharpAsync<Unit>>
   {
     public WorkspaceCodeGraphViewModel @this;
 
@@ -245,14 +245,14 @@ internal static partial class CodeGraph
       // completes with no effect and sends no telemetry.
       switch (@this.status)
       {
-      case GraphServiceStatus.Disposed:
+      case CodeGraphStatusKind.Exit:
         return DefaultAsyncBuilder.Zero();
-      case GraphServiceStatus.Stopped:
+      case CodeGraphStatusKind.Inactive:
         return DefaultAsyncBuilder.Zero();
-      case GraphServiceStatus.Provisioning:
-      case GraphServiceStatus.Activating:
+      case CodeGraphStatusKind.Provisioning:
+      case CodeGraphStatusKind.Activating:
         {
-          FeatureTelemetry.FeatureTelemetry.Trigger(FeatureTelemetry.TelemetryEventKind.CodegraphStop, FSharpOption<Vallavan.Workspace.WorkspaceId>.Some(@this.workspace.Id), null, null);
+          Vallavan.Services.FeatureTelemetry.FeatureTelemetry.Trigger(Vallavan.Services.FeatureTelemetry.TelemetryEventKind.CodegraphStop, FSharpOption<Vallavan.Workspace.WorkspaceId>.Some(@this.workspace.Id), null, null);
           // During startup there is no running service to stop, so stopping means cancelling the
           // pending operation instead. A missing source or one already cancelled makes this a
           // no-op, so a repeated stop does not cancel twice.
@@ -271,20 +271,20 @@ internal static partial class CodeGraph
           @this.startOperation.Cancel();
           return DefaultAsyncBuilder.Zero();
         }
-      case GraphServiceStatus.Started:
+      case CodeGraphStatusKind.Active:
         {
-          FeatureTelemetry.FeatureTelemetry.Trigger(FeatureTelemetry.TelemetryEventKind.CodegraphStop, FSharpOption<Vallavan.Workspace.WorkspaceId>.Some(@this.workspace.Id), null, null);
+          Vallavan.Services.FeatureTelemetry.FeatureTelemetry.Trigger(Vallavan.Services.FeatureTelemetry.TelemetryEventKind.CodegraphStop, FSharpOption<Vallavan.Workspace.WorkspaceId>.Some(@this.workspace.Id), null, null);
           // Only a service that has fully started is stopped through the graph service. Progress
           // is reported through stopProgress.
           FSharpAsync<Unit> computation = @this.graphService.StopAsync(@this.stopProgress);
           return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>)new BindStopThenComplete(computation));
         }
-      case GraphServiceStatus.Deactivating:
+      case CodeGraphStatusKind.Deactivating:
         return DefaultAsyncBuilder.Zero();
-      case GraphServiceStatus.Failured:
+      case CodeGraphStatusKind.Failed:
         return DefaultAsyncBuilder.Zero();
       default:
-        // This is reached only if GraphServiceStatus gains a value that this switch does not
+        // This is reached only if CodeGraphStatusKind gains a value that this switch does not
         // handle.
         throw new MatchFailureException("C:\\workspace\\repos\\vallavan-prism\\PrismForAL\\src\\Prism.Core\\Vm.CodeGraph.fs", 632, 18);
       }
@@ -348,19 +348,19 @@ internal static partial class CodeGraph
       // the reason.
       switch (@this.status)
       {
-      case GraphServiceStatus.Disposed:
+      case CodeGraphStatusKind.Exit:
         return CommandArgumentStatus.NewConditionFailure("Disposed");
-      case GraphServiceStatus.Stopped:
+      case CodeGraphStatusKind.Inactive:
         return CommandArgumentStatus.Enabled;
-      case GraphServiceStatus.Provisioning:
+      case CodeGraphStatusKind.Provisioning:
         return CommandArgumentStatus.NewConditionFailure("Provisioning");
-      case GraphServiceStatus.Activating:
+      case CodeGraphStatusKind.Activating:
         return CommandArgumentStatus.NewConditionFailure("Activating");
-      case GraphServiceStatus.Started:
+      case CodeGraphStatusKind.Active:
         return CommandArgumentStatus.NewConditionFailure("Started");
-      case GraphServiceStatus.Deactivating:
+      case CodeGraphStatusKind.Deactivating:
         return CommandArgumentStatus.NewConditionFailure("Deactivating");
-      case GraphServiceStatus.Failured:
+      case CodeGraphStatusKind.Failed:
         return CommandArgumentStatus.NewConditionFailure("Failured");
       default:
         throw new MatchFailureException("C:\\workspace\\repos\\vallavan-prism\\PrismForAL\\src\\Prism.Core\\Vm.CodeGraph.fs", 660, 22);
@@ -388,9 +388,9 @@ internal static partial class CodeGraph
       // must stay in step with the cases in StopService that act.
       switch (@this.status)
       {
-      case GraphServiceStatus.Provisioning:
-      case GraphServiceStatus.Activating:
-      case GraphServiceStatus.Started:
+      case CodeGraphStatusKind.Provisioning:
+      case CodeGraphStatusKind.Activating:
+      case CodeGraphStatusKind.Active:
         return CommandArgumentStatus.Enabled;
       default:
         return CommandArgumentStatus.NewConditionFailure("Service cannot be stopped in its current state");
@@ -440,10 +440,10 @@ internal static partial class CodeGraph
     }
   }
   [Serializable]
-  internal sealed partial class ErrorCategory : FSharpFunc<WorkspaceGraphTranslationError, string>
+  internal sealed partial class TranslationErrorToText : FSharpFunc<WorkspaceGraphTranslationError, string>
   {
     [DebuggerNonUserCode]
-    internal ErrorCategory()
+    internal TranslationErrorToText()
     {
     }
 

@@ -66,7 +66,13 @@ namespace Vallavan.Prism.ViewModel
         /// </summary>
         internal Microsoft.FSharp.Core.FSharpRef<WorkspaceCodeGraphViewModel> @this;
 
-        internal static readonly Trace<WorkspaceCodeGraphViewModel> trace;
+        internal static Trace<WorkspaceCodeGraphViewModel> trace;
+
+        /// <summary>
+        /// The initialization step of the code graph closures' file (h.ae.CodeGraph): 4 once the
+        /// trace is set; a start before that fails.
+        /// </summary>
+        internal static int jhi;
         internal readonly ResourceTracker<WorkspaceCodeGraphViewModel> usage;
 
         internal ILogger logger;
