@@ -11,6 +11,9 @@ namespace Vallavan.Graph
     {
         /// <summary>The service has ended: it exited or failed.</summary>
         public bool IsShutdown => IsExit || IsFailed;
+
+        /// <summary>Structural equality as F# callers ask for it (the comparer is not needed: a status holds only text).</summary>
+        public bool Equals(object obj, System.Collections.IEqualityComparer comparer) => Equals(obj);
     }
 
     /// <summary>

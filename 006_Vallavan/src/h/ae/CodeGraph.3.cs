@@ -340,7 +340,7 @@ internal static partial class CodeGraph
             }
             else
             {
-                handled = global::af.ae.CodeGraph.mey(ex, null);
+                handled = global::Vallavan.Prism.ViewModel.Internal.CodeGraph.ErrorResultFromException(ex, null);
             }
             // Always returns Some, so every exception from the query is turned into a result and
             // none escapes to the caller.

@@ -16,7 +16,7 @@ namespace h.ae
       {
         // Compensation finished normally, so the original outcome held in compResult is passed on
         // unchanged.
-        af.ae.CodeGraph.mev<TResult, TError, TCancelled, Exception, Exception>(
+        global::Vallavan.Prism.ViewModel.Internal.CodeGraph.CombineWithCompensation<TResult, TError, TCancelled, Exception, Exception>(
           compResult,
           FSharpChoice<Unit, Exception, Exception>.NewChoice1Of3(null),
           tupledArg0,
@@ -62,9 +62,9 @@ namespace h.ae
 
       public override Unit Invoke(Exception exn)
       {
-        // Compensation itself threw; mev receives that exception in place of a normal finish and
+        // Compensation itself threw; CombineWithCompensation receives that exception in place of a normal finish and
         // decides which outcome reaches the caller.
-        af.ae.CodeGraph.mev<a, b, c, Exception, Exception>(
+        global::Vallavan.Prism.ViewModel.Internal.CodeGraph.CombineWithCompensation<a, b, c, Exception, Exception>(
           compResult,
           FSharpChoice<Unit, Exception, Exception>.NewChoice2Of3(exn),
           tupledArg0,
@@ -110,9 +110,9 @@ namespace h.ae
 
       public override Unit Invoke(OperationCanceledException exn)
       {
-        // Compensation was cancelled; the cancellation is passed to mev as the third choice so it
+        // Compensation was cancelled; the cancellation is passed to CombineWithCompensation as the third choice so it
         // is not mistaken for an error.
-        af.ae.CodeGraph.mev<a, b, c, Exception, OperationCanceledException>(
+        global::Vallavan.Prism.ViewModel.Internal.CodeGraph.CombineWithCompensation<a, b, c, Exception, OperationCanceledException>(
           compResult,
           FSharpChoice<Unit, Exception, OperationCanceledException>.NewChoice3Of3(exn),
           tupledArg0,
@@ -158,9 +158,9 @@ namespace h.ae
 
       public override Unit Invoke(FSharpResult<string, string> x)
       {
-        // The body produced a value, either the result text or an error message; mew runs
+        // The body produced a value, either the result text or an error message; RunCompensation runs
         // compensation first and only then hands the value to onNext.
-        af.ae.CodeGraph.mew(
+        global::Vallavan.Prism.ViewModel.Internal.CodeGraph.RunCompensation(
           compensation,
           FSharpChoice<FSharpResult<string, string>, Exception, OperationCanceledException>.NewChoice1Of3(
             x
@@ -205,8 +205,8 @@ namespace h.ae
       public override Unit Invoke(Exception exn)
       {
         // The body threw; the exception is held back until compensation has run, and then reaches
-        // onError through mew.
-        af.ae.CodeGraph.mew(
+        // onError through RunCompensation.
+        global::Vallavan.Prism.ViewModel.Internal.CodeGraph.RunCompensation(
           compensation,
           FSharpChoice<FSharpResult<string, string>, Exception, OperationCanceledException>.NewChoice2Of3(
             exn
@@ -252,7 +252,7 @@ namespace h.ae
       {
         // The body was cancelled; cancellation is reported through onCancel only after
         // compensation, so the stream is closed even when the read is abandoned.
-        af.ae.CodeGraph.mew(
+        global::Vallavan.Prism.ViewModel.Internal.CodeGraph.RunCompensation(
           compensation,
           FSharpChoice<FSharpResult<string, string>, Exception, OperationCanceledException>.NewChoice3Of3(
             exn
@@ -351,11 +351,11 @@ namespace h.ae
 
       public override FSharpAsync<FSharpResult<string, string>> Invoke(CancellationToken ct)
       {
-        // FromContinuations hands the three outer continuations to mex, which starts the body
+        // FromContinuations hands the three outer continuations to StartWithCompensation, which starts the body
         // inside them; this is what lets a result, exception or cancellation be delayed until the
         // cleanup has run.
         return FSharpAsync.FromContinuations<FSharpResult<string, string>>(
-          af.ae.CodeGraph.mex(computation, compensation, ct)
+          global::Vallavan.Prism.ViewModel.Internal.CodeGraph.StartWithCompensation(computation, compensation, ct)
         );
       }
     }
@@ -466,7 +466,7 @@ namespace h.ae
           reader,
           new CodeGraph.flv(query, cancellationToken)
         );
-        // Compensation is only delayed here, not run; WriteResultStream is invoked later by mew after the
+        // Compensation is only delayed here, not run; WriteResultStream is invoked later by RunCompensation after the
         // computation settles, so the result stream is closed on every outcome and not just on
         // success.
         FSharpAsync<Unit> compensation =
@@ -522,7 +522,7 @@ namespace h.ae
     }
 
     /// <summary>
-    /// Body of the Using block; it reads the whole stream as text and hands it to flx with the
+    /// Body of the Using block; it reads the whole stream as text and hands it to BindSparqlQuery with the
     /// query.
     /// </summary>
     [Serializable]
@@ -549,7 +549,7 @@ namespace h.ae
         // MakeAsync defers the awaited read until the activation runs, so nothing is read while
         // the workflow is only being assembled.
         return AsyncPrimitives.MakeAsync<FSharpResult<string, string>>(
-          new CodeGraph.flx(query, computation)
+          new global::Vallavan.Prism.ViewModel.CodeGraph.BindSparqlQuery(query, computation)
         );
       }
     }

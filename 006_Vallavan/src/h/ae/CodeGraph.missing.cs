@@ -183,31 +183,11 @@ namespace h.ae
 			}
 		}
 
-		/// <summary>Waits for the result text and hands it to the query's result (flw).</summary>
-		[Serializable]
-		internal sealed class flx : FSharpFunc<AsyncActivation<FSharpResult<string, string>>, AsyncReturn>
-		{
-			public string query;
-
-			[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-			public FSharpAsync<string> computation;
-
-			[DebuggerNonUserCode]
-			internal flx(string query, FSharpAsync<string> computation)
-			{
-				this.query = query;
-				this.computation = computation;
-			}
-
-			public override AsyncReturn Invoke(AsyncActivation<FSharpResult<string, string>> ctxt) =>
-				AsyncPrimitives.Bind<FSharpResult<string, string>, string>(ctxt, this.computation, new flw(this.query));
-		}
-
-		/// <summary>The text the query's results were read as is its result.</summary>
+		/// <summary>The query's result: the query and its results as text (the view model's formatter).</summary>
 		internal sealed partial class flw
 		{
 			public override FSharpAsync<FSharpResult<string, string>> Invoke(string text) =>
-				ExtraTopLevelOperators.DefaultAsyncBuilder.Return(FSharpResult<string, string>.NewOk(text));
+				new global::Vallavan.Prism.ViewModel.CodeGraph.FormatSparqlResult(this.query).Invoke(text);
 		}
 
 		internal sealed partial class RunWithCancellation

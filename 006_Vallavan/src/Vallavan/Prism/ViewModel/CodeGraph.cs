@@ -529,7 +529,7 @@ internal static partial class CodeGraph
     }
 
     [Serializable]
-    internal sealed class BindSetNodeOutput : FSharpFunc<AsyncActivation<Microsoft.FSharp.Core.Unit>, AsyncReturn>
+    internal sealed partial class BindSetNodeOutput : FSharpFunc<AsyncActivation<Microsoft.FSharp.Core.Unit>, AsyncReturn>
     {
         public Vallavan.Prism.ViewModel.ActiveCodeGraphServiceViewModel @this;
         public FSharpResult<string, string> result;

@@ -127,7 +127,7 @@ public sealed class GraphNodeFilter :
 
   /// <summary>
   /// Compares search text ordinally, then the comparison kind, then the mode; the remaining fields
-  /// go to CodeGraph.compareToRecord.
+  /// are compared as CompareTo(object, IComparer) does.
   /// </summary>
   public int CompareTo(GraphNodeFilter obj) {
     if (this != null) {
@@ -170,7 +170,7 @@ public sealed class GraphNodeFilter :
           return num3;
         }
 
-        return global::Prism.CodeGraph.compareToRecord(this, obj, num3, null);
+        return num3 > 0 ? num3 : CompareTo((object)obj, genericComparer);
       }
 
       return 1;

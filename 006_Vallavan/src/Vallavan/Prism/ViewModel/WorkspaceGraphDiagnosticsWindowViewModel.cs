@@ -27,7 +27,7 @@ public sealed class WorkspaceGraphDiagnosticsWindowViewModel:
         set => this.Set(ref this.selectedItem, value);
     }
 
-    public ICommand BusyCycleCommand => FuncCommand.New(_ =>
+    public ICommand BusyCycleCommand => FuncCommand.New(Microsoft.FSharp.Core.FuncConvert.FromAction<object>(_ =>
     {
         // Locking on the collection keeps two flips from interleaving; every error's Busy is
         // inverted, so two runs restore the original state.
@@ -35,7 +35,7 @@ public sealed class WorkspaceGraphDiagnosticsWindowViewModel:
             // ReSharper disable once ForeachCanBeConvertedToQueryUsingAnotherGetEnumerator
             foreach(var error in this.errors)
                 error.Busy = !error.Busy;
-    });
+    }));
 
     /// <summary>
     /// Yields "1 error" for one item and "N errors" otherwise, zero included.

@@ -24,13 +24,13 @@ public static class GraphHostSwap
             // Null options fall back to GraphSwapOptions.Default.
             GraphSwapOptions swapOptions = object.ReferenceEquals(null, options) ? GraphSwapOptions.Default : options;
             // A missing onError becomes a no-op, so the catch block can always call it.
-            FSharpFunc<Exception, Unit> handleError = object.ReferenceEquals(null, swapOptions.onError)
+            FSharpFunc<Exception, Unit> handleError = object.ReferenceEquals(null, swapOptions.OnError)
                 ? FSharpFunc<Exception, Unit>.FromConverter(_ => null)
-                : swapOptions.onError;
+                : swapOptions.OnError;
 
             try
             {
-                if (swapOptions.useTransition)
+                if (swapOptions.UseTransitionOverlay)
                 {
                     control.BeginGraphTransition();
                 }
@@ -38,7 +38,7 @@ public static class GraphHostSwap
                 // The old graph is detached before the creators are cleared and the new graph is
                 // built.
                 graphViewer.Graph = null;
-                if (swapOptions.clearRegisteredCreators)
+                if (swapOptions.ClearRegisteredCreators)
                 {
                     _ = GraphHostCardRegistry.clearRegisteredCreators(graphViewer, handleError);
                 }
@@ -46,7 +46,7 @@ public static class GraphHostSwap
                 // F# unit is passed as null.
                 graph = buildGraph.Invoke(null);
 
-                FSharpOption<FSharpFunc<GraphViewer, FSharpFunc<Graph, Unit>>> afterClear = swapOptions.afterClear;
+                FSharpOption<FSharpFunc<GraphViewer, FSharpFunc<Graph, Unit>>> afterClear = swapOptions.RegisterCards;
                 // An F# None option arrives as null. The hook runs only for Some and a non-null
                 // graph.
                 if (afterClear is not null && graph is not null)
@@ -60,7 +60,7 @@ public static class GraphHostSwap
                 handler = (sender, e) =>
                 {
                     graphViewer.LayoutComplete -= handler;
-                    if (swapOptions.useTransition)
+                    if (swapOptions.UseTransitionOverlay)
                     {
                         control.EndGraphTransition();
                     }
@@ -69,7 +69,7 @@ public static class GraphHostSwap
 
                 graphViewer.Graph = graph;
 
-                if (swapOptions.useTransition)
+                if (swapOptions.UseTransitionOverlay)
                 {
                     control.EndGraphTransition();
                 }
@@ -79,7 +79,7 @@ public static class GraphHostSwap
             catch (Exception ex)
             {
                 handleError.Invoke(ex);
-                if (swapOptions.useTransition)
+                if (swapOptions.UseTransitionOverlay)
                 {
                     try
                     {

@@ -21,7 +21,7 @@ public sealed class GraphSwapOptions
     internal bool _clearRegisteredCreators;
 
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    internal FSharpOption<FSharpFunc<GraphViewer, FSharpFunc<Graph, Unit>>> _registerCards;
+    internal FSharpOption<FSharpFunc<GraphViewer, FSharpFunc<Microsoft.Msagl.Drawing.Graph, Unit>>> _registerCards;
 
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
     internal bool _useTransitionOverlay;
@@ -37,7 +37,7 @@ public sealed class GraphSwapOptions
     /// as curried arguments.
     /// </summary>
     [CompilationMapping(SourceConstructFlags.Field, 1)]
-    public FSharpOption<FSharpFunc<GraphViewer, FSharpFunc<Graph, Unit>>> RegisterCards => _registerCards;
+    public FSharpOption<FSharpFunc<GraphViewer, FSharpFunc<Microsoft.Msagl.Drawing.Graph, Unit>>> RegisterCards => _registerCards;
 
     [CompilationMapping(SourceConstructFlags.Field, 2)]
     public bool UseTransitionOverlay => _useTransitionOverlay;
@@ -50,7 +50,7 @@ public sealed class GraphSwapOptions
     /// them.
     /// </summary>
     [DynamicDependency(DynamicallyAccessedMemberTypes.PublicFields | DynamicallyAccessedMemberTypes.NonPublicFields | DynamicallyAccessedMemberTypes.PublicProperties | DynamicallyAccessedMemberTypes.NonPublicProperties, typeof(GraphSwapOptions))]
-    public GraphSwapOptions(bool clearRegisteredCreators, FSharpOption<FSharpFunc<GraphViewer, FSharpFunc<Graph, Unit>>> registerCards, bool useTransitionOverlay, FSharpFunc<Exception, Unit> onError)
+    public GraphSwapOptions(bool clearRegisteredCreators, FSharpOption<FSharpFunc<GraphViewer, FSharpFunc<Microsoft.Msagl.Drawing.Graph, Unit>>> registerCards, bool useTransitionOverlay, FSharpFunc<Exception, Unit> onError)
     {
         _clearRegisteredCreators = clearRegisteredCreators;
         _registerCards = registerCards;

@@ -161,7 +161,7 @@ namespace Vallavan.Prism.ViewModel.Internal
 		/// </summary>
 		internal static FSharpAsync<FSharpResult<string, string>> ErrorResultFromException(Exception ex, Unit unitVar)
 		{
-			ReadOnlySpan<char> messageSpan = Typex_String.__n15f0f7abb48948a0d72d734d(ex.Message, 0);
+			ReadOnlySpan<char> messageSpan = Typex_String.Slice(ex.Message, 0);
 			string message = messageSpan.ToString();
 			int messageLength = message.Length;
 			int length;
@@ -394,7 +394,7 @@ namespace Vallavan.Prism.ViewModel.Internal
 		{
 			LinkNavigationBehaviorOptions defaults = LinkNavigationBehaviorOptions.Default;
 			FSharpOption<Link> noLink = null;
-			var navigationOptions = new LinkNavigationOptions(link, noLink, FSharpOption<LinkNavigationBehaviorOptions>.Some(new LinkNavigationBehaviorOptions(defaults.iyn, ReloadPolicy.Reload, defaults.iyp, defaults.iyq, defaults.iyr)));
+			var navigationOptions = new LinkNavigationOptions(link, noLink, FSharpOption<LinkNavigationBehaviorOptions>.Some(new LinkNavigationBehaviorOptions(defaults.ShowInBaseObject, ReloadPolicy.Reload, defaults.EnsureObjectPageShown, defaults.FocusInObjectIndex, defaults.ErrorPolicy)));
 			return navigationOptions;
 		}
 	}

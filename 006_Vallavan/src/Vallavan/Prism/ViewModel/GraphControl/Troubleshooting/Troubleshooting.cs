@@ -1,13 +1,16 @@
 using System.Threading.Tasks;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
+#if OTHER_VERSION // the node types predicate tests for (RuntimeTableMetaView, LuceneVarGraph) stand nowhere
 using Vallavan.Prism.Model;
+#endif
 using Vallavan.Prism.ViewModel;
 
 namespace Vallavan.Prism.ViewModel.GraphControl.Troubleshooting;
 
 internal static class Troubleshooting
 {
+#if OTHER_VERSION // tests for node types that stand nowhere; nothing calls it
     internal static FSharpFunc<T, bool> predicate<T>(TroubleshootingViewModel @this) =>
         FuncConvert.FromFunc<T, bool>(node =>
         {
@@ -22,6 +25,7 @@ internal static class Troubleshooting
 
             return false;
         });
+#endif
 
     internal static FSharpFunc<T, Unit> handleSelect<T>(TroubleshootingViewModel @this) =>
         FuncConvert.FromAction<T>(node => { });
