@@ -398,6 +398,13 @@ namespace Vallavan.Index.Symbol
         public static AlObject GetObject(WorkspaceSymbolIndex index, QualifiedObjectReference qoref) => GetObjectNode(index, qoref).Object;
         public static string ObjectName(WorkspaceSymbolIndex index, int symbol) => index.Name(symbol);
         public static string ObjectFullName(WorkspaceSymbolIndex index, int symbol) => index.Format(symbol, ObjectReferenceFormat.Full);
+        /// <summary>A graph node's name: the indexed object's name, or for a node known only by its
+        /// syntax, the name it is referenced by.</summary>
+        public static string ObjectName(WorkspaceSymbolIndex index, ObjectGraphNode node) =>
+            node is ObjectGraphNode.Symbolic s ? index.Name(s.Item) : ((ObjectGraphNode.Syntactic)node).Item.Display().Name;
+        /// <summary>A graph node's full name; none for a node known only by its syntax.</summary>
+        public static FSharpValueOption<string> ObjectFullName(WorkspaceSymbolIndex index, ObjectGraphNode node) =>
+            node is ObjectGraphNode.Symbolic s ? FSharpValueOption<string>.NewValueSome(index.Format(s.Item, ObjectReferenceFormat.Full)) : FSharpValueOption<string>.ValueNone;
         public static string FormatObjectReference(WorkspaceSymbolIndex index, QualifiedObjectReference qoref, ObjectReferenceFormat format) =>
             WorkspaceSymbolIndex.FormatObjectReference(index, qoref, format);
     }

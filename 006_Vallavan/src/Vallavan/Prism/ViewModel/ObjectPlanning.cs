@@ -451,6 +451,8 @@ namespace Vallavan.Prism.ViewModel
 			}
 		}
 
+		internal ObjectVerdict dcj => verdict;
+
 		public ObjectVerdict Verdict
 		{
 			get
@@ -742,6 +744,25 @@ namespace Vallavan.Prism.ViewModel
 		}
 
 		[DynamicDependency(DynamicallyAccessedMemberTypes.PublicProperties | DynamicallyAccessedMemberTypes.NonPublicProperties | DynamicallyAccessedMemberTypes.PublicFields | DynamicallyAccessedMemberTypes.NonPublicFields, typeof(ScanCounts))]
+		// The compiled record's field names, in field order, as the comparison and hashing helpers read them.
+		internal int dco => types;
+		internal int dcp => objects;
+		internal int dcq => references;
+		internal int dcr => client;
+		internal int dcs => unidentified;
+		internal int dct => ocx;
+		internal int dcu => signed;
+		internal int dcv => events;
+		internal int dcw => dotNetInterop;
+		internal int dcx => nativeCom;
+		internal int dcy => high;
+		internal int dcz => medium;
+		internal int dda => low;
+		internal int ddb => replaced;
+
+		// Objects whose availability on the client is unknown: the unidentified count.
+		public int Unknown => unidentified;
+
 		public ScanCounts(int types, int objects, int references, int client, int unidentified, int ocx, int signed, int events, int dotNetInterop, int nativeCom, int high, int medium, int low, int replaced)
 			: base()
 		{

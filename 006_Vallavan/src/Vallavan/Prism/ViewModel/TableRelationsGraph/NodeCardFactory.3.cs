@@ -340,6 +340,11 @@ public static partial class NodeCardFactory {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal bool isTargetShown;
 
+        // The compiled record's field names, as the card's click handlers read them.
+        internal string ksv => targetTable;
+        internal FSharpOption<string> ksw => relatedField;
+        internal bool ksx => isTargetShown;
+
         [CompilationMapping(SourceConstructFlags.Field, 0)]
         public string TargetTable {
             [DebuggerNonUserCode]
@@ -396,6 +401,7 @@ public static partial class NodeCardFactory {
         return string.Join("\n", list);
     }
 
+#if OTHER_VERSION // another version: reads NodeCardData as a union with a Grouped case, which the built record is not; nothing calls it
     /// <summary>The "+ N" expander pill on a capped direction group: a clickable pill with a rounded
     /// border and accent outline. Clicking it sends a ToggleClickedMessage for the node and direction.</summary>
     internal static Button CreateExpanderPill(NodeCardData data, Brush textPri, Brush accentBr, Brush pillBg, Brush pillHoverBg, string icon, int n, string toolTip, DirectionChoice direction) {
@@ -457,6 +463,7 @@ public static partial class NodeCardFactory {
         button.Click += eventDelegate3;
         return button;
     }
+#endif
 
     /// <summary>
     /// With a name key, the match is decided by the field key alone. Without one, the target key

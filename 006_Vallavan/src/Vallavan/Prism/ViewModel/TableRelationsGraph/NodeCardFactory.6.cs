@@ -5,6 +5,30 @@ using Microsoft.FSharp.Collections;
 namespace Vallavan.Prism.ViewModel.TableRelationsGraph {
   public static partial class NodeCardFactory {
     public sealed partial class NodeCardData {
+      // The compiled record's field names (fields 0-20 in order), kept in the slots that
+      // NodeCardFactory.5.cs declares: the selection pair, selection notifier, navigation callback,
+      // back-edge notifier and the collapse flag/toggle share the slots of the same types there.
+      internal string kte { get => this.id; set => this.id = value; }
+      internal string ktf { get => this.name; set => this.name = value; }
+      internal string ktg { get => this.kindLabel; set => this.kindLabel = value; }
+      internal string kth { get => this.subtitle; set => this.subtitle = value; }
+      internal global::System.Windows.Media.Color kti { get => this.kindAccent; set => this.kindAccent = value; }
+      internal int ktj { get => this.inUnexplored; set => this.inUnexplored = value; }
+      internal int ktk { get => this.outUnexplored; set => this.outUnexplored = value; }
+      internal bool ktl { get => this.isOrigin; set => this.isOrigin = value; }
+      internal bool ktm { get => this.isContext; set => this.isContext = value; }
+      internal bool ktn { get => this.isHistoric; set => this.isHistoric = value; }
+      internal bool kto { get => this.showCounters; set => this.showCounters = value; }
+      internal bool ktp { get => this.showKindChip; set => this.showKindChip = value; }
+      internal FSharpFunc<global::Vallavan.Prism.ViewModel.GraphControl.DirectionChoice, Unit> ktq { get => this.onExplore; set => this.onExplore = value; }
+      internal FSharpFunc<Unit, bool> ktr { get => this.tooltipsEnabled; set => this.tooltipsEnabled = value; }
+      internal FSharpFunc<bool, Unit> kts { get => this.onTooltipOpenChanged; set => this.onTooltipOpenChanged = value; }
+      internal FSharpOption<global::System.ComponentModel.INotifyPropertyChanged> ktt { get => this.changeSource; set => this.changeSource = value; }
+      internal FSharpList<global::Vallavan.Prism.ViewModel.TableRelationsGraph.NodeCardFactory.RelatedFieldRow> ktu { get => this.relatedFields; set => this.relatedFields = value; }
+      internal FSharpFunc<global::System.Tuple<string, string, FSharpOption<string>>, Unit> ktv { get => this.onFieldLinkClick; set => this.onFieldLinkClick = value; }
+      internal FSharpOption<global::Microsoft.FSharp.Control.IEvent<global::Microsoft.FSharp.Control.FSharpHandler<global::System.Tuple<string, FSharpOption<string>>>, global::System.Tuple<string, FSharpOption<string>>>> ktw { get => this.hoverTargetChanged; set => this.hoverTargetChanged = value; }
+      internal bool ktx { get => this.isMarked; set => this.isMarked = value; }
+      internal FSharpFunc<Unit, Unit> kty { get => this.onActivate; set => this.onActivate = value; }
       /// <summary>
       /// Keeps all public and non-public fields and properties of this type from being trimmed,
       /// because ToString formats the record through reflection with "%+A".

@@ -27,14 +27,14 @@ public static partial class NodeCardFactory
             // Each call wraps the callback in a new adapter. The returned delegate is the only one
             // that can later be detached. A second call with the same callback gives a delegate
             // that does not compare equal, so removing that one leaves the first attached.
-            return new System.Windows.Input.MouseButtonEventHandler(new MouseButtonHandlerAdapter(callback).Invoke);
+            return new System.Windows.Input.MouseButtonEventHandler(new MouseButtonCallbackInvoker(callback).Invoke);
         }
 
         internal static readonly MouseButtonHandlerFactory @object = new MouseButtonHandlerFactory();
     }
 
     /// <summary>
-    /// Header click handler that holds the card data. It reads OnHeaderClick at click time, not at
+    /// Header click handler that holds the card data. It reads OnToggleCollapsed at click time, not at
     /// construction.
     /// </summary>
     [Serializable]
@@ -54,7 +54,7 @@ public static partial class NodeCardFactory
             e.Handled = true;
             // F# represents the unit value as null, so null is the argument the header action
             // expects. Its Unit result becomes this handler's result.
-            return this.data.OnHeaderClick.Invoke(null);
+            return this.data.OnToggleCollapsed.Invoke(null);
         }
 
         public NodeCardFactory.NodeCardData data;
@@ -632,8 +632,8 @@ public static partial class NodeCardFactory
             // Handled is set first, so the Click does not reach ancestor handlers and the browse
             // still counts as handled if it throws.
             e.Handled = true;
-            // The result of BrowseDirection is passed back as this handler's Unit.
-            return this.data.BrowseDirection.Invoke(this.direction);
+            // The result of OnExplore is passed back as this handler's Unit.
+            return this.data.OnExplore.Invoke(this.direction);
         }
 
         public NodeCardFactory.NodeCardData data;

@@ -36,7 +36,7 @@ public static partial class NodeCardFactory
             // Applies the first string and hands the remaining four-argument function on. The
             // chain ends in PrintfOneArgClosure, which yields the string.
             global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>> bop = clo1.Invoke(arg10);
-            return new cio(bop);
+            return new PrintfFourArgClosure(bop);
         }
     }
 

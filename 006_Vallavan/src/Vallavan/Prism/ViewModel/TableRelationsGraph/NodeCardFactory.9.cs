@@ -25,7 +25,7 @@ namespace Vallavan.Prism.ViewModel.TableRelationsGraph
           name != null && !string.IsNullOrEmpty(name.Value)
             ? FSharpOption<string>.Some(name.Value.ToLowerInvariant())
             : null;
-        // A null source becomes an empty key, so kst never gets a null source from here.
+        // A null source becomes an empty key, so IsFieldMatch never gets a null source from here.
         string srcKey = source == null ? "" : source.ToLowerInvariant();
         bool flashed = false;
         // With no rows, or when data.ktx is set, nothing is flashed, but the pulse below still
@@ -37,7 +37,7 @@ namespace Vallavan.Prism.ViewModel.TableRelationsGraph
             Panel panel = row.Item1;
             string rowName = row.Item2;
             string rowSource = row.Item3;
-            if (kst(nameKey, srcKey, rowName, rowSource))
+            if (IsFieldMatch(nameKey, srcKey, rowName, rowSource))
             {
               panel.Background = rowFlashBrush;
               flashed = true;
@@ -157,7 +157,7 @@ namespace Vallavan.Prism.ViewModel.TableRelationsGraph
           string rowSource = row.Item3;
           // Rows are matched again with the keys captured when the flash was made, so this reset
           // follows the same rule as the flash.
-          if (kst(nameKey, srcKey, rowName, rowSource))
+          if (IsFieldMatch(nameKey, srcKey, rowName, rowSource))
           {
             // ClearValue drops the local brush so the styled or inherited background shows again,
             // rather than fixing a new colour in place.
@@ -243,9 +243,9 @@ namespace Vallavan.Prism.ViewModel.TableRelationsGraph
       public override Unit Invoke(MouseButtonEventArgs e)
       {
         DependencyObject source = e.OriginalSource as DependencyObject;
-        // When ksu accepts the original source, the event is left unhandled so that element can
+        // When IsClickableControl accepts the original source, the event is left unhandled so that element can
         // use it.
-        if (source != null && ksu(source))
+        if (source != null && IsClickableControl(source))
         {
           return null;
         }
