@@ -26,6 +26,23 @@ public static partial class WorkspaceDialogs
 {
     internal sealed partial class bsa
     {
+        public WorkspaceDialogContext ctx;
+        public Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols;
+        public global::System.Threading.Tasks.Task<Vallavan.Services.WorkspaceQuery.PaletteMember[]> members;
+        public global::Microsoft.FSharp.Collections.FSharpList<Vallavan.Prism.Mvvm.ViewModels.History.HistoryItemViewModel> recents;
+        public global::System.Collections.Generic.HashSet<int> bookmarked;
+        public global::System.Collections.Generic.HashSet<int> visited;
+        public Vallavan.Services.WorkspaceQuery.PaletteUsage usage;
+        public global::Microsoft.FSharp.Collections.FSharpList<global::System.Tuple<Vallavan.Prism.Mvvm.ViewModels.Pages.PrismPageKind, string>> pages;
+        public global::Microsoft.FSharp.Collections.FSharpList<global::System.Tuple<string, string, global::System.Windows.Controls.MenuItem>> commands;
+        public global::System.Threading.Tasks.Task<Microsoft.FSharp.Collections.FSharpList<Vallavan.Prism.Mvvm.ViewModels.Pages.SettingEntry>> settings;
+        public global::Microsoft.FSharp.Core.FSharpOption<int> currentObject;
+        public global::Microsoft.FSharp.Core.FSharpOption<string> currentObjectName;
+        public global::System.Collections.Concurrent.ConcurrentDictionary<global::System.ValueTuple<int, int>, Microsoft.FSharp.Collections.FSharpList<Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteInsight>> knownInsights;
+        public global::System.Collections.Concurrent.ConcurrentDictionary<global::System.ValueTuple<int, int>, string> knownCycleNames;
+        public global::System.Collections.Concurrent.ConcurrentDictionary<string, global::System.ValueTuple<Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteUsage, string>> knownUsages;
+        public global::Microsoft.FSharp.Core.FSharpRef<Microsoft.FSharp.Core.FSharpOption<Vallavan.Services.WorkspaceQuery.PaletteMatches>> lastMatches;
+
         /// <summary>
         /// Captures all the state one search needs, so the palette can call Invoke with only a
         /// request and a token. The sets, dictionaries and the FSharpRef are held as references, so
@@ -92,9 +109,9 @@ public static partial class WorkspaceDialogs
             System.Threading.CancellationToken arg2)
         {
             // Passes every captured value plus the request and token straight through. The
-            // argument order must match kfp's parameter list, since several parameters share a
+            // argument order must match searchPaletteResults' parameter list, since several parameters share a
             // type.
-            return WorkspaceDialogs.kfp(this.ctx, this.symbols, this.members,
+            return WorkspaceDialogs.searchPaletteResults(this.ctx, this.symbols, this.members,
               this.recents, this.bookmarked, this.visited, this.usage,
               this.pages, this.commands, this.settings, this.currentObject,
               this.currentObjectName, this.knownInsights, this.knownCycleNames,
@@ -140,9 +157,9 @@ public static partial class WorkspaceDialogs
         internal global::System.Threading.Tasks.Task Invoke(
           Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteHit arg)
         {
-            // Returns kgo's task without awaiting it, so faults and cancellation reach whoever
+            // Returns OpenHitAsync's task without awaiting it, so faults and cancellation reach whoever
             // awaits the result, not this wrapper.
-            return WorkspaceDialogs.kgo(this.ctx, this.goToPrismPath,
+            return WorkspaceDialogs.OpenHitAsync(this.ctx, this.goToPrismPath,
               this.goToPosition, this.opened, arg);
         }
     }
@@ -216,8 +233,8 @@ public static partial class WorkspaceDialogs
           Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteHit arg1,
           System.Threading.CancellationToken arg2)
         {
-            // Returns kfz's task as is, and the token is passed along with it.
-            return WorkspaceDialogs.kfz(this.symbols, this.previewOrigins,
+            // Returns previewText's task as is, and the token is passed along with it.
+            return WorkspaceDialogs.previewText(this.symbols, this.previewOrigins,
               arg1, arg2);
         }
     }
@@ -251,7 +268,7 @@ public static partial class WorkspaceDialogs
           analyses;
 
         /// <summary>
-        /// Both TimeSpans are passed to kgk unchanged. This wrapper does not check their range.
+        /// Both TimeSpans are passed to RequestInsightsAndUsagesAsync unchanged. This wrapper does not check their range.
         /// </summary>
         public global::System.TimeSpan usagesPause;
 
@@ -293,9 +310,9 @@ public static partial class WorkspaceDialogs
             Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteHit> arg1,
           System.Threading.CancellationToken arg2)
         {
-            // Passes the captured caches, both TimeSpans and the list of hits to kgk in this
+            // Passes the captured caches, both TimeSpans and the list of hits to RequestInsightsAndUsagesAsync in this
             // order.
-            return WorkspaceDialogs.kgk(this.ctx, this.symbols,
+            return WorkspaceDialogs.RequestInsightsAndUsagesAsync(this.ctx, this.symbols,
               this.knownInsights, this.knownCycleNames, this.knownUsages,
               this.analyses, this.usagesPause, this.usagesTimeLimit, arg1,
               arg2);
@@ -364,9 +381,9 @@ public static partial class WorkspaceDialogs
             Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteHit arg1,
             System.Threading.CancellationToken arg2)
         {
-            // Passes the semaphore and the cell as references, so kga sees and changes the same
+            // Passes the semaphore and the cell as references, so previewColouring sees and changes the same
             // objects across calls.
-            return WorkspaceDialogs.kga(this.symbols, this.previewOrigins,
+            return WorkspaceDialogs.previewColouring(this.symbols, this.previewOrigins,
               this.loadedObjects, this.colouring, this.latestColouring, arg1,
               arg2);
         }
@@ -618,7 +635,7 @@ public static partial class WorkspaceDialogs
             if (string.Equals(e.PropertyName, "FullQuery"))
             {
                 this.windowViewModel.WindowTitle =
-                  WorkspaceDialogs.kgp(this.viewModel, null!);
+                  WorkspaceDialogs.SearchWindowTitle(this.viewModel, null!);
             }
             return null!;
         }

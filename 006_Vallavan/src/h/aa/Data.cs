@@ -93,6 +93,7 @@ internal static class Data
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     internal static readonly FrozenDictionary<string, FeatureEventKind> featureByTelemetryName;
 
+#if OTHER_VERSION // comparison, hashing and equality of another version of TelemetryEventKindMetric (a seven-field record); the built class (Vallavan.Library, FeatureTelemetryValues.cs) holds Usage and Dismissed, and nothing calls these
     /// <summary>
     /// Continues a comparison whose earlier fields gave n. A positive n is returned unchanged;
     /// otherwise hex, hey, hez and hfa are compared in that order, and the first nonzero result
@@ -296,4 +297,5 @@ internal static class Data
 
         return false;
     }
+#endif
 }

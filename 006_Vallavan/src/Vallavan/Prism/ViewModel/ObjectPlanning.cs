@@ -743,7 +743,6 @@ namespace Vallavan.Prism.ViewModel
 			}
 		}
 
-		[DynamicDependency(DynamicallyAccessedMemberTypes.PublicProperties | DynamicallyAccessedMemberTypes.NonPublicProperties | DynamicallyAccessedMemberTypes.PublicFields | DynamicallyAccessedMemberTypes.NonPublicFields, typeof(ScanCounts))]
 		// The compiled record's field names, in field order, as the comparison and hashing helpers read them.
 		internal int dco => types;
 		internal int dcp => objects;
@@ -763,6 +762,7 @@ namespace Vallavan.Prism.ViewModel
 		// Objects whose availability on the client is unknown: the unidentified count.
 		public int Unknown => unidentified;
 
+		[DynamicDependency(DynamicallyAccessedMemberTypes.PublicProperties | DynamicallyAccessedMemberTypes.NonPublicProperties | DynamicallyAccessedMemberTypes.PublicFields | DynamicallyAccessedMemberTypes.NonPublicFields, typeof(ScanCounts))]
 		public ScanCounts(int types, int objects, int references, int client, int unidentified, int ocx, int signed, int events, int dotNetInterop, int nativeCom, int high, int medium, int low, int replaced)
 			: base()
 		{

@@ -50,7 +50,7 @@ internal static class ExploreTableRelations {
       string fullName = fullNameOpt.Tag == 1 ? fullNameOpt.Item : null;
       ObjectReferenceViewModel reference;
       if (node is ObjectGraphNode.Syntactic) {
-        reference = new ObjectReferenceViewModel(owner.context, Typex_WorkspaceSymbolIndex.ObjectName(symbols,node), fullName, null, null, null);
+        reference = new ObjectReferenceViewModel(owner.context, new QualifiableObjectReference(FSharpValueOption<Guid>.ValueNone, ((ObjectGraphNode.Syntactic)node).Item), Typex_WorkspaceSymbolIndex.ObjectName(symbols,node), null, null, null);
       } else {
         ObjectGraphNode.Symbolic symbolic = (ObjectGraphNode.Symbolic)node;
         reference = (ObjectReferenceViewModel)(object)owner.context.GetObjectReference(symbolic.Item);
