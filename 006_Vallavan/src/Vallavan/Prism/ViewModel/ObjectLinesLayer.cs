@@ -166,7 +166,7 @@ public partial class ObjectLinesLayer:
     if (block.Text.Length > 0) {
       FormattedText text = Pieces.text(this, block, block.Text);
       w.Add(
-        PieceShape.NewText(text), text.WidthIncludingTrailingWhitespace, offer
+        new PieceShape.Text(text), text.WidthIncludingTrailingWhitespace, offer
         );
     } else {
     }
@@ -201,7 +201,7 @@ public partial class ObjectLinesLayer:
       run.Style = style;
       FormattedText text = Pieces.text(this, run, content);
       w.Add(
-        PieceShape.NewText(text), text.WidthIncludingTrailingWhitespace,
+        new PieceShape.Text(text), text.WidthIncludingTrailingWhitespace,
         Offered.NewFixed(offer)
         );
     } else {
@@ -369,11 +369,11 @@ public partial class ObjectLinesLayer:
     LinePieces? kept = null;
     // A cached lay is reused only while the option it was laid against still has the same value;
     // otherwise the line is laid fresh.
-    if (pieces.TryGetValue(item, out kept) && kept.laid == laid) { return kept; }
+    if (pieces.TryGetValue(item, out kept) && kept.laidFor == laid) { return kept; }
     LinePieces fresh = Lay(item);
     // The drawing recorded for the lay is stored with it, so text is recorded once per lay rather
     // than on every draw.
-    LinePieces recorded = new LinePieces(fresh.pieces, fresh.width, fresh.laid, this.Record(fresh));
+    LinePieces recorded = new LinePieces(fresh.pieces, fresh.width, fresh.laidFor, this.Record(fresh));
     pieces.AddOrUpdate(item, recorded);
     return recorded;
   }
@@ -478,7 +478,7 @@ public partial class ObjectLinesLayer:
     {
       foreach (Piece piece in PiecesOf((Object) line.Item).pieces)
       {
-        if (piece.shape is PieceShape.Hosted shape) { wanted.Add(shape.item); }
+        if (piece.shape is PieceShape.Hosted shape) { wanted.Add(shape.Item); }
       }
     }
     bool changed = false;
@@ -548,9 +548,9 @@ public partial class ObjectLinesLayer:
       double top = ContentTop(line);
       foreach (Piece piece in PiecesOf((Object) line.Item).pieces)
       {
-        if (piece.shape is PieceShape.Hosted shape && this.hosted.Contains(shape.item))
+        if (piece.shape is PieceShape.Hosted shape && this.hosted.Contains(shape.Item))
         {
-          UIElement item = shape.item;
+          UIElement item = shape.Item;
           Size desired = item.DesiredSize;
           item.Arrange(new Rect(indent + piece.x,
             top + (lineHeight() - desired.Height) / 2.0,
@@ -608,7 +608,7 @@ public partial class ObjectLinesLayer:
       base.ToolTip = toolTipPlaceholder;
       FSharpValueOption<PieceOffer> found = OfferAt(p);
       // Without an offer the cursor is cleared, so the inherited cursor shows.
-      Cursor = found.IsSome ? found.Value.cursor : null;
+      Cursor = found.IsSome ? found.Value.Cursor : null;
     } else {
     }
   }
@@ -632,18 +632,18 @@ public partial class ObjectLinesLayer:
   {
     base.OnMouseLeftButtonUp(e);
     FSharpValueOption<PieceOffer> found = OfferAt(e.GetPosition(this));
-    if (found.IsSome && found.Value.click.IsSome)
-    { found.Value.click.Value.Invoke(null); }
+    if (found.IsSome && found.Value.Click.IsSome)
+    { found.Value.Click.Value.Invoke(null); }
   }
 
   protected override void OnToolTipOpening(ToolTipEventArgs e)
   {
     base.OnToolTipOpening(e);
     FSharpValueOption<PieceOffer> found = OfferAt(Mouse.GetPosition(this));
-    if (found.IsSome && found.Value.toolTip != null)
+    if (found.IsSome && found.Value.ToolTip != null)
     {
       System.Windows.Controls.ToolTip tip = new System.Windows.Controls.ToolTip();
-      tip.Content = found.Value.toolTip;
+      tip.Content = found.Value.ToolTip;
       this.ToolTip = tip;
       return;
     }
@@ -658,9 +658,9 @@ public partial class ObjectLinesLayer:
     global::System.Windows.Point point = Mouse.GetPosition(this);
     FSharpValueOption<PieceOffer> found = OfferAt(point);
     ContextMenu? menu;
-    if (found.IsSome && found.Value.menu.IsSome)
+    if (found.IsSome && found.Value.Menu.IsSome)
     {
-      menu = found.Value.menu.Value.Invoke(null);
+      menu = found.Value.Menu.Value.Invoke(null);
     }
     else
     {

@@ -12,7 +12,7 @@ namespace Vallavan.Prism.ViewModel
   using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
     [global::System.Serializable]
     [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
-    public class TablePickerItem
+    public partial class TablePickerItem
     {
         internal ObjectReference reference;
 
@@ -61,7 +61,7 @@ namespace Vallavan.Prism.ViewModel
 
     [global::System.Serializable]
     [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
-    public class TablePickerViewModel : ViewModel
+    public partial class TablePickerViewModel : ViewModel
     {
         internal string windowTitle;
 
