@@ -9,5 +9,4 @@ using Microsoft.FSharp.Core;
 
 using Vallavan.FileSystem;
 using Vallavan.Syntax;
-using Vallavan.Syntax.Json;
 using Vallavan.Workspace;

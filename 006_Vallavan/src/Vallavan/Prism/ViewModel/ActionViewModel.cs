@@ -46,6 +46,20 @@ namespace Vallavan.Prism.ViewModel
 
         internal bool cached;
 
+        public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
+        {
+            var clone = new ActionViewModel
+            {
+                typeName = typeName, displayName = displayName, context = context, properties = properties,
+                triggers = triggers, actions = actions, resolvedName = resolvedName,
+            };
+            // The element's own context is replaced when asked; link and static analysis carry over.
+            ((ObjectElementViewModel) clone).context = replaceContextOpt != null ? replaceContextOpt.Value : ((ObjectElementViewModel) this).context;
+            clone.Set(ref clone.link, link, nameof(Link));
+            clone.Set(ref clone.staticAnalysis, staticAnalysis, nameof(StaticAnalysis));
+            return clone;
+        }
+
         public override string ExplorerName
         {
             get

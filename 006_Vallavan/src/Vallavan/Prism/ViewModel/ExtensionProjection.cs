@@ -96,5 +96,5 @@ public static class ExtensionProjection
 		}
 	}
 
-	internal static ATrace trace { get; } = main.Main.trace.getProjectionTrace("ExtensionProjection");
+	internal static ATrace trace { get; } = ProjectionTraces.ExtensionProjectionTrace;
 }

@@ -10,10 +10,11 @@ using static Vallavan.Semantics.SemanticAnalysis;
 using Vallavan.Syntax;
 using static Vallavan.Syntax.Extensions;
 using static Vallavan.Syntax.Extensions.SyntaxExtensions;
+using NavObject = Vallavan.Syntax.AlObject;
 
 namespace Vallavan.Prism.ViewModel
 {
-  internal static class InteropReferences
+  internal static partial class InteropReferences
   {
     internal static string Plural(int n, string one) => n == 1 ? $"1 {one}" : PrintfModule.PrintFormatToStringThen<string>(new PrintfFormat<string, Unit, string, string, Tuple<int, string>>("%P() %P()s", new object[] { n, one }, null));
 
@@ -23,30 +24,30 @@ namespace Vallavan.Prism.ViewModel
 
     internal static int CompareWithComparerTail(ScanCounts @this, ScanCounts obj, Unit unitVar)
     {
-      int num1 = (@this.dcy > obj.dcy ? 1 : 0) - (@this.dcy < obj.dcy ? 1 : 0);
+      int num1 = (@this.high > obj.high ? 1 : 0) - (@this.high < obj.high ? 1 : 0);
       if (num1 != 0)
         return num1;
-      int num2 = (@this.dcz > obj.dcz ? 1 : 0) - (@this.dcz < obj.dcz ? 1 : 0);
+      int num2 = (@this.medium > obj.medium ? 1 : 0) - (@this.medium < obj.medium ? 1 : 0);
       if (num2 != 0)
         return num2;
-      int num3 = (@this.dda > obj.dda ? 1 : 0) - (@this.dda < obj.dda ? 1 : 0);
+      int num3 = (@this.low > obj.low ? 1 : 0) - (@this.low < obj.low ? 1 : 0);
       if (num3 != 0)
         return num3;
-      return (@this.ddb > obj.ddb ? 1 : 0) - (@this.ddb < obj.ddb ? 1 : 0);
+      return (@this.replaced > obj.replaced ? 1 : 0) - (@this.replaced < obj.replaced ? 1 : 0);
     }
 
     internal static int CompareWithComparerMiddle(ScanCounts @this, ScanCounts obj, Unit unitVar)
     {
-      int num1 = (@this.dcu > obj.dcu ? 1 : 0) - (@this.dcu < obj.dcu ? 1 : 0);
+      int num1 = (@this.signed > obj.signed ? 1 : 0) - (@this.signed < obj.signed ? 1 : 0);
       if (num1 != 0)
         return num1;
-      int num2 = (@this.dcv > obj.dcv ? 1 : 0) - (@this.dcv < obj.dcv ? 1 : 0);
+      int num2 = (@this.events > obj.events ? 1 : 0) - (@this.events < obj.events ? 1 : 0);
       if (num2 != 0)
         return num2;
-      int num3 = (@this.dcw > obj.dcw ? 1 : 0) - (@this.dcw < obj.dcw ? 1 : 0);
+      int num3 = (@this.dotNetInterop > obj.dotNetInterop ? 1 : 0) - (@this.dotNetInterop < obj.dotNetInterop ? 1 : 0);
       if (num3 != 0)
         return num3;
-      int num4 = (@this.dcx > obj.dcx ? 1 : 0) - (@this.dcx < obj.dcx ? 1 : 0);
+      int num4 = (@this.nativeCom > obj.nativeCom ? 1 : 0) - (@this.nativeCom < obj.nativeCom ? 1 : 0);
       if (num4 != 0)
         return num4;
       return InteropReferences.CompareWithComparerTail(@this, obj, null);
@@ -58,16 +59,16 @@ namespace Vallavan.Prism.ViewModel
     /// </summary>
     internal static int CompareWithComparer(ScanCounts @this, ScanCounts obj, Unit unitVar)
     {
-      int num1 = (@this.dcq > obj.dcq ? 1 : 0) - (@this.dcq < obj.dcq ? 1 : 0);
+      int num1 = (@this.references > obj.references ? 1 : 0) - (@this.references < obj.references ? 1 : 0);
       if (num1 != 0)
         return num1;
-      int num2 = (@this.dcr > obj.dcr ? 1 : 0) - (@this.dcr < obj.dcr ? 1 : 0);
+      int num2 = (@this.client > obj.client ? 1 : 0) - (@this.client < obj.client ? 1 : 0);
       if (num2 != 0)
         return num2;
-      int num3 = (@this.dcs > obj.dcs ? 1 : 0) - (@this.dcs < obj.dcs ? 1 : 0);
+      int num3 = (@this.unidentified > obj.unidentified ? 1 : 0) - (@this.unidentified < obj.unidentified ? 1 : 0);
       if (num3 != 0)
         return num3;
-      int num4 = (@this.dct > obj.dct ? 1 : 0) - (@this.dct < obj.dct ? 1 : 0);
+      int num4 = (@this.ocx > obj.ocx ? 1 : 0) - (@this.ocx < obj.ocx ? 1 : 0);
       if (num4 != 0)
         return num4;
       return InteropReferences.CompareWithComparerMiddle(@this, obj, null);
@@ -75,30 +76,30 @@ namespace Vallavan.Prism.ViewModel
 
     internal static int CompareTail(ScanCounts @this, ScanCounts objTemp, Unit unitVar)
     {
-      int num1 = (@this.dcy > objTemp.dcy ? 1 : 0) - (@this.dcy < objTemp.dcy ? 1 : 0);
+      int num1 = (@this.high > objTemp.high ? 1 : 0) - (@this.high < objTemp.high ? 1 : 0);
       if (num1 != 0)
         return num1;
-      int num2 = (@this.dcz > objTemp.dcz ? 1 : 0) - (@this.dcz < objTemp.dcz ? 1 : 0);
+      int num2 = (@this.medium > objTemp.medium ? 1 : 0) - (@this.medium < objTemp.medium ? 1 : 0);
       if (num2 != 0)
         return num2;
-      int num3 = (@this.dda > objTemp.dda ? 1 : 0) - (@this.dda < objTemp.dda ? 1 : 0);
+      int num3 = (@this.low > objTemp.low ? 1 : 0) - (@this.low < objTemp.low ? 1 : 0);
       if (num3 != 0)
         return num3;
-      return (@this.ddb > objTemp.ddb ? 1 : 0) - (@this.ddb < objTemp.ddb ? 1 : 0);
+      return (@this.replaced > objTemp.replaced ? 1 : 0) - (@this.replaced < objTemp.replaced ? 1 : 0);
     }
 
     internal static int CompareMiddle(ScanCounts @this, ScanCounts objTemp, Unit unitVar)
     {
-      int num1 = (@this.dcu > objTemp.dcu ? 1 : 0) - (@this.dcu < objTemp.dcu ? 1 : 0);
+      int num1 = (@this.signed > objTemp.signed ? 1 : 0) - (@this.signed < objTemp.signed ? 1 : 0);
       if (num1 != 0)
         return num1;
-      int num2 = (@this.dcv > objTemp.dcv ? 1 : 0) - (@this.dcv < objTemp.dcv ? 1 : 0);
+      int num2 = (@this.events > objTemp.events ? 1 : 0) - (@this.events < objTemp.events ? 1 : 0);
       if (num2 != 0)
         return num2;
-      int num3 = (@this.dcw > objTemp.dcw ? 1 : 0) - (@this.dcw < objTemp.dcw ? 1 : 0);
+      int num3 = (@this.dotNetInterop > objTemp.dotNetInterop ? 1 : 0) - (@this.dotNetInterop < objTemp.dotNetInterop ? 1 : 0);
       if (num3 != 0)
         return num3;
-      int num4 = (@this.dcx > objTemp.dcx ? 1 : 0) - (@this.dcx < objTemp.dcx ? 1 : 0);
+      int num4 = (@this.nativeCom > objTemp.nativeCom ? 1 : 0) - (@this.nativeCom < objTemp.nativeCom ? 1 : 0);
       if (num4 != 0)
         return num4;
       return InteropReferences.CompareTail(@this, objTemp, null);
@@ -109,16 +110,16 @@ namespace Vallavan.Prism.ViewModel
     /// </summary>
     internal static int CompareCounts(ScanCounts @this, ScanCounts objTemp, Unit unitVar)
     {
-      int num1 = (@this.dcq > objTemp.dcq ? 1 : 0) - (@this.dcq < objTemp.dcq ? 1 : 0);
+      int num1 = (@this.references > objTemp.references ? 1 : 0) - (@this.references < objTemp.references ? 1 : 0);
       if (num1 != 0)
         return num1;
-      int num2 = (@this.dcr > objTemp.dcr ? 1 : 0) - (@this.dcr < objTemp.dcr ? 1 : 0);
+      int num2 = (@this.client > objTemp.client ? 1 : 0) - (@this.client < objTemp.client ? 1 : 0);
       if (num2 != 0)
         return num2;
-      int num3 = (@this.dcs > objTemp.dcs ? 1 : 0) - (@this.dcs < objTemp.dcs ? 1 : 0);
+      int num3 = (@this.unidentified > objTemp.unidentified ? 1 : 0) - (@this.unidentified < objTemp.unidentified ? 1 : 0);
       if (num3 != 0)
         return num3;
-      int num4 = (@this.dct > objTemp.dct ? 1 : 0) - (@this.dct < objTemp.dct ? 1 : 0);
+      int num4 = (@this.ocx > objTemp.ocx ? 1 : 0) - (@this.ocx < objTemp.ocx ? 1 : 0);
       if (num4 != 0)
         return num4;
       return InteropReferences.CompareMiddle(@this, objTemp, null);
@@ -132,31 +133,31 @@ namespace Vallavan.Prism.ViewModel
     internal static int HashCounts(ScanCounts @this, Unit unitVar)
     {
       int num = 0;
-      num = -1640531527 + (@this.ddb + ((num << 6) + (num >> 2)));
-      num = -1640531527 + (@this.dda + ((num << 6) + (num >> 2)));
-      num = -1640531527 + (@this.dcz + ((num << 6) + (num >> 2)));
-      num = -1640531527 + (@this.dcy + ((num << 6) + (num >> 2)));
-      num = -1640531527 + (@this.dcx + ((num << 6) + (num >> 2)));
-      num = -1640531527 + (@this.dcw + ((num << 6) + (num >> 2)));
-      num = -1640531527 + (@this.dcv + ((num << 6) + (num >> 2)));
-      num = -1640531527 + (@this.dcu + ((num << 6) + (num >> 2)));
-      num = -1640531527 + (@this.dct + ((num << 6) + (num >> 2)));
-      num = -1640531527 + (@this.dcs + ((num << 6) + (num >> 2)));
-      num = -1640531527 + (@this.dcr + ((num << 6) + (num >> 2)));
-      num = -1640531527 + (@this.dcq + ((num << 6) + (num >> 2)));
-      num = -1640531527 + (@this.dcp + ((num << 6) + (num >> 2)));
-      num = -1640531527 + (@this.dco + ((num << 6) + (num >> 2)));
+      num = -1640531527 + (@this.replaced + ((num << 6) + (num >> 2)));
+      num = -1640531527 + (@this.low + ((num << 6) + (num >> 2)));
+      num = -1640531527 + (@this.medium + ((num << 6) + (num >> 2)));
+      num = -1640531527 + (@this.high + ((num << 6) + (num >> 2)));
+      num = -1640531527 + (@this.nativeCom + ((num << 6) + (num >> 2)));
+      num = -1640531527 + (@this.dotNetInterop + ((num << 6) + (num >> 2)));
+      num = -1640531527 + (@this.events + ((num << 6) + (num >> 2)));
+      num = -1640531527 + (@this.signed + ((num << 6) + (num >> 2)));
+      num = -1640531527 + (@this.ocx + ((num << 6) + (num >> 2)));
+      num = -1640531527 + (@this.unidentified + ((num << 6) + (num >> 2)));
+      num = -1640531527 + (@this.client + ((num << 6) + (num >> 2)));
+      num = -1640531527 + (@this.references + ((num << 6) + (num >> 2)));
+      num = -1640531527 + (@this.objects + ((num << 6) + (num >> 2)));
+      num = -1640531527 + (@this.types + ((num << 6) + (num >> 2)));
       return num;
     }
 
     internal static bool EqualsTail(ScanCounts @this, ScanCounts obj, Unit unitVar)
     {
-      return @this.dct == obj.dct && @this.dcu == obj.dcu && @this.dcv == obj.dcv && @this.dcw == obj.dcw && @this.dcx == obj.dcx && @this.dcy == obj.dcy && @this.dcz == obj.dcz && @this.dda == obj.dda && @this.ddb == obj.ddb;
+      return @this.ocx == obj.ocx && @this.signed == obj.signed && @this.events == obj.events && @this.dotNetInterop == obj.dotNetInterop && @this.nativeCom == obj.nativeCom && @this.high == obj.high && @this.medium == obj.medium && @this.low == obj.low && @this.replaced == obj.replaced;
     }
 
     internal static bool EqualsCounts(ScanCounts @this, ScanCounts obj, Unit unitVar)
     {
-      return @this.dcs == obj.dcs && @this.dct == obj.dct && @this.dcu == obj.dcu && @this.dcv == obj.dcv && @this.dcw == obj.dcw && @this.dcx == obj.dcx && @this.dcy == obj.dcy && @this.dcz == obj.dcz && @this.dda == obj.dda && @this.ddb == obj.ddb;
+      return @this.unidentified == obj.unidentified && @this.ocx == obj.ocx && @this.signed == obj.signed && @this.events == obj.events && @this.dotNetInterop == obj.dotNetInterop && @this.nativeCom == obj.nativeCom && @this.high == obj.high && @this.medium == obj.medium && @this.low == obj.low && @this.replaced == obj.replaced;
     }
 
     /// <summary>
@@ -173,7 +174,7 @@ namespace Vallavan.Prism.ViewModel
       if (comResolution == null)
         return false;
       ExternalInterop.ComResolution comResolution1 = comResolution.Value;
-      return comResolution1.fbl.Equals(classification, LanguagePrimitives.GenericEqualityComparer);
+      return comResolution1.comClassification.Equals(classification, LanguagePrimitives.GenericEqualityComparer);
     }));
 
     /// <summary>
@@ -202,7 +203,7 @@ namespace Vallavan.Prism.ViewModel
     internal static int CountVerdict(FSharpList<Tuple<ObjectPlan, FSharpList<ObjectDependency>>> plans, ObjectVerdict verdict) => ListModule.Filter<Tuple<ObjectPlan, FSharpList<ObjectDependency>>>(FuncConvert.FromFunc<Tuple<ObjectPlan, FSharpList<ObjectDependency>>, bool>((Func<Tuple<ObjectPlan, FSharpList<ObjectDependency>>, bool>) (tupledArg =>
     {
       ObjectPlan objectPlan = tupledArg.Item1;
-      return objectPlan.dcj.Equals(verdict, LanguagePrimitives.GenericEqualityComparer);
+      return objectPlan.verdict.Equals(verdict, LanguagePrimitives.GenericEqualityComparer);
     })), plans).Length;
 
     /// <summary>
@@ -220,25 +221,25 @@ namespace Vallavan.Prism.ViewModel
       {
         // Counts are compared as (a > b) - (a < b), which gives -1, 0 or 1 and cannot overflow the
         // way a - b could.
-        int num1 = a.dcb;
-        int num2 = b.dcb;
+        int num1 = a.objectCount;
+        int num2 = b.objectCount;
         return (num1 > num2 ? 1 : 0) - (num1 < num2 ? 1 : 0);
       }
       if (string.Equals(column, "Variables"))
       {
-        int num3 = a.dcc;
-        int num4 = b.dcc;
+        int num3 = a.variableCount;
+        int num4 = b.variableCount;
         return (num3 > num4 ? 1 : 0) - (num3 < num4 ? 1 : 0);
       }
       if (string.Equals(column, "Uses"))
       {
-        int num5 = a.dcd;
-        int num6 = b.dcd;
+        int num5 = a.usageCount;
+        int num6 = b.usageCount;
         return (num5 > num6 ? 1 : 0) - (num5 < num6 ? 1 : 0);
       }
       if (string.Equals(column, "RunOn"))
-        return string.Compare(a.dcf, b.dcf, StringComparison.OrdinalIgnoreCase);
-      return string.Equals(column, "Replacement") ? string.Compare(a.dch, b.dch, StringComparison.OrdinalIgnoreCase) : a.Risk.SortKey.CompareTo(b.Risk.SortKey);
+        return string.Compare(a.runOnSummary, b.runOnSummary, StringComparison.OrdinalIgnoreCase);
+      return string.Equals(column, "Replacement") ? string.Compare(a.alReplacement, b.alReplacement, StringComparison.OrdinalIgnoreCase) : a.Risk.SortKey.CompareTo(b.Risk.SortKey);
     }
 
     /// <summary>
@@ -255,8 +256,8 @@ namespace Vallavan.Prism.ViewModel
       var num5 = num3 - num4;
       if (num5 != 0)
         return num5;
-      var num6 = b.dcb;
-      var num7 = a.dcb;
+      var num6 = b.objectCount;
+      var num7 = a.objectCount;
       var num8 = num6 > num7 ? 1 : 0;
       var num9 = num6 < num7 ? 1 : 0;
       var num10 = num8 - num9;
@@ -350,20 +351,20 @@ namespace Vallavan.Prism.ViewModel
       string name = meta.Name;
       string objectType1 = objectType;
       string text11 = variableName;
-      ExternalInterop.Kind kind = parsed3.fbo;
-      string typeLibGuid = parsed3.fbp;
-      string typeLibVersion = parsed3.fbq;
-      string clsid = parsed3.fbr;
-      string sourceDef = parsed3.fbs;
-      bool withEvents = parsed3.fbt;
-      bool explicitDispose = parsed3.fbu;
+      ExternalInterop.Kind kind = parsed3.kind;
+      string typeName = parsed3.typeName;
+      string assembly = parsed3.assembly;
+      string rawRef = parsed3.rawRef;
+      string clsid = parsed3.clsid;
+      bool withEvents = parsed3.withEvents;
+      bool suppressDispose = parsed3.suppressDispose;
       ExternalDependencyScope scope1 = scope;
-      string runOn = parsed3.fbw;
-      string replacement = parsed3.fbx;
-      bool isUnknownCategory = parsed3.fby;
-      string description = parsed3.fbz;
+      string runOn = parsed3.runOn;
+      string version = parsed3.version;
+      bool isSigned = parsed3.isSigned;
+      string publicKeyToken = parsed3.publicKeyToken;
       string declaredIn1 = declaredIn;
-      FSharpOption<ExternalInterop.ComResolution> comResolution = parsed3.fca;
+      FSharpOption<ExternalInterop.ComResolution> comResolution = parsed3.comResolution;
       FSharpOption<int> whenSet;
       // The usage count is computed only when a declaration reference is given; return-value rows
       // pass None, so their count is left unset.
@@ -376,7 +377,7 @@ namespace Vallavan.Prism.ViewModel
         DeclarationReference loc = declRef.Value;
         whenSet = FSharpOption<int>.Some(InteropReferences.CountUsages(store, navObj, index, oref, loc));
       }
-      return FSharpOption<ExternalDependencyRow>.Some(new ExternalDependencyRow(objectReference, index1, name, objectType1, text11, kind, typeLibGuid, typeLibVersion, clsid, sourceDef, withEvents, explicitDispose, scope1, runOn, replacement, isUnknownCategory, description, declaredIn1, comResolution, whenSet));
+      return FSharpOption<ExternalDependencyRow>.Some(new ExternalDependencyRow(objectReference, index1, name, objectType1, text11, kind, typeName, assembly, rawRef, clsid, withEvents, suppressDispose, scope1, runOn, version, isSigned, publicKeyToken, declaredIn1, comResolution, whenSet));
     }
 
     internal static FSharpFunc<VariableDeclarationMeta, FSharpOption<ExternalDependencyRow>> VariableRows(ObjectIndexStore store, ExternalInterop.ComResolver resolver, NavObject navObj, WorkspaceSymbolIndex index, ObjectMeta meta, ObjectReference oref, string objectType, ExternalDependencyScope scope, string declaredIn) => FuncConvert.FromFunc<VariableDeclarationMeta, FSharpOption<ExternalDependencyRow>>((Func<VariableDeclarationMeta, FSharpOption<ExternalDependencyRow>>) (vm =>
@@ -384,11 +385,11 @@ namespace Vallavan.Prism.ViewModel
       VariableScope loc;
       // Scope tag 0 maps to a global variable; every other scope is looked up as a local.
       if (scope.Tag == 0)
-        loc = VariableScope.Global;
+        loc = VariableScope.NewGlobal(null);
       else
         loc = VariableScope.Local;
       VariableScope scope1 = loc;
-      return InteropReferences.TryMakeRow(store, resolver, navObj, index, meta, oref, objectType, scope, SyntaxExtensions.__n9d3aebed79002da700a06ee0(vm.Identifier), declaredIn, vm.TypeDefinition, FSharpOption<DeclarationReference>.Some(DeclarationReference.NewVariableDeclarationReference(new TypedIdentifier(vm.Identifier, vm.TypeDefinition), scope1)));
+      return InteropReferences.TryMakeRow(store, resolver, navObj, index, meta, oref, objectType, scope, Extensions.ToName(vm.Identifier), declaredIn, vm.TypeDefinition, FSharpOption<DeclarationReference>.Some(DeclarationReference.NewVariableDeclarationReference(new TypedIdentifier(vm.Identifier, vm.TypeDefinition), scope1)));
     }));
 
     /// <summary>
@@ -467,7 +468,7 @@ namespace Vallavan.Prism.ViewModel
       }), DispatcherPriority.Normal);
     }
 
-    internal static FSharpFunc<ParameterDeclarationMeta, FSharpOption<ExternalDependencyRow>> ParameterRows(NavObject navObj, ExternalInterop.ComResolver resolver, ObjectIndexStore store, WorkspaceSymbolIndex index, ObjectMeta meta, ObjectReference oref, string objectType, string funcName) => FuncConvert.FromFunc<ParameterDeclarationMeta, FSharpOption<ExternalDependencyRow>>((Func<ParameterDeclarationMeta, FSharpOption<ExternalDependencyRow>>) (p => InteropReferences.TryMakeRow(store, resolver, navObj, index, meta, oref, objectType, ExternalDependencyScope.Parameter, SyntaxExtensions.__n9d3aebed79002da700a06ee0(p.Identifier), funcName, p.TypeDefinition, FSharpOption<DeclarationReference>.Some(DeclarationReference.NewParameterDeclarationReference(new TypedIdentifier(p.Identifier, p.TypeDefinition), p.ParameterEvaluation)))));
+    internal static FSharpFunc<ParameterDeclarationMeta, FSharpOption<ExternalDependencyRow>> ParameterRows(NavObject navObj, ExternalInterop.ComResolver resolver, ObjectIndexStore store, WorkspaceSymbolIndex index, ObjectMeta meta, ObjectReference oref, string objectType, string funcName) => FuncConvert.FromFunc<ParameterDeclarationMeta, FSharpOption<ExternalDependencyRow>>((Func<ParameterDeclarationMeta, FSharpOption<ExternalDependencyRow>>) (p => InteropReferences.TryMakeRow(store, resolver, navObj, index, meta, oref, objectType, ExternalDependencyScope.Parameter, Extensions.ToName(p.Identifier), funcName, p.TypeDefinition, FSharpOption<DeclarationReference>.Some(DeclarationReference.NewParameterDeclarationReference(new TypedIdentifier(p.Identifier, p.TypeDefinition), p.ParameterEvaluation)))));
 
     /// <summary>
     /// Produces the rows for one procedure: its local variables, then its parameters, then at most
@@ -475,11 +476,12 @@ namespace Vallavan.Prism.ViewModel
     /// </summary>
     internal static FSharpFunc<ProcedureDeclarationMeta, IEnumerable<ExternalDependencyRow>> ProcedureRows(NavObject navObj, ExternalInterop.ComResolver resolver, ObjectIndexStore store, WorkspaceSymbolIndex index, ObjectMeta meta, ObjectReference oref, string objectType) => FuncConvert.FromFunc<ProcedureDeclarationMeta, IEnumerable<ExternalDependencyRow>>((Func<ProcedureDeclarationMeta, IEnumerable<ExternalDependencyRow>>) (pm =>
     {
-      string declaredIn = SyntaxExtensions.__n9d3aebed79002da700a06ee0(pm.Header.Item3);
-      IEnumerable<ExternalDependencyRow> variables = SeqModule.Choose<VariableDeclarationMeta, ExternalDependencyRow>(InteropReferences.VariableRows(store, resolver, navObj, index, meta, oref, objectType, ExternalDependencyScope.Local, declaredIn), SyntaxExtensions.__nf8ed20f870a7ccea1b5a31b7(pm.VariableDeclaration));
-      IEnumerable<ExternalDependencyRow> parameters = SeqModule.Choose<ParameterDeclarationMeta, ExternalDependencyRow>(InteropReferences.ParameterRows(navObj, resolver, store, index, meta, oref, objectType, declaredIn), SyntaxExtensions.__n1909cb7ec7116e4ebbc6612c(pm.Header.Item4));
+      string declaredIn = Extensions.ToName(pm.Header.Item3);
+      IEnumerable<ExternalDependencyRow> variables = SeqModule.Choose<VariableDeclarationMeta, ExternalDependencyRow>(InteropReferences.VariableRows(store, resolver, navObj, index, meta, oref, objectType, ExternalDependencyScope.Local, declaredIn), pm.VariableDeclaration);
+      IEnumerable<ExternalDependencyRow> parameters = SeqModule.Choose<ParameterDeclarationMeta, ExternalDependencyRow>(InteropReferences.ParameterRows(navObj, resolver, store, index, meta, oref, objectType, declaredIn), SyntaxExtensions.GetParameters(pm.Header.Item4));
       FSharpList<ExternalDependencyRow> returnVar;
-      FSharpOption<TypeDefinition> returnType = pm.ReturnType;
+      FSharpOption<TypeDefinition> returnType = pm.ReturnType == null ? null
+        : FSharpOption<TypeDefinition>.Some(pm.ReturnType.Value is ReturnType.NamedReturn named ? named.Item2 : ((ReturnType.UnNamedReturn) pm.ReturnType.Value).Item);
       FSharpList<ExternalDependencyRow> fsharpList;
       if (returnType == null)
       {
@@ -508,15 +510,9 @@ namespace Vallavan.Prism.ViewModel
     /// </summary>
     internal static FSharpFunc<EventDeclarationMeta, IEnumerable<ExternalDependencyRow>> EventRows(NavObject navObj, ExternalInterop.ComResolver resolver, ObjectIndexStore store, WorkspaceSymbolIndex index, ObjectMeta meta, ObjectReference oref, string objectType) => FuncConvert.FromFunc<EventDeclarationMeta, IEnumerable<ExternalDependencyRow>>((Func<EventDeclarationMeta, IEnumerable<ExternalDependencyRow>>) (em =>
     {
-      Tuple<Identifier, Identifier, ParameterDeclaration, FSharpList<Position>> tuple1 = em.Header;
-      Identifier identifier = tuple1.Item1;
-      string declaredIn = SyntaxExtensions.__n9d3aebed79002da700a06ee0(identifier);
-      Tuple<FSharpOption<VariableDeclarations>, Statement, FSharpList<Position>> tuple2 = em.Body;
-      FSharpOption<VariableDeclarations> varDeclar = tuple2.Item1;
-      if (varDeclar == null)
-        return SeqModule.Empty<ExternalDependencyRow>();
-      VariableDeclarations vd = varDeclar.Value;
-      return SeqModule.Choose<VariableDeclarationMeta, ExternalDependencyRow>(InteropReferences.VariableRows(store, resolver, navObj, index, meta, oref, objectType, ExternalDependencyScope.Local, declaredIn), SyntaxExtensions.__n615f56ba1148291e6bb42cb3(vd));
+      // The event's meta carries no variable section (an event declaration has no body), so an
+      // event yields no rows.
+      return SeqModule.Empty<ExternalDependencyRow>();
     }));
   }
 }

@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 using Vallavan.Syntax;
-using ExternalInterop;
+using static Vallavan.Prism.ViewModel.ExternalInterop;
 using j.ae;
 
 namespace Vallavan.Prism.ViewModel
@@ -258,6 +258,40 @@ namespace Vallavan.Prism.ViewModel
     internal string usageText;
     internal string scopeSummary;
 
+    public ExternalDependencyRow(ObjectReference objectReference, int objectId, string objectName, string objectType, string variableName, Kind kind, string typeName, string assembly, string rawRef, string clsid, bool withEvents, bool suppressDispose, ExternalDependencyScope scope, string runOn, string version, bool isSigned, string publicKeyToken, string declaredIn, FSharpOption<ComResolution> comResolution, FSharpOption<int> usageCount)
+    {
+      this.objectReference = objectReference;
+      this.objectId = objectId;
+      this.objectName = objectName;
+      this.objectType = objectType;
+      this.variableName = variableName;
+      this.kind = kind;
+      this.typeName = typeName;
+      this.assembly = assembly;
+      this.rawRef = rawRef;
+      this.clsid = clsid;
+      this.withEvents = withEvents;
+      this.suppressDispose = suppressDispose;
+      this.scope = scope;
+      this.runOn = runOn;
+      this.version = version;
+      this.isSigned = isSigned;
+      this.publicKeyToken = publicKeyToken;
+      this.declaredIn = declaredIn;
+      this.comResolution = comResolution;
+      this.usageCount = usageCount;
+      // A return value is never counted, so it shows no usage text.
+      this.usageText = usageCount == null ? "" : InteropReferences.PluralWith(usageCount.Value, "use", "uses");
+      this.scopeSummary = string.IsNullOrEmpty(declaredIn) ? scope.ToString() : $"{scope} in {declaredIn}";
+    }
+
+    /// <summary>The procedure or trigger the variable is declared in ("" for a global).</summary>
+    internal ExternalDependencyRow dep => this;
+
+    internal string dependency => this.declaredIn;
+
+    internal bool includeSuppressDispose => this.suppressDispose;
+
     public ObjectReference ObjectReference => this.objectReference;
 
     public int ObjectId => this.objectId;
@@ -437,6 +471,29 @@ namespace Vallavan.Prism.ViewModel
     internal int usageCount;
     internal int unusedCount;
     internal string summary;
+
+    /// <summary>The rows of one object for one external type; the usage totals are taken from them.</summary>
+    public ObjectSubGroup(FSharpList<ExternalDependencyRow> variables)
+    {
+      var head = variables.Head;
+      this.variables = variables;
+      this.objectType = head.objectType;
+      this.objectReference = head.objectReference;
+      this.objectName = head.objectName;
+      this.objectId = head.objectId;
+      foreach (var row in variables)
+      {
+        this.usageCount += row.usageCount == null ? 0 : row.usageCount.Value;
+        if (row.IsUnused)
+          this.unusedCount++;
+      }
+      this.summary = InteropReferences.PluralWith(variables.Length, "variable", "variables") + " · " + InteropReferences.PluralWith(this.usageCount, "use", "uses")
+        + (this.unusedCount > 0 ? $" ({this.unusedCount} unused)" : "");
+    }
+
+    internal FSharpList<ExternalDependencyRow> dependencies => this.variables;
+
+    internal int unusedVariables => this.unusedCount;
 
     public ObjectReference ObjectReference => this.objectReference;
 

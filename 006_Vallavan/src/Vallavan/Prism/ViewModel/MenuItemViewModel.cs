@@ -42,6 +42,19 @@ namespace Vallavan.Prism.ViewModel
 
         internal bool cached;
 
+        public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
+        {
+            var clone = new MenuItemViewModel
+            {
+                isSeparator = isSeparator, context = context, properties = properties, triggers = triggers, subitems = subitems,
+            };
+            // The element's own context is replaced when asked; link and static analysis carry over.
+            ((ObjectElementViewModel) clone).context = replaceContextOpt != null ? replaceContextOpt.Value : ((ObjectElementViewModel) this).context;
+            clone.Set(ref clone.link, link, nameof(Link));
+            clone.Set(ref clone.staticAnalysis, staticAnalysis, nameof(StaticAnalysis));
+            return clone;
+        }
+
         internal void Update()
         {
             // Starting from empty keeps repeated updates from duplicating categories.

@@ -23,7 +23,7 @@ namespace Vallavan.Prism.ViewModel;
 /// the same values under the names the view models read.
 /// </summary>
 [Serializable]
-public sealed class ObjectContextViewModel
+public sealed partial class ObjectContextViewModel
 {
 	/// <summary>The workspace, held weakly so a closed workspace can be collected.</summary>
 	internal WeakReference<WorkspaceViewModel> jku;

@@ -6,7 +6,7 @@ namespace Vallavan.Prism.ViewModel;
 /// </summary>
 [System.Serializable]
 [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
-internal class PieceWriter
+internal partial class PieceWriter
 {
     /// <summary>
     /// Collected pieces.

@@ -55,7 +55,7 @@ namespace Vallavan.Prism.ViewModel
     /// <summary>
     /// A drawn piece holds exactly one of text, an icon or a hosted element.
     /// </summary>
-    internal abstract class PieceShape
+    internal abstract partial class PieceShape
     {
         internal class Text(FormattedText item) : PieceShape
         {
@@ -65,17 +65,17 @@ namespace Vallavan.Prism.ViewModel
         {
             internal ObjectType Item { get => item; }
         }
-        internal class Hosted(UIElement item) : PieceShape
+        internal partial class Hosted(UIElement item) : PieceShape
         {
             internal UIElement Item { get => item; }
         }
     }
     internal sealed class PieceOffer
     {
-        object toolTip;
-        Cursor cursor;
-        FSharpValueOption<FSharpFunc<Unit, Unit>> click;
-        FSharpValueOption<FSharpFunc<Unit, ContextMenu>> menu;
+        internal object toolTip;
+        internal Cursor cursor;
+        internal FSharpValueOption<FSharpFunc<Unit, Unit>> click;
+        internal FSharpValueOption<FSharpFunc<Unit, ContextMenu>> menu;
         internal PieceOffer(object toolTip, Cursor cursor,
             FSharpValueOption<FSharpFunc<Unit, Unit>> click,
             FSharpValueOption<FSharpFunc<Unit, ContextMenu>> menu)

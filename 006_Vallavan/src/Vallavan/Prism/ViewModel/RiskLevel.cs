@@ -209,6 +209,29 @@ public sealed class RiskLevel : global::System.IEquatable<global::Vallavan.Prism
     return GetHashCode(LanguagePrimitives.GenericEqualityComparer);
   }
     /// <summary>
+    /// The case tags. The type groups' risk descriptions name the same four cases by what they
+    /// mean for a move to Business Central: Undecided (Unknown), Client (High), NoReplacement
+    /// (Medium) and NeedsWork (Low).
+    /// </summary>
+    public static class Tags
+    {
+        public const int Unknown = 0;
+        public const int High = 1;
+        public const int Medium = 2;
+        public const int Low = 3;
+        public const int Undecided = Unknown;
+        public const int Client = High;
+        public const int NoReplacement = Medium;
+        public const int NeedsWork = Low;
+    }
+
+    /// <summary>The server could not be identified (Unknown).</summary>
+    public bool IsUndecided => IsUnknown;
+
+    /// <summary>The type runs in the client (High).</summary>
+    public bool IsClient => IsHigh;
+
+    /// <summary>
     /// Display label for the risk level.
     /// </summary>
     public string Label => Tag switch
@@ -277,7 +300,7 @@ public sealed class RiskLevel : global::System.IEquatable<global::Vallavan.Prism
         // Computed before the ladder so that both the events rung and the final rung see it. It is
         // true only when a resolution is present and its classification equals DotNetInterop. None
         // means false.
-        var isNssi = comResolution is { Value: { fbl: var c } } && c.Equals(ExternalInterop.ComClassification.DotNetInterop, LanguagePrimitives.GenericEqualityComparer);
+        var isNssi = comResolution is { Value: { comClassification: var c } } && c.Equals(ExternalInterop.ComClassification.DotNetInterop, LanguagePrimitives.GenericEqualityComparer);
 
         // The rungs run in order and the first match wins. Reordering them changes results. For
         // example, an unidentified OCX must stay Unknown rather than High.

@@ -15,6 +15,11 @@ internal sealed partial class ScanType {
 
   internal bool hasEvents;
 
+  internal ScanType(ExternalDependencyRow head) {
+    this.head = head;
+    this.runOns = new HashSet<string>();
+  }
+
   internal ExternalDependencyRow Head {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     get { return this.head; }
@@ -48,6 +53,11 @@ public sealed class ScanTotals {
   internal int references;
 
   internal int client;
+
+  public ScanTotals() {
+    this.types = new Dictionary<(string typeName, ExternalInterop.Kind kind, string assembly), ScanType>();
+    this.objects = new HashSet<ObjectReference>();
+  }
 
   public static (string typeName, ExternalInterop.Kind kind, string assembly) KeyOf(
     ExternalDependencyRow row)

@@ -15,6 +15,16 @@ namespace Vallavan.Prism.Mvvm.ViewModels.Al.Object
     {
         internal string name;
 
+        public SuperViewModel()
+        {
+        }
+
+        /// <summary>A heading node under an explorer entry of the workspace.</summary>
+        public SuperViewModel(IAppWorkspace context, string name)
+        {
+            this.name = name;
+        }
+
         /// <summary>The group's heading.</summary>
         public string Name
         {

@@ -19,6 +19,9 @@ public abstract class TreeNodeViewModel : ViewModel, Vallavan.Prism.Mvvm.Interfa
 
     public IWorkspaceService Context => workspaceService;
 
+    /// <summary>The text the node's row shows as its tooltip; null shows none.</summary>
+    public virtual string ToolTipLabel => null;
+
     public bool HasDeveloperFeature => workspaceService.Application.HasDeveloperFeature;
 
     internal System.Collections.ObjectModel.ObservableCollection<TreeNodeViewModel> children;

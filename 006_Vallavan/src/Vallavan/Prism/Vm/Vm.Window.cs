@@ -32,7 +32,7 @@ static class WindowModule
             foreach (var item in pageNavigationItems)
             {
                 // This also throws if a jump-to-last kind already appears in kindList.
-                if (ViewModel.PageNavigationItem.jumpToLast(item.kind)) kindTable = kindTable.Add(item.kind, count);
+                if (ViewModel.Startup.PageNavigationItem.jumpToLast(item.kind)) kindTable = kindTable.Add(item.kind, count);
             }
         }
 

@@ -15,6 +15,7 @@ using Vallavan.Prism.Mvvm.Messaging;
 using Vallavan.Prism.Mvvm.Messaging.Messages;
 using Vallavan.Prism.Mvvm.ViewModels.Notification;
 using Vallavan.Prism.Mvvm.ViewModels.Pages.FeatureDashboard;
+using Vallavan.Prism.Mvvm.ViewModels.Windows;
 using Vallavan.Prism.ViewModel;
 using Vallavan.Services;
 

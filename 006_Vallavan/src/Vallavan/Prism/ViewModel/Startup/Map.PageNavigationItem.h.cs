@@ -21,6 +21,10 @@ internal static class PageNavigationItem
         provider = new PageNavigationItemProvider();
     }
 
+    /// <summary>The settings page stands at the foot of the menu, after every ordered page.</summary>
+    internal static bool jumpToLast(PrismPageKind kind) =>
+        kind == PrismPageKind.SettingsPage || kind == PrismPageKind.Settings;
+
     [Serializable]
     internal sealed class PageNavigationItemProvider : global::Vallavan.Prism.Mvvm.ViewModels.Pages.IPageNavigationItemProvider
     {
