@@ -306,12 +306,12 @@ public static partial class NodePathViewModelTypeExtensions
             }
         }
 
-        DataTypeStepViewModel node = NodePathStepViewModelTypeExtensions.CreateDataTypeStep(typeId, declarationRef);
+        DataTypeStepViewModel node = Typex_Map_NodePathStepViewModel.mna(typeId, declarationRef);
 
         NodePathStepViewModel functionStep;
         if (scopeOpt == null)
         {
-            functionStep = NodePathStepViewModelTypeExtensions.CreateFunctionStep(bifd);
+            functionStep = Typex_Map_NodePathStepViewModel.mnc(bifd);
         }
         else
         {
@@ -322,11 +322,11 @@ public static partial class NodePathViewModelTypeExtensions
                 || ScopeModule.TryVariableLocalScope(s).IsSome
                 || ScopeModule.TryFieldScope(s).IsSome)
             {
-                functionStep = NodePathStepViewModelTypeExtensions.CreateScopedFunctionStep(bifd, scopeOpt);
+                functionStep = Typex_Map_NodePathStepViewModel.mnd(bifd, scopeOpt);
             }
             else if (ScopeModule.TryRecordScope(s).IsSome)
             {
-                functionStep = NodePathStepViewModelTypeExtensions.CreateFunctionStep(bifd);
+                functionStep = Typex_Map_NodePathStepViewModel.mnc(bifd);
             }
             else if (ScopeModule.TryObjectScope(s).IsSome)
             {
