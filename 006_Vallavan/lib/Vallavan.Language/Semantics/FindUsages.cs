@@ -5,7 +5,7 @@ namespace Vallavan.Semantics
 {
     /// <summary>The usage search's view of declarations (the F# module FindUsages): which
     /// declarations it searches for, and a declaration made global to the object it is read in.</summary>
-    public static class FindUsages
+    public static partial class FindUsages
     {
         /// <summary>Whether usages of the declaration can be searched for: it resolves to a
         /// declaration in the workspace (not a built-in function or a data type).</summary>

@@ -116,7 +116,12 @@ namespace Vallavan.Syntax
         [Serializable]
         public sealed record EventDeclarationMeta(Tuple<FSharpList<Annotation>, Identifier, ParameterDeclaration, ImmutableArray<Position>> Header, FSharpOption<Statement> Body);
         [Serializable]
-        public sealed record ObjectMeta(int Index, string Name);
+        public sealed record ObjectMeta(int Index, string Name)
+        {
+            /// <summary>The object by name, and its type.</summary>
+            public ObjectReference Reference { get; init; }
+            public Syntax.ObjectType Type { get; init; }
+        }
 
         /// <summary>Functions that read declarations out of the syntax's trees.</summary>
         public static class SyntaxExtensions
@@ -130,11 +135,13 @@ namespace Vallavan.Syntax
                 e.Flatten().Select(x => new EventDeclarationMeta(x.Item, null));
             public static IEnumerable<VariableDeclarationMeta> GetVariableDeclarations(VariableDeclarations v) =>
                 v.Flatten().Select(x => new VariableDeclarationMeta(x.Identifier, x.TypeDefinition));
+            /// <summary>An object's global variables.</summary>
+            public static IEnumerable<VariableDeclarationMeta> GetVariableDeclarations(AlObject o) => GetVariableDeclarations(o.Variables);
             public static IEnumerable<VariableDeclarationMeta> GetVariableDeclarations(FSharpOption<VariableDeclarations> v) =>
                 v == null ? Enumerable.Empty<VariableDeclarationMeta>() : GetVariableDeclarations(v.Value);
             public static IEnumerable<ParameterDeclarationMeta> GetParameters(ParameterDeclaration p) =>
                 p.Flatten().Select(x => new ParameterDeclarationMeta(x.Item1, x.Item2, x.Item3));
-            public static ObjectMeta GetObjectMeta(AlObject o) => new ObjectMeta(o.Id.IsSome ? o.Id.Item : 0, o.Identifier.Name);
+            public static ObjectMeta GetObjectMeta(AlObject o) => new ObjectMeta(o.Id.IsSome ? o.Id.Item : 0, o.Identifier.Name) { Reference = o.NameReference, Type = o.ObjectType };
             /// <summary>The name as AL writes it: quoted when it needs quotes.</summary>
             public static string ToSyntaxString(Identifier id) => ToSource(id);
         }

@@ -35,6 +35,10 @@ public static class ExternalInterop
     public bool IsAutomation => this._tag == Tags.Automation;
     public bool IsOCX => this._tag == Tags.OCX;
 
+    /// <summary>The page's kind switches name .NET types ".NET interop" and automation servers "native COM".</summary>
+    public bool IsDotNetInterop => this.IsDotNet;
+    public bool IsNativeCom => this.IsAutomation;
+
     public override string ToString() => this._tag switch { Tags.Automation => "Automation", Tags.OCX => "OCX", _ => "DotNet" };
     public bool Equals(Kind obj) => obj is not null && obj._tag == this._tag;
     public override bool Equals(object obj) => obj is Kind k && this.Equals(k);

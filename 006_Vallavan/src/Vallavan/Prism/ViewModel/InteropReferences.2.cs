@@ -334,7 +334,7 @@ namespace Vallavan.Prism.ViewModel
     /// <summary>
     /// Counts every link found for this one external reference within the given object.
     /// </summary>
-    internal static int CountUsages(ObjectIndexStore store, NavObject navObj, WorkspaceSymbolIndex index, ObjectReference oref, DeclarationReference local) => SeqModule.Length<Link>(FindUsages.FindUsages((FSharpOption<ObjectReference>) null, SetModule.Singleton<DeclarationReference>(DeclarationReference.NewExternalReference(oref, local)), navObj, store, index));
+    internal static int CountUsages(ObjectIndexStore store, NavObject navObj, WorkspaceSymbolIndex index, ObjectReference oref, DeclarationReference local) => SeqModule.Length<Link>(FindUsages.findUsages((FSharpOption<ObjectReference>) null, SetModule.Singleton<DeclarationReference>(DeclarationReference.NewExternalReference(new Vallavan.Workspace.QualifiedObjectReference(Guid.Empty, oref), local)), navObj, store, index));
 
     /// <summary>
     /// Returns None when the declared type does not parse as an external reference, so callers that

@@ -292,6 +292,11 @@ namespace Vallavan.Prism.ViewModel
 
     internal bool includeSuppressDispose => this.suppressDispose;
 
+    /// <summary>The type the row's variable uses, and its kind: what the page groups rows by.</summary>
+    public string UsedType => this.typeName;
+
+    public Kind DeclaringTypeKind => this.kind;
+
     public ObjectReference ObjectReference => this.objectReference;
 
     public int ObjectId => this.objectId;

@@ -19,6 +19,7 @@ using Vallavan.Prism.Mvvm.ViewModels;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
 using Vallavan.Syntax;
 using static Vallavan.Syntax.Extensions;
+using NavObject = Vallavan.Syntax.AlObject;
 
 namespace Vallavan.Prism.ViewModel;
 using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;

@@ -74,6 +74,33 @@ public sealed class ScanTotals {
     return (row.typeName, row.kind, assembly);
   }
 
+  /// <summary>
+  /// The running totals as the cards show them: per type entry, whether it is unidentified, an
+  /// OCX, signed, with events, a .NET interop or native COM server, and its risk. A replacement is
+  /// only known once the scan is grouped, so none counts yet.
+  /// </summary>
+  public ScanCounts Counts()
+  {
+    int unidentified = 0, ocx = 0, signed = 0, events = 0, dotNetInterop = 0, nativeCom = 0, high = 0, medium = 0, low = 0;
+    foreach (var entry in this.types.Values) {
+      var head = entry.head;
+      var isUnidentified = InteropReferences.IsUnidentified(head);
+      if (isUnidentified) unidentified++;
+      if (head.kind.IsOCX) ocx++;
+      if (head.isSigned) signed++;
+      if (entry.hasEvents) events++;
+      if (head.comResolution != null) {
+        if (head.comResolution.Value.Classification.IsDotNetInterop) dotNetInterop++;
+        else if (head.comResolution.Value.Classification.IsNativeCom) nativeCom++;
+      }
+      var risk = RiskLevel.Assess(isUnidentified, head.kind, RiskLevel.RunOnSummaryOf(entry.runOns), entry.hasEvents, head.comResolution);
+      if (risk.IsHigh) high++;
+      else if (risk.IsMedium) medium++;
+      else if (risk.IsLow) low++;
+    }
+    return new ScanCounts(this.types.Count, this.objects.Count, this.references, this.client, unidentified, ocx, signed, events, dotNetInterop, nativeCom, high, medium, low, 0);
+  }
+
   public void Add(ExternalDependencyRow row)
   {
     (string, ExternalInterop.Kind, string) key = global::Vallavan.Prism.ViewModel.ScanTotals.KeyOf(row);
