@@ -4,6 +4,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using Microsoft.FSharp.Core;
+using Vallavan.Prism.Mvvm.ViewModels.History;
 
 namespace Vallavan.Prism
 {

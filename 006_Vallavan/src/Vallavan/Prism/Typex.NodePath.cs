@@ -14,9 +14,9 @@ namespace Vallavan.Prism
         internal sealed partial class bwh : FSharpFunc<ImmutableArray<Position>, FSharpValueOption<NodePath>>
         {
             [DebuggerNonUserCode]
-            internal bwh(Typex_NodePath.bwg parent, NodePath ctx, int id, string name, FSharpList<ObjectReference> interfaces, Folded<Tuple<Property, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>>, FSharpValueOption<NodePath>> cbacc)
+            internal bwh(ClassBodyFolder parent, NodePath ctx, int id, string name, FSharpList<ObjectReference> interfaces, Folded<Tuple<Property, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>>, FSharpValueOption<NodePath>> cbacc)
             {
-                this.ixg = parent;
+                this.owner = parent;
                 this.ctx = ctx;
                 this.id = id;
                 this.name = name;
@@ -354,6 +354,15 @@ namespace Vallavan.Prism
                 this.pelaccOpt = pelaccOpt;
                 this.peaaccOpt = peaaccOpt;
                 this.pvaccOpt = pvaccOpt;
+            }
+
+            /// <summary>
+            /// The last two arguments (analysis views and code) complete the page-extension merge
+            /// begun by bwn.
+            /// </summary>
+            public override FSharpValueOption<NodePath> Invoke(FSharpOption<Folded<PageExtensionAnalysisViews, FSharpValueOption<NodePath>>> peavaccOpt, Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<NodePath>> cacc)
+            {
+                return Typex_NodePath.pageExtensionWithTriggers_NodePath(ctx, pacc, pelaccOpt, peaaccOpt, pvaccOpt, peavaccOpt, cacc);
             }
         }
     }

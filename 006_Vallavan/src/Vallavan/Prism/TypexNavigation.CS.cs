@@ -477,5 +477,39 @@ namespace Vallavan.Prism
                 return new car(localKey, this, ctx, id, eacc, pacc, epos);
             }
         }
+
+        /// <summary>
+        /// The step built by caq, waiting for the positions: the node's own identifier first, then
+        /// the expression, then the properties.
+        /// </summary>
+        [global::System.Serializable]
+        internal sealed class car : global::Microsoft.FSharp.Core.FSharpFunc<ImmutableArray<Position>, FSharpValueOption<NodePath>>
+        {
+            public int localKey;
+            public caq parent;
+            public NodePath ctx;
+            public Identifier id;
+            public global::Vallavan.Folder.Folded<Expression, FSharpValueOption<NodePath>> eacc;
+            public global::Vallavan.Folder.Folded<Property, FSharpValueOption<NodePath>> pacc;
+            public Position epos;
+
+            internal car(int localKey, caq parent, NodePath ctx, Identifier id, global::Vallavan.Folder.Folded<Expression, FSharpValueOption<NodePath>> eacc, global::Vallavan.Folder.Folded<Property, FSharpValueOption<NodePath>> pacc, Position epos)
+            {
+                this.localKey = localKey;
+                this.parent = parent;
+                this.ctx = ctx;
+                this.id = id;
+                this.eacc = eacc;
+                this.pacc = pacc;
+                this.epos = epos;
+            }
+
+            public override FSharpValueOption<NodePath> Invoke(ImmutableArray<Position> p)
+            {
+                var found = Typex_NodePath.ipj(localKey, id, ctx);
+                found = found.IsSome ? found : eacc.Result;
+                return found.IsSome ? found : pacc.Result;
+            }
+        }
     }
 }

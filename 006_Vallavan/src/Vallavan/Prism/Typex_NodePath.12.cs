@@ -13,6 +13,14 @@ public static partial class Typex_NodePath
     internal sealed partial class bvr : OptimizedClosures.FSharpFunc<NodePath, Identifier, Folded<Expression, FSharpValueOption<NodePath>>, Folded<XmlPortNode, FSharpValueOption<NodePath>>, Folded<Property, FSharpValueOption<NodePath>>, FSharpFunc<Position, FSharpValueOption<NodePath>>>
     {
         internal static readonly bvr Instance = new bvr();
+
+        /// <summary>
+        /// Captures the folded children; the result is picked once the position is applied.
+        /// </summary>
+        public override FSharpFunc<Position, FSharpValueOption<NodePath>> Invoke(NodePath ctx, Identifier name, Folded<Expression, FSharpValueOption<NodePath>> eacc, Folded<XmlPortNode, FSharpValueOption<NodePath>> nacc, Folded<Property, FSharpValueOption<NodePath>> pacc)
+        {
+            return new PropertyValueAtPosition(this, ctx, name, eacc, nacc, pacc);
+        }
     }
 
     /// <summary>

@@ -362,5 +362,34 @@ namespace Vallavan.Prism
             /// </summary>
             internal static readonly Typex_NodePath.bxd iyc = new Typex_NodePath.bxd();
         }
+
+        /// <summary>
+        /// The table step built by bxd, waiting for the position array.
+        /// </summary>
+        [global::System.Serializable]
+        internal sealed class bxe : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>
+        {
+            public Typex_NodePath.bxd parent;
+            public Vallavan.Semantics.NodePath ctx;
+            public int id;
+            public string name;
+            public Folder.Folded<global::System.Tuple<Syntax.Property, Syntax.Fields, Syntax.Keys, global::Microsoft.FSharp.Core.FSharpOption<Syntax.FieldGroups>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> tbacc;
+            public Folder.Folded<global::Microsoft.FSharp.Collections.FSharpList<Syntax.SystemField>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> sfsacc;
+
+            internal bxe(Typex_NodePath.bxd parent, Vallavan.Semantics.NodePath ctx, int id, string name, Folder.Folded<global::System.Tuple<Syntax.Property, Syntax.Fields, Syntax.Keys, global::Microsoft.FSharp.Core.FSharpOption<Syntax.FieldGroups>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> tbacc, Folder.Folded<global::Microsoft.FSharp.Collections.FSharpList<Syntax.SystemField>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> sfsacc)
+            {
+                this.parent = parent;
+                this.ctx = ctx;
+                this.id = id;
+                this.name = name;
+                this.tbacc = tbacc;
+                this.sfsacc = sfsacc;
+            }
+
+            public override global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(global::System.Collections.Immutable.ImmutableArray<Syntax.Position> p)
+            {
+                return Typex_NodePath.N_TableBody_Some(ctx, id, name, tbacc, sfsacc, p);
+            }
+        }
     }
 }

@@ -16,6 +16,8 @@ public static partial class Typex_NodePath
 {
 	internal sealed partial class TypeDefinitionLookup : OptimizedClosures.FSharpFunc<NodePath, FSharpOption<Identifier>, Folded<TypeDefinition, NodePathResult>, NodePathResult>
 	{
+		public int localKey;
+
 		/// <summary>
 		/// The key is passed unchanged to every identifier resolution made by this lookup.
 		/// </summary>
@@ -29,7 +31,7 @@ public static partial class Typex_NodePath
 			// A missing name (F# None arrives as null) means there is nothing to resolve at this
 			// level, so the lookup falls straight through to the folded result.
 			var fromIdentifier = idOpt != null
-				? ResolveIdentifier(localKey, idOpt.Value, ctx)
+				? ipj(localKey, idOpt.Value, ctx)
 				: NodePathResult.ValueNone;
 			var fromDefinition = tdacc.Result;
 			// Precedence rule: a hit on the type definition's own identifier wins, and only when
@@ -89,7 +91,7 @@ public static partial class Typex_NodePath
 			// Reads the key through the parent rather than this instance's own copy. Both are set
 			// from the same value at construction, so changing how one is assigned must keep them
 			// in step.
-			var fromIdentifier = ResolveIdentifier(parent.localKey, id, ctx);
+			var fromIdentifier = ipj(parent.localKey, id, ctx);
 			var fromAnnotations = annoacc.Result;
 			// Fallback order is identifier, then annotations, then parameters, then return type;
 			// the first IsSome wins. For a procedure whose name does not match but whose second
@@ -114,7 +116,7 @@ public static partial class Typex_NodePath
 
 		public override NodePathResult Invoke(NodePath ctx, Folded<FSharpList<Annotation>, NodePathResult> annosacc, Identifier id, Folded<ParameterDeclaration, NodePathResult> pdacc, ImmutableArray<Position> p)
 		{
-			var fromIdentifier = ResolveIdentifier(localKey, id, ctx);
+			var fromIdentifier = ipj(localKey, id, ctx);
 			var fromAnnotations = annosacc.Result;
 			// Same precedence as procedures minus the return-type step: the parameter's own name
 			// first, then its annotations, then the folded parameter result.
@@ -140,7 +142,7 @@ public static partial class Typex_NodePath
 			// and ValueNone is returned rather than a fallback.
 			if (ov.Identifier != null)
 			{
-				return ResolveIdentifier(localKey, ov.Identifier.Value, ctx);
+				return ipj(localKey, ov.Identifier, ctx);
 			}
 			return NodePathResult.ValueNone;
 		}
@@ -162,7 +164,7 @@ public static partial class Typex_NodePath
 		/// </summary>
 		public override NodePathResult Invoke(NodePath ctx, Property node, Identifier id, string v, ImmutableArray<Position> p)
 		{
-			return ResolveIdentifier(localKey, id, ctx);
+			return ipj(localKey, id, ctx);
 		}
 	}
 
@@ -178,7 +180,7 @@ public static partial class Typex_NodePath
 
 		public override NodePathResult Invoke(NodePath ctx, Property node, Identifier id, string v, ImmutableArray<Position> p)
 		{
-			return ResolveIdentifier(localKey, id, ctx);
+			return ipj(localKey, id, ctx);
 		}
 	}
 
@@ -194,7 +196,7 @@ public static partial class Typex_NodePath
 
 		public override NodePathResult Invoke(NodePath ctx, Property node, Identifier id, FSharpList<string> v, ImmutableArray<Position> p)
 		{
-			return ResolveIdentifier(localKey, id, ctx);
+			return ipj(localKey, id, ctx);
 		}
 	}
 
@@ -244,7 +246,7 @@ public static partial class Typex_NodePath
 		{
 			// Only the property's identifier is resolved; the label text and attributes captured
 			// here play no part in the result.
-			return ResolveIdentifier(parent.localKey, id, ctx);
+			return ipj(parent.localKey, id, ctx);
 		}
 	}
 
@@ -260,7 +262,7 @@ public static partial class Typex_NodePath
 
 		public override NodePathResult Invoke(NodePath ctx, Property node, Identifier id, Folded<FSharpList<FSharpOption<Identifier>>, NodePathResult> valuesacc, ImmutableArray<Position> p)
 		{
-			var fromIdentifier = ResolveIdentifier(localKey, id, ctx);
+			var fromIdentifier = ipj(localKey, id, ctx);
 			var fromValues = valuesacc.Result;
 			// The property name takes precedence over any optional identifiers folded from its
 			// value list; entries that are None contribute nothing to the folded result.
@@ -280,7 +282,7 @@ public static partial class Typex_NodePath
 
 		public override NodePathResult Invoke(NodePath ctx, Property node, Identifier id, FSharpList<IdentifierEqualsString> iess, ImmutableArray<Position> p)
 		{
-			return ResolveIdentifier(localKey, id, ctx);
+			return ipj(localKey, id, ctx);
 		}
 	}
 
@@ -300,7 +302,7 @@ public static partial class Typex_NodePath
 		/// </summary>
 		public override NodePathResult Invoke(NodePath ctx, Property node, Identifier id, FSharpList<QualifiedNameEqualsQualifiedName> v, ImmutableArray<Position> p)
 		{
-			return ResolveIdentifier(localKey, id, ctx);
+			return ipj(localKey, id, ctx);
 		}
 	}
 
@@ -316,7 +318,7 @@ public static partial class Typex_NodePath
 
 		public override NodePathResult Invoke(NodePath ctx, Property node, Identifier id, int v, ImmutableArray<Position> p)
 		{
-			return ResolveIdentifier(localKey, id, ctx);
+			return ipj(localKey, id, ctx);
 		}
 	}
 
@@ -332,7 +334,7 @@ public static partial class Typex_NodePath
 
 		public override NodePathResult Invoke(NodePath ctx, Property node, Identifier id, bool v, ImmutableArray<Position> p)
 		{
-			return ResolveIdentifier(localKey, id, ctx);
+			return ipj(localKey, id, ctx);
 		}
 	}
 
@@ -350,7 +352,7 @@ public static partial class Typex_NodePath
 		{
 			// Object references in the value are not followed; only the property's own identifier
 			// is resolved.
-			return ResolveIdentifier(localKey, id, ctx);
+			return ipj(localKey, id, ctx);
 		}
 	}
 
@@ -366,7 +368,7 @@ public static partial class Typex_NodePath
 
 		public override NodePathResult Invoke(NodePath ctx, Property node, Identifier id, FSharpList<ObjectReference> v, ImmutableArray<Position> p)
 		{
-			return ResolveIdentifier(localKey, id, ctx);
+			return ipj(localKey, id, ctx);
 		}
 	}
 }

@@ -22,13 +22,13 @@ public static partial class Typex_NodePath
         return first.IsSome ? first : fallback;
     }
 
-    internal sealed partial class bzh : OptimizedClosures.FSharpFunc<Folder.Folded<FSharpOption<ReturnType>, FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Tuple<FSharpOption<VariableDeclarations>, Statement, ImmutableArray<Position>>, FSharpValueOption<Vallavan.Semantics.NodePath>>, ImmutableArray<Position>, FSharpValueOption<Vallavan.Semantics.NodePath>>
+    internal sealed partial class PendingProcedureProperty : OptimizedClosures.FSharpFunc<Folder.Folded<FSharpOption<ReturnType>, FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Tuple<FSharpOption<VariableDeclarations>, Statement, ImmutableArray<Position>>, FSharpValueOption<Vallavan.Semantics.NodePath>>, ImmutableArray<Position>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Folder.Folded<FSharpOption<ReturnType>, FSharpValueOption<Vallavan.Semantics.NodePath>> retOpt, Folder.Folded<Tuple<FSharpOption<VariableDeclarations>, Statement, ImmutableArray<Position>>, FSharpValueOption<Vallavan.Semantics.NodePath>> pbacc, ImmutableArray<Position> p)
         {
             // Reads localKey through the enclosing closure object rather than a copy, so every
             // inner call compares against the same key.
-            bzg obj = ize;
+            LocalProcedurePropertyFolder obj = parent;
             Vallavan.Semantics.NodePath nodePath = ctx;
             // Priority order is the declaration's own identifier, then annotations, then
             // parameters, then the body. A match on the identifier hides any match further down,

@@ -10,15 +10,6 @@ using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 public static partial class Typex_NodePath
 {
     /// <summary>
-    /// Returns the first argument whenever it holds a value, so a path found earlier is never
-    /// replaced by a later one; two empty inputs give an empty result.
-    /// </summary>
-    private static FSharpValueOption<NodePath> FirstFound(FSharpValueOption<NodePath> found, FSharpValueOption<NodePath> fallback)
-    {
-        return found.IsSome ? found : fallback;
-    }
-
-    /// <summary>
     /// Order is the group's own name first, then the nested field lists, then properties; the first
     /// non-empty result wins, so a hit on the name hides any hit in its children.
     /// </summary>
@@ -26,37 +17,37 @@ public static partial class Typex_NodePath
     {
         // The name is read from the identifier fold's source, not its result, so only the group's
         // own identifier is matched against the position here.
-        var found = FirstFound(PathAtIdentifier(localKey, aidacc.Source, ctx), fieldsacc.Result);
+        var found = FirstFound(ipj(localKey, aidacc.Source, ctx), fieldsacc.Result);
         return FirstFound(found, pacc.Result);
     }
 
     internal static FSharpValueOption<NodePath> nd_query_id(int localKey, NodePath ctx, Identifier id, ObjectReference tref, Folded<QueryElement, FSharpValueOption<NodePath>> qeacc, Folded<Property, FSharpValueOption<NodePath>> pracc)
     {
-        var found = FirstFound(PathAtIdentifier(localKey, id, ctx), qeacc.Result);
+        var found = FirstFound(ipj(localKey, id, ctx), qeacc.Result);
         return FirstFound(found, pracc.Result);
     }
 
     internal static FSharpValueOption<NodePath> nd_denominator(int localKey, NodePath ctx, Identifier id, Folded<FSharpOption<Identifier>, FSharpValueOption<NodePath>> fieldacc, Folded<Property, FSharpValueOption<NodePath>> pracc)
     {
-        var found = FirstFound(PathAtIdentifier(localKey, id, ctx), fieldacc.Result);
+        var found = FirstFound(ipj(localKey, id, ctx), fieldacc.Result);
         return FirstFound(found, pracc.Result);
     }
 
     internal static FSharpValueOption<NodePath> nd_require_field(int localKey, NodePath ctx, Identifier id, Folded<Identifier, FSharpValueOption<NodePath>> fieldacc, Folded<Property, FSharpValueOption<NodePath>> pracc)
     {
-        var found = FirstFound(PathAtIdentifier(localKey, id, ctx), fieldacc.Result);
+        var found = FirstFound(ipj(localKey, id, ctx), fieldacc.Result);
         return FirstFound(found, pracc.Result);
     }
 
     internal static FSharpValueOption<NodePath> nd_xmlport_element_table(int localKey, NodePath ctx, Identifier name, ObjectReference table, Folded<XmlPortNode, FSharpValueOption<NodePath>> nacc, Folded<Property, FSharpValueOption<NodePath>> pacc)
     {
-        var found = FirstFound(PathAtIdentifier(localKey, name, ctx), nacc.Result);
+        var found = FirstFound(ipj(localKey, name, ctx), nacc.Result);
         return FirstFound(found, pacc.Result);
     }
 
     internal static FSharpValueOption<NodePath> nd_xmlport_element_variable(int localKey, NodePath ctx, Identifier name, Folded<XmlPortNode, FSharpValueOption<NodePath>> nacc, Folded<Property, FSharpValueOption<NodePath>> pacc)
     {
-        var found = FirstFound(PathAtIdentifier(localKey, name, ctx), nacc.Result);
+        var found = FirstFound(ipj(localKey, name, ctx), nacc.Result);
         return FirstFound(found, pacc.Result);
     }
 
@@ -66,7 +57,7 @@ public static partial class Typex_NodePath
     /// </summary>
     internal static FSharpValueOption<NodePath> nd_xmlport_field(int localKey, NodePath ctx, Identifier name, Folded<Expression, FSharpValueOption<NodePath>> eacc, Folded<XmlPortNode, FSharpValueOption<NodePath>> nacc, Folded<Property, FSharpValueOption<NodePath>> pacc, Position epos)
     {
-        var found = FirstFound(PathAtIdentifier(localKey, name, ctx), eacc.Result);
+        var found = FirstFound(ipj(localKey, name, ctx), eacc.Result);
         found = FirstFound(found, nacc.Result);
         return FirstFound(found, pacc.Result);
     }
@@ -77,12 +68,12 @@ public static partial class Typex_NodePath
     /// </summary>
     internal static FSharpValueOption<NodePath> nd_global_access_var(int localKey, NodePath ctx, Identifier name, Folded<Property, FSharpValueOption<NodePath>> pacc)
     {
-        return FirstFound(PathAtIdentifier(localKey, name, ctx), pacc.Result);
+        return FirstFound(ipj(localKey, name, ctx), pacc.Result);
     }
 
     internal static FSharpValueOption<NodePath> nd_rename(int localKey, NodePath ctx, Identifier name, Folded<Expression, FSharpValueOption<NodePath>> eacc, Folded<Property, FSharpValueOption<NodePath>> pacc, Position epos)
     {
-        var found = FirstFound(PathAtIdentifier(localKey, name, ctx), eacc.Result);
+        var found = FirstFound(ipj(localKey, name, ctx), eacc.Result);
         return FirstFound(found, pacc.Result);
     }
 
@@ -92,6 +83,6 @@ public static partial class Typex_NodePath
     /// </summary>
     internal static FSharpValueOption<NodePath> nd_integer_with_positions(int localKey, NodePath ctx, int value, Identifier name, Folded<Property, FSharpValueOption<NodePath>> pacc, ImmutableArray<Position> p)
     {
-        return FirstFound(PathAtIdentifier(localKey, name, ctx), pacc.Result);
+        return FirstFound(ipj(localKey, name, ctx), pacc.Result);
     }
 }

@@ -394,6 +394,15 @@ namespace Vallavan.Prism
             internal TypeReferenceFolder()
             {
             }
+
+            /// <summary>
+            /// A type reference holds nothing of its own to match; the path comes from its folded
+            /// name.
+            /// </summary>
+            public override FSharpValueOption<NodePath> Invoke(NodePath ctx, TypeDefinition td, Folded<QualifiedName, FSharpValueOption<NodePath>> qnacc, ImmutableArray<Position> p)
+            {
+                return qnacc.Result;
+            }
         }
     }
 }

@@ -318,5 +318,13 @@ public static partial class Typex_NodePath
   {
     [System.Diagnostics.DebuggerNonUserCodeAttribute()]
     internal BinaryFilterExpressionFolder() { }
+    /// <summary>
+    /// As for a binary expression: the left operand wins when both sides hold a path.
+    /// </summary>
+    public override FSharpValueOption<NodePath> Invoke(NodePath _ctx, Folder.Folded<FilterExpression, FSharpValueOption<NodePath>> fe1acc, string _op, Folder.Folded<FilterExpression, FSharpValueOption<NodePath>> fe2acc)
+    {
+      FSharpValueOption<NodePath> leftResult = fe1acc.Result;
+      return !leftResult.IsSome ? fe2acc.Result : leftResult;
+    }
   }
 }

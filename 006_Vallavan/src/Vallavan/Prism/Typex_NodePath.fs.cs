@@ -4,6 +4,13 @@ namespace Vallavan.Prism
   {
     internal sealed partial class bpi : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Syntax.Property, global::Vallavan.Syntax.Identifier, string, global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.LabelAttributes>, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>>
     {
+      public global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial;
+
+      internal bpi(global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial)
+      {
+        this.initial = initial;
+      }
+
       /// <summary>
       /// This takes the five visit arguments at once and defers the position list to the returned
       /// closure. The starting result comes from bpi's initial field.

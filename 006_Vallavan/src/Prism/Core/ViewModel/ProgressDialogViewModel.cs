@@ -52,6 +52,15 @@ namespace Prism.Core.ViewModel
             {
                 this.viewModel = viewModel;
             }
+
+            /// <summary>
+            /// The dialog's copy command: its error lines go to the clipboard, one a line.
+            /// </summary>
+            public override Unit Invoke(object parameter)
+            {
+                global::Vallavan.Prism.Commands.Clipboard.copy(string.Join(Environment.NewLine, viewModel.Errors));
+                return null;
+            }
         }
     }
 }

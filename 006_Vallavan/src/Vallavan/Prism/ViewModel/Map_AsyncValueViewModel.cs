@@ -38,4 +38,24 @@ public static partial class Map_AsyncValueViewModel
         return new AsyncValueViewModel(
             new Func<System.Threading.Tasks.Task<object?>>(() => fcy(cancellationToken, untypedComputation, null)));
     }
+
+    /// <summary>
+    /// Starts the boxed computation as a task under the given token (none: the default token).
+    /// </summary>
+    internal static System.Threading.Tasks.Task<object?> fcy(
+        FSharpOption<CancellationToken>? cancellationToken,
+        FSharpRef<FSharpAsync<object>> computation,
+        FSharpOption<System.Threading.Tasks.TaskCreationOptions>? taskCreationOptions)
+    {
+        return FSharpAsync.StartAsTask<object?>(computation.contents, taskCreationOptions, cancellationToken);
+    }
+
+    /// <summary>
+    /// The view model of a computation whose result is shown when it completes (fcx under the name
+    /// its callers use).
+    /// </summary>
+    public static AsyncValueViewModel VoidReturnToUnitValueViewModel<T>(
+        FSharpAsync<T> computation,
+        FSharpOption<CancellationToken>? cancellationToken = null)
+        => fcx(computation, cancellationToken);
 }
