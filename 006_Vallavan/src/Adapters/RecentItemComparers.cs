@@ -18,7 +18,7 @@ namespace Adapters {
       }
 
       public override DateTime Invoke(RecentItem item) {
-        return item.Date;
+        return item.Time;
       }
     }
 
@@ -35,7 +35,7 @@ namespace Adapters {
       /// and sorts first.
       /// </summary>
       public override int Invoke(RecentItem a, RecentItem b) {
-        return DateTime.Compare(b.Date, a.Date);
+        return DateTime.Compare(b.Time, a.Time);
       }
     }
 

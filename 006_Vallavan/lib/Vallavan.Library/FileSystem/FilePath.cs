@@ -52,7 +52,9 @@ public sealed class FilePath : IEquatable<FilePath>, IComparable<FilePath>, ICom
     /// <summary>The last segment: the file or folder name.</summary>
     public string Name => Path.GetFileName(Path.TrimEndingDirectorySeparator(this.path));
 
-    public bool HasName => this.Name.Length > 0;
+    /// <summary>Whether the two paths name the same location, compared as the comparison says.</summary>
+    public bool HasName(FilePath other, PathComparison comparison) =>
+        other is not null && string.Equals(Path.TrimEndingDirectorySeparator(this.path), Path.TrimEndingDirectorySeparator(other.path), comparison.StringComparison);
 
     /// <summary>The last segment as a path of its own (a relative one).</summary>
     public FilePath LastNameAsPath => new FilePath(this.Name);
@@ -116,6 +118,9 @@ public sealed class FilePath : IEquatable<FilePath>, IComparable<FilePath>, ICom
 
     public override int GetHashCode() =>
         (OperatingSystem.IsWindows() ? StringComparer.OrdinalIgnoreCase : StringComparer.Ordinal).GetHashCode(Path.TrimEndingDirectorySeparator(this.path));
+
+    /// <summary>The hash for structural comparers; the same as GetHashCode().</summary>
+    public int GetHashCode(System.Collections.IEqualityComparer comp) => this.GetHashCode();
 
     public int CompareTo(FilePath other) => other is null ? 1 : string.Compare(this.path, other.path, Comparison);
 

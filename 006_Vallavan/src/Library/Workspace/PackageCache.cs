@@ -70,7 +70,7 @@ namespace Vallavan.Workspace
         {
             async Task<Unit> run(CancellationToken cancellationToken)
             {
-                FilePath relative = folder.HasName ? folder.Combine(fileName) : FilePath.New(fileName);
+                FilePath relative = folder.Name.Length > 0 ? folder.Combine(fileName) : FilePath.New(fileName);
                 FSharpOption<FileName> physical = fileProvider.TryGetPhysicalFileName(FileName.NewFile(relative));
                 if (physical == null)
                     throw new InvalidOperationException("The symbol file " + relative + " is not on disk.");

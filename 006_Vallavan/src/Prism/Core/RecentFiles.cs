@@ -24,7 +24,7 @@ namespace Prism.Core
             /// </summary>
             public override DateTime Invoke(RecentItem item)
             {
-                return item.htd;
+                return item.Time;
             }
         }
 
@@ -41,7 +41,7 @@ namespace Prism.Core
             {
                 // Arguments are reversed so later timestamps sort first; equal timestamps compare
                 // as zero, leaving their order to the sort that uses this.
-                return DateTime.Compare(b.htd, a.htd);
+                return DateTime.Compare(b.Time, a.Time);
             }
         }
     }

@@ -52,6 +52,7 @@ namespace Prism.Core.Closures
     internal sealed class NavigateCanExecute<T> : FSharpFunc<T, bool>
     {
       public UsageDataViewModel @this;
+      internal NavigateCanExecute(UsageDataViewModel @this) { this.@this = @this; }
       public override bool Invoke(T parameter)
       {
         // Navigation is offered only when a link exists; NavigateBody reads Link.Value without a
@@ -63,6 +64,7 @@ namespace Prism.Core.Closures
     internal sealed class NavigateExecute<T> : FSharpFunc<T, FSharpAsync<Unit>>
     {
       public UsageDataViewModel @this;
+      internal NavigateExecute(UsageDataViewModel @this) { this.@this = @this; }
       public override FSharpAsync<Unit> Invoke(T parameter)
       {
         // Delay defers the body, so Link is read and navigation started only when the async runs,
@@ -75,6 +77,7 @@ namespace Prism.Core.Closures
     internal sealed partial class NavigateBody : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
       public UsageDataViewModel @this;
+      internal NavigateBody(UsageDataViewModel @this) { this.@this = @this; }
       public override FSharpAsync<Unit> Invoke(Unit unit)
       {
         LinkNavigationOptions options = new LinkNavigationOptions(this.@this.Link.Value, null, null);
@@ -86,6 +89,7 @@ namespace Prism.Core.Closures
     internal sealed class AfterNavigate : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
       public UsageDataViewModel @this;
+      internal AfterNavigate(UsageDataViewModel @this) { this.@this = @this; }
       public override FSharpAsync<Unit> Invoke(Unit unit)
       {
         // The usages page is selected only after GoToAsync completes; if navigation throws, this
@@ -100,6 +104,7 @@ namespace Prism.Core.Closures
       public UsageDataViewModel @this;
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public FSharpAsync<Unit> computation;
+      internal NavigateBind(UsageDataViewModel @this, FSharpAsync<Unit> computation) { this.@this = @this; this.computation = computation; }
       public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
       {
         return AsyncPrimitives.Bind<Unit, Unit>(ctxt, this.computation, (FSharpFunc<Unit, FSharpAsync<Unit>>)new AfterNavigate(this.@this));
@@ -109,6 +114,7 @@ namespace Prism.Core.Closures
     internal sealed class FindUsagesCanExecute<T> : FSharpFunc<T, bool>
     {
       public UsageDataViewModel @this;
+      internal FindUsagesCanExecute(UsageDataViewModel @this) { this.@this = @this; }
       public override bool Invoke(T parameter)
       {
         FSharpOption<DeclarationReference> fSharpOption = this.@this.DeclarationReference;
@@ -131,6 +137,7 @@ namespace Prism.Core.Closures
     internal sealed class FindUsagesExecute<T> : FSharpFunc<T, Unit>
     {
       public UsageDataViewModel @this;
+      internal FindUsagesExecute(UsageDataViewModel @this) { this.@this = @this; }
       public override Unit Invoke(T parameter)
       {
         DeclarationReferenceSearchOptions options;

@@ -13,6 +13,7 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Data;
+using Vallavan.Prism.ViewModel;
 
 namespace Vallavan.Prism.ObjectIndexClosures;
 
