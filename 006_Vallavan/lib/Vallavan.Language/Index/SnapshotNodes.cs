@@ -77,12 +77,19 @@ namespace Vallavan.Index.Snapshot
         protected AbstractPageActionIndexNode(FSharpOption<T> context, Identifier identifier, ImmutableArray<Position> positions) : base(context, identifier, positions) { }
     }
 
-    public sealed class FieldIndexNode<T> : AbstractDeclarationIndexNode<T>
+    /// <summary>A declaration node whose name is declared with a type (a table field).</summary>
+    public interface ISnapshotNodeWithTypedIdentifier<T>
+    {
+        TypedIdentifier TypedIdentifier { get; }
+    }
+
+    public sealed class FieldIndexNode<T> : AbstractDeclarationIndexNode<T>, ISnapshotNodeWithTypedIdentifier<T>
     {
         public FieldIndexNode(FSharpOption<T> context, Field.FieldDefinition node, ImmutableArray<Position> positions) : base(context, node.Item1.Item3, positions) { Node = node; }
         public Field.FieldDefinition Node { get; }
         public int Index => Node.Item1.Item1;
         public TypeDefinition TypeDefinition => Node.Item1.Item4;
+        public TypedIdentifier TypedIdentifier => new TypedIdentifier(Identifier, TypeDefinition);
     }
 
     public sealed class FieldModificationIndexNode<T> : AbstractDeclarationIndexNode<T>

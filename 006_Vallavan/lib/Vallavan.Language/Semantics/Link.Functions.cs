@@ -33,6 +33,10 @@ namespace Vallavan.Semantics
             _ => null,
         };
 
+        /// <summary>The symbol of the object an absolute link names, when the index holds it.</summary>
+        public FSharpValueOption<int> TryObjectSymbol(WorkspaceSymbolIndex symbols) =>
+            ObjectReference is { } qoref ? symbols.TryContextFreeObjectSymbol(qoref) : FSharpValueOption<int>.ValueNone;
+
         public LinkView LinkView => this is ExternalReferenceLink e ? e.Item.View : LinkView.Current;
         public bool ParticipatesInHistory => !IsVoidLink && !Localize.IsCodeLineLink;
 

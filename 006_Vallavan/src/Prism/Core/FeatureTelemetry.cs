@@ -3,6 +3,7 @@ namespace Prism.Core
     using System;
     using System.Diagnostics;
     using Microsoft.FSharp.Core;
+    using Vallavan.Prism.Mvvm.ViewModels.Windows;
 
     internal static class FeatureTelemetry
     {

@@ -54,7 +54,7 @@ namespace Vallavan.Prism
       // The result is the owning object's simple name or id, then " › ", then the reference's own
       // name.
       return string.Concat(
-        WorkspaceSymbolIndexExtensions.ObjectFullName(symbols, reference.ObjectRef, ObjectReferenceFormat.SimpleNameOrId),
+        Typex_WorkspaceSymbolIndex.FormatObjectReference(symbols, reference.ObjectRef, ObjectReferenceFormat.SimpleNameOrId),
         " › ",
         reference.Localize.DisplayName(symbols));
     }

@@ -116,7 +116,7 @@ namespace Vallavan.Prism
         public bool HasContextMenu => this._hasContextMenu;
 
         public override string ToString() =>
-            PrintfModule.PrintFormatToString(
+            ExtraTopLevelOperators.PrintFormatToString(
                 new PrintfFormat<FSharpFunc<ElementDescription, string>,
                                  Unit,
                                  string,

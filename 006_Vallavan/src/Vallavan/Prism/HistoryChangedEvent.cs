@@ -1,6 +1,7 @@
 namespace Vallavan.Prism;
 
 using Index;
+using Vallavan.Index.Symbol;
 using Microsoft.FSharp.Core;
 using Syntax;
 using System.Runtime.CompilerServices;

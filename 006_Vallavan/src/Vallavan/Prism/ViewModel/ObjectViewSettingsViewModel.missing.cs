@@ -6,6 +6,9 @@ using Vallavan.Syntax;
 
 public sealed partial class ObjectViewSettingsViewModel
 {
+	/// <summary>The static-initialisation flag h.ae.OutlineViewSettings sets once the type's statics are set up.</summary>
+	internal static int jjs;
+
 	/// <summary>
 	/// The label names the instance (a clone's label ends in "_clone"); useSettings makes the four
 	/// node-detail options read and write the shared settings. Every instance gets the next id.
