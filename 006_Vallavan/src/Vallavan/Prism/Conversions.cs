@@ -33,6 +33,13 @@ namespace Vallavan.Prism
       return FSharpOption<ISpecializedCodeGraphService>.None;
     }
 
+    /// <summary>
+    /// The graph service a report that needs the full (specialized) graph runs on: the same as
+    /// SpecializedGraphService.
+    /// </summary>
+    public static FSharpOption<ISpecializedCodeGraphService> FullGraphService(this IWorkspaceService workspace) =>
+      SpecializedGraphService(workspace);
+
     public static FSharpOption<LanguageToLanguage> LanguageToLanguage(this IWorkspaceService workspace)
     {
       FSharpValueOption<LanguageTag> targetLanguage = workspace.TranslationTargetLanguage;

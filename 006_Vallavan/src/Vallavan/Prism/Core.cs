@@ -469,6 +469,37 @@ namespace Vallavan.Prism
             // closing, not this store's own open order.
             this.closed.Add(new ClosedStore(name, this.timeProvider.GetUtcNow(), ListModule.Map(FSharpFunc<object, Tuple<string, WeakReference>>.FromConverter(part => new Tuple<string, WeakReference>(part.AsString(), new WeakReference(part, false))), FSharpList<object>.Cons(store, parts)), this.opened, false));
         }
+
+        /// <summary>
+        /// The overdue closed stores (a store opened after they closed has closed since) that still
+        /// have parts in memory: each with how long it has been closed and the names of those parts.
+        /// Run after a full collection, so a part still alive is held by a live reference.
+        /// </summary>
+        public FSharpList<ClosedStoreSurvivor> Survivors()
+        {
+            var now = this.timeProvider.GetUtcNow();
+            var survivors = new List<ClosedStoreSurvivor>();
+            foreach (ClosedStore closedStore in this.closed)
+            {
+                if (!closedStore.Overdue)
+                {
+                    continue;
+                }
+                var alive = new List<string>();
+                foreach (var part in closedStore.Objects)
+                {
+                    if (part.Item2.IsAlive)
+                    {
+                        alive.Add(part.Item1);
+                    }
+                }
+                if (alive.Count > 0)
+                {
+                    survivors.Add(new ClosedStoreSurvivor(closedStore.Store, now - closedStore.ClosedAt, ListModule.OfSeq(alive)));
+                }
+            }
+            return ListModule.OfSeq(survivors);
+        }
     }
 
     /// <summary>

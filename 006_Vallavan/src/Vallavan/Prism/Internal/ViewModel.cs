@@ -207,7 +207,7 @@ internal static partial class ViewModel
     [Serializable]
     internal sealed class RaiseAllChangedHandler : FSharpFunc<object, Unit>
     {
-        public Vallavan.Prism.ViewModel.ViewModel @this;
+        public Vallavan.Prism.Mvvm.ViewModels.ViewModel @this;
 
         /// <summary>
         /// The argument is ignored: whatever fires this refreshes every public instance property at

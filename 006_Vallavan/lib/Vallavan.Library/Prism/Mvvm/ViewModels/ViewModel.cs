@@ -37,6 +37,13 @@ public abstract class ViewModel : INotifyPropertyChanged
             this.OnPropertyChanged(name);
     }
 
+    /// <summary>Raises PropertyChanged for every public instance property, so a view reads them all again.</summary>
+    public void RaiseAllPublicInstancePropertiesChanged()
+    {
+        foreach (var property in this.GetType().GetProperties(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance))
+            this.OnPropertyChanged(property.Name);
+    }
+
     /// <summary>
     /// Stores value in field and raises propertyName when it differs from what the field held.
     /// Returns whether it changed.
