@@ -101,6 +101,13 @@ namespace Vallavan.Prism
             this.alive = alive;
         }
 
+        /// <summary>The store, how long it has been closed and its parts still alive, under the names the app's check reads.</summary>
+        public string Path => store;
+
+        public TimeSpan Time => closedFor;
+
+        public FSharpList<string> Objects => alive;
+
         public override string ToString()
         {
             return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<ClosedStoreSurvivor, string>>(new PrintfFormat<FSharpFunc<ClosedStoreSurvivor, string>, Unit, string, string, ClosedStoreSurvivor>("%+A")).Invoke(this);
