@@ -79,14 +79,14 @@ namespace af.ae {
             // from that next level's descriptor.
             if (levelDescriptors.TailOrNull != null) {
                 ObjectIndexLevelDescriptor nextLevelDescriptor = levelDescriptors.HeadOrDefault;
-                node.ChildrenViewSetup = new Action<ListCollectionView>(new h.ae.ObjectIndex.eqt(@this, nextLevelDescriptor).Invoke);
+                node.ChildrenViewSetup = new Action<ListCollectionView>(new Vallavan.Prism.ObjectIndexClosures.ObjectIndex.SetupViewSorting(@this, nextLevelDescriptor).Invoke);
             }
             return new Tuple<ObservableTreeNode, FSharpList<ObjectIndexLevelDescriptor>>(node, levelDescriptors);
         }
 
         internal static FSharpFunc<IReadOnlyList<int>, Microsoft.FSharp.Core.Unit> CreateNodeAdder(ObjectIndexViewModel @this, FSharpOption<int> selectedObjectIndexNodeSymbol, List<ObservableTreeNode> newTree, Dictionary<int, ObservableTreeNode> newObjects, FSharpOption<ObservableTreeNode> parentNode, FSharpList<ObjectIndexLevelDescriptor> remainingLevelDescriptors, object data)
         {
-            return new h.ae.ObjectIndex.equ(@this, selectedObjectIndexNodeSymbol, newTree, newObjects, parentNode, remainingLevelDescriptors, data);
+            return new Vallavan.Prism.ObjectIndexClosures.ObjectIndex.AddGroupNode(@this, selectedObjectIndexNodeSymbol, newTree, newObjects, parentNode, remainingLevelDescriptors, data);
         }
     }
 }

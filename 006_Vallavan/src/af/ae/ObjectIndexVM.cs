@@ -12,20 +12,20 @@ namespace af.ae {
     static partial class ObjectIndex {
         /// <summary>
         /// Recursively builds a group node. The node comes from createGroup applied to the group
-        /// view model and the group's members, and each nested group in jjj becomes a child node.
+        /// view model and the group's members, and each nested group in children becomes a child node.
         /// </summary>
         internal static ObservableTreeNode CreateGroupNode(ObjectIndexViewModel @this, ObjectIndexLevelDescriptor levelDescriptor, FSharpFunc<object, FSharpFunc<IReadOnlyList<int>, Tuple<ObservableTreeNode, FSharpList<ObjectIndexLevelDescriptor>>>> createGroup, PathGroup<int> group)
         {
-            ObjectIndexPathGroupViewModel groupVM = ObjectIndexPathGroupViewModel.Group(levelDescriptor.Level, group.jjg, group.jjh, @this.filterToGroup(levelDescriptor.Level, group.jjh));
+            ObjectIndexPathGroupViewModel groupVM = ObjectIndexPathGroupViewModel.Group(levelDescriptor.Level, group.name, group.fullName, @this.filterToGroup(levelDescriptor.Level, group.fullName));
             // A search command is attached only at the Method level.
             if (levelDescriptor.Level == ObjectIndexLevel.Method) {
-                groupVM.SearchCommand = Vallavan.Prism.Command.Sync<object>(new h.ae.ObjectIndex.eqv(@this, group), null);
+                groupVM.SearchCommand = Vallavan.Prism.Command.Sync<object>(new Vallavan.Prism.ObjectIndexClosures.ObjectIndex.SearchNamespace(@this, group), null);
             }
 
-            Tuple<ObservableTreeNode, FSharpList<ObjectIndexLevelDescriptor>> created = FSharpFunc<ObjectIndexPathGroupViewModel, IReadOnlyList<int>>.InvokeFast<Tuple<ObservableTreeNode, FSharpList<ObjectIndexLevelDescriptor>>>(new h.ae.ObjectIndex.eqx(createGroup), groupVM, group.jji);
+            Tuple<ObservableTreeNode, FSharpList<ObjectIndexLevelDescriptor>> created = FSharpFunc<ObjectIndexPathGroupViewModel, IReadOnlyList<int>>.InvokeFast<Tuple<ObservableTreeNode, FSharpList<ObjectIndexLevelDescriptor>>>(new Vallavan.Prism.ObjectIndexClosures.ObjectIndex.CreateGroupNodeFromPathGroup(createGroup), groupVM, group.members);
             ObservableTreeNode childRoot = created.Item1;
             FSharpList<ObjectIndexLevelDescriptor> levelDescriptors = created.Item2;
-            FSharpList<PathGroup<int>> restGroups = group.jjj;
+            FSharpList<PathGroup<int>> restGroups = group.children;
             while (!restGroups.IsEmpty) {
                 PathGroup<int> childGroup = restGroups.HeadOrDefault;
                 childRoot.AddChild(CreateGroupNode(@this, levelDescriptor, createGroup, childGroup));
@@ -35,10 +35,10 @@ namespace af.ae {
             // A child view setup with sort descriptions is installed only when levels remain and
             // the group has nested groups. Otherwise the children keep their default order.
             if (!levelDescriptors.IsEmpty) {
-                if (!group.jjj.IsEmpty) {
+                if (!group.children.IsEmpty) {
                     ObjectIndexLevelDescriptor nextLevelDescriptor = levelDescriptors.HeadOrDefault;
-                    SortDescription[] sortDescriptions = SeqModule.ToArray<SortDescription>(nextLevelDescriptor.Sort.ToSortDescriptions(nextLevelDescriptor.Level, new Func<ObjectIndexProperty, string>(new h.ae.ObjectIndex.eqy(@this).Invoke)));
-                    childRoot.ChildrenViewSetup = new Action<ListCollectionView>(new h.ae.ObjectIndex.eqz(levelDescriptor, sortDescriptions).Invoke);
+                    SortDescription[] sortDescriptions = SeqModule.ToArray<SortDescription>(nextLevelDescriptor.Sort.ToSortDescriptions(nextLevelDescriptor.Level, FuncConvert.FromFunc(new Func<ObjectIndexProperty, string>(new Vallavan.Prism.ObjectIndexClosures.ObjectIndex.ResolveDataPropertyClosure3(@this).Invoke))));
+                    childRoot.ChildrenViewSetup = new Action<ListCollectionView>(new Vallavan.Prism.ObjectIndexClosures.ObjectIndex.ApplyChildrenComparer(levelDescriptor, sortDescriptions).Invoke);
                 }
             }
 
@@ -46,8 +46,8 @@ namespace af.ae {
         }
 
         /// <summary>
-        /// Splits symbols into the groups of one level. jjk goes under groupVM, jjl goes under
-        /// childrenVM, and each jjm group becomes a group node.
+        /// Splits symbols into the groups of one level. unplaced goes under groupVM, atRoot goes under
+        /// childrenVM, and each of groups becomes a group node.
         /// </summary>
         internal static FSharpList<ObjectIndexLevelDescriptor> BuildLevel(ObjectIndexViewModel @this, FSharpOption<int> selectedObjectIndexNodeSymbol, List<ObservableTreeNode> newTree, Dictionary<int, ObservableTreeNode> newObjects, IReadOnlyList<int> symbols, FSharpOption<ObservableTreeNode> parentNode, FSharpList<ObjectIndexLevelDescriptor> levelDescriptors, FSharpList<ObjectIndexLevelDescriptor> remainingLevelDescriptors, ObjectIndexLevelDescriptor levelDescriptor, FSharpFunc<object, FSharpFunc<IReadOnlyList<int>, Tuple<ObservableTreeNode, FSharpList<ObjectIndexLevelDescriptor>>>> createGroup, Microsoft.FSharp.Core.Unit unitVar0)
         {
@@ -55,24 +55,24 @@ namespace af.ae {
             ObjectIndexPathGroupViewModel groupVM = grouped.Item2;
             PathGroups<int> xs = grouped.Item1;
             ObjectIndexPathGroupViewModel childrenVM = grouped.Item3;
-            // When there are no path groups and jjk or jjl is empty, this level adds no grouping,
+            // When there are no path groups and unplaced or atRoot is empty, this level adds no grouping,
             // and the symbols go straight to the remaining levels.
-            if (xs.jjm.IsEmpty) {
-                if (0 == xs.jjk.Count || 0 == xs.jjl.Count) {
+            if (xs.groups.IsEmpty) {
+                if (0 == xs.unplaced.Count || 0 == xs.atRoot.Count) {
                     return lvm(@this, selectedObjectIndexNodeSymbol, newTree, newObjects, remainingLevelDescriptors, parentNode, symbols);
                 }
             }
 
             // Each bucket is built only if it is non-empty, so no empty group nodes are created.
-            if (0 < xs.jjk.Count) {
-                FSharpFunc<ObjectIndexPathGroupViewModel, IReadOnlyList<int>>.InvokeFast<Microsoft.FSharp.Core.Unit>(new h.ae.ObjectIndex.erb(@this, selectedObjectIndexNodeSymbol, newTree, newObjects, parentNode, remainingLevelDescriptors), groupVM, xs.jjk);
+            if (0 < xs.unplaced.Count) {
+                FSharpFunc<ObjectIndexPathGroupViewModel, IReadOnlyList<int>>.InvokeFast<Microsoft.FSharp.Core.Unit>(new Vallavan.Prism.ObjectIndexClosures.ObjectIndex.AddPathGroup1(@this, selectedObjectIndexNodeSymbol, newTree, newObjects, parentNode, remainingLevelDescriptors), groupVM, xs.unplaced);
             }
 
-            if (0 < xs.jjl.Count) {
-                FSharpFunc<ObjectIndexPathGroupViewModel, IReadOnlyList<int>>.InvokeFast<Microsoft.FSharp.Core.Unit>(new h.ae.ObjectIndex.erd(@this, selectedObjectIndexNodeSymbol, newTree, newObjects, parentNode, remainingLevelDescriptors), childrenVM, xs.jjl);
+            if (0 < xs.atRoot.Count) {
+                FSharpFunc<ObjectIndexPathGroupViewModel, IReadOnlyList<int>>.InvokeFast<Microsoft.FSharp.Core.Unit>(new Vallavan.Prism.ObjectIndexClosures.ObjectIndex.AddPathGroup2(@this, selectedObjectIndexNodeSymbol, newTree, newObjects, parentNode, remainingLevelDescriptors), childrenVM, xs.atRoot);
             }
 
-            FSharpList<PathGroup<int>> restGroups = xs.jjm;
+            FSharpList<PathGroup<int>> restGroups = xs.groups;
             while (!restGroups.IsEmpty) {
                 PathGroup<int> group = restGroups.HeadOrDefault;
                 AddToTreeOrParent(newTree, parentNode, CreateGroupNode(@this, levelDescriptor, createGroup, group));

@@ -536,7 +536,7 @@ internal static partial class ObjectIndex
 
         public override Tuple<ObservableTreeNode, FSharpList<ObjectIndexLevelDescriptor>> Invoke(object data, IReadOnlyList<int> members)
         {
-            return af.ae.ObjectIndex.lvi(this.@this, selectedObjectIndexNodeSymbol, newTree, newObjects, remainingLevelDescriptors, data, members);
+            return af.ae.ObjectIndex.CreateNode(this.@this, selectedObjectIndexNodeSymbol, newTree, newObjects, remainingLevelDescriptors, data, members);
         }
     }
 
@@ -544,6 +544,12 @@ internal static partial class ObjectIndex
     {
         public ViewModel.ObjectIndexViewModel @this;
         public ObjectIndexLevelDescriptor childLevelDescriptor;
+
+        internal SetupViewSorting(ViewModel.ObjectIndexViewModel @this, ObjectIndexLevelDescriptor childLevelDescriptor)
+        {
+            this.@this = @this;
+            this.childLevelDescriptor = childLevelDescriptor;
+        }
 
         internal void Invoke(ListCollectionView view)
         {
@@ -564,11 +570,22 @@ internal static partial class ObjectIndex
         public FSharpList<ObjectIndexLevelDescriptor> remainingLevelDescriptors;
         public object data;
 
+        internal AddGroupNode(ViewModel.ObjectIndexViewModel @this, FSharpOption<int> selectedObjectIndexNodeSymbol, List<ObservableTreeNode> newTree, Dictionary<int, ObservableTreeNode> newObjects, FSharpOption<ObservableTreeNode> parentNode, FSharpList<ObjectIndexLevelDescriptor> remainingLevelDescriptors, object data)
+        {
+            this.@this = @this;
+            this.selectedObjectIndexNodeSymbol = selectedObjectIndexNodeSymbol;
+            this.newTree = newTree;
+            this.newObjects = newObjects;
+            this.parentNode = parentNode;
+            this.remainingLevelDescriptors = remainingLevelDescriptors;
+            this.data = data;
+        }
+
         public override Unit Invoke(IReadOnlyList<int> members)
         {
-            // Only the node from lvi reaches lvh; the descriptor list lvi returns is dropped here.
+            // Only the node from CreateNode reaches AddToTreeOrParent; the descriptor list CreateNode returns is dropped here.
             // CreateGroupNode, by contrast, hands both back to its caller.
-            af.ae.ObjectIndex.lvh(newTree, parentNode, af.ae.ObjectIndex.lvi(this.@this, selectedObjectIndexNodeSymbol, newTree, newObjects, remainingLevelDescriptors, data, members).Item1);
+            af.ae.ObjectIndex.AddToTreeOrParent(newTree, parentNode, af.ae.ObjectIndex.CreateNode(this.@this, selectedObjectIndexNodeSymbol, newTree, newObjects, remainingLevelDescriptors, data, members).Item1);
             return null;
         }
     }
@@ -578,11 +595,17 @@ internal static partial class ObjectIndex
         public ViewModel.ObjectIndexViewModel @this;
         public ViewModel.PathGroup<int> group;
 
+        internal SearchNamespace(ViewModel.ObjectIndexViewModel @this, ViewModel.PathGroup<int> group)
+        {
+            this.@this = @this;
+            this.group = group;
+        }
+
         public override Unit Invoke(object _arg8)
         {
             // The command argument is ignored. The palette opens with a single "ns" token built
-            // from the group's jjh, so it is filtered to that group only.
-            this.@this.workspace.WorkspaceDialogService.SearchPaletteDialog(FSharpList<string>.Cons(Vallavan.Services.WorkspaceQuery.PaletteFilterModule.makeToken("ns", group.jjh), FSharpList<string>.Empty));
+            // from the group's fullName, so it is filtered to that group only.
+            this.@this.workspace.WorkspaceDialogService.SearchPaletteDialog(FSharpList<string>.Cons(Vallavan.Services.WorkspaceQuery.PaletteFilterModule.makeToken("ns", group.fullName), FSharpList<string>.Empty));
             return null;
         }
     }
@@ -625,6 +648,11 @@ internal static partial class ObjectIndex
     internal sealed class ResolveDataPropertyClosure3
     {
         public ViewModel.ObjectIndexViewModel @this;
+
+        internal ResolveDataPropertyClosure3(ViewModel.ObjectIndexViewModel @this)
+        {
+            this.@this = @this;
+        }
 
         internal string Invoke(ObjectIndexProperty arg)
         {
@@ -676,11 +704,21 @@ internal static partial class ObjectIndex
         public FSharpOption<ObservableTreeNode> parentNode;
         public FSharpList<ObjectIndexLevelDescriptor> remainingLevelDescriptors;
 
+        internal AddPathGroup1(ViewModel.ObjectIndexViewModel @this, FSharpOption<int> selectedObjectIndexNodeSymbol, List<ObservableTreeNode> newTree, Dictionary<int, ObservableTreeNode> newObjects, FSharpOption<ObservableTreeNode> parentNode, FSharpList<ObjectIndexLevelDescriptor> remainingLevelDescriptors)
+        {
+            this.@this = @this;
+            this.selectedObjectIndexNodeSymbol = selectedObjectIndexNodeSymbol;
+            this.newTree = newTree;
+            this.newObjects = newObjects;
+            this.parentNode = parentNode;
+            this.remainingLevelDescriptors = remainingLevelDescriptors;
+        }
+
         public override FSharpFunc<IReadOnlyList<int>, Unit> Invoke(ObjectIndexPathGroupViewModel arg00)
         {
-            // The path group is applied now; lvj runs with the captured context, and the returned
+            // The path group is applied now; CreateNodeAdder runs with the captured context, and the returned
             // function receives the members later.
-            FSharpFunc<IReadOnlyList<int>, Unit> clo1 = af.ae.ObjectIndex.lvj(this.@this, selectedObjectIndexNodeSymbol, newTree, newObjects, parentNode, remainingLevelDescriptors, arg00);
+            FSharpFunc<IReadOnlyList<int>, Unit> clo1 = af.ae.ObjectIndex.CreateNodeAdder(this.@this, selectedObjectIndexNodeSymbol, newTree, newObjects, parentNode, remainingLevelDescriptors, arg00);
             return new AddPathGroupMembers1(clo1);
         }
     }
@@ -709,9 +747,19 @@ internal static partial class ObjectIndex
         public FSharpOption<ObservableTreeNode> parentNode;
         public FSharpList<ObjectIndexLevelDescriptor> remainingLevelDescriptors;
 
+        internal AddPathGroup2(ViewModel.ObjectIndexViewModel @this, FSharpOption<int> selectedObjectIndexNodeSymbol, List<ObservableTreeNode> newTree, Dictionary<int, ObservableTreeNode> newObjects, FSharpOption<ObservableTreeNode> parentNode, FSharpList<ObjectIndexLevelDescriptor> remainingLevelDescriptors)
+        {
+            this.@this = @this;
+            this.selectedObjectIndexNodeSymbol = selectedObjectIndexNodeSymbol;
+            this.newTree = newTree;
+            this.newObjects = newObjects;
+            this.parentNode = parentNode;
+            this.remainingLevelDescriptors = remainingLevelDescriptors;
+        }
+
         public override FSharpFunc<IReadOnlyList<int>, Unit> Invoke(ObjectIndexPathGroupViewModel arg00)
         {
-            FSharpFunc<IReadOnlyList<int>, Unit> clo1 = af.ae.ObjectIndex.lvj(this.@this, selectedObjectIndexNodeSymbol, newTree, newObjects, parentNode, remainingLevelDescriptors, arg00);
+            FSharpFunc<IReadOnlyList<int>, Unit> clo1 = af.ae.ObjectIndex.CreateNodeAdder(this.@this, selectedObjectIndexNodeSymbol, newTree, newObjects, parentNode, remainingLevelDescriptors, arg00);
             return new AddPathGroupMembers2(clo1);
         }
     }
@@ -759,7 +807,7 @@ internal static partial class ObjectIndex
 
         public override FSharpFunc<List<int>, Unit> Invoke(Mvvm.ViewModels.Al.Module.ModuleViewModel arg00)
         {
-            FSharpFunc<IReadOnlyList<int>, Unit> clo1 = af.ae.ObjectIndex.lvj(this.@this, selectedObjectIndexNodeSymbol, newTree, newObjects, parentNode, remainingLevelDescriptors, arg00);
+            FSharpFunc<IReadOnlyList<int>, Unit> clo1 = af.ae.ObjectIndex.CreateNodeAdder(this.@this, selectedObjectIndexNodeSymbol, newTree, newObjects, parentNode, remainingLevelDescriptors, arg00);
             return new AddModuleMemberList(clo1);
         }
     }
@@ -792,7 +840,7 @@ internal static partial class ObjectIndex
 
         public override FSharpFunc<int[], Unit> Invoke(Mvvm.ViewModels.Al.Module.ModuleViewModel arg00)
         {
-            FSharpFunc<IReadOnlyList<int>, Unit> clo1 = af.ae.ObjectIndex.lvj(this.@this, selectedObjectIndexNodeSymbol, newTree, newObjects, parentNode, remainingLevelDescriptors, arg00);
+            FSharpFunc<IReadOnlyList<int>, Unit> clo1 = af.ae.ObjectIndex.CreateNodeAdder(this.@this, selectedObjectIndexNodeSymbol, newTree, newObjects, parentNode, remainingLevelDescriptors, arg00);
             return new AddModuleMemberArray(clo1);
         }
     }
@@ -838,7 +886,7 @@ internal static partial class ObjectIndex
 
         public override FSharpFunc<List<int>, Unit> Invoke(ViewModel.ObjectTypeViewModel arg00)
         {
-            FSharpFunc<IReadOnlyList<int>, Unit> clo1 = af.ae.ObjectIndex.lvj(this.@this, selectedObjectIndexNodeSymbol, newTree, newObjects, parentNode, remainingLevelDescriptors, arg00);
+            FSharpFunc<IReadOnlyList<int>, Unit> clo1 = af.ae.ObjectIndex.CreateNodeAdder(this.@this, selectedObjectIndexNodeSymbol, newTree, newObjects, parentNode, remainingLevelDescriptors, arg00);
             return new AddObjectTypeMemberList(clo1);
         }
     }
