@@ -57,7 +57,7 @@ public static class NodePathStepViewModelTypeExtensions
         [OptionalArgument] FSharpOption<string>? name = null,
         [OptionalArgument] FSharpOption<string>? version = null)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.Module;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.Module;
 
         return new ModuleStepViewModel
         {
@@ -71,7 +71,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static CompilationUnitStepViewModel CreateCompilationUnitStep(CompilationUnitInfo compilationUnit)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.CompilationUnit;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.CompilationUnit;
 
         return new CompilationUnitStepViewModel
         {
@@ -95,7 +95,7 @@ public static class NodePathStepViewModelTypeExtensions
         VariableScope scope,
         TypedIdentifier typedId)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.Variable;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.Variable;
         // Text constants keep the Variable header style. Only the syntax name changes to
         // TextConstant, so a text constant looks like any other variable but is labelled
         // differently.
@@ -121,7 +121,7 @@ public static class NodePathStepViewModelTypeExtensions
         TypedIdentifier typedId,
         ParameterEvaluation eval)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.Parameter;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.Parameter;
 
         return new ParameterStepViewModel
         {
@@ -139,7 +139,7 @@ public static class NodePathStepViewModelTypeExtensions
     {
         // A self-reference has no node type of its own, so it uses the None header style. Its
         // label is chosen from whether a request-page identifier is present.
-        OutlineNodeTypes nodeType = OutlineNodeTypes.None;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.None;
 
         return new ThisStepViewModel
         {
@@ -158,7 +158,7 @@ public static class NodePathStepViewModelTypeExtensions
         ProcedureScope scope,
         [OptionalArgument] FSharpOption<ReturnType>? returnType = null)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.Procedure;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.Procedure;
 
         return new ProcedureStepViewModel
         {
@@ -174,7 +174,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static EventStepViewModel CreateEventStep(Identifier id)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.Event;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.Event;
 
         return new EventStepViewModel
         {
@@ -189,7 +189,7 @@ public static class NodePathStepViewModelTypeExtensions
         NodePath nodePath,
         TypeDefinition typeDef)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.Type;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.Type;
 
         return new TypeDefinitionStepViewModel
         {
@@ -207,7 +207,7 @@ public static class NodePathStepViewModelTypeExtensions
     {
         // A dot expression has no node type, so it uses the None header style, the same as the
         // self-reference step.
-        OutlineNodeTypes nodeType = OutlineNodeTypes.None;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.None;
 
         return new DotStepViewModel
         {
@@ -224,7 +224,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static TriggerStepViewModel CreateTriggerStep(Identifier id)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.Trigger;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.Trigger;
 
         return new TriggerStepViewModel
         {
@@ -246,7 +246,7 @@ public static class NodePathStepViewModelTypeExtensions
         Identifier id,
         TypeDefinition typeDef)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.TableField;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.TableField;
 
         return new FieldStepViewModel
         {
@@ -260,7 +260,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static FieldModificationStepViewModel CreateFieldModificationStep(Identifier id)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.TableFieldModification;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.TableFieldModification;
 
         return new FieldModificationStepViewModel
         {
@@ -272,7 +272,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static KeyStepViewModel CreateKeyStep(Identifier id, FSharpList<Identifier> fields)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.TableKey;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.TableKey;
 
         return new KeyStepViewModel
         {
@@ -285,7 +285,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static FieldGroupStepViewModel CreateFieldGroupStep(Identifier id, FSharpList<Identifier> fields)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.TableFieldGroup;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.TableFieldGroup;
 
         return new FieldGroupStepViewModel
         {
@@ -298,7 +298,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static FieldGroupModificationStepViewModel CreateFieldGroupModificationStep(Identifier id, FSharpList<Identifier> fields)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.TableFieldGroupModification;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.TableFieldGroupModification;
 
         return new FieldGroupModificationStepViewModel
         {
@@ -315,7 +315,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static RootPropertyStepViewModel CreateRootPropertyStep(IWorkspaceService workspace, Property property)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.Property;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.Property;
 
         return new RootPropertyStepViewModel
         {
@@ -327,7 +327,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static PropertyStepViewModel CreatePropertyStep(Property property)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.Property;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.Property;
 
         return new PropertyStepViewModel
         {
@@ -339,7 +339,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static LinkPropertyStepViewModel CreateLinkPropertyStep(IWorkspaceService workspace, Property property)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.Property;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.Property;
 
         return new LinkPropertyStepViewModel
         {
@@ -351,7 +351,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static CalcFormulaPropertyStepViewModel CreateCalcFormulaPropertyStep(IWorkspaceService workspace, Property property)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.Property;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.Property;
 
         return new CalcFormulaPropertyStepViewModel
         {
@@ -365,7 +365,7 @@ public static class NodePathStepViewModelTypeExtensions
         NodePath nodePath,
         Property property)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.Property;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.Property;
 
         return new ExpressionPropertyStepViewModel
         {
@@ -380,7 +380,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static PageFieldReferencePropertyStepViewModel CreatePageFieldReferencePropertyStep(IWorkspaceService workspace, Property property)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.Property;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.Property;
 
         return new PageFieldReferencePropertyStepViewModel
         {
@@ -392,7 +392,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static OrderByPropertyStepViewModel CreateOrderByPropertyStep(IWorkspaceService workspace, Property property)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.Property;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.Property;
 
         return new OrderByPropertyStepViewModel
         {
@@ -404,7 +404,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static ViewPropertyStepViewModel CreateViewPropertyStep(IWorkspaceService workspace, Property property)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.Property;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.Property;
 
         return new ViewPropertyStepViewModel
         {
@@ -416,7 +416,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static FieldListPropertyStepViewModel CreateFieldListPropertyStep(IWorkspaceService workspace, Property property)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.Property;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.Property;
 
         return new FieldListPropertyStepViewModel
         {
@@ -428,7 +428,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static TableRelationStepViewModel CreateTableRelationStep(TableRelation tr)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.TableRelation;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.TableRelation;
 
         // The header style and the syntax name both come from TableRelation, not Property,
         // although this step sits with the property steps.
@@ -452,7 +452,7 @@ public static class NodePathStepViewModelTypeExtensions
     /// </summary>
     public static RequestPageStepViewModel CreateRequestPageStep(Identifier keyword)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.RequestPage;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.RequestPage;
 
         return new RequestPageStepViewModel
         {
@@ -468,7 +468,7 @@ public static class NodePathStepViewModelTypeExtensions
         NodePath nodePath,
         TypeDefinition td)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.ReportDataItem;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.ReportDataItem;
 
         // DataItemName holds the data item's identifier, and TypeUI is resolved from the type
         // definition at this node path.
@@ -483,7 +483,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static ReportColumnStepViewModel CreateReportColumnStep(Identifier id)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.ReportColumn;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.ReportColumn;
 
         return new ReportColumnStepViewModel
         {
@@ -495,7 +495,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static ReportLayoutStepViewModel CreateReportLayoutStep(Identifier id)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.ReportLayout;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.ReportLayout;
 
         return new ReportLayoutStepViewModel
         {
@@ -507,7 +507,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static ReportLabelStepViewModel CreateReportLabelStep(Identifier id)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.ReportLabel;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.ReportLabel;
 
         return new ReportLabelStepViewModel
         {
@@ -519,7 +519,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static ReportAddColumnsStepViewModel CreateReportAddColumnsStep(Identifier anchor, FSharpValueOption<ObjectReference> tableReference)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.ReportAddColumns;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.ReportAddColumns;
 
         return new ReportAddColumnsStepViewModel
         {
@@ -532,7 +532,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static ReportAddDataItemsStepViewModel CreateReportAddDataItemsStep(ReportAddDataItemsStep step)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.ReportAddDataItems;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.ReportAddDataItems;
 
         return new ReportAddDataItemsStepViewModel
         {
@@ -544,7 +544,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static ReportModifyDataItemStepViewModel CreateReportModifyDataItemStep(Identifier anchor)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.ReportModifyDataItem;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.ReportModifyDataItem;
 
         return new ReportModifyDataItemStepViewModel
         {
@@ -556,7 +556,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static QueryDataItemStepViewModel CreateQueryDataItemStep(Identifier id, ObjectReference tableReference)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.QueryDataItem;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.QueryDataItem;
 
         return new QueryDataItemStepViewModel
         {
@@ -571,7 +571,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static QueryColumnStepViewModel CreateQueryColumnStep(QueryColumnStep step)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.QueryColumn;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.QueryColumn;
 
         return new QueryColumnStepViewModel
         {
@@ -588,7 +588,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static QueryFilterStepViewModel CreateQueryFilterStep(Identifier id)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.QueryFilter;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.QueryFilter;
 
         return new QueryFilterStepViewModel
         {
@@ -608,7 +608,7 @@ public static class NodePathStepViewModelTypeExtensions
         NodePath nodePath,
         TypeDefinition td)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.XmlPortTableElement;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.XmlPortTableElement;
 
         // This works the same way as the report data item: the element name plus a type preview
         // resolved at the node path.
@@ -623,7 +623,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static XmlPortTextElementStepViewModel CreateXmlPortTextElementStep(Identifier id)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.XmlPortTextElement;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.XmlPortTextElement;
 
         return new XmlPortTextElementStepViewModel
         {
@@ -635,7 +635,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static XmlPortTextAttributeStepViewModel CreateXmlPortTextAttributeStep(IWorkspaceService workspace, Identifier id)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.XmlPortTextAttribute;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.XmlPortTextAttribute;
 
         return new XmlPortTextAttributeStepViewModel
         {
@@ -647,7 +647,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static XmlPortFieldElementStepViewModel CreateXmlPortFieldElementStep(IWorkspaceService workspace, Identifier id)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.XmlPortFieldElement;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.XmlPortFieldElement;
 
         return new XmlPortFieldElementStepViewModel
         {
@@ -659,7 +659,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static XmlPortFieldAttributeStepViewModel CreateXmlPortFieldAttributeStep(Identifier id)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.XmlPortFieldAttribute;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.XmlPortFieldAttribute;
 
         return new XmlPortFieldAttributeStepViewModel
         {
@@ -675,7 +675,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static PageControlAreaStepViewModel CreatePageControlAreaStep(Identifier id)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.PageControlArea;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.PageControlArea;
 
         return new PageControlAreaStepViewModel
         {
@@ -702,7 +702,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static PageActionRefStepViewModel CreatePageActionRefStep(PageActionRefStep step)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.PageActionRef;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.PageActionRef;
 
         return new PageActionRefStepViewModel
         {
@@ -715,7 +715,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static PageActionAreaStepViewModel CreatePageActionAreaStep(Identifier id)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.PageActionArea;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.PageActionArea;
 
         return new PageActionAreaStepViewModel
         {
@@ -740,7 +740,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static PageViewStepViewModel CreatePageViewStep(Identifier id)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.PageView;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.PageView;
 
         return new PageViewStepViewModel
         {
@@ -768,7 +768,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static EnumValueStepViewModel CreateEnumValueStep(Identifier id)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.EnumValue;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.EnumValue;
 
         return new EnumValueStepViewModel
         {
@@ -780,7 +780,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static OptionValueStepViewModel CreateOptionValueStep(OptionValue ov)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.OptionValue;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.OptionValue;
 
         return new OptionValueStepViewModel
         {
@@ -793,7 +793,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static DotNetAssemblyStepViewModel CreateDotNetAssemblyStep(Identifier id)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.DotNetAssembly;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.DotNetAssembly;
 
         return new DotNetAssemblyStepViewModel
         {
@@ -805,7 +805,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static DotNetTypeStepViewModel CreateDotNetTypeStep(DotNetTypeStep step)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.DotNetType;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.DotNetType;
 
         return new DotNetTypeStepViewModel
         {
@@ -818,7 +818,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static EventSubscriberStepViewModel CreateEventSubscriberStep(Extensions.EventSubscriberReference step)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.EventSubscriber;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.EventSubscriber;
 
         return new EventSubscriberStepViewModel
         {
@@ -834,7 +834,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static NamespaceStepViewModel CreateNamespaceStep(NamespaceNameViewModel namespce)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.NamespaceDeclaration;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.NamespaceDeclaration;
 
         // The namespace view model is stored as given, not copied.
         return new NamespaceStepViewModel
@@ -847,7 +847,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static DatabaseTriggerEventStepViewModel CreateDatabaseTriggerEventStep(DatabaseTriggerEvent dte, FSharpOption<Identifier> fieldOpt)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.TriggerEvent;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.TriggerEvent;
 
         // The displayed name comes only from the event's text.
         return new DatabaseTriggerEventStepViewModel
@@ -860,7 +860,7 @@ public static class NodePathStepViewModelTypeExtensions
 
     public static PageTriggerEventStepViewModel CreatePageTriggerEventStep(PageTriggerEvent pte, FSharpOption<Identifier> fieldOpt)
     {
-        OutlineNodeTypes nodeType = OutlineNodeTypes.TriggerEvent;
+        const OutlineNodeTypes nodeType = OutlineNodeTypes.TriggerEvent;
 
         // As with the database trigger event, the name is the event text alone.
         return new PageTriggerEventStepViewModel
