@@ -4,14 +4,13 @@ using System.Linq;
 using System.Threading.Tasks;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.FSharp.Core;
-using Vallavan.Prism.Misc;
 
 namespace Vallavan.Prism.ViewModel;
 
 [Serializable]
 public sealed partial class AlObjectInfoViewModel
 (Vallavan.Workspace.AlObjectInfo info
-,Vallavan.Prism.Workspace.IMemorySafeWorkspaceService context) : FileTreeNodeViewModel
+,Vallavan.Prism.IMemorySafeWorkspaceService context) : FileTreeNodeViewModel
 {
 	/// <summary>
 	/// Holds the workspace object this node shows; the start and stop positions are read from it on
@@ -19,7 +18,7 @@ public sealed partial class AlObjectInfoViewModel
 	/// </summary>
 	internal Vallavan.Workspace.AlObjectInfo info = info;
 
-	internal Vallavan.Prism.Workspace.IMemorySafeWorkspaceService context = context;
+	internal Vallavan.Prism.IMemorySafeWorkspaceService context = context;
 
 	/// <summary>
 	/// The symbol is copied once at construction, so labels keep pointing at the same symbol even

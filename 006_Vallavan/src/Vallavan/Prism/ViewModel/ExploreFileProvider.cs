@@ -39,24 +39,24 @@ namespace Vallavan.Prism.ViewModel
         /// </summary>
         internal static void SubscribePropertyChanged(ObservableTreeNode eventTarget, Action<object, PropertyChangedEventArgs> callback)
         {
-            ((ObservableObject)eventTarget).PropertyChanged += (sender, e) => callback(sender, e);
+            ((INotifyPropertyChanged)eventTarget).PropertyChanged += (sender, e) => callback(sender, e);
         }
 
         internal static void UnsubscribePropertyChanged(ObservableTreeNode eventTarget, PropertyChangedEventHandler eventDelegate)
         {
-            ((ObservableObject)eventTarget).PropertyChanged -= eventDelegate;
+            ((INotifyPropertyChanged)eventTarget).PropertyChanged -= eventDelegate;
         }
 
         /// <summary>
-        /// Lazy iterator: nothing is listed, read or opened until the caller enumerates, and each
-        /// enumeration repeats the work, including opening Git repositories again.
+        /// Lazy iterator: nothing is listed or read until the caller enumerates, and each
+        /// enumeration repeats the work.
         /// </summary>
         internal static IEnumerable<FileTreeNodeViewModel> GetChildren(FileViewModel @this)
         {
             FileName fileName = @this.fileName;
             if (!fileName.IsDirectory)
             {
-                FilePath filePath = fileName.filePath;
+                FilePath filePath = fileName.Path;
                 // Only compilation units opened in a workspace context expand into their objects;
                 // any other file yields no children.
                 if (@this.IsCompilationUnit && @this.context is ExploreFileProviderContext.Workspace workspace)
@@ -65,14 +65,13 @@ namespace Vallavan.Prism.ViewModel
                     FSharpOption<CompilationUnitInfo> compilationUnit = context.Symbols.TryGetCompilationUnit(filePath);
                     if (compilationUnit != null)
                     {
-                        // Objects are listed only when the unit belongs to a known module, since
-                        // each child view model needs the module id.
+                        // Objects are listed only when the unit belongs to a known module.
                         FSharpOption<Guid> moduleId = context.Symbols.TryGetCompilationUnitModule(compilationUnit.Value.Filestamp.Path);
                         if (moduleId != null)
                         {
                             foreach (AlObjectInfo objectInfo in compilationUnit.Value.AlObjects)
                             {
-                                yield return new AlObjectInfoViewModel(context, moduleId.Value, objectInfo);
+                                yield return new AlObjectInfoViewModel(objectInfo, context);
                             }
                         }
                     }
@@ -80,48 +79,12 @@ namespace Vallavan.Prism.ViewModel
             }
             else
             {
-                FilePath directoryPath = fileName.directoryPath;
-                // Lists only the immediate entries (depth 0), folders first because false sorts
-                // before true, then by name with ordinal comparison so the order does not depend
-                // on culture.
-                IEnumerable<FileName> names = @this.provider.List(directoryPath, PathRecursionDepth.NewDownTo(0u))
-                    .OrderBy(x => !x.IsDirectory)
-                    .ThenBy(x => x.Name, StringComparer.Ordinal);
-                foreach (FileName name in names)
+                // A folder lists its own entries through the view model's ExpandFolder, which
+                // FileViewModel.GenerateChildren calls too.
+                foreach (FileTreeNodeViewModel child in @this.root.ExpandFolder(@this.provider, @this.level + 1, fileName.Path, true, @this.context,
+                    FileViewModel.isCompilationUnit, FileViewModel.isModule, FileViewModel.isPackage, FileViewModel.isPackageManifest, FileViewModel.isPackageCacheCommit))
                 {
-                    FileViewModel child = new FileViewModel(@this.context, @this.root, @this.provider, name, @this.level + 1);
-                    FSharpOption<FileSystemInfo> info = @this.provider.TryGet(name);
-                    // Version details are optional; a missing file system entry or one without
-                    // version info leaves Version unset.
-                    FSharpOption<VersionInfo> versionInfo = info != null ? FileSystemInfoExtensions.TryGetVersionInfo(info.Value) : null;
-                    if (versionInfo != null)
-                    {
-                        child.Version = VersionInfoViewModel.Create(versionInfo.Value);
-                    }
-
-                    if (child.IsGitDirectory)
-                    {
-                        FSharpOption<FileName> localPath = info != null ? FileSystemInfoExtensions.TryGetPath(info.Value) : null;
-                        if (localPath != null)
-                        {
-                            // The repository is handed to root.Manage so it is tracked by the tree
-                            // root rather than by this enumeration, which stops once the node is
-                            // yielded.
-                            Repository repository = new Repository(localPath.Value.Name);
-                            @this.root.Manage(repository);
-                            IFileProvider gitProvider = new GitFileProvider(repository, null);
-                            // A Git directory is replaced by a node over its repository contents,
-                            // rooted at the empty directory name of the Git provider, at the level
-                            // the plain folder would have had.
-                            FileViewModel repositoryNode = new FileViewModel(@this.context, @this.root, gitProvider, FileName.FromDirectoryName(""), @this.level + 1);
-                            repositoryNode.Version = new RepositoryVersionViewModel();
-                            yield return repositoryNode;
-                        }
-                    }
-                    else
-                    {
-                        yield return child;
-                    }
+                    yield return child;
                 }
             }
         }
@@ -141,12 +104,12 @@ namespace Vallavan.Prism.ViewModel
         /// </summary>
         internal static bool CanRevealInFileExplorer(FileViewModel file)
         {
-            return FileProviderExtensions.TryGetLocalPath(file.provider, file.fileName) != null;
+            return IFileProvider.TryPhysicalFileName(file.provider, file.fileName) != null;
         }
 
         internal static void RevealInFileExplorer(FileViewModel file)
         {
-            FSharpOption<FileName> localPath = FileProviderExtensions.TryGetLocalPath(file.provider, file.fileName);
+            FSharpOption<FileName> localPath = IFileProvider.TryPhysicalFileName(file.provider, file.fileName);
             if (localPath == null)
             {
                 return;
@@ -164,7 +127,7 @@ namespace Vallavan.Prism.ViewModel
             string text = file.ReadAllText();
             Clipboard.SetText(text);
             NotificationCollectionViewModel notifications = GetNotifications(file.context);
-            NotificationViewModelExtensions.Map(notifications, null, null);
+            notifications.NotifySuccess("Copied to clipboard", null, null, null, null, null, null);
         }
 
         internal static void Open(FileViewModel file)
@@ -194,7 +157,7 @@ namespace Vallavan.Prism.ViewModel
 
         internal static FSharpAsync<Unit> OpenObject(AlObjectInfoViewModel item)
         {
-            AsyncBuilder builder = ExtraTopLevelOperators.DefaultAsyncBuilder;
+            FSharpAsyncBuilder builder = ExtraTopLevelOperators.DefaultAsyncBuilder;
             // Delay defers the symbol lookup until the async is run, not when it is created.
             return builder.Delay(FuncConvert.FromFunc<Unit, FSharpAsync<Unit>>(_ =>
             {
@@ -206,19 +169,19 @@ namespace Vallavan.Prism.ViewModel
 
         internal static FSharpAsync<Unit> CopyObjectSource(AlObjectInfoViewModel item)
         {
-            AsyncBuilder builder = ExtraTopLevelOperators.DefaultAsyncBuilder;
+            FSharpAsyncBuilder builder = ExtraTopLevelOperators.DefaultAsyncBuilder;
             // Looks up the source file, reads its text, then copies it and posts a notification;
             // nothing is copied if either step fails.
             return builder.Delay(FuncConvert.FromFunc<Unit, FSharpAsync<Unit>>(_ =>
                 builder.Bind(
-                    WorkspaceSymbolIndexExtensions.GetSourceFileInfoAsync(item.context.Symbols, item.objectSymbol),
+                    ObjectLookup.SourceFileInfoAsync(item.context.Symbols, item.objectSymbol),
                     FuncConvert.FromFunc<SourceFileInfo, FSharpAsync<Unit>>(sourceInfo =>
                         builder.Bind(
                             sourceInfo.Source.ReadTextAsync(),
                             FuncConvert.FromFunc<string, FSharpAsync<Unit>>(txt =>
                             {
                                 Clipboard.SetText(txt);
-                                NotificationViewModelExtensions.Map(item.context.Notifications, null, null);
+                                item.context.Notifications.NotifySuccess("Copied to clipboard", null, null, null, null, null, null);
                                 return builder.Zero();
                             }))))));
         }

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Runtime.CompilerServices;
 using Vallavan.FileSystem;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
 
@@ -13,6 +14,9 @@ namespace Vallavan.Prism.ViewModel
         /// </summary>
         public ExploreFileProviderViewModel(ExploreFileProviderContext context, IFileProvider provider, FileName root)
         {
+            // The workspace path patterns are set by the ExploreFileProvider module's static
+            // constructor; run it before any entry is classified.
+            RuntimeHelpers.RunClassConstructor(typeof(ExploreFileProvider).TypeHandle);
             foreach (var entry in this.ExpandFolder(provider, 0, root.Path, true, context,
                 FileViewModel.isCompilationUnit, FileViewModel.isModule, FileViewModel.isPackage, FileViewModel.isPackageManifest, FileViewModel.isPackageCacheCommit))
             {
