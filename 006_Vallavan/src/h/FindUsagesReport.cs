@@ -16,6 +16,13 @@ internal static partial class FindUsagesReport {
     public Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols;
     public Stream stream;
 
+    internal WriteJsonWithToken(Vallavan.Prism.FindUsagesReport @this, Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols, Stream stream)
+    {
+        this.@this = @this;
+        this.symbols = symbols;
+        this.stream = stream;
+    }
+
     public override FSharpAsync<Unit> Invoke(CancellationToken cancellationToken) {
       JsonWriterOptions options = default(JsonWriterOptions);
       options.Indented = true;
@@ -23,19 +30,19 @@ internal static partial class FindUsagesReport {
       // in FinishAndFlush, so every step must run before the compensation disposes it.
       Utf8JsonWriter writer = new Utf8JsonWriter(stream, options);
       writer.WriteStartObject();
-      writer.WriteString("Workspace", this.@this.jdz.Descriptor);
-      writer.WriteString("ReportFileName", this.@this.jea);
+      writer.WriteString("Workspace", this.@this.WorkspaceDescriptor);
+      writer.WriteString("ReportFileName", this.@this.ReportFileName);
       FSharpAsync<Unit> commitPart;
-      FSharpOption<Vallavan.Prism.CommitInfo> commit = this.@this.jeb;
+      FSharpOption<Vallavan.Prism.CommitInfo> commit = this.@this.Commit;
       // Commit is written only when present; with no commit the "Commit" key is left out of the
       // JSON, not written as null.
       if (commit != null) {
         Vallavan.Prism.CommitInfo info = commit.Value;
         writer.WriteStartObject("Commit");
-        writer.WriteString("Sha", info.izg);
-        writer.WriteString("Timestamp", info.izj);
-        writer.WriteString("Author", info.izh);
-        writer.WriteString("Message", info.izi);
+        writer.WriteString("Sha", info.sha);
+        writer.WriteString("Timestamp", info.timestamp);
+        writer.WriteString("Author", info.author);
+        writer.WriteString("Message", info.message);
         writer.WriteEndObject();
         // Both branches yield an empty async so the chain below is the same whether or not a
         // commit was written.
@@ -64,6 +71,14 @@ internal static partial class FindUsagesReport {
     public Stream stream;
     public FSharpAsync<CancellationToken> computation;
 
+    internal WriteJsonBindToken(Vallavan.Prism.FindUsagesReport @this, Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols, Stream stream, FSharpAsync<CancellationToken> computation)
+    {
+        this.@this = @this;
+        this.symbols = symbols;
+        this.stream = stream;
+        this.computation = computation;
+    }
+
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) {
       // The current cancellation token is read from the async context first and handed to the
       // writing step, which later passes it to FlushAsync.
@@ -75,6 +90,13 @@ internal static partial class FindUsagesReport {
     public Vallavan.Prism.FindUsagesReport @this;
     public Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols;
     public Stream stream;
+
+    internal WriteJsonDelay(Vallavan.Prism.FindUsagesReport @this, Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols, Stream stream)
+    {
+        this.@this = @this;
+        this.symbols = symbols;
+        this.stream = stream;
+    }
 
     public override FSharpAsync<Unit> Invoke(Unit unitVar) {
       FSharpAsync<CancellationToken> token = FSharpAsync.CancellationToken;
@@ -352,20 +374,28 @@ internal static partial class FindUsagesReport {
     public CancellationToken cancellationToken;
     public Utf8JsonWriter writer;
 
+    internal WritePendingChanges(Vallavan.Prism.FindUsagesReport @this, Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols, CancellationToken cancellationToken, Utf8JsonWriter writer)
+    {
+        this.@this = @this;
+        this.symbols = symbols;
+        this.cancellationToken = cancellationToken;
+        this.writer = writer;
+    }
+
     public override FSharpAsync<Unit> Invoke(Unit unitVar) {
       // Written after any commit object and before pending changes; readers that rely on key order
       // see it in this place.
-      writer.WriteBoolean("Is64Bit", this.@this.jec);
+      writer.WriteBoolean("Is64Bit", this.@this.Is64Bit);
       FSharpAsync<Unit> pendingPart;
-      FSharpOption<Vallavan.Prism.PendingChangesInfo> pending = this.@this.jed;
+      FSharpOption<Vallavan.Prism.PendingChangesInfo> pending = this.@this.PendingChanges;
       // Pending changes are written only when present; otherwise the "PendingChanges" key is
       // absent.
       if (pending != null) {
         Vallavan.Prism.PendingChangesInfo changes = pending.Value;
         writer.WriteStartObject("PendingChanges");
-        writer.WriteNumber("AddedCount", changes.izk);
-        writer.WriteNumber("ModifiedCount", changes.izl);
-        writer.WriteNumber("DeletedCount", changes.izm);
+        writer.WriteNumber("AddedCount", changes.AddedCount);
+        writer.WriteNumber("ModifiedCount", changes.ModifiedCount);
+        writer.WriteNumber("DeletedCount", changes.DeletedCount);
         writer.WriteEndObject();
         // Both branches yield an empty async so one chain follows either way.
         pendingPart = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
@@ -413,28 +443,36 @@ internal static partial class FindUsagesReport {
     public CancellationToken cancellationToken;
     public Utf8JsonWriter writer;
 
+    internal WriteMetrics(Vallavan.Prism.FindUsagesReport @this, Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols, CancellationToken cancellationToken, Utf8JsonWriter writer)
+    {
+        this.@this = @this;
+        this.symbols = symbols;
+        this.cancellationToken = cancellationToken;
+        this.writer = writer;
+    }
+
     public override FSharpAsync<Unit> Invoke(Unit unitVar) {
       writer.WriteStartObject("PerformanceMetrics");
-      writer.WriteString("StartTimestamp", this.@this.jeg);
-      writer.WriteString("StopTimestamp", this.@this.jeh);
+      writer.WriteString("StartTimestamp", this.@this.StartTimestamp);
+      writer.WriteString("StopTimestamp", this.@this.StopTimestamp);
       // The "c" format is the invariant constant TimeSpan form, so the text does not depend on
       // culture; for example 1.5 seconds gives "00:00:01.5000000".
-      writer.WriteString("Elapsed", this.@this.jei.ToString("c"));
-      TimeSpan elapsed = this.@this.jei;
+      writer.WriteString("Elapsed", this.@this.Elapsed.ToString("c"));
+      TimeSpan elapsed = this.@this.Elapsed;
       // The cast truncates fractions: 1234.9 ms becomes 1234. Spans over about 24.8 days exceed
       // int range and do not fit.
       int elapsedMs = (int)elapsed.TotalMilliseconds;
       // "D8" pads to at least eight digits, written as a string: 1234 gives "00001234"; longer
       // values keep all their digits.
       writer.WriteString("ElapsedMs", elapsedMs.ToString("D8"));
-      writer.WriteNumber("UsageCount", this.@this.jef);
+      writer.WriteNumber("UsageCount", this.@this.UsageCount);
       // Closes "PerformanceMetrics"; the "Progress" object opened next is closed by a later step,
       // not here.
       writer.WriteEndObject();
       writer.WriteStartObject("Progress");
-      writer.WriteNumber("Count", this.@this.jej.Index);
+      writer.WriteNumber("Count", this.@this.Progress.Index);
       FSharpAsync<Unit> totalPart;
-      FSharpValueOption<uint> total = this.@this.jej.Total;
+      FSharpValueOption<uint> total = this.@this.Progress.Total;
       // "Total" is written only when known, so a report of unknown length has just "Count".
       if (total.IsSome) {
         writer.WriteNumber("Total", total.Item);
@@ -596,15 +634,22 @@ internal static partial class FindUsagesReport {
     public CancellationToken cancellationToken;
     public Utf8JsonWriter writer;
 
+    internal WriteLog(Vallavan.Prism.FindUsagesReport @this, CancellationToken cancellationToken, Utf8JsonWriter writer)
+    {
+        this.@this = @this;
+        this.cancellationToken = cancellationToken;
+        this.writer = writer;
+    }
+
     /// <summary>
     /// Writes the optional log, then closes the root object and flushes.
     /// </summary>
     public override FSharpAsync<Unit> Invoke(Unit unitVar) {
       FSharpAsync<Unit> logPart;
       // An empty log leaves the "Log" key out rather than writing an empty array.
-      if (this.@this.jek.Length > 0) {
+      if (this.@this.Log.Length > 0) {
         writer.WriteStartArray("Log");
-        IEnumerable<string> source = this.@this.jek;
+        IEnumerable<string> source = this.@this.Log;
         // For runs WriteLogEntry once per entry in order, so entries keep their original sequence.
         FSharpAsync<Unit> entries = ExtraTopLevelOperators.DefaultAsyncBuilder.For<string>(source, new WriteLogEntry(writer));
         FSharpAsync<Unit> end = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new WriteLogEnd(writer));
@@ -959,6 +1004,14 @@ internal static partial class FindUsagesReport {
     public Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols;
     public bool verboseErrors;
     public ILogger logger;
+
+    internal ToJsonString(Vallavan.Prism.FindUsagesReport @this, Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols, bool verboseErrors, ILogger logger)
+    {
+        this.@this = @this;
+        this.symbols = symbols;
+        this.verboseErrors = verboseErrors;
+        this.logger = logger;
+    }
 
     public override FSharpAsync<string> Invoke(Unit unitVar) {
       MemoryStream memoryStream = new MemoryStream();

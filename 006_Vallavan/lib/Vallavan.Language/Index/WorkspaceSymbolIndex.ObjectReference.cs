@@ -1,5 +1,6 @@
 using Microsoft.FSharp.Core;
 using Vallavan.Syntax;
+using Vallavan.Workspace;
 
 namespace Vallavan.Index.Symbol
 {
@@ -17,6 +18,17 @@ namespace Vallavan.Index.Symbol
                 return FSharpOption<IdAndName>.Some(new IdAndName(id.IsSome ? id.Item : -1, Name(symbol)));
             }
             return null;
+        }
+
+        /// <summary>The id (-1 when it has none) and name of the one object a qualified reference
+        /// means; none when it means no object or more than one.</summary>
+        public FSharpOption<IdAndName> TryExactlyOneIdAndName(QualifiedObjectReference qoref)
+        {
+            var symbol = TryExactlyOneObjectSymbol(qoref);
+            if (!symbol.IsSome)
+                return null;
+            var id = Id(symbol.Item);
+            return FSharpOption<IdAndName>.Some(new IdAndName(id.IsSome ? id.Item : -1, Name(symbol.Item)));
         }
 
         /// <summary>The object's full label (type, id and name) when the reference is in the index;

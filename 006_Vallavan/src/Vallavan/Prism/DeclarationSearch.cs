@@ -26,7 +26,7 @@ namespace Vallavan.Prism
             WorkspaceSymbolIndex symbols,
             IProgress<ProgressInfo> progress)
         {
-            return AsyncSeq.delay<Link>(new SearchRunner(search, symbols, progress));
+            return AsyncSeqExtensions.asyncSeq.Delay<Link>(new SearchRunner(search, symbols, progress));
         }
 
         [Serializable]
@@ -70,15 +70,15 @@ namespace Vallavan.Prism
                 bool include;
                 if (procedure.IsEventPublisher)
                 {
-                    include = search.IncludePublishers;
+                    include = search.EventPublishers;
                 }
                 else if (procedure.IsEventSubscriber)
                 {
-                    include = search.IncludeSubscribers;
+                    include = search.EventSubscribers;
                 }
                 else
                 {
-                    include = search.IncludeProcedures;
+                    include = search.NormalProcedures;
                 }
 
                 if (include)
@@ -143,7 +143,7 @@ namespace Vallavan.Prism
             /// </summary>
             public override global::FSharp.Control.IAsyncEnumerable<Link> Invoke(FieldSymbolNode<SymbolContext> field)
             {
-                TypedIdentifier tid = Typex_SymbolNodes.GetTypedIdentifier<SymbolContext>(field);
+                TypedIdentifier tid = field.TypedIdentifier;
                 Identifier id = tid.Identifier;
                 if (regex.IsMatch(id.Name))
                 {
@@ -204,13 +204,13 @@ namespace Vallavan.Prism
                 global::FSharp.Control.IAsyncEnumerable<Link> links;
                 // Scope precedence is Triggers, then Fields, and anything else searches procedures
                 // with the per-kind include flags.
-                if (search.Scope.IsTriggers)
+                if (search.Kind.IsPublisher)
                 {
                     links = builder.For<ProcedureSymbolNode<SymbolContext>, Link>(
                         (IEnumerable<ProcedureSymbolNode<SymbolContext>>)s.Procedures,
                         new EventPublisherSearch(regex, qoref));
                 }
-                else if (search.Scope.IsFields)
+                else if (search.Kind.IsField)
                 {
                     links = builder.For<FieldSymbolNode<SymbolContext>, Link>(
                         (IEnumerable<FieldSymbolNode<SymbolContext>>)s.Fields,
@@ -224,7 +224,7 @@ namespace Vallavan.Prism
                 }
                 // Delay keeps the increment from running until every link before it has been
                 // yielded.
-                return builder.Combine<Link>(links, AsyncSeq.delay<Link>(new ProgressIncrement(progress)));
+                return builder.Combine<Link>(links, AsyncSeqExtensions.asyncSeq.Delay<Link>(new ProgressIncrement(progress)));
             }
         }
 
@@ -249,12 +249,12 @@ namespace Vallavan.Prism
                 // never carry over between runs.
                 ObservableProgressInfo observableProgress = new ObservableProgressInfo { Progress = progress };
                 // The pattern is compiled once per run and shared by every object searched.
-                Regex regex = TextSearchPattern.Regex(TextSearchKind.SubstringWithWildcards, search.Text, null, FSharpOption<bool>.Some(true));
+                Regex regex = TextPattern.ToRegex(search.NamePattern, TextSearchKind.SubstringWithWildcards);
                 // Materialised into an array so the object count is known before any object is
                 // searched.
                 ImmutableArray<QualifiedObjectReference> qorefs = ImmutableArray.CreateRange<QualifiedObjectReference>(
                     SeqModule.Filter<QualifiedObjectReference>(
-                        search.ObjectFilter,
+                        search.ObjectScope,
                         SeqModule.Filter<QualifiedObjectReference>(ObjectReferenceFilter.Instance, symbols.ObjectReferences)));
                 // One increment per object, so the count reaches this total only when every object
                 // has been drained. With no objects the total is 0 and the sequence is empty.

@@ -3,7 +3,6 @@ using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Collections;
 using Vallavan.Basis;
 using Vallavan.Index.Symbol;
-using Vallavan.Reporting.Json;
 using Vallavan.Semantics;
 using Vallavan.Workspace;
 using Serilog;
@@ -79,34 +78,21 @@ namespace Vallavan.Prism {
         }
         public string WorkspaceDescriptor {
             get {
-                return this.Workspace.Descriptor;
+                return this.Workspace.ToString();
             }
         }
         /// <summary>
-        /// Nothing runs until the returned async is started, and the index check happens on each
-        /// start. verboseErrors and logger are not used here; only ToJsonStringAsync passes them
-        /// on.
+        /// Nothing runs until the returned async is started. The report is written by hand as
+        /// indented JSON (h.FindUsagesReport.WriteJsonDelay): workspace, file name, commit, pending
+        /// changes, metrics, progress, the usages as text and the log. The stream is flushed but
+        /// not closed; the caller still owns it. verboseErrors and logger are not used here.
         /// </summary>
         public FSharpAsync<Unit> WriteJsonAsync(WorkspaceSymbolIndex symbols, System.IO.Stream stream, bool verboseErrors, ILogger logger) {
-            return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(FuncConvert.FromFunc<Unit, FSharpAsync<Unit>>(_ =>
-            {
-                // The check goes through BasisDebug, so a mismatched index may serialize without
-                // complaint where that assert is turned off.
-                BasisDebug.assert(symbols.VerifyIsValidFor(this.Workspace), "Symbol index does not match the workspace.");
-                var options = Json.Options(this.Workspace, symbols);
-                // The stream is neither flushed nor closed here; the caller still owns it.
-                return FSharpAsync.AwaitTask(global::System.Text.Json.JsonSerializer.SerializeAsync(stream, this, options));
-            }));
+            return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new h.FindUsagesReport.WriteJsonDelay(this, symbols, stream));
         }
+        /// <summary>The same JSON as WriteJsonAsync, as text (written to a memory stream first).</summary>
         public FSharpAsync<string> ToJsonStringAsync(WorkspaceSymbolIndex symbols, bool verboseErrors, ILogger logger) {
-            return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(FuncConvert.FromFunc<Unit, FSharpAsync<string>>(_ =>
-            {
-                BasisDebug.assert(symbols.VerifyIsValidFor(this.Workspace), "Symbol index does not match the workspace.");
-                // Serializes synchronously inside the delayed block, so the whole JSON text is
-                // built on the thread that runs the async before it is returned.
-                var json = global::System.Text.Json.JsonSerializer.Serialize(this, Json.LoggingOptions(verboseErrors, logger, this.Workspace, symbols));
-                return ExtraTopLevelOperators.DefaultAsyncBuilder.Return<string>(json);
-            }));
+            return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<string>(new h.FindUsagesReport.ToJsonString(this, symbols, verboseErrors, logger));
         }
     }
 }

@@ -48,7 +48,7 @@ namespace h.ae
 		{
 			FSharpFunc<TreeNodeViewModel, Unit> iter = new ExpandNodeAction(isExpanded);
 
-			node.IsExpanded = isExpanded;
+			node.Set(ref node.isExpanded, isExpanded, "IsExpanded");
 			var child = node.Children;
 			SeqModule.Iterate<TreeNodeViewModel>(iter, child);
 		}
@@ -65,6 +65,11 @@ namespace h.ae
 		internal sealed partial class ObjectFilterPredicate : FSharpFunc<QualifiedObjectReference, bool>
 		{
 			public DeclarationSearchViewModel @this;
+
+			internal ObjectFilterPredicate(DeclarationSearchViewModel @this)
+			{
+				this.@this = @this;
+			}
 
 			public override bool Invoke(QualifiedObjectReference qoref)
 			{
@@ -191,6 +196,14 @@ namespace h.ae
 			public List<Link> searchResults;
 			public OperationViewModel op;
 
+			internal SearchAsyncComputation(DeclarationSearchViewModel @this, IdentifierSearch searchDescriptor, List<Link> searchResults, OperationViewModel op)
+			{
+				this.@this = @this;
+				this.searchDescriptor = searchDescriptor;
+				this.searchResults = searchResults;
+				this.op = op;
+			}
+
 			public override FSharpAsync<Unit> Invoke(Unit unitVar)
 			{
 				// The general title is set when the delayed computation first runs, not when the
@@ -211,6 +224,11 @@ namespace h.ae
 		internal sealed partial class AddModuleNodeResult : FSharpFunc<Tuple<Guid, IEnumerable<Link>>, Unit>
 		{
 			public DeclarationSearchViewModel @this;
+
+			internal AddModuleNodeResult(DeclarationSearchViewModel @this)
+			{
+				this.@this = @this;
+			}
 
 			public override Unit Invoke(Tuple<Guid, IEnumerable<Link>> tupledArg)
 			{
@@ -245,6 +263,12 @@ namespace h.ae
 			public DeclarationSearchViewModel @this;
 			public List<Link> searchResults;
 
+			internal SafeSearchCleanup(DeclarationSearchViewModel @this, List<Link> searchResults)
+			{
+				this.@this = @this;
+				this.searchResults = searchResults;
+			}
+
 			public override Unit Invoke(Unit unitVar)
 			{
 				// Cleanup touches view-model state, so it is routed through the UI thread.
@@ -258,6 +282,13 @@ namespace h.ae
 			public DeclarationSearchViewModel @this;
 			public List<Link> searchResults;
 			public FSharpAsync<Unit> computation;
+
+			internal TryFinallySearch(DeclarationSearchViewModel @this, List<Link> searchResults, FSharpAsync<Unit> computation)
+			{
+				this.@this = @this;
+				this.searchResults = searchResults;
+				this.computation = computation;
+			}
 
 			public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
 			{
@@ -275,6 +306,14 @@ namespace h.ae
 			public List<Link> searchResults;
 			public OperationViewModel op;
 
+			internal DelayedSearchComputation(DeclarationSearchViewModel @this, IdentifierSearch searchDescriptor, List<Link> searchResults, OperationViewModel op)
+			{
+				this.@this = @this;
+				this.searchDescriptor = searchDescriptor;
+				this.searchResults = searchResults;
+				this.op = op;
+			}
+
 			public override FSharpAsync<Unit> Invoke(Unit unitVar)
 			{
 				// Delaying the body keeps the title update and the start of the search from
@@ -291,6 +330,13 @@ namespace h.ae
 			public IdentifierSearch searchDescriptor;
 			public List<Link> searchResults;
 
+			internal StartSearchOperation(DeclarationSearchViewModel @this, IdentifierSearch searchDescriptor, List<Link> searchResults)
+			{
+				this.@this = @this;
+				this.searchDescriptor = searchDescriptor;
+				this.searchResults = searchResults;
+			}
+
 			public override FSharpAsync<Unit> Invoke(OperationViewModel op)
 			{
 				// Nothing runs when the operation view model is handed over; all work waits until
@@ -304,6 +350,11 @@ namespace h.ae
 		{
 			public DeclarationSearchViewModel @this;
 
+			internal SearchCommandHandler(DeclarationSearchViewModel @this)
+			{
+				this.@this = @this;
+			}
+
 			public override Unit Invoke(object parameter)
 			{
 				this.@this.Search();
@@ -316,6 +367,11 @@ namespace h.ae
 		{
 			public DeclarationSearchViewModel @this;
 
+			internal CanSubmitSearchPredicate(DeclarationSearchViewModel @this)
+			{
+				this.@this = @this;
+			}
+
 			public override bool Invoke(object parameter)
 			{
 				return this.@this.CanSubmitSearch;
@@ -326,6 +382,11 @@ namespace h.ae
 		internal sealed partial class CancelSearchHandler : FSharpFunc<object, Unit>
 		{
 			public DeclarationSearchViewModel @this;
+
+			internal CancelSearchHandler(DeclarationSearchViewModel @this)
+			{
+				this.@this = @this;
+			}
 
 			public override Unit Invoke(object parameter)
 			{
@@ -338,6 +399,11 @@ namespace h.ae
 		internal sealed partial class IsSearchingPredicate : FSharpFunc<object, bool>
 		{
 			public DeclarationSearchViewModel @this;
+
+			internal IsSearchingPredicate(DeclarationSearchViewModel @this)
+			{
+				this.@this = @this;
+			}
 
 			public override bool Invoke(object parameter)
 			{
@@ -444,6 +510,11 @@ namespace h.ae
 		{
 			public ObjectNodeDeclarationSearchViewModel @this;
 
+			internal LinkNodeFactory(ObjectNodeDeclarationSearchViewModel @this)
+			{
+				this.@this = @this;
+			}
+
 			public override LinkNodeDeclarationSearchViewModel Invoke(Link link)
 			{
 				return new LinkNodeDeclarationSearchViewModel(this.@this.context, link);
@@ -455,6 +526,12 @@ namespace h.ae
 		{
 			public ObjectTypeNodeDeclarationSearchViewModel @this;
 			public IMemorySafeWorkspaceService context;
+
+			internal ObjectNodeFactory(ObjectTypeNodeDeclarationSearchViewModel @this, IMemorySafeWorkspaceService context)
+			{
+				this.@this = @this;
+				this.context = context;
+			}
 
 			public override ObjectNodeDeclarationSearchViewModel Invoke(Tuple<int, IEnumerable<Link>> tupledArg)
 			{
@@ -489,6 +566,11 @@ namespace h.ae
 		{
 			public ModuleNodeDeclarationSearchViewModel @this;
 
+			internal ObjectTypeNodeFactory(ModuleNodeDeclarationSearchViewModel @this)
+			{
+				this.@this = @this;
+			}
+
 			public override ObjectTypeNodeDeclarationSearchViewModel Invoke(Tuple<ObjectType, IEnumerable<Link>> tupledArg)
 			{
 				ObjectType k = tupledArg.Item1;
@@ -513,6 +595,60 @@ namespace h.ae
 			}
 
 			internal static readonly ObjectTypeSelector Instance = new ObjectTypeSelector();
+		}
+	}
+
+	internal static partial class DeclarationSearch
+	{
+		/// <summary>
+		/// The end of a search, on the UI thread: the links found (up to the limit) become one node
+		/// per module, the count and the excluded remainder are shown, and the search state clears.
+		/// </summary>
+		[Serializable]
+		internal sealed class cjy : FSharpFunc<Unit, Unit>
+		{
+			public DeclarationSearchViewModel @this;
+			public List<Link> searchResults;
+
+			internal cjy(DeclarationSearchViewModel @this, List<Link> searchResults)
+			{
+				this.@this = @this;
+				this.searchResults = searchResults;
+			}
+
+			public override Unit Invoke(Unit unitVar)
+			{
+				int limit = this.@this.limit;
+				int count = searchResults.Count;
+				IEnumerable<Link> shown = limit > 0 && count > limit ? searchResults.GetRange(0, limit) : searchResults;
+				this.@this.results.Clear();
+				SeqModule.Iterate<Tuple<Guid, IEnumerable<Link>>>(new AddModuleNodeResult(this.@this),
+					SeqModule.GroupBy<Link, Guid>(LinkModuleSelector.Instance, shown));
+				this.@this.ResultCount = count;
+				this.@this.ExcludedByLimitCount = limit > 0 && count > limit ? count - limit : 0;
+				this.@this.searching = false;
+				this.@this.UpdateBindings();
+				return null;
+			}
+		}
+
+		internal sealed partial class ResultsUpdater<T>
+		{
+			/// <summary>
+			/// Copies the results to the clipboard, one tab-separated row per object: its module, its
+			/// type and its name.
+			/// </summary>
+			public override Unit Invoke(T parameter)
+			{
+				StringBuilder sb = new StringBuilder();
+				foreach (ModuleNodeDeclarationSearchViewModel module in viewModel.results)
+					foreach (TreeNodeViewModel typeNode in module.Children)
+						foreach (TreeNodeViewModel objectNode in typeNode.Children)
+							if (objectNode is ObjectNodeDeclarationSearchViewModel obj)
+								AppendRow(sb, module.Name, obj.ObjectType.ToString(), obj.Name);
+				System.Windows.Clipboard.SetText(sb.ToString());
+				return null;
+			}
 		}
 	}
 }

@@ -48,6 +48,11 @@ namespace h.ae
         {
             public UsageDataViewModel @this;
 
+            internal HasLinkPredicate(UsageDataViewModel @this)
+            {
+                this.@this = @this;
+            }
+
             /// <summary>
             /// Enables the go-to-link command only when a link is present, which GoToLinkAsync
             /// relies on before reading Link.Value.
@@ -59,6 +64,11 @@ namespace h.ae
         internal sealed partial class SelectPageAction : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             public UsageDataViewModel @this;
+
+            internal SelectPageAction(UsageDataViewModel @this)
+            {
+                this.@this = @this;
+            }
 
             public override FSharpAsync<Unit> Invoke(Unit arg)
             {
@@ -74,6 +84,12 @@ namespace h.ae
             public UsageDataViewModel @this;
             public FSharpAsync<Unit> computation;
 
+            internal GoToLinkContinuation(UsageDataViewModel @this, FSharpAsync<Unit> computation)
+            {
+                this.@this = @this;
+                this.computation = computation;
+            }
+
             /// <summary>
             /// Runs the navigation first and then selects the code page; swapping the order would
             /// show the page before the target location is set.
@@ -85,6 +101,11 @@ namespace h.ae
         internal sealed partial class GoToLinkAsync : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             public UsageDataViewModel @this;
+
+            internal GoToLinkAsync(UsageDataViewModel @this)
+            {
+                this.@this = @this;
+            }
 
             public override FSharpAsync<Unit> Invoke(Unit unitVar)
             {
@@ -100,6 +121,11 @@ namespace h.ae
         {
             public UsageDataViewModel @this;
 
+            internal DelayedGoToLink(UsageDataViewModel @this)
+            {
+                this.@this = @this;
+            }
+
             public override FSharpAsync<Unit> Invoke(T arg) =>
                 ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new GoToLinkAsync(@this));
         }
@@ -108,13 +134,18 @@ namespace h.ae
         {
             public UsageDataViewModel @this;
 
+            internal HasDeclarationPredicate(UsageDataViewModel @this)
+            {
+                this.@this = @this;
+            }
+
             /// <summary>
             /// The declaration must exist and also be referenceable; a present but unreferenceable
             /// declaration still disables the command.
             /// </summary>
             public override bool Invoke(T arg) =>
                 @this.DeclarationReference is FSharpOption<DeclarationReference> declaration &&
-                Typex_DeclarationReference.IsReferenceable(declaration.Value);
+                Typex_DeclarationReference.__n3f84912a83255506d189a983(declaration.Value);
         }
 
         internal sealed class AlwaysTrueLinkFilter : FSharpFunc<Link, bool>
@@ -135,6 +166,11 @@ namespace h.ae
         internal sealed partial class ShowUsagesAction<T> : FSharpFunc<T, Unit>
         {
             public UsageDataViewModel @this;
+
+            internal ShowUsagesAction(UsageDataViewModel @this)
+            {
+                this.@this = @this;
+            }
 
             public override Unit Invoke(T arg)
             {

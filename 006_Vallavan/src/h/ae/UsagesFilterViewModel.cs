@@ -25,6 +25,11 @@ namespace h.ae
         {
             public UsagesFilterViewModel @this;
 
+            internal ToggleFilterPanelAction(UsagesFilterViewModel @this)
+            {
+                this.@this = @this;
+            }
+
             public override Unit Invoke(T arg)
             {
                 // Set receives the backing field by ref and the property name, so binding change
@@ -38,6 +43,11 @@ namespace h.ae
         {
             public UsagesFilterViewModel @this;
 
+            internal HasCustomFieldFilters(UsagesFilterViewModel @this)
+            {
+                this.@this = @this;
+            }
+
             /// <summary>
             /// Enabled only when the field filters differ from their defaults.
             /// </summary>
@@ -48,6 +58,11 @@ namespace h.ae
         internal sealed partial class SaveAssignAndReadSettingsAction<T> : FSharpFunc<T, Unit>
         {
             public UsagesFilterViewModel @this;
+
+            internal SaveAssignAndReadSettingsAction(UsagesFilterViewModel @this)
+            {
+                this.@this = @this;
+            }
 
             /// <summary>
             /// Copies the current assign-and-read choices into the defaults, saves them, then
@@ -73,6 +88,11 @@ namespace h.ae
         {
             public UsagesFilterViewModel @this;
 
+            internal HasCustomFilter(UsagesFilterViewModel @this)
+            {
+                this.@this = @this;
+            }
+
             /// <summary>
             /// Enabled only when the whole filter differs from its defaults.
             /// </summary>
@@ -83,6 +103,11 @@ namespace h.ae
         internal sealed partial class SaveAssignOnlySettingsAction<T> : FSharpFunc<T, Unit>
         {
             public UsagesFilterViewModel @this;
+
+            internal SaveAssignOnlySettingsAction(UsagesFilterViewModel @this)
+            {
+                this.@this = @this;
+            }
 
             /// <summary>
             /// Same order as the assign-and-read save: store the defaults, persist them, then

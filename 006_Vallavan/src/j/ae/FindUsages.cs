@@ -69,6 +69,7 @@ namespace j.ae
             return FindUsages.AcceptAll<a>.Instance;
         }
 
+#if OTHER_VERSION // the system function search under its older name; the built copy is BuiltInFunctionSearchViewModel with the closures in Helpers/BuiltInFunctionSearch.cs
         /// <summary>
         /// Adapts an F# predicate to an untyped collection-view filter. Items that are not
         /// SystemFunctionViewModel, including null, always pass, so unrelated rows are never hidden
@@ -111,6 +112,7 @@ namespace j.ae
             }
             return result;
         }
+#endif
 
         [Serializable]
         internal sealed class NavigateToTarget : FSharpFunc<Unit, Unit>
@@ -738,6 +740,7 @@ namespace j.ae
             public FindUsagesViewModel @this;
         }
 
+#if OTHER_VERSION // the system function search under its older name; the built copy is BuiltInFunctionSearchViewModel with the closures in Helpers/BuiltInFunctionSearch.cs
         [Serializable]
         internal sealed class SystemFunctionNameFilter : FSharpFunc<SystemFunctionViewModel, bool>
         {
@@ -885,6 +888,7 @@ namespace j.ae
                 return x.Chosen;
             }
         }
+#endif
 
         [Serializable]
         internal sealed class AcceptAll<a> : FSharpFunc<a, bool>
@@ -902,6 +906,7 @@ namespace j.ae
             internal static readonly FindUsages.AcceptAll<a> Instance = new FindUsages.AcceptAll<a>();
         }
 
+#if OTHER_VERSION // the system function search under its older name; the built copy is BuiltInFunctionSearchViewModel with the closures in Helpers/BuiltInFunctionSearch.cs
         [Serializable]
         [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
         [SpecialName]
@@ -913,6 +918,7 @@ namespace j.ae
                 return x.Chosen;
             }
         }
+#endif
 
         [Serializable]
         internal sealed class AcceptAnyLink : FSharpFunc<Link, bool>
@@ -930,6 +936,7 @@ namespace j.ae
             internal static readonly FindUsages.AcceptAnyLink Instance = new FindUsages.AcceptAnyLink();
         }
 
+#if OTHER_VERSION // the system function search under its older name; the built copy is BuiltInFunctionSearchViewModel with the closures in Helpers/BuiltInFunctionSearch.cs
         [Serializable]
         internal sealed class GoToSystemFunction : FSharpFunc<object, Unit>
         {
@@ -1028,5 +1035,6 @@ namespace j.ae
 
             public FSharpFunc<SystemFunctionViewModel, bool> filter;
         }
+#endif
     }
 }

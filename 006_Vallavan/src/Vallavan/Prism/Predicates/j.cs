@@ -69,7 +69,7 @@ namespace Vallavan.Prism
             16 => "System function",
             17 => "System function name space",
             18 => "Object",
-            19 => KindName(((Vallavan.Semantics.Link.ExternalReferenceLink)(object)a).Item3),
+            19 => KindName(((Vallavan.Semantics.Link.ExternalReferenceLink)(object)a).Item.Local),
             20 => "Code line",
             21 => "Data element",
             22 => "Menu node",

@@ -8,19 +8,12 @@ using h.ae;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Reflection;
-using Remoting;
-using Remoting.Interface;
 using Serilog;
-using Vallavan.Prism.HistogramFilter;
-using Vallavan.Prism.HistogramFilter.ViewModels;
 using Vallavan.Prism.Mvvm;
-using Vallavan.Prism.Mvvm.ViewModels.Commands;
-using Vallavan.Prism.Mvvm.ViewModels.Label;
 using Vallavan.Prism.Mvvm.ViewModels.Operation;
 using Vallavan.Prism.Mvvm.ViewModels.Pages;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
 using Vallavan.Prism.Mvvm.ViewModels.Windows;
-using Vallavan.Prism.Utilities;
 using Vallavan.Semantics;
 using Vallavan.Services.FeatureTelemetry;
 using Vallavan.Syntax;
@@ -29,6 +22,14 @@ using static System.String;
 
 namespace Vallavan.Prism.ViewModel
 {
+    using DeclarationSearch = h.ae.DeclarationSearch;
+
+    /// <summary>The telemetry payloads of the search window's filter changes: the new value.</summary>
+    internal sealed record SearchScopeChangeArgs<T>(T SearchScope);
+    internal sealed record IncludePublishersChangeArgs<T>(T IncludePublishers);
+    internal sealed record IncludeSubscribersChangeArgs<T>(T IncludeSubscribers);
+    internal sealed record IncludeNormalProceduresChangeArgs<T>(T IncludeNormalProcedures);
+
     /// <summary>
     /// View model for the declaration search window. Every member first checks initializationState
     /// and fails through FailInit while it is below 1, so no member may be used before construction
@@ -413,7 +414,7 @@ namespace Vallavan.Prism.ViewModel
             var f = new DeclarationSearch.StartSearchOperation(this, b, e);
             // The search runs as a tracked operation with the workspace's logger. This method
             // returns before any results arrive.
-            OperationViewModel.create(context.Operations, f,
+            context.Operations.StartOperation(f,
                 context.Application.Logger, null, null, null).Title = "Searching for declarations";
         }
 

@@ -8,6 +8,12 @@ namespace Vallavan.Prism.ViewModel
     {
         internal FSharpOption<object> value;
 
+        public FilterPredicateException(string message, FSharpOption<object> value, FSharpOption<Exception> innerException)
+            : base(message, innerException == null ? null : innerException.Value)
+        {
+            this.value = value;
+        }
+
         public object Value
         {
             get

@@ -20,9 +20,7 @@ namespace Vallavan.Prism.ViewModel
         {
             // Every item in the view must be a T; the predicate calls IncludeInView on each one.
             view.Filter = FilterPredicate.Of<T>(
-                FuncConvert.FromFunc<T, bool>(item => item.IncludeInView()),
-                null,
-                null);
+                FuncConvert.FromFunc<T, bool>(item => item.IncludeInView()));
         }
     }
 

@@ -10,6 +10,11 @@ public sealed class FindUsagesProgressViewModel : ProgressDialogViewModel
 {
     int usageCount;
 
+    public FindUsagesProgressViewModel(string title, string label, System.Threading.CancellationTokenSource cancellation)
+        : base(title, label, cancellation)
+    {
+    }
+
     /// <summary>
     /// Write-only. Each assignment goes through Set, so listeners see each new count.
     /// </summary>

@@ -14,5 +14,11 @@ namespace Vallavan.Prism.ViewModel
         /// </summary>
         internal Vallavan.Semantics.Link link;
         internal IMemorySafeWorkspaceService context;
+
+        public LinkNodeDeclarationSearchViewModel(IMemorySafeWorkspaceService context, Vallavan.Semantics.Link link)
+        {
+            this.context = context;
+            this.link = link;
+        }
     }
 }

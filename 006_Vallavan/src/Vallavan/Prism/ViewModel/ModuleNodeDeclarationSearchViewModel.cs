@@ -2,14 +2,8 @@ using System;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Reflection;
-using Remoting;
-using Remoting.Interface;
-using Vallavan.Common;
 using Vallavan.Graph;
-using Vallavan.Prism.HistogramFilter;
-using Vallavan.Prism.HistogramFilter.ViewModels;
 using Vallavan.Prism.Mvvm;
-using Vallavan.Prism.Mvvm.ViewModels.Label;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
 using Vallavan.Semantics;
 using Vallavan.Syntax;
@@ -26,6 +20,16 @@ namespace Vallavan.Prism.ViewModel
         internal Guid moduleId;
         internal IMemorySafeWorkspaceService context;
         internal int initializationState;
+
+        /// <summary>The module's links, grouped under one node per object type.</summary>
+        public ModuleNodeDeclarationSearchViewModel(IMemorySafeWorkspaceService context, Guid moduleId, System.Collections.Generic.IEnumerable<Link> links)
+        {
+            this.context = context;
+            this.moduleId = moduleId;
+            this.AddChildren(SeqModule.Map(new h.ae.DeclarationSearch.ObjectTypeNodeFactory(this),
+                SeqModule.GroupBy(h.ae.DeclarationSearch.ObjectTypeSelector.Instance, links)));
+            this.initializationState = 1;
+        }
         
         public string Name
         {
@@ -35,7 +39,7 @@ namespace Vallavan.Prism.ViewModel
                     LanguagePrimitives.IntrinsicFunctions.FailInit();
                 // When the module id cannot be resolved to a formattable symbol, a fixed
                 // placeholder name is shown instead of failing.
-                var a = this.context.Symbols.Formattable(this.moduleId);
+                var a = this.context.Symbols.TryGetModule(this.moduleId);
                 return a != null ? a.Value.Name : "Unknown module";
             }
         }

@@ -2,14 +2,8 @@ using System;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Reflection;
-using Remoting;
-using Remoting.Interface;
-using Vallavan.Common;
 using Vallavan.Graph;
-using Vallavan.Prism.HistogramFilter;
-using Vallavan.Prism.HistogramFilter.ViewModels;
 using Vallavan.Prism.Mvvm;
-using Vallavan.Prism.Mvvm.ViewModels.Label;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
 using Vallavan.Semantics;
 using Vallavan.Syntax;
@@ -27,6 +21,16 @@ namespace Vallavan.Prism.ViewModel
         internal int objectSymbol;
         internal IMemorySafeWorkspaceService context;
         internal int initializationState;
+
+        /// <summary>The links found in one object, one node each.</summary>
+        public ObjectNodeDeclarationSearchViewModel(IMemorySafeWorkspaceService context, ObjectType objectType, int objectSymbol, System.Collections.Generic.IEnumerable<Link> links)
+        {
+            this.context = context;
+            this.objectType = objectType;
+            this.objectSymbol = objectSymbol;
+            this.AddChildren(SeqModule.Map(new h.ae.DeclarationSearch.LinkNodeFactory(this), links));
+            this.initializationState = 1;
+        }
         
         public ObjectType ObjectType
         {

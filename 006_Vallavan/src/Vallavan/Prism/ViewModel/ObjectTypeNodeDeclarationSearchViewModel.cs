@@ -2,14 +2,8 @@ using System;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Reflection;
-using Remoting;
-using Remoting.Interface;
-using Vallavan.Common;
 using Vallavan.Graph;
-using Vallavan.Prism.HistogramFilter;
-using Vallavan.Prism.HistogramFilter.ViewModels;
 using Vallavan.Prism.Mvvm;
-using Vallavan.Prism.Mvvm.ViewModels.Label;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
 using Vallavan.Semantics;
 using Vallavan.Syntax;
@@ -25,6 +19,15 @@ namespace Vallavan.Prism.ViewModel
     {
         internal ObjectType objectType;
         internal int initializationState;
+
+        /// <summary>The links of one object type, grouped under one node per object.</summary>
+        public ObjectTypeNodeDeclarationSearchViewModel(IMemorySafeWorkspaceService context, ObjectType objectType, System.Collections.Generic.IEnumerable<Link> links)
+        {
+            this.objectType = objectType;
+            this.AddChildren(SeqModule.Map(new h.ae.DeclarationSearch.ObjectNodeFactory(this, context),
+                SeqModule.GroupBy(new h.ae.DeclarationSearch.ContextFreeSymbolSelector(context), links)));
+            this.initializationState = 1;
+        }
         
         public ObjectType ObjectType
         {

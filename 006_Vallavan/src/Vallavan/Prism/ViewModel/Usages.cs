@@ -140,7 +140,7 @@ public sealed class UsagesFilterViewModel : ValidatingViewModel, IAsyncDisposabl
                 // whitespace-only input clears it to null so consumers treat the search as
                 // unfiltered rather than matching an empty pattern.
                 searchRegularExpression = string.IsNullOrWhiteSpace(searchExpression) ? null : FSharpOption<Regex>.Some(
-                    TextSearchPattern.Regex(TextSearchKind.SubstringWithWildcards, searchExpression, FSharpOption<bool>.Some(true), FSharpOption<bool>.Some(false)));
+                    TextPattern.ToRegex(searchExpression, TextSearchKind.SubstringWithWildcards));
                 // Raised after the regex is updated so handlers reading SearchRegularExpression
                 // see the new pattern, not the previous one.
                 filterChanged.Trigger(null);
