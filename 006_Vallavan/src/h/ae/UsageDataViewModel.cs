@@ -186,6 +186,11 @@ namespace h.ae
         {
             public ModuleUsageDataViewModel @this;
 
+            internal SelectModuleCommand(ModuleUsageDataViewModel @this)
+            {
+                this.@this = @this;
+            }
+
             public override Unit Invoke(object args)
             {
                 // Does nothing when the arguments mark an item selection, and switches module only

@@ -114,6 +114,7 @@ namespace j.ae
         }
 #endif
 
+#if OTHER_VERSION // the usages window's scenario header of the older window (its IAppWorkspace context and object references); the built UsagesScenarioViewModel is in Usages.cs
         [Serializable]
         internal sealed class NavigateToTarget : FSharpFunc<Unit, Unit>
         {
@@ -498,6 +499,7 @@ namespace j.ae
 
             public BuiltInFunctionUsagesScenarioViewModel @_;
         }
+#endif
 
         [Serializable]
         internal sealed class NavigateObjectGroup : FSharpFunc<object, Unit>

@@ -376,6 +376,13 @@ namespace Vallavan.Prism.ViewModel
             filteredSubGroups = filtered;
         }
 
+        // The counts and texts under the names the interop page's comparers read them by.
+        internal int dcb => objectCount;
+        internal int dcc => variableCount;
+        internal int dcd => usageCount;
+        internal string dcf => runOnSummary;
+        internal string dch => alReplacement;
+
         public bool IsVisible =>
             !string.Equals(this.matchReason, "None") && this.filteredSubGroups.TailOrNull != null;
     }

@@ -10,7 +10,6 @@ using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 using Vallavan.Basis;
 using Vallavan.Index.Symbol;
-using Vallavan.Prism.Automation.WorkspaceKernel;
 using Vallavan.Prism.Mvvm.ViewModels;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
 using Vallavan.Semantics;
@@ -18,7 +17,6 @@ using Vallavan.Services.FeatureTelemetry;
 using Vallavan.Workspace;
 using Vallavan.Services.WorkspaceQuery;
 using Vallavan.Syntax;
-using Result = Vallavan.Semantics.WorkspaceResolver.Result;
 
 namespace Vallavan.Prism.ViewModel;
 
@@ -319,8 +317,8 @@ public sealed class UsagesFilterViewModel : ValidatingViewModel, IAsyncDisposabl
         }),
         FSharpOption<FSharpFunc<object, bool>>.Some(FuncConvert.FromFunc<object, bool>(_ => IsSaveDefaultAssignOnly)));
 
-    /// Releases the underlying event subscription.
-    ValueTask IAsyncDisposable.DisposeAsync() => ((IAsyncDisposable)filterChanged).DisposeAsync();
+    /// The filter holds nothing to release (its change event keeps no resources).
+    ValueTask IAsyncDisposable.DisposeAsync() => ValueTask.CompletedTask;
 }
 
 [Serializable]
@@ -366,8 +364,17 @@ public sealed class ModuleUsageDataViewModel(IMemorySafeWorkspaceService workspa
     internal readonly Guid moduleId = moduleId;
     internal readonly Module details = details;
 
-    public override ICommand NavigateCommand => Command.Sync<object>(
-        FuncConvert.FromAction<object>(_ => NavigateTo(Result.NewModule(moduleId, details))), null);
+    /// <summary>A module row has no link: its key is that of no object and its header is a module's.</summary>
+    public override UsageForest.Key Key => UsageForest.Key.NewObject(-1);
+    public override FSharpOption<Link> Link => null;
+    public override HeaderVisualStyle HeaderVisualStyle => HeaderVisualStyle.Module;
+    public override string Name => details.Name;
+
+    /// <summary>Modules order by their place among the workspace's module dependencies.</summary>
+    public int TopologicalSortOrder => workspace.Symbols.TopologicalSortOrder(moduleId);
+
+    /// <summary>Going to a module row selects the module in the workspace.</summary>
+    public override ICommand NavigateCommand => Command.Sync<object>(new h.ae.UsageData.SelectModuleCommand(this), null);
 
     public override string GetClipboardLine(bool isDiagnostic)
     {
@@ -391,13 +398,13 @@ public sealed class ObjectUsageDataViewModel(
 
     public override UsageForest.Key Key => UsageForest.Key.NewObject(link.ContextFreeObjectSymbol(workspace.Symbols));
     public override FSharpOption<Link> Link => FSharpOption<Link>.Some(link);
-    public override HeaderVisualStyle HeaderVisualStyle => HeaderVisualStyle.MutedRefLike;
+    public override HeaderVisualStyle HeaderVisualStyle => HeaderVisualStyle.Object;
 
     public ObjectUsageMetadata? Metadata => metadata is { IsSome: true } value ? value.Value : null;
 
     public ObjectType Type => objectReference.Object.Type;
-    public string TypeName => objectReference.Object.GetName();
-    public int TypeSortOrder => objectReference.Object.Type.SortOrder;
+    public string TypeName => Typex_ObjectType.label(objectReference.Object.Type);
+    public int TypeSortOrder => objectReference.Object.Type.SortOrder();
 
     public int? ObjectId
     {
@@ -417,8 +424,8 @@ public sealed class ObjectUsageDataViewModel(
         {
             // Uses the last identifier of the qualified reference as the display name; an object
             // without a reference has a null name.
-            return objectReference.Object.Reference is { IsSome: true } reference
-                ? reference.Value.Identifiers[reference.Value.Identifiers.Length - 1].Name
+            return objectReference.Object.Reference.qname is { Length: > 0 } name
+                ? name.Last.Name
                 : null;
         }
     }
@@ -456,6 +463,11 @@ public sealed class ObjectRelationUsageDataViewModel(IMemorySafeWorkspaceService
         _ => -3
     };
 
+    /// <summary>A relation row sits under its object, ordered by LocalKey ahead of the code rows.</summary>
+    public override UsageForest.Key Key => UsageForest.Key.NewLocal(link.ContextFreeObjectSymbol(workspace.Symbols), LocalKey);
+    public override FSharpOption<Link> Link => FSharpOption<Link>.Some(link);
+    public override HeaderVisualStyle HeaderVisualStyle => HeaderVisualStyle.Object;
+
     public override string GetClipboardLine(bool isDiagnostic)
     {
         return isDiagnostic
@@ -476,7 +488,7 @@ public sealed class DeclarationUsageDataViewModel(IMemorySafeWorkspaceService wo
     internal readonly Link link = link;
 
     public string Kind => local.SyntaxType;
-    public override HeaderVisualStyle HeaderVisualStyle => declRef.HeaderVisualStyle;
+    public override HeaderVisualStyle HeaderVisualStyle => Typex_Map_HeaderVisualStyle.toHeaderVisualStyle(declRef);
 
     /// <summary>
     /// Declarations without a local key sort with -1.
@@ -514,7 +526,10 @@ public sealed class CodeLineUsageDataViewModel(Link link, FSharpValueOption<int>
     /// <summary>
     /// Lines without a local key get -1.
     /// </summary>
-    public int LocalKey => link.LocalKey is { IsSome: true } vopt ? vopt.Value : -1;
+    public int LocalKey => link.LocalKey;
+    public override UsageForest.Key Key => key;
+    public override FSharpOption<Link> Link => FSharpOption<Link>.Some(link);
+    public override HeaderVisualStyle HeaderVisualStyle => HeaderVisualStyle.Uncategorized;
 
     public override string GetClipboardLine(bool isDiagnostic)
     {
@@ -523,10 +538,10 @@ public sealed class CodeLineUsageDataViewModel(Link link, FSharpValueOption<int>
             // The diagnostic form carries line number and local key only when all three values are
             // present and the line is marked skipped; for example line 42 in local key 7 copies as
             // "[Code/L#42@7] text".
-            if (link.LocalKey is { IsSome: true } localKey && lineNo is { IsSome: true } number && isSkipped is { IsSome: true } skipped)
+            if (link.LocalKey >= 0 && lineNo is { IsSome: true } number && isSkipped is { IsSome: true } skipped)
             {
                 return skipped.Value
-                    ? $"[Code/L#{number.Value.ToString(CultureInfo.InvariantCulture)}@{localKey.Value.ToString(CultureInfo.InvariantCulture)}] {line}"
+                    ? $"[Code/L#{number.Value.ToString(CultureInfo.InvariantCulture)}@{link.LocalKey.ToString(CultureInfo.InvariantCulture)}] {line}"
                     : $"[Code] {line}";
             }
             return $"[Code] {line}";

@@ -11,6 +11,7 @@ namespace Vallavan.Prism.ViewModel;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
 
+#if OTHER_VERSION // the usage rows as tree nodes (UsageNodeViewModel, IUsageViewModelContext); the built rows are UsageDataViewModel and its kinds in Usages.cs
 /// <summary>
 /// Tree node for one object that uses the selected item; the key, declaration reference and link
 /// all come from the same link.
@@ -204,6 +205,7 @@ public sealed class CodeLineUsageNodeViewModel(
     return line;
   }
 }
+#endif
 
 public class ObjectPickerNode : TreeNodeViewModel
 {
