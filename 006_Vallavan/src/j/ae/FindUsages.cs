@@ -69,7 +69,6 @@ namespace j.ae
             return FindUsages.AcceptAll<a>.Instance;
         }
 
-#if OTHER_VERSION // the system function search under its older name; the built copy is BuiltInFunctionSearchViewModel with the closures in Helpers/BuiltInFunctionSearch.cs
         /// <summary>
         /// Adapts an F# predicate to an untyped collection-view filter. Items that are not
         /// SystemFunctionViewModel, including null, always pass, so unrelated rows are never hidden
@@ -112,9 +111,7 @@ namespace j.ae
             }
             return result;
         }
-#endif
 
-#if OTHER_VERSION // the usages window's scenario header of the older window (its IAppWorkspace context and object references); the built UsagesScenarioViewModel is in Usages.cs
         [Serializable]
         internal sealed class NavigateToTarget : FSharpFunc<Unit, Unit>
         {
@@ -499,7 +496,6 @@ namespace j.ae
 
             public BuiltInFunctionUsagesScenarioViewModel @_;
         }
-#endif
 
         [Serializable]
         internal sealed class NavigateObjectGroup : FSharpFunc<object, Unit>
@@ -742,7 +738,6 @@ namespace j.ae
             public FindUsagesViewModel @this;
         }
 
-#if OTHER_VERSION // the system function search under its older name; the built copy is BuiltInFunctionSearchViewModel with the closures in Helpers/BuiltInFunctionSearch.cs
         [Serializable]
         internal sealed class SystemFunctionNameFilter : FSharpFunc<SystemFunctionViewModel, bool>
         {
@@ -890,7 +885,6 @@ namespace j.ae
                 return x.Chosen;
             }
         }
-#endif
 
         [Serializable]
         internal sealed class AcceptAll<a> : FSharpFunc<a, bool>
@@ -908,7 +902,6 @@ namespace j.ae
             internal static readonly FindUsages.AcceptAll<a> Instance = new FindUsages.AcceptAll<a>();
         }
 
-#if OTHER_VERSION // the system function search under its older name; the built copy is BuiltInFunctionSearchViewModel with the closures in Helpers/BuiltInFunctionSearch.cs
         [Serializable]
         [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
         [SpecialName]
@@ -920,7 +913,6 @@ namespace j.ae
                 return x.Chosen;
             }
         }
-#endif
 
         [Serializable]
         internal sealed class AcceptAnyLink : FSharpFunc<Link, bool>
@@ -938,7 +930,6 @@ namespace j.ae
             internal static readonly FindUsages.AcceptAnyLink Instance = new FindUsages.AcceptAnyLink();
         }
 
-#if OTHER_VERSION // the system function search under its older name; the built copy is BuiltInFunctionSearchViewModel with the closures in Helpers/BuiltInFunctionSearch.cs
         [Serializable]
         internal sealed class GoToSystemFunction : FSharpFunc<object, Unit>
         {
@@ -1037,6 +1028,5 @@ namespace j.ae
 
             public FSharpFunc<SystemFunctionViewModel, bool> filter;
         }
-#endif
     }
 }
