@@ -11,38 +11,60 @@ using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 using Vallavan.Semantics;
 using CompilerServices = Microsoft.FSharp.Core.CompilerServices;
-using Vallavan.Basis.Text;
+using System.Collections.Immutable;
+using Vallavan.Workspace;
+using NavObject = Vallavan.Syntax.AlObject;
 using System.Text.RegularExpressions;
 
 namespace Vallavan.Prism;
 
 public static class FindDeclarations
 {
-    public static IEnumerable<Link> FindTextContantsForObject(NavObject no, WorkspaceSymbolIndex index, string valuePattern)
+    /// <summary>
+    /// The text constants of an object whose text matches the search's pattern, each as its link
+    /// (the constant's declaration) and the text of the constant.
+    /// </summary>
+    public static FSharpList<Tuple<Link, string>> findTextConstantsInObject(ObjectIndexStore store, WorkspaceSymbolIndex index, string valuePattern, ObjectReference oref)
+    {
+        var no = store.Load(oref);
+        return ListModule.OfSeq(FoldTextConstants(no, index, valuePattern));
+    }
+
+    public static IEnumerable<Link> FindTextContantsForObject(NavObject no, WorkspaceSymbolIndex index, string valuePattern) =>
+        FoldTextConstants(no, index, valuePattern).Select(found => found.Item1);
+
+    /// <summary>Each matching text constant with the text that matched ("LANG=value").</summary>
+    private static IEnumerable<Tuple<Link, string>> FoldTextConstants(NavObject no, WorkspaceSymbolIndex index, string valuePattern)
     {
         // Compiled once here and shared by every declaration visited in the fold.
         Regex regex = new NavPattern(valuePattern).RegexCompiled;
 
-        Combiners<NodePath, IEnumerable<Link>> c = SuperCombiner.SuperCombiner(NodePath.Top, Enumerable.Empty<Link>(),
-                FuncConvert.FromFunc<IEnumerable<Link>, IEnumerable<Link>, IEnumerable<Link>>(
-                    (s1, s2) => SeqModule.Append(s1, s2)));
+        Combiners<NodePath, IEnumerable<Tuple<Link, string>>> c = SuperCombiner.Defaults<NodePath, IEnumerable<Tuple<Link, string>>>(Enumerable.Empty<Tuple<Link, string>>(),
+                (s1, s2) => SeqModule.Append(s1, s2));
 
-        CodeCombiners<NodePath, IEnumerable<Link>> d = c.CodeCombiners;
+        CodeCombiners<NodePath, IEnumerable<Tuple<Link, string>>> d = c.CodeCombiners;
 
         // Copies the default combiners and replaces only the variable declaration handler, so
         // every other node keeps the default traversal and results are appended in fold order.
-        Combiners<NodePath, IEnumerable<Link>> combiners =
-            new Combiners<NodePath, IEnumerable<Link>>(c.StmtCombiners, c.ExpCombiners,
-                new CodeCombiners<NodePath, IEnumerable<Link>>(
+        Combiners<NodePath, IEnumerable<Tuple<Link, string>>> combiners =
+            new Combiners<NodePath, IEnumerable<Tuple<Link, string>>>(c.StmtCombiners, c.ExpCombiners,
+                new CodeCombiners<NodePath, IEnumerable<Tuple<Link, string>>>(
                     d.fVariableDeclarationEmpty,
                     d.fVariableDeclarationSequence,
-                    FuncConvert.FromFunc<NodePath, Identifier, TypeDefinition, bool, FSharpList<Position>, IEnumerable<Link>>(
-                        (nodePath, id, td, globl, p) => TextConstantLinks(no, index, regex, nodePath, id, td, globl)),
+                    FSharpFunc<NodePath, FSharpFunc<Folded<FSharpList<Annotation>, IEnumerable<Tuple<Link, string>>>, FSharpFunc<Identifier, FSharpFunc<Folded<TypeDefinition, IEnumerable<Tuple<Link, string>>>, FSharpFunc<VariableScope, FSharpFunc<ImmutableArray<Position>, IEnumerable<Tuple<Link, string>>>>>>>>.FromConverter(
+                        nodePath => FSharpFunc<Folded<FSharpList<Annotation>, IEnumerable<Tuple<Link, string>>>, FSharpFunc<Identifier, FSharpFunc<Folded<TypeDefinition, IEnumerable<Tuple<Link, string>>>, FSharpFunc<VariableScope, FSharpFunc<ImmutableArray<Position>, IEnumerable<Tuple<Link, string>>>>>>>.FromConverter(
+                        annotations => FSharpFunc<Identifier, FSharpFunc<Folded<TypeDefinition, IEnumerable<Tuple<Link, string>>>, FSharpFunc<VariableScope, FSharpFunc<ImmutableArray<Position>, IEnumerable<Tuple<Link, string>>>>>>.FromConverter(
+                        id => FSharpFunc<Folded<TypeDefinition, IEnumerable<Tuple<Link, string>>>, FSharpFunc<VariableScope, FSharpFunc<ImmutableArray<Position>, IEnumerable<Tuple<Link, string>>>>>.FromConverter(
+                        td => FSharpFunc<VariableScope, FSharpFunc<ImmutableArray<Position>, IEnumerable<Tuple<Link, string>>>>.FromConverter(
+                        scope => FSharpFunc<ImmutableArray<Position>, IEnumerable<Tuple<Link, string>>>.FromConverter(
+                        p => TextConstantLinks(no, index, regex, nodePath, id, td.Source, scope.IsGlobal))))))),
                     d.fVariableDeclarations,
+                    d.fVariableDeclarationsList,
                     d.fParameterDeclarationEmpty,
                     d.fParameterDeclarationSequence,
                     d.fParameterDeclaration,
                     d.fProcedureBody,
+                    d.fReturnType,
                     d.fProcedureHeader,
                     d.fProcedureDeclarationEmpty,
                     d.fProcedureDeclarationSequence,
@@ -51,23 +73,32 @@ public static class FindDeclarations
                     d.fEventDeclarationEmpty,
                     d.fEventDeclarationSequence,
                     d.fEventDeclaration,
-                    d.fCode),
+                    d.fCode,
+                    d.fTypeDotNet,
+                    d.fTypeOption,
+                    d.fOptionValue,
+                    d.fOptionValues,
+                    d.fTypeArray,
+                    d.fTypeDictionary,
+                    d.fTypeList,
+                    d.fTypeDefault,
+                    d.fAnnotation,
+                    d.fAnnotations),
                 c.PropertyCombiners,
-                c.FormCombiners,
                 c.PageCombiners,
                 c.ReportCombiners,
                 c.TableCombiners,
-                c.MenuSuiteCombiners,
                 c.QueryCombiners,
                 c.XmlPortCombiners,
-                c.DataportCombiners,
+                c.EnumCombiners,
+                c.DotNetCombiners,
                 c.ObjectCombiners);
 
         // The result is lazy; matching runs as the sequence is enumerated.
-        return Folder.Folder.Fold(no, NodePath.Top, NodePathContextBuilder.NodePathContextBuilder(index), RecursionControl.NoCal<NodePath>(), Enumerable.Empty<Link>(), combiners);
+        return Folder.Folder.FRecurse(no, NodePath.Top, NodePathContextBuilderModule.NodePathContextBuilder(index), RecursionControlModule.NoAl, SystemFields.None, Enumerable.Empty<Tuple<Link, string>>(), combiners);
     }
 
-    private static IEnumerable<Link> TextConstantLinks(NavObject no, WorkspaceSymbolIndex index, Regex regex, NodePath nodePath, Identifier id, TypeDefinition td, bool globl)
+    private static IEnumerable<Tuple<Link, string>> TextConstantLinks(NavObject no, WorkspaceSymbolIndex index, Regex regex, NodePath nodePath, Identifier id, TypeDefinition td, bool globl)
     {
         bool IsMatch(string s)
         {
@@ -96,19 +127,35 @@ public static class FindDeclarations
 
         // A constant matches when any one of its strings matches; only text constant declarations
         // yield links, other types yield nothing.
-        if (td is TypeDefinition.TypeTextConst textConst && textConst.Item1.Any(IsMatch))
+        var match = td is TypeDefinition.TypeTextConst textConst ? textConst.Item1.FirstOrDefault(text => IsMatch(text.String)) : null;
+        if (match != null)
         {
             // Globals are reached through the object's declaration references, so they get an
             // external reference wrapping a variable link; locals get a direct link.
-            if (globl)
+            yield return Tuple.Create(VariableLink(nodePath, id, no, index, globl), $"{match.Identifier.Name}={match.String}");
+        }
+    }
+
+    /// <summary>
+    /// The link to a variable in the object (as the index knows it): a global is reached through
+    /// the object alone, a local through the declarations of its node path (the procedure or
+    /// trigger that declares it).
+    /// </summary>
+    private static Link VariableLink(NodePath nodePath, Identifier id, NavObject no, WorkspaceSymbolIndex index, bool globl)
+    {
+        var found = index.TryPickup(no.Reference);
+        var qoref = found != null ? found.Value : new QualifiedObjectReference(Guid.Empty, no.Reference);
+        var path = ImmutableArray.CreateBuilder<DeclarationReference>();
+        path.Add(DeclarationReference.NewObjectReference(qoref));
+        if (!globl)
+        {
+            foreach (var step in nodePath.Descend)
             {
-                Link link = Link.NewVariableLink(id);
-                yield return Link.NewExternalReferenceLink(no.Reference, nodePath.DeclarationReferences(), link);
-            }
-            else
-            {
-                yield return nodePath.Link(id, no.Reference, index, null);
+                var declaration = step.TryDeclarationReference(index);
+                if (declaration != null && !declaration.Value.IsObjectReference)
+                    path.Add(declaration.Value.Localize);
             }
         }
+        return Link.NewVariableLink(id).Globalize(qoref, FSharpOption<ImmutableArray<DeclarationReference>>.Some(path.ToImmutable()));
     }
 }

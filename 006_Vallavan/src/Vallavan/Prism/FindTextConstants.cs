@@ -12,7 +12,6 @@ using Vallavan.Prism.Mvvm.ViewModels.Tree;
 using Vallavan.Prism.ViewModel;
 using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 using Vallavan.Syntax;
-using Vallavan.Text.Knuth;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,7 +21,7 @@ using System.Threading.Tasks;
 using System.Web;
 using System.Windows.Threading;
 
-static class FindTextConstants
+static partial class FindTextConstants
 {
     internal static FSharpAsync<Unit> LoadResults(FindTextConstantsViewModel @this, TextConstantSearch searchDescriptor, List<TextConstantSearchResultViewModel> searchResults, Dispatcher dispatcher, OperationViewModel op)
     {
@@ -49,7 +48,10 @@ static class FindTextConstants
                 var query = new TextQueryOptions(
                     @this.context.Workspace,
                     @this.context.SymbolIndex,
-                    searchDescriptor.isDeclarationRelevant,
+                    // The search's scope names objects by module; an object the index does not
+                    // know is out of scope.
+                    FSharpFunc<ObjectReference, bool>.FromConverter(oref =>
+                        index.TryPickup(oref) is { } qoref && searchDescriptor.ObjectScope.Invoke(qoref.Value)),
                     FSharpFunc<ObjectReference, FSharpList<Tuple<Link, string>>>.FromConverter(oref => FindDeclarations.findTextConstantsInObject(store, index, valuePattern, oref)),
                     consumeResult,
                     progressReporter,

@@ -27,6 +27,16 @@ public static partial class DeclarationReferenceViewModelModule
 
         internal IAppWorkspace context;
 
+        /// <summary>The object as the workspace knows it (its module and name), or as written when it does not.</summary>
+        static Vallavan.Workspace.QualifiedObjectReference Qualify(IAppWorkspace context, ObjectReference oref) =>
+            context.SymbolIndex.TryPickup(oref) is { } found ? found.Value : new Vallavan.Workspace.QualifiedObjectReference(Guid.Empty, oref);
+
+        public DeclarationReferenceViewModel(IAppWorkspace context, DeclarationReference declRef)
+        {
+            this.context = context;
+            this.declRef = declRef;
+        }
+
         /// <summary>
         /// The tooltip is an async value, so the declaration text is completed later and the run
         /// shows it once ready.
@@ -56,7 +66,7 @@ public static partial class DeclarationReferenceViewModelModule
         /// </summary>
         public static void AdornPropertyObject(IAppWorkspace context, Run run, ObjectReference oref) {
             ((FrameworkContentElement)run).Style = SkinResources.lookupAs<Style>(CodeStyles.Key(CodeKind.ObjectReference));
-            AdornPropertyToolTip(context, run, DeclarationReference.NewObjectReference(oref));
+            AdornPropertyToolTip(context, run, Vallavan.Semantics.DeclarationReference.NewObjectReference(Qualify(context, oref)));
         }
 
         public static void AdornPropertyField(IAppWorkspace context, Run run, DeclarationReference fieldRef) {
@@ -69,7 +79,7 @@ public static partial class DeclarationReferenceViewModelModule
         /// style treat it like any other field declaration reference.
         /// </summary>
         public static void AdornPropertyField(IAppWorkspace context, Run run, ObjectReference tableRef, TypedIdentifier field) {
-            AdornPropertyField(context, run, DeclarationReference.NewExternalReference(tableRef, DeclarationReference.NewFieldDeclarationReference(field)));
+            AdornPropertyField(context, run, Vallavan.Semantics.DeclarationReference.NewExternalReference(Qualify(context, tableRef), Vallavan.Semantics.DeclarationReference.NewFieldDeclarationReference(field)));
         }
 
         /// <summary>
@@ -91,7 +101,7 @@ public static partial class DeclarationReferenceViewModelModule
                 {
                     // Resolution happens on every click rather than when adorning, so it sees the
                     // declaration as it is at click time.
-                    context.Navigator.GoTo(FindUsages.resolveReference(declRef, origin).Link, sourceLinkOpt);
+                    context.Navigator.GoTo(new LinkNavigationOptions(FindUsages.resolveReference(declRef, origin).Link, sourceLinkOpt, null));
                 };
             }
         }

@@ -49,6 +49,19 @@ public partial class FindTextConstantsViewModel : Prism.Mvvm.ViewModels.Tree.Tre
 	/// </summary>
 	public bool HasResults => forest.rootNodes.Count > 0;
 
+	/// <summary>
+	/// Raises the changes of the commands and of the search state together, so that buttons and the
+	/// text box re-read whether they are enabled after a search starts or ends or the text changes.
+	/// </summary>
+	internal void UpdateBindings()
+	{
+		OnPropertyChanged("SearchCommand");
+		OnPropertyChanged("CancelCommand");
+		OnPropertyChanged("CanSubmitSearch");
+		OnPropertyChanged("HasResults");
+		OnPropertyChanged("CopyToClipboardCommand");
+	}
+
 	public string SearchText
 	{
 		set
@@ -99,14 +112,14 @@ public partial class FindTextConstantsViewModel : Prism.Mvvm.ViewModels.Tree.Tre
 			groupingEstablished = true;
 		}
 
-		FSharpFunc<ObjectReference, bool> isMatching = new FindTextConstants.IsInScope(this);
+		FSharpFunc<Vallavan.Workspace.QualifiedObjectReference, bool> isMatching = new FindTextConstants.IsInScope(this);
 		TextConstantSearch search = new TextConstantSearch(searchText, isMatching);
 		// The background run fills this list, and the UI dispatcher captured here is handed to it
 		// so updates can be sent back to the UI thread.
 		List<TextConstantSearchResultViewModel> list = new List<TextConstantSearchResultViewModel>();
 		Dispatcher dispatcher = global::System.Windows.Application.Current.Dispatcher;
 		// The operation is kept in currentOp so that the cancel command can find it later.
-		currentOp = context.Application.Operations.StartAndMonitor((OperationViewModel o) => new FindTextConstants.RunSearch(this, search, list, dispatcher).Invoke(o), null, null, null);
+		currentOp = context.Application.Operations.StartAndMonitor(new FindTextConstants.RunSearch(this, search, list, dispatcher), null, null, null);
 	}
 
 	public FuncCommand SearchCommand => new FuncCommand(new FindTextConstants.CanSearch(this), new FindTextConstants.StartSearch(this));
@@ -131,6 +144,23 @@ public class TextConstantSearchResultViewModel : Prism.Mvvm.ViewModels.Tree.Tree
 
 	internal FSharpList<Vallavan.Semantics.DeclarationReference> declarationPath;
 
+	/// <summary>
+	/// One found text constant: its link, and the text that matched as "LANG=value" (its language
+	/// and its value; a text without a language tag is the value alone). The declaration path is the
+	/// link's resolution below the object (the procedure or trigger that declares a local).
+	/// </summary>
+	public TextConstantSearchResultViewModel(IAppWorkspace context, Vallavan.Semantics.Link link, string text)
+	{
+		this.context = context;
+		this.link = link;
+		int equals = text == null ? -1 : text.IndexOf('=');
+		this.constantLanguage = equals > 0 ? text.Substring(0, equals) : "";
+		this.constantName = equals > 0 ? text.Substring(equals + 1) : text ?? "";
+		this.declarationPath = link is Vallavan.Semantics.Link.ExternalReferenceLink external
+			? ListModule.OfSeq(System.Linq.Enumerable.Where(external.Item.Resolution, d => !d.IsObjectReference))
+			: FSharpList<Vallavan.Semantics.DeclarationReference>.Empty;
+	}
+
 	public Vallavan.Semantics.Link Link => link;
 
 	public string Name => link.Name;
@@ -148,13 +178,13 @@ public class TextConstantSearchResultViewModel : Prism.Mvvm.ViewModels.Tree.Tree
 	/// Results are grouped under this formatted object name, which is the property named by the
 	/// "Group" description.
 	/// </summary>
-	public string? Group => context.SymbolIndex.Format(link.ObjectReference);
+	public string? Group => context.SymbolIndex.Format(link.ObjectReference.Object);
 
 	public NodePathStepViewModel ObjectStep
 	{
 		get
 		{
-			ObjectReference objectReference = link.ObjectReference;
+			ObjectReference objectReference = link.ObjectReference.Object;
 			WorkspaceSymbolIndex symbolIndex = context.SymbolIndex;
 			return NodePathBuilder.objectStep(objectReference, symbolIndex);
 		}
@@ -184,7 +214,7 @@ public class TextConstantSearchResultViewModel : Prism.Mvvm.ViewModels.Tree.Tree
 
 	public void Dereference()
 	{
-		context.Navigator.GoTo(link, null);
+		context.Navigator.GoTo(new LinkNavigationOptions(link, null, null));
 	}
 
 	/// <summary>
@@ -195,5 +225,5 @@ public class TextConstantSearchResultViewModel : Prism.Mvvm.ViewModels.Tree.Tree
 		Dereference();
 	}
 
-	public override string? ToolTipLabel => link.Format;
+	public string? ToolTipLabel => link.Format(context.SymbolIndex, true);
 }

@@ -14,6 +14,31 @@ namespace Vallavan.Prism.ViewModel
     [global::Microsoft.FSharp.Core.CompilationMapping(SourceConstructFlags.Module)]
     public static class TextConstantRows
     {
+        /// <summary>
+        /// The result tree's roots: one row per object (its step and formatted name, going to the
+        /// object), in object order, holding that object's results in the order they were found.
+        /// </summary>
+        internal static FSharpList<global::Vallavan.Prism.Mvvm.ViewModels.Tree.ObservableTreeNode> objectRows(IAppWorkspace context, TextConstantSearchResultViewModel[] results)
+        {
+            var groups = ListModule.SortWith(CompareGroups.Instance,
+                ListModule.OfSeq(SeqModule.GroupBy(FormatObjectReference.Instance, results)));
+            var rows = new System.Collections.Generic.List<global::Vallavan.Prism.Mvvm.ViewModels.Tree.ObservableTreeNode>();
+            foreach (var group in groups)
+            {
+                TextConstantSearchResultViewModel head = SeqModule.Head(group.Item2);
+                var row = new global::Vallavan.Prism.Mvvm.ViewModels.Tree.ObservableTreeNode();
+                row.Data = new UsageObjectGroupData(head.ObjectStep, group.Item1, new global::System.Action(new NavigateToHead(head).Invoke), null);
+                foreach (var result in group.Item2)
+                {
+                    var child = new global::Vallavan.Prism.Mvvm.ViewModels.Tree.ObservableTreeNode();
+                    child.Data = result;
+                    row.AddChild(child);
+                }
+                rows.Add(row);
+            }
+            return ListModule.OfSeq(rows);
+        }
+
         [global::System.Serializable]
         internal sealed class CompareWithFirstGroup : FSharpFunc<global::System.Tuple<string, System.Collections.Generic.IEnumerable<TextConstantSearchResultViewModel>>, int>
         {
@@ -33,7 +58,7 @@ namespace Vallavan.Prism.ViewModel
                 // Compares the first item of each group, so the whole group sorts by its first
                 // result's object reference. Head throws on an empty sequence, so every group must
                 // hold at least one result.
-                return ((global::System.Collections.Generic.IComparer<ObjectReference>)ObjectReferenceComparer.Instance).Compare(SeqModule.Head<TextConstantSearchResultViewModel>(firstGroup).link.ObjectReference, SeqModule.Head<TextConstantSearchResultViewModel>(group).link.ObjectReference);
+                return ((global::System.Collections.Generic.IComparer<ObjectReference>)ObjectReferenceComparer.Instance).Compare(SeqModule.Head<TextConstantSearchResultViewModel>(firstGroup).link.ObjectReference.Object, SeqModule.Head<TextConstantSearchResultViewModel>(group).link.ObjectReference.Object);
             }
         }
 
@@ -71,10 +96,7 @@ namespace Vallavan.Prism.ViewModel
 
             public override string Invoke(TextConstantSearchResultViewModel result)
             {
-                // The cast requires the context's symbol index to be a
-                // ContextWorkspaceSymbolIndex<Unit>; any other index type throws
-                // InvalidCastException here.
-                return ((ContextWorkspaceSymbolIndex<Unit>)result.context.SymbolIndex).Format(result.link.ObjectReference);
+                return result.context.SymbolIndex.Format(result.link.ObjectReference.Object);
             }
 
             /// <summary>
