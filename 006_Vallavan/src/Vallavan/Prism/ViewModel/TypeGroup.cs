@@ -13,7 +13,7 @@ namespace Vallavan.Prism.ViewModel
   using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
     [Serializable]
     [CompilationMapping(SourceConstructFlags.ObjectType)]
-    public class TypeGroup : ViewModel
+    public partial class TypeGroup : ViewModel
     {
         internal string version;
         internal string typeName;
@@ -375,13 +375,6 @@ namespace Vallavan.Prism.ViewModel
             matchReason = reason;
             filteredSubGroups = filtered;
         }
-
-        // The counts and texts under the names the interop page's comparers read them by.
-        internal int dcb => objectCount;
-        internal int dcc => variableCount;
-        internal int dcd => usageCount;
-        internal string dcf => runOnSummary;
-        internal string dch => alReplacement;
 
         public bool IsVisible =>
             !string.Equals(this.matchReason, "None") && this.filteredSubGroups.TailOrNull != null;
