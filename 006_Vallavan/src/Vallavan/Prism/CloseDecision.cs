@@ -131,12 +131,12 @@ public sealed class CloseDecision : IEquatable<CloseDecision>, IStructuralEquata
     {
         // The debugger text is the union printer output with a width and precision applied, which
         // may cut it short.
-        return PrintfModule.PrintFormatToString(new PrintfFormat<FSharpFunc<CloseDecision, string>, Unit, string, string, string>("%+0.8A")).Invoke(this);
+        return ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<CloseDecision, string>, Unit, string, string, string>("%+0.8A")).Invoke(this);
     }
 
     public override string ToString()
     {
-        return PrintfModule.PrintFormatToString(new PrintfFormat<FSharpFunc<CloseDecision, string>, Unit, string, string, CloseDecision>("%+A")).Invoke(this);
+        return ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<CloseDecision, string>, Unit, string, string, CloseDecision>("%+A")).Invoke(this);
     }
 
     /// <summary>

@@ -20,7 +20,7 @@ public static partial class DispatcherExtensions
             // Starts null; the capture step fills it on the UI thread, and it is read only after
             // the invocation completes.
             var uiContext = new FSharpRef<SynchronizationContext>(null);
-            FSharpFunc<Unit, Unit> capture = new CaptureUiContext(uiContext);
+            FSharpFunc<Unit, Unit> capture = new CaptureContextFunc(uiContext);
             // DataBind priority runs the capture after higher-priority dispatcher work already
             // queued.
             FSharpAsync<Unit> invocation = InvokeAsync(dispatcher, capture, DispatcherPriority.DataBind);

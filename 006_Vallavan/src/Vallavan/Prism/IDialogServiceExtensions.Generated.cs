@@ -1,13 +1,13 @@
 using System.IO;
 using Microsoft.FSharp.Core;
-using Vallavan.Prism.Mvvm.ViewModels.Window;
+using Vallavan.Prism.Mvvm.ViewModels.Windows;
 
 namespace Vallavan.Prism {
 
   [AutoOpen]
   public static class IDialogServiceExtensions {
 
-    public static FSharpOption<FileInfo> TryOpenFile(this IDialogService @this, string caption, string defaultExtension, string filter,
+    public static FSharpOption<FileInfo> TryOpenFile(this Vallavan.Prism.Mvvm.ViewModels.Windows.IDialogService @this, string caption, string defaultExtension, string filter,
         [OptionalArgument] FSharpOption<string> initialDirectory) {
 
       // An absent option arrives as null, so no directory is passed and the dialog picks its own

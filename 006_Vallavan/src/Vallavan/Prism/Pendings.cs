@@ -571,7 +571,7 @@ public static class UIThreadSynchronizationContext
 [Serializable]
 public sealed class LicenseFileWatcher : IDisposable
 {
-    System.Windows.Threading.DispatcherTimer timer;
+    internal System.Windows.Threading.DispatcherTimer timer;
     System.IO.FileSystemWatcher watcher;
 
     /// <summary>

@@ -175,12 +175,12 @@ public static partial class WindowHelp
         var windowHelpCommandParameter = (WindowHelpCommandParameter)arg0;
         try
         {
-            var windowOption = Enum.TryParse<PrismWindowKind>(windowHelpCommandParameter.parameter, out var windowKind)
+            var windowOption = Enum.TryParse<PrismWindowKind>(windowHelpCommandParameter.windowName, out var windowKind)
                 ? FSharpValueOption<PrismWindowKind>.NewValueSome(windowKind)
                 : FSharpValueOption<PrismWindowKind>.ValueNone;
 
             var pageOption = FSharpValueOption<PrismPageKind>.ValueNone;
-            var windType = windowHelpCommandParameter.getWindowType.Invoke(null);
+            var windType = windowHelpCommandParameter.getCurrentPageName.Invoke(null);
             if (!(windType is null))
             {
                 var typeName = windType.Value;

@@ -38,9 +38,9 @@ namespace Vallavan.Prism
       {
         // Name comparison is ordinal and case-sensitive. An unknown table name yields an empty
         // sequence, not an error.
-        if (string.Equals(descriptor.ResourceName, resourceDicionaryName))
+        if (string.Equals(descriptor.ResourceDictionaryName, resourceDicionaryName))
         {
-          using (Stream resourceStream = resourceAssembly.GetManifestResourceStream(descriptor.ResourceName))
+          using (Stream resourceStream = resourceAssembly.GetManifestResourceStream(descriptor.ResourceDictionaryName))
           using (ResourceReader reader = new ResourceReader(resourceStream))
           {
             IDictionaryEnumerator enumerator = reader.GetEnumerator();
@@ -66,9 +66,9 @@ namespace Vallavan.Prism
       Assembly resourceAssembly = Assembly.Load(resourceAssemblyName);
       foreach (ManifestResourceDescriptor descriptor in GetResourceDictionaries(resourceAssemblyName))
       {
-        if (string.Equals(descriptor.ResourceName, resourceDicionaryName))
+        if (string.Equals(descriptor.ResourceDictionaryName, resourceDicionaryName))
         {
-          using (Stream resourceStream = resourceAssembly.GetManifestResourceStream(descriptor.ResourceName))
+          using (Stream resourceStream = resourceAssembly.GetManifestResourceStream(descriptor.ResourceDictionaryName))
           using (ResourceReader reader = new ResourceReader(resourceStream))
           {
             IDictionaryEnumerator enumerator = reader.GetEnumerator();

@@ -50,8 +50,8 @@ internal static class LicenseActivation
     internal static void ReportActivationError(ActivationViewModel @this, string message)
     {
         FeatureTelemetry.Trigger(TelemetryEventKind.ActivateLicenseFailed, null, null, null);
-        @this.logger.Warning("Completed license activation with error {Error}", message);
+        @this._logger.Warning("Completed license activation with error {Error}", message);
         // Passes the current preview back unchanged along with the message.
-        @this.SetPreview(@this.preview, message);
+        @this.SetPreview(@this._preview, message);
     }
 }

@@ -13,7 +13,7 @@ internal static class LicenseActivation
         // The trace is assigned before the volatile write, so a thread that reads init with a
         // volatile read also sees the trace.
         ActivationViewModel.trace = new Trace<ActivationViewModel>(PrismActivitySources.activitySource);
-        Volatile.Write(ref ActivationViewModel.init, 5);
+        Volatile.Write(ref LicenseActivation.init, 5);
     }
 
     [Serializable]
