@@ -48,7 +48,7 @@ public static partial class MenuSuiteDelta
     // A Deleted flag with value Yes marks a removed node.
     public static bool isDeleted(FSharpList<Property> properties) =>
         ListModule.Exists(FSharpFunc<Property, bool>.FromConverter(p =>
-            string.Equals(p.name(), "Deleted", StringComparison.OrdinalIgnoreCase) &&
+            string.Equals((p.name()?.Name ?? ""), "Deleted", StringComparison.OrdinalIgnoreCase) &&
                 stringValue(p) is { Value: var v } &&
                 string.Equals(v.Trim(), "Yes", StringComparison.OrdinalIgnoreCase)), properties);
 
@@ -64,7 +64,7 @@ public static partial class MenuSuiteDelta
             return MenuNodeChange.Added;
         // ForAll is true on an empty list, so a node with no type and no properties counts as
         // Relinked.
-        if (ListModule.ForAll(FSharpFunc<Property, bool>.FromConverter(p => isChainProperty(p.name())), properties))
+        if (ListModule.ForAll(FSharpFunc<Property, bool>.FromConverter(p => isChainProperty((p.name()?.Name ?? ""))), properties))
             return MenuNodeChange.Relinked;
         return MenuNodeChange.Modified;
     }
@@ -116,15 +116,15 @@ public static partial class MenuSuiteDelta
             ListModule.Map(
                 FSharpFunc<Property, string>.FromConverter(p => stringValue(p) switch
                 {
-                    { Value: var v } when !isChainProperty(p.name()) && !p.name().EndsWith("ML") && !v.Contains('\n') =>
-                        p.name() + " = " + v.Trim(),
-                    { Value: var v } when isChainProperty(p.name()) =>
-                        chainLabel(p.name()) + " → " + describe(catalog, suiteId, v),
+                    { Value: var v } when !isChainProperty((p.name()?.Name ?? "")) && !(p.name()?.Name ?? "").EndsWith("ML") && !v.Contains('\n') =>
+                        (p.name()?.Name ?? "") + " = " + v.Trim(),
+                    { Value: var v } when isChainProperty((p.name()?.Name ?? "")) =>
+                        chainLabel((p.name()?.Name ?? "")) + " → " + describe(catalog, suiteId, v),
                     _ =>
-                        p.name()
+                        (p.name()?.Name ?? "")
                 }),
                 ListModule.Filter(
-                    FSharpFunc<Property, bool>.FromConverter(p => !string.Equals(p.name(), "Deleted", StringComparison.OrdinalIgnoreCase)),
+                    FSharpFunc<Property, bool>.FromConverter(p => !string.Equals((p.name()?.Name ?? ""), "Deleted", StringComparison.OrdinalIgnoreCase)),
                     properties)));
     }
 }

@@ -13,7 +13,7 @@ namespace Vallavan.Prism;
 /// <summary>Provides a handler for removing an msi</summary>
 [RequireQualifiedAccess]
 [CompilationMapping(SourceConstructFlags.Module)]
-public static class MsiHandler
+public static partial class MsiHandler
 {
     /// <summary>
     /// Returns the registry subkey name of the first uninstall entry whose DisplayName matches, or
@@ -123,7 +123,7 @@ public static class MsiHandler
     }
 
     [Serializable]
-    internal sealed class RemoveWithCancellation : FSharpFunc<CancellationToken, FSharpAsync<ProcessToken>>
+    internal sealed partial class RemoveWithCancellation : FSharpFunc<CancellationToken, FSharpAsync<ProcessToken>>
     {
         public string productCode;
 
@@ -172,7 +172,7 @@ public static class MsiHandler
     }
 
     [Serializable]
-    internal sealed class RunCommand : FSharpFunc<Unit, FSharpAsync<ProcessToken>>
+    internal sealed partial class RunCommand : FSharpFunc<Unit, FSharpAsync<ProcessToken>>
     {
         public ILogger logger;
 
