@@ -43,7 +43,7 @@ public static class HeaderVisualStyleTypeExtension
                 case 7:
                 case 8:
                     {
-                        return HeaderVisualStyle.TableField;
+                        return HeaderVisualStyle.Field;
                     }
 
                 case 9:
@@ -78,20 +78,20 @@ public static class HeaderVisualStyleTypeExtension
                 case 21:
                 case 22:
                     {
-                        return HeaderVisualStyle.Control;
+                        return HeaderVisualStyle.PageControl;
                     }
 
                 case 23:
                 case 24:
                 case 25:
                     {
-                        return HeaderVisualStyle.Action;
+                        return HeaderVisualStyle.PageAction;
                     }
 
                 case 26:
                 case 27:
                     {
-                        return HeaderVisualStyle.View;
+                        return HeaderVisualStyle.PageView;
                     }
 
                 case 28:
@@ -115,23 +115,23 @@ public static class HeaderVisualStyleTypeExtension
                 case 42:
                 case 43:
                     {
-                        return HeaderVisualStyle.Field;
+                        return HeaderVisualStyle.FieldLike;
                     }
 
                 case 31:
                     {
-                        return HeaderVisualStyle.Layout;
+                        return HeaderVisualStyle.ReportLayout;
                     }
 
                 case 32:
                     {
-                        return HeaderVisualStyle.Label;
+                        return HeaderVisualStyle.ReportLabel;
                     }
 
                 case 40:
                 case 41:
                     {
-                        return HeaderVisualStyle.Text;
+                        return HeaderVisualStyle.XmlPortTextNode;
                     }
 
                 case 44:
@@ -165,14 +165,14 @@ public static class HeaderVisualStyleTypeExtension
 
                 case 51:
                     {
-                        return HeaderVisualStyle.Unknown;
+                        return HeaderVisualStyle.Unresolved;
                     }
 
                 // Tags not listed here, such as 0 to 4, 14 to 16, 45 and 50, get Type. Only tag 51
                 // gets Unknown.
                 default:
                     {
-                        return HeaderVisualStyle.Type;
+                        return HeaderVisualStyle.Uncategorized;
                     }
             }
         }
@@ -186,7 +186,7 @@ public static class HeaderVisualStyleTypeExtension
     internal static HeaderVisualStyle MapBaseNodeStyle(OutlineNodeTypes nodeType, Unit unitVar)
     {
         // The unitVar parameter is F#'s unit argument. Callers in this file pass null for it.
-        return nodeType.HasFlag(OutlineNodeTypes.Module) ? HeaderVisualStyle.Module : (nodeType.HasFlag(OutlineNodeTypes.CompilationUnit) ? HeaderVisualStyle.File : (nodeType.HasFlag(OutlineNodeTypes.Object) ? HeaderVisualStyle.Object : (nodeType.HasFlag(OutlineNodeTypes.Property) ? HeaderVisualStyle.Property : (nodeType.HasFlag(OutlineNodeTypes.TableRelation) ? HeaderVisualStyle.Property : (nodeType.HasFlag(OutlineNodeTypes.Type) ? HeaderVisualStyle.Type : (nodeType.HasFlag(OutlineNodeTypes.Variable) ? HeaderVisualStyle.Type : (nodeType.HasFlag(OutlineNodeTypes.Parameter) ? HeaderVisualStyle.Type : (nodeType.HasFlag(OutlineNodeTypes.TextConstant) ? HeaderVisualStyle.Type : (nodeType.HasFlag(OutlineNodeTypes.Annotation) ? HeaderVisualStyle.Type : HeaderVisualStyle.Unknown)))))))));
+        return nodeType.HasFlag(OutlineNodeTypes.Module) ? HeaderVisualStyle.Module : (nodeType.HasFlag(OutlineNodeTypes.CompilationUnit) ? HeaderVisualStyle.CompilationUnit : (nodeType.HasFlag(OutlineNodeTypes.Object) ? HeaderVisualStyle.Object : (nodeType.HasFlag(OutlineNodeTypes.Property) ? HeaderVisualStyle.Property : (nodeType.HasFlag(OutlineNodeTypes.TableRelation) ? HeaderVisualStyle.Property : (nodeType.HasFlag(OutlineNodeTypes.Type) ? HeaderVisualStyle.Uncategorized : (nodeType.HasFlag(OutlineNodeTypes.Variable) ? HeaderVisualStyle.Uncategorized : (nodeType.HasFlag(OutlineNodeTypes.Parameter) ? HeaderVisualStyle.Uncategorized : (nodeType.HasFlag(OutlineNodeTypes.TextConstant) ? HeaderVisualStyle.Uncategorized : (nodeType.HasFlag(OutlineNodeTypes.Annotation) ? HeaderVisualStyle.Uncategorized : HeaderVisualStyle.Unresolved)))))))));
     }
 
     /// <summary>
@@ -195,7 +195,7 @@ public static class HeaderVisualStyleTypeExtension
     /// </summary>
     internal static HeaderVisualStyle MapXmlPortAndQueryStyle(OutlineNodeTypes nodeType, Unit unitVar)
     {
-        return nodeType.HasFlag(OutlineNodeTypes.XmlPortTextAttribute) ? HeaderVisualStyle.Text : (nodeType.HasFlag(OutlineNodeTypes.XmlPortFieldElement) ? HeaderVisualStyle.Field : (nodeType.HasFlag(OutlineNodeTypes.XmlPortTextElement) ? HeaderVisualStyle.Text : (nodeType.HasFlag(OutlineNodeTypes.Trigger) ? HeaderVisualStyle.Trigger : (nodeType.HasFlag(OutlineNodeTypes.TriggerEvent) ? HeaderVisualStyle.TriggerEvent : (nodeType.HasFlag(OutlineNodeTypes.Event) ? HeaderVisualStyle.Event : (nodeType.HasFlag(OutlineNodeTypes.QueryDataItem) ? HeaderVisualStyle.DataItem : (nodeType.HasFlag(OutlineNodeTypes.QueryColumn) ? HeaderVisualStyle.Field : (nodeType.HasFlag(OutlineNodeTypes.QueryFilter) ? HeaderVisualStyle.Field : MapBaseNodeStyle(nodeType, null)))))))));
+        return nodeType.HasFlag(OutlineNodeTypes.XmlPortTextAttribute) ? HeaderVisualStyle.XmlPortTextNode : (nodeType.HasFlag(OutlineNodeTypes.XmlPortFieldElement) ? HeaderVisualStyle.FieldLike : (nodeType.HasFlag(OutlineNodeTypes.XmlPortTextElement) ? HeaderVisualStyle.XmlPortTextNode : (nodeType.HasFlag(OutlineNodeTypes.Trigger) ? HeaderVisualStyle.Trigger : (nodeType.HasFlag(OutlineNodeTypes.TriggerEvent) ? HeaderVisualStyle.TriggerEvent : (nodeType.HasFlag(OutlineNodeTypes.Event) ? HeaderVisualStyle.Event : (nodeType.HasFlag(OutlineNodeTypes.QueryDataItem) ? HeaderVisualStyle.DataItem : (nodeType.HasFlag(OutlineNodeTypes.QueryColumn) ? HeaderVisualStyle.FieldLike : (nodeType.HasFlag(OutlineNodeTypes.QueryFilter) ? HeaderVisualStyle.FieldLike : MapBaseNodeStyle(nodeType, null)))))))));
     }
 
     /// <summary>
@@ -204,7 +204,7 @@ public static class HeaderVisualStyleTypeExtension
     /// </summary>
     internal static HeaderVisualStyle MapReportAndXmlStyle(OutlineNodeTypes nodeType, Unit unitVar)
     {
-        return nodeType.HasFlag(OutlineNodeTypes.ReportColumn) ? HeaderVisualStyle.Field : (nodeType.HasFlag(OutlineNodeTypes.ReportLayout) ? HeaderVisualStyle.Layout : (nodeType.HasFlag(OutlineNodeTypes.ReportLabel) ? HeaderVisualStyle.Label : (nodeType.HasFlag(OutlineNodeTypes.ReportModifyDataItem) ? HeaderVisualStyle.DataItem : (nodeType.HasFlag(OutlineNodeTypes.ReportDataItemChange) ? HeaderVisualStyle.DataItem : (nodeType.HasFlag(OutlineNodeTypes.ReportAddColumns) ? HeaderVisualStyle.DataItem : (nodeType.HasFlag(OutlineNodeTypes.ReportAddDataItems) ? HeaderVisualStyle.DataItem : (nodeType.HasFlag(OutlineNodeTypes.XmlPortTableElement) ? HeaderVisualStyle.DataItem : (nodeType.HasFlag(OutlineNodeTypes.XmlPortFieldAttribute) ? HeaderVisualStyle.Field : MapXmlPortAndQueryStyle(nodeType, null)))))))));
+        return nodeType.HasFlag(OutlineNodeTypes.ReportColumn) ? HeaderVisualStyle.FieldLike : (nodeType.HasFlag(OutlineNodeTypes.ReportLayout) ? HeaderVisualStyle.ReportLayout : (nodeType.HasFlag(OutlineNodeTypes.ReportLabel) ? HeaderVisualStyle.ReportLabel : (nodeType.HasFlag(OutlineNodeTypes.ReportModifyDataItem) ? HeaderVisualStyle.DataItem : (nodeType.HasFlag(OutlineNodeTypes.ReportDataItemChange) ? HeaderVisualStyle.DataItem : (nodeType.HasFlag(OutlineNodeTypes.ReportAddColumns) ? HeaderVisualStyle.DataItem : (nodeType.HasFlag(OutlineNodeTypes.ReportAddDataItems) ? HeaderVisualStyle.DataItem : (nodeType.HasFlag(OutlineNodeTypes.XmlPortTableElement) ? HeaderVisualStyle.DataItem : (nodeType.HasFlag(OutlineNodeTypes.XmlPortFieldAttribute) ? HeaderVisualStyle.FieldLike : MapXmlPortAndQueryStyle(nodeType, null)))))))));
     }
 
     /// <summary>
@@ -213,7 +213,7 @@ public static class HeaderVisualStyleTypeExtension
     /// </summary>
     internal static HeaderVisualStyle MapPageActionViewStyle(OutlineNodeTypes nodeType, Unit unitVar)
     {
-        return nodeType.HasFlag(OutlineNodeTypes.AddActions) ? HeaderVisualStyle.Action : (nodeType.HasFlag(OutlineNodeTypes.ModifyAction) ? HeaderVisualStyle.Action : (nodeType.HasFlag(OutlineNodeTypes.MoveActions) ? HeaderVisualStyle.Action : (nodeType.HasFlag(OutlineNodeTypes.PageView) ? HeaderVisualStyle.View : (nodeType.HasFlag(OutlineNodeTypes.PageViewChange) ? HeaderVisualStyle.View : (nodeType.HasFlag(OutlineNodeTypes.AddViews) ? HeaderVisualStyle.View : (nodeType.HasFlag(OutlineNodeTypes.ModifyView) ? HeaderVisualStyle.View : (nodeType.HasFlag(OutlineNodeTypes.MoveViews) ? HeaderVisualStyle.View : (nodeType.HasFlag(OutlineNodeTypes.ReportDataItem) ? HeaderVisualStyle.DataItem : MapReportAndXmlStyle(nodeType, null)))))))));
+        return nodeType.HasFlag(OutlineNodeTypes.AddActions) ? HeaderVisualStyle.PageAction : (nodeType.HasFlag(OutlineNodeTypes.ModifyAction) ? HeaderVisualStyle.PageAction : (nodeType.HasFlag(OutlineNodeTypes.MoveActions) ? HeaderVisualStyle.PageAction : (nodeType.HasFlag(OutlineNodeTypes.PageView) ? HeaderVisualStyle.PageView : (nodeType.HasFlag(OutlineNodeTypes.PageViewChange) ? HeaderVisualStyle.PageView : (nodeType.HasFlag(OutlineNodeTypes.AddViews) ? HeaderVisualStyle.PageView : (nodeType.HasFlag(OutlineNodeTypes.ModifyView) ? HeaderVisualStyle.PageView : (nodeType.HasFlag(OutlineNodeTypes.MoveViews) ? HeaderVisualStyle.PageView : (nodeType.HasFlag(OutlineNodeTypes.ReportDataItem) ? HeaderVisualStyle.DataItem : MapReportAndXmlStyle(nodeType, null)))))))));
     }
 
     /// <summary>
@@ -221,7 +221,7 @@ public static class HeaderVisualStyleTypeExtension
     /// </summary>
     internal static HeaderVisualStyle MapPageActionStyle(OutlineNodeTypes nodeType, Unit unitVar)
     {
-        return nodeType.HasFlag(OutlineNodeTypes.PageActionArea) ? HeaderVisualStyle.Action : (nodeType.HasFlag(OutlineNodeTypes.PageActionGroup) ? HeaderVisualStyle.Action : (nodeType.HasFlag(OutlineNodeTypes.PageAction) ? HeaderVisualStyle.Action : (nodeType.HasFlag(OutlineNodeTypes.PageActionRef) ? HeaderVisualStyle.Action : (nodeType.HasFlag(OutlineNodeTypes.PageCustomAction) ? HeaderVisualStyle.Action : (nodeType.HasFlag(OutlineNodeTypes.PageSystemAction) ? HeaderVisualStyle.Action : (nodeType.HasFlag(OutlineNodeTypes.PageFileUploadAction) ? HeaderVisualStyle.Action : (nodeType.HasFlag(OutlineNodeTypes.PageActionSeparator) ? HeaderVisualStyle.Action : (nodeType.HasFlag(OutlineNodeTypes.PageActionChange) ? HeaderVisualStyle.Action : MapPageActionViewStyle(nodeType, null)))))))));
+        return nodeType.HasFlag(OutlineNodeTypes.PageActionArea) ? HeaderVisualStyle.PageAction : (nodeType.HasFlag(OutlineNodeTypes.PageActionGroup) ? HeaderVisualStyle.PageAction : (nodeType.HasFlag(OutlineNodeTypes.PageAction) ? HeaderVisualStyle.PageAction : (nodeType.HasFlag(OutlineNodeTypes.PageActionRef) ? HeaderVisualStyle.PageAction : (nodeType.HasFlag(OutlineNodeTypes.PageCustomAction) ? HeaderVisualStyle.PageAction : (nodeType.HasFlag(OutlineNodeTypes.PageSystemAction) ? HeaderVisualStyle.PageAction : (nodeType.HasFlag(OutlineNodeTypes.PageFileUploadAction) ? HeaderVisualStyle.PageAction : (nodeType.HasFlag(OutlineNodeTypes.PageActionSeparator) ? HeaderVisualStyle.PageAction : (nodeType.HasFlag(OutlineNodeTypes.PageActionChange) ? HeaderVisualStyle.PageAction : MapPageActionViewStyle(nodeType, null)))))))));
     }
 
     /// <summary>
@@ -230,7 +230,7 @@ public static class HeaderVisualStyleTypeExtension
     /// </summary>
     internal static HeaderVisualStyle MapPageControlStyle(OutlineNodeTypes nodeType, Unit unitVar)
     {
-        return nodeType.HasFlag(OutlineNodeTypes.PageField) ? HeaderVisualStyle.Control : (nodeType.HasFlag(OutlineNodeTypes.PageChartPart) ? HeaderVisualStyle.Control : (nodeType.HasFlag(OutlineNodeTypes.PageSystemPart) ? HeaderVisualStyle.Control : (nodeType.HasFlag(OutlineNodeTypes.PagePart) ? HeaderVisualStyle.Control : (nodeType.HasFlag(OutlineNodeTypes.PageUserControl) ? HeaderVisualStyle.Control : (nodeType.HasFlag(OutlineNodeTypes.PageControlChange) ? HeaderVisualStyle.Control : (nodeType.HasFlag(OutlineNodeTypes.AddControls) ? HeaderVisualStyle.Control : (nodeType.HasFlag(OutlineNodeTypes.ModifyControl) ? HeaderVisualStyle.Control : (nodeType.HasFlag(OutlineNodeTypes.MoveControls) ? HeaderVisualStyle.Control : MapPageActionStyle(nodeType, null)))))))));
+        return nodeType.HasFlag(OutlineNodeTypes.PageField) ? HeaderVisualStyle.PageControl : (nodeType.HasFlag(OutlineNodeTypes.PageChartPart) ? HeaderVisualStyle.PageControl : (nodeType.HasFlag(OutlineNodeTypes.PageSystemPart) ? HeaderVisualStyle.PageControl : (nodeType.HasFlag(OutlineNodeTypes.PagePart) ? HeaderVisualStyle.PageControl : (nodeType.HasFlag(OutlineNodeTypes.PageUserControl) ? HeaderVisualStyle.PageControl : (nodeType.HasFlag(OutlineNodeTypes.PageControlChange) ? HeaderVisualStyle.PageControl : (nodeType.HasFlag(OutlineNodeTypes.AddControls) ? HeaderVisualStyle.PageControl : (nodeType.HasFlag(OutlineNodeTypes.ModifyControl) ? HeaderVisualStyle.PageControl : (nodeType.HasFlag(OutlineNodeTypes.MoveControls) ? HeaderVisualStyle.PageControl : MapPageActionStyle(nodeType, null)))))))));
     }
 
     /// <summary>
@@ -238,7 +238,7 @@ public static class HeaderVisualStyleTypeExtension
     /// </summary>
     internal static HeaderVisualStyle MapPageLayoutStyle(OutlineNodeTypes nodeType, Unit unitVar)
     {
-        return nodeType.HasFlag(OutlineNodeTypes.DotNetType) ? HeaderVisualStyle.DotNetType : (nodeType.HasFlag(OutlineNodeTypes.PageControlArea) ? HeaderVisualStyle.Control : (nodeType.HasFlag(OutlineNodeTypes.PageControlGroup) ? HeaderVisualStyle.Control : (nodeType.HasFlag(OutlineNodeTypes.CueGroup) ? HeaderVisualStyle.Control : (nodeType.HasFlag(OutlineNodeTypes.Fixed) ? HeaderVisualStyle.Control : (nodeType.HasFlag(OutlineNodeTypes.Grid) ? HeaderVisualStyle.Control : (nodeType.HasFlag(OutlineNodeTypes.Group) ? HeaderVisualStyle.Control : (nodeType.HasFlag(OutlineNodeTypes.Repeater) ? HeaderVisualStyle.Control : (nodeType.HasFlag(OutlineNodeTypes.PageLabel) ? HeaderVisualStyle.Control : MapPageControlStyle(nodeType, null)))))))));
+        return nodeType.HasFlag(OutlineNodeTypes.DotNetType) ? HeaderVisualStyle.DotNetType : (nodeType.HasFlag(OutlineNodeTypes.PageControlArea) ? HeaderVisualStyle.PageControl : (nodeType.HasFlag(OutlineNodeTypes.PageControlGroup) ? HeaderVisualStyle.PageControl : (nodeType.HasFlag(OutlineNodeTypes.CueGroup) ? HeaderVisualStyle.PageControl : (nodeType.HasFlag(OutlineNodeTypes.Fixed) ? HeaderVisualStyle.PageControl : (nodeType.HasFlag(OutlineNodeTypes.Grid) ? HeaderVisualStyle.PageControl : (nodeType.HasFlag(OutlineNodeTypes.Group) ? HeaderVisualStyle.PageControl : (nodeType.HasFlag(OutlineNodeTypes.Repeater) ? HeaderVisualStyle.PageControl : (nodeType.HasFlag(OutlineNodeTypes.PageLabel) ? HeaderVisualStyle.PageControl : MapPageControlStyle(nodeType, null)))))))));
     }
 
     /// <summary>
@@ -247,7 +247,7 @@ public static class HeaderVisualStyleTypeExtension
     /// </summary>
     internal static HeaderVisualStyle MapTableAndDotNetStyle(OutlineNodeTypes nodeType, Unit unitVar)
     {
-        return nodeType.HasFlag(OutlineNodeTypes.ReportExtensionRequestPage) ? HeaderVisualStyle.RequestPage : (nodeType.HasFlag(OutlineNodeTypes.TableField) ? HeaderVisualStyle.TableField : (nodeType.HasFlag(OutlineNodeTypes.TableFieldModification) ? HeaderVisualStyle.TableField : (nodeType.HasFlag(OutlineNodeTypes.TableFieldGroup) ? HeaderVisualStyle.FieldGroup : (nodeType.HasFlag(OutlineNodeTypes.TableFieldGroupModification) ? HeaderVisualStyle.FieldGroup : (nodeType.HasFlag(OutlineNodeTypes.TableKey) ? HeaderVisualStyle.Key : (nodeType.HasFlag(OutlineNodeTypes.Procedure) ? HeaderVisualStyle.Procedure : (nodeType.HasFlag(OutlineNodeTypes.EnumValue) ? HeaderVisualStyle.EnumValue : (nodeType.HasFlag(OutlineNodeTypes.DotNetAssembly) ? HeaderVisualStyle.DotNetAssembly : MapPageLayoutStyle(nodeType, null)))))))));
+        return nodeType.HasFlag(OutlineNodeTypes.ReportExtensionRequestPage) ? HeaderVisualStyle.RequestPage : (nodeType.HasFlag(OutlineNodeTypes.TableField) ? HeaderVisualStyle.Field : (nodeType.HasFlag(OutlineNodeTypes.TableFieldModification) ? HeaderVisualStyle.Field : (nodeType.HasFlag(OutlineNodeTypes.TableFieldGroup) ? HeaderVisualStyle.FieldGroup : (nodeType.HasFlag(OutlineNodeTypes.TableFieldGroupModification) ? HeaderVisualStyle.FieldGroup : (nodeType.HasFlag(OutlineNodeTypes.TableKey) ? HeaderVisualStyle.Key : (nodeType.HasFlag(OutlineNodeTypes.Procedure) ? HeaderVisualStyle.Procedure : (nodeType.HasFlag(OutlineNodeTypes.EnumValue) ? HeaderVisualStyle.EnumValue : (nodeType.HasFlag(OutlineNodeTypes.DotNetAssembly) ? HeaderVisualStyle.DotNetAssembly : MapPageLayoutStyle(nodeType, null)))))))));
     }
 
     /// <summary>
@@ -287,7 +287,7 @@ public static class HeaderVisualStyleTypeExtension
             case 85:
             case 88:
                 {
-                    return HeaderVisualStyle.TableField;
+                    return HeaderVisualStyle.Field;
                 }
 
             case 86:
@@ -305,20 +305,20 @@ public static class HeaderVisualStyleTypeExtension
             case >= 90 and <= 97:
             case >= 109 and <= 111:
                 {
-                    return HeaderVisualStyle.Control;
+                    return HeaderVisualStyle.PageControl;
                 }
 
             case 99:
             case 112:
             case >= 116 and <= 118:
                 {
-                    return HeaderVisualStyle.View;
+                    return HeaderVisualStyle.PageView;
                 }
 
             case >= 100 and <= 108:
             case >= 113 and <= 115:
                 {
-                    return HeaderVisualStyle.Action;
+                    return HeaderVisualStyle.PageAction;
                 }
 
             case 119:
@@ -350,7 +350,7 @@ public static class HeaderVisualStyleTypeExtension
 
             case 304:
                 {
-                    return HeaderVisualStyle.Label;
+                    return HeaderVisualStyle.ReportLabel;
                 }
 
             case 500:
@@ -359,7 +359,7 @@ public static class HeaderVisualStyleTypeExtension
             case 516:
             case 517:
                 {
-                    return HeaderVisualStyle.Field;
+                    return HeaderVisualStyle.FieldLike;
                 }
 
             case 502:
@@ -378,12 +378,12 @@ public static class HeaderVisualStyleTypeExtension
 
             case 508:
                 {
-                    return HeaderVisualStyle.Layout;
+                    return HeaderVisualStyle.ReportLayout;
                 }
 
             case 515:
                 {
-                    return HeaderVisualStyle.Text;
+                    return HeaderVisualStyle.XmlPortTextNode;
                 }
 
             case 520:
@@ -404,7 +404,7 @@ public static class HeaderVisualStyleTypeExtension
             // Unlisted labels, including 89, 98 and everything above 522, get Type.
             default:
                 {
-                    return HeaderVisualStyle.Type;
+                    return HeaderVisualStyle.Uncategorized;
                 }
         }
     }
