@@ -68,7 +68,7 @@ namespace Vallavan.Prism
           // fails with an error of its own rather than a lookup miss.
           return WindowCapture.tryFindElement(roots, listId) switch {
             FSharpOption<FrameworkElement> found when found.Value is Selector list && list.SelectedIndex >= 0 =>
-              rowRoots(offset, listId, list, null!),
+              freeFormElements(offset, listId, list, null!),
             FSharpOption<FrameworkElement> => throw new Exception($"'{listId}' is not a list with a selected item"),
             _ => throw new Exception($"No visible element has automation id or name '{listId}'")
           };
@@ -91,17 +91,17 @@ namespace Vallavan.Prism
     /// <param name="path">The target path, e.g. <c>menu:&amp;File/&amp;Open…</c>.</param>
     /// <param name="window">The window that was captured.</param>
     internal static FSharpOption<MenuItem> tryFindMenuItem(string path, Window window) {
-      var menu = logicalDescendants(window)
+      var menu = OfElement(window)
         .OfType<Menu>()
         .FirstOrDefault();
       // Names are split on every "/", so a menu header that contains "/" cannot be reached.
       var names = ListModule.OfArray(path.Split('/'));
       if (menu is null || names.IsEmpty)
         return null!;
-      var found = tryFindItem(menu.Items, names.Head);
+      var found = menuChildNamed(menu.Items, names.Head);
       // Once a level misses, the rest of the path is skipped and the result stays none.
       foreach (var name in names.Tail)
-        found = found is null ? null! : tryFindItem(found.Value.Items, name);
+        found = found is null ? null! : menuChildNamed(found.Value.Items, name);
       return found;
     }
 
@@ -130,7 +130,7 @@ namespace Vallavan.Prism
       // Both ends must be graph nodes; the edge is searched on the graph control of the source
       // node.
       if (source is not null && target1 is not null)
-        return hoverEdgeBetween(sourceId, targetId, source.Value.Item2, target1.Value.Item2, source.Value.Item1, null!);
+        return FindArrow(sourceId, targetId, source.Value.Item2, target1.Value.Item2, source.Value.Item1, null!);
       throw new Exception($"No graph node shows '{sourceId}' and another '{targetId}'");
     }
 
@@ -209,10 +209,10 @@ namespace Vallavan.Prism
       // The window is measured once, when the popup opens; a later move or resize of the window
       // does not change where the popup is kept.
       var screen = boundsOnScreen(window);
-      var handler = new SizeChangedEventHandler((_, _) => placeAt(popup, setOffsets, anchor, above, screen, null!));
+      var handler = new SizeChangedEventHandler((_, _) => setPosition(popup, setOffsets, anchor, above, screen, null!));
       // The popup has no size yet when it opens, so it is placed again once it has one.
       popup.SizeChanged += handler;
-      placeAt(popup, setOffsets, anchor, above, screen, null!);
+      setPosition(popup, setOffsets, anchor, above, screen, null!);
       return handler;
     }
 

@@ -52,7 +52,7 @@ namespace Vallavan.Prism
             {
                 // Only nodes whose label element is present and currently shown count. Hidden
                 // labels are skipped so that automation acts only on labels a user could see.
-                FSharpValueOption<FrameworkElement> label = MsaglExtensions.one(entity, "FrameworkElementOfNodeForLabel");
+                FSharpValueOption<FrameworkElement> label = MsaglExtensions.Label(entity, "FrameworkElementOfNodeForLabel");
                 if (label.IsSome && label.Value.IsVisible)
                 {
                     FrameworkElement element = label.Value;
@@ -532,7 +532,7 @@ namespace Vallavan.Prism
             internal void Invoke(object sender, SizeChangedEventArgs e)
             {
                 // Passes null for the last place argument when re-placing after a resize.
-                place(popup, setOffsets, anchor, above, area, null);
+                setPosition(popup, setOffsets, anchor, above, area, null);
             }
         }
 

@@ -145,7 +145,7 @@ public static partial class WindowInteraction
 
             if (toggleOn == null)
             {
-                toggle(peer, provider, null);
+                activate(peer, provider, null);
                 return null;
             }
 
@@ -154,7 +154,7 @@ public static partial class WindowInteraction
                 return null;
             }
 
-            toggle(peer, provider, null);
+            activate(peer, provider, null);
             // Only a forced change to a requested state is recorded for undo; a plain toggle (no
             // target state) and a no-op are never recorded.
             restores.Add(new ToggleRestore(peer, provider, isOn));
@@ -182,7 +182,7 @@ public static partial class WindowInteraction
             // three-state control may need more than one toggle to reach On.
             if ((provider.ToggleState == ToggleState.On) != wasOn)
             {
-                toggle(peer, provider, null);
+                activate(peer, provider, null);
             }
 
             return null;

@@ -85,8 +85,8 @@ namespace Vallavan.Prism {
         // A requested toggle state admits only toggle or select actions, so invoke and expand are
         // never used to reach it.
         if (toggleOn != null)
-            return toggleClickOf(toggleOn, peer) ?? selectClickOf(toggleOn, peer);
-        return invokeClickOf(peer) ?? toggleClickOf(toggleOn, peer) ?? selectClickOf(toggleOn, peer) ?? expandClickOf(peer);
+            return setState(toggleOn, peer, null) ?? selectClickOf(peer, null);
+        return invokeClickOf(peer, null) ?? setState(toggleOn, peer, null) ?? selectClickOf(peer, null) ?? setExpanded(toggleOn, peer, null);
     }
 
     internal static void dropMenusRightwards() {
@@ -141,7 +141,7 @@ namespace Vallavan.Prism {
         // Paging starts from the top so the search covers every realized page once.
         sv.ScrollToTop();
         sv.UpdateLayout();
-        pageUntilFound(target, root, sv);
+        scrollUntilFound(target, root, sv);
     }
 
     public static void reveal(string target, FSharpOption<ElementScope> scope, Window window) {
@@ -241,7 +241,7 @@ namespace Vallavan.Prism {
         }
         if (found == null)
             return null;
-        return describeElement(found);
+        return FSharpOption<ElementDescription>.Some(describeElement(found.Value));
     }
   }
 }

@@ -10,7 +10,7 @@ using System.Windows;
 namespace Vallavan.Prism.Msagl
 {
   [AutoOpen]
-  public static class MsaglExtensions
+  public static partial class MsaglExtensions
   {
     /// <summary>
     /// Each lookup runs at most once, on first use of the property that returns it; the result is
