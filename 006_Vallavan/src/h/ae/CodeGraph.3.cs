@@ -336,11 +336,11 @@ internal static partial class CodeGraph
                     ex.StackTrace
                 });
                 FSharpResult<string, string> error = FSharpResult<string, string>.NewError(txt);
-                handled = AsyncPrimitives.MakeAsync<FSharpResult<string, string>>(new flz(error));
+                handled = AsyncPrimitives.MakeAsync<FSharpResult<string, string>>(new ReturnResult(error));
             }
             else
             {
-                handled = global::af.ae.CodeGraph.mey(ex, null);
+                handled = global::Vallavan.Prism.ViewModel.Internal.CodeGraph.ErrorResultFromException(ex, null);
             }
             // Always returns Some, so every exception from the query is turned into a result and
             // none escapes to the caller.
@@ -494,7 +494,7 @@ internal static partial class CodeGraph
     }
 
     [Serializable]
-    internal sealed class WriteResultStream : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed partial class WriteResultStream : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
         public SparqlResultsStream sparqlResultStream;
 
