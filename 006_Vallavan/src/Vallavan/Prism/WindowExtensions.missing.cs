@@ -14,11 +14,11 @@ namespace Vallavan.Prism {
 
         /// <summary>
         /// Moves the window right or down so that its top-left corner is inside the virtual screen
-        /// bounds (anchored at 0,0 as GetVirtualScreenBounds gives them).
+        /// bounds (anchored at 0,0 as GetVirtualScreenBounds gives them); an unset (NaN) position stays.
         /// </summary>
         internal static void lly(Window window) {
-            if (double.IsNaN(window.Left) || window.Left < 0) window.Left = 0;
-            if (double.IsNaN(window.Top) || window.Top < 0) window.Top = 0;
+            if (window.Left < 0) window.Left = 0;
+            if (window.Top < 0) window.Top = 0;
         }
 
         /// <summary>
