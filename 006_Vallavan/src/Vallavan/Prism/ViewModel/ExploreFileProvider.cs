@@ -48,8 +48,8 @@ namespace Vallavan.Prism.ViewModel
         }
 
         /// <summary>
-        /// Lazy iterator: nothing is listed or read until the caller enumerates, and each
-        /// enumeration repeats the work.
+        /// Lazy iterator: nothing is listed, read or opened until the caller enumerates, and each
+        /// enumeration repeats the work, including opening Git repositories again.
         /// </summary>
         internal static IEnumerable<FileTreeNodeViewModel> GetChildren(FileViewModel @this)
         {
@@ -79,6 +79,51 @@ namespace Vallavan.Prism.ViewModel
             }
             else
             {
+#if OTHER_VERSION
+                FilePath directoryPath = fileName.directoryPath;
+                // Lists only the immediate entries (depth 0), folders first because false sorts
+                // before true, then by name with ordinal comparison so the order does not depend
+                // on culture.
+                IEnumerable<FileName> names = @this.provider.List(directoryPath, PathRecursionDepth.NewDownTo(0u))
+                    .OrderBy(x => !x.IsDirectory)
+                    .ThenBy(x => x.Name, StringComparer.Ordinal);
+                foreach (FileName name in names)
+                {
+                    FileViewModel child = new FileViewModel(@this.context, @this.root, @this.provider, name, @this.level + 1);
+                    FSharpOption<FileSystemInfo> info = @this.provider.TryGet(name);
+                    // Version details are optional; a missing file system entry or one without
+                    // version info leaves Version unset.
+                    FSharpOption<VersionInfo> versionInfo = info != null ? FileSystemInfoExtensions.TryGetVersionInfo(info.Value) : null;
+                    if (versionInfo != null)
+                    {
+                        child.Version = VersionInfoViewModel.Create(versionInfo.Value);
+                    }
+
+                    if (child.IsGitDirectory)
+                    {
+                        FSharpOption<FileName> localPath = info != null ? FileSystemInfoExtensions.TryGetPath(info.Value) : null;
+                        if (localPath != null)
+                        {
+                            // The repository is handed to root.Manage so it is tracked by the tree
+                            // root rather than by this enumeration, which stops once the node is
+                            // yielded.
+                            Repository repository = new Repository(localPath.Value.Name);
+                            @this.root.Manage(repository);
+                            IFileProvider gitProvider = new GitFileProvider(repository, null);
+                            // A Git directory is replaced by a node over its repository contents,
+                            // rooted at the empty directory name of the Git provider, at the level
+                            // the plain folder would have had.
+                            FileViewModel repositoryNode = new FileViewModel(@this.context, @this.root, gitProvider, FileName.FromDirectoryName(""), @this.level + 1);
+                            repositoryNode.Version = new RepositoryVersionViewModel();
+                            yield return repositoryNode;
+                        }
+                    }
+                    else
+                    {
+                        yield return child;
+                    }
+                }
+#else
                 // A folder lists its own entries through the view model's ExpandFolder, which
                 // FileViewModel.GenerateChildren calls too.
                 foreach (FileTreeNodeViewModel child in @this.root.ExpandFolder(@this.provider, @this.level + 1, fileName.Path, true, @this.context,
@@ -86,6 +131,7 @@ namespace Vallavan.Prism.ViewModel
                 {
                     yield return child;
                 }
+#endif
             }
         }
 
