@@ -47,12 +47,16 @@ namespace Vallavan.Prism.ViewModel
             }
         }
 
-        public static UIElement to_UIElement(this DeclarationReference @this, IMemorySafeWorkspaceService context, [OptionalArgument] FSharpOption<DeclarationReference> secondaryDeclRef)
+        public static UIElement to_UIElement(this DeclarationReference @this, IMemorySafeWorkspaceService context, [OptionalArgument] FSharpOption<DeclarationReference> secondaryDeclRef) =>
+            toolTipElement(@this, context.Symbols, secondaryDeclRef);
+
+        /// <summary>The tooltip of a reference, its names read from the workspace's symbols.</summary>
+        internal static UIElement toolTipElement(DeclarationReference @this, WorkspaceSymbolIndex symbols, FSharpOption<DeclarationReference> secondaryDeclRef)
         {
             StackPanel sp = new StackPanel();
 
             // Object references show no name, so only the type definition follows.
-            var declarationName = @this.IsObjectRef ? "" : @this.DisplayName(context.Symbols);
+            var declarationName = @this.IsObjectRef ? "" : @this.DisplayName(symbols);
 
             var type = @this.SyntaxType;
 
@@ -138,7 +142,7 @@ namespace Vallavan.Prism.ViewModel
             // found.
             if (moduleId.IsSome)
             {
-                var moduleDesc = tryModuleDescriptor(moduleId.Value, context.Symbols);
+                var moduleDesc = tryModuleDescriptor(moduleId.Value, symbols);
                 if (moduleDesc is not null)
                 {
                     var moduleDescText = moduleDesc.Value;
