@@ -7,7 +7,6 @@ using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 using Vallavan.Syntax;
 using static Vallavan.Prism.ViewModel.ExternalInterop;
-using j.ae;
 
 namespace Vallavan.Prism.ViewModel
 {

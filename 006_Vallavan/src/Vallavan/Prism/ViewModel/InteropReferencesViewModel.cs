@@ -148,45 +148,26 @@ public partial class InteropReferencesViewModel : ViewModel {
   public int ObjectCount => this.Live(c => c.Objects, _ => this.planNodes.Count);
 
   /// <summary>
-  /// Per object, the count is its own Uses, plus the method and event-handler ranges of the
-  /// field-reference rows, plus the references of the ExternalMethodVariable rows without a field
-  /// reference. Rows are matched to the object by ObjectName against Label, ignoring case.
+  /// Once the scan is done, the cards are counted the way the running totals count them, over
+  /// every row of the type groups, so a finished scan shows what the last live figures showed.
   /// </summary>
-  public int ReferenceCount =>
-    this.Live(
-      c => c.References,
-      _ =>
-        this.typeGroups.Sum(group =>
-          group.Objects.Sum(obj =>
-            obj.Object.Uses + group.Rows.Where(row => row.Object.FieldReference is not null
-                                                      && string.Equals(row.Object.NavObject.Reference.ObjectName, obj.Label,
-                                                                       StringComparison.OrdinalIgnoreCase))
-              .Sum(row => row.Object.FieldReference!.Value.Item2
-                .Sum(branch => branch.Item2.Sum(method => method.Item3.Length) + branch.Item3.Sum(eventHandler => ((EventDeclaration)eventHandler.Item2)._Ranges.Length))
-              ) +
-            group.Rows.Where(row =>
-                row.Object.FieldReference is null &&
-                string.Equals(row.Object.NavObject.Reference.ObjectName, obj.Label, StringComparison.OrdinalIgnoreCase) &&
-                row.Variable is ExternalMethodVariable
-              ).Sum(row => ((ExternalMethodVariable)row.Variable!).References.Length)
-          )
-        )
-    );
+  internal ScanCounts FinishedCounts() {
+    var totals = new ScanTotals();
+    foreach (var row in this.typeGroups.SelectMany(group => group.Rows)) {
+      totals.Add(row);
+    }
+    return totals.Counts();
+  }
 
-  public int ClientCount => this.Live(c => c.Client, _ => this.typeGroups.Sum(group => group.Extra.Count(obj => obj.AvailableOnClient == true)));
-  /// <summary>
-  /// A row that carries a field reference is always counted as unknown, whatever its variable
-  /// reports. A row without one is counted when its variable's AvailableOnClient is null.
-  /// </summary>
-  public int UnknownCount  => this.Live(c => c.Unknown, _ => this.typeGroups.Sum(group => group.Objects.Sum(obj => obj.AvailableOnClient is null ? obj.Count : 0) + group.Rows.Count(row => row.Object.FieldReference is not null || ((ExternalVariableRow)row.Variable!).AvailableOnClient is null)));
-  public int OcxCount      => this.Live(c => c.Ocx     , _ => this.typeGroups.Sum(group => group.Rows.Count(row => InteropReferencesViewModel.KindOf(row.Variable).IsOCX)));
-  /// <summary>
-  /// Field-reference rows add one each when any handler is event-signed, not their SigningTotal.
-  /// </summary>
-  public int SignedCount => this.Live(c => c.Signed, _ => this.typeGroups.Sum(group => group.Objects.Where(obj => obj.Object.IsCallSigned).Sum(obj => obj.Object.SigningTotal) + group.Extra.Where(obj => obj.IsCallSigned).Sum(obj => obj.SigningTotal) + group.Rows.Where(row => row.Object.FieldReference is null && ((ExternalVariableRow)row.Variable!).IsEventSigned).Sum(row => row.Object.SigningTotal) + group.Rows.Count(row => row.Object.FieldReference is not null && row.Object.FieldReference.Value.Item2.Any(branch => branch.Item3.Any(handler => handler.Item3.IsEventSigned)))));
-  public int EventsCount   => this.Live(c => c.Events  , _ => this.typeGroups.Sum(group => group.Objects.Sum(obj => obj.Object.EventsCount) + group.Rows.Count(row => ((ExternalVariableRow)row.Variable!).IsEvent)));
-  public int DotNetInteropCount => this.Live(c => c.DotNetInterop   , _ => this.typeGroups.Sum(group => group.Rows.Count(row => InteropReferencesViewModel.KindOf(row.Variable).IsDotNetInterop)));
-  public int NativeComCount     => this.Live(c => c.NativeCom       , _ => this.typeGroups.Sum(group => group.Rows.Count(row => InteropReferencesViewModel.KindOf(row.Variable).IsNativeCom)));
+  public int ReferenceCount => this.Live(c => c.References, _ => this.FinishedCounts().References);
+
+  public int ClientCount   => this.Live(c => c.Client  , _ => this.FinishedCounts().Client);
+  public int UnknownCount  => this.Live(c => c.Unknown , _ => this.FinishedCounts().Unknown);
+  public int OcxCount      => this.Live(c => c.Ocx     , _ => this.FinishedCounts().Ocx);
+  public int SignedCount   => this.Live(c => c.Signed  , _ => this.FinishedCounts().Signed);
+  public int EventsCount   => this.Live(c => c.Events  , _ => this.FinishedCounts().Events);
+  public int DotNetInteropCount => this.Live(c => c.DotNetInterop   , _ => this.FinishedCounts().DotNetInterop);
+  public int NativeComCount     => this.Live(c => c.NativeCom       , _ => this.FinishedCounts().NativeCom);
 
   internal int RiskCount(RiskLevel level) =>
     this.typeGroups.Count(group => InteropReferencesViewModel.rowRisk(group) == level);
@@ -707,8 +688,8 @@ public partial class InteropReferencesViewModel : ViewModel {
       rows
         .GroupBy(row => (row.UsedType, row.DeclaringTypeKind, row.RunOn ?? ""))
         .Select(group => new TypeGroup(group.Key, group))
-        .OrderBy(group => group.RiskRank)
-        .ThenByDescending(group => group.Uses)
+        .OrderBy(group => group.RiskSortKey)
+        .ThenByDescending(group => group.UsageCount)
     );
 
   /// An object's external dependency rows: those of its global variables, followed by those
@@ -760,16 +741,18 @@ public partial class InteropReferencesViewModel : ViewModel {
   /// positions), for the object types that have one.
   internal static FSharpOption<Tuple<FSharpOption<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, FSharpList<Position>>>
     CodeOf(NavObject navObj) =>
-    navObj switch {
-      NavObject.Table table     => FSharpOption<Tuple<FSharpOption<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, FSharpList<Position>>>.Some(table.Item3.Item6),
-      NavObject.Form form       => FSharpOption<Tuple<FSharpOption<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, FSharpList<Position>>>.Some(form.Item3.Item4),
-      NavObject.Page page       => FSharpOption<Tuple<FSharpOption<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, FSharpList<Position>>>.Some(page.Item3.Item4),
-      NavObject.Report report   => FSharpOption<Tuple<FSharpOption<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, FSharpList<Position>>>.Some(report.Item3.Rest.Item1),
-      NavObject.Codeunit unit   => FSharpOption<Tuple<FSharpOption<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, FSharpList<Position>>>.Some(unit.Item3.Item3),
-      NavObject.Query query     => FSharpOption<Tuple<FSharpOption<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, FSharpList<Position>>>.Some(query.Item3.Item4),
-      NavObject.XmlPort port    => FSharpOption<Tuple<FSharpOption<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, FSharpList<Position>>>.Some(port.Item3.Item6),
-      NavObject.Dataport prt    => FSharpOption<Tuple<FSharpOption<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, FSharpList<Position>>>.Some(prt.Item3.Item5),
-      _                         => null,
+    navObj.ObjectType switch {
+      global::Vallavan.Syntax.ObjectType.Table
+        or global::Vallavan.Syntax.ObjectType.FORM
+        or global::Vallavan.Syntax.ObjectType.Page
+        or global::Vallavan.Syntax.ObjectType.Report
+        or global::Vallavan.Syntax.ObjectType.Codeunit
+        or global::Vallavan.Syntax.ObjectType.Query
+        or global::Vallavan.Syntax.ObjectType.XmlPort
+        or global::Vallavan.Syntax.ObjectType.DATAPORT =>
+        FSharpOption<Tuple<FSharpOption<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, FSharpList<Position>>>.Some(
+          Tuple.Create(FSharpOption<VariableDeclarations>.Some(navObj.Variables), navObj.Procedures, navObj.Events, ListModule.Singleton(navObj.Position))),
+      _ => null,
     };
 
   /// <summary>
@@ -792,7 +775,11 @@ public partial class InteropReferencesViewModel : ViewModel {
     // The switch to the Objects page comes first. The open request is queued at background
     // priority so that it runs after the switch.
     _ = this.dispatcher.InvokeAsync(
-      () => new RequestOpenObjectMessage(row.Plan.reference).Send(),
+      () => {
+        if (this.context.SymbolIndex.TryPickup(row.objectReference) is { } oref) {
+          this.context.Navigator.GoTo(new LinkNavigationOptions(global::Vallavan.Semantics.Link.NewExternalObjectLink(oref.Value), null, null));
+        }
+      },
       DispatcherPriority.Background
     );
   }
@@ -905,7 +892,7 @@ public partial class InteropReferencesViewModel : ViewModel {
           dialog.FileName,
           this.typesView,
           group => group.IsVisible,
-          group => group.Rows.Any(row => InteropReferencesViewModel.KindOf(row.Variable).IsNativeCom),
+          group => group.Rows.Any(row => row.comResolution != null && row.comResolution.Value.Classification.IsNativeCom),
           group => InteropReferencesViewModel.riskHeading(InteropReferencesViewModel.rowRisk(group)),
           this.report(),
           this.ReportOptions()

@@ -74,7 +74,7 @@ namespace Vallavan.Prism.ViewModel
             {
                 // The readable text is derived from the permission string on every read, not
                 // stored.
-                return AppWorkspaceViewModel.PermissionDescription(permissions);
+                return WorkspaceViewModel.PermissionDescription(permissions);
             }
         }
 

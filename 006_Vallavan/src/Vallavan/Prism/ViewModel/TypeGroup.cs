@@ -58,6 +58,8 @@ namespace Vallavan.Prism.ViewModel
         /// </summary>
         public string RawRef => rawRef;
         public FSharpList<ObjectSubGroup> SubGroups => subGroups;
+        /// <summary>Every dependency row of the type, object by object.</summary>
+        public System.Collections.Generic.IEnumerable<ExternalDependencyRow> Rows => subGroups.SelectMany(sub => sub.variables);
         public string Version => version;
         public string PublicKeyToken => publicKeyToken;
         public bool IsSigned => isSigned;
