@@ -18,7 +18,7 @@ namespace af.ae {
         {
             ObjectIndexPathGroupViewModel groupVM = ObjectIndexPathGroupViewModel.Group(levelDescriptor.Level, group.name, group.fullName, @this.filterToGroup(levelDescriptor.Level, group.fullName));
             // A search command is attached only at the Method level.
-            if (levelDescriptor.Level == ObjectIndexLevel.Method) {
+            if (levelDescriptor.Level == ObjectIndexLevel.PathSegment) {
                 groupVM.SearchCommand = Vallavan.Prism.Command.Sync<object>(new Vallavan.Prism.ObjectIndexClosures.ObjectIndex.SearchNamespace(@this, group), null);
             }
 

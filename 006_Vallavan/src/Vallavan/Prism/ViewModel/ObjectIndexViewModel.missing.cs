@@ -91,11 +91,7 @@ namespace Vallavan.Prism.ViewModel
             }
         }
 
-        internal Task<Unit> cleanupAsync()
-        {
-            this.filterSubscription.Dispose();
-            return Task.FromResult<Unit>(null);
-        }
+        internal Task<Unit> cleanupAsync() => new ObjectIndexClosures.ObjectIndex.StartAsyncTask(this).Invoke(null);
 
         /// <summary>
         /// Builds the tree: the objects grouped by each level in turn (modules, object types,
@@ -108,8 +104,7 @@ namespace Vallavan.Prism.ViewModel
             var selected = (this.forest.SelectedNode?.Data as IObjectReferenceViewModel)?.TryObjectSymbol;
             var newObjects = new Dictionary<int, ObservableTreeNode>();
             var roots = new List<ObservableTreeNode>();
-            var modules = this.modules.GroupBy(module => module.Id).ToDictionary(group => group.Key, group => group.First());
-            this.addLevel(roots.Add, this.levelDescriptors, this.prefilteredObjectSymbols.ToList(), newObjects, modules);
+            af.ae.ObjectIndex.lvm(this, selected is { IsSome: true } selectedSymbol ? FSharpOption<int>.Some(selectedSymbol.Value) : null, roots, newObjects, this.levelDescriptors, null, this.prefilteredObjectSymbols.ToList());
             this.objects = newObjects.ToFrozenDictionary();
             this.forest.RootNodes.Clear();
             foreach (var root in roots)
@@ -145,85 +140,9 @@ namespace Vallavan.Prism.ViewModel
             return accepted;
         }
 
-        void addLevel(Action<ObservableTreeNode> add, FSharpList<ObjectIndexLevelDescriptor> levels, IReadOnlyList<int> symbols, Dictionary<int, ObservableTreeNode> newObjects, Dictionary<Guid, MModule> modules)
-        {
-            var symbolIndex = this.workspace.Symbols;
-            if (levels.IsEmpty || levels.Head.Level.IsObject)
-            {
-                foreach (var symbol in symbols)
-                {
-                    var node = new ObservableTreeNode { Data = this.objectReference(symbol, modules) };
-                    newObjects[symbol] = node;
-                    add(node);
-                }
-                return;
-            }
-            var level = levels.Head;
-            var rest = levels.Tail;
-            ObservableTreeNode group(object data, IReadOnlyList<int> members)
-            {
-                var node = new ObservableTreeNode { Data = data };
-                this.setupChildren(node, rest);
-                this.addLevel(node.AddChild, rest, members, newObjects, modules);
-                return node;
-            }
-            if (level.Level.IsModule)
-            {
-                foreach (var members in symbols.GroupBy(symbolIndex.ModuleId))
-                {
-                    object data = modules.TryGetValue(members.Key, out var module) ? module : ObjectIndexPathGroupViewModel.NoSource;
-                    add(group(data, members.ToList()));
-                }
-            }
-            else if (level.Level.IsType)
-            {
-                foreach (var members in symbols.GroupBy(symbolIndex.ObjectType))
-                {
-                    var name = members.Key.ToString();
-                    add(group(ObjectIndexPathGroupViewModel.Group(level.Level, name, name, null), members.ToList()));
-                }
-            }
-            else
-            {
-                var grouped = this.pathGroups(level.Level, symbols);
-                if (grouped.Item1.unplaced.Count > 0)
-                {
-                    add(group(grouped.Item2, grouped.Item1.unplaced));
-                }
-                if (grouped.Item1.atRoot.Count > 0)
-                {
-                    add(group(grouped.Item3, grouped.Item1.atRoot));
-                }
-                foreach (var pathGroup in grouped.Item1.groups)
-                {
-                    add(this.pathGroupNode(level, rest, pathGroup, newObjects, modules));
-                }
-            }
-        }
-
-        ObservableTreeNode pathGroupNode(ObjectIndexLevelDescriptor level, FSharpList<ObjectIndexLevelDescriptor> rest, PathGroup<int> pathGroup, Dictionary<int, ObservableTreeNode> newObjects, Dictionary<Guid, MModule> modules)
-        {
-            var node = new ObservableTreeNode
-            {
-                Data = ObjectIndexPathGroupViewModel.Group(level.Level, pathGroup.name, pathGroup.fullName, this.filterToGroup(level.Level, pathGroup.fullName)),
-            };
-            foreach (var child in pathGroup.children)
-            {
-                node.AddChild(this.pathGroupNode(level, rest, child, newObjects, modules));
-            }
-            this.addLevel(node.AddChild, rest, pathGroup.members, newObjects, modules);
-            return node;
-        }
-
-        /// <summary>A group's children are sorted as the next level's sort says.</summary>
-        void setupChildren(ObservableTreeNode node, FSharpList<ObjectIndexLevelDescriptor> rest)
-        {
-            if (!rest.IsEmpty)
-            {
-                var next = rest.Head;
-                node.ChildrenViewSetup = view => this.setupViewSorting(view, next);
-            }
-        }
+        /// <summary>The modules by id (the first of those that share one).</summary>
+        internal Dictionary<Guid, MModule> moduleById() =>
+            this.modules.GroupBy(module => module.Id).ToDictionary(group => group.Key, group => group.First());
 
         internal void setupViewSorting(ICollectionView view, ObjectIndexLevelDescriptor level)
         {
@@ -234,7 +153,7 @@ namespace Vallavan.Prism.ViewModel
             }
         }
 
-        IObjectReferenceViewModel objectReference(int symbol, Dictionary<Guid, MModule> modules)
+        internal IObjectReferenceViewModel objectReference(int symbol, Dictionary<Guid, MModule> modules)
         {
             var symbols = this.workspace.Symbols;
             var reference = symbols.Dereference(symbol);
