@@ -159,6 +159,13 @@ namespace Vallavan.Prism.Pickers.Closures
       internal ViewModelCallback(Vallavan.Prism.ViewModel.ObjectPickerViewModel viewModel) {
         this.viewModel = viewModel;
       }
+
+      /// <summary>The picker's cleanup: it stops following the object index's selection.</summary>
+      public override Unit Invoke(Unit unitVar)
+      {
+        viewModel.MakeAppearAsView();
+        return null;
+      }
     }
   }
 }
