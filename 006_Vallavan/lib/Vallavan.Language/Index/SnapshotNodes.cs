@@ -55,7 +55,19 @@ namespace Vallavan.Index.Snapshot
     {
         public PropertyIndexNode(FSharpOption<T> context, Property node) : base(context, node.name(), Vallavan.Index.Symbol.SyntaxLists.Positions(node)) { Node = node; }
         public Property Node { get; }
-        public FSharpList<TableRelation> TableRelations => Node is Property.TableRelationProperty t ? t.Item2 : FSharpList<TableRelation>.Empty;
+        /// <summary>The relations of a TableRelation property, in the order they are written (none for other properties).</summary>
+        public IEnumerable<TableRelationIndexNode<T>> TableRelations =>
+            Node is Property.TableRelationProperty t ? t.Item2.Select(r => new TableRelationIndexNode<T>(Context, r)) : Enumerable.Empty<TableRelationIndexNode<T>>();
+    }
+
+    /// <summary>One relation of a TableRelation property: the related table, its field when named, and the relation's conditions and filters.</summary>
+    public sealed class TableRelationIndexNode<T> : IndexNode<T>
+    {
+        public TableRelationIndexNode(FSharpOption<T> context, TableRelation node)
+            : base(context, node.RelatedTableField.Identifiers.Select(i => i.Position).ToImmutableArray()) { Node = node; }
+        public TableRelation Node { get; }
+        public Identifier Table => Node.Table;
+        public FSharpOption<Identifier> TryField => Node.TryField;
     }
 
     /// <summary>A system field of a table.</summary>

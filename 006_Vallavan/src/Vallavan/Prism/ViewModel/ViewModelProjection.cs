@@ -198,4 +198,20 @@ public static class ViewModelProjection
 	/// <summary>A trigger of an extension (ExtensionProjection); the syntax view is not shown on triggers.</summary>
 	public static TriggerViewModel createTrigger(ObjectContextViewModel context, TriggerIndexNode<NodePath> trigger, FSharpOption<SyntaxView> syntaxView) =>
 		createTrigger(context, trigger.Node);
+
+	/// <summary>A table relation of an extension's field (ExtensionProjection): the related table's
+	/// reference (resolved from the relation's node path, left unqualified when it does not resolve),
+	/// linked to the relation; a relation has no syntax view of its own.</summary>
+	public static TableRelationViewModel createTableRelation(ObjectContextViewModel context, TableRelationIndexNode<NodePath> relation, SyntaxView syntaxView)
+	{
+		WorkspaceViewModel workspace = MemoryManagement.Deref(context.workspaceRef);
+		ObjectReference table = ObjectReference.NewTableRef(Reference.NewNameReference(relation.Table.Name));
+		DeclarationReference resolved = SemanticAnalysis.ResolveObjectReference(relation.Context?.Value ?? context.NodePath, table, workspace.Context.Symbols);
+		QualifiableObjectReference qualifiable = resolved.IsResolvable
+			? new QualifiableObjectReference(FSharpValueOption<Guid>.NewValueSome(resolved.ObjectRef.Module), resolved.ObjectRef.Object)
+			: new QualifiableObjectReference(FSharpValueOption<Guid>.ValueNone, table);
+		FSharpValueOption<Identifier> field = relation.TryField != null ? FSharpValueOption<Identifier>.NewValueSome(relation.TryField.Value) : FSharpValueOption<Identifier>.ValueNone;
+		var vm = new TableRelationViewModel(context, FSharpValueOption<TableRelationAnalysis>.NewValueSome(new TableRelationAnalysis(relation.Table, field)), workspace.FindOrCreateObjectReference(qualifiable));
+		return linked(vm, context, Link.NewTableRelationLink(relation.Table, field));
+	}
 }
