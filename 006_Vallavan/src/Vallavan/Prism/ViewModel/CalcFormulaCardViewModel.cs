@@ -127,9 +127,9 @@ namespace Vallavan.Prism.ViewModel
                 var fieldSearch = context.SymbolIndex.SearchField(tableORef, id.Value());
                 if (fieldSearch != null)
                 {
-                    Vallavan.Index.ObjectIndexNode.FieldIndexNode<Unit> field = fieldSearch.Value;
+                    Vallavan.Index.Symbol.FieldSymbolNode<Vallavan.Index.Symbol.SymbolContext> field = fieldSearch.Value;
                     tableTemp.Cursor = System.Windows.Input.Cursors.Hand;
-                    Vallavan.Prism.ViewModel.DeclarationReferenceViewModelModule.DeclarationReferenceViewModel.AdornPropertyField(context, tableTemp, tableORef, field.IntoExtendedIndexNode());
+                    Vallavan.Prism.ViewModel.DeclarationReferenceViewModelModule.DeclarationReferenceViewModel.AdornPropertyField(context, tableTemp, tableORef, field.TypedIdentifier);
                     tableTemp.PreviewMouseDown += (object sender, MouseButtonEventArgs e) =>
                     {
                         // Only a single click with the modifier and the left button navigates;
@@ -290,9 +290,9 @@ namespace Vallavan.Prism.ViewModel
                         var fieldSearch = context.SymbolIndex.SearchField(ownerRef, filterField.Value());
                         if (fieldSearch != null)
                         {
-                            Vallavan.Index.ObjectIndexNode.FieldIndexNode<Unit> field = fieldSearch.Value;
+                            Vallavan.Index.Symbol.FieldSymbolNode<Vallavan.Index.Symbol.SymbolContext> field = fieldSearch.Value;
                             fieldText.Cursor = System.Windows.Input.Cursors.Hand;
-                            Vallavan.Prism.ViewModel.DeclarationReferenceViewModelModule.DeclarationReferenceViewModel.AdornPropertyField(context, fieldText, ownerRef, field.IntoExtendedIndexNode());
+                            Vallavan.Prism.ViewModel.DeclarationReferenceViewModelModule.DeclarationReferenceViewModel.AdornPropertyField(context, fieldText, ownerRef, field.TypedIdentifier);
                             fieldText.PreviewMouseDown += (object sender, MouseButtonEventArgs e) =>
                             {
                                 if (e.ClickCount == 1)
