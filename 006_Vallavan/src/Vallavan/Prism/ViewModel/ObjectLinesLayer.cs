@@ -1,4 +1,3 @@
-using Vallavan.Prism.Core.Features.ObjectBrowser;
 using Vallavan.Syntax;
 using Vallavan.Prism.Mvvm;
 using Vallavan.Prism.Mvvm.Interfaces;
