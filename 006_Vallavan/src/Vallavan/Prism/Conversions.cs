@@ -33,6 +33,13 @@ namespace Vallavan.Prism
       return FSharpOption<ISpecializedCodeGraphService>.None;
     }
 
+    /// <summary>
+    /// The graph service a report that needs the full (specialized) graph runs on: the same as
+    /// SpecializedGraphService.
+    /// </summary>
+    public static FSharpOption<ISpecializedCodeGraphService> FullGraphService(this IWorkspaceService workspace) =>
+      SpecializedGraphService(workspace);
+
     public static FSharpOption<LanguageToLanguage> LanguageToLanguage(this IWorkspaceService workspace)
     {
       FSharpValueOption<LanguageTag> targetLanguage = workspace.TranslationTargetLanguage;
@@ -54,7 +61,7 @@ namespace Vallavan.Prism
       // The result is the owning object's simple name or id, then " › ", then the reference's own
       // name.
       return string.Concat(
-        WorkspaceSymbolIndexExtensions.ObjectFullName(symbols, reference.ObjectRef, ObjectReferenceFormat.SimpleNameOrId),
+        Typex_WorkspaceSymbolIndex.FormatObjectReference(symbols, reference.ObjectRef, ObjectReferenceFormat.SimpleNameOrId),
         " › ",
         reference.Localize.DisplayName(symbols));
     }

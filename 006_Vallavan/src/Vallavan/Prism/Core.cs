@@ -101,6 +101,13 @@ namespace Vallavan.Prism
             this.alive = alive;
         }
 
+        /// <summary>The store, how long it has been closed and its parts still alive, under the names the app's check reads.</summary>
+        public string Path => store;
+
+        public TimeSpan Time => closedFor;
+
+        public FSharpList<string> Objects => alive;
+
         public override string ToString()
         {
             return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<ClosedStoreSurvivor, string>>(new PrintfFormat<FSharpFunc<ClosedStoreSurvivor, string>, Unit, string, string, ClosedStoreSurvivor>("%+A")).Invoke(this);
@@ -468,6 +475,37 @@ namespace Vallavan.Prism
             // store alive. The recorded value is the count of stores opened at the moment of
             // closing, not this store's own open order.
             this.closed.Add(new ClosedStore(name, this.timeProvider.GetUtcNow(), ListModule.Map(FSharpFunc<object, Tuple<string, WeakReference>>.FromConverter(part => new Tuple<string, WeakReference>(part.AsString(), new WeakReference(part, false))), FSharpList<object>.Cons(store, parts)), this.opened, false));
+        }
+
+        /// <summary>
+        /// The overdue closed stores (a store opened after they closed has closed since) that still
+        /// have parts in memory: each with how long it has been closed and the names of those parts.
+        /// Run after a full collection, so a part still alive is held by a live reference.
+        /// </summary>
+        public FSharpList<ClosedStoreSurvivor> Survivors()
+        {
+            var now = this.timeProvider.GetUtcNow();
+            var survivors = new List<ClosedStoreSurvivor>();
+            foreach (ClosedStore closedStore in this.closed)
+            {
+                if (!closedStore.Overdue)
+                {
+                    continue;
+                }
+                var alive = new List<string>();
+                foreach (var part in closedStore.Objects)
+                {
+                    if (part.Item2.IsAlive)
+                    {
+                        alive.Add(part.Item1);
+                    }
+                }
+                if (alive.Count > 0)
+                {
+                    survivors.Add(new ClosedStoreSurvivor(closedStore.Store, now - closedStore.ClosedAt, ListModule.OfSeq(alive)));
+                }
+            }
+            return ListModule.OfSeq(survivors);
         }
     }
 

@@ -13,7 +13,7 @@ namespace Vallavan.Prism.ViewModel
   using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
     [Serializable]
     [CompilationMapping(SourceConstructFlags.ObjectType)]
-    public class TypeGroup : ViewModel
+    public partial class TypeGroup : ViewModel
     {
         internal string version;
         internal string typeName;
