@@ -16,7 +16,7 @@ namespace Vallavan.Prism.ViewModel {
   /// </summary>
   [Serializable]
   [CompilationMapping(SourceConstructFlags.ObjectType)]
-  public class ObjectTypeViewModel : ViewModel {
+  public partial class ObjectTypeViewModel : ViewModel {
       internal Syntax.ObjectType objectType;
       internal static ObjectTypeViewModel table;
       internal static ObjectTypeViewModel tableExtension;

@@ -485,7 +485,7 @@ namespace Vallavan.Prism.ViewModel {
   /// </summary>
   [Serializable] [Sealed] [CompilationMapping(SourceConstructFlags.ObjectType)]
   public sealed class TextContentContainer {
-    internal System.Windows.Controls.TextBlock textBlock;
+    internal System.Windows.Controls.TextBlock textBlock = new System.Windows.Controls.TextBlock();
 
     public UIElement UI {
       get {
