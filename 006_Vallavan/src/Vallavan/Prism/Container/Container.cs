@@ -49,7 +49,7 @@ namespace Vallavan.Prism
             }
         }
 
-        static FSharpFunc<Unit, UIElement> PagePartContent(PagePartViewModel @this)
+        internal static FSharpFunc<Unit, UIElement> PagePartContent(PagePartViewModel @this)
         {
             return FSharpFunc<Unit, UIElement>.FromConverter(Constructor);
             UIElement Constructor(Unit unitVar0)
@@ -83,7 +83,7 @@ namespace Vallavan.Prism
             }
         }
 
-        static FSharpFunc<Unit, UIElement> PageUserControlContent(PageUserControlViewModel @this)
+        internal static FSharpFunc<Unit, UIElement> PageUserControlContent(PageUserControlViewModel @this)
         {
             return FSharpFunc<Unit, UIElement>.FromConverter(Constructor);
             UIElement Constructor(Unit unitVar0)
@@ -160,7 +160,7 @@ namespace Vallavan.Prism
             });
         }
 
-        static FSharpFunc<Unit, UIElement> PageActionRefContent(PageActionRefViewModel @this)
+        internal static FSharpFunc<Unit, UIElement> PageActionRefContent(PageActionRefViewModel @this)
         {
             return FSharpFunc<Unit, UIElement>.FromConverter(Constructor);
 
@@ -187,7 +187,7 @@ namespace Vallavan.Prism
             }
         }
 
-        static FSharpFunc<Unit, UIElement> PageCustomActionContent(PageCustomActionViewModel @this)
+        internal static FSharpFunc<Unit, UIElement> PageCustomActionContent(PageCustomActionViewModel @this)
         {
             return FSharpFunc<Unit, UIElement>.FromConverter(Constructor);
             UIElement Constructor(Unit unitVar0)
@@ -213,7 +213,7 @@ namespace Vallavan.Prism
             return FSharpFunc<PageControlViewModel, bool>.FromConverter((c) => searchExpression.Accept(c.ControlId.Name));
         }
 
-        static FSharpFunc<Unit, UIElement> ModifyControlChangeContent(ModifyControlChangeViewModel @this)
+        internal static FSharpFunc<Unit, UIElement> ModifyControlChangeContent(ModifyControlChangeViewModel @this)
         {
             return FSharpFunc<Unit, UIElement>.FromConverter(Constructor);
             UIElement Constructor(Unit unitVar0)
@@ -256,7 +256,7 @@ namespace Vallavan.Prism
             return FSharpFunc<BasePageActionViewModel, bool>.FromConverter((ac) => searchExpression.Accept(ac.Name));
         }
 
-        static FSharpFunc<Unit, UIElement> ModifyActionChangeContent(ModifyActionChangeViewModel @this)
+        internal static FSharpFunc<Unit, UIElement> ModifyActionChangeContent(ModifyActionChangeViewModel @this)
         {
             return FSharpFunc<Unit, UIElement>.FromConverter(Constructor);
             UIElement Constructor(Unit unitVar0)
@@ -287,7 +287,7 @@ namespace Vallavan.Prism
             });
         }
 
-        static FSharpFunc<Unit, UIElement> PageViewContent(PageViewViewModel @this)
+        internal static FSharpFunc<Unit, UIElement> PageViewContent(PageViewViewModel @this)
         {
             return FSharpFunc<Unit, UIElement>.FromConverter(Constructor);
             UIElement Constructor(Unit unitVar0)
@@ -308,7 +308,7 @@ namespace Vallavan.Prism
             return FSharpFunc<PageViewViewModel, bool>.FromConverter((view) => searchExpression.Accept(view.Name));
         }
 
-        static FSharpFunc<Unit, UIElement> ModifyViewChangeContent(ModifyViewChangeViewModel @this)
+        internal static FSharpFunc<Unit, UIElement> ModifyViewChangeContent(ModifyViewChangeViewModel @this)
         {
             return FSharpFunc<Unit, UIElement>.FromConverter(Constructor);
             UIElement Constructor(Unit unitVar0)

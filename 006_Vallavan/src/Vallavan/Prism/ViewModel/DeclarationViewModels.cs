@@ -16,6 +16,7 @@ namespace Vallavan.Prism.ViewModel {
   public sealed partial class AddColumnsReportChangeViewModel : ReportDataItemChangeViewModel {
         public AddColumnsReportChangeViewModel(ObjectContextViewModel context, Identifier anchorId)
         {
+            this.headerUI = new ViewUI(() => new global::Vallavan.Prism.Container.AddColumnsReportChangeHeaderBuilder { @this = this, this0 = new FSharpRef<AddColumnsReportChangeViewModel>(this) }.Invoke(null));
             Initialize(context, OutlineNodeKind.ReportAddColumns);
             this.context = context;
             this.anchorId = anchorId;
@@ -126,6 +127,7 @@ namespace Vallavan.Prism.ViewModel {
   public sealed partial class AddDataItemsReportChangeViewModel : ReportDataItemChangeViewModel {
         public AddDataItemsReportChangeViewModel(ObjectContextViewModel context, Identifier anchorId, Positioning positioning)
         {
+            this.headerUI = new ViewUI(() => new global::Vallavan.Prism.Container.AddDataItemsReportChangeHeaderBuilder { @this = this, this0 = new FSharpRef<AddDataItemsReportChangeViewModel>(this) }.Invoke(null));
             Initialize(context, OutlineNodeKind.ReportAddDataItems);
             this.context = context;
             this.anchorId = anchorId;
@@ -240,6 +242,7 @@ namespace Vallavan.Prism.ViewModel {
   public sealed partial class ModifyDataSetItemReportChangeViewModel : ReportDataItemChangeViewModel {
         public ModifyDataSetItemReportChangeViewModel(ObjectContextViewModel context, Identifier anchorId)
         {
+            this.headerUI = new ViewUI(() => new global::Vallavan.Prism.Container.ModifyDataSetItemReportChangeHeaderBuilder { @this = this, this0 = new FSharpRef<ModifyDataSetItemReportChangeViewModel>(this) }.Invoke(null));
             Initialize(context, OutlineNodeKind.ReportModifyDataItem);
             this.context = context;
             this.anchorId = anchorId;
@@ -350,6 +353,7 @@ namespace Vallavan.Prism.ViewModel {
   public sealed partial class QueryDataItemViewModel : DeclarationLinkableViewModel {
         public QueryDataItemViewModel(ObjectContextViewModel context, DeclarationReference globalDeclRef, Identifier identifier, ObjectReference oref)
         {
+            this.headerUI = new ViewUI(() => new global::h.ae.Container.QueryDataItemHeader { @this = this, this0 = new FSharpRef<QueryDataItemViewModel>(this) }.Invoke(null));
             Initialize(context, OutlineNodeKind.QueryDataItem);
             this.context = context;
             this.globalDeclRef = globalDeclRef;
@@ -498,6 +502,7 @@ namespace Vallavan.Prism.ViewModel {
   public sealed partial class QueryColumnViewModel : DeclarationLinkableViewModel {
         public QueryColumnViewModel(ObjectContextViewModel context, DeclarationReference globalDeclRef, Identifier identifier, ObjectReference dataItemTable, FSharpOption<Identifier> fieldOpt, bool enabled, ObsoleteState obsoleteState)
         {
+            this.headerUI = new ViewUI(() => new global::h.ae.Container.QueryColumnHeader { @this = this, this0 = new FSharpRef<QueryColumnViewModel>(this) }.Invoke(null));
             Initialize(context, OutlineNodeKind.QueryColumn);
             this.context = context;
             this.globalDeclRef = globalDeclRef;
@@ -626,6 +631,7 @@ namespace Vallavan.Prism.ViewModel {
   public sealed partial class QueryFilterViewModel : DeclarationLinkableViewModel {
         public QueryFilterViewModel(ObjectContextViewModel context, DeclarationReference globalDeclRef, Identifier identifier, ObjectReference dataItemTable, Identifier @field, bool enabled, ObsoleteState obsoleteState)
         {
+            this.headerUI = new ViewUI(() => new global::h.ae.Container.QueryFilterHeader { @this = this, this0 = new FSharpRef<QueryFilterViewModel>(this) }.Invoke(null));
             Initialize(context, OutlineNodeKind.QueryFilter);
             this.context = context;
             this.globalDeclRef = globalDeclRef;

@@ -16,6 +16,7 @@ namespace Vallavan.Prism.ViewModel
     {
         public ModifyControlChangeViewModel(ObjectContextViewModel context, Identifier anchorId)
         {
+            this.headerUI = new ViewUI(() => global::Vallavan.Prism.Container.ModifyControlChangeContent(this).Invoke(null));
             this.context = context;
             this.anchorId = anchorId;
             this.identifier = anchorId;
@@ -52,6 +53,7 @@ namespace Vallavan.Prism.ViewModel
     {
         public ModifyActionChangeViewModel(ObjectContextViewModel context, Identifier actionId)
         {
+            this.headerUI = new ViewUI(() => global::Vallavan.Prism.Container.ModifyActionChangeContent(this).Invoke(null));
             this.context = context;
             this.actionId = actionId;
             this.identifier = actionId;
@@ -76,6 +78,7 @@ namespace Vallavan.Prism.ViewModel
     {
         public PageViewViewModel(ObjectContextViewModel context, DeclarationReference globalDeclRef, Identifier identifier, bool enabled, ObsoleteState obsoleteState)
         {
+            this.headerUI = new ViewUI(() => global::Vallavan.Prism.Container.PageViewContent(this).Invoke(null));
             this.context = context;
             this.globalDeclRef = globalDeclRef;
             this.identifier = identifier;

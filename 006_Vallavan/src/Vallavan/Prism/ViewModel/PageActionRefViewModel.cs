@@ -18,6 +18,7 @@ public sealed class PageActionRefViewModel : BasePageActionViewModel {
 	/// </summary>
 	public PageActionRefViewModel(ObjectContextViewModel context, DeclarationReference globalDeclRef, global::Vallavan.Syntax.Identifier identifier, global::Vallavan.Syntax.Identifier referencedActionId, bool enabled, ObsoleteState obsoleteState)
 	{
+		this.headerUI = new ViewUI(() => global::Vallavan.Prism.Container.PageActionRefContent(this).Invoke(null));
 		this.referencedActionId = referencedActionId;
 		this.obsoleteState = obsoleteState;
 		this.identifier = identifier;

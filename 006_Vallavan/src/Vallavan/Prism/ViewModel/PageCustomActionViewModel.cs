@@ -16,6 +16,7 @@ public sealed class PageCustomActionViewModel : BasePageActionViewModel {
 	/// </summary>
 	public PageCustomActionViewModel(ObjectContextViewModel context, DeclarationReference globalDeclRef, global::Vallavan.Syntax.Identifier identifier, bool enabled, ObsoleteState obsoleteState)
 	{
+		this.headerUI = new ViewUI(() => global::Vallavan.Prism.Container.PageCustomActionContent(this).Invoke(null));
 		this.obsoleteState = obsoleteState;
 		this.identifier = identifier;
 		this.globalDeclRef = globalDeclRef;

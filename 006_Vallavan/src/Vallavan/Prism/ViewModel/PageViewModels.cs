@@ -335,6 +335,7 @@ namespace Vallavan.Prism.ViewModel
     {
         public SystemPartControlViewModel(ObjectContextViewModel context, DeclarationReference globalDeclRef, Identifier identifier, Identifier systemPartType, bool enabled, ObsoleteState obsoleteState)
         {
+            this.headerUI = new ViewUI(() => new global::h.ae.Container.SystemPartControlContent { @this = this, this0 = new FSharpRef<SystemPartControlViewModel>(this) }.Invoke(null));
             Initialize(context, OutlineNodeKind.PageSystemPart);
             this.context = context;
             this.globalDeclRef = globalDeclRef;
@@ -430,6 +431,7 @@ namespace Vallavan.Prism.ViewModel
     {
         public PagePartViewModel(ObjectContextViewModel context, DeclarationReference globalDeclRef, Identifier identifier, ObjectReferenceViewModel partRef, bool enabled, ObsoleteState obsoleteState)
         {
+            this.headerUI = new ViewUI(() => global::Vallavan.Prism.Container.PagePartContent(this).Invoke(null));
             Initialize(context, OutlineNodeKind.PagePart);
             this.context = context;
             this.globalDeclRef = globalDeclRef;
@@ -514,6 +516,7 @@ namespace Vallavan.Prism.ViewModel
     {
         public PageUserControlViewModel(ObjectContextViewModel context, DeclarationReference globalDeclRef, Identifier identifier, string controlRefName, ObjectReferenceViewModel controlRef)
         {
+            this.headerUI = new ViewUI(() => global::Vallavan.Prism.Container.PageUserControlContent(this).Invoke(null));
             Initialize(context, OutlineNodeKind.PageUserControl);
             this.context = context;
             this.globalDeclRef = globalDeclRef;

@@ -162,6 +162,7 @@ public sealed partial class ModifyViewChangeViewModel : ViewChangeViewModel
 {
         public ModifyViewChangeViewModel(ObjectContextViewModel context, Identifier viewId)
         {
+            this.headerUI = new ViewUI(() => global::Vallavan.Prism.Container.ModifyViewChangeContent(this).Invoke(null));
             Initialize(context, OutlineNodeKind.ModifyView);
             this.context = context;
             this.viewId = viewId;
@@ -368,6 +369,7 @@ public sealed partial class AnalysisViewViewModel : DeclarationLinkableViewModel
 {
         public AnalysisViewViewModel(ObjectContextViewModel context, Vallavan.Semantics.DeclarationReference globalDeclRef, Vallavan.Syntax.Identifier identifier)
         {
+            this.headerUI = new ViewUI(() => new global::Vallavan.Prism.Container.AnalysisViewHeaderBuilder { @this = this, this0 = new FSharpRef<AnalysisViewViewModel>(this) }.Invoke(null));
             Initialize(context, OutlineNodeKind.AnalysisView);
             this.context = context;
             this.globalDeclRef = globalDeclRef;
@@ -601,6 +603,7 @@ public sealed partial class ModifyAnalysisViewChangeViewModel : AnalysisViewChan
 {
         public ModifyAnalysisViewChangeViewModel(ObjectContextViewModel context, Identifier viewId)
         {
+            this.headerUI = new ViewUI(() => new global::Vallavan.Prism.Container.ModifyAnalysisViewChangeHeaderBuilder { @this = this, this0 = new FSharpRef<ModifyAnalysisViewChangeViewModel>(this) }.Invoke(null));
             Initialize(context, OutlineNodeKind.ModifyAnalysisView);
             this.context = context;
             this.viewId = viewId;

@@ -31,6 +31,7 @@ public sealed partial class LabelPropertyViewModel : PropertyViewModel
             ((PropertyViewModel)this).name = name;
             ((PropertyViewModel)this).@value = @value;
             ((PropertyViewModel)this).syntaxView = syntaxView;
+            this.sourceText = @value;
         }
 
     internal string value;
@@ -116,6 +117,7 @@ public sealed partial class TableRelationViewModel : DeclarationLinkableViewMode
             this.relatedTableVm = relatedTableVm;
             this.conditions = new List<ConditionViewModel>();
             this.filters = new List<ConditionViewModel>();
+            this.targetUI = new ViewUI(() => new global::h.ae.Container.TableRelationHeader { @this = this }.Invoke(null));
         }
 
     internal FSharpValueOption<Vallavan.Semantics.TableRelationAnalysis> tableRelationAnalysisOpt;
@@ -284,6 +286,7 @@ public sealed partial class FieldListPropertyViewModel : PropertyViewModel
             this.node = node;
             this.ids = ids;
             ((PropertyViewModel)this).context = context;
+            this.fieldListUI = new ViewUI(() => new global::h.ae.Container.FieldListPropertyHeader { @this = this }.Invoke(null));
         }
 
     internal PropertyIndexNode<NodePath> node;
@@ -321,6 +324,7 @@ public sealed partial class PageFieldReferencePropertyViewModel : PropertyViewMo
             this.node = node;
             this.pageField = pageField;
             ((PropertyViewModel)this).context = context;
+            this.fieldUI = new ViewUI(() => new global::h.ae.Container.PageFieldReferenceUI { @this = this }.Invoke(null));
         }
 
     internal Identifier pageField;
@@ -387,6 +391,7 @@ public sealed partial class CalcFormulaPropertyViewModel : PropertyViewModel
             this.cf = cf;
             this.filters = new List<ConditionViewModel>();
             ((PropertyViewModel)this).context = context;
+            this.tableAndFieldUI = new ViewUI(() => new global::h.ae.Container.CalcFormulaUI { @this = this }.Invoke(null));
         }
 
     internal ObjectReferenceViewModel tableOrefViewModel;
@@ -464,6 +469,8 @@ public sealed partial class ConditionViewModel : DeclarationLinkableViewModel
             this.context = context;
             this.@field = @field;
             this.@value = @value;
+            this.fieldUI = new ViewUI(() => new global::h.ae.Container.ConditionFieldUI { @this = this }.Invoke(null));
+            this.valueUI = new Lazy<UIElement>(() => new global::h.ae.Container.ConditionExpressionUI { @this = this, this0 = new FSharpRef<ConditionViewModel>(this) }.Invoke(null));
         }
 
     internal ConditionExpression value;

@@ -24,6 +24,7 @@ public sealed partial class XmlPortFieldAttributeViewModel : XmlPortNodeViewMode
 {
         public XmlPortFieldAttributeViewModel(ObjectContextViewModel context, Identifier identifier, Position expressionPosition)
         {
+            this.headerUI = new ViewUI(() => new global::h.ae.Container.XmlPortFieldAttributeHeader { @this = this }.Invoke(null));
             Initialize(context, OutlineNodeKind.XmlPortFieldAttribute);
             this.context = context;
             this.identifier = identifier;

@@ -26,6 +26,7 @@ public sealed partial class XmlPortTableElementViewModel : XmlPortNodeViewModel
 {
         public XmlPortTableElementViewModel(ObjectContextViewModel context, DeclarationReference globalDeclRef, Identifier identifier, ObjectReference oref)
         {
+            this.headerUI = new ViewUI(() => new global::h.ae.Container.XmlPortTableElementHeader { @this = this, this0 = new FSharpRef<XmlPortTableElementViewModel>(this) }.Invoke(null));
             Initialize(context, OutlineNodeKind.XmlPortTableElement);
             this.context = context;
             this.globalDeclRef = globalDeclRef;

@@ -25,6 +25,7 @@ public sealed partial class XmlPortTextAttributeViewModel : XmlPortNodeViewModel
 {
         public XmlPortTextAttributeViewModel(ObjectContextViewModel context, DeclarationReference globalDeclRef, Identifier identifier)
         {
+            this.headerUI = new ViewUI(() => new global::h.ae.Container.XmlPortTextAttributeHeader { @this = this, this0 = new FSharpRef<XmlPortTextAttributeViewModel>(this) }.Invoke(null));
             Initialize(context, OutlineNodeKind.XmlPortTextAttribute);
             this.context = context;
             this.globalDeclRef = globalDeclRef;

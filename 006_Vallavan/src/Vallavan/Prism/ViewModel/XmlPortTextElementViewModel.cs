@@ -26,6 +26,7 @@ public sealed partial class XmlPortTextElementViewModel : XmlPortNodeViewModel
 {
         public XmlPortTextElementViewModel(ObjectContextViewModel context, DeclarationReference globalDeclRef, Identifier identifier)
         {
+            this.headerUI = new ViewUI(() => new global::h.ae.Container.XmlPortTextElementHeader { @this = this, this0 = new FSharpRef<XmlPortTextElementViewModel>(this) }.Invoke(null));
             Initialize(context, OutlineNodeKind.XmlPortTextElement);
             this.context = context;
             this.globalDeclRef = globalDeclRef;
