@@ -40,6 +40,11 @@ namespace Vallavan.Prism.ViewModel {
 	}
 	[Serializable]
 	public sealed class NamespaceUsageDetailsCollectionViewModel:ViewModel{
+		/// <summary>The rows start empty (the dialog adds them); the view shows them unsorted.</summary>
+		public NamespaceUsageDetailsCollectionViewModel(){
+			items=new ObservableCollection<NamespaceUsageObjectDetailsViewModel>();
+			itemsView=(ListCollectionView)CollectionViewSource.GetDefaultView(items);
+		}
 		internal NamespaceViewModel target;
 		internal NamespaceViewModel source;
 		internal string searchExpression;
