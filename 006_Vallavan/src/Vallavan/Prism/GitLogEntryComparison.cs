@@ -12,15 +12,7 @@ internal static class GitLogEntryComparison
 {
 	internal static int CompareFields(GitLogEntry x, GitLogEntry y, object unused)
 	{
-		int c = string.CompareOrdinal(x.authorName, y.authorName);
-		if (c != 0) return c;
-		c = string.CompareOrdinal(x.committerName, y.committerName);
-		if (c != 0) return c;
-		c = string.CompareOrdinal(x.committerEmail, y.committerEmail);
-		if (c != 0) return c;
-		c = x.when.CompareTo(y.when);
-		if (c != 0) return c;
-		return string.CompareOrdinal(x.subject, y.subject);
+		return CompareFieldsWith(LanguagePrimitives.GenericComparer, x, y, unused);
 	}
 
 	internal static int CompareFieldsWith(IComparer comp, GitLogEntry x, GitLogEntry y, object unused)
