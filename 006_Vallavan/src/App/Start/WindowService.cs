@@ -12,7 +12,8 @@ namespace Vallavan.Prism;
 /// <summary>
 /// Makes the application's windows by kind. The main window is made once (Main, MainWindow and
 /// StartWindow all name it); every other kind gets a new window on each GetWindow, which the caller
-/// gives its view model and shows. Each window made here raises WindowLoaded when it has loaded.
+/// gives its view model and shows. Each window made here raises WindowLoaded when it has loaded, and
+/// closes when its window view model raises CloseTrigger.
 /// </summary>
 public sealed class WindowService : IWindowService
 {
@@ -87,6 +88,16 @@ public sealed class WindowService : IWindowService
             window = new WeakReference<Window>(window),
             name = kind.ToString(),
         });
+        // A window view model asks for its window to close by raising CloseTrigger (CloseWindow).
+        window.DataContextChanged += (_, args) =>
+        {
+            if (args.NewValue is WindowViewModel viewModel)
+                viewModel.PropertyChanged += (_, changed) =>
+                {
+                    if (changed.PropertyName == nameof(WindowViewModel.CloseTrigger) && viewModel.CloseTrigger && ReferenceEquals(window.DataContext, viewModel))
+                        window.Close();
+                };
+        };
         return window;
     }
 }

@@ -233,9 +233,10 @@ public sealed partial class PrismService
         this.reloadLicense();
     }
 
+    /// <summary>The trial licence is requested on the site's trial page (the main window's trial command comes here).</summary>
     internal void showTrialLicenseRequestDialog()
     {
-        this.viewModel.RequestTrialLicenseCommand.Execute(null);
+        SharedNavigation.Instance.OpenTrialLicensePage(null, TelemetryArgumentsViewModel.InformedByPrism);
     }
 
     #endregion

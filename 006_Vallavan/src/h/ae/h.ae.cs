@@ -258,6 +258,7 @@ namespace h.ae {
                 ((ViewModel)this.@this).OnPropertyChanged("RequestTrialLicenseCommand");
                 ((ViewModel)this.@this).OnPropertyChanged("RequestTrialLicenseCommandVisibility");
                 ((ViewModel)this.@this).OnPropertyChanged("HasDeveloperFeature");
+                ((ViewModel)this.@this).OnPropertyChanged("About");
                 // The warning is shown only when the licence is expiring soon by the system clock.
                 // Otherwise nothing is posted.
                 if (this.@this.context.LicenseStatus.IsExpiringSoon(TimeProvider.System)) {

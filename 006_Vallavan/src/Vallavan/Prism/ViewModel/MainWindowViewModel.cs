@@ -179,11 +179,13 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     public ObservableCollection<WorkspaceViewModel> OpenWorkspaces => this.openWorkspaces;
 
     /// <summary>
-    /// Call after the open workspaces change so the close-all command's enabled state is refreshed.
+    /// Call after the open workspaces change so the close-all command's enabled state is refreshed,
+    /// and the recent items, which leave out the open workspaces, are listed again.
     /// </summary>
     public void UpdatedOpenWorkspaces()
     {
         this.OnPropertiesChanged(nameof(this.CloseOpenWorkspacesCommand));
+        this.recentItems.Refresh();
     }
 
     public RecentItemsViewModel RecentItems => this.recentItems;
