@@ -218,7 +218,7 @@ public sealed partial class PrismService
             if (status.HasInvalidLicense || (status.IsTrial && status.IsExpired))
             {
                 this.logger.Warning("Licence is not valid: {LicenseProfile}", status.ActiveApplicationProfile.Name);
-                Typex_Map_NotificationViewModel.Notify(this.viewModel.Notifications, "Licence", FSharpOption<string>.Some(this.viewModel.LicenseStatus.KindTitle), null, null, null, null, null, null);
+                Typex_Map_NotificationViewModel.Notify(this.viewModel.Notifications, "Licence", FSharpOption<string>.Some(this.viewModel.LicenseStatus.LicenseText), null, null, null, null, null, null);
             }
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }));
