@@ -305,9 +305,20 @@ public sealed partial class PrismService
                 this.logger.Error(ex, "Workspace {Workspace} did not open", sourceRef);
                 if (startupWindow != null)
                 {
-                    // The failure and its diagnostics stay shown until the user closes them.
+                    // The failure and its diagnostics stay shown until the user closes them (OK,
+                    // Cancel or the window's close). RunAsync has put the failure in the state's
+                    // field without telling the window, so the state is set through its property
+                    // from the running one, which builds the diagnostics and tells the window.
+                    startup.workflowState = new WorkflowState.Running();
                     startup.WorkflowState = new WorkflowState.Exception(ex);
-                    await FSharpAsync.StartAsTask(startup.StartAsync(), null, null);
+                    startupWindow.Closed += (_, _) => startup.ok.TrySetResult();
+                    try
+                    {
+                        await FSharpAsync.StartAsTask(startup.StartAsync(), null, null);
+                    }
+                    catch (OperationCanceledException)
+                    {
+                    }
                     startupWindow.Close();
                 }
                 return null;

@@ -85,6 +85,12 @@ public sealed partial class WorkspaceService
             {
                 this.messenger.Send(new ObjectChangingMessage());
                 this.currentObject.symbol = FSharpOption<int>.Some(objectSymbol);
+                // The object's file is its source: the text its page shows (Source) and the file a
+                // navigation to a file finds the object by.
+                var lookup = await FSharpAsync.StartAsTask(ObjectLookup.LookupObjectAsync(this.symbols, objectSymbol), null, null);
+                if (lookup.SourceCode.IsSome)
+                    this.currentObject.SetSource(objectSymbol, lookup.SourceCode.Value);
+                this.source = lookup.SourceCode.IsSome ? await FSharpAsync.StartAsTask(lookup.SourceCode.Value.Source.ReadTextAsync(), null, null) : "";
                 this.viewModel.IncrementObjectChangeCount();
                 this.presentCurrentObject();
             }

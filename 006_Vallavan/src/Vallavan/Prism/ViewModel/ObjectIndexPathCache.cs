@@ -17,6 +17,12 @@ public static class ObjectIndexPathCache
     /// <summary>How far h.ae.Container's static initialization has filled the two maps.</summary>
     internal static int jmd;
 
+    /// <summary>
+    /// h.ae.Container's static constructor builds both maps; the first read of either runs it, so
+    /// the object index's sorting finds them whatever touched the app's statics before.
+    /// </summary>
+    static ObjectIndexPathCache() => System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(h.ae.Container).TypeHandle);
+
     /// <summary>The property's path in the object index.</summary>
     public static string To(ObjectIndexProperty property) => propertyPaths[property];
 

@@ -120,7 +120,7 @@ namespace Vallavan.Prism.ViewModel
             this.refreshed.Trigger(this, EventArgs.Empty);
         }
 
-        /// <summary>Marks the object nodes the filter accepts, and the groups that hold one.</summary>
+        /// <summary>Marks and shows the object nodes the filter accepts, and the groups that hold one.</summary>
         internal void search()
         {
             foreach (var root in this.forest.RootNodes)
@@ -128,6 +128,7 @@ namespace Vallavan.Prism.ViewModel
                 this.accept(root);
             }
             this.forest.MatchNodeCount = this.objects.Values.Count(node => node.IsAccepted);
+            this.forest.RootNodesView.Refresh();
             this.OnPropertyChanged(nameof(IsNarrowed));
         }
 
@@ -137,6 +138,8 @@ namespace Vallavan.Prism.ViewModel
                 ? this.matches(node).Equals(NodeMatch.Accept)
                 : node.Children.Aggregate(false, (any, child) => this.accept(child) | any);
             node.IsAccepted = accepted;
+            // The tree shows the visible nodes: the accepted objects and the groups that hold one.
+            node.IsVisible = accepted;
             return accepted;
         }
 

@@ -24,7 +24,11 @@ public sealed partial class ObservableForest
     {
         this.selectedNodeChanged = new Microsoft.FSharp.Control.FSharpEvent<System.EventHandler<SelectedNodeChangedEventArgs>, SelectedNodeChangedEventArgs>();
         this.rootNodes = new System.Collections.ObjectModel.ObservableCollection<ObservableTreeNode>();
-        this.rootNodesView = new ListCollectionView<ObservableTreeNode, System.Collections.ObjectModel.ObservableCollection<ObservableTreeNode>>(this.rootNodes);
+        // The roots' view shows the visible roots, as each node's children view shows its visible children.
+        this.rootNodesView = new ListCollectionView<ObservableTreeNode, System.Collections.ObjectModel.ObservableCollection<ObservableTreeNode>>(this.rootNodes)
+        {
+            Filter = node => ((ObservableTreeNode)node).IsVisible,
+        };
         this.pinnedNodes = new System.Collections.ObjectModel.ObservableCollection<ObservableTreeNode>();
         this.pinnedNodesView = new System.Collections.ObjectModel.ReadOnlyObservableCollection<ObservableTreeNode>(this.pinnedNodes);
     }

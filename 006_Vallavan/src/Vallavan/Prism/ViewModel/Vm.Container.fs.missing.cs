@@ -47,7 +47,10 @@ namespace Vallavan.Prism.ViewModel
             this.pages = new PageCollection();
             this.solutionPages = new ObservableCollection<PageNavigationItemViewModel>();
             this.solutionModulePages = new ObservableCollection<PageNavigationItemViewModel>();
-            this.operations = workspaceService.Operations;
+            // The workspace service hands out this window's notices and operations (it reads them
+            // from this view model, which it does not hold yet), so the view model makes them.
+            this.notifications = new Mvvm.ViewModels.Notification.NotificationCollectionViewModel();
+            this.operations = new Mvvm.ViewModels.Operation.OperationsViewModel(this.logger);
             this.developerOperations = new DeveloperOperationsViewModel(workspaceService);
             this.reporting = new ReportsViewModel(workspaceService);
             this.compilationUnitDiagnostics = new Lazy<WorkspaceCompilationUnitDiagnosticsViewModel>(() => Container.CreateCompilationUnitDiagnostics(this));
