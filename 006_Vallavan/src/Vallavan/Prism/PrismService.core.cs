@@ -343,6 +343,8 @@ public sealed partial class PrismService
             this.viewModel.UpdatedOpenWorkspaces();
             this.postMetadata(Manager.Message.NewSetRecentWorkspace(sourceRef, DateTime.Now));
             await memorySafe.ShowAsync();
+            // A workspace closed from its own window leaves the list and the main window too.
+            memorySafe.Window.Closed += (_, _) => _ = this.closeWorkspace(memorySafe, true);
             if (openAction != null && openAction.Value.Equals(WorkspaceOpenAction.ShowSolutionView))
             {
                 memorySafe.SelectPage(Vallavan.Prism.Mvvm.ViewModels.Pages.PrismPageKind.Solution);

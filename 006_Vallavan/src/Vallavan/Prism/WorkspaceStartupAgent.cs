@@ -256,7 +256,9 @@ namespace Vallavan.Prism
         /// <summary>The workspace as the startup loads it: its modules as they are resolved and their discovery.</summary>
         internal sealed class StartupWorkspace(string descriptor) : IWorkspace, IWorkspaceSnapshot, IWorkspaceDiscoveryAgent
         {
-            internal readonly Subject<WorkspaceDiscovery> discovered = new();
+            // Replayed: the workspace's modules page subscribes once the startup is done, and is told
+            // the discoveries made so far (as newModule tells its modules).
+            internal readonly ReplaySubject<WorkspaceDiscovery> discovered = new();
             internal readonly ReplaySubject<IWorkspaceModule> newModule = new();
             internal readonly List<WorkspaceDiscovery> discoveries = new();
             internal volatile bool scanCompleted;

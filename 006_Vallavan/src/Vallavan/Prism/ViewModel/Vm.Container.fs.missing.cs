@@ -71,9 +71,14 @@ namespace Vallavan.Prism.ViewModel
             this.selectedTranslationLanguage = this.blankTranslationLanguage;
             this.translationTargetLanguages = new ObservableCollection<SelectableTranslationLanguageViewModel> { this.blankTranslationLanguage };
 
+            // The index's modules are the module definitions its objects and the object index's
+            // module groups name (AddModuleDefinition has no other caller).
+            var symbols = workspaceService.Symbols;
+            foreach (var module in symbols.AllModules)
+                this.AddModuleDefinition(Typex_Map_ModuleViewModel.ToModuleViewModel(workspaceService, module, ModuleSourceType.WorkspaceSource));
+
             // Every object of the index gets its reference view model once; lookups by symbol and
             // by qualified reference share the instances.
-            var symbols = workspaceService.Symbols;
             var references = new ObservableCollection<ObjectReferenceViewModel>();
             var bySymbol = new Dictionary<int, ObjectReferenceViewModel>();
             var byReference = new Dictionary<QualifiedObjectReference, ObjectReferenceViewModel>(this.syntacticQualifiedObjectRefEqComparer);
