@@ -293,6 +293,8 @@ public sealed partial class PrismService
                 startupWindow = this.windowService.GetWindow(PrismWindowKind.LoadingWindow);
                 startupWindow.Owner = this.windowService.GetWindow(PrismWindowKind.Main);
                 startupWindow.DataContext = startup;
+                // Closing the window answers a failure shown in it, as OK does.
+                startupWindow.Closed += (_, _) => startup.ok.TrySetResult();
                 startupWindow.Show();
             }
             FSharpOption<ResetRef<WorkspaceSymbolIndex>> index;
@@ -311,7 +313,6 @@ public sealed partial class PrismService
                     // from the running one, which builds the diagnostics and tells the window.
                     startup.workflowState = new WorkflowState.Running();
                     startup.WorkflowState = new WorkflowState.Exception(ex);
-                    startupWindow.Closed += (_, _) => startup.ok.TrySetResult();
                     try
                     {
                         await FSharpAsync.StartAsTask(startup.StartAsync(), null, null);
