@@ -294,6 +294,8 @@ public sealed partial class PrismService
                 startupWindow = this.windowService.GetWindow(PrismWindowKind.LoadingWindow);
                 startupWindow.Owner = this.windowService.GetWindow(PrismWindowKind.Main);
                 startupWindow.DataContext = startup;
+                // Closing the window answers a failure shown in it, as OK does.
+                startupWindow.Closed += (_, _) => startup.ok.TrySetResult();
                 startupWindow.Show();
             }
             FSharpOption<ResetRef<WorkspaceSymbolIndex>> index;
@@ -306,9 +308,19 @@ public sealed partial class PrismService
                 this.logger.Error(ex, "Workspace {Workspace} did not open", sourceRef);
                 if (startupWindow != null)
                 {
-                    // The failure and its diagnostics stay shown until the user closes them.
+                    // The failure and its diagnostics stay shown until the user closes them (OK,
+                    // Cancel or the window's close). RunAsync has put the failure in the state's
+                    // field without telling the window, so the state is set through its property
+                    // from the running one, which builds the diagnostics and tells the window.
+                    startup.workflowState = new WorkflowState.Running();
                     startup.WorkflowState = new WorkflowState.Exception(ex);
-                    await FSharpAsync.StartAsTask(startup.StartAsync(), null, null);
+                    try
+                    {
+                        await FSharpAsync.StartAsTask(startup.StartAsync(), null, null);
+                    }
+                    catch (OperationCanceledException)
+                    {
+                    }
                     startupWindow.Close();
                 }
                 return null;
@@ -333,6 +345,8 @@ public sealed partial class PrismService
             this.viewModel.UpdatedOpenWorkspaces();
             this.postMetadata(Manager.Message.NewSetRecentWorkspace(sourceRef, DateTime.Now));
             await memorySafe.ShowAsync();
+            // A workspace closed from its own window leaves the list and the main window too.
+            memorySafe.Window.Closed += (_, _) => _ = this.closeWorkspace(memorySafe, true);
             if (openAction != null && openAction.Value.Equals(WorkspaceOpenAction.ShowSolutionView))
             {
                 memorySafe.SelectPage(Vallavan.Prism.Mvvm.ViewModels.Pages.PrismPageKind.Solution);

@@ -47,7 +47,10 @@ namespace Vallavan.Prism.ViewModel
             this.pages = new PageCollection();
             this.solutionPages = new ObservableCollection<PageNavigationItemViewModel>();
             this.solutionModulePages = new ObservableCollection<PageNavigationItemViewModel>();
-            this.operations = workspaceService.Operations;
+            // The workspace service hands out this window's notices and operations (it reads them
+            // from this view model, which it does not hold yet), so the view model makes them.
+            this.notifications = new Mvvm.ViewModels.Notification.NotificationCollectionViewModel();
+            this.operations = new Mvvm.ViewModels.Operation.OperationsViewModel(this.logger);
             this.developerOperations = new DeveloperOperationsViewModel(workspaceService);
             this.reporting = new ReportsViewModel(workspaceService);
             this.compilationUnitDiagnostics = new Lazy<WorkspaceCompilationUnitDiagnosticsViewModel>(() => Container.CreateCompilationUnitDiagnostics(this));
@@ -68,9 +71,14 @@ namespace Vallavan.Prism.ViewModel
             this.selectedTranslationLanguage = this.blankTranslationLanguage;
             this.translationTargetLanguages = new ObservableCollection<SelectableTranslationLanguageViewModel> { this.blankTranslationLanguage };
 
+            // The index's modules are the module definitions its objects and the object index's
+            // module groups name (AddModuleDefinition has no other caller).
+            var symbols = workspaceService.Symbols;
+            foreach (var module in symbols.AllModules)
+                this.AddModuleDefinition(Typex_Map_ModuleViewModel.ToModuleViewModel(workspaceService, module, ModuleSourceType.WorkspaceSource));
+
             // Every object of the index gets its reference view model once; lookups by symbol and
             // by qualified reference share the instances.
-            var symbols = workspaceService.Symbols;
             var references = new ObservableCollection<ObjectReferenceViewModel>();
             var bySymbol = new Dictionary<int, ObjectReferenceViewModel>();
             var byReference = new Dictionary<QualifiedObjectReference, ObjectReferenceViewModel>(this.syntacticQualifiedObjectRefEqComparer);
