@@ -519,18 +519,17 @@ namespace Vallavan.Prism {
           actualInitialDir1 = actualInitialDir;
         }
 
-        var dialog = new Microsoft.Win32.OpenFileDialog();
+        // A folder dialog: a file dialog that must find a file cannot choose a folder.
+        var dialog = new Microsoft.Win32.OpenFolderDialog();
         dialog.Title = caption;
-        dialog.CheckPathExists = true;
         dialog.DereferenceLinks = false;
         dialog.ValidateNames = false;
-        dialog.CheckFileExists = true;
-        // The file name field carries the directory
-        dialog.FileName = defaultOrProgDataDir;
+        // The folder name field carries the directory
+        dialog.FolderName = defaultOrProgDataDir;
         dialog.InitialDirectory = actualInitialDir1;
         // Returns the chosen path, or null when the user cancels.
         if (dialog.ShowDialog(this.windowService.GetActiveWindow()) == true) {
-          return dialog.FileName;
+          return dialog.FolderName;
         }
         else {
           return null;

@@ -38,6 +38,8 @@ namespace Vallavan.Prism.ViewModel
             this.windowTitle = title;
             this.label = label;
             this.cts = cancellation;
+            // The errors heading counts the errors, so it is read again as they are added.
+            this.errors.CollectionChanged += (_, _) => this.OnPropertyChanged(nameof(ErrorsHeading));
         }
 
         // UI Controls
