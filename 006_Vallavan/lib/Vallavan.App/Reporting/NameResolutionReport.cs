@@ -113,8 +113,7 @@ public static class NameResolutionReport
         }
     }
 
-    static FSharpAsync<Unit> afterResume(Options options, Action write) =>
-        ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(options.SuspendResume, FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter(_ => ReportRows.Run(write)));
+    static FSharpAsync<Unit> afterResume(Options options, Action write) => ReportRows.RunAfterResume(options.SuspendResume, write);
 
     public static FSharpAsync<Unit> saveCsvFileAsync(CsvFileOptions options) =>
         afterResume(options, () => ReportRows.WriteCsv(options.FileName, Rows(options)));

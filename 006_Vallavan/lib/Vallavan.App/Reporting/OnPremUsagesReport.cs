@@ -49,8 +49,7 @@ public static class OnPremUsagesReport
 
     /// <summary>Waits for the operation to be resumed if it is suspended, then writes the rows.</summary>
     public static FSharpAsync<Unit> saveCsvAsync(Options options) =>
-        ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(options.SuspendResume, FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter(_ =>
-            ReportRows.Run(() =>
+        ReportRows.RunAfterResume(options.SuspendResume, () =>
             {
                 options.Progress?.Report(new ProgressInfo("OnPrem usages", ProgressIndex.Unknown));
                 var rows = ObjectDependenciesReport.Rows(options.Symbols).Where(row => CustomizationKinds.Contains(row.Kind)).ToList();
@@ -60,5 +59,5 @@ public static class OnPremUsagesReport
                 csv.WriteRecords(rows);
                 options.Logger?.Information("OnPrem usages: {Count} customizations written", rows.Count);
                 options.Progress?.Report(new ProgressInfo("OnPrem usages", new ProgressIndex((uint)rows.Count, FSharpValueOption<uint>.NewValueSome((uint)rows.Count))));
-            })));
+            });
 }

@@ -46,6 +46,10 @@ internal static class ReportRows
             return (Unit)null;
         }));
 
+    /// <summary>Waits for the operation to be resumed if it is suspended, then writes (Run).</summary>
+    internal static FSharpAsync<Unit> RunAfterResume(FSharpAsync<Unit> suspendResume, Action write) =>
+        ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(suspendResume, FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter(_ => Run(write)));
+
     internal static void WriteCsv<T>(string fileName, IEnumerable<T> rows)
     {
         using var writer = new StreamWriter(fileName);

@@ -78,8 +78,7 @@ public static class DeclarationUsagesReport
         }
     }
 
-    static FSharpAsync<Unit> afterResume(Options options, Action write) =>
-        ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(options.SuspendResume, FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter(_ => ReportRows.Run(write)));
+    static FSharpAsync<Unit> afterResume(Options options, Action write) => ReportRows.RunAfterResume(options.SuspendResume, write);
 
     public static FSharpAsync<Unit> saveCsvFileAsync(CsvOptions options) =>
         afterResume(options, () => ReportRows.WriteCsv(options.FileName, Rows(options)));
