@@ -211,7 +211,10 @@ namespace Vallavan.Prism
                 var missing = module.Dependencies.Where(d =>
                     !this.modules.Any(m => m.Id == d.Id)
                     && !packageNames.Any(n => n.Contains(d.Name, StringComparison.OrdinalIgnoreCase))).ToList();
-                this.workspace.newModule.OnNext(new StartupModule(module, missing.Count == 0));
+                WorkspaceDiscovery discovery;
+                lock (this.workspace.discoveries)
+                    discovery = this.workspace.discoveries.First(d => d.Result.IsOk && ReferenceEquals(d.Result.ResultValue, module));
+                this.workspace.newModule.OnNext(new StartupModule(module, discovery, missing));
                 this.Progress = this.Progress.Increment;
                 updateUI();
             }
@@ -290,8 +293,17 @@ namespace Vallavan.Prism
                     return this.discoveries.Any(d => d.Path.Equals(path) && d.Result.IsOk);
             }
 
-            FSharpMap<ModuleRef, RequiredModuleStatus> IWorkspaceDiscoveryAgent.Modules =>
-                MapModule.OfSeq(this.Modules.Select(m => Tuple.Create(ModuleRef.NewModuleId(m.Id), m.Module)));
+            /// <summary>The workspace's modules, and the dependencies of theirs that neither the workspace nor its packages hold (unresolved, with what each dependent asks).</summary>
+            FSharpMap<ModuleRef, RequiredModuleStatus> IWorkspaceDiscoveryAgent.Modules
+            {
+                get
+                {
+                    var modules = this.Modules.Cast<StartupModule>().ToList();
+                    var missing = modules.SelectMany(m => m.Missing).GroupBy(r => r.Item1).Select(g => Tuple.Create(g.Key,
+                        new RequiredModuleStatus(ListModule.OfSeq(g.Select(r => r.Item2)), FSharpValueOption<ResolvedModule>.ValueNone)));
+                    return MapModule.OfSeq(modules.Select(m => Tuple.Create(ModuleRef.NewModuleId(m.Id), m.Module)).Concat(missing));
+                }
+            }
 
             internal void discover(WorkspaceDiscovery discovery)
             {
@@ -307,16 +319,18 @@ namespace Vallavan.Prism
             }
         }
 
-        /// <summary>A module of the workspace once its dependencies were looked for.</summary>
-        internal sealed class StartupModule(Module module, bool resolved) : IWorkspaceModule
+        /// <summary>A module of the workspace, resolved to the app.json it was read from, once its dependencies were looked for.</summary>
+        internal sealed class StartupModule(Module module, WorkspaceDiscovery discovery, List<ModuleDependency> missing) : IWorkspaceModule
         {
             public Guid Id => module.Id;
 
             public RequiredModuleStatus Module => new RequiredModuleStatus(
                 FSharpList<TraceableVersionConstraint>.Empty,
-                resolved
-                    ? FSharpValueOption<ResolvedModule>.NewValueSome(new ResolvedModule(module, null, 0u))
-                    : FSharpValueOption<ResolvedModule>.ValueNone);
+                FSharpValueOption<ResolvedModule>.NewValueSome(new ResolvedModule(module, FSharpOption<WorkspaceDiscovery>.Some(discovery), 0u)));
+
+            /// <summary>Each dependency not found, with the version this module asks of it.</summary>
+            internal IEnumerable<(ModuleRef, TraceableVersionConstraint)> Missing => missing.Select(d => (ModuleRef.NewModuleId(d.Id),
+                (TraceableVersionConstraint)new TraceableVersionConstraint.Dependency(discovery.Path, module, d, VersionConstraint.NewAtLeast(d.Version), ModuleSource.Workspace)));
 
             public FSharpOption<IPackageCacheModuleAgent> Cache => null;
 
