@@ -34,6 +34,36 @@ public class WidgetTests
 	}
 
 	[Fact]
+	public void ScrollPanelVirtualListAndSliderTakeTheWheelAndThePointer()
+	{
+		var root = new RootPanel();
+		root.AddStyleSheetFromText( "scrollpanel, virtuallist, slider { width: 200px; height: 100px; } .tall { height: 500px; flex-shrink: 0; }" );
+		var scroll = root.AddChild<ScrollPanel>();
+		scroll.AddChild<Panel>( "tall" );
+		var list = new VirtualList();
+		root.AddChild( list );
+		list.SetProperty( "count", 50 );
+		list.SetProperty( "itemheight", "20" );
+		list.AddChild( new Panel { VirtualIndex = 0 } );
+		var slider = new Slider();
+		root.AddChild( slider );
+		root.Update( 1920, 1080, 1 );
+		root.Update( 1920, 1080, 2 );
+		root.Paint( new UiDrawList() );
+
+		// The root paints with hit-testing off: each of these takes the pointer itself.
+		foreach ( var panel in new Panel[] { scroll, list } )
+		{
+			root.ProcessMouseMove( panel.Box.Rect.Position + new System.Numerics.Vector2( 100, 50 ) );
+			root.ProcessMouseWheel( -1 );
+			Assert.Equal( 60f, panel.ScrollOffset.Y );
+		}
+		root.ProcessMouseMove( slider.Box.Rect.Position + new System.Numerics.Vector2( 150, 50 ) );
+		root.ProcessMouseButton( MouseButton.Left, true );
+		Assert.Equal( 0.75f, slider.Value );
+	}
+
+	[Fact]
 	public void CheckboxTogglesOnClickAndRaisesChange()
 	{
 		var root = new RootPanel();

@@ -18,10 +18,15 @@ public static class DefaultStyleSheet
         }
         scrollpanel {
             overflow-y: scroll;
+            pointer-events: all;
         }
         virtuallist {
             flex-direction: column;
             overflow-y: scroll;
+            pointer-events: all;
+        }
+        slider {
+            pointer-events: all;
         }
         scrollbar {
             position: absolute;
