@@ -23,7 +23,7 @@ public class DesktopPopup : PanelComponent
         ElementName = "desktoppopup";
         // Starts hidden, because the element itself never shows; its content renders in the
         // popup's own window.
-        SetProperty("style", "display: none");
+        base.SetProperty("style", "display: none");
     }
 
     /// <summary>True while the surface is open.</summary>
