@@ -49,7 +49,7 @@ public class VirtualRows : PanelComponent
 
         // Between _first and _last only, and keyed by index, so the states behind rows
         // that stay on screen between two frames are the same components both times.
-        for (var i = _first; i < Math.Min(_last, Count); i++)
+        for (var i = Math.Max(_first, 0); i <= Math.Min(_last, Count - 1); i++)
         {
             builder.OpenComponent<VirtualRow>(4);
             // Keying by index means a row index that leaves and comes back gets a new component,

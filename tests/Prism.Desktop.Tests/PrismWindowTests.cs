@@ -64,4 +64,23 @@ public sealed class PrismWindowTests : IClassFixture<Display>
         // The list opens in a popup window of its own, where its options take clicks.
         Assert.True(chosen == "Beta", log);
     }
+
+    [Fact]
+    public void VirtualRowsBuildsEveryRowInView()
+    {
+        var log = Run(".list { height: 120px; width: 200px; }", b =>
+        {
+            b.OpenComponent<VirtualRows>(0);
+            b.AddComponentParameter(1, "Count", 10000);
+            b.AddComponentParameter(2, "ItemHeight", 20f);
+            b.AddComponentParameter(3, "ListClass", "list");
+            b.AddComponentParameter(4, "Row", (RenderFragment<int>)(i => row => row.AddContent(0, $"row {i}.")));
+            b.CloseComponent();
+        }, "wait 1; expect \"row 0.\"; expect \"row 5.\"; expect \"row 6.\"");
+
+        // Six rows of 20 fit in 120: rows 0 to 5, and no more.
+        Assert.Contains("script: found \"row 0.\"", log);
+        Assert.Contains("script: found \"row 5.\"", log);
+        Assert.Contains("script: missing \"row 6.\"", log);
+    }
 }
