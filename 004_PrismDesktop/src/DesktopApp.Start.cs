@@ -41,6 +41,8 @@ internal sealed unsafe partial class DesktopApp
         services?.Invoke(collection);
         Services = collection.BuildServiceProvider();
         _razor = new UiRenderer(Services);
+        // The desktop's own element: <webview> makes a DesktopWebView.
+        PanelFactory.Register<DesktopWebView>("webview");
         _devTools = new DevTools(this, _session);
         _web = new WebHost();
         WebHost.Current = _web;

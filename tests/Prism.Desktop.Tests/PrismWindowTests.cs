@@ -83,4 +83,19 @@ public sealed class PrismWindowTests : IClassFixture<Display>
         Assert.Contains("script: found \"row 5.\"", log);
         Assert.Contains("script: missing \"row 6.\"", log);
     }
+
+    [Fact]
+    public void WebViewTagMakesADesktopWebView()
+    {
+        Run("", b =>
+        {
+            b.OpenElement(0, "webview");
+            b.AddAttribute(1, "src", "https://example.com/");
+            b.CloseElement();
+        }, "wait 0.5");
+
+        // Over the stand-in the engine is missing, and the view says so as when made directly.
+        var view = Assert.IsType<DesktopWebView>(Assert.Single(Content.Last!.Children));
+        Assert.Equal("unavailable", view.State);
+    }
 }
