@@ -450,9 +450,9 @@ public sealed unsafe class Session
         var box = panel.Box;
         w.WriteStartObject("box");
         WriteFloats(w, "r", box.Rect.X, box.Rect.Y, box.Rect.Width, box.Rect.Height);
-        WriteFloats(w, "m", box.Margin.Left, box.Margin.Top, box.Margin.Right, box.Margin.Bottom);
-        WriteFloats(w, "b", box.Border.Left, box.Border.Top, box.Border.Right, box.Border.Bottom);
-        WriteFloats(w, "p", box.Padding.Left, box.Padding.Top, box.Padding.Right, box.Padding.Bottom);
+        WriteFloats(w, "m", box.Margin.Top, box.Margin.Right, box.Margin.Bottom, box.Margin.Left);
+        WriteFloats(w, "b", box.Border.Top, box.Border.Right, box.Border.Bottom, box.Border.Left);
+        WriteFloats(w, "p", box.Padding.Top, box.Padding.Right, box.Padding.Bottom, box.Padding.Left);
         w.WriteEndObject();
 
         w.WriteStartArray("computed");

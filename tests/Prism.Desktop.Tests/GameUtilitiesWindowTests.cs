@@ -108,5 +108,26 @@ public sealed class GameUtilitiesWindowTests : IClassFixture<Display>, IDisposab
         Assert.Contains("prism: activated by another launch with [--from-test, second]", firstOutput);
     }
 
+    [Fact]
+    public void DevToolsRowSelectsItsPanelAndShowsItsBox()
+    {
+        // F12 (key 103) opens the inspector as the second window; a click on a tree row selects its panel.
+        var (code, output) = _app.Run(_display, """
+            wait 2
+            key 103
+            wait 1
+            window 1
+            click ".header"
+            wait 1
+            expect "952 × 32"
+            """);
+
+        // The header (1000 wide, padding 10px 24px) shows its content box, and inside the 980 wide window.
+        Assert.Equal(0, code);
+        var found = System.Text.RegularExpressions.Regex.Match(output, "script: found \"952 × 32\" at (\\d+),");
+        Assert.True(found.Success, output);
+        Assert.InRange(int.Parse(found.Groups[1].Value), 0, 980);
+    }
+
     public void Dispose() => _app.Dispose();
 }
