@@ -131,10 +131,9 @@ public sealed partial class PrismService
                 this.InitializeSessionManagerShutdownHandler();
                 this.refreshRecentItems();
             }),
-            Boot.ReportStep(progress, "Loading feature metrics", FSharpAsync.AwaitTask(this.featureDashboard.InitializeAsync(this))),
+            Boot.ReportStep(progress, "Loading feature metrics", builder.Delay(FuncConvert.FromFunc(() => FSharpAsync.AwaitTask(this.featureDashboard.InitializeAsync(this))))),
             step("Starting background services", () =>
             {
-                Typex_CleanupQueue.pushDisposable(this.serviceCleanup.WithTag(PrismServiceTag.FeatureDashboard), Boot.StartFeatureDashboard(this.featureDashboard));
                 this.InitializeTelemetryConsent();
                 this.InitializeTelemetry();
                 this.InitializeRemoveAbandonedTempPackageCacheDirectories();
@@ -278,7 +277,7 @@ public sealed partial class PrismService
     }
 
     /// <summary>
-    /// Loads the workspace (discovery and indexing, shown in its startup window unless loading is
+    /// On the UI thread: loads the workspace (discovery and indexing, shown in its startup window unless loading is
     /// synchronous), makes its workspace service and window, lists it, and shows it. A cancelled or
     /// failed start leaves nothing open; the failure stays in the startup window for the user.
     /// </summary>
@@ -353,7 +352,7 @@ public sealed partial class PrismService
             }
             return null;
         }
-        return FSharpAsync.AwaitTask(start());
+        return ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(ThreadingExtensions.SwitchToUIThread(), FuncConvert.FromFunc<Unit, FSharpAsync<Unit>>(_ => FSharpAsync.AwaitTask(start())));
     }
 
     /// <summary>Closes the workspace the URI names, if it is open.</summary>
