@@ -17,12 +17,12 @@ public sealed class FeatureMetricsProcessor : BaseProcessor<Activity>
 {
     /// <summary>
     /// One up-down counter per event kind, built once from every enum value; each counter takes its
-    /// name from the Start kind.
+    /// name from the Start group.
     /// </summary>
     internal FrozenDictionary<FeatureEventKind, UpDownCounter<int>> features = Enum.GetValues<FeatureEventKind>()
         .ToFrozenDictionary<FeatureEventKind, FeatureEventKind, UpDownCounter<int>>(
-            _ => _, _ => VallavanPrismTelemetryFeatures.meter.CreateUpDownCounter(
-                $"feature.{nameof(FeatureEventKind.Start)}"));
+            _ => _, _ => Vallavan.Prism.PrismCoreMetrics.meter.CreateUpDownCounter<int>(
+                $"feature.{nameof(FeatureGroup.Start)}"));
 
     /// <summary>
     /// Ending an activity records nothing yet.
