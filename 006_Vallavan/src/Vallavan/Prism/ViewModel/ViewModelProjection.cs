@@ -22,7 +22,7 @@ namespace Vallavan.Prism.ViewModel;
 /// workspace's current object is the page this builds (the Build stage of opening an object);
 /// ExtensionProjection makes an extension's properties and triggers with the same pieces.
 /// </summary>
-public static class ViewModelProjection
+public static partial class ViewModelProjection
 {
 	internal static ATrace trace => ProjectionTraces.ViewModelProjectionTrace;
 
@@ -59,7 +59,7 @@ public static class ViewModelProjection
 			NodePath at = node.Context?.Value;
 			switch (node)
 			{
-				case PropertyIndexNode<NodePath> p when at != null && parentIs<NodePath.ObjectStep>(at):
+				case PropertyIndexNode<NodePath> p when ownedByObject(at):
 					page.AddProperty(createProperty(context, p, SyntaxView.Active));
 					break;
 				case FieldIndexNode<NodePath> f:
@@ -71,7 +71,7 @@ public static class ViewModelProjection
 				case VariableIndexNode<NodePath> v when at != null && !within(at):
 					page.AddVariable(createVariable(context, v.Node, VariableScope.NewGlobal(null)));
 					break;
-				case TriggerIndexNode<NodePath> t when at != null && parentIs<NodePath.ObjectStep>(at):
+				case TriggerIndexNode<NodePath> t when ownedByObject(at):
 					page.AddTrigger(createObjectTrigger(context, t));
 					break;
 				case ProcedureIndexNode<NodePath> pr:
@@ -80,10 +80,6 @@ public static class ViewModelProjection
 			}
 		}
 	}
-
-	/// <summary>Whether the path's last step hangs directly under a step of this kind.</summary>
-	static bool parentIs<TStep>(NodePath path) where TStep : NodePath =>
-		path.StepItem?.Parent is TStep;
 
 	/// <summary>Whether the path runs through a procedure or trigger (a local declaration).</summary>
 	static bool within(NodePath path)
