@@ -7,7 +7,7 @@ namespace Vallavan.Prism.ViewModel;
 public static partial class ViewModelProjection
 {
 	/// <summary>Whether the property or trigger at this path is the object's own (not a field's, a
-	/// key's or a control's).</summary>
+	/// key's or a control's): the fold puts the object's own in its properties step.</summary>
 	internal static bool ownedByObject(NodePath at) =>
-		at?.StepItem?.Parent is NodePath.ObjectStep;
+		at?.StepItem?.Parent is NodePath.RootPropertiesStep;
 }
