@@ -77,6 +77,7 @@ public sealed class WindowService : IWindowService
         PrismWindowKind.LicenseKeyWindow => new LicenseKeyWindow(),
         PrismWindowKind.Message => new MessageWindow(),
         PrismWindowKind.GoToPosition => new GoToPositionWindow(),
+        PrismWindowKind.FeedbackWindow => new FeedbackWindow(),
         _ => throw new NotSupportedException("No window is written for the window kind " + kind),
     };
 

@@ -153,6 +153,12 @@ namespace Vallavan.Prism.ViewModel {
       get {
         return this.description;
       }
+      // The hint and the send check read the text, and the message counts towards the size.
+      set {
+        if (this.SetAndThen<string>(ref this.description, value, "Description")) {
+          this.NotifyAll(Operators.op_Append<string>(FSharpList<string>.Cons("HasDescriptionHint", FSharpList<string>.Cons("DescriptionHint", FSharpList<string>.Cons("SendCommand", FSharpList<string>.Empty))), this.sizeProperties));
+        }
+      }
     }
     
     internal bool IsDescriptionComplete {
@@ -188,6 +194,12 @@ namespace Vallavan.Prism.ViewModel {
     public string FromEmail {
       get {
         return this.fromEmail;
+      }
+      // The reply address, its note and the send check read the typed address.
+      set {
+        if (this.SetAndThen<string>(ref this.fromEmail, value, "FromEmail")) {
+          this.NotifyAll(FSharpList<string>.Cons("ReplyAddress", FSharpList<string>.Cons("IsEmailInvalid", FSharpList<string>.Cons("EmailNote", FSharpList<string>.Cons("CanSend", FSharpList<string>.Cons("SendCommand", FSharpList<string>.Empty))))));
+        }
       }
     }
     
