@@ -1,4 +1,4 @@
-// The WPF app's own library (issue 11): the workspace agents as the app's files handle them, and
+// The WPF app's own library: the workspace agents as the app's files handle them, and
 // the values they give: a workspace's modules and how they were discovered and resolved, the
 // package cache and its packages. Here beside the app because modules are the language model's.
 // The agents themselves (the workspace's loader and the package cache) are not written yet (see

@@ -1,4 +1,4 @@
-// The WPF app's own library (issue 11): values of Vallavan.Workspace that carry the language
+// The WPF app's own library: values of Vallavan.Workspace that carry the language
 // model's types (object references, parsed objects), so they stand here beside the app.
 using System;
 using Microsoft.FSharp.Core;

@@ -1,4 +1,4 @@
-// The WPF app's own library (issue 11): the version constraints a workspace's modules put on the
+// The WPF app's own library: the version constraints a workspace's modules put on the
 // modules they depend on, and their resolution to one constraint. Here beside the app because the
 // constraints name the language model's modules.
 using System;

@@ -1,4 +1,4 @@
-// The WPF app's own library (issue 11): the git repository a workspace's modules are in, and the
+// The WPF app's own library: the git repository a workspace's modules are in, and the
 // functions of its module (Vallavan.Prism.ViewModel.RepositoryViewModelModule) that make it. Here
 // beside the app because it reads the repository through LibGit2Sharp, which the app references.
 using System;

@@ -1,4 +1,4 @@
-// The WPF app's own library (issue 11): a workspace's navigation history (its items, their ids and
+// The WPF app's own library: a workspace's navigation history (its items, their ids and
 // how the history changed) and the view model of a history item. Here beside the app because the
 // items hold the language model's links and name the app's object types.
 using System;

@@ -1,4 +1,4 @@
-// The WPF app's own library (issue 11): a view model that stands for an object of the object
+// The WPF app's own library: a view model that stands for an object of the object
 // graph. Here beside the app because the node is the language model's ObjectGraphNode.
 namespace Vallavan.Prism.Mvvm.Interfaces
 {

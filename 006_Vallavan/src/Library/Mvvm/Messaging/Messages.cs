@@ -1,4 +1,4 @@
-// The WPF app's own library (issue 11): the messages that carry the app's and the language
+// The WPF app's own library: the messages that carry the app's and the language
 // model's values (history items, links, namespaces).
 using Vallavan.Prism.Mvvm.ViewModels.History;
 using Vallavan.Semantics;

@@ -1,4 +1,4 @@
-// The WPF app's own library (issue 11): a module (an app) as the module pages show it: what its
+// The WPF app's own library: a module (an app) as the module pages show it: what its
 // app.json says, where its source comes from, and the commands that select and search it. Here
 // beside the app because its source type, dependencies and repository are the app's view models.
 using System;

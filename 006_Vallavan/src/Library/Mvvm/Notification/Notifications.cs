@@ -1,4 +1,4 @@
-// The WPF app's own library (issue 11): the pieces of NotificationViewModel and
+// The WPF app's own library: the pieces of NotificationViewModel and
 // NotificationCollectionViewModel that their file (src/Vallavan/NotificationViewModel.cs) leaves
 // out: making a notice, marking it shown, and adding, listing and closing notices.
 using System;

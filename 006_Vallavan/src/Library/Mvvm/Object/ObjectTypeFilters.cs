@@ -1,4 +1,4 @@
-// The WPF app's own library (issue 11): the object type filter of the object index, a cell per
+// The WPF app's own library: the object type filter of the object index, a cell per
 // object type (here beside the app because the types are the language model's).
 using System;
 using System.Collections.Generic;

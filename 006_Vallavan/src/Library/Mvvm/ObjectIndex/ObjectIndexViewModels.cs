@@ -1,4 +1,4 @@
-// The WPF app's own library (issue 11): the object index's columns, path groups and the preview
+// The WPF app's own library: the object index's columns, path groups and the preview
 // of its grouping levels. Here beside the app because they name the app's ObjectIndexLevel.
 using System;
 using System.Windows.Input;

@@ -1,4 +1,4 @@
-// The WPF app's own library (issue 11): the piece of OperationViewModel that its file
+// The WPF app's own library: the piece of OperationViewModel that its file
 // (src/Vallavan/Prism/ViewModel/OperationViewModel.Impl.cs) leaves out: construction, following
 // the task of the work, and disposal.
 using System;

@@ -1,4 +1,4 @@
-// The WPF app's own library (issue 11): the piece of OperationsViewModel that its file
+// The WPF app's own library: the piece of OperationsViewModel that its file
 // (src/Vallavan/Prism/ViewModel/OperationsViewModel.FS.cs) leaves out: the two lists, moving an
 // operation from the one to the other when it ends, running the work of an operation, and disposal.
 using System;

@@ -1,4 +1,4 @@
-// The WPF app's own library (issue 11): making a window's page navigation items. Here beside the
+// The WPF app's own library: making a window's page navigation items. Here beside the
 // app because the items are the app's PageNavigationItemViewModel, made by the app's
 // PageNavigationItems module (titles and icons by page kind).
 using System;

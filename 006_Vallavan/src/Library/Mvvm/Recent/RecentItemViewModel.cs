@@ -1,4 +1,4 @@
-// The WPF app's own library (issue 11): one recently opened workspace as the home page lists it.
+// The WPF app's own library: one recently opened workspace as the home page lists it.
 // Here beside the app because its path parts and the dialog service are the app's.
 using System;
 using System.IO;

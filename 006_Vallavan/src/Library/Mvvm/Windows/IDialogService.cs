@@ -1,4 +1,4 @@
-// The WPF app's own library (issue 11): the dialog service the view models ask for messages, file
+// The WPF app's own library: the dialog service the view models ask for messages, file
 // and folder choices and web pages. DialogService (FeatureCommandsModule.cs) implements it.
 using System;
 using System.IO;

@@ -1,4 +1,4 @@
-// The WPF app's own library (issue 11): whether Escape closes a window. Here beside the app because
+// The WPF app's own library: whether Escape closes a window. Here beside the app because
 // the window's view model is the app's WindowViewModel.
 namespace Vallavan.Prism.Mvvm.ViewModels.Windows
 {

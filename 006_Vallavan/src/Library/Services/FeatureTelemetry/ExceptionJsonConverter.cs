@@ -1,4 +1,4 @@
-// The WPF app's own library (issue 11): reading back what ExceptionJsonConverter writes (saved
+// The WPF app's own library: reading back what ExceptionJsonConverter writes (saved
 // telemetry is read again before it is sent).
 using System;
 using System.Text.Json;

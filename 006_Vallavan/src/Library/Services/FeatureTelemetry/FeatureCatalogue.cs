@@ -1,4 +1,4 @@
-// The WPF app's own library (issue 11): the feature catalogue, read from the FeatureId attributes
+// The WPF app's own library: the feature catalogue, read from the FeatureId attributes
 // of the app's FeatureEventKind (so here beside the app), apart from the telemetry the features
 // report to.
 using System;

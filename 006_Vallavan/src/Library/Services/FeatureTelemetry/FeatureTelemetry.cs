@@ -1,4 +1,4 @@
-// The WPF app's own library (issue 11): feature telemetry as the app's callers name it, with the
+// The WPF app's own library: feature telemetry as the app's callers name it, with the
 // open workspace's id. The app's FeatureTelemetry (Telemetry/TelemetryCollection.cs) triggers the
 // events by the workspace's Ulid; these members hand the WorkspaceId's on to it.
 using System;

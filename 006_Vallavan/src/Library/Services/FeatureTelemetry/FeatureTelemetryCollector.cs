@@ -1,4 +1,4 @@
-// The WPF app's own library (issue 11): the feature telemetry collector's agent, the part its file
+// The WPF app's own library: the feature telemetry collector's agent, the part its file
 // (Telemetry/TelemetryCollector.cs) leaves out, and the records it sends. Here beside the app
 // because the context names the open workspaces (the language model's symbol index).
 using System;

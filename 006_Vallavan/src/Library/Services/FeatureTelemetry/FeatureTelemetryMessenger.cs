@@ -1,4 +1,4 @@
-// The WPF app's own library (issue 11): feature telemetry handed to view models as messages (the
+// The WPF app's own library: feature telemetry handed to view models as messages (the
 // feature dashboard counts a use of a feature on each). Written from its callers
 // (FeatureDashboardViewModel registers with FeatureTelemetryMessenger.Default).
 using System;

@@ -1,4 +1,4 @@
-// The WPF app's own library (issue 11): which feature each telemetry event counts for, read from the
+// The WPF app's own library: which feature each telemetry event counts for, read from the
 // FeatureTelemetry attributes of the app's TelemetryEventKind (so here beside the app), and the
 // serialization check the app's FeatureTelemetry runs on each event.
 using System;

@@ -1,4 +1,4 @@
-// The WPF app's own library (issue 11): the MCP server a workspace window hosts for AI assistants,
+// The WPF app's own library: the MCP server a workspace window hosts for AI assistants,
 // and the providers its tools read the workspace from. Here beside the app because the tools read
 // the language model's symbol index; the HTTP server itself is lib/Vallavan.Library's McpHttpHost.
 // Hosting it is a licensed feature (PrismFeature.McpServer): unlicensed, the server does not start.

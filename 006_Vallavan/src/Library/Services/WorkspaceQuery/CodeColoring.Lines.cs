@@ -1,4 +1,4 @@
-// The WPF app's code display (issue 13): a procedure's body as lines of colored tokens, each name
+// The WPF app's code display: a procedure's body as lines of colored tokens, each name
 // resolved where it stands. Here beside the app because the syntax and the symbols are the language
 // model's.
 using System;

@@ -1,4 +1,4 @@
-// The WPF app's own library (issue 11): coloring an object's source. Here beside the app because
+// The WPF app's own library: coloring an object's source. Here beside the app because
 // the objects and their files are the language model's.
 using System;
 using System.IO;

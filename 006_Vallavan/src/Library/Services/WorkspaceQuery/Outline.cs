@@ -1,4 +1,4 @@
-// The WPF app's own library (issue 11): an object's outline (its page layout and actions, with what
+// The WPF app's own library: an object's outline (its page layout and actions, with what
 // its page extensions add), the page layout drawn from it, and the layout as text. Here beside the
 // app because the outline is read from the language model's objects.
 using System;

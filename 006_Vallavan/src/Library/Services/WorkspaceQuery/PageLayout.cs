@@ -1,4 +1,4 @@
-// The WPF app's own library (issue 11): the page layout a page's visualizer draws. Here beside the
+// The WPF app's own library: the page layout a page's visualizer draws. Here beside the
 // app because a field's class is the language model's.
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;

@@ -1,7 +1,7 @@
 // The object index as a tree of node view models (module, object type and object nodes over the
-// IndexLevelDescriptor levels), moved here from MetadataViewModels.cs unchanged: another version
-// of the object index, which ObjectIndexViewModel (a forest of ObservableTreeNode) replaces; nothing
-// makes these nodes. Out of the build (OtherVersions).
+// IndexLevelDescriptor levels), the product's own pieces of MetadataViewModels.cs kept apart: another
+// version of the object index, which ObjectIndexViewModel (a forest of ObservableTreeNode) replaces;
+// nothing makes these nodes. Out of the build (OtherVersions).
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;

@@ -1,4 +1,4 @@
-// The WPF app's own library (issue 11): the feature dashboard's counts as the local application data
+// The WPF app's own library: the feature dashboard's counts as the local application data
 // mirror keeps them (FeatureDashboardViewModel.LoadAsync and SaveAsync), in feature-metrics.json.
 using System;
 using System.Linq;

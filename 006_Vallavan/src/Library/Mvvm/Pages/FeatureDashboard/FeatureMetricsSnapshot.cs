@@ -1,4 +1,4 @@
-// The WPF app's own library (issue 11): the feature dashboard's metrics as saved, written from its
+// The WPF app's own library: the feature dashboard's metrics as saved, written from its
 // callers (FeatureDashboardViewModel.ToSnapshot and the dashboard's load and save of the
 // FeatureMetrics file).
 using System;
