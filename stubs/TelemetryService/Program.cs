@@ -1,9 +1,9 @@
 // Stand-in for the telemetry endpoint the WPF app's feature telemetry is sent to, which can't be had
-// here. POST /api/telemetry takes a JSON array of telemetry events (as the app serializes them:
-// FeatureTelemetry.JsonSerializerOptions) and appends each event as one line to
+// here. POST /api/telemetry takes a collection of telemetry events (the app's TelemetryCollection, as it
+// serializes it: FeatureTelemetry.JsonSerializerOptions) and appends each of its events as one line to
 // telemetry-<yyyyMMdd>.jsonl under --root, answering {"accepted": n, "telemetryEnabled": true};
 // started with --disable it answers telemetryEnabled false, the server's way to switch an app's
-// telemetry off (ITelemetryContext.ServerDisableTelemetry). A body that is not a JSON array is
+// telemetry off (ITelemetryContext.ServerDisableTelemetry). A body with no "events" array is
 // refused with 400. It listens on the address VALLAVAN_TELEMETRY_URL names, else on
 // http://localhost:5082/; from the repository root:
 //   dotnet run --project stubs/TelemetryService -- [--root telemetry-received] [--disable]
@@ -32,9 +32,10 @@ app.MapPost("/api/telemetry", async (HttpRequest request) =>
     }
     using (document)
     {
-        if (document.RootElement.ValueKind != JsonValueKind.Array)
-            return Results.BadRequest(new { error = "a JSON array of events is expected" });
-        var lines = document.RootElement.EnumerateArray().Select(e => e.GetRawText()).ToList();
+        if (document.RootElement.ValueKind != JsonValueKind.Object
+            || !document.RootElement.TryGetProperty("events", out var events) || events.ValueKind != JsonValueKind.Array)
+            return Results.BadRequest(new { error = "a collection with an events array is expected" });
+        var lines = events.EnumerateArray().Select(e => e.GetRawText()).ToList();
         Directory.CreateDirectory(root);
         await gate.WaitAsync();
         try
