@@ -1,4 +1,6 @@
 using System.Windows;
+using System.Windows.Controls;
+using Vallavan.Prism.Mvvm.ViewModels.Pages;
 using Vallavan.Prism.Mvvm.ViewModels.Tree;
 using Vallavan.Prism.ViewModel;
 
@@ -20,5 +22,12 @@ public partial class WorkspaceWindow : Window
             workspace.ObjectIndex.Forest.SelectedNode = node;
         if (node.Data is ObjectReferenceViewModel reference)
             reference.Dereference(ReloadPolicy.Load);
+    }
+
+    /// <summary>A page picked in the page list is selected through the view model, which makes it the current page.</summary>
+    void OnPageSelected(object sender, SelectionChangedEventArgs e)
+    {
+        if (this.Pages.SelectedItem is PageNavigationItemViewModel page && this.DataContext is WorkspaceViewModel workspace)
+            workspace.SelectPageByKind(page.PageKind, null);
     }
 }
