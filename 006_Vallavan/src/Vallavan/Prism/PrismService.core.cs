@@ -349,7 +349,7 @@ public sealed partial class PrismService
             memorySafe.Window.Closed += (_, _) => _ = this.closeWorkspace(memorySafe, true);
             if (openAction != null && openAction.Value.Equals(WorkspaceOpenAction.ShowSolutionView))
             {
-                memorySafe.SelectPage(Vallavan.Prism.Mvvm.ViewModels.Pages.PrismPageKind.Solution);
+                memorySafe.SelectPage(Vallavan.Prism.Mvvm.ViewModels.Pages.PrismPageKind.SolutionView);
             }
             return null;
         }

@@ -19,7 +19,7 @@ public static partial class ModuleViewModelTypeExtensions
     {
         public override Unit Invoke(T _arg1)
         {
-            workspace.SelectPage(Vallavan.Prism.Mvvm.ViewModels.Pages.PrismPageKind.Solution);
+            workspace.SelectPage(Vallavan.Prism.Mvvm.ViewModels.Pages.PrismPageKind.SolutionView);
             return null;
         }
     }
