@@ -46,6 +46,7 @@ public static class PageHost
     {
         if (d is not Frame frame)
             return;
+        frame.JournalOwnership = JournalOwnership.OwnsJournal;
         frame.Navigated -= RemoveBackEntries;
         frame.Navigated += RemoveBackEntries;
         if (e.NewValue is not PageNavigationItemViewModel item)
