@@ -1,34 +1,17 @@
 namespace Vallavan.Prism
 {
-    // The cases the service's cleanup queue also tags (the feature dashboard and the remoting
-    // server), appended after AutomationChannel so every existing number and ordering stays.
+    // The case the service's cleanup queue also tags (the remoting server), appended after
+    // AutomationChannel so every existing number and ordering stays.
     public sealed partial class PrismServiceTag
     {
         [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-        internal static readonly PrismServiceTag _unique_FeatureDashboard = new PrismServiceTag(9);
-        [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-        internal static readonly PrismServiceTag _unique_RemotingServer = new PrismServiceTag(10);
+        internal static readonly PrismServiceTag _unique_RemotingServer = new PrismServiceTag(9);
 
-        [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-        [System.Diagnostics.DebuggerNonUserCode()]
-        public static global::Vallavan.Prism.PrismServiceTag FeatureDashboard {
-            [System.Diagnostics.DebuggerNonUserCode()]
-            [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.UnionCase, 9)]
-            get { return global::Vallavan.Prism.PrismServiceTag._unique_FeatureDashboard; }
-        }
-        [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-        [System.Diagnostics.DebuggerNonUserCode()]
-        public bool IsFeatureDashboard {
-            [System.Diagnostics.DebuggerNonUserCode()]
-            get {
-                return _tag == 9;
-            }
-        }
         [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
         [System.Diagnostics.DebuggerNonUserCode()]
         public static global::Vallavan.Prism.PrismServiceTag RemotingServer {
             [System.Diagnostics.DebuggerNonUserCode()]
-            [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.UnionCase, 10)]
+            [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.UnionCase, 9)]
             get { return global::Vallavan.Prism.PrismServiceTag._unique_RemotingServer; }
         }
         [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
@@ -36,7 +19,7 @@ namespace Vallavan.Prism
         public bool IsRemotingServer {
             [System.Diagnostics.DebuggerNonUserCode()]
             get {
-                return _tag == 10;
+                return _tag == 9;
             }
         }
     }
