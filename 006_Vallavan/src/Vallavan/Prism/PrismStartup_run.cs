@@ -71,6 +71,7 @@ namespace Vallavan.Prism
                     Synchronicity.Asynchronous,
                     featureDashboard, bcClientService,
                     logger, logService);
+                Command.Configure(prism);
 
                 this.UnhandledExceptionHandling(prism, this.windowService.Application);
                 Boot.RegisterSiteEnvironmentChanged();

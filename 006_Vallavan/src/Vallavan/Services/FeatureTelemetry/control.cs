@@ -340,8 +340,8 @@ namespace Vallavan.Prism
     public static partial class Command {
         
         /// <summary>
-        /// Null until Configure runs. Evaluating CanExecute on any developer command before then
-        /// throws NullReferenceException.
+        /// Whether developer mode is on; set by Configure, which the startup calls with the
+        /// PrismService's licence once it is made (PrismStartup.RunAsync).
         /// </summary>
         internal static FSharpFunc<Unit,bool> isDeveloperMode;
         
