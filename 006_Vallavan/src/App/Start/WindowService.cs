@@ -89,14 +89,19 @@ public sealed class WindowService : IWindowService
             window = new WeakReference<Window>(window),
             name = kind.ToString(),
         });
-        // A window view model asks for its window to close by raising CloseTrigger (CloseWindow).
+        // A window view model asks for its window to close by raising CloseTrigger (CloseWindow), from
+        // any thread; the window is closed on its own thread, before CloseWindow returns.
         window.DataContextChanged += (_, args) =>
         {
             if (args.NewValue is WindowViewModel viewModel)
                 viewModel.PropertyChanged += (_, changed) =>
                 {
-                    if (changed.PropertyName == nameof(WindowViewModel.CloseTrigger) && viewModel.CloseTrigger && ReferenceEquals(window.DataContext, viewModel))
-                        window.Close();
+                    if (changed.PropertyName == nameof(WindowViewModel.CloseTrigger) && viewModel.CloseTrigger)
+                        window.Dispatcher.Invoke(() =>
+                        {
+                            if (ReferenceEquals(window.DataContext, viewModel))
+                                window.Close();
+                        });
                 };
         };
         return window;
