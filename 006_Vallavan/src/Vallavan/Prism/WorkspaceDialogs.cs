@@ -194,8 +194,9 @@ public static partial class WorkspaceDialogs
     {
       FeatureTelemetry.FeatureTelemetry.Trigger(FeatureTelemetry.TelemetryEventKind.OpenModuleGraphWindow, FSharpOption<WorkspaceId>.Some(ctx.workspaceId), ctx.activeObjectRef.symbol, null);
       BusyCursor.Start(FSharpOption<DispatcherPriority>.Some(DispatcherPriority.Background)).Dispose();
-      var moduleDependencyGraph = ctx.workspace.WorkspaceDialogService.GetModuleDependencyGraph(focusModule);
-      ctx.prismWindow.SelectPageByKind(PrismPageKind.ModuleDependencyGraph, moduleDependencyGraph);
+      // The workspace's Module relations page shows the graph; it keeps its own data context (the
+      // workspace view model, whose ModuleGraph its view binds).
+      ctx.prismWindow.SelectPageByKind(PrismPageKind.ModuleRelations, null);
     }
 
     public static Vallavan.Prism.Mvvm.ViewModels.ViewModel getModuleDependencyGraph(WorkspaceDialogContext ctx, FSharpOption<Guid> focusModule)
