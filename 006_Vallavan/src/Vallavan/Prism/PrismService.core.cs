@@ -731,8 +731,7 @@ public sealed partial class PrismService
             if (!PrismSettings.Instance.HasUserDecidedAllowTelemetry)
             {
                 bool allow = this.dialogService.ConfirmDialog("Telemetry", "May Prism send anonymous usage data to help improve the product?");
-                PrismSettings.Instance.AllowTelemetry = allow;
-                PrismSettings.Instance.Save();
+                ((ITelemetryConsent)PrismSettings.Instance).SaveConsentChoice(allow);
             }
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }));
