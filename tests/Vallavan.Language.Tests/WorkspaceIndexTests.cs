@@ -238,7 +238,11 @@ public class WorkspaceIndexTests : IClassFixture<WorkspaceFolder>
         Assert.True(file.Type.IsStatic && file.CompilationUnit.IsOk);
         Assert.Null(file.CompilationUnit.ResultValue.Namespace);
         Assert.Equal(Guid.Parse(WorkspaceFolder.AppId), index.TryGetCompilationUnitModule(file.Filestamp.Path).Value);
-        Assert.Null(index.TryGetIndexFileError(file.Filestamp.Path));
+        // The solution diagnostics page's rows (CompilationUnitViewModel.HasException, ShortMessage):
+        // the broken file, and only it, gives an error with its parse message.
+        var failed = Assert.Single(index.CompilationUnitFiles, f => index.TryGetIndexFileError(f.Filestamp.Path) is not null);
+        Assert.Equal(file, failed);
+        Assert.Contains(error.Message, index.TryGetIndexFileError(failed.Filestamp.Path).Value.Message);
         var tableFile = index.TryGetCompilationUnitFile(Symbol(ObjectType.Table, "Demo Customer")).Value;
         Assert.Equal("Demo.Sales", tableFile.CompilationUnit.ResultValue.Namespace.Value.ToString());
         Assert.Equal(4, index.CompilationUnitFiles.Count());

@@ -378,10 +378,12 @@ namespace Vallavan.Index.Symbol
         /// <summary>The module a source file belongs to.</summary>
         public FSharpOption<Guid> TryGetCompilationUnitModule(FileSystem.FilePath path) =>
             TryGetCompilationUnit(path) is { } u ? FSharpOption<Guid>.Some(u.Value.ModuleId) : null;
-        /// <summary>The exception that stopped the index from reading a file, if one did (parse
-        /// errors are the unit's diagnostics).</summary>
+        /// <summary>The exception that stopped the index from reading a file, else one that gives
+        /// the file's parse errors, if it has any.</summary>
         public FSharpOption<Exception> TryGetIndexFileError(FileSystem.FilePath path) =>
-            TryGetCompilationUnit(path)?.Value.Exception;
+            TryGetCompilationUnit(path)?.Value is { HasException: true } u
+                ? u.Exception ?? FSharpOption<Exception>.Some(new Exception(string.Join("; ", u.Diagnostics.Where(d => d.IsError))))
+                : null;
 
         /// <summary>The number of parse errors in all files.</summary>
         public int CompilationUnitErrorCount => compilationUnits.Sum(u => u.ErrorCount);

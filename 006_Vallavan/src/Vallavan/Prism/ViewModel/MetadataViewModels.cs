@@ -30,13 +30,13 @@ using Vallavan.Index.Symbol;
     [Serializable]
     [Sealed]
     public sealed partial class CompilationUnitViewModel : ViewModel {
-        public CompilationUnitViewModel(IWorkspaceService workspaceService, WeakReference<WorkspaceViewModel> workspace, CompilationUnitFile cuf) {
+        public CompilationUnitViewModel(IMemorySafeWorkspaceService workspaceService, WeakReference<WorkspaceViewModel> workspace, CompilationUnitFile cuf) {
             this.workspaceService = workspaceService;
             this.workspace = workspace;
             this.cuf = cuf;
         }
 
-        internal IWorkspaceService workspaceService;
+        internal IMemorySafeWorkspaceService workspaceService;
         internal WeakReference<WorkspaceViewModel> workspace;
         internal CompilationUnitFile cuf;
         internal Lazy<string> sourceCode;
@@ -262,7 +262,7 @@ using Vallavan.Index.Symbol;
         public NamespaceViewModel(
             NamespaceNameViewModel name,
             FSharpOption<ModuleDefinitionViewModel> moduleScope,
-            IWorkspaceService workspaceService
+            IMemorySafeWorkspaceService workspaceService
         ) {
             this.name = name;
             this.moduleScope = moduleScope;
@@ -271,7 +271,7 @@ using Vallavan.Index.Symbol;
         public NamespaceName NamespaceName => this.name.nsName;
         public NamespaceViewModel Namespace => this;
 
-        internal IWorkspaceService workspaceService;
+        internal IMemorySafeWorkspaceService workspaceService;
         internal NamespaceNameViewModel name;
         internal FSharpOption<ModuleDefinitionViewModel> moduleScope;
         internal NamespaceCollectionViewModel subnamespaces;

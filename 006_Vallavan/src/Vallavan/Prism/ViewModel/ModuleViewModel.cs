@@ -196,13 +196,13 @@ public static partial class NodePathViewModelTypeExtensions
         return new LinkPredicate<T>(link);
     }
 
-    internal static FSharpFunc<T, Unit> CreateLinkNavigateAction<T>(IWorkspaceService workspace, FSharpOption<Link> link)
+    internal static FSharpFunc<T, Unit> CreateLinkNavigateAction<T>(IMemorySafeWorkspaceService workspace, FSharpOption<Link> link)
     {
         return new LinkNavigateAction<T>(workspace, link);
     }
 
     public static NodePathViewModel CreateNodePath(
-        IWorkspaceService workspace,
+        IMemorySafeWorkspaceService workspace,
         NodePathStepViewModel fullRoot,
         NodePathStepViewModel compactedRoot,
         NamespaceNameViewModel namespce,
@@ -229,7 +229,7 @@ public static partial class NodePathViewModelTypeExtensions
         return res;
     }
 
-    internal static FSharpValueOption<int> TryResolveScopeSymbol(IWorkspaceService workspace, FSharpValueOption<Scope> voption, Unit unitVar)
+    internal static FSharpValueOption<int> TryResolveScopeSymbol(IMemorySafeWorkspaceService workspace, FSharpValueOption<Scope> voption, Unit unitVar)
     {
         // Callers must pass ValueSome; reading Value on ValueNone would fail. The unit argument is
         // unused.
@@ -277,7 +277,7 @@ public static partial class NodePathViewModelTypeExtensions
         throw new Exception("Incomplete match");
     }
 
-    public static NodePathViewModel CreateBuiltInFunctionNodePath(IWorkspaceService workspace, BuiltInFunctionDefinition bifd, [OptionalArgument] FSharpOption<Scope> scopeOpt)
+    public static NodePathViewModel CreateBuiltInFunctionNodePath(IMemorySafeWorkspaceService workspace, BuiltInFunctionDefinition bifd, [OptionalArgument] FSharpOption<Scope> scopeOpt)
     {
         FSharpValueOption<Scope> scope = scopeOpt != null
             ? FSharpValueOption<Scope>.NewValueSome(scopeOpt.Value)
@@ -379,10 +379,10 @@ public static partial class NodePathViewModelTypeExtensions
 
     internal sealed class LinkNavigateAction<T> : FSharpFunc<T, Unit>
     {
-        public IWorkspaceService workspace;
+        public IMemorySafeWorkspaceService workspace;
         public FSharpOption<Link> link;
 
-        internal LinkNavigateAction(IWorkspaceService workspace, FSharpOption<Link> link)
+        internal LinkNavigateAction(IMemorySafeWorkspaceService workspace, FSharpOption<Link> link)
         {
             this.workspace = workspace;
             this.link = link;

@@ -11,12 +11,12 @@ using ViewModel = global::Vallavan.Prism.Mvvm.ViewModels.ViewModel;
 
 public sealed class NamespaceNameViewModel : ViewModel {
 
-    internal IWorkspaceService workspaceService;
+    internal IMemorySafeWorkspaceService workspaceService;
     internal ImmutableArray<string> names;
     internal Lazy<string> fullName;
     internal NamespaceName nsName;
 
-    internal NamespaceNameViewModel(IWorkspaceService workspaceService, QualifiedName qname) {
+    internal NamespaceNameViewModel(IMemorySafeWorkspaceService workspaceService, QualifiedName qname) {
         this.workspaceService = workspaceService;
         // Names are copied out right away, while the full string form is built only on first read.
         names = ImmutableArray.CreateRange(qname.Identifiers.Select(id => id.Name)); // not lazy intentionally
@@ -37,7 +37,7 @@ public sealed class NamespaceNameViewModel : ViewModel {
     public NamespaceName NamespaceName => nsName;
     public bool IsGlobal => nsName.IsGlobal;
 
-    public static NamespaceNameViewModel Of(IWorkspaceService workspaceService, QualifiedName qname) {
+    public static NamespaceNameViewModel Of(IMemorySafeWorkspaceService workspaceService, QualifiedName qname) {
         return new NamespaceNameViewModel(workspaceService, qname);
     }
 

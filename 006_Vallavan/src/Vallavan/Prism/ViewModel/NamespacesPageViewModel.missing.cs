@@ -15,13 +15,10 @@ public sealed partial class NamespacesPageViewModel
 		this.workspaceService = workspaceService;
 		this.resolvePath = resolvePath;
 		this.namespacePages = new ObservableCollection<global::Vallavan.Prism.Mvvm.ViewModels.Pages.PageNavigationItemViewModel>();
-		// The namespace view models take the workspace as IWorkspaceService (its other interface):
-		// the service itself is both; a wrapper that is only IMemorySafeWorkspaceService gives them none.
-		var service = workspaceService as IWorkspaceService;
 		this.namespaces = new global::System.Lazy<NamespaceCollectionViewModel>(() =>
 			new NamespaceCollectionViewModel(workspaceService.Symbols.Namespaces.All
 				.Select(name => (INamespaceElementViewModel)new NamespaceViewModel(
-					NamespaceNameViewModel.Of(service, name), null, service))
+					NamespaceNameViewModel.Of(workspaceService, name), null, workspaceService))
 				.ToList()));
 	}
 }

@@ -76,6 +76,9 @@ namespace Vallavan.Prism.ViewModel
             var symbols = workspaceService.Symbols;
             foreach (var module in symbols.AllModules)
                 this.AddModuleDefinition(Typex_Map_ModuleViewModel.ToModuleViewModel(workspaceService, module, ModuleSourceType.WorkspaceSource));
+            // Each file of the index is a compilation unit; the solution diagnostics page lists those with errors.
+            foreach (var file in symbols.CompilationUnitFiles)
+                this.AddCompilationUnit(new CompilationUnitViewModel(workspaceService, new WeakReference<WorkspaceViewModel>(this), file));
 
             // Every object of the index gets its reference view model once; lookups by symbol and
             // by qualified reference share the instances.
