@@ -135,6 +135,18 @@ public class WorkspacePagesTests(OpenedWorkspace workspace) : IClassFixture<Open
     }
 
     /// <summary>
+    /// The module graph (ModuleRelations, ModuleDependencyGraphViewModel.BuildCausalChain): each
+    /// module is resolved at its own step, in the order the startup resolves them.
+    /// </summary>
+    [Fact]
+    public void Each_module_has_its_own_resolution_step()
+    {
+        var orders = new[] { OpenedWorkspace.BaseId, OpenedWorkspace.SalesId }
+            .Select(id => this.required[ModuleRef.NewModuleId(id)].Resolution.Value.ResolutionOrder);
+        Assert.Equal(new uint[] { 0, 1 }, orders);
+    }
+
+    /// <summary>
     /// The module discovery page (a WorkspaceModuleViewModel, as h.ae.Container's module sequence
     /// makes it): each resolved module's discovery, and its candidate discoveries, those whose
     /// module the symbol index holds as the resolved one.

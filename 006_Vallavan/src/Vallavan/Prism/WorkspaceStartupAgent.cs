@@ -203,6 +203,7 @@ namespace Vallavan.Prism
             this.Stage = WorkspaceStartupStage.ExtractingSymbols;
             this.Progress = new ProgressIndex(0u, FSharpValueOption<uint>.NewValueSome((uint)this.modules.Count));
             var packageNames = this.packages.Select(p => p.Name).ToList();
+            uint order = 0;
             foreach (var module in this.modules)
             {
                 token.ThrowIfCancellationRequested();
@@ -214,7 +215,7 @@ namespace Vallavan.Prism
                 WorkspaceDiscovery discovery;
                 lock (this.workspace.discoveries)
                     discovery = this.workspace.discoveries.First(d => d.Result.IsOk && ReferenceEquals(d.Result.ResultValue, module));
-                this.workspace.newModule.OnNext(new StartupModule(module, discovery, missing));
+                this.workspace.newModule.OnNext(new StartupModule(module, discovery, missing, order++));
                 this.Progress = this.Progress.Increment;
                 updateUI();
             }
@@ -319,14 +320,14 @@ namespace Vallavan.Prism
             }
         }
 
-        /// <summary>A module of the workspace, resolved to the app.json it was read from, once its dependencies were looked for.</summary>
-        internal sealed class StartupModule(Module module, WorkspaceDiscovery discovery, List<ModuleDependency> missing) : IWorkspaceModule
+        /// <summary>A module of the workspace, resolved (at step order) to the app.json it was read from, once its dependencies were looked for.</summary>
+        internal sealed class StartupModule(Module module, WorkspaceDiscovery discovery, List<ModuleDependency> missing, uint order) : IWorkspaceModule
         {
             public Guid Id => module.Id;
 
             public RequiredModuleStatus Module => new RequiredModuleStatus(
                 FSharpList<TraceableVersionConstraint>.Empty,
-                FSharpValueOption<ResolvedModule>.NewValueSome(new ResolvedModule(module, FSharpOption<WorkspaceDiscovery>.Some(discovery), 0u)));
+                FSharpValueOption<ResolvedModule>.NewValueSome(new ResolvedModule(module, FSharpOption<WorkspaceDiscovery>.Some(discovery), order)));
 
             /// <summary>Each dependency not found, with the version this module asks of it.</summary>
             internal IEnumerable<(ModuleRef, TraceableVersionConstraint)> Missing => missing.Select(d => (ModuleRef.NewModuleId(d.Id),
