@@ -78,6 +78,7 @@ public sealed class WindowService : IWindowService
         PrismWindowKind.Message => new MessageWindow(),
         PrismWindowKind.GoToPosition => new GoToPositionWindow(),
         PrismWindowKind.FeedbackWindow => new FeedbackWindow(),
+        PrismWindowKind.General => new UsagesWindow(),
         _ => throw new NotSupportedException("No window is written for the window kind " + kind),
     };
 

@@ -47,7 +47,7 @@ public sealed partial class ObjectTriggerViewModel : TriggerViewModel
 	/// passes no object scope.
 	/// </summary>
 	public override FeatureCommand FindUsagesCommand =>
-		this.DefaultSearchCommand(NodeLabel.Trigger, SearchKind.FindUsages, base.DeclarationReference, FSharpOption<int>.Some(this.context.DefinedInObject), null);
+		this.DefaultSearchCommand(NodeLabel.TriggerNode, SearchKind.Usages, base.DeclarationReference, FSharpOption<int>.Some(this.context.DefinedInObject), null);
 
 	public FeatureCommand FindInboundFlowCommand =>
 		this.DefaultSearchCommand(NodeLabel.Trigger, SearchKind.FindInboundFlow, base.DeclarationReference, null, null);

@@ -257,7 +257,7 @@ namespace Vallavan.Prism.ViewModel
         // Feature commands
         //
         public override FeatureCommand FindUsagesCommand =>
-            this.DefaultSearchCommand(NodeLabel.NType_Procedure, SearchKind.New_All, this.DeclarationReference, null, null);
+            this.DefaultSearchCommand(NodeLabel.ProcedureNode, SearchKind.Usages, this.DeclarationReference, null, null);
 
         public FeatureCommand FindInboundFlowCommand => this.DefaultSearchCommand(NodeLabel.NType_Procedure, SearchKind.InDataFlow_All, this.DeclarationReference, null, null);
         public FeatureCommand FindOutboundFlowCommand => this.DefaultSearchCommand(NodeLabel.NType_Procedure, SearchKind.OutDataFlow_All, this.DeclarationReference, null, null);

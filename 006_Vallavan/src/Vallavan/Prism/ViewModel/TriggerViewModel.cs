@@ -208,7 +208,7 @@ public partial class TriggerViewModel : DeclarationLinkableViewModel
 		FSharpOption<DeclarationReference>.Some(Vallavan.Semantics.DeclarationReference.NewExternalReference(this.context.Q(this.context.jkw), Vallavan.Semantics.DeclarationReference.NewReturnDeclarationReference(new TypedIdentifier(returnId, this.returnTypeOpt.Value.TypeDefinition), ReturnKind.Trigger)));
 
 	public override FeatureCommand FindUsagesCommand =>
-		this.DefaultSearchCommand(NodeLabel.Trigger, SearchKind.FindUsages, base.DeclarationReference, null, null);
+		this.DefaultSearchCommand(NodeLabel.TriggerNode, SearchKind.Usages, base.DeclarationReference, null, null);
 
 	public FeatureCommand FindInboundFlowCommand =>
 		this.DefaultSearchCommand(NodeLabel.Trigger, SearchKind.FindInboundFlow, base.DeclarationReference, null, null);

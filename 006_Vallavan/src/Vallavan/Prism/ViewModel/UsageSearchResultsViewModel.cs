@@ -48,13 +48,39 @@ namespace Vallavan.Prism.ViewModel
             this.Pages.Add(PageNavigationItems.Create(PrismPageKind.Legend, null, null));
         }
 
-        /// <summary>Builds the forest again from the usages: one root for each object, expanded as the find-usages setting for result groups says.</summary>
+        /// <summary>
+        /// Builds the forest again from the usages: one root for each object, expanded as the
+        /// find-usages setting for result groups says. A node's data is its row: the object, the
+        /// declaration the usages stand in, or the line (made from the first usage at its place).
+        /// </summary>
         public void Refresh()
         {
-            var grouped = Vallavan.Prism.UsageForest.Group(this.workspace.Symbols, this.usages);
+            var symbols = this.workspace.Symbols;
+            var grouped = Vallavan.Prism.UsageForest.Group(symbols, this.usages);
+            var rows = new Dictionary<Vallavan.Prism.UsageForest.Key, UsageDataViewModel>();
+            foreach (var usage in this.usages)
+            {
+                var path = Vallavan.Prism.UsageForest.PathOf(symbols, usage);
+                var info = (usage as Link.ExternalReferenceLink)?.Item;
+                for (var i = 0; i < path.Length; i++)
+                {
+                    if (rows.ContainsKey(path[i]))
+                        continue;
+                    var qoref = symbols.Object(path[i].ObjectSymbol).QualifiedNameReference;
+                    if (i == 0)
+                        rows[path[i]] = new ObjectUsageDataViewModel(this.workspace, Link.NewExternalObjectLink(qoref), qoref, FSharpValueOption<ObjectUsageMetadata>.ValueNone);
+                    else if (i == path.Length - 1 && usage.Key != null)
+                        rows[path[i]] = new CodeLineUsageDataViewModel(this.workspace, usage, info.LineNo, info.Source.IsSome ? info.Source.Value : "", path[i], FSharpValueOption<bool>.NewValueSome(info.IsSkipped), CodeUsageFlags.None);
+                    else
+                    {
+                        var declaration = info.Resolution[^1].Globalize(qoref);
+                        rows[path[i]] = new DeclarationUsageDataViewModel(this.workspace, declaration, CodeUsageFlags.None, declaration, declaration.Localize.Link, declaration.Link);
+                    }
+                }
+            }
             ObservableTreeNode NodeOf(Vallavan.Prism.UsageForest.Key key)
             {
-                var node = new ObservableTreeNode { Data = grouped.Nodes[key] };
+                var node = new ObservableTreeNode { Data = rows[key] };
                 foreach (var child in grouped.Topology.ChildrenOf(key))
                     node.AddChild(NodeOf(child));
                 return node;

@@ -510,8 +510,8 @@ public sealed class DeclarationUsageDataViewModel(IMemorySafeWorkspaceService wo
 }
 
 [Serializable]
-public sealed class CodeLineUsageDataViewModel(Link link, FSharpValueOption<int> lineNo, string line, UsageForest.Key key, FSharpValueOption<bool> isSkipped, CodeUsageFlags codeUsageFlags)
-    : UsageDataViewModel(null!, false)
+public sealed class CodeLineUsageDataViewModel(IMemorySafeWorkspaceService workspace, Link link, FSharpValueOption<int> lineNo, string line, UsageForest.Key key, FSharpValueOption<bool> isSkipped, CodeUsageFlags codeUsageFlags)
+    : UsageDataViewModel(workspace, false)
 {
     internal readonly Link link = link;
     internal readonly FSharpValueOption<int> lineNo = lineNo;
@@ -521,6 +521,8 @@ public sealed class CodeLineUsageDataViewModel(Link link, FSharpValueOption<int>
     internal readonly CodeUsageFlags codeUsageFlags = codeUsageFlags;
 
     public int? LineNo => lineNo is { IsSome: true } value ? value.Value : null;
+    /// <summary>A line row's name is the line's text.</summary>
+    public override string Name => line;
     public bool? IsSkipped => isSkipped is { IsSome: true } value ? value.Value : null;
 
     /// <summary>

@@ -51,12 +51,15 @@ public static partial class ViewModelProjection
 	}
 
 	/// <summary>The object's own declarations, in the order the object is read: properties,
-	/// fields, keys, field groups, global variables, triggers, procedures.</summary>
-	internal static void addDeclarations(ObjectViewModel page, ObjectContextViewModel context, ObjectSnapshotIndexNode<NodePath> snapshot)
+	/// fields, keys, field groups, global variables, triggers, procedures; each is read at its own
+	/// node path, so its declaration reference (searches, usages) is its own.</summary>
+	internal static void addDeclarations(ObjectViewModel page, ObjectContextViewModel objectContext, ObjectSnapshotIndexNode<NodePath> snapshot)
 	{
 		foreach (IndexNode<NodePath> node in snapshot.Nodes)
 		{
 			NodePath at = node.Context?.Value;
+			var c = objectContext;
+			var context = at == null ? c : new ObjectContextViewModel(c.jku, c.jkv, c.jkw, c.jkx, c.jky, at, c.jla, c.jlb, c.jlc, c.jld, c.jle, c.jlf, c.jlg);
 			switch (node)
 			{
 				case PropertyIndexNode<NodePath> p when ownedByObject(at):
