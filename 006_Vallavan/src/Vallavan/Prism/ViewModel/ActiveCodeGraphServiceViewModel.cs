@@ -131,7 +131,12 @@ public partial class ActiveCodeGraphServiceViewModel
   public string SparqlQuery
   {
     get => sparqlQuery;
-    set => this.Set(ref sparqlQuery, value, "SparqlQuery");
+    set
+    {
+      // The query command's can-execute check reads the query, so its binding is refreshed with it.
+      if (this.SetAndThen(ref sparqlQuery, value, "SparqlQuery"))
+        OnPropertyChanged("ExecuteSparqlCommand");
+    }
   }
 
   public int SelectedQueryIndex
@@ -298,14 +303,10 @@ public partial class ActiveCodeGraphServiceViewModel
   {
     get
     {
-      var builder = ExtraTopLevelOperators.DefaultAsyncBuilder;
-
-      // The query result is discarded; running this command shows no output.
+      // The query, with the parameters' values put in, runs, and its result (or error) opens as a
+      // temporary text file (CodeGraph.ExecuteQueryExecuted).
       void execute(object parameter) =>
-        ExecuteSparqlOperation(
-          sparqlQuery,
-          FuncConvert.FromFunc<FSharpResult<string, string>, FSharpAsync<Unit>>(result =>
-            builder.Zero()));
+        new CodeGraph.ExecuteQueryExecuted { @this = this }.Invoke(parameter);
 
       // An empty or null query disables the command with a required-argument error.
       CommandArgumentStatus canExecute(object parameter) =>
