@@ -78,6 +78,10 @@ public sealed class WindowService : IWindowService
         PrismWindowKind.Message => new MessageWindow(),
         PrismWindowKind.GoToPosition => new GoToPositionWindow(),
         PrismWindowKind.FeedbackWindow => new FeedbackWindow(),
+        PrismWindowKind.UniversalSearchWindow => new UniversalSearchWindow(),
+        PrismWindowKind.NavigationWindow => new NavigationWindow(),
+        PrismWindowKind.GoToPrismPathWindow => new GoToPrismPathWindow(),
+        PrismWindowKind.ExploreOutlineWindow => new ExploreOutlineWindow(),
         _ => throw new NotSupportedException("No window is written for the window kind " + kind),
     };
 

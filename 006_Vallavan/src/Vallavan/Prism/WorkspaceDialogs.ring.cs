@@ -79,18 +79,19 @@ public static partial class WorkspaceDialogs
     }
 
     public static void searchPaletteDialog(WorkspaceDialogContext ctx, FSharpFunc<Vallavan.Syntax.PrismPath.PrismPath, FSharpAsync<bool>> goToPrismPath, FSharpFunc<int, bool> goToPosition, FSharpList<string> initialTokens) =>
-        showSearchPalette(ctx, initialTokens, false);
+        showSearchPalette(ctx, goToPrismPath, goToPosition, initialTokens, false);
 
     /// <summary>The search palette showing only the pinned hits (shortcuts and recent items).</summary>
     public static void pinnedSearchDialog(WorkspaceDialogContext ctx, FSharpFunc<Vallavan.Syntax.PrismPath.PrismPath, FSharpAsync<bool>> goToPrismPath, FSharpFunc<int, bool> goToPosition, FSharpList<string> initialTokens) =>
-        showSearchPalette(ctx, initialTokens, true);
+        showSearchPalette(ctx, goToPrismPath, goToPosition, initialTokens, true);
 
     /// <summary>
     /// The search palette over the workspace: its objects and members (the member index is built
     /// once per symbol index, paletteMembers), the recent items, the main menu's commands, the
-    /// settings and the open object's lines; each query runs searchPaletteResults.
+    /// settings and the open object's lines; each query runs searchPaletteResults, and a chosen hit
+    /// is opened through OpenHitAsync.
     /// </summary>
-    internal static void showSearchPalette(WorkspaceDialogContext ctx, FSharpList<string> initialTokens, bool pinned)
+    internal static void showSearchPalette(WorkspaceDialogContext ctx, FSharpFunc<Vallavan.Syntax.PrismPath.PrismPath, FSharpAsync<bool>> goToPrismPath, FSharpFunc<int, bool> goToPosition, FSharpList<string> initialTokens, bool pinned)
     {
         var symbols = ctx.Workspace.Symbols;
         var members = paletteMembers.GetValue(symbols, buildPaletteMembers);
@@ -116,6 +117,7 @@ public static partial class WorkspaceDialogs
                 current, currentName, knownInsights, knownCycleNames, knownUsages, lastMatches, request, ct),
             initialTokens);
         palette.Pinned = pinned;
+        palette.Open = hit => OpenHitAsync(ctx, goToPrismPath, goToPosition, new FSharpRef<bool>(false), hit);
         var window = ctx.Windows.GetWindow(PrismWindowKind.UniversalSearchWindow);
         window.Owner = ctx.MainWindow;
         window.DataContext = palette;

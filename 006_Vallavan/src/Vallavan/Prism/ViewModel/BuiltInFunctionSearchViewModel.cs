@@ -103,7 +103,8 @@ public sealed partial class BuiltInFunctionSearchViewModel : NavigationWindowVie
 
     /// <summary>
     /// Raised through UIThread.Safe because a Chosen change can come from any thread, and bindings
-    /// to these layout properties must be notified on the UI thread.
+    /// to these layout properties and to the search (enabled while something is chosen) must be
+    /// notified on the UI thread.
     /// </summary>
     public void UpdateSelectionDependencies()
     {
@@ -111,7 +112,8 @@ public sealed partial class BuiltInFunctionSearchViewModel : NavigationWindowVie
         {
             OnPropertiesChanged(
                 nameof(SearchSpaceVisibility), 
-                nameof(CatalogueColumnSpan));
+                nameof(CatalogueColumnSpan),
+                nameof(SearchCommand));
         }), null);
     }
 }

@@ -58,11 +58,11 @@ public sealed partial class BuiltInFunctionSearchViewModel
     public void Search()
     {
         var names = ListModule.OfSeq(systemFunctionViewModels.Where(function => function.chosen).Select(function => function.systemFunction.Name));
-        if (names.IsEmpty || workspaceService is not IWorkspaceService service)
+        if (names.IsEmpty)
         {
             return;
         }
-        service.UsagesWindow(
+        workspaceService.WorkspaceDialogService.UsagesWindow(
             new DeclarationReferenceSearchOptions(
                 DeclarationTarget.NewBuiltInFunctions(names),
                 FSharpValueOption<int>.ValueNone,

@@ -126,6 +126,7 @@ namespace Vallavan.Prism.ViewModel
 
         public int ObjectCount => this.objects.Count;
 
+        /// <summary>Whether the index's nodes are expanded: setting it expands or collapses all of them.</summary>
         public bool IsExpanded
         {
             get => this.isExpanded;
@@ -136,6 +137,7 @@ namespace Vallavan.Prism.ViewModel
                 if (this.isExpanded != value)
                 {
                     this.isExpanded = value;
+                    this.SetExpansion(value ? ExpansionCommand.ExpandAll : ExpansionCommand.CollapseAll);
                     this.OnPropertyChanged(
                         nameof(IsExpanded));
                 }

@@ -70,4 +70,7 @@ public sealed partial class OutlineDataViewModel
     public OutlineNodeDescriptor Descriptor => inheritedDescriptor;
 
     public ObjectViewSettingsViewModel ViewSettings => viewSettings;
+
+    /// <summary>What the node stands for: a declaration, the object or a group of them.</summary>
+    public object Declaration => declaration;
 }

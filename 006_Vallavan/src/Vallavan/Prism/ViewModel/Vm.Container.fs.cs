@@ -67,7 +67,6 @@ namespace Vallavan.Prism.ViewModel
         internal FrozenDictionary<QualifiedObjectReference, ObjectReferenceViewModel> objectReferenceMap;
         internal Dictionary<QualifiedObjectReference, ObjectReferenceViewModel> adHocObjectReferenceMap;
         internal ObjectIndexViewModel objectIndex;
-        internal ObservableTreeNode currentObjectIndexNode;
         internal ObjectTypeCountGridViewModel selectedModuleObjectTypeCounts;
         internal ObjectViewSettingsViewModel objectViewSettings;
         internal NavigatorViewModel navigator;
@@ -579,10 +578,11 @@ namespace Vallavan.Prism.ViewModel
             }
         }
 
+        /// <summary>The current object's node in the object index as it is built now; none while the index holds no node of it.</summary>
         public ObservableTreeNode CurrentObjectIndexNode
         {
             [DebuggerStepThrough]
-            get => currentObjectIndexNode;
+            get => currentObjectReference is { TrySymbol.IsSome: true } reference && objectIndex.Objects.TryGetValue(reference.TrySymbol.Item, out var node) ? node : null;
         }
 
         public int ObjectChangeCount
@@ -1393,60 +1393,9 @@ namespace Vallavan.Prism.ViewModel
             {
                 var that = this;
 
-                return Command.Sync<object>(ToCommandAction(arg00 =>
-                {
-                    string query;
-
-                    // Each pinned name maps to a fixed global-search query. Unknown names do
-                    // nothing, so the palette is not opened.
-                    switch ((string)arg00)
-                    {
-                        case "RecentlyVisited":
-                            query = "r:";
-
-                            break;
-                        case "Menu":
-                            query = "m:";
-
-                            break;
-                        case "Show":
-                            query = "s:";
-
-                            break;
-                        case "Structures":
-                            query = "s:tables";
-
-                            break;
-                        case "References":
-                            query = "r:objects";
-
-                            break;
-                        case "ModulesOrNamespaces":
-                            query = "r:modules";
-
-                            break;
-                        case "Procedures":
-                            query = "r:procedures";
-
-                            break;
-                        case "Variables":
-                            query = "r:variables";
-
-                            break;
-                        case "IntrinsicSymbols":
-                            query = "r:intrinsics";
-
-                            break;
-                        default:
-                            query = null;
-
-                            break;
-                    }
-
-                    if (query is null) return;
-
-                    that.Context.WorkspaceDialogService.PinnedSearchDialog(FSharpList<string>.Cons(query, FSharpList<string>.Empty));
-                }), null);
+                // A string parameter is the pinned palette's first token; without one it shows the
+                // pinned hits (shortcuts and recent items).
+                return Command.Sync<object>(new h.ae.Container.PinnedSearchCommand { @this = that }, null);
             }
         }
 

@@ -292,8 +292,8 @@ namespace Vallavan.Prism.ViewModel
         /// <summary>Reveals the current object's node in the object index.</summary>
         public void RevealCurrentObjectIndexNode()
         {
-            if (this.currentObjectIndexNode is not null)
-                this.objectIndex.RevealNode(this.currentObjectIndexNode);
+            if (this.CurrentObjectIndexNode is { } node)
+                this.objectIndex.RevealNode(node);
         }
 
         /// <summary>A module view model for objects of no known module.</summary>

@@ -318,6 +318,9 @@ public sealed class SearchPaletteViewModel : ViewModel
 
     public SearchPaletteResults Results => this.results;
 
+    /// <summary>Goes to what a chosen hit stands for; the dialog that shows the palette sets it.</summary>
+    public Func<SearchPaletteHit, Task> Open { get; set; }
+
     internal void SetAndRefresh<T>(ref T field, T value, [System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
     {
         if (this.Set(ref field, value, propertyName))
