@@ -64,6 +64,7 @@ public sealed class WindowService : IWindowService
     internal static PrismWindowKind canonical(PrismWindowKind kind) => kind switch
     {
         PrismWindowKind.MainWindow or PrismWindowKind.StartWindow => PrismWindowKind.Main,
+        PrismWindowKind.OpenFromBc or PrismWindowKind.OpenFromBcPanel => PrismWindowKind.OpenFromBcWindow,
         PrismWindowKind.ProgressDownloadSymbols => PrismWindowKind.ProgressDialog,
         _ => kind,
     };
@@ -72,6 +73,8 @@ public sealed class WindowService : IWindowService
     {
         PrismWindowKind.WorkspaceWindow => new WorkspaceWindow(),
         PrismWindowKind.LoadingWindow => new WorkspaceStartupWindow(),
+        PrismWindowKind.OpenFromBcWindow => new OpenFromServiceWindow(),
+        PrismWindowKind.EnvironmentWindow => new ConnectProgressWindow(),
         PrismWindowKind.ProgressDialog => new ProgressDialogWindow(),
         PrismWindowKind.SettingsWindow => new SettingsWindow(),
         PrismWindowKind.LicenseKeyWindow => new LicenseKeyWindow(),

@@ -617,15 +617,25 @@ public sealed partial class PrismService
         FSharpAsync.StartImmediate(this.showLegalDocumentAsync(LegalDocument.ThirdPartyLicenses, "OpenJDK licences"), null);
     }
 
+    /// <summary>
+    /// Shows the open-from-service window over the main window (made on the UI thread with its view
+    /// model); once it has downloaded the service's symbol files into its folder, that folder opens
+    /// as the service's workspace.
+    /// </summary>
     internal FSharpAsync<Unit> openFromBcDialogCoreAsync()
     {
-        return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(FuncConvert.FromFunc(() =>
-        {
-            Window window = this.windowService.GetWindow(PrismWindowKind.OpenFromBcWindow);
-            window.Owner = this.windowService.GetWindow(PrismWindowKind.Main);
-            window.ShowDialog();
-            return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
-        }));
+        var created = ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(Typex_Threading.switchToUI(),
+            FSharpFunc<Unit, FSharpAsync<Tuple<Mvvm.ViewModels.Services.BusinessCentral.OpenFromServiceWindowViewModel, Window>>>.FromConverter(_ =>
+                Typex_Map_OpenFromServiceWindowViewModel.CreateWindowAsync(this, null)));
+        return ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(created,
+            FSharpFunc<Tuple<Mvvm.ViewModels.Services.BusinessCentral.OpenFromServiceWindowViewModel, Window>, FSharpAsync<Unit>>.FromConverter(dialog =>
+            {
+                dialog.Item2.ShowDialog();
+                var connected = dialog.Item1.ConnectResult;
+                return connected.IsOk
+                    ? ((IPrismService)this).OpenWorkspaceAsync(WorkspaceSourceRef.NewService(connected.ResultValue.Item3, connected.ResultValue.Item1), null)
+                    : ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
+            }));
     }
 
     internal FSharpAsync<FSharpResult<Unit, Unit>> downloadSymbolFilesCoreAsync(WorkspaceSourceRef sourceRef, Vallavan.Prism.BcService.BcServiceInfo.ServiceInfo serviceInfo, Vallavan.Prism.BcService.BcServiceInfo.Credentials credentials)

@@ -125,9 +125,9 @@ internal static class DownloadSymbolsProgress
 			@this.progressMax = progress.TotalCount;
 			@this.progressValue = progress.Count;
 			@this.fileName = progress.FileName;
-			// IsIndeterminate and ProgressDescription are listed because they depend on the fields
-			// just set.
-			@this.OnPropertiesChanged(new string[] { "IsIndeterminate", "ProgressValue", "ProgressMax", "FileName", "ProgressDescription" });
+			// IsIndeterminate, ProgressDescription and the progress window's CurrentObject and
+			// CountText are listed because they depend on the fields just set.
+			@this.OnPropertiesChanged(new string[] { "IsIndeterminate", "ProgressValue", "ProgressMax", "FileName", "ProgressDescription", "CurrentObject", "CountText" });
 			return null;
 		}
 	}

@@ -1,10 +1,12 @@
 // The WPF app's own library: the pieces of NotificationViewModel and
 // NotificationCollectionViewModel that their file (src/Vallavan/NotificationViewModel.cs) leaves
-// out: making a notice, marking it shown, and adding, listing and closing notices.
+// out: making a notice, marking it shown (and closing a timed one when due), and adding, listing and
+// closing notices.
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading;
+using System.Windows.Threading;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 using Vallavan.Prism.ViewModel;
@@ -35,13 +37,31 @@ namespace Vallavan.Prism.Mvvm.ViewModels.Notification
             this.initCount = 1;
         }
 
-        /// <summary>Records the first time the notice was shown; the closing progress counts from it.</summary>
+        /// <summary>
+        /// Records the first time the notice was shown; the closing progress counts from it. A notice
+        /// with CloseAfter closes once that time has passed since (a timer on the UI thread, stopped
+        /// when the notice is closed, by it or before).
+        /// </summary>
         internal void MarkShown()
         {
             if (this.shownAt is null)
             {
                 this.shownAt = DateTimeOffset.Now;
                 this.OnPropertiesChanged("ShownAt", "FractionCompleted", "FractionRemaining");
+                if (this.closeAfter is not null)
+                {
+                    var stop = new CancellationTokenSource();
+                    var tick = new Internal.Notification.ClosingTick(this, stop);
+                    var timer = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(100) };
+                    timer.Tick += (_, _) =>
+                    {
+                        if (this.FractionCompleted >= 1)
+                            new Internal.Notification.CloseIfOpen(this).Invoke(null);
+                        tick.Invoke(null);
+                    };
+                    stop.Token.Register(timer.Stop);
+                    timer.Start();
+                }
             }
         }
     }

@@ -25,6 +25,18 @@ namespace Vallavan.Prism.ViewModel
             this.IsIndeterminate ? "Downloading symbols…" : $"{this.progressValue} of {this.progressMax} files";
 
         /// <summary>
+        /// The progress window's names (ProgressDialogWindow) for the title, the file and the count;
+        /// its Cancel closes the window, which cancels the download.
+        /// </summary>
+        public string Label => this.WindowTitle;
+
+        public string CurrentObject => this.FileName;
+
+        public string CountText => this.ProgressDescription;
+
+        public System.Windows.Input.ICommand CancelCommand => Command.Sync<object>(_ => this.CloseWindow());
+
+        /// <summary>
         /// Copies the report into the window on the UI thread; the download goes on without
         /// waiting for it.
         /// </summary>

@@ -402,12 +402,13 @@ namespace Vallavan.Prism.ViewModel
             var kind = ev.Value;
 
             // The message can arrive on any thread, so the card metric is changed on the UI
-            // thread, where bindings read it.
+            // thread, where bindings read it; the card and the dashboard's counts tell the change.
             UIThread.Safe(() =>
             {
                 var card = cardsByFeatureEventKind[kind];
 
-                card.Metric.Usage += 1;
+                card.Trigger();
+                OnAfterMetricsChanged();
             });
         }
 

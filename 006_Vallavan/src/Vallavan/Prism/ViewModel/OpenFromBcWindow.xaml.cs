@@ -675,7 +675,7 @@ namespace Vallavan.Prism.ViewModel
           this.@this.OnPropertiesChanged("ODataPortUseSslInput");
           this.@this.OnPropertiesChanged("DevPortUseSslInput");
           this.@this.UpdatePorts();
-          this.@this.DownloadPath = this.path.Parent.Name;
+          this.@this.DownloadPath = this.path.Parent.Value;
           // Each service type keeps its own folder-name field. Only the one matching the stored
           // type is set, from the last segment of the workspace path.
           this.@this.OnPremFolderName = this.path.LastNameAsPath.Name;
@@ -794,7 +794,7 @@ namespace Vallavan.Prism.ViewModel
 
       public override FSharpAsync<Unit> Invoke(Unit unit)
       {
-        this.@this.DownloadPath = this.path.Parent.Name;
+        this.@this.DownloadPath = this.path.Parent.Value;
         return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
       }
     }

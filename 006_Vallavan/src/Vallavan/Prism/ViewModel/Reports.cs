@@ -30,11 +30,13 @@ namespace Vallavan.Prism.ViewModel
 
         public bool IsEnabled
         {
+            get => isEnabled;
             set => Set(ref isEnabled, value, nameof(IsEnabled));
         }
 
         public bool IsAvailable
         {
+            get => isAvailable;
             set => Set(ref isAvailable, value, nameof(IsAvailable));
         }
     }
@@ -244,8 +246,11 @@ namespace Vallavan.Prism.ViewModel
         internal ObservableCollection<ReportOutputViewModel> outputs = default !;
         internal string?                      unavailableReason;
 
+        public ObservableCollection<ReportOutputViewModel> Outputs => outputs;
+
         public string? UnavailableReason
         {
+            get => unavailableReason;
             set
             {
                 if (SetAndThen(ref unavailableReason, value, nameof(UnavailableReason)))

@@ -188,8 +188,10 @@ public sealed class TroubleshootingViewModel : Vallavan.Prism.Mvvm.ViewModels.Vi
 			{
 				JsonlTraceSession session = JsonlTraceSession.StartNew();
 				// Storing the session disables this command until a session is present no more;
-				// nothing here clears it, so only one trace can be started.
+				// nothing here clears it, so only one trace can be started. The commands are made
+				// again so the views ask both whether they can run now.
 				traceSession = FSharpOption<JsonlTraceSession>.Some(session);
+				OnPropertiesChanged(nameof(StartTraceCommand), nameof(StopTraceCommand));
 			}), FSharpOption<FSharpFunc<object, bool>>.Some(FuncConvert.FromFunc<object, bool>(_ => traceSession == null)));
 		}
 	}

@@ -34,9 +34,8 @@ namespace Vallavan.Prism.ViewModel
         /// </summary>
         public static Tuple<WindowViewModel, Window> CreateProgressWindow(IPrismService prism, CancellationTokenSource cancellationTokenSource)
         {
-            // The environment window is reused as the progress dialog; its data context is
-            // replaced below, so anything bound to the old view model no longer applies while it
-            // is shown.
+            // The environment window kind is the progress dialog (ConnectProgressWindow), which
+            // shows the title of the plain window view model given to it below.
             var window = prism.WindowService.GetWindow(PrismWindowKind.EnvironmentWindow);
 
             var windowViewModel = new WindowViewModel(PrismSettings.Instance, "Open from BC");

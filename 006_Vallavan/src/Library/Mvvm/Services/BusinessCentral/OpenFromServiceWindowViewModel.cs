@@ -82,6 +82,8 @@ namespace Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral
             : base(settings, title)
         {
             this.service = service;
+            // The window's own notices: an invalid folder, a failed sign-in or download.
+            this.notifications = new Vallavan.Prism.Mvvm.ViewModels.Notification.NotificationCollectionViewModel();
         }
 
         public OpenFromBcStep CurrentStep { get => this.currentStep; set => this.Set(ref this.currentStep, value); }

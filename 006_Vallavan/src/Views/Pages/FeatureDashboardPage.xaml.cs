@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+using Vallavan.Prism.Mvvm.ViewModels.Pages;
+using Vallavan.Prism.ViewModel;
+
+namespace Vallavan.Prism.Views;
+
+[PrismPage(PrismPageKind.Features)]
+public partial class FeatureDashboardPage : Page
+{
+    public FeatureDashboardPage() => this.InitializeComponent();
+}
