@@ -65,6 +65,8 @@ public sealed class WindowService : IWindowService
     {
         PrismWindowKind.MainWindow or PrismWindowKind.StartWindow => PrismWindowKind.Main,
         PrismWindowKind.ProgressDownloadSymbols => PrismWindowKind.ProgressDialog,
+        PrismWindowKind.ObjectSweepWindow => PrismWindowKind.ProgressDialog,
+        PrismWindowKind.ObjectDependeciesWindow => PrismWindowKind.ObjectDependencyWindow,
         _ => kind,
     };
 
@@ -78,6 +80,10 @@ public sealed class WindowService : IWindowService
         PrismWindowKind.Message => new MessageWindow(),
         PrismWindowKind.GoToPosition => new GoToPositionWindow(),
         PrismWindowKind.FeedbackWindow => new FeedbackWindow(),
+        PrismWindowKind.SelectObjects => new SelectObjectsWindow(),
+        PrismWindowKind.Flows => new FlowsWindow(),
+        PrismWindowKind.DependencyGraph => new DependencyGraphWindow(),
+        PrismWindowKind.EnvironmentWindow => new EnvironmentWindow(),
         _ => throw new NotSupportedException("No window is written for the window kind " + kind),
     };
 

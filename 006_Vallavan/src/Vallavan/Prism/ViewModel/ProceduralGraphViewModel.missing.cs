@@ -37,6 +37,8 @@ public sealed partial class ProceduralGraphViewModel
         this.edgeMap = new Dictionary<EdgeId, ProceduralGraphEdgeViewModel>();
         this.visualNodeKindMap = MapModule.Empty<VisualFlowNodeKind, VisualFlowNodeKindViewModel>();
         this.graphControl = new WeakReference<PrismGraphControl>(null);
+        // The window's notices (a graph cut at the edge limit says so there).
+        this.notifications = new Vallavan.Prism.Mvvm.ViewModels.Notification.NotificationCollectionViewModel();
         this.runLayoutAsync = true;
         this.isStatusVisible = true;
         this.searchExpression = "";
