@@ -75,16 +75,18 @@ namespace Vallavan.Prism
                     // The Nothing outcome is reported before any notification is shown, and it is
                     // reported for every direction.
                     FeatureTelemetry.TriggerOutcome(telemetryKind, SearchOutcome.Nothing, FSharpOption<WorkspaceId>.Some(ctx.workspaceId));
-                    // There is no default branch. A direction other than Backward or Forward
-                    // records telemetry but shows no notice.
+                    // Inbound counts as Backward and Outbound as Forward (the graph searches them
+                    // so); any other direction records telemetry but shows no notice.
                     switch (direction)
                     {
+                        case FlowDirection.Inbound:
                         case FlowDirection.Backward:{
                             // The notice closes after six seconds. Only the detail text differs
                             // between the two directions.
                             Typex_Map_NotificationViewModel.info(ctx.mainWindowViewModel.Notifications, "Procedural flow graph is empty", FSharpOption<string>.Some("The declaration has no inbound procedural flow."), null, FSharpOption<bool>.Some(true), FSharpOption<TimeSpan>.Some(TimeSpan.FromSeconds(6.0)), null, null);
                             break;
                         }
+                        case FlowDirection.Outbound:
                         case FlowDirection.Forward:{
                             Typex_Map_NotificationViewModel.info(ctx.mainWindowViewModel.Notifications, "Procedural flow graph is empty", FSharpOption<string>.Some("The declaration has no outbound procedural flow."), null, FSharpOption<bool>.Some(true), FSharpOption<TimeSpan>.Some(TimeSpan.FromSeconds(6.0)), null, null);
                             break;
