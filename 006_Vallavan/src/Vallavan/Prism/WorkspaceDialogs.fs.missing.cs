@@ -40,7 +40,9 @@ namespace Vallavan.Prism
           null);
         return builder.Zero();
       }
-      var flowSearchResultsViewModel = new FlowSearchResultsViewModel(ctx.Workspace, options, null, null);
+      // The results' forest holds collection views: they are made on the UI thread, where the
+      // results are added to them and the flows window shows them.
+      var flowSearchResultsViewModel = UIThread.Safe(FuncConvert.FromFunc<Unit, FlowSearchResultsViewModel>(_ => new FlowSearchResultsViewModel(ctx.Workspace, options, null, null)), null);
       var items = AsyncPrimitives.MakeAsync<ImmutableArray<TreeNodeView<GraphDataViewModel>>>(
         new FindFlowStartStep(options, service, operationViewModel, flowSearchResultsViewModel, "Finding " + options.FeatureKind.ShortTitle, origin.Item, FSharpAsync.SwitchToThreadPool()));
       return ShowFlowResultsAsync(ctx, options, notifications, operationViewModel, flowSearchResultsViewModel, items);
