@@ -66,6 +66,8 @@ public sealed class WindowService : IWindowService
         PrismWindowKind.MainWindow or PrismWindowKind.StartWindow => PrismWindowKind.Main,
         PrismWindowKind.OpenFromBc or PrismWindowKind.OpenFromBcPanel => PrismWindowKind.OpenFromBcWindow,
         PrismWindowKind.ProgressDownloadSymbols => PrismWindowKind.ProgressDialog,
+        PrismWindowKind.ObjectSweepWindow => PrismWindowKind.ProgressDialog,
+        PrismWindowKind.ObjectDependeciesWindow => PrismWindowKind.ObjectDependencyWindow,
         _ => kind,
     };
 
@@ -86,6 +88,9 @@ public sealed class WindowService : IWindowService
         PrismWindowKind.NavigationWindow => new NavigationWindow(),
         PrismWindowKind.GoToPrismPathWindow => new GoToPrismPathWindow(),
         PrismWindowKind.ExploreOutlineWindow => new ExploreOutlineWindow(),
+        PrismWindowKind.SelectObjects => new SelectObjectsWindow(),
+        PrismWindowKind.Flows => new FlowsWindow(),
+        PrismWindowKind.DependencyGraph => new DependencyGraphWindow(),
         _ => throw new NotSupportedException("No window is written for the window kind " + kind),
     };
 
