@@ -1395,7 +1395,66 @@ namespace Vallavan.Prism.ViewModel
 
                 // A string parameter is the pinned palette's first token; without one it shows the
                 // pinned hits (shortcuts and recent items).
+#if OTHER_VERSION
+                // Another version: pinned names mapped to global-search queries the palette does not take;
+                // the built command is the h.ae.Container closure below.
+                return Command.Sync<object>(ToCommandAction(arg00 =>
+                {
+                    string query;
+
+                    // Each pinned name maps to a fixed global-search query. Unknown names do
+                    // nothing, so the palette is not opened.
+                    switch ((string)arg00)
+                    {
+                        case "RecentlyVisited":
+                            query = "r:";
+
+                            break;
+                        case "Menu":
+                            query = "m:";
+
+                            break;
+                        case "Show":
+                            query = "s:";
+
+                            break;
+                        case "Structures":
+                            query = "s:tables";
+
+                            break;
+                        case "References":
+                            query = "r:objects";
+
+                            break;
+                        case "ModulesOrNamespaces":
+                            query = "r:modules";
+
+                            break;
+                        case "Procedures":
+                            query = "r:procedures";
+
+                            break;
+                        case "Variables":
+                            query = "r:variables";
+
+                            break;
+                        case "IntrinsicSymbols":
+                            query = "r:intrinsics";
+
+                            break;
+                        default:
+                            query = null;
+
+                            break;
+                    }
+
+                    if (query is null) return;
+
+                    that.Context.WorkspaceDialogService.PinnedSearchDialog(FSharpList<string>.Cons(query, FSharpList<string>.Empty));
+                }), null);
+#else
                 return Command.Sync<object>(new h.ae.Container.PinnedSearchCommand { @this = that }, null);
+#endif
             }
         }
 
