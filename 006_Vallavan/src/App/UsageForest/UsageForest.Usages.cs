@@ -35,10 +35,14 @@ public static partial class UsageForest
     /// usages stand in, each declaration above its usages' lines; usages on one line are one
     /// node. Roots and siblings come in key order (objects by symbol, places by position).
     /// </summary>
-    public static Forest<Key, Key> Group(WorkspaceSymbolIndex symbols, IEnumerable<Link> usages)
+    public static Forest<Key, Key> Group(WorkspaceSymbolIndex symbols, IEnumerable<Link> usages) =>
+        Group(usages.Select(usage => PathOf(symbols, usage)));
+
+    /// <summary>The same grouping of usages whose paths (PathOf) are already known.</summary>
+    public static Forest<Key, Key> Group(IEnumerable<ImmutableArray<Key>> usagePaths)
     {
         var forest = new Forest<Key, Key>(key => key);
-        var paths = usages.Select(usage => PathOf(symbols, usage)).ToList();
+        var paths = usagePaths.ToList();
         paths.Sort((a, b) =>
         {
             for (var i = 0; i < Math.Min(a.Length, b.Length); i++)

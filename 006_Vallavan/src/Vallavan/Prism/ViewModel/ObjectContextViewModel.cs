@@ -208,9 +208,12 @@ public sealed partial class ObjectContextViewModel
 		var reference = new QualifiedObjectReference(moduleId, @object.NameReference);
 		FSharpValueOption<int> symbol = Symbols.TryContextFreeObjectSymbol(reference);
 		NodePath top = NodePath.NewTop(new ObjectMetadataStep(moduleId, symbol.IsSome ? symbol.Item : -1));
-		NodePath path = NodePath.NewObjectStep(new Step<AlObject>(top, @object, ImmutableArray.Create(@object.Position)));
-		return new ObjectContextViewModel(jku, jkv, jkw, jkx, jky, path, jla, jlb, jlc, jld, jle, jlf, jlg);
+		return this.WithNodePath(NodePath.NewObjectStep(new Step<AlObject>(top, @object, ImmutableArray.Create(@object.Position))));
 	}
+
+	/// <summary>The same context, read at the given node path (a declaration of the object).</summary>
+	public ObjectContextViewModel WithNodePath(NodePath path) =>
+		new ObjectContextViewModel(jku, jkv, jkw, jkx, jky, path, jla, jlb, jlc, jld, jle, jlf, jlg);
 
 	/// <summary>The same context with other view settings (an outline drawn its own way).</summary>
 	public ObjectContextViewModel WithObjectViewSettings(ObjectViewSettingsViewModel viewSettings) =>

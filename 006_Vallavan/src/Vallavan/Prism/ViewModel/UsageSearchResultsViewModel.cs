@@ -56,11 +56,11 @@ namespace Vallavan.Prism.ViewModel
         public void Refresh()
         {
             var symbols = this.workspace.Symbols;
-            var grouped = Vallavan.Prism.UsageForest.Group(symbols, this.usages);
+            var paths = this.usages.Select(usage => (usage, path: Vallavan.Prism.UsageForest.PathOf(symbols, usage))).ToList();
+            var grouped = Vallavan.Prism.UsageForest.Group(paths.Select(p => p.path));
             var rows = new Dictionary<Vallavan.Prism.UsageForest.Key, UsageDataViewModel>();
-            foreach (var usage in this.usages)
+            foreach (var (usage, path) in paths)
             {
-                var path = Vallavan.Prism.UsageForest.PathOf(symbols, usage);
                 var info = (usage as Link.ExternalReferenceLink)?.Item;
                 for (var i = 0; i < path.Length; i++)
                 {

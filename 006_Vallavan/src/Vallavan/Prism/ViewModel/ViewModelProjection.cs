@@ -58,8 +58,7 @@ public static partial class ViewModelProjection
 		foreach (IndexNode<NodePath> node in snapshot.Nodes)
 		{
 			NodePath at = node.Context?.Value;
-			var c = objectContext;
-			var context = at == null ? c : new ObjectContextViewModel(c.jku, c.jkv, c.jkw, c.jkx, c.jky, at, c.jla, c.jlb, c.jlc, c.jld, c.jle, c.jlf, c.jlg);
+			var context = at == null ? objectContext : objectContext.WithNodePath(at);
 			switch (node)
 			{
 				case PropertyIndexNode<NodePath> p when ownedByObject(at):
