@@ -195,7 +195,9 @@ public static partial class WorkspaceDialogs
       FeatureTelemetry.FeatureTelemetry.Trigger(FeatureTelemetry.TelemetryEventKind.OpenModuleGraphWindow, FSharpOption<WorkspaceId>.Some(ctx.workspaceId), ctx.activeObjectRef.symbol, null);
       BusyCursor.Start(FSharpOption<DispatcherPriority>.Some(DispatcherPriority.Background)).Dispose();
       // The workspace's Module relations page shows the graph; it keeps its own data context (the
-      // workspace view model, whose ModuleGraph its view binds).
+      // workspace view model, whose ModuleGraph its view binds). A focus module selects its definition there.
+      if (focusModule != null)
+        ((ModuleDependencyGraphViewModel)ctx.prismWindow.ModuleGraph).ActiveSelectedModule = ctx.prismWindow.GetModuleDefinitionOrDefault(focusModule.Value);
       ctx.prismWindow.SelectPageByKind(PrismPageKind.ModuleRelations, null);
     }
 

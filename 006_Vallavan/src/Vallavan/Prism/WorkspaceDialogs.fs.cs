@@ -230,6 +230,8 @@ namespace Vallavan.Prism
         operationViewModel.TryFail(ex);
 
         // Displaying error notification with link to log folder for exploring what happened
+        // (the link is a WPF element, so the notice is made on the UI thread)
+        UIThread.Safe(FuncConvert.FromFunc<Unit, Unit>(_ => {
         var link = OpenSessionLogLink.WithMessage(ctx.SessionLog, ex.Message.Trim() + "\n\n", null);
         Typex_Map_NotificationViewModel.showContent(
           notifications,
@@ -240,6 +242,7 @@ namespace Vallavan.Prism
           null,
           null,
           null);
+        return null; }), null);
 
         return builder.Zero();
       }));

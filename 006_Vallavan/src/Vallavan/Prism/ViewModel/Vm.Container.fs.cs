@@ -1258,11 +1258,14 @@ namespace Vallavan.Prism.ViewModel
 
         #region Module Dependency Graph
 
+        // The ModuleRelations page's graph, made on its first read and kept, so a module focus set on it is the one shown.
+        Vallavan.Prism.Mvvm.ViewModels.ViewModel moduleGraph;
+
         public Vallavan.Prism.Mvvm.ViewModels.ViewModel ModuleGraph
         {
             get
             {
-                return workspaceService.WorkspaceDialogService.GetModuleDependencyGraph(null);
+                return moduleGraph ??= workspaceService.WorkspaceDialogService.GetModuleDependencyGraph(null);
             }
         }
 
