@@ -130,7 +130,7 @@ namespace h.ae {
             
             /// <summary>
             /// Builds a separate namespaces page with its own view model, reusing only the captured
-            /// workspace service and path resolver, then shows it in the main-kind window.
+            /// workspace service and path resolver, then shows it in a navigation window of its own.
             /// </summary>
             public override Microsoft.FSharp.Core.Unit Invoke(object _arg1)
             {
@@ -145,7 +145,7 @@ namespace h.ae {
                     vm.Pages.Add(PageNavigationItems.Create(PrismPageKind.Namespaces, FSharpOption<bool>.Some(true), FSharpOption<object>.Some(viewModel)));
                     // F# Unit is represented as null in C#, so returning null is the unit result.
                     Microsoft.FSharp.Core.Unit unit = null;
-                    System.Windows.Window window = windowService.GetWindow(PrismWindowKind.Main);
+                    System.Windows.Window window = windowService.GetWindow(PrismWindowKind.NavigationWindow);
                     // Owner and DataContext are set before Show, so the window opens already bound
                     // and owned.
                     window.Owner = Vallavan.Prism.Typex_Application.getParentWindow(System.Windows.Application.Current)?.Value;
