@@ -104,13 +104,16 @@ namespace Vallavan.Prism.ViewModel
     }
 
     /// <summary>
-    /// After a recent service workspace's sign-in: with credentials, its symbols are downloaded
-    /// again into its folder (the dialog's folder when the dialog chose one); a failed sign-in is
-    /// shown with the troubleshooting link; none (the dialog was closed) is an error, and nothing
-    /// opens.
+    /// After a recent service workspace's sign-in: with the stored identifier's credentials, its
+    /// symbols are downloaded again into its folder; after the dialog, which has downloaded them
+    /// into the folder it chose, the result is Ok; a failed sign-in is shown with the
+    /// troubleshooting link; none (the dialog was closed) is an error, and nothing opens.
     /// </summary>
     internal sealed partial class ToConnectResult
     {
+      /// <summary>The workspace's own source, taken before the sign-in; the dialog, once it has downloaded, puts its folder in the cell instead.</summary>
+      internal WorkspaceSourceRef opened;
+
       public override FSharpAsync<FSharpResult<Unit, Unit>> Invoke(FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>> connected)
       {
         if (connected == null)
@@ -123,6 +126,12 @@ namespace Vallavan.Prism.ViewModel
         {
           Typex_Map_NotificationViewModel.nwr(this.context.Notifications, "Unable to connect", null, FSharpOption<UIElement>.Some(CreateTroubleshootLink(this.context, result.ErrorValue.ErrorMessage())), null, null, null, null);
           return AsyncPrimitives.MakeAsync<FSharpResult<Unit, Unit>>(new ReturnError(FSharpResult<Unit, Unit>.NewError(null)));
+        }
+
+        // The dialog has downloaded already: only the stored identifier's sign-in downloads here.
+        if (!ReferenceEquals(this.sourceRef.contents, this.opened))
+        {
+          return AsyncPrimitives.MakeAsync<FSharpResult<Unit, Unit>>(new ReturnOk(FSharpResult<Unit, Unit>.NewOk(null)));
         }
 
         FSharpAsync<FSharpResult<Unit, Unit>> download = this.context.DownloadSymbolFilesAsync(this.sourceRef.contents, this.serviceInfo.contents, result.ResultValue);

@@ -1107,6 +1107,7 @@ namespace Vallavan.Prism.ViewModel
         this.context = context;
         this.serviceInfo = serviceInfo;
         this.sourceRef = sourceRef;
+        this.opened = sourceRef.contents;
       }
     }
 
