@@ -32,7 +32,7 @@ public sealed partial class MainWindowViewModel
         this.messenger = PrismMessenger.Application;
         this.notifications = new NotificationCollectionViewModel();
         this.operations = new OperationsViewModel(this.logger);
-        this.operationStartedSubscription = this.logStartedOperations();
+        this.operationStartedSubscription = new CompositeDisposable(this.logStartedOperations(), OperationWindowProgress.subscribe(this, this.operations));
         this.openWorkspaces = new ObservableCollection<WorkspaceViewModel>();
         this.installedVersion = FSharpCore.informationalVersion;
         this.recentItems = new RecentItemsViewModel(

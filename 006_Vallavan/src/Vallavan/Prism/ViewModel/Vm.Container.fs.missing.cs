@@ -111,6 +111,8 @@ namespace Vallavan.Prism.ViewModel
             this.modules = WorkspaceModulesViewModel.New(workspaceService, this, this.logger);
 
             // What the view model made is let go of when it is disposed, in the order of the tags.
+            this.operationStartedSubscription = OperationWindowProgress.subscribe(this, this.operations);
+            Typex_CleanupQueue.pushDisposable(this.cleanup.WithTag(WorkspaceViewModelTag.OperationStartedSubscription), this.operationStartedSubscription);
             Typex_CleanupQueue.pushDisposable(this.cleanup.WithTag(WorkspaceViewModelTag.SelectedModuleObjectTypeCounts), this.selectedModuleObjectTypeCounts);
             Typex_CleanupQueue.AddAsyncDisposable(this.cleanup.WithTag(WorkspaceViewModelTag.WorkspaceCodeGraph), this.workspaceCodeGraph);
             Typex_CleanupQueue.pushDisposable(this.cleanup.WithTag(WorkspaceViewModelTag.Navigator), this.navigator);
