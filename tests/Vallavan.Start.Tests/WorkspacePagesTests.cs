@@ -3,6 +3,7 @@ using Microsoft.FSharp.Core;
 using Vallavan.FileSystem;
 using Vallavan.Index.Symbol;
 using Vallavan.Prism;
+using Vallavan.Prism.Mvvm.ViewModels.Pages;
 using Vallavan.Syntax;
 using Vallavan.Workspace;
 
@@ -11,7 +12,7 @@ namespace Vallavan.Start.Tests;
 /// <summary>
 /// A workspace folder opened as the app opens one (the startup agent's discovery, then its index):
 /// a base module with a table and an enum, and a sales module that depends on it and on a module
-/// nowhere to be found, with a table, a codeunit and a file that does not parse.
+/// nowhere to be found, with a table, a codeunit, a file that does not parse and a launch configuration.
 /// </summary>
 public sealed class OpenedWorkspace : IDisposable
 {
@@ -46,6 +47,7 @@ public sealed class OpenedWorkspace : IDisposable
         this.write("sales/SalesLine.Table.al", "namespace Demo.Sales;\n\ntable 50200 \"Demo Sales Line\"\n{\n    fields\n    {\n        field(1; \"Item No.\"; Code[20]) { }\n    }\n}\n");
         this.write("sales/SalesPost.Codeunit.al", "namespace Demo.Sales;\n\nusing Demo.Inventory;\n\ncodeunit 50201 \"Demo Sales Post\"\n{\n" +
             "    procedure Post()\n    var\n        Item: Record \"Demo Item\";\n    begin\n    end;\n}\n");
+        this.write("sales/.vscode/launch.json", """{ "configurations": [ { "name": "Sandbox", "type": "al", "request": "launch" } ] }""");
         this.write("sales/Broken.Codeunit.al", "codeunit 50202 \"Demo Broken\"\n{\n    procedure Run(Value: Integer\n    begin\n    end;\n}\n");
 
         this.Agent = new WorkspaceStartupAgent(WorkspaceSourceRef.NewDirectory(FilePath.New(this.Root)));
@@ -170,5 +172,28 @@ public class WorkspacePagesTests(OpenedWorkspace workspace) : IClassFixture<Open
         // The module summary lists the dependent module before the one it depends on.
         Assert.True(this.symbols.TopologicalSortOrder(OpenedWorkspace.SalesId, TopologicalDirection.TopDown)
             < this.symbols.TopologicalSortOrder(OpenedWorkspace.BaseId, TopologicalDirection.TopDown));
+    }
+
+    /// <summary>
+    /// The module's Properties and Snippets pages (WorkspaceModuleViewModel.DirectoryAppProps and
+    /// LaunchSettings, given the folder of the module's app.json in full): a module in a subfolder
+    /// shows its own app.json and launch.json, whatever the current directory.
+    /// </summary>
+    [Fact]
+    public void A_module_in_a_subfolder_shows_its_app_json_properties_and_launch_configurations()
+    {
+        var file = FileName.NewFile(this.required[ModuleRef.NewModuleId(OpenedWorkspace.SalesId)].Resolution.Value.Discovery.Value.Path);
+        var current = Environment.CurrentDirectory;
+        Environment.CurrentDirectory = Path.GetTempPath();
+        try
+        {
+            var properties = new DirectoryAppPropsViewModel(file.Path.Parent.Value);
+            Assert.Contains(new ConfigurationEntry("name", "Demo Sales", file.Path.Value), properties.Entries);
+            Assert.Equal(new[] { "Sandbox" }, new LaunchSettingsViewModel(file.Path.Parent.Value).Entries.Select(e => e.Name));
+        }
+        finally
+        {
+            Environment.CurrentDirectory = current;
+        }
     }
 }

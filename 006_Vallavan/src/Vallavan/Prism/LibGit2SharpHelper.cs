@@ -9,7 +9,7 @@ public partial class LibGit2SharpHelper {
     /// <see cref="FSharpOption{T}.None"/>.
     /// </summary>
     /// <seealso cref="LibGit2Sharp.Repository.Discover(string)"/>
-    public static FSharpOption<FilePath> Discover(FilePath path) => Discover(path.Name);
+    public static FSharpOption<FilePath> Discover(FilePath path) => Discover(path.Value);
 
     /// <summary>
     /// Traverse the path hierarchy until the .git directory is found. If none can be found, returns

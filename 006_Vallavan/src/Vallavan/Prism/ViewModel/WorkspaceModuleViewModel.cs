@@ -208,7 +208,7 @@ namespace Vallavan.Prism.ViewModel
                 }
                 // This runs a Git discovery on every get, with no caching, so bindings that read
                 // it often repeat the lookup.
-                return LibGit2SharpHelper.Discover(physicalFileNameOpt.Value.Path.Name);
+                return LibGit2SharpHelper.Discover(physicalFileNameOpt.Value.Path.Value);
             }
         }
         /// <summary>
@@ -511,8 +511,8 @@ namespace Vallavan.Prism.ViewModel
                 bool isFolder = profile.Type == WorkspaceSourceType.Directory;
                 // The parent path is passed only for folder workspaces that have a workspace path.
                 // Otherwise it is null.
-                string parentPath = isFolder && profile.WorkspacePath != null ? profile.WorkspacePath.Value.Name : null;
-                string moduleDirectory = physicalFileNameOpt != null ? physicalFileNameOpt.Value.Path.Parent.Name : null;
+                string parentPath = isFolder && profile.WorkspacePath != null ? profile.WorkspacePath.Value.Value : null;
+                string moduleDirectory = physicalFileNameOpt != null ? physicalFileNameOpt.Value.Path.Parent.Value : null;
                 // The search query in effect when the page is created is copied here. Later
                 // changes reach the page through ConfigurationSearchQuery.
                 self.moduleSettings = new ModuleSettingsViewModel(isFolder, PrismEnv.UserSettingsPath, parentPath, moduleDirectory, null) { SearchQuery = configurationSearchQuery };
@@ -551,7 +551,7 @@ namespace Vallavan.Prism.ViewModel
                 {
                     return null;
                 }
-                string moduleDirectory = physicalFileNameOpt != null ? physicalFileNameOpt.Value.Path.Parent.Name : null;
+                string moduleDirectory = physicalFileNameOpt != null ? physicalFileNameOpt.Value.Path.Parent.Value : null;
                 launchSettings = new LaunchSettingsViewModel(moduleDirectory);
                 return launchSettings;
             }
@@ -571,7 +571,7 @@ namespace Vallavan.Prism.ViewModel
                 {
                     return null;
                 }
-                string moduleDirectory = physicalFileNameOpt != null ? physicalFileNameOpt.Value.Path.Parent.Name : null;
+                string moduleDirectory = physicalFileNameOpt != null ? physicalFileNameOpt.Value.Path.Parent.Value : null;
                 directoryAppProps = new DirectoryAppPropsViewModel(moduleDirectory) { SearchQuery = configurationSearchQuery };
                 return directoryAppProps;
             }

@@ -87,8 +87,8 @@ namespace Vallavan.Prism.ViewModel
         internal static FSharpAsync<Unit> InvokeEditorPathAsync(WorkspaceModuleViewModel module) =>
             ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(FuncConvert.FromFunc<Unit, FSharpAsync<Unit>>(_ =>
             {
-                if (module.PhysicalPath is { } path)
-                    module.workspaceService.GotoLineInVSCode(path, 0);
+                if (module.physicalFileNameOpt is { } file)
+                    module.workspaceService.GotoLineInVSCode(file.Value.Path.Value, 0);
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
             }));
 
