@@ -88,8 +88,9 @@ public static partial class WorkspaceDialogs
     /// <summary>
     /// The search palette over the workspace: its objects and members (the member index is built
     /// once per symbol index, paletteMembers), the recent items, the main menu's commands, the
-    /// settings and the open object's lines; each query runs searchPaletteResults, and a chosen hit
-    /// is opened through OpenHitAsync.
+    /// settings and the open object's lines; each query runs searchPaletteResults and asks for its
+    /// member hits' insights, the palette searches again once the members or the settings are
+    /// ready, and a chosen hit is opened through OpenHitAsync.
     /// </summary>
     internal static void showSearchPalette(WorkspaceDialogContext ctx, FSharpFunc<Vallavan.Syntax.PrismPath.PrismPath, FSharpAsync<bool>> goToPrismPath, FSharpFunc<int, bool> goToPosition, FSharpList<string> initialTokens, bool pinned)
     {
@@ -112,9 +113,18 @@ public static partial class WorkspaceDialogs
         var knownCycleNames = new ConcurrentDictionary<ValueTuple<int, int>, string>();
         var knownUsages = new ConcurrentDictionary<string, ValueTuple<SearchPaletteUsage, string>>();
         var lastMatches = new FSharpRef<FSharpOption<PaletteMatches>>(null);
+        // The member hits' insights and usage counts (counted after a pause of 1 s, for at most 5 s)
+        // are asked for once a search has its hits; the next search cancels them.
+        var analyses = new Dictionary<ValueTuple<int, int>, DeclarationStaticAnalysisViewModel>();
         var palette = new SearchPaletteViewModel(
-            (request, ct) => searchPaletteResults(ctx, symbols, members, recents, bookmarked, visited, PaletteUsage.None, pages, commands, settings,
-                current, currentName, knownInsights, knownCycleNames, knownUsages, lastMatches, request, ct),
+            (request, ct) =>
+            {
+                var found = searchPaletteResults(ctx, symbols, members, recents, bookmarked, visited, PaletteUsage.None, pages, commands, settings,
+                    current, currentName, knownInsights, knownCycleNames, knownUsages, lastMatches, request, ct);
+                _ = RequestInsightsAndUsagesAsync(ctx, symbols, knownInsights, knownCycleNames, knownUsages, analyses,
+                    TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(5), found.Groups.SelectMany(group => group.Hits).ToList(), ct);
+                return found;
+            },
             initialTokens);
         palette.Pinned = pinned;
         palette.Open = hit => OpenHitAsync(ctx, goToPrismPath, goToPosition, new FSharpRef<bool>(false), hit);
@@ -123,6 +133,10 @@ public static partial class WorkspaceDialogs
         window.DataContext = palette;
         window.Show();
         palette.Refresh();
+        // Once the members and the settings are ready, the palette searches again on this (the UI) thread.
+        var ui = TaskScheduler.FromCurrentSynchronizationContext();
+        members.ContinueWith(_ => palette.Refresh(), ui);
+        settings.ContinueWith(_ => palette.Refresh(), ui);
     }
 
     /// <summary>Shows a piece of code (the nodes of one declaration) in its own window.</summary>
