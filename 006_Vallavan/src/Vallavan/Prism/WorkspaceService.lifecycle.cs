@@ -141,7 +141,10 @@ public sealed partial class WorkspaceService
         return true;
     }
 
-    /// <summary>Goes to the object a Prism path names; false when the path names none here.</summary>
+    /// <summary>
+    /// Goes to the object a Prism path names and, when the path names a member, to the member's
+    /// declaration (its name) in the object's source; false when the path names nothing here.
+    /// </summary>
     internal async Task<bool> tryNavigateToPath(Vallavan.Syntax.PrismPath.PrismPath path, FSharpOption<LinkNavigationBehaviorOptions> options)
     {
         var resolved = await FSharpAsync.StartAsTask(PrismPathResolution.resolveAsync(path, this.symbols), null, null);
@@ -153,6 +156,9 @@ public sealed partial class WorkspaceService
         var objectSymbol = resolved.ResultValue.Value.ObjectSymbol;
         var link = Link.NewExternalObjectLink(this.symbols.Object(objectSymbol).QualifiedNameReference);
         await FSharpAsync.StartAsTask(this.DereferenceLinkAsync(new LinkNavigationOptions(link, null, options)), null, null);
+        // Declarations without source text (positions from 8388608 up) have no place to go to.
+        if (resolved.ResultValue.Value.TryDeclarationIdentifier is { } name && name.Value.Position.StartIndex < 8388608)
+            await FSharpAsync.StartAsTask(this.GoToPositionInSourceViewAsync(name.Value.Position.StartIndex, null, null), null, null);
         return true;
     }
 
