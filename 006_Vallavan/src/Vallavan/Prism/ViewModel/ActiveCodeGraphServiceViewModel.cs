@@ -152,8 +152,10 @@ public partial class ActiveCodeGraphServiceViewModel
   {
     get
     {
+      // Each value as its parameter's type reads it (an aln: node id, an al: label, a typed
+      // literal); a value that does not read so is put in as text.
       foreach (var param in SelectedQueryParameters)
-        yield return new TypedVariableBinding(param.Name, param.Value);
+        yield return param.Binding?.Value ?? new TypedVariableBinding(param.Name, param.Value);
     }
   }
 

@@ -12,7 +12,7 @@ namespace Vallavan.Prism.ViewModel;
 public sealed partial class KnownQueryViewModel
 {
     static readonly Regex parameterLine =
-        new(@"^[ \t]*#[ \t]*param[ \t]+[?$]([\p{L}\p{N}_]+)(?:[ \t]+(\S+))?[ \t]*$", RegexOptions.Multiline);
+        new(@"^[ \t]*#[ \t]*param[ \t]+[?$]([\p{L}\p{N}_]+)(?:[ \t]+(\S+))?[ \t]*\r?$", RegexOptions.Multiline);
 
     /// <summary>
     /// The query's parameters, one for each comment line "# param ?name type": a type of a namespace
