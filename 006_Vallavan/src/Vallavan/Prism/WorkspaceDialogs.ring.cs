@@ -132,11 +132,15 @@ public static partial class WorkspaceDialogs
         window.Owner = ctx.MainWindow;
         window.DataContext = palette;
         window.Show();
+        bool membersReady = members.IsCompleted, settingsReady = settings.IsCompleted;
         palette.Refresh();
-        // Once the members and the settings are ready, the palette searches again on this (the UI) thread.
+        // Once the members or the settings the first search lacked are ready, the palette searches
+        // again on this (the UI) thread.
         var ui = TaskScheduler.FromCurrentSynchronizationContext();
-        members.ContinueWith(_ => palette.Refresh(), ui);
-        settings.ContinueWith(_ => palette.Refresh(), ui);
+        if (!membersReady)
+            members.ContinueWith(_ => palette.Refresh(), ui);
+        if (!settingsReady)
+            settings.ContinueWith(_ => palette.Refresh(), ui);
     }
 
     /// <summary>Shows a piece of code (the nodes of one declaration) in its own window.</summary>
