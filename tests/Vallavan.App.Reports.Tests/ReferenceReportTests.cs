@@ -1,5 +1,10 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
+using Vallavan.Graph;
+using Vallavan.Graph.Server;
 using Vallavan.Index.Symbol;
 using Vallavan.Prism.Reporting;
 using Vallavan.Semantics;
@@ -20,7 +25,8 @@ public sealed class ReferenceReportTests : IDisposable
         File.WriteAllText(Path.Combine(this.root, "ItemExt.TableExt.al"),
             "tableextension 50301 \"Demo Item Ext\" extends \"Demo Item\"\n{\n    fields\n    {\n        field(50300; Extra; Code[10]) { }\n    }\n}\n");
         File.WriteAllText(Path.Combine(this.root, "ItemMgt.Codeunit.al"),
-            "codeunit 50302 \"Demo Item Mgt.\"\n{\n    procedure Touch()\n    var\n        Item: Record \"Demo Item\";\n        Gone: Record \"Missing Table\";\n    begin\n    end;\n}\n");
+            "codeunit 50302 \"Demo Item Mgt.\"\n{\n    [Scope('OnPrem')]\n    procedure Purge()\n    begin\n        Touch();\n    end;\n\n" +
+            "    procedure Touch()\n    var\n        Item: Record \"Demo Item\";\n        Gone: Record \"Missing Table\";\n    begin\n        Purge();\n    end;\n}\n");
         this.index = WorkspaceSymbolIndex.LoadFolder(this.root);
     }
 
@@ -55,15 +61,28 @@ public sealed class ReferenceReportTests : IDisposable
     }
 
     [Fact]
-    public async Task The_onprem_usages_list_the_customizations_only()
+    public async Task The_onprem_usages_list_each_call_of_an_onprem_procedure_with_its_caller()
     {
-        var options = new OnPremUsagesReport.Options(null, this.index, FuncConvert.FromFunc<Unit, Stream>(_ => File.Create(this.Output("onprem.csv"))),
+        // The graph server's stand-in runs here, on a free port the app's setting points at.
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        Environment.SetEnvironmentVariable("VALLAVAN_GRAPH_SERVER_URL", $"http://localhost:{((IPEndPoint)listener.LocalEndpoint).Port}/");
+        Environment.SetEnvironmentVariable("VALLAVAN_GRAPH_SERVICE_DATA", this.root);
+        listener.Stop();
+        new Thread(() => Assembly.Load("CodeGraphServer").EntryPoint.Invoke(null, [Array.Empty<string>()])) { IsBackground = true }.Start();
+        using var graph = GraphServerService.New(new GraphServerServiceOptions(null, null, this.index, null, null, null), null);
+        for (var tries = 0; !graph.Status.IsActive && tries < 50; tries++)
+        {
+            // Until the stand-in listens, the graph's load fails and is tried again.
+            await Task.Delay(tries == 0 ? 0 : 200);
+            await FSharpAsync.StartAsTask(graph.StartAsync(CodeGraphDetail.Full, null), null, null);
+        }
+
+        var options = new OnPremUsagesReport.Options(graph, this.index, FuncConvert.FromFunc<Unit, Stream>(_ => File.Create(this.Output("onprem.csv"))),
             ExtraTopLevelOperators.DefaultAsyncBuilder.Zero(), null, null);
         await FSharpAsync.StartAsTask(OnPremUsagesReport.saveCsvAsync(options), null, null);
 
         var rows = File.ReadAllLines(this.Output("onprem.csv")).Skip(1).ToArray();
-        var row = Assert.Single(rows);
-        Assert.Contains("Demo Item Ext", row);
-        Assert.Contains("Extends", row);
+        Assert.Equal("Codeunit,Demo Item Mgt.,Purge,Codeunit,Demo Item Mgt.,Touch", Assert.Single(rows));
     }
 }

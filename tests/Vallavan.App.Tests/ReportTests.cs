@@ -1,8 +1,11 @@
 using ClosedXML.Excel;
 using Microsoft.FSharp.Control;
+using Microsoft.FSharp.Core;
 using Vallavan.Basis;
+using Vallavan.Graph;
 using Vallavan.Index.Symbol;
 using Vallavan.Prism.Reporting;
+using Vallavan.Syntax;
 
 namespace Vallavan.App.Tests;
 
@@ -61,5 +64,20 @@ public sealed class ReportTests : IDisposable
     private sealed class Recorder(List<ProgressInfo> reports) : IProgress<ProgressInfo>
     {
         public void Report(ProgressInfo value) => reports.Add(value);
+    }
+
+    [Fact]
+    public void The_flow_report_writes_where_a_shortest_path_node_without_declaration_sits()
+    {
+        var module = Guid.NewGuid();
+        var forest = GraphNodePaths.toForest([new GraphNodePath([GraphNode.NewModule(0, module), GraphNode.NewObject(1, "Demo Item Mgt.", ObjectType.Codeunit),
+            GraphNode.NewGeneric(2, FSharpValueOption<string>.NewValueSome("Touch"), NodeLabel.ProcedureNode, true)])]);
+        var scenario = FlowResultsExcelReport.FlowScenario.NewShortestPath(
+            new FlowResultsExcelReport.NodeDescriptor(2, FSharpOption<Forest<int, GraphNode>>.Some(forest), null), new FlowResultsExcelReport.NodeDescriptor(9, null, null));
+        FlowResultsExcelReport.saveExcelFile(new FlowResultsExcelReport.Options(this.Output("flows.xlsx"), scenario, [], this.index));
+
+        using var workbook = new XLWorkbook(this.Output("flows.xlsx"));
+        Assert.Equal($"Module {module} ▸ Codeunit \"Demo Item Mgt.\" ▸ ProcedureNode Touch", workbook.Worksheet("Scenario").Cell(2, 2).GetString());
+        Assert.Equal("node 9", workbook.Worksheet("Scenario").Cell(3, 2).GetString());
     }
 }

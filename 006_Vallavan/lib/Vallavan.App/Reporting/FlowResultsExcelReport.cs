@@ -50,7 +50,8 @@ public static class FlowResultsExcelReport
     }
 
     /// <summary>A node of the code graph as the report names it: by its declaration's path where it
-    /// has one, else by the graph paths that lead to it.</summary>
+    /// has one, else by where it sits in the graph paths that lead to it (its module, object and
+    /// declaration, from the forest its context gave: "Module {id} ▸ Codeunit Name ▸ ProcedureNode Name").</summary>
     public sealed class NodeDescriptor(int id, FSharpOption<Forest<int, GraphNode>> paths, FSharpOption<PrismPath> path)
     {
         public int Id { get; } = id;
@@ -61,10 +62,20 @@ public static class FlowResultsExcelReport
         {
             if (Path != null)
                 return Path.Value.UriString;
-            if (Paths != null)
-                return "node " + Id + " (" + Paths.Value.Nodes.Count + " nodes on its paths)";
-            return "node " + Id;
+            var steps = new List<string>();
+            for (var key = FSharpValueOption<int>.NewValueSome(Id); Paths != null && key.IsSome && Paths.Value.Nodes.TryGetValue(key.Value, out var node); key = Paths.Value.Topology.TryParentOf(key.Value))
+                steps.Insert(0, Step(node));
+            return steps.Count > 0 ? string.Join(" ▸ ", steps) : "node " + Id;
         }
+
+        static string Step(GraphNode node) => node switch
+        {
+            GraphNode.Module m => "Module " + m.moduleId,
+            GraphNode.Object o => ReportRows.TypeName(o.objectType) + " " + Typex_String.quote(o.name, Quoting.WhenRequired, null),
+            GraphNode.Generic { name.IsSome: true } g => g.label + " " + Typex_String.quote(g.name.Value, Quoting.WhenRequired, null),
+            GraphNode.Runtime r => r.name,
+            _ => node.Label.ToString(),
+        };
     }
 
     /// <summary>The searched scenario, with its source and target resolved to paths.</summary>

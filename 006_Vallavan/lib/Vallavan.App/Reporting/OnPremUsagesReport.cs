@@ -4,14 +4,14 @@ using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 using Vallavan.Basis;
 using Vallavan.Graph;
-using Vallavan.Index;
 using Vallavan.Index.Symbol;
 
 namespace Vallavan.Prism.Reporting;
 
 /// <summary>
-/// The customizations of other objects as CSV: each extension (table, page and other extensions) with the
-/// object it extends, and each event subscriber with the object whose event it subscribes to.
+/// The calls of OnPrem procedures as CSV: each procedure whose Scope attribute is OnPrem, with its object, and each
+/// procedure or trigger that calls it, with its object. The rows are asked of the code graph the report is given
+/// (SPARQL, so the full graph on the graph server; the procedural graph answers with an error, which fails the report).
 /// </summary>
 public static class OnPremUsagesReport
 {
@@ -42,22 +42,34 @@ public static class OnPremUsagesReport
         public Serilog.ILogger Logger { get; }
     }
 
-    static readonly string[] CustomizationKinds =
-    {
-        nameof(ObjectDependencyKind.Extends), nameof(ObjectDependencyKind.Customizes), nameof(ObjectDependencyKind.EventSubscriber),
-    };
+    /// <summary>One call of an OnPrem procedure: the procedure with its object, and its caller with the caller's object.</summary>
+    public sealed record Row(string ObjectType, string Object, string Procedure, string CallerObjectType, string CallerObject, string Caller);
 
-    /// <summary>Waits for the operation to be resumed if it is suspended, then writes the rows.</summary>
+    static readonly string Query = Vallavan.Graph.Rdf.RdfNamespaces.sparqlPrefixes + @"
+SELECT ?ObjectType ?Object ?Procedure ?CallerObjectType ?CallerObject ?Caller WHERE {
+  ?procedure al:scope ?scope ; al:name ?Procedure .
+  FILTER (LCASE(STR(?scope)) = ""onprem"")
+  ?caller al:calls ?procedure ; al:name ?Caller .
+  ?object al:contains ?procedure ; al:objectType ?ObjectType ; al:name ?Object .
+  ?callerObject al:contains ?caller ; al:objectType ?CallerObjectType ; al:name ?CallerObject .
+}
+ORDER BY ?ObjectType ?Object ?Procedure ?CallerObjectType ?CallerObject ?Caller";
+
+    /// <summary>Waits for the operation to be resumed if it is suspended, then asks the graph for the calls and writes them.</summary>
     public static FSharpAsync<Unit> saveCsvAsync(Options options) =>
         ReportRows.RunAfterResume(options.SuspendResume, () =>
             {
                 options.Progress?.Report(new ProgressInfo("OnPrem usages", ProgressIndex.Unknown));
-                var rows = ObjectDependenciesReport.Rows(options.Symbols).Where(row => CustomizationKinds.Contains(row.Kind)).ToList();
+                var answer = FSharpAsync.RunSynchronously(options.GraphService.ExecuteSparqlAsync(Query, SparqlResultFormat.Csv, null), null, null);
+                if (answer.IsError)
+                    throw new InvalidOperationException("The code graph could not list the OnPrem usages: " + answer.ErrorValue);
+                using var reader = new CsvReader(new StringReader(answer.ResultValue), CultureInfo.InvariantCulture);
+                var rows = reader.GetRecords<Row>().ToList();
                 using var stream = options.OpenStream.Invoke(null);
                 using var writer = new StreamWriter(stream);
                 using var csv = new CsvWriter(writer, CultureInfo.InvariantCulture);
                 csv.WriteRecords(rows);
-                options.Logger?.Information("OnPrem usages: {Count} customizations written", rows.Count);
+                options.Logger?.Information("OnPrem usages: {Count} calls written", rows.Count);
                 options.Progress?.Report(new ProgressInfo("OnPrem usages", new ProgressIndex((uint)rows.Count, FSharpValueOption<uint>.NewValueSome((uint)rows.Count))));
             });
 }

@@ -186,6 +186,8 @@ namespace Vallavan.Graph.Server
         /// <summary>The node of each procedure and trigger, by its object's symbol and its place in
         /// the object (procedures first, then triggers: the key the palette knows it by).</summary>
         public Dictionary<(int Symbol, int Local), int> DeclarationNodes { get; } = new();
+        /// <summary>The scope a procedure's Scope attribute gives it ([Scope('OnPrem')]), by its node.</summary>
+        public Dictionary<int, string> Scopes { get; } = new();
         readonly Dictionary<(int Symbol, string Name), int> members = new();
 
         int Add(Func<int, GraphNode> node, int parent, DeclarationReference declaration)
@@ -239,6 +241,8 @@ namespace Vallavan.Graph.Server
                     g.members.TryAdd((s, Key(p.Name)), n);
                     g.DeclarationNodes[(s, local++)] = n;
                     g.Edge(objectNode, n, NodeLabel.Procedure);
+                    if (p.Annotations.FirstOrDefault(a => string.Equals(a.Identifier.Name, "Scope", StringComparison.OrdinalIgnoreCase))?.Arguments.FirstOrDefault() is Expression.String scope)
+                        g.Scopes[n] = scope.Item1;
                 }
                 foreach (var t in o.Triggers)
                 {

@@ -35,8 +35,9 @@ namespace Vallavan.Graph.Rdf
     /// <summary>The labels of the graph's edges as triples name them (al:calls ...).</summary>
     public enum EdgeLabel { contains, calls, reads, inserts, modifies, deletes, renames }
 
-    /// <summary>The properties of the graph's nodes as triples name them.</summary>
-    public enum NodePropertyName { name, objectType, objectId, moduleId, flowNode }
+    /// <summary>The properties of the graph's nodes as triples name them (scope: a procedure's Scope
+    /// attribute, such as OnPrem).</summary>
+    public enum NodePropertyName { name, objectType, objectId, moduleId, flowNode, scope }
 
     /// <summary>The properties of the graph's edges: the certainty of a data operation (given on
     /// the operation's edge statement).</summary>
@@ -122,6 +123,8 @@ namespace Vallavan.Graph.Rdf
                         w.WriteLine($"{Node(g.nodeId)} {type} {Term(g.label)} .");
                         if (g.name.IsSome) w.WriteLine($"{Node(g.nodeId)} {Term(NodePropertyName.name)} {Literal(g.name.Item)} .");
                         w.WriteLine($"{Node(g.nodeId)} {Term(NodePropertyName.flowNode)} {Typed(g.isFlowNode ? "true" : "false", "boolean")} .");
+                        if (graph.Scopes.TryGetValue(g.nodeId, out var scope))
+                            w.WriteLine($"{Node(g.nodeId)} {Term(NodePropertyName.scope)} {Literal(scope)} .");
                         break;
                 }
             }

@@ -29,7 +29,7 @@ public sealed class App : Application
             // The startup window gives way to the main window as soon as that has loaded.
             windowService.WindowLoaded += (_, loaded) =>
             {
-                if (loaded.name == nameof(PrismWindowKind.Main))
+                if (loaded.name == nameof(PrismWindowKind.MainWindow))
                     startupWindow.Close();
             };
             startupWindow.Show();

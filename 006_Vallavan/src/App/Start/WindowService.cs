@@ -100,7 +100,13 @@ public sealed class WindowService : IWindowService
         window.Loaded += (_, _) => this.WindowLoaded?.Invoke(this, new WindowLoadedEventArgs
         {
             window = new WeakReference<Window>(window),
-            name = kind.ToString(),
+            // The name is the kind F1 help (WindowHelp.toPageLink) knows the window by.
+            name = kind switch
+            {
+                PrismWindowKind.Main => nameof(PrismWindowKind.MainWindow),
+                PrismWindowKind.General or PrismWindowKind.Flows or PrismWindowKind.NavigationWindow => nameof(PrismWindowKind.ToolWindow),
+                _ => kind.ToString(),
+            },
         });
         // A window view model asks for its window to close by raising CloseTrigger (CloseWindow), from
         // any thread; the window is closed on its own thread, before CloseWindow returns.

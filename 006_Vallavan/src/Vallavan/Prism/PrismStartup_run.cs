@@ -75,6 +75,7 @@ namespace Vallavan.Prism
 
                 this.UnhandledExceptionHandling(prism, this.windowService.Application);
                 Boot.RegisterSiteEnvironmentChanged();
+                WindowHelp.setup(this.windowService, logger);
                 Boot.RegisterGraphServiceCleanup(graphServiceSupervisor, logger);
 
                 Window mainWindow = this.windowService.GetWindow(PrismWindowKind.Main);

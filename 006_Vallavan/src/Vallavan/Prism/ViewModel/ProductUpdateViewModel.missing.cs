@@ -44,7 +44,9 @@ namespace Vallavan.Prism.ViewModel
             {
                 return new StatusLine { text = "Up to date", glyph = glyph(0xE73E), brushKey = "SystemFillColorSuccessBrush", toolTipHeading = $"Version {this.installedVersion} is the newest release of its channel.", link = releaseNotes(stable) };
             }
-            return new StatusLine { text = "Update available", glyph = glyph(0xE896), brushKey = "SystemFillColorCautionBrush", toolTipHeading = $"Version {stable.Version} was released {released(stable)}.", link = downloadPage(stable) };
+            // The release offered is the one the state carries: the channel's own (a preview for a preview build).
+            var update = ((ReleaseState.UpdateAvailable)checkedStatus.release).release;
+            return new StatusLine { text = "Update available", glyph = glyph(0xE896), brushKey = "SystemFillColorCautionBrush", toolTipHeading = $"Version {update.Version} was released {released(update)}.", link = downloadPage(update) };
         }
 
         /// <summary>The release notes page of the stable release; null until the version is checked.</summary>
