@@ -202,12 +202,12 @@ public class WorkspaceIndexTests : IClassFixture<WorkspaceFolder>
         Assert.Equal(TypeDefinition.TypeBoolean, named.Item2);
         Assert.Equal(new[] { "Customer", "Handled" }, rename.Variables.Select(v => v.Name));
 
-        // Positions are offsets into the file's text and zero-based lines.
+        // Positions are offsets into the file's text and zero-based lines from the object's first line.
         var text = WorkspaceFolder.CodeunitText;
         var name = rename.Identifier.Position;
         Assert.Equal(text.IndexOf("Rename(CustomerNo"), name.StartIndex);
         Assert.Equal(name.StartIndex + "Rename".Length - 1, name.StopIndex);
-        Assert.Equal(14, name.Line);
+        Assert.Equal(12, name.Line);
         var parameter = rename.Parameters.Last().Identifier.Position;
         Assert.Equal(text.IndexOf("NewName: Text[100]) Renamed"), parameter.StartIndex);
         Assert.Equal(text.IndexOf("    procedure Rename"), text.LastIndexOf('\n', rename.Position.StartIndex) + 1);
@@ -279,7 +279,7 @@ public class WorkspaceIndexTests : IClassFixture<WorkspaceFolder>
         var nodePath = Microsoft.FSharp.Control.FSharpAsync.RunSynchronously(PrismPathResolution.resolveAsync(path, index), null, null).ResultValue.Value;
         Assert.IsType<Vallavan.Semantics.NodePath.ParameterStep>(nodePath);
         var qualified = PrismPathResolution.nodePathToPrismPath(nodePath, QNaming.Qualified, index);
-        Assert.Equal("prism:/Codeunit/Demo.Sales.%22Demo%20Customer%20Mgt.%22/Procedure/Rename/Parameter/NewName", qualified.UriString);
+        Assert.Equal("prism:Codeunit/Demo.Sales.%22Demo%20Customer%20Mgt.%22/Procedure/Rename/Parameter/NewName", qualified.UriString);
         Assert.Equal(resolved.ResultValue.Value, PrismPathResolution.resolve(qualified, null, index).ResultValue.Value);
 
         // A place in the object's text gives the node path of the declaration named there.

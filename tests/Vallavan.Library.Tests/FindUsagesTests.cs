@@ -22,7 +22,8 @@ public sealed class FindUsagesTests : IDisposable
             "table 50300 \"Usage Customer\"\n{\n    fields\n    {\n        field(1; \"No.\"; Code[20]) { }\n        field(2; \"Credit Limit\"; Decimal) { }\n    }\n" +
             "    keys\n    {\n        key(PK; \"No.\") { }\n        key(Limit; \"Credit Limit\") { }\n    }\n\n" +
             "    trigger OnInsert()\n    begin\n        if \"Credit Limit\" < 0 then \"Credit Limit\" := 0;\n    end;\n}\n");
-        File.WriteAllText(Path.Combine(root, "CreditCheck.Codeunit.al"),
+        // The codeunit starts below lines of its file: its usages are still shown at their file lines.
+        File.WriteAllText(Path.Combine(root, "CreditCheck.Codeunit.al"), "// Credit checks\n\n" +
             "codeunit 50301 \"Usage Credit Check\"\n{\n" +
             "    procedure Check(CustNo: Code[20])\n    var\n        Cust: Record \"Usage Customer\";\n    begin\n" +
             "        Cust.Get(CustNo);\n        if Cust.\"Credit Limit\" = 0 then\n            Error('No credit');\n" +
@@ -74,8 +75,8 @@ public sealed class FindUsagesTests : IDisposable
             "Usage Customer / OnInsert / 16: if \"Credit Limit\" < 0 then \"Credit Limit\" := 0;",
             "Usage Customer / OnInsert / 16: if \"Credit Limit\" < 0 then \"Credit Limit\" := 0;",
             "Usage Customer / Limit / 11: key(Limit; \"Credit Limit\") { }",
-            "Usage Credit Check / Check / 8: if Cust.\"Credit Limit\" = 0 then",
-            "Usage Credit Check / Check / 10: Cust.SetRange(\"Credit Limit\", 0, 100);",
+            "Usage Credit Check / Check / 10: if Cust.\"Credit Limit\" = 0 then",
+            "Usage Credit Check / Check / 12: Cust.SetRange(\"Credit Limit\", 0, 100);",
             "Usage Customer Card / CreditLimit / 9: field(CreditLimit; Rec.\"Credit Limit\") { }",
         }.OrderBy(s => s), workflow.Usages.Select(Place).OrderBy(s => s));
         Assert.Equal(6, workflow.UsageCount);

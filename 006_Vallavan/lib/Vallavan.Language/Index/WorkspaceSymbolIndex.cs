@@ -38,9 +38,11 @@ namespace Vallavan.Index.Symbol
                 mods[module.Id] = module;
                 foreach (var parsed in parsedUnits)
                 {
-                    var infos = new List<AlObjectInfo>();
                     var file = new Filestamp(FileSystem.FilePath.New(parsed.Path ?? ""), File.Exists(parsed.Path) ? File.GetLastWriteTimeUtc(parsed.Path) : DateTime.MinValue);
                     var ns = parsed.Objects.IsEmpty ? NamespaceName.Global : parsed.Objects.Head.Namespace;
+                    // The file's objects get the next symbols, in the order the file holds them; each
+                    // object's node is given the unit that lists them all.
+                    int first = objs.Count;
                     var unit = new CompilationUnitInfo
                     {
                         ModuleId = module.Id,
@@ -48,23 +50,12 @@ namespace Vallavan.Index.Symbol
                         Namespace = ns.IsGlobal ? null : FSharpOption<NamespaceName>.Some(ns),
                         Usings = parsed.Objects.IsEmpty ? FSharpList<NamespaceName>.Empty : parsed.Objects.Head.Usings,
                         Diagnostics = parsed.Diagnostics,
+                        AlObjects = ListModule.OfSeq(parsed.Objects.Select((obj, i) => new AlObjectInfo(first + i, obj.NameReference, obj.Position,
+                            new Position(obj.Position.Line, obj.Position.Column, obj.Position.StopIndex, obj.Position.StopIndex), file))),
                     };
                     foreach (var obj in parsed.Objects)
-                    {
-                        int symbol = objs.Count;
-                        objs.Add(new ObjectSymbolIndexNode(this, symbol, module.Id, obj, unit));
-                        infos.Add(new AlObjectInfo(symbol, obj.NameReference, obj.Position,
-                            new Position(obj.Position.Line, obj.Position.Column, obj.Position.StopIndex, obj.Position.StopIndex), file));
-                    }
-                    units.Add(new CompilationUnitInfo
-                    {
-                        ModuleId = unit.ModuleId,
-                        Filestamp = unit.Filestamp,
-                        Namespace = unit.Namespace,
-                        Usings = unit.Usings,
-                        Diagnostics = unit.Diagnostics,
-                        AlObjects = ListModule.OfSeq(infos),
-                    });
+                        objs.Add(new ObjectSymbolIndexNode(this, objs.Count, module.Id, obj, unit));
+                    units.Add(unit);
                 }
             }
             objects = objs.ToImmutable();

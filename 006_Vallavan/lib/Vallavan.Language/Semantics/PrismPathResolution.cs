@@ -83,7 +83,9 @@ namespace Vallavan.Semantics.PrismPath
     /// Paths and the declarations they name. A path starts with its object (its type and its name,
     /// or its id) and goes down through the object's declarations, each step a kind and a name:
     /// Field, Key, FieldGroup, EnumValue, Procedure, Trigger, Parameter, Variable (a procedure's or
-    /// trigger's parameters and variables are below it; a field's triggers are below the field).
+    /// trigger's parameters and variables are below it; a field's triggers are below the field), and
+    /// the other elements the object page shows (Property, PageControlArea, PageControl, PageAction...:
+    /// each kind a node path step's case); a Runtime step at the end names the element before it.
     /// </summary>
     public static class PrismPathResolution
     {
@@ -105,7 +107,7 @@ namespace Vallavan.Semantics.PrismPath
             {
                 if (p.IsTopStep || p.IsObjectStep) continue;
                 if (p.TryDeclarationIdentifier is not { } id) continue;
-                steps.Add(new Syntax.PrismPath.PrismPathStep(StepKind(p), id.Value.Name));
+                steps.Add(new Syntax.PrismPath.PrismPathStep(StepKind(p.GetType().Name), id.Value.Name));
             }
             return new PPath(ListModule.OfSeq(steps));
         }
@@ -118,12 +120,16 @@ namespace Vallavan.Semantics.PrismPath
 
         /// <summary>The kind a node path's step is written with: the step's case without "Step";
         /// the property steps are all "Property".</summary>
-        static string StepKind(NodePath p)
+        static string StepKind(string caseName)
         {
-            var name = p.GetType().Name.TrimStart('_');
+            var name = caseName.TrimStart('_');
             if (name.EndsWith("Step")) name = name.Substring(0, name.Length - 4);
             return name.EndsWith("Property") || name == "RootProperties" || name == "PropertyValue" ? "Property" : name;
         }
+
+        /// <summary>The kinds of steps a path can have: those nodePathToPrismPath writes, and Runtime.</summary>
+        static readonly HashSet<string> StepKinds = new(typeof(NodePath).GetNestedTypes().Where(t => t.IsSubclassOf(typeof(NodePath)))
+            .Select(t => StepKind(t.Name)).Append(RuntimeStepKind), StringComparer.OrdinalIgnoreCase);
 
         /// <summary>The path with a runtime event (a database or page trigger event) added.</summary>
         public static PPath appendRuntimeStep(string runtimeEvent, PPath path) => path.Append(RuntimeStepKind, runtimeEvent);
@@ -178,7 +184,8 @@ namespace Vallavan.Semantics.PrismPath
             var found = Find(path, symbols ?? store?.ctx);
             if (found.IsError) return FSharpResult<FSharpOption<DeclarationReference>, PrismPathResolutionError>.NewError(found.ErrorValue);
             var (objectSymbol, decl) = found.ResultValue;
-            if (decl == null) return FSharpResult<FSharpOption<DeclarationReference>, PrismPathResolutionError>.NewOk(null);
+            // An element that is no declaration (a control, a property...) names its object.
+            if (decl?.Reference == null) return FSharpResult<FSharpOption<DeclarationReference>, PrismPathResolutionError>.NewOk(null);
             var qoref = (symbols ?? store.ctx).Object(objectSymbol).QualifiedNameReference;
             return FSharpResult<FSharpOption<DeclarationReference>, PrismPathResolutionError>.NewOk(
                 FSharpOption<DeclarationReference>.Some(DeclarationReference.NewExternalReference(qoref, decl.Reference)));
@@ -217,7 +224,10 @@ namespace Vallavan.Semantics.PrismPath
             var steps = path.Steps.ToList();
             if (!TryObjectType(steps[0].Kind, out _))
                 return Error(PrismPathResolutionError.NewSyntaxError(new FormatException($"'{steps[0].Kind}' is not an object type.")));
-            var unknown = steps.Skip(1).Select(s => s.Kind).Where(k => !Declarations.Kinds.Contains(k, StringComparer.OrdinalIgnoreCase)).Distinct().ToList();
+            // A runtime event's step names nothing in the source: the path names the element the event is of.
+            while (steps.Count > 1 && string.Equals(steps[^1].Kind, RuntimeStepKind, StringComparison.OrdinalIgnoreCase))
+                steps.RemoveAt(steps.Count - 1);
+            var unknown = steps.Skip(1).Select(s => s.Kind).Where(k => !StepKinds.Contains(k)).Distinct().ToList();
             if (unknown.Count > 0)
                 return Error(PrismPathResolutionError.NewValidationError(ListModule.OfSeq(unknown.Select(k => $"Steps of kind '{k}' cannot be resolved.").ToList())));
             if (steps.Count == 1)
@@ -231,6 +241,8 @@ namespace Vallavan.Semantics.PrismPath
             if (objects.Count == 0) return Error(PrismPathResolutionError.NotFound);
             if (objects.Count > 1) return Error(PrismPathResolutionError.Ambiguous);
             var node = symbols.Object(objects[0]);
+            if (steps.Skip(1).Any(s => !Declarations.Kinds.Contains(s.Kind, StringComparer.OrdinalIgnoreCase)))
+                return FindOnObjectPage(node, steps, symbols);
 
             var candidates = Declarations.Of(node.ModuleId, node.Symbol, node.Object).ToList();
             Declaration match = null;
@@ -244,6 +256,26 @@ namespace Vallavan.Semantics.PrismPath
                 candidates = match.Children.ToList();
             }
             return FSharpResult<(int, Declaration), PrismPathResolutionError>.NewOk((node.Symbol, match));
+        }
+
+        /// <summary>The element of an object whose path has the steps: among the node paths the
+        /// object page reads its declarations and properties at (a fold of the object), the one
+        /// that ends at a named element and whose path is the same.</summary>
+        static FSharpResult<(int, Declaration), PrismPathResolutionError> FindOnObjectPage(ObjectSymbolIndexNode node, List<Syntax.PrismPath.PrismPathStep> steps, WorkspaceSymbolIndex symbols)
+        {
+            var paths = new List<NodePath>();
+            var builder = NodePathContextBuilderModule.NodePathContextBuilder(new NodePathContextBuilderModule.NodePathContextBuilderOptions(
+                true, true, true, true, symbols, FSharpOption<FSharpFunc<NodePath, Unit>>.Some(FuncConvert.FromAction<NodePath>(paths.Add))));
+            Vallavan.Folder.Folder.FRecurse(node.Object, NodePath.NewTop(new ObjectMetadataStep(node.ModuleId, node.Symbol)), builder,
+                Vallavan.Folder.RecursionControlModule.NoAl, Vallavan.Folder.SystemFields.None, (Unit)null, Vallavan.Folder.SuperCombiner.Defaults<NodePath, Unit>(null, (a, b) => null));
+            var wanted = new PPath(ListModule.OfSeq(steps.Skip(1)));
+            var matches = paths.Where(p => p.TryDeclarationIdentifier != null && wanted.Equals(new PPath(nodePathToPrismPath(p, QNaming.Unqualified, symbols).Steps.Tail)))
+                .Distinct().ToList();
+            if (matches.Count != 1)
+                return FSharpResult<(int, Declaration), PrismPathResolutionError>.NewError(matches.Count == 0 ? PrismPathResolutionError.NotFound : PrismPathResolutionError.Ambiguous);
+            var match = matches[0];
+            return FSharpResult<(int, Declaration), PrismPathResolutionError>.NewOk((node.Symbol,
+                new Declaration(steps[^1].Kind, match.TryDeclarationIdentifier.Value, match, match.TryLocalDeclarationReference())));
         }
     }
 

@@ -15,6 +15,8 @@ namespace Vallavan.Syntax
     public sealed partial class AlParser
     {
         readonly NavSyntax.SyntaxTree tree;
+        /// <summary>The file line of the object being read: positions within it count their lines from there.</summary>
+        int lineBase;
 
         AlParser(NavSyntax.SyntaxTree tree) { this.tree = tree; }
 
@@ -51,7 +53,7 @@ namespace Vallavan.Syntax
         Position Pos(Nav.TextSpan span)
         {
             var line = tree.GetLineSpan(span).StartLinePosition;
-            return new Position(line.Line, line.Character, span.Start, Math.Max(span.Start, span.End - 1));
+            return new Position(line.Line - lineBase, line.Character, span.Start, Math.Max(span.Start, span.End - 1));
         }
         Position Pos(Nav.SyntaxNode node) => node == null ? Position.Zero : Pos(node.Span);
         Position Pos(NavSyntax.SyntaxToken token) => Pos(token.Span);
@@ -137,6 +139,11 @@ namespace Vallavan.Syntax
 
         AlObject Object(NavSyntax.ObjectSyntax obj, ObjectType type, NamespaceName ns, FSharpList<NamespaceName> usings)
         {
+            // The object's own position is its place in the file; the positions within it count
+            // their lines from its first line (offsets stay the file's).
+            lineBase = 0;
+            var position = Pos(obj);
+            lineBase = position.Line;
             FSharpValueOption<int> id = FSharpValueOption<int>.ValueNone;
             FSharpOption<ObjectReference> extends = null;
             var implements = new List<ObjectReference>();
@@ -222,7 +229,7 @@ namespace Vallavan.Syntax
                 Procedures = Join(procedures, ProcedureDeclaration.NoProcedures, (a, b) => ProcedureDeclaration.NewProcedures(a, b)),
                 Events = Join(events, EventDeclaration.NoEvents, (a, b) => EventDeclaration.NewEvents(a, b)),
                 Triggers = Join(triggers, Property.NoProperties, (a, b) => Property.NewProperties(Tuple.Create(a, b, ImmutableArray<Position>.Empty))),
-                Position = Pos(obj),
+                Position = position,
                 Path = tree.FilePath,
                 Layout = body.Layout,
                 Actions = body.Actions,

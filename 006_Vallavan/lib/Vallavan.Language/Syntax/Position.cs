@@ -7,6 +7,9 @@ namespace Vallavan.Syntax
     /// <summary>
     /// A place in AL source: the zero-based line and column of its first character and the
     /// character offsets of its first and last character in the text (StopIndex is inclusive).
+    /// The parser counts the lines of the places within an object from the object's first line
+    /// (an object's own position and a file's diagnostics from the file's first line); the offsets
+    /// are the file's.
     /// Positions of declarations that have no source text (virtual declarations) start at
     /// 0x800000 or above.
     /// </summary>

@@ -12,7 +12,7 @@ namespace Vallavan.Syntax.PrismPath
 
     /// <summary>
     /// A path to an element of a workspace, from its object down, written as a URI:
-    /// prism:/Table/Customer/Field/No. (each step a kind and an escaped name).
+    /// prism:Table/Customer/Field/No. (the scheme, then each step a kind and an escaped name).
     /// </summary>
     [Serializable]
     public sealed class PrismPath : IEquatable<PrismPath>, System.Collections.IStructuralEquatable
@@ -23,7 +23,7 @@ namespace Vallavan.Syntax.PrismPath
 
         public FSharpList<PrismPathStep> Steps { get; }
         public bool IsEmpty => Steps.IsEmpty;
-        public string UriString => Scheme + ":/" + string.Join("/", Steps.Select(s => s.ToString()));
+        public string UriString => Scheme + ":" + string.Join("/", Steps.Select(s => s.ToString()));
 
         public PrismPath Append(string kind, string name) => new PrismPath(ListModule.OfSeq(Steps.Append(new PrismPathStep(kind, name)).ToList()));
 

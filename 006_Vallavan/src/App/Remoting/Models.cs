@@ -191,7 +191,7 @@ namespace Vallavan.Remoting.Interface.Models.Rpc
         public DataspaceWorkspacePaths? ProjectDefinition { get; set; }
     }
 
-    /// <summary>Show a prism path (prism:/...) of a workspace.</summary>
+    /// <summary>Show a prism path (prism:...) of a workspace.</summary>
     [Serializable]
     public sealed class RpcNavigateToPrismPathRequest
     {

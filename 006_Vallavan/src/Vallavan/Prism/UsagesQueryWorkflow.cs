@@ -413,9 +413,11 @@ namespace Vallavan.Prism
 			{
 				var position = at.Position;
 				var lineStart = Math.Max(0, position.StartIndex - position.Column);
-				var text = this.Line(position.Line);
+				// The position's line counts from the object's first line; the file's line is shown.
+				var line = this.obj.Object.Position.Line + position.Line;
+				var text = this.Line(line);
 				var info = new LinkInfo(this.obj.QualifiedNameReference, Link.NewCodeLineLink(lineStart), path, LinkView.Current, false,
-					FSharpValueOption<int>.NewValueSome(position.Line + 1), false,
+					FSharpValueOption<int>.NewValueSome(line + 1), false,
 					text == null ? FSharpValueOption<string>.ValueNone : FSharpValueOption<string>.NewValueSome(text.Trim()));
 				this.found.Add(Link.NewExternalReferenceLink(info));
 			}

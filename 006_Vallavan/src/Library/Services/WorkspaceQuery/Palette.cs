@@ -243,7 +243,7 @@ public sealed class PaletteObject
 
     public bool IsExtension => PaletteFilterModule.isExtensionType(this.ObjectType);
 
-    /// <summary>The object's prism path (prism:/Table/Customer).</summary>
+    /// <summary>The object's prism path (prism:Table/Customer).</summary>
     public string Path { get; }
 
     public FSharpList<PaletteFlag> Flags { get; }

@@ -9,7 +9,7 @@ namespace Vallavan.Services.WorkspaceQuery;
 /// <summary>The object paths the symbol search and the palette show and preview, and the flags an object's pills show.</summary>
 public static class SymbolsQuery
 {
-    /// <summary>The path of an object's header: prism:/Table/Customer.</summary>
+    /// <summary>The path of an object's header: prism:Table/Customer.</summary>
     public static PrismPath objectHeaderPath(ObjectSymbolIndexNode node) =>
         new PrismPath(FSharpList<PrismPathStep>.Empty).Append(node.ObjectType.ToString(), node.Name);
 
