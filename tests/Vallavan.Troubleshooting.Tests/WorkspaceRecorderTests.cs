@@ -54,15 +54,9 @@ public sealed class WorkspaceRecorderTests : IDisposable
     }
 
     [Fact]
-    public void PackagesAreRecordedByMetadataOnlyOrNotAtAllAsAskedFor()
+    public void AMetadataOnlyRecordingListsThePackagesByNameAndSize()
     {
-        var workspace = this.Workspace();
-        using (var recorder = WorkspaceRecorder.initModelRecorder(WorkspaceFile.ofFile(workspace), PackagesType.Full))
-        {
-            Assert.Equal(0, recorder.ReplayAllPackages(PackageResolutionDepth.Workspace));
-            Assert.DoesNotContain(recorder.StopActiveSession().Entries, e => e.Path.EndsWith(".app"));
-        }
-        var recording = this.Record(workspace, PackagesType.MetadataOnly, PackageResolutionDepth.WorkspaceToPackage);
+        var recording = this.Record(this.Workspace(), PackagesType.MetadataOnly, PackageResolutionDepth.Workspace);
         var package = Assert.Single(WorkspaceRecordingFile.load(recording).Entries, e => e.Path.EndsWith("Base.app"));
         Assert.Equal(3, package.Length);
         Assert.Null(package.Content);

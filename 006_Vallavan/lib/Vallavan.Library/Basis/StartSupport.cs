@@ -8,25 +8,23 @@ using Microsoft.FSharp.Core;
 namespace Vallavan.Basis;
 
 /// <summary>
-/// The environment variables the app reads at start: VALLAVAN_KEEP_GRAPH_SERVER_FILES (set to 1 or
-/// true, what graph services leave in their temporary folder is kept), VALLAVAN_METADATA (free
+/// The environment variables the app reads at start: PRISM_AL_DELETE_TEMP_GRAPH_FILES (set to 0 or
+/// false, what graph services leave in their temporary folder is kept), VALLAVAN_METADATA (free
 /// text logged with the environment, such as a test run's name) and VALLAVAN_SEND_TELEMETRY (0 or
 /// false: no telemetry is sent).
 /// </summary>
 public static class EnvironmentVariables
 {
-    static bool isSet(string name) =>
+    static bool isOff(string name) =>
         Environment.GetEnvironmentVariable(name) is { } value
-        && (value == "1" || value.Equals("true", StringComparison.OrdinalIgnoreCase));
+        && (value == "0" || value.Equals("false", StringComparison.OrdinalIgnoreCase));
 
-    public static bool DeleteTempGraphServerFiles => !isSet("VALLAVAN_KEEP_GRAPH_SERVER_FILES");
+    public static bool DeleteTempGraphServerFiles => !isOff("PRISM_AL_DELETE_TEMP_GRAPH_FILES");
 
     public static string Metadata => Environment.GetEnvironmentVariable("VALLAVAN_METADATA");
 
     /// <summary>False when VALLAVAN_SEND_TELEMETRY is 0 or false: then no telemetry is sent, whatever the settings allow.</summary>
-    public static bool SendTelemetry =>
-        Environment.GetEnvironmentVariable("VALLAVAN_SEND_TELEMETRY") is not { } value
-        || !(value == "0" || value.Equals("false", StringComparison.OrdinalIgnoreCase));
+    public static bool SendTelemetry => !isOff("VALLAVAN_SEND_TELEMETRY");
 }
 
 /// <summary>Where the exceptions of tasks started for the user interface are reported (the app sets it at start).</summary>

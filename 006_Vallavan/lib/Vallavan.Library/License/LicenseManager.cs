@@ -66,8 +66,7 @@ public sealed class LicenseManager
     /// <summary>The application's one licence manager, on the licence file in the local data folder.</summary>
     public static LicenseManager Instance { get; } = new LicenseManager(DefaultLicenseFilePath);
 
-    internal static string DefaultLicenseFilePath =>
-        Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Vallavan", "Prism", "prism.lic");
+    internal static string DefaultLicenseFilePath => Path.Combine(Vallavan.Basis.PrismEnv.LocalApplicationDataPath, "prism.lic");
 
     public string LicenseFilePath => this.licenseFilePath;
 

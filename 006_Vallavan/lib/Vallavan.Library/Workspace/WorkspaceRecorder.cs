@@ -127,14 +127,12 @@ public sealed class WorkspaceOnDisk
     }
 
     /// <summary>
-    /// Takes in the packages (.app files) of the workspace folders' package caches (.alpackages):
-    /// none when only the workspace modules are resolved, else all of them, with their content when
-    /// the recording holds full packages. Gives how many were taken in.
+    /// Takes in the packages (.app files) of the workspace folders' package caches (.alpackages),
+    /// with their content when the recording holds full packages and the depth needs more than
+    /// their metadata. Gives how many were taken in.
     /// </summary>
     public int ReplayAllPackages(PackageResolutionDepth depth)
     {
-        if (depth.IsWorkspace)
-            return 0;
         var count = 0;
         foreach (var folder in WorkspaceFile.folders(this.File))
         {
@@ -145,7 +143,7 @@ public sealed class WorkspaceOnDisk
             {
                 if (!this.packagePaths.Add(Path.GetFullPath(package)))
                     continue;
-                this.Add(package, this.PackagesType == PackagesType.Full);
+                this.Add(package, this.PackagesType == PackagesType.Full && !depth.IsMetadataOnly);
                 count++;
             }
         }
