@@ -6,7 +6,7 @@ namespace Vallavan.Library.Tests;
 public sealed class PageLayoutTests
 {
     [Fact]
-    public async Task APageIsLaidOutWithItsTableFieldsAndWhatItsExtensionsAdd()
+    public async Task APageExtensionIsLaidOutAsItsPageWithItsTableFieldsAndWhatItsExtensionsAdd()
     {
         var root = Directory.CreateTempSubdirectory("vallavan-layout-");
         try
@@ -55,7 +55,8 @@ public sealed class PageLayoutTests
                 }
                 """);
             var symbols = WorkspaceSymbolIndex.LoadFolder(root.FullName);
-            var page = symbols.Objects.Single(o => o.Name == "Cust Card");
+            var extension = symbols.Objects.Single(o => o.Name == "Cust Ext");
+            var page = symbols.Object(PageLayoutQuery.pageOf(symbols, extension.Symbol));
 
             var outline = await OutlineQuery.run(new OutlineQueryOptions(symbols, page.Symbol, true, true, CancellationToken.None));
             var layout = PageLayoutQuery.computeFromOutline(outline.Trees, PageLayoutQuery.kindOf(page.Object).Value).Value;
@@ -68,7 +69,7 @@ public sealed class PageLayoutTests
             Assert.True(fields[1].IsFromExtension);
             Assert.Equal("Statistics", layout.FactBoxes.Single().Caption.Value);
             Assert.Contains("- Post", PageLayoutRenderer.render("Page Cust Card", layout));
-            Assert.Null(PageLayoutQuery.kindOf(symbols.Objects.Single(o => o.Name == "Cust Ext").Object));
+            Assert.Null(PageLayoutQuery.kindOf(extension.Object));
         }
         finally
         {

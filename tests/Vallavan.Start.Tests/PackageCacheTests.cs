@@ -28,6 +28,13 @@ public sealed class PackageCacheTests : IDisposable
     }
 
     [Fact]
+    public void The_default_package_cache_is_a_full_path_and_alpackages_names_it()
+    {
+        Assert.True(Path.IsPathFullyQualified(PackageConstants.DefaultPackageCacheDirectory));
+        Assert.True(PackageConstants.TryParsePackageCachePath(".alpackages").IsCacheId);
+    }
+
+    [Fact]
     public void Packages_are_the_folders_with_an_app_json_and_no_extraction_folder()
     {
         Guid id = Guid.NewGuid();

@@ -57,7 +57,7 @@ public abstract class PackagePathSettingResolution : IEquatable<PackagePathSetti
     public static PackagePathSettingResolution NewUserSetting(FSharpList<string> item) => new Setting(3, item);
 
     public static PackagePathSettingResolution Default { get; } =
-        new Setting(4, FSharpList<string>.Cons(PackageConstants.DefaultPackageCacheDirectory, FSharpList<string>.Empty));
+        new Setting(4, FSharpList<string>.Cons(PackageConstants.AlPackagesDirectory, FSharpList<string>.Empty));
 
     [Serializable]
     public sealed class PrismSpecial : PackagePathSettingResolution

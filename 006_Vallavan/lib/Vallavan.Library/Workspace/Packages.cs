@@ -85,8 +85,11 @@ public sealed class PackageResolutionDepth : IEquatable<PackageResolutionDepth>,
 /// <summary>The package cache folder a workspace reads its symbol packages from.</summary>
 public static class PackageConstants
 {
-    /// <summary>The folder name the AL tools use when no al.packageCachePath is set.</summary>
-    public const string DefaultPackageCacheDirectory = ".alpackages";
+    /// <summary>The folder name the AL tools use for a project's packages when no al.packageCachePath is set.</summary>
+    public const string AlPackagesDirectory = ".alpackages";
+
+    /// <summary>The app's own package cache when the settings name no other: a folder in the app's local data.</summary>
+    public static string DefaultPackageCacheDirectory => System.IO.Path.Combine(Vallavan.Basis.PrismEnv.LocalApplicationDataPath, "PackageCache");
 
     /// <summary>The folders a package is extracted into before it is moved to its place in the cache: "~tmp-" and a unique name.</summary>
     public const string TempDirectoryPrefix = "~tmp-";
@@ -110,8 +113,8 @@ public static class PackageConstants
 
         public bool IsDir { get; }
 
-        /// <summary>The cache named by its folder name rather than by a path: the default .alpackages.</summary>
-        public bool IsCacheId => !this.IsRooted && string.Equals(this.Path.Value, DefaultPackageCacheDirectory, StringComparison.OrdinalIgnoreCase);
+        /// <summary>The cache named by its folder name rather than by a path: .alpackages, which stands for the default cache.</summary>
+        public bool IsCacheId => !this.IsRooted && string.Equals(this.Path.Value, AlPackagesDirectory, StringComparison.OrdinalIgnoreCase);
     }
 
     public static ParsedPackageCachePath TryParsePackageCachePath(string path)

@@ -313,6 +313,10 @@ namespace Vallavan.Services.WorkspaceQuery
     /// <summary>The page layout drawn from a page's outline.</summary>
     public static class PageLayoutQuery
     {
+        /// <summary>The page a page object is drawn as: a page itself, a page extension or customization the page it extends (when the index has it).</summary>
+        public static int pageOf(WorkspaceSymbolIndex symbols, int symbol) =>
+            symbols.TryBaseObjectSymbol(symbol) is { IsSome: true } page ? page.Item : symbol;
+
         /// <summary>How a page is drawn, by its PageType; None for objects that are not pages (extensions and customizations included).</summary>
         public static FSharpOption<PageLayoutKind> kindOf(AlObject alObject)
         {

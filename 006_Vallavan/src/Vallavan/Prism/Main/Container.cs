@@ -404,6 +404,9 @@ internal static partial class Container
             case ObjectType.Page:
             case ObjectType.PageExtension:
             case ObjectType.PageCustomization:
+                // An extension or customization is drawn as the page it extends, with what the
+                // page's extensions add (the outline below merges them).
+                sym = PageLayoutQuery.pageOf(workspace.workspaceService.Symbols, sym);
                 // The object's syntax, which the symbol index holds, decides the layout kind below.
                 var alObject = workspace.workspaceService.Symbols.Object(sym).Object;
 
