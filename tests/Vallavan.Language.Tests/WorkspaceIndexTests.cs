@@ -217,7 +217,7 @@ public class WorkspaceIndexTests : IClassFixture<WorkspaceFolder>
     [Fact]
     public void TheBrokenFileReportsItsSyntaxErrorAndTheOthersNone()
     {
-        var broken = index.CompilationUnits.Single(u => u.Filestamp.Path.Name == "Broken.Codeunit.al");
+        var broken = index.CompilationUnits.Single(u => u.Filestamp.Path.LastName.ToString() == "Broken.Codeunit.al");
         Assert.True(broken.HasException);
         // The missing ')' is reported where the parser found 'begin' instead.
         var error = Assert.Single(broken.Diagnostics, d => d.IsError);

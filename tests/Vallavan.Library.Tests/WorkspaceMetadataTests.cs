@@ -60,6 +60,38 @@ public sealed class WorkspaceMetadataTests
     }
 
     [Fact]
+    public void TwoFoldersOfOneNameUnderDifferentParentsKeepTheirOwnSessions()
+    {
+        var root = Directory.CreateTempSubdirectory("vallavan-sessions-");
+        try
+        {
+            var provider = new PhysicalFileProvider(PhysicalFileProviderOptions.Create(
+                FilePath.New(root.FullName), Serilog.Core.Logger.None, ListModule.OfArray(new[] { AccessControl.All })));
+            var first = WorkspaceSourceRef.NewDirectory(FilePath.New(root.FullName, "a", "MyApp"));
+            var second = WorkspaceSourceRef.NewDirectory(FilePath.New(root.FullName, "b", "MyApp"));
+            var table = PathTo(Guid.NewGuid(), NavigationNode.New(ObjectType.Table, "Item", 0));
+
+            var context = Load(provider);
+            context.SetRecentWorkspace(first, DateTime.Now);
+            context.SetRecentWorkspace(second, DateTime.Now);
+            context.Bookmark(first, table, WorkspaceMetadata.BookmarkAction.Add);
+            context.SaveRoot();
+            context.SaveWorkspaceSession(first);
+            context.SaveWorkspaceSession(second);
+
+            var loaded = Load(provider);
+            loaded.LoadWorkspaceSession(first);
+            loaded.LoadWorkspaceSession(second);
+            Assert.Equal(new[] { Keys(table) }, loaded.GetBookmarks(first).Select(Keys));
+            Assert.Empty(loaded.GetBookmarks(second));
+        }
+        finally
+        {
+            root.Delete(recursive: true);
+        }
+    }
+
+    [Fact]
     public void AnObjectParsedAgainMovesItsBookmarkedPlacesToWhereTheyNowStand()
     {
         var root = Directory.CreateTempSubdirectory("vallavan-actualize-");

@@ -27,7 +27,7 @@ public sealed class WorkspaceSourceTests
 
             Assert.True(folder.ResultValue.IsDirectory);
             Assert.Equal(WorkspaceSourceType.PackageFile, package.ResultValue.Type);
-            Assert.Equal("All.code-workspace", workspaceFile.ResultValue.WorkspaceFileName.Value.Name);
+            Assert.Equal("All.code-workspace", workspaceFile.ResultValue.WorkspaceFileName.Value.LastName.ToString());
             Assert.Equal(WorkspaceSourceType.CompilationUnit, unit.ErrorValue.Value);
             Assert.True(missing.IsError);
             Assert.Null(missing.ErrorValue);

@@ -82,7 +82,7 @@ public abstract class FileName : IEquatable<FileName>
 
     public bool IsDirectory => this.Tag == Tags.Directory;
 
-    /// <summary>The last segment of the path.</summary>
+    /// <summary>The path's whole text.</summary>
     public string Name => this.Path.Name;
 
     public static FileName NewFile(FilePath filePath) => new File(filePath);
@@ -96,8 +96,8 @@ public abstract class FileName : IEquatable<FileName>
     /// <summary>The provider's root folder.</summary>
     public static FileName EmptyDirectory { get; } = NewDirectory(FilePath.Empty);
 
-    /// <summary>The file of the name inside this folder (or beside this file).</summary>
-    public FileName Combine(string name) => NewFile(this.IsDirectory ? this.Path.Combine(name) : this.Path.Parent.Combine(name));
+    /// <summary>The file of the name inside this path.</summary>
+    public FileName Combine(string name) => NewFile(this.Path.Combine(name));
 
     public sealed class File : FileName
     {

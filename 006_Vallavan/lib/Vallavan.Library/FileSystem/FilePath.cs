@@ -49,15 +49,15 @@ public sealed class FilePath : IEquatable<FilePath>, IComparable<FilePath>, ICom
     public string[] Segments =>
         this.path.Split(new[] { Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar }, StringSplitOptions.RemoveEmptyEntries);
 
-    /// <summary>The last segment: the file or folder name.</summary>
-    public string Name => Path.GetFileName(Path.TrimEndingDirectorySeparator(this.path));
+    /// <summary>The path's whole text (as Value).</summary>
+    public string Name => this.path;
 
     /// <summary>Whether the two paths name the same location, compared as the comparison says.</summary>
     public bool HasName(FilePath other, PathComparison comparison) =>
         other is not null && string.Equals(Path.TrimEndingDirectorySeparator(this.path), Path.TrimEndingDirectorySeparator(other.path), comparison.StringComparison);
 
     /// <summary>The last segment as a path of its own (a relative one).</summary>
-    public FilePath LastNameAsPath => new FilePath(this.Name);
+    public FilePath LastNameAsPath => new FilePath(Path.GetFileName(Path.TrimEndingDirectorySeparator(this.path)));
 
     /// <summary>The path without its last segment; Empty when there is none.</summary>
     public FilePath Parent
@@ -106,10 +106,10 @@ public sealed class FilePath : IEquatable<FilePath>, IComparable<FilePath>, ICom
     }
 
     /// <summary>The last segment (the file or folder name).</summary>
-    public ReadOnlySpan<char> LastName => this.Name.AsSpan();
+    public ReadOnlySpan<char> LastName => this.LastNameAsPath.path.AsSpan();
 
     /// <summary>Whether the last segment is the name, compared as the comparison says.</summary>
-    public bool HasLastName(string name, PathComparison comparison) => string.Equals(this.Name, name, comparison.StringComparison);
+    public bool HasLastName(string name, PathComparison comparison) => string.Equals(this.LastNameAsPath.path, name, comparison.StringComparison);
 
     public bool Equals(FilePath other) =>
         other is not null && string.Equals(Path.TrimEndingDirectorySeparator(this.path), Path.TrimEndingDirectorySeparator(other.path), Comparison);

@@ -190,7 +190,7 @@ public abstract class WorkspaceSourceRef : IEquatable<WorkspaceSourceRef>, IStru
     /// <summary>The path the workspace was opened from (empty for files a provider holds without a path).</summary>
     public FilePath Path => FilePath.FromOption(this.WorkspacePath);
 
-    /// <summary>The workspace's name: its path's last segment (a service workspace's credentials are remembered by it).</summary>
+    /// <summary>The workspace's name: its path's whole text (a service workspace's credentials are remembered by it).</summary>
     public string Name => this.Path.Name;
 
     /// <summary>The VS Code workspace file, for a source opened from one.</summary>

@@ -202,7 +202,7 @@ namespace Vallavan.Prism
             clock.Start();
             this.Stage = WorkspaceStartupStage.ExtractingSymbols;
             this.Progress = new ProgressIndex(0u, FSharpValueOption<uint>.NewValueSome((uint)this.modules.Count));
-            var packageNames = this.packages.Select(p => p.Name).ToList();
+            var packageNames = this.packages.Select(p => p.LastNameAsPath.Name).ToList();
             uint order = 0;
             foreach (var module in this.modules)
             {

@@ -594,7 +594,7 @@ namespace h.ae
         this.sb.AppendLine("ContainerModuleName = " + ctu.ContainerModuleName);
         PrettyTextBuilder sb4 = this.sb;
         FilePath filePath = ctu.FilePath;
-        // Only the file name is printed, not the full path.
+        // The file's whole path is printed.
         sb4.AppendLine("FilePath = " + filePath.Name);
         this.sb.Scope("File", new dtc(this.sb, ctu));
         this.sb.Scope("TranslationUnit", new dtd(this.sb, ctu));

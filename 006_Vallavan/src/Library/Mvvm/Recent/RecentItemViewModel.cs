@@ -62,7 +62,7 @@ namespace Vallavan.Prism.Mvvm.ViewModels.Recent
         /// <summary>The folder above the part shown, when the shown part alone is ambiguous.</summary>
         public string ContextPath { get; }
 
-        public string Name => this.Path.Name;
+        public string Name => this.Path.LastNameAsPath.Name;
 
         /// <summary>The folder as it is shown: the lead, the part that tells it apart, and the rest.</summary>
         public string AbbreviatedPath

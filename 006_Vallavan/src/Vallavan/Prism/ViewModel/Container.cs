@@ -274,8 +274,8 @@ internal static partial class Container
 
                 FilePath item = wipeCleanPackageRejected.Item1;
 
-                // Stores only the file name, not the full path, so the log and count show short
-                // names. Duplicate names are kept as separate entries.
+                // Stores the file's whole path, so the log and count show where it is. Duplicate
+                // paths are kept as separate entries.
                 skipped.Add(item.Name);
 
                 return null;

@@ -37,7 +37,7 @@ namespace Vallavan.Prism.ViewModel
         {
             get
             {
-                // Only the name part of the path is shown, not the full path.
+                // The path is shown whole.
                 return this.path.Name;
             }
         }

@@ -33,8 +33,8 @@ namespace Vallavan.Prism.ViewModel
             FileViewModel.isPackageCacheCommit = isPackageCacheCommit;
             IEnumerable<FileName> names = provider.List(folder, PathRecursionDepth.NewDownTo(0u));
             var ordered = foldersFirst
-                ? names.OrderBy(name => !name.IsDirectory).ThenBy(name => name.Name, StringComparer.Ordinal)
-                : names.OrderBy(name => name.Name, StringComparer.Ordinal);
+                ? names.OrderBy(name => !name.IsDirectory).ThenBy(name => name.Path.LastNameAsPath.Name, StringComparer.Ordinal)
+                : names.OrderBy(name => name.Path.LastNameAsPath.Name, StringComparer.Ordinal);
             return ordered.Select(name => (FileTreeNodeViewModel)new FileViewModel(context, this, provider, name, level)).ToList();
         }
     }

@@ -218,7 +218,7 @@ public static partial class NodePathViewModelTypeExtensions
             RememberNamespace = namespce,
             IsCompactMode = ReferenceEquals(fullRoot, compactedRoot)
         };
-        // Only the file name of the unit's path is kept for display; with no compilation unit the
+        // The unit's whole path is kept for display; with no compilation unit the
         // value is null.
         res.CompilationUnitFilePath = compilationUnit != null ? compilationUnit.Value.Filestamp.Path.Name : null;
         // The predicate built from the same link controls whether the command can run, so

@@ -259,7 +259,7 @@ namespace Vallavan.Prism.ViewModel
         {
             get
             {
-                return physicalFileNameOpt != null ? new Uri(physicalFileNameOpt.Value.Path.Name) : null;
+                return physicalFileNameOpt != null ? physicalFileNameOpt.Value.Path.FileUri : null;
             }
         }
         /// <summary>

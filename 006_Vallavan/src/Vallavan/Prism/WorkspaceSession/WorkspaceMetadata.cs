@@ -635,16 +635,16 @@ public static partial class WorkspaceMetadata
           WorkspaceSourceRef.Service service = (WorkspaceSourceRef.Service) this.source;
           ServiceInfo serviceInfo = service.serviceInfo;
           filePath = service.Item1;
-          // Service workspaces key on the file name plus the absolute application URL, so the same
-          // file name against two services gets two sessions. The casing is kept here, unlike the
+          // Service workspaces key on the file path plus the absolute application URL, so the same
+          // file path against two services gets two sessions. The casing is kept here, unlike the
           // folder branch.
           s = $"{filePath.Name}:{serviceInfo.ApplicationUrl.AbsoluteUri}";
         }
         else
         {
           filePath = FilePath.FromOption(this.source.WorkspacePath);
-          // Folder workspaces key on the upper-cased folder name only, so names differing just in
-          // case share one session, and so do equally named folders in different parents.
+          // Folder workspaces key on the upper-cased folder path only, so paths differing just in
+          // case share one session, while equally named folders in different parents do not.
           s = filePath.Name.ToUpper();
         }
         // The key is the first 9 hex characters (36 bits) of a SHA-256 over the text above, so the
