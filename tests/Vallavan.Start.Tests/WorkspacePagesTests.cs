@@ -50,7 +50,7 @@ public sealed class OpenedWorkspace : IDisposable
         this.write("sales/.vscode/launch.json", """{ "configurations": [ { "name": "Sandbox", "type": "al", "request": "launch" } ] }""");
         this.write("sales/Broken.Codeunit.al", "codeunit 50202 \"Demo Broken\"\n{\n    procedure Run(Value: Integer\n    begin\n    end;\n}\n");
 
-        this.Agent = new WorkspaceStartupAgent(WorkspaceSourceRef.NewDirectory(FilePath.New(this.Root)));
+        this.Agent = new WorkspaceStartupAgent(WorkspaceSourceRef.NewDirectory(FilePath.New(this.Root)), FilePath.Empty);
         this.Agent.discover().Wait();
         this.Agent.start(new Stopwatch(), () => { }).Wait();
         this.Symbols = this.Agent.Index.Value.Value;

@@ -109,18 +109,25 @@ namespace Vallavan.Index.Symbol
         /// belongs to the module whose app.json is in its nearest folder. Files are parsed in
         /// parallel; the order of objects follows the files' paths.
         /// </summary>
-        public static WorkspaceSymbolIndex LoadFolder(string folder, CancellationToken cancellationToken = default)
+        public static WorkspaceSymbolIndex LoadFolder(string folder, CancellationToken cancellationToken = default) =>
+            LoadFolders(folder, new[] { folder }, cancellationToken);
+
+        /// <summary>
+        /// Opens the folders of one workspace (a workspace file's folders) as LoadFolder opens one
+        /// folder; the index is the workspace path's.
+        /// </summary>
+        public static WorkspaceSymbolIndex LoadFolders(string workspacePath, IEnumerable<string> folders, CancellationToken cancellationToken = default)
         {
-            var root = Path.GetFullPath(folder);
-            var appFiles = Directory.EnumerateFiles(root, "app.json", SearchOption.AllDirectories)
-                .Where(p => !IsIgnored(root, p))
+            var root = Path.GetFullPath(workspacePath);
+            var roots = folders.Select(Path.GetFullPath).ToList();
+            List<string> filesOf(string pattern) => roots
+                .SelectMany(r => Directory.EnumerateFiles(r, pattern, SearchOption.AllDirectories).Where(p => !IsIgnored(r, p)))
+                .Distinct()
                 .OrderBy(p => p, StringComparer.Ordinal)
                 .ToList();
+            var appFiles = filesOf("app.json");
             var moduleFolders = appFiles.ToDictionary(p => Path.GetDirectoryName(p), p => global::Vallavan.Workspace.Module.Parse(File.ReadAllText(p)));
-            var alFiles = Directory.EnumerateFiles(root, "*.al", SearchOption.AllDirectories)
-                .Where(p => !IsIgnored(root, p))
-                .OrderBy(p => p, StringComparer.Ordinal)
-                .ToList();
+            var alFiles = filesOf("*.al");
             var parsed = new ConcurrentDictionary<string, ParsedCompilationUnit>();
             Parallel.ForEach(alFiles, new ParallelOptions { CancellationToken = cancellationToken }, path => parsed[path] = AlParser.ParseFile(path));
 

@@ -378,11 +378,13 @@ public sealed partial class PrismService
 
     /// <summary>
     /// Closes a workspace and takes it off the list and out of the main window; forced, it does not
-    /// ask.
+    /// ask, else a workspace the user keeps open stays.
     /// </summary>
     internal async Task closeWorkspace(IMemorySafeWorkspaceService workspace, bool force)
     {
         await FSharpAsync.StartAsTask(force ? workspace.ForceCloseAsync() : workspace.CloseAsync(), null, null);
+        if (!force && !workspace.IsDisposed)
+            return;
         lock (this.gate)
         {
             this.workspaces = ListModule.Filter(FuncConvert.FromFunc<IMemorySafeWorkspaceService, bool>(w => !ReferenceEquals(w, workspace)), this.workspaces);
@@ -398,7 +400,7 @@ public sealed partial class PrismService
         this.scheduleGC(8);
     }
 
-    /// <summary>Closes every open workspace after asking, when the setting says to ask.</summary>
+    /// <summary>Closes every open workspace after asking once, when the setting says to ask.</summary>
     internal FSharpAsync<Unit> closeAllWorkspacesDialogCoreAsync()
     {
         async Task<Unit> closeAll()
@@ -411,7 +413,7 @@ public sealed partial class PrismService
                 return null;
             foreach (var workspace in open)
             {
-                await this.closeWorkspace(workspace, false);
+                await this.closeWorkspace(workspace, true);
             }
             return null;
         }
@@ -451,7 +453,7 @@ public sealed partial class PrismService
         FSharpAsync.StartImmediate(this.Context.OpenWorkspaceAsync(sourceRef, null), null);
     }
 
-    /// <summary>Navigates the workspace the URI names to the offset in the file; false when that workspace is not open.</summary>
+    /// <summary>Navigates the workspace the URI names to the offset in the file; false when that workspace is not open or reads no object from the file.</summary>
     internal FSharpAsync<bool> tryNavigateToCoreAsync(Uri workspaceUri, Uri fileUri, int offset)
     {
         async Task<bool> navigate()
@@ -460,10 +462,11 @@ public sealed partial class PrismService
             if (source.IsError)
                 return false;
             FSharpOption<IMemorySafeWorkspaceService> open = this.TryFindWorkspace(source.ResultValue);
-            if (open == null)
+            FilePath file = FilePath.New(new[] { fileUri.LocalPath });
+            if (open == null || WorkspaceService.objectOfFile(open.Value.Symbols, file, offset).IsNone)
                 return false;
             open.Value.Activate();
-            await FSharpAsync.StartAsTask(open.Value.NavigateToFileAsync(FilePath.New(new[] { fileUri.LocalPath }), offset), null, null);
+            await FSharpAsync.StartAsTask(open.Value.NavigateToFileAsync(file, offset), null, null);
             return true;
         }
         return FSharpAsync.AwaitTask(navigate());

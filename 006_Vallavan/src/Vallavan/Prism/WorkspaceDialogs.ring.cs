@@ -87,10 +87,10 @@ public static partial class WorkspaceDialogs
 
     /// <summary>
     /// The search palette over the workspace: its objects and members (the member index is built
-    /// once per symbol index, paletteMembers), the recent items, the main menu's commands, the
-    /// settings and the open object's lines; each query runs searchPaletteResults and asks for its
-    /// member hits' insights, the palette searches again once the members or the settings are
-    /// ready, and a chosen hit is opened through OpenHitAsync.
+    /// once per symbol index, paletteMembers), the recent items, the workspace window's pages, the
+    /// main menu's commands, the settings and the open object's lines; each query runs
+    /// searchPaletteResults and asks for its member hits' insights, the palette searches again once
+    /// the members or the settings are ready, and a chosen hit is opened through OpenHitAsync.
     /// </summary>
     internal static void showSearchPalette(WorkspaceDialogContext ctx, FSharpFunc<Vallavan.Syntax.PrismPath.PrismPath, FSharpAsync<bool>> goToPrismPath, FSharpFunc<int, bool> goToPosition, FSharpList<string> initialTokens, bool pinned)
     {
@@ -106,7 +106,7 @@ public static partial class WorkspaceDialogs
         var bookmarked = new HashSet<int>();
         var menu = tryFindMainMenu(ctx.MainWindow);
         var commands = menu == null ? FSharpList<Tuple<string, string, MenuItem>>.Empty : commandsOf(" > ", menu.Value.Items);
-        var pages = FSharpList<Tuple<PrismPageKind, string>>.Empty;
+        var pages = ListModule.OfSeq(ctx.ViewModel.Pages.Select(page => Tuple.Create(page.PageKind, page.Title)));
         var current = ctx.CurrentObject.symbol;
         var currentName = current == null ? null : FSharpOption<string>.Some(symbols.Name(current.Value));
         var knownInsights = new ConcurrentDictionary<ValueTuple<int, int>, FSharpList<SearchPaletteInsight>>();

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reactive.Disposables;
 using System.Threading.Tasks;
 using System.Windows;
@@ -162,18 +163,28 @@ public sealed partial class WorkspaceService
         return true;
     }
 
-    /// <summary>Goes to the object whose source is the file, then to the offset in its source.</summary>
+    /// <summary>
+    /// The object of the index read from the file: the one whose text holds the offset, else the
+    /// file's first; none when the index reads no object from the file.
+    /// </summary>
+    internal static FSharpValueOption<int> objectOfFile(WorkspaceSymbolIndex symbols, FilePath filePath, int offset)
+    {
+        var unit = symbols.CompilationUnits.FirstOrDefault(u => !u.AlObjects.IsEmpty && string.Equals(u.Filestamp.Path.Value, filePath.Value, PathComparison.Platform.StringComparison));
+        if (unit == null)
+            return FSharpValueOption<int>.ValueNone;
+        var found = unit.AlObjects.FirstOrDefault(o => o.StartPosition.StartIndex <= offset && offset <= o.StopPosition.StopIndex) ?? unit.AlObjects.Head;
+        return FSharpValueOption<int>.NewValueSome(found.ObjectSymbol);
+    }
+
+    /// <summary>Goes to the object the index reads from the file, then to the offset in its source.</summary>
     internal async Task<Unit> navigateToFile(FilePath filePath, int offset)
     {
-        foreach (var objectSymbol in this.symbols.ObjectSymbols)
+        if (objectOfFile(this.symbols, filePath, offset) is { IsSome: true } objectSymbol)
         {
-            if (this.currentObject.TrySource(objectSymbol) is { } info && string.Equals(info.Value.Source.Name.Path.Value, filePath.Value, PathComparison.Platform.StringComparison))
-            {
-                var link = Link.NewExternalObjectLink(this.symbols.Object(objectSymbol).QualifiedNameReference);
-                await FSharpAsync.StartAsTask(this.DereferenceLinkAsync(new LinkNavigationOptions(link, null, null)), null, null);
-                await FSharpAsync.StartAsTask(this.GoToPositionInSourceViewAsync(offset, null, null), null, null);
-                return null;
-            }
+            var link = Link.NewExternalObjectLink(this.symbols.Object(objectSymbol.Value).QualifiedNameReference);
+            await FSharpAsync.StartAsTask(this.DereferenceLinkAsync(new LinkNavigationOptions(link, null, null)), null, null);
+            await FSharpAsync.StartAsTask(this.GoToPositionInSourceViewAsync(offset, null, null), null, null);
+            return null;
         }
         this.logger.Information("No object of the workspace is read from {File}", filePath);
         return null;

@@ -1,16 +1,21 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Immutable;
 using System.Diagnostics;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Reactive.Subjects;
+using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Vallavan.Basis;
 using Vallavan.FileSystem;
 using Vallavan.Index.Symbol;
+using Vallavan.Syntax;
 using Vallavan.Workspace;
 
 namespace Vallavan.Prism
@@ -83,9 +88,9 @@ namespace Vallavan.Prism
 
     /// <summary>
     /// Opens a workspace for its startup window: discovers its modules (each app.json under the
-    /// workspace folder, then the packages of its .alpackages folders), checks that each module's
-    /// dependencies are found, and indexes its AL files through the language model's
-    /// WorkspaceSymbolIndex. Stage, phase and progress tell the window where it is.
+    /// workspace's folders, then the packages of their .alpackages folders; or the one module of a
+    /// package), checks that each module's dependencies are found, and indexes its AL files through
+    /// the language model's WorkspaceSymbolIndex. Stage, phase and progress tell the window where it is.
     /// </summary>
     public sealed class WorkspaceStartupAgent : IAsyncDisposable
     {
@@ -97,10 +102,13 @@ namespace Vallavan.Prism
         internal readonly List<Module> modules = new();
         internal readonly List<FilePath> packages = new();
         internal FSharpOption<ResetRef<WorkspaceSymbolIndex>> index;
+        internal readonly FilePath packageCache;
 
-        public WorkspaceStartupAgent(WorkspaceSourceRef sourceRef)
+        /// <summary>A package is extracted into a temporary folder of the package cache (removed at the next start).</summary>
+        public WorkspaceStartupAgent(WorkspaceSourceRef sourceRef, FilePath packageCache)
         {
             this.sourceRef = sourceRef;
+            this.packageCache = packageCache;
             this.workspace = new StartupWorkspace(sourceRef.ToString());
         }
 
@@ -132,27 +140,41 @@ namespace Vallavan.Prism
             }
         }
 
-        /// <summary>The folder whose files the workspace is; a package or a provider's files have none.</summary>
+        /// <summary>The folder of the workspace (a workspace file's own folder, a package's file); a provider's files have none.</summary>
         internal string folder() => this.sourceRef switch
         {
             WorkspaceSourceRef.Directory d => d.Item.Value,
             WorkspaceSourceRef.Service s => s.Item1.Value,
             WorkspaceSourceRef.WorkspaceFile w => w.Item1.Parent.Value,
             WorkspaceSourceRef.SingleCompilationUnit u => u.modulePath.Value,
+            WorkspaceSourceRef.SinglePackage p => p.Item.Value,
             _ => throw new InvalidOperationException($"{this.sourceRef} is not a folder of AL files, which is what a workspace is opened from."),
+        };
+
+        /// <summary>
+        /// The folders whose files the workspace is: the folders a workspace file lists (one that is
+        /// missing is left out, unless the file is read strictly), none for a package, else the folder.
+        /// </summary>
+        internal IReadOnlyList<string> folders() => this.sourceRef switch
+        {
+            WorkspaceSourceRef.WorkspaceFile w => WorkspaceFile.folders(w.Item1).Where(f => w.Item2 == Strictness.Strict || Directory.Exists(f)).ToList(),
+            WorkspaceSourceRef.SinglePackage => [],
+            _ => [this.folder()],
         };
 
         /// <summary>Finds the workspace's modules and the packages beside them.</summary>
         public Task discover() => Task.Run(() =>
         {
             var token = this.cancellation.Token;
-            var root = this.folder();
-            if (!Directory.Exists(root))
+            var roots = this.folders();
+            if (roots.FirstOrDefault(r => !Directory.Exists(r)) is { } root)
                 throw new DirectoryNotFoundException($"The workspace folder {root} does not exist.");
             this.Stage = WorkspaceStartupStage.DiscoverModules;
             this.DiscoveryPhase = WorkspaceDiscoveryPhase.DiscoverModules;
-            var appFiles = Directory.EnumerateFiles(root, "app.json", SearchOption.AllDirectories)
-                .Where(p => !ignored(root, p)).OrderBy(p => p, StringComparer.Ordinal).ToList();
+            // A package is its own module, read from its manifest.
+            var appFiles = this.sourceRef.IsSinglePackage ? [this.folder()] : roots
+                .SelectMany(root => Directory.EnumerateFiles(root, "app.json", SearchOption.AllDirectories).Where(p => !ignored(root, p)))
+                .Distinct().OrderBy(p => p, StringComparer.Ordinal).ToList();
             this.Stage = WorkspaceStartupStage.ExtractingReferences;
             this.Progress = new ProgressIndex(0u, FSharpValueOption<uint>.NewValueSome((uint)appFiles.Count));
             foreach (var appFile in appFiles)
@@ -162,7 +184,14 @@ namespace Vallavan.Prism
                 FSharpResult<Module, Exception> result;
                 try
                 {
-                    var module = Module.Parse(File.ReadAllText(appFile));
+                    Module module;
+                    if (this.sourceRef.IsSinglePackage)
+                    {
+                        using var package = openPackage(appFile);
+                        module = manifestModule(package);
+                    }
+                    else
+                        module = Module.Parse(File.ReadAllText(appFile));
                     result = FSharpResult<Module, Exception>.NewOk(module);
                     this.modules.Add(module);
                 }
@@ -178,8 +207,8 @@ namespace Vallavan.Prism
             }
 
             this.DiscoveryPhase = WorkspaceDiscoveryPhase.RegisterPackages;
-            var packageFiles = Directory.EnumerateDirectories(root, ".alpackages", SearchOption.AllDirectories)
-                .SelectMany(d => Directory.EnumerateFiles(d, "*.app")).OrderBy(p => p, StringComparer.Ordinal).ToList();
+            var packageFiles = roots.SelectMany(root => Directory.EnumerateDirectories(root, ".alpackages", SearchOption.AllDirectories))
+                .SelectMany(d => Directory.EnumerateFiles(d, "*.app")).Distinct().OrderBy(p => p, StringComparer.Ordinal).ToList();
             this.Packages = new ProgressIndex(0u, FSharpValueOption<uint>.NewValueSome((uint)packageFiles.Count));
             foreach (var package in packageFiles)
             {
@@ -221,8 +250,8 @@ namespace Vallavan.Prism
             }
 
             this.Stage = WorkspaceStartupStage.IndexSymbols;
-            var root = this.folder();
-            var files = (uint)Directory.EnumerateFiles(root, "*.al", SearchOption.AllDirectories).Count();
+            var roots = this.folders();
+            var files = (uint)roots.Sum(root => Directory.EnumerateFiles(root, "*.al", SearchOption.AllDirectories).Count());
             this.parser.progress = new ProgressIndex(0u, FSharpValueOption<uint>.NewValueSome(files));
             this.Progress = this.parser.progress;
             foreach (var module in this.modules)
@@ -232,7 +261,9 @@ namespace Vallavan.Prism
             }
             this.IndexingStage = new WorkspaceIndexingStage.Loading();
             updateUI();
-            var symbols = WorkspaceSymbolIndex.LoadFolder(root, token);
+            var symbols = this.sourceRef.IsSinglePackage
+                ? this.loadPackage(token)
+                : WorkspaceSymbolIndex.LoadFolders(this.folder(), roots, token);
             this.parser.progress = this.parser.progress.Completed;
             this.Progress = this.parser.progress;
             this.IndexingStage = new WorkspaceIndexingStage.Saving();
@@ -252,6 +283,76 @@ namespace Vallavan.Prism
             this.workspace.complete();
             return ValueTask.CompletedTask;
         }
+
+        /// <summary>A package (.app): a zip archive, after a header when the file has one.</summary>
+        static ZipArchive openPackage(string path)
+        {
+            var bytes = File.ReadAllBytes(path);
+            var start = Math.Max(0, bytes.AsSpan().IndexOf("PK\u0003\u0004"u8));
+            return new ZipArchive(new MemoryStream(bytes, start, bytes.Length - start), ZipArchiveMode.Read);
+        }
+
+        /// <summary>The module a package's manifest (NavxManifest.xml) names: its App and its Dependencies.</summary>
+        static Module manifestModule(ZipArchive package)
+        {
+            var entry = package.GetEntry("NavxManifest.xml") ?? throw new InvalidDataException("The package holds no NavxManifest.xml.");
+            XElement manifest;
+            using (var stream = entry.Open())
+                manifest = XDocument.Load(stream).Root;
+            static string attribute(XElement element, string name) => (string)element.Attribute(name) ?? "";
+            var app = manifest.Elements().First(e => e.Name.LocalName == "App");
+            return new Module
+            {
+                Id = Guid.Parse(attribute(app, "Id")),
+                Name = attribute(app, "Name"),
+                Publisher = attribute(app, "Publisher"),
+                Version = Version.Parse(attribute(app, "Version")),
+                Dependencies = ListModule.OfSeq(manifest.Descendants().Where(e => e.Name.LocalName == "Dependency").Select(d =>
+                    new ModuleDependency(Guid.Parse(attribute(d, "Id")), attribute(d, "Name"), attribute(d, "Publisher"), Version.Parse(attribute(d, "MinVersion"))))),
+            };
+        }
+
+        /// <summary>
+        /// The package's index, its one module's: the package is extracted into a temporary folder of
+        /// the package cache, and its AL sources are read from there as the package holds them; a
+        /// package without sources gives the objects of its symbol file (SymbolReference.json),
+        /// which have no source file.
+        /// </summary>
+        internal WorkspaceSymbolIndex loadPackage(CancellationToken token)
+        {
+            var folder = Path.Combine(this.packageCache.Value, PackageConstants.TempDirectoryPrefix + Guid.NewGuid().ToString("N"));
+            using (var package = openPackage(this.folder()))
+                package.ExtractToDirectory(folder);
+            token.ThrowIfCancellationRequested();
+            var sources = Directory.EnumerateFiles(folder, "*.al", SearchOption.AllDirectories).OrderBy(p => p, StringComparer.Ordinal).Select(AlParser.ParseFile).ToList();
+            if (sources.Count == 0)
+            {
+                using var stream = File.OpenRead(Path.Combine(folder, "SymbolReference.json"));
+                using var document = JsonDocument.Parse(stream, new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip });
+                var objects = PackageCache.symbolObjects(document.RootElement, "")
+                    .Select(o => (type: symbolKind(Path.GetFileName(o.Item1)), space: Path.GetDirectoryName(o.Item1), symbol: o.Item3))
+                    .Where(o => o.type.HasValue)
+                    .Select(o => new AlObject
+                    {
+                        ObjectType = o.type.Value,
+                        Id = o.symbol.TryGetProperty("Id", out var id) && id.TryGetInt32(out var number) ? FSharpValueOption<int>.NewValueSome(number) : FSharpValueOption<int>.ValueNone,
+                        Identifier = new Identifier(o.symbol.TryGetProperty("Name", out var name) ? name.GetString() : "", Position.Zero),
+                        Namespace = NamespaceName.Parse(o.space),
+                    });
+                sources.Add(new ParsedCompilationUnit("", ListModule.OfSeq(objects), ImmutableArray<ParseDiagnostic>.Empty));
+            }
+            return WorkspaceSymbolIndex.Create(folder, [(this.modules.Single(), sources)]);
+        }
+
+        /// <summary>The object type of a symbol file's kind of objects ("Tables", "EnumTypes", "Queries", ...).</summary>
+        static ObjectType? symbolKind(string kind) => kind switch
+        {
+            "Queries" => ObjectType.Query,
+            "EnumTypes" => ObjectType.Enum,
+            "EnumExtensionTypes" => ObjectType.EnumExtension,
+            "DotNetPackages" => ObjectType.DotNet,
+            _ => System.Enum.TryParse<ObjectType>(kind.TrimEnd('s'), out var type) ? type : null,
+        };
 
         static bool ignored(string root, string path) =>
             Path.GetRelativePath(root, path).Split(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar)

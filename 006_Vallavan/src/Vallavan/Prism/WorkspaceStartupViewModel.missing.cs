@@ -22,7 +22,7 @@ namespace Vallavan.Prism
             this.application = application;
             this.sourceRef = sourceRef;
             this.updateInterval = TimeSpan.FromMilliseconds(250);
-            this.startupAgent = new WorkspaceStartupAgent(sourceRef);
+            this.startupAgent = new WorkspaceStartupAgent(sourceRef, application.PackageCachePath);
             this.self.contents = this;
             this.modulesView = new ListCollectionView<ModuleStatusViewModel, ObservableCollection<ModuleStatusViewModel>>(this.modules)
             {
