@@ -11,7 +11,8 @@ public sealed partial class ObjectIndexFilterViewModel
 {
     /// <summary>
     /// A filter that narrows nothing yet: every object type shown, no search text or location
-    /// terms, no mark or obsolete state asked for, and no objects counted.
+    /// terms, no mark or obsolete state asked for (the obsolete modes any, hide and only offered),
+    /// and no objects counted.
     /// </summary>
     public ObjectIndexFilterViewModel()
     {
@@ -31,7 +32,12 @@ public sealed partial class ObjectIndexFilterViewModel
         this.objectTypeCounts = ObjectTypeCountGridViewModel.Start();
         this.presentObjectTypes = new ObjectType[0];
         this.scopeOptions = new FilterOption<ObjectTypeFilterScope>[0];
-        this.obsoleteModeOptions = new FilterOption<ObsoleteStateFilterMode>[0];
+        this.obsoleteModeOptions = new[]
+        {
+            new FilterOption<ObsoleteStateFilterMode>(ObsoleteStateFilterMode.AnyObsoleteMode, "Any", "ObjectIndexFilterPanel_ObsoleteAny"),
+            new FilterOption<ObsoleteStateFilterMode>(ObsoleteStateFilterMode.RejectedObsoleteMode, "Hide", "ObjectIndexFilterPanel_ObsoleteHide"),
+            new FilterOption<ObsoleteStateFilterMode>(ObsoleteStateFilterMode.AcceptedObsoleteMode, "Only", "ObjectIndexFilterPanel_ObsoleteOnly"),
+        };
         this.objectTypeRows = new System.Collections.ObjectModel.ReadOnlyObservableCollection<ObjectTypeFilterRowViewModel>(new System.Collections.ObjectModel.ObservableCollection<ObjectTypeFilterRowViewModel>());
         this.initCount = 1;
     }

@@ -73,6 +73,32 @@ public sealed partial class ObjectIndexFilterViewModel
         }
     }
 
+    /// <summary>
+    /// Counts the index's objects by type (every type, most with none): the types with objects are
+    /// the present ones, the scopes offered are All and each other scope with objects, and the type
+    /// grid has a row for each row of types with objects, a cell per type.
+    /// </summary>
+    internal void setObjectCounts(IEnumerable<ObjectType> objectTypes)
+    {
+        var counts = objectTypes.CountBy(objectType => objectType).ToDictionary();
+        var allTypes = Enum.GetValues<ObjectType>();
+        objectCountByObjectType = MapModule.OfSeq(allTypes.Select(objectType => Tuple.Create(objectType, counts.GetValueOrDefault(objectType))));
+        presentObjectTypes = allTypes.Where(hasObjects).ToArray();
+        scopeOptions = new[]
+        {
+            new FilterOption<ObjectTypeFilterScope>(ObjectTypeFilterScope.All, "All", "ObjectIndexFilterPanel_ScopeAll"),
+            new FilterOption<ObjectTypeFilterScope>(ObjectTypeFilterScope.Base, "Base objects", "ObjectIndexFilterPanel_ScopeBase"),
+            new FilterOption<ObjectTypeFilterScope>(ObjectTypeFilterScope.Extensions, "Extensions", "ObjectIndexFilterPanel_ScopeExtensions"),
+            new FilterOption<ObjectTypeFilterScope>(ObjectTypeFilterScope.Customizations, "Page customizations", "ObjectIndexFilterPanel_ScopeCustomizations"),
+        }.Where(option => option.Value == ObjectTypeFilterScope.All || !scopeObjectTypes(option.Value).IsEmpty).ToArray();
+        var self = new FSharpRef<ObjectIndexFilterViewModel>(this);
+        objectTypeRows = new System.Collections.ObjectModel.ReadOnlyObservableCollection<ObjectTypeFilterRowViewModel>(new System.Collections.ObjectModel.ObservableCollection<ObjectTypeFilterRowViewModel>(
+            ObjectTypeGroups.rows
+                .Select(row => (row.Item1, types: row.Item3 == null ? new[] { row.Item2 } : new[] { row.Item2, row.Item3.Value }))
+                .Where(row => row.types.Any(hasObjects))
+                .Select(row => new ObjectTypeFilterRowViewModel(row.Item1, row.types.Select(objectType => ObjectIndexFilterModule.CreateObjectTypeCell(this, self, objectType)).ToArray()))));
+    }
+
     /// <summary>The search expression as typed.</summary>
     public string SearchText => searchExpression;
 

@@ -43,6 +43,7 @@ namespace Vallavan.Prism.ViewModel
             this.prefilteredObjectSymbols = SetModule.OfSeq(prefilter == null ? symbols : symbols.Where(prefilter.Value.Invoke));
             this.forest = new ObservableForest();
             this.filter = new ObjectIndexFilterViewModel();
+            this.filter.setObjectCounts(this.prefilteredObjectSymbols.Select(workspace.Symbols.ObjectType));
             this.viewSettings = new ObjectIndexViewSettingsViewModel();
             this.viewSettingsChanged = new FSharpEvent<Unit>();
             this.refreshed = new FSharpEvent<EventHandler, EventArgs>();

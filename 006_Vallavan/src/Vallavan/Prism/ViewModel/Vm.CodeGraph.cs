@@ -125,7 +125,8 @@ namespace Vallavan.Prism.ViewModel
         public CodeGraphStatusKind Status
         {
             get => status;
-            internal set => Set(ref status, value);
+            // The phase title and the start and stop commands' states follow the status.
+            internal set { if (SetAndThen(ref status, value)) OnPropertiesChanged(nameof(ProgressTitle), nameof(StartServiceCommand), nameof(StopServiceCommand)); }
         }
 
         public bool IsProvisioning => status == CodeGraphStatusKind.Provisioning;
