@@ -14,7 +14,7 @@ namespace Vallavan.Prism
         /// First match wins, and None is null here, so a null result means "no feature". Kinds that
         /// a label does not support return null on purpose so the lookup stops there instead of
         /// falling through to the helper chain. Any pair not matched falls through tryEventFeature,
-        /// then tryMemberFeature, then tryElementFeature, and ends as None. The database trigger
+        /// then tryMemberFeature, then tryElementFeature, then tryDeclarationFeature, and ends as None. The database trigger
         /// event pair with OutboundProceduralFlowGraph is not tested here; tryEventFeature handles
         /// it, so moving that branch changes nothing as long as the chain stays intact.
         /// </summary>
@@ -134,8 +134,8 @@ namespace Vallavan.Prism
             : tryEventFeature(searchKind, label, default);
 
         /// <summary>
-        /// Last step of the chain. Every branch here serves Usages only; any other search kind on
-        /// these labels, and any unknown label, yields None.
+        /// Fourth step of the chain. Every branch here serves Usages only; any other search kind on
+        /// these labels, and any unknown label, goes on to tryDeclarationFeature.
         /// </summary>
         internal static FSharpOption<SearchFeature> tryElementFeature(
             SearchKind searchKind,
@@ -161,7 +161,7 @@ namespace Vallavan.Prism
             : label == NodeLabel.DotNetTypeNode && searchKind == SearchKind.Usages
                 ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindDotNetTypeUsages, null))
 
-            : default;
+            : tryDeclarationFeature(searchKind, label);
 
         /// <summary>
         /// Third step. EnumValueNode gets an explicit null for outbound and graph kinds so the

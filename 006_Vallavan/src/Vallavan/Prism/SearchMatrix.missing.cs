@@ -6,6 +6,32 @@ namespace Vallavan.Prism
 {
     public static partial class SearchMatrix
     {
+        /// <summary>
+        /// Last step of the chain: the pairs the object page's declarations ask for under their own
+        /// label and search kind names (a procedure's and its return's, a trigger's and its
+        /// return's, a field's inbound flow), each with the feature of the same name; any other pair
+        /// yields None.
+        /// </summary>
+        internal static FSharpOption<SearchFeature> tryDeclarationFeature(SearchKind searchKind, NodeLabel label) =>
+            (label, searchKind) switch
+            {
+                (NodeLabel.NType_Procedure, SearchKind.InDataFlow_All) => opp(PrismFeature.FindInboundFlowToProcedure),
+                (NodeLabel.NType_Procedure, SearchKind.OutDataFlow_All) => opp(PrismFeature.FindOutboundFlowFromProcedure),
+                (NodeLabel.NType_Procedure, SearchKind.InControlFlow_All) => opp(PrismFeature.ShowInboundProceduralFlowGraph),
+                (NodeLabel.NType_Procedure, SearchKind.OutControlFlow_All) => opp(PrismFeature.ShowOutboundProceduralFlowGraph),
+                (NodeLabel.NType_Return, SearchKind.New_All) => FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindReturnUsages, null)),
+                (NodeLabel.NType_Return, SearchKind.InDataFlow_All) => opq(PrismFeature.FindInboundFlowToReturn),
+                (NodeLabel.Trigger, SearchKind.FindUsages) => FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindTriggerUsages, null)),
+                (NodeLabel.Trigger, SearchKind.FindInboundFlow) => opp(PrismFeature.FindInboundFlowToTrigger),
+                (NodeLabel.Trigger, SearchKind.FindOutboundFlow) => opp(PrismFeature.FindOutboundFlowFromTrigger),
+                (NodeLabel.Trigger, SearchKind.ShowInboundProceduralFlowGraph) => opp(PrismFeature.ShowInboundProceduralFlowGraph),
+                (NodeLabel.Trigger, SearchKind.ShowOutboundProceduralFlowGraph) => opp(PrismFeature.ShowOutboundProceduralFlowGraph),
+                (NodeLabel.ReturnValue, SearchKind.FindUsages) => FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindReturnUsages, null)),
+                (NodeLabel.ReturnValue, SearchKind.FindInboundFlow) => opq(PrismFeature.FindInboundFlowToReturn),
+                (NodeLabel.Field, SearchKind.FindInboundFlow) => opq(PrismFeature.FindInboundFlowToField),
+                _ => null,
+            };
+
         /// <summary>A procedural flow search (calls between procedures, triggers and events): it needs the procedural graph.</summary>
         internal static FSharpOption<SearchFeature> opp(PrismFeature feature) =>
             FSharpOption<SearchFeature>.Some(new SearchFeature(feature, FSharpOption<CodeGraphDetail>.Some(CodeGraphDetail.Procedural)));
