@@ -95,10 +95,11 @@ namespace h.ae {
             Volatile.Write(ref MainWindowViewModel.jke, 3);
             WorkspaceViewModel.trace = new Trace<WorkspaceViewModel>(PrismActivitySources.activitySource);
             Volatile.Write(ref WorkspaceViewModel.jkh, 4);
-            // Each option pairs an enum value with a display label and a resource key. The array
-            // order is the order the choices are listed in.
+            // Each option pairs an enum value (the modes the outline filter's Match and defaults
+            // read) with a display label and a resource key. The array order is the order the
+            // choices are listed in.
             OutlineFilterViewModel.obsoleteModeOptions = new FilterOption<ObsoleteStateFilterMode>[] {
-    new FilterOption<ObsoleteStateFilterMode>(ObsoleteStateFilterMode.Any, "Any", "OutlineFilterPanel_ObsoleteAny"), new FilterOption<ObsoleteStateFilterMode>(ObsoleteStateFilterMode.HideObsolete, "Hide", "OutlineFilterPanel_ObsoleteHide"), new FilterOption<ObsoleteStateFilterMode>(ObsoleteStateFilterMode.OnlyObsolete, "Only", "OutlineFilterPanel_ObsoleteOnly")
+    new FilterOption<ObsoleteStateFilterMode>(ObsoleteStateFilterMode.All, "Any", "OutlineFilterPanel_ObsoleteAny"), new FilterOption<ObsoleteStateFilterMode>(ObsoleteStateFilterMode.Hide, "Hide", "OutlineFilterPanel_ObsoleteHide"), new FilterOption<ObsoleteStateFilterMode>(ObsoleteStateFilterMode.Only, "Only", "OutlineFilterPanel_ObsoleteOnly")
 };
             // The counter moves to 2 once obsoleteModeOptions is set and to 3 after
             // searchSyntaxOptions, so each step marks one more field ready.

@@ -1,3 +1,4 @@
+using System.Linq;
 using Microsoft.FSharp.Collections;
 using Vallavan.Prism.Mvvm.ViewModels;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
@@ -32,8 +33,8 @@ public sealed partial class OutlineFilterViewModel
 	}
 
 	/// <summary>
-	/// Takes a new filter state: it is saved for the object type, the panel's derived properties are
-	/// raised and the outline is told to filter again. An equal state changes nothing.
+	/// Takes a new filter state: it is saved for the object type, the panel's derived properties and
+	/// toggles are raised and the outline is told to filter again. An equal state changes nothing.
 	/// </summary>
 	internal void SetState(OutlineFilterState newState)
 	{
@@ -44,6 +45,9 @@ public sealed partial class OutlineFilterViewModel
 		state = newState;
 		save();
 		this.OnPropertiesChanged(new[] { "TypeGroups", "AccessItems", "ObsoleteMode", "ExtensionChangesOnly", "ShowsOnlyExtensionChanges", "ActivePreset", "HasFilter", "FilterSummary" });
+		// A preset, a reset or one toggle can change any toggle's check.
+		foreach (var item in groups.SelectMany(group => group.Items).Concat(accessItems))
+			item.OnPropertyChanged(nameof(item.IsChecked));
 		changed.Trigger(null);
 	}
 
