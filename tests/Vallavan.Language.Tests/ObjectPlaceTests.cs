@@ -92,6 +92,16 @@ public sealed class ObjectPlaceTests : IDisposable
     }
 
     [Fact]
+    public void TheCodeLineSearchReadsTheSecondObjectsBodyAtItsPositions()
+    {
+        // The code line search cuts a procedure's body out of the object's source with the body's positions.
+        var symbol = index.Objects.Single(o => o.Name == "Demo Item").Symbol;
+        var body = index.Object(symbol).Procedures.Single().Node.Item2.Value.Item3;
+        var source = new Vallavan.Index.ObjectStore(index).Get(ObjectReference.Of(ObjectType.Table, "Demo Item"));
+        Assert.Equal("begin\n        Message('second');\n    end;", source.Substring(body[0].StartIndex, body[^1].StopIndex - body[0].StartIndex + 1));
+    }
+
+    [Fact]
     public void GoToLineInVsCodeOpensTheProceduresLineInTheFile()
     {
         foreach (var (name, procedure) in new[] { ("Demo Card", "Refresh"), ("Demo Item", "Touch") })

@@ -253,8 +253,7 @@ public class WorkspaceIndexTests : IClassFixture<WorkspaceFolder>
     {
         var store = new Vallavan.Index.ObjectStore(index);
         var table = ObjectReference.Of(ObjectType.Table, "Demo Customer");
-        var text = WorkspaceFolder.TableText;
-        Assert.Equal(text.Substring(text.IndexOf("table 50100"), text.LastIndexOf('}') - text.IndexOf("table 50100") + 1), store.Get(table));
+        Assert.Equal(WorkspaceFolder.TableText, store.Get(table));
         Assert.Equal(50100, store.Load(table).Id.Item);
         Assert.False(index.Pickup(table).ParseError);
         Assert.True(index.Pickup(ObjectReference.Of(ObjectType.Codeunit, 50103)).ParseError);

@@ -6,8 +6,8 @@ using Vallavan.Workspace;
 namespace Vallavan.Index
 {
     /// <summary>
-    /// The objects of a workspace as source: an object's text (read from its file, between the
-    /// object's first and last character) and its parsed syntax.
+    /// The objects of a workspace as source: an object's text (its file's text, which the object's
+    /// positions are offsets in) and its parsed syntax.
     /// </summary>
     public sealed class ObjectStore
     {
@@ -24,15 +24,9 @@ namespace Vallavan.Index
             Symbols.Lookup(oref).Select(s => Symbols.Object(s)).FirstOrDefault()
                 ?? throw new KeyNotFoundException("No object " + oref.Format + " in the workspace.");
 
-        /// <summary>The object's source text.</summary>
-        public string Get(ObjectReference oref)
-        {
-            var node = Node(oref);
-            var path = node.CompilationUnit.Filestamp.Path.Value;
-            var text = File.ReadAllText(path);
-            var p = node.Position;
-            return p.StopIndex < text.Length && p.StartIndex <= p.StopIndex ? text.Substring(p.StartIndex, p.Length) : text;
-        }
+        /// <summary>The object's source text: the text of the file it is read from, as the object's
+        /// source view shows it.</summary>
+        public string Get(ObjectReference oref) => File.ReadAllText(Node(oref).CompilationUnit.Filestamp.Path.Value);
 
         /// <summary>The object's syntax.</summary>
         public AlObject Load(ObjectReference oref) => Node(oref).Object;

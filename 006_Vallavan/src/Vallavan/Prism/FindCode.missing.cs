@@ -93,13 +93,13 @@ public static partial class FindCode
     }
 
     /// <summary>
-    /// Where an object's documentation section stands in its text: the BEGIN before its braces and
-    /// the END. after them (the last block of the object's code, as C/AL text writes it). Empty when
-    /// the object has none.
+    /// Where an object's documentation section stands in its text (its file's text, up to the
+    /// object's end): the BEGIN before its braces and the END. after them (the last block of the
+    /// object's code, as C/AL text writes it). Empty when the object has none.
     /// </summary>
     internal static ImmutableArray<Position> findIdentifierListStartIndexes(this NavObject no, string source)
     {
-        var end = lastLineStartingWith(source, "END.", source.Length);
+        var end = lastLineStartingWith(source, "END.", Math.Min(source.Length, no.Position.StopIndex + 1));
         if (end < 0) return ImmutableArray<Position>.Empty;
         var close = lastLineStartingWith(source, "}", end);
         var open = close < 0 ? -1 : lastLineStartingWith(source, "{", close);
