@@ -35,13 +35,14 @@ public static class StandInServer
             .Select(entry => entry.Split(':', 2))
             .ToDictionary(parts => parts[0], parts => parts.Length > 1 ? parts[1] : "");
 
-    /// <summary>The server, not yet started. <paramref name="urls"/> such as http://127.0.0.1:0 (any free port).</summary>
+    /// <summary>The server, not yet started. <paramref name="urls"/> such as http://127.0.0.1:0 (any free port), several separated by ';'.</summary>
     public static WebApplication Create(string root, string instance, IReadOnlyDictionary<string, string> users, string urls)
     {
         var builder = WebApplication.CreateSlimBuilder();
         builder.Logging.SetMinimumLevel(LogLevel.Warning);
         var app = builder.Build();
-        app.Urls.Add(urls);
+        foreach (var url in urls.Split(';', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
+            app.Urls.Add(url);
 
         app.Use(async (context, next) =>
         {

@@ -102,6 +102,27 @@ public sealed class BcServiceTests : IAsyncLifetime
         Assert.True(ServiceInfo.TryParse("ftp://srv/BC").IsValueNone);
     }
 
+    [Fact]
+    public void An_address_on_the_online_setting_s_host_is_online_only_under_the_setting_s_path()
+    {
+        var server = new Uri(this.address).Authority;
+        Environment.SetEnvironmentVariable(CloudUrlSetting, $"http://{server}/cloud/");
+        try
+        {
+            var onPrem = ServiceInfo.TryParse($"http://{server}/BC/").Value.Item1;
+            var online = ServiceInfo.TryParse($"http://{server}/cloud/t1/Production").Value.Item1;
+
+            Assert.Equal("BC", ((ServiceInfo.OnPrem)onPrem).Item.Instance);
+            var cloud = ((ServiceInfo.Cloud)online).Item;
+            Assert.Equal(("t1", "Production"), (cloud.Tenant, cloud.Environment));
+            Assert.Equal(online, ServiceInfo.TryParse(online.ApplicationUrl.AbsoluteUri).Value.Item1);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable(CloudUrlSetting, null);
+        }
+    }
+
     private sealed class SyncProgress(List<BcServiceClient.DownloadProgress> reports) : IProgress<BcServiceClient.DownloadProgress>
     {
         public void Report(BcServiceClient.DownloadProgress value) => reports.Add(value);

@@ -29,9 +29,17 @@ public static class BcServiceInfo
 
     internal static Uri CloudApiBase => ConfiguredCloudBase ?? new Uri("https://api.businesscentral.dynamics.com/");
 
-    internal static bool IsCloudHost(string host) =>
-        host.EndsWith("businesscentral.dynamics.com", StringComparison.OrdinalIgnoreCase)
-        || (ConfiguredCloudBase is { } configured && string.Equals(configured.Host, host, StringComparison.OrdinalIgnoreCase));
+    /// <summary>
+    /// The path of the online service's base address that the address is under, else null: an
+    /// address counts as online when its scheme, host and port are those VALLAVAN_BC_CLOUD_URL gives
+    /// and its path starts with that setting's path, or when its host is the online service's.
+    /// </summary>
+    internal static string CloudBasePath(Uri uri) =>
+        ConfiguredCloudBase is { } configured
+        && Uri.Compare(configured, uri, UriComponents.SchemeAndServer, UriFormat.Unescaped, StringComparison.OrdinalIgnoreCase) == 0
+        && uri.AbsolutePath.StartsWith(configured.AbsolutePath, StringComparison.OrdinalIgnoreCase)
+            ? configured.AbsolutePath
+            : uri.Host.EndsWith("businesscentral.dynamics.com", StringComparison.OrdinalIgnoreCase) ? "/" : null;
 
     /// <summary>How a user signs in to an on-premises service: Windows (0), user name and password (1), Entra ID (2).</summary>
     [Serializable]
@@ -429,8 +437,8 @@ public static class BcServiceInfo
         public static FSharpValueOption<Tuple<ServiceInfo, Credentials>> TryParse(string connectionString) => TryParse(connectionString, false);
 
         /// <summary>
-        /// Reads a server address as a user pastes it. An address on the online service's host is an
-        /// online environment ({base}[tenant/]environment); one whose host names "alpaca" (or any,
+        /// Reads a server address as a user pastes it. An address under the online service's base
+        /// address (CloudBasePath) is an online environment ({base}[tenant/]environment); one whose host names "alpaca" (or any,
         /// when cosmoAlpaca is set) a container (https://host/container/?tenant=...); any other an
         /// on-premises instance (http(s)://[user[:password]@]host[:port]/instance/?tenant=...). The
         /// credentials are the user and password the address carries, else Windows (online: Entra
@@ -453,9 +461,11 @@ public static class BcServiceInfo
             var user = userInfo[0].Length > 0 ? Uri.UnescapeDataString(userInfo[0]) : null;
             var password = userInfo.Length > 1 ? Uri.UnescapeDataString(userInfo[1]) : "";
 
-            if (IsCloudHost(uri.Host))
+            if (CloudBasePath(uri) is { } basePath)
             {
-                // On the web client's address the tenant comes first when two segments are given.
+                // The segments after the base address; on the web client's address the tenant comes
+                // first when two segments are given.
+                segments = segments.Skip(basePath.Split('/', StringSplitOptions.RemoveEmptyEntries).Length).ToArray();
                 var offset = segments.Length > 0 && segments[0] == "v2.0" ? 1 : 0;
                 var rest = segments.Skip(offset).TakeWhile(s => s != "dev").ToArray();
                 string cloudTenant = "", environment = "";
