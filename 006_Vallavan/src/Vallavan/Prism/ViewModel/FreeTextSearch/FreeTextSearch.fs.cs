@@ -330,6 +330,7 @@ public sealed class ObjectTypeChipViewModel : ViewModel
 
     public bool IsChecked
     {
+        get => isChecked;
         set
         {
             // The callback runs only when the value really changes, so re-setting the same state

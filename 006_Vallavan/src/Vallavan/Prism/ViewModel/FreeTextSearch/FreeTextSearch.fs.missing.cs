@@ -59,6 +59,14 @@ public sealed partial class CodePreviewLine
         this.isOtherMatch = isOtherMatch;
     }
 
+    public int Number => this.number;
+
+    public string Text => this.text;
+
+    public bool IsMatch => this.isMatch;
+
+    public bool IsOtherMatch => this.isOtherMatch;
+
     /// <summary>
     /// The lines of the source around the line at <paramref name="position"/>: contextLines lines
     /// before and after it, numbered from 1; the line itself is the match, the lines at the other
