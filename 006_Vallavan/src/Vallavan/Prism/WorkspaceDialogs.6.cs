@@ -59,9 +59,9 @@ public static partial class WorkspaceDialogs
         if (item is SettingEntry) {
         var entry = (SettingEntry)item;
 
-          Vallavan.Prism.Mvvm.ViewModels.Pages.SettingsNavigation.Reveal(entry, ctx.jqq);
-          // The setting is revealed first, and then the settings page is shown.
-          ctx.jqo.SelectPage(PrismPageKind.Settings);
+          // The settings window opens once the palette has closed, with the page that holds the
+          // setting selected and the setting focused.
+          ctx.jqq.Dispatcher.InvokeAsync(() => ctx.jqp.App.ShowConfigurationWindow(entry));
           return Task.CompletedTask;
         }
         if (item is MenuItem) {

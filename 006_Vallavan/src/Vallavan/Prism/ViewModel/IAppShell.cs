@@ -49,8 +49,8 @@ public interface IAppShell : System.ComponentModel.INotifyPropertyChanged
     /// <summary>Opens the folder of the path (the path itself when it is a folder) in the file explorer.</summary>
     void Explore(string path);
 
-    /// <summary>Shows the settings window over the main window, until it is closed.</summary>
-    void ShowConfigurationWindow();
+    /// <summary>Shows the settings window over the main window, until it is closed; with a setting, its page selected and the setting focused.</summary>
+    void ShowConfigurationWindow(Vallavan.Prism.Mvvm.ViewModels.Pages.SettingEntry setting = null);
 
     /// <summary>Shows the file dialog over the main window; true when the user confirms.</summary>
     bool ShowDialog(Microsoft.Win32.CommonDialog dialog);

@@ -4,6 +4,7 @@ using System;
 using System.IO;
 using System.Windows;
 using Vallavan.Basis;
+using Vallavan.Prism.Mvvm.ViewModels.Pages;
 using Vallavan.Prism.Mvvm.ViewModels.Windows;
 
 // What the workspace view models ask the shell for: revealing and exploring paths, browsing pages,
@@ -23,11 +24,13 @@ public sealed partial class MainWindowViewModel
         }
     }
 
-    void IAppShell.ShowConfigurationWindow()
+    void IAppShell.ShowConfigurationWindow(SettingEntry setting)
     {
         var window = this.context.WindowService.GetWindow(PrismWindowKind.SettingsWindow);
         window.DataContext = this.GetSettingsViewModel();
         window.Owner = Application.Current?.MainWindow;
+        if (setting != null)
+            SettingsNavigation.Reveal(setting, window);
         window.ShowDialog();
     }
 
