@@ -1556,7 +1556,7 @@ namespace Vallavan.Prism.ViewModel
             {
                 var that = this;
 
-                return Command.Sync<object>(ToCommandAction(_ => Main.Container.FocusProductWindow(that, null)), null);
+                return Command.Sync<object>(ToCommandAction(_ => Main.Container.FocusWorkspaceWindow(that, null)), null);
             }
         }
 
