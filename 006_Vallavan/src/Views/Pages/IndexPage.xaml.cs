@@ -8,4 +8,11 @@ namespace Vallavan.Prism.Views;
 public partial class IndexPage : Page
 {
     public IndexPage() => this.InitializeComponent();
+
+    /// <summary>A sort the user picks for a level becomes the level's sort (its SelectSortingCommand).</summary>
+    void OnSortingChosen(object sender, SelectionChangedEventArgs e)
+    {
+        if (sender is ComboBox { DataContext: ObjectIndexLevelViewModel level, SelectedItem: ObjectIndexSortViewModel sorting } && sorting != level.SelectedSorting)
+            level.SelectSortingCommand.Execute(sorting);
+    }
 }

@@ -34,6 +34,8 @@ using Vallavan.Index.Symbol;
             this.workspaceService = workspaceService;
             this.workspace = workspace;
             this.cuf = cuf;
+            // The unit's source, read from its file in the workspace when it is first shown.
+            this.sourceCode = new Lazy<string>(() => IFileProvider.ReadAllText(workspaceService.Symbols.FileProvider, cuf.Filestamp.Path));
         }
 
         internal IMemorySafeWorkspaceService workspaceService;
