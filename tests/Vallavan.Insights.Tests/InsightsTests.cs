@@ -93,6 +93,11 @@ public class InsightsTests : IClassFixture<InsightsWorkspace>
         // Results name their declaration: the key the declaration's analysis view is found by.
         var create = results.First(r => r.Declaration.Equals(Procedure("CreateOrder")));
         Assert.Equal(new NavigationKey(index.Dereference(mgt), "Procedure") { LocalKey = Key("CreateOrder").Item2, Label = "CreateOrder" }, create.NavigationKey(index));
+        // The object page prepares the procedure's row under its link's key, and groups the row's
+        // data operations by operation: the insight reaches that row as an Insert.
+        var row = Link.NewProcedureLink(Procedure("CreateOrder").Localize.TryGetIdentifier.Value, FSharpValueOption<Identifier>.ValueNone, CodeUsageFlags.None).Globalize(index.Dereference(mgt));
+        Assert.Contains(results.OfType<StaticAnalysisResult.Rimd>(), r => r.NavigationKey(index).Equals(row.NavigationKey(index).Item)
+            && Typex_NodeLabel_Classification.TryRimd(r.Item.DiscoveryType).Item.Equals(RimdPlus.Insert));
         Assert.Equal(StaticAnalysisResult.Tags.Rimd, rimd.Count > 0 ? results.First(r => r is StaticAnalysisResult.Rimd).Tag : -1);
     }
 

@@ -16,6 +16,9 @@ namespace Vallavan.Prism.ViewModel {
         /// otherwise the insights are handed in (CompleteWith).
         /// </summary>
         public ObjectStaticAnalysisViewModel(IMemorySafeWorkspaceService workspace, ActiveCodeGraphServiceViewModel service, int objectSymbol, bool start) {
+            // The traces the insights search reads are set up by StaticAnalysis's static constructor,
+            // which no member of it that the search uses runs by itself.
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(StaticAnalysis).TypeHandle);
             this.workspace = workspace;
             this.service = service;
             this.objectSymbol = objectSymbol;

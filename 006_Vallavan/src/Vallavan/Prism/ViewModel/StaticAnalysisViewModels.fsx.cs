@@ -267,11 +267,11 @@ rimdDetailByTable[insight.DiscoveryObjectSymbol] = i1;
 // Every finding is recorded on the table detail, including repeats for a table already present.
 item.AddDispatch(insight.DiscoveryType);
 var x1 = insight.DiscoveryType;
-// A grouped entry exists per discovery type; a new table for an existing type is added to that
+// A grouped entry exists per data operation (of any certainty); a new table for an existing one is added to that
 // entry instead of creating another.
 var existing = SeqModule.TryPick(
 FSharpFunc<StaticAnalysisResultViewModel, FSharpOption<RimdStaticAnalysisViewModel>>.FromConverter(
-r => r is RimdStaticAnalysisViewModel t2 && Equals(t2.Key, x1) ? FSharpOption<RimdStaticAnalysisViewModel>.Some(t2) : null),
+r => r is RimdStaticAnalysisViewModel t2 && Equals(t2.Key, Typex_NodeLabel_Classification.TryRimd(x1).Value) ? FSharpOption<RimdStaticAnalysisViewModel>.Some(t2) : null),
 this.results);
 if (existing is { Value: var item2 }) {
 item2.AddTable(insight.DiscoveryObjectSymbol);

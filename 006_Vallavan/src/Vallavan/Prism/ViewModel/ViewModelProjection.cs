@@ -33,7 +33,7 @@ public static partial class ViewModelProjection
 		var node = symbols.Object(objectSymbol);
 		AlObject alObject = node.Object;
 		QualifiedObjectReference qoref = node.QualifiedNameReference;
-		var analysis = new ObjectStaticAnalysisViewModel(workspace.Context, workspace.WorkspaceCodeGraph.ActiveService, objectSymbol, true);
+		var analysis = new ObjectStaticAnalysisViewModel(workspace.Context, workspace.WorkspaceCodeGraph.ActiveService, objectSymbol, false);
 		NodePath top = NodePath.NewTop(new ObjectMetadataStep(node.ModuleId, objectSymbol));
 		NodePath path = NodePath.NewObjectStep(new Step<AlObject>(top, alObject, ImmutableArray.Create(alObject.Position)));
 		var context = new ObjectContextViewModel(
@@ -47,6 +47,8 @@ public static partial class ViewModelProjection
 		page.Link = new DeclarationLinkViewModel(context, Link.NewExternalObjectLink(qoref));
 		addDeclarations(page, context, context.CreateSnapshotIndex(node.ModuleId, alObject));
 		page.Snapshot();
+		// The insights are looked for once each declaration's row is prepared for them.
+		analysis.Start();
 		return page;
 	}
 
@@ -101,6 +103,15 @@ public static partial class ViewModelProjection
 	{
 		item.Link = new DeclarationLinkViewModel(context, link);
 		return item;
+	}
+
+	/// <summary>A procedure or trigger: linked, with its row of the object's static analysis, under
+	/// the key its insights name it by.</summary>
+	static T analysed<T>(T item, ObjectContextViewModel context, Link link) where T : DeclarationLinkableViewModel
+	{
+		if (context.analysis is { } analysis && context.Globalize(link).NavigationKey(context.Symbols) is { IsSome: true } key)
+			item.StaticAnalysis = analysis.PrepareDeclaration(key.Item, WorkspaceDialogs.PropertyPath.Instance);
+		return linked(item, context, link);
 	}
 
 	public static PropertyViewModel createProperty(ObjectContextViewModel context, PropertyIndexNode<NodePath> property, SyntaxView syntaxView)
@@ -158,7 +169,7 @@ public static partial class ViewModelProjection
 			vm.AddParameter(createParameter(context, p));
 		foreach (var v in symbol.Variables)
 			vm.AddVariable(createVariable(context, v.Node, VariableScope.Local));
-		return linked(vm, context, link);
+		return analysed(vm, context, link);
 	}
 
 	/// <summary>A procedure is obsolete (pending) when it carries the Obsolete attribute.</summary>
@@ -182,7 +193,7 @@ public static partial class ViewModelProjection
 		Link link = Link.NewTriggerLink(t.Item2, FSharpValueOption<Identifier>.ValueNone, CodeUsageFlags.None);
 		var vm = new ObjectTriggerViewModel(context, new TriggerHeader(t.Item2, t.Item4), returnOf(context, t, link));
 		addTriggerParts(context, vm, t);
-		return linked(vm, context, link);
+		return analysed(vm, context, link);
 	}
 
 	static TriggerViewModel createTrigger(ObjectContextViewModel context, Property.TriggerProperty t)
