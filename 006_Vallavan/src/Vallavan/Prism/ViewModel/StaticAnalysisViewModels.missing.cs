@@ -59,15 +59,10 @@ namespace Vallavan.Prism.ViewModel {
 
         internal FSharpFunc<T, bool> canExecuteProceduralFlow<T>() => this.canExecuteProceduralGraph<T>();
 
-        /// <summary>The commit details are the declaration's outbound flows (where the commit is reached).</summary>
-        internal FSharpFunc<T, Unit> executeCommitDetails<T>() =>
-            FSharpFunc<T, Unit>.FromConverter(_ => {
-                FSharpAsync.StartImmediate(this.showOutboundFlowsAsync(), null);
-                return null;
-            });
+        /// <summary>The commit details: the reachable nodes that commit, found as an operation and shown in the flows window.</summary>
+        internal FSharpFunc<T, Unit> executeCommitDetails<T>() => new StaticAnalysis.ShowCommitDetails<T> { @this = this };
 
-        internal FSharpFunc<T, bool> canExecuteCommitDetails<T>() =>
-            FSharpFunc<T, bool>.FromConverter(_ => this.commitResult is not null);
+        internal FSharpFunc<T, bool> canExecuteCommitDetails<T>() => new StaticAnalysis.CanShowCommitDetails<T> { @this = this };
 
         internal FSharpFunc<T, bool> canExecuteRimdDetails<T>() =>
             FSharpFunc<T, bool>.FromConverter(_ => this.rimdDetails.Count > 0);
