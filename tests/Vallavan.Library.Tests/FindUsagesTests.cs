@@ -37,6 +37,17 @@ public sealed class FindUsagesTests : IDisposable
             "        \"Credit Limit\" := 1;\n        Vend.\"Credit Limit\" := 2;\n    end;\n}\n");
         File.WriteAllText(Path.Combine(root, "Vendor.Table.al"),
             "table 50304 \"Usage Vendor\"\n{\n    fields\n    {\n        field(1; \"Credit Limit\"; Decimal) { }\n    }\n}\n");
+        // A table whose key and triggers are named or run by a codeunit and a page.
+        File.WriteAllText(Path.Combine(root, "Item.Table.al"),
+            "table 50305 \"Usage Item\"\n{\n    fields\n    {\n        field(1; \"No.\"; Code[20])\n        {\n            trigger OnValidate()\n            begin\n            end;\n        }\n" +
+            "        field(2; Description; Text[100]) { }\n    }\n    keys\n    {\n        key(PK; \"No.\") { }\n        key(ByDescription; Description) { }\n    }\n\n" +
+            "    trigger OnInsert()\n    begin\n    end;\n}\n");
+        File.WriteAllText(Path.Combine(root, "ItemMgt.Codeunit.al"),
+            "codeunit 50306 \"Usage Item Mgt.\"\n{\n    procedure Create()\n    var\n        Item: Record \"Usage Item\";\n    begin\n" +
+            "        Item.SetCurrentKey(Description);\n        Item.SetCurrentKey(\"No.\");\n        Item.Validate(\"No.\", '1');\n        Item.Validate(Description, 'A');\n" +
+            "        Item.Insert(true);\n        Item.Insert(false);\n        Item.Modify(true);\n        if Item.FindSet() then;\n    end;\n}\n");
+        File.WriteAllText(Path.Combine(root, "ItemList.Page.al"),
+            "page 50307 \"Usage Item List\"\n{\n    SourceTable = \"Usage Item\";\n    SourceTableView = sorting(Description);\n}\n");
     }
 
     public void Dispose() => Directory.Delete(root, true);
@@ -44,6 +55,46 @@ public sealed class FindUsagesTests : IDisposable
     sealed class AnyLink : FSharpFunc<Link, bool>
     {
         public override bool Invoke(Link link) => true;
+    }
+
+    /// <summary>The lines of the usages the search finds of the target.</summary>
+    static async Task<string[]> UsageLines(WorkspaceSymbolIndex index, DeclarationReferenceSearchOptions search)
+    {
+        var workflow = new UsagesQueryWorkflow(index, search, CancellationToken.None, null);
+        workflow.Start();
+        await workflow.Completion;
+        return workflow.Usages.Select(u => ((Link.ExternalReferenceLink)u).Item.Source.Value).OrderBy(s => s, StringComparer.Ordinal).ToArray();
+    }
+
+    [Fact]
+    public async Task AKeysUsagesNameItsFieldsAndATriggersUsagesRunIt()
+    {
+        var index = WorkspaceSymbolIndex.LoadFolder(root);
+        var table = index.Lookup(ObjectType.Table, "Usage Item").Single();
+        var item = index.Object(table);
+        Task<string[]> Usages(DeclarationReference local) => UsageLines(index, new DeclarationReferenceSearchOptions(
+            DeclarationTarget.NewSingle(DeclarationReference.NewExternalReference(index.Dereference(table), local)), FSharpValueOption<int>.ValueNone,
+            SearchObjectFilter.All, FSharpValueOption<bool>.ValueNone, new AnyLink()));
+
+        Assert.Equal(new[] { "Item.SetCurrentKey(Description);", "SourceTableView = sorting(Description);" },
+            await Usages(DeclarationReference.NewKeyDeclarationReference(item.Keys.Single(k => k.Name == "ByDescription").Identifier)));
+        Assert.Equal(new[] { "Item.Validate(\"No.\", '1');" },
+            await Usages(DeclarationReference.NewTriggerDeclarationReference(item.Fields.Single(f => f.Index == 1).Triggers.Single().Item2)));
+        Assert.Equal(new[] { "Item.Insert(true);" },
+            await Usages(DeclarationReference.NewTriggerDeclarationReference(item.Triggers.Single().Identifier)));
+    }
+
+    [Fact]
+    public async Task ABuiltInFunctionSearchFindsItsCallsInTheObject()
+    {
+        var index = WorkspaceSymbolIndex.LoadFolder(root);
+        var codeunit = index.Lookup(ObjectType.Codeunit, "Usage Item Mgt.").Single();
+        var search = new DeclarationReferenceSearchOptions(
+            DeclarationTarget.NewBuiltInFunctions(Microsoft.FSharp.Collections.ListModule.OfArray(new[] { "FindSet", "Modify" }), index.Dereference(codeunit)),
+            FSharpValueOption<int>.ValueNone, SearchObjectFilter.NewSingle(codeunit), FSharpValueOption<bool>.ValueNone, new AnyLink());
+
+        Assert.Equal(codeunit, search.GetTargetObject(index));
+        Assert.Equal(new[] { "Item.Modify(true);", "if Item.FindSet() then;" }, await UsageLines(index, search));
     }
 
     [Fact]

@@ -738,6 +738,8 @@ namespace Vallavan.Semantics
 
         public static DeclarationTarget NewSingle(DeclarationReference item) => new Single(item);
         public static DeclarationTarget NewBuiltInFunctions(FSharpList<string> item) => new BuiltInFunctions(item);
+        /// <summary>Built-in functions called in the given object.</summary>
+        public static DeclarationTarget NewBuiltInFunctions(FSharpList<string> item, global::Vallavan.Workspace.QualifiedObjectReference @object) => new BuiltInFunctions(item) { Object = @object };
 
         [Serializable]
         public sealed partial class Single : DeclarationTarget
@@ -755,6 +757,8 @@ namespace Vallavan.Semantics
         {
             internal readonly FSharpList<string> _item;
             public FSharpList<string> Item => _item;
+            /// <summary>The object the functions are called in (none when not given).</summary>
+            public global::Vallavan.Workspace.QualifiedObjectReference Object { get; internal init; }
             internal BuiltInFunctions(FSharpList<string> item)
             {
                 this._item = item;
@@ -769,7 +773,7 @@ namespace Vallavan.Semantics
             switch (Tag)
             {
                 case Tags.Single: { var a = (Single)this; var b = (Single)other; return global::System.Collections.Generic.EqualityComparer<DeclarationReference>.Default.Equals(a._item, b._item); }
-                case Tags.BuiltInFunctions: { var a = (BuiltInFunctions)this; var b = (BuiltInFunctions)other; return global::System.Collections.Generic.EqualityComparer<FSharpList<string>>.Default.Equals(a._item, b._item); }
+                case Tags.BuiltInFunctions: { var a = (BuiltInFunctions)this; var b = (BuiltInFunctions)other; return global::System.Collections.Generic.EqualityComparer<FSharpList<string>>.Default.Equals(a._item, b._item) && Equals(a.Object, b.Object); }
                 default: return true;
             }
         }

@@ -6,10 +6,19 @@ namespace Vallavan.Semantics
     public abstract partial class DeclarationTarget
     {
         /// <summary>The declaration searched for (a reference that names the built-in function for
-        /// a search of built-in functions).</summary>
-        public DeclarationReference First => this is Single s ? s.Item
-            : DeclarationReference.NewBuiltInFunctionDeclarationReference(
-                Vallavan.Syntax.BuiltInFunctionDefinition.Of(((BuiltInFunctions)this).Item.IsEmpty ? "" : ((BuiltInFunctions)this).Item.Head, Vallavan.Syntax.TypeId.Object), null);
+        /// a search of built-in functions, in the object they are searched in when it is given).</summary>
+        public DeclarationReference First
+        {
+            get
+            {
+                if (this is Single s)
+                    return s.Item;
+                var functions = (BuiltInFunctions)this;
+                var function = DeclarationReference.NewBuiltInFunctionDeclarationReference(
+                    Vallavan.Syntax.BuiltInFunctionDefinition.Of(functions.Item.IsEmpty ? "" : functions.Item.Head, Vallavan.Syntax.TypeId.Object), null);
+                return functions.Object is { } obj ? DeclarationReference.NewExternalReference(obj, function) : function;
+            }
+        }
     }
 
     /// <summary>What a usage search looks for and where: the target declarations, how many graph

@@ -28,7 +28,11 @@ namespace Vallavan.Prism
 	/// line it is on (a code line link with its line number and text) and, as its resolution, the
 	/// declaration path it stands in (the object, then the procedure, trigger, field, page control
 	/// or key). An object usage is a link to each object that declares something of the target's
-	/// type. With candidate selection turned off (UseCandidateObjectSelection = false) every object
+	/// type. A key's usages are the SetCurrentKey calls and the table views (SourceTableView,
+	/// DataItemTableView) that sort by its fields; a trigger's are the calls that run it (Validate
+	/// of its field for a field's trigger; Insert(true), Modify(true), Delete(true) and Rename for
+	/// the table's); built-in functions' are the calls of them on records in the target object.
+	/// With candidate selection turned off (UseCandidateObjectSelection = false) every object
 	/// is searched, and the objects with usages that the selection would have missed are kept in
 	/// NonCandidateUsageObjects.
 	/// </summary>
@@ -120,6 +124,7 @@ namespace Vallavan.Prism
 		{
 			this.stage = UsagesQueryStage.CandidateObjectSelection;
 			var target = this.search.TargetDeclarations.First;
+			var functions = this.search.TargetDeclarations is DeclarationTarget.BuiltInFunctions b ? new HashSet<string>(b.Item, StringComparer.OrdinalIgnoreCase) : null;
 			var targetObject = this.search.GetTargetObject(this.symbols);
 			var candidates = this.Candidates(targetObject);
 			var useCandidates = !this.search.UseCandidateObjectSelection.IsSome || this.search.UseCandidateObjectSelection.Value;
@@ -145,7 +150,7 @@ namespace Vallavan.Prism
 			var parallel = new ParallelOptions { CancellationToken = this.cancellationToken, MaxDegreeOfParallelism = Math.Max(1, Environment.ProcessorCount) };
 			Parallel.For(0, objects.Length, parallel, i =>
 			{
-				var found = new ObjectSearch(this.symbols, target, targetObject, objects[i]).Run()
+				var found = new ObjectSearch(this.symbols, target, targetObject, objects[i], functions).Run()
 					.Where(link => this.search.LinkFilter == null || this.search.LinkFilter.Invoke(link))
 					.ToArray();
 				slots[i] = found;
@@ -203,9 +208,15 @@ namespace Vallavan.Prism
 			readonly ObjectSymbolIndexNode obj;
 			readonly FSharpValueOption<int> implicitTable;
 			readonly List<Link> found = new List<Link>();
+			// The built-in functions looked for; a key's fields; the method that runs a trigger and,
+			// for a field's trigger, its field.
+			readonly HashSet<string> functions;
+			readonly string[] keyFields;
+			readonly string triggerMethod;
+			readonly string triggerField;
 			string[] lines;
 
-			internal ObjectSearch(WorkspaceSymbolIndex symbols, DeclarationReference target, int targetObject, int symbol)
+			internal ObjectSearch(WorkspaceSymbolIndex symbols, DeclarationReference target, int targetObject, int symbol, HashSet<string> functions)
 			{
 				this.symbols = symbols;
 				this.target = target.Localize;
@@ -213,6 +224,18 @@ namespace Vallavan.Prism
 				this.symbol = symbol;
 				this.obj = symbols.Object(symbol);
 				this.implicitTable = this.ImplicitTable(symbol);
+				this.functions = functions;
+				var owner = symbols.Object(targetObject);
+				if (this.target is DeclarationReference.KeyDeclarationReference key)
+					this.keyFields = owner.Keys.FirstOrDefault(k => string.Equals(k.Name, key.Item.Name, StringComparison.OrdinalIgnoreCase))?.Fields.Select(f => f.WithoutSpecialCharacters()).ToArray();
+				if (this.target is DeclarationReference.TriggerDeclarationReference trigger)
+				{
+					var field = owner.Fields.FirstOrDefault(f => f.Triggers.Any(t => t.Item2.Equals(trigger.Item)));
+					this.triggerField = field?.Identifier.WithoutSpecialCharacters();
+					this.triggerMethod = field != null
+						? (string.Equals(trigger.Item.Name, "OnValidate", StringComparison.OrdinalIgnoreCase) ? "Validate" : null)
+						: trigger.Item.Name.ToUpperInvariant() switch { "ONINSERT" => "Insert", "ONMODIFY" => "Modify", "ONDELETE" => "Delete", "ONRENAME" => "Rename", _ => null };
+				}
 			}
 
 			DeclarationReference ObjectStep => DeclarationReference.NewObjectReference(this.obj.QualifiedNameReference);
@@ -227,6 +250,9 @@ namespace Vallavan.Prism
 						return this.found;
 					case DeclarationReference.FieldDeclarationReference:
 					case DeclarationReference.ProcedureDeclarationReference:
+					case DeclarationReference.KeyDeclarationReference:
+					case DeclarationReference.TriggerDeclarationReference:
+					case DeclarationReference.BuiltInFunctionDeclarationReference:
 						break;
 					default:
 						return this.found;
@@ -273,7 +299,53 @@ namespace Vallavan.Prism
 						foreach (var keyField in key.Fields)
 							if (this.IsTargetField(this.implicitTable.Value, keyField.Name))
 								this.Hit(keyField, ImmutableArray.Create(this.ObjectStep, DeclarationReference.NewKeyDeclarationReference(key.Identifier)));
+				if (this.keyFields != null)
+					foreach (var (table, properties) in this.TableViews())
+						if (table.IsSome && table.Value == this.TargetTable)
+							foreach (var view in properties.SimpleProperties().OfType<Property.StringProperty>())
+								if ((string.Equals(view.Item1.Name, "SourceTableView", StringComparison.OrdinalIgnoreCase) || string.Equals(view.Item1.Name, "DataItemTableView", StringComparison.OrdinalIgnoreCase))
+									&& sorting.Match(view.Item2) is { Success: true } m && this.IsKey(m.Groups[1].Value.Split(',').Select(f => Identifier.Of(f.Trim()))))
+									this.Hit(view.Item1, ImmutableArray.Create(this.ObjectStep));
 				return this.found;
+			}
+
+			static readonly System.Text.RegularExpressions.Regex sorting = new System.Text.RegularExpressions.Regex(@"^\s*sorting\s*\(([^)]*)\)", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+
+			/// <summary>The table the target object's declarations belong to (a table extension's table).</summary>
+			int TargetTable => this.ImplicitTable(this.targetObject) is { IsSome: true } t ? t.Value : this.targetObject;
+
+			/// <summary>The properties that can hold a table view, with the table the view is of: the
+			/// object's own (its source table), and those of its report data items and xmlport tables.</summary>
+			IEnumerable<(FSharpValueOption<int>, Property)> TableViews()
+			{
+				yield return (this.implicitTable, this.obj.Object.Properties);
+				foreach (var item in SyntaxNodes(this.obj.Object.DataSet).OfType<ReportDataItems.DataItem>())
+					yield return (this.symbols.TryObjectSymbol(this.symbol, item.Item2), item.Item4);
+				foreach (var element in SyntaxNodes(this.obj.Object.Schema).OfType<AbstractXmlPortNode.TableElement>())
+					yield return (this.symbols.TryObjectSymbol(this.symbol, element.Item2), element.Item4);
+			}
+
+			/// <summary>Whether the fields named are the target key's, in its order.</summary>
+			bool IsKey(IEnumerable<Identifier> fields) =>
+				fields.Select(f => f.WithoutSpecialCharacters()).SequenceEqual(this.keyFields, StringComparer.OrdinalIgnoreCase);
+
+			/// <summary>Whether a call of the method on a record of the table is a usage of the target:
+			/// one of the built-in functions looked for, a SetCurrentKey by the key's fields, or a call
+			/// that runs the trigger.</summary>
+			bool IsTargetCall(int table, string method, List<Expression> arguments)
+			{
+				if (this.functions != null)
+					return this.functions.Contains(method);
+				if (table != this.TargetTable)
+					return false;
+				if (this.keyFields != null)
+					return string.Equals(method, "SetCurrentKey", StringComparison.OrdinalIgnoreCase)
+						&& arguments.All(a => a is Expression.Identifier) && this.IsKey(arguments.Select(a => ((Expression.Identifier)a).Item));
+				if (this.triggerMethod == null || !string.Equals(method, this.triggerMethod, StringComparison.OrdinalIgnoreCase))
+					return false;
+				return this.triggerField != null
+					? arguments.Count > 0 && arguments[0] is Expression.Identifier field && string.Equals(field.Item.WithoutSpecialCharacters(), this.triggerField, StringComparison.OrdinalIgnoreCase)
+					: this.triggerMethod == "Rename" || arguments.Count > 0 && arguments[0] is Expression.Boolean { Item1: true };
 			}
 
 			Dictionary<string, TypeDefinition> TriggerScope(Dictionary<string, TypeDefinition> globals, Property.TriggerProperty trigger)
@@ -365,19 +437,22 @@ namespace Vallavan.Prism
 					case Expression.Call call:
 					{
 						FSharpValueOption<int> receiver = FSharpValueOption<int>.ValueNone;
-						string method = null;
+						Identifier methodId = null;
 						if (call.Item1 is Expression.BinaryOp { Item2: BinaryOperator.Dot, Item3: Expression.Identifier m } callee)
 						{
 							receiver = this.TableOf(callee.Item1, scope);
-							method = m.Item.Name;
+							methodId = m.Item;
 						}
 						else if (call.Item1 is Expression.Identifier own && !scope.ContainsKey(own.Item.Name))
 						{
 							receiver = this.implicitTable;
-							method = own.Item.Name;
+							methodId = own.Item;
 						}
+						var method = methodId?.Name;
 						this.Walk(call.Item1, scope, path);
 						var arguments = Vallavan.Syntax.Extensions.ArgumentExpressions(call.Item2).ToList();
+						if (receiver.IsSome && method != null && this.IsTargetCall(receiver.Value, method, arguments))
+							this.Hit(methodId, path);
 						var fieldArguments = receiver.IsSome && method != null
 							? fieldListMethods.Contains(method) ? arguments.Count : fieldArgumentMethods.Contains(method) ? Math.Min(1, arguments.Count) : 0
 							: 0;

@@ -64,7 +64,7 @@ public sealed partial class BuiltInFunctionSearchViewModel
         }
         workspaceService.WorkspaceDialogService.UsagesWindow(
             new DeclarationReferenceSearchOptions(
-                DeclarationTarget.NewBuiltInFunctions(names),
+                DeclarationTarget.NewBuiltInFunctions(names, workspaceService.Symbols.Object(targetObjectSymbol).QualifiedNameReference),
                 FSharpValueOption<int>.ValueNone,
                 SearchObjectFilter.NewSingle(targetObjectSymbol),
                 FSharpValueOption<bool>.ValueNone,
