@@ -16,7 +16,7 @@ namespace Vallavan.Prism
 {
     /// <summary>
     /// The workspace service's paths and their UI: the node path of a declaration (by its object
-    /// and the position its name starts at, or by its reference), the declaration's Prism path as
+    /// and the position its name starts at, or by its reference: the declaration it names), the declaration's Prism path as
     /// text (compacted: its last step only), and an expression as its object's source writes it.
     /// </summary>
     public static class WorkspacePathUi
@@ -33,20 +33,20 @@ namespace Vallavan.Prism
         public static FSharpAsync<FSharpValueOption<NodePath>> tryNodePathByKeyAsync(WorkspaceSymbolIndex symbols, int objectSymbol, int localKey) =>
             FSharpAsync.AwaitTask(System.Threading.Tasks.Task.Run(() => tryNodePathByKey(symbols, objectSymbol, localKey)));
 
-        /// <summary>The node path of the object a declaration reference is in (none for a reference to no object of the workspace).</summary>
-        public static FSharpAsync<FSharpValueOption<NodePath>> tryNodePathAsync(WorkspaceSymbolIndex symbols, DeclarationReference declRef) =>
+        /// <summary>The node path of the declaration a reference names, found in its object by where
+        /// its name starts (the object's own path for an object reference); a local reference is
+        /// looked for in the object with the symbol inObject. None for a declaration not found in an
+        /// object of the workspace.</summary>
+        public static FSharpAsync<FSharpValueOption<NodePath>> tryNodePathAsync(WorkspaceSymbolIndex symbols, DeclarationReference declRef, int inObject = -1) =>
             FSharpAsync.AwaitTask(System.Threading.Tasks.Task.Run(() =>
             {
-                var qoref = declRef switch
-                {
-                    DeclarationReference.ObjectReference o => o.Item,
-                    DeclarationReference.ExternalReference e => e.Item1,
-                    _ => null,
-                };
-                if (qoref is null || symbols.TryContextFreeObjectSymbol(qoref) is not { IsSome: true } symbol)
+                var symbol = declRef.ObjectRef is { } qoref ? symbols.TryContextFreeObjectSymbol(qoref)
+                    : inObject >= 0 ? FSharpValueOption<int>.NewValueSome(inObject) : FSharpValueOption<int>.ValueNone;
+                if (!symbol.IsSome)
                     return FSharpValueOption<NodePath>.ValueNone;
-                var node = symbols.Object(symbol.Item);
-                return tryNodePathByKey(symbols, symbol.Item, node.Object.Identifier?.Position.StartIndex ?? -1);
+                var key = declRef.IsObjectReference ? symbols.Object(symbol.Item).Object.Identifier?.Position.StartIndex ?? -1
+                    : declRef.TryLocalKey is { IsSome: true } local ? local.Item : -1;
+                return tryNodePathByKey(symbols, symbol.Item, key);
             }));
 
         /// <summary>The lines of an expression as its object's source writes them.</summary>
@@ -75,15 +75,15 @@ namespace Vallavan.Prism
 
         /// <summary>The path of a declaration, and after it the path of the secondary one when given.</summary>
         public static FSharpAsync<object> getDeclarationPathUiAsync(WorkspaceDialogContext ctx, DeclarationReference declRef, FSharpOption<DeclarationReference> secondaryDeclRef, FSharpOption<bool> compacted) =>
-            FSharpAsync.AwaitTask(declarationPathUi(ctx.Workspace, declRef, secondaryDeclRef, compacted));
+            FSharpAsync.AwaitTask(declarationPathUi(ctx.Workspace, declRef, secondaryDeclRef, compacted, ctx.CurrentObject?.symbol?.Value ?? -1));
 
-        static async System.Threading.Tasks.Task<object> declarationPathUi(IMemorySafeWorkspaceService workspace, DeclarationReference declRef, FSharpOption<DeclarationReference> secondaryDeclRef, FSharpOption<bool> compacted)
+        static async System.Threading.Tasks.Task<object> declarationPathUi(IMemorySafeWorkspaceService workspace, DeclarationReference declRef, FSharpOption<DeclarationReference> secondaryDeclRef, FSharpOption<bool> compacted, int currentObject)
         {
-            var first = await FSharpAsync.StartAsTask(tryNodePathAsync(workspace.Symbols, declRef), null, null);
+            var first = await FSharpAsync.StartAsTask(tryNodePathAsync(workspace.Symbols, declRef, currentObject), null, null);
             var ui = await pathUi(workspace, first, compacted);
             if (secondaryDeclRef == null)
                 return ui;
-            var second = await FSharpAsync.StartAsTask(tryNodePathAsync(workspace.Symbols, secondaryDeclRef.Value), null, null);
+            var second = await FSharpAsync.StartAsTask(tryNodePathAsync(workspace.Symbols, secondaryDeclRef.Value, currentObject), null, null);
             var secondUi = await pathUi(workspace, second, compacted);
             return UIThread.Safe(FuncConvert.FromFunc<Unit, object>(_ =>
             {
