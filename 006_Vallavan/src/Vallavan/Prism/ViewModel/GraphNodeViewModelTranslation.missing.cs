@@ -2,6 +2,7 @@ namespace Vallavan.Prism.ViewModel
 {
     using System.Collections.Generic;
     using System.Collections.Immutable;
+    using System.Linq;
     using Microsoft.FSharp.Core;
     using Vallavan.Basis;
     using Vallavan.Graph;
@@ -51,7 +52,8 @@ namespace Vallavan.Prism.ViewModel
         /// The item of one node and, below it, the items of its children (sorted as the roots are):
         /// a module gives a module row and a module context to its children, an object an object row
         /// (qualified by the module above it) and an object context, any other node a generic row,
-        /// which links to its declaration through its nearest linked ancestor. The finished item is
+        /// which links to its own declaration when it is a procedure or trigger of the object above
+        /// it, else through its nearest linked ancestor. The finished item is
         /// added under its parent, and handed to onItem.
         /// </summary>
         internal static void viewNode(
@@ -109,7 +111,7 @@ namespace Vallavan.Prism.ViewModel
                         nodeId = generic.nodeId,
                         name = generic.name,
                         label = generic.label,
-                        link = findParentLink(parent),
+                        link = tryDeclarationLink(symbols, treeContext, generic) is { IsSome: true } own ? own : findParentLink(parent),
                         descriptor = descriptorOf(descriptors, generic.nodeId),
                         context = graphNodeContext,
                     };
@@ -144,6 +146,25 @@ namespace Vallavan.Prism.ViewModel
             }
 
             onItem.Invoke(item);
+        }
+
+        /// <summary>The link to the procedure, trigger or field trigger a node names (by its name, a
+        /// field trigger's as field.trigger) in the object of the context; none for other nodes.</summary>
+        static FSharpValueOption<Link> tryDeclarationLink(WorkspaceSymbolIndex symbols, GraphTreeContext treeContext, GraphNode.Generic node)
+        {
+            if (treeContext is not GraphTreeContext.ObjectRef o || node.name.IsValueNone || symbols.TryContextFreeObjectSymbol(o.Item) is not { IsSome: true } symbol)
+                return FSharpValueOption<Link>.ValueNone;
+            var obj = symbols.Object(symbol.Item);
+            var name = node.name.Item;
+            bool named(string other) => string.Equals(other, name, System.StringComparison.OrdinalIgnoreCase);
+            DeclarationReference local = node.label switch
+            {
+                NodeLabel.ProcedureNode => obj.Procedures.FirstOrDefault(p => named(p.Name)) is { } p ? DeclarationReference.NewProcedureDeclarationReference(p.Node.Item1) : null,
+                NodeLabel.TriggerNode => obj.Triggers.FirstOrDefault(t => named(t.Name)) is { } t ? DeclarationReference.NewTriggerDeclarationReference(t.Identifier) : null,
+                NodeLabel.FieldTrigger => obj.Fields.SelectMany(f => f.Triggers.Where(t => named(f.Name + "." + t.Item2.Name))).FirstOrDefault() is { } ft ? DeclarationReference.NewTriggerDeclarationReference(ft.Item2) : null,
+                _ => null,
+            };
+            return local is null ? FSharpValueOption<Link>.ValueNone : FSharpValueOption<Link>.NewValueSome(DeclarationReference.NewExternalReference(o.Item, local).Link);
         }
 
         static FSharpOption<object> descriptorOf(FSharpOption<IReadOnlyDictionary<int, object>> descriptors, int nodeId)
