@@ -46,6 +46,8 @@ public static partial class ViewModelProjection
 		var page = new ObjectViewModel(context, reference);
 		page.Link = new DeclarationLinkViewModel(context, Link.NewExternalObjectLink(qoref));
 		addDeclarations(page, context, context.CreateSnapshotIndex(node.ModuleId, alObject));
+		addSections(page, context, alObject);
+		addRelations(page, context, workspace, objectSymbol);
 		page.Snapshot();
 		// The insights are looked for once each declaration's row is prepared for them.
 		analysis.Start();
@@ -53,10 +55,22 @@ public static partial class ViewModelProjection
 	}
 
 	/// <summary>The object's own declarations, in the order the object is read: properties,
-	/// fields, keys, field groups, global variables, triggers, procedures; each is read at its own
+	/// fields (with their triggers), field changes, keys, field groups, enum values, global
+	/// variables and labels, triggers, procedures, events, system fields; each is read at its own
 	/// node path, so its declaration reference (searches, usages) is its own.</summary>
 	internal static void addDeclarations(ObjectViewModel page, ObjectContextViewModel objectContext, ObjectSnapshotIndexNode<NodePath> snapshot)
 	{
+		// The view models made so far, by their node path: a declaration within another is added to
+		// it, and the one it is within is added to the page once it has them all (adding shows it).
+		var made = new Dictionary<NodePath, DeclarationLinkableViewModel>(ReferenceEqualityComparer.Instance);
+		var containers = new List<Action>();
+		DeclarationLinkableViewModel parentOf(NodePath at)
+		{
+			for (NodePath p = at?.StepItem?.Parent; p != null; p = p.StepItem?.Parent)
+				if (made.TryGetValue(p, out var vm))
+					return vm;
+			return null;
+		}
 		foreach (IndexNode<NodePath> node in snapshot.Nodes)
 		{
 			NodePath at = node.Context?.Value;
@@ -66,13 +80,53 @@ public static partial class ViewModelProjection
 				case PropertyIndexNode<NodePath> p when ownedByObject(at):
 					page.AddProperty(createProperty(context, p, SyntaxView.Active));
 					break;
+				case PropertyIndexNode<NodePath> p when parentOf(at) is FieldModificationViewModel modification:
+					modification.AddProperty(createProperty(context, p, SyntaxView.Active));
+					foreach (var relation in p.TableRelations)
+						modification.AddTableRelation(createTableRelation(context, relation, SyntaxView.Active));
+					break;
+				case TriggerIndexNode<NodePath> t when parentOf(at) is FieldViewModel owner:
+					owner.AddTrigger(createTrigger(context, t.Node));
+					break;
+				case TriggerIndexNode<NodePath> t when parentOf(at) is FieldModificationViewModel modification:
+					modification.AddTrigger(createTrigger(context, t.Node));
+					break;
 				case FieldIndexNode<NodePath> f:
-					page.AddField(createField(context, f));
+					var fieldVm = createField(context, f);
+					made[at] = fieldVm;
+					containers.Add(() => page.AddField(fieldVm));
+					break;
+				case FieldModificationIndexNode<NodePath> m:
+					var modified = linked(new FieldModificationViewModel(context, m.Identifier), context, Link.NewFieldModificationLink(m.Identifier));
+					made[at] = modified;
+					containers.Add(() => page.AddFieldModification(modified));
+					break;
+				case FieldGroupIndexNode<NodePath> g:
+					page.AddFieldGroup(linked(new FieldGroupViewModel(context, g.Identifier, g), context, Link.NewFieldGroupLink(g.Identifier)));
+					break;
+				case FieldGroupModificationIndexNode<NodePath> g:
+					page.AddFieldGroupModification(linked(new FieldGroupModificationViewModel(context, g.Identifier, g.Node.Fields), context, Link.NewFieldGroupModificationLink(g.Identifier)));
+					break;
+				case EnumValueIndexNode<NodePath> v:
+					page.AddEnumValue(linked(new EnumValueViewModel(context, v.Identifier, v.Node.Item1, true, obsoleteOf(v.Node.Item3)), context, Link.NewEnumValueLink(v.Identifier)));
+					break;
+				case EventIndexNode<NodePath> e:
+					var ev = new EventViewModel(context, e.Identifier.Name, e.Node.Item);
+					foreach (var parameter in e.Node.Item.Item3.Flatten())
+						ev.AddParameter(createParameter(context, new ParameterSymbolNode<NodePath>(context.NodePath, parameter)));
+					page.AddEvent(linked(ev, context, Link.NewEventLink(e.Identifier)));
+					break;
+				case SystemFieldIndexNode<NodePath> sf:
+					Link systemLink = Link.NewSystemFieldLink(sf.SystemField);
+					page.AddSystemField(linked(new SystemFieldViewModel(context, sf.SystemField.Name.Name, sf.SystemField.Id, typeOf(context, sf.SystemField.Type, systemLink)), context, systemLink));
+					break;
+				case VariableIndexNode<NodePath> v when at != null && !ViewModelProjection.within(at) && v.TypeDefinition is TypeDefinition.TypeLabel or TypeDefinition.TypeTextConst:
+					page.AddTextConst(createTextConst(context, v.Node));
 					break;
 				case KeyIndexNode<NodePath> k:
 					page.AddKey(createKey(context, k));
 					break;
-				case VariableIndexNode<NodePath> v when at != null && !within(at):
+				case VariableIndexNode<NodePath> v when at != null && !ViewModelProjection.within(at):
 					page.AddVariable(createVariable(context, v.Node, VariableScope.NewGlobal(null)));
 					break;
 				case TriggerIndexNode<NodePath> t when ownedByObject(at):
@@ -83,6 +137,8 @@ public static partial class ViewModelProjection
 					break;
 			}
 		}
+		foreach (var add in containers)
+			add();
 	}
 
 	/// <summary>Whether the path runs through a procedure or trigger (a local declaration).</summary>
@@ -126,9 +182,12 @@ public static partial class ViewModelProjection
 		Link link = Link.NewFieldLink(field.Identifier);
 		var vm = new FieldViewModel(context, field.Identifier, field.Index, typeOf(context, field.TypeDefinition, link), symbol.Enabled, symbol.ObsoleteState, symbol.FieldClass);
 		foreach (var p in symbol.Properties)
+		{
 			vm.AddProperty(new PropertyViewModel(context, p.Identifier.Position, p.Identifier.Name, p.Node.ValueText, SyntaxView.Active));
-		foreach (var t in symbol.Triggers)
-			vm.AddTrigger(createTrigger(context, t));
+			foreach (var relation in new PropertyIndexNode<NodePath>(FSharpOption<NodePath>.Some(context.NodePath), p.Node).TableRelations)
+				vm.AddTableRelation(createTableRelation(context, relation, SyntaxView.Active));
+		}
+		// The field's triggers are added at their own node paths (addDeclarations).
 		return linked(vm, context, link);
 	}
 
@@ -171,6 +230,20 @@ public static partial class ViewModelProjection
 			vm.AddVariable(createVariable(context, v.Node, VariableScope.Local));
 		return analysed(vm, context, link);
 	}
+
+	/// <summary>A label (or text constant) of the object: its name and its text.</summary>
+	static TextConstViewModel createTextConst(ObjectContextViewModel context, VariableDeclaration variable)
+	{
+		string text = variable.TypeDefinition is TypeDefinition.TypeLabel label ? label.Item1
+			: string.Join(", ", ((TypeDefinition.TypeTextConst)variable.TypeDefinition).Item1.Select(t => t.Identifier.Name + "=" + t.String));
+		return linked(new TextConstViewModel(context, variable.Identifier, variable.TypeDefinition, VariableScope.NewGlobal(null), variable.Identifier.Name, text, text),
+			context, Link.NewVariableLink(variable.Identifier));
+	}
+
+	/// <summary>A declaration is obsolete (pending) when its ObsoleteState property says so.</summary>
+	static ObsoleteState obsoleteOf(Property properties) =>
+		properties.SimpleProperties().FirstOrDefault(p => string.Equals(p.name().Name, "ObsoleteState", StringComparison.OrdinalIgnoreCase)) is { } o
+			&& Enum.TryParse<ObsoleteState>(o.ValueText, true, out var s) ? s : ObsoleteState.No;
 
 	/// <summary>A procedure is obsolete (pending) when it carries the Obsolete attribute.</summary>
 	static ObsoleteState obsoleteOf(FSharpList<Annotation> annotations) =>
