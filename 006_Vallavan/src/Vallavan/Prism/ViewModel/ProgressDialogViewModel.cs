@@ -221,7 +221,7 @@ namespace Vallavan.Prism.ViewModel
 
         public IRelayCommand<object> CopyCommand => Command.Sync<object>(FuncConvert.FromAction<object>(_ =>
         {
-            foreach (var line in errors) global::Vallavan.Prism.Commands.Clipboard.copy(line);
+            global::Vallavan.Prism.Commands.Clipboard.copy(string.Join(Environment.NewLine, errors));
         }), null);
 
         void IDisposable.Dispose()
