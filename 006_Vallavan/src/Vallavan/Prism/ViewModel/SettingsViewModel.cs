@@ -909,6 +909,7 @@ public sealed partial class SettingsViewModel : WindowViewModel
 		get => this.model.AllowTelemetry;
 		set {
 			this.model.AllowTelemetry = value;
+			this.model.HasUserDecidedAllowTelemetry = true;
 
 			this.SettingChanged();
 		}
