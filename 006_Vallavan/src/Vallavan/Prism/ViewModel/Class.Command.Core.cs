@@ -24,6 +24,20 @@ public static class DeclarationSearchCommands {
   private const int VirtualPositionStart = 8388608;
 
   /// <summary>
+  /// The search a kind names: usages (Usages), flows (Inbound, Outbound) or the procedural graph
+  /// (ProceduralGraph), under each name the object page's declarations ask for it by.
+  /// </summary>
+  private static SearchKind searchOf (SearchKind searchKind) =>
+    searchKind switch {
+      SearchKind.FindUsages or SearchKind.New_All => SearchKind.Usages,
+      SearchKind.FindInboundFlow or SearchKind.InDataFlow_All => SearchKind.Inbound,
+      SearchKind.FindOutboundFlow or SearchKind.OutDataFlow_All => SearchKind.Outbound,
+      SearchKind.ShowInboundProceduralFlowGraph or SearchKind.ShowOutboundProceduralFlowGraph
+        or SearchKind.InControlFlow_All or SearchKind.OutControlFlow_All => SearchKind.ProceduralGraph,
+      _ => searchKind,
+    };
+
+  /// <summary>
   /// Returns None when the matrix has no feature for this label and search kind, so no command is
   /// created. Otherwise the command opens the usages, flows or graph window that matches
   /// searchKind.
@@ -36,15 +50,15 @@ public static class DeclarationSearchCommands {
     var searchFeature = searchFeatureOption.Value;
     var feature = searchFeature.Feature;
     var execute = FuncConvert.FromAction<object> (arg => {
-      switch (searchKind) {
+      switch (searchOf (searchKind)) {
         case SearchKind.Usages: {
           // With no target object the search is not restricted to one object; the link predicate
           // accepts every link.
-          var objectId =
+          var sourceFilter =
             targetObjectRef != null
-              ? FSharpValueOption<int>.NewValueSome (targetObjectRef.Value)
-              : FSharpValueOption<int>.ValueNone;
-          var options = new DeclarationReferenceSearchOptions (DeclarationTarget.NewSingle (declarationRef.Value), objectId, SearchObjectFilter.All, FSharpValueOption<bool>.ValueNone, FuncConvert.FromFunc<Link, bool> (_ => true));
+              ? SearchObjectFilter.NewSingle (targetObjectRef.Value)
+              : SearchObjectFilter.All;
+          var options = new DeclarationReferenceSearchOptions (DeclarationTarget.NewSingle (declarationRef.Value), FSharpValueOption<int>.ValueNone, sourceFilter, FSharpValueOption<bool>.ValueNone, FuncConvert.FromFunc<Link, bool> (_ => true));
           workspaceService.WorkspaceDialogService.UsagesWindow (options, null);
           break;
         }
@@ -76,7 +90,8 @@ public static class DeclarationSearchCommands {
         }
         case SearchKind.DependencyGraph:
         case SearchKind.ProceduralGraph: {
-          var direction = feature.TryFindFlowsDirection.Value;
+          // The graph features name their direction (a procedural graph feature has no flows direction).
+          var direction = feature.Equals (PrismFeature.ShowInboundProceduralFlowGraph) ? FlowDirection.Inbound : FlowDirection.Outbound;
           // ActiveGraphService and the node lookup are read without checks; canExecute reports
           // "graph unavailable" when there is no active graph service.
           var cg = workspaceService.ActiveGraphService.Value;
@@ -113,7 +128,7 @@ public static class DeclarationSearchCommands {
   }
 
   private static CommandArgumentStatus checkSearchStatus (IMemorySafeWorkspaceService workspaceService, int definedInObject, SearchKind searchKind, SearchFeature searchFeature, FSharpOption<CodeGraphDetail> graphDetail, DeclarationReference declarationRef, object arg) {
-    switch (searchKind) {
+    switch (searchOf (searchKind)) {
       case SearchKind.Usages: {
         var nonLocalIdentifier = declarationRef.TryGetIdentifier;
         // Only declarations with an identifier get the virtual-position check; a null identifier
