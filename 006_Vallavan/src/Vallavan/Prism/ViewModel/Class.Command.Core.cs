@@ -54,11 +54,11 @@ public static class DeclarationSearchCommands {
         case SearchKind.Usages: {
           // With no target object the search is not restricted to one object; the link predicate
           // accepts every link.
-          var sourceFilter =
+          var objectId =
             targetObjectRef != null
-              ? SearchObjectFilter.NewSingle (targetObjectRef.Value)
-              : SearchObjectFilter.All;
-          var options = new DeclarationReferenceSearchOptions (DeclarationTarget.NewSingle (declarationRef.Value), FSharpValueOption<int>.ValueNone, sourceFilter, FSharpValueOption<bool>.ValueNone, FuncConvert.FromFunc<Link, bool> (_ => true));
+              ? FSharpValueOption<int>.NewValueSome (targetObjectRef.Value)
+              : FSharpValueOption<int>.ValueNone;
+          var options = new DeclarationReferenceSearchOptions (DeclarationTarget.NewSingle (declarationRef.Value), objectId, SearchObjectFilter.All, FSharpValueOption<bool>.ValueNone, FuncConvert.FromFunc<Link, bool> (_ => true));
           workspaceService.WorkspaceDialogService.UsagesWindow (options, null);
           break;
         }
