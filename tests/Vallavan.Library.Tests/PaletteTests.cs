@@ -1,7 +1,10 @@
+using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 using Vallavan.Index.Symbol;
+using Vallavan.Semantics.PrismPath;
 using Vallavan.Services.WorkspaceQuery;
 using Vallavan.Syntax;
+using Vallavan.Syntax.PrismPath;
 
 namespace Vallavan.Library.Tests;
 
@@ -132,6 +135,21 @@ public sealed class PaletteTests : IDisposable
         Assert.Equal(new[] { "Customer Card" }, search("page cust").objects);
         Assert.Equal(new[] { "Sales Tests" }, search("\"s t\"").objects);
         Assert.Empty(search("\"s t\"").members);
+    }
+
+    [Fact]
+    public void APastedPathOfANamespacedMemberNamesItsObjectAsTheIndexDoes()
+    {
+        // Copy Prism path names the object with its namespace; the palette's prism path search splits
+        // the pasted path at '/' and matches its object segment and member steps against the index's paths.
+        var path = PrismPathModule.parseUriString("prism:Codeunit/Sales-Post/Procedure/PostSalesLine", true);
+        var nodePath = FSharpAsync.RunSynchronously(PrismPathResolution.resolveAsync(path, this.symbols), null, null).ResultValue.Value;
+        var parts = PrismPathResolution.nodePathToPrismPath(nodePath, QNaming.Qualified, this.symbols).UriString.Substring("prism:".Length).Split('/');
+        var post = this.members.Single(m => m.Name == "PostSalesLine");
+
+        Assert.Equal("Contoso.Sales.Posting.%22Sales-Post%22", parts[1]);
+        Assert.EndsWith("/" + parts[1], SymbolsQuery.qualifiedObjectHeaderPath(post.Object.Node).UriString);
+        Assert.EndsWith("/" + string.Join("/", parts.Skip(2)), post.Path.UriString);
     }
 
     [Fact]

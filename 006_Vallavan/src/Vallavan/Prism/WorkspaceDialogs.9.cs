@@ -113,16 +113,16 @@ public static partial class WorkspaceDialogs
     }
 
     /// <summary>Whether <paramref name="node"/> is named <paramref name="named"/>, or its
-    /// header path ends in the second of <paramref name="segments"/>.</summary>
+    /// header path, with or without its namespace, ends in the second of <paramref name="segments"/>.</summary>
     private static bool nameMatches(ObjectSymbolIndexNode node, string[] segments, string named)
     {
         if (node.Name.Equals(named, StringComparison.OrdinalIgnoreCase))
             return true;
 
-        var candidates = SymbolsQuery.objectHeaderPath(node).UriString;
+        var candidates = new[] { SymbolsQuery.objectHeaderPath(node).UriString, SymbolsQuery.qualifiedObjectHeaderPath(node).UriString };
         // The caller must pass at least two segments, because segments[1] is read whenever the
         // name itself does not match.
-        return candidates.EndsWith("/" + segments[1], StringComparison.OrdinalIgnoreCase);
+        return candidates.Any(candidate => candidate.EndsWith("/" + segments[1], StringComparison.OrdinalIgnoreCase));
     }
 
     private static IEnumerable<PaletteMember> membersOf(HashSet<ObjectSymbolIndexNode> objectsNamed, IEnumerable<PaletteMember> members)

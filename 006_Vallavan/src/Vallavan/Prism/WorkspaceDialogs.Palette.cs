@@ -61,8 +61,10 @@ public static partial class WorkspaceDialogs
 
     internal static bool IsMemberOf(HashSet<ObjectSymbolIndexNode> objects, PaletteMember member) => objects.Contains(member.Object);
 
+    /// <summary>An object whose name matches the query, or that the query names as a path's object segment does (a copied path's, with its namespace).</summary>
     internal static (int score, ObjectSymbolIndexNode node)? MatchObject(FuzzyQuery query, ObjectSymbolIndexNode node) =>
-        FuzzyScore.score(query, node.Name) is { IsSome: true } score ? (score.Item, node) : null;
+        FuzzyScore.score(query, node.Name) is { IsSome: true } score ? (score.Item, node)
+            : IsNamedObject(new[] { node.ObjectType.ToString(), query.Text }, query.Text, node) ? (0, node) : null;
 
     /// <summary>Best score first, then the shorter name.</summary>
     internal static (int, int) ObjectSortKey((int score, ObjectSymbolIndexNode node) match) => (-match.score, match.node.Name.Length);

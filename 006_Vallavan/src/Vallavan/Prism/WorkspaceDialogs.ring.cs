@@ -114,7 +114,7 @@ public static partial class WorkspaceDialogs
         var knownUsages = new ConcurrentDictionary<string, ValueTuple<SearchPaletteUsage, string>>();
         var lastMatches = new FSharpRef<FSharpOption<PaletteMatches>>(null);
         // The member hits' insights and usage counts (counted after a pause of 1 s, for at most 5 s)
-        // are asked for once a search has its hits; the next search cancels them.
+        // are asked for once a search has its hits; the next search, or closing the palette, cancels them.
         var analyses = new Dictionary<ValueTuple<int, int>, DeclarationStaticAnalysisViewModel>();
         var palette = new SearchPaletteViewModel(
             (request, ct) =>
@@ -131,16 +131,24 @@ public static partial class WorkspaceDialogs
         var window = ctx.Windows.GetWindow(PrismWindowKind.UniversalSearchWindow);
         window.Owner = ctx.MainWindow;
         window.DataContext = palette;
+        // Closing the palette cancels its last search (each search cancels the one before) with what
+        // it asked for, and the searches still waiting for the members or the settings.
+        var closed = new CancellationTokenSource();
+        window.Closed += (_, _) =>
+        {
+            closed.Cancel();
+            palette.running?.Cancel();
+        };
         window.Show();
         bool membersReady = members.IsCompleted, settingsReady = settings.IsCompleted;
         palette.Refresh();
         // Once the members or the settings the first search lacked are ready, the palette searches
-        // again on this (the UI) thread.
+        // again on this (the UI) thread, unless it has closed by then.
         var ui = TaskScheduler.FromCurrentSynchronizationContext();
         if (!membersReady)
-            members.ContinueWith(_ => palette.Refresh(), ui);
+            members.ContinueWith(_ => palette.Refresh(), closed.Token, TaskContinuationOptions.None, ui);
         if (!settingsReady)
-            settings.ContinueWith(_ => palette.Refresh(), ui);
+            settings.ContinueWith(_ => palette.Refresh(), closed.Token, TaskContinuationOptions.None, ui);
     }
 
     /// <summary>Shows a piece of code (the nodes of one declaration) in its own window.</summary>

@@ -13,6 +13,12 @@ public static class SymbolsQuery
     public static PrismPath objectHeaderPath(ObjectSymbolIndexNode node) =>
         new PrismPath(FSharpList<PrismPathStep>.Empty).Append(node.ObjectType.ToString(), node.Name);
 
+    /// <summary>The path of an object's header as Copy Prism path writes it, the name with its
+    /// namespace: prism:Codeunit/Demo.Sales.%22Sales%20Post%22 (an object in no namespace: its header path).</summary>
+    public static PrismPath qualifiedObjectHeaderPath(ObjectSymbolIndexNode node) =>
+        node.Namespace == null ? objectHeaderPath(node)
+            : new PrismPath(FSharpList<PrismPathStep>.Empty).Append(node.ObjectType.ToString(), node.Context.Index.Format(node.Symbol, ObjectReferenceFormat.QualifiedName));
+
     /// <summary>
     /// What an object's pills show: a codeunit's SubType, a page's PageType, a report that only
     /// processes or shows no request page, a table whose data is not per company, a single
