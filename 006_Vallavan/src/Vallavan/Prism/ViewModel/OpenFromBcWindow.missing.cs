@@ -45,7 +45,7 @@ namespace Vallavan.Prism.ViewModel
 
     /// <summary>Signs in to the workspace's service and downloads its symbols again (ConnectWorkspaceAsync).</summary>
     public static FSharpAsync<FSharpResult<Unit, Unit>> OpenFromServiceAsync(IPrismService prism, WorkspaceSourceRef sourceRef, ServiceInfo serviceInfo) =>
-      ConnectWorkspaceAsync(prism, sourceRef, serviceInfo);
+      ConnectWorkspaceAsync(prism, new FSharpRef<WorkspaceSourceRef>(sourceRef), serviceInfo);
 
     /// <summary>
     /// After the window's sign-in: with credentials, the symbols are downloaded into the folder the

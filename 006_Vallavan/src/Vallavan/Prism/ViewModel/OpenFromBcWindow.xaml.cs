@@ -216,9 +216,10 @@ namespace Vallavan.Prism.ViewModel
 
     /// <summary>
     /// This is delayed, so the stored-identifier lookup happens when the computation runs rather
-    /// than when it is built.
+    /// than when it is built. The cell ends holding the source to open: the folder the re-download
+    /// window downloaded into, when it did.
     /// </summary>
-    public static FSharpAsync<FSharpResult<Unit, Unit>> ConnectWorkspaceAsync(IPrismService context, WorkspaceSourceRef sourceRef, ServiceInfo serviceInfo)
+    public static FSharpAsync<FSharpResult<Unit, Unit>> ConnectWorkspaceAsync(IPrismService context, FSharpRef<WorkspaceSourceRef> sourceRef, ServiceInfo serviceInfo)
     {
       return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<FSharpResult<Unit, Unit>>(new ConnectWorkspace(context, sourceRef, serviceInfo));
     }
@@ -935,12 +936,12 @@ namespace Vallavan.Prism.ViewModel
     {
       public IPrismService context;
 
-      public WorkspaceSourceRef sourceRef;
+      public FSharpRef<WorkspaceSourceRef> sourceRef;
 
       public ServiceInfo serviceInfo;
 
       [DebuggerNonUserCode]
-      internal ConnectWorkspace(IPrismService context, WorkspaceSourceRef sourceRef, ServiceInfo serviceInfo)
+      internal ConnectWorkspace(IPrismService context, FSharpRef<WorkspaceSourceRef> sourceRef, ServiceInfo serviceInfo)
       {
         this.context = context;
         this.sourceRef = sourceRef;
@@ -953,7 +954,7 @@ namespace Vallavan.Prism.ViewModel
         // ToConnectResult. The service info and source chosen in the dialog replace the originals
         // for every later step.
         FSharpRef<ServiceInfo> serviceInfoRef = new FSharpRef<ServiceInfo>(this.serviceInfo);
-        FSharpRef<WorkspaceSourceRef> sourceRefRef = new FSharpRef<WorkspaceSourceRef>(this.sourceRef);
+        FSharpRef<WorkspaceSourceRef> sourceRefRef = this.sourceRef;
         FSharpAsync<FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>>> connect = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>>>(new ConnectOrAsk(this.context, serviceInfoRef, sourceRefRef));
         return AsyncPrimitives.MakeAsync<FSharpResult<Unit, Unit>>(new BindConnectResult(this.context, serviceInfoRef, sourceRefRef, connect));
       }
@@ -1029,9 +1030,10 @@ namespace Vallavan.Prism.ViewModel
           FilePath destinationPath = connectResult.ResultValue.Item3;
           Credentials newCredentials = connectResult.ResultValue.Item2;
           // On success both cells are replaced. The destination folder picked in the dialog
-          // becomes the workspace source, and it may differ from the workspace that was opened.
+          // becomes the workspace source (a service's source stays one), and it may differ from
+          // the workspace that was opened.
           this.serviceInfo.contents = newServiceInfo;
-          this.sourceRef.contents = WorkspaceSourceRef.NewDirectory(destinationPath);
+          this.sourceRef.contents = this.sourceRef.contents.IsService ? WorkspaceSourceRef.NewService(destinationPath, newServiceInfo) : WorkspaceSourceRef.NewDirectory(destinationPath);
           credentials = FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>>.Some(FSharpResult<Credentials, MapConnectToServiceError>.NewOk(newCredentials));
         }
         else

@@ -93,14 +93,15 @@ public static class RecentItemViewModelModule
                     return prism.OpenWorkspaceAsync(sourceRef, null);
                 }
 
+                var downloaded = new FSharpRef<WorkspaceSourceRef>(sourceRef);
                 FSharpAsync<FSharpResult<Unit, Unit>> workflow =
-                    Typex_Map_OpenFromServiceWindowViewModel.ConnectWorkspaceAsync(prism, sourceRef, serviceInfo);
+                    Typex_Map_OpenFromServiceWindowViewModel.ConnectWorkspaceAsync(prism, downloaded, serviceInfo);
 
-                // The workspace is opened only when the server fetch succeeds; on error the
-                // workflow completes with no result and nothing is opened.
+                // The workspace is opened only when the server fetch succeeds, from the folder the
+                // symbols went to; on error the workflow completes with no result and nothing is opened.
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(workflow, FSharpFunc<FSharpResult<Unit, Unit>, FSharpAsync<Unit>>.FromConverter(_arg1 =>
                     !_arg1.IsError
-                        ? prism.OpenWorkspaceAsync(sourceRef, null)
+                        ? prism.OpenWorkspaceAsync(downloaded.contents, null)
                         : ExtraTopLevelOperators.DefaultAsyncBuilder.Zero()));
             }));
     }
