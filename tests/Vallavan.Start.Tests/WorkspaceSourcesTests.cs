@@ -1,8 +1,10 @@
 using System.Diagnostics;
 using System.IO.Compression;
 using System.Text;
+using Microsoft.FSharp.Control;
 using Vallavan.FileSystem;
 using Vallavan.Index.Symbol;
+using Vallavan.Index.Xliff;
 using Vallavan.Prism;
 using Vallavan.Syntax;
 using Vallavan.Workspace;
@@ -37,12 +39,17 @@ public sealed class WorkspaceSourcesTests : IDisposable
     static string[] objects(WorkspaceSymbolIndex symbols) =>
         symbols.ObjectSymbols.Select(s => $"{symbols.ObjectType(s)} {symbols.Id(s)} {symbols.TryNamespaceName(s)?.Value} {symbols.Name(s)}").ToArray();
 
-    /// <summary>Open workspace file (showOpenWorkspaceFileDialog): the folders it lists, not the folders beside it.</summary>
+    /// <summary>
+    /// Open workspace file (showOpenWorkspaceFileDialog): the folders it lists, not the folders beside
+    /// it; their translations are read and the file explorer's provider holds them.
+    /// </summary>
     [Fact]
-    public void A_workspace_file_opens_the_folders_it_lists()
+    public async Task A_workspace_file_opens_the_folders_it_lists()
     {
         this.write("App/app.json", appJson("Demo App"));
         this.write("App/Item.Table.al", "table 50100 \"Demo Item\" { }");
+        this.write("App/Translations/Demo App.de-DE.xlf",
+            "<xliff version=\"1.2\"><file target-language=\"de-DE\"><body><trans-unit id=\"Table 1\"><source>Demo Item</source><target>Demoartikel</target></trans-unit></body></file></xliff>");
         this.write("Test/app.json", appJson("Demo Test"));
         this.write("Test/ItemTest.Codeunit.al", "codeunit 50200 \"Demo Item Test\" { }");
         this.write("Files/Other/app.json", appJson("Not Listed"));
@@ -53,6 +60,10 @@ public sealed class WorkspaceSourcesTests : IDisposable
 
         Assert.Equal(new[] { "Demo App", "Demo Test" }, symbols.AllModules.Select(m => m.Name).Order());
         Assert.Equal(new[] { "Table 50100  Demo Item", "Codeunit 50200  Demo Item Test" }, objects(symbols));
+        var translations = new WorkspaceLanguageTranslationIndexAgent(symbols);
+        await FSharpAsync.StartAsTask(translations.CreateAsync(0, "de-DE", false), null, null);
+        Assert.Equal("Demoartikel", translations.TryFind(0, "de-DE", "Table 1").Value.TranslationUnit.Target.Value.Text);
+        Assert.True(symbols.FileProvider.Exists(FileName.FromDirectoryName("App")) && symbols.FileProvider.Exists(FileName.FromDirectoryName("Test")));
     }
 
     void package(string path, params (string name, string text)[] entries)

@@ -140,12 +140,15 @@ namespace Vallavan.Prism
             }
         }
 
-        /// <summary>The folder of the workspace (a workspace file's own folder, a package's file); a provider's files have none.</summary>
+        /// <summary>
+        /// The folder of the workspace (the folder that holds a workspace file's folders, or the
+        /// file's own folder when it lists none; a package's file); a provider's files have none.
+        /// </summary>
         internal string folder() => this.sourceRef switch
         {
             WorkspaceSourceRef.Directory d => d.Item.Value,
             WorkspaceSourceRef.Service s => s.Item1.Value,
-            WorkspaceSourceRef.WorkspaceFile w => w.Item1.Parent.Value,
+            WorkspaceSourceRef.WorkspaceFile w => commonFolder(this.folders()) ?? w.Item1.Parent.Value,
             WorkspaceSourceRef.SingleCompilationUnit u => u.modulePath.Value,
             WorkspaceSourceRef.SinglePackage p => p.Item.Value,
             _ => throw new InvalidOperationException($"{this.sourceRef} is not a folder of AL files, which is what a workspace is opened from."),
@@ -161,6 +164,17 @@ namespace Vallavan.Prism
             WorkspaceSourceRef.SinglePackage => [],
             _ => [this.folder()],
         };
+
+        /// <summary>The deepest folder that holds all the folders; none when there are none or they share none.</summary>
+        static string commonFolder(IReadOnlyList<string> folders)
+        {
+            var comparison = PathComparison.Platform.StringComparison;
+            var common = folders.Count == 0 ? null : Path.TrimEndingDirectorySeparator(folders[0]);
+            while (common != null && !folders.All(f => string.Equals(Path.TrimEndingDirectorySeparator(f), common, comparison)
+                || f.StartsWith(Path.TrimEndingDirectorySeparator(common) + Path.DirectorySeparatorChar, comparison)))
+                common = Path.GetDirectoryName(common);
+            return common;
+        }
 
         /// <summary>Finds the workspace's modules and the packages beside them.</summary>
         public Task discover() => Task.Run(() =>
