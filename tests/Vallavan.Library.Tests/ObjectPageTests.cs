@@ -56,7 +56,7 @@ public sealed class ObjectPageTests
     }
 
     [Fact]
-    public void AnEnumsValuesAndAPagesAreasAreReadForTheirPages()
+    public void AnEnumsValuesAndAPagesAreasWithTheirControlsAndActionsAreReadForTheirPages()
     {
         var objects = AlParser.ParseCompilationUnit("""
             enum 50100 "Demo Status"
@@ -71,14 +71,29 @@ public sealed class ObjectPageTests
                     area(Content)
                     {
                         field(No; Rec."No.") { }
+                        group(General)
+                        {
+                            field(Name; Rec.Name) { }
+                            label(Hint) { }
+                        }
+                        repeater(Lines) { field(Amount; Rec.Amount) { } }
                     }
-                    area(FactBoxes) { }
+                    area(FactBoxes)
+                    {
+                        part(Stats; "Demo Stats") { }
+                        systempart(Notes; Notes) { }
+                    }
                 }
                 actions
                 {
                     area(Processing)
                     {
                         action(Release) { }
+                        group(More)
+                        {
+                            action(Reopen) { }
+                            separator(Line) { }
+                        }
                     }
                 }
             }
@@ -87,11 +102,15 @@ public sealed class ObjectPageTests
             NodePathContextBuilderModule.NodePathContextBuilder((Vallavan.Index.Symbol.WorkspaceSymbolIndex)null), RecursionControlModule.NoAl, SystemFields.All, true);
         Assert.Equal(new[] { (0, "Open"), (1, "Released") }, snapshot.Nodes.OfType<EnumValueIndexNode<NodePath>>().Select(v => (v.Node.Item1, v.Identifier.Name)));
 
-        // The page's layout and actions sections, area by area, as the page shows them.
+        // The page's layout and action areas and what is in them, as the page's rows nest them.
+        string controls(ConcretePageControl c) => c is ConcretePageControl.PageGroupControl g
+            ? c.Identifier.Name + "(" + string.Join(" ", ViewModelProjection.pageControls(g.Item4).Select(controls)) + ")" : c.Identifier.Name;
+        string actions(ConcretePageAction a) => a is ConcretePageAction.PageActionGroup g
+            ? a.Identifier.Name + "(" + string.Join(" ", ViewModelProjection.pageActions(g.Item3).Select(actions)) + ")" : a.Identifier.Name;
         var page = objects.Tail.Head;
-        var layout = Assert.IsType<PageControlArea.PageControlAreas>(page.Layout.Value.Item1);
-        Assert.Equal(new[] { "Content", "FactBoxes" }, new[] { layout.Item1, layout.Item2 }.Cast<PageControlArea.ControlArea>().Select(a => a.Item1.Name));
-        Assert.Equal("No", ((PageControl.Control)((PageControlArea.ControlArea)layout.Item1).Item2).Item1.Identifier.Name);
-        Assert.Equal("Processing", Assert.IsType<PageActionArea.ActionArea>(page.Actions.Value.Item1).Item1.Name);
+        Assert.Equal(new[] { "Content: No General(Name Hint) Lines(Amount)", "FactBoxes: Stats Notes" }, ViewModelProjection.controlAreas(page.Layout.Value.Item1)
+            .Select(a => a.Item1.Name + ": " + string.Join(" ", ViewModelProjection.pageControls(a.Item2).Select(controls))));
+        Assert.Equal(new[] { "Processing: Release More(Reopen Line)" }, ViewModelProjection.actionAreas(page.Actions.Value.Item1)
+            .Select(a => a.Item1.Name + ": " + string.Join(" ", ViewModelProjection.pageActions(a.Item2).Select(actions))));
     }
 }

@@ -17,6 +17,9 @@ namespace Vallavan.Prism.ViewModel
         /// <summary>Whether the filter accepts the changed element's name.</summary>
         public virtual bool Matches(Vallavan.Syntax.IdNameFilter searchExpression) => searchExpression.Matches(this.identifier);
 
+        /// <summary>The name of the element the change is anchored at (or changes).</summary>
+        public string Name => this.identifier.Name;
+
     }
 
 }
@@ -65,6 +68,9 @@ namespace Vallavan.Prism.ViewModel
 
         /// <summary>Whether the filter accepts the changed element's name.</summary>
         public virtual bool Matches(Vallavan.Syntax.IdNameFilter searchExpression) => searchExpression.Matches(this.identifier);
+
+        /// <summary>The name of the element the change is anchored at (or changes).</summary>
+        public string Name => this.identifier.Name;
 
     }
 

@@ -23,6 +23,8 @@ public sealed class AddControlChangeViewModel : ControlChangeViewModel {
 		this.context = context;
 		this.positioning = positioning;
 		this.anchorId = anchorId;
+		identifier = anchorId;
+		Initialize(context, OutlineNodeKind.AddControls);
 		cached = false;
 	}
 

@@ -20,6 +20,7 @@ namespace Vallavan.Prism.ViewModel
             this.context = context;
             this.anchorId = anchorId;
             this.identifier = anchorId;
+            Initialize(context, OutlineNodeKind.ModifyControl);
             this.properties = new List<PropertyViewModel>();
             this.triggers = new List<TriggerViewModel>();
         }
@@ -32,6 +33,7 @@ namespace Vallavan.Prism.ViewModel
             this.context = context;
             this.anchorControlId = anchorControlId;
             this.identifier = anchorControlId;
+            Initialize(context, OutlineNodeKind.MoveControls);
             this.positioning = positioning;
             this.controlsToMoveIds = controlsToMoveIds;
         }
@@ -44,6 +46,7 @@ namespace Vallavan.Prism.ViewModel
             this.context = context;
             this.anchorId = anchorId;
             this.identifier = anchorId;
+            Initialize(context, OutlineNodeKind.AddActions);
             this.positioning = positioning;
             this.actions = actions;
         }
@@ -57,6 +60,7 @@ namespace Vallavan.Prism.ViewModel
             this.context = context;
             this.actionId = actionId;
             this.identifier = actionId;
+            Initialize(context, OutlineNodeKind.ModifyAction);
             this.properties = new List<PropertyViewModel>();
             this.triggers = new List<TriggerViewModel>();
         }
@@ -69,6 +73,7 @@ namespace Vallavan.Prism.ViewModel
             this.context = context;
             this.anchorId = anchorId;
             this.identifier = anchorId;
+            Initialize(context, OutlineNodeKind.MoveActions);
             this.positioning = positioning;
             this.actionIdsToMove = actionIdsToMove;
         }
@@ -79,6 +84,7 @@ namespace Vallavan.Prism.ViewModel
         public PageViewViewModel(ObjectContextViewModel context, DeclarationReference globalDeclRef, Identifier identifier, bool enabled, ObsoleteState obsoleteState)
         {
             this.headerUI = new ViewUI(() => global::Vallavan.Prism.Container.PageViewContent(this).Invoke(null));
+            Initialize(context, OutlineNodeKind.PageView);
             this.context = context;
             this.globalDeclRef = globalDeclRef;
             this.identifier = identifier;

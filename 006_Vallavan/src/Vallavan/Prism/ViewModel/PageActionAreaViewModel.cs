@@ -20,6 +20,7 @@ public sealed class PageActionAreaViewModel : BasePageActionViewModel {
 		this.globalDeclRef = globalDeclRef;
 		this.enabled = enabled;
 		this.context = context;
+		Initialize(context, OutlineNodeKind.PageActionArea);
 		cached = false;
 		properties = new List<PropertyViewModel> { };
 		actions = new List<BasePageActionViewModel> { };
@@ -33,6 +34,9 @@ public sealed class PageActionAreaViewModel : BasePageActionViewModel {
 	internal readonly List<PropertyViewModel> properties;
 
 	internal readonly List<BasePageActionViewModel> actions;
+
+	/// <summary>The actions it holds, in the page's order.</summary>
+	public IReadOnlyList<BasePageActionViewModel> Actions => actions;
 
 	/// <summary>
 	/// Copies into replaceContextOpt's context when it is given, otherwise into this context.

@@ -20,6 +20,7 @@ public sealed class PageActionGroupViewModel : BasePageActionViewModel {
 		this.globalDeclRef = globalDeclRef;
 		this.enabled = enabled;
 		this.context = context;
+		Initialize(context, OutlineNodeKind.PageActionGroup);
 		cached = false;
 		properties = new List<PropertyViewModel> { };
 		actions = new List<BasePageActionViewModel> { };
@@ -33,6 +34,9 @@ public sealed class PageActionGroupViewModel : BasePageActionViewModel {
 	internal readonly List<PropertyViewModel> properties;
 
 	internal readonly List<BasePageActionViewModel> actions;
+
+	/// <summary>The actions it holds, in the page's order.</summary>
+	public IReadOnlyList<BasePageActionViewModel> Actions => actions;
 
 	internal readonly List<TriggerViewModel> triggers;
 

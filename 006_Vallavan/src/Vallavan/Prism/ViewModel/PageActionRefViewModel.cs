@@ -25,6 +25,7 @@ public sealed class PageActionRefViewModel : BasePageActionViewModel {
 		this.globalDeclRef = globalDeclRef;
 		this.enabled = enabled;
 		this.context = context;
+		Initialize(context, OutlineNodeKind.PageActionRef);
 		cached = false;
 		properties = new List<PropertyViewModel> { };
 	}

@@ -20,6 +20,7 @@ public sealed class PageActionSeparatorViewModel : BasePageActionViewModel {
 		this.globalDeclRef = globalDeclRef;
 		this.enabled = enabled;
 		this.context = context;
+		Initialize(context, OutlineNodeKind.PageActionSeparator);
 		cached = false;
 		properties = new List<PropertyViewModel> { };
 	}

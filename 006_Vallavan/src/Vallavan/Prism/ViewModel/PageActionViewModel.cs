@@ -25,6 +25,7 @@ public sealed class PageActionViewModel : BasePageActionViewModel {
 		this.globalDeclRef = globalDeclRef;
 		this.enabled = enabled;
 		this.context = context;
+		Initialize(context, OutlineNodeKind.PageAction);
 		cached = false;
 		properties = new List<PropertyViewModel> { };
 		actions = new List<BasePageActionViewModel> { };

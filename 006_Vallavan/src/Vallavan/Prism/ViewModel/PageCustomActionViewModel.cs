@@ -22,6 +22,7 @@ public sealed class PageCustomActionViewModel : BasePageActionViewModel {
 		this.globalDeclRef = globalDeclRef;
 		this.enabled = enabled;
 		this.context = context;
+		Initialize(context, OutlineNodeKind.PageCustomAction);
 		cached = false;
 		properties = new List<PropertyViewModel> { };
 	}

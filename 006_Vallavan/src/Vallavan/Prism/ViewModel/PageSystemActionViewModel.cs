@@ -20,6 +20,7 @@ public sealed class PageSystemActionViewModel : BasePageActionViewModel {
 		this.globalDeclRef = globalDeclRef;
 		this.enabled = enabled;
 		this.context = context;
+		Initialize(context, OutlineNodeKind.PageSystemAction);
 		cached = false;
 		properties = new List<PropertyViewModel> { };
 		triggers = new List<TriggerViewModel> { };

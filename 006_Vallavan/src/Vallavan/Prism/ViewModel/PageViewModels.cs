@@ -125,6 +125,9 @@ namespace Vallavan.Prism.ViewModel
         internal List<PropertyViewModel> properties;
         internal List<PageControlViewModel> controls;
 
+        /// <summary>The area's controls, in the page's order.</summary>
+        public IReadOnlyList<PageControlViewModel> Controls => controls;
+
         public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
         {
             var newContext = replaceContextOpt != null ? replaceContextOpt.Value : context;
@@ -307,6 +310,9 @@ namespace Vallavan.Prism.ViewModel
         internal List<PropertyViewModel> properties;
         internal List<PageControlViewModel> controls;
         internal List<BasePageActionViewModel> actions;
+
+        /// <summary>The group's controls, then the actions it holds, in the page's order.</summary>
+        public IEnumerable<DeclarationLinkableViewModel> Controls => System.Linq.Enumerable.Concat<DeclarationLinkableViewModel>(controls, actions);
 
         /// <summary>
         /// The display name is derived from the group kind on each read, so a different kind yields

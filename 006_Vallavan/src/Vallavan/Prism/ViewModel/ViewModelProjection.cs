@@ -48,6 +48,7 @@ public static partial class ViewModelProjection
 		addDeclarations(page, context, context.CreateSnapshotIndex(node.ModuleId, alObject));
 		addSections(page, context, alObject);
 		addRelations(page, context, workspace, objectSymbol);
+		addInheritedProcedures(page, context, workspace, objectSymbol);
 		page.Snapshot();
 		// The insights are looked for once each declaration's row is prepared for them.
 		analysis.Start();

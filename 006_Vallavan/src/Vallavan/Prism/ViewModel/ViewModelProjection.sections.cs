@@ -4,8 +4,10 @@ using System.Collections.Immutable;
 using System.Linq;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
+using Vallavan.Basis;
 using Vallavan.Graph;
 using Vallavan.Index;
+using Vallavan.Index.Snapshot;
 using Vallavan.Index.Symbol;
 using Vallavan.Semantics;
 using Vallavan.Syntax;
@@ -17,21 +19,30 @@ namespace Vallavan.Prism.ViewModel;
 // other objects, read from the symbol index and its object graph.
 public static partial class ViewModelProjection
 {
-	/// <summary>The object's body sections: a page's layout and action areas, views and analysis
-	/// views; a report's data items (with their columns and data items), labels, layouts and request
-	/// page; a query's data items (with their columns, filters and data items); an xmlport's nodes
-	/// (with the nodes under them); a dotnet package's assemblies.</summary>
+	/// <summary>The object's body sections: a page's layout and action areas (with the controls and
+	/// actions in them), views and analysis views; a page extension's control, action and view
+	/// changes; a report's data items (with their columns and data items), labels, layouts and
+	/// request page (with its areas); a report extension's data set changes and request page; a
+	/// query's data items (with their columns, filters and data items); an xmlport's nodes (with the
+	/// nodes under them); a dotnet package's assemblies.</summary>
 	static void addSections(ObjectViewModel page, ObjectContextViewModel context, AlObject o)
 	{
 		DeclarationReference global(DeclarationReference local) => local.Globalize(context.Q(context.DefinedInObject));
 		if (o.Layout is { } layout)
 			foreach (var area in controlAreas(layout.Value.Item1))
-				page.AddPageControlArea(linked(new PageControlAreaViewModel(context, global(DeclarationReference.NewPageControlDeclarationReference(area.Item1)), area.Item1),
-					context, Link.NewPageControlAreaLink(area.Item1)));
+				page.AddPageControlArea(controlArea(context, global, area));
 		if (o.Actions is { } actions)
 			foreach (var area in actionAreas(actions.Value.Item1))
-				page.AddPageActionArea(linked(new PageActionAreaViewModel(context, global(DeclarationReference.NewPageActionDeclarationReference(area.Item1)), area.Item1, true, obsoleteOf(area.Item3)),
-					context, Link.NewPageActionAreaLink(area.Item1)));
+				page.AddPageActionArea(actionArea(context, global, area));
+		if (o.ExtensionLayout is { } layoutChanges)
+			foreach (var change in controlChanges(layoutChanges.Value.Item1))
+				page.AddControlChange(controlChange(context, global, change));
+		if (o.ExtensionActions is { } actionChanges)
+			foreach (var change in actionChangeItems(actionChanges.Value.Item1))
+				page.AddActionChange(actionChange(context, global, change));
+		if (o.ExtensionViews is { } viewChanges)
+			foreach (var change in viewChangeItems(viewChanges.Value.Item1))
+				page.AddPageViewChange(viewChange(context, global, change));
 		if (o.Views is { } views)
 			foreach (var view in views.Value.Item1)
 				page.AddPageView(linked(new PageViewViewModel(context, global(DeclarationReference.NewPageViewDeclarationReference(view.Item1)), view.Item1, true, obsoleteOf(view.Item2)),
@@ -53,8 +64,13 @@ public static partial class ViewModelProjection
 		if (o.Rendering is { } rendering)
 			foreach (var reportLayout in reportLayouts(rendering.Value.Item1))
 				page.AddReportLayout(linked(new ReportLayoutViewModel(context, reportLayout.Item1), context, Link.NewReportLayoutLink(reportLayout.Item1)));
-		if (o.RequestPage is { } requestPage)
-			page.SetRequestPage(linked(new RequestPageViewModel(context, true, obsoleteOf(requestPage.Value.Item1)), context, Link.NewRequestPageLink(requestPage.Value.Item5)));
+		if (o.DataSetChanges is { } dataSetChanges)
+			foreach (var change in dataSetChangeItems(dataSetChanges.Value.Item1))
+				page.AddReportChange(dataSetChange(context, global, change));
+		if (o.RequestPage is { } requestPage && o.ObjectType == ObjectType.ReportExtension)
+			page.SetRequestPageExtension(linked(new ReportExtensionRequestPageViewModel(context), context, Link.NewRequestPageLink(requestPage.Value.Item5)));
+		else if (o.RequestPage is { } reportRequestPage)
+			page.SetRequestPage(requestPageOf(context, global, reportRequestPage.Value));
 		if (o.Elements is { } elements)
 			foreach (var item in queryElements(elements.Value.Item1).OfType<AbstractQueryElement.QueryDataItem>())
 				page.AddQueryDataItem(queryDataItem(context, global, item));
@@ -73,14 +89,242 @@ public static partial class ViewModelProjection
 		{
 			if (element is ReportElement.ColumnElement columns)
 				foreach (var column in reportColumns(columns.Item))
-					vm.AddColumn(linked(new ReportColumnViewModel(context, global(DeclarationReference.NewReportColumnDeclarationReference(column.Item1)), column.Item1, column.Item4, true, obsoleteOf(column.Item3)),
-						context, Link.NewReportColumnLink(column.Item1, FSharpValueOption<Identifier>.ValueNone)));
+					vm.AddColumn(reportColumn(context, global, column));
 			else if (element is ReportElement.DataItemElement nested)
 				foreach (var child in dataItems(nested.Item))
 					vm.AddDataItem(reportDataItem(context, global, child));
 		}
 		vm.Snapshot();
 		return linked(vm, context, Link.NewReportDataItemLink(item.Item1));
+	}
+
+	static ReportColumnViewModel reportColumn(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, ReportColumns.Column column) =>
+		linked(new ReportColumnViewModel(context, global(DeclarationReference.NewReportColumnDeclarationReference(column.Item1)), column.Item1, column.Item4, true, obsoleteOf(column.Item3)),
+			context, Link.NewReportColumnLink(column.Item1, FSharpValueOption<Identifier>.ValueNone));
+
+	/// <summary>A report's request page, with the layout and action areas it shows.</summary>
+	static RequestPageViewModel requestPageOf(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global,
+		Tuple<Property, FSharpOption<PageLayout>, FSharpOption<PageActions>, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, Identifier, ImmutableArray<Position>> requestPage)
+	{
+		var vm = new RequestPageViewModel(context, true, obsoleteOf(requestPage.Item1));
+		if (requestPage.Item2 is { } layout)
+			vm.controlAreas.AddRange(controlAreas(layout.Value.Item1).Select(area => controlArea(context, global, area)));
+		if (requestPage.Item3 is { } actions)
+			vm.actionAreas.AddRange(actionAreas(actions.Value.Item1).Select(area => actionArea(context, global, area)));
+		return linked(vm, context, Link.NewRequestPageLink(requestPage.Item5));
+	}
+
+	static PageControlAreaViewModel controlArea(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, PageControlArea.ControlArea area)
+	{
+		var vm = new PageControlAreaViewModel(context, global(DeclarationReference.NewPageControlDeclarationReference(area.Item1)), area.Item1);
+		vm.controls.AddRange(pageControls(area.Item2).Select(control => pageControl(context, global, control)));
+		return linked(vm, context, Link.NewPageControlAreaLink(area.Item1));
+	}
+
+	/// <summary>A control of a page's layout: a field, a group (of any kind, with its controls and
+	/// actions), a part (with the page it shows), a system or chart part, a user control (with its
+	/// control add-in) or a label.</summary>
+	static PageControlViewModel pageControl(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, ConcretePageControl control)
+	{
+		Identifier id = control.Identifier;
+		DeclarationReference declRef = global(DeclarationReference.NewPageControlDeclarationReference(id));
+		PageControlViewModel vm;
+		switch (control)
+		{
+			case ConcretePageControl.PageField f:
+				vm = new FieldControlViewModel(context, declRef, id, true, obsoleteOf(f.Item3));
+				break;
+			case ConcretePageControl.PageGroupControl g:
+				var group = new PageGroupControlViewModel(context, g.Item1, declRef, id, true, obsoleteOf(g.Item3));
+				group.controls.AddRange(pageControls(g.Item4).Select(c => pageControl(context, global, c)));
+				group.actions.AddRange(pageActions(g.Item5).Select(a => pageAction(context, global, a)));
+				vm = group;
+				break;
+			case ConcretePageControl.PagePart p:
+				vm = new PagePartViewModel(context, declRef, id, objectReference(context, p.Item2), true, obsoleteOf(p.Item3));
+				break;
+			case ConcretePageControl.PageSystemPart sp:
+				vm = new SystemPartControlViewModel(context, declRef, id, sp.Item2, true, obsoleteOf(sp.Item3));
+				break;
+			case ConcretePageControl.PageChartPart cp:
+				vm = new ChartPartControlViewModel(context, declRef, id, cp.Item2, true, obsoleteOf(cp.Item3));
+				break;
+			case ConcretePageControl.PageUserControl u:
+				vm = new PageUserControlViewModel(context, declRef, id, u.Item2.Reference.ToString(), objectReference(context, u.Item2));
+				break;
+			default:
+				vm = new LabelControlViewModel(context, declRef, id, true, obsoleteOf(((ConcretePageControl.PageLabel)control).Item2));
+				break;
+		}
+		return linked(vm, context, Link.NewPageControlLink(id, FSharpValueOption<Identifier>.ValueNone));
+	}
+
+	static PageActionAreaViewModel actionArea(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, PageActionArea.ActionArea area)
+	{
+		var vm = new PageActionAreaViewModel(context, global(DeclarationReference.NewPageActionDeclarationReference(area.Item1)), area.Item1, true, obsoleteOf(area.Item3));
+		vm.actions.AddRange(pageActions(area.Item2).Select(action => pageAction(context, global, action)));
+		return linked(vm, context, Link.NewPageActionAreaLink(area.Item1));
+	}
+
+	/// <summary>An action of a page: an action, a group (with its actions), a reference to an action,
+	/// a separator, a custom or a system action.</summary>
+	static BasePageActionViewModel pageAction(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, ConcretePageAction action)
+	{
+		Identifier id = action.Identifier;
+		DeclarationReference declRef = global(DeclarationReference.NewPageActionDeclarationReference(id));
+		BasePageActionViewModel vm;
+		switch (action)
+		{
+			case ConcretePageAction.PageActionGroup g:
+				var group = new PageActionGroupViewModel(context, declRef, id, true, obsoleteOf(g.Item2));
+				group.actions.AddRange(pageActions(g.Item3).Select(a => pageAction(context, global, a)));
+				vm = group;
+				break;
+			case ConcretePageAction.PageActionRef r:
+				vm = new PageActionRefViewModel(context, declRef, id, r.Item2, true, obsoleteOf(r.Item3));
+				break;
+			case ConcretePageAction.PageActionSeparator sep:
+				vm = new PageActionSeparatorViewModel(context, declRef, id, true, obsoleteOf(sep.Item2));
+				break;
+			case ConcretePageAction.PageCustomAction c:
+				vm = new PageCustomActionViewModel(context, declRef, id, true, obsoleteOf(c.Item2));
+				break;
+			case ConcretePageAction.PageSystemAction sa:
+				vm = new PageSystemActionViewModel(context, declRef, id, true, obsoleteOf(sa.Item3));
+				break;
+			default:
+				vm = new PageActionViewModel(context, declRef, id, true, obsoleteOf(((ConcretePageAction.PageAction)action).Item2));
+				break;
+		}
+		return linked(vm, context, Link.NewPageActionLink(id));
+	}
+
+	/// <summary>A page extension's change of the page's layout: controls added at an anchor, a
+	/// control's properties and triggers modified, controls moved.</summary>
+	static ControlChangeViewModel controlChange(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, ConcreteControlChange change)
+	{
+		ControlChangeViewModel vm;
+		switch (change)
+		{
+			case ConcreteControlChange.Add add:
+				var added = new AddControlChangeViewModel(context, add.Item2, add.Item1, ListModule.OfSeq(pageControls(add.Item3).Select(c => pageControl(context, global, c))));
+				added.Snapshot();
+				vm = added;
+				break;
+			case ConcreteControlChange.Modify modify:
+				var modified = new ModifyControlChangeViewModel(context, modify.Item1);
+				addPropertiesAndTriggers(context, modify.Item2, modified.AddProperty, modified.AddTrigger);
+				modified.Snapshot();
+				vm = modified;
+				break;
+			default:
+				var move = (ConcreteControlChange.Move)change;
+				var moved = new MoveControlChangeViewModel(context, move.Item2, move.Item1, move.Item3);
+				moved.Snapshot();
+				vm = moved;
+				break;
+		}
+		return linked(vm, context, Link.NewPageControlChangeLink(vm.identifier));
+	}
+
+	static ActionChangeViewModel actionChange(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, ConcreteActionChange change)
+	{
+		ActionChangeViewModel vm;
+		switch (change)
+		{
+			case ConcreteActionChange.Add add:
+				var added = new AddActionChangeViewModel(context, add.Item2, add.Item1, ListModule.OfSeq(pageActions(add.Item3).Select(a => pageAction(context, global, a))));
+				added.Snapshot();
+				vm = added;
+				break;
+			case ConcreteActionChange.Modify modify:
+				var modified = new ModifyActionChangeViewModel(context, modify.Item1);
+				addPropertiesAndTriggers(context, modify.Item2, modified.AddProperty, modified.AddTrigger);
+				modified.Snapshot();
+				vm = modified;
+				break;
+			default:
+				var move = (ConcreteActionChange.Move)change;
+				var moved = new MoveActionChangeViewModel(context, move.Item2, move.Item1, move.Item3);
+				moved.Snapshot();
+				vm = moved;
+				break;
+		}
+		return linked(vm, context, Link.NewPageActionChangeLink(vm.identifier));
+	}
+
+	static ViewChangeViewModel viewChange(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, ConcreteViewChange change)
+	{
+		FSharpOption<Identifier> anchor(Identifier id) => id.Name.Length == 0 ? null : FSharpOption<Identifier>.Some(id);
+		switch (change)
+		{
+			case ConcreteViewChange.AddView add:
+				var views = add.Item3.Select(view => linked(new PageViewViewModel(context, global(DeclarationReference.NewPageViewDeclarationReference(view.Item1)), view.Item1, true, obsoleteOf(view.Item2)),
+					context, Link.NewPageViewLink(view.Item1)));
+				var added = new AddViewChangeViewModel(context, anchor(add.Item2), add.Item1, ListModule.OfSeq(views));
+				added.Snapshot();
+				return linked(added, context, Link.NewPageViewChangeLink(add.Item2));
+			case ConcreteViewChange.ModifyView modify:
+				var modified = new ModifyViewChangeViewModel(context, modify.Item1);
+				addPropertiesAndTriggers(context, modify.Item2, modified.AddProperty, _ => { });
+				modified.Snapshot();
+				return linked(modified, context, Link.NewPageViewChangeLink(modify.Item1));
+			default:
+				var move = (ConcreteViewChange.MoveView)change;
+				var moved = new MoveViewChangeViewModel(context, anchor(move.Item2), move.Item1, move.Item3);
+				moved.Snapshot();
+				return linked(moved, context, Link.NewPageViewChangeLink(move.Item2));
+		}
+	}
+
+	/// <summary>A report extension's change of the report's data set: columns added to a data item,
+	/// data items added at an anchor, a data item's properties and triggers modified.</summary>
+	static ReportDataItemChangeViewModel dataSetChange(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, ConcreteDataSetChange change)
+	{
+		switch (change)
+		{
+			case ConcreteDataSetChange.AddColumns columns:
+				var addedColumns = new AddColumnsReportChangeViewModel(context, columns.Item1);
+				foreach (var column in reportColumns(columns.Item2))
+					addedColumns.AddColumn(reportColumn(context, global, column));
+				addedColumns.Snapshot();
+				return linked(addedColumns, context, Link.NewReportAddColumnsLink(columns.Item1));
+			case ConcreteDataSetChange.AddDataItems items:
+				var addedItems = new AddDataItemsReportChangeViewModel(context, items.Item2, items.Item1);
+				foreach (var item in dataItems(items.Item3))
+					addedItems.AddDataItem(reportDataItem(context, global, item));
+				addedItems.Snapshot();
+				return linked(addedItems, context, Link.NewReportAddDataItemsLink(items.Item2));
+			default:
+				var modify = (ConcreteDataSetChange.Modify)change;
+				var modified = new ModifyDataSetItemReportChangeViewModel(context, modify.Item1);
+				addPropertiesAndTriggers(context, modify.Item2, modified.AddProperty, modified.AddTrigger);
+				modified.Snapshot();
+				return linked(modified, context, Link.NewReportModifyDataSetLink(modify.Item1));
+		}
+	}
+
+	/// <summary>A change's properties and triggers, which the syntax keeps in one list.</summary>
+	static void addPropertiesAndTriggers(ObjectContextViewModel context, Property properties, Action<PropertyViewModel> addProperty, Action<TriggerViewModel> addTrigger)
+	{
+		foreach (var p in properties.SimpleProperties())
+		{
+			if (p is Property.TriggerProperty trigger)
+				addTrigger(createTrigger(context, trigger));
+			else
+				addProperty(new PropertyViewModel(context, p.name().Position, p.name().Name, p.ValueText, SyntaxView.Active));
+		}
+	}
+
+	/// <summary>The object a part or user control shows, resolved from the object (left unqualified
+	/// when it does not resolve).</summary>
+	static ObjectReferenceViewModel objectReference(ObjectContextViewModel context, ObjectReference oref)
+	{
+		WorkspaceViewModel workspace = MemoryManagement.Deref(context.workspaceRef);
+		DeclarationReference resolved = SemanticAnalysis.ResolveObjectReference(context.NodePath, oref, workspace.Context.Symbols);
+		return workspace.FindOrCreateObjectReference(resolved.IsResolvable
+			? new QualifiableObjectReference(FSharpValueOption<Guid>.NewValueSome(resolved.ObjectRef.Module), resolved.ObjectRef.Object)
+			: new QualifiableObjectReference(FSharpValueOption<Guid>.ValueNone, oref));
 	}
 
 	static QueryDataItemViewModel queryDataItem(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, AbstractQueryElement.QueryDataItem item)
@@ -141,18 +385,32 @@ public static partial class ViewModelProjection
 	}
 
 	// The items of the syntax's pairwise lists, in source order.
-	static IEnumerable<PageControlArea.ControlArea> controlAreas(PageControlArea a) => a switch
+	static IEnumerable<ConcreteControlChange> controlChanges(ControlChange c) => c switch
 	{
-		PageControlArea.PageControlAreas p => controlAreas(p.Item1).Concat(controlAreas(p.Item2)),
-		PageControlArea.ControlArea c => new[] { c },
-		_ => Enumerable.Empty<PageControlArea.ControlArea>(),
+		ControlChange.ControlChanges p => controlChanges(p.Item1).Concat(controlChanges(p.Item2)),
+		ControlChange.ControlChangeItem i => new[] { i.Item1 },
+		_ => Enumerable.Empty<ConcreteControlChange>(),
 	};
 
-	static IEnumerable<PageActionArea.ActionArea> actionAreas(PageActionArea a) => a switch
+	static IEnumerable<ConcreteActionChange> actionChangeItems(ActionChange c) => c switch
 	{
-		PageActionArea.PageActionAreas p => actionAreas(p.Item1).Concat(actionAreas(p.Item2)),
-		PageActionArea.ActionArea c => new[] { c },
-		_ => Enumerable.Empty<PageActionArea.ActionArea>(),
+		ActionChange.ActionChanges p => actionChangeItems(p.Item1).Concat(actionChangeItems(p.Item2)),
+		ActionChange.ActionChangeItem i => new[] { i.Item1 },
+		_ => Enumerable.Empty<ConcreteActionChange>(),
+	};
+
+	static IEnumerable<ConcreteViewChange> viewChangeItems(ViewChange c) => c switch
+	{
+		ViewChange.ViewChanges p => viewChangeItems(p.Item1).Concat(viewChangeItems(p.Item2)),
+		ViewChange.ViewChangeItem i => new[] { i.Item1 },
+		_ => Enumerable.Empty<ConcreteViewChange>(),
+	};
+
+	static IEnumerable<ConcreteDataSetChange> dataSetChangeItems(DataSetChange c) => c switch
+	{
+		DataSetChange.DataSetChangePair p => dataSetChangeItems(p.Item1).Concat(dataSetChangeItems(p.Item2)),
+		DataSetChange.DataSetChangeItem i => new[] { i.Item1 },
+		_ => Enumerable.Empty<ConcreteDataSetChange>(),
 	};
 
 	static IEnumerable<ReportDataItems.DataItem> dataItems(ReportDataItems d) => d switch
@@ -212,6 +470,29 @@ public static partial class ViewModelProjection
 		DotNetAssembly.Assembly i => new[] { i },
 		_ => Enumerable.Empty<DotNetAssembly.Assembly>(),
 	};
+
+	/// <summary>While the setting shows them, the procedures of the interfaces the object inherits
+	/// them from (those it implements and those these extend, nearest first), each interface's
+	/// under a title naming it, read at their node paths in the interface.</summary>
+	static void addInheritedProcedures(ObjectViewModel page, ObjectContextViewModel context, WorkspaceViewModel workspace, int objectSymbol)
+	{
+		if (!PrismSettings.Instance.ShowInheritedInterfaceProcedures)
+			return;
+		WorkspaceSymbolIndex symbols = workspace.Context.Symbols;
+		foreach (int declaring in symbols.InterfacesDeclaringInheritedProcedures(objectSymbol))
+		{
+			var node = symbols.Object(declaring);
+			var procedures = context.CreateSnapshotIndex(node.ModuleId, node.Object).Nodes.OfType<ProcedureIndexNode<NodePath>>()
+				.Select(p => createProcedure(context.WithNodePath(p.Context.Value), p)).ToList();
+			procedures.ForEach(p => p.Snapshot());
+			var from = new InheritedFromViewModel
+			{
+				objectRef = workspace.FindOrCreateObjectReference(new QualifiableObjectReference(FSharpValueOption<Guid>.NewValueSome(node.ModuleId), node.NameReference)),
+				namespaceName = new Vallavan.Prism.Mvvm.ViewModels.Al.Object.NamespaceNameViewModel(workspace.Context, node.Object.Namespace),
+			};
+			page.AddInheritedProcedureGroup(from, procedures);
+		}
+	}
 
 	/// <summary>The object's relations: its namespace and usings, the object it extends or
 	/// customizes, the interfaces it implements, the objects that extend or customize it, the
