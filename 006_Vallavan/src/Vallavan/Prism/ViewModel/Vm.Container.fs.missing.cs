@@ -115,6 +115,7 @@ namespace Vallavan.Prism.ViewModel
             Typex_CleanupQueue.pushDisposable(this.cleanup.WithTag(WorkspaceViewModelTag.OperationStartedSubscription), this.operationStartedSubscription);
             Typex_CleanupQueue.pushDisposable(this.cleanup.WithTag(WorkspaceViewModelTag.SelectedModuleObjectTypeCounts), this.selectedModuleObjectTypeCounts);
             Typex_CleanupQueue.AddAsyncDisposable(this.cleanup.WithTag(WorkspaceViewModelTag.WorkspaceCodeGraph), this.workspaceCodeGraph);
+            Typex_CleanupQueue.AddAsyncDisposable(this.cleanup.WithTag(WorkspaceViewModelTag.ObjectIndex), this.objectIndex);
             Typex_CleanupQueue.pushDisposable(this.cleanup.WithTag(WorkspaceViewModelTag.Navigator), this.navigator);
             Typex_CleanupQueue.AddAsyncDisposable(this.cleanup.WithTag(WorkspaceViewModelTag.Operations), this.operations);
 

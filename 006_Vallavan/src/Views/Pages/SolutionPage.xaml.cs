@@ -5,9 +5,9 @@ using Vallavan.Prism.ViewModel;
 namespace Vallavan.Prism.Views;
 
 [PrismPage(PrismPageKind.SolutionView)]
-public partial class SolutionViewPage : Page
+public partial class SolutionPage : Page
 {
-    public SolutionViewPage() => this.InitializeComponent();
+    public SolutionPage() => this.InitializeComponent();
 
     /// <summary>A module page picked in the list is selected through the view model.</summary>
     void OnModulePageSelected(object sender, SelectionChangedEventArgs e)

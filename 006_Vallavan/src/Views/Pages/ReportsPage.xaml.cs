@@ -5,7 +5,7 @@ using Vallavan.Prism.ViewModel;
 namespace Vallavan.Prism.Views;
 
 [PrismPage(PrismPageKind.References)]
-public partial class ReferencesPage : Page
+public partial class ReportsPage : Page
 {
-    public ReferencesPage() => this.InitializeComponent();
+    public ReportsPage() => this.InitializeComponent();
 }

@@ -5,7 +5,7 @@ using Vallavan.Prism.ViewModel;
 namespace Vallavan.Prism.Views;
 
 [PrismPage(PrismPageKind.DiagnosticsOverview)]
-public partial class DiagnosticsOverviewPage : Page
+public partial class DiagnosticsPage : Page
 {
-    public DiagnosticsOverviewPage() => this.InitializeComponent();
+    public DiagnosticsPage() => this.InitializeComponent();
 }

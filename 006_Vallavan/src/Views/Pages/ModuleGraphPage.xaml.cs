@@ -5,7 +5,7 @@ using Vallavan.Prism.ViewModel;
 namespace Vallavan.Prism.Views;
 
 [PrismPage(PrismPageKind.ModuleRelations)]
-public partial class ModuleRelationsPage : Page
+public partial class ModuleGraphPage : Page
 {
-    public ModuleRelationsPage() => this.InitializeComponent();
+    public ModuleGraphPage() => this.InitializeComponent();
 }

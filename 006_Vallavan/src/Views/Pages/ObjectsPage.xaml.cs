@@ -5,9 +5,9 @@ using Vallavan.Prism.ViewModel;
 namespace Vallavan.Prism.Views;
 
 [PrismPage(PrismPageKind.Index)]
-public partial class IndexPage : Page
+public partial class ObjectsPage : Page
 {
-    public IndexPage() => this.InitializeComponent();
+    public ObjectsPage() => this.InitializeComponent();
 
     /// <summary>A sort the user picks for a level becomes the level's sort (its SelectSortingCommand).</summary>
     void OnSortingChosen(object sender, SelectionChangedEventArgs e)
