@@ -5,7 +5,7 @@ using Vallavan.Prism.ViewModel;
 namespace Vallavan.Prism.Views;
 
 [PrismPage(PrismPageKind.Features)]
-public partial class FeatureDashboardPage : Page
+public partial class FeaturesPage : Page
 {
-    public FeatureDashboardPage() => this.InitializeComponent();
+    public FeaturesPage() => this.InitializeComponent();
 }
