@@ -70,7 +70,7 @@ public sealed class ObjectPageTests
                 {
                     area(Content)
                     {
-                        field(No; Rec."No.") { }
+                        field(No; Rec."No.") { trigger OnValidate() begin end; }
                         group(General)
                         {
                             field(Name; Rec.Name) { }
@@ -88,7 +88,7 @@ public sealed class ObjectPageTests
                 {
                     area(Processing)
                     {
-                        action(Release) { }
+                        action(Release) { trigger OnAction() begin end; }
                         group(More)
                         {
                             action(Reopen) { }
@@ -112,5 +112,9 @@ public sealed class ObjectPageTests
             .Select(a => a.Item1.Name + ": " + string.Join(" ", ViewModelProjection.pageControls(a.Item2).Select(controls))));
         Assert.Equal(new[] { "Processing: Release More(Reopen Line)" }, ViewModelProjection.actionAreas(page.Actions.Value.Item1)
             .Select(a => a.Item1.Name + ": " + string.Join(" ", ViewModelProjection.pageActions(a.Item2).Select(actions))));
+        // A field's and an action's triggers are read under their control and action, at their node paths.
+        var declarations = ViewModelProjection.controlDeclarations(new ObjectSnapshotIndexNode<NodePath>(NodePath.NewTop(new ObjectMetadataStep(Guid.NewGuid(), 2)), page,
+            NodePathContextBuilderModule.NodePathContextBuilder((Vallavan.Index.Symbol.WorkspaceSymbolIndex)null), RecursionControlModule.NoAl, SystemFields.All, true));
+        Assert.Equal(new[] { "No: OnValidate", "Release: OnAction" }, declarations.Select(d => d.Key.Name + ": " + string.Join(" ", d.OfType<TriggerIndexNode<NodePath>>().Select(t => t.Identifier.Name))));
     }
 }

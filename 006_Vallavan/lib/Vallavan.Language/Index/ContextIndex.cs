@@ -51,8 +51,66 @@ namespace Vallavan.Index.Snapshot
             foreach (var f in o.Fields.Flatten()) parts[f.Item1] = f;
             foreach (var p in o.Triggers.SimpleProperties().Concat(o.Fields.Flatten().SelectMany(f => f.Item2.SimpleProperties())).OfType<Property.TriggerProperty>())
                 parts[p.Item2] = p;
+            foreach (var p in PageProperties(o).SelectMany(p => p.SimpleProperties()).OfType<Property.TriggerProperty>())
+                parts[p.Item2] = p;
             return parts;
         }
+
+        /// <summary>The properties (with their triggers) of the fields, user controls and actions of a
+        /// page's and a request page's areas, and of those a page extension adds.</summary>
+        static IEnumerable<Property> PageProperties(AlObject o)
+        {
+            var request = o.RequestPage?.Value;
+            return Areas(o.Layout?.Value.Item1).Concat(Areas(request?.Item2?.Value.Item1))
+                .Concat(ActionAreas(o.Actions?.Value.Item1)).Concat(ActionAreas(request?.Item3?.Value.Item1))
+                .Concat(ControlChanges(o.ExtensionLayout?.Value.Item1)).Concat(ActionChanges(o.ExtensionActions?.Value.Item1));
+        }
+
+        static IEnumerable<Property> Areas(PageControlArea a) => a switch
+        {
+            PageControlArea.PageControlAreas p => Areas(p.Item1).Concat(Areas(p.Item2)),
+            PageControlArea.ControlArea c => Controls(c.Item2),
+            _ => Enumerable.Empty<Property>(),
+        };
+
+        static IEnumerable<Property> Controls(PageControl c) => c switch
+        {
+            PageControl.PageControls p => Controls(p.Item1).Concat(Controls(p.Item2)),
+            PageControl.Control { Item1: ConcretePageControl.PageField f } => new[] { f.Item3 },
+            PageControl.Control { Item1: ConcretePageControl.PageUserControl u } => new[] { u.Item3 },
+            PageControl.Control { Item1: ConcretePageControl.PageGroupControl g } => Controls(g.Item4).Concat(Actions(g.Item5)),
+            _ => Enumerable.Empty<Property>(),
+        };
+
+        static IEnumerable<Property> ActionAreas(PageActionArea a) => a switch
+        {
+            PageActionArea.PageActionAreas p => ActionAreas(p.Item1).Concat(ActionAreas(p.Item2)),
+            PageActionArea.ActionArea c => Actions(c.Item2),
+            _ => Enumerable.Empty<Property>(),
+        };
+
+        static IEnumerable<Property> Actions(PageAction a) => a switch
+        {
+            PageAction.PageActions2 p => Actions(p.Item1).Concat(Actions(p.Item2)),
+            PageAction.Action { Item1: ConcretePageAction.PageAction action } => new[] { action.Item2 },
+            PageAction.Action { Item1: ConcretePageAction.PageSystemAction action } => new[] { action.Item3 },
+            PageAction.Action { Item1: ConcretePageAction.PageActionGroup g } => new[] { g.Item2 }.Concat(Actions(g.Item3)),
+            _ => Enumerable.Empty<Property>(),
+        };
+
+        static IEnumerable<Property> ControlChanges(ControlChange c) => c switch
+        {
+            ControlChange.ControlChanges p => ControlChanges(p.Item1).Concat(ControlChanges(p.Item2)),
+            ControlChange.ControlChangeItem { Item1: ConcreteControlChange.Add add } => Controls(add.Item3),
+            _ => Enumerable.Empty<Property>(),
+        };
+
+        static IEnumerable<Property> ActionChanges(ActionChange c) => c switch
+        {
+            ActionChange.ActionChanges p => ActionChanges(p.Item1).Concat(ActionChanges(p.Item2)),
+            ActionChange.ActionChangeItem { Item1: ConcreteActionChange.Add add } => Actions(add.Item3),
+            _ => Enumerable.Empty<Property>(),
+        };
 
         static IndexNode<T> NodeOf(FSharpOption<T> ctx, NodePath step, Dictionary<object, object> parts)
         {

@@ -23,6 +23,7 @@ public sealed class PageActionAreaViewModel : BasePageActionViewModel {
 		Initialize(context, OutlineNodeKind.PageActionArea);
 		cached = false;
 		properties = new List<PropertyViewModel> { };
+		appliedMovesView = new System.Collections.ObjectModel.ReadOnlyObservableCollection<AppliedMoveActionChangeViewModel>(appliedMoves = new System.Collections.ObjectModel.ObservableCollection<AppliedMoveActionChangeViewModel>());
 		actions = new List<BasePageActionViewModel> { };
 	}
 
@@ -35,8 +36,8 @@ public sealed class PageActionAreaViewModel : BasePageActionViewModel {
 
 	internal readonly List<BasePageActionViewModel> actions;
 
-	/// <summary>The actions it holds, in the page's order.</summary>
-	public IReadOnlyList<BasePageActionViewModel> Actions => actions;
+	/// <summary>The area's properties, then the actions it holds in the page's order.</summary>
+	public IEnumerable<DeclarationLinkableViewModel> Items => System.Linq.Enumerable.Concat<DeclarationLinkableViewModel>(properties, actions);
 
 	/// <summary>
 	/// Copies into replaceContextOpt's context when it is given, otherwise into this context.

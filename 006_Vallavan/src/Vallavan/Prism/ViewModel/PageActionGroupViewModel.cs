@@ -23,6 +23,7 @@ public sealed class PageActionGroupViewModel : BasePageActionViewModel {
 		Initialize(context, OutlineNodeKind.PageActionGroup);
 		cached = false;
 		properties = new List<PropertyViewModel> { };
+		appliedMovesView = new System.Collections.ObjectModel.ReadOnlyObservableCollection<AppliedMoveActionChangeViewModel>(appliedMoves = new System.Collections.ObjectModel.ObservableCollection<AppliedMoveActionChangeViewModel>());
 		actions = new List<BasePageActionViewModel> { };
 		triggers = new List<TriggerViewModel> { };
 	}
@@ -35,8 +36,8 @@ public sealed class PageActionGroupViewModel : BasePageActionViewModel {
 
 	internal readonly List<BasePageActionViewModel> actions;
 
-	/// <summary>The actions it holds, in the page's order.</summary>
-	public IReadOnlyList<BasePageActionViewModel> Actions => actions;
+	/// <summary>The group's properties and triggers, then the actions it holds in the page's order.</summary>
+	public IEnumerable<DeclarationLinkableViewModel> Items => System.Linq.Enumerable.Concat(System.Linq.Enumerable.Concat<DeclarationLinkableViewModel>(properties, triggers), actions);
 
 	internal readonly List<TriggerViewModel> triggers;
 

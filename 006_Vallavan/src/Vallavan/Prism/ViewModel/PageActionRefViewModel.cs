@@ -28,6 +28,7 @@ public sealed class PageActionRefViewModel : BasePageActionViewModel {
 		Initialize(context, OutlineNodeKind.PageActionRef);
 		cached = false;
 		properties = new List<PropertyViewModel> { };
+		appliedMovesView = new System.Collections.ObjectModel.ReadOnlyObservableCollection<AppliedMoveActionChangeViewModel>(appliedMoves = new System.Collections.ObjectModel.ObservableCollection<AppliedMoveActionChangeViewModel>());
 	}
 
 	internal readonly global::Vallavan.Syntax.Identifier referencedActionId;
@@ -37,6 +38,9 @@ public sealed class PageActionRefViewModel : BasePageActionViewModel {
 	internal readonly ObjectContextViewModel context;
 
 	internal readonly List<PropertyViewModel> properties;
+
+	/// <summary>The action's properties.</summary>
+	public IEnumerable<DeclarationLinkableViewModel> Items => properties;
 
 	internal bool cached;
 

@@ -23,6 +23,7 @@ public sealed class PageActionSeparatorViewModel : BasePageActionViewModel {
 		Initialize(context, OutlineNodeKind.PageActionSeparator);
 		cached = false;
 		properties = new List<PropertyViewModel> { };
+		appliedMovesView = new System.Collections.ObjectModel.ReadOnlyObservableCollection<AppliedMoveActionChangeViewModel>(appliedMoves = new System.Collections.ObjectModel.ObservableCollection<AppliedMoveActionChangeViewModel>());
 	}
 
 	internal readonly DeclarationReference globalDeclRef;
@@ -30,6 +31,9 @@ public sealed class PageActionSeparatorViewModel : BasePageActionViewModel {
 	internal readonly ObjectContextViewModel context;
 
 	internal readonly List<PropertyViewModel> properties;
+
+	/// <summary>The separator's properties.</summary>
+	public IEnumerable<DeclarationLinkableViewModel> Items => properties;
 
 	internal bool cached;
 

@@ -28,6 +28,7 @@ public sealed class PageActionViewModel : BasePageActionViewModel {
 		Initialize(context, OutlineNodeKind.PageAction);
 		cached = false;
 		properties = new List<PropertyViewModel> { };
+		appliedMovesView = new System.Collections.ObjectModel.ReadOnlyObservableCollection<AppliedMoveActionChangeViewModel>(appliedMoves = new System.Collections.ObjectModel.ObservableCollection<AppliedMoveActionChangeViewModel>());
 		actions = new List<BasePageActionViewModel> { };
 		triggers = new List<TriggerViewModel> { };
 		pageTriggerEvents = new List<PageTriggerEventViewModel> { };
@@ -38,6 +39,9 @@ public sealed class PageActionViewModel : BasePageActionViewModel {
 	internal readonly ObjectContextViewModel context;
 
 	internal readonly List<PropertyViewModel> properties;
+
+	/// <summary>The action's properties, then its triggers.</summary>
+	public IEnumerable<DeclarationLinkableViewModel> Items => System.Linq.Enumerable.Concat<DeclarationLinkableViewModel>(properties, triggers);
 
 	internal readonly List<BasePageActionViewModel> actions;
 

@@ -25,6 +25,7 @@ public sealed class PageCustomActionViewModel : BasePageActionViewModel {
 		Initialize(context, OutlineNodeKind.PageCustomAction);
 		cached = false;
 		properties = new List<PropertyViewModel> { };
+		appliedMovesView = new System.Collections.ObjectModel.ReadOnlyObservableCollection<AppliedMoveActionChangeViewModel>(appliedMoves = new System.Collections.ObjectModel.ObservableCollection<AppliedMoveActionChangeViewModel>());
 	}
 
 	internal readonly DeclarationReference globalDeclRef;
@@ -32,6 +33,9 @@ public sealed class PageCustomActionViewModel : BasePageActionViewModel {
 	internal readonly ObjectContextViewModel context;
 
 	internal readonly List<PropertyViewModel> properties;
+
+	/// <summary>The action's properties.</summary>
+	public IEnumerable<DeclarationLinkableViewModel> Items => properties;
 
 	internal bool cached;
 

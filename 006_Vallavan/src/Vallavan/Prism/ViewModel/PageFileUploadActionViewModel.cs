@@ -22,6 +22,7 @@ public sealed class PageFileUploadActionViewModel : BasePageActionViewModel {
 		this.context = context;
 		cached = false;
 		properties = new List<PropertyViewModel> { };
+		appliedMovesView = new System.Collections.ObjectModel.ReadOnlyObservableCollection<AppliedMoveActionChangeViewModel>(appliedMoves = new System.Collections.ObjectModel.ObservableCollection<AppliedMoveActionChangeViewModel>());
 		triggers = new List<TriggerViewModel> { };
 		pageTriggerEvents = new List<PageTriggerEventViewModel> { };
 	}

@@ -23,6 +23,7 @@ public sealed class PageSystemActionViewModel : BasePageActionViewModel {
 		Initialize(context, OutlineNodeKind.PageSystemAction);
 		cached = false;
 		properties = new List<PropertyViewModel> { };
+		appliedMovesView = new System.Collections.ObjectModel.ReadOnlyObservableCollection<AppliedMoveActionChangeViewModel>(appliedMoves = new System.Collections.ObjectModel.ObservableCollection<AppliedMoveActionChangeViewModel>());
 		triggers = new List<TriggerViewModel> { };
 		pageTriggerEvents = new List<PageTriggerEventViewModel> { };
 	}
@@ -32,6 +33,9 @@ public sealed class PageSystemActionViewModel : BasePageActionViewModel {
 	internal readonly ObjectContextViewModel context;
 
 	internal readonly List<PropertyViewModel> properties;
+
+	/// <summary>The action's properties, then its triggers.</summary>
+	public IEnumerable<DeclarationLinkableViewModel> Items => System.Linq.Enumerable.Concat<DeclarationLinkableViewModel>(properties, triggers);
 
 	internal readonly List<TriggerViewModel> triggers;
 

@@ -116,6 +116,7 @@ namespace Vallavan.Prism.ViewModel
             this.controls = new List<PageControlViewModel>();
             ((PageControlViewModel)this).identifier = identifier;
             ((PageControlViewModel)this).appliedMoves = new ObservableCollection<AppliedMoveControlChangeViewModel>();
+            ((PageControlViewModel)this).appliedMovesView = new ReadOnlyObservableCollection<AppliedMoveControlChangeViewModel>(((PageControlViewModel)this).appliedMoves);
         }
 
         internal Identifier identifier;
@@ -125,8 +126,8 @@ namespace Vallavan.Prism.ViewModel
         internal List<PropertyViewModel> properties;
         internal List<PageControlViewModel> controls;
 
-        /// <summary>The area's controls, in the page's order.</summary>
-        public IReadOnlyList<PageControlViewModel> Controls => controls;
+        /// <summary>The area's properties, then its controls in the page's order.</summary>
+        public IEnumerable<DeclarationLinkableViewModel> Items => System.Linq.Enumerable.Concat<DeclarationLinkableViewModel>(properties, controls);
 
         public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
         {
@@ -160,6 +161,7 @@ namespace Vallavan.Prism.ViewModel
             this.properties = new List<PropertyViewModel>();
             ((PageControlViewModel)this).identifier = identifier;
             ((PageControlViewModel)this).appliedMoves = new ObservableCollection<AppliedMoveControlChangeViewModel>();
+            ((PageControlViewModel)this).appliedMovesView = new ReadOnlyObservableCollection<AppliedMoveControlChangeViewModel>(((PageControlViewModel)this).appliedMoves);
         }
 
         internal ObsoleteState obsoleteState;
@@ -169,6 +171,9 @@ namespace Vallavan.Prism.ViewModel
         internal ObjectContextViewModel context;
         internal bool cached;
         internal List<PropertyViewModel> properties;
+
+        /// <summary>The control's properties.</summary>
+        public IEnumerable<DeclarationLinkableViewModel> Items => properties;
 
         public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
         {
@@ -209,6 +214,7 @@ namespace Vallavan.Prism.ViewModel
             this.codeLines = new List<CodeLineViewModel>();
             ((PageControlViewModel)this).identifier = identifier;
             ((PageControlViewModel)this).appliedMoves = new ObservableCollection<AppliedMoveControlChangeViewModel>();
+            ((PageControlViewModel)this).appliedMovesView = new ReadOnlyObservableCollection<AppliedMoveControlChangeViewModel>(((PageControlViewModel)this).appliedMoves);
         }
 
         internal ObsoleteState obsoleteState;
@@ -222,6 +228,9 @@ namespace Vallavan.Prism.ViewModel
         internal List<TriggerViewModel> triggers;
         internal List<PageTriggerEventViewModel> pageTriggerEvents;
         internal List<CodeLineViewModel> codeLines;
+
+        /// <summary>The field's properties, then its triggers.</summary>
+        public IEnumerable<DeclarationLinkableViewModel> Items => System.Linq.Enumerable.Concat<DeclarationLinkableViewModel>(properties, triggers);
 
         public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
         {
@@ -254,6 +263,7 @@ namespace Vallavan.Prism.ViewModel
             this.properties = new List<PropertyViewModel>();
             ((PageControlViewModel)this).identifier = identifier;
             ((PageControlViewModel)this).appliedMoves = new ObservableCollection<AppliedMoveControlChangeViewModel>();
+            ((PageControlViewModel)this).appliedMovesView = new ReadOnlyObservableCollection<AppliedMoveControlChangeViewModel>(((PageControlViewModel)this).appliedMoves);
         }
 
         internal ObsoleteState obsoleteState;
@@ -264,6 +274,9 @@ namespace Vallavan.Prism.ViewModel
         internal Identifier chartPartType;
         internal bool cached;
         internal List<PropertyViewModel> properties;
+
+        /// <summary>The control's properties.</summary>
+        public IEnumerable<DeclarationLinkableViewModel> Items => properties;
 
         public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
         {
@@ -298,6 +311,7 @@ namespace Vallavan.Prism.ViewModel
             this.actions = new List<BasePageActionViewModel>();
             ((PageControlViewModel)this).identifier = identifier;
             ((PageControlViewModel)this).appliedMoves = new ObservableCollection<AppliedMoveControlChangeViewModel>();
+            ((PageControlViewModel)this).appliedMovesView = new ReadOnlyObservableCollection<AppliedMoveControlChangeViewModel>(((PageControlViewModel)this).appliedMoves);
         }
 
         internal ObsoleteState obsoleteState;
@@ -311,8 +325,8 @@ namespace Vallavan.Prism.ViewModel
         internal List<PageControlViewModel> controls;
         internal List<BasePageActionViewModel> actions;
 
-        /// <summary>The group's controls, then the actions it holds, in the page's order.</summary>
-        public IEnumerable<DeclarationLinkableViewModel> Controls => System.Linq.Enumerable.Concat<DeclarationLinkableViewModel>(controls, actions);
+        /// <summary>The group's properties, then its controls and the actions it holds, in the page's order.</summary>
+        public IEnumerable<DeclarationLinkableViewModel> Items => System.Linq.Enumerable.Concat(System.Linq.Enumerable.Concat<DeclarationLinkableViewModel>(properties, controls), actions);
 
         /// <summary>
         /// The display name is derived from the group kind on each read, so a different kind yields
@@ -352,6 +366,7 @@ namespace Vallavan.Prism.ViewModel
             this.properties = new List<PropertyViewModel>();
             ((PageControlViewModel)this).identifier = identifier;
             ((PageControlViewModel)this).appliedMoves = new ObservableCollection<AppliedMoveControlChangeViewModel>();
+            ((PageControlViewModel)this).appliedMovesView = new ReadOnlyObservableCollection<AppliedMoveControlChangeViewModel>(((PageControlViewModel)this).appliedMoves);
         }
 
         internal Identifier systemPartType;
@@ -371,6 +386,9 @@ namespace Vallavan.Prism.ViewModel
         public override bool IsDeclarationEnabled => enabled;
 
         public override ObsoleteState ObsoleteState => obsoleteState;
+
+        /// <summary>The control's properties.</summary>
+        public IEnumerable<DeclarationLinkableViewModel> Items => properties;
 
         public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
         {
@@ -448,6 +466,7 @@ namespace Vallavan.Prism.ViewModel
             this.properties = new List<PropertyViewModel>();
             ((PageControlViewModel)this).identifier = identifier;
             ((PageControlViewModel)this).appliedMoves = new ObservableCollection<AppliedMoveControlChangeViewModel>();
+            ((PageControlViewModel)this).appliedMovesView = new ReadOnlyObservableCollection<AppliedMoveControlChangeViewModel>(((PageControlViewModel)this).appliedMoves);
         }
 
         internal ObjectReferenceViewModel partRef;
@@ -467,6 +486,9 @@ namespace Vallavan.Prism.ViewModel
         public override bool IsDeclarationEnabled => enabled;
 
         public override ObsoleteState ObsoleteState => obsoleteState;
+
+        /// <summary>The control's properties.</summary>
+        public IEnumerable<DeclarationLinkableViewModel> Items => properties;
 
         public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
         {
@@ -533,6 +555,7 @@ namespace Vallavan.Prism.ViewModel
             this.triggers = new List<TriggerViewModel>();
             ((PageControlViewModel)this).identifier = identifier;
             ((PageControlViewModel)this).appliedMoves = new ObservableCollection<AppliedMoveControlChangeViewModel>();
+            ((PageControlViewModel)this).appliedMovesView = new ReadOnlyObservableCollection<AppliedMoveControlChangeViewModel>(((PageControlViewModel)this).appliedMoves);
         }
 
         internal Identifier identifier;
@@ -548,6 +571,9 @@ namespace Vallavan.Prism.ViewModel
         public UIElement HeaderUI => headerUI.Value;
 
         public ObjectReferenceViewModel ControlReference => controlRef;
+
+        /// <summary>The control's properties, then its triggers.</summary>
+        public IEnumerable<DeclarationLinkableViewModel> Items => System.Linq.Enumerable.Concat<DeclarationLinkableViewModel>(properties, triggers);
 
         public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
         {

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using Vallavan.Index.Snapshot;
+using Vallavan.Semantics;
 using Vallavan.Syntax;
 
 namespace Vallavan.Prism.ViewModel;
@@ -35,5 +37,19 @@ public static partial class ViewModelProjection
 		PageAction.PageActions2 p => pageActions(p.Item1).Concat(pageActions(p.Item2)),
 		PageAction.Action i => new[] { i.Item1 },
 		_ => Enumerable.Empty<ConcretePageAction>(),
+	};
+
+	/// <summary>The properties and triggers of the page's areas, controls and actions, each at its
+	/// own node path, by the area, control or action they are in (its identifier, as the syntax holds it).</summary>
+	internal static ILookup<Identifier, IndexNode<NodePath>> controlDeclarations(ObjectSnapshotIndexNode<NodePath> snapshot) =>
+		snapshot.Nodes.Where(n => n is PropertyIndexNode<NodePath> or TriggerIndexNode<NodePath> && ownerOf(n.Context?.Value) != null)
+			.ToLookup<IndexNode<NodePath>, Identifier>(n => ownerOf(n.Context.Value), ReferenceEqualityComparer.Instance);
+
+	static Identifier ownerOf(NodePath at) => at?.StepItem?.Parent switch
+	{
+		NodePath.PageControlAreaStep a => a.Item.Node,
+		NodePath.PageActionAreaStep a => a.Item.Node,
+		NodePath c when c is NodePath.PageControlStep or NodePath.PageActionStep or NodePath.PageActionRefStep => c.TryDeclarationIdentifier.Value,
+		_ => null,
 	};
 }

@@ -45,8 +45,9 @@ public static partial class ViewModelProjection
 			new QualifiableObjectReference(FSharpValueOption<Guid>.NewValueSome(node.ModuleId), node.NameReference));
 		var page = new ObjectViewModel(context, reference);
 		page.Link = new DeclarationLinkViewModel(context, Link.NewExternalObjectLink(qoref));
-		addDeclarations(page, context, context.CreateSnapshotIndex(node.ModuleId, alObject));
-		addSections(page, context, alObject);
+		var snapshot = context.CreateSnapshotIndex(node.ModuleId, alObject);
+		addDeclarations(page, context, snapshot);
+		addSections(page, context, alObject, controlDeclarations(snapshot));
 		addRelations(page, context, workspace, objectSymbol);
 		addInheritedProcedures(page, context, workspace, objectSymbol);
 		page.Snapshot();

@@ -25,21 +25,21 @@ public static partial class ViewModelProjection
 	/// request page (with its areas); a report extension's data set changes and request page; a
 	/// query's data items (with their columns, filters and data items); an xmlport's nodes (with the
 	/// nodes under them); a dotnet package's assemblies.</summary>
-	static void addSections(ObjectViewModel page, ObjectContextViewModel context, AlObject o)
+	static void addSections(ObjectViewModel page, ObjectContextViewModel context, AlObject o, ILookup<Identifier, IndexNode<NodePath>> own)
 	{
 		DeclarationReference global(DeclarationReference local) => local.Globalize(context.Q(context.DefinedInObject));
 		if (o.Layout is { } layout)
 			foreach (var area in controlAreas(layout.Value.Item1))
-				page.AddPageControlArea(controlArea(context, global, area));
+				page.AddPageControlArea(controlArea(context, global, own, area));
 		if (o.Actions is { } actions)
 			foreach (var area in actionAreas(actions.Value.Item1))
-				page.AddPageActionArea(actionArea(context, global, area));
+				page.AddPageActionArea(actionArea(context, global, own, area));
 		if (o.ExtensionLayout is { } layoutChanges)
 			foreach (var change in controlChanges(layoutChanges.Value.Item1))
-				page.AddControlChange(controlChange(context, global, change));
+				page.AddControlChange(controlChange(context, global, own, change));
 		if (o.ExtensionActions is { } actionChanges)
 			foreach (var change in actionChangeItems(actionChanges.Value.Item1))
-				page.AddActionChange(actionChange(context, global, change));
+				page.AddActionChange(actionChange(context, global, own, change));
 		if (o.ExtensionViews is { } viewChanges)
 			foreach (var change in viewChangeItems(viewChanges.Value.Item1))
 				page.AddPageViewChange(viewChange(context, global, change));
@@ -70,7 +70,7 @@ public static partial class ViewModelProjection
 		if (o.RequestPage is { } requestPage && o.ObjectType == ObjectType.ReportExtension)
 			page.SetRequestPageExtension(linked(new ReportExtensionRequestPageViewModel(context), context, Link.NewRequestPageLink(requestPage.Value.Item5)));
 		else if (o.RequestPage is { } reportRequestPage)
-			page.SetRequestPage(requestPageOf(context, global, reportRequestPage.Value));
+			page.SetRequestPage(requestPageOf(context, global, own, reportRequestPage.Value));
 		if (o.Elements is { } elements)
 			foreach (var item in queryElements(elements.Value.Item1).OfType<AbstractQueryElement.QueryDataItem>())
 				page.AddQueryDataItem(queryDataItem(context, global, item));
@@ -103,28 +103,29 @@ public static partial class ViewModelProjection
 			context, Link.NewReportColumnLink(column.Item1, FSharpValueOption<Identifier>.ValueNone));
 
 	/// <summary>A report's request page, with the layout and action areas it shows.</summary>
-	static RequestPageViewModel requestPageOf(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global,
+	static RequestPageViewModel requestPageOf(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, ILookup<Identifier, IndexNode<NodePath>> own,
 		Tuple<Property, FSharpOption<PageLayout>, FSharpOption<PageActions>, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, Identifier, ImmutableArray<Position>> requestPage)
 	{
 		var vm = new RequestPageViewModel(context, true, obsoleteOf(requestPage.Item1));
 		if (requestPage.Item2 is { } layout)
-			vm.controlAreas.AddRange(controlAreas(layout.Value.Item1).Select(area => controlArea(context, global, area)));
+			vm.controlAreas.AddRange(controlAreas(layout.Value.Item1).Select(area => controlArea(context, global, own, area)));
 		if (requestPage.Item3 is { } actions)
-			vm.actionAreas.AddRange(actionAreas(actions.Value.Item1).Select(area => actionArea(context, global, area)));
+			vm.actionAreas.AddRange(actionAreas(actions.Value.Item1).Select(area => actionArea(context, global, own, area)));
 		return linked(vm, context, Link.NewRequestPageLink(requestPage.Item5));
 	}
 
-	static PageControlAreaViewModel controlArea(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, PageControlArea.ControlArea area)
+	static PageControlAreaViewModel controlArea(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, ILookup<Identifier, IndexNode<NodePath>> own, PageControlArea.ControlArea area)
 	{
 		var vm = new PageControlAreaViewModel(context, global(DeclarationReference.NewPageControlDeclarationReference(area.Item1)), area.Item1);
-		vm.controls.AddRange(pageControls(area.Item2).Select(control => pageControl(context, global, control)));
+		addOwn(context, own[area.Item1], vm.properties, null);
+		vm.controls.AddRange(pageControls(area.Item2).Select(control => pageControl(context, global, own, control)));
 		return linked(vm, context, Link.NewPageControlAreaLink(area.Item1));
 	}
 
 	/// <summary>A control of a page's layout: a field, a group (of any kind, with its controls and
 	/// actions), a part (with the page it shows), a system or chart part, a user control (with its
 	/// control add-in) or a label.</summary>
-	static PageControlViewModel pageControl(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, ConcretePageControl control)
+	static PageControlViewModel pageControl(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, ILookup<Identifier, IndexNode<NodePath>> own, ConcretePageControl control)
 	{
 		Identifier id = control.Identifier;
 		DeclarationReference declRef = global(DeclarationReference.NewPageControlDeclarationReference(id));
@@ -136,8 +137,8 @@ public static partial class ViewModelProjection
 				break;
 			case ConcretePageControl.PageGroupControl g:
 				var group = new PageGroupControlViewModel(context, g.Item1, declRef, id, true, obsoleteOf(g.Item3));
-				group.controls.AddRange(pageControls(g.Item4).Select(c => pageControl(context, global, c)));
-				group.actions.AddRange(pageActions(g.Item5).Select(a => pageAction(context, global, a)));
+				group.controls.AddRange(pageControls(g.Item4).Select(c => pageControl(context, global, own, c)));
+				group.actions.AddRange(pageActions(g.Item5).Select(a => pageAction(context, global, own, a)));
 				vm = group;
 				break;
 			case ConcretePageControl.PagePart p:
@@ -156,19 +157,31 @@ public static partial class ViewModelProjection
 				vm = new LabelControlViewModel(context, declRef, id, true, obsoleteOf(((ConcretePageControl.PageLabel)control).Item2));
 				break;
 		}
+		var (properties, triggers) = vm switch
+		{
+			FieldControlViewModel c => (c.properties, c.triggers),
+			PageUserControlViewModel c => (c.properties, c.triggers),
+			PageGroupControlViewModel c => (c.properties, null),
+			PagePartViewModel c => (c.properties, null),
+			SystemPartControlViewModel c => (c.properties, null),
+			ChartPartControlViewModel c => (c.properties, null),
+			_ => (((LabelControlViewModel)vm).properties, (List<TriggerViewModel>)null),
+		};
+		addOwn(context, own[id], properties, triggers);
 		return linked(vm, context, Link.NewPageControlLink(id, FSharpValueOption<Identifier>.ValueNone));
 	}
 
-	static PageActionAreaViewModel actionArea(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, PageActionArea.ActionArea area)
+	static PageActionAreaViewModel actionArea(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, ILookup<Identifier, IndexNode<NodePath>> own, PageActionArea.ActionArea area)
 	{
 		var vm = new PageActionAreaViewModel(context, global(DeclarationReference.NewPageActionDeclarationReference(area.Item1)), area.Item1, true, obsoleteOf(area.Item3));
-		vm.actions.AddRange(pageActions(area.Item2).Select(action => pageAction(context, global, action)));
+		addOwn(context, own[area.Item1], vm.properties, null);
+		vm.actions.AddRange(pageActions(area.Item2).Select(action => pageAction(context, global, own, action)));
 		return linked(vm, context, Link.NewPageActionAreaLink(area.Item1));
 	}
 
 	/// <summary>An action of a page: an action, a group (with its actions), a reference to an action,
 	/// a separator, a custom or a system action.</summary>
-	static BasePageActionViewModel pageAction(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, ConcretePageAction action)
+	static BasePageActionViewModel pageAction(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, ILookup<Identifier, IndexNode<NodePath>> own, ConcretePageAction action)
 	{
 		Identifier id = action.Identifier;
 		DeclarationReference declRef = global(DeclarationReference.NewPageActionDeclarationReference(id));
@@ -177,7 +190,7 @@ public static partial class ViewModelProjection
 		{
 			case ConcretePageAction.PageActionGroup g:
 				var group = new PageActionGroupViewModel(context, declRef, id, true, obsoleteOf(g.Item2));
-				group.actions.AddRange(pageActions(g.Item3).Select(a => pageAction(context, global, a)));
+				group.actions.AddRange(pageActions(g.Item3).Select(a => pageAction(context, global, own, a)));
 				vm = group;
 				break;
 			case ConcretePageAction.PageActionRef r:
@@ -196,18 +209,42 @@ public static partial class ViewModelProjection
 				vm = new PageActionViewModel(context, declRef, id, true, obsoleteOf(((ConcretePageAction.PageAction)action).Item2));
 				break;
 		}
+		var (properties, triggers) = vm switch
+		{
+			PageActionViewModel a => (a.properties, a.triggers),
+			PageActionGroupViewModel a => (a.properties, a.triggers),
+			PageSystemActionViewModel a => (a.properties, a.triggers),
+			PageActionRefViewModel a => (a.properties, null),
+			PageCustomActionViewModel a => (a.properties, null),
+			_ => (((PageActionSeparatorViewModel)vm).properties, (List<TriggerViewModel>)null),
+		};
+		addOwn(context, own[id], properties, triggers);
 		return linked(vm, context, Link.NewPageActionLink(id));
+	}
+
+	/// <summary>An area's, a control's or an action's properties and triggers, each read at its own
+	/// node path (so its searches and flows are its own), in the order the object is read.</summary>
+	static void addOwn(ObjectContextViewModel context, IEnumerable<IndexNode<NodePath>> declarations, List<PropertyViewModel> properties, List<TriggerViewModel> triggers)
+	{
+		foreach (var declaration in declarations)
+		{
+			var at = context.WithNodePath(declaration.Context.Value);
+			if (declaration is PropertyIndexNode<NodePath> property)
+				properties.Add(createProperty(at, property, SyntaxView.Active));
+			else
+				triggers?.Add(createTrigger(at, ((TriggerIndexNode<NodePath>)declaration).Node));
+		}
 	}
 
 	/// <summary>A page extension's change of the page's layout: controls added at an anchor, a
 	/// control's properties and triggers modified, controls moved.</summary>
-	static ControlChangeViewModel controlChange(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, ConcreteControlChange change)
+	static ControlChangeViewModel controlChange(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, ILookup<Identifier, IndexNode<NodePath>> own, ConcreteControlChange change)
 	{
 		ControlChangeViewModel vm;
 		switch (change)
 		{
 			case ConcreteControlChange.Add add:
-				var added = new AddControlChangeViewModel(context, add.Item2, add.Item1, ListModule.OfSeq(pageControls(add.Item3).Select(c => pageControl(context, global, c))));
+				var added = new AddControlChangeViewModel(context, add.Item2, add.Item1, ListModule.OfSeq(pageControls(add.Item3).Select(c => pageControl(context, global, own, c))));
 				added.Snapshot();
 				vm = added;
 				break;
@@ -227,13 +264,13 @@ public static partial class ViewModelProjection
 		return linked(vm, context, Link.NewPageControlChangeLink(vm.identifier));
 	}
 
-	static ActionChangeViewModel actionChange(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, ConcreteActionChange change)
+	static ActionChangeViewModel actionChange(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, ILookup<Identifier, IndexNode<NodePath>> own, ConcreteActionChange change)
 	{
 		ActionChangeViewModel vm;
 		switch (change)
 		{
 			case ConcreteActionChange.Add add:
-				var added = new AddActionChangeViewModel(context, add.Item2, add.Item1, ListModule.OfSeq(pageActions(add.Item3).Select(a => pageAction(context, global, a))));
+				var added = new AddActionChangeViewModel(context, add.Item2, add.Item1, ListModule.OfSeq(pageActions(add.Item3).Select(a => pageAction(context, global, own, a))));
 				added.Snapshot();
 				vm = added;
 				break;
