@@ -515,6 +515,9 @@ namespace Vallavan.Prism.ViewModel
 
         public string Name => Extensions.ToName(identifier);
 
+        /// <summary>The view's properties, then its control changes.</summary>
+        public IEnumerable<DeclarationLinkableViewModel> Items => System.Linq.Enumerable.Concat<DeclarationLinkableViewModel>(properties, controlChanges);
+
         public void Snapshot()
         {
             if (this.cached)

@@ -42,11 +42,10 @@ public static partial class ViewModelProjection
 				page.AddActionChange(actionChange(context, global, own, change));
 		if (o.ExtensionViews is { } viewChanges)
 			foreach (var change in viewChangeItems(viewChanges.Value.Item1))
-				page.AddPageViewChange(viewChange(context, global, change));
+				page.AddPageViewChange(viewChange(context, global, own, change));
 		if (o.Views is { } views)
 			foreach (var view in views.Value.Item1)
-				page.AddPageView(linked(new PageViewViewModel(context, global(DeclarationReference.NewPageViewDeclarationReference(view.Item1)), view.Item1, true, obsoleteOf(view.Item2)),
-					context, Link.NewPageViewLink(view.Item1)));
+				page.AddPageView(pageView(context, global, own, view));
 		if (o.AnalysisViews is { } analysisViews)
 			foreach (var view in analysisViews.Value.Item1)
 				page.AddAnalysisView(linked(new AnalysisViewViewModel(context, global(DeclarationReference.NewAnalysisViewDeclarationReference(view.Identifier)), view.Identifier),
@@ -290,14 +289,24 @@ public static partial class ViewModelProjection
 		return linked(vm, context, Link.NewPageActionChangeLink(vm.identifier));
 	}
 
-	static ViewChangeViewModel viewChange(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, ConcreteViewChange change)
+	/// <summary>A page's view (or one a page extension adds), with its properties and its own control changes.</summary>
+	static PageViewViewModel pageView(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, ILookup<Identifier, IndexNode<NodePath>> own,
+		Tuple<Identifier, Property, FSharpOption<PageExtensionLayout>, ImmutableArray<Position>> view)
+	{
+		var vm = new PageViewViewModel(context, global(DeclarationReference.NewPageViewDeclarationReference(view.Item1)), view.Item1, true, obsoleteOf(view.Item2));
+		addOwn(context, own[view.Item1], vm.properties, null);
+		if (view.Item3 is { } layout)
+			vm.controlChanges.AddRange(controlChanges(layout.Value.Item1).Select(change => controlChange(context, global, own, change)));
+		return linked(vm, context, Link.NewPageViewLink(view.Item1));
+	}
+
+	static ViewChangeViewModel viewChange(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, ILookup<Identifier, IndexNode<NodePath>> own, ConcreteViewChange change)
 	{
 		FSharpOption<Identifier> anchor(Identifier id) => id.Name.Length == 0 ? null : FSharpOption<Identifier>.Some(id);
 		switch (change)
 		{
 			case ConcreteViewChange.AddView add:
-				var views = add.Item3.Select(view => linked(new PageViewViewModel(context, global(DeclarationReference.NewPageViewDeclarationReference(view.Item1)), view.Item1, true, obsoleteOf(view.Item2)),
-					context, Link.NewPageViewLink(view.Item1)));
+				var views = add.Item3.Select(view => pageView(context, global, own, view));
 				var added = new AddViewChangeViewModel(context, anchor(add.Item2), add.Item1, ListModule.OfSeq(views));
 				added.Snapshot();
 				return linked(added, context, Link.NewPageViewChangeLink(add.Item2));
