@@ -66,6 +66,8 @@ ORDER BY ?ObjectType ?Object ?Procedure ?CallerObjectType ?CallerObject ?Caller"
                 using var reader = new CsvReader(new StringReader(answer.ResultValue), CultureInfo.InvariantCulture);
                 var rows = reader.GetRecords<Row>().ToList();
                 using var stream = options.OpenStream.Invoke(null);
+                // The stream may be an existing file opened for writing: what it held is replaced, not overwritten in part.
+                stream.SetLength(0);
                 using var writer = new StreamWriter(stream);
                 using var csv = new CsvWriter(writer, CultureInfo.InvariantCulture);
                 csv.WriteRecords(rows);
