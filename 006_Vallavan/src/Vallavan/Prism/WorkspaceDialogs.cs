@@ -261,7 +261,7 @@ public static partial class WorkspaceDialogs
         var objectReference2 = (ObjectReferenceViewModel)ctx.workspace.GetObjectReference(item);
         collection2.Items.Add(new NamespaceUsageObjectDetailsViewModel
         {
-          workspaceService = ctx.workspace as IWorkspaceService,
+          workspaceService = ctx.workspace,
           collection = collection2,
           sourceObject = objectReference,
           targetObject = objectReference2,

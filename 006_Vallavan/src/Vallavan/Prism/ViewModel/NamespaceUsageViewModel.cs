@@ -17,7 +17,7 @@ namespace Vallavan.Prism.ViewModel {
 	/// </summary>
 	[Serializable]
 	public sealed class NamespaceUsageObjectDetailsViewModel:ViewModel{
-		internal IWorkspaceService workspaceService;
+		internal IMemorySafeWorkspaceService workspaceService;
 		internal ObjectReferenceViewModel targetObject;
 		internal ObjectReferenceViewModel sourceObject;
 		internal NamespaceUsageDetailsCollectionViewModel collection;
@@ -33,7 +33,7 @@ namespace Vallavan.Prism.ViewModel {
 		public FeatureCommand FindUsagesCommand => FeatureCommand.New(Vallavan.License.PrismFeature.FindObjectUsages,FSharpFunc<object,Unit>.FromConverter(_=>{
 			var target=targetObject.declarationReference.Value;
 			if(target!=null){
-				workspaceService.UsagesWindow(new DeclarationReferenceSearchOptions(DeclarationTarget.NewSingle(target.Value),FSharpValueOption<int>.ValueNone,SearchObjectFilter.NewSingle(sourceObjectSymbol),FSharpValueOption<bool>.ValueNone,h.ae.Container.AcceptAnyLink.Instance),null);
+				workspaceService.WorkspaceDialogService.UsagesWindow(new DeclarationReferenceSearchOptions(DeclarationTarget.NewSingle(target.Value),FSharpValueOption<int>.ValueNone,SearchObjectFilter.NewSingle(sourceObjectSymbol),FSharpValueOption<bool>.ValueNone,h.ae.Container.AcceptAnyLink.Instance),null);
 			}
 			return (Unit)null;
 		}),null,null,null);
