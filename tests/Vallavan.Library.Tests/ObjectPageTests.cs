@@ -97,6 +97,11 @@ public sealed class ObjectPageTests
                     }
                 }
             }
+            pageextension 50102 "Demo Card Ext" extends "Demo Card"
+            {
+                layout { modify(No) { Visible = false; trigger OnAfterValidate() begin end; } }
+                actions { modify(Release) { trigger OnAfterAction() begin end; } }
+            }
             """, "Demo.al").Objects;
         var snapshot = new ObjectSnapshotIndexNode<NodePath>(NodePath.NewTop(new ObjectMetadataStep(Guid.NewGuid(), 1)), objects.Head,
             NodePathContextBuilderModule.NodePathContextBuilder((Vallavan.Index.Symbol.WorkspaceSymbolIndex)null), RecursionControlModule.NoAl, SystemFields.All, true);
@@ -112,9 +117,12 @@ public sealed class ObjectPageTests
             .Select(a => a.Item1.Name + ": " + string.Join(" ", ViewModelProjection.pageControls(a.Item2).Select(controls))));
         Assert.Equal(new[] { "Processing: Release More(Reopen Line)" }, ViewModelProjection.actionAreas(page.Actions.Value.Item1)
             .Select(a => a.Item1.Name + ": " + string.Join(" ", ViewModelProjection.pageActions(a.Item2).Select(actions))));
-        // A field's and an action's triggers are read under their control and action, at their node paths.
-        var declarations = ViewModelProjection.controlDeclarations(new ObjectSnapshotIndexNode<NodePath>(NodePath.NewTop(new ObjectMetadataStep(Guid.NewGuid(), 2)), page,
-            NodePathContextBuilderModule.NodePathContextBuilder((Vallavan.Index.Symbol.WorkspaceSymbolIndex)null), RecursionControlModule.NoAl, SystemFields.All, true));
-        Assert.Equal(new[] { "No: OnValidate", "Release: OnAction" }, declarations.Select(d => d.Key.Name + ": " + string.Join(" ", d.OfType<TriggerIndexNode<NodePath>>().Select(t => t.Identifier.Name))));
+        // A field's and an action's triggers are read under their control and action, at their node paths,
+        // and so are the triggers of a control and an action a page extension modifies.
+        IEnumerable<string> triggers(AlObject o) => ViewModelProjection.controlDeclarations(new ObjectSnapshotIndexNode<NodePath>(NodePath.NewTop(new ObjectMetadataStep(Guid.NewGuid(), 2)), o,
+            NodePathContextBuilderModule.NodePathContextBuilder((Vallavan.Index.Symbol.WorkspaceSymbolIndex)null), RecursionControlModule.NoAl, SystemFields.All, true))
+            .Select(d => d.Key.Name + ": " + string.Join(" ", d.OfType<TriggerIndexNode<NodePath>>().Select(t => t.Identifier.Name)));
+        Assert.Equal(new[] { "No: OnValidate", "Release: OnAction" }, triggers(page));
+        Assert.Equal(new[] { "No: OnAfterValidate", "Release: OnAfterAction" }, triggers(objects.Tail.Tail.Head));
     }
 }

@@ -57,7 +57,7 @@ namespace Vallavan.Index.Snapshot
         }
 
         /// <summary>The properties (with their triggers) of the fields, user controls and actions of a
-        /// page's and a request page's areas, and of those a page extension adds.</summary>
+        /// page's and a request page's areas, and of those a page extension adds or modifies.</summary>
         static IEnumerable<Property> PageProperties(AlObject o)
         {
             var request = o.RequestPage?.Value;
@@ -102,6 +102,7 @@ namespace Vallavan.Index.Snapshot
         {
             ControlChange.ControlChanges p => ControlChanges(p.Item1).Concat(ControlChanges(p.Item2)),
             ControlChange.ControlChangeItem { Item1: ConcreteControlChange.Add add } => Controls(add.Item3),
+            ControlChange.ControlChangeItem { Item1: ConcreteControlChange.Modify modify } => new[] { modify.Item2 },
             _ => Enumerable.Empty<Property>(),
         };
 
@@ -109,6 +110,7 @@ namespace Vallavan.Index.Snapshot
         {
             ActionChange.ActionChanges p => ActionChanges(p.Item1).Concat(ActionChanges(p.Item2)),
             ActionChange.ActionChangeItem { Item1: ConcreteActionChange.Add add } => Actions(add.Item3),
+            ActionChange.ActionChangeItem { Item1: ConcreteActionChange.Modify modify } => new[] { modify.Item2 },
             _ => Enumerable.Empty<Property>(),
         };
 

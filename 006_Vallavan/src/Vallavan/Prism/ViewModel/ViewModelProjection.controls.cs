@@ -39,8 +39,9 @@ public static partial class ViewModelProjection
 		_ => Enumerable.Empty<ConcretePageAction>(),
 	};
 
-	/// <summary>The properties and triggers of the page's areas, controls, actions and views, each at
-	/// its own node path, by the area, control, action or view they are in (its identifier, as the syntax holds it).</summary>
+	/// <summary>The properties and triggers of the page's areas, controls, actions and views (and of the
+	/// controls and actions a page extension modifies), each at its own node path, by the area, control,
+	/// action, view or modification they are in (its identifier, as the syntax holds it).</summary>
 	internal static ILookup<Identifier, IndexNode<NodePath>> controlDeclarations(ObjectSnapshotIndexNode<NodePath> snapshot) =>
 		snapshot.Nodes.Where(n => n is PropertyIndexNode<NodePath> or TriggerIndexNode<NodePath> && ownerOf(n.Context?.Value) != null)
 			.ToLookup<IndexNode<NodePath>, Identifier>(n => ownerOf(n.Context.Value), ReferenceEqualityComparer.Instance);
@@ -50,6 +51,8 @@ public static partial class ViewModelProjection
 		NodePath.PageControlAreaStep a => a.Item.Node,
 		NodePath.PageActionAreaStep a => a.Item.Node,
 		NodePath.PageViewStep v => v.Item.Node,
+		NodePath.PageControlChangeStep m => m.Item.Node.Change,
+		NodePath.PageActionChangeStep m => m.Item.Node.Change,
 		NodePath c when c is NodePath.PageControlStep or NodePath.PageActionStep or NodePath.PageActionRefStep => c.TryDeclarationIdentifier.Value,
 		_ => null,
 	};

@@ -249,7 +249,8 @@ public static partial class ViewModelProjection
 				break;
 			case ConcreteControlChange.Modify modify:
 				var modified = new ModifyControlChangeViewModel(context, modify.Item1);
-				addPropertiesAndTriggers(context, modify.Item2, modified.AddProperty, modified.AddTrigger);
+				addPropertiesAndTriggers(context, modify.Item2, modified.AddProperty, _ => { });
+				addOwn(context, own[modify.Item1].OfType<TriggerIndexNode<NodePath>>(), null, modified.triggers);
 				modified.Snapshot();
 				vm = modified;
 				break;
@@ -275,7 +276,8 @@ public static partial class ViewModelProjection
 				break;
 			case ConcreteActionChange.Modify modify:
 				var modified = new ModifyActionChangeViewModel(context, modify.Item1);
-				addPropertiesAndTriggers(context, modify.Item2, modified.AddProperty, modified.AddTrigger);
+				addPropertiesAndTriggers(context, modify.Item2, modified.AddProperty, _ => { });
+				addOwn(context, own[modify.Item1].OfType<TriggerIndexNode<NodePath>>(), null, modified.triggers);
 				modified.Snapshot();
 				vm = modified;
 				break;
