@@ -75,6 +75,7 @@ public sealed class ObjectPlaceTests : IDisposable
         var control = Assert.IsType<NodePath.PageControlStep>(nodePath);
         Assert.Equal(Text.IndexOf("Name; 'A'"), control.TryDeclarationIdentifier.Value.Position.StartIndex);
         Assert.Equal(copied, PrismPathResolution.nodePathToPrismPath(nodePath, QNaming.Qualified, index).UriString);
+        Assert.Equal(control.TryDeclarationIdentifier.Value, PrismPathResolution.resolve(path, null, index).ResultValue.Value.TryGetIdentifier.Value);
         // A trigger event's path goes to the element its runtime step was added to.
         var field = PrismPathResolution.appendRuntimeStep("OnAfterValidateEvent", PrismPathModule.parseUriString("prism:Table/Demo%20Item/Field/Name", true));
         Assert.Equal("Name", PrismPathResolution.resolve(field, null, index).ResultValue.Value.TryGetIdentifier.Value.Name);

@@ -184,7 +184,7 @@ namespace Vallavan.Semantics.PrismPath
             var found = Find(path, symbols ?? store?.ctx);
             if (found.IsError) return FSharpResult<FSharpOption<DeclarationReference>, PrismPathResolutionError>.NewError(found.ErrorValue);
             var (objectSymbol, decl) = found.ResultValue;
-            // An element that is no declaration (a control, a property...) names its object.
+            // An element that is no declaration (a property...) names its object.
             if (decl?.Reference == null) return FSharpResult<FSharpOption<DeclarationReference>, PrismPathResolutionError>.NewOk(null);
             var qoref = (symbols ?? store.ctx).Object(objectSymbol).QualifiedNameReference;
             return FSharpResult<FSharpOption<DeclarationReference>, PrismPathResolutionError>.NewOk(
@@ -275,8 +275,25 @@ namespace Vallavan.Semantics.PrismPath
                 return FSharpResult<(int, Declaration), PrismPathResolutionError>.NewError(matches.Count == 0 ? PrismPathResolutionError.NotFound : PrismPathResolutionError.Ambiguous);
             var match = matches[0];
             return FSharpResult<(int, Declaration), PrismPathResolutionError>.NewOk((node.Symbol,
-                new Declaration(steps[^1].Kind, match.TryDeclarationIdentifier.Value, match, match.TryLocalDeclarationReference())));
+                new Declaration(steps[^1].Kind, match.TryDeclarationIdentifier.Value, match, match.TryLocalDeclarationReference() ?? ElementReference(match))));
         }
+
+        /// <summary>The reference the object page gives an element that is no declaration of its
+        /// object's code (a control or its area, an action or its area, a view...); null for others.</summary>
+        static DeclarationReference ElementReference(NodePath path) => path switch
+        {
+            NodePath.PageControlAreaStep s => DeclarationReference.NewPageControlDeclarationReference(s.Item.Node),
+            NodePath.PageControlStep s => DeclarationReference.NewPageControlDeclarationReference(s.Item.Node.Control),
+            NodePath.PageActionAreaStep s => DeclarationReference.NewPageActionDeclarationReference(s.Item.Node),
+            NodePath.PageActionStep s => DeclarationReference.NewPageActionDeclarationReference(s.Item.Node.Action),
+            NodePath.PageViewStep s => DeclarationReference.NewPageViewDeclarationReference(s.Item.Node),
+            NodePath.AnalysisViewStep s => DeclarationReference.NewAnalysisViewDeclarationReference(s.Item.Node),
+            NodePath.ReportColumnStep s => DeclarationReference.NewReportColumnDeclarationReference(s.Item.Node),
+            NodePath.QueryFilterStep s => DeclarationReference.NewQueryFilterDeclarationReference(s.Item.Node),
+            NodePath.XmlPortTextElementStep s => DeclarationReference.NewXmlPortTextElementDeclarationReference(s.Item.Node),
+            NodePath.XmlPortTextAttributeStep s => DeclarationReference.NewXmlPortTextAttributeDeclarationReference(s.Item.Node),
+            _ => null,
+        };
     }
 
     /// <summary>Node paths from an object's symbol and a place in its text.</summary>
