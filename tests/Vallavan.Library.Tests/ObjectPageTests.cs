@@ -1,5 +1,6 @@
 using Vallavan.Folder;
 using Vallavan.Index.Snapshot;
+using Vallavan.Index.Symbol;
 using Vallavan.Prism.ViewModel;
 using Vallavan.Semantics;
 using Vallavan.Syntax;
@@ -109,14 +110,14 @@ public sealed class ObjectPageTests
 
         // The page's layout and action areas and what is in them, as the page's rows nest them.
         string controls(ConcretePageControl c) => c is ConcretePageControl.PageGroupControl g
-            ? c.Identifier.Name + "(" + string.Join(" ", ViewModelProjection.pageControls(g.Item4).Select(controls)) + ")" : c.Identifier.Name;
+            ? c.Identifier.Name + "(" + string.Join(" ", g.Item4.Flatten().Select(controls)) + ")" : c.Identifier.Name;
         string actions(ConcretePageAction a) => a is ConcretePageAction.PageActionGroup g
-            ? a.Identifier.Name + "(" + string.Join(" ", ViewModelProjection.pageActions(g.Item3).Select(actions)) + ")" : a.Identifier.Name;
+            ? a.Identifier.Name + "(" + string.Join(" ", g.Item3.Flatten().Select(actions)) + ")" : a.Identifier.Name;
         var page = objects.Tail.Head;
-        Assert.Equal(new[] { "Content: No General(Name Hint) Lines(Amount)", "FactBoxes: Stats Notes" }, ViewModelProjection.controlAreas(page.Layout.Value.Item1)
-            .Select(a => a.Item1.Name + ": " + string.Join(" ", ViewModelProjection.pageControls(a.Item2).Select(controls))));
-        Assert.Equal(new[] { "Processing: Release More(Reopen Line)" }, ViewModelProjection.actionAreas(page.Actions.Value.Item1)
-            .Select(a => a.Item1.Name + ": " + string.Join(" ", ViewModelProjection.pageActions(a.Item2).Select(actions))));
+        Assert.Equal(new[] { "Content: No General(Name Hint) Lines(Amount)", "FactBoxes: Stats Notes" }, page.Layout.Value.Item1.Flatten()
+            .Select(a => a.Item1.Name + ": " + string.Join(" ", a.Item2.Flatten().Select(controls))));
+        Assert.Equal(new[] { "Processing: Release More(Reopen Line)" }, page.Actions.Value.Item1.Flatten()
+            .Select(a => a.Item1.Name + ": " + string.Join(" ", a.Item2.Flatten().Select(actions))));
         // A field's and an action's triggers are read under their control and action, at their node paths,
         // and so are the triggers of a control and an action a page extension modifies.
         IEnumerable<string> triggers(AlObject o) => ViewModelProjection.controlDeclarations(new ObjectSnapshotIndexNode<NodePath>(NodePath.NewTop(new ObjectMetadataStep(Guid.NewGuid(), 2)), o,

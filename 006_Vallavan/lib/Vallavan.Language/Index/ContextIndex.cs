@@ -66,53 +66,39 @@ namespace Vallavan.Index.Snapshot
                 .Concat(ControlChanges(o.ExtensionLayout?.Value.Item1)).Concat(ActionChanges(o.ExtensionActions?.Value.Item1));
         }
 
-        static IEnumerable<Property> Areas(PageControlArea a) => a switch
-        {
-            PageControlArea.PageControlAreas p => Areas(p.Item1).Concat(Areas(p.Item2)),
-            PageControlArea.ControlArea c => Controls(c.Item2),
-            _ => Enumerable.Empty<Property>(),
-        };
+        static IEnumerable<Property> Areas(PageControlArea a) => a.Flatten().SelectMany(c => Controls(c.Item2));
 
-        static IEnumerable<Property> Controls(PageControl c) => c switch
+        static IEnumerable<Property> Controls(PageControl c) => c.Flatten().SelectMany(control => control switch
         {
-            PageControl.PageControls p => Controls(p.Item1).Concat(Controls(p.Item2)),
-            PageControl.Control { Item1: ConcretePageControl.PageField f } => new[] { f.Item3 },
-            PageControl.Control { Item1: ConcretePageControl.PageUserControl u } => new[] { u.Item3 },
-            PageControl.Control { Item1: ConcretePageControl.PageGroupControl g } => Controls(g.Item4).Concat(Actions(g.Item5)),
+            ConcretePageControl.PageField f => new[] { f.Item3 },
+            ConcretePageControl.PageUserControl u => new[] { u.Item3 },
+            ConcretePageControl.PageGroupControl g => Controls(g.Item4).Concat(Actions(g.Item5)),
             _ => Enumerable.Empty<Property>(),
-        };
+        });
 
-        static IEnumerable<Property> ActionAreas(PageActionArea a) => a switch
-        {
-            PageActionArea.PageActionAreas p => ActionAreas(p.Item1).Concat(ActionAreas(p.Item2)),
-            PageActionArea.ActionArea c => Actions(c.Item2),
-            _ => Enumerable.Empty<Property>(),
-        };
+        static IEnumerable<Property> ActionAreas(PageActionArea a) => a.Flatten().SelectMany(c => Actions(c.Item2));
 
-        static IEnumerable<Property> Actions(PageAction a) => a switch
+        static IEnumerable<Property> Actions(PageAction a) => a.Flatten().SelectMany(action => action switch
         {
-            PageAction.PageActions2 p => Actions(p.Item1).Concat(Actions(p.Item2)),
-            PageAction.Action { Item1: ConcretePageAction.PageAction action } => new[] { action.Item2 },
-            PageAction.Action { Item1: ConcretePageAction.PageSystemAction action } => new[] { action.Item3 },
-            PageAction.Action { Item1: ConcretePageAction.PageActionGroup g } => new[] { g.Item2 }.Concat(Actions(g.Item3)),
+            ConcretePageAction.PageAction p => new[] { p.Item2 },
+            ConcretePageAction.PageSystemAction p => new[] { p.Item3 },
+            ConcretePageAction.PageActionGroup g => new[] { g.Item2 }.Concat(Actions(g.Item3)),
             _ => Enumerable.Empty<Property>(),
-        };
+        });
 
-        static IEnumerable<Property> ControlChanges(ControlChange c) => c switch
+        static IEnumerable<Property> ControlChanges(ControlChange c) => c.Flatten().SelectMany(change => change switch
         {
-            ControlChange.ControlChanges p => ControlChanges(p.Item1).Concat(ControlChanges(p.Item2)),
-            ControlChange.ControlChangeItem { Item1: ConcreteControlChange.Add add } => Controls(add.Item3),
-            ControlChange.ControlChangeItem { Item1: ConcreteControlChange.Modify modify } => new[] { modify.Item2 },
+            ConcreteControlChange.Add add => Controls(add.Item3),
+            ConcreteControlChange.Modify modify => new[] { modify.Item2 },
             _ => Enumerable.Empty<Property>(),
-        };
+        });
 
-        static IEnumerable<Property> ActionChanges(ActionChange c) => c switch
+        static IEnumerable<Property> ActionChanges(ActionChange c) => c.Flatten().SelectMany(change => change switch
         {
-            ActionChange.ActionChanges p => ActionChanges(p.Item1).Concat(ActionChanges(p.Item2)),
-            ActionChange.ActionChangeItem { Item1: ConcreteActionChange.Add add } => Actions(add.Item3),
-            ActionChange.ActionChangeItem { Item1: ConcreteActionChange.Modify modify } => new[] { modify.Item2 },
+            ConcreteActionChange.Add add => Actions(add.Item3),
+            ConcreteActionChange.Modify modify => new[] { modify.Item2 },
             _ => Enumerable.Empty<Property>(),
-        };
+        });
 
         static IndexNode<T> NodeOf(FSharpOption<T> ctx, NodePath step, Dictionary<object, object> parts)
         {

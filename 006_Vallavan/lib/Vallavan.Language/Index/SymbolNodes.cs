@@ -198,6 +198,39 @@ namespace Vallavan.Index.Symbol
             Walk<FieldGroup, FieldGroup.FieldGroupDefinition>(g, x => x is FieldGroup.FieldGroupPair l ? (l.Item1, l.Item2) : null);
         public static IEnumerable<EnumValue.EnumValueDefinition> Flatten(this EnumValue v) =>
             Walk<EnumValue, EnumValue.EnumValueDefinition>(v, x => x is EnumValue.EnumValuePair l ? (l.Item1, l.Item2) : null);
+        public static IEnumerable<PageControlArea.ControlArea> Flatten(this PageControlArea a) =>
+            Walk<PageControlArea, PageControlArea.ControlArea>(a, x => x is PageControlArea.PageControlAreas l ? (l.Item1, l.Item2) : null);
+        public static IEnumerable<PageActionArea.ActionArea> Flatten(this PageActionArea a) =>
+            Walk<PageActionArea, PageActionArea.ActionArea>(a, x => x is PageActionArea.PageActionAreas l ? (l.Item1, l.Item2) : null);
+        public static IEnumerable<ConcretePageControl> Flatten(this PageControl c) =>
+            Walk<PageControl, PageControl.Control>(c, x => x is PageControl.PageControls l ? (l.Item1, l.Item2) : null).Select(x => x.Item1);
+        public static IEnumerable<ConcretePageAction> Flatten(this PageAction a) =>
+            Walk<PageAction, PageAction.Action>(a, x => x is PageAction.PageActions2 l ? (l.Item1, l.Item2) : null).Select(x => x.Item1);
+        public static IEnumerable<ConcreteControlChange> Flatten(this ControlChange c) =>
+            Walk<ControlChange, ControlChange.ControlChangeItem>(c, x => x is ControlChange.ControlChanges l ? (l.Item1, l.Item2) : null).Select(x => x.Item1);
+        public static IEnumerable<ConcreteActionChange> Flatten(this ActionChange c) =>
+            Walk<ActionChange, ActionChange.ActionChangeItem>(c, x => x is ActionChange.ActionChanges l ? (l.Item1, l.Item2) : null).Select(x => x.Item1);
+        public static IEnumerable<ConcreteViewChange> Flatten(this ViewChange c) =>
+            Walk<ViewChange, ViewChange.ViewChangeItem>(c, x => x is ViewChange.ViewChanges l ? (l.Item1, l.Item2) : null).Select(x => x.Item1);
+        public static IEnumerable<ConcreteDataSetChange> Flatten(this DataSetChange c) =>
+            Walk<DataSetChange, DataSetChange.DataSetChangeItem>(c, x => x is DataSetChange.DataSetChangePair l ? (l.Item1, l.Item2) : null).Select(x => x.Item1);
+        public static IEnumerable<ReportDataItems.DataItem> Flatten(this ReportDataItems d) =>
+            Walk<ReportDataItems, ReportDataItems.DataItem>(d, x => x is ReportDataItems.DataItems l ? (l.Item1, l.Item2) : null);
+        public static IEnumerable<ReportElement> Flatten(this ReportDataItemElement e) =>
+            Walk<ReportDataItemElement, ReportDataItemElement.Element>(e, x => x is ReportDataItemElement.DataItemElements l ? (l.Item1, l.Item2) : null).Select(x => x.Item);
+        public static IEnumerable<ReportColumns.Column> Flatten(this ReportColumns c) =>
+            Walk<ReportColumns, ReportColumns.Column>(c, x => x is ReportColumns.Columns l ? (l.Item1, l.Item2) : null);
+        /// <summary>A report's labels: single-language and multi-language ones.</summary>
+        public static IEnumerable<ReportLabel> Flatten(this ReportLabel l) =>
+            Walk<ReportLabel, ReportLabel>(l, x => x is ReportLabel.ReportLabels p ? (p.Item1, p.Item2) : null).Where(x => x is ReportLabel.Label or ReportLabel.MultiLanguageLabel);
+        public static IEnumerable<ReportLayout.Layout> Flatten(this ReportLayout l) =>
+            Walk<ReportLayout, ReportLayout.Layout>(l, x => x is ReportLayout.Layouts p ? (p.Item1, p.Item2) : null);
+        public static IEnumerable<AbstractQueryElement> Flatten(this QueryElement e) =>
+            Walk<QueryElement, QueryElement.QueryElementItem>(e, x => x is QueryElement.QueryElementPair l ? (l.Item1, l.Item2) : null).Select(x => x.Item1);
+        public static IEnumerable<AbstractXmlPortNode> Flatten(this XmlPortNode n) =>
+            Walk<XmlPortNode, XmlPortNode.XmlPortNodeItem>(n, x => x is XmlPortNode.XmlPortNodePair l ? (l.Item1, l.Item2) : null).Select(x => x.Item1);
+        public static IEnumerable<DotNetAssembly.Assembly> Flatten(this DotNetAssembly a) =>
+            Walk<DotNetAssembly, DotNetAssembly.Assembly>(a, x => x is DotNetAssembly.Assemblies l ? (l.Item1, l.Item2) : null);
 
         /// <summary>The positions a property was read at (its first position is the whole property).</summary>
         public static ImmutableArray<Position> Positions(this Property p) => p switch

@@ -6,39 +6,10 @@ using Vallavan.Syntax;
 
 namespace Vallavan.Prism.ViewModel;
 
-// The areas of a page's layout and actions and the controls and actions in them, in the order the
-// page shows them, read from the syntax alone (no view model), so the tests compile this file with
-// the language model.
+// Which area, control, action or view a page's properties and triggers belong to, read from the
+// snapshot alone (no view model), so the tests compile this file with the language model.
 public static partial class ViewModelProjection
 {
-	internal static IEnumerable<PageControlArea.ControlArea> controlAreas(PageControlArea a) => a switch
-	{
-		PageControlArea.PageControlAreas p => controlAreas(p.Item1).Concat(controlAreas(p.Item2)),
-		PageControlArea.ControlArea c => new[] { c },
-		_ => Enumerable.Empty<PageControlArea.ControlArea>(),
-	};
-
-	internal static IEnumerable<PageActionArea.ActionArea> actionAreas(PageActionArea a) => a switch
-	{
-		PageActionArea.PageActionAreas p => actionAreas(p.Item1).Concat(actionAreas(p.Item2)),
-		PageActionArea.ActionArea c => new[] { c },
-		_ => Enumerable.Empty<PageActionArea.ActionArea>(),
-	};
-
-	internal static IEnumerable<ConcretePageControl> pageControls(PageControl c) => c switch
-	{
-		PageControl.PageControls p => pageControls(p.Item1).Concat(pageControls(p.Item2)),
-		PageControl.Control i => new[] { i.Item1 },
-		_ => Enumerable.Empty<ConcretePageControl>(),
-	};
-
-	internal static IEnumerable<ConcretePageAction> pageActions(PageAction a) => a switch
-	{
-		PageAction.PageActions2 p => pageActions(p.Item1).Concat(pageActions(p.Item2)),
-		PageAction.Action i => new[] { i.Item1 },
-		_ => Enumerable.Empty<ConcretePageAction>(),
-	};
-
 	/// <summary>The properties and triggers of the page's areas, controls, actions and views (and of the
 	/// controls and actions a page extension modifies), each at its own node path, by the area, control,
 	/// action, view or modification they are in (its identifier, as the syntax holds it).</summary>

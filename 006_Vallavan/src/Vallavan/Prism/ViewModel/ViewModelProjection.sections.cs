@@ -29,19 +29,19 @@ public static partial class ViewModelProjection
 	{
 		DeclarationReference global(DeclarationReference local) => local.Globalize(context.Q(context.DefinedInObject));
 		if (o.Layout is { } layout)
-			foreach (var area in controlAreas(layout.Value.Item1))
+			foreach (var area in layout.Value.Item1.Flatten())
 				page.AddPageControlArea(controlArea(context, global, own, area));
 		if (o.Actions is { } actions)
-			foreach (var area in actionAreas(actions.Value.Item1))
+			foreach (var area in actions.Value.Item1.Flatten())
 				page.AddPageActionArea(actionArea(context, global, own, area));
 		if (o.ExtensionLayout is { } layoutChanges)
-			foreach (var change in controlChanges(layoutChanges.Value.Item1))
+			foreach (var change in layoutChanges.Value.Item1.Flatten())
 				page.AddControlChange(controlChange(context, global, own, change));
 		if (o.ExtensionActions is { } actionChanges)
-			foreach (var change in actionChangeItems(actionChanges.Value.Item1))
+			foreach (var change in actionChanges.Value.Item1.Flatten())
 				page.AddActionChange(actionChange(context, global, own, change));
 		if (o.ExtensionViews is { } viewChanges)
-			foreach (var change in viewChangeItems(viewChanges.Value.Item1))
+			foreach (var change in viewChanges.Value.Item1.Flatten())
 				page.AddPageViewChange(viewChange(context, global, own, change));
 		if (o.Views is { } views)
 			foreach (var view in views.Value.Item1)
@@ -51,32 +51,32 @@ public static partial class ViewModelProjection
 				page.AddAnalysisView(linked(new AnalysisViewViewModel(context, global(DeclarationReference.NewAnalysisViewDeclarationReference(view.Identifier)), view.Identifier),
 					context, Link.NewAnalysisViewLink(view.Identifier)));
 		if (o.DataSet is { } dataSet)
-			foreach (var item in dataItems(dataSet.Value.Item1))
+			foreach (var item in dataSet.Value.Item1.Flatten())
 				page.AddDataSetItem(reportDataItem(context, global, item));
 		if (o.Labels is { } labels)
-			foreach (var label in reportLabels(labels.Value.Item1))
+			foreach (var label in labels.Value.Item1.Flatten())
 				page.AddReportLabel(linked(label switch
 				{
 					ReportLabel.Label l => new ReportLabelViewModel(context, l.Item1, FSharpValueOption<string>.NewValueSome(l.Item2), l.Item3, FSharpList<IdentifierEqualsString>.Empty),
 					_ => new ReportLabelViewModel(context, labelName(label), FSharpValueOption<string>.ValueNone, null, ((ReportLabel.MultiLanguageLabel)label).Item2),
 				}, context, Link.NewReportLabelLink(labelName(label))));
 		if (o.Rendering is { } rendering)
-			foreach (var reportLayout in reportLayouts(rendering.Value.Item1))
+			foreach (var reportLayout in rendering.Value.Item1.Flatten())
 				page.AddReportLayout(linked(new ReportLayoutViewModel(context, reportLayout.Item1), context, Link.NewReportLayoutLink(reportLayout.Item1)));
 		if (o.DataSetChanges is { } dataSetChanges)
-			foreach (var change in dataSetChangeItems(dataSetChanges.Value.Item1))
+			foreach (var change in dataSetChanges.Value.Item1.Flatten())
 				page.AddReportChange(dataSetChange(context, global, change));
 		if (o.RequestPage is { } requestPage && o.ObjectType == ObjectType.ReportExtension)
 			page.SetRequestPageExtension(linked(new ReportExtensionRequestPageViewModel(context), context, Link.NewRequestPageLink(requestPage.Value.Item5)));
 		else if (o.RequestPage is { } reportRequestPage)
 			page.SetRequestPage(requestPageOf(context, global, own, reportRequestPage.Value));
 		if (o.Elements is { } elements)
-			foreach (var item in queryElements(elements.Value.Item1).OfType<AbstractQueryElement.QueryDataItem>())
+			foreach (var item in elements.Value.Item1.Flatten().OfType<AbstractQueryElement.QueryDataItem>())
 				page.AddQueryDataItem(queryDataItem(context, global, item));
 		if (o.Schema is { } schema)
-			foreach (var node in xmlPortNodes(schema.Value.Item1))
+			foreach (var node in schema.Value.Item1.Flatten())
 				page.AddXmlPortNode(xmlPortNode(context, global, node));
-		foreach (var assembly in assemblies(o.Assemblies))
+		foreach (var assembly in o.Assemblies.Flatten())
 			page.AddDotNetAssembly(linked(new DotNetAssemblyViewModel(context, assembly.Item1), context, Link.NewDotNetAssemblyLink(assembly.Item1)));
 	}
 
@@ -84,13 +84,13 @@ public static partial class ViewModelProjection
 	{
 		var typed = new TypedIdentifier(item.Item1, TypeDefinition.NewTypeRecord(item.Item2.Reference, ImmutableArray<Position>.Empty));
 		var vm = new ReportDataItemViewModel(context, global(DeclarationReference.NewReportDataItemDeclarationReference(typed)), item.Item1, item.Item2, true, obsoleteOf(item.Item4));
-		foreach (var element in dataItemElements(item.Item3))
+		foreach (var element in item.Item3.Flatten())
 		{
 			if (element is ReportElement.ColumnElement columns)
-				foreach (var column in reportColumns(columns.Item))
+				foreach (var column in columns.Item.Flatten())
 					vm.AddColumn(reportColumn(context, global, column));
 			else if (element is ReportElement.DataItemElement nested)
-				foreach (var child in dataItems(nested.Item))
+				foreach (var child in nested.Item.Flatten())
 					vm.AddDataItem(reportDataItem(context, global, child));
 		}
 		vm.Snapshot();
@@ -107,9 +107,9 @@ public static partial class ViewModelProjection
 	{
 		var vm = new RequestPageViewModel(context, true, obsoleteOf(requestPage.Item1));
 		if (requestPage.Item2 is { } layout)
-			vm.controlAreas.AddRange(controlAreas(layout.Value.Item1).Select(area => controlArea(context, global, own, area)));
+			vm.controlAreas.AddRange(layout.Value.Item1.Flatten().Select(area => controlArea(context, global, own, area)));
 		if (requestPage.Item3 is { } actions)
-			vm.actionAreas.AddRange(actionAreas(actions.Value.Item1).Select(area => actionArea(context, global, own, area)));
+			vm.actionAreas.AddRange(actions.Value.Item1.Flatten().Select(area => actionArea(context, global, own, area)));
 		return linked(vm, context, Link.NewRequestPageLink(requestPage.Item5));
 	}
 
@@ -117,7 +117,7 @@ public static partial class ViewModelProjection
 	{
 		var vm = new PageControlAreaViewModel(context, global(DeclarationReference.NewPageControlDeclarationReference(area.Item1)), area.Item1);
 		addOwn(context, own[area.Item1], vm.properties, null);
-		vm.controls.AddRange(pageControls(area.Item2).Select(control => pageControl(context, global, own, control)));
+		vm.controls.AddRange(area.Item2.Flatten().Select(control => pageControl(context, global, own, control)));
 		return linked(vm, context, Link.NewPageControlAreaLink(area.Item1));
 	}
 
@@ -136,8 +136,8 @@ public static partial class ViewModelProjection
 				break;
 			case ConcretePageControl.PageGroupControl g:
 				var group = new PageGroupControlViewModel(context, g.Item1, declRef, id, true, obsoleteOf(g.Item3));
-				group.controls.AddRange(pageControls(g.Item4).Select(c => pageControl(context, global, own, c)));
-				group.actions.AddRange(pageActions(g.Item5).Select(a => pageAction(context, global, own, a)));
+				group.controls.AddRange(g.Item4.Flatten().Select(c => pageControl(context, global, own, c)));
+				group.actions.AddRange(g.Item5.Flatten().Select(a => pageAction(context, global, own, a)));
 				vm = group;
 				break;
 			case ConcretePageControl.PagePart p:
@@ -174,7 +174,7 @@ public static partial class ViewModelProjection
 	{
 		var vm = new PageActionAreaViewModel(context, global(DeclarationReference.NewPageActionDeclarationReference(area.Item1)), area.Item1, true, obsoleteOf(area.Item3));
 		addOwn(context, own[area.Item1], vm.properties, null);
-		vm.actions.AddRange(pageActions(area.Item2).Select(action => pageAction(context, global, own, action)));
+		vm.actions.AddRange(area.Item2.Flatten().Select(action => pageAction(context, global, own, action)));
 		return linked(vm, context, Link.NewPageActionAreaLink(area.Item1));
 	}
 
@@ -189,7 +189,7 @@ public static partial class ViewModelProjection
 		{
 			case ConcretePageAction.PageActionGroup g:
 				var group = new PageActionGroupViewModel(context, declRef, id, true, obsoleteOf(g.Item2));
-				group.actions.AddRange(pageActions(g.Item3).Select(a => pageAction(context, global, own, a)));
+				group.actions.AddRange(g.Item3.Flatten().Select(a => pageAction(context, global, own, a)));
 				vm = group;
 				break;
 			case ConcretePageAction.PageActionRef r:
@@ -243,7 +243,7 @@ public static partial class ViewModelProjection
 		switch (change)
 		{
 			case ConcreteControlChange.Add add:
-				var added = new AddControlChangeViewModel(context, add.Item2, add.Item1, ListModule.OfSeq(pageControls(add.Item3).Select(c => pageControl(context, global, own, c))));
+				var added = new AddControlChangeViewModel(context, add.Item2, add.Item1, ListModule.OfSeq(add.Item3.Flatten().Select(c => pageControl(context, global, own, c))));
 				added.Snapshot();
 				vm = added;
 				break;
@@ -270,7 +270,7 @@ public static partial class ViewModelProjection
 		switch (change)
 		{
 			case ConcreteActionChange.Add add:
-				var added = new AddActionChangeViewModel(context, add.Item2, add.Item1, ListModule.OfSeq(pageActions(add.Item3).Select(a => pageAction(context, global, own, a))));
+				var added = new AddActionChangeViewModel(context, add.Item2, add.Item1, ListModule.OfSeq(add.Item3.Flatten().Select(a => pageAction(context, global, own, a))));
 				added.Snapshot();
 				vm = added;
 				break;
@@ -298,7 +298,7 @@ public static partial class ViewModelProjection
 		var vm = new PageViewViewModel(context, global(DeclarationReference.NewPageViewDeclarationReference(view.Item1)), view.Item1, true, obsoleteOf(view.Item2));
 		addOwn(context, own[view.Item1], vm.properties, null);
 		if (view.Item3 is { } layout)
-			vm.controlChanges.AddRange(controlChanges(layout.Value.Item1).Select(change => controlChange(context, global, own, change)));
+			vm.controlChanges.AddRange(layout.Value.Item1.Flatten().Select(change => controlChange(context, global, own, change)));
 		return linked(vm, context, Link.NewPageViewLink(view.Item1));
 	}
 
@@ -333,13 +333,13 @@ public static partial class ViewModelProjection
 		{
 			case ConcreteDataSetChange.AddColumns columns:
 				var addedColumns = new AddColumnsReportChangeViewModel(context, columns.Item1);
-				foreach (var column in reportColumns(columns.Item2))
+				foreach (var column in columns.Item2.Flatten())
 					addedColumns.AddColumn(reportColumn(context, global, column));
 				addedColumns.Snapshot();
 				return linked(addedColumns, context, Link.NewReportAddColumnsLink(columns.Item1));
 			case ConcreteDataSetChange.AddDataItems items:
 				var addedItems = new AddDataItemsReportChangeViewModel(context, items.Item2, items.Item1);
-				foreach (var item in dataItems(items.Item3))
+				foreach (var item in items.Item3.Flatten())
 					addedItems.AddDataItem(reportDataItem(context, global, item));
 				addedItems.Snapshot();
 				return linked(addedItems, context, Link.NewReportAddDataItemsLink(items.Item2));
@@ -379,7 +379,7 @@ public static partial class ViewModelProjection
 	{
 		var typed = new TypedIdentifier(item.Item1, TypeDefinition.NewTypeRecord(item.Item2.Reference, ImmutableArray<Position>.Empty));
 		var vm = new QueryDataItemViewModel(context, global(DeclarationReference.NewQueryDataItemDeclarationReference(typed)), item.Item1, item.Item2);
-		foreach (var element in queryElements(item.Item3))
+		foreach (var element in item.Item3.Flatten())
 		{
 			switch (element)
 			{
@@ -408,7 +408,7 @@ public static partial class ViewModelProjection
 			{
 				var typed = new TypedIdentifier(table.Item1, TypeDefinition.NewTypeRecord(table.Item2.Reference, ImmutableArray<Position>.Empty));
 				var vm = new XmlPortTableElementViewModel(context, global(DeclarationReference.NewXmlPortTableElementDeclarationReference(typed)), table.Item1, table.Item2);
-				foreach (var child in xmlPortNodes(table.Item3))
+				foreach (var child in table.Item3.Flatten())
 					vm.AddSubNode(xmlPortNode(context, global, child));
 				vm.Snapshot();
 				return linked(vm, context, Link.NewXmlPortTableElementLink(table.Item1));
@@ -416,7 +416,7 @@ public static partial class ViewModelProjection
 			case AbstractXmlPortNode.TextElement text:
 			{
 				var vm = new XmlPortTextElementViewModel(context, global(DeclarationReference.NewXmlPortTextElementDeclarationReference(text.Item1)), text.Item1);
-				foreach (var child in xmlPortNodes(text.Item2))
+				foreach (var child in text.Item2.Flatten())
 					vm.AddSubNode(xmlPortNode(context, global, child));
 				vm.Snapshot();
 				return linked(vm, context, Link.NewXmlPortTextElementLink(text.Item1));
@@ -432,92 +432,7 @@ public static partial class ViewModelProjection
 		}
 	}
 
-	// The items of the syntax's pairwise lists, in source order.
-	static IEnumerable<ConcreteControlChange> controlChanges(ControlChange c) => c switch
-	{
-		ControlChange.ControlChanges p => controlChanges(p.Item1).Concat(controlChanges(p.Item2)),
-		ControlChange.ControlChangeItem i => new[] { i.Item1 },
-		_ => Enumerable.Empty<ConcreteControlChange>(),
-	};
-
-	static IEnumerable<ConcreteActionChange> actionChangeItems(ActionChange c) => c switch
-	{
-		ActionChange.ActionChanges p => actionChangeItems(p.Item1).Concat(actionChangeItems(p.Item2)),
-		ActionChange.ActionChangeItem i => new[] { i.Item1 },
-		_ => Enumerable.Empty<ConcreteActionChange>(),
-	};
-
-	static IEnumerable<ConcreteViewChange> viewChangeItems(ViewChange c) => c switch
-	{
-		ViewChange.ViewChanges p => viewChangeItems(p.Item1).Concat(viewChangeItems(p.Item2)),
-		ViewChange.ViewChangeItem i => new[] { i.Item1 },
-		_ => Enumerable.Empty<ConcreteViewChange>(),
-	};
-
-	static IEnumerable<ConcreteDataSetChange> dataSetChangeItems(DataSetChange c) => c switch
-	{
-		DataSetChange.DataSetChangePair p => dataSetChangeItems(p.Item1).Concat(dataSetChangeItems(p.Item2)),
-		DataSetChange.DataSetChangeItem i => new[] { i.Item1 },
-		_ => Enumerable.Empty<ConcreteDataSetChange>(),
-	};
-
-	static IEnumerable<ReportDataItems.DataItem> dataItems(ReportDataItems d) => d switch
-	{
-		ReportDataItems.DataItems p => dataItems(p.Item1).Concat(dataItems(p.Item2)),
-		ReportDataItems.DataItem i => new[] { i },
-		_ => Enumerable.Empty<ReportDataItems.DataItem>(),
-	};
-
-	static IEnumerable<ReportElement> dataItemElements(ReportDataItemElement e) => e switch
-	{
-		ReportDataItemElement.DataItemElements p => dataItemElements(p.Item1).Concat(dataItemElements(p.Item2)),
-		ReportDataItemElement.Element i => new[] { i.Item },
-		_ => Enumerable.Empty<ReportElement>(),
-	};
-
-	static IEnumerable<ReportColumns.Column> reportColumns(ReportColumns c) => c switch
-	{
-		ReportColumns.Columns p => reportColumns(p.Item1).Concat(reportColumns(p.Item2)),
-		ReportColumns.Column i => new[] { i },
-		_ => Enumerable.Empty<ReportColumns.Column>(),
-	};
-
-	static IEnumerable<ReportLabel> reportLabels(ReportLabel l) => l switch
-	{
-		ReportLabel.ReportLabels p => reportLabels(p.Item1).Concat(reportLabels(p.Item2)),
-		ReportLabel.Label or ReportLabel.MultiLanguageLabel => new[] { l },
-		_ => Enumerable.Empty<ReportLabel>(),
-	};
-
 	static Identifier labelName(ReportLabel label) => label is ReportLabel.Label l ? l.Item1 : ((ReportLabel.MultiLanguageLabel)label).Item1;
-
-	static IEnumerable<ReportLayout.Layout> reportLayouts(ReportLayout l) => l switch
-	{
-		ReportLayout.Layouts p => reportLayouts(p.Item1).Concat(reportLayouts(p.Item2)),
-		ReportLayout.Layout i => new[] { i },
-		_ => Enumerable.Empty<ReportLayout.Layout>(),
-	};
-
-	static IEnumerable<AbstractQueryElement> queryElements(QueryElement e) => e switch
-	{
-		QueryElement.QueryElementPair p => queryElements(p.Item1).Concat(queryElements(p.Item2)),
-		QueryElement.QueryElementItem i => new[] { i.Item1 },
-		_ => Enumerable.Empty<AbstractQueryElement>(),
-	};
-
-	static IEnumerable<AbstractXmlPortNode> xmlPortNodes(XmlPortNode n) => n switch
-	{
-		XmlPortNode.XmlPortNodePair p => xmlPortNodes(p.Item1).Concat(xmlPortNodes(p.Item2)),
-		XmlPortNode.XmlPortNodeItem i => new[] { i.Item1 },
-		_ => Enumerable.Empty<AbstractXmlPortNode>(),
-	};
-
-	static IEnumerable<DotNetAssembly.Assembly> assemblies(DotNetAssembly a) => a switch
-	{
-		DotNetAssembly.Assemblies p => assemblies(p.Item1).Concat(assemblies(p.Item2)),
-		DotNetAssembly.Assembly i => new[] { i },
-		_ => Enumerable.Empty<DotNetAssembly.Assembly>(),
-	};
 
 	/// <summary>While the setting shows them, the procedures of the interfaces the object inherits
 	/// them from (those it implements and those these extend, nearest first), each interface's
