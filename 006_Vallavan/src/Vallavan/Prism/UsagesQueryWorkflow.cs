@@ -214,6 +214,8 @@ namespace Vallavan.Prism
 			readonly string[] keyFields;
 			readonly string triggerMethod;
 			readonly string triggerField;
+			// The table the target object's declarations belong to (a table extension's table).
+			readonly int targetTable;
 			string[] lines;
 
 			internal ObjectSearch(WorkspaceSymbolIndex symbols, DeclarationReference target, int targetObject, int symbol, HashSet<string> functions)
@@ -225,6 +227,7 @@ namespace Vallavan.Prism
 				this.obj = symbols.Object(symbol);
 				this.implicitTable = this.ImplicitTable(symbol);
 				this.functions = functions;
+				this.targetTable = this.ImplicitTable(targetObject) is { IsSome: true } t ? t.Value : targetObject;
 				var owner = symbols.Object(targetObject);
 				if (this.target is DeclarationReference.KeyDeclarationReference key)
 					this.keyFields = owner.Keys.FirstOrDefault(k => string.Equals(k.Name, key.Item.Name, StringComparison.OrdinalIgnoreCase))?.Fields.Select(f => f.WithoutSpecialCharacters()).ToArray();
@@ -301,7 +304,7 @@ namespace Vallavan.Prism
 								this.Hit(keyField, ImmutableArray.Create(this.ObjectStep, DeclarationReference.NewKeyDeclarationReference(key.Identifier)));
 				if (this.keyFields != null)
 					foreach (var (table, properties) in this.TableViews())
-						if (table.IsSome && table.Value == this.TargetTable)
+						if (table.IsSome && table.Value == this.targetTable)
 							foreach (var view in properties.SimpleProperties().OfType<Property.StringProperty>())
 								if ((string.Equals(view.Item1.Name, "SourceTableView", StringComparison.OrdinalIgnoreCase) || string.Equals(view.Item1.Name, "DataItemTableView", StringComparison.OrdinalIgnoreCase))
 									&& sorting.Match(view.Item2) is { Success: true } m && this.IsKey(m.Groups[1].Value.Split(',').Select(f => Identifier.Of(f.Trim()))))
@@ -311,8 +314,6 @@ namespace Vallavan.Prism
 
 			static readonly System.Text.RegularExpressions.Regex sorting = new System.Text.RegularExpressions.Regex(@"^\s*sorting\s*\(([^)]*)\)", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 
-			/// <summary>The table the target object's declarations belong to (a table extension's table).</summary>
-			int TargetTable => this.ImplicitTable(this.targetObject) is { IsSome: true } t ? t.Value : this.targetObject;
 
 			/// <summary>The properties that can hold a table view, with the table the view is of: the
 			/// object's own (its source table), and those of its report data items and xmlport tables.</summary>
@@ -336,7 +337,7 @@ namespace Vallavan.Prism
 			{
 				if (this.functions != null)
 					return this.functions.Contains(method);
-				if (table != this.TargetTable)
+				if (table != this.targetTable)
 					return false;
 				if (this.keyFields != null)
 					return string.Equals(method, "SetCurrentKey", StringComparison.OrdinalIgnoreCase)
