@@ -198,9 +198,7 @@ public static partial class ViewModelProjection
 		var properties = key.Node.Item4.SimpleProperties().ToList();
 		bool flag(string name) =>
 			!properties.OfType<Property.BooleanProperty>().Any(b => string.Equals(b.Item1.Name, name, StringComparison.OrdinalIgnoreCase) && !b.Item2);
-		ObsoleteState obsolete = properties.FirstOrDefault(p => string.Equals(p.name().Name, "ObsoleteState", StringComparison.OrdinalIgnoreCase)) is { } o
-			&& Enum.TryParse<ObsoleteState>(o.ValueText, true, out var s) ? s : ObsoleteState.No;
-		var vm = new KeyViewModel(context, key.Identifier, key.Fields, key.Node.Item1, obsolete, flag("MaintainSqlIndex"), flag("MaintainSiftIndex"));
+		var vm = new KeyViewModel(context, key.Identifier, key.Fields, key.Node.Item1, obsoleteOf(key.Node.Item4), flag("MaintainSqlIndex"), flag("MaintainSiftIndex"));
 		return linked(vm, context, Link.NewKeyLink(key.Identifier));
 	}
 
