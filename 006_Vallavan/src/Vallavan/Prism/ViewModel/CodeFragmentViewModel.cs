@@ -50,6 +50,9 @@ public sealed class CodeFragmentViewModel : WindowViewModel
     }
 
 
+    /// <summary>The fragment's code lines.</summary>
+    public ObservableCollection<CodeLineViewModel> CodeLines => codelines;
+
     public override string WindowTitle
     {
         get
@@ -93,7 +96,7 @@ public sealed class CodeFragmentViewModel : WindowViewModel
         if (vm.IsSkipped) return;
         if (vm.LineNo is not int lineNo) return;
 
-        var link = this.link.WithCodeLineLink(lineNo);
+        var link = this.link.WithCodeLineLink(vm.Line.StartPos);
         context.Navigator.GoTo(new LinkNavigationOptions(link, null, null));
     });
 

@@ -34,6 +34,9 @@ public sealed partial class DatabaseTriggerEventViewModel : DeclarationLinkableV
 		this.fieldOpt = fieldOpt;
 	}
 
+	/// <summary>The event, as an event subscriber names it.</summary>
+	public DatabaseTriggerEvent Event => this.@event;
+
 	public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
 	{
 		var context = replaceContextOpt is { } ctx ? ctx.Value : this.context;

@@ -40,8 +40,8 @@ public sealed class PageActionViewModel : BasePageActionViewModel {
 
 	internal readonly List<PropertyViewModel> properties;
 
-	/// <summary>The action's properties, then its triggers.</summary>
-	public IEnumerable<DeclarationLinkableViewModel> Items => System.Linq.Enumerable.Concat<DeclarationLinkableViewModel>(properties, triggers);
+	/// <summary>The action's properties, then its triggers and its trigger events.</summary>
+	public IEnumerable<DeclarationLinkableViewModel> Items => System.Linq.Enumerable.Concat(System.Linq.Enumerable.Concat<DeclarationLinkableViewModel>(properties, triggers), pageTriggerEvents);
 
 	internal readonly List<BasePageActionViewModel> actions;
 

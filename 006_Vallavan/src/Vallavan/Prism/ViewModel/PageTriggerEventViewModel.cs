@@ -33,6 +33,9 @@ public sealed partial class PageTriggerEventViewModel : DeclarationLinkableViewM
 		this.fieldOpt = fieldOpt;
 	}
 
+	/// <summary>The event, as an event subscriber names it.</summary>
+	public PageTriggerEvent Event => this.@event;
+
 	public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
 	{
 		var context = replaceContextOpt is { } ctx ? ctx.Value : this.context;
@@ -54,13 +57,13 @@ public sealed partial class PageTriggerEventViewModel : DeclarationLinkableViewM
 	{
 		get
 		{
-			// Open and close events map the name to a field element, after-get-record events to an
-			// action element; any other event with a field throws, while an event without a field
-			// never reaches the switch.
+			// Validate events map the name to a field element, action events to an action element
+			// (the element each is raised for); any other event with a field throws, while an event
+			// without a field never reaches the switch.
 			var scenario = EventPublisherScenario.NewPageTriggerEvent(FSharpOption<PageTriggerEvent>.Some(this.@event), this.fieldOpt is {Value: var fieldId} ? FSharpOption<PageEventElement>.Some(@event switch
 				{
-					PageTriggerEvent.OnOpenPage or PageTriggerEvent.OnClosePage => PageEventElement.NewField(fieldId.Name),
-					PageTriggerEvent.OnAfterGetRecord or PageTriggerEvent.OnAfterGetCurrRecord => PageEventElement.NewAction(fieldId.Name),
+					PageTriggerEvent.OnBeforeValidateEvent or PageTriggerEvent.OnAfterValidateEvent => PageEventElement.NewField(fieldId.Name),
+					PageTriggerEvent.OnBeforeActionEvent or PageTriggerEvent.OnAfterActionEvent => PageEventElement.NewAction(fieldId.Name),
                     _ => throw new Exception($"Unexpected discriminator")
                 }) : null);
 			return EventPublisherCommands.CreateScenarioCommand<object>(this.context, scenario);

@@ -229,8 +229,8 @@ namespace Vallavan.Prism.ViewModel
         internal List<PageTriggerEventViewModel> pageTriggerEvents;
         internal List<CodeLineViewModel> codeLines;
 
-        /// <summary>The field's properties, then its triggers.</summary>
-        public IEnumerable<DeclarationLinkableViewModel> Items => System.Linq.Enumerable.Concat<DeclarationLinkableViewModel>(properties, triggers);
+        /// <summary>The field's properties, then its triggers and its trigger events.</summary>
+        public IEnumerable<DeclarationLinkableViewModel> Items => System.Linq.Enumerable.Concat(System.Linq.Enumerable.Concat<DeclarationLinkableViewModel>(properties, triggers), pageTriggerEvents);
 
         public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
         {

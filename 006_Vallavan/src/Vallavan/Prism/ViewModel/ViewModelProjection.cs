@@ -48,6 +48,7 @@ public static partial class ViewModelProjection
 		var snapshot = context.CreateSnapshotIndex(node.ModuleId, alObject);
 		addDeclarations(page, context, snapshot);
 		addSections(page, context, alObject, controlDeclarations(snapshot));
+		addTriggerEvents(page, context);
 		addRelations(page, context, workspace, objectSymbol);
 		addInheritedProcedures(page, context, workspace, objectSymbol);
 		page.Snapshot();
@@ -190,6 +191,7 @@ public static partial class ViewModelProjection
 				vm.AddTableRelation(createTableRelation(context, relation, SyntaxView.Active));
 		}
 		// The field's triggers are added at their own node paths (addDeclarations).
+		addFieldTriggerEvents(context, vm, field.Identifier);
 		return linked(vm, context, link);
 	}
 
@@ -228,6 +230,8 @@ public static partial class ViewModelProjection
 			vm.AddParameter(createParameter(context, p));
 		foreach (var v in symbol.Variables)
 			vm.AddVariable(createVariable(context, v.Node, VariableScope.Local));
+		addAnnotations(context, header.Item1, vm);
+		addCodeLines(context, procedure.Node.Item2, positions, vm.AddCodeLine);
 		return analysed(vm, context, link);
 	}
 
@@ -255,6 +259,8 @@ public static partial class ViewModelProjection
 			vm.AddParameter(createParameter(context, new ParameterSymbolNode<NodePath>(context.NodePath, p)));
 		foreach (var v in new TriggerSymbolNode<NodePath>(context.NodePath, trigger).Variables)
 			vm.AddVariable(createVariable(context, v.Node, VariableScope.Local));
+		addCodeLines(context, trigger.Item5, trigger.Item6, vm.AddCodeLine);
+		vm.Snapshot();
 	}
 
 	static FSharpOption<TypeDefinitionViewModel> returnOf(ObjectContextViewModel context, Property.TriggerProperty trigger, Link link) =>

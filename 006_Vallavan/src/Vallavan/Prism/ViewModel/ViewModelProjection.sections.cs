@@ -167,6 +167,7 @@ public static partial class ViewModelProjection
 			_ => (((LabelControlViewModel)vm).properties, (List<TriggerViewModel>)null),
 		};
 		addOwn(context, own[id], properties, triggers);
+		addControlTriggerEvents(context, vm);
 		return linked(vm, context, Link.NewPageControlLink(id, FSharpValueOption<Identifier>.ValueNone));
 	}
 
@@ -218,6 +219,7 @@ public static partial class ViewModelProjection
 			_ => (((PageActionSeparatorViewModel)vm).properties, (List<TriggerViewModel>)null),
 		};
 		addOwn(context, own[id], properties, triggers);
+		addControlTriggerEvents(context, vm);
 		return linked(vm, context, Link.NewPageActionLink(id));
 	}
 
