@@ -91,6 +91,8 @@ public sealed class WindowService : IWindowService
         PrismWindowKind.SelectObjects => new SelectObjectsWindow(),
         PrismWindowKind.Flows => new FlowsWindow(),
         PrismWindowKind.DependencyGraph => new DependencyGraphWindow(),
+        PrismWindowKind.CodeFragmentWindow => new CodeFragmentWindow(),
+        PrismWindowKind.EventSubscriberPanel => new EventSubscriberPanel(),
         _ => throw new NotSupportedException("No window is written for the window kind " + kind),
     };
 
