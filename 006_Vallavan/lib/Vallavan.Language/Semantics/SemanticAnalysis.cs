@@ -202,7 +202,7 @@ namespace Vallavan.Semantics
             bool Named(Identifier other) => string.Equals(other.Name, id.Name, StringComparison.OrdinalIgnoreCase);
             var qoref = obj.QualifiedNameReference;
             var procedureName = ctx.Descend.OfType<NodePath.ProcedureStep>().Select(p => p.TryDeclarationIdentifier).LastOrDefault(i => i != null);
-            if (procedureName != null && obj.Procedures.FirstOrDefault(p => Named(p.Identifier) && p.Identifier.Position.Equals(procedureName.Value.Position)) is { } proc)
+            if (procedureName != null && obj.Procedures.FirstOrDefault(p => p.Identifier.Position.Equals(procedureName.Value.Position)) is { } proc)
             {
                 if (proc.Parameters.FirstOrDefault(p => Named(p.Identifier)) is { } param)
                     return DeclarationReference.NewParameterDeclarationReference(new TypedIdentifier(param.Identifier, param.TypeDefinition), param.Evaluation);

@@ -253,7 +253,10 @@ public static partial class CodeColoring
             yield break;
 
         string text = source.Substring(start, stop - start);
-        int firstLine = StringTokenization.getLineAtPosition(source, start) ?? 0;
+        // The source is the file's text; the object's own position gives the line it starts at.
+        int objectLine = options.Symbols != null && options.NodePath != null && options.NodePath.ObjectSymbol >= 0
+            ? options.Symbols.Object(options.NodePath.ObjectSymbol).Object.Position.Line : 0;
+        int firstLine = (StringTokenization.getLineAtPosition(source, start) ?? 0) - objectLine;
         int[] lineStarts = LexicalColoring.lineStarts(text);
         ILookup<int, CodeSpan> spansByLine = LexicalColoring.spans(text, options.Preprocessor).ToLookup(s => s.Line);
         for (int i = 0; i < lineStarts.Length; i++)

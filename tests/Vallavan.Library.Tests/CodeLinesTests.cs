@@ -1,0 +1,51 @@
+using Vallavan.Folder;
+using Vallavan.Index.Snapshot;
+using Vallavan.Index.Symbol;
+using Vallavan.Semantics;
+using Vallavan.Services.WorkspaceQuery;
+using Vallavan.Syntax;
+
+namespace Vallavan.Library.Tests;
+
+/// <summary>A procedure's body as the object page shows it (CodeColoringView.procedureBody2CodeLines):
+/// a line per line of code, numbered in the object and in the procedure, each name resolved where it stands.</summary>
+public sealed class CodeLinesTests : IDisposable
+{
+    readonly string root = Path.Combine(Path.GetTempPath(), "vallavan-codelines-" + Guid.NewGuid().ToString("N"));
+
+    public CodeLinesTests()
+    {
+        Directory.CreateDirectory(root);
+        File.WriteAllText(Path.Combine(root, "app.json"), "{ \"id\": \"6e1d2f8b-3c45-4d9f-8a72-1b8c4d0e3f26\", \"name\": \"Code App\", \"publisher\": \"Demo\", \"version\": \"1.0.0.0\" }");
+        // The codeunit starts below the lines of its namespace.
+        File.WriteAllText(Path.Combine(root, "Posting.Codeunit.al"), "namespace Demo.Posting;\n\nusing Demo.Sales;\n\n" +
+            "codeunit 50400 \"Code Posting\"\n{\n    procedure Post()\n    var\n        Total: Decimal;\n    begin\n" +
+            "        Total := 1; // one\n        Message('%1', Total);\n    end;\n}\n");
+    }
+
+    public void Dispose() => Directory.Delete(root, true);
+
+    [Fact]
+    public void AProceduresBodyLinesAreNumberedInTheObjectAndInTheProcedureWithTheirNamesResolved()
+    {
+        var index = WorkspaceSymbolIndex.LoadFolder(root);
+        int symbol = index.Lookup(ObjectType.Codeunit, "Code Posting").Single();
+        var node = index.Object(symbol);
+        var snapshot = new ObjectSnapshotIndexNode<NodePath>(NodePath.NewTop(new ObjectMetadataStep(node.ModuleId, symbol)), node.Object,
+            NodePathContextBuilderModule.NodePathContextBuilder(index), RecursionControlModule.NoAl, SystemFields.All, true);
+        var procedure = snapshot.Nodes.OfType<ProcedureIndexNode<NodePath>>().Single();
+        var body = procedure.Node.Item2.Value;
+        string source = File.ReadAllText(Path.Combine(root, "Posting.Codeunit.al"));
+
+        var lines = CodeColoring.procedureBodyLines(new CodeColoring.Options(index, procedure.Context.Value, PreprocessorState.Empty),
+            source, body.Item1, body.Item2, body.Item3, procedure.Node.Item3[0].Line).ToList();
+
+        Assert.Equal(new[] { "        Total := 1; // one", "        Message('%1', Total);" },
+            lines.Select(l => source.Substring(l.StartPos, source.IndexOf('\n', l.StartPos) - l.StartPos)));
+        // Lines count from the codeunit's own first line (as positions do), not the file's.
+        Assert.Equal(new[] { 6, 7 }, lines.Select(l => l.ObjectLineNo));
+        Assert.Equal(new[] { 4, 5 }, lines.Select(l => l.ProcedureLineNo));
+        // A local is resolved in its procedure (its declaration reference).
+        Assert.True(lines[0].Tokens.OfType<CodeColoring.CodeToken.Identifier>().Single(t => t.Item2.Name == "Total").Reference.IsSome);
+    }
+}
