@@ -19,8 +19,10 @@ public sealed class CodeLinesTests : IDisposable
         File.WriteAllText(Path.Combine(root, "app.json"), "{ \"id\": \"6e1d2f8b-3c45-4d9f-8a72-1b8c4d0e3f26\", \"name\": \"Code App\", \"publisher\": \"Demo\", \"version\": \"1.0.0.0\" }");
         // The codeunit starts below the lines of its namespace.
         File.WriteAllText(Path.Combine(root, "Posting.Codeunit.al"), "namespace Demo.Posting;\n\nusing Demo.Sales;\n\n" +
-            "codeunit 50400 \"Code Posting\"\n{\n    procedure Post()\n    var\n        Total: Decimal;\n    begin\n" +
-            "        Total := 1; // one\n        Message('%1', Total);\n    end;\n}\n");
+            "codeunit 50400 \"Code Posting\"\n{\n    procedure Post()\n    var\n        Total: Decimal;\n        Cust: Record \"Code Customer\";\n        Cont: Record \"Code Contact\";\n    begin\n" +
+            "        Total := 1; // one\n        Message('%1', Total);\n        Cust.TransferFields(Cont);\n    end;\n}\n");
+        File.WriteAllText(Path.Combine(root, "Customer.Table.al"), "table 50401 \"Code Customer\"\n{\n    fields\n    {\n        field(1; \"No.\"; Code[20]) { }\n    }\n}\n");
+        File.WriteAllText(Path.Combine(root, "Contact.Table.al"), "table 50402 \"Code Contact\"\n{\n    fields\n    {\n        field(1; \"No.\"; Code[20]) { }\n    }\n}\n");
     }
 
     public void Dispose() => Directory.Delete(root, true);
@@ -40,12 +42,18 @@ public sealed class CodeLinesTests : IDisposable
         var lines = CodeColoring.procedureBodyLines(new CodeColoring.Options(index, procedure.Context.Value, PreprocessorState.Empty),
             source, body.Item1, body.Item2, body.Item3, procedure.Node.Item3[0].Line).ToList();
 
-        Assert.Equal(new[] { "        Total := 1; // one", "        Message('%1', Total);" },
+        Assert.Equal(new[] { "        Total := 1; // one", "        Message('%1', Total);", "        Cust.TransferFields(Cont);" },
             lines.Select(l => source.Substring(l.StartPos, source.IndexOf('\n', l.StartPos) - l.StartPos)));
         // Lines count from the codeunit's own first line (as positions do), not the file's.
-        Assert.Equal(new[] { 6, 7 }, lines.Select(l => l.ObjectLineNo));
-        Assert.Equal(new[] { 4, 5 }, lines.Select(l => l.ProcedureLineNo));
+        Assert.Equal(new[] { 8, 9, 10 }, lines.Select(l => l.ObjectLineNo));
+        Assert.Equal(new[] { 6, 7, 8 }, lines.Select(l => l.ProcedureLineNo));
         // A local is resolved in its procedure (its declaration reference).
         Assert.True(lines[0].Tokens.OfType<CodeColoring.CodeToken.Identifier>().Single(t => t.Item2.Name == "Total").Reference.IsSome);
+        // A record's TransferFields is the built-in function in the record's table, from the argument's table
+        // (the run that offers the field mapping).
+        var transfer = lines[2].Tokens.OfType<CodeColoring.CodeToken.TransferFields>().Single();
+        var function = (DeclarationReference.BuiltInFunctionDeclarationReference)transfer.Item3;
+        Assert.Equal("Code Customer", index.Object(function.Item2.Value.TryTableSymbol(index).Item).Name);
+        Assert.Equal("Code Contact", index.Object(index.ContextFreeObjectSymbol(transfer.Item4.Value)).Name);
     }
 }

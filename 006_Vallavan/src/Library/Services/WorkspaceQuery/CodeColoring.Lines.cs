@@ -269,6 +269,7 @@ public static partial class CodeColoring
                 tokens.Add(span.Kind == CodeKind.Identifier ? IdentifierToken(options, source, position) : CodeToken.NewLexical(position, span.Kind));
             }
             int objectLineNo = firstLine + i;
+            TransferFieldsCalls(options, source, tokens);
             yield return new CodeLineTokens(start + lineStarts[i], tokens.ToArray(), objectLineNo, objectLineNo - procOffsetLineNo);
         }
     }
@@ -291,6 +292,35 @@ public static partial class CodeColoring
             reference != null && reference.IsResolvable
                 ? FSharpValueOption<DeclarationReference>.NewValueSome(reference)
                 : FSharpValueOption<DeclarationReference>.ValueNone);
+    }
+
+    /// <summary>
+    /// A record's TransferFields call on the line (Rec.TransferFields(From), or TransferFields(From) in a
+    /// table's own code): the built-in function with the record's scope (its table), and the table of the
+    /// record the fields come from when the argument names one.
+    /// </summary>
+    private static void TransferFieldsCalls(Options options, string source, List<CodeToken> tokens)
+    {
+        if (options.Symbols == null || options.NodePath == null)
+            return;
+        for (int k = 0; k < tokens.Count; k++)
+        {
+            if (tokens[k] is not CodeToken.Identifier call || !string.Equals(call.Item2.Name, "TransferFields", StringComparison.OrdinalIgnoreCase))
+                continue;
+            int before = call.Item1.StartIndex - 1;
+            while (before >= 0 && (source[before] == ' ' || source[before] == '\t'))
+                before--;
+            var receiver = before >= 0 && source[before] == '.' ? tokens.Take(k).OfType<CodeToken.Identifier>().LastOrDefault() : null;
+            var argument = tokens.Skip(k + 1).OfType<CodeToken.Identifier>().FirstOrDefault();
+            FSharpOption<TypeDefinition> typeOf(CodeToken.Identifier token) => token?.Item3 is { IsSome: true } r ? r.Item.TryGetTypeDefinition : null;
+            int objectSymbol = options.NodePath.ObjectSymbol;
+            var scope = new ScopeModule.Scope(objectSymbol, FSharpOption<NodePath>.Some(options.NodePath)) { TypeDefinition = typeOf(receiver) };
+            var from = new ScopeModule.Scope(objectSymbol, FSharpOption<NodePath>.Some(options.NodePath)) { TypeDefinition = typeOf(argument) };
+            var fromTable = from.TypeDefinition == null ? FSharpValueOption<int>.ValueNone : from.TryTableSymbol(options.Symbols);
+            tokens[k] = CodeToken.NewTransferFields(call.Item1, call.Item2,
+                DeclarationReference.NewBuiltInFunctionDeclarationReference(BuiltInFunctionDefinition.Of(call.Item2.Name, TypeId.Object), FSharpOption<ScopeModule.Scope>.Some(scope)),
+                fromTable.IsSome ? FSharpOption<QualifiedObjectReference>.Some(options.Symbols.Object(fromTable.Item).QualifiedNameReference) : null);
+        }
     }
 
     /// <summary>A line's tokens as the runs it is drawn with.</summary>
