@@ -28,7 +28,7 @@ namespace Vallavan.Index
     {
         /// <summary>The event's name as an event subscriber writes it.</summary>
         public static string getText(this DatabaseTriggerEvent e) => e.ToString();
-        public static string getText(this PageTriggerEvent e) => e.ToString();
+        public static string getText(this PageTriggerEvent e) => e.ToString().EndsWith("Event") ? e.ToString() : e + "Event";
     }
 
     public abstract partial class EventPublisherDescriptor

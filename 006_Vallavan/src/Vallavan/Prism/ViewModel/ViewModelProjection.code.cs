@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.Immutable;
+using System.Linq;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Vallavan.Basis;
@@ -45,39 +47,47 @@ public static partial class ViewModelProjection
 	static DeclarationReference objectDeclarationReference(ObjectContextViewModel context) =>
 		DeclarationReference.NewObjectReference(context.Q(context.DefinedInObject));
 
-	/// <summary>The trigger events a table (its database trigger events) or a page (its open, close
-	/// and get record events) publishes.</summary>
+	/// <summary>A table's trigger events for the record, or for the field (its validate events).</summary>
+	static IEnumerable<DatabaseTriggerEvent> databaseTriggerEvents(FSharpOption<TableEventElement> element) =>
+		Enum.GetValues<DatabaseTriggerEvent>().Where(new h.ae.EventSubscriberSourceGenerator.IsDatabaseTriggerEventByElement(element).Invoke);
+
+	/// <summary>A page's trigger events for the page (open, close, get record), or for the field (its
+	/// validate events) or the action (its action events).</summary>
+	static IEnumerable<PageTriggerEvent> pageTriggerEvents(FSharpOption<PageEventElement> element) =>
+		Enum.GetValues<PageTriggerEvent>().Where(new h.ae.EventSubscriberSourceGenerator.IsPageTriggerEventByElement(element).Invoke);
+
+	/// <summary>The trigger events a table or a page publishes for itself.</summary>
 	static void addTriggerEvents(ObjectViewModel page, ObjectContextViewModel context)
 	{
 		var owner = objectDeclarationReference(context);
 		if (objectTypeOf(context) == ObjectType.Table)
-			foreach (var e in Enum.GetValues<DatabaseTriggerEvent>())
+			foreach (var e in databaseTriggerEvents(null))
 				page.AddDatabaseTriggerEvent(new DatabaseTriggerEventViewModel(context, e, owner, null));
 		else if (objectTypeOf(context) == ObjectType.Page)
-			foreach (var e in new[] { PageTriggerEvent.OnOpenPage, PageTriggerEvent.OnClosePage, PageTriggerEvent.OnAfterGetRecord, PageTriggerEvent.OnAfterGetCurrRecord })
+			foreach (var e in pageTriggerEvents(null))
 				page.AddPageTriggerEvent(new PageTriggerEventViewModel(context, e, owner, null));
 	}
 
-	/// <summary>A table field's validate events.</summary>
+	/// <summary>The trigger events a table publishes for a field.</summary>
 	static void addFieldTriggerEvents(ObjectContextViewModel context, FieldViewModel field, Identifier identifier)
 	{
 		if (objectTypeOf(context) != ObjectType.Table)
 			return;
 		var owner = field.DeclarationReference?.Value ?? objectDeclarationReference(context);
-		foreach (var e in new[] { DatabaseTriggerEvent.OnBeforeValidateEvent, DatabaseTriggerEvent.OnAfterValidateEvent })
+		foreach (var e in databaseTriggerEvents(FSharpOption<TableEventElement>.Some(TableEventElement.NewField(identifier.Name))))
 			field.AddDatabaseTriggerEvent(new DatabaseTriggerEventViewModel(context, e, owner, FSharpOption<Identifier>.Some(identifier)));
 	}
 
-	/// <summary>A page field's validate events and a page action's action events.</summary>
+	/// <summary>The trigger events a page publishes for a field or an action.</summary>
 	static void addControlTriggerEvents(ObjectContextViewModel context, object control)
 	{
 		if (objectTypeOf(context) != ObjectType.Page)
 			return;
 		if (control is FieldControlViewModel field)
-			foreach (var e in new[] { PageTriggerEvent.OnBeforeValidateEvent, PageTriggerEvent.OnAfterValidateEvent })
+			foreach (var e in pageTriggerEvents(FSharpOption<PageEventElement>.Some(PageEventElement.NewField(field.identifier.Name))))
 				field.pageTriggerEvents.Add(new PageTriggerEventViewModel(context, e, field.globalDeclRef, FSharpOption<Identifier>.Some(field.identifier)));
 		else if (control is PageActionViewModel action)
-			foreach (var e in new[] { PageTriggerEvent.OnBeforeActionEvent, PageTriggerEvent.OnAfterActionEvent })
+			foreach (var e in pageTriggerEvents(FSharpOption<PageEventElement>.Some(PageEventElement.NewAction(action.identifier.Name))))
 				action.pageTriggerEvents.Add(new PageTriggerEventViewModel(context, e, action.globalDeclRef, FSharpOption<Identifier>.Some(action.identifier)));
 	}
 }

@@ -76,6 +76,7 @@ namespace Vallavan.Prism.ViewModel
       string objectName = QuotedName(publisher.Name);
       string attributeType = publisher.ObjectType == ObjectType.Table ? "Database" : objectType;
       string element = subscriber.ElementName?.Value ?? "";
+      string eventName = descriptor is EventPublisherDescriptor.PageTriggerEvent pageEvent ? pageEvent.Item.getText() : subscriber.EventName;
 
       var parameters = new List<string>();
       if (subscriber.IncludeSender?.Value == true)
@@ -94,10 +95,10 @@ namespace Vallavan.Prism.ViewModel
           break;
       }
 
-      string name = subscriber.SubscriberPrefix + subscriber.EventName + new string(element.Where(char.IsLetterOrDigit).ToArray());
+      string name = subscriber.SubscriberPrefix + eventName + new string(element.Where(char.IsLetterOrDigit).ToArray());
       var sb = new StringBuilder();
       sb.Append("[EventSubscriber(ObjectType::").Append(objectType).Append(", ").Append(attributeType).Append("::").Append(objectName)
-        .Append(", '").Append(subscriber.EventName).Append("', '").Append(element.Replace("'", "''")).Append("', ")
+        .Append(", '").Append(eventName).Append("', '").Append(element.Replace("'", "''")).Append("', ")
         .Append(subscriber.SkipOnMissingLicence ? "true" : "false").Append(", ")
         .Append(subscriber.SkipOnMissingPermission ? "true" : "false").AppendLine(")]");
       sb.Append("local procedure ").Append(name).Append('(').Append(string.Join("; ", parameters)).AppendLine(")");
@@ -159,8 +160,9 @@ namespace Vallavan.Prism.ViewModel
   public sealed partial class EventSubscriberSourceGeneratorViewModel
   {
     /// <summary>
-    /// The generator for an event of the publishing object: a trigger event offers every event of
-    /// its kind (the scenario's own first), another event only its own.
+    /// The generator for an event of the publishing object: a trigger event offers the events of its
+    /// kind raised for its element (the record's or page's own without one) and starts at the
+    /// scenario's own, another event only its own.
     /// </summary>
     public EventSubscriberSourceGeneratorViewModel(IMemorySafeWorkspaceService workspace, EventPublisherScenario scenario, int sender,
       FSharpList<ParameterDeclarationMeta> parameters, FSharpOption<string> windowTitle)
@@ -174,12 +176,14 @@ namespace Vallavan.Prism.ViewModel
       switch (scenario)
       {
         case EventPublisherScenario.DatabaseTriggerEvent database:
-          this.eventNames = ListModule.OfSeq(Enum.GetNames<Vallavan.Index.DatabaseTriggerEvent>());
+          this.eventNames = ListModule.OfSeq(Enum.GetValues<Vallavan.Index.DatabaseTriggerEvent>()
+            .Where(new h.ae.EventSubscriberSourceGenerator.IsDatabaseTriggerEventByElement(database._element).Invoke).Select(e => e.ToString()));
           this.eventName = database._event != null ? database._event.Value.ToString() : this.eventNames.Head;
           this.elementName = database._element?.Value.fieldName;
           break;
         case EventPublisherScenario.PageTriggerEvent page:
-          this.eventNames = ListModule.OfSeq(Enum.GetNames<Vallavan.Index.PageTriggerEvent>());
+          this.eventNames = ListModule.OfSeq(Enum.GetValues<Vallavan.Index.PageTriggerEvent>()
+            .Where(new h.ae.EventSubscriberSourceGenerator.IsPageTriggerEventByElement(page._element).Invoke).Select(e => e.ToString()));
           this.eventName = page._event != null ? page._event.Value.ToString() : this.eventNames.Head;
           this.elementName = page._element?.Value switch
           {
