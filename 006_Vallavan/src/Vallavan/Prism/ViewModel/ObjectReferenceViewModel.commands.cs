@@ -49,4 +49,16 @@ public sealed partial class ObjectReferenceViewModel
         PrismFeature.OpenObjectSourceCodeInTextEditor,
         new h.ae.Container.OpenInEditor<object> { @this = this },
         FSharpOption<FSharpFunc<object, CommandArgumentStatus>>.Some(new h.ae.Container.OpenInEditorStatus<object> { @this = this }), null, null);
+
+    // A table's relations and its field transfer from another table, from the closures in
+    // h/ae/Container.7.cs; both are disabled for other objects.
+    public FeatureCommand ExploreTableRelationsCommand => FeatureCommand.New(
+        PrismFeature.ExploreTableRelations,
+        new h.ae.Container.ExploreTableRelations<object>(this),
+        FSharpOption<FSharpFunc<object, CommandArgumentStatus>>.Some(new h.ae.Container.CanExploreTableRelations<object>(this)), null, null);
+
+    public FeatureCommand TransferFieldsCommand => FeatureCommand.New(
+        PrismFeature.ExploreTransferFields,
+        new h.ae.Container.TransferFields<object>(this),
+        FSharpOption<FSharpFunc<object, CommandArgumentStatus>>.Some(new h.ae.Container.CanTransferFields<object>(this)), null, null);
 }
