@@ -68,6 +68,7 @@ public sealed class WindowService : IWindowService
         PrismWindowKind.ProgressDownloadSymbols => PrismWindowKind.ProgressDialog,
         PrismWindowKind.ObjectSweepWindow => PrismWindowKind.ProgressDialog,
         PrismWindowKind.ObjectDependeciesWindow => PrismWindowKind.ObjectDependencyWindow,
+        PrismWindowKind.ExploreTableRelations => PrismWindowKind.ExploreTableRelationsWindow,
         _ => kind,
     };
 
@@ -91,6 +92,8 @@ public sealed class WindowService : IWindowService
         PrismWindowKind.SelectObjects => new SelectObjectsWindow(),
         PrismWindowKind.Flows => new FlowsWindow(),
         PrismWindowKind.DependencyGraph => new DependencyGraphWindow(),
+        PrismWindowKind.ExploreTableRelationsWindow => new ExploreTableRelationsWindow(),
+        PrismWindowKind.TransferFieldsWindow => new TransferFieldsWindow(),
         _ => throw new NotSupportedException("No window is written for the window kind " + kind),
     };
 
