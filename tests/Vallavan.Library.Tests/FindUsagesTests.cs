@@ -86,6 +86,42 @@ public sealed class FindUsagesTests : IDisposable
     }
 
     [Fact]
+    public async Task AProcedureCalledFromAPageActionAndAReportDataItemIsFoundAtBoth()
+    {
+        File.WriteAllText(Path.Combine(root, "Notifier.Codeunit.al"),
+            "codeunit 50308 \"Usage Notifier\"\n{\n    procedure Notify()\n    begin\n    end;\n}\n");
+        File.WriteAllText(Path.Combine(root, "ItemCard.Page.al"),
+            "page 50309 \"Usage Item Card\"\n{\n    SourceTable = \"Usage Item\";\n\n    actions\n    {\n        area(Processing)\n        {\n" +
+            "            action(Send)\n            {\n                trigger OnAction()\n                begin\n                    Notifier.Notify();\n                end;\n            }\n        }\n    }\n\n" +
+            "    var\n        Notifier: Codeunit \"Usage Notifier\";\n}\n");
+        File.WriteAllText(Path.Combine(root, "ItemReport.Report.al"),
+            "report 50310 \"Usage Item Report\"\n{\n    dataset\n    {\n        dataitem(Item; \"Usage Item\")\n        {\n            column(No; \"No.\") { }\n\n" +
+            "            trigger OnAfterGetRecord()\n            begin\n                Notifier.Notify();\n            end;\n        }\n    }\n\n" +
+            "    var\n        Notifier: Codeunit \"Usage Notifier\";\n}\n");
+        var index = WorkspaceSymbolIndex.LoadFolder(root);
+        var codeunit = index.Lookup(ObjectType.Codeunit, "Usage Notifier").Single();
+        var target = DeclarationReference.NewExternalReference(index.Dereference(codeunit),
+            DeclarationReference.NewProcedureDeclarationReference(index.Object(codeunit).Procedures.Single().Node.Item1));
+        var workflow = new UsagesQueryWorkflow(index, new DeclarationReferenceSearchOptions(DeclarationTarget.NewSingle(target), FSharpValueOption<int>.ValueNone,
+            SearchObjectFilter.All, FSharpValueOption<bool>.ValueNone, new AnyLink()), CancellationToken.None, null);
+        workflow.Start();
+        await workflow.Completion;
+
+        // Each is at its object, then its element, then its trigger, on its file line.
+        string Place(Link usage)
+        {
+            var info = ((Link.ExternalReferenceLink)usage).Item;
+            return string.Join(" / ", info.Resolution.Skip(1).Select(r => r.TryGetIdentifier.Value.Name).Prepend(index.Name(usage.ContextFreeObjectSymbol(index))))
+                + " / " + info.LineNo.Value + ": " + info.Source.Value;
+        }
+        Assert.Equal(new[]
+        {
+            "Usage Item Card / Send / OnAction / 13: Notifier.Notify();",
+            "Usage Item Report / Item / OnAfterGetRecord / 11: Notifier.Notify();",
+        }, workflow.Usages.Select(Place).OrderBy(s => s, StringComparer.Ordinal));
+    }
+
+    [Fact]
     public async Task ABuiltInFunctionSearchFindsItsCallsInTheObject()
     {
         var index = WorkspaceSymbolIndex.LoadFolder(root);

@@ -26,8 +26,9 @@ namespace Vallavan.Prism
 	/// extensions and base, and the objects that depend on them in the object dependency graph),
 	/// sorts them, and searches them in parallel. Each usage is a link into the using object: the
 	/// line it is on (a code line link with its line number and text) and, as its resolution, the
-	/// declaration path it stands in (the object, then the procedure, trigger, field, page control
-	/// or key). An object usage is a link to each object that declares something of the target's
+	/// declaration path it stands in (the object, then the procedure, trigger or key, or the element
+	/// (a field, page control or action, report data item or column, xmlport node) and its
+	/// trigger). An object usage is a link to each object that declares something of the target's
 	/// type. A key's usages are the SetCurrentKey calls and the table views (SourceTableView,
 	/// DataItemTableView) that sort by its fields; a trigger's are the calls that run it (Validate
 	/// of its field for a field's trigger; Insert(true), Modify(true), Delete(true) and Rename for
@@ -187,6 +188,13 @@ namespace Vallavan.Prism
 			return result.ToImmutableHashSet();
 		}
 
+		/// <summary>Whether the search finds usages of the target's kind: an object, a field, a
+		/// procedure, a key, a trigger or built-in functions (not an enum value, a variable or an
+		/// element of a page, report, query or xmlport).</summary>
+		public static bool Serves(DeclarationReference target) =>
+			target.Localize is DeclarationReference.ObjectReference or DeclarationReference.FieldDeclarationReference or DeclarationReference.ProcedureDeclarationReference
+				or DeclarationReference.KeyDeclarationReference or DeclarationReference.TriggerDeclarationReference or DeclarationReference.BuiltInFunctionDeclarationReference;
+
 		/// <summary>The search of one object for the usages of the target.</summary>
 		sealed class ObjectSearch
 		{
@@ -245,36 +253,20 @@ namespace Vallavan.Prism
 
 			internal IEnumerable<Link> Run()
 			{
-				switch (this.target)
+				if (!Serves(this.target))
+					return this.found;
+				if (this.target is DeclarationReference.ObjectReference)
 				{
-					case DeclarationReference.ObjectReference:
-						if (this.symbol != this.targetObject && this.symbols.ObjectGraph.UsingsAsNodes(this.symbol, null).OfType<ObjectGraphNode.Symbolic>().Any(n => n.Item == this.targetObject))
-							this.found.Add(Link.NewExternalObjectLink(this.obj.QualifiedNameReference, FSharpValueOption<ObjectUsageMetadata>.NewValueSome(ObjectUsageMetadata.Declared)));
-						return this.found;
-					case DeclarationReference.FieldDeclarationReference:
-					case DeclarationReference.ProcedureDeclarationReference:
-					case DeclarationReference.KeyDeclarationReference:
-					case DeclarationReference.TriggerDeclarationReference:
-					case DeclarationReference.BuiltInFunctionDeclarationReference:
-						break;
-					default:
-						return this.found;
+					if (this.symbol != this.targetObject && this.symbols.ObjectGraph.UsingsAsNodes(this.symbol, null).OfType<ObjectGraphNode.Symbolic>().Any(n => n.Item == this.targetObject))
+						this.found.Add(Link.NewExternalObjectLink(this.obj.QualifiedNameReference, FSharpValueOption<ObjectUsageMetadata>.NewValueSome(ObjectUsageMetadata.Declared)));
+					return this.found;
 				}
 
 				var globals = new Dictionary<string, TypeDefinition>(StringComparer.OrdinalIgnoreCase);
 				foreach (var v in this.obj.Variables)
 					globals[v.Name] = v.TypeDefinition;
 				foreach (var p in this.obj.Procedures)
-				{
-					if (p.Node.Item2 == null)
-						continue;
-					var scope = new Dictionary<string, TypeDefinition>(globals, StringComparer.OrdinalIgnoreCase);
-					foreach (var a in p.Parameters)
-						scope[a.Name] = a.TypeDefinition;
-					foreach (var v in p.Variables)
-						scope[v.Name] = v.TypeDefinition;
-					this.Walk(p.Node.Item2.Value.Item2, scope, ImmutableArray.Create(this.ObjectStep, DeclarationReference.NewProcedureDeclarationReference(p.Node.Item1)));
-				}
+					this.WalkProcedure(p.Node, globals);
 				foreach (var t in this.obj.Triggers)
 				{
 					if (t.Node.Item5 == null)
@@ -285,18 +277,8 @@ namespace Vallavan.Prism
 					this.Walk(t.Node.Item5.Value.Item2, scope, ImmutableArray.Create(this.ObjectStep, DeclarationReference.NewTriggerDeclarationReference(t.Identifier)));
 				}
 				foreach (var f in this.obj.Fields)
-					foreach (var t in f.Triggers)
-						if (t.Item5 != null)
-							this.Walk(t.Item5.Value.Item2, this.TriggerScope(globals, t), ImmutableArray.Create(this.ObjectStep, DeclarationReference.NewFieldDeclarationReference(f.TypedIdentifier), DeclarationReference.NewTriggerDeclarationReference(t.Item2)));
-				foreach (var layout in new object[] { this.obj.Object.Layout, this.obj.Object.ExtensionLayout })
-					foreach (var field in SyntaxNodes(layout).OfType<ConcretePageControl.PageField>())
-					{
-						var path = ImmutableArray.Create(this.ObjectStep, DeclarationReference.NewPageControlDeclarationReference(field.Item1));
-						this.Walk(field.Item2, globals, path);
-						foreach (var trigger in SyntaxNodes(field.Item3).OfType<Property.TriggerProperty>())
-							if (trigger.Item5 != null)
-								this.Walk(trigger.Item5.Value.Item2, this.TriggerScope(globals, trigger), path.Add(DeclarationReference.NewTriggerDeclarationReference(trigger.Item2)));
-					}
+					this.WalkElement(f.Node, DeclarationReference.NewFieldDeclarationReference(f.TypedIdentifier), globals);
+				this.WalkElements(globals);
 				if (this.target is DeclarationReference.FieldDeclarationReference && this.implicitTable.IsSome && this.IsTableOrExtension(this.symbol))
 					foreach (var key in this.obj.Keys)
 						foreach (var keyField in key.Fields)
@@ -311,6 +293,158 @@ namespace Vallavan.Prism
 									this.Hit(view.Item1, ImmutableArray.Create(this.ObjectStep));
 				return this.found;
 			}
+
+			void WalkProcedure(ProcedureDeclaration.Procedure p, Dictionary<string, TypeDefinition> globals)
+			{
+				if (p.Item2 == null)
+					return;
+				var scope = new Dictionary<string, TypeDefinition>(globals, StringComparer.OrdinalIgnoreCase);
+				foreach (var a in p.Item1.Item4.Flatten())
+					scope[a.Item2.Name] = a.Item3;
+				if (p.Item2.Value.Item1 != null)
+					foreach (var v in p.Item2.Value.Item1.Value.Flatten())
+						scope[v.Identifier.Name] = v.TypeDefinition;
+				this.Walk(p.Item2.Value.Item2, scope, ImmutableArray.Create(this.ObjectStep, DeclarationReference.NewProcedureDeclarationReference(p.Item1)));
+			}
+
+			/// <summary>The code the object's elements hold: the triggers of page areas, controls and
+			/// actions (in groups too), of the controls and actions a page extension adds or modifies,
+			/// of report data items (nested too) and columns, of those a report extension adds and of the
+			/// data items it modifies, of xmlport nodes, of the request page (with its controls, actions
+			/// and procedures); and the source expressions of page fields, report columns and xmlport
+			/// fields and attributes.</summary>
+			void WalkElements(Dictionary<string, TypeDefinition> globals)
+			{
+				var o = this.obj.Object;
+				this.WalkPage(o.Layout, o.Actions, globals);
+				if (o.ExtensionLayout is { } layoutChanges)
+					foreach (var change in layoutChanges.Value.Item1.Flatten())
+						if (change is ConcreteControlChange.Add add)
+							this.WalkControls(add.Item3, globals);
+						else if (change is ConcreteControlChange.Modify modify)
+							this.WalkElement(modify, DeclarationReference.NewPageControlDeclarationReference(modify.Item1), globals);
+				if (o.ExtensionActions is { } actionChanges)
+					foreach (var change in actionChanges.Value.Item1.Flatten())
+						if (change is ConcreteActionChange.Add add)
+							this.WalkActions(add.Item3, globals);
+						else if (change is ConcreteActionChange.Modify modify)
+							this.WalkElement(modify, DeclarationReference.NewPageActionDeclarationReference(modify.Item1), globals);
+				if (o.DataSet is { } dataSet)
+					this.WalkDataItems(dataSet.Value.Item1, globals);
+				if (o.DataSetChanges is { } dataSetChanges)
+					foreach (var change in dataSetChanges.Value.Item1.Flatten())
+						if (change is ConcreteDataSetChange.AddColumns columns)
+							this.WalkColumns(columns.Item2, globals);
+						else if (change is ConcreteDataSetChange.AddDataItems items)
+							this.WalkDataItems(items.Item3, globals);
+						else
+							this.WalkElement(change, null, globals);
+				if (o.Schema is { } schema)
+					this.WalkXmlPortNodes(schema.Value.Item1, globals);
+				if (o.RequestPage is { } requestPage)
+				{
+					var scope = new Dictionary<string, TypeDefinition>(globals, StringComparer.OrdinalIgnoreCase);
+					foreach (var variables in requestPage.Value.Item4.Item1)
+						foreach (var v in variables.Flatten())
+							scope[v.Identifier.Name] = v.TypeDefinition;
+					foreach (var p in requestPage.Value.Item4.Item2.Flatten())
+						this.WalkProcedure(p, scope);
+					this.WalkElement(requestPage.Value, null, scope);
+					this.WalkPage(requestPage.Value.Item2, requestPage.Value.Item3, scope);
+				}
+			}
+
+			/// <summary>An element's source expression and triggers, at the object, then the element
+			/// (when it has a declaration reference), then the trigger.</summary>
+			void WalkElement(object element, DeclarationReference step, Dictionary<string, TypeDefinition> scope)
+			{
+				var path = step == null ? ImmutableArray.Create(this.ObjectStep) : ImmutableArray.Create(this.ObjectStep, step);
+				foreach (var child in Children(element))
+					if (child is Expression)
+						this.Walk(child, scope, path);
+					else if (child is Property properties)
+						foreach (var trigger in properties.SimpleProperties().OfType<Property.TriggerProperty>())
+							if (trigger.Item5 != null)
+								this.Walk(trigger.Item5.Value.Item2, this.TriggerScope(scope, trigger), path.Add(DeclarationReference.NewTriggerDeclarationReference(trigger.Item2)));
+			}
+
+			void WalkPage(FSharpOption<PageLayout> layout, FSharpOption<PageActions> actions, Dictionary<string, TypeDefinition> scope)
+			{
+				if (layout != null)
+					foreach (var area in layout.Value.Item1.Flatten())
+					{
+						this.WalkElement(area, DeclarationReference.NewPageControlDeclarationReference(area.Item1), scope);
+						this.WalkControls(area.Item2, scope);
+					}
+				if (actions != null)
+					foreach (var area in actions.Value.Item1.Flatten())
+					{
+						this.WalkElement(area, DeclarationReference.NewPageActionDeclarationReference(area.Item1), scope);
+						this.WalkActions(area.Item2, scope);
+					}
+			}
+
+			void WalkControls(PageControl controls, Dictionary<string, TypeDefinition> scope)
+			{
+				foreach (var control in controls.Flatten())
+				{
+					this.WalkElement(control, DeclarationReference.NewPageControlDeclarationReference(control.Identifier), scope);
+					if (control is ConcretePageControl.PageGroupControl group)
+					{
+						this.WalkControls(group.Item4, scope);
+						this.WalkActions(group.Item5, scope);
+					}
+				}
+			}
+
+			void WalkActions(PageAction actions, Dictionary<string, TypeDefinition> scope)
+			{
+				foreach (var action in actions.Flatten())
+				{
+					this.WalkElement(action, DeclarationReference.NewPageActionDeclarationReference(action.Identifier), scope);
+					if (action is ConcretePageAction.PageActionGroup group)
+						this.WalkActions(group.Item3, scope);
+				}
+			}
+
+			void WalkDataItems(ReportDataItems items, Dictionary<string, TypeDefinition> scope)
+			{
+				foreach (var item in items.Flatten())
+				{
+					this.WalkElement(item, DeclarationReference.NewReportDataItemDeclarationReference(RecordOf(item.Item1, item.Item2)), scope);
+					foreach (var element in item.Item3.Flatten())
+						if (element is ReportElement.ColumnElement columns)
+							this.WalkColumns(columns.Item, scope);
+						else if (element is ReportElement.DataItemElement nested)
+							this.WalkDataItems(nested.Item, scope);
+				}
+			}
+
+			void WalkColumns(ReportColumns columns, Dictionary<string, TypeDefinition> scope)
+			{
+				foreach (var column in columns.Flatten())
+					this.WalkElement(column, DeclarationReference.NewReportColumnDeclarationReference(column.Item1), scope);
+			}
+
+			void WalkXmlPortNodes(XmlPortNode nodes, Dictionary<string, TypeDefinition> scope)
+			{
+				foreach (var node in nodes.Flatten())
+				{
+					this.WalkElement(node, node switch
+					{
+						AbstractXmlPortNode.TableElement table => DeclarationReference.NewXmlPortTableElementDeclarationReference(RecordOf(table.Item1, table.Item2)),
+						AbstractXmlPortNode.TextElement text => DeclarationReference.NewXmlPortTextElementDeclarationReference(text.Item1),
+						AbstractXmlPortNode.TextAttribute attribute => DeclarationReference.NewXmlPortTextAttributeDeclarationReference(attribute.Item1),
+						_ => null,
+					}, scope);
+					foreach (var children in Children(node).OfType<XmlPortNode>())
+						this.WalkXmlPortNodes(children, scope);
+				}
+			}
+
+			/// <summary>A data item or table element: its name, typed as a record of its table.</summary>
+			static TypedIdentifier RecordOf(Identifier name, ObjectReference table) =>
+				new TypedIdentifier(name, TypeDefinition.NewTypeRecord(table.Reference, ImmutableArray<Position>.Empty));
 
 			static readonly System.Text.RegularExpressions.Regex sorting = new System.Text.RegularExpressions.Regex(@"^\s*sorting\s*\(([^)]*)\)", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 

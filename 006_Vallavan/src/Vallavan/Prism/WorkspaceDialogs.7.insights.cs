@@ -111,7 +111,9 @@ public static partial class WorkspaceDialogs
 
     /// <summary>
     /// After the pause (a row still shown then is worth counting), counts the usages of the member
-    /// the path names for at most the time limit, keeps the count and shows it on the row. A
+    /// the path names for at most the time limit, keeps the count and shows it on the row; a path
+    /// that names no declaration, or one of a kind the usages search does not serve (an enum value,
+    /// a page control, a report column...), shows that its usages cannot be counted. A
     /// cancelled request (the palette moved on) shows nothing.
     /// </summary>
     internal static async Task MeasureUsagesAsync(WorkspaceDialogContext ctx, WorkspaceSymbolIndex symbols, ConcurrentDictionary<string, (SearchPaletteUsage, string)> knownUsages, TimeSpan usagesPause, TimeSpan usagesTimeLimit, SearchPaletteInsights insights, string name, PrismPath path, CancellationToken ct)
@@ -125,9 +127,10 @@ public static partial class WorkspaceDialogs
             return;
         }
         var lookup = PrismPathIndexLookup.lookupPrismPath(path, symbols, null);
-        if (lookup.IsError || lookup.ResultValue is not PrismPathLookupResult.Declaration { Item: var declaration })
+        if (lookup.IsError || lookup.ResultValue is not PrismPathLookupResult.Declaration { Item: var declaration } || !UsagesQueryWorkflow.Serves(declaration))
         {
-            insights.UsageToolTip = "Usages of " + name + ": cannot be counted (" + (lookup.IsError ? lookup.ErrorValue : "not a declaration") + ")";
+            insights.UsageToolTip = "Usages of " + name + ": cannot be counted ("
+                + (lookup.IsError ? lookup.ErrorValue : lookup.ResultValue is PrismPathLookupResult.Declaration ? "the usages search does not find its kind" : "not a declaration") + ")";
             return;
         }
         var search = new DeclarationReferenceSearchOptions(DeclarationTarget.NewSingle(declaration), FSharpValueOption<int>.ValueNone, SearchObjectFilter.All, FSharpValueOption<bool>.ValueNone, FuncConvert.FromFunc<Link, bool>(_ => true));
