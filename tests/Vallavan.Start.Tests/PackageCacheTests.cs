@@ -81,6 +81,27 @@ public sealed class PackageCacheTests : IDisposable
     }
 
     [Fact]
+    public void Another_live_process_pin_is_counted_under_the_package_folder_name()
+    {
+        string folder = this.package("Contoso_Sales_1.0.0.0", Guid.NewGuid(), "Sales");
+        using var other = Process.Start(new ProcessStartInfo("sleep", "60") { UseShellExecute = false })!;
+        try
+        {
+            string pins = Directory.CreateDirectory(Path.Combine(folder, ".pins")).FullName;
+            File.WriteAllText(Path.Combine(pins, other.Id + ".json"), "{}");
+            using var agent = new PackageCacheAgent(this.provider(), Serilog.Log.Logger);
+
+            var counts = agent.SnapshotForeignPinCounts();
+
+            Assert.Equal(1, counts[FilePath.New(folder).LastNameAsPath.Name]);
+        }
+        finally
+        {
+            other.Kill();
+        }
+    }
+
+    [Fact]
     public void The_symbol_file_is_split_into_one_file_an_object_namespaces_included()
     {
         File.WriteAllText(Path.Combine(this.root, "SymbolReference.json"), """

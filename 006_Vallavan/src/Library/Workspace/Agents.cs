@@ -455,7 +455,7 @@ namespace Vallavan.Workspace
         /// <summary>Reads the cache's packages again.</summary>
         FSharpAsync<Unit> RescanAsync();
 
-        /// <summary>The pins other live processes hold, by package folder.</summary>
+        /// <summary>The pins other live processes hold, by the package folder's name.</summary>
         IReadOnlyDictionary<string, int> SnapshotForeignPinCounts();
 
         /// <summary>Removes the package in that folder; fails while another process pins it.</summary>

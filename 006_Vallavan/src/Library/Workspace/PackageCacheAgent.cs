@@ -250,7 +250,7 @@ namespace Vallavan.Workspace
         public FSharpAsync<Unit> RescanAsync() => this.RefreshMetadata();
 
         public IReadOnlyDictionary<string, int> SnapshotForeignPinCounts() =>
-            this.Packages.ToDictionary(p => p.LocalPath.ToString(), p => otherPinOwners(p.LocalPath.ToString()).Count);
+            this.Packages.ToDictionary(p => p.LocalPath.LastNameAsPath.Name, p => otherPinOwners(p.LocalPath.ToString()).Count);
 
         public FSharpAsync<Unit> WipeCleanPackageAsync(FilePath localPath) =>
             FSharpAsync.AwaitTask(Task.Run(() =>
