@@ -1540,6 +1540,16 @@ namespace Vallavan.Prism.ViewModel
             }
         }
 
+        public ICommand OpenWorkspaceExplorerCommand
+        {
+            get
+            {
+                var that = this;
+
+                return Command.Sync<object>(ToCommandAction(_ => Main.Container.OpenWorkspaceExplorer(that, null)), null);
+            }
+        }
+
         public ICommand ShowControlPanelCommand
         {
             get
