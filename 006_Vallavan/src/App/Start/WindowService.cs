@@ -92,6 +92,8 @@ public sealed class WindowService : IWindowService
         PrismWindowKind.Flows => new FlowsWindow(),
         PrismWindowKind.DependencyGraph => new DependencyGraphWindow(),
         PrismWindowKind.ExploreFileProviderWindow => new ExploreFileProviderWindow(),
+        PrismWindowKind.PackageCacheWindow => new PackageCacheWindow(),
+        PrismWindowKind.PackagesInUse => new PackagesInUseWindow(),
         _ => throw new NotSupportedException("No window is written for the window kind " + kind),
     };
 

@@ -450,6 +450,32 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
         return (packageCacheViewModel);
     }
 
+    /// <summary>
+    /// Opens the package cache window over the main window. Its packages are read from the cache as
+    /// it opens; when it closes, the packages' size computations stop.
+    /// </summary>
+    public IRelayCommand<object> OpenPackageCacheCommand
+    {
+        get
+        {
+            return Command.Sync<object>(FuncConvert.FromAction<object>(_ =>
+            {
+                var packageCacheViewModel = this.GetPackageCacheViewModel();
+                var packageCache = packageCacheViewModel.PackageCache;
+                var window = this.context.WindowService.GetWindow(PrismWindowKind.PackageCacheWindow);
+                window.Owner = this.context.WindowService.GetWindow(PrismWindowKind.Main);
+                window.DataContext = packageCacheViewModel;
+                window.Closed += (_, _) =>
+                {
+                    foreach (var package in packageCache.packages)
+                        package.cts.Cancel();
+                };
+                window.Show();
+                FSharpAsync.Start(new global::Prism.Core.PackageCache.SwitchToThreadPoolForRescan { @this = packageCache }.Invoke(null), null);
+            }), null);
+        }
+    }
+
     public IRelayCommand<object> ExploreEnvironmentCommand
     {
         get

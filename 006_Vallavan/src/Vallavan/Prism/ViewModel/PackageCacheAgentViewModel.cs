@@ -151,6 +151,10 @@ public sealed partial class PackageCacheAgentViewModel : ViewModel
             }
             OnPropertyChanged("TotalSizeInBytes");
             OnPropertyChanged("Packages");
+            // The total is a new value, and the view is refreshed so its rows show and sort by
+            // the new sizes.
+            OnPropertyChanged(nameof(TotalSize));
+            refreshPackagesView();
             return null;
         }), null);
     public PackageCacheModuleAgentViewModel SelectedPackage
@@ -485,6 +489,8 @@ public sealed partial class PackageCacheAgentViewModel : ViewModel
             var status = SetCommandStatusForever(agent.DefaultStatusMessage);
             return Core.ExtraTopLevelOperators.DefaultAsyncBuilder.TryFinally(Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(agent.RefreshMetadata(), FuncConvert.FromFunc<Core.Unit, FSharpAsync<Core.Unit>>(_1 =>
             {
+                // The rows follow the packages the cache now has.
+                reconcilePackages();
                 CalculateTotalSize();
                 OnPropertiesChanged(
                 [

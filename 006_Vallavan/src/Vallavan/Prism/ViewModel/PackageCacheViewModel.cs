@@ -20,6 +20,8 @@ public sealed class PackageCacheViewModel : WindowViewModel
         this.copyDefenderScript = copyDefenderScript;
         this.packageCache = packageCache;
     }
+    /// <summary>The cache's packages and their commands, which the window shows.</summary>
+    public PackageCacheAgentViewModel PackageCache => packageCache;
     public IRelayCommand<object> CopyPowershellScriptToClipboardCommand =>
         Command.Sync<object>(FuncConvert.FromAction<object>(_ =>
         {

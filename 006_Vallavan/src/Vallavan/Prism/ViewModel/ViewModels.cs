@@ -276,6 +276,9 @@ public sealed class BlockingHolderViewModel
         }
     }
 
+    /// <summary>The holder and the packages it blocks, as the in-use window shows it (ToPlainText).</summary>
+    public string PlainText => this.ToPlainText();
+
     public string ToPlainText()
     {
         var packageLines = ListModule.Map(
