@@ -94,6 +94,9 @@ public sealed class WindowService : IWindowService
         PrismWindowKind.DependencyGraph => new DependencyGraphWindow(),
         PrismWindowKind.ExploreTableRelationsWindow => new ExploreTableRelationsWindow(),
         PrismWindowKind.TransferFieldsWindow => new TransferFieldsWindow(),
+        PrismWindowKind.ExploreFileProviderWindow => new ExploreFileProviderWindow(),
+        PrismWindowKind.PackageCacheWindow => new PackageCacheWindow(),
+        PrismWindowKind.PackagesInUse => new PackagesInUseWindow(),
         _ => throw new NotSupportedException("No window is written for the window kind " + kind),
     };
 
