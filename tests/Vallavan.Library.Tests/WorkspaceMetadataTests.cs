@@ -92,6 +92,38 @@ public sealed class WorkspaceMetadataTests
     }
 
     [Fact]
+    public void AnObjectBookmarkedInASavedSessionIsReadBackAsBookmarked()
+    {
+        var root = Directory.CreateTempSubdirectory("vallavan-bookmarked-");
+        try
+        {
+            File.WriteAllText(Path.Combine(root.FullName, "app.json"),
+                """{ "id": "6f2b1a4e-2c2d-4c8e-9d0f-1a2b3c4d5e62", "name": "Test", "publisher": "Me", "version": "1.0.0.0" }""");
+            File.WriteAllText(Path.Combine(root.FullName, "Posting.al"), "codeunit 50100 Posting\n{\n}\n");
+            File.WriteAllText(Path.Combine(root.FullName, "Item.al"), "table 50100 Item\n{\n}\n");
+            var symbols = Vallavan.Index.Symbol.WorkspaceSymbolIndex.LoadFolder(root.FullName);
+            var posting = symbols.ObjectSymbols.Single(symbol => symbols.Name(symbol) == "Posting");
+            var provider = new PhysicalFileProvider(PhysicalFileProviderOptions.Create(
+                FilePath.New(root.FullName, "metadata"), Serilog.Core.Logger.None, ListModule.OfArray(new[] { AccessControl.All })));
+            var workspace = WorkspaceSourceRef.NewDirectory(FilePath.New(root.FullName));
+            // The object's bookmark as the object tree's Bookmark stores it.
+            var context = Load(provider);
+            context.Bookmark(workspace, NavigationPath.OfObjectSymbol(symbols, posting), WorkspaceMetadata.BookmarkAction.Add);
+            context.SaveRoot();
+            context.SaveWorkspaceSession(workspace);
+
+            var loaded = Load(provider);
+            loaded.LoadWorkspaceSession(workspace);
+
+            Assert.Equal(new[] { posting }, WorkspaceMetadata.BookmarkedObjects(symbols, loaded.GetBookmarks(workspace)));
+        }
+        finally
+        {
+            root.Delete(recursive: true);
+        }
+    }
+
+    [Fact]
     public void AnObjectParsedAgainMovesItsBookmarkedPlacesToWhereTheyNowStand()
     {
         var root = Directory.CreateTempSubdirectory("vallavan-actualize-");

@@ -343,6 +343,13 @@ public sealed partial class PrismService
             this.viewModel.OpenWorkspaces.Add(service.ViewModel);
             this.viewModel.UpdatedOpenWorkspaces();
             this.postMetadata(Manager.Message.NewSetRecentWorkspace(sourceRef, DateTime.Now));
+            // The session's bookmarks are read back onto their objects' references.
+            if (this.workspaceMetadataManager != null)
+            {
+                var bookmarks = await this.workspaceMetadataManager.Value.LoadBookmarksAsync(sourceRef);
+                foreach (var bookmarked in WorkspaceMetadata.BookmarkedObjects(symbols, bookmarks))
+                    service.ViewModel.GetObjectReference(bookmarked).IsBookmarked = true;
+            }
             await memorySafe.ShowAsync();
             // A workspace closed from its own window leaves the list and the main window too.
             memorySafe.Window.Closed += (_, _) => _ = this.closeWorkspace(memorySafe, true);

@@ -103,7 +103,7 @@ public static partial class WorkspaceDialogs
         var settings = paletteSettings.Value;
         var recents = ListModule.OfSeq(ctx.ViewModel.NavigateBackHistory);
         var visited = new HashSet<int>(recents.Select(item => historyObjectSymbol(symbols, item)).Where(s => s != null).Select(s => s.Value));
-        var bookmarked = new HashSet<int>();
+        var bookmarked = new HashSet<int>(symbols.ObjectSymbols.Where(symbol => ctx.ViewModel.GetObjectReference(symbol).IsBookmarked));
         var menu = tryFindMainMenu(ctx.MainWindow);
         var commands = menu == null ? FSharpList<Tuple<string, string, MenuItem>>.Empty : commandsOf(" > ", menu.Value.Items);
         var pages = ListModule.OfSeq(ctx.ViewModel.Pages.Select(page => Tuple.Create(page.PageKind, page.Title)));

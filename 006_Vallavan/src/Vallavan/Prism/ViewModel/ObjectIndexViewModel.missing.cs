@@ -24,17 +24,24 @@ namespace Vallavan.Prism.ViewModel
         /// <summary>How far the type's static fields are set up (the file-level start counts them).</summary>
         internal static int jjn;
 
+        /// <summary>The workspace's own object references, when the index shows those (the workspace window's).</summary>
+        internal IReadOnlyDictionary<int, ObjectReferenceViewModel> references;
+
         /// <summary>
         /// The index over the workspace's objects (those the prefilter accepts, all without one),
         /// grouped by the levels of its view settings; a change of the filter filters it again.
+        /// Given the workspace's references, its nodes are those, and a bookmark toggled on one
+        /// recounts the marks and, when the filter asks for bookmarked objects, filters again.
         /// </summary>
         internal ObjectIndexViewModel(
             IMemorySafeWorkspaceService workspace,
             IEnumerable<MModule> modules,
             FSharpFunc<ObjectIndexProperty, string> resolveDataProperty,
-            FSharpOption<FSharpFunc<int, bool>> prefilter)
+            FSharpOption<FSharpFunc<int, bool>> prefilter,
+            IReadOnlyDictionary<int, ObjectReferenceViewModel> references = null)
         {
             this.workspace = workspace;
+            this.references = references;
             this.modules = modules;
             this.resolveDataProperty = resolveDataProperty;
             this.@this = new FSharpRef<ObjectIndexViewModel>(this);
@@ -67,7 +74,18 @@ namespace Vallavan.Prism.ViewModel
             FSharpHandler<Unit> onFilterChanged = (_, _) => this.search();
             this.filter.FilterChanged += onFilterChanged;
             this.filterSubscription = System.Reactive.Disposables.Disposable.Create(() => this.filter.FilterChanged -= onFilterChanged);
+            foreach (var reference in references?.Values ?? Enumerable.Empty<ObjectReferenceViewModel>())
+                reference.PropertyChanged += this.onReferenceChanged;
             this.refresh();
+        }
+
+        void onReferenceChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName != nameof(ObjectReferenceViewModel.IsBookmarked))
+                return;
+            this.UpdateMarkCounts();
+            if (this.filter.RequiresBookmarked)
+                this.search();
         }
 
         /// <summary>Shows the node: its ancestors are expanded and it is selected.</summary>
@@ -159,6 +177,8 @@ namespace Vallavan.Prism.ViewModel
 
         internal IObjectReferenceViewModel objectReference(int symbol, Dictionary<Guid, MModule> modules)
         {
+            if (this.references != null && this.references.TryGetValue(symbol, out var shared))
+                return shared;
             var symbols = this.workspace.Symbols;
             var reference = symbols.Dereference(symbol);
             var qualifiable = new QualifiableObjectReference(FSharpValueOption<Guid>.NewValueSome(reference.Module), reference.Object);

@@ -104,7 +104,8 @@ namespace Vallavan.Prism.ViewModel
             this.navBackHistory = this.navigator.NavigationHistoryBack;
             this.navForwardHistory = this.navigator.NavigationHistoryForward;
             this.navigatorView = CollectionViewSource.GetDefaultView(this.recentHistoryItems);
-            this.objectIndex = ObjectIndexViewModel.New(workspaceService, this.moduleDefinitions, FuncConvert.FromFunc<ObjectIndexProperty, string>(Container.ObjectIndexDataPath), null);
+            // The object tree shows these references, so their marks (visited, bookmarked) are the tree's.
+            this.objectIndex = new ObjectIndexViewModel(workspaceService, this.moduleDefinitions, FuncConvert.FromFunc<ObjectIndexProperty, string>(Container.ObjectIndexDataPath), null, this.objectReferenceSymbolMap);
             this.selectedModuleObjectTypeCounts = Mvvm.ViewModels.Al.Object.ObjectTypeCountGridViewModel.Start();
             this.workspaceCodeGraph = WorkspaceCodeGraphViewModel.New(workspaceService, graphSettings);
             this.mcpHostServiceViewModel = new McpHostServiceViewModel(workspaceService.McpHostService);

@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
@@ -24,5 +25,16 @@ namespace Vallavan.Prism.WorkspaceSession
         /// <summary>Takes the bookmark of the place the path names off the workspace.</summary>
         public void RemoveBookmark(WorkspaceSourceRef source, NavigationPath path) =>
             this.agent.Post(Manager.Message.NewBookmark(source, path, WorkspaceMetadata.BookmarkAction.Remove));
+
+        /// <summary>
+        /// The workspace's bookmarks, as its session file holds them: what changed is saved first,
+        /// then the session is read from its file.
+        /// </summary>
+        public async Task<FSharpList<NavigationPath>> LoadBookmarksAsync(WorkspaceSourceRef source)
+        {
+            await FSharpAsync.StartAsTask(this.agent.PostAndAsyncReply(FuncConvert.FromFunc<FSharpAsyncReplyChannel<Unit>, Manager.Message>(reply => Manager.Message.NewSave(false, reply)), null), null, null);
+            this.agent.Post(Manager.Message.NewLoadWorkspaceSession(source));
+            return await FSharpAsync.StartAsTask(this.agent.PostAndAsyncReply(FuncConvert.FromFunc<FSharpAsyncReplyChannel<FSharpList<NavigationPath>>, Manager.Message>(reply => Manager.Message.NewGetBookmarks(source, reply)), null), null, null);
+        }
     }
 }

@@ -4,6 +4,7 @@ using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Serilog;
 using Vallavan.FileSystem;
+using Vallavan.Index.Symbol;
 using Vallavan.Workspace;
 
 namespace Vallavan.Prism.WorkspaceSession;
@@ -70,6 +71,16 @@ public static partial class WorkspaceMetadata
             return changed;
         }
     }
+
+    /// <summary>The objects of the index that bookmarks name (a bookmark of no object here is left out).</summary>
+    public static HashSet<int> BookmarkedObjects(WorkspaceSymbolIndex symbols, IEnumerable<NavigationPath> bookmarks) =>
+        bookmarks
+            .Select(path => path.TryObjectReference)
+            .Where(reference => reference != null)
+            .Select(reference => symbols.TryContextFreeObjectSymbol(reference.Value))
+            .Where(symbol => symbol.IsSome)
+            .Select(symbol => symbol.Item)
+            .ToHashSet();
 
     public sealed partial class Context
     {
