@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Data;
 using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 using Vallavan.Graph;
 using Vallavan.Prism.Mvvm.ViewModels.Al.ObjectIndex;
@@ -10,7 +11,8 @@ using Vallavan.Syntax;
 namespace Vallavan.Prism.ViewModel;
 
 // The constructor that the declaration's static analysis calls and ProceduralRimdWindowViewModel.cs
-// leaves out: the window over a declaration's tables, every operation kind shown and no search text.
+// leaves out: the window over a declaration's tables, every operation kind shown and no search text,
+// its title naming the declaration.
 public sealed partial class ProceduralRimdWindowViewModel
 {
     public ProceduralRimdWindowViewModel(IMemorySafeWorkspaceService workspace, DeclarationStaticAnalysisViewModel decl,
@@ -27,5 +29,7 @@ public sealed partial class ProceduralRimdWindowViewModel
         this.view = CollectionViewSource.GetDefaultView(results);
         this.view.Filter = item => item is RimdDetailViewModel vm && this.filterObject(vm);
         this.UpdateRimdAllowances();
+        // The title names the declaration once its reference is known.
+        FSharpAsync.StartImmediate(new StaticAnalysis.RimdWindowTitleRun { @this = this, this0 = new FSharpRef<ProceduralRimdWindowViewModel>(this) }.Invoke(null), null);
     }
 }

@@ -21,4 +21,7 @@ public sealed partial class RimdDetailViewModel
 
     /// <summary>The table's symbol.</summary>
     public int TableSymbol => tableSymbol;
+
+    /// <summary>The table's name.</summary>
+    public string TableName => workspace.Symbols.Name(tableSymbol);
 }

@@ -331,7 +331,7 @@ this.executeCommitDetails<object>(),
 FSharpOption<FSharpFunc<object, bool>>.Some(this.canExecuteCommitDetails<object>()));
 public IRelayCommand<object> RimdDetailsCommand =>
 Command.Sync<object>(
-FSharpFunc<object, Unit>.FromConverter(_ => null),
+this.executeRimdDetails(),
 FSharpOption<FSharpFunc<object, bool>>.Some(this.canExecuteRimdDetails<object>()));
 /// <summary>
 /// Called after each insert because InsertSortedBy can place a new item at index 0, turning the

@@ -64,8 +64,10 @@ namespace Vallavan.Prism.ViewModel {
 
         internal FSharpFunc<T, bool> canExecuteCommitDetails<T>() => new StaticAnalysis.CanShowCommitDetails<T> { @this = this };
 
-        internal FSharpFunc<T, bool> canExecuteRimdDetails<T>() =>
-            FSharpFunc<T, bool>.FromConverter(_ => this.rimdDetails.Count > 0);
+        /// <summary>The table operations overview: the tables the declaration reaches and the operations on them, in their window.</summary>
+        internal FSharpFunc<object, Unit> executeRimdDetails() => new StaticAnalysis.ShowRimdOverview { @this = this };
+
+        internal FSharpFunc<T, bool> canExecuteRimdDetails<T>() => new StaticAnalysis.CanShowRimdOverview<T> { @this = this };
 
         /// <summary>Opens the flows window on the declaration's outbound flows, once its declaration is known.</summary>
         internal FSharpAsync<Unit> showOutboundFlowsAsync() =>
