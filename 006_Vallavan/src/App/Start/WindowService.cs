@@ -97,6 +97,7 @@ public sealed class WindowService : IWindowService
         PrismWindowKind.ExploreFileProviderWindow => new ExploreFileProviderWindow(),
         PrismWindowKind.PackageCacheWindow => new PackageCacheWindow(),
         PrismWindowKind.PackagesInUse => new PackagesInUseWindow(),
+        PrismWindowKind.RimdOverview => new RimdOverviewWindow(),
         _ => throw new NotSupportedException("No window is written for the window kind " + kind),
     };
 
