@@ -238,7 +238,12 @@ public sealed partial class ObjectReferenceViewModel
     });
 
     //
-    public IRelayCommand<object> ToggleBookmarkCommand => Command.Sync<object>(new h.ae.Container.ToggleBookmark { @this = this }, null);
+    public IRelayCommand<object> ToggleBookmarkCommand => Command.Sync<object>(_ =>
+    {
+        // Goes through the property setter so change notification fires.
+        IsBookmarked = !IsBookmarked;
+        return 0;
+    });
 
     public bool HasDeveloperFeature => context.Application.ActiveProfile.IsEnabled(PrismFeature.Developer);
 

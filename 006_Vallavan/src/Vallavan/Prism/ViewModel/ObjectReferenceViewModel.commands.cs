@@ -16,6 +16,9 @@ public sealed partial class ObjectReferenceViewModel
 
     public IRelayCommand<object> SearchMembersCommand => Command.Sync<object>(new h.ae.Container.SearchPaletteOf(this), null);
 
+    /// <summary>Bookmarks the object, or removes its bookmark, in the workspace's session.</summary>
+    public IRelayCommand<object> ToggleBookmarkCommand => Command.Sync<object>(new h.ae.Container.ToggleBookmark { @this = this }, null);
+
     /// <summary>Set while some code lines of the object are marked; clearing them is offered then.</summary>
     public bool HasSelectedCodeLines
     {
