@@ -21,14 +21,19 @@ public sealed class BasisTests
         }
     }
 
-    [Fact]
-    public void WipeLogFileEmptiesTheCurrentLogWhichIsStillWrittenToAndLeavesTheOlderOnes()
+    /// <summary>Today's log is one the log makes, or one an earlier start of the day wrote lines to.</summary>
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void WipeLogFileEmptiesTheCurrentLogWhichIsStillWrittenToAndLeavesTheOlderOnes(bool earlierStart)
     {
         var folder = Directory.CreateTempSubdirectory("vallavan-log-").FullName;
         var older = Path.Combine(folder, "prism20000101.log");
         File.WriteAllText(older, "old");
         File.SetLastWriteTimeUtc(older, new DateTime(2000, 1, 1));
         var logs = new LogService(new LogServiceOptions(FSharpOption<string>.Some(folder), false));
+        if (earlierStart)
+            File.WriteAllText(logs.Location, "an earlier start" + Environment.NewLine);
         logs.InitializeLogging();
         try
         {
