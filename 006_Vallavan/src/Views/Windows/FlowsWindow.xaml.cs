@@ -9,13 +9,13 @@ public partial class FlowsWindow : Window
     {
         this.InitializeComponent();
         // The view model's key bindings (+ and - expand and collapse, period and comma their
-        // children, Ctrl+C copies) are the window's.
+        // children, Ctrl+C copies) are the results tree's, so the filter text box takes those keys.
         this.DataContextChanged += (_, e) =>
         {
             if (e.NewValue is IKeyBindingsProvider provider)
             {
                 foreach (var binding in provider.KeyBindings)
-                    this.InputBindings.Add(binding);
+                    this.Results.InputBindings.Add(binding);
             }
         };
     }
