@@ -91,6 +91,16 @@ public class SearchTests : IClassFixture<SearchFolder>
         Assert.Equal(2, descriptions.Count);
     }
 
+    [Fact]
+    public void TheCodeLineSearchReadsAProcedureBodyBetweenItsBeginAndEndKeywords()
+    {
+        var codeunit = index.Object(Symbol("Demo Customer Mgt.")).Object;
+        var markers = Vallavan.Prism.FindCode.bodyMarkers(codeunit.Procedures.Flatten().Single().Item2.Value.Item3);
+
+        Assert.Equal("begin", SearchFolder.CodeunitText.Substring(markers[0].StartIndex, "begin".Length));
+        Assert.Equal("end;", SearchFolder.CodeunitText.Substring(markers[1].StartIndex, "end;".Length));
+    }
+
     static Tuple<TranslationUnitMatch, ContextualizedXliffTranslationUnit> Unit(TranslationUnitMatch match, string target) =>
         Tuple.Create(match, new ContextualizedXliffTranslationUnit(
             new XliffTranslationUnit("id", "Demo Customer", target == null ? null : FSharpOption<XliffTarget>.Some(new XliffTarget(target, null)), FSharpList<XliffNote>.Empty, FilePath.New("a.xlf")),

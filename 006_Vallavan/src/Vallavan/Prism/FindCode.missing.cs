@@ -80,19 +80,6 @@ public static partial class FindCode
     }
 
     /// <summary>
-    /// The begin and end keywords of a body, which a code fragment is read between. The parser
-    /// gives a body as its whole span (begin ... end); two positions are taken as the keywords.
-    /// </summary>
-    internal static ImmutableArray<Position> bodyMarkers(ImmutableArray<Position> positions)
-    {
-        if (positions.Length != 1) return positions;
-        var p = positions[0];
-        return ImmutableArray.Create(
-            new Position(p.Line, p.Column, p.StartIndex, p.StartIndex + "begin".Length),
-            new Position(p.Line, p.Column, Math.Max(p.StartIndex, p.StopIndex - ("end".Length - 1)), p.StopIndex));
-    }
-
-    /// <summary>
     /// Where an object's documentation section stands in its text (its file's text, up to the
     /// object's end): the BEGIN before its braces and the END. after them (the last block of the
     /// object's code, as C/AL text writes it). Empty when the object has none.
