@@ -27,7 +27,7 @@ namespace Vallavan.Prism.ViewModel {
 
     
     /// <summary>
-    /// Only the name part of the path is shown, not the full path.
+    /// The whole path is shown (FilePath.Name is the whole path).
     /// </summary>
     public string Path { get {
       return this.path.Name; }}
