@@ -66,6 +66,43 @@ public sealed class WorkspaceSourcesTests : IDisposable
         Assert.True(symbols.FileProvider.Exists(FileName.FromDirectoryName("App")) && symbols.FileProvider.Exists(FileName.FromDirectoryName("Test")));
     }
 
+    /// <summary>
+    /// A workspace file whose folders share only the root (one beside the test's build output, one in
+    /// the temporary folder): the workspace's file provider reads each listed folder's files, and a
+    /// listed folder without an app.json has its translations looked for in it, not in the unlisted
+    /// project beside it.
+    /// </summary>
+    [Fact]
+    public async Task A_workspace_files_folders_are_read_wherever_they_are_and_only_their_translations()
+    {
+        var far = Path.Combine(AppContext.BaseDirectory, "workspace-sources-" + Guid.NewGuid().ToString("N"));
+        try
+        {
+            var farFile = Path.Combine(far, "App", "ItemMgt.Codeunit.al");
+            Directory.CreateDirectory(Path.GetDirectoryName(farFile)!);
+            File.WriteAllText(Path.Combine(far, "App", "app.json"), appJson("Demo App"));
+            File.WriteAllText(farFile, "codeunit 50200 \"Demo Item Mgt.\" { }");
+            var looseFile = this.write("Loose/Item.Table.al", "table 50100 \"Demo Item\" { }");
+            this.write("Other/app.json", appJson("Not Listed"));
+            this.write("Other/Translations/Other.de-DE.xlf",
+                "<xliff version=\"1.2\"><file target-language=\"de-DE\"><body><trans-unit id=\"Table 1\"><source>Demo Item</source><target>Fremdartikel</target></trans-unit></body></file></xliff>");
+            var file = this.write("Demo.code-workspace", $$"""{ "folders": [ { "path": "Loose" }, { "path": {{System.Text.Json.JsonSerializer.Serialize(Path.GetDirectoryName(farFile))}} } ] }""");
+
+            var symbols = this.open(WorkspaceSourceRef.NewWorkspaceFile(FilePath.New(file), Strictness.Relaxed));
+
+            var table = symbols.ObjectSymbols.Single(s => symbols.Name(s) == "Demo Item");
+            var translations = new WorkspaceLanguageTranslationIndexAgent(symbols);
+            await FSharpAsync.StartAsTask(translations.CreateAsync(table, "de-DE", false), null, null);
+            Assert.Null(translations.TryFind(table, "de-DE", "Table 1"));
+            Assert.Equal(File.ReadAllText(looseFile), IFileProvider.ReadAllText(symbols.FileProvider, FilePath.New(looseFile)));
+            Assert.Equal(File.ReadAllText(farFile), IFileProvider.ReadAllText(symbols.FileProvider, FilePath.New(farFile)));
+        }
+        finally
+        {
+            Directory.Delete(far, true);
+        }
+    }
+
     void package(string path, params (string name, string text)[] entries)
     {
         var zip = new MemoryStream();

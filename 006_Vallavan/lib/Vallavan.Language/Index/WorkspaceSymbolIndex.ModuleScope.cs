@@ -47,8 +47,11 @@ namespace Vallavan.Index.Symbol
         /// <summary>Whether exactly one object of the workspace answers the reference.</summary>
         public bool HasObject(QualifiedObjectReference qoref) => TryExactlyOneObjectSymbol(qoref).IsSome;
 
-        /// <summary>The workspace's files (its folder), read only.</summary>
+        /// <summary>The folders the index was loaded from (LoadFolders fills them; an index made from sources alone has none).</summary>
+        internal readonly List<string> folders = new();
+
+        /// <summary>The workspace's files (its folder's, and its folders' wherever they are), read only.</summary>
         public IFileProvider FileProvider =>
-            new PhysicalFileProvider(PhysicalFileProviderOptions.Create(FilePath.New(WorkspacePath ?? ""), Serilog.Log.Logger, ListModule.OfArray(new[] { AccessControl.Read })));
+            new PhysicalFileProvider(PhysicalFileProviderOptions.Create(FilePath.New(WorkspacePath ?? ""), folders, Serilog.Log.Logger, ListModule.OfArray(new[] { AccessControl.Read })));
     }
 }

@@ -105,7 +105,8 @@ namespace Vallavan.Index.Symbol
 
         /// <summary>
         /// Opens the folders of one workspace (a workspace file's folders) as LoadFolder opens one
-        /// folder; the index is the workspace path's.
+        /// folder; the index is the workspace path's, and keeps the folders (its file provider reads
+        /// their files and their translations are looked for in them, wherever they are).
         /// </summary>
         public static WorkspaceSymbolIndex LoadFolders(string workspacePath, IEnumerable<string> folders, CancellationToken cancellationToken = default)
         {
@@ -134,6 +135,7 @@ namespace Vallavan.Index.Symbol
             foreach (var module in moduleFolders.Values)
                 if (!byModule.ContainsKey(module)) byModule[module] = new List<ParsedCompilationUnit>();
             var index = Create(root, byModule.Select(kv => (kv.Key, (IEnumerable<ParsedCompilationUnit>)kv.Value)));
+            index.folders.AddRange(roots.Select(Path.TrimEndingDirectorySeparator));
             foreach (var appFile in appFiles)
                 index.moduleFiles[moduleFolders[Path.GetDirectoryName(appFile)].Id] =
                     new ModuleFile(moduleFolders[Path.GetDirectoryName(appFile)].Id, new Filestamp(FileSystem.FilePath.New(appFile), File.GetLastWriteTimeUtc(appFile)));

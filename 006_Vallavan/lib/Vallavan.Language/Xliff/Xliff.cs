@@ -202,18 +202,32 @@ namespace Vallavan.Index.Xliff
             var result = new Dictionary<string, ContextualizedXliffTranslationUnit>();
             var moduleInfo = symbols.TryGetModule(module);
             var folders = symbols.CompilationUnits.Where(u => u.ModuleId == module).Select(u => Path.GetDirectoryName(u.Filestamp.Path.Value)).Where(d => d != null).Distinct();
-            var root = folders.OrderBy(d => d.Length).FirstOrDefault() ?? symbols.WorkspacePath;
-            for (var dir = root; dir != null && dir.StartsWith(symbols.WorkspacePath ?? "", StringComparison.Ordinal); dir = Path.GetDirectoryName(dir))
+            foreach (var dir in folders.DefaultIfEmpty(symbols.WorkspacePath).Select(translationsFolder).Where(d => d != null).Distinct())
             {
-                if (!File.Exists(Path.Combine(dir, "app.json")) && dir != symbols.WorkspacePath) continue;
                 foreach (var file in Directory.EnumerateFiles(dir, "*.xlf", SearchOption.AllDirectories))
                 {
                     foreach (var unit in Read(file, language))
                         result[unit.Id] = new ContextualizedXliffTranslationUnit(unit, unit.File, module, moduleInfo?.Value.Name ?? "", true);
                 }
-                break;
             }
             return result;
+        }
+
+        /// <summary>
+        /// The folder whose XLIFF files are a file's folder's translations: the nearest that holds an
+        /// app.json, or else the workspace's folder that holds it (one of the folders the index was
+        /// loaded from, wherever it is; the workspace path for an index made from sources alone).
+        /// </summary>
+        string translationsFolder(string folder)
+        {
+            var top = symbols.folders.Where(f => folder == f || folder.StartsWith(f + Path.DirectorySeparatorChar, StringComparison.Ordinal))
+                .OrderBy(f => f.Length).FirstOrDefault() ?? symbols.WorkspacePath;
+            for (var dir = folder; dir != null && dir.StartsWith(top ?? "", StringComparison.Ordinal); dir = Path.GetDirectoryName(dir))
+            {
+                if (File.Exists(Path.Combine(dir, "app.json")) || dir == top)
+                    return dir;
+            }
+            return null;
         }
 
         /// <summary>The trans-units of an XLIFF 1.2 file, when its target language is the given one

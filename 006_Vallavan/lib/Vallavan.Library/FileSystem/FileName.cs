@@ -180,17 +180,21 @@ public interface IFileProvider
     public static string ReadAllText(IFileProvider provider, FilePath path) => ReadAllText(provider, FileName.NewFile(path));
 }
 
-/// <summary>The folder a physical file provider serves, the logger it reports refusals to, and what it allows.</summary>
+/// <summary>The folder a physical file provider serves (and other folders whose files it serves), the logger it reports refusals to, and what it allows.</summary>
 public sealed class PhysicalFileProviderOptions
 {
-    internal PhysicalFileProviderOptions(FilePath root, Serilog.ILogger logger, IReadOnlyCollection<AccessControl> access)
+    internal PhysicalFileProviderOptions(FilePath root, Serilog.ILogger logger, IReadOnlyCollection<AccessControl> access, IReadOnlyCollection<string> folders = null)
     {
         this.Root = root;
         this.Logger = logger;
         this.Access = access;
+        this.Folders = folders ?? [];
     }
 
     public FilePath Root { get; }
+
+    /// <summary>Folders besides the root whose files are served too, wherever they are (a workspace file's listed folders).</summary>
+    public IReadOnlyCollection<string> Folders { get; }
 
     public Serilog.ILogger Logger { get; }
 
@@ -200,9 +204,12 @@ public sealed class PhysicalFileProviderOptions
 
     public static PhysicalFileProviderOptions Create(FilePath root, Serilog.ILogger logger, Microsoft.FSharp.Collections.FSharpList<AccessControl> access) =>
         new PhysicalFileProviderOptions(root, logger, access.ToArray());
+
+    public static PhysicalFileProviderOptions Create(FilePath root, IEnumerable<string> folders, Serilog.ILogger logger, Microsoft.FSharp.Collections.FSharpList<AccessControl> access) =>
+        new PhysicalFileProviderOptions(root, logger, access.ToArray(), folders.ToArray());
 }
 
-/// <summary>The files of a folder on disk; a name that leads outside the folder is refused.</summary>
+/// <summary>The files of a folder on disk (and of the options' other folders); a name that leads outside them is refused.</summary>
 public sealed class PhysicalFileProvider : IFileProvider
 {
     internal readonly PhysicalFileProviderOptions options;
@@ -213,14 +220,14 @@ public sealed class PhysicalFileProvider : IFileProvider
 
     public Uri Address => new Uri(Path.TrimEndingDirectorySeparator(Path.GetFullPath(this.options.Root.Value)) + Path.DirectorySeparatorChar);
 
-    /// <summary>The full path of the name under the root; throws when it leads outside the root.</summary>
+    /// <summary>The full path of the name under the root; throws when it leads outside the root and the other folders.</summary>
     internal string fullPath(FileName name)
     {
         var root = Path.GetFullPath(this.options.Root.Value);
         var full = Path.GetFullPath(Path.Combine(root, name.Path.Value));
-        var rootWithSeparator = Path.TrimEndingDirectorySeparator(root) + Path.DirectorySeparatorChar;
-        if (!string.Equals(full, Path.TrimEndingDirectorySeparator(root), this.Comparison.StringComparison)
-            && !full.StartsWith(rootWithSeparator, this.Comparison.StringComparison))
+        if (!this.options.Folders.Select(Path.GetFullPath).Prepend(root).Any(folder =>
+                string.Equals(full, Path.TrimEndingDirectorySeparator(folder), this.Comparison.StringComparison)
+                || full.StartsWith(Path.TrimEndingDirectorySeparator(folder) + Path.DirectorySeparatorChar, this.Comparison.StringComparison)))
         {
             this.options.Logger?.Warning("Refused {Name}: it is outside {Root}", name, root);
             throw new UnauthorizedAccessException("The path is outside the workspace: " + name);

@@ -142,7 +142,9 @@ namespace Vallavan.Prism
 
         /// <summary>
         /// The folder of the workspace (the folder that holds a workspace file's folders, or the
-        /// file's own folder when it lists none; a package's file); a provider's files have none.
+        /// file's own folder when it lists none or they share only the file system's or drive's root;
+        /// a package's file); a provider's files have none. The index keeps a workspace file's
+        /// folders, whose files its file provider reads and whose translations it finds wherever they are.
         /// </summary>
         internal string folder() => this.sourceRef switch
         {
@@ -165,7 +167,7 @@ namespace Vallavan.Prism
             _ => [this.folder()],
         };
 
-        /// <summary>The deepest folder that holds all the folders; none when there are none or they share none.</summary>
+        /// <summary>The deepest folder that holds all the folders; none when there are none or they share none but a root.</summary>
         static string commonFolder(IReadOnlyList<string> folders)
         {
             var comparison = PathComparison.Platform.StringComparison;
