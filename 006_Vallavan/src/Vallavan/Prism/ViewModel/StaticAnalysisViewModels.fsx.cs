@@ -104,6 +104,14 @@ this.logger,
 null,
 FSharpOption<CancellationTokenSource>.Some(this.cancellationTokenSource),
 null);
+// The analysis ends as the search does (on the UI thread, where its insights were handed on):
+// done when it ran to its end, failed or canceled otherwise.
+completion.Completion.ContinueWith(search => UIThread.Safe(() => {
+if (search.IsCompletedSuccessfully)
+this.Complete();
+else
+this.Fail(search.Exception?.InnerException ?? new OperationCanceledException());
+}, null), System.Threading.Tasks.TaskScheduler.Default);
 }
 internal void OnAnalysisEnded() {
 // Each declaration refreshes its command states once analysis is over.

@@ -33,7 +33,9 @@ public static partial class ViewModelProjection
 		var node = symbols.Object(objectSymbol);
 		AlObject alObject = node.Object;
 		QualifiedObjectReference qoref = node.QualifiedNameReference;
-		var analysis = new ObjectStaticAnalysisViewModel(workspace.Context, workspace.WorkspaceCodeGraph.ActiveService, objectSymbol, false);
+		// The insights are looked for over the active code graph; without one there is no analysis (and no analysis rows).
+		var service = workspace.WorkspaceCodeGraph.ActiveService;
+		var analysis = service == null ? null : new ObjectStaticAnalysisViewModel(workspace.Context, service, objectSymbol, false);
 		NodePath top = NodePath.NewTop(new ObjectMetadataStep(node.ModuleId, objectSymbol));
 		NodePath path = NodePath.NewObjectStep(new Step<AlObject>(top, alObject, ImmutableArray.Create(alObject.Position)));
 		var context = new ObjectContextViewModel(
@@ -52,7 +54,7 @@ public static partial class ViewModelProjection
 		addInheritedProcedures(page, context, workspace, objectSymbol);
 		page.Snapshot();
 		// The insights are looked for once each declaration's row is prepared for them.
-		analysis.Start();
+		analysis?.Start();
 		return page;
 	}
 
