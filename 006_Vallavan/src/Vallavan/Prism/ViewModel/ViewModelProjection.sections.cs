@@ -24,109 +24,140 @@ public static partial class ViewModelProjection
 	/// changes; a report's data items (with their columns and data items), labels, layouts and
 	/// request page (with its areas); a report extension's data set changes and request page; a
 	/// query's data items (with their columns, filters and data items); an xmlport's nodes (with the
-	/// nodes under them); a dotnet package's assemblies.</summary>
+	/// nodes under them); a dotnet package's assemblies. Each is made at its own node path (so its
+	/// Prism path, position and searches are its own).</summary>
 	static void addSections(ObjectViewModel page, ObjectContextViewModel context, AlObject o, ILookup<Identifier, IndexNode<NodePath>> own)
 	{
 		DeclarationReference global(DeclarationReference local) => local.Globalize(context.Q(context.DefinedInObject));
+		var paths = elementPaths(context, o);
+		ObjectContextViewModel at(Identifier id) => paths.TryGetValue(id, out var path) ? context.WithNodePath(path) : context;
 		if (o.Layout is { } layout)
 			foreach (var area in layout.Value.Item1.Flatten())
-				page.AddPageControlArea(controlArea(context, global, own, area));
+				page.AddPageControlArea(controlArea(at, global, own, area));
 		if (o.Actions is { } actions)
 			foreach (var area in actions.Value.Item1.Flatten())
-				page.AddPageActionArea(actionArea(context, global, own, area));
+				page.AddPageActionArea(actionArea(at, global, own, area));
 		if (o.ExtensionLayout is { } layoutChanges)
 			foreach (var change in layoutChanges.Value.Item1.Flatten())
-				page.AddControlChange(controlChange(context, global, own, change));
+				page.AddControlChange(controlChange(at, global, own, change));
 		if (o.ExtensionActions is { } actionChanges)
 			foreach (var change in actionChanges.Value.Item1.Flatten())
-				page.AddActionChange(actionChange(context, global, own, change));
+				page.AddActionChange(actionChange(at, global, own, change));
 		if (o.ExtensionViews is { } viewChanges)
 			foreach (var change in viewChanges.Value.Item1.Flatten())
-				page.AddPageViewChange(viewChange(context, global, own, change));
+				page.AddPageViewChange(viewChange(at, global, own, change));
 		if (o.Views is { } views)
 			foreach (var view in views.Value.Item1)
-				page.AddPageView(pageView(context, global, own, view));
+				page.AddPageView(pageView(at, global, own, view));
 		if (o.AnalysisViews is { } analysisViews)
 			foreach (var view in analysisViews.Value.Item1)
-				page.AddAnalysisView(linked(new AnalysisViewViewModel(context, global(DeclarationReference.NewAnalysisViewDeclarationReference(view.Identifier)), view.Identifier),
-					context, Link.NewAnalysisViewLink(view.Identifier)));
+				page.AddAnalysisView(linked(new AnalysisViewViewModel(at(view.Identifier), global(DeclarationReference.NewAnalysisViewDeclarationReference(view.Identifier)), view.Identifier),
+					at(view.Identifier), Link.NewAnalysisViewLink(view.Identifier)));
 		if (o.DataSet is { } dataSet)
 			foreach (var item in dataSet.Value.Item1.Flatten())
-				page.AddDataSetItem(reportDataItem(context, global, item));
+				page.AddDataSetItem(reportDataItem(at, global, item));
 		if (o.Labels is { } labels)
 			foreach (var label in labels.Value.Item1.Flatten())
 				page.AddReportLabel(linked(label switch
 				{
-					ReportLabel.Label l => new ReportLabelViewModel(context, l.Item1, FSharpValueOption<string>.NewValueSome(l.Item2), l.Item3, FSharpList<IdentifierEqualsString>.Empty),
-					_ => new ReportLabelViewModel(context, labelName(label), FSharpValueOption<string>.ValueNone, null, ((ReportLabel.MultiLanguageLabel)label).Item2),
-				}, context, Link.NewReportLabelLink(labelName(label))));
+					ReportLabel.Label l => new ReportLabelViewModel(at(l.Item1), l.Item1, FSharpValueOption<string>.NewValueSome(l.Item2), l.Item3, FSharpList<IdentifierEqualsString>.Empty),
+					_ => new ReportLabelViewModel(at(labelName(label)), labelName(label), FSharpValueOption<string>.ValueNone, null, ((ReportLabel.MultiLanguageLabel)label).Item2),
+				}, at(labelName(label)), Link.NewReportLabelLink(labelName(label))));
 		if (o.Rendering is { } rendering)
 			foreach (var reportLayout in rendering.Value.Item1.Flatten())
-				page.AddReportLayout(linked(new ReportLayoutViewModel(context, reportLayout.Item1), context, Link.NewReportLayoutLink(reportLayout.Item1)));
+				page.AddReportLayout(linked(new ReportLayoutViewModel(at(reportLayout.Item1), reportLayout.Item1), at(reportLayout.Item1), Link.NewReportLayoutLink(reportLayout.Item1)));
 		if (o.DataSetChanges is { } dataSetChanges)
 			foreach (var change in dataSetChanges.Value.Item1.Flatten())
-				page.AddReportChange(dataSetChange(context, global, change));
+				page.AddReportChange(dataSetChange(at, global, change));
 		if (o.RequestPage is { } requestPage && o.ObjectType == ObjectType.ReportExtension)
-			page.SetRequestPageExtension(linked(new ReportExtensionRequestPageViewModel(context), context, Link.NewRequestPageLink(requestPage.Value.Item5)));
+			page.SetRequestPageExtension(linked(new ReportExtensionRequestPageViewModel(at(requestPage.Value.Item5)), at(requestPage.Value.Item5), Link.NewRequestPageLink(requestPage.Value.Item5)));
 		else if (o.RequestPage is { } reportRequestPage)
-			page.SetRequestPage(requestPageOf(context, global, own, reportRequestPage.Value));
+			page.SetRequestPage(requestPageOf(at, global, own, reportRequestPage.Value));
 		if (o.Elements is { } elements)
 			foreach (var item in elements.Value.Item1.Flatten().OfType<AbstractQueryElement.QueryDataItem>())
-				page.AddQueryDataItem(queryDataItem(context, global, item));
+				page.AddQueryDataItem(queryDataItem(at, global, item));
 		if (o.Schema is { } schema)
 			foreach (var node in schema.Value.Item1.Flatten())
-				page.AddXmlPortNode(xmlPortNode(context, global, node));
+				page.AddXmlPortNode(xmlPortNode(at, global, node));
 		foreach (var assembly in o.Assemblies.Flatten())
-			page.AddDotNetAssembly(linked(new DotNetAssemblyViewModel(context, assembly.Item1), context, Link.NewDotNetAssemblyLink(assembly.Item1)));
+			page.AddDotNetAssembly(linked(new DotNetAssemblyViewModel(at(assembly.Item1), assembly.Item1), at(assembly.Item1), Link.NewDotNetAssemblyLink(assembly.Item1)));
 	}
 
-	static ReportDataItemViewModel reportDataItem(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, ReportDataItems.DataItem item)
+	/// <summary>The node path the fold of the object gives each of its named elements (an area, a
+	/// control, an action, a view, a change, a report, query or xmlport element...), by its
+	/// identifier as the syntax holds it; the request page's by the request page's identifier.</summary>
+	static Dictionary<Identifier, NodePath> elementPaths(ObjectContextViewModel context, AlObject o)
 	{
+		var paths = new Dictionary<Identifier, NodePath>(ReferenceEqualityComparer.Instance);
+		void add(NodePath path)
+		{
+			Identifier id = path switch
+			{
+				NodePath.RequestPageStep => o.RequestPage.Value.Item5,
+				NodePath.ReportAddDataItemsStep s => s.Item.Node.Anchor,
+				_ => path.TryDeclarationIdentifier?.Value,
+			};
+			if (id != null)
+				paths.TryAdd(id, path);
+		}
+		var builder = NodePathContextBuilderModule.NodePathContextBuilder(new NodePathContextBuilderModule.NodePathContextBuilderOptions(
+			false, false, true, false, context.Symbols, FSharpOption<FSharpFunc<NodePath, Unit>>.Some(FuncConvert.FromAction<NodePath>(add))));
+		Vallavan.Folder.Folder.FRecurse(o, context.NodePath.Up, builder, Vallavan.Folder.RecursionControlModule.NoAl, Vallavan.Folder.SystemFields.None,
+			(Unit)null, Vallavan.Folder.SuperCombiner.Defaults<NodePath, Unit>(null, (a, b) => null));
+		return paths;
+	}
+
+	static ReportDataItemViewModel reportDataItem(Func<Identifier, ObjectContextViewModel> at, Func<DeclarationReference, DeclarationReference> global, ReportDataItems.DataItem item)
+	{
+		var context = at(item.Item1);
 		var typed = new TypedIdentifier(item.Item1, TypeDefinition.NewTypeRecord(item.Item2.Reference, ImmutableArray<Position>.Empty));
 		var vm = new ReportDataItemViewModel(context, global(DeclarationReference.NewReportDataItemDeclarationReference(typed)), item.Item1, item.Item2, true, obsoleteOf(item.Item4));
 		foreach (var element in item.Item3.Flatten())
 		{
 			if (element is ReportElement.ColumnElement columns)
 				foreach (var column in columns.Item.Flatten())
-					vm.AddColumn(reportColumn(context, global, column));
+					vm.AddColumn(reportColumn(at, global, column));
 			else if (element is ReportElement.DataItemElement nested)
 				foreach (var child in nested.Item.Flatten())
-					vm.AddDataItem(reportDataItem(context, global, child));
+					vm.AddDataItem(reportDataItem(at, global, child));
 		}
 		vm.Snapshot();
 		return linked(vm, context, Link.NewReportDataItemLink(item.Item1));
 	}
 
-	static ReportColumnViewModel reportColumn(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, ReportColumns.Column column) =>
-		linked(new ReportColumnViewModel(context, global(DeclarationReference.NewReportColumnDeclarationReference(column.Item1)), column.Item1, column.Item4, true, obsoleteOf(column.Item3)),
-			context, Link.NewReportColumnLink(column.Item1, FSharpValueOption<Identifier>.ValueNone));
+	static ReportColumnViewModel reportColumn(Func<Identifier, ObjectContextViewModel> at, Func<DeclarationReference, DeclarationReference> global, ReportColumns.Column column) =>
+		linked(new ReportColumnViewModel(at(column.Item1), global(DeclarationReference.NewReportColumnDeclarationReference(column.Item1)), column.Item1, column.Item4, true, obsoleteOf(column.Item3)),
+			at(column.Item1), Link.NewReportColumnLink(column.Item1, FSharpValueOption<Identifier>.ValueNone));
 
 	/// <summary>A report's request page, with the layout and action areas it shows.</summary>
-	static RequestPageViewModel requestPageOf(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, ILookup<Identifier, IndexNode<NodePath>> own,
+	static RequestPageViewModel requestPageOf(Func<Identifier, ObjectContextViewModel> at, Func<DeclarationReference, DeclarationReference> global, ILookup<Identifier, IndexNode<NodePath>> own,
 		Tuple<Property, FSharpOption<PageLayout>, FSharpOption<PageActions>, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, Identifier, ImmutableArray<Position>> requestPage)
 	{
+		var context = at(requestPage.Item5);
 		var vm = new RequestPageViewModel(context, true, obsoleteOf(requestPage.Item1));
 		if (requestPage.Item2 is { } layout)
-			vm.controlAreas.AddRange(layout.Value.Item1.Flatten().Select(area => controlArea(context, global, own, area)));
+			vm.controlAreas.AddRange(layout.Value.Item1.Flatten().Select(area => controlArea(at, global, own, area)));
 		if (requestPage.Item3 is { } actions)
-			vm.actionAreas.AddRange(actions.Value.Item1.Flatten().Select(area => actionArea(context, global, own, area)));
+			vm.actionAreas.AddRange(actions.Value.Item1.Flatten().Select(area => actionArea(at, global, own, area)));
 		return linked(vm, context, Link.NewRequestPageLink(requestPage.Item5));
 	}
 
-	static PageControlAreaViewModel controlArea(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, ILookup<Identifier, IndexNode<NodePath>> own, PageControlArea.ControlArea area)
+	static PageControlAreaViewModel controlArea(Func<Identifier, ObjectContextViewModel> at, Func<DeclarationReference, DeclarationReference> global, ILookup<Identifier, IndexNode<NodePath>> own, PageControlArea.ControlArea area)
 	{
+		var context = at(area.Item1);
 		var vm = new PageControlAreaViewModel(context, global(DeclarationReference.NewPageControlDeclarationReference(area.Item1)), area.Item1);
 		addOwn(context, own[area.Item1], vm.properties, null);
-		vm.controls.AddRange(area.Item2.Flatten().Select(control => pageControl(context, global, own, control)));
+		vm.controls.AddRange(area.Item2.Flatten().Select(control => pageControl(at, global, own, control)));
 		return linked(vm, context, Link.NewPageControlAreaLink(area.Item1));
 	}
 
 	/// <summary>A control of a page's layout: a field, a group (of any kind, with its controls and
 	/// actions), a part (with the page it shows), a system or chart part, a user control (with its
 	/// control add-in) or a label.</summary>
-	static PageControlViewModel pageControl(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, ILookup<Identifier, IndexNode<NodePath>> own, ConcretePageControl control)
+	static PageControlViewModel pageControl(Func<Identifier, ObjectContextViewModel> at, Func<DeclarationReference, DeclarationReference> global, ILookup<Identifier, IndexNode<NodePath>> own, ConcretePageControl control)
 	{
 		Identifier id = control.Identifier;
+		var context = at(id);
 		DeclarationReference declRef = global(DeclarationReference.NewPageControlDeclarationReference(id));
 		PageControlViewModel vm;
 		switch (control)
@@ -136,8 +167,8 @@ public static partial class ViewModelProjection
 				break;
 			case ConcretePageControl.PageGroupControl g:
 				var group = new PageGroupControlViewModel(context, g.Item1, declRef, id, true, obsoleteOf(g.Item3));
-				group.controls.AddRange(g.Item4.Flatten().Select(c => pageControl(context, global, own, c)));
-				group.actions.AddRange(g.Item5.Flatten().Select(a => pageAction(context, global, own, a)));
+				group.controls.AddRange(g.Item4.Flatten().Select(c => pageControl(at, global, own, c)));
+				group.actions.AddRange(g.Item5.Flatten().Select(a => pageAction(at, global, own, a)));
 				vm = group;
 				break;
 			case ConcretePageControl.PagePart p:
@@ -170,26 +201,28 @@ public static partial class ViewModelProjection
 		return linked(vm, context, Link.NewPageControlLink(id, FSharpValueOption<Identifier>.ValueNone));
 	}
 
-	static PageActionAreaViewModel actionArea(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, ILookup<Identifier, IndexNode<NodePath>> own, PageActionArea.ActionArea area)
+	static PageActionAreaViewModel actionArea(Func<Identifier, ObjectContextViewModel> at, Func<DeclarationReference, DeclarationReference> global, ILookup<Identifier, IndexNode<NodePath>> own, PageActionArea.ActionArea area)
 	{
+		var context = at(area.Item1);
 		var vm = new PageActionAreaViewModel(context, global(DeclarationReference.NewPageActionDeclarationReference(area.Item1)), area.Item1, true, obsoleteOf(area.Item3));
 		addOwn(context, own[area.Item1], vm.properties, null);
-		vm.actions.AddRange(area.Item2.Flatten().Select(action => pageAction(context, global, own, action)));
+		vm.actions.AddRange(area.Item2.Flatten().Select(action => pageAction(at, global, own, action)));
 		return linked(vm, context, Link.NewPageActionAreaLink(area.Item1));
 	}
 
 	/// <summary>An action of a page: an action, a group (with its actions), a reference to an action,
 	/// a separator, a custom or a system action.</summary>
-	static BasePageActionViewModel pageAction(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, ILookup<Identifier, IndexNode<NodePath>> own, ConcretePageAction action)
+	static BasePageActionViewModel pageAction(Func<Identifier, ObjectContextViewModel> at, Func<DeclarationReference, DeclarationReference> global, ILookup<Identifier, IndexNode<NodePath>> own, ConcretePageAction action)
 	{
 		Identifier id = action.Identifier;
+		var context = at(id);
 		DeclarationReference declRef = global(DeclarationReference.NewPageActionDeclarationReference(id));
 		BasePageActionViewModel vm;
 		switch (action)
 		{
 			case ConcretePageAction.PageActionGroup g:
 				var group = new PageActionGroupViewModel(context, declRef, id, true, obsoleteOf(g.Item2));
-				group.actions.AddRange(g.Item3.Flatten().Select(a => pageAction(context, global, own, a)));
+				group.actions.AddRange(g.Item3.Flatten().Select(a => pageAction(at, global, own, a)));
 				vm = group;
 				break;
 			case ConcretePageAction.PageActionRef r:
@@ -237,118 +270,119 @@ public static partial class ViewModelProjection
 
 	/// <summary>A page extension's change of the page's layout: controls added at an anchor, a
 	/// control's properties and triggers modified, controls moved.</summary>
-	static ControlChangeViewModel controlChange(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, ILookup<Identifier, IndexNode<NodePath>> own, ConcreteControlChange change)
+	static ControlChangeViewModel controlChange(Func<Identifier, ObjectContextViewModel> at, Func<DeclarationReference, DeclarationReference> global, ILookup<Identifier, IndexNode<NodePath>> own, ConcreteControlChange change)
 	{
 		ControlChangeViewModel vm;
 		switch (change)
 		{
 			case ConcreteControlChange.Add add:
-				var added = new AddControlChangeViewModel(context, add.Item2, add.Item1, ListModule.OfSeq(add.Item3.Flatten().Select(c => pageControl(context, global, own, c))));
+				var added = new AddControlChangeViewModel(at(add.Item2), add.Item2, add.Item1, ListModule.OfSeq(add.Item3.Flatten().Select(c => pageControl(at, global, own, c))));
 				added.Snapshot();
 				vm = added;
 				break;
 			case ConcreteControlChange.Modify modify:
-				var modified = new ModifyControlChangeViewModel(context, modify.Item1);
-				addPropertiesAndTriggers(context, modify.Item2, modified.AddProperty, _ => { });
-				addOwn(context, own[modify.Item1].OfType<TriggerIndexNode<NodePath>>(), null, modified.triggers);
+				var modified = new ModifyControlChangeViewModel(at(modify.Item1), modify.Item1);
+				addPropertiesAndTriggers(at(modify.Item1), modify.Item2, modified.AddProperty, _ => { });
+				addOwn(at(modify.Item1), own[modify.Item1].OfType<TriggerIndexNode<NodePath>>(), null, modified.triggers);
 				modified.Snapshot();
 				vm = modified;
 				break;
 			default:
 				var move = (ConcreteControlChange.Move)change;
-				var moved = new MoveControlChangeViewModel(context, move.Item2, move.Item1, move.Item3);
+				var moved = new MoveControlChangeViewModel(at(move.Item2), move.Item2, move.Item1, move.Item3);
 				moved.Snapshot();
 				vm = moved;
 				break;
 		}
-		return linked(vm, context, Link.NewPageControlChangeLink(vm.identifier));
+		return linked(vm, at(vm.identifier), Link.NewPageControlChangeLink(vm.identifier));
 	}
 
-	static ActionChangeViewModel actionChange(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, ILookup<Identifier, IndexNode<NodePath>> own, ConcreteActionChange change)
+	static ActionChangeViewModel actionChange(Func<Identifier, ObjectContextViewModel> at, Func<DeclarationReference, DeclarationReference> global, ILookup<Identifier, IndexNode<NodePath>> own, ConcreteActionChange change)
 	{
 		ActionChangeViewModel vm;
 		switch (change)
 		{
 			case ConcreteActionChange.Add add:
-				var added = new AddActionChangeViewModel(context, add.Item2, add.Item1, ListModule.OfSeq(add.Item3.Flatten().Select(a => pageAction(context, global, own, a))));
+				var added = new AddActionChangeViewModel(at(add.Item2), add.Item2, add.Item1, ListModule.OfSeq(add.Item3.Flatten().Select(a => pageAction(at, global, own, a))));
 				added.Snapshot();
 				vm = added;
 				break;
 			case ConcreteActionChange.Modify modify:
-				var modified = new ModifyActionChangeViewModel(context, modify.Item1);
-				addPropertiesAndTriggers(context, modify.Item2, modified.AddProperty, _ => { });
-				addOwn(context, own[modify.Item1].OfType<TriggerIndexNode<NodePath>>(), null, modified.triggers);
+				var modified = new ModifyActionChangeViewModel(at(modify.Item1), modify.Item1);
+				addPropertiesAndTriggers(at(modify.Item1), modify.Item2, modified.AddProperty, _ => { });
+				addOwn(at(modify.Item1), own[modify.Item1].OfType<TriggerIndexNode<NodePath>>(), null, modified.triggers);
 				modified.Snapshot();
 				vm = modified;
 				break;
 			default:
 				var move = (ConcreteActionChange.Move)change;
-				var moved = new MoveActionChangeViewModel(context, move.Item2, move.Item1, move.Item3);
+				var moved = new MoveActionChangeViewModel(at(move.Item2), move.Item2, move.Item1, move.Item3);
 				moved.Snapshot();
 				vm = moved;
 				break;
 		}
-		return linked(vm, context, Link.NewPageActionChangeLink(vm.identifier));
+		return linked(vm, at(vm.identifier), Link.NewPageActionChangeLink(vm.identifier));
 	}
 
 	/// <summary>A page's view (or one a page extension adds), with its properties and its own control changes.</summary>
-	static PageViewViewModel pageView(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, ILookup<Identifier, IndexNode<NodePath>> own,
+	static PageViewViewModel pageView(Func<Identifier, ObjectContextViewModel> at, Func<DeclarationReference, DeclarationReference> global, ILookup<Identifier, IndexNode<NodePath>> own,
 		Tuple<Identifier, Property, FSharpOption<PageExtensionLayout>, ImmutableArray<Position>> view)
 	{
+		var context = at(view.Item1);
 		var vm = new PageViewViewModel(context, global(DeclarationReference.NewPageViewDeclarationReference(view.Item1)), view.Item1, true, obsoleteOf(view.Item2));
 		addOwn(context, own[view.Item1], vm.properties, null);
 		if (view.Item3 is { } layout)
-			vm.controlChanges.AddRange(layout.Value.Item1.Flatten().Select(change => controlChange(context, global, own, change)));
+			vm.controlChanges.AddRange(layout.Value.Item1.Flatten().Select(change => controlChange(at, global, own, change)));
 		return linked(vm, context, Link.NewPageViewLink(view.Item1));
 	}
 
-	static ViewChangeViewModel viewChange(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, ILookup<Identifier, IndexNode<NodePath>> own, ConcreteViewChange change)
+	static ViewChangeViewModel viewChange(Func<Identifier, ObjectContextViewModel> at, Func<DeclarationReference, DeclarationReference> global, ILookup<Identifier, IndexNode<NodePath>> own, ConcreteViewChange change)
 	{
 		FSharpOption<Identifier> anchor(Identifier id) => id.Name.Length == 0 ? null : FSharpOption<Identifier>.Some(id);
 		switch (change)
 		{
 			case ConcreteViewChange.AddView add:
-				var views = add.Item3.Select(view => pageView(context, global, own, view));
-				var added = new AddViewChangeViewModel(context, anchor(add.Item2), add.Item1, ListModule.OfSeq(views));
+				var views = add.Item3.Select(view => pageView(at, global, own, view));
+				var added = new AddViewChangeViewModel(at(add.Item2), anchor(add.Item2), add.Item1, ListModule.OfSeq(views));
 				added.Snapshot();
-				return linked(added, context, Link.NewPageViewChangeLink(add.Item2));
+				return linked(added, at(add.Item2), Link.NewPageViewChangeLink(add.Item2));
 			case ConcreteViewChange.ModifyView modify:
-				var modified = new ModifyViewChangeViewModel(context, modify.Item1);
-				addPropertiesAndTriggers(context, modify.Item2, modified.AddProperty, _ => { });
+				var modified = new ModifyViewChangeViewModel(at(modify.Item1), modify.Item1);
+				addPropertiesAndTriggers(at(modify.Item1), modify.Item2, modified.AddProperty, _ => { });
 				modified.Snapshot();
-				return linked(modified, context, Link.NewPageViewChangeLink(modify.Item1));
+				return linked(modified, at(modify.Item1), Link.NewPageViewChangeLink(modify.Item1));
 			default:
 				var move = (ConcreteViewChange.MoveView)change;
-				var moved = new MoveViewChangeViewModel(context, anchor(move.Item2), move.Item1, move.Item3);
+				var moved = new MoveViewChangeViewModel(at(move.Item2), anchor(move.Item2), move.Item1, move.Item3);
 				moved.Snapshot();
-				return linked(moved, context, Link.NewPageViewChangeLink(move.Item2));
+				return linked(moved, at(move.Item2), Link.NewPageViewChangeLink(move.Item2));
 		}
 	}
 
 	/// <summary>A report extension's change of the report's data set: columns added to a data item,
 	/// data items added at an anchor, a data item's properties and triggers modified.</summary>
-	static ReportDataItemChangeViewModel dataSetChange(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, ConcreteDataSetChange change)
+	static ReportDataItemChangeViewModel dataSetChange(Func<Identifier, ObjectContextViewModel> at, Func<DeclarationReference, DeclarationReference> global, ConcreteDataSetChange change)
 	{
 		switch (change)
 		{
 			case ConcreteDataSetChange.AddColumns columns:
-				var addedColumns = new AddColumnsReportChangeViewModel(context, columns.Item1);
+				var addedColumns = new AddColumnsReportChangeViewModel(at(columns.Item1), columns.Item1);
 				foreach (var column in columns.Item2.Flatten())
-					addedColumns.AddColumn(reportColumn(context, global, column));
+					addedColumns.AddColumn(reportColumn(at, global, column));
 				addedColumns.Snapshot();
-				return linked(addedColumns, context, Link.NewReportAddColumnsLink(columns.Item1));
+				return linked(addedColumns, at(columns.Item1), Link.NewReportAddColumnsLink(columns.Item1));
 			case ConcreteDataSetChange.AddDataItems items:
-				var addedItems = new AddDataItemsReportChangeViewModel(context, items.Item2, items.Item1);
+				var addedItems = new AddDataItemsReportChangeViewModel(at(items.Item2), items.Item2, items.Item1);
 				foreach (var item in items.Item3.Flatten())
-					addedItems.AddDataItem(reportDataItem(context, global, item));
+					addedItems.AddDataItem(reportDataItem(at, global, item));
 				addedItems.Snapshot();
-				return linked(addedItems, context, Link.NewReportAddDataItemsLink(items.Item2));
+				return linked(addedItems, at(items.Item2), Link.NewReportAddDataItemsLink(items.Item2));
 			default:
 				var modify = (ConcreteDataSetChange.Modify)change;
-				var modified = new ModifyDataSetItemReportChangeViewModel(context, modify.Item1);
-				addPropertiesAndTriggers(context, modify.Item2, modified.AddProperty, modified.AddTrigger);
+				var modified = new ModifyDataSetItemReportChangeViewModel(at(modify.Item1), modify.Item1);
+				addPropertiesAndTriggers(at(modify.Item1), modify.Item2, modified.AddProperty, modified.AddTrigger);
 				modified.Snapshot();
-				return linked(modified, context, Link.NewReportModifyDataSetLink(modify.Item1));
+				return linked(modified, at(modify.Item1), Link.NewReportModifyDataSetLink(modify.Item1));
 		}
 	}
 
@@ -375,8 +409,9 @@ public static partial class ViewModelProjection
 			: new QualifiableObjectReference(FSharpValueOption<Guid>.ValueNone, oref));
 	}
 
-	static QueryDataItemViewModel queryDataItem(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, AbstractQueryElement.QueryDataItem item)
+	static QueryDataItemViewModel queryDataItem(Func<Identifier, ObjectContextViewModel> at, Func<DeclarationReference, DeclarationReference> global, AbstractQueryElement.QueryDataItem item)
 	{
+		var context = at(item.Item1);
 		var typed = new TypedIdentifier(item.Item1, TypeDefinition.NewTypeRecord(item.Item2.Reference, ImmutableArray<Position>.Empty));
 		var vm = new QueryDataItemViewModel(context, global(DeclarationReference.NewQueryDataItemDeclarationReference(typed)), item.Item1, item.Item2);
 		foreach (var element in item.Item3.Flatten())
@@ -384,15 +419,15 @@ public static partial class ViewModelProjection
 			switch (element)
 			{
 				case AbstractQueryElement.QueryColumn column:
-					vm.AddColumn(linked(new QueryColumnViewModel(context, global(DeclarationReference.NewQueryColumnDeclarationReference(column.Item1, item.Item1, context.DefinedInObject, column.Item2, null)),
-						column.Item1, item.Item2, column.Item2, true, obsoleteOf(column.Item3)), context, Link.NewQueryColumnLink(column.Item1)));
+					vm.AddColumn(linked(new QueryColumnViewModel(at(column.Item1), global(DeclarationReference.NewQueryColumnDeclarationReference(column.Item1, item.Item1, context.DefinedInObject, column.Item2, null)),
+						column.Item1, item.Item2, column.Item2, true, obsoleteOf(column.Item3)), at(column.Item1), Link.NewQueryColumnLink(column.Item1)));
 					break;
 				case AbstractQueryElement.QueryFilter filter:
-					vm.AddFilter(linked(new QueryFilterViewModel(context, global(DeclarationReference.NewQueryFilterDeclarationReference(filter.Item1)),
-						filter.Item1, item.Item2, filter.Item2, true, obsoleteOf(filter.Item3)), context, Link.NewQueryFilterLink(filter.Item1)));
+					vm.AddFilter(linked(new QueryFilterViewModel(at(filter.Item1), global(DeclarationReference.NewQueryFilterDeclarationReference(filter.Item1)),
+						filter.Item1, item.Item2, filter.Item2, true, obsoleteOf(filter.Item3)), at(filter.Item1), Link.NewQueryFilterLink(filter.Item1)));
 					break;
 				case AbstractQueryElement.QueryDataItem child:
-					vm.AddDataItem(queryDataItem(context, global, child));
+					vm.AddDataItem(queryDataItem(at, global, child));
 					break;
 			}
 		}
@@ -400,35 +435,35 @@ public static partial class ViewModelProjection
 		return linked(vm, context, Link.NewQueryDataItemLink(item.Item1));
 	}
 
-	static XmlPortNodeViewModel xmlPortNode(ObjectContextViewModel context, Func<DeclarationReference, DeclarationReference> global, AbstractXmlPortNode node)
+	static XmlPortNodeViewModel xmlPortNode(Func<Identifier, ObjectContextViewModel> at, Func<DeclarationReference, DeclarationReference> global, AbstractXmlPortNode node)
 	{
 		switch (node)
 		{
 			case AbstractXmlPortNode.TableElement table:
 			{
 				var typed = new TypedIdentifier(table.Item1, TypeDefinition.NewTypeRecord(table.Item2.Reference, ImmutableArray<Position>.Empty));
-				var vm = new XmlPortTableElementViewModel(context, global(DeclarationReference.NewXmlPortTableElementDeclarationReference(typed)), table.Item1, table.Item2);
+				var vm = new XmlPortTableElementViewModel(at(table.Item1), global(DeclarationReference.NewXmlPortTableElementDeclarationReference(typed)), table.Item1, table.Item2);
 				foreach (var child in table.Item3.Flatten())
-					vm.AddSubNode(xmlPortNode(context, global, child));
+					vm.AddSubNode(xmlPortNode(at, global, child));
 				vm.Snapshot();
-				return linked(vm, context, Link.NewXmlPortTableElementLink(table.Item1));
+				return linked(vm, at(table.Item1), Link.NewXmlPortTableElementLink(table.Item1));
 			}
 			case AbstractXmlPortNode.TextElement text:
 			{
-				var vm = new XmlPortTextElementViewModel(context, global(DeclarationReference.NewXmlPortTextElementDeclarationReference(text.Item1)), text.Item1);
+				var vm = new XmlPortTextElementViewModel(at(text.Item1), global(DeclarationReference.NewXmlPortTextElementDeclarationReference(text.Item1)), text.Item1);
 				foreach (var child in text.Item2.Flatten())
-					vm.AddSubNode(xmlPortNode(context, global, child));
+					vm.AddSubNode(xmlPortNode(at, global, child));
 				vm.Snapshot();
-				return linked(vm, context, Link.NewXmlPortTextElementLink(text.Item1));
+				return linked(vm, at(text.Item1), Link.NewXmlPortTextElementLink(text.Item1));
 			}
 			case AbstractXmlPortNode.FieldElement field:
-				return linked(new XmlPortFieldElementViewModel(context, field.Item1, field.Item5), context, Link.NewXmlPortFieldElementLink(field.Item1));
+				return linked(new XmlPortFieldElementViewModel(at(field.Item1), field.Item1, field.Item5), at(field.Item1), Link.NewXmlPortFieldElementLink(field.Item1));
 			case AbstractXmlPortNode.TextAttribute attribute:
-				return linked(new XmlPortTextAttributeViewModel(context, global(DeclarationReference.NewXmlPortTextAttributeDeclarationReference(attribute.Item1)), attribute.Item1),
-					context, Link.NewXmlPortTextAttributeLink(attribute.Item1));
+				return linked(new XmlPortTextAttributeViewModel(at(attribute.Item1), global(DeclarationReference.NewXmlPortTextAttributeDeclarationReference(attribute.Item1)), attribute.Item1),
+					at(attribute.Item1), Link.NewXmlPortTextAttributeLink(attribute.Item1));
 			default:
 				var fieldAttribute = (AbstractXmlPortNode.FieldAttribute)node;
-				return linked(new XmlPortFieldAttributeViewModel(context, fieldAttribute.Item1, fieldAttribute.Item4), context, Link.NewXmlPortFieldAttributeLink(fieldAttribute.Item1));
+				return linked(new XmlPortFieldAttributeViewModel(at(fieldAttribute.Item1), fieldAttribute.Item1, fieldAttribute.Item4), at(fieldAttribute.Item1), Link.NewXmlPortFieldAttributeLink(fieldAttribute.Item1));
 		}
 	}
 
