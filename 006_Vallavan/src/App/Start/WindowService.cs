@@ -91,6 +91,7 @@ public sealed class WindowService : IWindowService
         PrismWindowKind.SelectObjects => new SelectObjectsWindow(),
         PrismWindowKind.Flows => new FlowsWindow(),
         PrismWindowKind.DependencyGraph => new DependencyGraphWindow(),
+        PrismWindowKind.ObjectDependencyWindow => new ObjectDependencyWindow(),
         _ => throw new NotSupportedException("No window is written for the window kind " + kind),
     };
 

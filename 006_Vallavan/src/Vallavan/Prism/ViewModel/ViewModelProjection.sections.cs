@@ -554,5 +554,8 @@ public static partial class ViewModelProjection
 			page.AddObjectUsage(labelled(new ObjectUsedByViewModel(user, context)));
 		foreach (var used in dependencies(kind => graph.GetTargetsSeq(self, kind)))
 			page.AddObjectUsing(labelled(new ObjectUsingViewModel(used, context)));
+		// The dependency window shows the lists as trees by module, with their kinds to filter by.
+		page.Usages.ComputeMetrics();
+		page.Usings.ComputeMetrics();
 	}
 }
