@@ -65,7 +65,8 @@ public static partial class ViewModelProjection
 	internal static void addDeclarations(ObjectViewModel page, ObjectContextViewModel objectContext, ObjectSnapshotIndexNode<NodePath> snapshot)
 	{
 		// The view models made so far, by their node path: a declaration within another is added to
-		// it, and the one it is within is added to the page once it has them all (adding shows it).
+		// it, and the one it is within is added to the page once it has them all (adding shows it,
+		// with the rows under it its snapshot writes).
 		var made = new Dictionary<NodePath, DeclarationLinkableViewModel>(ReferenceEqualityComparer.Instance);
 		var containers = new List<Action>();
 		DeclarationLinkableViewModel parentOf(NodePath at)
@@ -98,12 +99,12 @@ public static partial class ViewModelProjection
 				case FieldIndexNode<NodePath> f:
 					var fieldVm = createField(context, f);
 					made[at] = fieldVm;
-					containers.Add(() => page.AddField(fieldVm));
+					containers.Add(() => { fieldVm.Snapshot(); page.AddField(fieldVm); });
 					break;
 				case FieldModificationIndexNode<NodePath> m:
 					var modified = linked(new FieldModificationViewModel(context, m.Identifier), context, Link.NewFieldModificationLink(m.Identifier));
 					made[at] = modified;
-					containers.Add(() => page.AddFieldModification(modified));
+					containers.Add(() => { modified.Snapshot(); page.AddFieldModification(modified); });
 					break;
 				case FieldGroupIndexNode<NodePath> g:
 					page.AddFieldGroup(linked(new FieldGroupViewModel(context, g.Identifier, g), context, Link.NewFieldGroupLink(g.Identifier)));
@@ -118,6 +119,7 @@ public static partial class ViewModelProjection
 					var ev = new EventViewModel(context, e.Identifier.Name, e.Node.Item);
 					foreach (var parameter in e.Node.Item.Item3.Flatten())
 						ev.AddParameter(createParameter(context, new ParameterSymbolNode<NodePath>(context.NodePath, parameter)));
+					ev.Snapshot();
 					page.AddEvent(linked(ev, context, Link.NewEventLink(e.Identifier)));
 					break;
 				case SystemFieldIndexNode<NodePath> sf:
