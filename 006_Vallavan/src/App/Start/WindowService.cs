@@ -98,6 +98,7 @@ public sealed class WindowService : IWindowService
         PrismWindowKind.PackageCacheWindow => new PackageCacheWindow(),
         PrismWindowKind.PackagesInUse => new PackagesInUseWindow(),
         PrismWindowKind.RimdOverview => new RimdOverviewWindow(),
+        PrismWindowKind.ObjectDependencyWindow => new ObjectDependencyWindow(),
         _ => throw new NotSupportedException("No window is written for the window kind " + kind),
     };
 
