@@ -104,6 +104,14 @@ this.logger,
 null,
 FSharpOption<CancellationTokenSource>.Some(this.cancellationTokenSource),
 null);
+// The analysis ends as the search does (on the UI thread, where its insights were handed on):
+// done when it ran to its end, failed or canceled otherwise.
+completion.Completion.ContinueWith(search => UIThread.Safe(() => {
+if (search.IsCompletedSuccessfully)
+this.Complete();
+else
+this.Fail(search.Exception?.InnerException ?? new OperationCanceledException());
+}, null), System.Threading.Tasks.TaskScheduler.Default);
 }
 internal void OnAnalysisEnded() {
 // Each declaration refreshes its command states once analysis is over.
@@ -331,7 +339,7 @@ this.executeCommitDetails<object>(),
 FSharpOption<FSharpFunc<object, bool>>.Some(this.canExecuteCommitDetails<object>()));
 public IRelayCommand<object> RimdDetailsCommand =>
 Command.Sync<object>(
-FSharpFunc<object, Unit>.FromConverter(_ => null),
+this.executeRimdDetails(),
 FSharpOption<FSharpFunc<object, bool>>.Some(this.canExecuteRimdDetails<object>()));
 /// <summary>
 /// Called after each insert because InsertSortedBy can place a new item at index 0, turning the
