@@ -92,8 +92,8 @@ public sealed class FindUsagesTests : IDisposable
             "codeunit 50308 \"Usage Notifier\"\n{\n    procedure Notify()\n    begin\n    end;\n}\n");
         File.WriteAllText(Path.Combine(root, "ItemCard.Page.al"),
             "page 50309 \"Usage Item Card\"\n{\n    SourceTable = \"Usage Item\";\n\n    actions\n    {\n        area(Processing)\n        {\n" +
-            "            action(Send)\n            {\n                trigger OnAction()\n                begin\n                    Notifier.Notify();\n                end;\n            }\n        }\n    }\n\n" +
-            "    var\n        Notifier: Codeunit \"Usage Notifier\";\n}\n");
+            "            action(Send)\n            {\n                trigger OnAction()\n                var\n                    Notifier: Codeunit \"Usage Notifier\";\n" +
+            "                begin\n                    Notifier.Notify();\n                end;\n            }\n        }\n    }\n}\n");
         File.WriteAllText(Path.Combine(root, "ItemReport.Report.al"),
             "report 50310 \"Usage Item Report\"\n{\n    dataset\n    {\n        dataitem(Item; \"Usage Item\")\n        {\n            column(No; \"No.\") { }\n\n" +
             "            trigger OnAfterGetRecord()\n            begin\n                Notifier.Notify();\n            end;\n        }\n    }\n\n" +
@@ -116,7 +116,7 @@ public sealed class FindUsagesTests : IDisposable
         }
         Assert.Equal(new[]
         {
-            "Usage Item Card / Send / OnAction / 13: Notifier.Notify();",
+            "Usage Item Card / Send / OnAction / 15: Notifier.Notify();",
             "Usage Item Report / Item / OnAfterGetRecord / 11: Notifier.Notify();",
         }, workflow.Usages.Select(Place).OrderBy(s => s, StringComparer.Ordinal));
     }

@@ -58,7 +58,7 @@ namespace Vallavan.Index.Snapshot
 
         /// <summary>The properties (with their triggers) of the fields, user controls and actions of a
         /// page's and a request page's areas, and of those a page extension adds or modifies.</summary>
-        static IEnumerable<Property> PageProperties(AlObject o)
+        internal static IEnumerable<Property> PageProperties(AlObject o)
         {
             var request = o.RequestPage?.Value;
             return Areas(o.Layout?.Value.Item1).Concat(Areas(request?.Item2?.Value.Item1))

@@ -10,8 +10,10 @@ namespace Vallavan.Index.Symbol
         /// <summary>
         /// The dependencies between the workspace's objects, read from their declarations: what an
         /// extension extends, what an object implements, the tables of record variables and
-        /// parameters, table relations, source tables, calculation formulas, enum field types,
-        /// codeunit variables and event subscriptions.
+        /// parameters (of the object, its procedures and every trigger it holds, its request page's
+        /// too), table relations, source tables, calculation formulas, enum field types, codeunit
+        /// variables, event subscriptions, and the tables of report and query data items and xmlport
+        /// table elements.
         /// </summary>
         public ObjectDependencyGraph ObjectGraph => (objectGraph ??= new Lazy<ObjectDependencyGraph>(BuildObjectGraph)).Value;
 
@@ -49,8 +51,70 @@ namespace Vallavan.Index.Symbol
                 }
                 foreach (var i in node.Implements)
                     Edge(node.ObjectType == Syntax.ObjectType.Interface ? ObjectDependencyKind.ExtendsInterface : ObjectDependencyKind.Implements, i);
+                // The property lists that hold triggers, wherever they sit: the object's, its fields' (and
+                // those a table extension modifies), its page controls', actions' and modify blocks' (a
+                // request page's too), its request page's, its report data items' and a report extension's
+                // modify blocks, its xmlport nodes'; and the tables of report and query data items and
+                // xmlport table elements.
+                var triggerLists = new List<Property> { node.Object.Triggers };
+                triggerLists.AddRange(node.Fields.Select(f => f.Node.Item2));
+                triggerLists.AddRange(Snapshot.ObjectSnapshotIndexNode<SymbolContext>.PageProperties(node.Object));
+                void Elements(object items)
+                {
+                    switch (items)
+                    {
+                        case ReportDataItems d:
+                            foreach (var item in d.Flatten())
+                            {
+                                Edge(ObjectDependencyKind.ReportDataItem, item.Item2);
+                                triggerLists.Add(item.Item4);
+                                foreach (var nested in item.Item3.Flatten().OfType<ReportElement.DataItemElement>()) Elements(nested.Item);
+                            }
+                            break;
+                        case DataSetChange changes:
+                            foreach (var change in changes.Flatten())
+                                if (change is ConcreteDataSetChange.AddDataItems add) Elements(add.Item3);
+                                else if (change is ConcreteDataSetChange.Modify modify) triggerLists.Add(modify.Item2);
+                            break;
+                        case QueryElement q:
+                            foreach (var item in q.Flatten().OfType<AbstractQueryElement.QueryDataItem>())
+                            {
+                                Edge(ObjectDependencyKind.QueryDataItem, item.Item2);
+                                Elements(item.Item3);
+                            }
+                            break;
+                        case XmlPortNode x:
+                            foreach (var element in x.Flatten())
+                                switch (element)
+                                {
+                                    case AbstractXmlPortNode.TableElement t:
+                                        Edge(ObjectDependencyKind.XmlPortTableElement, t.Item2);
+                                        triggerLists.Add(t.Item4);
+                                        Elements(t.Item3);
+                                        break;
+                                    case AbstractXmlPortNode.TextElement t: triggerLists.Add(t.Item3); Elements(t.Item2); break;
+                                    case AbstractXmlPortNode.FieldElement f: triggerLists.Add(f.Item4); Elements(f.Item3); break;
+                                    case AbstractXmlPortNode.TextAttribute a: triggerLists.Add(a.Item2); break;
+                                    case AbstractXmlPortNode.FieldAttribute a: triggerLists.Add(a.Item3); break;
+                                }
+                            break;
+                    }
+                }
+                Elements(node.Object.DataSet?.Value.Item1);
+                Elements(node.Object.DataSetChanges?.Value.Item1);
+                Elements(node.Object.Elements?.Value.Item1);
+                Elements(node.Object.Schema?.Value.Item1);
+                var procedures = node.Procedures.AsEnumerable();
                 foreach (var v in node.Variables) Typed(v.TypeDefinition);
-                foreach (var p in node.Procedures)
+                if (node.Object.RequestPage is { } requestPage)
+                {
+                    triggerLists.Add(requestPage.Value.Item1);
+                    foreach (var v in requestPage.Value.Item4.Item1.SelectMany(v => v.Flatten())) Typed(v.TypeDefinition);
+                    procedures = procedures.Concat(requestPage.Value.Item4.Item2.Flatten().Select(p => new ProcedureSymbolNode<SymbolContext>(node.Context, p)));
+                }
+                foreach (var t in triggerLists.SelectMany(p => p.SimpleProperties()).OfType<Property.TriggerProperty>())
+                    foreach (var v in new TriggerSymbolNode<SymbolContext>(node.Context, t).Variables) Typed(v.TypeDefinition);
+                foreach (var p in procedures)
                 {
                     foreach (var a in p.Parameters) Typed(a.TypeDefinition);
                     foreach (var v in p.Variables) Typed(v.TypeDefinition);
@@ -62,8 +126,6 @@ namespace Vallavan.Index.Symbol
                             builder.Add(Target(publisher), ObjectDependencyKind.SubscribedBy, source);
                         }
                 }
-                foreach (var t in node.Triggers)
-                    foreach (var v in t.Variables) Typed(v.TypeDefinition);
                 foreach (var p in node.Properties)
                     if (p.Node is Property.ObjectReferenceProperty o)
                         Edge(string.Equals(p.Name, "SourceTable", StringComparison.OrdinalIgnoreCase) ? ObjectDependencyKind.SourceTable : ObjectDependencyKind.ObjectProperty, o.Item2);
