@@ -214,7 +214,9 @@ namespace Vallavan.Prism
 			readonly int targetObject;
 			readonly int symbol;
 			readonly ObjectSymbolIndexNode obj;
-			readonly FSharpValueOption<int> implicitTable;
+			// The table bare field names are read on: the object's (ImplicitTable), or the report data
+			// item's while its columns and triggers are walked.
+			FSharpValueOption<int> implicitTable;
 			readonly List<Link> found = new List<Link>();
 			// The built-in functions looked for; a key's fields; the method that runs a trigger and,
 			// for a field's trigger, its field.
@@ -265,6 +267,11 @@ namespace Vallavan.Prism
 				var globals = new Dictionary<string, TypeDefinition>(StringComparer.OrdinalIgnoreCase);
 				foreach (var v in this.obj.Variables)
 					globals[v.Name] = v.TypeDefinition;
+				// A report's data items and an xmlport's table elements are records of their tables by their names.
+				foreach (var item in SyntaxNodes(this.obj.Object.DataSet).Concat(SyntaxNodes(this.obj.Object.DataSetChanges)).OfType<ReportDataItems.DataItem>())
+					globals[item.Item1.Name] = RecordOf(item.Item1, item.Item2).Type;
+				foreach (var element in SyntaxNodes(this.obj.Object.Schema).OfType<AbstractXmlPortNode.TableElement>())
+					globals[element.Item1.Name] = RecordOf(element.Item1, element.Item2).Type;
 				foreach (var p in this.obj.Procedures)
 					this.WalkProcedure(p.Node, globals);
 				foreach (var t in this.obj.Triggers)
@@ -411,12 +418,15 @@ namespace Vallavan.Prism
 			{
 				foreach (var item in items.Flatten())
 				{
+					var outer = this.implicitTable;
+					this.implicitTable = this.symbols.TryObjectSymbol(this.symbol, item.Item2);
 					this.WalkElement(item, DeclarationReference.NewReportDataItemDeclarationReference(RecordOf(item.Item1, item.Item2)), scope);
 					foreach (var element in item.Item3.Flatten())
 						if (element is ReportElement.ColumnElement columns)
 							this.WalkColumns(columns.Item, scope);
 						else if (element is ReportElement.DataItemElement nested)
 							this.WalkDataItems(nested.Item, scope);
+					this.implicitTable = outer;
 				}
 			}
 
