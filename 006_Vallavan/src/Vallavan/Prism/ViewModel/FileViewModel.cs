@@ -711,9 +711,9 @@ namespace Vallavan.Prism.ViewModel
                 // Each read of this property builds a new command instance.
                 return Command.Sync<object>(FSharpFunc<object, Unit>.FromConverter((object _) => 
                 {
-                    // Enabled only for non-directories. The escaped path form is what gets passed
-                    // to explorer.
-                    Process.Start("explorer", this.fileName.Path.NameStringEscaped);
+                    // Enabled only for non-directories. The file is shown selected in its folder,
+                    // by its path on disk.
+                    global::Vallavan.Basis.Shell.revealInFileExplorer(this.PhysicalFileName);
                     return null;
                 }),
                                              FSharpOption<FSharpFunc<object, bool>>.Some(FSharpFunc<object, bool>.FromConverter((_) => !this.IsDirectory)));
@@ -742,7 +742,7 @@ namespace Vallavan.Prism.ViewModel
             {
                 return Command.Sync<object>(FSharpFunc<object, Unit>.FromConverter((object _) => 
                 {
-                    Process.Start("notepad", this.fileName.Path.NameStringEscaped);
+                    Process.Start("notepad", FilePath.New(this.PhysicalFileName).NameStringEscaped);
                     return null;
                 }),
                                              FSharpOption<FSharpFunc<object, bool>>.Some(FSharpFunc<object, bool>.FromConverter((_) => this.IsTextFile)));
