@@ -784,7 +784,7 @@ namespace Vallavan.Prism.ViewModel
             {
                 return Command.Sync<object>(FSharpFunc<object, Unit>.FromConverter((object _) => 
                 {
-                    Process.Start(this.WriteToTempFilePath().Name);
+                    global::Vallavan.Basis.Shell.openResourceProcess(this.WriteToTempFilePath().Name);
                     return null;
                 }),
                                              null);
