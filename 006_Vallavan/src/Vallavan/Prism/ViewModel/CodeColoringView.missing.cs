@@ -30,13 +30,18 @@ public static partial class CodeColoringView
 
     /// <summary>
     /// The text of the source that holds the node path's object, when the workspace has it
-    /// registered (the current object and the objects merged into it).
+    /// registered (the current object and the objects merged into it). The current object's is the
+    /// text the workspace read as it opened the object, so its page's bodies don't read the file
+    /// again each.
     /// </summary>
     internal static FSharpOption<string> objectSource(Options options)
     {
         var info = options.workspace.TryObjectSource(options.nodePath.ObjectSymbol);
         if (info == null)
             return null;
+        var current = options.workspace.CurrentObjectSymbol;
+        if (current.IsSome && current.Value == options.nodePath.ObjectSymbol)
+            return FSharpOption<string>.Some(options.workspace.Source);
         var file = info.Value.Source;
         return FSharpOption<string>.Some(IFileProvider.ReadAllText(file.Provider, file.Name));
     }
