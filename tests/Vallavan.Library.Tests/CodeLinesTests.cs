@@ -22,20 +22,23 @@ public sealed class CodeLinesTests : IDisposable
             "codeunit 50400 \"Code Posting\"\n{\n    procedure Post()\n    var\n        Total: Decimal;\n        Cust: Record \"Code Customer\";\n        Cont: Record \"Code Contact\";\n    begin\n" +
             "        Total := 1; // one\n        Message('%1', Total);\n        Cust.TransferFields(Cont);\n    end;\n}\n");
         File.WriteAllText(Path.Combine(root, "Customer.Table.al"), "table 50401 \"Code Customer\"\n{\n    fields\n    {\n        field(1; \"No.\"; Code[20]) { }\n    }\n}\n");
-        File.WriteAllText(Path.Combine(root, "Contact.Table.al"), "table 50402 \"Code Contact\"\n{\n    fields\n    {\n        field(1; \"No.\"; Code[20]) { }\n    }\n}\n");
+        // The contact's OnInsert trigger has locals of its own.
+        File.WriteAllText(Path.Combine(root, "Contact.Table.al"), "table 50402 \"Code Contact\"\n{\n    fields\n    {\n        field(1; \"No.\"; Code[20]) { }\n    }\n\n" +
+            "    trigger OnInsert()\n    var\n        Cust: Record \"Code Customer\";\n        Cont: Record \"Code Contact\";\n    begin\n        Cust.TransferFields(Cont);\n    end;\n}\n");
     }
 
     public void Dispose() => Directory.Delete(root, true);
+
+    static ObjectSnapshotIndexNode<NodePath> Snapshot(WorkspaceSymbolIndex index, int symbol) =>
+        new(NodePath.NewTop(new ObjectMetadataStep(index.Object(symbol).ModuleId, symbol)), index.Object(symbol).Object,
+            NodePathContextBuilderModule.NodePathContextBuilder(index), RecursionControlModule.NoAl, SystemFields.All, true);
 
     [Fact]
     public void AProceduresBodyLinesAreNumberedInTheObjectAndInTheProcedureWithTheirNamesResolved()
     {
         var index = WorkspaceSymbolIndex.LoadFolder(root);
         int symbol = index.Lookup(ObjectType.Codeunit, "Code Posting").Single();
-        var node = index.Object(symbol);
-        var snapshot = new ObjectSnapshotIndexNode<NodePath>(NodePath.NewTop(new ObjectMetadataStep(node.ModuleId, symbol)), node.Object,
-            NodePathContextBuilderModule.NodePathContextBuilder(index), RecursionControlModule.NoAl, SystemFields.All, true);
-        var procedure = snapshot.Nodes.OfType<ProcedureIndexNode<NodePath>>().Single();
+        var procedure = Snapshot(index, symbol).Nodes.OfType<ProcedureIndexNode<NodePath>>().Single();
         var body = procedure.Node.Item2.Value;
         string source = File.ReadAllText(Path.Combine(root, "Posting.Codeunit.al"));
 
@@ -52,6 +55,25 @@ public sealed class CodeLinesTests : IDisposable
         // A record's TransferFields is the built-in function in the record's table, from the argument's table
         // (the run that offers the field mapping).
         var transfer = lines[2].Tokens.OfType<CodeColoring.CodeToken.TransferFields>().Single();
+        var function = (DeclarationReference.BuiltInFunctionDeclarationReference)transfer.Item3;
+        Assert.Equal("Code Customer", index.Object(function.Item2.Value.TryTableSymbol(index).Item).Name);
+        Assert.Equal("Code Contact", index.Object(index.ContextFreeObjectSymbol(transfer.Item4.Value)).Name);
+    }
+
+    [Fact]
+    public void ATriggersLocalsAreResolvedAndItsTransferFieldsMapsTheirTables()
+    {
+        var index = WorkspaceSymbolIndex.LoadFolder(root);
+        var trigger = Snapshot(index, index.Lookup(ObjectType.Table, "Code Contact").Single()).Nodes.OfType<TriggerIndexNode<NodePath>>().Single();
+        var body = trigger.Node.Item5.Value;
+        string source = File.ReadAllText(Path.Combine(root, "Contact.Table.al"));
+
+        var line = CodeColoring.procedureBodyLines(new CodeColoring.Options(index, trigger.Context.Value, PreprocessorState.Empty),
+            source, body.Item1, body.Item2, body.Item3, trigger.Node.Item6[0].Line).Single();
+
+        // The receiver is the trigger's local Customer record, not the trigger's own table.
+        Assert.True(line.Tokens.OfType<CodeColoring.CodeToken.Identifier>().Single(t => t.Item2.Name == "Cust").Reference.IsSome);
+        var transfer = line.Tokens.OfType<CodeColoring.CodeToken.TransferFields>().Single();
         var function = (DeclarationReference.BuiltInFunctionDeclarationReference)transfer.Item3;
         Assert.Equal("Code Customer", index.Object(function.Item2.Value.TryTableSymbol(index).Item).Name);
         Assert.Equal("Code Contact", index.Object(index.ContextFreeObjectSymbol(transfer.Item4.Value)).Name);

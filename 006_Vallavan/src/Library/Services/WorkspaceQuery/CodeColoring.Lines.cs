@@ -216,8 +216,9 @@ public static partial class CodeColoring
     /// <summary>
     /// The lines of a procedure's (or trigger's) body, between the line of its begin and the line
     /// of its end, as tokens: comments, literals, keywords and operators by their kind, each name
-    /// resolved against the code's node path (its parameters and locals, the object's globals,
-    /// procedures and fields); a name after a dot is a member and stays unresolved here. The body is
+    /// resolved against the body's own variables (vars) first, then the code's node path (its
+    /// parameters and locals, the object's globals, procedures and fields); a name after a dot is a
+    /// member and stays unresolved here. The body is
     /// given by the begin and end positions, or by the one position of the whole block. Line numbers
     /// count from the object's first line; procedure line numbers from procOffsetLineNo.
     /// </summary>
@@ -266,7 +267,7 @@ public static partial class CodeColoring
             {
                 int from = start + lineStarts[i] + span.Column;
                 var position = new Position(firstLine + i, span.Column, from, from + span.Length - 1);
-                tokens.Add(span.Kind == CodeKind.Identifier ? IdentifierToken(options, source, position) : CodeToken.NewLexical(position, span.Kind));
+                tokens.Add(span.Kind == CodeKind.Identifier ? IdentifierToken(options, source, position, vars) : CodeToken.NewLexical(position, span.Kind));
             }
             int objectLineNo = firstLine + i;
             TransferFieldsCalls(options, source, tokens);
@@ -277,8 +278,9 @@ public static partial class CodeColoring
     private static bool StartsWithWord(string source, int index, string word) =>
         index >= 0 && index + word.Length <= source.Length && string.Compare(source, index, word, 0, word.Length, StringComparison.OrdinalIgnoreCase) == 0;
 
-    /// <summary>A name, resolved where it stands unless it follows a dot (a member of what precedes it).</summary>
-    private static CodeToken IdentifierToken(Options options, string source, Position position)
+    /// <summary>A name, resolved where it stands unless it follows a dot (a member of what precedes it):
+    /// a variable of the body's own (a procedure's or trigger's locals) first, else at the node path.</summary>
+    private static CodeToken IdentifierToken(Options options, string source, Position position, FSharpOption<VariableDeclarations> vars)
     {
         var written = source.Substring(position.StartIndex, position.StopIndex - position.StartIndex + 1);
         var identifier = new Vallavan.Syntax.Identifier(Vallavan.Syntax.Identifier.Unquote(written), position);
@@ -287,7 +289,10 @@ public static partial class CodeColoring
             before--;
         if (before >= 0 && source[before] == '.' || options.Symbols == null || options.NodePath == null)
             return CodeToken.NewIdentifier(position, identifier, FSharpValueOption<DeclarationReference>.ValueNone);
-        var reference = SemanticAnalysis.resolveIdentifier(options.NodePath, identifier, options.Symbols);
+        var local = vars?.Value.Flatten().FirstOrDefault(v => string.Equals(v.Identifier.Name, identifier.Name, StringComparison.OrdinalIgnoreCase));
+        var reference = local != null
+            ? DeclarationReference.NewVariableDeclarationReference(new TypedIdentifier(local.Identifier, local.TypeDefinition), VariableScope.Local)
+            : SemanticAnalysis.resolveIdentifier(options.NodePath, identifier, options.Symbols);
         return CodeToken.NewIdentifier(position, identifier,
             reference != null && reference.IsResolvable
                 ? FSharpValueOption<DeclarationReference>.NewValueSome(reference)
