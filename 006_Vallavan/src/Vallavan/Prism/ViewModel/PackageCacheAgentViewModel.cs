@@ -431,6 +431,7 @@ public sealed partial class PackageCacheAgentViewModel : ViewModel
                                 maxPackageSizeInBytes = 0L;
                                 OnPropertyChanged("TotalSizeInBytes");
                                 OnPropertyChanged("Packages");
+                                OnPropertyChanged(nameof(TotalSize));
                                 return Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                             }
                         }
