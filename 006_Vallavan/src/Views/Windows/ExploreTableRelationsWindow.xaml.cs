@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Vallavan.Prism.ViewModel.TableRelationsGraph;
 
 namespace Vallavan.Prism.Views;
 
@@ -9,17 +8,9 @@ public partial class ExploreTableRelationsWindow : Window
 {
     public ExploreTableRelationsWindow()
     {
+        // A right-click on the graph opens the view model's own menu (OpenContextMenu, subscribed
+        // as the graph control is handed to it); the lists open the objects menu.
         this.InitializeComponent();
-        // A right-click on a node makes it the selection unless it is selected already (the view
-        // model's BeforeOpenContextMenu), then the objects menu acts on the selection.
-        this.Graph.RightMouseUp += (_, _) =>
-        {
-            if (this.DataContext is ExploreTableRelationsViewModel viewModel)
-            {
-                viewModel.BeforeOpenContextMenu();
-                this.OpenObjectsMenu(this.Graph);
-            }
-        };
     }
 
     void OnListRightButtonUp(object sender, MouseButtonEventArgs e)

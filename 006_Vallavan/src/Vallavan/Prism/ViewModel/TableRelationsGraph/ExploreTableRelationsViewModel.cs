@@ -2422,6 +2422,11 @@ namespace Vallavan.Prism.ViewModel.TableRelationsGraph
                     handler => viewer.ObjectUnderMouseCursorChanged -= handler)
                 .Select(pattern => pattern.EventArgs)
                 .Subscribe(args => tmp.UpdateObjectUnderCursor(), cancellationToken);
+            // A right-click on a node or an edge opens the graph's menu.
+            Observable.FromEventPattern<EventHandler, EventArgs>(
+                    handler => control.RightMouseUp += handler,
+                    handler => control.RightMouseUp -= handler)
+                .Subscribe(args => tmp.OpenContextMenu(control), cancellationToken);
             Observable.FromEventPattern<EventHandler, EventArgs>(
                     handler => control.UpdatingVisual += handler,
                     handler => control.UpdatingVisual -= handler)

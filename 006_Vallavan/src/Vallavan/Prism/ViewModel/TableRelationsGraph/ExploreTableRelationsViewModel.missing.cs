@@ -267,6 +267,36 @@ namespace Vallavan.Prism.ViewModel.TableRelationsGraph
             return Task.CompletedTask;
         }
 
+        /// <summary>
+        /// A right-click on a node or an edge of the graph offers the graph's menu: exploring the
+        /// selection inbound, outbound (each also through the picker) and both ways, excluding it,
+        /// the relation's details (on an edge) and navigating to the object (on a node). The
+        /// clicked node becomes the selection first (BeforeOpenContextMenu); an entry whose command
+        /// cannot run is left out. A click on empty canvas offers nothing.
+        /// </summary>
+        internal void OpenContextMenu(PrismGraphControl control)
+        {
+            if (control.GraphViewer.ObjectUnderMouseCursor == null)
+            {
+                return;
+            }
+            this.UpdateObjectUnderCursor();
+            this.BeforeOpenContextMenu();
+            var items = new[]
+            {
+                Vallavan.Prism.Msagl.GraphNodeMenuItem.TryEnabled("Debug", this.DebugCommand),
+                Vallavan.Prism.Msagl.GraphNodeMenuItem.TryEnabled(this.ExploreInObjectsText, this.ExploreInObjectsCommand),
+                Vallavan.Prism.Msagl.GraphNodeMenuItem.TryEnabled(this.ExploreInObjectsTextFiltered, this.ExploreInObjectsFilterCommand),
+                Vallavan.Prism.Msagl.GraphNodeMenuItem.TryEnabled(this.ExploreOutObjectsText, this.ExploreOutObjectsCommand),
+                Vallavan.Prism.Msagl.GraphNodeMenuItem.TryEnabled(this.ExploreOutObjectsTextFiltered, this.ExploreOutObjectsFilterCommand),
+                Vallavan.Prism.Msagl.GraphNodeMenuItem.TryEnabled(this.ExploreInOutObjectsText, this.ExploreInOutObjectsCommand),
+                Vallavan.Prism.Msagl.GraphNodeMenuItem.TryEnabled(this.ExcludeObjectsText, this.ExcludeObjectsCommand),
+                Vallavan.Prism.Msagl.GraphNodeMenuItem.TryEnabled("Show Details…", this.ShowTableRelationsDetailsCommand),
+                Vallavan.Prism.Msagl.GraphNodeMenuItem.TryEnabled("Navigate to Object", this.NavigateCommand),
+            };
+            Vallavan.Prism.Msagl.MsaglExtensions.AddPopupMenus(control.GraphViewer, items.Where(item => item != null).Select(item => item.Value).ToArray());
+        }
+
         /// <summary>Saves the drawn graph to a PNG file the user picks (at double scale), then shows it in the file explorer.</summary>
         public void SaveToPngFile()
         {
