@@ -231,6 +231,8 @@ namespace Vallavan.Index.Symbol
             Walk<XmlPortNode, XmlPortNode.XmlPortNodeItem>(n, x => x is XmlPortNode.XmlPortNodePair l ? (l.Item1, l.Item2) : null).Select(x => x.Item1);
         public static IEnumerable<DotNetAssembly.Assembly> Flatten(this DotNetAssembly a) =>
             Walk<DotNetAssembly, DotNetAssembly.Assembly>(a, x => x is DotNetAssembly.Assemblies l ? (l.Item1, l.Item2) : null);
+        public static IEnumerable<DotNetTypeDeclaration.TypeDeclaration> Flatten(this DotNetTypeDeclaration t) =>
+            Walk<DotNetTypeDeclaration, DotNetTypeDeclaration.TypeDeclaration>(t, x => x is DotNetTypeDeclaration.TypeDeclarations l ? (l.Item1, l.Item2) : null);
 
         /// <summary>The positions a property was read at (its first position is the whole property).</summary>
         public static ImmutableArray<Position> Positions(this Property p) => p switch

@@ -24,8 +24,8 @@ public static partial class ViewModelProjection
 	/// changes; a report's data items (with their columns and data items), labels, layouts and
 	/// request page (with its areas); a report extension's data set changes and request page; a
 	/// query's data items (with their columns, filters and data items); an xmlport's nodes (with the
-	/// nodes under them); a dotnet package's assemblies. Each is made at its own node path (so its
-	/// Prism path, position and searches are its own).</summary>
+	/// nodes under them); a dotnet package's assemblies (with their types). Each is made at its own
+	/// node path (so its Prism path, position and searches are its own).</summary>
 	static void addSections(ObjectViewModel page, ObjectContextViewModel context, AlObject o, ILookup<Identifier, IndexNode<NodePath>> own)
 	{
 		DeclarationReference global(DeclarationReference local) => local.Globalize(context.Q(context.DefinedInObject));
@@ -80,7 +80,20 @@ public static partial class ViewModelProjection
 			foreach (var node in schema.Value.Item1.Flatten())
 				page.AddXmlPortNode(xmlPortNode(at, global, node));
 		foreach (var assembly in o.Assemblies.Flatten())
-			page.AddDotNetAssembly(linked(new DotNetAssemblyViewModel(at(assembly.Item1), assembly.Item1), at(assembly.Item1), Link.NewDotNetAssemblyLink(assembly.Item1)));
+			page.AddDotNetAssembly(dotNetAssembly(at, global, assembly));
+	}
+
+	/// <summary>A dotnet package's assembly, with its types (each with its alias).</summary>
+	static DotNetAssemblyViewModel dotNetAssembly(Func<Identifier, ObjectContextViewModel> at, Func<DeclarationReference, DeclarationReference> global, DotNetAssembly.Assembly assembly)
+	{
+		var vm = new DotNetAssemblyViewModel(at(assembly.Item1), assembly.Item1);
+		foreach (var type in assembly.Item3.Flatten())
+		{
+			var typeVm = new DotNetTypeViewModel(at(type.Item1), global(DeclarationReference.NewDotNetTypeDeclarationReference(type.Item1, type.Item3, null)), type.Item1, type.Item3);
+			typeVm.Snapshot();
+			vm.dotNetTypes.Add(linked(typeVm, at(type.Item1), Link.NewDotNetTypeLink(type.Item1, FSharpValueOption<Identifier>.ValueNone)));
+		}
+		return linked(vm, at(assembly.Item1), Link.NewDotNetAssemblyLink(assembly.Item1));
 	}
 
 	/// <summary>The node path the fold of the object gives each of its named elements (an area, a
