@@ -30,8 +30,10 @@ namespace Vallavan.Prism.ViewModel
         /// <summary>
         /// The index over the workspace's objects (those the prefilter accepts, all without one),
         /// grouped by the levels of its view settings; a change of the filter filters it again.
-        /// Given the workspace's references, its nodes are those, and a bookmark toggled on one
-        /// recounts the marks and, when the filter asks for bookmarked objects, filters again.
+        /// Given the workspace's references, its nodes are those, and a bookmark toggled on one (or
+        /// a visit to it) recounts the marks and, when the filter asks for bookmarked (visited)
+        /// objects, filters again. Given none (the object picker's), it takes each object's
+        /// reference from the workspace, with the marks it carries.
         /// </summary>
         internal ObjectIndexViewModel(
             IMemorySafeWorkspaceService workspace,
@@ -81,10 +83,11 @@ namespace Vallavan.Prism.ViewModel
 
         void onReferenceChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName != nameof(ObjectReferenceViewModel.IsBookmarked))
+            bool bookmark = e.PropertyName == nameof(ObjectReferenceViewModel.IsBookmarked);
+            if (!bookmark && e.PropertyName != nameof(ObjectReferenceViewModel.IsHistoric))
                 return;
             this.UpdateMarkCounts();
-            if (this.filter.RequiresBookmarked)
+            if (bookmark ? this.filter.RequiresBookmarked : this.filter.RequiresHistoric)
                 this.search();
         }
 
@@ -177,7 +180,9 @@ namespace Vallavan.Prism.ViewModel
 
         internal IObjectReferenceViewModel objectReference(int symbol, Dictionary<Guid, MModule> modules)
         {
-            if (this.references != null && this.references.TryGetValue(symbol, out var shared))
+            if (this.references == null)
+                return this.workspace.GetObjectReference(symbol);
+            if (this.references.TryGetValue(symbol, out var shared))
                 return shared;
             var symbols = this.workspace.Symbols;
             var reference = symbols.Dereference(symbol);
