@@ -1,4 +1,7 @@
+using System;
+using System.Windows;
 using System.Windows.Controls;
+using Vallavan.Prism.Mvvm.Interfaces;
 using Vallavan.Prism.Mvvm.ViewModels.Pages;
 using Vallavan.Prism.ViewModel;
 
@@ -8,4 +11,39 @@ namespace Vallavan.Prism.Views;
 public partial class ObjectPage : Page
 {
     public ObjectPage() => this.InitializeComponent();
+
+    /// <summary>
+    /// Brings the list's selected line into view: a code chunk's selected line stands its
+    /// SelectedLineOffset below the chunk's top, one pitch high; a row the layer draws has no height of
+    /// its own, so at least a line's greatest height is brought in. A row not made yet is scrolled to
+    /// once the list has made it.
+    /// </summary>
+    void OnSelectedLineChanged(object sender, SelectionChangedEventArgs e)
+    {
+        var list = (ListView)sender;
+        if (list.SelectedItem is not { } line)
+            return;
+        if (list.ItemContainerGenerator.ContainerFromItem(line) is not FrameworkElement row)
+        {
+            list.ScrollIntoView(line);
+            return;
+        }
+        row.BringIntoView(line is CodeChunkViewModel chunk
+            ? new Rect(0d, ((ILineItem)chunk).SelectedLineOffset, row.ActualWidth, chunk.LinePitch)
+            : new Rect(0d, 0d, row.ActualWidth, Math.Max(row.ActualHeight, CodeChunkView.GetLineMaxHeight(row))));
+    }
+}
+
+/// <summary>
+/// The object list's rows: a code chunk draws its own indent (CodeChunkView), every other row stands
+/// at its node's Indent.
+/// </summary>
+public sealed class ObjectLineTemplateSelector : DataTemplateSelector
+{
+    public DataTemplate Chunk { get; set; }
+
+    public DataTemplate Line { get; set; }
+
+    public override DataTemplate SelectTemplate(object item, DependencyObject container) =>
+        item is CodeChunkViewModel ? this.Chunk : this.Line;
 }

@@ -16,11 +16,18 @@ namespace Vallavan.Prism.ViewModel
             }
         }
 
-        /// <summary>The chunk's selected line moved: the background is drawn again.</summary>
+        /// <summary>
+        /// The chunk's selected line moved: the background is drawn again, and the line is brought into
+        /// view (the list brings a chunk in as it is selected, not a move within the selected chunk).
+        /// </summary>
         internal void HandleChunkPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == nameof(CodeChunkViewModel.SelectedLine))
+            {
                 this.DrawBackground();
+                if (this.chunk is { SelectedLine: >= 0 } selected)
+                    this.BringIntoView(new System.Windows.Rect(0d, this.SlotTop(selected.SelectedLine), this.ActualWidth, this.Pitch));
+            }
         }
     }
 }

@@ -30,7 +30,7 @@ namespace Vallavan.Prism.ViewModel
             }
         }
 
-        /// <summary>Gives the node the level and each child one level more.</summary>
+        /// <summary>Gives the node the level and each child one level more (a code block's chunks too).</summary>
         internal static void ApplyLevels(TreeNodeViewModel node, int level)
         {
             node.Level = level;
@@ -39,9 +39,17 @@ namespace Vallavan.Prism.ViewModel
             {
                 ApplyLevels(child, level + 1);
             }
+
+            foreach (var chunk in (node as CodeBlockViewModel)?.Chunks ?? [])
+            {
+                ApplyLevels(chunk, level + 1);
+            }
         }
 
-        /// <summary>The node and all nodes below it in pre-order; a node at level 0 (a root) is left out itself.</summary>
+        /// <summary>
+        /// The node and all nodes below it in pre-order; a node at level 0 (a root) is left out itself.
+        /// A code block gives its chunks in place of its lines.
+        /// </summary>
         internal static IEnumerable<TreeNodeViewModel> Flatten(TreeNodeViewModel node)
         {
             if (node.Level > 0)
@@ -49,7 +57,7 @@ namespace Vallavan.Prism.ViewModel
                 yield return node;
             }
 
-            foreach (var child in node.readOnlyChildren)
+            foreach (var child in (node as CodeBlockViewModel)?.Chunks ?? node.readOnlyChildren)
             {
                 foreach (var descendant in Flatten(child))
                 {
