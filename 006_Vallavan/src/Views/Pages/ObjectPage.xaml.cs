@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Threading;
 using Vallavan.Prism.Mvvm.Interfaces;
 using Vallavan.Prism.Mvvm.ViewModels.Pages;
 using Vallavan.Prism.ViewModel;
@@ -13,21 +14,27 @@ public partial class ObjectPage : Page
     public ObjectPage() => this.InitializeComponent();
 
     /// <summary>
-    /// Brings the list's selected line into view: a code chunk's selected line stands its
-    /// SelectedLineOffset below the chunk's top, one pitch high; a row the layer draws has no height of
-    /// its own, so at least a line's greatest height is brought in. A row not made yet is scrolled to
-    /// once the list has made it.
+    /// Brings the list's selected line into view; a row the list has not made yet (an object just
+    /// opened) is brought in once layout has made it, and its chunk knows its pitch.
     /// </summary>
     void OnSelectedLineChanged(object sender, SelectionChangedEventArgs e)
     {
         var list = (ListView)sender;
-        if (list.SelectedItem is not { } line)
+        if (list.ItemContainerGenerator.ContainerFromItem(list.SelectedItem) is FrameworkElement)
+            BringSelectedLineIntoView(list);
+        else
+            list.Dispatcher.BeginInvoke(DispatcherPriority.Loaded, () => BringSelectedLineIntoView(list));
+    }
+
+    /// <summary>
+    /// A code chunk's selected line stands its SelectedLineOffset below the chunk's top, one pitch
+    /// high; a row the layer draws has no height of its own, so at least a line's greatest height is
+    /// brought in.
+    /// </summary>
+    static void BringSelectedLineIntoView(ListView list)
+    {
+        if (list.SelectedItem is not { } line || list.ItemContainerGenerator.ContainerFromItem(line) is not FrameworkElement row)
             return;
-        if (list.ItemContainerGenerator.ContainerFromItem(line) is not FrameworkElement row)
-        {
-            list.ScrollIntoView(line);
-            return;
-        }
         row.BringIntoView(line is CodeChunkViewModel chunk
             ? new Rect(0d, ((ILineItem)chunk).SelectedLineOffset, row.ActualWidth, chunk.LinePitch)
             : new Rect(0d, 0d, row.ActualWidth, Math.Max(row.ActualHeight, CodeChunkView.GetLineMaxHeight(row))));
