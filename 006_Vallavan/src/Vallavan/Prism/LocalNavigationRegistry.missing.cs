@@ -10,15 +10,16 @@ using Vallavan.Workspace;
 namespace Vallavan.Prism
 {
   // The registration side of the navigation registry: each shown declaration registers the link
-  // that leads to it under the link's navigation key; a key registered twice is an error kept for
-  // the developer's view.
+  // that leads to it under the link's navigation key (keys compared as NavigationKeyEqualityComparer
+  // compares them); a key registered twice is an error kept for the developer's view. Each new page
+  // registers its places in an emptied registry.
   public sealed partial class LocalNavigationRegistry
   {
     public LocalNavigationRegistry(global::Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols, global::Serilog.ILogger logger)
     {
       this.symbols = symbols;
       this.logger = logger;
-      this.targets = new Dictionary<NavigationKey, NavigationTarget>();
+      this.targets = new Dictionary<NavigationKey, NavigationTarget>(NavigationKeyEqualityComparer.Instance);
       this.errors = FSharpList<Exception>.Empty;
     }
 
@@ -41,6 +42,13 @@ namespace Vallavan.Prism
     }
 
     public bool HasErrors => !this.errors.IsEmpty;
+
+    /// <summary>Forgets the registered places and their errors: a new page registers its own.</summary>
+    public void Clear()
+    {
+      this.targets.Clear();
+      this.errors = FSharpList<Exception>.Empty;
+    }
 
     /// <summary>Logs the registration errors met while the object was shown, then forgets them.</summary>
     public void ShowErrors(QualifiedObjectReference objectReference)

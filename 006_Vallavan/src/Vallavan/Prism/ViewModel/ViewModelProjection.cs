@@ -162,9 +162,13 @@ public static partial class ViewModelProjection
 	static TypeDefinitionViewModel typeOf(ObjectContextViewModel context, TypeDefinition type, Link owner) =>
 		new TypeDefinitionViewModel(context, new TypeDefinitionIndexNode<NodePath>(FSharpOption<NodePath>.Some(context.NodePath), type, ImmutableArray<Position>.Empty), owner);
 
+	/// <summary>The declaration's link; while the view's settings say so, the link is registered
+	/// with the workspace as the way to the item (a go to the declaration selects it).</summary>
 	static T linked<T>(T item, ObjectContextViewModel context, Link link) where T : DeclarationLinkableViewModel
 	{
 		item.Link = new DeclarationLinkViewModel(context, link);
+		if (context.ViewSettings.RegisterLinks)
+			MemoryManagement.Deref(context.workspaceRef).Context.RegisterLink(context.Globalize(link), item);
 		return item;
 	}
 

@@ -1,0 +1,53 @@
+using Microsoft.FSharp.Core;
+using Vallavan.Index.Symbol;
+using Vallavan.Prism;
+using Vallavan.Prism.Mvvm.Interfaces;
+using Vallavan.Semantics;
+using Vallavan.Syntax;
+
+namespace Vallavan.Library.Tests;
+
+/// <summary>The places an object page registers as it is made (LocalNavigationRegistry), and the line a
+/// go to a declaration finds by its link's navigation key.</summary>
+public sealed class NavigationRegistryTests : IDisposable
+{
+    readonly string root = Path.Combine(Path.GetTempPath(), "vallavan-navigation-" + Guid.NewGuid().ToString("N"));
+
+    public NavigationRegistryTests()
+    {
+        Directory.CreateDirectory(root);
+        File.WriteAllText(Path.Combine(root, "app.json"), "{ \"id\": \"0b6f3c1e-9d2a-4e57-8c14-7a5e2d9f6b30\", \"name\": \"Nav App\", \"publisher\": \"Demo\", \"version\": \"1.0.0.0\" }");
+        File.WriteAllText(Path.Combine(root, "Posting.Codeunit.al"), "codeunit 50500 \"Nav Posting\"\n{\n    procedure Check()\n    begin\n    end;\n\n    procedure Post()\n    begin\n    end;\n}\n");
+    }
+
+    public void Dispose() => Directory.Delete(root, true);
+
+    sealed class Line : ITreeNode
+    {
+        public ITreeNode Parent { get; set; }
+    }
+
+    static Link procedure(string name) => Link.NewProcedureLink(Identifier.Of(name), FSharpValueOption<Identifier>.ValueNone, CodeUsageFlags.None);
+
+    [Fact]
+    public void ARegisteredDeclarationsLinkGivesBackItsLineAndTheNextPageRegistersWithoutDuplicates()
+    {
+        var index = WorkspaceSymbolIndex.LoadFolder(root);
+        var codeunit = index.Object(index.Lookup(ObjectType.Codeunit, "Nav Posting").Single()).QualifiedNameReference;
+        var registry = new LocalNavigationRegistry(index, Serilog.Core.Logger.None);
+        var declared = procedure("Post").Globalize(codeunit);
+        var first = new Line();
+        registry.RegisterLink(declared, first);
+
+        // A usage may write the name in another case: it is the same place.
+        var usage = procedure("POST").Globalize(codeunit);
+        Assert.Same(first, registry.TryNavigationTarget(usage.NavigationKey(index).Item).Value.Node);
+
+        // The object's page made again registers in the emptied registry: the first page's place is no duplicate.
+        registry.Clear();
+        var second = new Line();
+        registry.RegisterLink(declared, second);
+        Assert.False(registry.HasErrors);
+        Assert.Same(second, registry.TryNavigationTarget(usage.NavigationKey(index).Item).Value.Node);
+    }
+}
