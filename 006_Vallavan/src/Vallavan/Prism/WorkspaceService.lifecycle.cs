@@ -61,16 +61,20 @@ public sealed partial class WorkspaceService
     }
 
     /// <summary>
-    /// Makes the link's object the current one: the objects' resources are let go (the object
-    /// changing message), the object is recorded, and with openView its page is shown. A link to no
-    /// object of this workspace is told to the user.
+    /// Makes the link's object the current one (for a link shown in its base object, the object it
+    /// is shown in): the objects' resources are let go (the object changing message), the object is
+    /// recorded, and with openView its page is shown; then the page goes to the place the link names.
+    /// A link to no object of this workspace is told to the user. The link navigated from (Source)
+    /// is the history's, not a place to go to.
     /// </summary>
     internal async Task<Unit> dereferenceLink(LinkNavigationOptions options, bool openView, bool parseExplicitly)
     {
         var started = DateTime.UtcNow;
         using (await this.navigationLock.LockAsync())
         {
-            var qoref = options.Target.ObjectReference;
+            var qoref = options.Target is Link.ExternalReferenceLink { Item: { ShowInBaseObject: true, ShownIn.IsSome: true } shown }
+                ? shown.ShownIn.Value
+                : options.Target.ObjectReference;
             var symbol = qoref is null ? FSharpValueOption<int>.ValueNone : this.symbols.TryContextFreeObjectSymbol(qoref);
             if (symbol.IsNone)
             {
@@ -107,7 +111,7 @@ public sealed partial class WorkspaceService
                 Tuple.Create(ObjectOpenStage.Navigation, (DateTime.UtcNow - started).TotalMilliseconds),
                 FSharpList<Tuple<ObjectOpenStage, double>>.Empty);
         }
-        return null;
+        return await this.goToPlace(options.Target);
     }
 
     /// <summary>Shows the window and, given an object, goes to it.</summary>
