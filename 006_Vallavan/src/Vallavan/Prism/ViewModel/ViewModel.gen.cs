@@ -217,6 +217,7 @@ namespace Vallavan.Prism.ViewModel
   {
         public DotNetTypeViewModel(ObjectContextViewModel context, global::Vallavan.Semantics.DeclarationReference globalDeclRef, global::Vallavan.Syntax.Identifier identifier, global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.Identifier> alias)
         {
+            this.headerUI = new ViewUI(() => new global::Vallavan.Prism.Container.DotNetTypeHeaderBuilder { @this = this, this0 = new global::Microsoft.FSharp.Core.FSharpRef<DotNetTypeViewModel>(this) }.Invoke(null));
             Initialize(context, OutlineNodeKind.DotNetType);
             this.context = context;
             this.globalDeclRef = globalDeclRef;
@@ -378,6 +379,7 @@ namespace Vallavan.Prism.ViewModel
   {
         public ReportDataItemViewModel(ObjectContextViewModel context, global::Vallavan.Semantics.DeclarationReference globalDeclRef, global::Vallavan.Syntax.Identifier identifier, global::Vallavan.Syntax.ObjectReference oref, bool enabled, global::Vallavan.Syntax.ObsoleteState obsoleteState)
         {
+            this.headerUI = new ViewUI(() => new global::Vallavan.Prism.Container.ReportDataItemHeaderBuilder { @this = this, this0 = new global::Microsoft.FSharp.Core.FSharpRef<ReportDataItemViewModel>(this) }.Invoke(null));
             Initialize(context, OutlineNodeKind.ReportDataItem);
             this.context = context;
             this.globalDeclRef = globalDeclRef;
@@ -569,6 +571,7 @@ namespace Vallavan.Prism.ViewModel
   {
         public ReportColumnViewModel(ObjectContextViewModel context, global::Vallavan.Semantics.DeclarationReference globalDeclRef, global::Vallavan.Syntax.Identifier identifier, global::Vallavan.Syntax.Position expressionPosition, bool enabled, global::Vallavan.Syntax.ObsoleteState obsoleteState)
         {
+            this.headerUI = new ViewUI(() => new global::Vallavan.Prism.Container.ReportColumnHeaderBuilder { @this = this, this0 = new global::Microsoft.FSharp.Core.FSharpRef<ReportColumnViewModel>(this) }.Invoke(null));
             Initialize(context, OutlineNodeKind.ReportColumn);
             this.context = context;
             this.globalDeclRef = globalDeclRef;
@@ -744,6 +747,7 @@ namespace Vallavan.Prism.ViewModel
   {
         public ReportLayoutViewModel(ObjectContextViewModel context, global::Vallavan.Syntax.Identifier identifier)
         {
+            this.headerUI = new ViewUI(() => new global::Vallavan.Prism.Container.ReportLayoutHeaderBuilder { @this = this }.Invoke(null));
             Initialize(context, OutlineNodeKind.ReportLayout);
             this.context = context;
             this.identifier = identifier;
@@ -842,6 +846,7 @@ namespace Vallavan.Prism.ViewModel
   {
         public ReportLabelViewModel(ObjectContextViewModel context, global::Vallavan.Syntax.Identifier identifier, global::Microsoft.FSharp.Core.FSharpValueOption<string> sourceText, global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.LabelAttributes> attributes, global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Syntax.IdentifierEqualsString> translations)
         {
+            this.headerUI = new ViewUI(() => new global::Vallavan.Prism.Container.ReportLabelHeaderBuilder { @this = this, this0 = new global::Microsoft.FSharp.Core.FSharpRef<ReportLabelViewModel>(this) }.Invoke(null));
             Initialize(context, OutlineNodeKind.ReportLabel);
             this.context = context;
             this.identifier = identifier;
