@@ -13,13 +13,29 @@ public static class SkinResources
     private static readonly Lazy<ResourceDictionary> skin = new Lazy<ResourceDictionary>(() =>
         (ResourceDictionary)Application.LoadComponent(new Uri("/Vallavan;component/src/App/Skin/Skin.xaml", UriKind.Relative)));
 
+    /// <summary>
+    /// Merges into the application's resources the skin's resources that the object page's lines and the row headers
+    /// look up where they stand (TryFindResource; ObjectLines.xaml). The rest of the skin stays looked up here, so its
+    /// Fluent theme brushes, for when no theme gives them, do not hide those of a theme the app sets.
+    /// </summary>
+    public static void mergeInto(Application app) =>
+        app.Resources.MergedDictionaries.Add(
+            (ResourceDictionary)Application.LoadComponent(new Uri("/Vallavan;component/src/App/Skin/ObjectLines.xaml", UriKind.Relative)));
+
     /// <summary>The resource under the key, as T; throws ResourceReferenceKeyNotFoundException when neither holds it.</summary>
     public static T lookupAs<T>(object key)
+    {
+        var found = tryLookup(key);
+        return found is null ? throw new ResourceReferenceKeyNotFoundException("No skin resource " + key, key) : (T)found;
+    }
+
+    /// <summary>The resource under the key, the application's else the skin's; null when neither holds it.</summary>
+    public static object tryLookup(object key)
     {
         var found = Application.Current?.TryFindResource(key);
         if (found == null && skin.Value.Contains(key))
             found = skin.Value[key];
-        return found is null ? throw new ResourceReferenceKeyNotFoundException("No skin resource " + key, key) : (T)found;
+        return found;
     }
 
     public static T LookupAs<T>(object key) => lookupAs<T>(key);

@@ -10,7 +10,8 @@ using Vallavan.Prism.Views;
 namespace Vallavan.Prism;
 
 /// <summary>
-/// The WPF application. Main makes it and its window service, shows the startup window, and runs the
+/// The WPF application. Main makes it (with the skin's resources that the object page's lines look up where they
+/// stand, SkinResources.mergeInto) and its window service, shows the startup window, and runs the
 /// start chain on the application's dispatcher: BootApplication.RunAsync, which runs
 /// PrismStartup.RunAsync, which makes the PrismService and with it the MainWindowViewModel. The
 /// application ends with the exit code RunAsync returns, once the main window has closed.
@@ -21,6 +22,7 @@ public sealed class App : Application
     public static int Main(string[] args)
     {
         var app = new App { ShutdownMode = ShutdownMode.OnExplicitShutdown };
+        SkinResources.mergeInto(app);
         var windowService = new WindowService(app);
         app.Startup += async (_, _) =>
         {

@@ -207,8 +207,10 @@ public partial class ObjectLinesLayer:
     }
   }
 
+  // A style or brush found where the layer stands, else the skin's (the Fluent theme's caption style and
+  // brushes, while no theme gives them).
   internal Style? Style(string key) =>
-    TryFindResource(key) is Style found ? found : null;
+    (TryFindResource(key) ?? SkinResources.tryLookup(key)) is Style found ? found : null;
 
   internal ContextMenu? RowMenu(
     string key, Object? row, Unit unitVar3
@@ -449,7 +451,7 @@ public partial class ObjectLinesLayer:
   }
 
   internal Brush? Brush(string key) =>
-    TryFindResource(key) is Brush found ? found : null;
+    (TryFindResource(key) ?? SkinResources.tryLookup(key)) is Brush found ? found : null;
 
   // The node glyph of an object type: its neutral, accent and modifier layers,
   // each drawn at its own brush.
