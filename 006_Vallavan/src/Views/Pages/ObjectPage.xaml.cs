@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
@@ -43,14 +44,19 @@ public partial class ObjectPage : Page
 
 /// <summary>
 /// The object list's rows: a code chunk draws its own indent (CodeChunkView), every other row stands
-/// at its node's Indent.
+/// at its node's Indent, shown by its HeaderUI where it offers one (read as the binding reads it,
+/// through the row's type descriptor), else by its own template.
 /// </summary>
 public sealed class ObjectLineTemplateSelector : DataTemplateSelector
 {
     public DataTemplate Chunk { get; set; }
 
+    public DataTemplate Header { get; set; }
+
     public DataTemplate Line { get; set; }
 
     public override DataTemplate SelectTemplate(object item, DependencyObject container) =>
-        item is CodeChunkViewModel ? this.Chunk : this.Line;
+        item is CodeChunkViewModel ? this.Chunk
+        : item is not null && TypeDescriptor.GetProperties(item)["HeaderUI"]?.GetValue(item) is UIElement ? this.Header
+        : this.Line;
 }

@@ -133,7 +133,7 @@ namespace Vallavan.Prism
         /// Shared by action kinds that differ only in label and reference, which is why both are
         /// passed in rather than read from the view model.
         /// </summary>
-        static FSharpFunc<Unit, UIElement> PageActionContent(BasePageActionViewModel @this, DeclarationReference globalDeclRef, NodeLabel nodeLabel)
+        internal static FSharpFunc<Unit, UIElement> PageActionContent(BasePageActionViewModel @this, DeclarationReference globalDeclRef, NodeLabel nodeLabel)
         {
             return FSharpFunc<Unit, UIElement>.FromConverter(Constructor);
             UIElement Constructor(Unit unitVar0)

@@ -46,7 +46,7 @@ public sealed class AddControlChangeViewModel : ControlChangeViewModel {
 
 	internal ViewUI headerUI { get; }
 
-	public UIElement HeaderUI => (UIElement)headerUI.Value;
+	public UIElement HeaderUI => (UIElement)headerUI?.Value;
 
 	/// <summary>
 	/// The display name comes from the AddControls outline kind plus the positioning, so two

@@ -28,7 +28,7 @@ public abstract class BasePageActionViewModel : DeclarationLinkableViewModel {
 
 	public override bool IsHeader => true;
 
-	public UIElement HeaderUI => (UIElement)headerUI.Value;
+	public UIElement HeaderUI => (UIElement)headerUI?.Value;
 
 	public override bool IsDeclarationEnabled => enabled;
 

@@ -129,7 +129,7 @@ namespace Vallavan.Prism.ViewModel
         internal bool cached;
         internal ViewUI headerUI;
 
-        public System.Windows.UIElement HeaderUI => this.headerUI.Value;
+        public System.Windows.UIElement HeaderUI => this.headerUI?.Value;
         public Positioning Positioning => this.positioning;
         public char PositioningArrow => Extensions.TryPositioningArrow(this.positioning);
 
@@ -225,7 +225,7 @@ namespace Vallavan.Prism.ViewModel
         internal bool cached;
         internal ViewUI headerUI;
 
-        public System.Windows.UIElement HeaderUI => this.headerUI.Value;
+        public System.Windows.UIElement HeaderUI => this.headerUI?.Value;
         public override string SyntaxName
         {
             get
@@ -415,7 +415,7 @@ namespace Vallavan.Prism.ViewModel
         internal bool cached;
         internal ViewUI headerUI;
 
-        public System.Windows.UIElement HeaderUI => this.headerUI.Value;
+        public System.Windows.UIElement HeaderUI => this.headerUI?.Value;
 
         public override string SyntaxName
         {

@@ -20,6 +20,7 @@ public sealed class PageActionViewModel : BasePageActionViewModel {
 	/// </summary>
 	public PageActionViewModel(ObjectContextViewModel context, DeclarationReference globalDeclRef, global::Vallavan.Syntax.Identifier identifier, bool enabled, ObsoleteState obsoleteState)
 	{
+		this.headerUI = new ViewUI(() => global::Vallavan.Prism.Container.PageActionContent(this, globalDeclRef, global::Vallavan.Graph.NodeLabel.Action).Invoke(null));
 		this.obsoleteState = obsoleteState;
 		this.identifier = identifier;
 		this.globalDeclRef = globalDeclRef;

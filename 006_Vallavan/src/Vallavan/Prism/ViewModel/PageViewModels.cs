@@ -65,7 +65,7 @@ namespace Vallavan.Prism.ViewModel
         /// </summary>
         public bool IsVirtual => identifier.Position.StartIndex >= 8388608;
 
-        public UIElement HeaderUI => headerUI.Value;
+        public UIElement HeaderUI => headerUI?.Value;
 
         public string Name => identifier.Name;
 

@@ -76,7 +76,7 @@ public sealed partial class AddViewChangeViewModel : ViewChangeViewModel
         get {
             if (
               System.Threading.Volatile.Read(ref _init_Flags_) < 1) Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailInit();
-            return headerUI.Value;
+            return headerUI?.Value;
         }
     }
     
@@ -279,7 +279,7 @@ public sealed partial class MoveViewChangeViewModel : ViewChangeViewModel
         get {
             if (
               System.Threading.Volatile.Read(ref _init_Flags_) < 1) Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailInit();
-            return headerUI.Value;
+            return headerUI?.Value;
         }
     }
     
@@ -526,7 +526,7 @@ public sealed partial class AddAnalysisViewChangeViewModel : AnalysisViewChangeV
         get {
             if (
               System.Threading.Volatile.Read(ref _init_Flags_) < 1) Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailInit();
-            return headerUI.Value;
+            return headerUI?.Value;
         }
     }
     

@@ -32,7 +32,7 @@ namespace Vallavan.Prism.ViewModel
         // below and works the same way.
         if (global::System.Threading.Volatile.Read(ref initState) < 1)
           global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailInit();
-        return headerUI.Value;
+        return headerUI?.Value;
       }
     }
     public global::Vallavan.Syntax.Positioning Positioning
