@@ -89,7 +89,9 @@ public static partial class ViewModelProjection
 		var vm = new DotNetAssemblyViewModel(at(assembly.Item1), assembly.Item1);
 		foreach (var type in assembly.Item3.Flatten())
 		{
-			var typeVm = new DotNetTypeViewModel(at(type.Item1), global(DeclarationReference.NewDotNetTypeDeclarationReference(type.Item1, type.Item3, null)), type.Item1, type.Item3);
+			// An aliased type is declared by its alias (as code names it); its row shows the type's name, then the alias.
+			var name = ((type.Item2 as Vallavan.Syntax.Expression.BinaryOp)?.Item3 ?? type.Item2) is Vallavan.Syntax.Expression.Identifier last ? last.Item : type.Item1;
+			var typeVm = new DotNetTypeViewModel(at(type.Item1), global(DeclarationReference.NewDotNetTypeDeclarationReference(type.Item1, type.Item3, null)), name, type.Item3);
 			typeVm.Snapshot();
 			vm.dotNetTypes.Add(linked(typeVm, at(type.Item1), Link.NewDotNetTypeLink(type.Item1, FSharpValueOption<Identifier>.ValueNone)));
 		}
