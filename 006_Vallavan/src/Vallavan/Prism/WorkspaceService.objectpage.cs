@@ -54,14 +54,17 @@ public sealed partial class WorkspaceService
     }
 
     /// <summary>
-    /// The current page's line for a link: for a code line link, the code line whose span holds its
-    /// offset in the object's text; else the node registered for the link's navigation key.
+    /// The current page's line for a link: for a code line link, the code line of the link's object
+    /// whose span holds its offset in that object's text; else the node registered for the link's
+    /// navigation key.
     /// </summary>
     internal ITreeNode placeOf(Link link)
     {
         if (link.Localize is Link.CodeLineLink codeLine)
-            return viewModel.CurrentObject?.DescendantsDepthFirst.OfType<CodeLineViewModel>()
-                .FirstOrDefault(line => line.Position.StartIndex <= codeLine.Item && codeLine.Item <= line.Position.StopIndex);
+            return link.TryObjectSymbol(symbols) is { IsSome: true } inObject
+                ? viewModel.CurrentObject?.DescendantsDepthFirst.OfType<CodeLineViewModel>().FirstOrDefault(line =>
+                    line.context.DefinedInObject == inObject.Item && line.Position.StartIndex <= codeLine.Item && codeLine.Item <= line.Position.StopIndex)
+                : null;
         return link.NavigationKey(symbols) is { IsSome: true } key && localNavRegistry.TryNavigationTarget(key.Item) is { } target
             ? target.Value.Node
             : null;
