@@ -24,7 +24,7 @@ public sealed class CodeLinesTests : IDisposable
         File.WriteAllText(Path.Combine(root, "Customer.Table.al"), "table 50401 \"Code Customer\"\n{\n    fields\n    {\n        field(1; \"No.\"; Code[20]) { }\n    }\n}\n");
         // The contact's OnInsert trigger has locals of its own.
         File.WriteAllText(Path.Combine(root, "Contact.Table.al"), "table 50402 \"Code Contact\"\n{\n    fields\n    {\n        field(1; \"No.\"; Code[20]) { }\n    }\n\n" +
-            "    trigger OnInsert()\n    var\n        Cust: Record \"Code Customer\";\n        Cont: Record \"Code Contact\";\n    begin\n        Cust.TransferFields(Cont);\n    end;\n}\n");
+            "    trigger OnInsert()\n    var\n        Cust: Record \"Code Customer\";\n        Cont: Record \"Code Contact\";\n    begin\n        Cust.TransferFields(Cont);\n        Cust.TransferFields(Rec);\n    end;\n}\n");
     }
 
     public void Dispose() => Directory.Delete(root, true);
@@ -68,14 +68,17 @@ public sealed class CodeLinesTests : IDisposable
         var body = trigger.Node.Item5.Value;
         string source = File.ReadAllText(Path.Combine(root, "Contact.Table.al"));
 
-        var line = CodeColoring.procedureBodyLines(new CodeColoring.Options(index, trigger.Context.Value, PreprocessorState.Empty),
-            source, body.Item1, body.Item2, body.Item3, trigger.Node.Item6[0].Line).Single();
+        var lines = CodeColoring.procedureBodyLines(new CodeColoring.Options(index, trigger.Context.Value, PreprocessorState.Empty),
+            source, body.Item1, body.Item2, body.Item3, trigger.Node.Item6[0].Line).ToList();
 
-        // The receiver is the trigger's local Customer record, not the trigger's own table.
-        Assert.True(line.Tokens.OfType<CodeColoring.CodeToken.Identifier>().Single(t => t.Item2.Name == "Cust").Reference.IsSome);
-        var transfer = line.Tokens.OfType<CodeColoring.CodeToken.TransferFields>().Single();
-        var function = (DeclarationReference.BuiltInFunctionDeclarationReference)transfer.Item3;
-        Assert.Equal("Code Customer", index.Object(function.Item2.Value.TryTableSymbol(index).Item).Name);
-        Assert.Equal("Code Contact", index.Object(index.ContextFreeObjectSymbol(transfer.Item4.Value)).Name);
+        // The receiver is the trigger's local Customer record, not the trigger's own table; the fields
+        // come from the local Contact record, and from Rec, the trigger's own table.
+        Assert.True(lines[0].Tokens.OfType<CodeColoring.CodeToken.Identifier>().Single(t => t.Item2.Name == "Cust").Reference.IsSome);
+        foreach (var transfer in lines.Select(l => l.Tokens.OfType<CodeColoring.CodeToken.TransferFields>().Single()))
+        {
+            var function = (DeclarationReference.BuiltInFunctionDeclarationReference)transfer.Item3;
+            Assert.Equal("Code Customer", index.Object(function.Item2.Value.TryTableSymbol(index).Item).Name);
+            Assert.Equal("Code Contact", index.Object(index.ContextFreeObjectSymbol(transfer.Item4.Value)).Name);
+        }
     }
 }

@@ -302,7 +302,7 @@ public static partial class CodeColoring
     /// <summary>
     /// A record's TransferFields call on the line (Rec.TransferFields(From), or TransferFields(From) in a
     /// table's own code): the built-in function with the record's scope (its table), and the table of the
-    /// record the fields come from when the argument names one.
+    /// record the fields come from when the argument names one (Rec or xRec: the code's own table).
     /// </summary>
     private static void TransferFieldsCalls(Options options, string source, List<CodeToken> tokens)
     {
@@ -321,7 +321,10 @@ public static partial class CodeColoring
             int objectSymbol = options.NodePath.ObjectSymbol;
             var scope = new ScopeModule.Scope(objectSymbol, FSharpOption<NodePath>.Some(options.NodePath)) { TypeDefinition = typeOf(receiver) };
             var from = new ScopeModule.Scope(objectSymbol, FSharpOption<NodePath>.Some(options.NodePath)) { TypeDefinition = typeOf(argument) };
-            var fromTable = from.TypeDefinition == null ? FSharpValueOption<int>.ValueNone : from.TryTableSymbol(options.Symbols);
+            // Rec and xRec, unless declared, are the code's own record: the scope's table.
+            bool ownRecord = from.TypeDefinition == null && argument?.Item2.Name is { } n
+                && (string.Equals(n, "Rec", StringComparison.OrdinalIgnoreCase) || string.Equals(n, "xRec", StringComparison.OrdinalIgnoreCase));
+            var fromTable = from.TypeDefinition == null && !ownRecord ? FSharpValueOption<int>.ValueNone : from.TryTableSymbol(options.Symbols);
             tokens[k] = CodeToken.NewTransferFields(call.Item1, call.Item2,
                 DeclarationReference.NewBuiltInFunctionDeclarationReference(BuiltInFunctionDefinition.Of(call.Item2.Name, TypeId.Object), FSharpOption<ScopeModule.Scope>.Some(scope)),
                 fromTable.IsSome ? FSharpOption<QualifiedObjectReference>.Some(options.Symbols.Object(fromTable.Item).QualifiedNameReference) : null);
