@@ -17,7 +17,7 @@ public sealed class NavigationRegistryTests : IDisposable
     {
         Directory.CreateDirectory(root);
         File.WriteAllText(Path.Combine(root, "app.json"), "{ \"id\": \"0b6f3c1e-9d2a-4e57-8c14-7a5e2d9f6b30\", \"name\": \"Nav App\", \"publisher\": \"Demo\", \"version\": \"1.0.0.0\" }");
-        File.WriteAllText(Path.Combine(root, "Posting.Codeunit.al"), "codeunit 50500 \"Nav Posting\"\n{\n    procedure Check()\n    begin\n    end;\n\n    procedure Post()\n    begin\n    end;\n}\n");
+        File.WriteAllText(Path.Combine(root, "Posting.Codeunit.al"), "codeunit 50500 \"Nav Posting\"\n{\n    procedure Check()\n    var\n        i: Integer;\n    begin\n    end;\n\n    procedure Post()\n    var\n        i: Integer;\n    begin\n    end;\n}\n");
     }
 
     public void Dispose() => Directory.Delete(root, true);
@@ -49,5 +49,23 @@ public sealed class NavigationRegistryTests : IDisposable
         registry.RegisterLink(declared, second);
         Assert.False(registry.HasErrors);
         Assert.Same(second, registry.TryNavigationTarget(usage.NavigationKey(index).Item).Value.Node);
+    }
+
+    [Fact]
+    public void SameNamedLocalsOfTwoProceduresAreEachTheirOwnPlace()
+    {
+        var index = WorkspaceSymbolIndex.LoadFolder(root);
+        var codeunit = index.Object(index.Lookup(ObjectType.Codeunit, "Nav Posting").Single());
+        var registry = new LocalNavigationRegistry(index, Serilog.Core.Logger.None);
+        var locals = codeunit.Procedures.Select(p => p.Variables.Single()).ToList();
+        var lines = locals.Select(v => { var line = new Line(); registry.RegisterLink(Link.NewVariableLink(v.Identifier).Globalize(codeunit.QualifiedNameReference), line); return line; }).ToList();
+        Assert.False(registry.HasErrors);
+
+        // A go to the local (a name clicked in the code) follows its declaration reference's link.
+        for (var k = 0; k < locals.Count; k++)
+        {
+            var goTo = DeclarationReference.NewVariableDeclarationReference(new TypedIdentifier(locals[k].Identifier, locals[k].TypeDefinition), VariableScope.Local).Link.Globalize(codeunit.QualifiedNameReference);
+            Assert.Same(lines[k], registry.TryNavigationTarget(goTo.NavigationKey(index).Item).Value.Node);
+        }
     }
 }

@@ -119,6 +119,9 @@ namespace Vallavan.Semantics
         /// <summary>The declaration's place in its object (procedures first, then triggers, the
         /// key the palette knows its insights by); -1 for other places.</summary>
         public int LocalKey { get; init; } = -1;
+        /// <summary>Where the name of a local, a parameter or a field's or control's trigger starts
+        /// in the object's text (its object may declare others of its name); -1 for other places.</summary>
+        public int Place { get; init; } = -1;
         /// <summary>The declaration's name; empty for the object itself.</summary>
         public string Label { get; init; } = "";
     }

@@ -177,23 +177,17 @@ namespace Vallavan.Services.WorkspaceQuery
                 case DeclarationReference.ObjectReference o:
                     return new Vallavan.Semantics.NavigationKey(o.Item, "Object");
                 case DeclarationReference.ExternalReference e:
-                    var (kind, name) = e.Item2 switch
+                    var (kind, id) = e.Item2 switch
                     {
-                        DeclarationReference.ProcedureDeclarationReference p => ("Procedure", p.Item3.Name),
-                        DeclarationReference.TriggerDeclarationReference t => ("Trigger", t.Item.Name),
-                        DeclarationReference.FieldDeclarationReference f => ("Field", f.Item.Identifier.Name),
-                        DeclarationReference.KeyDeclarationReference k => ("Key", k.Item.Name),
-                        DeclarationReference.EnumValueDeclarationReference v => ("EnumValue", v.Item.Name),
-                        var other => (other.GetType().Name, other.ToString()),
+                        DeclarationReference.ProcedureDeclarationReference p => ("Procedure", p.Item3),
+                        DeclarationReference.TriggerDeclarationReference t => ("Trigger", t.Item),
+                        DeclarationReference.FieldDeclarationReference f => ("Field", f.Item.Identifier),
+                        DeclarationReference.KeyDeclarationReference k => ("Key", k.Item),
+                        DeclarationReference.EnumValueDeclarationReference v => ("EnumValue", v.Item),
+                        var other => (other.GetType().Name, Identifier.Of(other.ToString())),
                     };
-                    var local = -1;
-                    if (kind is "Procedure" or "Trigger" && symbols.TryContextFreeObjectSymbol(e.Item1) is { IsSome: true } s)
-                    {
-                        var o = symbols.Object(s.Item);
-                        var places = o.Procedures.Select(p => ("Procedure", p.Name)).Concat(o.Triggers.Select(t => ("Trigger", t.Name))).ToList();
-                        local = places.FindIndex(x => x.Item1 == kind && string.Equals(x.Name, name, StringComparison.OrdinalIgnoreCase));
-                    }
-                    return new Vallavan.Semantics.NavigationKey(e.Item1, kind) { LocalKey = local, Label = name };
+                    var local = kind is "Procedure" or "Trigger" ? Link.PlaceIndex(symbols, e.Item1, kind, id) : -1;
+                    return new Vallavan.Semantics.NavigationKey(e.Item1, kind) { LocalKey = local, Label = id.Name };
                 default:
                     throw new ArgumentException("An insight is about a declaration of an object.", nameof(declaration));
             }
