@@ -15,6 +15,20 @@ namespace Vallavan.Prism.ViewModel
     // the line numbers, drawing text and background, and where each run was drawn.
     public partial class CodeChunkView
     {
+        /// <summary>A view with no chunk yet: its two drawing layers, no glyphs, stand-ins or formatted lines, no line hovered.</summary>
+        public CodeChunkView()
+        {
+            this.backgroundLayer = new DrawingVisual();
+            this.textLayer = new DrawingVisual();
+            this.glyphs = new List<Tuple<int, System.Windows.Controls.ContentPresenter>>();
+            this.standIns = new List<Vallavan.Prism.Mvvm.Interfaces.AutomationLineStandIn>();
+            this.formatted = Array.Empty<CodeLineText>();
+            this.numbers = Array.Empty<FormattedText>();
+            this.runBounds = new Dictionary<int, (CodeRun, Rect)[]>();
+            this.hoverLine = -1;
+            this.target = ChunkTarget.Nothing;
+        }
+
         /// <summary>
         /// Formats the chunk's lines (and, when the settings show them, their numbers, which set the
         /// gutter's width); the runs' bounds are worked out again when asked for.
