@@ -853,9 +853,9 @@ namespace Vallavan.Prism.ViewModel {
 
         static CodeChunkView() {
             CodeChunkView.toolTipPlaceholder = new System.Object();
-            // A null menu placeholder means no menu is attached until OnContextMenuOpening
-            // supplies one.
-            CodeChunkView.menuPlaceholder = null!;
+            // A menu must be set for WPF to raise the opening event; the real one is made for the
+            // target under the pointer when it opens (OnContextMenuOpening).
+            CodeChunkView.menuPlaceholder = new System.Windows.Controls.ContextMenu();
             CodeChunkView.formatters = (new System.Collections.Generic.Dictionary<System.Windows.Media.TextFormattingMode, 
                 System.Windows.Media.TextFormatting.TextFormatter>());
             CodeChunkView.marginWidth = 10d;
