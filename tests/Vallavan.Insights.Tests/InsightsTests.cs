@@ -37,6 +37,8 @@ public sealed class InsightsWorkspace : IDisposable
             "codeunit 50302 \"Ins Log\"\n{\n" +
             "    [EventSubscriber(ObjectType::Codeunit, Codeunit::\"Ins Order Mgt.\", 'OnAfterCreate', '', false, false)]\n" +
             "    local procedure LogCreate(No: Code[20])\n    begin\n    end;\n}\n");
+        File.WriteAllText(Path.Combine(Root, "Overloads.Codeunit.al"),
+            "codeunit 50303 \"Ins Overloads\"\n{\n    procedure Post(N: Integer)\n    begin\n    end;\n\n    procedure Post(T: Text)\n    begin\n    end;\n}\n");
     }
 
     public void Dispose() => Directory.Delete(Root, true);
@@ -99,6 +101,19 @@ public class InsightsTests : IClassFixture<InsightsWorkspace>
         Assert.Contains(results.OfType<StaticAnalysisResult.Rimd>(), r => r.NavigationKey(index).Equals(row.NavigationKey(index).Item)
             && Typex_NodeLabel_Classification.TryRimd(r.Item.DiscoveryType).Item.Equals(RimdPlus.Insert));
         Assert.Equal(StaticAnalysisResult.Tags.Rimd, rimd.Count > 0 ? results.First(r => r is StaticAnalysisResult.Rimd).Tag : -1);
+    }
+
+    [Fact]
+    public void AnOverloadsRowIsItsOwnNode()
+    {
+        var overloads = Symbol(ObjectType.Codeunit, "Ins Overloads");
+        var procedures = index.Object(overloads).Procedures.ToList();
+        for (var k = 0; k < procedures.Count; k++)
+        {
+            // The key the object page prepares the overload's analysis row under (its link's).
+            var row = Link.NewProcedureLink(procedures[k].Identifier, FSharpValueOption<Identifier>.ValueNone, CodeUsageFlags.None).Globalize(index.Dereference(overloads));
+            Assert.Equal(InsightsQuery.tryDeclarationNodes(graphIndex, (overloads, k)).Value.Item2, Typex_ICodeGraphService.TryGetNodeId(service, row.NavigationKey(index).Item, index).Value);
+        }
     }
 
     [Fact]

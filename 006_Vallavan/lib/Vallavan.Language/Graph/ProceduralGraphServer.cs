@@ -481,7 +481,7 @@ namespace Vallavan.Graph.Server
         }
 
         /// <summary>The node of a declaration: an object, or a procedure, trigger or field trigger in
-        /// one.</summary>
+        /// one (a procedure or object trigger by its place, so an overload is its own).</summary>
         public int? TryFind(DeclarationReference declaration, WorkspaceSymbolIndex symbols)
         {
             switch (declaration)
@@ -490,6 +490,14 @@ namespace Vallavan.Graph.Server
                     return symbols.TryContextFreeObjectSymbol(o.Item) is { IsSome: true } s && objectNodes.TryGetValue(s.Item, out var n) ? n : null;
                 case DeclarationReference.ExternalReference e:
                     if (symbols.TryContextFreeObjectSymbol(e.Item1) is not { IsSome: true } os) return null;
+                    // A procedure or object trigger is the node at its place in the object (an overload its own).
+                    var place = e.Item2 switch
+                    {
+                        DeclarationReference.ProcedureDeclarationReference p => Link.PlaceIndex(symbols, e.Item1, "Procedure", p.Item3),
+                        DeclarationReference.TriggerDeclarationReference t => Link.PlaceIndex(symbols, e.Item1, "Trigger", t.Item),
+                        _ => -1,
+                    };
+                    if (place >= 0 && DeclarationNodes.TryGetValue((os.Item, place), out var declared)) return declared;
                     string name = e.Item2 switch
                     {
                         DeclarationReference.ProcedureDeclarationReference p => p.Item3.Name,
