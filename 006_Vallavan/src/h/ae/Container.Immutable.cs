@@ -50,7 +50,8 @@ namespace h.ae
                     var link = linkable.GetLink();
                     if (link != null)
                     {
-                        var navigationKey = link.Value.NavigationKey(symbols);
+                        // The declaration's link is local: its key is taken in the object it is declared in.
+                        var navigationKey = (linkable.context is { } context ? context.Globalize(link.Value) : link.Value).NavigationKey(symbols);
                         if (navigationKey.IsSome)
                         {
 
