@@ -86,16 +86,18 @@ public static partial class ViewModelProjection
 	/// <summary>A dotnet package's assembly, with its types (each with its alias).</summary>
 	static DotNetAssemblyViewModel dotNetAssembly(Func<Identifier, ObjectContextViewModel> at, Func<DeclarationReference, DeclarationReference> global, DotNetAssembly.Assembly assembly)
 	{
-		var vm = new DotNetAssemblyViewModel(at(assembly.Item1), assembly.Item1);
+		var context = at(assembly.Item1);
+		var vm = new DotNetAssemblyViewModel(context, assembly.Item1);
 		foreach (var type in assembly.Item3.Flatten())
 		{
 			// An aliased type is declared by its alias (as code names it); its row shows the type's name, then the alias.
 			var name = ((type.Item2 as Vallavan.Syntax.Expression.BinaryOp)?.Item3 ?? type.Item2) is Vallavan.Syntax.Expression.Identifier last ? last.Item : type.Item1;
-			var typeVm = new DotNetTypeViewModel(at(type.Item1), global(DeclarationReference.NewDotNetTypeDeclarationReference(type.Item1, type.Item3, null)), name, type.Item3);
+			var typeContext = at(type.Item1);
+			var typeVm = new DotNetTypeViewModel(typeContext, global(DeclarationReference.NewDotNetTypeDeclarationReference(type.Item1, type.Item3, null)), name, type.Item3);
 			typeVm.Snapshot();
-			vm.dotNetTypes.Add(linked(typeVm, at(type.Item1), Link.NewDotNetTypeLink(type.Item1, FSharpValueOption<Identifier>.ValueNone)));
+			vm.dotNetTypes.Add(linked(typeVm, typeContext, Link.NewDotNetTypeLink(type.Item1, FSharpValueOption<Identifier>.ValueNone)));
 		}
-		return linked(vm, at(assembly.Item1), Link.NewDotNetAssemblyLink(assembly.Item1));
+		return linked(vm, context, Link.NewDotNetAssemblyLink(assembly.Item1));
 	}
 
 	/// <summary>The node path the fold of the object gives each of its named elements (an area, a
