@@ -171,7 +171,8 @@ namespace Vallavan.Prism.ViewModel
 
         /// <summary>
         /// Switches the view; the view shown before a dependency view is remembered, so the object
-        /// content view can come back to it.
+        /// content view can come back to it. The current object's section shortcuts, shown in either
+        /// object view, are read again.
         /// </summary>
         public void SetViewChoice(PrismViewChoice value)
         {
@@ -181,6 +182,7 @@ namespace Vallavan.Prism.ViewModel
                 if (before != PrismViewChoice.Dependency)
                     this.previousPrismViewChoice = before;
                 this.OnPropertiesChanged("ViewChoiceIndex", "IsObjectViewShown", "IsExtendedObjectViewShown", "IsObjectOrExtendedObjectViewShown", "IsDependencyViewShown", "IsSourceViewShown", "SelectViewCommand");
+                this.currentObjectView?.OnPropertyChanged("IsDeclarationGroupShortcutsVisible");
             }
         }
 
