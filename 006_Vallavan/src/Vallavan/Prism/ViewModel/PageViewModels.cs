@@ -126,9 +126,6 @@ namespace Vallavan.Prism.ViewModel
         internal List<PropertyViewModel> properties;
         internal List<PageControlViewModel> controls;
 
-        /// <summary>The area's properties, then its controls in the page's order.</summary>
-        public IEnumerable<DeclarationLinkableViewModel> Items => System.Linq.Enumerable.Concat<DeclarationLinkableViewModel>(properties, controls);
-
         public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
         {
             var newContext = replaceContextOpt != null ? replaceContextOpt.Value : context;
@@ -142,6 +139,23 @@ namespace Vallavan.Prism.ViewModel
             clone.Set(ref clone.staticAnalysis, staticAnalysis, nameof(StaticAnalysis));
 
             return clone;
+        }
+
+        public void Snapshot()
+        {
+            if (!cached)
+                Update();
+        }
+
+        internal void Update()
+        {
+            ClearChildren();
+
+            // Properties first, then the controls in the page's order.
+            WriteDeclarations(properties);
+            WriteDeclarations(controls);
+
+            this.cached = true;
         }
     }
 
@@ -172,9 +186,6 @@ namespace Vallavan.Prism.ViewModel
         internal bool cached;
         internal List<PropertyViewModel> properties;
 
-        /// <summary>The control's properties.</summary>
-        public IEnumerable<DeclarationLinkableViewModel> Items => properties;
-
         public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
         {
             var newContext = replaceContextOpt != null ? replaceContextOpt.Value : context;
@@ -186,6 +197,21 @@ namespace Vallavan.Prism.ViewModel
             clone.Set(ref clone.staticAnalysis, staticAnalysis, nameof(StaticAnalysis));
 
             return clone;
+        }
+
+        public void Snapshot()
+        {
+            if (!cached)
+                Update();
+        }
+
+        internal void Update()
+        {
+            ClearChildren();
+
+            WriteDeclarations(properties);
+
+            this.cached = true;
         }
     }
 
@@ -229,9 +255,6 @@ namespace Vallavan.Prism.ViewModel
         internal List<PageTriggerEventViewModel> pageTriggerEvents;
         internal List<CodeLineViewModel> codeLines;
 
-        /// <summary>The field's properties, then its triggers and its trigger events.</summary>
-        public IEnumerable<DeclarationLinkableViewModel> Items => System.Linq.Enumerable.Concat(System.Linq.Enumerable.Concat<DeclarationLinkableViewModel>(properties, triggers), pageTriggerEvents);
-
         public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
         {
             var newContext = replaceContextOpt != null ? replaceContextOpt.Value : context;
@@ -243,6 +266,25 @@ namespace Vallavan.Prism.ViewModel
             clone.Set(ref clone.staticAnalysis, staticAnalysis, nameof(StaticAnalysis));
 
             return clone;
+        }
+
+        public void Snapshot()
+        {
+            if (!cached)
+                Update();
+        }
+
+        internal void Update()
+        {
+            ClearChildren();
+
+            // Properties, table relations and triggers, then the trigger events the page publishes for the field.
+            WriteDeclarations(properties);
+            WriteDeclarations(tableRelations);
+            WriteDeclarations(triggers);
+            WriteDeclarations(pageTriggerEvents);
+
+            this.cached = true;
         }
     }
 
@@ -275,9 +317,6 @@ namespace Vallavan.Prism.ViewModel
         internal bool cached;
         internal List<PropertyViewModel> properties;
 
-        /// <summary>The control's properties.</summary>
-        public IEnumerable<DeclarationLinkableViewModel> Items => properties;
-
         public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
         {
             var newContext = replaceContextOpt != null ? replaceContextOpt.Value : context;
@@ -289,6 +328,21 @@ namespace Vallavan.Prism.ViewModel
             clone.Set(ref clone.staticAnalysis, staticAnalysis, nameof(StaticAnalysis));
 
             return clone;
+        }
+
+        public void Snapshot()
+        {
+            if (!cached)
+                Update();
+        }
+
+        internal void Update()
+        {
+            ClearChildren();
+
+            WriteDeclarations(properties);
+
+            this.cached = true;
         }
     }
 
@@ -325,9 +379,6 @@ namespace Vallavan.Prism.ViewModel
         internal List<PageControlViewModel> controls;
         internal List<BasePageActionViewModel> actions;
 
-        /// <summary>The group's properties, then its controls and the actions it holds, in the page's order.</summary>
-        public IEnumerable<DeclarationLinkableViewModel> Items => System.Linq.Enumerable.Concat(System.Linq.Enumerable.Concat<DeclarationLinkableViewModel>(properties, controls), actions);
-
         /// <summary>
         /// The display name is derived from the group kind on each read, so a different kind yields
         /// a different name.
@@ -345,6 +396,24 @@ namespace Vallavan.Prism.ViewModel
             clone.Set(ref clone.staticAnalysis, staticAnalysis, nameof(StaticAnalysis));
 
             return clone;
+        }
+
+        public void Snapshot()
+        {
+            if (!cached)
+                Update();
+        }
+
+        internal void Update()
+        {
+            ClearChildren();
+
+            // Properties first, then the controls and the actions the group holds, in the page's order.
+            WriteDeclarations(properties);
+            WriteDeclarations(controls);
+            WriteDeclarations(actions);
+
+            this.cached = true;
         }
     }
 

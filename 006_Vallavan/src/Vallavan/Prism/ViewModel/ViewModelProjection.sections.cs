@@ -165,6 +165,7 @@ public static partial class ViewModelProjection
 		var vm = new PageControlAreaViewModel(context, global(DeclarationReference.NewPageControlDeclarationReference(area.Item1)), area.Item1);
 		addOwn(context, own[area.Item1], vm.properties, null);
 		vm.controls.AddRange(area.Item2.Flatten().Select(control => pageControl(at, global, own, control)));
+		vm.Snapshot();
 		return linked(vm, context, Link.NewPageControlAreaLink(area.Item1));
 	}
 
@@ -216,6 +217,16 @@ public static partial class ViewModelProjection
 		};
 		addOwn(context, own[id], properties, triggers);
 		addControlTriggerEvents(context, vm);
+		switch (vm)
+		{
+			case FieldControlViewModel c: c.Snapshot(); break;
+			case PageUserControlViewModel c: c.Snapshot(); break;
+			case PageGroupControlViewModel c: c.Snapshot(); break;
+			case PagePartViewModel c: c.Snapshot(); break;
+			case SystemPartControlViewModel c: c.Snapshot(); break;
+			case ChartPartControlViewModel c: c.Snapshot(); break;
+			default: ((LabelControlViewModel)vm).Snapshot(); break;
+		}
 		return linked(vm, context, Link.NewPageControlLink(id, FSharpValueOption<Identifier>.ValueNone));
 	}
 
