@@ -4,6 +4,7 @@ using Vallavan.Prism;
 using Vallavan.Prism.Mvvm.Interfaces;
 using Vallavan.Semantics;
 using Vallavan.Syntax;
+using Vallavan.Workspace;
 
 namespace Vallavan.Library.Tests;
 
@@ -49,6 +50,24 @@ public sealed class NavigationRegistryTests : IDisposable
         registry.RegisterLink(declared, second);
         Assert.False(registry.HasErrors);
         Assert.Same(second, registry.TryNavigationTarget(usage.NavigationKey(index).Item).Value.Node);
+    }
+
+    [Fact]
+    public void ALinkToAnObjectNamedWithADotOrWithNoModuleLandsOnTheRegisteredPlace()
+    {
+        File.WriteAllText(Path.Combine(root, "Entry.Table.al"), "table 50501 \"Cust. Ledger Entry\"\n{\n    procedure Post()\n    begin\n    end;\n}\n");
+        var index = WorkspaceSymbolIndex.LoadFolder(root);
+        var table = index.Object(index.Lookup(ObjectType.Table, "Cust. Ledger Entry").Single()).QualifiedNameReference;
+        var registry = new LocalNavigationRegistry(index, Serilog.Core.Logger.None);
+        var line = new Line();
+        registry.RegisterLink(procedure("Post").Globalize(table), line);
+
+        // A flows row names its object through ObjectReference.Of, which reads the name as dotted.
+        var dotted = new QualifiedObjectReference(table.Module, ObjectReference.Of(ObjectType.Table, "Cust. Ledger Entry"));
+        Assert.Same(line, registry.TryNavigationTarget(procedure("Post").Globalize(dotted).NavigationKey(index).Item).Value.Node);
+        // A usage or a breadcrumb may name it with no module.
+        var noModule = new QualifiedObjectReference(Guid.Empty, table.Object);
+        Assert.Same(line, registry.TryNavigationTarget(procedure("Post").Globalize(noModule).NavigationKey(index).Item).Value.Node);
     }
 
     [Fact]

@@ -12,7 +12,9 @@ namespace Vallavan.Semantics
         /// The navigation key of the place an absolute link points at: the object itself, or the
         /// kind and name of the declaration in it, with a procedure's or object trigger's place in
         /// the object (as a declaration's key has it), or where a local's, parameter's or other
-        /// trigger's name starts. None for a link that names no object.
+        /// trigger's name starts. The object is keyed by the reference of the object the symbol
+        /// index finds for the link's, so every link to one object keys alike (a name read as
+        /// dotted, a link with no module). None for a link that names no object.
         /// </summary>
         public FSharpValueOption<NavigationKey> NavigationKey(WorkspaceSymbolIndex symbols)
         {
@@ -20,6 +22,11 @@ namespace Vallavan.Semantics
             if (obj is null)
             {
                 return FSharpValueOption<NavigationKey>.ValueNone;
+            }
+
+            if (symbols.TryContextFreeObjectSymbol(obj) is { IsSome: true } found)
+            {
+                obj = symbols.Dereference(found.Item);
             }
 
             if (this.IsExternalObjectLink)
