@@ -36,9 +36,6 @@ public sealed class PageActionAreaViewModel : BasePageActionViewModel {
 
 	internal readonly List<BasePageActionViewModel> actions;
 
-	/// <summary>The area's properties, then the actions it holds in the page's order.</summary>
-	public IEnumerable<DeclarationLinkableViewModel> Items => System.Linq.Enumerable.Concat<DeclarationLinkableViewModel>(properties, actions);
-
 	/// <summary>
 	/// Copies into replaceContextOpt's context when it is given, otherwise into this context.
 	/// Moves, link and static analysis carry over, while properties and child actions start empty
@@ -67,5 +64,27 @@ public sealed class PageActionAreaViewModel : BasePageActionViewModel {
 		DeclarationStaticAnalysisViewModel staticAnalysis = this.staticAnalysis;
 		pageActionAreaViewModel.Set(ref pageActionAreaViewModel.staticAnalysis, staticAnalysis, "StaticAnalysis");
 		return pageActionAreaViewModel;
+	}
+
+	/// <summary>
+	/// Rebuilds children: the area's properties, then the actions it holds in the page's order.
+	/// </summary>
+	internal void Update()
+	{
+		ClearChildren();
+		WriteDeclarations(properties);
+		WriteDeclarations(actions);
+		cached = true;
+	}
+
+	/// <summary>
+	/// Builds children only once; Update rebuilds them.
+	/// </summary>
+	public void Snapshot()
+	{
+		if (!cached)
+		{
+			Update();
+		}
 	}
 }

@@ -36,9 +36,6 @@ public sealed class PageActionGroupViewModel : BasePageActionViewModel {
 
 	internal readonly List<BasePageActionViewModel> actions;
 
-	/// <summary>The group's properties and triggers, then the actions it holds in the page's order.</summary>
-	public IEnumerable<DeclarationLinkableViewModel> Items => System.Linq.Enumerable.Concat(System.Linq.Enumerable.Concat<DeclarationLinkableViewModel>(properties, triggers), actions);
-
 	internal readonly List<TriggerViewModel> triggers;
 
 	internal bool cached;
@@ -70,5 +67,28 @@ public sealed class PageActionGroupViewModel : BasePageActionViewModel {
 		DeclarationStaticAnalysisViewModel staticAnalysis = this.staticAnalysis;
 		pageActionGroupViewModel.Set(ref pageActionGroupViewModel.staticAnalysis, staticAnalysis, "StaticAnalysis");
 		return pageActionGroupViewModel;
+	}
+
+	/// <summary>
+	/// Rebuilds children: the group's properties and triggers, then the actions it holds in the page's order.
+	/// </summary>
+	internal void Update()
+	{
+		ClearChildren();
+		WriteDeclarations(properties);
+		WriteDeclarations(triggers);
+		WriteDeclarations(actions);
+		cached = true;
+	}
+
+	/// <summary>
+	/// Builds children only once; Update rebuilds them.
+	/// </summary>
+	public void Snapshot()
+	{
+		if (!cached)
+		{
+			Update();
+		}
 	}
 }

@@ -39,9 +39,6 @@ public sealed class PageActionRefViewModel : BasePageActionViewModel {
 
 	internal readonly List<PropertyViewModel> properties;
 
-	/// <summary>The action's properties.</summary>
-	public IEnumerable<DeclarationLinkableViewModel> Items => properties;
-
 	internal bool cached;
 
 	/// <summary>

@@ -32,9 +32,6 @@ public sealed class PageActionSeparatorViewModel : BasePageActionViewModel {
 
 	internal readonly List<PropertyViewModel> properties;
 
-	/// <summary>The separator's properties.</summary>
-	public IEnumerable<DeclarationLinkableViewModel> Items => properties;
-
 	internal bool cached;
 
 	/// <summary>
@@ -61,5 +58,26 @@ public sealed class PageActionSeparatorViewModel : BasePageActionViewModel {
 		DeclarationStaticAnalysisViewModel staticAnalysis = this.staticAnalysis;
 		pageActionSeparatorViewModel.Set(ref pageActionSeparatorViewModel.staticAnalysis, staticAnalysis, "StaticAnalysis");
 		return pageActionSeparatorViewModel;
+	}
+
+	/// <summary>
+	/// Rebuilds children from the separator's properties.
+	/// </summary>
+	internal void Update()
+	{
+		ClearChildren();
+		WriteDeclarations(properties);
+		cached = true;
+	}
+
+	/// <summary>
+	/// Builds children only once; Update rebuilds them.
+	/// </summary>
+	public void Snapshot()
+	{
+		if (!cached)
+		{
+			Update();
+		}
 	}
 }

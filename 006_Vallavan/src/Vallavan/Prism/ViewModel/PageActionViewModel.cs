@@ -41,9 +41,6 @@ public sealed class PageActionViewModel : BasePageActionViewModel {
 
 	internal readonly List<PropertyViewModel> properties;
 
-	/// <summary>The action's properties, then its triggers and its trigger events.</summary>
-	public IEnumerable<DeclarationLinkableViewModel> Items => System.Linq.Enumerable.Concat(System.Linq.Enumerable.Concat<DeclarationLinkableViewModel>(properties, triggers), pageTriggerEvents);
-
 	internal readonly List<BasePageActionViewModel> actions;
 
 	internal readonly List<TriggerViewModel> triggers;
@@ -78,5 +75,28 @@ public sealed class PageActionViewModel : BasePageActionViewModel {
 		DeclarationStaticAnalysisViewModel staticAnalysis = this.staticAnalysis;
 		pageActionViewModel.Set(ref pageActionViewModel.staticAnalysis, staticAnalysis, "StaticAnalysis");
 		return pageActionViewModel;
+	}
+
+	/// <summary>
+	/// Rebuilds children: the action's properties, then its triggers and its trigger events.
+	/// </summary>
+	internal void Update()
+	{
+		ClearChildren();
+		WriteDeclarations(properties);
+		WriteDeclarations(triggers);
+		WriteDeclarations(pageTriggerEvents);
+		cached = true;
+	}
+
+	/// <summary>
+	/// Builds children only once; Update rebuilds them.
+	/// </summary>
+	public void Snapshot()
+	{
+		if (!cached)
+		{
+			Update();
+		}
 	}
 }

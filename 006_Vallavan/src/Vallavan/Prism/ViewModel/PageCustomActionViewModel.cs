@@ -34,9 +34,6 @@ public sealed class PageCustomActionViewModel : BasePageActionViewModel {
 
 	internal readonly List<PropertyViewModel> properties;
 
-	/// <summary>The action's properties.</summary>
-	public IEnumerable<DeclarationLinkableViewModel> Items => properties;
-
 	internal bool cached;
 
 	/// <summary>

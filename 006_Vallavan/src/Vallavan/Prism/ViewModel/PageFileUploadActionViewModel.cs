@@ -20,6 +20,7 @@ public sealed class PageFileUploadActionViewModel : BasePageActionViewModel {
 		this.globalDeclRef = globalDeclRef;
 		this.enabled = enabled;
 		this.context = context;
+		Initialize(context, OutlineNodeKind.PageFileUploadAction);
 		cached = false;
 		properties = new List<PropertyViewModel> { };
 		appliedMovesView = new System.Collections.ObjectModel.ReadOnlyObservableCollection<AppliedMoveActionChangeViewModel>(appliedMoves = new System.Collections.ObjectModel.ObservableCollection<AppliedMoveActionChangeViewModel>());
@@ -63,5 +64,28 @@ public sealed class PageFileUploadActionViewModel : BasePageActionViewModel {
 		DeclarationStaticAnalysisViewModel staticAnalysis = this.staticAnalysis;
 		pageFileUploadActionViewModel.Set(ref pageFileUploadActionViewModel.staticAnalysis, staticAnalysis, "StaticAnalysis");
 		return pageFileUploadActionViewModel;
+	}
+
+	/// <summary>
+	/// Rebuilds children: the action's properties, then its triggers and its trigger events.
+	/// </summary>
+	internal void Update()
+	{
+		ClearChildren();
+		WriteDeclarations(properties);
+		WriteDeclarations(triggers);
+		WriteDeclarations(pageTriggerEvents);
+		cached = true;
+	}
+
+	/// <summary>
+	/// Builds children only once; Update rebuilds them.
+	/// </summary>
+	public void Snapshot()
+	{
+		if (!cached)
+		{
+			Update();
+		}
 	}
 }

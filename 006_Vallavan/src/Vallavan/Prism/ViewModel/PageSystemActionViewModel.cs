@@ -34,9 +34,6 @@ public sealed class PageSystemActionViewModel : BasePageActionViewModel {
 
 	internal readonly List<PropertyViewModel> properties;
 
-	/// <summary>The action's properties, then its triggers.</summary>
-	public IEnumerable<DeclarationLinkableViewModel> Items => System.Linq.Enumerable.Concat<DeclarationLinkableViewModel>(properties, triggers);
-
 	internal readonly List<TriggerViewModel> triggers;
 
 	internal readonly List<PageTriggerEventViewModel> pageTriggerEvents;
@@ -68,5 +65,27 @@ public sealed class PageSystemActionViewModel : BasePageActionViewModel {
 		DeclarationStaticAnalysisViewModel staticAnalysis = this.staticAnalysis;
 		pageSystemActionViewModel.Set(ref pageSystemActionViewModel.staticAnalysis, staticAnalysis, "StaticAnalysis");
 		return pageSystemActionViewModel;
+	}
+
+	/// <summary>
+	/// Rebuilds children: the action's properties, then its triggers.
+	/// </summary>
+	internal void Update()
+	{
+		ClearChildren();
+		WriteDeclarations(properties);
+		WriteDeclarations(triggers);
+		cached = true;
+	}
+
+	/// <summary>
+	/// Builds children only once; Update rebuilds them.
+	/// </summary>
+	public void Snapshot()
+	{
+		if (!cached)
+		{
+			Update();
+		}
 	}
 }
