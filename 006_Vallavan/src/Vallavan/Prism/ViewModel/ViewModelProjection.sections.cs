@@ -225,6 +225,7 @@ public static partial class ViewModelProjection
 		var vm = new PageActionAreaViewModel(context, global(DeclarationReference.NewPageActionDeclarationReference(area.Item1)), area.Item1, true, obsoleteOf(area.Item3));
 		addOwn(context, own[area.Item1], vm.properties, null);
 		vm.actions.AddRange(area.Item2.Flatten().Select(action => pageAction(at, global, own, action)));
+		vm.Snapshot();
 		return linked(vm, context, Link.NewPageActionAreaLink(area.Item1));
 	}
 
@@ -270,6 +271,15 @@ public static partial class ViewModelProjection
 		};
 		addOwn(context, own[id], properties, triggers);
 		addControlTriggerEvents(context, vm);
+		switch (vm)
+		{
+			case PageActionViewModel a: a.Snapshot(); break;
+			case PageActionGroupViewModel a: a.Snapshot(); break;
+			case PageSystemActionViewModel a: a.Snapshot(); break;
+			case PageActionRefViewModel a: a.Snapshot(); break;
+			case PageCustomActionViewModel a: a.Snapshot(); break;
+			case PageActionSeparatorViewModel a: a.Snapshot(); break;
+		}
 		return linked(vm, context, Link.NewPageActionLink(id));
 	}
 
