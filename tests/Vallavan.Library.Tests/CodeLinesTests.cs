@@ -25,6 +25,10 @@ public sealed class CodeLinesTests : IDisposable
         // The contact's OnInsert trigger has locals of its own.
         File.WriteAllText(Path.Combine(root, "Contact.Table.al"), "table 50402 \"Code Contact\"\n{\n    fields\n    {\n        field(1; \"No.\"; Code[20]) { }\n    }\n\n" +
             "    trigger OnInsert()\n    var\n        Cust: Record \"Code Customer\";\n        Cont: Record \"Code Contact\";\n    begin\n        Cust.TransferFields(Cont);\n        Cust.TransferFields(Rec);\n    end;\n}\n");
+        // A page on the contact table: its triggers' parameters and its Rec.
+        File.WriteAllText(Path.Combine(root, "Contact.Page.al"), "page 50403 \"Code Contact Card\"\n{\n    SourceTable = \"Code Contact\";\n\n" +
+            "    trigger OnOpenPage()\n    var\n        Cust: Record \"Code Customer\";\n    begin\n        Cust.TransferFields(Rec);\n    end;\n\n" +
+            "    trigger OnQueryClosePage(CloseAction: Action): Boolean\n    begin\n        exit(CloseAction = Action::OK);\n    end;\n}\n");
     }
 
     public void Dispose() => Directory.Delete(root, true);
@@ -80,5 +84,23 @@ public sealed class CodeLinesTests : IDisposable
             Assert.Equal("Code Customer", index.Object(function.Item2.Value.TryTableSymbol(index).Item).Name);
             Assert.Equal("Code Contact", index.Object(index.ContextFreeObjectSymbol(transfer.Item4.Value)).Name);
         }
+    }
+
+    List<CodeColoring.CodeLineTokens> PageTriggerLines(WorkspaceSymbolIndex index, string name)
+    {
+        var trigger = Snapshot(index, index.Lookup(ObjectType.Page, "Code Contact Card").Single()).Nodes.OfType<TriggerIndexNode<NodePath>>().Single(t => t.Node.Item2.Name == name);
+        var body = trigger.Node.Item5.Value;
+        return CodeColoring.procedureBodyLines(new CodeColoring.Options(index, trigger.Context.Value, PreprocessorState.Empty),
+            File.ReadAllText(Path.Combine(root, "Contact.Page.al")), body.Item1, body.Item2, body.Item3, trigger.Node.Item6[0].Line, trigger.Node.Item3).ToList();
+    }
+
+    [Fact]
+    public void ATriggersParameterIsResolvedInItsBody()
+    {
+        var index = WorkspaceSymbolIndex.LoadFolder(root);
+        var closeAction = PageTriggerLines(index, "OnQueryClosePage")[0].Tokens.OfType<CodeColoring.CodeToken.Identifier>().Single(t => t.Item2.Name == "CloseAction");
+        var parameter = Assert.IsType<DeclarationReference.ParameterDeclarationReference>(closeAction.Reference.Value);
+        // The parameter's name in the trigger's header, where its row is keyed.
+        Assert.Equal(File.ReadAllText(Path.Combine(root, "Contact.Page.al")).IndexOf("CloseAction:"), parameter.Item1.Identifier.Position.StartIndex);
     }
 }

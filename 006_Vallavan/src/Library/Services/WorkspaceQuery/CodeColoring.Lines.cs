@@ -216,7 +216,8 @@ public static partial class CodeColoring
     /// <summary>
     /// The lines of a procedure's (or trigger's) body, between the line of its begin and the line
     /// of its end, as tokens: comments, literals, keywords and operators by their kind, each name
-    /// resolved against the body's own variables (vars) first, then the code's node path (its
+    /// resolved against the body's own variables (vars) and a trigger's parameters (which its
+    /// property holds, not the node path) first, then the code's node path (a procedure's
     /// parameters and locals, the object's globals, procedures and fields); a name after a dot is a
     /// member and stays unresolved here. The body is
     /// given by the begin and end positions, or by the one position of the whole block. Line numbers
@@ -224,7 +225,7 @@ public static partial class CodeColoring
     /// </summary>
     public static IEnumerable<CodeLineTokens> procedureBodyLines(
         Options options, string source, FSharpOption<VariableDeclarations> vars, Statement body,
-        ImmutableArray<Position> bodyPositions, int procOffsetLineNo)
+        ImmutableArray<Position> bodyPositions, int procOffsetLineNo, ParameterDeclaration parameters = null)
     {
         if (source == null || bodyPositions.IsDefaultOrEmpty)
             yield break;
@@ -267,7 +268,7 @@ public static partial class CodeColoring
             {
                 int from = start + lineStarts[i] + span.Column;
                 var position = new Position(firstLine + i, span.Column, from, from + span.Length - 1);
-                tokens.Add(span.Kind == CodeKind.Identifier ? IdentifierToken(options, source, position, vars) : CodeToken.NewLexical(position, span.Kind));
+                tokens.Add(span.Kind == CodeKind.Identifier ? IdentifierToken(options, source, position, vars, parameters) : CodeToken.NewLexical(position, span.Kind));
             }
             int objectLineNo = firstLine + i;
             TransferFieldsCalls(options, source, tokens);
@@ -279,8 +280,9 @@ public static partial class CodeColoring
         index >= 0 && index + word.Length <= source.Length && string.Compare(source, index, word, 0, word.Length, StringComparison.OrdinalIgnoreCase) == 0;
 
     /// <summary>A name, resolved where it stands unless it follows a dot (a member of what precedes it):
-    /// a variable of the body's own (a procedure's or trigger's locals) first, else at the node path.</summary>
-    private static CodeToken IdentifierToken(Options options, string source, Position position, FSharpOption<VariableDeclarations> vars)
+    /// a variable of the body's own (a procedure's or trigger's locals) or a trigger's parameter first,
+    /// else at the node path.</summary>
+    private static CodeToken IdentifierToken(Options options, string source, Position position, FSharpOption<VariableDeclarations> vars, ParameterDeclaration parameters)
     {
         var written = source.Substring(position.StartIndex, position.StopIndex - position.StartIndex + 1);
         var identifier = new Vallavan.Syntax.Identifier(Vallavan.Syntax.Identifier.Unquote(written), position);
@@ -290,8 +292,11 @@ public static partial class CodeColoring
         if (before >= 0 && source[before] == '.' || options.Symbols == null || options.NodePath == null)
             return CodeToken.NewIdentifier(position, identifier, FSharpValueOption<DeclarationReference>.ValueNone);
         var local = vars?.Value.Flatten().FirstOrDefault(v => string.Equals(v.Identifier.Name, identifier.Name, StringComparison.OrdinalIgnoreCase));
+        var parameter = parameters?.Flatten().FirstOrDefault(p => string.Equals(p.Item2.Name, identifier.Name, StringComparison.OrdinalIgnoreCase));
         var reference = local != null
             ? DeclarationReference.NewVariableDeclarationReference(new TypedIdentifier(local.Identifier, local.TypeDefinition), VariableScope.Local)
+            : parameter != null
+            ? DeclarationReference.NewParameterDeclarationReference(new TypedIdentifier(parameter.Item2, parameter.Item3), parameter.Item1)
             : SemanticAnalysis.resolveIdentifier(options.NodePath, identifier, options.Symbols);
         return CodeToken.NewIdentifier(position, identifier,
             reference != null && reference.IsResolvable

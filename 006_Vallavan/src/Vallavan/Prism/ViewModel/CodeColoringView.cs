@@ -406,7 +406,7 @@ public static partial class CodeColoringView
         }), lines);
     }
 
-    public static IEnumerable<CodeLine> procedureBody2CodeLines (Options options, Tuple<FSharpOption<VariableDeclarations>, Statement, ImmutableArray<Position>> proc, int procOffsetLineNo)
+    public static IEnumerable<CodeLine> procedureBody2CodeLines (Options options, Tuple<FSharpOption<VariableDeclarations>, Statement, ImmutableArray<Position>> proc, int procOffsetLineNo, ParameterDeclaration parameters = null)
     {
         // Throws rather than returning no lines when objectSource has no text for the options,
         // because every CodeLine needs the full source to slice its text and positions. The
@@ -429,7 +429,7 @@ public static partial class CodeColoringView
                 errorMessage,
                 global::Vallavan.Services.WorkspaceQuery.CodeColoring
                     .procedureBodyLines
-                        (options2, errorMessage, proc.Item1, proc.Item2, proc.Item3, procOffsetLineNo));
+                        (options2, errorMessage, proc.Item1, proc.Item2, proc.Item3, procOffsetLineNo, parameters));
     }
 
     internal static FSharpValueOption<RunInteraction> transferFieldsInteraction (Options options, Vallavan.Workspace.QualifiedObjectReference owner, CodeToken token, Unit unitVar)

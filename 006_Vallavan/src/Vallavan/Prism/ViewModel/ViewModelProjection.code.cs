@@ -17,18 +17,19 @@ namespace Vallavan.Prism.ViewModel;
 public static partial class ViewModelProjection
 {
 	/// <summary>A procedure's or trigger's body, a code line for each of its lines, colored and resolved
-	/// at the declaration's node path; procedure line numbers count from the declaration's first line.
+	/// at the declaration's node path (a trigger's parameters, which the path does not hold, as given);
+	/// procedure line numbers count from the declaration's first line.
 	/// Only the code of an object whose source the workspace holds is drawn (the shown object and the
 	/// objects merged into it).</summary>
 	static void addCodeLines(ObjectContextViewModel context, FSharpOption<Tuple<FSharpOption<VariableDeclarations>, Statement, ImmutableArray<Position>>> body,
-		ImmutableArray<Position> positions, Action<CodeLineViewModel> add)
+		ImmutableArray<Position> positions, Action<CodeLineViewModel> add, ParameterDeclaration parameters = null)
 	{
 		var workspace = MemoryManagement.Deref(context.workspaceRef).Context;
 		if (body == null || workspace.TryObjectSource(context.NodePath.ObjectSymbol) == null)
 			return;
 		var options = new CodeColoringView.Options(workspace, context.DefinedInObject, context.NodePath, true);
 		int firstLine = positions.IsDefaultOrEmpty ? 0 : positions[0].Line;
-		foreach (var line in CodeColoringView.procedureBody2CodeLines(options, body.Value, firstLine))
+		foreach (var line in CodeColoringView.procedureBody2CodeLines(options, body.Value, firstLine, parameters))
 			add(new CodeLineViewModel(context, line));
 	}
 

@@ -267,7 +267,7 @@ public static partial class ViewModelProjection
 			vm.AddParameter(createParameter(context, new ParameterSymbolNode<NodePath>(context.NodePath, p)));
 		foreach (var v in new TriggerSymbolNode<NodePath>(context.NodePath, trigger).Variables)
 			vm.AddVariable(createVariable(context, v.Node, VariableScope.Local));
-		addCodeLines(context, trigger.Item5, trigger.Item6, vm.AddCodeLine);
+		addCodeLines(context, trigger.Item5, trigger.Item6, vm.AddCodeLine, trigger.Item3);
 		vm.Snapshot();
 	}
 
