@@ -103,4 +103,12 @@ public sealed class CodeLinesTests : IDisposable
         // The parameter's name in the trigger's header, where its row is keyed.
         Assert.Equal(File.ReadAllText(Path.Combine(root, "Contact.Page.al")).IndexOf("CloseAction:"), parameter.Item1.Identifier.Position.StartIndex);
     }
+
+    [Fact]
+    public void APagesRecIsARecordOfItsSourceTableForTransferFields()
+    {
+        var index = WorkspaceSymbolIndex.LoadFolder(root);
+        var transfer = PageTriggerLines(index, "OnOpenPage")[0].Tokens.OfType<CodeColoring.CodeToken.TransferFields>().Single();
+        Assert.Equal("Code Contact", index.Object(index.ContextFreeObjectSymbol(transfer.Item4.Value)).Name);
+    }
 }

@@ -114,8 +114,9 @@ namespace Vallavan.Semantics
             public FSharpOption<TypeDefinition> TryGetTypeDefinition => TypeDefinition;
 
             /// <summary>The table of the scope: the table its record type names (as seen from the
-            /// scope's object), else the scope's object when it is a table, or the table a table
-            /// extension extends.</summary>
+            /// scope's object), else the scope's object when it is a table, the table a table
+            /// extension extends, or the source table of a page (of the extended page, for a page
+            /// extension): the table of the object's own Rec.</summary>
             public FSharpValueOption<int> TryTableSymbol(WorkspaceSymbolIndex index)
             {
                 if (TypeDefinition?.Value.TryObjectRef is { } oref && oref.Value.Type == ObjectType.Table)
@@ -126,6 +127,7 @@ namespace Vallavan.Semantics
                 {
                     ObjectType.Table => FSharpValueOption<int>.NewValueSome(ObjectSymbol),
                     ObjectType.TableExtension => index.TryBaseObjectSymbol(ObjectSymbol),
+                    ObjectType.Page or ObjectType.PageExtension => SemanticAnalysis.TablesOf(index.Object(ObjectSymbol), index).Select(FSharpValueOption<int>.NewValueSome).FirstOrDefault(),
                     _ => FSharpValueOption<int>.ValueNone,
                 };
             }
@@ -169,7 +171,7 @@ namespace Vallavan.Semantics
             return Unresolved(field.Name);
         }
 
-        static IEnumerable<int> TablesOf(ObjectSymbolIndexNode obj, WorkspaceSymbolIndex symbols)
+        internal static IEnumerable<int> TablesOf(ObjectSymbolIndexNode obj, WorkspaceSymbolIndex symbols)
         {
             if (obj.ObjectType == ObjectType.Table) yield return obj.Symbol;
             if (symbols.TryBaseObjectSymbol(obj.Symbol) is { IsSome: true } b)

@@ -305,8 +305,8 @@ public static partial class CodeColoring
     }
 
     /// <summary>
-    /// A record's TransferFields call on the line (Rec.TransferFields(From), or TransferFields(From) in a
-    /// table's own code): the built-in function with the record's scope (its table), and the table of the
+    /// A record's TransferFields call on the line (Rec.TransferFields(From), or TransferFields(From) in a table's or
+    /// page's own code): the built-in function with the record's scope (its table), and the table of the
     /// record the fields come from when the argument names one (Rec or xRec: the code's own table).
     /// </summary>
     private static void TransferFieldsCalls(Options options, string source, List<CodeToken> tokens)
