@@ -111,7 +111,7 @@ namespace Vallavan.Prism.ViewModel
                         nodeId = generic.nodeId,
                         name = generic.name,
                         label = generic.label,
-                        link = tryDeclarationLink(symbols, treeContext, generic) is { IsSome: true } own ? own : findParentLink(parent),
+                        link = tryDeclarationLink(graphNodeContext, treeContext, generic) is { IsSome: true } own ? own : findParentLink(parent),
                         descriptor = descriptorOf(descriptors, generic.nodeId),
                         context = graphNodeContext,
                     };
@@ -148,10 +148,12 @@ namespace Vallavan.Prism.ViewModel
             onItem.Invoke(item);
         }
 
-        /// <summary>The link to the procedure, trigger or field trigger a node names (by its name, a
-        /// field trigger's as field.trigger) in the object of the context; none for other nodes.</summary>
-        static FSharpValueOption<Link> tryDeclarationLink(WorkspaceSymbolIndex symbols, GraphTreeContext treeContext, GraphNode.Generic node)
+        /// <summary>The link to the procedure, trigger or field trigger a node is in the object of the
+        /// context: a procedure's or trigger's the declaration the code graph holds for the node (an
+        /// overload its own), a field trigger's by its name (field.trigger); none for other nodes.</summary>
+        static FSharpValueOption<Link> tryDeclarationLink(IGraphNodeViewModelContext graphNodeContext, GraphTreeContext treeContext, GraphNode.Generic node)
         {
+            var symbols = graphNodeContext.Workspace.Symbols;
             if (treeContext is not GraphTreeContext.ObjectRef o || node.name.IsValueNone || symbols.TryContextFreeObjectSymbol(o.Item) is not { IsSome: true } symbol)
                 return FSharpValueOption<Link>.ValueNone;
             var obj = symbols.Object(symbol.Item);
@@ -159,8 +161,8 @@ namespace Vallavan.Prism.ViewModel
             bool named(string other) => string.Equals(other, name, System.StringComparison.OrdinalIgnoreCase);
             DeclarationReference local = node.label switch
             {
-                NodeLabel.ProcedureNode => obj.Procedures.FirstOrDefault(p => named(p.Name)) is { } p ? DeclarationReference.NewProcedureDeclarationReference(p.Node.Item1) : null,
-                NodeLabel.TriggerNode => obj.Triggers.FirstOrDefault(t => named(t.Name)) is { } t ? DeclarationReference.NewTriggerDeclarationReference(t.Identifier) : null,
+                NodeLabel.ProcedureNode or NodeLabel.TriggerNode => graphNodeContext.Workspace.ActiveGraphService is { Value: { } graph }
+                    && graph.DeclarationOfNode(node.nodeId, symbols) is { Value: DeclarationReference.ExternalReference declared } ? declared.Item2 : null,
                 NodeLabel.FieldTrigger => obj.Fields.SelectMany(f => f.Triggers.Where(t => named(f.Name + "." + t.Item2.Name))).FirstOrDefault() is { } ft ? DeclarationReference.NewTriggerDeclarationReference(ft.Item2) : null,
                 _ => null,
             };
