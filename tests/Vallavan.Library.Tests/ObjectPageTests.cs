@@ -126,4 +126,40 @@ public sealed class ObjectPageTests
         Assert.Equal(new[] { "No: OnValidate", "Release: OnAction" }, triggers(page));
         Assert.Equal(new[] { "No: OnAfterValidate", "Release: OnAfterAction" }, triggers(objects.Tail.Tail.Head));
     }
+
+    [Fact]
+    public void AUsageOutsideCodeGoesToTheDeepestRowHoldingItsLine()
+    {
+        var text = """
+            table 50100 "Demo Customer"
+            {
+                fields
+                {
+                    field(1; "No."; Code[20])
+                    {
+                        Caption = 'No.';
+                    }
+                }
+                keys
+                {
+                    key(PK; "No.") { Clustered = true; }
+                }
+            }
+            """;
+        var table = AlParser.ParseCompilationUnit(text, "Demo Customer.Table.al").Objects.Head;
+        var snapshot = new ObjectSnapshotIndexNode<NodePath>(NodePath.NewTop(new ObjectMetadataStep(Guid.NewGuid(), 1)), table,
+            NodePathContextBuilderModule.NodePathContextBuilder((Vallavan.Index.Symbol.WorkspaceSymbolIndex)null), RecursionControlModule.NoAl, SystemFields.None, true);
+        // The page's rows in their order, each at its node path: the object's own, then its declarations'.
+        var key = snapshot.Nodes.OfType<KeyIndexNode<NodePath>>().Single();
+        var rows = new[] { ((object)table, (NodePath)key.Context.Value.Descend.OfType<NodePath.ObjectStep>().Single()) }
+            .Concat(snapshot.Nodes.Select(n => ((object)n, n.Context.Value))).ToList();
+        // A usage's code line link names the start of its line.
+        int lineOf(string written) => text.LastIndexOf('\n', text.IndexOf(written)) + 1;
+
+        Assert.Same(key, ViewModelProjection.deepestHolding(rows, lineOf("key(PK")));
+        Assert.Same(snapshot.Nodes.OfType<PropertyIndexNode<NodePath>>().Single(p => p.Identifier.Name == "Caption"), ViewModelProjection.deepestHolding(rows, lineOf("Caption")));
+        Assert.IsType<FieldIndexNode<NodePath>>(ViewModelProjection.deepestHolding(rows, lineOf("field(1")));
+        // A line in no declaration has no row (the object's own holds none).
+        Assert.Null(ViewModelProjection.deepestHolding(rows, lineOf("keys")));
+    }
 }

@@ -55,16 +55,20 @@ public sealed partial class WorkspaceService
 
     /// <summary>
     /// The current page's line for a link: for a code line link, the code line of the link's object
-    /// whose span holds its offset in that object's text; else the node registered for the link's
-    /// navigation key.
+    /// whose span holds its offset in that object's text, else (a key's fields, a page field's source
+    /// expression, a property) the deepest row of that object whose declaration holds the offset's
+    /// line; else the node registered for the link's navigation key.
     /// </summary>
     internal ITreeNode placeOf(Link link)
     {
         if (link.Localize is Link.CodeLineLink codeLine)
-            return link.TryObjectSymbol(symbols) is { IsSome: true } inObject
-                ? viewModel.CurrentObject?.DescendantsDepthFirst.OfType<CodeLineViewModel>().FirstOrDefault(line =>
-                    line.context.DefinedInObject == inObject.Item && line.Position.StartIndex <= codeLine.Item && codeLine.Item <= line.Position.StopIndex)
-                : null;
+        {
+            if (link.TryObjectSymbol(symbols) is not { IsSome: true } inObject || viewModel.CurrentObject is not { } page)
+                return null;
+            var rows = page.DescendantsDepthFirst.OfType<ObjectElementViewModel>().Where(row => row.context?.DefinedInObject == inObject.Item).ToList();
+            return (ITreeNode)rows.OfType<CodeLineViewModel>().FirstOrDefault(line => line.Position.StartIndex <= codeLine.Item && codeLine.Item <= line.Position.StopIndex)
+                ?? ViewModelProjection.deepestHolding(rows.Select(row => (row, row.context.NodePath)), codeLine.Item);
+        }
         return link.NavigationKey(symbols) is { IsSome: true } key && localNavRegistry.TryNavigationTarget(key.Item) is { } target
             ? target.Value.Node
             : null;
