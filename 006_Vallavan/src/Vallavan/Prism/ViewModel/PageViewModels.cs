@@ -456,9 +456,6 @@ namespace Vallavan.Prism.ViewModel
 
         public override ObsoleteState ObsoleteState => obsoleteState;
 
-        /// <summary>The control's properties.</summary>
-        public IEnumerable<DeclarationLinkableViewModel> Items => properties;
-
         public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
         {
             var newContext = replaceContextOpt != null ? replaceContextOpt.Value : context;
@@ -556,9 +553,6 @@ namespace Vallavan.Prism.ViewModel
 
         public override ObsoleteState ObsoleteState => obsoleteState;
 
-        /// <summary>The control's properties.</summary>
-        public IEnumerable<DeclarationLinkableViewModel> Items => properties;
-
         public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
         {
             var newContext = replaceContextOpt != null ? replaceContextOpt.Value : context;
@@ -640,9 +634,6 @@ namespace Vallavan.Prism.ViewModel
         public UIElement HeaderUI => headerUI.Value;
 
         public ObjectReferenceViewModel ControlReference => controlRef;
-
-        /// <summary>The control's properties, then its triggers.</summary>
-        public IEnumerable<DeclarationLinkableViewModel> Items => System.Linq.Enumerable.Concat<DeclarationLinkableViewModel>(properties, triggers);
 
         public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
         {
