@@ -33,6 +33,27 @@ namespace Vallavan.Prism.ViewModel
         internal List<ActionChangeViewModel> actionChanges;
         internal bool cached;
 
+        public void Snapshot()
+        {
+            if (!cached)
+                Update();
+        }
+
+        /// <summary>
+        /// Writes the control changes, action changes, triggers, variables and procedures, in the
+        /// order a request page writes its areas and then its code.
+        /// </summary>
+        internal void Update()
+        {
+            ClearChildren();
+            WriteDeclarations(controlChanges);
+            WriteDeclarations(actionChanges);
+            WriteDeclarations(triggers);
+            WriteDeclarations(variables);
+            WriteDeclarations(procedures);
+            this.cached = true;
+        }
+
         public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
         {
             // FSharpOption represents None as null, so a null argument keeps the current context

@@ -842,6 +842,26 @@ namespace Vallavan.Prism.ViewModel
         internal List<VariableViewModel> variables;
         internal List<ProcedureViewModel> procedures;
         internal bool cached;
+        /// <summary>
+        /// Rebuilds children in the order Outline writes them: properties, control areas, action
+        /// areas, triggers, variables, procedures; marks the cache valid.
+        /// </summary>
+        internal void Update()
+        {
+            this.ClearChildren();
+            this.WriteDeclarations(this.properties);
+            this.WriteDeclarations(this.controlAreas);
+            this.WriteDeclarations(this.actionAreas);
+            this.WriteDeclarations(this.triggers);
+            this.WriteDeclarations(this.variables);
+            this.WriteDeclarations(this.procedures);
+            this.cached = true;
+        }
+        public void Snapshot()
+        {
+            if (!this.cached)
+                this.Update();
+        }
         public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
         {
             // A None option arrives as null and keeps the current context.

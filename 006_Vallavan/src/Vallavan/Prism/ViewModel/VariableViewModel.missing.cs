@@ -281,9 +281,6 @@ namespace Vallavan.Prism.ViewModel
 
         /// <summary>A request page heads its controls, actions, triggers and code.</summary>
         public override bool IsHeader => true;
-
-        /// <summary>The request page's layout areas, then its action areas.</summary>
-        public IEnumerable<DeclarationLinkableViewModel> Areas => System.Linq.Enumerable.Concat<DeclarationLinkableViewModel>(this.controlAreas, this.actionAreas);
         public override bool IsDeclarationEnabled => this.enabled;
         public override ObsoleteState ObsoleteState => this.obsoleteState;
 

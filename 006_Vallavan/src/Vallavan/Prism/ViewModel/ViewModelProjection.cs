@@ -133,19 +133,31 @@ public static partial class ViewModelProjection
 				case KeyIndexNode<NodePath> k:
 					page.AddKey(createKey(context, k));
 					break;
-				case VariableIndexNode<NodePath> v when at != null && !ViewModelProjection.within(at):
+				case VariableIndexNode<NodePath> v when at != null && !ViewModelProjection.within(at) && !onRequestPage(at):
 					page.AddVariable(createVariable(context, v.Node, VariableScope.NewGlobal(null)));
 					break;
 				case TriggerIndexNode<NodePath> t when ownedByObject(at):
 					page.AddTrigger(createObjectTrigger(context, t));
 					break;
-				case ProcedureIndexNode<NodePath> pr:
+				case ProcedureIndexNode<NodePath> pr when !onRequestPage(at):
 					page.AddProcedure(createProcedure(context, pr));
 					break;
 			}
 		}
 		foreach (var add in containers)
 			add();
+	}
+
+	/// <summary>Whether the path runs through a request page (whose variables and procedures are the
+	/// request page's rows, requestPageOf).</summary>
+	static bool onRequestPage(NodePath path)
+	{
+		for (NodePath p = path?.StepItem?.Parent; p != null && !p.IsTop; p = p.StepItem?.Parent)
+		{
+			if (p is NodePath.RequestPageStep)
+				return true;
+		}
+		return false;
 	}
 
 	/// <summary>Whether the path runs through a procedure or trigger (a local declaration).</summary>

@@ -70,7 +70,12 @@ public static partial class ViewModelProjection
 			foreach (var change in dataSetChanges.Value.Item1.Flatten())
 				page.AddReportChange(dataSetChange(at, global, change));
 		if (o.RequestPage is { } requestPage && o.ObjectType == ObjectType.ReportExtension)
-			page.SetRequestPageExtension(linked(new ReportExtensionRequestPageViewModel(at(requestPage.Value.Item5)), at(requestPage.Value.Item5), Link.NewRequestPageLink(requestPage.Value.Item5)));
+		{
+			var requestPageExtension = new ReportExtensionRequestPageViewModel(at(requestPage.Value.Item5));
+			addRequestPageCode(at, requestPage.Value, null, requestPageExtension.triggers, requestPageExtension.variables, requestPageExtension.procedures);
+			requestPageExtension.Snapshot();
+			page.SetRequestPageExtension(linked(requestPageExtension, at(requestPage.Value.Item5), Link.NewRequestPageLink(requestPage.Value.Item5)));
+		}
 		else if (o.RequestPage is { } reportRequestPage)
 			page.SetRequestPage(requestPageOf(at, global, own, reportRequestPage.Value));
 		if (o.Elements is { } elements)
@@ -146,7 +151,8 @@ public static partial class ViewModelProjection
 		linked(new ReportColumnViewModel(at(column.Item1), global(DeclarationReference.NewReportColumnDeclarationReference(column.Item1)), column.Item1, column.Item4, true, obsoleteOf(column.Item3)),
 			at(column.Item1), Link.NewReportColumnLink(column.Item1, FSharpValueOption<Identifier>.ValueNone));
 
-	/// <summary>A report's request page, with the layout and action areas it shows.</summary>
+	/// <summary>A report's request page, with its properties, the layout and action areas it shows,
+	/// its triggers, variables and procedures.</summary>
 	static RequestPageViewModel requestPageOf(Func<Identifier, ObjectContextViewModel> at, Func<DeclarationReference, DeclarationReference> global, ILookup<Identifier, IndexNode<NodePath>> own,
 		Tuple<Property, FSharpOption<PageLayout>, FSharpOption<PageActions>, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, Identifier, ImmutableArray<Position>> requestPage)
 	{
@@ -156,7 +162,37 @@ public static partial class ViewModelProjection
 			vm.controlAreas.AddRange(layout.Value.Item1.Flatten().Select(area => controlArea(at, global, own, area)));
 		if (requestPage.Item3 is { } actions)
 			vm.actionAreas.AddRange(actions.Value.Item1.Flatten().Select(area => actionArea(at, global, own, area)));
+		addRequestPageCode(at, requestPage, vm.properties, vm.triggers, vm.variables, vm.procedures);
+		vm.Snapshot();
 		return linked(vm, context, Link.NewRequestPageLink(requestPage.Item5));
+	}
+
+	/// <summary>A request page's properties (where its row holds them, read at the request page's
+	/// node path) and triggers, its variables (its labels are the object's, addDeclarations) and
+	/// procedures, these each read at its own node path, in the order the request page declares
+	/// them.</summary>
+	static void addRequestPageCode(Func<Identifier, ObjectContextViewModel> at,
+		Tuple<Property, FSharpOption<PageLayout>, FSharpOption<PageActions>, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, Identifier, ImmutableArray<Position>> requestPage,
+		List<PropertyViewModel> properties, List<TriggerViewModel> triggers, List<VariableViewModel> variables, List<ProcedureViewModel> procedures)
+	{
+		var requestPageContext = at(requestPage.Item5);
+		foreach (var p in requestPage.Item1.SimpleProperties())
+		{
+			// A request page's trigger has no node of the snapshot; its step is the one the fold makes.
+			if (p is Property.TriggerProperty trigger)
+				triggers.Add(createTrigger(requestPageContext.WithNodePath(NodePath.NewTriggerStep(
+					new Step<TriggerHeader>(requestPageContext.NodePath, new TriggerHeader(trigger.Item2, trigger.Item4), trigger.Item6))), trigger));
+			else
+				properties?.Add(new PropertyViewModel(requestPageContext, p.name().Position, p.name().Name, p.ValueText, SyntaxView.Active));
+		}
+		foreach (var section in requestPage.Item4.Item1)
+			foreach (var v in section.Flatten().Where(v => v.TypeDefinition is not (TypeDefinition.TypeLabel or TypeDefinition.TypeTextConst)))
+				variables.Add(createVariable(at(v.Identifier), v, VariableScope.NewGlobal(null)));
+		foreach (var procedure in requestPage.Item4.Item2.Flatten())
+		{
+			var context = at(procedure.Item1.Item3);
+			procedures.Add(createProcedure(context, new ProcedureIndexNode<NodePath>(FSharpOption<NodePath>.Some(context.NodePath), procedure, procedure.Item3)));
+		}
 	}
 
 	static PageControlAreaViewModel controlArea(Func<Identifier, ObjectContextViewModel> at, Func<DeclarationReference, DeclarationReference> global, ILookup<Identifier, IndexNode<NodePath>> own, PageControlArea.ControlArea area)
