@@ -65,7 +65,12 @@ public static partial class ViewModelProjection
 				}, at(labelName(label)), Link.NewReportLabelLink(labelName(label))));
 		if (o.Rendering is { } rendering)
 			foreach (var reportLayout in rendering.Value.Item1.Flatten())
-				page.AddReportLayout(linked(new ReportLayoutViewModel(at(reportLayout.Item1), reportLayout.Item1), at(reportLayout.Item1), Link.NewReportLayoutLink(reportLayout.Item1)));
+			{
+				var layoutVm = new ReportLayoutViewModel(at(reportLayout.Item1), reportLayout.Item1);
+				addPropertiesAndTriggers(at(reportLayout.Item1), reportLayout.Item2, layoutVm.AddProperty, _ => { });
+				layoutVm.Snapshot();
+				page.AddReportLayout(linked(layoutVm, at(reportLayout.Item1), Link.NewReportLayoutLink(reportLayout.Item1)));
+			}
 		if (o.DataSetChanges is { } dataSetChanges)
 			foreach (var change in dataSetChanges.Value.Item1.Flatten())
 				page.AddReportChange(dataSetChange(at, global, change));
