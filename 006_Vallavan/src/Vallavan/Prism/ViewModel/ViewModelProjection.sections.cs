@@ -517,7 +517,12 @@ public static partial class ViewModelProjection
 				return linked(vm, at(text.Item1), Link.NewXmlPortTextElementLink(text.Item1));
 			}
 			case AbstractXmlPortNode.FieldElement field:
-				return linked(new XmlPortFieldElementViewModel(at(field.Item1), field.Item1, field.Item5), at(field.Item1), Link.NewXmlPortFieldElementLink(field.Item1));
+			{
+				var vm = new XmlPortFieldElementViewModel(at(field.Item1), field.Item1, field.Item5);
+				vm.subNodes.AddRange(field.Item3.Flatten().Select(child => xmlPortNode(at, global, child)));
+				vm.Snapshot();
+				return linked(vm, at(field.Item1), Link.NewXmlPortFieldElementLink(field.Item1));
+			}
 			case AbstractXmlPortNode.TextAttribute attribute:
 				return linked(new XmlPortTextAttributeViewModel(at(attribute.Item1), global(DeclarationReference.NewXmlPortTextAttributeDeclarationReference(attribute.Item1)), attribute.Item1),
 					at(attribute.Item1), Link.NewXmlPortTextAttributeLink(attribute.Item1));

@@ -23,8 +23,7 @@ namespace Vallavan.Prism.ViewModel;
 public sealed partial class XmlPortFieldElementViewModel : XmlPortNodeViewModel
 {
     /// <summary>
-    /// The children, header and outline members of this class are not shown here; the fields below
-    /// match those of the field attribute plus a sub-node list.
+    /// The fields below match those of the field attribute plus a sub-node list.
     /// </summary>
     internal Identifier identifier;
     internal Position expressionPosition;
@@ -45,6 +44,33 @@ public sealed partial class XmlPortFieldElementViewModel : XmlPortNodeViewModel
             FSharpOption<bool> some2 = FSharpOption<bool>.Some(false);
             return OutlineNodeKind.ToPrettyStringWithAttrs(target.Value, OutlineNodeAttrs.None, Operators.DefaultArg(some, false), Operators.DefaultArg(some2, false));
         }
+    }
+
+    /// <summary>
+    /// Rebuilds the children as the field attribute does, with the sub-nodes after the properties
+    /// as the table and text elements write them: the "Expression" group (only when a code line
+    /// was added), properties, sub-nodes, triggers.
+    /// </summary>
+    internal void Update()
+    {
+        ClearChildren();
+        if (expCodeLines.Count > 0)
+        {
+            var v = new SuperViewModel();
+            v.Name = "Expression";
+            ((TreeNodeViewModel)v).AddChildren(expCodeLines);
+            AddChild(v);
+        }
+        WriteDeclarations(properties);
+        WriteDeclarations(subNodes);
+        WriteDeclarations(triggers);
+        cached = true;
+    }
+
+    public void Snapshot()
+    {
+        if (!cached)
+            Update();
     }
 
     /// <summary>
