@@ -56,8 +56,9 @@ public sealed partial class WorkspaceService
     /// <summary>
     /// The current page's line for a link: for a code line link, the code line of the link's object
     /// whose span holds its offset in that object's text, else (a key's fields, a page field's source
-    /// expression, a property) the deepest row of that object whose declaration holds the offset's
-    /// line; else the node registered for the link's navigation key.
+    /// expression, a property) the deepest row of that object whose declaration, read in that object's
+    /// text (not an inherited interface's procedure), holds the offset's line; else the node
+    /// registered for the link's navigation key.
     /// </summary>
     internal ITreeNode placeOf(Link link)
     {
@@ -67,7 +68,7 @@ public sealed partial class WorkspaceService
                 return null;
             var rows = page.DescendantsDepthFirst.OfType<ObjectElementViewModel>().Where(row => row.context?.DefinedInObject == inObject.Item).ToList();
             return (ITreeNode)rows.OfType<CodeLineViewModel>().FirstOrDefault(line => line.Position.StartIndex <= codeLine.Item && codeLine.Item <= line.Position.StopIndex)
-                ?? ViewModelProjection.deepestHolding(rows.Select(row => (row, row.context.NodePath)), codeLine.Item);
+                ?? ViewModelProjection.deepestHolding(rows.Where(row => row.context.NodePath.ObjectSymbol == inObject.Item).Select(row => (row, row.context.NodePath)), codeLine.Item);
         }
         return link.NavigationKey(symbols) is { IsSome: true } key && localNavRegistry.TryNavigationTarget(key.Item) is { } target
             ? target.Value.Node
