@@ -198,6 +198,7 @@ public static partial class ViewModelProjection
 			var context = at(procedure.Item1.Item3);
 			procedures.Add(createProcedure(context, new ProcedureIndexNode<NodePath>(FSharpOption<NodePath>.Some(context.NodePath), procedure, procedure.Item3)));
 		}
+		procedures.ForEach(p => p.Snapshot());
 	}
 
 	static PageControlAreaViewModel controlArea(Func<Identifier, ObjectContextViewModel> at, Func<DeclarationReference, DeclarationReference> global, ILookup<Identifier, IndexNode<NodePath>> own, PageControlArea.ControlArea area)
