@@ -415,6 +415,7 @@ public static partial class ViewModelProjection
 		addOwn(context, own[view.Item1], vm.properties, null);
 		if (view.Item3 is { } layout)
 			vm.controlChanges.AddRange(layout.Value.Item1.Flatten().Select(change => controlChange(at, global, own, change)));
+		vm.Snapshot();
 		return linked(vm, context, Link.NewPageViewLink(view.Item1));
 	}
 
