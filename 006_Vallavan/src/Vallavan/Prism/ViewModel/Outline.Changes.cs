@@ -515,9 +515,6 @@ namespace Vallavan.Prism.ViewModel
 
         public string Name => Extensions.ToName(identifier);
 
-        /// <summary>The view's properties, then its control changes.</summary>
-        public IEnumerable<DeclarationLinkableViewModel> Items => System.Linq.Enumerable.Concat<DeclarationLinkableViewModel>(properties, controlChanges);
-
         public void Snapshot()
         {
             if (this.cached)
