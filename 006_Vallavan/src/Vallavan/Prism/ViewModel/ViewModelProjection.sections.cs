@@ -247,28 +247,19 @@ public static partial class ViewModelProjection
 				vm = new LabelControlViewModel(context, declRef, id, true, obsoleteOf(((ConcretePageControl.PageLabel)control).Item2));
 				break;
 		}
-		var (properties, triggers) = vm switch
+		var (properties, triggers, snapshot) = vm switch
 		{
-			FieldControlViewModel c => (c.properties, c.triggers),
-			PageUserControlViewModel c => (c.properties, c.triggers),
-			PageGroupControlViewModel c => (c.properties, null),
-			PagePartViewModel c => (c.properties, null),
-			SystemPartControlViewModel c => (c.properties, null),
-			ChartPartControlViewModel c => (c.properties, null),
-			_ => (((LabelControlViewModel)vm).properties, (List<TriggerViewModel>)null),
+			FieldControlViewModel c => (c.properties, c.triggers, (Action)c.Snapshot),
+			PageUserControlViewModel c => (c.properties, c.triggers, c.Snapshot),
+			PageGroupControlViewModel c => (c.properties, null, c.Snapshot),
+			PagePartViewModel c => (c.properties, null, c.Snapshot),
+			SystemPartControlViewModel c => (c.properties, null, c.Snapshot),
+			ChartPartControlViewModel c => (c.properties, null, c.Snapshot),
+			_ => (((LabelControlViewModel)vm).properties, (List<TriggerViewModel>)null, ((LabelControlViewModel)vm).Snapshot),
 		};
 		addOwn(context, own[id], properties, triggers);
 		addControlTriggerEvents(context, vm);
-		switch (vm)
-		{
-			case FieldControlViewModel c: c.Snapshot(); break;
-			case PageUserControlViewModel c: c.Snapshot(); break;
-			case PageGroupControlViewModel c: c.Snapshot(); break;
-			case PagePartViewModel c: c.Snapshot(); break;
-			case SystemPartControlViewModel c: c.Snapshot(); break;
-			case ChartPartControlViewModel c: c.Snapshot(); break;
-			default: ((LabelControlViewModel)vm).Snapshot(); break;
-		}
+		snapshot();
 		return linked(vm, context, Link.NewPageControlLink(id, FSharpValueOption<Identifier>.ValueNone));
 	}
 
@@ -313,26 +304,18 @@ public static partial class ViewModelProjection
 				vm = new PageActionViewModel(context, declRef, id, true, obsoleteOf(((ConcretePageAction.PageAction)action).Item2));
 				break;
 		}
-		var (properties, triggers) = vm switch
+		var (properties, triggers, snapshot) = vm switch
 		{
-			PageActionViewModel a => (a.properties, a.triggers),
-			PageActionGroupViewModel a => (a.properties, a.triggers),
-			PageSystemActionViewModel a => (a.properties, a.triggers),
-			PageActionRefViewModel a => (a.properties, null),
-			PageCustomActionViewModel a => (a.properties, null),
-			_ => (((PageActionSeparatorViewModel)vm).properties, (List<TriggerViewModel>)null),
+			PageActionViewModel a => (a.properties, a.triggers, (Action)a.Snapshot),
+			PageActionGroupViewModel a => (a.properties, a.triggers, a.Snapshot),
+			PageSystemActionViewModel a => (a.properties, a.triggers, a.Snapshot),
+			PageActionRefViewModel a => (a.properties, null, a.Snapshot),
+			PageCustomActionViewModel a => (a.properties, null, a.Snapshot),
+			_ => (((PageActionSeparatorViewModel)vm).properties, (List<TriggerViewModel>)null, ((PageActionSeparatorViewModel)vm).Snapshot),
 		};
 		addOwn(context, own[id], properties, triggers);
 		addControlTriggerEvents(context, vm);
-		switch (vm)
-		{
-			case PageActionViewModel a: a.Snapshot(); break;
-			case PageActionGroupViewModel a: a.Snapshot(); break;
-			case PageSystemActionViewModel a: a.Snapshot(); break;
-			case PageActionRefViewModel a: a.Snapshot(); break;
-			case PageCustomActionViewModel a: a.Snapshot(); break;
-			case PageActionSeparatorViewModel a: a.Snapshot(); break;
-		}
+		snapshot();
 		return linked(vm, context, Link.NewPageActionLink(id));
 	}
 
