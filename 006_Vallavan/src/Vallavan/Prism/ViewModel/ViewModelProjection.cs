@@ -150,22 +150,19 @@ public static partial class ViewModelProjection
 
 	/// <summary>Whether the path runs through a request page (whose variables and procedures are the
 	/// request page's rows, requestPageOf).</summary>
-	static bool onRequestPage(NodePath path)
+	static bool onRequestPage(NodePath path) =>
+		through(path, p => p is NodePath.RequestPageStep);
+
+	/// <summary>Whether the path runs through a procedure or trigger (a local declaration).</summary>
+	static bool within(NodePath path) =>
+		through(path, p => p is NodePath.ProcedureStep || p is NodePath.TriggerStep || p is NodePath.TriggerCodeStep || p is NodePath.EventStep);
+
+	/// <summary>Whether a step above the path's own (below its top) is one the test picks.</summary>
+	static bool through(NodePath path, Func<NodePath, bool> step)
 	{
 		for (NodePath p = path?.StepItem?.Parent; p != null && !p.IsTop; p = p.StepItem?.Parent)
 		{
-			if (p is NodePath.RequestPageStep)
-				return true;
-		}
-		return false;
-	}
-
-	/// <summary>Whether the path runs through a procedure or trigger (a local declaration).</summary>
-	static bool within(NodePath path)
-	{
-		for (NodePath p = path.StepItem?.Parent; p != null && !p.IsTop; p = p.StepItem?.Parent)
-		{
-			if (p is NodePath.ProcedureStep || p is NodePath.TriggerStep || p is NodePath.TriggerCodeStep || p is NodePath.EventStep)
+			if (step(p))
 				return true;
 		}
 		return false;
