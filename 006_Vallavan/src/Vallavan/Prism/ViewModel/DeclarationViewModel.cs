@@ -70,14 +70,20 @@ namespace Vallavan.Prism.ViewModel
             // heading.
             var super = createSuper(list.Head);
 
-            // Each item's static-analysis node, when present, is added immediately before the item
-            // itself. The node therefore appears as a sibling just above its declaration inside
+            // Each item's static-analysis node, when present, then its annotations, when it does not
+            // show them structured (a procedure's attributes), are added immediately before the
+            // item itself. They therefore appear as siblings just above their declaration inside
             // the group.
             foreach (var item in list)
             {
                 if (item.staticAnalysis is not null)
                 {
                     super.AddChild(item.staticAnalysis);
+                }
+
+                if (!item.UseStructuredAnnotations)
+                {
+                    super.AddChildren(item.Annotations);
                 }
 
                 super.AddChild(item);
