@@ -29,6 +29,10 @@ public sealed class CodeLinesTests : IDisposable
         File.WriteAllText(Path.Combine(root, "Contact.Page.al"), "page 50403 \"Code Contact Card\"\n{\n    SourceTable = \"Code Contact\";\n\n" +
             "    trigger OnOpenPage()\n    var\n        Cust: Record \"Code Customer\";\n    begin\n        Cust.TransferFields(Rec);\n    end;\n\n" +
             "    trigger OnQueryClosePage(CloseAction: Action): Boolean\n    begin\n        exit(CloseAction = Action::OK);\n    end;\n}\n");
+        // A report whose request page has a variable and procedures of its own.
+        File.WriteAllText(Path.Combine(root, "Code.Report.al"), "report 50404 \"Code Report\"\n{\n    requestpage\n    {\n        var\n            Days: Integer;\n\n" +
+            "        procedure SetDays(NewDays: Integer)\n        begin\n            Days := NewDays;\n            Check();\n        end;\n\n" +
+            "        local procedure Check()\n        begin\n        end;\n    }\n}\n");
     }
 
     public void Dispose() => Directory.Delete(root, true);
@@ -102,6 +106,22 @@ public sealed class CodeLinesTests : IDisposable
         var parameter = Assert.IsType<DeclarationReference.ParameterDeclarationReference>(closeAction.Reference.Value);
         // The parameter's name in the trigger's header, where its row is keyed.
         Assert.Equal(File.ReadAllText(Path.Combine(root, "Contact.Page.al")).IndexOf("CloseAction:"), parameter.Item1.Identifier.Position.StartIndex);
+    }
+
+    [Fact]
+    public void ARequestPageProceduresParameterTheRequestPagesVariableAndProcedureAreResolvedInItsBody()
+    {
+        var index = WorkspaceSymbolIndex.LoadFolder(root);
+        var procedure = Snapshot(index, index.Lookup(ObjectType.Report, "Code Report").Single()).Nodes.OfType<ProcedureIndexNode<NodePath>>().Single(p => p.Identifier.Name == "SetDays");
+        var body = procedure.Node.Item2.Value;
+
+        var lines = CodeColoring.procedureBodyLines(new CodeColoring.Options(index, procedure.Context.Value, PreprocessorState.Empty),
+            File.ReadAllText(Path.Combine(root, "Code.Report.al")), body.Item1, body.Item2, body.Item3, procedure.Node.Item3[0].Line).ToList();
+
+        var names = lines.SelectMany(l => l.Tokens.OfType<CodeColoring.CodeToken.Identifier>()).ToDictionary(t => t.Item2.Name, t => t.Reference.Value.Localize);
+        Assert.IsType<DeclarationReference.ParameterDeclarationReference>(names["NewDays"]);
+        Assert.IsType<DeclarationReference.VariableDeclarationReference>(names["Days"]);
+        Assert.IsType<DeclarationReference.ProcedureDeclarationReference>(names["Check"]);
     }
 
     [Fact]

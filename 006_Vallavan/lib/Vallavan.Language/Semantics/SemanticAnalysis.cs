@@ -195,7 +195,8 @@ namespace Vallavan.Semantics
 
         /// <summary>
         /// What a name read in a path means: a local variable or parameter of the procedure or
-        /// trigger around it, a global variable, a procedure or a field of the object, or nothing.
+        /// trigger around it, a global variable, a procedure or a field of the object (in a path
+        /// through its request page, the request page's variables and procedures first), or nothing.
         /// </summary>
         public static DeclarationReference resolveIdentifier(NodePath ctx, Identifier id, WorkspaceSymbolIndex symbols)
         {
@@ -203,17 +204,22 @@ namespace Vallavan.Semantics
             var obj = symbols.Object(ctx.ObjectSymbol);
             bool Named(Identifier other) => string.Equals(other.Name, id.Name, StringComparison.OrdinalIgnoreCase);
             var qoref = obj.QualifiedNameReference;
+            var requestPage = ctx.Descend.Any(p => p is NodePath.RequestPageStep) ? obj.Object.RequestPage?.Value.Item4 : null;
+            var procedures = requestPage == null ? obj.Procedures
+                : requestPage.Item2.Flatten().Select(p => new ProcedureSymbolNode<SymbolContext>(obj.Context, p)).Concat(obj.Procedures);
+            var variables = requestPage == null ? obj.Variables
+                : requestPage.Item1.SelectMany(v => v.Flatten()).Select(v => new VariableSymbolNode<SymbolContext>(obj.Context, v, VariableScope.NewGlobal(null))).Concat(obj.Variables);
             var procedureName = ctx.Descend.OfType<NodePath.ProcedureStep>().Select(p => p.TryDeclarationIdentifier).LastOrDefault(i => i != null);
-            if (procedureName != null && obj.Procedures.FirstOrDefault(p => p.Identifier.Position.Equals(procedureName.Value.Position)) is { } proc)
+            if (procedureName != null && procedures.FirstOrDefault(p => p.Identifier.Position.Equals(procedureName.Value.Position)) is { } proc)
             {
                 if (proc.Parameters.FirstOrDefault(p => Named(p.Identifier)) is { } param)
                     return DeclarationReference.NewParameterDeclarationReference(new TypedIdentifier(param.Identifier, param.TypeDefinition), param.Evaluation);
                 if (proc.Variables.FirstOrDefault(v => Named(v.Identifier)) is { } local)
                     return DeclarationReference.NewVariableDeclarationReference(new TypedIdentifier(local.Identifier, local.TypeDefinition), VariableScope.Local);
             }
-            if (obj.Variables.FirstOrDefault(v => Named(v.Identifier)) is { } global)
+            if (variables.FirstOrDefault(v => Named(v.Identifier)) is { } global)
                 return DeclarationReference.NewVariableDeclarationReference(new TypedIdentifier(global.Identifier, global.TypeDefinition), global.VariableScope);
-            if (obj.Procedures.FirstOrDefault(p => Named(p.Identifier)) is { } procedure)
+            if (procedures.FirstOrDefault(p => Named(p.Identifier)) is { } procedure)
                 return DeclarationReference.NewExternalReference(qoref, DeclarationReference.NewProcedureDeclarationReference(procedure.Node.Item1));
             return ResolveFieldIdentifier(ctx, id, symbols);
         }
