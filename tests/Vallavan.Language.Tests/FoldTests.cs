@@ -1,5 +1,7 @@
 using Microsoft.FSharp.Core;
 using Vallavan.Folder;
+using Vallavan.Index.Snapshot;
+using Vallavan.Index.Symbol;
 using Vallavan.Semantics;
 using Vallavan.Syntax;
 
@@ -70,5 +72,30 @@ public class FoldTests
         Assert.Equal("OnInsert", Assert.Single(node.Nodes.OfType<Vallavan.Index.Snapshot.TriggerIndexNode<NodePath>>()).Identifier.Name);
         Assert.Contains(node.Nodes.OfType<Vallavan.Index.Snapshot.PropertyIndexNode<NodePath>>(), p => p.Identifier.Name == "DataClassification");
         Assert.Throws<KeyNotFoundException>(() => index.Pickup(ObjectReference.Of(ObjectType.Table, 1)));
+    }
+
+    [Fact]
+    public void APageFieldsTableRelationIsReadAtItsPropertysPathAndItsTableResolvesFromThere()
+    {
+        var unit = AlParser.ParseCompilationUnit(
+            "table 50100 \"Demo Customer\" { fields { field(1; \"No.\"; Code[20]) { } } }\n" +
+            "page 50110 \"Demo Card\"\n" +
+            "{\n" +
+            "    layout { area(Content) { field(Customer; CustomerNo) { TableRelation = \"Demo Customer\"; } } }\n" +
+            "    var CustomerNo: Code[20];\n" +
+            "}\n", "Objects.al");
+        var module = new Vallavan.Workspace.Module { Id = Guid.NewGuid(), Name = "Demo", Publisher = "" };
+        var symbols = WorkspaceSymbolIndex.Create("", new[] { (module, (IEnumerable<ParsedCompilationUnit>)new[] { unit }) });
+        var page = unit.Objects.Tail.Head;
+        // The declarations as the object page reads them (ObjectContextViewModel.CreateSnapshotIndex).
+        var snapshot = new ObjectSnapshotIndexNode<NodePath>(NodePath.NewTop(new ObjectMetadataStep(module.Id, symbols.Lookup(page.NameReference).Single())), page,
+            NodePathContextBuilderModule.NodePathContextBuilder(symbols), RecursionControlModule.NoAl, SystemFields.All, true);
+
+        var property = snapshot.Nodes.OfType<PropertyIndexNode<NodePath>>().Single(p => p.Identifier.Name == "TableRelation");
+        var relation = Assert.Single(property.TableRelations);
+        Assert.IsType<NodePath.PageControlStep>(relation.Context.Value.StepItem.Parent);
+        // As ViewModelProjection.createTableRelation resolves the related table.
+        var table = SemanticAnalysis.ResolveObjectReference(relation.Context.Value, ObjectReference.NewTableRef(Reference.NewNameReference(relation.Table.Name)), symbols);
+        Assert.Equal(DeclarationReference.NewObjectReference(symbols.Object(symbols.Lookup(unit.Objects.Head.NameReference).Single()).QualifiedNameReference), table);
     }
 }

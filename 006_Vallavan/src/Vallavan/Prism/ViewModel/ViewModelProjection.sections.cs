@@ -223,7 +223,12 @@ public static partial class ViewModelProjection
 		switch (control)
 		{
 			case ConcretePageControl.PageField f:
-				vm = new FieldControlViewModel(context, declRef, id, true, obsoleteOf(f.Item3));
+				var field = new FieldControlViewModel(context, declRef, id, true, obsoleteOf(f.Item3));
+				// A TableRelation property's relations, each read at its property's node path.
+				foreach (var p in own[id].OfType<PropertyIndexNode<NodePath>>())
+					foreach (var relation in p.TableRelations)
+						field.tableRelations.Add(createTableRelation(context.WithNodePath(p.Context.Value), relation, SyntaxView.Active));
+				vm = field;
 				break;
 			case ConcretePageControl.PageGroupControl g:
 				var group = new PageGroupControlViewModel(context, g.Item1, declRef, id, true, obsoleteOf(g.Item3));
