@@ -68,7 +68,7 @@ public sealed partial class WorkspaceService
                 return null;
             var rows = page.DescendantsDepthFirst.OfType<ObjectElementViewModel>().Where(row => row.context?.DefinedInObject == inObject.Item).ToList();
             return (ITreeNode)rows.OfType<CodeLineViewModel>().FirstOrDefault(line => line.Position.StartIndex <= codeLine.Item && codeLine.Item <= line.Position.StopIndex)
-                ?? ViewModelProjection.deepestHolding(rows.Where(row => row.context.NodePath.ObjectSymbol == inObject.Item).Select(row => (row, row.context.NodePath)), codeLine.Item);
+                ?? ViewModelProjection.deepestHolding(rows.Select(row => (row, row.context.NodePath)), codeLine.Item);
         }
         return link.NavigationKey(symbols) is { IsSome: true } key && localNavRegistry.TryNavigationTarget(key.Item) is { } target
             ? target.Value.Node
