@@ -128,6 +128,48 @@ public sealed class ObjectPageTests
     }
 
     [Fact]
+    public void AReportsAndAQuerysElementsKeepTheirPropertiesAndTriggersAtTheirNodePaths()
+    {
+        var objects = AlParser.ParseCompilationUnit("""
+            report 50100 "Demo Report"
+            {
+                dataset
+                {
+                    dataitem(Customer; Customer)
+                    {
+                        RequestFilterFields = "No.";
+                        column(No; "No.") { IncludeCaption = true; }
+                        dataitem(Lines; "Sales Line")
+                        {
+                            trigger OnAfterGetRecord() begin end;
+                        }
+                        trigger OnPreDataItem() begin end;
+                    }
+                }
+            }
+            query 50101 "Demo Query"
+            {
+                elements
+                {
+                    dataitem(Item; Item)
+                    {
+                        DataItemTableFilter = Blocked = const(false);
+                        column(ItemNo; "No.") { Caption = 'No.'; }
+                        filter(Blocked; Blocked) { ColumnFilter = Blocked = const(false); }
+                    }
+                }
+            }
+            """, "Demo.al").Objects;
+        // Each element's properties and triggers, read under it at their node paths (a data item's
+        // trigger at the fold's trigger step), by the element they are in.
+        IEnumerable<string> owned(AlObject o) => ViewModelProjection.controlDeclarations(new ObjectSnapshotIndexNode<NodePath>(NodePath.NewTop(new ObjectMetadataStep(Guid.NewGuid(), 1)), o,
+            NodePathContextBuilderModule.NodePathContextBuilder((Vallavan.Index.Symbol.WorkspaceSymbolIndex)null), RecursionControlModule.NoAl, SystemFields.All, true))
+            .Select(d => d.Key.Name + ": " + string.Join(" ", d.Select(n => n.Context.Value.TryDeclarationIdentifier.Value.Name)));
+        Assert.Equal(new[] { "No: IncludeCaption", "Lines: OnAfterGetRecord", "Customer: RequestFilterFields OnPreDataItem" }, owned(objects.Head));
+        Assert.Equal(new[] { "ItemNo: Caption", "Blocked: ColumnFilter", "Item: DataItemTableFilter" }, owned(objects.Tail.Head));
+    }
+
+    [Fact]
     public void AUsageOutsideCodeGoesToTheDeepestRowHoldingItsLine()
     {
         var text = """

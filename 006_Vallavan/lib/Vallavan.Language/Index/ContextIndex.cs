@@ -53,8 +53,15 @@ namespace Vallavan.Index.Snapshot
                 parts[p.Item2] = p;
             foreach (var p in PageProperties(o).SelectMany(p => p.SimpleProperties()).OfType<Property.TriggerProperty>())
                 parts[p.Item2] = p;
+            var added = (o.DataSetChanges?.Value.Item1).Flatten().OfType<ConcreteDataSetChange.AddDataItems>().SelectMany(a => DataItems(a.Item3));
+            foreach (var p in DataItems(o.DataSet?.Value.Item1).Concat(added).SelectMany(d => d.Item4.SimpleProperties()).OfType<Property.TriggerProperty>())
+                parts[p.Item2] = p;
             return parts;
         }
+
+        /// <summary>A report's data items (or those a report extension adds), with those nested in them.</summary>
+        static IEnumerable<ReportDataItems.DataItem> DataItems(ReportDataItems items) =>
+            items.Flatten().SelectMany(d => d.Item3.Flatten().OfType<ReportElement.DataItemElement>().SelectMany(e => DataItems(e.Item)).Prepend(d));
 
         /// <summary>The properties (with their triggers) of the fields, user controls and actions of a
         /// page's and a request page's areas, and of those a page extension adds or modifies.</summary>

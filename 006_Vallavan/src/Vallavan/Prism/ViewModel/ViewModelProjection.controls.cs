@@ -6,13 +6,15 @@ using Vallavan.Syntax;
 
 namespace Vallavan.Prism.ViewModel;
 
-// Which area, control, action or view a page's properties and triggers belong to, read from the
-// snapshot alone (no view model), so the tests compile this file with the language model.
+// Which area, control, action or view a page's properties and triggers belong to (and which data
+// item, column or filter a report's or query's), read from the snapshot alone (no view model), so
+// the tests compile this file with the language model.
 public static partial class ViewModelProjection
 {
 	/// <summary>The properties and triggers of the page's areas, controls, actions and views (and of the
-	/// controls and actions a page extension modifies), each at its own node path, by the area, control,
-	/// action, view or modification they are in (its identifier, as the syntax holds it).</summary>
+	/// controls and actions a page extension modifies), of a report's data items and columns and of a
+	/// query's data items, columns and filters, each at its own node path, by the element or
+	/// modification they are in (its identifier, as the syntax holds it).</summary>
 	internal static ILookup<Identifier, IndexNode<NodePath>> controlDeclarations(ObjectSnapshotIndexNode<NodePath> snapshot) =>
 		snapshot.Nodes.Where(n => n is PropertyIndexNode<NodePath> or TriggerIndexNode<NodePath> && ownerOf(n.Context?.Value) != null)
 			.ToLookup<IndexNode<NodePath>, Identifier>(n => ownerOf(n.Context.Value), ReferenceEqualityComparer.Instance);
@@ -25,6 +27,7 @@ public static partial class ViewModelProjection
 		NodePath.PageControlChangeStep m => m.Item.Node.Change,
 		NodePath.PageActionChangeStep m => m.Item.Node.Change,
 		NodePath c when c is NodePath.PageControlStep or NodePath.PageActionStep or NodePath.PageActionRefStep => c.TryDeclarationIdentifier.Value,
+		NodePath e when e is NodePath.ReportDataItemStep or NodePath.ReportColumnStep or NodePath.QueryDataItemStep or NodePath.QueryColumnStep or NodePath.QueryFilterStep => e.TryDeclarationIdentifier.Value,
 		_ => null,
 	};
 }

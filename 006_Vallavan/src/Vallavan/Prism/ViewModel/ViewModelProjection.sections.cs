@@ -55,7 +55,7 @@ public static partial class ViewModelProjection
 					at(view.Identifier), Link.NewAnalysisViewLink(view.Identifier)));
 		if (o.DataSet is { } dataSet)
 			foreach (var item in dataSet.Value.Item1.Flatten())
-				page.AddDataSetItem(reportDataItem(at, global, item));
+				page.AddDataSetItem(reportDataItem(at, global, own, item));
 		if (o.Labels is { } labels)
 			foreach (var label in labels.Value.Item1.Flatten())
 				page.AddReportLabel(linked(label switch
@@ -73,7 +73,7 @@ public static partial class ViewModelProjection
 			}
 		if (o.DataSetChanges is { } dataSetChanges)
 			foreach (var change in dataSetChanges.Value.Item1.Flatten())
-				page.AddReportChange(dataSetChange(at, global, change));
+				page.AddReportChange(dataSetChange(at, global, own, change));
 		if (o.RequestPage is { } requestPage && o.ObjectType == ObjectType.ReportExtension)
 		{
 			var requestPageExtension = new ReportExtensionRequestPageViewModel(at(requestPage.Value.Item5));
@@ -85,7 +85,7 @@ public static partial class ViewModelProjection
 			page.SetRequestPage(requestPageOf(at, global, own, reportRequestPage.Value));
 		if (o.Elements is { } elements)
 			foreach (var item in elements.Value.Item1.Flatten().OfType<AbstractQueryElement.QueryDataItem>())
-				page.AddQueryDataItem(queryDataItem(at, global, item));
+				page.AddQueryDataItem(queryDataItem(at, global, own, item));
 		if (o.Schema is { } schema)
 			foreach (var node in schema.Value.Item1.Flatten())
 				page.AddXmlPortNode(xmlPortNode(at, global, node));
@@ -134,27 +134,34 @@ public static partial class ViewModelProjection
 		return paths;
 	}
 
-	static ReportDataItemViewModel reportDataItem(Func<Identifier, ObjectContextViewModel> at, Func<DeclarationReference, DeclarationReference> global, ReportDataItems.DataItem item)
+	/// <summary>A report's data item, with its properties and triggers (each read at its own node
+	/// path), its columns and the data items in it.</summary>
+	static ReportDataItemViewModel reportDataItem(Func<Identifier, ObjectContextViewModel> at, Func<DeclarationReference, DeclarationReference> global, ILookup<Identifier, IndexNode<NodePath>> own, ReportDataItems.DataItem item)
 	{
 		var context = at(item.Item1);
 		var typed = new TypedIdentifier(item.Item1, TypeDefinition.NewTypeRecord(item.Item2.Reference, ImmutableArray<Position>.Empty));
 		var vm = new ReportDataItemViewModel(context, global(DeclarationReference.NewReportDataItemDeclarationReference(typed)), item.Item1, item.Item2, true, obsoleteOf(item.Item4));
+		addOwn(context, own[item.Item1], vm.properties, vm.triggers);
 		foreach (var element in item.Item3.Flatten())
 		{
 			if (element is ReportElement.ColumnElement columns)
 				foreach (var column in columns.Item.Flatten())
-					vm.AddColumn(reportColumn(at, global, column));
+					vm.AddColumn(reportColumn(at, global, own, column));
 			else if (element is ReportElement.DataItemElement nested)
 				foreach (var child in nested.Item.Flatten())
-					vm.AddDataItem(reportDataItem(at, global, child));
+					vm.AddDataItem(reportDataItem(at, global, own, child));
 		}
 		vm.Snapshot();
 		return linked(vm, context, Link.NewReportDataItemLink(item.Item1));
 	}
 
-	static ReportColumnViewModel reportColumn(Func<Identifier, ObjectContextViewModel> at, Func<DeclarationReference, DeclarationReference> global, ReportColumns.Column column) =>
-		linked(new ReportColumnViewModel(at(column.Item1), global(DeclarationReference.NewReportColumnDeclarationReference(column.Item1)), column.Item1, column.Item4, true, obsoleteOf(column.Item3)),
-			at(column.Item1), Link.NewReportColumnLink(column.Item1, FSharpValueOption<Identifier>.ValueNone));
+	static ReportColumnViewModel reportColumn(Func<Identifier, ObjectContextViewModel> at, Func<DeclarationReference, DeclarationReference> global, ILookup<Identifier, IndexNode<NodePath>> own, ReportColumns.Column column)
+	{
+		var vm = new ReportColumnViewModel(at(column.Item1), global(DeclarationReference.NewReportColumnDeclarationReference(column.Item1)), column.Item1, column.Item4, true, obsoleteOf(column.Item3));
+		addOwn(at(column.Item1), own[column.Item1], vm.properties, null);
+		vm.Snapshot();
+		return linked(vm, at(column.Item1), Link.NewReportColumnLink(column.Item1, FSharpValueOption<Identifier>.ValueNone));
+	}
 
 	/// <summary>A report's request page, with its properties, the layout and action areas it shows,
 	/// its triggers, variables and procedures.</summary>
@@ -319,8 +326,9 @@ public static partial class ViewModelProjection
 		return linked(vm, context, Link.NewPageActionLink(id));
 	}
 
-	/// <summary>An area's, a control's or an action's properties and triggers, each read at its own
-	/// node path (so its searches and flows are its own), in the order the object is read.</summary>
+	/// <summary>An area's, a control's or an action's (or a report's or query's element's) properties
+	/// and triggers, each read at its own node path (so its searches and flows are its own), in the
+	/// order the object is read.</summary>
 	static void addOwn(ObjectContextViewModel context, IEnumerable<IndexNode<NodePath>> declarations, List<PropertyViewModel> properties, List<TriggerViewModel> triggers)
 	{
 		foreach (var declaration in declarations)
@@ -427,20 +435,20 @@ public static partial class ViewModelProjection
 
 	/// <summary>A report extension's change of the report's data set: columns added to a data item,
 	/// data items added at an anchor, a data item's properties and triggers modified.</summary>
-	static ReportDataItemChangeViewModel dataSetChange(Func<Identifier, ObjectContextViewModel> at, Func<DeclarationReference, DeclarationReference> global, ConcreteDataSetChange change)
+	static ReportDataItemChangeViewModel dataSetChange(Func<Identifier, ObjectContextViewModel> at, Func<DeclarationReference, DeclarationReference> global, ILookup<Identifier, IndexNode<NodePath>> own, ConcreteDataSetChange change)
 	{
 		switch (change)
 		{
 			case ConcreteDataSetChange.AddColumns columns:
 				var addedColumns = new AddColumnsReportChangeViewModel(at(columns.Item1), columns.Item1);
 				foreach (var column in columns.Item2.Flatten())
-					addedColumns.AddColumn(reportColumn(at, global, column));
+					addedColumns.AddColumn(reportColumn(at, global, own, column));
 				addedColumns.Snapshot();
 				return linked(addedColumns, at(columns.Item1), Link.NewReportAddColumnsLink(columns.Item1));
 			case ConcreteDataSetChange.AddDataItems items:
 				var addedItems = new AddDataItemsReportChangeViewModel(at(items.Item2), items.Item2, items.Item1);
 				foreach (var item in items.Item3.Flatten())
-					addedItems.AddDataItem(reportDataItem(at, global, item));
+					addedItems.AddDataItem(reportDataItem(at, global, own, item));
 				addedItems.Snapshot();
 				return linked(addedItems, at(items.Item2), Link.NewReportAddDataItemsLink(items.Item2));
 			default:
@@ -475,25 +483,34 @@ public static partial class ViewModelProjection
 			: new QualifiableObjectReference(FSharpValueOption<Guid>.ValueNone, oref));
 	}
 
-	static QueryDataItemViewModel queryDataItem(Func<Identifier, ObjectContextViewModel> at, Func<DeclarationReference, DeclarationReference> global, AbstractQueryElement.QueryDataItem item)
+	/// <summary>A query's data item, with its properties, its columns and filters (each with its
+	/// properties) and the data items in it; each property read at its own node path.</summary>
+	static QueryDataItemViewModel queryDataItem(Func<Identifier, ObjectContextViewModel> at, Func<DeclarationReference, DeclarationReference> global, ILookup<Identifier, IndexNode<NodePath>> own, AbstractQueryElement.QueryDataItem item)
 	{
 		var context = at(item.Item1);
 		var typed = new TypedIdentifier(item.Item1, TypeDefinition.NewTypeRecord(item.Item2.Reference, ImmutableArray<Position>.Empty));
 		var vm = new QueryDataItemViewModel(context, global(DeclarationReference.NewQueryDataItemDeclarationReference(typed)), item.Item1, item.Item2);
+		addOwn(context, own[item.Item1], vm.properties, null);
 		foreach (var element in item.Item3.Flatten())
 		{
 			switch (element)
 			{
 				case AbstractQueryElement.QueryColumn column:
-					vm.AddColumn(linked(new QueryColumnViewModel(at(column.Item1), global(DeclarationReference.NewQueryColumnDeclarationReference(column.Item1, item.Item1, context.DefinedInObject, column.Item2, null)),
-						column.Item1, item.Item2, column.Item2, true, obsoleteOf(column.Item3)), at(column.Item1), Link.NewQueryColumnLink(column.Item1)));
+					var columnVm = new QueryColumnViewModel(at(column.Item1), global(DeclarationReference.NewQueryColumnDeclarationReference(column.Item1, item.Item1, context.DefinedInObject, column.Item2, null)),
+						column.Item1, item.Item2, column.Item2, true, obsoleteOf(column.Item3));
+					addOwn(at(column.Item1), own[column.Item1], columnVm.properties, null);
+					columnVm.Snapshot();
+					vm.AddColumn(linked(columnVm, at(column.Item1), Link.NewQueryColumnLink(column.Item1)));
 					break;
 				case AbstractQueryElement.QueryFilter filter:
-					vm.AddFilter(linked(new QueryFilterViewModel(at(filter.Item1), global(DeclarationReference.NewQueryFilterDeclarationReference(filter.Item1)),
-						filter.Item1, item.Item2, filter.Item2, true, obsoleteOf(filter.Item3)), at(filter.Item1), Link.NewQueryFilterLink(filter.Item1)));
+					var filterVm = new QueryFilterViewModel(at(filter.Item1), global(DeclarationReference.NewQueryFilterDeclarationReference(filter.Item1)),
+						filter.Item1, item.Item2, filter.Item2, true, obsoleteOf(filter.Item3));
+					addOwn(at(filter.Item1), own[filter.Item1], filterVm.properties, null);
+					filterVm.Snapshot();
+					vm.AddFilter(linked(filterVm, at(filter.Item1), Link.NewQueryFilterLink(filter.Item1)));
 					break;
 				case AbstractQueryElement.QueryDataItem child:
-					vm.AddDataItem(queryDataItem(at, global, child));
+					vm.AddDataItem(queryDataItem(at, global, own, child));
 					break;
 			}
 		}
