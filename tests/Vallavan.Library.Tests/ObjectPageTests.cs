@@ -128,6 +128,32 @@ public sealed class ObjectPageTests
     }
 
     [Fact]
+    public void AnXmlportsNodesPropertiesAndTriggersAreReadUnderTheirNodes()
+    {
+        var xmlport = AlParser.ParseCompilationUnit("""
+            xmlport 50100 "Demo Export"
+            {
+                schema
+                {
+                    textelement(Root)
+                    {
+                        tableelement(Customer; Customer)
+                        {
+                            fieldelement(No; Customer."No.") { trigger OnBeforePassField() begin end; }
+                            fieldattribute(Name; Customer.Name) { Occurrence = Optional; trigger OnAfterAssignField() begin end; }
+                            trigger OnAfterGetRecord() begin end;
+                        }
+                    }
+                }
+            }
+            """, "Demo.al").Objects.Head;
+        var own = ViewModelProjection.controlDeclarations(new ObjectSnapshotIndexNode<NodePath>(NodePath.NewTop(new ObjectMetadataStep(Guid.NewGuid(), 1)), xmlport,
+            NodePathContextBuilderModule.NodePathContextBuilder((Vallavan.Index.Symbol.WorkspaceSymbolIndex)null), RecursionControlModule.NoAl, SystemFields.None, true));
+        Assert.Equal(new[] { "No: OnBeforePassField", "Name: Occurrence OnAfterAssignField", "Customer: OnAfterGetRecord" },
+            own.Select(d => d.Key.Name + ": " + string.Join(" ", d)));
+    }
+
+    [Fact]
     public void AUsageOutsideCodeGoesToTheDeepestRowHoldingItsLine()
     {
         var text = """

@@ -51,10 +51,20 @@ namespace Vallavan.Index.Snapshot
             foreach (var f in o.Fields.Flatten()) parts[f.Item1] = f;
             foreach (var p in o.Triggers.SimpleProperties().Concat(o.Fields.Flatten().SelectMany(f => f.Item2.SimpleProperties())).OfType<Property.TriggerProperty>())
                 parts[p.Item2] = p;
-            foreach (var p in PageProperties(o).SelectMany(p => p.SimpleProperties()).OfType<Property.TriggerProperty>())
+            foreach (var p in PageProperties(o).Concat(XmlPortNodes(o.Schema?.Value.Item1)).SelectMany(p => p.SimpleProperties()).OfType<Property.TriggerProperty>())
                 parts[p.Item2] = p;
             return parts;
         }
+
+        /// <summary>The properties (with their triggers) of an xmlport's nodes and the nodes under them.</summary>
+        static IEnumerable<Property> XmlPortNodes(XmlPortNode n) => n.Flatten().SelectMany(node => node switch
+        {
+            AbstractXmlPortNode.TableElement t => new[] { t.Item4 }.Concat(XmlPortNodes(t.Item3)),
+            AbstractXmlPortNode.TextElement t => new[] { t.Item3 }.Concat(XmlPortNodes(t.Item2)),
+            AbstractXmlPortNode.FieldElement f => new[] { f.Item4 }.Concat(XmlPortNodes(f.Item3)),
+            AbstractXmlPortNode.TextAttribute a => new[] { a.Item2 },
+            _ => new[] { ((AbstractXmlPortNode.FieldAttribute)node).Item3 },
+        });
 
         /// <summary>The properties (with their triggers) of the fields, user controls and actions of a
         /// page's and a request page's areas, and of those a page extension adds or modifies.</summary>
