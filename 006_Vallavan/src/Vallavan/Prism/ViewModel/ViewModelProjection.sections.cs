@@ -88,7 +88,7 @@ public static partial class ViewModelProjection
 				page.AddQueryDataItem(queryDataItem(at, global, item));
 		if (o.Schema is { } schema)
 			foreach (var node in schema.Value.Item1.Flatten())
-				page.AddXmlPortNode(xmlPortNode(at, global, node));
+				page.AddXmlPortNode(xmlPortNode(at, global, own, node));
 		foreach (var assembly in o.Assemblies.Flatten())
 			page.AddDotNetAssembly(dotNetAssembly(at, global, assembly));
 	}
@@ -501,7 +501,8 @@ public static partial class ViewModelProjection
 		return linked(vm, context, Link.NewQueryDataItemLink(item.Item1));
 	}
 
-	static XmlPortNodeViewModel xmlPortNode(Func<Identifier, ObjectContextViewModel> at, Func<DeclarationReference, DeclarationReference> global, AbstractXmlPortNode node)
+	/// <summary>An xmlport's node (with the nodes under it), with its properties and triggers.</summary>
+	static XmlPortNodeViewModel xmlPortNode(Func<Identifier, ObjectContextViewModel> at, Func<DeclarationReference, DeclarationReference> global, ILookup<Identifier, IndexNode<NodePath>> own, AbstractXmlPortNode node)
 	{
 		switch (node)
 		{
@@ -509,32 +510,44 @@ public static partial class ViewModelProjection
 			{
 				var typed = new TypedIdentifier(table.Item1, TypeDefinition.NewTypeRecord(table.Item2.Reference, ImmutableArray<Position>.Empty));
 				var vm = new XmlPortTableElementViewModel(at(table.Item1), global(DeclarationReference.NewXmlPortTableElementDeclarationReference(typed)), table.Item1, table.Item2);
+				addOwn(at(table.Item1), own[table.Item1], vm.properties, vm.triggers);
 				foreach (var child in table.Item3.Flatten())
-					vm.AddSubNode(xmlPortNode(at, global, child));
+					vm.AddSubNode(xmlPortNode(at, global, own, child));
 				vm.Snapshot();
 				return linked(vm, at(table.Item1), Link.NewXmlPortTableElementLink(table.Item1));
 			}
 			case AbstractXmlPortNode.TextElement text:
 			{
 				var vm = new XmlPortTextElementViewModel(at(text.Item1), global(DeclarationReference.NewXmlPortTextElementDeclarationReference(text.Item1)), text.Item1);
+				addOwn(at(text.Item1), own[text.Item1], vm.properties, vm.triggers);
 				foreach (var child in text.Item2.Flatten())
-					vm.AddSubNode(xmlPortNode(at, global, child));
+					vm.AddSubNode(xmlPortNode(at, global, own, child));
 				vm.Snapshot();
 				return linked(vm, at(text.Item1), Link.NewXmlPortTextElementLink(text.Item1));
 			}
 			case AbstractXmlPortNode.FieldElement field:
 			{
 				var vm = new XmlPortFieldElementViewModel(at(field.Item1), field.Item1, field.Item5);
-				vm.subNodes.AddRange(field.Item3.Flatten().Select(child => xmlPortNode(at, global, child)));
+				addOwn(at(field.Item1), own[field.Item1], vm.properties, vm.triggers);
+				vm.subNodes.AddRange(field.Item3.Flatten().Select(child => xmlPortNode(at, global, own, child)));
 				vm.Snapshot();
 				return linked(vm, at(field.Item1), Link.NewXmlPortFieldElementLink(field.Item1));
 			}
 			case AbstractXmlPortNode.TextAttribute attribute:
-				return linked(new XmlPortTextAttributeViewModel(at(attribute.Item1), global(DeclarationReference.NewXmlPortTextAttributeDeclarationReference(attribute.Item1)), attribute.Item1),
-					at(attribute.Item1), Link.NewXmlPortTextAttributeLink(attribute.Item1));
+			{
+				var vm = new XmlPortTextAttributeViewModel(at(attribute.Item1), global(DeclarationReference.NewXmlPortTextAttributeDeclarationReference(attribute.Item1)), attribute.Item1);
+				addOwn(at(attribute.Item1), own[attribute.Item1], vm.properties, vm.triggers);
+				vm.Snapshot();
+				return linked(vm, at(attribute.Item1), Link.NewXmlPortTextAttributeLink(attribute.Item1));
+			}
 			default:
+			{
 				var fieldAttribute = (AbstractXmlPortNode.FieldAttribute)node;
-				return linked(new XmlPortFieldAttributeViewModel(at(fieldAttribute.Item1), fieldAttribute.Item1, fieldAttribute.Item4), at(fieldAttribute.Item1), Link.NewXmlPortFieldAttributeLink(fieldAttribute.Item1));
+				var vm = new XmlPortFieldAttributeViewModel(at(fieldAttribute.Item1), fieldAttribute.Item1, fieldAttribute.Item4);
+				addOwn(at(fieldAttribute.Item1), own[fieldAttribute.Item1], vm.properties, vm.triggers);
+				vm.Snapshot();
+				return linked(vm, at(fieldAttribute.Item1), Link.NewXmlPortFieldAttributeLink(fieldAttribute.Item1));
+			}
 		}
 	}
 
