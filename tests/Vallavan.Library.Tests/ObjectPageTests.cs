@@ -128,7 +128,7 @@ public sealed class ObjectPageTests
     }
 
     [Fact]
-    public void AReportsAndAQuerysElementsKeepTheirPropertiesAndTriggersAtTheirNodePaths()
+    public void AReportsAQuerysAndAnXmlportsElementsKeepTheirPropertiesAndTriggersAtTheirNodePaths()
     {
         var objects = AlParser.ParseCompilationUnit("""
             report 50100 "Demo Report"
@@ -159,6 +159,21 @@ public sealed class ObjectPageTests
                     }
                 }
             }
+            xmlport 50102 "Demo Export"
+            {
+                schema
+                {
+                    textelement(Root)
+                    {
+                        tableelement(Cust; Customer)
+                        {
+                            fieldelement(CustNo; Cust."No.") { trigger OnBeforePassField() begin end; }
+                            fieldattribute(Name; Cust.Name) { Occurrence = Optional; trigger OnAfterAssignField() begin end; }
+                            trigger OnAfterGetRecord() begin end;
+                        }
+                    }
+                }
+            }
             """, "Demo.al").Objects;
         // Each element's properties and triggers, read under it at their node paths (a data item's
         // trigger at the fold's trigger step), by the element they are in.
@@ -167,6 +182,7 @@ public sealed class ObjectPageTests
             .Select(d => d.Key.Name + ": " + string.Join(" ", d.Select(n => n.Context.Value.TryDeclarationIdentifier.Value.Name)));
         Assert.Equal(new[] { "No: IncludeCaption", "Lines: OnAfterGetRecord", "Customer: RequestFilterFields OnPreDataItem" }, owned(objects.Head));
         Assert.Equal(new[] { "ItemNo: Caption", "Blocked: ColumnFilter", "Item: DataItemTableFilter" }, owned(objects.Tail.Head));
+        Assert.Equal(new[] { "CustNo: OnBeforePassField", "Name: Occurrence OnAfterAssignField", "Cust: OnAfterGetRecord" }, owned(objects.Tail.Tail.Head));
     }
 
     [Fact]

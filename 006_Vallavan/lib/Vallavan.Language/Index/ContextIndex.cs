@@ -51,7 +51,7 @@ namespace Vallavan.Index.Snapshot
             foreach (var f in o.Fields.Flatten()) parts[f.Item1] = f;
             foreach (var p in o.Triggers.SimpleProperties().Concat(o.Fields.Flatten().SelectMany(f => f.Item2.SimpleProperties())).OfType<Property.TriggerProperty>())
                 parts[p.Item2] = p;
-            foreach (var p in PageProperties(o).SelectMany(p => p.SimpleProperties()).OfType<Property.TriggerProperty>())
+            foreach (var p in PageProperties(o).Concat(XmlPortNodes(o.Schema?.Value.Item1)).SelectMany(p => p.SimpleProperties()).OfType<Property.TriggerProperty>())
                 parts[p.Item2] = p;
             var added = (o.DataSetChanges?.Value.Item1).Flatten().OfType<ConcreteDataSetChange.AddDataItems>().SelectMany(a => DataItems(a.Item3));
             foreach (var p in DataItems(o.DataSet?.Value.Item1).Concat(added).SelectMany(d => d.Item4.SimpleProperties()).OfType<Property.TriggerProperty>())
@@ -62,6 +62,15 @@ namespace Vallavan.Index.Snapshot
         /// <summary>A report's data items (or those a report extension adds), with those nested in them.</summary>
         static IEnumerable<ReportDataItems.DataItem> DataItems(ReportDataItems items) =>
             items.Flatten().SelectMany(d => d.Item3.Flatten().OfType<ReportElement.DataItemElement>().SelectMany(e => DataItems(e.Item)).Prepend(d));
+        /// <summary>The properties (with their triggers) of an xmlport's nodes and the nodes under them.</summary>
+        static IEnumerable<Property> XmlPortNodes(XmlPortNode n) => n.Flatten().SelectMany(node => node switch
+        {
+            AbstractXmlPortNode.TableElement t => new[] { t.Item4 }.Concat(XmlPortNodes(t.Item3)),
+            AbstractXmlPortNode.TextElement t => new[] { t.Item3 }.Concat(XmlPortNodes(t.Item2)),
+            AbstractXmlPortNode.FieldElement f => new[] { f.Item4 }.Concat(XmlPortNodes(f.Item3)),
+            AbstractXmlPortNode.TextAttribute a => new[] { a.Item2 },
+            _ => new[] { ((AbstractXmlPortNode.FieldAttribute)node).Item3 },
+        });
 
         /// <summary>The properties (with their triggers) of the fields, user controls and actions of a
         /// page's and a request page's areas, and of those a page extension adds or modifies.</summary>
