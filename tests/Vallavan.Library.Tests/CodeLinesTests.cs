@@ -7,7 +7,7 @@ using Vallavan.Syntax;
 
 namespace Vallavan.Library.Tests;
 
-/// <summary>A procedure's body as the object page shows it (CodeColoringView.procedureBody2CodeLines):
+/// <summary>A procedure's body (or a report column's expression) as the object page shows it (CodeColoringView.procedureBody2CodeLines):
 /// a line per line of code, numbered in the object and in the procedure, each name resolved where it stands.</summary>
 public sealed class CodeLinesTests : IDisposable
 {
@@ -84,6 +84,27 @@ public sealed class CodeLinesTests : IDisposable
             Assert.Equal("Code Customer", index.Object(function.Item2.Value.TryTableSymbol(index).Item).Name);
             Assert.Equal("Code Contact", index.Object(index.ContextFreeObjectSymbol(transfer.Item4.Value)).Name);
         }
+    }
+
+    [Fact]
+    public void AReportColumnsExpressionIsALineFromWhereItStartsWithItsNamesResolvedAtTheColumn()
+    {
+        File.WriteAllText(Path.Combine(root, "Customers.Report.al"), "namespace Demo.Sales;\n\nreport 50404 \"Code Customers\"\n{\n    dataset\n    {\n" +
+            "        dataitem(Customer; \"Code Customer\")\n        {\n            column(Heading; Title) { }\n        }\n    }\n\n    var\n        Title: Text;\n}\n");
+        var index = WorkspaceSymbolIndex.LoadFolder(root);
+        int symbol = index.Lookup(ObjectType.Report, "Code Customers").Single();
+        var column = index.Object(symbol).Object.DataSet.Value.Item1.Flatten().Single().Item3.Flatten().OfType<ReportElement.ColumnElement>().Single().Item.Flatten().Single();
+        var path = Snapshot(index, symbol).Nodes.OfType<ReportColumnIndexNode<NodePath>>().Single().Context.Value;
+        string source = File.ReadAllText(Path.Combine(root, "Customers.Report.al"));
+
+        var line = CodeColoring.expressionLines(new CodeColoring.Options(index, path, PreprocessorState.Empty), source, column.Item4, column.Item4.Line).Single();
+
+        Assert.Equal(source.IndexOf("Title)"), line.StartPos);
+        // Counted from the report's first line, as a body's lines are.
+        Assert.Equal(6, line.ObjectLineNo);
+        // The expression's one token is its name, the report's global.
+        var name = Assert.IsType<CodeColoring.CodeToken.Identifier>(Assert.Single(line.Tokens));
+        Assert.IsType<DeclarationReference.VariableDeclarationReference>(name.Reference.Value);
     }
 
     List<CodeColoring.CodeLineTokens> PageTriggerLines(WorkspaceSymbolIndex index, string name)

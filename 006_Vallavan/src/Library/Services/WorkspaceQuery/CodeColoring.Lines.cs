@@ -1,5 +1,5 @@
-// The WPF app's code display: a procedure's body as lines of colored tokens, each name
-// resolved where it stands. Here beside the app because the syntax and the symbols are the language
+// The WPF app's code display: a procedure's body (or a report column's or an xmlport field's
+// expression) as lines of colored tokens, each name resolved where it stands. Here beside the app because the syntax and the symbols are the language
 // model's.
 using System;
 using System.Collections.Generic;
@@ -253,7 +253,23 @@ public static partial class CodeColoring
         int stop = StringTokenization.trimBackToNewline(source.AsSpan(), endStart - 1);
         if (stop <= start)
             yield break;
+        foreach (var line in Lines(options, source, start, stop, vars, procOffsetLineNo, parameters))
+            yield return line;
+    }
 
+    /// <summary>
+    /// The lines of an expression (a report column's or an xmlport field's source), from where it
+    /// starts to where it stops, as tokens: each name resolved at the code's node path (the
+    /// element's). Line numbers count from the object's first line; procedure line numbers from
+    /// procOffsetLineNo.
+    /// </summary>
+    public static IEnumerable<CodeLineTokens> expressionLines(Options options, string source, Position expression, int procOffsetLineNo) =>
+        Lines(options, source, expression.StartIndex, Math.Min(expression.StopIndex + 1, source.Length), null, procOffsetLineNo, null);
+
+    /// <summary>The lines of the source's text from start to stop, as tokens.</summary>
+    private static IEnumerable<CodeLineTokens> Lines(
+        Options options, string source, int start, int stop, FSharpOption<VariableDeclarations> vars, int procOffsetLineNo, ParameterDeclaration parameters)
+    {
         string text = source.Substring(start, stop - start);
         // The source is the file's text; the object's own position gives the line it starts at.
         int objectLine = options.Symbols != null && options.NodePath != null && options.NodePath.ObjectSymbol >= 0

@@ -432,6 +432,17 @@ public static partial class CodeColoringView
                         (options2, errorMessage, proc.Item1, proc.Item2, proc.Item3, procOffsetLineNo, parameters));
     }
 
+    /// <summary>
+    /// An expression's lines (a report column's or an xmlport field's source), made as a procedure
+    /// body's are, for an object whose source the workspace holds.
+    /// </summary>
+    public static IEnumerable<CodeLine> expression2CodeLines (Options options, Position expression, int procOffsetLineNo)
+    {
+        string source = objectSource (options).Value;
+        global::Vallavan.Services.WorkspaceQuery.CodeColoring.Options coloring = coloringOptions (options);
+        return codeLines (options, coloring, source, expressionLines (coloring, source, expression, procOffsetLineNo));
+    }
+
     internal static FSharpValueOption<RunInteraction> transferFieldsInteraction (Options options, Vallavan.Workspace.QualifiedObjectReference owner, CodeToken token, Unit unitVar)
     {
         CodeToken.TransferFields transferFields = (CodeToken.TransferFields) token;

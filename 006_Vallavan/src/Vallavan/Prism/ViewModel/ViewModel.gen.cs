@@ -663,7 +663,12 @@ namespace Vallavan.Prism.ViewModel
         global::Vallavan.Prism.Mvvm.ViewModels.Al.Object.SuperViewModel css = new global::Vallavan.Prism.Mvvm.ViewModels.Al.Object.SuperViewModel();
         {
           css.Name = "Expression";
-          css.AddChildren(expCodeLines);
+          // The lines are drawn as a code block's chunks, as a trigger's are.
+          global::Vallavan.Prism.ViewModel.CodeBlockViewModel codeBlock = new global::Vallavan.Prism.ViewModel.CodeBlockViewModel(this.@context, expCodeLines);
+          codeBlock.AddChildren(expCodeLines);
+          css.AddChild(codeBlock);
+          if (global::Vallavan.Prism.PrismSettings.Instance.RememberCodeLineSelections)
+            expCodeLines[0].LevelCalculateCodeLineProperties();
           this.AddChild(css);
         }
       }

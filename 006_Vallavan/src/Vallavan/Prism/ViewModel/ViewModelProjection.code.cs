@@ -33,6 +33,18 @@ public static partial class ViewModelProjection
 			add(new CodeLineViewModel(context, line));
 	}
 
+	/// <summary>An expression (a report column's or an xmlport field's source), a code line for each of
+	/// its lines, colored and resolved at the element's node path as a body's are.</summary>
+	static void addExpressionLines(ObjectContextViewModel context, Expression expression, Position position, Action<CodeLineViewModel> add)
+	{
+		var workspace = MemoryManagement.Deref(context.workspaceRef).Context;
+		if (expression.IsEmpty || workspace.TryObjectSource(context.NodePath.ObjectSymbol) == null)
+			return;
+		var options = new CodeColoringView.Options(workspace, context.DefinedInObject, context.NodePath, true);
+		foreach (var line in CodeColoringView.expression2CodeLines(options, position, position.Line))
+			add(new CodeLineViewModel(context, line));
+	}
+
 	/// <summary>A procedure's attributes (an event publisher's make its generator command available),
 	/// when the procedure is the shown object's (an attribute's text is read from its source).</summary>
 	static void addAnnotations(ObjectContextViewModel context, FSharpList<Annotation> annotations, ProcedureViewModel procedure)

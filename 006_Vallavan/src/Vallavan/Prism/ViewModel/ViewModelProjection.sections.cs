@@ -152,9 +152,13 @@ public static partial class ViewModelProjection
 		return linked(vm, context, Link.NewReportDataItemLink(item.Item1));
 	}
 
-	static ReportColumnViewModel reportColumn(Func<Identifier, ObjectContextViewModel> at, Func<DeclarationReference, DeclarationReference> global, ReportColumns.Column column) =>
-		linked(new ReportColumnViewModel(at(column.Item1), global(DeclarationReference.NewReportColumnDeclarationReference(column.Item1)), column.Item1, column.Item4, true, obsoleteOf(column.Item3)),
-			at(column.Item1), Link.NewReportColumnLink(column.Item1, FSharpValueOption<Identifier>.ValueNone));
+	static ReportColumnViewModel reportColumn(Func<Identifier, ObjectContextViewModel> at, Func<DeclarationReference, DeclarationReference> global, ReportColumns.Column column)
+	{
+		var vm = new ReportColumnViewModel(at(column.Item1), global(DeclarationReference.NewReportColumnDeclarationReference(column.Item1)), column.Item1, column.Item4, true, obsoleteOf(column.Item3));
+		addExpressionLines(vm.context, column.Item2, column.Item4, vm.AddExpressionCodeLine);
+		vm.Snapshot();
+		return linked(vm, at(column.Item1), Link.NewReportColumnLink(column.Item1, FSharpValueOption<Identifier>.ValueNone));
+	}
 
 	/// <summary>A report's request page, with its properties, the layout and action areas it shows,
 	/// its triggers, variables and procedures.</summary>
@@ -526,6 +530,7 @@ public static partial class ViewModelProjection
 			{
 				var vm = new XmlPortFieldElementViewModel(at(field.Item1), field.Item1, field.Item5);
 				vm.subNodes.AddRange(field.Item3.Flatten().Select(child => xmlPortNode(at, global, child)));
+				addExpressionLines(vm.context, field.Item2, field.Item5, vm.expCodeLines.Add);
 				vm.Snapshot();
 				return linked(vm, at(field.Item1), Link.NewXmlPortFieldElementLink(field.Item1));
 			}
@@ -534,7 +539,10 @@ public static partial class ViewModelProjection
 					at(attribute.Item1), Link.NewXmlPortTextAttributeLink(attribute.Item1));
 			default:
 				var fieldAttribute = (AbstractXmlPortNode.FieldAttribute)node;
-				return linked(new XmlPortFieldAttributeViewModel(at(fieldAttribute.Item1), fieldAttribute.Item1, fieldAttribute.Item4), at(fieldAttribute.Item1), Link.NewXmlPortFieldAttributeLink(fieldAttribute.Item1));
+				var attributeVm = new XmlPortFieldAttributeViewModel(at(fieldAttribute.Item1), fieldAttribute.Item1, fieldAttribute.Item4);
+				addExpressionLines(attributeVm.context, fieldAttribute.Item2, fieldAttribute.Item4, attributeVm.AddExpressionCodeLine);
+				attributeVm.Snapshot();
+				return linked(attributeVm, at(fieldAttribute.Item1), Link.NewXmlPortFieldAttributeLink(fieldAttribute.Item1));
 		}
 	}
 

@@ -81,7 +81,12 @@ public sealed partial class XmlPortFieldAttributeViewModel : XmlPortNodeViewMode
             var v = new SuperViewModel();
             v.Name = "Expression";
             var superViewModel = v;
-            ((TreeNodeViewModel)superViewModel).AddChildren(expCodeLines);
+            // The lines are drawn as a code block's chunks, as a trigger's are.
+            var codeBlock = new CodeBlockViewModel(context, expCodeLines);
+            codeBlock.AddChildren(expCodeLines);
+            superViewModel.AddChild(codeBlock);
+            if (PrismSettings.Instance.RememberCodeLineSelections)
+                expCodeLines[0].LevelCalculateCodeLineProperties();
             AddChild(superViewModel);
         }
         xmlPortFieldAttributeViewModel.WriteDeclarations(properties);

@@ -58,7 +58,12 @@ public sealed partial class XmlPortFieldElementViewModel : XmlPortNodeViewModel
         {
             var v = new SuperViewModel();
             v.Name = "Expression";
-            ((TreeNodeViewModel)v).AddChildren(expCodeLines);
+            // The lines are drawn as a code block's chunks, as a trigger's are.
+            var codeBlock = new CodeBlockViewModel(context, expCodeLines);
+            codeBlock.AddChildren(expCodeLines);
+            v.AddChild(codeBlock);
+            if (PrismSettings.Instance.RememberCodeLineSelections)
+                expCodeLines[0].LevelCalculateCodeLineProperties();
             AddChild(v);
         }
         WriteDeclarations(properties);
