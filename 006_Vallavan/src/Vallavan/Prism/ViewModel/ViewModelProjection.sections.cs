@@ -159,6 +159,7 @@ public static partial class ViewModelProjection
 	{
 		var vm = new ReportColumnViewModel(at(column.Item1), global(DeclarationReference.NewReportColumnDeclarationReference(column.Item1)), column.Item1, column.Item4, true, obsoleteOf(column.Item3));
 		addOwn(at(column.Item1), own[column.Item1], vm.properties, null);
+		addExpressionLines(vm.context, column.Item2, column.Item4, vm.AddExpressionCodeLine);
 		vm.Snapshot();
 		return linked(vm, at(column.Item1), Link.NewReportColumnLink(column.Item1, FSharpValueOption<Identifier>.ValueNone));
 	}
@@ -552,6 +553,7 @@ public static partial class ViewModelProjection
 				var vm = new XmlPortFieldElementViewModel(at(field.Item1), field.Item1, field.Item5);
 				addOwn(at(field.Item1), own[field.Item1], vm.properties, vm.triggers);
 				vm.subNodes.AddRange(field.Item3.Flatten().Select(child => xmlPortNode(at, global, own, child)));
+				addExpressionLines(vm.context, field.Item2, field.Item5, vm.expCodeLines.Add);
 				vm.Snapshot();
 				return linked(vm, at(field.Item1), Link.NewXmlPortFieldElementLink(field.Item1));
 			}
@@ -567,6 +569,7 @@ public static partial class ViewModelProjection
 				var fieldAttribute = (AbstractXmlPortNode.FieldAttribute)node;
 				var vm = new XmlPortFieldAttributeViewModel(at(fieldAttribute.Item1), fieldAttribute.Item1, fieldAttribute.Item4);
 				addOwn(at(fieldAttribute.Item1), own[fieldAttribute.Item1], vm.properties, vm.triggers);
+				addExpressionLines(vm.context, fieldAttribute.Item2, fieldAttribute.Item4, vm.AddExpressionCodeLine);
 				vm.Snapshot();
 				return linked(vm, at(fieldAttribute.Item1), Link.NewXmlPortFieldAttributeLink(fieldAttribute.Item1));
 			}
