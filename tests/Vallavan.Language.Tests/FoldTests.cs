@@ -52,6 +52,29 @@ public class FoldTests
     }
 
     [Fact]
+    public void AReportExtensionsRequestPageIsReadAndFoldedAtItsOwnStep()
+    {
+        var obj = AlParser.ParseCompilationUnit(
+            "reportextension 50100 X extends Y { requestpage { layout { addafter(General) { field(F; V) { } } } " +
+            "actions { addlast(Processing) { action(Run) { } } } var V: Integer; procedure P(A: Integer) begin A := 1; end; } }", "X.al").Objects.Head;
+
+        // Its layout and actions are read as a page extension's changes.
+        var requestPage = obj.RequestPageExtension.Value;
+        var addControls = Assert.IsType<ConcreteControlChange.Add>(Assert.IsType<ControlChange.ControlChangeItem>(requestPage.Item2.Value.Item1).Item1);
+        Assert.Equal(("General", "F"), (addControls.Item2.Name, Assert.IsType<ConcretePageControl.PageField>(Assert.IsType<PageControl.Control>(addControls.Item3).Item1).Item1.Name));
+        var addActions = Assert.IsType<ConcreteActionChange.Add>(Assert.IsType<ActionChange.ActionChangeItem>(requestPage.Item3.Value.Item1).Item1);
+        Assert.Equal("Processing", addActions.Item2.Name);
+
+        // Its procedure (with its parameter) and its changes sit under its request page step.
+        var paths = Paths(obj, RecursionControlModule.NoAl, out _);
+        var procedure = paths.OfType<NodePath.ProcedureStep>().Single();
+        var step = Assert.IsType<NodePath.RequestPageStep>(procedure.Item.Parent);
+        Assert.Contains(paths, p => p is NodePath.ParameterStep s && s.Item.Parent == procedure);
+        Assert.Contains(paths, p => p is NodePath.PageControlChangeStep s && s.Item.Parent == step);
+        Assert.Contains(paths, p => p is NodePath.PageActionChangeStep s && s.Item.Parent == step);
+    }
+
+    [Fact]
     public void AContextIndexKeepsAnObjectsDeclarationsInTheirPaths()
     {
         var table = AlParser.ParseCompilationUnit(WorkspaceFolder.TableText, "Table.al").Objects.Head;

@@ -706,6 +706,16 @@ namespace Vallavan.Folder
                 rp.Item3 == null ? null : Some(ActionsSection(c, rp.Item3.Value)), Code(c, rp.Item4), rp.Item5, P(rp.Item6)));
         }
 
+        /// <summary>A report extension's request page: its keyword's step, properties, layout and
+        /// action changes and code.</summary>
+        Folded<Tuple<Property, FSharpOption<PageExtensionLayout>, FSharpOption<PageExtensionActions>, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, Identifier, ImmutableArray<Position>>, TAcc> RequestPageExtension(TCtx ctx,
+            Tuple<Property, FSharpOption<PageExtensionLayout>, FSharpOption<PageExtensionActions>, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, Identifier, ImmutableArray<Position>> rp)
+        {
+            var c = Enter(ctx, NodeKind.Declaration, path => NodePath.NewRequestPageStep(S(path, rp.Item5.Name, rp.Item6)));
+            return F(rp, pa.PageExtensionSections(c, Properties(c, rp.Item1), rp.Item2 == null ? null : Some(ExtensionLayout(c, rp.Item2.Value)),
+                rp.Item3 == null ? null : Some(ExtensionActions(c, rp.Item3.Value)), Code(c, rp.Item4), rp.Item5, P(rp.Item6)));
+        }
+
         // ---- reports ----------------------------------------------------------------------------------
 
         Folded<DataSet, TAcc> DataSet(TCtx ctx, DataSet d) => F(d, re.DataSet(ctx, DataItems(ctx, d.Item1), P(d.Item2)));
@@ -1109,11 +1119,9 @@ namespace Vallavan.Folder
                 }
                 case ObjectType.ReportExtension:
                 {
-                    var body = ob.ReportExtensionBody(c, props, Opt(o.DataSetChanges, d => DataSetChanges(c, d)), null,
+                    var body = ob.ReportExtensionBody(c, props, Opt(o.DataSetChanges, d => DataSetChanges(c, d)), Opt(o.RequestPageExtension, r => RequestPageExtension(c, r)),
                         Opt(o.Rendering, r => Rendering(c, r)), Opt(o.Labels, l => Labels(c, l)), Code(c, code));
-                    var source = Tuple.Create(properties, o.DataSetChanges,
-                        (FSharpOption<Tuple<Property, FSharpOption<PageExtensionLayout>, FSharpOption<PageExtensionActions>, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, Identifier, ImmutableArray<Position>>>)null,
-                        o.Rendering, o.Labels, code);
+                    var source = Tuple.Create(properties, o.DataSetChanges, o.RequestPageExtension, o.Rendering, o.Labels, code);
                     return ob.ReportExtension(c, id, name, extends, F(source, body), position);
                 }
                 case ObjectType.Table:

@@ -57,13 +57,16 @@ namespace Vallavan.Index.Snapshot
         }
 
         /// <summary>The properties (with their triggers) of the fields, user controls and actions of a
-        /// page's and a request page's areas, and of those a page extension adds or modifies.</summary>
+        /// page's and a request page's areas, and of those a page extension or a report extension's
+        /// request page adds or modifies.</summary>
         internal static IEnumerable<Property> PageProperties(AlObject o)
         {
             var request = o.RequestPage?.Value;
+            var requestExtension = o.RequestPageExtension?.Value;
             return Areas(o.Layout?.Value.Item1).Concat(Areas(request?.Item2?.Value.Item1))
                 .Concat(ActionAreas(o.Actions?.Value.Item1)).Concat(ActionAreas(request?.Item3?.Value.Item1))
-                .Concat(ControlChanges(o.ExtensionLayout?.Value.Item1)).Concat(ActionChanges(o.ExtensionActions?.Value.Item1));
+                .Concat(ControlChanges(o.ExtensionLayout?.Value.Item1)).Concat(ActionChanges(o.ExtensionActions?.Value.Item1))
+                .Concat(ControlChanges(requestExtension?.Item2?.Value.Item1)).Concat(ActionChanges(requestExtension?.Item3?.Value.Item1));
         }
 
         static IEnumerable<Property> Areas(PageControlArea a) => a.Flatten().SelectMany(c => Controls(c.Item2));

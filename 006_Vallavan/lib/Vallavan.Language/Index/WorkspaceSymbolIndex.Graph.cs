@@ -106,11 +106,13 @@ namespace Vallavan.Index.Symbol
                 Elements(node.Object.Schema?.Value.Item1);
                 var procedures = node.Procedures.AsEnumerable();
                 foreach (var v in node.Variables) Typed(v.TypeDefinition);
-                if (node.Object.RequestPage is { } requestPage)
+                // A report's or xmlport's request page, or a report extension's: its properties and code.
+                if ((node.Object.RequestPage?.Value is { } page ? Tuple.Create(page.Item1, page.Item4)
+                    : node.Object.RequestPageExtension?.Value is { } extension ? Tuple.Create(extension.Item1, extension.Item4) : null) is { } requestPage)
                 {
-                    triggerLists.Add(requestPage.Value.Item1);
-                    foreach (var v in requestPage.Value.Item4.Item1.SelectMany(v => v.Flatten())) Typed(v.TypeDefinition);
-                    procedures = procedures.Concat(requestPage.Value.Item4.Item2.Flatten().Select(p => new ProcedureSymbolNode<SymbolContext>(node.Context, p)));
+                    triggerLists.Add(requestPage.Item1);
+                    foreach (var v in requestPage.Item2.Item1.SelectMany(v => v.Flatten())) Typed(v.TypeDefinition);
+                    procedures = procedures.Concat(requestPage.Item2.Item2.Flatten().Select(p => new ProcedureSymbolNode<SymbolContext>(node.Context, p)));
                 }
                 foreach (var t in triggerLists.SelectMany(p => p.SimpleProperties()).OfType<Property.TriggerProperty>())
                     foreach (var v in new TriggerSymbolNode<SymbolContext>(node.Context, t).Variables) Typed(v.TypeDefinition);

@@ -50,6 +50,9 @@ namespace Vallavan.Syntax
         /// <summary>A report's request page: properties (and triggers), layout, actions, code,
         /// the requestpage keyword and its positions.</summary>
         public FSharpOption<Tuple<Property, FSharpOption<PageLayout>, FSharpOption<PageActions>, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, Identifier, ImmutableArray<Position>>> RequestPage { get; init; }
+        /// <summary>A report extension's request page: properties (and triggers), the layout and
+        /// action changes it makes, code, the requestpage keyword and its positions.</summary>
+        public FSharpOption<Tuple<Property, FSharpOption<PageExtensionLayout>, FSharpOption<PageExtensionActions>, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, Identifier, ImmutableArray<Position>>> RequestPageExtension { get; init; }
         public FSharpOption<Rendering> Rendering { get; init; }
         public FSharpOption<Labels> Labels { get; init; }
         /// <summary>A query's elements.</summary>

@@ -10,8 +10,8 @@ namespace Vallavan.Syntax
     {
         /// <summary>
         /// The body sections of an object (page layout and actions, views, page extension changes,
-        /// report dataset, request page, rendering and labels, report extension dataset changes,
-        /// query elements, xmlport schema, dotnet assemblies), read from the compiler's tree as
+        /// report dataset, request page, rendering and labels, report extension dataset changes and
+        /// request page, query elements, xmlport schema, dotnet assemblies), read from the compiler's tree as
         /// the object's children come by.
         /// </summary>
         sealed class Body
@@ -29,6 +29,7 @@ namespace Vallavan.Syntax
             public FSharpOption<DataSet> DataSet;
             public FSharpOption<DataSetChanges> DataSetChanges;
             public FSharpOption<Tuple<Property, FSharpOption<PageLayout>, FSharpOption<PageActions>, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, Identifier, ImmutableArray<Position>>> RequestPage;
+            public FSharpOption<Tuple<Property, FSharpOption<PageExtensionLayout>, FSharpOption<PageExtensionActions>, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, Identifier, ImmutableArray<Position>>> RequestPageExtension;
             public FSharpOption<Rendering> Rendering;
             public FSharpOption<Labels> Labels;
             public FSharpOption<QueryElements> Elements;
@@ -48,6 +49,7 @@ namespace Vallavan.Syntax
                     case "ReportDataSetSection": DataSet = Some(new DataSet(DataItems(child.ChildNodes()), p.Positions(child))); break;
                     case "ReportExtensionDataSetSection": DataSetChanges = Some(new DataSetChanges(DataSetChangesOf(child), p.Positions(child))); break;
                     case "RequestPage": RequestPage = Some(RequestPageOf(child)); break;
+                    case "RequestPageExtension": RequestPageExtension = Some(RequestPageExtensionOf(child)); break;
                     case "ReportRenderingSection": Rendering = Some(new Rendering(LayoutsOf(child), p.Positions(child))); break;
                     case "ReportLabelsSection": Labels = Some(new Labels(LabelsOf(child), p.Positions(child))); break;
                     case "QueryElements": Elements = Some(new QueryElements(QueryElementsOf(child.ChildNodes()), p.Positions(child))); break;
@@ -318,6 +320,19 @@ namespace Vallavan.Syntax
                     layout == null ? null : Some(LayoutOf(layout)),
                     actions == null ? null : Some(ActionsOf(actions)),
                     code, p.Id(keyword), p.Positions(node));
+            }
+
+            /// <summary>A report extension's request page: its properties, code and keyword as a
+            /// request page's, its layout and actions as a page extension's changes.</summary>
+            Tuple<Property, FSharpOption<PageExtensionLayout>, FSharpOption<PageExtensionActions>, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, Identifier, ImmutableArray<Position>> RequestPageExtensionOf(Nav.SyntaxNode node)
+            {
+                var page = RequestPageOf(node);
+                var layout = node.ChildNodes().FirstOrDefault(c => KindOf(c) == "PageExtensionLayout");
+                var actions = node.ChildNodes().FirstOrDefault(c => KindOf(c) == "PageExtensionActionList");
+                return Tuple.Create(page.Item1,
+                    layout == null ? null : Some(ExtensionLayoutOf(layout)),
+                    actions == null ? null : Some(new PageExtensionActions(ActionChanges(actions), p.Positions(actions))),
+                    page.Item4, page.Item5, page.Item6);
             }
 
             ReportLayout LayoutsOf(Nav.SyntaxNode section)

@@ -241,6 +241,7 @@ namespace Vallavan.Syntax
                 DataSet = body.DataSet,
                 DataSetChanges = body.DataSetChanges,
                 RequestPage = body.RequestPage,
+                RequestPageExtension = body.RequestPageExtension,
                 Rendering = body.Rendering,
                 Labels = body.Labels,
                 Elements = body.Elements,
