@@ -318,24 +318,13 @@ namespace Vallavan.Prism
 			/// actions (in groups too), of the controls and actions a page extension adds or modifies,
 			/// of report data items (nested too) and columns, of those a report extension adds and of the
 			/// data items it modifies, of xmlport nodes, of the request page (with its controls, actions
-			/// and procedures); and the source expressions of page fields, report columns and xmlport
+			/// and procedures, or a report extension's with the controls and actions it adds or modifies); and the source expressions of page fields, report columns and xmlport
 			/// fields and attributes.</summary>
 			void WalkElements(Dictionary<string, TypeDefinition> globals)
 			{
 				var o = this.obj.Object;
 				this.WalkPage(o.Layout, o.Actions, globals);
-				if (o.ExtensionLayout is { } layoutChanges)
-					foreach (var change in layoutChanges.Value.Item1.Flatten())
-						if (change is ConcreteControlChange.Add add)
-							this.WalkControls(add.Item3, globals);
-						else if (change is ConcreteControlChange.Modify modify)
-							this.WalkElement(modify, DeclarationReference.NewPageControlDeclarationReference(modify.Item1), globals);
-				if (o.ExtensionActions is { } actionChanges)
-					foreach (var change in actionChanges.Value.Item1.Flatten())
-						if (change is ConcreteActionChange.Add add)
-							this.WalkActions(add.Item3, globals);
-						else if (change is ConcreteActionChange.Modify modify)
-							this.WalkElement(modify, DeclarationReference.NewPageActionDeclarationReference(modify.Item1), globals);
+				this.WalkPageChanges(o.ExtensionLayout, o.ExtensionActions, globals);
 				if (o.DataSet is { } dataSet)
 					this.WalkDataItems(dataSet.Value.Item1, globals);
 				if (o.DataSetChanges is { } dataSetChanges)
@@ -349,16 +338,42 @@ namespace Vallavan.Prism
 				if (o.Schema is { } schema)
 					this.WalkXmlPortNodes(schema.Value.Item1, globals);
 				if (o.RequestPage is { } requestPage)
-				{
-					var scope = new Dictionary<string, TypeDefinition>(globals, StringComparer.OrdinalIgnoreCase);
-					foreach (var variables in requestPage.Value.Item4.Item1)
-						foreach (var v in variables.Flatten())
-							scope[v.Identifier.Name] = v.TypeDefinition;
-					foreach (var p in requestPage.Value.Item4.Item2.Flatten())
-						this.WalkProcedure(p, scope);
-					this.WalkElement(requestPage.Value, null, scope);
-					this.WalkPage(requestPage.Value.Item2, requestPage.Value.Item3, scope);
-				}
+					this.WalkPage(requestPage.Value.Item2, requestPage.Value.Item3, this.WalkRequestPage(requestPage.Value, globals));
+				if (o.RequestPageExtension is { } requestPageExtension)
+					this.WalkPageChanges(requestPageExtension.Value.Item2, requestPageExtension.Value.Item3, this.WalkRequestPage(requestPageExtension.Value, globals));
+			}
+
+			/// <summary>A request page's procedures and triggers, in the object's globals and the
+			/// request page's variables: the scope its controls and actions are walked in.</summary>
+			Dictionary<string, TypeDefinition> WalkRequestPage<TLayout, TActions>(Tuple<Property, FSharpOption<TLayout>, FSharpOption<TActions>, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, Identifier, ImmutableArray<Position>> requestPage,
+				Dictionary<string, TypeDefinition> globals)
+			{
+				var scope = new Dictionary<string, TypeDefinition>(globals, StringComparer.OrdinalIgnoreCase);
+				foreach (var variables in requestPage.Item4.Item1)
+					foreach (var v in variables.Flatten())
+						scope[v.Identifier.Name] = v.TypeDefinition;
+				foreach (var p in requestPage.Item4.Item2.Flatten())
+					this.WalkProcedure(p, scope);
+				this.WalkElement(requestPage, null, scope);
+				return scope;
+			}
+
+			/// <summary>The controls and actions a page extension (or a report extension's request
+			/// page) adds, and those it modifies.</summary>
+			void WalkPageChanges(FSharpOption<PageExtensionLayout> layoutChanges, FSharpOption<PageExtensionActions> actionChanges, Dictionary<string, TypeDefinition> scope)
+			{
+				if (layoutChanges != null)
+					foreach (var change in layoutChanges.Value.Item1.Flatten())
+						if (change is ConcreteControlChange.Add add)
+							this.WalkControls(add.Item3, scope);
+						else if (change is ConcreteControlChange.Modify modify)
+							this.WalkElement(modify, DeclarationReference.NewPageControlDeclarationReference(modify.Item1), scope);
+				if (actionChanges != null)
+					foreach (var change in actionChanges.Value.Item1.Flatten())
+						if (change is ConcreteActionChange.Add add)
+							this.WalkActions(add.Item3, scope);
+						else if (change is ConcreteActionChange.Modify modify)
+							this.WalkElement(modify, DeclarationReference.NewPageActionDeclarationReference(modify.Item1), scope);
 			}
 
 			/// <summary>An element's source expression and triggers, at the object, then the element

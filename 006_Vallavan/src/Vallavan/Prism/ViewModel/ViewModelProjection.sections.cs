@@ -22,8 +22,9 @@ public static partial class ViewModelProjection
 	/// <summary>The object's body sections: a page's layout and action areas (with the controls and
 	/// actions in them), views and analysis views; a page extension's control, action and view
 	/// changes; a report's data items (with their columns and data items), labels, layouts and
-	/// request page (with its areas); a report extension's data set changes and request page; a
-	/// query's data items (with their columns, filters and data items); an xmlport's nodes (with the
+	/// request page (with its areas); a report extension's data set changes and request page (with
+	/// its control and action changes); a query's data items (with their columns, filters and data
+	/// items); an xmlport's nodes (with the
 	/// nodes under them); a dotnet package's assemblies (with their types). Each is made at its own
 	/// node path (so its Prism path, position and searches are its own).</summary>
 	static void addSections(ObjectViewModel page, ObjectContextViewModel context, AlObject o, ILookup<Identifier, IndexNode<NodePath>> own)
@@ -74,9 +75,13 @@ public static partial class ViewModelProjection
 		if (o.DataSetChanges is { } dataSetChanges)
 			foreach (var change in dataSetChanges.Value.Item1.Flatten())
 				page.AddReportChange(dataSetChange(at, global, change));
-		if (o.RequestPage is { } requestPage && o.ObjectType == ObjectType.ReportExtension)
+		if (o.RequestPageExtension is { } requestPage)
 		{
 			var requestPageExtension = new ReportExtensionRequestPageViewModel(at(requestPage.Value.Item5));
+			if (requestPage.Value.Item2 is { } requestLayoutChanges)
+				requestPageExtension.controlChanges.AddRange(requestLayoutChanges.Value.Item1.Flatten().Select(change => controlChange(at, global, own, change)));
+			if (requestPage.Value.Item3 is { } requestActionChanges)
+				requestPageExtension.actionChanges.AddRange(requestActionChanges.Value.Item1.Flatten().Select(change => actionChange(at, global, own, change)));
 			addRequestPageCode(at, requestPage.Value, null, requestPageExtension.triggers, requestPageExtension.variables, requestPageExtension.procedures);
 			requestPageExtension.Snapshot();
 			page.SetRequestPageExtension(linked(requestPageExtension, at(requestPage.Value.Item5), Link.NewRequestPageLink(requestPage.Value.Item5)));
@@ -120,7 +125,7 @@ public static partial class ViewModelProjection
 		{
 			Identifier id = path switch
 			{
-				NodePath.RequestPageStep => o.RequestPage.Value.Item5,
+				NodePath.RequestPageStep => o.RequestPage?.Value.Item5 ?? o.RequestPageExtension.Value.Item5,
 				NodePath.ReportAddDataItemsStep s => s.Item.Node.Anchor,
 				_ => path.TryDeclarationIdentifier?.Value,
 			};
@@ -176,8 +181,8 @@ public static partial class ViewModelProjection
 	/// node path) and triggers, its variables (its labels are the object's, addDeclarations) and
 	/// procedures, these each read at its own node path, in the order the request page declares
 	/// them.</summary>
-	static void addRequestPageCode(Func<Identifier, ObjectContextViewModel> at,
-		Tuple<Property, FSharpOption<PageLayout>, FSharpOption<PageActions>, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, Identifier, ImmutableArray<Position>> requestPage,
+	static void addRequestPageCode<TLayout, TActions>(Func<Identifier, ObjectContextViewModel> at,
+		Tuple<Property, FSharpOption<TLayout>, FSharpOption<TActions>, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, Identifier, ImmutableArray<Position>> requestPage,
 		List<PropertyViewModel> properties, List<TriggerViewModel> triggers, List<VariableViewModel> variables, List<ProcedureViewModel> procedures)
 	{
 		var requestPageContext = at(requestPage.Item5);
