@@ -434,11 +434,12 @@ public static partial class CodeColoringView
 
     /// <summary>
     /// An expression's lines (a report column's or an xmlport field's source), made as a procedure
-    /// body's are, for an object whose source the workspace holds.
+    /// body's are, for an object whose source the workspace holds; its last line ends where it stops.
     /// </summary>
     public static IEnumerable<CodeLine> expression2CodeLines (Options options, Position expression, int procOffsetLineNo)
     {
         string source = objectSource (options).Value;
+        source = source.Substring (0, Math.Min (expression.StopIndex + 1, source.Length));
         global::Vallavan.Services.WorkspaceQuery.CodeColoring.Options coloring = coloringOptions (options);
         return codeLines (options, coloring, source, expressionLines (coloring, source, expression, procOffsetLineNo));
     }
