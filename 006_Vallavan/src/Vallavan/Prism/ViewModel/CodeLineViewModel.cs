@@ -183,13 +183,14 @@ public sealed class CodeLineViewModel : ObjectElementViewModel
         return sb.ToString();
     }
 
-    /// <summary>The declaration the line's code belongs to: the parent of its code block.</summary>
+    /// <summary>The declaration the line's code belongs to: the parent of its code block (where a title
+    /// holds the block, an expression's, the block itself, made at its declaration's node path).</summary>
     internal ITreeNode Declaration
     {
         get
         {
             ITreeNode parent = ((ITreeNode)this).Parent;
-            return parent is CodeBlockViewModel block && ((ITreeNode)block).Parent is not null ? ((ITreeNode)block).Parent : parent;
+            return parent is CodeBlockViewModel block && ((ITreeNode)block).Parent is ObjectElementViewModel ? ((ITreeNode)block).Parent : parent;
         }
     }
 
