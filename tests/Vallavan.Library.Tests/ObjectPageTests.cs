@@ -174,6 +174,17 @@ public sealed class ObjectPageTests
                     }
                 }
             }
+            reportextension 50103 "Demo Report Ext" extends "Demo Report"
+            {
+                dataset
+                {
+                    modify(Customer)
+                    {
+                        RequestFilterHeading = 'Customers';
+                        trigger OnAfterAfterGetRecord() begin end;
+                    }
+                }
+            }
             """, "Demo.al").Objects;
         // Each element's properties and triggers, read under it at their node paths (a data item's
         // trigger at the fold's trigger step), by the element they are in.
@@ -183,6 +194,7 @@ public sealed class ObjectPageTests
         Assert.Equal(new[] { "No: IncludeCaption", "Lines: OnAfterGetRecord", "Customer: RequestFilterFields OnPreDataItem" }, owned(objects.Head));
         Assert.Equal(new[] { "ItemNo: Caption", "Blocked: ColumnFilter", "Item: DataItemTableFilter" }, owned(objects.Tail.Head));
         Assert.Equal(new[] { "CustNo: OnBeforePassField", "Name: Occurrence OnAfterAssignField", "Cust: OnAfterGetRecord" }, owned(objects.Tail.Tail.Head));
+        Assert.Equal(new[] { "Customer: RequestFilterHeading OnAfterAfterGetRecord" }, owned(objects.Tail.Tail.Tail.Head));
     }
 
     [Fact]

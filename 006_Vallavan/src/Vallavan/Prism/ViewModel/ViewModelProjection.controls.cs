@@ -12,7 +12,8 @@ namespace Vallavan.Prism.ViewModel;
 public static partial class ViewModelProjection
 {
 	/// <summary>The properties and triggers of the page's areas, controls, actions and views (and of the
-	/// controls and actions a page extension modifies), of a report's data items and columns, of a
+	/// controls and actions a page extension modifies), of a report's data items and columns (and the
+	/// triggers of the data items a report extension modifies), of a
 	/// query's data items, columns and filters and of an xmlport's nodes, each at its own node path,
 	/// by the element or modification they are in (its identifier, as the syntax holds it).</summary>
 	internal static ILookup<Identifier, IndexNode<NodePath>> controlDeclarations(ObjectSnapshotIndexNode<NodePath> snapshot) =>
@@ -26,6 +27,7 @@ public static partial class ViewModelProjection
 		NodePath.PageViewStep v => v.Item.Node,
 		NodePath.PageControlChangeStep m => m.Item.Node.Change,
 		NodePath.PageActionChangeStep m => m.Item.Node.Change,
+		NodePath.ReportModifyElementStep m => m.Item.Node,
 		NodePath c when c is NodePath.PageControlStep or NodePath.PageActionStep or NodePath.PageActionRefStep => c.TryDeclarationIdentifier.Value,
 		NodePath e when e is NodePath.ReportDataItemStep or NodePath.ReportColumnStep or NodePath.QueryDataItemStep or NodePath.QueryColumnStep or NodePath.QueryFilterStep => e.TryDeclarationIdentifier.Value,
 		NodePath x when x is NodePath.XmlPortTableElementStep or NodePath.XmlPortTextElementStep or NodePath.XmlPortFieldElementStep

@@ -465,7 +465,8 @@ public static partial class ViewModelProjection
 			default:
 				var modify = (ConcreteDataSetChange.Modify)change;
 				var modified = new ModifyDataSetItemReportChangeViewModel(at(modify.Item1), modify.Item1);
-				addPropertiesAndTriggers(at(modify.Item1), modify.Item2, modified.AddProperty, modified.AddTrigger);
+				addPropertiesAndTriggers(at(modify.Item1), modify.Item2, modified.AddProperty, _ => { });
+				addOwn(at(modify.Item1), own[modify.Item1].OfType<TriggerIndexNode<NodePath>>(), null, modified.triggers);
 				modified.Snapshot();
 				return linked(modified, at(modify.Item1), Link.NewReportModifyDataSetLink(modify.Item1));
 		}
