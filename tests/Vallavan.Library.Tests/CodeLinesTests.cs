@@ -94,7 +94,7 @@ public sealed class CodeLinesTests : IDisposable
     public void AReportColumnsExpressionIsALineFromWhereItStartsWithItsNamesResolvedAtTheColumn()
     {
         File.WriteAllText(Path.Combine(root, "Customers.Report.al"), "namespace Demo.Sales;\n\nreport 50404 \"Code Customers\"\n{\n    dataset\n    {\n" +
-            "        dataitem(Customer; \"Code Customer\")\n        {\n            column(Heading; Title) { }\n        }\n    }\n\n    var\n        Title: Text;\n}\n");
+            "        dataitem(Customer; \"Code Customer\")\n        {\n            column(Heading; Title + \"No.\") { }\n        }\n    }\n\n    var\n        Title: Text;\n}\n");
         var index = WorkspaceSymbolIndex.LoadFolder(root);
         int symbol = index.Lookup(ObjectType.Report, "Code Customers").Single();
         var column = index.Object(symbol).Object.DataSet.Value.Item1.Flatten().Single().Item3.Flatten().OfType<ReportElement.ColumnElement>().Single().Item.Flatten().Single();
@@ -103,12 +103,13 @@ public sealed class CodeLinesTests : IDisposable
 
         var line = CodeColoring.expressionLines(new CodeColoring.Options(index, path, PreprocessorState.Empty), source, column.Item4, column.Item4.Line).Single();
 
-        Assert.Equal(source.IndexOf("Title)"), line.StartPos);
+        Assert.Equal(source.IndexOf("Title +"), line.StartPos);
         // Counted from the report's first line, as a body's lines are.
         Assert.Equal(6, line.ObjectLineNo);
-        // The expression's one token is its name, the report's global.
-        var name = Assert.IsType<CodeColoring.CodeToken.Identifier>(Assert.Single(line.Tokens));
-        Assert.IsType<DeclarationReference.VariableDeclarationReference>(name.Reference.Value);
+        // Its names: the report's global, and a field of its data item's table.
+        var names = line.Tokens.OfType<CodeColoring.CodeToken.Identifier>().Select(t => t.Reference.Value).ToList();
+        Assert.IsType<DeclarationReference.VariableDeclarationReference>(names[0]);
+        Assert.IsType<DeclarationReference.FieldDeclarationReference>(Assert.IsType<DeclarationReference.ExternalReference>(names[1]).Item2);
     }
 
     List<CodeColoring.CodeLineTokens> PageTriggerLines(WorkspaceSymbolIndex index, string name)

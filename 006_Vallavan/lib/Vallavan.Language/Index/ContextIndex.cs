@@ -53,17 +53,11 @@ namespace Vallavan.Index.Snapshot
                 parts[p.Item2] = p;
             foreach (var p in PageProperties(o).Concat(XmlPortNodes(o.Schema?.Value.Item1)).SelectMany(p => p.SimpleProperties()).OfType<Property.TriggerProperty>())
                 parts[p.Item2] = p;
-            var changes = (o.DataSetChanges?.Value.Item1).Flatten().ToList();
-            var added = changes.OfType<ConcreteDataSetChange.AddDataItems>().SelectMany(a => DataItems(a.Item3));
-            var modified = changes.OfType<ConcreteDataSetChange.Modify>().Select(m => m.Item2);
-            foreach (var p in DataItems(o.DataSet?.Value.Item1).Concat(added).Select(d => d.Item4).Concat(modified).SelectMany(p => p.SimpleProperties()).OfType<Property.TriggerProperty>())
+            var modified = (o.DataSetChanges?.Value.Item1).Flatten().OfType<ConcreteDataSetChange.Modify>().Select(m => m.Item2);
+            foreach (var p in o.DataItems().Select(d => d.Item4).Concat(modified).SelectMany(p => p.SimpleProperties()).OfType<Property.TriggerProperty>())
                 parts[p.Item2] = p;
             return parts;
         }
-
-        /// <summary>A report's data items (or those a report extension adds), with those nested in them.</summary>
-        static IEnumerable<ReportDataItems.DataItem> DataItems(ReportDataItems items) =>
-            items.Flatten().SelectMany(d => d.Item3.Flatten().OfType<ReportElement.DataItemElement>().SelectMany(e => DataItems(e.Item)).Prepend(d));
 
         /// <summary>The properties (with their triggers) of an xmlport's nodes and the nodes under them.</summary>
         static IEnumerable<Property> XmlPortNodes(XmlPortNode n) => n.Flatten().SelectMany(node => node switch

@@ -218,6 +218,11 @@ namespace Vallavan.Index.Symbol
             Walk<ReportDataItems, ReportDataItems.DataItem>(d, x => x is ReportDataItems.DataItems l ? (l.Item1, l.Item2) : null);
         public static IEnumerable<ReportElement> Flatten(this ReportDataItemElement e) =>
             Walk<ReportDataItemElement, ReportDataItemElement.Element>(e, x => x is ReportDataItemElement.DataItemElements l ? (l.Item1, l.Item2) : null).Select(x => x.Item);
+        /// <summary>A report's data items and those a report extension adds, with those nested in them.</summary>
+        public static IEnumerable<ReportDataItems.DataItem> DataItems(this AlObject o) =>
+            Nested(o.DataSet?.Value.Item1).Concat((o.DataSetChanges?.Value.Item1).Flatten().OfType<ConcreteDataSetChange.AddDataItems>().SelectMany(a => Nested(a.Item3)));
+        static IEnumerable<ReportDataItems.DataItem> Nested(ReportDataItems items) =>
+            items.Flatten().SelectMany(d => d.Item3.Flatten().OfType<ReportElement.DataItemElement>().SelectMany(e => Nested(e.Item)).Prepend(d));
         public static IEnumerable<ReportColumns.Column> Flatten(this ReportColumns c) =>
             Walk<ReportColumns, ReportColumns.Column>(c, x => x is ReportColumns.Columns l ? (l.Item1, l.Item2) : null);
         /// <summary>A report's labels: single-language and multi-language ones.</summary>

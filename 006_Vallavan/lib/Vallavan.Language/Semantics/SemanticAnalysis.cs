@@ -161,11 +161,16 @@ namespace Vallavan.Semantics
             return FieldIn(symbols, symbols.ContextFreeObjectSymbol(o.Item), field) ?? Unresolved(table.Format + "." + field.Name);
         }
 
-        /// <summary>A field of the path's own table, or of the table its object is based on.</summary>
+        /// <summary>A field of the path's own table, or of the table its object is based on; in a path
+        /// through a report's data items, of their tables first, the nearest first.</summary>
         public static DeclarationReference ResolveFieldIdentifier(NodePath ctx, Identifier field, WorkspaceSymbolIndex symbols)
         {
             if (ctx.ObjectSymbol < 0) return Unresolved(field.Name);
             var obj = symbols.Object(ctx.ObjectSymbol);
+            foreach (var step in ctx.Descend.OfType<NodePath.ReportDataItemStep>().Reverse())
+                if (obj.Object.DataItems().FirstOrDefault(d => ReferenceEquals(d.Item1, step.Item.Node)) is { } item
+                    && ResolveTableField(ctx, field, item.Item2, symbols) is { IsResolvable: true } found)
+                    return found;
             foreach (var table in TablesOf(obj, symbols))
                 if (FieldIn(symbols, table, field) is { } found) return found;
             return Unresolved(field.Name);
