@@ -228,24 +228,6 @@ internal sealed class XmlPortFieldAttributeHeader : FSharpFunc<Unit, UIElement>
     }
 }
 
-/** <summary>Header of an XMLport field element: its name, as the field attribute's.</summary>*/
-[Serializable]
-internal sealed class XmlPortFieldElementHeader : FSharpFunc<Unit, UIElement>
-{
-    public XmlPortFieldElementViewModel @this;
-
-    public override UIElement Invoke(Unit unit)
-    {
-        var container = new TextContentContainer();
-        var nameRun = new Run(@this.identifier.Name);
-        Typex_UI_Skin.ApplySkin(nameRun, HeaderElement.Identifier);
-        Inline inline = nameRun;
-        inline.BaselineAlignment = BaselineAlignment.Center;
-        container.textBlock.Inlines.Add(inline);
-        return container.textBlock;
-    }
-}
-
 /** <summary>Header of an XMLport text attribute: its name with a declaration context menu.</summary>*/
 [Serializable]
 internal sealed class XmlPortTextAttributeHeader : FSharpFunc<Unit, UIElement>

@@ -33,11 +33,10 @@ public sealed partial class XmlPortFieldElementViewModel : XmlPortNodeViewModel
     internal List<PropertyViewModel> properties;
     internal List<XmlPortNodeViewModel> subNodes;
     internal List<TriggerViewModel> triggers;
-    internal ViewUI headerUI;
 
     public override bool IsHeader => true;
 
-    public UIElement HeaderUI => headerUI.Value;
+    public string Name => identifier.Name;
 
     public override string SyntaxName
     {

@@ -9,7 +9,6 @@ public sealed partial class XmlPortFieldElementViewModel
     /// <summary>A field element, as the field attribute is made, with an empty sub-node list.</summary>
     public XmlPortFieldElementViewModel(ObjectContextViewModel context, Identifier identifier, Position expressionPosition)
     {
-        this.headerUI = new ViewUI(() => new global::h.ae.Container.XmlPortFieldElementHeader { @this = this }.Invoke(null));
         Initialize(context, OutlineNodeKind.XmlPortFieldElement);
         this.context = context;
         this.identifier = identifier;
