@@ -107,8 +107,7 @@ namespace Vallavan.Index.Symbol
                 var procedures = node.Procedures.AsEnumerable();
                 foreach (var v in node.Variables) Typed(v.TypeDefinition);
                 // A report's or xmlport's request page, or a report extension's: its properties and code.
-                if ((node.Object.RequestPage?.Value is { } page ? Tuple.Create(page.Item1, page.Item4)
-                    : node.Object.RequestPageExtension?.Value is { } extension ? Tuple.Create(extension.Item1, extension.Item4) : null) is { } requestPage)
+                if (node.Object.RequestPageParts is { } requestPage)
                 {
                     triggerLists.Add(requestPage.Item1);
                     foreach (var v in requestPage.Item2.Item1.SelectMany(v => v.Flatten())) Typed(v.TypeDefinition);

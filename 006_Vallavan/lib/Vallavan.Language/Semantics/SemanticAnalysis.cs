@@ -209,7 +209,7 @@ namespace Vallavan.Semantics
             var obj = symbols.Object(ctx.ObjectSymbol);
             bool Named(Identifier other) => string.Equals(other.Name, id.Name, StringComparison.OrdinalIgnoreCase);
             var qoref = obj.QualifiedNameReference;
-            var requestPage = ctx.Descend.Any(p => p is NodePath.RequestPageStep) ? (obj.Object.RequestPage?.Value.Item4 ?? obj.Object.RequestPageExtension?.Value.Item4) : null;
+            var requestPage = ctx.Descend.Any(p => p is NodePath.RequestPageStep) ? obj.Object.RequestPageParts?.Item2 : null;
             var procedures = requestPage == null ? obj.Procedures
                 : requestPage.Item2.Flatten().Select(p => new ProcedureSymbolNode<SymbolContext>(obj.Context, p)).Concat(obj.Procedures);
             var variables = requestPage == null ? obj.Variables

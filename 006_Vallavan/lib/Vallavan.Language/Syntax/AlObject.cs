@@ -53,6 +53,11 @@ namespace Vallavan.Syntax
         /// <summary>A report extension's request page: properties (and triggers), the layout and
         /// action changes it makes, code, the requestpage keyword and its positions.</summary>
         public FSharpOption<Tuple<Property, FSharpOption<PageExtensionLayout>, FSharpOption<PageExtensionActions>, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, Identifier, ImmutableArray<Position>>> RequestPageExtension { get; init; }
+        /// <summary>The request page's properties (and triggers), code and keyword, a report's (or an
+        /// xmlport's) or a report extension's; null when the object has none.</summary>
+        public Tuple<Property, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, Identifier> RequestPageParts =>
+            RequestPage?.Value is { } page ? Tuple.Create(page.Item1, page.Item4, page.Item5)
+            : RequestPageExtension?.Value is { } extension ? Tuple.Create(extension.Item1, extension.Item4, extension.Item5) : null;
         public FSharpOption<Rendering> Rendering { get; init; }
         public FSharpOption<Labels> Labels { get; init; }
         /// <summary>A query's elements.</summary>

@@ -125,7 +125,7 @@ public static partial class ViewModelProjection
 		{
 			Identifier id = path switch
 			{
-				NodePath.RequestPageStep => o.RequestPage?.Value.Item5 ?? o.RequestPageExtension.Value.Item5,
+				NodePath.RequestPageStep => o.RequestPageParts.Item3,
 				NodePath.ReportAddDataItemsStep s => s.Item.Node.Anchor,
 				_ => path.TryDeclarationIdentifier?.Value,
 			};
