@@ -63,18 +63,8 @@ namespace Vallavan.Index.Symbol
                 {
                     switch (items)
                     {
-                        case ReportDataItems d:
-                            foreach (var item in d.Flatten())
-                            {
-                                Edge(ObjectDependencyKind.ReportDataItem, item.Item2);
-                                triggerLists.Add(item.Item4);
-                                foreach (var nested in item.Item3.Flatten().OfType<ReportElement.DataItemElement>()) Elements(nested.Item);
-                            }
-                            break;
                         case DataSetChange changes:
-                            foreach (var change in changes.Flatten())
-                                if (change is ConcreteDataSetChange.AddDataItems add) Elements(add.Item3);
-                                else if (change is ConcreteDataSetChange.Modify modify) triggerLists.Add(modify.Item2);
+                            foreach (var modify in changes.Flatten().OfType<ConcreteDataSetChange.Modify>()) triggerLists.Add(modify.Item2);
                             break;
                         case QueryElement q:
                             foreach (var item in q.Flatten().OfType<AbstractQueryElement.QueryDataItem>())
@@ -100,7 +90,11 @@ namespace Vallavan.Index.Symbol
                             break;
                     }
                 }
-                Elements(node.Object.DataSet?.Value.Item1);
+                foreach (var item in node.Object.DataItems())
+                {
+                    Edge(ObjectDependencyKind.ReportDataItem, item.Item2);
+                    triggerLists.Add(item.Item4);
+                }
                 Elements(node.Object.DataSetChanges?.Value.Item1);
                 Elements(node.Object.Elements?.Value.Item1);
                 Elements(node.Object.Schema?.Value.Item1);
