@@ -170,7 +170,15 @@ public class PrismDialog : PanelComponent
                 case PrismInstallResult.Installed:
                     // Re-check against the new installed version so Outdated turns false and the
                     // badge and button label change to "Up to date" and "Reinstall".
-                    _check = await Prism.CheckAsync(_installed, Game);
+                    try
+                    {
+                        _check = await Prism.CheckAsync(_installed, Game);
+                    }
+                    catch (Exception ex) when (ex is HttpRequestException or SoftwareUpdateException
+                                               or TaskCanceledException or System.Text.Json.JsonException)
+                    {
+                        Log.Write("Prism: checking failed: " + ex.Message);
+                    }
                     Finish(true, "Prism " + release.Version + " installed",
                            "Start Garry's Mod (or restart it) and join a Torvalio server.");
                     break;
