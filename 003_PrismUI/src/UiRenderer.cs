@@ -22,6 +22,7 @@ public sealed class UiRenderer : RenderTree.Renderer {
 	public UiRenderer() : this(new ServiceCollection().BuildServiceProvider()) { }
 
 	readonly Dictionary<int, RenderNode> _components = new Dictionary<int, RenderNode>();
+	readonly Dictionary<int, IComponent> _rootComponents = new Dictionary<int, IComponent>();
 	readonly Dictionary<Panel, RenderNode> _hosts = new Dictionary<Panel, RenderNode>();
 	readonly Dictionary<string, Panel> _elementRefs = new Dictionary<string, Panel>(StringComparer.Ordinal);
 
@@ -57,6 +58,7 @@ public sealed class UiRenderer : RenderTree.Renderer {
 	public IComponent AddComponent(Type componentType, Panel host, IDictionary<string, object?>? parameters = null) {
 		IComponent component = InstantiateComponent(componentType);
 		int id = AssignRootComponentId(component);
+		_rootComponents[id] = component;
 
 		if (!_hosts.TryGetValue(host, out RenderNode? hostNode)) {
 			hostNode = new RenderNode(RenderNodeKind.Host) { Panel = host };
@@ -91,6 +93,7 @@ public sealed class UiRenderer : RenderTree.Renderer {
 				// Detach after RemoveNode, because RemoveNode finds containers by walking parents.
 				node.Parent!.Children.Remove(node);
 				_components.Remove(id);
+				_rootComponents.Remove(id);
 				RemoveRootComponent(id);
 				return;
 			}
@@ -98,12 +101,7 @@ public sealed class UiRenderer : RenderTree.Renderer {
 	}
 
 	private IComponent? GetComponentFromId(int id) {
-		try {
-			var frames = GetCurrentRenderTreeFrames(id);
-			return frames.Count > 0 ? frames.Array[0].Component : null;
-		} catch (ArgumentException) {
-			return null;
-		}
+		return _rootComponents.GetValueOrDefault(id);
 	}
 
 	/// <summary>
