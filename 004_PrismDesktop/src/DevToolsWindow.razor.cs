@@ -176,6 +176,7 @@ public class DevToolsWindow : PanelComponent
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
+        List<Row> rows = Rows();
         builder.OpenElement(0, "root");
         builder.AddAttribute(1, "class", "devtools");
 
@@ -214,7 +215,7 @@ public class DevToolsWindow : PanelComponent
         // Tree.
         builder.OpenElement(26, "scrollpanel");
         builder.AddAttribute(27, "class", "tree");
-        foreach (Row row in Rows())
+        foreach (Row row in rows)
         {
             if (row.Window is { } window)
             {
