@@ -32,8 +32,10 @@ public static class BatchRename
             // An unchanged name is skipped, but a case-only change still counts as a rename and
             // passes the ordinal check.
             if(destination.Equals(original,StringComparison.Ordinal))continue;
-            // An existing item at the target blocks the plan rather than being overwritten.
-            if(File.Exists(destination)||Directory.Exists(destination))throw new IOException("An item already uses the name "+name);
+            // An existing item at the target blocks the plan rather than being overwritten. Under a
+            // case-only change the source itself answers to the target where names ignore case, so
+            // only an entry spelled exactly as the target counts.
+            if(destination.Equals(original,StringComparison.OrdinalIgnoreCase)?Directory.EnumerateFileSystemEntries(Path.GetDirectoryName(destination)!).Contains(destination,StringComparer.Ordinal):File.Exists(destination)||Directory.Exists(destination))throw new IOException("An item already uses the name "+name);
             changes.Add(new(original,destination));
         }
         return[.. changes];
