@@ -226,9 +226,9 @@ public sealed partial class CalcExpression : Prism.Layout.ILengthFunction
                     if (float.IsNaN(reference)) percent = value;
                     else pixels = value * reference * 0.01f;
                     return true;
-                case "px":
-                // pt is scaled the same as px.
-                case "pt": pixels = value * ctx.Scale; return true;
+                case "px": pixels = value * ctx.Scale; return true;
+                // One point is 4/3 px.
+                case "pt": pixels = value * (4f / 3f) * ctx.Scale; return true;
                 case "em": pixels = value * ctx.FontSize; return true;
                 case "rem": pixels = value * ctx.RootFontSize; return true;
                 case "vw": pixels = value * ctx.ViewportWidth * 0.01f; return true;
