@@ -119,7 +119,7 @@ public sealed class EditBuffer
         }
         var kind = Kind (Text [index]);
         while (start > 0 && Kind (Text [start - 1]) == kind) start--;
-        while (end < Text.Length && Kind (Text [end]) == kind) end++;
+        while (end < Text.Length && Kind (Text [end]) == kind) end = NextCluster (end);
         Select (start, end);
     }
 
@@ -325,11 +325,12 @@ public sealed class EditBuffer
         if (i < Text.Length && Kind (Text [i]) != CharKind.Space)
         {
             var kind = Kind (Text [i]);
-            while (i < Text.Length && Kind (Text [i]) == kind) i++;
+            // Word motion steps whole clusters, each of the kind of its first unit, so it never
+            // stops inside one.
+            while (i < Text.Length && Kind (Text [i]) == kind) i = NextCluster (i);
         }
-        while (i < Text.Length && Kind (Text [i]) == CharKind.Space) i++;
-        // Word motion scans UTF-16 units, so the result is snapped back to a cluster boundary.
-        return Snap (i);
+        while (i < Text.Length && Kind (Text [i]) == CharKind.Space) i = NextCluster (i);
+        return i;
     }
 
     /// <summary>The previous word for ctrl+left: skips preceding whitespace, then the run; lands on a cluster boundary.</summary>
