@@ -281,7 +281,7 @@ public readonly record struct Length(float Value, LengthUnit Unit) : IEquatable<
             // A zero start takes b's unit, so 0em to 4px at t = 0.25 gives 1px.
             return new Length(b.Value * t, b.Unit);
         }
-        else if (b.Value == 0f)
+        else if (b.Value == 0f && b.Expression is null)
         {
             // A zero end keeps a's unit. 8vw to 0 at t = 0.5 gives 4vw.
             return new Length(a.Value * (1f - t), a.Unit);
