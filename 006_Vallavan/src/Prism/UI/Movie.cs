@@ -34,6 +34,7 @@ public class Movie : Image
         {
             if (_movieSrc == value) return;
             ReleasePlayer();
+            if (_autoplay) _wanted ??= MovieState.Playing;
             // An empty source counts as none, so no key is built for it.
             _movieSrc = string.IsNullOrEmpty(value) ? null : value;
             _key = _movieSrc == null ? null : $"prism-movie://{_instance}/{_movieSrc}";
