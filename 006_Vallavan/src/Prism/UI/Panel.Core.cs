@@ -243,11 +243,11 @@ public partial class Panel
 		// The original index is carried along because List.Sort is not stable.
 		var entries = _children.Select( ( p, i ) => (p, i) ).ToList();
 		// Equal items keep their original order - same promise as LINQ's OrderBy.
-		entries.Sort( ( a, b ) =>
+		entries.Sort( _auxLeading, ContentChildCount, Comparer<(Panel p, int i)>.Create( ( a, b ) =>
 		{
 			var c = comparison( a.Item1, b.Item1 );
 			return c != 0 ? c : a.Item2.CompareTo( b.Item2 );
-		} );
+		} ) );
 		var moved = false;
 		for ( var i = 0; i < entries.Count; i++ )
 		{
@@ -270,6 +270,10 @@ public partial class Panel
 		for ( var i = 0; i < _children.Count; i++ )
 		{
 			Layout.InsertChild( _children[i].Layout, i );
+		}
+		if ( _orderedLayout )
+		{
+			SyncLayoutOrder();
 		}
 		// Positions may have changed anywhere, so every panel's first/last flags are checked.
 		ChildrenChanged();
