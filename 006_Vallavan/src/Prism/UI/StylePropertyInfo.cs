@@ -211,8 +211,8 @@ public sealed class StylePropertyInfo
         // Both flags set: layout-affecting and inherited.
         AddNumber(StyleProperty.FontWeight, "font-weight", true, true);
         AddEnum<FontStyle>(StyleProperty.FontStyle, "font-style", true, true);
-        // Layout-affecting but not inherited, since the second enum flag is inherited.
-        AddEnum<TextAlign>(StyleProperty.TextAlign, "text-align", false, true);
+        // Layout-affecting and inherited; the first enum flag is layout, the second is inherited.
+        AddEnum<TextAlign>(StyleProperty.TextAlign, "text-align", true, true);
         AddObject(StyleProperty.TextShadow, "text-shadow", true);
         AddEnum<WhiteSpace>(StyleProperty.WhiteSpace, "white-space", true, true);
         AddEnum<TextTransform>(StyleProperty.TextTransform, "text-transform", true, true);
