@@ -730,7 +730,7 @@ public static class StyleSheetParser
 		// longest first so a parameter that is a prefix of another isn't replaced early
 		// ex: $modal-background-color and $modal-background
 		foreach ( var (parameter, value) in replacements.OrderByDescending( v => v.Item1.Length ) )
-			result = result.Replace( parameter, value, StringComparison.Ordinal );
+			result = ReplaceParameter( result, parameter, value );
 
 		if ( contentBlock != null )
 			result = result.Replace( "@content;", contentBlock, StringComparison.Ordinal ).Replace( "@content", contentBlock, StringComparison.Ordinal );
@@ -741,6 +741,32 @@ public static class StyleSheetParser
 		return result;
 	}
 	
+	// replaces the parameter only where it is not followed by more of a longer name
+	static string ReplaceParameter( string text, string parameter, string value )
+	{
+		if ( parameter.Length == 0 )
+			return text;
+
+		var sb = new StringBuilder( text.Length );
+		int i = 0;
+		while ( true )
+		{
+			var at = text.IndexOf( parameter, i, StringComparison.Ordinal );
+			if ( at < 0 )
+				break;
+
+			var end = at + parameter.Length;
+			sb.Append( text, i, at - i );
+			if ( end < text.Length && ( char.IsAsciiLetterOrDigit( text[end] ) || text[end] is '-' or '_' ) )
+				sb.Append( parameter );
+			else
+				sb.Append( value );
+			i = end;
+		}
+		sb.Append( text, i, text.Length - i );
+		return sb.ToString();
+	}
+
 	static void ReadStyleBlock( ref Parse p, string selectors, StyleSheet sheet, StyleBlock parent )
 	{
 		EnterNesting( p.FileAndLine );
