@@ -10,12 +10,12 @@ public struct StyleValue : IEquatable<StyleValue>
 
     /// <summary>
     /// Equality on Object: identical references always match; otherwise both must be calc
-    /// expressions that compare equal and the left one is bound. Any other distinct objects, even
+    /// expressions that compare equal. Any other distinct objects, even
     /// equal ones, compare unequal.
     /// </summary>
     static bool SameBoundCalcReference(object? left, object? right) =>
         ReferenceEquals(left, right)
-        || left is CalcExpression leftCalc && leftCalc.IsBound
+        || left is CalcExpression leftCalc
         && leftCalc.Equals(right);
 
     /// <summary>Length unit when this value is a length or a length reference.</summary>
@@ -71,7 +71,7 @@ public struct StyleValue : IEquatable<StyleValue>
     /// <summary>Returns a hash code compatible with value equality.</summary>
     public override readonly int GetHashCode()
     {
-        // Object is hashed by its own GetHashCode, while Equals can treat two distinct bound calc
+        // Object is hashed by its own GetHashCode, while Equals can treat two distinct calc
         // expressions as equal; equal values then hash alike only if those expressions hash alike.
         return HashCode.Combine(IsSet, Unit, Number, Number2, Color, Object);
     }
