@@ -1441,7 +1441,7 @@ public class Styles
                 // A bare number counts as the iteration count, because ParseTime rejects unitless
                 // numbers.
                 if (word == "infinite" || float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out _)) { its[entry] = ParseNumber(StyleProperty.AnimationIterationCount, word) ?? 1; }
-                else if (word != "normal" && word != "none" && ParseEnum(StyleProperty.AnimationDirection, word) is int d) { directions[entry] = d; }
+                else if (word != "none" && ParseEnum(StyleProperty.AnimationDirection, word) is int d) { directions[entry] = d; }
                 else if (word != "none" && ParseEnum(StyleProperty.AnimationFillMode, word) is int f) { fills[entry] = f; }
                 else if (word is "running" or "paused") { plays[entry] = word == "paused" ? 1 : 0; }
                 else if (Easing.IsKnown(word)) { times[entry] = p; }
