@@ -121,7 +121,7 @@ public abstract class TextEngineBase : ITextEngine
                 prevSpace = true;
                 continue;
             }
-            if (char.IsWhiteSpace(c))
+            if (char.IsWhiteSpace(c) && c != '\u00a0')
             {
                 if (!prevSpace)
                     sb.Append(' ');
@@ -155,7 +155,7 @@ public abstract class TextEngineBase : ITextEngine
                 prevSpace = true;
                 continue;
             }
-            if (char.IsWhiteSpace(c))
+            if (char.IsWhiteSpace(c) && c != '\u00a0')
             {
                 // Any whitespace other than a plain space is rewritten or dropped by the scan.
                 if (c is not ' ')
