@@ -149,7 +149,7 @@ namespace Prism.UI {
 
 			// Longhand: each comma-separated value applies to the transition at the
 			// same index; missing slots are padded with defaults.
-			var vals = value.Split(',', System.StringSplitOptions.RemoveEmptyEntries | System.StringSplitOptions.TrimEntries);
+			var vals = StyleParsing.SplitTopLevel(value, ',').ToArray();
 			for (int i = 0; i < vals.Length; i++) {
 				// With "transition-duration: 1s, 2s" over a one-entry list, slot 1 is padded with
 				// ("all", 0, 0, "ease") before its duration is set.
