@@ -182,9 +182,9 @@ public partial class AppWorkspace : ViewModel.ViewModel, IAppWorkspace
         var r = box.Value;
         viewModel.SetViewChoice(PrismViewChoice.SourceView);
         // The document offsets count element boundaries as well as characters, so the text
-        // position is shifted by one before the position is looked up. The highlighted range
-        // covers exactly one character.
-        var markIndex = position + 1;
+        // position is shifted by two, for the paragraph and run start tags, before the position
+        // is looked up. The highlighted range covers exactly one character.
+        var markIndex = position + 2;
         var start = r.Document.ContentStart.GetPositionAtOffset(markIndex);
         var end = r.Document.ContentStart.GetPositionAtOffset(markIndex + 1);
         var range = new TextRange(start, end);
