@@ -123,6 +123,11 @@ namespace Vallavan.Prism
         {
             public AppWorkspaceDialogContext ctx;
             public OperationViewModel op;
+            public OperationProgress(AppWorkspaceDialogContext ctx, OperationViewModel op)
+            {
+                this.ctx = ctx;
+                this.op = op;
+            }
             void System.IProgress<ProgressInfo>.Report(ProgressInfo info)
             {
                 // Report can be called from whatever thread the save runs on, so the view-model
