@@ -211,7 +211,7 @@ public static partial class AppWorkspaceDialogs
 				.Where(t => t != null)
 				.OrderBy(t => Tuple.Create(t.Item1, t.Item3.Name.Length))
 				.Take(30)
-				.Select(t => new SearchPaletteHit(t.Item3.Name, t.Item2, t.Item3.IconKey, Array.Empty<int>(), t.Item3.Path, null)));
+				.Select(t => new SearchPaletteHit(t.Item3.Name, t.Item3.KindLabel, t.Item3.IconKey, t.Item2, t.Item3.Path, null)));
 		}
 
 	internal static Microsoft.FSharp.Collections.FSharpList<SearchPaletteHit> searchPrism(System.Threading.Tasks.Task<Tuple<PaletteObject[], PaletteMember[]>> index, string text)
