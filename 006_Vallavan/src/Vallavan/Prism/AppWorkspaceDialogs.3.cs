@@ -33,10 +33,10 @@ namespace Vallavan.Prism
         {
             switch (request.GroupBy)
             {
-                // The key joins type name and object name with a space, so objects sharing a type
-                // but differing in name land in separate groups. Every other grouping mode yields
+                // The key is the type name alone, so objects sharing a type land in the same
+                // group. Every other grouping mode yields
                 // an empty key, which puts all items in one group.
-                case global::Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteGroupBy.ObjectType: return item.Reference.TypeName + " " + item.Name;
+                case global::Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteGroupBy.ObjectType: return item.Reference.TypeName;
                 default: return "";
             }
         }
