@@ -65,15 +65,26 @@ namespace Vallavan.Prism
                 }
                 return Basis.Cleanup.Disposable.Sync(FuncConvert.FromAction(() =>
                 {
+                    bool last;
                     lock (gate)
                     {
                         counter = counter - 1;
-                        if (counter == 0)
+                        last = counter == 0;
+                    }
+                    if (last)
+                    {
+                        // This runs synchronously after the gate is released; the cursor is cleared
+                        // only if no session was opened in the meantime.
+                        UIThread.Dispatcher.Invoke(new Action(() =>
                         {
-                            // This runs synchronously while the gate is held, so a Start from the
-                            // UI thread in the meantime blocks until the cursor is cleared.
-                            UIThread.Dispatcher.Invoke(new Action(idle), priority);
-                        }
+                            lock (gate)
+                            {
+                                if (counter == 0)
+                                {
+                                    idle();
+                                }
+                            }
+                        }), priority);
                     }
                 }));
             }
