@@ -155,7 +155,7 @@ namespace Vallavan.Prism.Developer
                             return builder.Zero();
 
                         var reportOptions = new OnPremUsagesReport.Options(activeGraphService.Value, options.Workspace.Symbols,
-                                                                           FuncConvert.FromFunc(() => (Stream)File.OpenWrite(output.FileName)),
+                                                                           FuncConvert.FromFunc(() => (Stream)File.Create(output.FileName)),
                                                                            suspendResume, operation.ProgressHandler,
                                                                            options.Workspace.Application.Logger);
 
