@@ -335,7 +335,7 @@ namespace Vallavan.Prism {
       this.OnPropertyChanged("Title");
       this.OnPropertyChanged("StatusDescriptor");
       // WPF re-queries CanExecute for bound controls only after this event is raised.
-      this.canExecuteChanged.Trigger(Array.Empty<object>());
+      this.canExecuteChanged.Trigger(new object[] { this, EventArgs.Empty });
     }
 
     event EventHandler ICommand.CanExecuteChanged {
