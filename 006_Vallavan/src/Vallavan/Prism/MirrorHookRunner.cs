@@ -201,24 +201,32 @@ public static partial class MirrorHookRunner
                 psi.FileName = executor.Item2;
                 Process? p = Process.Start(psi);
                 if (p == null) { logger.Debug("Mirror post-update hook did not start: '{HookPath}'", hookPath); return; }
-                if (stdinContent != null)
-                {
-                    // Disposing the writer closes stdin, which signals end of input to the hook.
-                    using (StreamWriter input = p.StandardInput)
-                        input.Write(stdinContent.Value);
-                }
-                else p.StandardInput.Close();
-                // Drain stderr on its own task so a chatty hook filling the stderr pipe
+                // Drain stderr and stdout on their own tasks so a chatty hook filling either pipe
                 // buffer cannot block until the timeout.
                 Task<string> errorTask = p.StandardError.ReadToEndAsync();
+                _ = p.StandardOutput.ReadToEndAsync();
+                if (stdinContent != null)
+                {
+                    // Written on its own task so a hook that does not read stdin cannot hold off
+                    // the timeout wait. Disposing the writer closes stdin, which signals end of
+                    // input to the hook.
+                    _ = Task.Run(() =>
+                    {
+                        try
+                        {
+                            using (StreamWriter input = p.StandardInput)
+                                input.Write(stdinContent.Value);
+                        }
+                        catch (Exception ex) { logger.Debug(ex, "Mirror post-update hook stdin write failed for mirror '{MirrorName}'", mirror.DisplayName); }
+                    });
+                }
+                else p.StandardInput.Close();
                 // Nobody awaits these detached tasks, so every failure is caught and logged here.
                 Task output = Task.Run(() =>
                 {
                     try
                     {
-                        // A timeout above about 24.8 days overflows the int cast. Stdout is
-                        // redirected but never read, so a hook that writes a lot to stdout can
-                        // block on a full pipe until killed.
+                        // A timeout above about 24.8 days overflows the int cast.
                         if (p.WaitForExit((int)timeout.TotalMilliseconds))
                         {
                             if (p.ExitCode != 0)
