@@ -786,7 +786,7 @@ public partial class PrismApp :
 
     internal FSharpOption<IAppWorkspace> tryFindWorkspace(ObjectStorePath path) =>
         ListModule.TryFind(
-            FuncConvert.FromFunc<IAppWorkspace, bool>(x => ReferenceEquals(x.ObjectStorePath, path)),
+            FuncConvert.FromFunc<IAppWorkspace, bool>(x => x.ObjectStorePath.KindId == path.KindId && x.ObjectStorePath.Literal == path.Literal),
             this.applicationStoreList);
 }
 #endregion
