@@ -224,13 +224,12 @@ public sealed class RecentItemEqualityComparer : System.Collections.Generic.Equa
     return path1.HasName(recentItem2.Path, global::Vallavan.FileSystem.PathComparison.CaseInsensitive);
   }
   /// <summary>
-  /// The hash is taken from the path with the generic structural comparer, while Equals ignores
-  /// case. Paths that differ only in case can therefore hash apart, and a HashSet may keep both as
-  /// separate entries.
+  /// The hash is taken from the path text ignoring case and a trailing separator, matching Equals,
+  /// so paths that differ only in these hash alike and share one entry in a HashSet.
   /// </summary>
   public override int GetHashCode(global::Vallavan.Prism.RecentItem recentItem) {
     var path = recentItem.Path;
-    return path.GetHashCode(global::Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityERComparer);
+    return global::System.StringComparer.OrdinalIgnoreCase.GetHashCode(global::System.IO.Path.TrimEndingDirectorySeparator(path.Value));
   }
 }
 [global::System.Serializable, global::Microsoft.FSharp.Core.SealedAttribute, global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
