@@ -39,9 +39,9 @@ namespace Vallavan.Prism
     public static void CenterOnScreen(Window @this, [Optional] FSharpOption<bool> ensureTopLeftVisible)
     {
       Point center = Typex_Window.VirtualScreenCenter(@this);
-      // Uses Width and Height, so a window sized automatically (NaN) gets NaN coordinates.
-      double left = center.X - ((FrameworkElement) @this).Width / 2.0;
-      double top = center.Y - ((FrameworkElement) @this).Height / 2.0;
+      // Uses Width and Height, or the actual size when a window is sized automatically (NaN).
+      double left = center.X - (double.IsNaN(((FrameworkElement) @this).Width) ? ((FrameworkElement) @this).ActualWidth : ((FrameworkElement) @this).Width) / 2.0;
+      double top = center.Y - (double.IsNaN(((FrameworkElement) @this).Height) ? ((FrameworkElement) @this).ActualHeight : ((FrameworkElement) @this).Height) / 2.0;
       @this.Left = left;
       @this.Top = top;
       // The top-left check runs only for Some true; None and Some false skip it.
@@ -72,7 +72,7 @@ namespace Vallavan.Prism
       if (visible)
         ((FrameworkElement) @this).Resources.Remove(typeof (System.Windows.Controls.ToolTip));
       else
-        ((FrameworkElement) @this).Resources.Add(typeof (System.Windows.Controls.ToolTip), (object) style);
+        ((FrameworkElement) @this).Resources[typeof (System.Windows.Controls.ToolTip)] = (object) style;
     }
   }
 }
