@@ -103,23 +103,24 @@ public static partial class Typex_NodePath
     { this.owner = owner; this.ctx = ctx; this.node = node; this.annosacc = annosacc; this.n = n; this.paramacc = paramacc; }
     /// <summary>
     /// Reads every child result before choosing, so a child's own Result access happens regardless
-    /// of which one wins. Priority is annotations, then parameters, then body; the return-type fold
-    /// retOpt is never consulted, so a path found only inside a return type is dropped here.
+    /// of which one wins. Priority is annotations, then parameters, then the return-type fold
+    /// retOpt, then body.
     /// </summary>
     public override FSharpValueOption<NodePath> Invoke(Folder.Folded<FSharpOption<ReturnType>, FSharpValueOption<NodePath>> retOpt, Folder.Folded<Tuple<FSharpOption<VariableDeclarations>, Statement, ImmutableArray<Position>>, FSharpValueOption<NodePath>> pbacc, ImmutableArray<Position> p)
     {
       FSharpValueOption<NodePath> annosResult = annosacc.Result;
       FSharpValueOption<NodePath> paramResult = paramacc.Result;
+      FSharpValueOption<NodePath> retResult = retOpt.Result;
       FSharpValueOption<NodePath> found;
       if (annosResult.IsSome)
       {
         found = annosResult;
       }
       else
-        found = paramResult;
+        found = paramResult.IsSome ? paramResult : retResult;
 
-      // The body result is used only when neither annotations nor parameters produced a path; if
-      // all three are empty the result is empty.
+      // The body result is used only when neither annotations, parameters nor the return type
+      // produced a path; if all four are empty the result is empty.
       FSharpValueOption<NodePath> bodyResult = pbacc.Result;
       return found.IsSome ? found : bodyResult;
     }
