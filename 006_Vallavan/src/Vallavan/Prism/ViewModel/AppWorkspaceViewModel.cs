@@ -1011,7 +1011,11 @@ namespace Vallavan.Prism.ViewModel
                 return FuncCommand.New(
                     FuncConvert.FromAction<object>(
                         _arg280 =>
-                            this.context.DialogBox(Dialog.GoToPrismPath).Show(this.context.CurrentObjectReference.Value)
+                        {
+                            if (this.context.CurrentObjectReference is FSharpOption<ObjectReference> currentRef) {
+                                this.context.DialogBox(Dialog.GoToPrismPath).Show(currentRef.Value);
+                            }
+                        }
                         )
                     );
             }
