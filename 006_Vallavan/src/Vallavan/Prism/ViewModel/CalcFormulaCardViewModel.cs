@@ -370,12 +370,14 @@ namespace Vallavan.Prism.ViewModel
                     {
                         Style = SkinResources.lookupAs<Style>(CodeStyles.Key(CodeKind.OPERATOR)),
                     });
-                    // valueChip can return null, and that null is then added as the row's third
-                    // child.
+                    // valueChip can return null, and then the row has no third child.
                     var valueUI = this.valueChip(this.sourceRefOpt, filter.Value);
                     rowSp.Children.Add(fieldTb);
                     rowSp.Children.Add(assignTb);
-                    rowSp.Children.Add(valueUI);
+                    if (valueUI != null)
+                    {
+                        rowSp.Children.Add(valueUI);
+                    }
                     filtersSp.Children.Add(rowSp);
                     list = list.TailOrNull;
                 }
