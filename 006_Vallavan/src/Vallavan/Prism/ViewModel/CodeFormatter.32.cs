@@ -45,13 +45,13 @@ public static partial class CodeFormatter
 
         switch (op)
         {
-            // PlusPlus is shown as a text operator while MinusMinus and Not are symbol operators;
+            // Not is shown as a text operator, Minus and Plus as symbol operators;
             // the container kind decides how the viewer styles the token.
-            case UnaryOperator.PlusPlus:
+            case UnaryOperator.Not:
                 yield return Container.NewTextOperatorContainer(p_UnaryOp);
                 break;
-            case UnaryOperator.MinusMinus:
-            case UnaryOperator.Not:
+            case UnaryOperator.Minus:
+            case UnaryOperator.Plus:
                 yield return Container.NewSymbolOperatorContainer(p_UnaryOp);
                 break;
             // Any operator not listed throws on first enumeration, not when the method is called,
