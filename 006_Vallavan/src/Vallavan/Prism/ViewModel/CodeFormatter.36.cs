@@ -108,6 +108,8 @@ namespace Vallavan.Prism.ViewModel
               if (_indent.IsSome ||
                 container.AsSpan(@this.codeFragment.Source2).Contains('\t'))
               {
+                if (buffer.Count > 0)
+                  yield return MergeBufferedContainers(buffer, drivingContainer, null);
                 yield return container;
               }
               else
