@@ -19,9 +19,10 @@ namespace Vallavan.Prism.ViewModel
     public static IEnumerable<Container> addStarts(this PipeLine _,
         IEnumerable<Container> containers)
     { foreach (Container c in containers)
-        foreach (Position pos in start(c))
+      { foreach (Position pos in start(c))
         { yield return new Container.SeparatorContainer();
           yield return new Container.StartContainer(pos); }
+        yield return c; }
       yield return new Container.SeparatorContainer(); }
     public static IEnumerable<Container> squashBlanks(this PipeLine _, 
         IEnumerable<Container> containers)
