@@ -39,7 +39,8 @@ namespace Vallavan.Prism.ViewModel
                 {
                     CodeFragment f = CodeFragment.OfExpression(text, expPos, exp);
 
-                    foreach (CodeLine line in new PipeLine(subContext, f, containers).ConvertExpresion2CodeLinesRegular())
+                    var pipeLine = new PipeLine(subContext, f, containers);
+                    foreach (CodeLine line in showComments ? pipeLine.ConvertExpressionToCodeLinesWithComments() : pipeLine.ConvertExpresion2CodeLinesRegular())
                     {
                         yield return line;
                     }
