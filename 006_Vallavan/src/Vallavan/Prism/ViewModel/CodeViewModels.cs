@@ -309,7 +309,7 @@ namespace Vallavan.Prism.ViewModel
                             return SeqModule.Singleton<CodeViewModels.Container>(CodeViewModels.Container.NewObjectReferenceContainer(p_T_INT, reference, objectSymbol, target));
                         }
 
-                        return SeqModule.Empty<CodeViewModels.Container>();
+                        return SeqModule.Singleton<CodeViewModels.Container>(CodeViewModels.Container.NewNumericLiteralContainer(p_T_INT));
                     }
                 }
             }
