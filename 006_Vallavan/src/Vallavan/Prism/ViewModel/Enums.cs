@@ -59,8 +59,7 @@ namespace Vallavan.Prism.ViewModel
 
         /// <summary>
         /// Comparison ignores case, so "character sequence" and "Character Sequence" both parse.
-        /// Returns null (F# None) for any other text, null included, and for the
-        /// StringWithWildcardsString label, which has no branch here.
+        /// Returns null (F# None) for any other text, null included.
         /// </summary>
         public static Microsoft.FSharp.Core.FSharpOption<Vallavan.Basis.TextSearchKind> tryParse(string literal)
         {
@@ -69,6 +68,8 @@ namespace Vallavan.Prism.ViewModel
             } else {
                 if (string.Equals(Prism.ViewModel.TextSearchKindSetting.CharacterSequenceString, literal, StringComparison.OrdinalIgnoreCase)) {
                     return FSharpOption<Vallavan.Basis.TextSearchKind>.Some(Vallavan.Basis.TextSearchKind.CharacterSequence);
+                } else if (string.Equals(Prism.ViewModel.TextSearchKindSetting.StringWithWildcardsString, literal, StringComparison.OrdinalIgnoreCase)) {
+                    return FSharpOption<Vallavan.Basis.TextSearchKind>.Some(Vallavan.Basis.TextSearchKind.StringWithWildcards);
                 } else {
                     return null;
                 }
