@@ -92,9 +92,9 @@ public sealed partial class ExploreTableRelationsViewModel : global::Vallavan.Pr
 	internal global::Microsoft.Msagl.Drawing.Node CreateNode(global::Vallavan.Syntax.ObjectReference oref)
 	{
 		global::Vallavan.Prism.ViewModel.ExploreTableRelationsViewModel explore = this;
-		// The label is formatted here and set again by FormatNode; FormatNode reads the object
+		// The node id is formatted here and the label is set by FormatNode; FormatNode reads the object
 		// reference back from the node, so SetObjectReference must run before it.
-		global::Microsoft.Msagl.Drawing.Node node = new global::Microsoft.Msagl.Drawing.Node(explore.fmtObj(oref));
+		global::Microsoft.Msagl.Drawing.Node node = new global::Microsoft.Msagl.Drawing.Node(explore.fmtObj2Id(oref));
 		global::Vallavan.Prism.ViewModel.ExploreTableRelationsViewModels.SetObjectReference(node, oref);
 		explore.FormatNode(node);
 		return node;
