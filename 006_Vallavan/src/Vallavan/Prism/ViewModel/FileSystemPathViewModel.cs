@@ -20,9 +20,9 @@ public sealed partial class FileSystemPathViewModel : ViewModel
 
     public static ImmutableArray<FileSystemPathSegmentViewModel> OfSegmentStrings(ImmutableArray<string> segments, FSharpValueOption<FileKind> kind)
     {
-        // Every segment gets the same kind, so a directory path marks its parent segments as
-        // directories too.
-        return [.. segments.Select((s, i) => new FileSystemPathSegmentViewModel (s, kind))];
+        // The last segment gets the given kind; when a kind is known, its parent segments are
+        // marked as directories.
+        return [.. segments.Select((s, i) => new FileSystemPathSegmentViewModel (s, i == segments.Length - 1 || !kind.IsSome ? kind : FSharpValueOption<FileKind>.NewValueSome(FileKind.Directory)))];
     }
 
     public static FileSystemPathViewModel OfPathString(string path)
