@@ -119,7 +119,7 @@ public abstract class GraphNodeViewModel : TreeNodeViewModel
 
                 // when the pinned collection has changed, we only need to refresh the
                 // view if we are pinning and there were previously no accepted nodes.
-                if (!wasAccepted && this.isPinned)
+                if (wasAccepted && this.isPinned)
                     MemoryManagement.Target(this.context).InvalidateView();
             }
         }
