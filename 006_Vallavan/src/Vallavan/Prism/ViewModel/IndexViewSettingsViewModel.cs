@@ -74,7 +74,9 @@ public partial class IndexLevelViewModel : ViewModel {
         get { return this.selectedSortDirection; }
         set {
             var _unitVar = this;
-            _unitVar.Set(ref this.selectedSortDirection, value, "SelectedSortDirection");
+            if (_unitVar.SetAndThen(ref this.selectedSortDirection, value, "SelectedSortDirection")) {
+                _unitVar.OnPropertiesChanged(new[] { "IsAscending", "SortDirectionArrow" });
+            }
             return;
         }
     }
@@ -376,8 +378,13 @@ public sealed class TranslationLanguageViewModel : SelectableTranslationLanguage
         get {
             var l = this;
             // The region is built from the culture's LCID; a neutral culture with no region can
-            // make this constructor throw instead of reaching the empty check below.
-            System.Globalization.RegionInfo regInfo = new System.Globalization.RegionInfo(l.culture.Value.LCID);
+            // make this constructor throw, and then no flag is given.
+            System.Globalization.RegionInfo regInfo;
+            try {
+                regInfo = new System.Globalization.RegionInfo(l.culture.Value.LCID);
+            } catch (ArgumentException) {
+                return null;
+            }
             // An empty region code gives no flag, so null is returned rather than an empty string.
             if (string.IsNullOrWhiteSpace(regInfo.TwoLetterISORegionName)) {
                 return null;
