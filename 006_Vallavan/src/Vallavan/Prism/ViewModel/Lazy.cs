@@ -71,7 +71,10 @@ public sealed class ScheduledTaskViewModel<T> : ViewModel
             }
 
             // Starts awaiting the task on the current thread before blocking on it below.
-            FSharpAsync.StartImmediate(FSharpAsync.AwaitTask((System.Threading.Tasks.Task)this.task), null);
+            if (!this.task.IsCompleted)
+            {
+                FSharpAsync.StartImmediate(FSharpAsync.Ignore(FSharpAsync.Catch(FSharpAsync.AwaitTask((System.Threading.Tasks.Task)this.task))), null);
+            }
 
             // Blocks the reading thread until the task completes, and rethrows the task's
             // exception if it faulted.
