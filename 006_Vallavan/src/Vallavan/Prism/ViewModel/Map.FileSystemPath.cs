@@ -45,7 +45,7 @@ public static class Typex_Map_FileSystemPathViewModel
                 continue;
             }
 
-            // Both known kinds currently produce a file segment for the last name; any other
+            // Each known kind produces the matching segment for the last name; any other
             // FileKind value throws instead of being silently mapped.
             switch (kind.Value)
             {
@@ -53,7 +53,7 @@ public static class Typex_Map_FileSystemPathViewModel
                     yield return new FilePathSegmentViewModel { Name = name };
                     break;
                 case FileKind.Directory:
-                    yield return new FilePathSegmentViewModel { Name = name };
+                    yield return new DirectoryPathSegmentViewModel { Name = name };
                     break;
                 default:
                     throw new MatchFailureException(
@@ -100,7 +100,7 @@ public static class Typex_Map_FileSystemPathViewModel
             ? ImmutableArray.CreateRange(
                 SeqModule.Append(
                     SeqModule.Singleton("."),
-                    SeqModule.Skip(segments0, path.Segments)
+                    SeqModule.Skip(Math.Min(segments0, path.Segments.Length), path.Segments)
                 )
             )
             : ImmutableArray.CreateRange(path.Segments)
