@@ -79,7 +79,7 @@ namespace Vallavan.Prism.ViewModel
             this.context.Symbols.Module(this.definedInObject).Publisher;
 
         public string ModuleName =>
-            this.context.Symbols.Module(this.definedInObject).Publisher;
+            this.context.Symbols.Module(this.definedInObject).Name;
 
         /// Gets the version of the module associated with this instance.
         public string ModuleVersion =>
