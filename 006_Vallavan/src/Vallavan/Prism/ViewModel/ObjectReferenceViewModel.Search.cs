@@ -212,7 +212,7 @@ public sealed partial class ObjectReferenceViewModel
         {
             var includeTransferFields = new ElementInclusionPredicate(static (_, element) => element.IsTransferFields);
             // Every transfer-fields element is expanded, since the predicate always returns true.
-            var queryOption = new ObjectMemberQueryOption(ObjectType.Page, "Transfer Fields Mapping", includeTransferFields, AutoExpandPredicate: static (_, _) => true);
+            var queryOption = new ObjectMemberQueryOption(ObjectType.Table, "Transfer Fields Mapping", includeTransferFields, AutoExpandPredicate: static (_, _) => true);
             var searchDefinition = new ObjectMemberSearchDefinition(new ObjectMemberQueryOptions([queryOption]), $"Transfer Fields Mapping — {Name}");
             return FeatureCommand.New(
                 feature: PrismFeature.ExploreTransferFields,
