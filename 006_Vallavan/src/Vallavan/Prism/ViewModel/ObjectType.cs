@@ -14,8 +14,8 @@ namespace Vallavan.Prism.ViewModel
         internal int count;
 
         /// <summary>
-        /// Setting the count raises Count, and raises HasCount and Name only when it moves to or
-        /// from zero, because only then can those values change.
+        /// Setting the count raises Count, raises HasCount only when it moves to or from zero, and
+        /// raises Name only when it moves to or from 1, because only then can those values change.
         /// </summary>
         public int Count
         {
@@ -29,11 +29,14 @@ namespace Vallavan.Prism.ViewModel
                 var oldCount = count;
                 if (this.SetAndThen(ref count, value, "Count"))
                 {
-                    // Name changes between 1 and any other value too, for example 1 to 2, yet only
-                    // transitions involving zero raise it here.
+                    // Name changes only between 1 and any other value, for example 1 to 2 or 0 to 1.
                     if (oldCount == 0 || value == 0)
                     {
                         propertyChanged.Trigger(this, new PropertyChangedEventArgs("HasCount"));
+                    }
+
+                    if (oldCount == 1 || value == 1)
+                    {
                         propertyChanged.Trigger(this, new PropertyChangedEventArgs("Name"));
                     }
                 }
