@@ -574,17 +574,19 @@ namespace Vallavan.Prism.ViewModel
         }
 
         /// <summary>
-        /// Unlike the change entries, adding here leaves the cached flag as it is, so a child list
-        /// that was already built is kept until Update runs.
+        /// Like the change entries, adding here clears the cached flag, so the next Snapshot
+        /// rebuilds the child list.
         /// </summary>
         public void AddProperty(PropertyViewModel prop)
         {
             this.properties.Add(prop);
+            this.cached = false;
         }
 
         public void AddControlChange(ControlChangeViewModel controlChange)
         {
             this.controlChanges.Add(controlChange);
+            this.cached = false;
         }
     }
 }
