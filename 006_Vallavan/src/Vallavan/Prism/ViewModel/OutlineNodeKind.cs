@@ -747,9 +747,8 @@ namespace Vallavan.Prism.ViewModel
         
         /// <summary>
         /// The tests run in order and the first match wins, so a value with several bits takes the
-        /// label of the earliest matching test. Because IsModule comes before every object test,
-        /// any value with an object bit is labelled "Module" or "Modules", and the per-object
-        /// labels below it are never reached.
+        /// label of the earliest matching test. The "Module" label is only chosen when every
+        /// object bit of Module is set, so a single object kind takes its own label below it.
         /// </summary>
         public static string ToPrettyStringWithAttrs(OutlineNodeKind kind, OutlineNodeAttrs attrs, bool spaced, bool pluralized) {
             string fullname;
@@ -765,7 +764,7 @@ namespace Vallavan.Prism.ViewModel
             else if (kind.IsInterfaceImplementation) fullname = $"Implementation{(pluralized ? "s" : "")}";
             else if (kind.IsInterfaceExtendedBy) fullname = $"Extended by";
 
-            else if (kind.IsModule) fullname = $"Module{(pluralized ? "s" : "")}";
+            else if (kind.HasFlag(_Module)) fullname = $"Module{(pluralized ? "s" : "")}";
             else if (kind.IsTableObject) fullname = $"Table{(pluralized ? "s" : "")}";
             else if (kind.IsTableExtensionObject) fullname = $"TableExtension{(pluralized ? "s" : "")}";
             else if (kind.IsPageObject) fullname = $"Page{(pluralized ? "s" : "")}";
