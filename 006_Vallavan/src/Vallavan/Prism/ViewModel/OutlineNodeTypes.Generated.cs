@@ -1866,13 +1866,14 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         // A null pluralized option gives a singular label, the same as an explicit false.
         bool p = (object)pluralized != null && pluralized.Value;
-        // The switch value is Concrete, so object and Module bits are gone from n. The first nine
+        // The switch value is Concrete unless that is empty, in which case it is the whole value,
+        // so object and Module bits are gone from n for member kinds. The first nine
         // arms test this instead, and the namespace, using and extension flags are not in
         // Abstract, so they still win when object bits are present. Arms are tried top to bottom
         // and the first match wins. For example, PageChartPart and PageSystemPart are listed
         // before PagePart, and ReportModifyDataItem before ReportDataItemChange, so moving an arm
         // can change the label of a value that carries several kinds.
-        string text = Concrete switch
+        string text = (Concrete.Equals(None) ? this : Concrete) switch
         {
             var n when this.HasFlag(NamespaceDeclaration) => "Namespace", 
             var n when this.HasFlag(UsingDirective) => "Using" + OutlineNodeTypesSupport.Suffix<char>(p, 's'), 
@@ -2216,9 +2217,9 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (!IsPageActionArea && !IsPageActionGroup && !IsPageAction && !IsPageActionRef && !IsPageCustomAction && !IsPageSystemAction && !IsPageFileUploadAction)
+            if (!Contains(ReportDataItemChange) && !Contains(ReportModifyDataItem) && !Contains(ReportAddColumns))
             {
-                return IsPageActionSeparator;
+                return Contains(ReportAddDataItems);
             }
             return true;
         }
@@ -2292,8 +2293,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
         get
         {
             ref readonly OutlineNodeTypes @this = ref this;
-            OutlineNodeTypes types = ReportColumn | QueryColumn;
-            return @this.Contains(types);
+            return @this.Contains(ReportColumn) || @this.Contains(QueryColumn);
         }
     }
 
