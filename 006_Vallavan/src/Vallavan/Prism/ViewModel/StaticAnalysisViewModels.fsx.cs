@@ -64,9 +64,9 @@ public StaticAnalysisStatus Status {
 get => this.status;
 internal set {
 // The derived flags read the same field, so they are raised only when Status actually changes.
-// IsFailed is not in this list.
+// IsFailed is raised together with the other flags.
 if (this.SetAndThen(ref this.status, value, nameof(this.Status)))
-OnPropertiesChanged(nameof(this.IsPending), nameof(this.IsOk), nameof(this.IsCanceled));
+OnPropertiesChanged(nameof(this.IsPending), nameof(this.IsOk), nameof(this.IsCanceled), nameof(this.IsFailed));
 }
 }
 public bool IsPending => this.status is StaticAnalysisStatus.Pending;
