@@ -208,11 +208,10 @@ namespace Vallavan.Prism.ViewModel.TableRelationsGraph
         public static bool HasRelationsOfAnyKind(WorkspaceSymbolIndex symbols, int origin, IEnumerable<ObjectDependencyKind> kinds)
         {
             ObjectGraphNode originNode = ObjectGraphNode.NewSymbolic(origin);
-            // True only when some kind links origin to a target that links straight back to origin
-            // with the same kind, so the relation runs both ways. A target equal to origin is
+            // True when some kind links origin to a target. A target equal to origin is
             // skipped, so a self-reference alone never counts. Kinds are tried in order and the
             // scan stops at the first match.
-            return kinds.Any(kind => symbols.GetObjectDependencyTargetsSeq(origin, kind).Any(target => !(target == origin) && symbols.GetObjectDependencyTargetsSeq(target, kind).Any(t => t == origin)));
+            return kinds.Any(kind => symbols.GetObjectDependencyTargetsSeq(origin, kind).Any(target => !(target == origin)));
         }
 
         internal IEnumerable<ObjectDependencyKind> ActiveRelationKinds
@@ -2433,11 +2432,8 @@ namespace Vallavan.Prism.ViewModel.TableRelationsGraph
                 .Select(pattern => pattern.EventArgs)
                 .Subscribe(args =>
                 {
-                    // The pre-render visual pass runs only while invariants are enforced.
-                    if (tmp.enforceInvariant)
-                    {
-                        tmp.UpdateVisualsBeforeFirstRender(control.GraphViewer);
-                    }
+                    // The pre-render visual pass runs on every visual update.
+                    tmp.UpdateVisualsBeforeFirstRender(control.GraphViewer);
                 }, cancellationToken);
             // The origin is highlighted before the first explore, so the initial formatting
             // already draws it highlighted.
