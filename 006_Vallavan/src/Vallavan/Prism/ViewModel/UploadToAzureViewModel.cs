@@ -39,6 +39,7 @@ public class UploadToAzureViewModel : WindowViewModel
 
   public string Phase
   {
+    get { return phase; }
     set
     {
       Set<String>(ref phase, value, "Phase");
@@ -47,6 +48,7 @@ public class UploadToAzureViewModel : WindowViewModel
 
   public Vallavan.Basis.ProgressIndex SyntaxProgress
   {
+    get { return syntaxProgress; }
     set
     {
       Set<Vallavan.Basis.ProgressIndex>(ref syntaxProgress, value, "SyntaxProgress");
@@ -55,6 +57,7 @@ public class UploadToAzureViewModel : WindowViewModel
 
   public Vallavan.Basis.ProgressIndex NameResolutionProgress
   {
+    get { return nameResolutionProgress; }
     set
     {
       Set<Vallavan.Basis.ProgressIndex>(ref nameResolutionProgress, value, "NameResolutionProgress");
@@ -66,6 +69,7 @@ public class UploadToAzureViewModel : WindowViewModel
   /// </summary>
   public long ElementCount
   {
+    get { return elementCount; }
     set
     {
       Set<Int64>(ref elementCount, value, "ElementCount");
@@ -74,6 +78,7 @@ public class UploadToAzureViewModel : WindowViewModel
 
   public long ElementUploadCount
   {
+    get { return elementUploadCount; }
     set
     {
       Set<Int64>(ref elementUploadCount, value, "ElementUploadCount");
@@ -82,6 +87,7 @@ public class UploadToAzureViewModel : WindowViewModel
 
   public int BatchUploadCount
   {
+    get { return batchUploadCount; }
     set
     {
       Set<Int32>(ref batchUploadCount, value, "BatchUploadCount");
