@@ -433,7 +433,7 @@ public sealed class ObjectUsageDataViewModel(
     /// <summary>
     /// Name may be null here when the object has no reference.
     /// </summary>
-    public override bool NodeMatches(Regex regex) => regex.IsMatch(Name);
+    public override bool NodeMatches(Regex regex) => Name is { } name && regex.IsMatch(name);
     public override FSharpOption<DeclarationReference> DeclarationReference =>
         FSharpOption<DeclarationReference>.Some(Vallavan.Semantics.DeclarationReference.NewObjectReference(link.ObjectReference));
     public override string GetClipboardLine(bool isDiagnostic)
