@@ -461,6 +461,7 @@ public sealed partial class AnalysisViewViewModel : DeclarationLinkableViewModel
           System.Threading.Volatile.Read(ref _init_Flags_) < 1) Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailInit();
         // The property joins the list that Update and Outline read.
         properties.Add(prop);
+        cached = false;
     }
 }
 [Serializable]
