@@ -44,15 +44,15 @@ public sealed partial class LabelPropertyViewModel : PropertyViewModel
 
     public bool MatchesTranslation(IdNameFilter searchExpression)
     {
-        // With no translation active, or no matching translation unit, the label counts as
-        // matching, so the base filter alone does not decide it.
-        var resx = true;
+        // With no translation active, or no matching translation unit, the label does not count
+        // as matching here, so the base filter alone decides it.
+        var resx = false;
         if (IsTranslating)
         {
             var candidateAndUnit = LanguageTranslation
                 .resolveTranslation(Translate(sourceText));
 
-            // Only a resolved match is searched; any other result leaves the default true in
+            // Only a resolved match is searched; any other result leaves the default false in
             // place.
             if (candidateAndUnit is TranslationUnitResult.Match { Item: var tu })
             {
