@@ -397,8 +397,8 @@ namespace Vallavan.Prism.ViewModel
         {
             var @this = this;
 
-            // Any object change clears a pending reload.
-            @this.IsReloadPending = false;
+            // Any object change marks the code graph for reload.
+            @this.IsReloadPending = true;
         }
 
         void IRecipient<WorkspaceClosingMessage>.Receive(WorkspaceClosingMessage _arg3)
