@@ -197,15 +197,23 @@ namespace Vallavan.Prism.ViewModel
                         int selectedTierIndex = mvm.tsos.serviceTierViewModels.ThisView.CurrentPosition;
 
                         // Revert reloads the stored mirror by Guid, so a mirror that exists only
-                        // in memory has no stored entry and First throws. The view models are
+                        // in memory has no stored entry and is removed instead. The view models are
                         // rebuilt from that copy, which drops the edits.
-                        mvm.mirror = this.context.MirrorManager.Mirrors.Seq.First(m => m.Guid == mvm.mirrorId);
+                        var storedMirror = this.context.MirrorManager.Mirrors.Seq.FirstOrDefault(m => m.Guid == mvm.mirrorId);
+                        if ((object)storedMirror == null)
+                        {
+                            ((IMirrorMaster<MirrorViewModel>)this).RemoveMirrorViewModel(mvm);
+                            return;
+                        }
+
+                        mvm.mirror = storedMirror;
                         mvm.tsos =
                             TreeSearchObjects.TryCreate(this.context, mvm, mvm.mirror)
                                 .Value;
                         // The stored index is reapplied to the new view. If the reloaded mirror
-                        // has fewer tiers, the position may fall outside the list.
-                        mvm.tsos.serviceTierViewModels.ThisView.MoveCurrentToPosition(selectedTierIndex);
+                        // has fewer tiers, the position is limited to the last tier.
+                        mvm.tsos.serviceTierViewModels.ThisView.MoveCurrentToPosition(Math.Min(selectedTierIndex,
+                            mvm.tsos.serviceTierViewModels.ThisView.Cast<object>().Count() - 1));
                     }
                 }
                 /* end execute */
