@@ -531,13 +531,15 @@ namespace Vallavan.Prism
     internal static FSharpOption<Rect> tryFindRect(double deviceScale, Rect canvas, FSharpFunc<Rect, Rect> toCanvasDip, FSharpList<FrameworkElement> roots, Rect regionDip, string id)
     {
       IEnumerable<Rect> rects;
-      if (id.StartsWith("run:", StringComparison.Ordinal))
+      var numbered = Regex.Match(id, "^(.+)#(\\d+)$");
+      var baseId = numbered.Success ? numbered.Groups[1].Value : id;
+      if (baseId.StartsWith("run:", StringComparison.Ordinal))
       {
-        rects = SeqModule.Cache(runRects(deviceScale, canvas, roots, id.Substring(4)));
+        rects = SeqModule.Cache(runRects(deviceScale, canvas, roots, baseId.Substring(4)));
       }
-      else if (id.StartsWith("node:", StringComparison.Ordinal))
+      else if (baseId.StartsWith("node:", StringComparison.Ordinal))
       {
-        var cards = graphNodeCards(roots, id.Substring(5));
+        var cards = graphNodeCards(roots, baseId.Substring(5));
         rects = SeqModule.Cache(
           cards
             .Select(card => shownScreenRectOf(card))
@@ -546,15 +548,14 @@ namespace Vallavan.Prism
       }
       else
       {
-        rects = occurrenceRects(toCanvasDip, roots, id);
+        rects = occurrenceRects(toCanvasDip, roots, baseId);
       }
       // A suffix "#n" counts from 1, so "id#1" is index 0. Occurrences inside the region are tried
       // first, and all occurrences are used if fewer than n lie inside it.
-      var numbered = Regex.Match(id, "^(.+)#(\\d+)$");
       if (numbered.Success)
       {
         int index = int.Parse(numbered.Groups[2].Value) - 1;
-        var occurrences = occurrenceRects(toCanvasDip, roots, numbered.Groups[1].Value);
+        var occurrences = rects;
         // TryItem gives None, which is null here, when the index is out of range, so ?? falls back
         // to the full list.
         return SeqModule.TryItem(index, occurrences.Where(rect => rect.IntersectsWith(regionDip)))
