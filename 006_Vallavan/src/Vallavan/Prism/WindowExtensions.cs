@@ -79,7 +79,7 @@ namespace Vallavan.Prism {
             if (visible)
                 @this.Resources.Remove(typeof(ToolTip));
             else
-                @this.Resources.Add(typeof(ToolTip), style);
+                @this.Resources[typeof(ToolTip)] = style;
         }
     }
 }
