@@ -79,13 +79,25 @@ namespace Vallavan.Prism
 		public bool IsSessionActive { get; }
 
 		/// <summary>
-		/// Prints through the F# "%+A" formatter, which lists every property by name, so the
+		/// Lists every property by name, so the
 		/// logger, window and services all appear in the output.
 		/// </summary>
 		public override string ToString()
 		{
-			return ExtraTopLevelOperators.PrintFormatToString(
-				new PrintfFormat<FSharpFunc<WorkspaceDialogContext, string>, Unit, string, string, WorkspaceDialogContext>("%+A")).Invoke(this);
+			return "WorkspaceDialogContext { WorkspaceService = " + WorkspaceService
+				+ "; ViewModel = " + ViewModel
+				+ "; Window = " + Window
+				+ "; WindowService = " + WindowService
+				+ "; WorkspaceAgent = " + WorkspaceAgent
+				+ "; Workspace = " + Workspace
+				+ "; WorkspaceSource = " + WorkspaceSource
+				+ "; WorkspaceId = " + WorkspaceId
+				+ "; Application = " + Application
+				+ "; DialogService = " + DialogService
+				+ "; Logger = " + Logger
+				+ "; CurrentObject = " + CurrentObject
+				+ "; LocalNavRegistry = " + LocalNavRegistry
+				+ "; IsSessionActive = " + IsSessionActive + " }";
 		}
 	}
 }
