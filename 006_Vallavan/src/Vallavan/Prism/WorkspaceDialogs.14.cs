@@ -67,9 +67,9 @@ public static partial class WorkspaceDialogs
           {
             int start = value.DeclarationRange.Item1;
             int[] removed = PalettePreview.dedentedColumns(window);
-            // The stop offset adds back the columns that dedenting removes, so start..stop spans
+            // The stop offset uses the window's length before dedenting, so start..stop spans
             // the original text of the window rather than its shorter dedented form.
-            int stop = start + window.Length + removed.Length;
+            int stop = start + window.Length;
             // An origin is stored only when the path resolves to a declaration that has an object
             // symbol. Otherwise no entry is written and the preview text is still returned, so
             // readers of previewOrigins must allow a hit with no entry.
