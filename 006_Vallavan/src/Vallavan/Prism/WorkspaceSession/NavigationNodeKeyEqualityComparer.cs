@@ -14,5 +14,5 @@ public sealed class NavigationNodeKeyEqualityComparer : System.Collections.Gener
     /// The hash must use the same case-insensitive hasher as Equals, or keys differing only in case
     /// would land in different buckets.
     /// </summary>
-    public override int GetHashCode(NavigationNodeKey x) => System.HashCode.Combine(x._type, System.StringComparer.OrdinalIgnoreCase.GetHashCode(x._name));
+    public override int GetHashCode(NavigationNodeKey x) => System.HashCode.Combine(x._type, x._name is null ? 0 : System.StringComparer.OrdinalIgnoreCase.GetHashCode(x._name));
 }
