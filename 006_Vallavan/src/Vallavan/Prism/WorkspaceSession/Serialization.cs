@@ -520,8 +520,8 @@ namespace Vallavan.Prism.WorkspaceSession
                             if (result.Item1)
                             {
                                 var m = result.Item2;
-                                if (!idMapping.ContainsKey(m.Id))
-                                    idMapping.Add(m.Id, desModule.Id);
+                                if (!idMapping.ContainsKey(desModule.Id))
+                                    idMapping.Add(desModule.Id, m.Id);
 
                                 if (desModule.Objects != null)
                                 {
