@@ -146,7 +146,7 @@ namespace Vallavan.Prism
           FeatureTelemetry.Trigger(
               TelemetryEventKind.GoToPosition, 
               FSharpOption<WorkspaceId>.Some(ctx.ws), 
-              FSharpOption<int>.Some(ctx.currentObj.symbol.Value),
+              ctx.currentObj.symbol,
               null);
           ctx.mainViewModel.SelectPageByKind(
               PrismPageKind.View, 
