@@ -74,7 +74,7 @@ public static class Rules
         // sequence takes the maximum of its two parts. An if-like node with two branches adds 1 to
         // the larger branch. Each single-body loop form adds 1 to its body, and this includes the
         // curried combiner that takes the for bounds and direction first. The case statement
-        // combiner returns 0 whatever its arms contain. Example: a loop whose body holds an if
+        // combiner adds 1 to the larger of its arms' scores. Example: a loop whose body holds an if
         // with two branches scoring 0 gives max(0,0)+1 = 1 for the if and 1+1 = 2 for the loop.
         // Placing that loop next to a statement scoring 1 still gives max(2,1) = 2.
         StmtCombiners<Unit, int> statementCounter = new StmtCombiners<Unit, int>(
@@ -85,7 +85,7 @@ public static class Rules
             countCombiners.fStmtExp,
             FuncConvert.FromFunc((Unit c, Folded<Expression, int> eacc, Folded<Statement, int> s1acc, Folded<Statement, int> s2acc, FSharpList<Position> p) => Math.Max(s1acc.Result, s2acc.Result) + 1),
             FuncConvert.FromFunc((Unit c, Folded<Expression, int> eacc, Folded<Statement, int> sacc, FSharpList<Position> p) => sacc.Result + 1),
-            FuncConvert.FromFunc((Unit c, Folded<Expression, int> eacc, Folded<Case, int> c1acc, Folded<CaseElse, int> c2acc, FSharpList<Position> p) => 0),
+            FuncConvert.FromFunc((Unit c, Folded<Expression, int> eacc, Folded<Case, int> c1acc, Folded<CaseElse, int> c2acc, FSharpList<Position> p) => Math.Max(c1acc.Result, c2acc.Result) + 1),
             countCombiners.fCaseSequence,
             countCombiners.fCaseEmpty,
             countCombiners.fCase,
