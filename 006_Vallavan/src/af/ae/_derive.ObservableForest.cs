@@ -58,10 +58,9 @@ internal static class ObservableForest {
           case NodeMatch.Accept:
             totalMatchNodeCount.Value += 1; break;
           case NodeMatch.AcceptAll:
-            // Under an inherited AcceptAll, a descendant is counted only if it accepts on its own,
-            // so one accepting ancestor does not make its whole subtree count.
-            if (selfMatch.isAccept) {
-              totalMatchNodeCount.Value++; }
+            // Under an inherited AcceptAll, every descendant is counted whatever its own test says,
+            // so one accepting ancestor makes its whole subtree count.
+            totalMatchNodeCount.Value++;
             break;
           default: throw Unreachable.invalidMatch; }
         num = node.Count;
