@@ -12,7 +12,8 @@ namespace h.aa
     {
         /// <summary>
         /// Yields one view model per path segment. Every segment except the last becomes a
-        /// directory segment, and the last becomes a file segment. For example, ["root", "docs",
+        /// directory segment, and the last becomes a file segment unless the kind is a known
+        /// directory, in which case it becomes a directory segment. For example, ["root", "docs",
         /// "notes"] gives Directory(root), Directory(docs), File(notes). An empty array yields
         /// nothing.
         /// </summary>
@@ -109,11 +110,11 @@ namespace h.aa
                     {
                         switch (kind.Item)
                         {
-                            // Both the Directory and File kinds yield a FilePathSegmentViewModel
-                            // for the last segment. Only the resume state differs.
+                            // The Directory kind yields a DirectoryPathSegmentViewModel for the
+                            // last segment; the File kind yields a FilePathSegmentViewModel.
                             case FileKind.Directory:
                                 this.state = 4;
-                                this.current = new FilePathSegmentViewModel(s);
+                                this.current = new DirectoryPathSegmentViewModel(s, null);
                                 return 1;
                             case FileKind.File:
                                 break;
