@@ -447,9 +447,14 @@ internal static partial class Container
 
     public override Unit Invoke(TArg argument)
     {
-      // This reads the lazy symbol's Value without checking it. The can-execute check does not
-      // test whether the symbol resolves.
-      _.context.WorkspaceDialogService.ExploreTableRelations(_.lazySymbol.Value.Value);
+      // An unresolved symbol leaves nothing to explore, and the command does nothing. The
+      // can-execute check does not test whether the symbol resolves.
+      FSharpValueOption<int> symbolOption = _.lazySymbol.Value;
+      if (!symbolOption.IsSome)
+      {
+        return null;
+      }
+      _.context.WorkspaceDialogService.ExploreTableRelations(symbolOption.Item);
       return null;
     }
   }
