@@ -310,7 +310,7 @@ internal sealed class TableRelationHeader : FSharpFunc<Unit, UIElement>
             var fieldRun = new Run(field.Name);
             ObjectContextViewModel context = @this.context;
             WorkspaceViewModel workspace = MemoryManagement.Deref<WorkspaceViewModel>(context.workspaceRef);
-            DeclarationReference fieldDeclRef = SemanticAnalysis.ResolveFieldIdentifier(context.nodePath, field, workspace.Context.Symbols);
+            DeclarationReference fieldDeclRef = SemanticAnalysis.ResolveTableField(context.nodePath, field, analysis.LocalTableId, workspace.Context.Symbols);
             Link fieldLink = @this.context.ShowInBaseObject(@this.context.Globalize(Link.NewTableRelationLink(analysis.LocalTableId, FSharpValueOption<Identifier>.NewValueSome(field))));
             DeclarationReferenceExtensions.DecorateRun(fieldDeclRef, workspace.Context, fieldRun, FSharpOption<Link>.Some(fieldLink), null, FSharpOption<bool>.Some(@this.context.options.leftClickToNavigate));
             inline = fieldRun;
