@@ -243,10 +243,10 @@ namespace Vallavan.Prism.ViewModel
                 FSharpList<Tuple<FSharpOption<int>, FSharpOption<int>>> idRanges;
                 var source = ListModule.Map(IdRangesFunc.Instance, alternates);
                 idRanges = ListModule.Concat(source);
-                // Each ID-only alternate yields exactly one range, so a shorter result means some
-                // alternate contributed nothing and the whole Or is rejected. Alternates [Id 3; a
-                // name filter] give one range against two alternates, so the result is empty.
-                if (idRanges.Length == alternates.Length)
+                // Every alternate must be ID-only, checked recursively, or the whole Or is
+                // rejected. Alternates [Id 3; a name filter] include a non-ID alternate, so the
+                // result is empty.
+                if (ListModule.ForAll(IsIdOnlyFunc.Instance, alternates))
                 {
                     return idRanges;
                 }
