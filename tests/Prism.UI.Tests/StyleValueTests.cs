@@ -49,4 +49,17 @@ public class StyleValueTests
 		Assert.Equal( 0f, t.ComputedStyle.GetNumber( StyleProperty.Opacity, -1 ) );
 		Assert.False( t.IsAnimatingStyle );
 	}
+
+	[Fact]
+	public void AnimationShorthandKeepsItsNameBesideTheNormalDirection()
+	{
+		var root = new RootPanel();
+		root.AddStyleSheetFromText( "@keyframes fade { from { opacity: 0; } to { opacity: 1; } } .a { animation: fade 1s linear normal; }" );
+		var a = root.AddChild<Panel>( "a" );
+		root.Update( 1920, 1080, 10 );
+		root.Update( 1920, 1080, 10.5 );
+		Assert.Equal( "fade", a.ComputedStyle.GetObject<StyleList>( StyleProperty.AnimationName )!.String( 0, "" ) );
+		Assert.Equal( 0.5f, a.ComputedStyle.GetNumber( StyleProperty.Opacity, -1 ), 3 );
+	}
+
 }
