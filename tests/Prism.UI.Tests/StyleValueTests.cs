@@ -62,4 +62,11 @@ public class StyleValueTests
 		Assert.Equal( 0.5f, a.ComputedStyle.GetNumber( StyleProperty.Opacity, -1 ), 3 );
 	}
 
+	[Fact]
+	public void TimingFunctionLonghandKeepsCommasInsideItsFunction()
+	{
+		var sheet = StyleSheet.Parse( ".t { transition: opacity 1s; transition-timing-function: cubic-bezier(0.1, 0.7, 1, 0.1); }" );
+		var list = sheet.Nodes[0].Styles.GetObject<TransitionList>( StyleProperty.Transition )!;
+		Assert.Equal( [new TransitionDesc( "opacity", 1000, 0, "cubic-bezier(0.1, 0.7, 1, 0.1)" )], list.Items );
+	}
 }
