@@ -88,4 +88,17 @@ public class StyleSheetTests
 		Assert.Equal( 0.75f, sheet.Nodes[1].Styles.GetNumber( StyleProperty.Opacity ) );
 		Assert.Throws<FormatException>( () => StyleSheet.Parse( ".x { width: }", "strict.scss", null, recover: false ) );
 	}
+
+	[Fact]
+	public void MixinParameterLeavesLongerVariableNamesAlone()
+	{
+		var sheet = StyleSheet.Parse( """
+			$tint-dark: #000080;
+			@mixin paint($tint) { background-color: $tint; border-left-color: $tint-dark; }
+			.a { @include paint(#ff0000); }
+			""" );
+		Assert.Empty( sheet.Warnings );
+		Assert.Equal( UiColor.FromRgb( 0xFF0000 ), sheet.Nodes[0].Styles.GetColor( StyleProperty.BackgroundColor, UiColor.Transparent ) );
+		Assert.Equal( UiColor.FromRgb( 0x000080 ), sheet.Nodes[0].Styles.GetColor( StyleProperty.BorderLeftColor, UiColor.Transparent ) );
+	}
 }
