@@ -49,4 +49,13 @@ public class TextTests
         Assert.True(xs[4] > xs[8]);                           // the word, right to left
         Assert.True(xs[8] > xs[2] && xs[4] < xs[10]);         // between abc and def
     }
+
+    [Fact]
+    public void NoBreakSpaceKeepsItsWordsOnOneLine()
+    {
+        // Room for "ab c" but not "ab cd": a plain space wraps there, a no-break space doesn't.
+        float width = Layout("ab c").Width;
+        Assert.Equal(2, Layout("ab cd", maxWidth: width).LineCount);
+        Assert.Equal(1, Layout("ab\u00a0cd", maxWidth: width).LineCount);
+    }
 }
