@@ -31,10 +31,10 @@ public static partial class Typex_NodePath
             LocalProcedurePropertyFolder obj = parent;
             Vallavan.Semantics.NodePath nodePath = ctx;
             // Priority order is the declaration's own identifier, then annotations, then
-            // parameters, then the body. A match on the identifier hides any match further down,
-            // so reordering these calls changes which path is reported when several match. The
-            // return type and position arguments never feed the result.
-            return FirstFound(FirstFound(FirstFound(Typex_NodePath.ipj(obj.localKey, id, nodePath), annosacc.Result), paramacc.Result), pbacc.Result);
+            // parameters, then the return type, then the body. A match on the identifier hides any
+            // match further down, so reordering these calls changes which path is reported when
+            // several match. The position arguments never feed the result.
+            return FirstFound(FirstFound(FirstFound(FirstFound(Typex_NodePath.ipj(obj.localKey, id, nodePath), annosacc.Result), paramacc.Result), retOpt.Result), pbacc.Result);
         }
     }
 
