@@ -252,13 +252,13 @@ namespace Vallavan.Prism.ViewModel
             }
 
             /// <summary>
-            /// Joins three children in fixed order: annotations, then parameters, then the body
-            /// tuple's result. The return type result in retOpt is never used, so a return type
-            /// adds nothing to the output. Each append is lazy, so a child's containers are
-            /// enumerated only when the caller walks this result, and again on every walk.
+            /// Joins four children in fixed order: annotations, then parameters, then the return
+            /// type in retOpt, then the body tuple's result. Each append is lazy, so a child's
+            /// containers are enumerated only when the caller walks this result, and again on
+            /// every walk.
             /// </summary>
             public override IEnumerable<Container> Invoke(Vallavan.Folder.Folded<FSharpOption<Vallavan.Syntax.ReturnType>, IEnumerable<Container>> retOpt, Vallavan.Folder.Folded<Tuple<FSharpOption<Vallavan.Syntax.VariableDeclarations>, Vallavan.Syntax.Statement, ImmutableArray<Vallavan.Syntax.Position>>, IEnumerable<Container>> pbacc, ImmutableArray<Vallavan.Syntax.Position> p) =>
-                SeqModule.Append(SeqModule.Append(annosacc.Result, paramacc.Result), pbacc.Result);
+                SeqModule.Append(SeqModule.Append(SeqModule.Append(annosacc.Result, paramacc.Result), retOpt.Result), pbacc.Result);
         }
 
         internal sealed class PropertyResultSelector : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Vallavan.Folder.Folded<Vallavan.Syntax.Property, IEnumerable<Container>>, ImmutableArray<Vallavan.Syntax.Position>, IEnumerable<Container>>
