@@ -88,6 +88,7 @@ namespace Vallavan.Prism.ViewModel
             // so their width stays as it is.
             if (indent.IsSome
               || container.AsSpan(_.codeFragment.CodeText).Contains('\t')) {
+              if (buffer.Count != 0) yield return separator(buffer, drivingContainer);
               yield return container;
               break;
             }
