@@ -42,4 +42,33 @@ public sealed class MirrorHookTests
             root.Delete(true);
         }
     }
+
+    [Fact]
+    public void AHookThatWritesMuchToStandardOutputRunsToItsEnd()
+    {
+        if (OperatingSystem.IsWindows())
+            return;
+        var root = Directory.CreateTempSubdirectory("vallavan-mirrorhook-");
+        try
+        {
+            var done = Path.Combine(root.FullName, "done.txt");
+            var hook = Path.Combine(root.FullName, "hook.sh");
+            File.WriteAllText(hook, "head -c 200000 /dev/zero\necho done > \"$PRISM_MIRROR_DIR/done.txt\"\n");
+            var mirror = new Mirror(Guid.NewGuid(), false, "", "", "sql1", "Cronus", "", "", false, "", "", 0, "Nav2015Adapter", "", true,
+                FSharpList<MirrorObjectRange>.Empty, FSharpList<string>.Empty);
+
+            MirrorHookRunner.runWithTimeout(hook, MirrorHookInputMode.NoInput, mirror, root.FullName,
+                new MirrorUpdateSummary(MirrorUpdateKind.Incremental, ListModule.OfArray(new[] { "objects/TAB18.TXT" }), FSharpList<string>.Empty, FSharpList<string>.Empty),
+                Serilog.Core.Logger.None, TimeSpan.FromSeconds(10));
+
+            var deadline = DateTime.UtcNow.AddSeconds(20);
+            while (!File.Exists(done) && DateTime.UtcNow < deadline)
+                Thread.Sleep(50);
+            Assert.True(File.Exists(done));
+        }
+        finally
+        {
+            root.Delete(true);
+        }
+    }
 }
