@@ -376,8 +376,7 @@ public readonly record struct Length(float Value, LengthUnit Unit) : IEquatable<
         }
 
         var unitSpan = s[splitIndex..].Trim();
-        // A bare number is read as pixels. "pt" is also mapped to pixels with no conversion
-        // factor.
+        // A bare number is read as pixels. "pt" is also mapped to pixels, one point being 4/3 px.
         var unit = unitSpan.Length == 0 ? LengthUnit.Pixels : unitSpan.ToString().ToLowerInvariant() switch
         {
             "px" or "pt" => LengthUnit.Pixels,
@@ -397,7 +396,7 @@ public readonly record struct Length(float Value, LengthUnit Unit) : IEquatable<
             return null;
         }
 
-        return new Length(value, unit.Value);
+        return new Length(unitSpan.Equals("pt", StringComparison.OrdinalIgnoreCase) ? value * (4f / 3f) : value, unit.Value);
     }
 
     /// <summary>
