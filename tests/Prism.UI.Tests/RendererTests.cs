@@ -32,4 +32,19 @@ public class RendererTests
 		Assert.Equal( "Clicked 1 times", label.Text );
 		Assert.Same( label, Assert.Single( All( root ), p => p.HasClass( "count" ) ) );
 	}
+
+	[Fact]
+	public void RemovingARazorComponentTakesItsPanelsAway()
+	{
+		var root = new RootPanel();
+		var renderer = new UiRenderer();
+		var counter = renderer.AddComponent<Counter>( root );
+		root.Update( 1920, 1080, 1 );
+		Assert.Single( All( root ), p => p.HasClass( "counter" ) );
+
+		renderer.RemoveComponent( counter );
+		root.Update( 1920, 1080, 2 );
+
+		Assert.DoesNotContain( All( root ), p => p.HasClass( "counter" ) );
+	}
 }
