@@ -69,4 +69,29 @@ public class StyleValueTests
 		var list = sheet.Nodes[0].Styles.GetObject<TransitionList>( StyleProperty.Transition )!;
 		Assert.Equal( [new TransitionDesc( "opacity", 1000, 0, "cubic-bezier(0.1, 0.7, 1, 0.1)" )], list.Items );
 	}
+
+	[Fact]
+	public void PointsAreFourThirdsOfAPixelInPlainAndCalcLengths()
+	{
+		var root = new RootPanel();
+		root.AddStyleSheetFromText( ".p { height: 10px; width: 12pt; } .c { height: 10px; width: calc(12pt + 1px); }" );
+		var plain = root.AddChild<Panel>( "p" );
+		var calc = root.AddChild<Panel>( "c" );
+		root.Update( 1920, 1080, 1 );
+
+		Assert.Equal( 16f, plain.Box.Rect.Width, 3 );
+		Assert.Equal( 17f, calc.Box.Rect.Width, 3 );
+	}
+
+	[Fact]
+	public void LerpToACalcExpressionEndsOnTheExpression()
+	{
+		var from = Length.Parse( "8vw" )!.Value;
+		var to = Length.Parse( "calc(50% + 2px)" )!.Value;
+
+		var end = Length.Lerp( from, to, 1f );
+
+		Assert.Equal( LengthUnit.Calc, end.Unit );
+		Assert.Same( to.Expression, end.Expression );
+	}
 }
