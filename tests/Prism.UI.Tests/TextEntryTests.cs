@@ -39,4 +39,19 @@ public class TextEntryTests
 		Assert.Equal( "hel", entry.Text );
 		Assert.Equal( "hel", inputs[^1] );
 	}
+
+	[Fact]
+	public void WordMotionAndWordDeleteGetPastAnEmojiWithAVariationSelector()
+	{
+		var buffer = new EditBuffer();
+		buffer.SetText( "\u2764\uFE0F hi" );
+		buffer.SetCaret( 0 );
+
+		buffer.Move( 1, word: true, extend: false );
+		Assert.Equal( 3, buffer.Caret );
+
+		buffer.SetCaret( 0 );
+		Assert.True( buffer.Delete( 1, word: true ) );
+		Assert.Equal( "hi", buffer.Text );
+	}
 }
