@@ -45,4 +45,24 @@ public class SelectorTests
 		Assert.Equal( 1f, Opacity( list ) );
 		Assert.Equal( 0.9f, Opacity( c ) );
 	}
+
+	[Fact]
+	public void SortingChildrenKeepsBeforeFirstAndMovesTheFirstChildFlag()
+	{
+		var root = new RootPanel();
+		root.AddStyleSheetFromText( ".list::before { content: \"*\"; }" );
+		var list = root.AddChild<Panel>( "list" );
+		var a = list.AddChild<Panel>( "a" );
+		var b = list.AddChild<Panel>( "b" );
+		var c = list.AddChild<Panel>( "c" );
+		root.Update( 1920, 1080, 1 );
+		Assert.IsType<PseudoElement>( list.Children[0] );
+
+		list.SortChildren( ( x, y ) => string.CompareOrdinal( y.Classes, x.Classes ) );
+
+		Assert.IsType<PseudoElement>( list.Children[0] );
+		Assert.Equal( [c, b, a], list.Children.Skip( 1 ) );
+		Assert.True( c.PseudoClass.HasFlag( PseudoClass.FirstChild ) );
+		Assert.False( a.PseudoClass.HasFlag( PseudoClass.FirstChild ) );
+	}
 }
