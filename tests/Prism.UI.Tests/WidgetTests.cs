@@ -111,4 +111,43 @@ public class WidgetTests
 		dispatcher.InvokeAsync( () => ran++ );
 		Assert.Equal( 2, ran );
 	}
+
+	sealed class Player : UiTexture, IUiMoviePlayer
+	{
+		public override int Width => 1;
+		public override int Height => 1;
+		public MovieState State { get; private set; }
+		public void Play() => State = MovieState.Playing;
+		public void Pause() => State = MovieState.Paused;
+		public void Stop() => State = MovieState.Stopped;
+		public void Seek( double seconds ) { }
+		public bool Loop { set { } }
+		public float Volume { set { } }
+		public bool Muted { set { } }
+		public double Position => 0;
+		public double Duration => 0;
+		public int Ended => 0;
+		public int Sound => 0;
+	}
+
+	sealed class Players : IUiTextureProvider
+	{
+		public UiTexture Load( string path ) => new Player();
+	}
+
+	[Fact]
+	public void AutoplayMoviePlaysANewSourceToo()
+	{
+		var root = new RootPanel { Textures = new Players() };
+		var movie = root.AddChild<Movie>();
+		movie.SetProperty( "autoplay", "" );
+		movie.SetProperty( "src", "a.ogv" );
+		root.Update( 1920, 1080, 1 );
+		Assert.Equal( MovieState.Playing, movie.State );
+
+		movie.SetProperty( "src", "b.ogv" );
+		root.Update( 1920, 1080, 2 );
+
+		Assert.Equal( MovieState.Playing, movie.State );
+	}
 }
