@@ -46,11 +46,12 @@ public class GenerateRdfGraphViewModel : WindowViewModel
   }
 
   /// <summary>
-  /// The phase properties expose only setters; bindings read the backing fields through change
-  /// notifications raised by Set.
+  /// The phase properties raise change notifications through Set, and bindings read them through
+  /// their getters.
   /// </summary>
   public string Phase
   {
+    get { return phase; }
     set
     {
       Set<String>(ref phase, value, "Phase");
@@ -59,6 +60,7 @@ public class GenerateRdfGraphViewModel : WindowViewModel
 
   public string MajorPhase
   {
+    get { return majorPhase; }
     set
     {
       Set<String>(ref majorPhase, value, "MajorPhase");
@@ -67,6 +69,7 @@ public class GenerateRdfGraphViewModel : WindowViewModel
 
   public Vallavan.Basis.ProgressIndex SyntaxProgress
   {
+    get { return syntaxProgress; }
     set
     {
       Set<Vallavan.Basis.ProgressIndex>(ref syntaxProgress, value, "SyntaxProgress");
@@ -75,6 +78,7 @@ public class GenerateRdfGraphViewModel : WindowViewModel
 
   public Vallavan.Basis.ProgressIndex NameResolutionProgress
   {
+    get { return nameResolutionProgress; }
     set
     {
       Set<Vallavan.Basis.ProgressIndex>(ref nameResolutionProgress, value, "NameResolutionProgress");
@@ -83,6 +87,7 @@ public class GenerateRdfGraphViewModel : WindowViewModel
 
   public bool IsStartingServer
   {
+    get { return isStartingServer; }
     set
     {
       Set<Boolean>(ref isStartingServer, value, "IsStartingServer");
@@ -91,6 +96,7 @@ public class GenerateRdfGraphViewModel : WindowViewModel
 
   public Vallavan.Basis.ProgressIndex TotalProgress
   {
+    get { return totalProgress; }
     set
     {
       Set<Vallavan.Basis.ProgressIndex>(ref totalProgress, value, "TotalProgress");
@@ -102,6 +108,7 @@ public class GenerateRdfGraphViewModel : WindowViewModel
   /// </summary>
   public int NodeCount
   {
+    get { return nodeCount; }
     set
     {
       Set<Int32>(ref nodeCount, value, "NodeCount");
@@ -110,6 +117,7 @@ public class GenerateRdfGraphViewModel : WindowViewModel
 
   public int EdgeCount
   {
+    get { return edgeCount; }
     set
     {
       Set<Int32>(ref edgeCount, value, "EdgeCount");
@@ -118,6 +126,7 @@ public class GenerateRdfGraphViewModel : WindowViewModel
 
   public bool HasSyntaxTranslationStarted
   {
+    get { return hasSyntaxTranslationStarted; }
     set
     {
       Set<Boolean>(ref hasSyntaxTranslationStarted, value, "HasSyntaxTranslationStarted");
@@ -126,6 +135,7 @@ public class GenerateRdfGraphViewModel : WindowViewModel
 
   public bool HasNameResolutionTranslationStarted
   {
+    get { return hasNameResolutionTranslationStarted; }
     set
     {
       Set<Boolean>(ref hasNameResolutionTranslationStarted, value, "HasNameResolutionTranslationStarted");
