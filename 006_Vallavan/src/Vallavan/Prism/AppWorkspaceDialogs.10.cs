@@ -345,11 +345,10 @@ namespace Vallavan.Prism
                     string window = LineWindow.slice(text, LineWindow.count(text), 0, 40).Text;
                     int start = source.Range.StartOffset;
                     int[] removed = PalettePreview.dedentedColumns(window);
-                    // The stored range runs from the match start over the window text plus one
-                    // character per removed indentation column, so it spans the original source
-                    // rather than the dedented preview. Example: start 100, a 30-character window
-                    // and 4 removed columns give stop 134.
-                    int stop = start + window.Length + removed.Length;
+                    // The stored range runs from the match start over the window text before
+                    // dedenting, so it spans the original source rather than the dedented preview.
+                    // Example: start 100 and a 30-character window give stop 130.
+                    int stop = start + window.Length;
                     // Records where this hit's preview came from so the colouring step can map
                     // source spans back onto the dedented preview. The entry is written only when
                     // the query succeeds, so a failed query leaves no origin for the hit.
