@@ -272,9 +272,9 @@ namespace Vallavan.Prism.ViewModel
                                 // index; it then has no symbol and no resolution.
                                 return SeqModule.Singleton<Container>(Container.NewObjectReferenceContainer(p_T_INT, qObjectRef, objectSymbol, resolution));
                             }
-                            // A scope type that cannot map n to an object ID yields no container
-                            // at all, not a numeric one.
-                            return SeqModule.Empty<Container>();
+                            // A scope type that cannot map n to an object ID leaves a plain
+                            // numeric literal.
+                            return SeqModule.Singleton<Container>(Container.NewNumericLiteralContainer(p_T_INT));
                         }
                     }
                 }
