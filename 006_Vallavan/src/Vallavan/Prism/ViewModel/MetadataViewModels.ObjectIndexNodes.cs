@@ -133,7 +133,7 @@ using Vallavan.Index.Symbol;
                         this.context.Pinned.Remove(this);
                     // Only pinning triggers a view rebuild. Unpinning relies on the property
                     // notifications alone.
-                    if (!prevIsPathAccepted && this.isPinned)
+                    if (prevIsPathAccepted && this.isPinned)
                         this.context.InvalidateView();
                 }
             }
