@@ -37,10 +37,13 @@ namespace Vallavan.Prism.Developer
             public ILogger Logger { get; }
 
             /// <summary>
-            /// Uses F# structured formatting ("%+A") so logs show every property of the options.
+            /// Lists every property by name, so logs show all of the options.
             /// </summary>
             public override string ToString() =>
-                ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<Options, string>, Unit, string, string>("%+A")).Invoke(this);
+                "Options { Targets = " + Targets
+                    + "; Workspace = " + Workspace
+                    + "; FilePath = " + FilePath
+                    + "; Logger = " + Logger + " }";
         }
 
         /// <summary>
