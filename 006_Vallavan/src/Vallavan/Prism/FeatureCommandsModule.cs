@@ -53,7 +53,11 @@ namespace Vallavan.Prism {
       this.opensDialog = opensDialog;
     }
 
-    public override string ToString() => ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<FeatureCommandDef, string>>(new PrintfFormat<FSharpFunc<FeatureCommandDef, string>, Unit, string, string, FeatureCommandDef>("%+A")).Invoke(this);
+    public override string ToString() => "FeatureCommandDef { Feature = " + Feature
+        + "; Execute = " + Execute
+        + "; Condition = " + Condition
+        + "; Name = " + Name
+        + "; OpensDialog = " + OpensDialog + " }";
   }
 
   [Serializable]
@@ -387,7 +391,8 @@ namespace Vallavan.Prism {
       this.getCurrentPageName = getCurrentPageName;
     }
 
-    public override string ToString() => ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<WindowHelpCommandParameter, string>>(new PrintfFormat<FSharpFunc<WindowHelpCommandParameter, string>, Unit, string, string, WindowHelpCommandParameter>("%+A")).Invoke(this);
+    public override string ToString() => "WindowHelpCommandParameter { WindowName = " + WindowName
+        + "; GetCurrentPageName = " + GetCurrentPageName + " }";
 
     /// <summary>
     /// Help path for the window, extended by the current page when there is one. Example: window
