@@ -78,10 +78,11 @@ public sealed class FeedbackContext
     }
 
     /// <summary>
-    /// Uses %+A with no depth limit, so the whole record is printed, unlike the debugger display.
+    /// Lists both items by name, so the whole record is printed, unlike the debugger display.
     /// </summary>
     public override string ToString()
     {
-        return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<FeedbackContext, string>>(new PrintfFormat<FSharpFunc<FeedbackContext, string>, Unit, string, string, FeedbackContext>("%+A")).Invoke(this);
+        return "FeedbackContext { Item1 = " + Item1
+            + "; Item2 = " + Item2 + " }";
     }
 }
