@@ -194,13 +194,12 @@ public static partial class FindCode
         }
 
         /// <summary>
-        /// "%+A" prints the record structurally, including its non-public fields.
+        /// Lists the record's properties by name.
         /// </summary>
         public override string ToString()
         {
-            return ExtraTopLevelOperators.PrintFormatToString(
-                    new PrintfFormat<FSharpFunc<CodeSearch, string>, Unit, string, string, CodeSearch>("%+A"))
-                .Invoke(this);
+            return "CodeSearch { LinePattern = " + LinePattern
+                + "; ObjectScope = " + ObjectScope + " }";
         }
     }
 }
