@@ -32,13 +32,15 @@ namespace Vallavan.Prism
 		public ILogger Logger { get; }
 
 		/// <summary>
-		/// Uses the F# "%+A" formatter, so all four properties appear in the output, the token
+		/// Lists all four properties by name, so they appear in the output, the token
 		/// included.
 		/// </summary>
 		public override string ToString()
 		{
-			return ExtraTopLevelOperators.PrintFormatToString(
-				new PrintfFormat<FSharpFunc<FindUsagesDataflowOptions, string>, Unit, string, string, FindUsagesDataflowOptions>("%+A")).Invoke(this);
+			return "FindUsagesDataflowOptions { Context = " + Context
+				+ "; Search = " + Search
+				+ "; CancellationToken = " + CancellationToken
+				+ "; Logger = " + Logger + " }";
 		}
 	}
 }
