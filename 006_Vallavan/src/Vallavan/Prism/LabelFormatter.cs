@@ -89,7 +89,17 @@ public static partial class LabelFormatter
         public bool ShowAttributes { [global::System.Diagnostics.DebuggerNonUserCode] get; }
         public TextUse TextUse { [global::System.Diagnostics.DebuggerNonUserCode] get; }
 
-        public override string ToString() => global::Microsoft.FSharp.Core.ExtraTopLevelOperators.PrintFormatToString<global::Microsoft.FSharp.Core.FSharpFunc<LabelFormatter.Options, string>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<LabelFormatter.Options, string>, global::Microsoft.FSharp.Core.Unit, string, string, LabelFormatter.Options>("%+A")).Invoke(this);
+        public override string ToString() => "Options { Workspace = " + Workspace
+            + "; TranslationId = " + TranslationId
+            + "; SourceText = " + SourceText
+            + "; Attributes = " + Attributes
+            + "; IsTranslating = " + IsTranslating
+            + "; Translations = " + Translations
+            + "; SourceLanguage = " + SourceLanguage
+            + "; TargetLanguage = " + TargetLanguage
+            + "; ShowText = " + ShowText
+            + "; ShowAttributes = " + ShowAttributes
+            + "; TextUse = " + TextUse + " }";
     }
 
 #endregion
