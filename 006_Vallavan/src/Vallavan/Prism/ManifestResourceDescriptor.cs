@@ -35,12 +35,12 @@ public sealed class ManifestResourceDescriptor
     public System.Reflection.ManifestResourceInfo Info { [DebuggerNonUserCode()] get { return info; } }
 
     /// <summary>
-    /// Prints every field and property through the F# %+A formatter, including the nested resource
+    /// Lists every property by name, including the nested resource
     /// info.
     /// </summary>
     public override string ToString()
     {
-        // The formatter result is a function of the descriptor, invoked on this instance.
-        return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<ManifestResourceDescriptor, string>>(new PrintfFormat<FSharpFunc<ManifestResourceDescriptor, string>, Unit, string, string, ManifestResourceDescriptor>("%+A")).Invoke(this);
+        return "ManifestResourceDescriptor { ResourceDictionaryName = " + ResourceDictionaryName
+            + "; Info = " + Info + " }";
     }
 }
