@@ -26,9 +26,8 @@ namespace Vallavan.Prism.Msagl
 
         public override string ToString()
         {
-            return ExtraTopLevelOperators.PrintFormatToString(
-                new PrintfFormat<FSharpFunc<GraphNodeMenuItem, string>, Unit, string, string, GraphNodeMenuItem>("%+A"))
-                .Invoke(this);
+            return "GraphNodeMenuItem { Name = " + Name
+                + "; Action = " + Action + " }";
         }
 
         public static GraphNodeMenuItem Of(string name, FSharpFunc<Unit, Unit> action)
