@@ -29,9 +29,8 @@ namespace Vallavan.Prism
 
         public override string ToString()
         {
-            return ExtraTopLevelOperators.PrintFormatToString(
-                new PrintfFormat<FSharpFunc<SearchFeature, string>, Unit, string, string, SearchFeature>("%+A"))
-                .Invoke(this);
+            return "SearchFeature { Feature = " + Feature
+                + "; RequiresFlowDetail = " + RequiresFlowDetail + " }";
         }
 
         /// Ok when the given graph detail meets the detail this feature requires.
