@@ -66,14 +66,15 @@ public sealed class FeatureInformation(
     }
 
     /// <summary>
-    /// Formats with F#'s "%+A" structured printer, so the output lists every public property by
-    /// name, including private ones where reflection permits. The long description is a UIElement,
+    /// Lists every public property by name. The long description is a UIElement,
     /// so it prints as its WPF type rather than readable text.
     /// </summary>
     public override string ToString() =>
-        ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<FeatureInformation, string>>(
-            new PrintfFormat<FSharpFunc<FeatureInformation, string>, Unit, string, string, FeatureInformation>("%+A")
-        ).Invoke(this);
+        "FeatureInformation { Event = " + Event
+            + "; Title = " + Title
+            + "; ShortDescription = " + ShortDescription
+            + "; LongDescription = " + LongDescription
+            + "; Tags = " + Tags + " }";
 }
 
 /// <summary>
@@ -118,11 +119,10 @@ public sealed class FeedbackContext
     public int Tag => 0;
 
     /// <summary>
-    /// Uses the same "%+A" structured printing as FeatureInformation, so the nested feature is
+    /// Lists both items by name like FeatureInformation, so the nested feature is
     /// printed inline with the rating.
     /// </summary>
     public override string ToString() =>
-        ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<FeedbackContext, string>>(
-            new PrintfFormat<FSharpFunc<FeedbackContext, string>, Unit, string, string, FeedbackContext>("%+A")
-        ).Invoke(this);
+        "FeedbackContext { Item1 = " + Item1
+            + "; Item2 = " + Item2 + " }";
 }
