@@ -22,9 +22,10 @@ public sealed record TelemetryCollection(
     [property: JsonPropertyName("events")] ImmutableArray<TelemetryEvent> Events)
 {
     public override string ToString() =>
-        ExtraTopLevelOperators.PrintFormatToString(
-            new PrintfFormat<FSharpFunc<TelemetryCollection, string>, Unit, string, string, TelemetryCollection>("%+A"))
-            .Invoke(this);
+        "TelemetryCollection { Version = " + Version
+            + "; Id = " + Id
+            + "; Source = " + Source
+            + "; Events = " + Events + " }";
 }
 
 /// <summary> The ping event that does nothing but test the connection. <br />
@@ -43,9 +44,7 @@ public sealed record TelemetryPing
     public static TelemetryPing LastUniqueTelemetryPing { get; } = new();
 
     public override string ToString() =>
-        ExtraTopLevelOperators.PrintFormatToString(
-            new PrintfFormat<FSharpFunc<TelemetryPing, string>, Unit, string, string, TelemetryPing>("%+A"))
-            .Invoke(this);
+        "TelemetryPing { }";
 }
 
 /// <summary>
@@ -91,9 +90,12 @@ public sealed class IntermediateTelemetryEvent
         arguments is SearchOutcome outcome ? FSharpValueOption<SearchOutcome>.NewValueSome(outcome) : FSharpValueOption<SearchOutcome>.ValueNone;
 
     public override string ToString() =>
-        ExtraTopLevelOperators.PrintFormatToString(
-            new PrintfFormat<FSharpFunc<IntermediateTelemetryEvent, string>, Unit, string, string, IntermediateTelemetryEvent>("%+A"))
-            .Invoke(this);
+        "IntermediateTelemetryEvent { Id = " + Id
+            + "; Kind = " + Kind
+            + "; WorkspaceId = " + WorkspaceId
+            + "; ObjectSymbol = " + ObjectSymbol
+            + "; Arguments = " + Arguments
+            + "; Outcome = " + Outcome + " }";
 }
 
 /// <summary>
