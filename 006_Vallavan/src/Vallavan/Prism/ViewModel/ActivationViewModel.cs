@@ -676,7 +676,12 @@ internal sealed class VersionStatusLine
     internal FSharpOption<Tuple<string, string>> link;
     public override string ToString()
     {
-        // Uses F#'s `%+A` structured printing, which lists every field by name.
-        return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<VersionStatusLine, string>>(new PrintfFormat<FSharpFunc<VersionStatusLine, string>, Unit, string, string, VersionStatusLine>("%+A")).Invoke(this);
+        // Lists every field by name.
+        return "VersionStatusLine { label = " + label
+            + "; glyph = " + glyph
+            + "; brushKey = " + brushKey
+            + "; headline = " + headline
+            + "; facts = " + facts
+            + "; link = " + link + " }";
     }
 }
