@@ -65,7 +65,10 @@ public static partial class CodeColoringView
         }
 
         public override string ToString () =>
-            Microsoft.FSharp.Core.ExtraTopLevelOperators.PrintFormatToString (new PrintfFormat<FSharpFunc<Options, string>, Unit, string, string> ("%+A")).Invoke (this);
+            "Options { Workspace = " + Workspace
+                + "; SelectedObject = " + SelectedObject
+                + "; NodePath = " + NodePath
+                + "; DefaultShowComments = " + DefaultShowComments + " }";
 
         public IPrismService Application => workspace.Application;
         public Vallavan.Index.Symbol.WorkspaceSymbolIndex Symbols => workspace.Symbols;
@@ -140,7 +143,10 @@ public static partial class CodeColoringView
         }
 
         public override string ToString () =>
-            Microsoft.FSharp.Core.ExtraTopLevelOperators.PrintFormatToString (new PrintfFormat<FSharpFunc<RunInteraction, string>, Unit, string, string> ("%+A")).Invoke (this);
+            "RunInteraction { ToolTip = " + ToolTip
+                + "; Navigate = " + Navigate
+                + "; Menu = " + Menu
+                + "; Cursor = " + Cursor + " }";
     }
 
     internal static RunInteraction offer<T> (
