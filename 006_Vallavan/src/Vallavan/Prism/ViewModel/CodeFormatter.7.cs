@@ -211,7 +211,8 @@ namespace Vallavan.Prism.ViewModel
 
             public override string ToString()
             {
-                return ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<SourceLine, string>, Unit, string, string, SourceLine>("%+A")).Invoke(this);
+                return "SourceLine { StartIndex = " + StartIndex
+                    + "; Text = " + Text + " }";
             }
 
             public int CompareTo(SourceLine obj)
