@@ -71,9 +71,10 @@ public static partial class CodeFormatter
 
         public override string ToString()
         {
-            // Formats the fragment with F#'s "%+A" structural printer.
-            return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<CodeFragment, string>>(
-                new PrintfFormat<FSharpFunc<CodeFragment, string>, Unit, string, string, CodeFragment>("%+A")).Invoke(this);
+            // Lists the fragment's properties by name.
+            return "CodeFragment { Source = " + Source
+                + "; FragmentRange = " + FragmentRange
+                + "; FragmentStartLineNo = " + FragmentStartLineNo + " }";
         }
 
         /// <summary>
