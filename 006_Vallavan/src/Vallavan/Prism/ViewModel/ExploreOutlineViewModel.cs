@@ -308,7 +308,8 @@ public sealed class ExtensionObjectMetadata
 
     public override string ToString()
     {
-        return ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<ExtensionObjectMetadata, string>, Unit, string, string, ExtensionObjectMetadata>("%+A")).Invoke(this);
+        return "ExtensionObjectMetadata { Object = " + Object
+            + "; IndexNode = " + IndexNode + " }";
     }
 
     /// <summary>
@@ -358,7 +359,10 @@ public sealed class InheritedInterfaceMetadata
 
     public override string ToString()
     {
-        return ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<InheritedInterfaceMetadata, string>, Unit, string, string, InheritedInterfaceMetadata>("%+A")).Invoke(this);
+        return "InheritedInterfaceMetadata { DeclaringInterface = " + DeclaringInterface
+            + "; Object = " + Object
+            + "; IndexNode = " + IndexNode
+            + "; Source = " + Source + " }";
     }
 
     /// <summary>
