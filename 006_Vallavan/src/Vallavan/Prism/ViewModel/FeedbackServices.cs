@@ -123,13 +123,34 @@ public sealed class FeedbackServices
     }
 
     /// <summary>
-    /// Formats with F#'s "%+A", which reflects over all members, so the output lists each callback
+    /// Lists every property by name, so the output shows each callback
     /// object as well as the product fields.
     /// </summary>
     public override string ToString() =>
-        PrintFormatToString(new PrintfFormat<FSharpFunc<FeedbackServices, string>, Unit, string, string, FeedbackServices>(
-            "%+A"
-        )).Invoke(this);
+        "FeedbackServices { ProductName = " + ProductName
+            + "; ProductVersion = " + ProductVersion
+            + "; LicenseStatus = " + LicenseStatus
+            + "; Origin = " + Origin
+            + "; Clock = " + Clock
+            + "; LastError = " + LastError
+            + "; LastLoadFailure = " + LastLoadFailure
+            + "; Workspaces = " + Workspaces
+            + "; ChangedSettings = " + ChangedSettings
+            + "; OpenDiagnostics = " + OpenDiagnostics
+            + "; ReadLogTail = " + ReadLogTail
+            + "; OpenLog = " + OpenLog
+            + "; ClipboardPng = " + ClipboardPng
+            + "; ChooseFile = " + ChooseFile
+            + "; SaveEml = " + SaveEml
+            + "; EmailUs = " + EmailUs
+            + "; Send = " + Send
+            + "; ReplyAddress = " + ReplyAddress
+            + "; SaveReplyAddress = " + SaveReplyAddress
+            + "; TelemetryAllowed = " + TelemetryAllowed
+            + "; AllowTelemetry = " + AllowTelemetry
+            + "; Thank = " + Thank
+            + "; Saved = " + Saved
+            + "; LogError = " + LogError + " }";
 }
 
 } // namespace Vallavan.Prism.ViewModel
