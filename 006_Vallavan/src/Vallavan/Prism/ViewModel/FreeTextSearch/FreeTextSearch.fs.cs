@@ -229,13 +229,17 @@ public sealed class FreeTextSearchOptions
     public ILogger Logger => logger;
 
     /// <summary>
-    /// Uses F#'s structured "%+A" formatting, which prints every field including the cancellation
+    /// Lists every property by name, including the cancellation
     /// token and logger.
     /// </summary>
     public override string ToString() =>
-        ExtraTopLevelOperators.PrintFormatToString(
-            new PrintfFormat<FSharpFunc<FreeTextSearchOptions, string>, Unit, string, string, FreeTextSearchOptions>("%+A"))
-            .Invoke(this);
+        "FreeTextSearchOptions { Context = " + Context
+            + "; LinePattern = " + LinePattern
+            + "; IsCaseSensitive = " + IsCaseSensitive
+            + "; ObjectScope = " + ObjectScope
+            + "; MaxLineCount = " + MaxLineCount
+            + "; CancellationToken = " + CancellationToken
+            + "; Logger = " + Logger + " }";
 }
 
 
