@@ -26,9 +26,11 @@ public sealed class FullGraphFeedbackServices(
     public FSharpFunc<Exception, Unit> ReportError => reportError;
 
     public override string ToString() =>
-        ExtraTopLevelOperators.PrintFormatToString(
-            new PrintfFormat<FSharpFunc<FullGraphFeedbackServices, string>, Unit, string, string, FullGraphFeedbackServices>("%+A"))
-        .Invoke(this);
+        "FullGraphFeedbackServices { Send = " + Send
+            + "; HasSent = " + HasSent
+            + "; MarkSent = " + MarkSent
+            + "; Thank = " + Thank
+            + "; ReportError = " + ReportError + " }";
 
     /// <summary>
     /// Each function closes over the given context; only send, thank and reportError use it, while
