@@ -34,14 +34,14 @@ namespace Vallavan.Prism.ViewModel.GraphHost
         public bool IsAdditiveSelection => isAdditiveSelection;
 
         /// <summary>
-        /// Uses F#'s "%+A" structured formatting, so the text shows each field, including private
-        /// ones, rather than just the type name.
+        /// Lists every property by name, so the text shows each field rather than just the type
+        /// name.
         /// </summary>
         public override string ToString()
         {
-            // The format object is created again on every call.
-            var format = new PrintfFormat<FSharpFunc<GraphHostPointer, string>, Unit, string, string, GraphHostPointer>("%+A");
-            return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<GraphHostPointer, string>>(format).Invoke(this);
+            return "GraphHostPointer { ViewerObject = " + ViewerObject
+                + "; Position = " + Position
+                + "; IsAdditiveSelection = " + IsAdditiveSelection + " }";
         }
     }
 }
