@@ -94,9 +94,7 @@ public sealed class IndexLevel : IEquatable<IndexLevel>, IStructuralEquatable, I
 
     public override string ToString()
     {
-        return PrintFormatToString(
-            new PrintfFormat<FSharpFunc<IndexLevel, string>, Unit, string, string, IndexLevel>("%+A"))
-            .Invoke(this);
+        return "IndexLevel { Tag = " + Tag + " }";
     }
     public int CompareTo(IndexLevel obj)
     {
