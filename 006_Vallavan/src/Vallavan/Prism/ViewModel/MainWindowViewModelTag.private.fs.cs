@@ -86,9 +86,7 @@ public sealed class MainWindowViewModelTag : IEquatable<MainWindowViewModelTag>,
 
 	public override string ToString()
 	{
-		return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<MainWindowViewModelTag,string>>(
-			new PrintfFormat<FSharpFunc<MainWindowViewModelTag,string>,Unit,string,string,MainWindowViewModelTag>("%+A")
-		).Invoke(this);
+		return "MainWindowViewModelTag { Tag = " + Tag + " }";
 	}
 
 	public int CompareTo(MainWindowViewModelTag obj)
