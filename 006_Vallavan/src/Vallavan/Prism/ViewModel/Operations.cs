@@ -51,7 +51,7 @@ namespace Vallavan.Prism.ViewModel
 
         public override string ToString()
         {
-            return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<DeveloperOperationTag, string>>(new PrintfFormat<FSharpFunc<DeveloperOperationTag, string>, Unit, string, string, DeveloperOperationTag>("%+A")).Invoke(this);
+            return "DeveloperOperationTag { Tag = " + Tag + " }";
         }
 
         public int CompareTo(DeveloperOperationTag obj)
