@@ -120,7 +120,7 @@ namespace Vallavan.Prism.ViewModel
 
         public override string ToString()
         {
-            return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<ReportGroup, string>>(new PrintfFormat<FSharpFunc<ReportGroup, string>, Unit, string, string, ReportGroup>("%+A")).Invoke(this);
+            return "ReportGroup { Tag = " + Tag + " }";
         }
 
         public int CompareTo(ReportGroup obj)
