@@ -61,7 +61,12 @@ public sealed class UsageCsvRecord : IEquatable<UsageCsvRecord>, IStructuralEqua
         this.code = code;
     }
 
-    public override string ToString() => ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<UsageCsvRecord, string>>(new PrintfFormat<FSharpFunc<UsageCsvRecord, string>, Unit, string, string, UsageCsvRecord>("%+A")).Invoke(this);
+    public override string ToString() => "UsageCsvRecord { ModulePublisher = " + ModulePublisher
+        + "; ModuleName = " + ModuleName
+        + "; ObjectType = " + ObjectType
+        + "; ObjectName = " + ObjectName
+        + "; Context = " + Context
+        + "; Code = " + Code + " }";
 
     /// <summary>
     /// Orders rows by publisher, module name, object type, object name, context, then code. Each
