@@ -429,8 +429,7 @@ public sealed class PackageDeleteState : IEquatable<PackageDeleteState>, IStruct
 
     public override string ToString()
     {
-        return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<PackageDeleteState, string>>(
-            new PrintfFormat<FSharpFunc<PackageDeleteState, string>, Unit, string, string, PackageDeleteState>("%+A")).Invoke(this);
+        return "PackageDeleteState { Tag = " + Tag + " }";
     }
 
     public Int32 CompareTo(PackageDeleteState obj)
