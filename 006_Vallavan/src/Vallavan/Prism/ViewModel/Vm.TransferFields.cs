@@ -440,7 +440,7 @@ namespace Vallavan.Prism.ViewModel
         }
         public override string ToString()
         {
-            return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<FieldMappingChoice, string>>(new PrintfFormat<FSharpFunc<FieldMappingChoice, string>, Unit, string, string, FieldMappingChoice>("%+A")).Invoke(this);
+            return "FieldMappingChoice { Tag = " + Tag + " }";
         }
         public int CompareTo(FieldMappingChoice obj)
         {
