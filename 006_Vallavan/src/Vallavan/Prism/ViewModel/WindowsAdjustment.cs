@@ -40,9 +40,12 @@ public sealed class WindowSnapshot : IEquatable<WindowSnapshot>, IStructuralEqua
     internal double ixp => this.Height;
 
     /// <summary>
-    /// Formats with the FSharp "%+A" pattern, which prints every property by name.
+    /// Lists every property by name.
     /// </summary>
-    public override string ToString() => ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<WindowSnapshot, string>>(new PrintfFormat<FSharpFunc<WindowSnapshot, string>, Unit, string, string, WindowSnapshot>("%+A")).Invoke(this);
+    public override string ToString() => "WindowSnapshot { Left = " + Left
+        + "; Top = " + Top
+        + "; Width = " + Width
+        + "; Height = " + Height + " }";
 
     /// <summary>
     /// Orders by Left first and hands ties to CompareSnapshotRest. A null sorts before any
