@@ -40,8 +40,9 @@ public sealed class WorkspaceTroubleshootingOptions
 
 	public override string ToString()
 	{
-		// The %+A format prints every field by name, which is what the recording log lines show.
-		return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.PrintFormatToString<global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Prism.ViewModel.WorkspaceTroubleshootingOptions, string>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Prism.ViewModel.WorkspaceTroubleshootingOptions, string>, global::Microsoft.FSharp.Core.Unit, string, string, global::Vallavan.Prism.ViewModel.WorkspaceTroubleshootingOptions>("%+A")).Invoke(this);
+		// Lists every field by name, which is what the recording log lines show.
+		return "WorkspaceTroubleshootingOptions { PackageResolutionDepth = " + PackageResolutionDepth
+			+ "; IsResolvingModulesUsingPackageCache = " + IsResolvingModulesUsingPackageCache + " }";
 	}
 
 	public int CompareTo(global::Vallavan.Prism.ViewModel.WorkspaceTroubleshootingOptions obj)
