@@ -59,9 +59,7 @@ public static partial class VsCodeHelper
         public int Tag => this is LaunchErrorCase ? 1 : 0;
 
         public override string ToString() =>
-            ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<VsCodeHelperError, string>>(
-                new PrintfFormat<FSharpFunc<VsCodeHelperError, string>, Unit, string, string, VsCodeHelperError>("%+A"))
-                .Invoke(this);
+            "VsCodeHelperError { Tag = " + Tag + " }";
 
         public int CompareTo(VsCodeHelperError obj)
         {
