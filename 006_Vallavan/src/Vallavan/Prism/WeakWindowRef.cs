@@ -55,9 +55,8 @@ public abstract class WeakWindowRef
             .Invoke(this);
 
     public override string ToString() =>
-        ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<WeakWindowRef, string>>(
-            new PrintfFormat<FSharpFunc<WeakWindowRef, string>, Unit, string, string, WeakWindowRef>("%+A"))
-            .Invoke(this);
+        "WeakWindowRef { Tag = " + Tag
+            + "; Reference = " + Reference + " }";
     #endregion
 
     #region quieried state
