@@ -30,10 +30,13 @@ namespace Vallavan.Prism
 
         public override string ToString()
         {
-            // "%+A" prints the record with F# structural formatting, so the text lists every field
-            // and its value.
-            var format = new PrintfFormat<FSharpFunc<WindowDescription, string>, Unit, string, string, WindowDescription>("%+A");
-            return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<WindowDescription, string>>(format).Invoke(this);
+            // Lists every field and its value.
+            return "WindowDescription { Title = " + Title
+                + "; Type = " + Type
+                + "; Width = " + Width
+                + "; Height = " + Height
+                + "; IsActive = " + IsActive
+                + "; State = " + State + " }";
         }
 
         public int CompareTo(WindowDescription other)
