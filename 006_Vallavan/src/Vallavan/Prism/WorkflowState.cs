@@ -66,8 +66,7 @@ namespace Vallavan.Prism
                 new PrintfFormat<FSharpFunc<WorkflowState, string>, Unit, string, string, string>("%+0.8A")).Invoke(this);
 
         public override string ToString() =>
-            ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<WorkflowState, string>>(
-                new PrintfFormat<FSharpFunc<WorkflowState, string>, Unit, string, string, WorkflowState>("%+A")).Invoke(this);
+            "WorkflowState { Tag = " + Tag + " }";
 
         public int GetHashCode(IEqualityComparer comp)
         {
