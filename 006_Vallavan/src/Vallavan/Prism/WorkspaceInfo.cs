@@ -53,8 +53,10 @@ namespace Vallavan.Prism
 
         public override string ToString()
         {
-            // Prints the record with the F# "%+A" layout, which writes out every field by name.
-            return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<WorkspaceInfo, string>>(new PrintfFormat<FSharpFunc<WorkspaceInfo, string>, Unit, string, string, WorkspaceInfo>("%+A")).Invoke(this);
+            // Lists every field by name.
+            return "WorkspaceInfo { SourceRef = " + SourceRef
+                + "; AlFolderConfig = " + AlFolderConfig
+                + "; LastOpened = " + LastOpened + " }";
         }
 
         public int GetHashCode(IEqualityComparer comp)
