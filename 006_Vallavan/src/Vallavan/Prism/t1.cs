@@ -129,8 +129,10 @@ namespace Vallavan.Prism.ViewModel
 
         public override string ToString()
         {
-            // Uses F# structured printing (%+A), which includes field names in the output.
-            return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<TypeDefinitionFormatContext, string>>(new PrintfFormat<FSharpFunc<TypeDefinitionFormatContext, string>, Unit, string, string, TypeDefinitionFormatContext>("%+A")).Invoke(this);
+            // Lists the fields by name.
+            return "TypeDefinitionFormatContext { formatObjectReferenceType = " + formatObjectReferenceType
+                + "; formatDotNet = " + formatDotNet
+                + "; formatLabel = " + formatLabel + " }";
         }
     }
 
