@@ -179,7 +179,7 @@ namespace Vallavan.Prism
         /// </summary>
         internal static Regex lineQuery { get; } = new Regex(@"^(?<object>.+):([^(]*)[(](?<x>\d+)([:];(?<y>\d+))?[)]");
 
-#if OTHER_VERSION // another version of itemCommands; the built copy is in AppWorkspaceDialogs.8.cs
+#if OTHER_VERSION // another version of itemCommands; the built copy is in AppWorkspaceDialogs.PaletteIndex.cs
         /// <summary>
         /// Produces (separator-joined path, header, item) tuples for a menu item and its
         /// descendants, in the form that itemCommandsSequence yields.

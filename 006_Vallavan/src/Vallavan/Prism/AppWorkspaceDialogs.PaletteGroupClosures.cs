@@ -304,7 +304,7 @@ namespace Vallavan.Prism
             }
         }
 
-#if OTHER_VERSION // the closure of another version of PreviewText; the built PreviewText is in AppWorkspaceDialogs.6.cs
+#if OTHER_VERSION // the closure of another version of PreviewText; the built PreviewText is in AppWorkspaceDialogs.HitActionsAndPreview.cs
         [Serializable]
         internal sealed class PreviewText
         {
