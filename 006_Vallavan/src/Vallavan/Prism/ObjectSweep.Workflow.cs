@@ -201,7 +201,7 @@ public static partial class ObjectSweep
         return SeqModule.TryPick(FSharpFunc<DependencyObject, FSharpOption<ListView>>.FromConverter(child => objectList(child, lines)), children);
     }
 
-#if OTHER_VERSION // another version of waitForIdleAsync; the built copy is in ObjectSweep.4.cs
+#if OTHER_VERSION // another version of waitForIdleAsync; the built copy is in ObjectSweep.IdleWaits.cs
     internal static FSharpAsync<bool> waitForIdleAsync()
     {
         return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<bool>(WaitForIdle.Instance);
