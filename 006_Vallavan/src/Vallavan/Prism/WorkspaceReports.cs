@@ -8,7 +8,7 @@ using Vallavan.Prism.ViewModel;
 
 namespace Vallavan.Prism
 {
-#if OTHER_VERSION // the module's attributes are on its piece in WorkspaceReports.2.cs
+#if OTHER_VERSION // the module's attributes are on its piece in WorkspaceReports.FindUsagesReport.cs
     [RequireQualifiedAccess]
 #endif
     public static partial class WorkspaceReports

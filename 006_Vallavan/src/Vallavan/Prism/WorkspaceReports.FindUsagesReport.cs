@@ -291,7 +291,7 @@ public static partial class WorkspaceReports
     /// <summary>
     /// Finishes an async step right away with the unit result.
     /// </summary>
-#if OTHER_VERSION // another version of ReturnUnit; the built copy is in WorkspaceReports.3.cs
+#if OTHER_VERSION // another version of ReturnUnit; the built copy is in WorkspaceReports.DiagnosticsReport.cs
     internal sealed class ReturnUnit : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
     {
         internal ReturnUnit()

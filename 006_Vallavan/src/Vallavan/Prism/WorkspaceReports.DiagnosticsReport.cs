@@ -82,7 +82,7 @@ namespace Vallavan.Prism
         /// Starts the computation with continuations that each pass through the compensation before
         /// reaching the caller's success, error or cancel continuation.
         /// </summary>
-#if OTHER_VERSION // another version of StartWithCompensation; the built copy is in WorkspaceReports.6.cs
+#if OTHER_VERSION // another version of StartWithCompensation; the built copy is in WorkspaceReports.InsightReport.cs
         [Serializable]
         internal sealed class StartWithCompensation : FSharpFunc<Tuple<FSharpFunc<Unit, Unit>, FSharpFunc<Exception, Unit>, FSharpFunc<OperationCanceledException, Unit>>, Unit>
         {
@@ -151,7 +151,7 @@ namespace Vallavan.Prism
         /// <summary>
         /// Binds the token-producing async to the binder inside one activation.
         /// </summary>
-#if OTHER_VERSION // another version of BindCancellationToken; the built copy is in WorkspaceReports.6.cs
+#if OTHER_VERSION // another version of BindCancellationToken; the built copy is in WorkspaceReports.InsightReport.cs
         [Serializable]
         internal sealed class BindCancellationToken : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
         {

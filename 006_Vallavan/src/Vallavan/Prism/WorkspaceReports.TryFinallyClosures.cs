@@ -222,7 +222,7 @@ public static partial class WorkspaceReports
     }
   }
 
-#if OTHER_VERSION // another version of BindCancellationToken; the built copy is in WorkspaceReports.6.cs
+#if OTHER_VERSION // another version of BindCancellationToken; the built copy is in WorkspaceReports.InsightReport.cs
   [Serializable]
   internal sealed class BindCancellationToken : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
   {
@@ -270,7 +270,7 @@ public static partial class WorkspaceReports
     }
   }
 
-#if OTHER_VERSION // another version of ReturnUnit; the built copy is in WorkspaceReports.3.cs
+#if OTHER_VERSION // another version of ReturnUnit; the built copy is in WorkspaceReports.DiagnosticsReport.cs
   [Serializable]
   internal sealed class ReturnUnit : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
   {
