@@ -12,7 +12,7 @@ using Vallavan.Services.FeatureTelemetry;
 namespace Vallavan.Prism
 {
     // The steps of the find-usages run (FindUsagesWizardAsync) as tasks: each hands on to the
-    // step of the same job in WorkspaceDialogs.7, .19 and .fs.
+    // step of the same job in WorkspaceDialogs.InsightRequests, .FindUsagesCompletion and .UsagesAndFlows.
     public static partial class WorkspaceDialogs
     {
         internal static void UpdateFindUsagesTitle(OperationViewModel operationViewModel, string declTitle, FindUsagesDataflow findUsagesDataflow, Unit unitVar) =>

@@ -11,7 +11,7 @@ using Vallavan.Prism.ViewModel;
 
 namespace Vallavan.Prism;
 
-// The links of the flow search chains that WorkspaceDialogs.21 names but does not hold.
+// The links of the flow search chains that WorkspaceDialogs.FlowSearchSteps names but does not hold.
 public static partial class WorkspaceDialogs
 {
     internal sealed partial class FindFlowStartStep

@@ -43,7 +43,7 @@ public sealed class UsagesTelemetryPayload<TCount, TSyntaxTypes, TFromAlPage>
 
 namespace Vallavan.Prism
 {
-    // The jobs and event handlers WorkspaceDialogs.2.cs hands to the operations list and to its
+    // The jobs and event handlers WorkspaceDialogs.SaveAndShowDialogs.cs hands to the operations list and to its
     // windows' events.
     public static partial class WorkspaceDialogs
     {

@@ -18,7 +18,7 @@ using Vallavan.Prism.Mvvm.ViewModels.Windows;
 using Vallavan.Services.WorkspaceQuery;
 using Vallavan.Syntax.PrismPath;
 
-#if OTHER_VERSION // the module's attribute is on its piece in WorkspaceDialogs.18.cs
+#if OTHER_VERSION // the module's attribute is on its piece in WorkspaceDialogs.FindUsagesWizard.cs
 [RequireQualifiedAccess]
 #endif
 public static partial class WorkspaceDialogs {
