@@ -18,7 +18,7 @@ namespace Vallavan.Prism
   public static partial class WindowInteraction
   {
 
-#if OTHER_VERSION // another version of descendants; the built copy is in WindowInteraction.3.cs
+#if OTHER_VERSION // another version of descendants; the built copy is in WindowInteraction.TreeSearch.cs
     /// <summary>
     /// Depth-first, pre-order: each child comes before its own descendants, so the first match
     /// found is the one nearest the top of the tree.

@@ -15,7 +15,7 @@ using Mvvm = Vallavan.Prism.Mvvm;
 
 namespace Vallavan.Prism;
 
-// The closures WindowInteraction.2.cs builds: tooltip search, tree walks, menu, graph and click
+// The closures WindowInteraction.ElementLookups.cs builds: tooltip search, tree walks, menu, graph and click
 // lookups.
 public static partial class WindowInteraction
 {

@@ -42,7 +42,7 @@ namespace Vallavan.Prism
             internal static readonly AutomationExceptionMessages Instance = new AutomationExceptionMessages();
         }
 
-#if OTHER_VERSION // another version of AddSizeChangedHandler; the built copy is in WindowInteraction.4.cs
+#if OTHER_VERSION // another version of AddSizeChangedHandler; the built copy is in WindowInteraction.ChooserClosures.cs
         [Serializable]
         internal sealed class AddSizeChangedHandler : FSharpFunc<System.Windows.SizeChangedEventHandler, Unit>
         {
@@ -65,7 +65,7 @@ namespace Vallavan.Prism
         }
 #endif
 
-#if OTHER_VERSION // another version of RemoveSizeChangedHandler; the built copy is in WindowInteraction.4.cs
+#if OTHER_VERSION // another version of RemoveSizeChangedHandler; the built copy is in WindowInteraction.ChooserClosures.cs
         [Serializable]
         internal sealed class RemoveSizeChangedHandler : FSharpFunc<System.Windows.SizeChangedEventHandler, Unit>
         {
