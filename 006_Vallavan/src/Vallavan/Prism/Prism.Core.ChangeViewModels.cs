@@ -1,8 +1,8 @@
 using System;
 using Microsoft.FSharp.Core;
 
-// The change view models of Prism.Core.2.cs (they derive from the object element view models,
-// so they build with those; the interfaces of Prism.Core.2.cs do not wait for them).
+// The change view models of Prism.Core.Contracts.cs (they derive from the object element view models,
+// so they build with those; the interfaces of Prism.Core.Contracts.cs do not wait for them).
 
 namespace Vallavan.Prism.ViewModel
 {

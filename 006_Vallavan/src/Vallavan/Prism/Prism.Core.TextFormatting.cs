@@ -3,7 +3,7 @@ using System.Windows.Documents;
 
 namespace Vallavan.Prism.ViewModel
 {
-    // The members of two classes of Prism.Core.2.cs, which declares only their fields.
+    // The members of two classes of Prism.Core.Contracts.cs, which declares only their fields.
 
     /// <summary>A formatted code line; disposing it lets its TextLine go.</summary>
     internal sealed partial class CodeLineText
