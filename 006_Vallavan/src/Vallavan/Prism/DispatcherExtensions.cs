@@ -224,7 +224,7 @@ namespace Vallavan.Prism
       }
     }
 
-#if OTHER_VERSION // another version of GetSynchronizationContextAsync; the built copy is in DispatcherExtensions.2.cs
+#if OTHER_VERSION // another version of GetSynchronizationContextAsync; the built copy is in DispatcherExtensions.SynchronizationContext.cs
     [CompilationArgumentCounts(new int[] { 1, 0 })]
     public static FSharpAsync<SynchronizationContext> GetSynchronizationContextAsync(Dispatcher dispatcher)
     {
