@@ -8,7 +8,7 @@ namespace Vallavan.Prism.ViewModel;
 [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Module)]
 public static partial class CodeFormatter
 {
-#if OTHER_VERSION // the union's attributes are on its piece in CodeFormatter.2.cs
+#if OTHER_VERSION // the union's attributes are on its piece in CodeFormatter.ContainerResolution.cs
     [Serializable]
     [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.SumType)]
     [Microsoft.FSharp.Core.NoEqualityAttribute]
@@ -17,7 +17,7 @@ public static partial class CodeFormatter
 #endif
     public abstract partial class Container
     {
-#if OTHER_VERSION // _tag is declared on the piece in CodeFormatter.2.cs
+#if OTHER_VERSION // _tag is declared on the piece in CodeFormatter.ContainerResolution.cs
         [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
         internal readonly Int32 _tag;
 #endif

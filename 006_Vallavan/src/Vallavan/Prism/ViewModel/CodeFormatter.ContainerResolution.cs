@@ -357,7 +357,7 @@ namespace Vallavan.Prism.ViewModel
             return container;
         }
 
-#if OTHER_VERSION // another version of CreateCodeLines; the built copy is in CodeFormatter.36.cs
+#if OTHER_VERSION // another version of CreateCodeLines; the built copy is in CodeFormatter.LineSplitting.cs
         internal static IEnumerable<CodeLine> CreateCodeLines(PipeLine pipeLine, bool showComments, QualifiedObjectReference owner, IEnumerable<Container> cs, int lineStartIndex)
         {
             // Both predicates enumerate cs, so cs must be safe to enumerate more than once.

@@ -1,5 +1,5 @@
 namespace Vallavan.Prism.ViewModel {
-#if OTHER_VERSION // the module's attributes are on its piece in CodeFormatter.3.cs
+#if OTHER_VERSION // the module's attributes are on its piece in CodeFormatter.ContainerCases.cs
   [global::Microsoft.FSharp.Core.RequireQualifiedAccess]
   [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Module)]
 #endif

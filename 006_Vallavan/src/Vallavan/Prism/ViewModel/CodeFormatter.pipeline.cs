@@ -17,7 +17,7 @@ namespace Vallavan.Prism.ViewModel;
 
 // The members of the formatter's pipeline (containers to code lines) that its other pieces call
 // and leave out: constructors, the tag numbers, tab widths and the sequences over the F#-style
-// functions of CodeFormatter.36.cs.
+// functions of CodeFormatter.LineSplitting.cs.
 public static partial class CodeFormatter
 {
     public abstract partial class Container

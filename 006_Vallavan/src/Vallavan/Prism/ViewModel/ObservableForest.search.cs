@@ -4,7 +4,7 @@ using Vallavan.Prism.Mvvm.ViewModels.Tree;
 
 namespace Vallavan.Prism.ViewModel;
 
-// The forest's filter by node views that the free text search's refresh calls (FreeTextSearchViewModel.5.cs).
+// The forest's filter by node views that the free text search's refresh calls (FreeTextSearchViewModel.Refresh.cs).
 public sealed partial class ObservableForest
 {
     /// <summary>

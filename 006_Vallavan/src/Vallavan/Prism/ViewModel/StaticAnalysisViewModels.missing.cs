@@ -10,7 +10,7 @@ using Vallavan.Services.WorkspaceQuery;
 using static Microsoft.FSharp.Core.ExtraTopLevelOperators;
 
 namespace Vallavan.Prism.ViewModel {
-    // What StaticAnalysisViewModels.fsx.cs calls on the object and declaration analyses and leaves out.
+    // What StaticAnalysisViewModels.cs calls on the object and declaration analyses and leaves out.
     public sealed partial class ObjectStaticAnalysisViewModel {
         /// <summary>One insight found by the search: it goes to its declaration on the UI thread (the results are bound there).</summary>
         internal void EmitInsight(StaticAnalysisResult result) =>

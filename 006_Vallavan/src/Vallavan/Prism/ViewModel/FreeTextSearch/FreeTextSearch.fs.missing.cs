@@ -4,7 +4,7 @@ using Vallavan.Semantics;
 
 namespace Vallavan.Prism.ViewModel.FreeTextSearch;
 
-// The members of the free text search's rows that FreeTextSearch.fs.cs reads or overrides and no
+// The members of the free text search's rows that FreeTextSearch.DataViewModels.cs reads or overrides and no
 // base holds: a row's name, declaration and navigation, and the module and object rows' keys and links.
 public abstract partial class FtsDataViewModel
 {

@@ -134,7 +134,7 @@ namespace Vallavan.Prism.ViewModel.GraphControl
     }
 
     /// <summary>
-    /// These properties forward to shared values held in the static fields of this module's other piece (MsaglGraphLayoutConfigModule.2.cs). The setters write
+    /// These properties forward to shared values held in the static fields of this module's other piece (MsaglGraphLayoutConfigModule.Choices.cs). The setters write
     /// through, so a change is seen by every user of these lists.
     /// </summary>
     [CompilationMapping(SourceConstructFlags.Value)]

@@ -6,7 +6,7 @@ namespace Vallavan.Prism.ViewModel.TableRelationsGraph {
   public static partial class NodeCardFactory {
     public sealed partial class NodeCardData {
       // The compiled record's field names (fields 0-20 in order), kept in the slots that
-      // NodeCardFactory.5.cs declares: the selection pair, selection notifier, navigation callback,
+      // NodeCardFactory.NodeCardData.cs declares: the selection pair, selection notifier, navigation callback,
       // back-edge notifier and the collapse flag/toggle share the slots of the same types there.
       internal string kte { get => this.id; set => this.id = value; }
       internal string ktf { get => this.name; set => this.name = value; }
@@ -253,7 +253,7 @@ namespace Vallavan.Prism.ViewModel.TableRelationsGraph {
       }
     }
     
-#if OTHER_VERSION // another version of MouseButtonHandlerFactory; the built copy is in NodeCardFactory.7.cs
+#if OTHER_VERSION // another version of MouseButtonHandlerFactory; the built copy is in NodeCardFactory.ButtonHandlers.cs
     [global::System.Serializable]
     internal sealed class MouseButtonHandlerFactory : FSharpFunc<FSharpFunc<object, FSharpFunc<global::System.Windows.Input.MouseButtonEventArgs, Unit>>, global::System.Windows.Input.MouseButtonEventHandler> {
       [global::System.Diagnostics.DebuggerNonUserCode]
