@@ -1,5 +1,5 @@
 // The WPF app's own library: the piece of OperationsViewModel that its file
-// (src/Vallavan/Prism/ViewModel/OperationsViewModel.FS.cs) leaves out: the two lists, moving an
+// (src/Vallavan/Prism/ViewModel/OperationsViewModel.cs) leaves out: the two lists, moving an
 // operation from the one to the other when it ends, running the work of an operation, and disposal.
 using System;
 using System.Collections.ObjectModel;
