@@ -6,7 +6,7 @@ using Vallavan.Prism.ViewModel;
 
 namespace h.ae
 {
-  // The constructors of the code line's sequences (Container.14.cs), which their callers and their
+  // The constructors of the code line's sequences (Container.CodeLineMarks.cs), which their callers and their
   // own GetFreshEnumerator use: the line, then the enumeration state in the order of the fields.
   internal static partial class Container
   {

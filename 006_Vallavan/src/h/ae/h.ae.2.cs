@@ -479,7 +479,7 @@ namespace h.ae {
       internal static readonly global::h.ae.Container.ToMissingPackageDirectoryViewModel Instance = new global::h.ae.Container.ToMissingPackageDirectoryViewModel();
     }
 
-#if OTHER_VERSION // another version of TryGetModuleById; the built copy is in Container.3.cs
+#if OTHER_VERSION // another version of TryGetModuleById; the built copy is in Container.WorkspaceCommands.cs
     [Serializable]
     internal sealed class TryGetModuleById : global::Microsoft.FSharp.Core.FSharpFunc<Guid, FSharpOption<global::Vallavan.Workspace.Module>> {
       public global::Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols;

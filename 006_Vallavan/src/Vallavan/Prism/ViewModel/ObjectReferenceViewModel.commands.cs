@@ -54,7 +54,7 @@ public sealed partial class ObjectReferenceViewModel
         FSharpOption<FSharpFunc<object, CommandArgumentStatus>>.Some(new h.ae.Container.OpenInEditorStatus<object> { @this = this }), null, null);
 
     // A table's relations and its field transfer from another table, from the closures in
-    // h/ae/Container.7.cs; both are disabled for other objects.
+    // h/ae/Container.PageAndTableCommands.cs; both are disabled for other objects.
     public FeatureCommand ExploreTableRelationsCommand => FeatureCommand.New(
         PrismFeature.ExploreTableRelations,
         new h.ae.Container.ExploreTableRelations<object>(this),
