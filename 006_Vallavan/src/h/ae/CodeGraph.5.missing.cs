@@ -3,7 +3,7 @@ using Vallavan.Semantics;
 
 namespace h.ae
 {
-	// The constructors of CodeGraph.5.cs's partial closures: each takes the fields it reads.
+	// The constructors of CodeGraph.GraphCommands.cs's partial closures: each takes the fields it reads.
 	static partial class CodeGraph
 	{
 		internal sealed partial class NavigateToActiveLink

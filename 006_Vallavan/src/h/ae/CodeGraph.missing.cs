@@ -6,9 +6,9 @@ using Vallavan.Prism.ViewModel;
 
 namespace h.ae
 {
-	// The constructors of the code graph view model's closures (CodeGraph.cs, CodeGraph.2.cs and
-	// Vm.CodeGraph.fs.cs): each takes the fields it reads, in the order its callers hand them. And
-	// the end of the SPARQL query's result read (CodeGraph.3.cs, CodeGraph.4.cs).
+	// The constructors of the code graph view model's closures (CodeGraph.cs, CodeGraph.StartService.cs and
+	// Vm.CodeGraph.StartStop.cs): each takes the fields it reads, in the order its callers hand them. And
+	// the end of the SPARQL query's result read (CodeGraph.Queries.cs, CodeGraph.QueryResultStream.cs).
 	internal static partial class CodeGraph
 	{
 		internal sealed partial class RefreshErrorHandler
