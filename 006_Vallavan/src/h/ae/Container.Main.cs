@@ -31,7 +31,7 @@ internal static partial class Container {
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) => AsyncPrimitives.Bind(ctxt, computation, new dor(this.@this, this.mi, this.objectName));
   }
 
-#if OTHER_VERSION // another version of ReturnUnit; the built copy is in h.ae.2.cs
+#if OTHER_VERSION // another version of ReturnUnit; the built copy is in h.ae.WorkspaceEvents.cs
   [Serializable]
   internal sealed class ReturnUnit : FSharpFunc<AsyncActivation<Unit>, AsyncReturn> {
     internal ReturnUnit() {

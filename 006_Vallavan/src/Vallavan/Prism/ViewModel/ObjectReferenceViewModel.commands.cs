@@ -5,7 +5,7 @@ using Vallavan.License;
 namespace Vallavan.Prism.ViewModel;
 
 // An object reference's commands, made from the closures the object reference's module keeps in
-// h/ae/h.ae.3.cs: find usages, the search palette on its members, clearing its marked code
+// h/ae/h.ae.ObjectReferenceCommands.cs: find usages, the search palette on its members, clearing its marked code
 // lines, the built-in function usages, and copying or opening its source.
 public sealed partial class ObjectReferenceViewModel
 {
