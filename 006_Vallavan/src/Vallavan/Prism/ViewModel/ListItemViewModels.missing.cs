@@ -8,7 +8,7 @@ namespace Vallavan.Prism.ViewModel
 
     /// <summary>
     /// The list items whose values a filter lets through, as an observable collection (the other
-    /// piece is in h/aa/Vm.FileSystemPath.cs.cs).
+    /// piece is in h/aa/Vm.FileSystemPath.Segments.cs).
     /// </summary>
     public static partial class ListItemViewModels
     {
