@@ -227,7 +227,7 @@ internal static partial class CodeGraph
         }
     }
 
-#if OTHER_VERSION // the same closure as ReturnUnitActivation in CodeGraph.2.cs, which is built (CodeGraph.2.cs has its own ReturnUnit)
+#if OTHER_VERSION // the same closure as ReturnUnitActivation in CodeGraph.StartService.cs, which is built (CodeGraph.StartService.cs has its own ReturnUnit)
     [Serializable]
     internal sealed class ReturnUnit : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
     {

@@ -5,7 +5,7 @@ namespace h.ae;
 
 internal static partial class Container
 {
-#if OTHER_VERSION // the attribute is on dza's piece in Container.5.cs
+#if OTHER_VERSION // the attribute is on dza's piece in Container.SourceAndLayoutCommands.cs
   [System.Serializable]
 #endif
   internal sealed partial class dza : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>>

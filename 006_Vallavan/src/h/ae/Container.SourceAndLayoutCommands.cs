@@ -164,7 +164,7 @@ namespace h.ae {
         return AsyncPrimitives.MakeAsync<Unit>(new RenderLayoutTryWithStep(this.@this, computation));
       }
     }
-#if OTHER_VERSION // another version of ObjectLookupContinuation; the built copy is in Container.6.cs
+#if OTHER_VERSION // another version of ObjectLookupContinuation; the built copy is in Container.PageLayoutVisualizer.cs
     [Serializable]
     internal sealed class ObjectLookupContinuation : FSharpFunc<Vallavan.Workspace.ObjectLookupResult,FSharpAsync<Unit>> {
       public ObjectReferenceViewModel @this;
@@ -214,7 +214,7 @@ namespace h.ae {
         return AsyncPrimitives.MakeAsync<Unit>(new ObjectLookupBindStep(this.@this, computation));
       }
     }
-#if OTHER_VERSION // another version of OutlineContinuation; the built copy is in Container.6.cs
+#if OTHER_VERSION // another version of OutlineContinuation; the built copy is in Container.PageLayoutVisualizer.cs
     [Serializable]
     internal sealed class OutlineContinuation : FSharpFunc<Vallavan.Services.WorkspaceQuery.OutlineQueryResult,FSharpAsync<Unit>> {
       public ObjectReferenceViewModel @this;
