@@ -3,7 +3,7 @@ namespace Vallavan.Prism
     static partial class Container
     {
         // The query data item header's closure stands in two pieces: its fields here, its body in
-        // h.ae.Container.QueryDataItemHeader (h/ae/Typex_UI_Skin.cs), which this hands on to.
+        // h.ae.Container.QueryDataItemHeader (h/ae/Container.DeclarationHeaders.cs), which this hands on to.
         internal sealed partial class QueryDataItemHeaderBuilder
         {
             public override System.Windows.UIElement Invoke(Microsoft.FSharp.Core.Unit unit) =>
