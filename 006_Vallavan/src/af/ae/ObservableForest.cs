@@ -12,7 +12,7 @@ namespace af.ae;
 /// <summary>
 /// The observable forest's helpers that its search and refresh closures (h.ae.ObservableForest)
 /// call: the staleness test, the data match, the searches and refreshes of a sibling list, and the
-/// recursive descendant sequences. (_derive.ObservableForest.cs holds another rewrite of these
+/// recursive descendant sequences. (ObservableForest.Search.cs holds another rewrite of these
 /// under other names, whose bodies use members nothing has; it stays out of the build.)
 /// </summary>
 internal static class ObservableForest
