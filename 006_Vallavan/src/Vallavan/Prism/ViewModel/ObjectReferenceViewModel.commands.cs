@@ -5,7 +5,7 @@ using Vallavan.License;
 namespace Vallavan.Prism.ViewModel;
 
 // An object reference's commands, made from the closures the object reference's module keeps in
-// h/ae/h.ae.3.cs: find usages, the search palette on its members, clearing its marked code
+// h/ae/h.ae.ObjectReferenceCommands.cs: find usages, the search palette on its members, clearing its marked code
 // lines, the built-in function usages, and copying or opening its source.
 public sealed partial class ObjectReferenceViewModel
 {
@@ -54,7 +54,7 @@ public sealed partial class ObjectReferenceViewModel
         FSharpOption<FSharpFunc<object, CommandArgumentStatus>>.Some(new h.ae.Container.OpenInEditorStatus<object> { @this = this }), null, null);
 
     // A table's relations and its field transfer from another table, from the closures in
-    // h/ae/Container.7.cs; both are disabled for other objects.
+    // h/ae/Container.PageAndTableCommands.cs; both are disabled for other objects.
     public FeatureCommand ExploreTableRelationsCommand => FeatureCommand.New(
         PrismFeature.ExploreTableRelations,
         new h.ae.Container.ExploreTableRelations<object>(this),
