@@ -282,7 +282,7 @@ namespace Vallavan.Prism
             {
                 // Registration errors are logged inside HandleF1, so they never propagate back to
                 // whoever raised WindowLoaded.
-                global::Vallavan.Prism.WindowHelpModule.HandleF1(MemoryManagement.__neb4df8ff9445abd809d40646<System.Windows.Window>(ev.window), ev.name, ev.docPostfix, this.logger);
+                global::Vallavan.Prism.WindowHelpModule.HandleF1(MemoryManagement.Deref<System.Windows.Window>(ev.window), ev.name, ev.docPostfix, this.logger);
             }
         }
     }

@@ -28,10 +28,6 @@ public static class MemoryManagement
 
     public static T resolve<T>(WeakReference<T> reference) where T : class => Deref(reference);
 
-    public static T __nd5841f5f288749fd081883c0<T>(WeakReference<T> reference) where T : class => Deref(reference);
-
-    public static T __neb4df8ff9445abd809d40646<T>(WeakReference<T> reference) where T : class => Deref(reference);
-
     /// <summary>The target while it is alive; None once it has been collected.</summary>
     public static FSharpOption<T> tryDeref<T>(WeakReference<T> reference) where T : class =>
         reference.TryGetTarget(out var target) ? FSharpOption<T>.Some(target) : null;

@@ -102,7 +102,7 @@ public static partial class WindowHelp
     {
         try
         {
-            if (!hasKeyGestureF1(MemoryManagement.__nd5841f5f288749fd081883c0(windowRef)))
+            if (!hasKeyGestureF1(MemoryManagement.Deref(windowRef)))
             {
                 var command = createCommand(logger);
                 var keyF1 = new KeyGesture(Key.F1);
@@ -113,7 +113,7 @@ public static partial class WindowHelp
                         // The window is looked up again each time F1 is pressed rather than
                         // captured here, so the closure holds only the weak reference and the
                         // current root page is read at that moment.
-                        var window = MemoryManagement.__nd5841f5f288749fd081883c0(windowRef);
+                        var window = MemoryManagement.Deref(windowRef);
                         var wind = WindowExtensions.RootContentPage(window);
 
                         // Gives the type name of the page the window shows at that moment, for
@@ -121,7 +121,7 @@ public static partial class WindowHelp
                         return wind is null ? null : FSharpOption<string>.Some(wind.GetType().Name);
                     }));
                 binding.CommandParameter = commandParameter;
-                MemoryManagement.__nd5841f5f288749fd081883c0(windowRef).InputBindings.Add(binding);
+                MemoryManagement.Deref(windowRef).InputBindings.Add(binding);
                 if (!(logger is null))
                 {
                     logger.Debug("{descriptor:l} registered F1 help key binding for window with parameter {commandParameter}",

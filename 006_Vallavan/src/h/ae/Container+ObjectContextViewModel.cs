@@ -279,7 +279,7 @@ namespace h.ae
         // Marks the node path as shown before the translated view model is built and returned.
         @this.OnVisualNodePathShown();
         ObjectContextViewModel context = @this.context;
-        return NodePathTranslation.toViewModel(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.jku).Context, @this.context.jkz, false);
+        return NodePathTranslation.toViewModel(MemoryManagement.Deref<WorkspaceViewModel>(context.jku).Context, @this.context.jkz, false);
       }
     }
 
@@ -306,7 +306,7 @@ namespace h.ae
         StringRange value = @this.TrySourceRange.Value;
         ObjectContextViewModel context = @this.context;
         // Moves the source view to the range by start index and length.
-        MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.jku).Context.GoToRangeInSourceView(value.StartIndex, value.Length);
+        MemoryManagement.Deref<WorkspaceViewModel>(context.jku).Context.GoToRangeInSourceView(value.StartIndex, value.Length);
         return null;
       }
     }
@@ -341,7 +341,7 @@ namespace h.ae
           return null;
         Clipboard.SetText(source);
         ObjectContextViewModel context = @this.context;
-        _ = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.jku).Context.Notifications, null, null);
+        _ = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.Deref<WorkspaceViewModel>(context.jku).Context.Notifications, null, null);
         return null;
       }
     }
@@ -384,7 +384,7 @@ namespace h.ae
         // The line link is made global for this context and opened in the source view.
         Link link = @this.context.Globalize(Link.NewCodeLineLink(startIndex)).WithView(LinkView.Source);
         ObjectContextViewModel context = @this.context;
-        FSharpAsync<Unit> val = MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.jku).Context.Navigator.GoToAsync(new LinkNavigationOptions(link, null, null));
+        FSharpAsync<Unit> val = MemoryManagement.Deref<WorkspaceViewModel>(context.jku).Context.Navigator.GoToAsync(new LinkNavigationOptions(link, null, null));
         // Waits for the navigation to finish, then ends with unit via dss and dsr.
         return AsyncPrimitives.MakeAsync<Unit>(new dst(val));
       }
@@ -454,7 +454,7 @@ namespace h.ae
         string uriString = prismPath.UriString;
         Clipboard.SetText(uriString);
         ObjectContextViewModel context = @this.context;
-        _ = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.jku).Context.Notifications, null, null);
+        _ = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.Deref<WorkspaceViewModel>(context.jku).Context.Notifications, null, null);
         return null;
       }
     }
@@ -486,7 +486,7 @@ namespace h.ae
         if (value == null)
         {
           ObjectContextViewModel context = @this.context;
-          NotificationCollectionViewModel notifications = MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.jku).Context.Notifications;
+          NotificationCollectionViewModel notifications = MemoryManagement.Deref<WorkspaceViewModel>(context.jku).Context.Notifications;
           NotificationRequestBuilder notification = NotificationRequestBuilderModule.notification;
           NotificationRequestBuilder title = NotificationRequestBuilderModule.notification;
           NotificationRequestBuilder warning = NotificationRequestBuilderModule.notification;
@@ -496,7 +496,7 @@ namespace h.ae
         }
         Clipboard.SetText(value);
         ObjectContextViewModel copiedContext = @this.context;
-        _ = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(copiedContext.jku).Context.Notifications, FSharpOption<string>.Some("Translation key copied to clipboard: " + value), null);
+        _ = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.Deref<WorkspaceViewModel>(copiedContext.jku).Context.Notifications, FSharpOption<string>.Some("Translation key copied to clipboard: " + value), null);
         return null;
       }
     }
@@ -514,7 +514,7 @@ namespace h.ae
         if (!Typex_Xliff_Semantics.HasTranslationId(@this.context.jkz))
           return false;
         ObjectContextViewModel context = @this.context;
-        return MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.jku).Context.Application.HasDeveloperFeature;
+        return MemoryManagement.Deref<WorkspaceViewModel>(context.jku).Context.Application.HasDeveloperFeature;
       }
     }
 
@@ -532,7 +532,7 @@ namespace h.ae
         if (value == null)
         {
           ObjectContextViewModel context = @this.context;
-          NotificationCollectionViewModel notifications = MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.jku).Context.Notifications;
+          NotificationCollectionViewModel notifications = MemoryManagement.Deref<WorkspaceViewModel>(context.jku).Context.Notifications;
           NotificationRequestBuilder notification = NotificationRequestBuilderModule.notification;
           NotificationRequestBuilder title = NotificationRequestBuilderModule.notification;
           NotificationRequestBuilder warning = NotificationRequestBuilderModule.notification;
@@ -542,7 +542,7 @@ namespace h.ae
         }
         Clipboard.SetText(value);
         ObjectContextViewModel copiedContext = @this.context;
-        _ = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(copiedContext.jku).Context.Notifications, FSharpOption<string>.Some("Translation key copied to clipboard: " + value), null);
+        _ = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.Deref<WorkspaceViewModel>(copiedContext.jku).Context.Notifications, FSharpOption<string>.Some("Translation key copied to clipboard: " + value), null);
         return null;
       }
     }
@@ -559,7 +559,7 @@ namespace h.ae
         if (!Typex_Xliff_Semantics.HasTranslationId(@this.context.jkz))
           return false;
         ObjectContextViewModel context = @this.context;
-        return MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.jku).Context.Application.HasDeveloperFeature;
+        return MemoryManagement.Deref<WorkspaceViewModel>(context.jku).Context.Application.HasDeveloperFeature;
       }
     }
 

@@ -109,7 +109,7 @@ namespace h.ae
                     ExtraTopLevelOperators.DefaultAsyncBuilder.For(
                         FrozenSet.ToFrozenSet(@this.jkx.Union(@this.jky)), FuncConvert.FromFunc((int extensionObject) =>
                         {
-                            var lookup = Vallavan.Workspace.ObjectLookup.LookupModuleObjectAsync(MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.jku).Context.Symbols, extensionObject);
+                            var lookup = Vallavan.Workspace.ObjectLookup.LookupModuleObjectAsync(MemoryManagement.Deref<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.jku).Context.Symbols, extensionObject);
 
                             return MakeAsync(FuncConvert.FromFunc((AsyncActivation<Unit> ctxt) =>
                                 AsyncPrimitives.Bind(ctxt, lookup, FuncConvert.FromFunc((ModuleItem<AlObject> mi) =>
@@ -127,7 +127,7 @@ namespace h.ae
                     // Sorting runs only after every lookup has finished, so the list holds all
                     // extension objects; ordering is bottom-up by the module each one came from,
                     // per the symbol index's topological order.
-                    var definedIn = SeqModule.ToList(SeqModule.SortBy(FuncConvert.FromFunc((ExtensionObjectMetadata listing) => MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.jku).Context.Symbols.TopologicalSortOrder(listing.IndexNode.ModuleId, TopologicalDirection.BottomUp)), metadata));
+                    var definedIn = SeqModule.ToList(SeqModule.SortBy(FuncConvert.FromFunc((ExtensionObjectMetadata listing) => MemoryManagement.Deref<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.jku).Context.Symbols.TopologicalSortOrder(listing.IndexNode.ModuleId, TopologicalDirection.BottomUp)), metadata));
 
                     var result = new ObjectContextViewModel(@this.jku, @this.jkv, @this.jkw, @this.jkx, @this.jky, @this.jkz, definedIn, @this.jlb, @this.jlc, @this.jld, @this.jle, @this.jlf, @this.jlg);
 
@@ -155,9 +155,9 @@ namespace h.ae
 
                 var computation =
                     ExtraTopLevelOperators.DefaultAsyncBuilder.For(
-                        MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.jku).Context.Symbols.InterfacesDeclaringInheritedProcedures(@this.DefinedInObject), FuncConvert.FromFunc((int declaringInterface) =>
+                        MemoryManagement.Deref<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.jku).Context.Symbols.InterfacesDeclaringInheritedProcedures(@this.DefinedInObject), FuncConvert.FromFunc((int declaringInterface) =>
                         {
-                            var lookup = Vallavan.Workspace.ObjectLookup.LookupObjectAsync(MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.jku).Context.Symbols, declaringInterface);
+                            var lookup = Vallavan.Workspace.ObjectLookup.LookupObjectAsync(MemoryManagement.Deref<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.jku).Context.Symbols, declaringInterface);
 
                             return MakeAsync(new Container.drx(@this, metadata, declaringInterface, lookup));
                         }));

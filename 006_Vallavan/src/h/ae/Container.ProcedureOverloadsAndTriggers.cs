@@ -74,7 +74,7 @@ namespace h.ae
             {
                 // Usage is recorded as soon as the async body runs, before the source is fetched,
                 // so it is counted even when the source turns out to be empty.
-                FeatureTelemetry.Trigger(TelemetryEventKind.ProcedureOpenInTextEditor, FSharpOption<WorkspaceId>.Some(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.workspace).Context.Id), null, null);
+                FeatureTelemetry.Trigger(TelemetryEventKind.ProcedureOpenInTextEditor, FSharpOption<WorkspaceId>.Some(MemoryManagement.Deref<WorkspaceViewModel>(this.@this.context.workspace).Context.Id), null, null);
                 // Source retrieval is bound asynchronously, and its result flows into edl.
                 FSharpAsync<string> computation = this.@this.GetSourceAsync(true);
                 return AsyncPrimitives.MakeAsync<Unit>(new edm(computation));
@@ -266,7 +266,7 @@ namespace h.ae
                 // scenario with both fields left null.
                 EventPublisherScenario def = ((!(ann is EventPublisherDescriptor.BusinessEvent)) ? ((ann is EventPublisherDescriptor.ExternalBusinessEvent) ? EventPublisherScenario.NewExternalBusinessEvent(this.@this.name, ((EventPublisherDescriptor.ExternalBusinessEvent)ann).Item) : ((!(ann is EventPublisherDescriptor.IntegrationEvent)) ? ((!(ann is EventPublisherDescriptor.InternalEvent)) ? (ann.IsPageTriggerEvent ? EventPublisherScenario.NewPageTriggerEvent(null, null) : EventPublisherScenario.NewDatabaseTriggerEvent(null, null)) : EventPublisherScenario.NewInternalEvent(this.@this.name, ((EventPublisherDescriptor.InternalEvent)ann).Item)) : EventPublisherScenario.NewIntegrationEvent(this.@this.name, ((EventPublisherDescriptor.IntegrationEvent)ann).Item))) : EventPublisherScenario.NewBusinessEvent(this.@this.name, ((EventPublisherDescriptor.BusinessEvent)ann).Item));
                 ObjectContextViewModel context = this.@this.context;
-                EventSubscriberSourceGeneratorViewModel @viewModel = new EventSubscriberSourceGeneratorViewModel(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.workspace).Context, def, this.@this.context.DefinedInObject, ListModule.OfSeq(Vallavan.Syntax.Extensions.SyntaxExtensions.GetParameters(this.@this.header.Item4)), FSharpOption<string>.Some("Event subscriber source generator"));
+                EventSubscriberSourceGeneratorViewModel @viewModel = new EventSubscriberSourceGeneratorViewModel(MemoryManagement.Deref<WorkspaceViewModel>(context.workspace).Context, def, this.@this.context.DefinedInObject, ListModule.OfSeq(Vallavan.Syntax.Extensions.SyntaxExtensions.GetParameters(this.@this.header.Item4)), FSharpOption<string>.Some("Event subscriber source generator"));
                 // The source has to be generated before either branch below, because both the
                 // clipboard copy and the window show it.
                 viewModel.UpdateEventSubscriberSource();
@@ -280,7 +280,7 @@ namespace h.ae
                 }
                 else
                 {
-                    EventPublisherCommands.Show(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.workspace).Context.Application.WindowService, viewModel);
+                    EventPublisherCommands.Show(MemoryManagement.Deref<WorkspaceViewModel>(this.@this.context.workspace).Context.Application.WindowService, viewModel);
                 }
                 return null;
             }
@@ -437,7 +437,7 @@ namespace h.ae
             internal object Invoke()
             {
                 this.@this.OnVisualNodePathShown();
-                NodePathViewModel viewModel = NodePathTranslation.toViewModel(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.workspace).Context, this.@this.context.objectContext, false);
+                NodePathViewModel viewModel = NodePathTranslation.toViewModel(MemoryManagement.Deref<WorkspaceViewModel>(this.@this.context.workspace).Context, this.@this.context.objectContext, false);
                 DatabaseTriggerEventStepViewModel node = Typex_Map_NodePathStepViewModel.mnf(this.@this.@event, this.@this.fieldOpt);
                 viewModel.Root.AddLastInChain(node);
                 return viewModel;
@@ -455,7 +455,7 @@ namespace h.ae
             /// </summary>
             public override Unit Invoke(FSharpFunc<object, Unit> oldHandler, object arg)
             {
-                FeatureTelemetry.Trigger(TelemetryEventKind.UsingTriggerEvent, FSharpOption<WorkspaceId>.Some(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.workspace).Context.Id), null, null);
+                FeatureTelemetry.Trigger(TelemetryEventKind.UsingTriggerEvent, FSharpOption<WorkspaceId>.Some(MemoryManagement.Deref<WorkspaceViewModel>(this.@this.context.workspace).Context.Id), null, null);
                 return oldHandler.Invoke(arg);
             }
         }
@@ -477,7 +477,7 @@ namespace h.ae
                 PrismPath runtimePath = PrismPathResolution.appendRuntimeStep(TriggerEventExtensions.getText(this.@this.@event), path);
                 string text = runtimePath.UriString;
                 Clipboard.SetText(text);
-                NotificationViewModel notificationViewModel = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.workspace).Context.Notifications, null, null);
+                NotificationViewModel notificationViewModel = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.Deref<WorkspaceViewModel>(this.@this.context.workspace).Context.Notifications, null, null);
                 return null;
             }
         }
@@ -497,7 +497,7 @@ namespace h.ae
             internal object Invoke()
             {
                 this.@this.OnVisualNodePathShown();
-                NodePathViewModel viewModel = NodePathTranslation.toViewModel(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.workspace).Context, this.@this.context.objectContext, false);
+                NodePathViewModel viewModel = NodePathTranslation.toViewModel(MemoryManagement.Deref<WorkspaceViewModel>(this.@this.context.workspace).Context, this.@this.context.objectContext, false);
                 PageTriggerEventStepViewModel node = Typex_Map_NodePathStepViewModel.mng(this.@this.@event, this.@this.fieldOpt);
                 viewModel.Root.AddLastInChain(node);
                 return viewModel;
@@ -519,7 +519,7 @@ namespace h.ae
                 OutlineNodeKind rhs = OutlineNodeKind.TriggerEvent;
                 if ((kind.value & rhs.value) == rhs.value)
                 {
-                    FeatureTelemetry.Trigger(TelemetryEventKind.UsingTriggerEvent, FSharpOption<WorkspaceId>.Some(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.workspace).Context.Id), null, null);
+                    FeatureTelemetry.Trigger(TelemetryEventKind.UsingTriggerEvent, FSharpOption<WorkspaceId>.Some(MemoryManagement.Deref<WorkspaceViewModel>(this.@this.context.workspace).Context.Id), null, null);
                 }
                 return oldHandler.Invoke(arg);
             }
@@ -541,7 +541,7 @@ namespace h.ae
                 PrismPath runtimePath = PrismPathResolution.appendRuntimeStep(TriggerEventExtensions.getText(this.@this.@event), path);
                 string text = runtimePath.UriString;
                 Clipboard.SetText(text);
-                NotificationViewModel notificationViewModel = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.workspace).Context.Notifications, null, null);
+                NotificationViewModel notificationViewModel = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.Deref<WorkspaceViewModel>(this.@this.context.workspace).Context.Notifications, null, null);
                 return null;
             }
         }

@@ -2238,7 +2238,7 @@ namespace h.ae
         if (fileOption == null)
           return null;
         FileInfo file = fileOption.Value;
-        PrismGraphControl prismGraphControl = MemoryManagement.__nd5841f5f288749fd081883c0<PrismGraphControl>(this._.graphControlRef);
+        PrismGraphControl prismGraphControl = MemoryManagement.Deref<PrismGraphControl>(this._.graphControlRef);
         // The image is rendered at DpiScale.Double before the file is revealed in the file
         // explorer.
         prismGraphControl.SaveToPngFile(file.FullName, DpiScale.Double);

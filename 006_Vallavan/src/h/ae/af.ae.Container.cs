@@ -325,7 +325,7 @@ namespace h.ae
         ObjectContextViewModel objectContext = @_.context;
         // Each call dereferences the weak workspace reference again rather than holding the
         // workspace, so this handler does not keep the workspace alive.
-        MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(objectContext.jku).Context.WorkspaceDialogService.OpenDependencyWindow();
+        MemoryManagement.Deref<WorkspaceViewModel>(objectContext.jku).Context.WorkspaceDialogService.OpenDependencyWindow();
         return null;
       }
     }
@@ -344,15 +344,15 @@ namespace h.ae
       
       public override bool Invoke(object _arg12)
       {
-        ObjectContextViewModel objectContext = MemoryManagement.__nd5841f5f288749fd081883c0<ObjectContextViewModel>(context);
+        ObjectContextViewModel objectContext = MemoryManagement.Deref<ObjectContextViewModel>(context);
         // Link-registration errors are offered only to users with the developer feature; without
         // it the command stays disabled whatever the error state.
-        if (MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(objectContext.jku).Context.Application.HasDeveloperFeature)
+        if (MemoryManagement.Deref<WorkspaceViewModel>(objectContext.jku).Context.Application.HasDeveloperFeature)
         {
           // The weak context is dereferenced a second time before reading the error flag instead
           // of reusing the first result.
-          objectContext = MemoryManagement.__nd5841f5f288749fd081883c0<ObjectContextViewModel>(context);
-          return MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(objectContext.jku).Context.HasLinkRegistrationErrors;
+          objectContext = MemoryManagement.Deref<ObjectContextViewModel>(context);
+          return MemoryManagement.Deref<WorkspaceViewModel>(objectContext.jku).Context.HasLinkRegistrationErrors;
         }
         return false;
       }
@@ -374,8 +374,8 @@ namespace h.ae
       {
         // The context is held weakly, so the handler does not keep it alive; it is fetched again
         // on each run.
-        ObjectContextViewModel objectContext = MemoryManagement.__nd5841f5f288749fd081883c0<ObjectContextViewModel>(context);
-        MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(objectContext.jku).Context.ShowLinkRegistrationErrors();
+        ObjectContextViewModel objectContext = MemoryManagement.Deref<ObjectContextViewModel>(context);
+        MemoryManagement.Deref<WorkspaceViewModel>(objectContext.jku).Context.ShowLinkRegistrationErrors();
         return null;
       }
     }
@@ -395,7 +395,7 @@ namespace h.ae
       public override Unit Invoke(object _arg14)
       {
         ObjectContextViewModel objectContext = @_.context;
-        MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(objectContext.jku).CurrentObject.GoToDeclarationTitle(@_.nodeKind);
+        MemoryManagement.Deref<WorkspaceViewModel>(objectContext.jku).CurrentObject.GoToDeclarationTitle(@_.nodeKind);
         return null;
       }
     }

@@ -176,7 +176,7 @@ public static class Typex_Map_CompilationUnitViewModel
     {
       get
       {
-        WorkspaceViewModel workspaceViewModel = Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(workspaceViewModelRef);
+        WorkspaceViewModel workspaceViewModel = Vallavan.Basis.MemoryManagement.Deref<WorkspaceViewModel>(workspaceViewModelRef);
         FSharpOption<Guid> moduleId = workspaceService.Symbols.TryGetCompilationUnitModule(file.Filestamp.Path);
         // A null option means the file belongs to no known module, so no module view model is
         // returned.

@@ -35,7 +35,7 @@ internal static int initialized;
       /// </summary>
       public override FSharpOption<Window> Invoke(WeakReference<Window> weakWindow)
       {
-        return MemoryManagement.__neb4df8ff9445abd809d40646<Window>(weakWindow);
+        return MemoryManagement.Deref<Window>(weakWindow);
       }
       
       internal static readonly TryGetWindow Instance = new TryGetWindow();
