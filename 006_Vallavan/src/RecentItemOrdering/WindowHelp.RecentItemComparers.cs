@@ -129,7 +129,7 @@ namespace Vallavan.Prism
             catch (global::System.Exception ex)
             {
                 // The window name is logged as the resource path. The exception is not rethrown.
-                global::Vallavan.Basis.ILoggerExtensions.__n53029882100f748671efe218(logger, ex, "{descriptor:l} failed to register F1 help key binding on window with resource path {resourcePath}", new object[] {global::Vallavan.Prism.WindowHelpModule.descriptor, windowName});
+                global::Vallavan.Basis.ILoggerExtensions.LogException(logger, ex, "{descriptor:l} failed to register F1 help key binding on window with resource path {resourcePath}", new object[] {global::Vallavan.Prism.WindowHelpModule.descriptor, windowName});
             }
         }
 
@@ -167,7 +167,7 @@ namespace Vallavan.Prism
                 // With no logger the parameter is still rejected, just silently.
                 if (logger != null)
                 {
-                    global::Vallavan.Basis.ILoggerExtensions.__n53029882100f748671efe218(logger, msg, "{descriptor:l} Could not execute WindowHelp due to invalid command parameter", new object[] {global::Vallavan.Prism.WindowHelpModule.descriptor});
+                    global::Vallavan.Basis.ILoggerExtensions.LogException(logger, msg, "{descriptor:l} Could not execute WindowHelp due to invalid command parameter", new object[] {global::Vallavan.Prism.WindowHelpModule.descriptor});
                 }
 
                 return false;

@@ -79,9 +79,6 @@ public static class Typex_ILogger
 
     public static void error(ILogger logger, Exception exception, string messageTemplate, object[] propertyValues) =>
         LogError(logger, exception, messageTemplate, propertyValues);
-
-    public static void __n53029882100f748671efe218(ILogger logger, Exception exception, string messageTemplate, object[] propertyValues) =>
-        LogError(logger, exception, messageTemplate, propertyValues);
 }
 
 /// <summary>The same error logging, called as extensions of the logger.</summary>
@@ -93,7 +90,4 @@ public static class ILoggerExtensions
     /// <summary>An exception nothing handled (unobserved tasks, background threads, UI tasks): logged as an error with its message.</summary>
     public static void Unexpected(this ILogger logger, Exception exception, string message) =>
         logger.Error(exception, "Unexpected: " + message);
-
-    public static void __n53029882100f748671efe218(this ILogger logger, Exception exception, string messageTemplate, object[] propertyValues) =>
-        logger.Error(exception, messageTemplate, propertyValues);
 }

@@ -296,7 +296,7 @@ public sealed partial class ModuleStatusViewModel : Mvvm.ViewModels.ViewModel
     }
     catch (Exception ex)
     {
-      Typex_ILogger.__n53029882100f748671efe218(this.logger, ex, "{member} member raised error", new object[1]
+      Typex_ILogger.LogError(this.logger, ex, "{member} member raised error", new object[1]
       {
         membr
       });

@@ -300,7 +300,7 @@ namespace h.ae
         {
           // Any failure in hover handling is logged and goes no further, so it never leaves this
           // event handler.
-          Typex_ILogger.__n53029882100f748671efe218(this.@this.logger, ex, "GViewerObjectUnderMouseCursorChanged", Array.Empty<object>());
+          Typex_ILogger.LogError(this.@this.logger, ex, "GViewerObjectUnderMouseCursorChanged", Array.Empty<object>());
         }
       }
     }
@@ -474,7 +474,7 @@ namespace h.ae
 
       public override Unit Invoke(Exception ex)
       {
-        Typex_ILogger.__n53029882100f748671efe218(this.@this.logger, ex, "ExploreTableRelations: graph swap failed (continuing).", Array.Empty<object>());
+        Typex_ILogger.LogError(this.@this.logger, ex, "ExploreTableRelations: graph swap failed (continuing).", Array.Empty<object>());
         return null;
       }
     }
@@ -1863,7 +1863,7 @@ namespace h.ae
 
       public override Unit Invoke(Exception ex)
       {
-        Typex_ILogger.__n53029882100f748671efe218(this.@this.logger, ex, "ExploreTableRelations: WithViewportPreserved restore failed.", Array.Empty<object>());
+        Typex_ILogger.LogError(this.@this.logger, ex, "ExploreTableRelations: WithViewportPreserved restore failed.", Array.Empty<object>());
         return null;
       }
     }
