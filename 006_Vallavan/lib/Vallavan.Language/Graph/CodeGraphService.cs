@@ -104,13 +104,6 @@ namespace Vallavan.Graph
         /// <summary>A name in the object that the graph's translation could not resolve, if any.</summary>
         public static FSharpOption<string> TryNameResolutionTranslationError(ICodeGraphService service, int objectSymbol) =>
             service.GraphIndex != null && service.GraphIndex.Value.ObjectNameResolutionTranslationErrors.TryGetValue(objectSymbol, out var error) ? FSharpOption<string>.Some(error) : null;
-        // The names the callers compiled against (obfuscated) for the three functions above.
-        public static FSharpValueOption<int> __n4f1d46e1a55f795db232a1b3(ICodeGraphService service, DeclarationReference declaration, WorkspaceSymbolIndex symbols) =>
-            FindGlobalNodeId(service, declaration, symbols);
-        public static FSharpOption<string> __n2249225f65c3cc43f1071e58(ICodeGraphService service, int objectSymbol) =>
-            TrySyntaxTranslationError(service, objectSymbol);
-        public static FSharpOption<string> __n4f663ddf84c4404446fbe875(ICodeGraphService service, int objectSymbol) =>
-            TryNameResolutionTranslationError(service, objectSymbol);
         /// <summary>The node of an object (the root the object's declarations hang from).</summary>
         public static FSharpValueOption<int> findRootNodeByDeclaration(ICodeGraphService service, DeclarationReference declaration, WorkspaceSymbolIndex symbols) =>
             declaration.ObjectRef is { } o ? service.NodeFromDeclaration(DeclarationReference.NewObjectReference(o), symbols) : service.NodeFromDeclaration(declaration, symbols);

@@ -95,7 +95,7 @@ public static class DeclarationSearchCommands {
           // ActiveGraphService and the node lookup are read without checks; canExecute reports
           // "graph unavailable" when there is no active graph service.
           var cg = workspaceService.ActiveGraphService.Value;
-          var graphNodeId = Typex_ICodeGraphService.__n4f1d46e1a55f795db232a1b3 (cg, graphDeclarationRef.Value, workspaceService.Symbols);
+          var graphNodeId = Typex_ICodeGraphService.FindGlobalNodeId (cg, graphDeclarationRef.Value, workspaceService.Symbols);
           var nodeId = graphNodeId.Value;
           workspaceService.WorkspaceDialogService.ProceduralGraphWindow (nodeId, direction, null);
           break;
@@ -156,10 +156,10 @@ public static class DeclarationSearchCommands {
         var program = graphService.Value;
         // Translation errors for the defining object block the search before the feature's own
         // requirements are checked, so the more specific message is shown first.
-        if (Typex_ICodeGraphService.__n2249225f65c3cc43f1071e58 (program, definedInObject) != null) {
+        if (Typex_ICodeGraphService.TrySyntaxTranslationError (program, definedInObject) != null) {
           return CommandArgumentStatus.NewConditionFailure ("graph syntax translation error");
         }
-        if (Typex_ICodeGraphService.__n4f663ddf84c4404446fbe875 (program, definedInObject) != null) {
+        if (Typex_ICodeGraphService.TryNameResolutionTranslationError (program, definedInObject) != null) {
           return CommandArgumentStatus.NewConditionFailure ("graph name resolution translation error");
         }
         var result = searchFeature.CheckIsSatisfied (graphDetail);
@@ -177,10 +177,10 @@ public static class DeclarationSearchCommands {
           return CommandArgumentStatus.NewConditionFailure ("graph unavailable");
         }
         var program = graphService.Value;
-        if (Typex_ICodeGraphService.__n2249225f65c3cc43f1071e58 (program, definedInObject) != null) {
+        if (Typex_ICodeGraphService.TrySyntaxTranslationError (program, definedInObject) != null) {
           return CommandArgumentStatus.NewConditionFailure ("graph syntax translation error");
         }
-        if (Typex_ICodeGraphService.__n4f663ddf84c4404446fbe875 (program, definedInObject) != null) {
+        if (Typex_ICodeGraphService.TryNameResolutionTranslationError (program, definedInObject) != null) {
           return CommandArgumentStatus.NewConditionFailure ("graph name resolution translation error");
         }
         var result = searchFeature.CheckIsSatisfied (graphDetail);
