@@ -14,9 +14,6 @@ namespace Vallavan.Graph.Sparql
     public static class Typex_ISparqlService
     {
         public static FSharpAsync<SparqlResultsStream> QueryAsync(ISparqlService service, string query) => service.QueryAsync(query);
-
-        // The name the callers compiled against (obfuscated) for QueryAsync.
-        public static FSharpAsync<SparqlResultsStream> __n822c46b99de50a7eca1989a0(ISparqlService service, string query) => QueryAsync(service, query);
     }
 
     /// <summary>
