@@ -237,7 +237,7 @@ namespace h.ae {
                     @_.cleanup.WithTag(MainWindowViewModelTag.Workspace),
                     (IEnumerable<WorkspaceViewModel>)@_.openWorkspaces
                 );
-                Typex_CleanupQueue.__n6eda6980644928d86d55b7ef(
+                Typex_CleanupQueue.pushDisposable(
                     @_.cleanup.WithTag(MainWindowViewModelTag.OperationStartedSubscription),
                     @_.operationStartedSubscription
                 );

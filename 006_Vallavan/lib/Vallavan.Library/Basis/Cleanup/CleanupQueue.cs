@@ -114,8 +114,6 @@ public static class Typex_CleanupQueue
 
     public static void AddDisposable(ITaggedCleanupQueue queue, IDisposable disposable) => pushDisposable(queue, disposable);
 
-    public static void __n6eda6980644928d86d55b7ef(ITaggedCleanupQueue queue, IDisposable disposable) => pushDisposable(queue, disposable);
-
     public static void AddAsyncDisposable(ITaggedCleanupQueue queue, IAsyncDisposable disposable) =>
         queue.Push(ofTask(() => disposable is null ? Task.CompletedTask : disposable.DisposeAsync().AsTask()));
 
