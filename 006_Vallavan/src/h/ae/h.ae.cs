@@ -233,7 +233,7 @@ namespace h.ae {
             }
 
             public override async Task<Unit> Invoke(Unit unitVar0) {
-                Typex_CleanupQueue.__ncfbe4ff44c671e9056cdd05b<WorkspaceViewModel>(
+                Typex_CleanupQueue.pushDisposables<WorkspaceViewModel>(
                     @_.cleanup.WithTag(MainWindowViewModelTag.Workspace),
                     (IEnumerable<WorkspaceViewModel>)@_.openWorkspaces
                 );

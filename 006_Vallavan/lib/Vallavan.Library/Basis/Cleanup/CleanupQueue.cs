@@ -118,7 +118,7 @@ public static class Typex_CleanupQueue
         queue.Push(ofTask(() => disposable is null ? Task.CompletedTask : disposable.DisposeAsync().AsTask()));
 
     /// <summary>Disposes the items the sequence holds when the cleanup runs, asynchronously where they can.</summary>
-    public static void __ncfbe4ff44c671e9056cdd05b<T>(ITaggedCleanupQueue queue, IEnumerable<T> items) =>
+    public static void pushDisposables<T>(ITaggedCleanupQueue queue, IEnumerable<T> items) =>
         queue.Push(ofTask(async () =>
         {
             foreach (var item in items.ToArray())
