@@ -45,9 +45,6 @@ public static class Typex_IO_Types
     /// <summary>A new file at the path (an existing one is replaced), open for writing.</summary>
     public static Stream createWriteStream(string path) => new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.Read);
 
-    /// <summary>A new file to write (createWriteStream under the name the resource snapshot's writer calls).</summary>
-    public static Stream __nc7d2ffc679c51665947c4a58(string path) => createWriteStream(path);
-
     /// <summary>
     /// Deletes a directory (with its contents when recursive), trying again up to retries times,
     /// delay apart (none: at once), while files in it are still held; a directory that is not
