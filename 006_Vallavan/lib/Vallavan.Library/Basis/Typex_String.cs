@@ -78,9 +78,6 @@ public static class Typex_String
     /// </summary>
     public static string ToDisplayText(string text) => (text ?? "").ReplaceLineEndings("⮒");
 
-    /// <summary>The name the property view compiled against for <see cref="ToDisplayText"/>.</summary>
-    public static string __nc7398d0ccd3d94c4c8fd492c(string text) => ToDisplayText(text);
-
     /// <summary>
     /// The text in quotes (<paramref name="quote"/>, else a double quote) when the quoting asks for
     /// them, a quote inside it doubled as AL writes it; WhenRequired quotes a text that is not a plain
@@ -98,7 +95,4 @@ public static class Typex_String
         };
         return needed ? q + text.Replace(q.ToString(), new string(q, 2)) + q : text;
     }
-
-    /// <summary>The name the flow results' path compiled against for <see cref="quote"/>.</summary>
-    public static string __ne28c53626ae3d2ab7c35f2d7(string text, Quoting quoting, FSharpOption<char> quote) => Typex_String.quote(text, quoting, quote);
 }

@@ -291,7 +291,7 @@ namespace Vallavan.Prism.ViewModel.FlowSearch
                 StringBuilderOperators.op_AdditionAssignment<string>(sb, item.Label.ToString());
                 if (!(item.Name == null))
                 {
-                    StringBuilderOperators.op_AdditionAssignment<string>(sb, " " + Typex_String.__ne28c53626ae3d2ab7c35f2d7(
+                    StringBuilderOperators.op_AdditionAssignment<string>(sb, " " + Typex_String.quote(
                         item.Name, Quoting.quot, null));
                 }
                 if (item.IsDispatch)
