@@ -4,5 +4,5 @@ namespace Vallavan.Basis;
 public static class Typex_Object
 {
     /// <summary>The value's text; null gives the empty string.</summary>
-    public static string __n7212102d2c51be219729f2b3(object value) => value?.ToString() ?? string.Empty;
+    public static string ToStringOrEmpty(object value) => value?.ToString() ?? string.Empty;
 }

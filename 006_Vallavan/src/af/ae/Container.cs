@@ -1328,7 +1328,7 @@ namespace af.ae
         /// </summary>
         internal static LogEventLevel ParseLogLevel<T>(T levelName)
         {
-            string levelText = Vallavan.Basis.Typex_Object.__n7212102d2c51be219729f2b3(levelName);
+            string levelText = Vallavan.Basis.Typex_Object.ToStringOrEmpty(levelName);
             // string.Equals is ordinal here, so "debug" or "DEBUG" does not match and falls
             // through to Information.
             if (string.Equals(levelText, "Information"))
