@@ -10,7 +10,7 @@ public static class Typex_IFileProvider
     /// Deletes the file, or the folder with what lies below it when the depth reaches below it;
     /// a name with no place on disk, or that is not there, is left alone.
     /// </summary>
-    public static void __n53b104bf75b35f6eba0276ec(IFileProvider provider, FileName name, PathRecursionDepth depth)
+    public static void Delete(IFileProvider provider, FileName name, PathRecursionDepth depth)
     {
         var physical = provider.TryGetPhysicalFileName(name);
         if (physical == null)
@@ -23,8 +23,8 @@ public static class Typex_IFileProvider
     }
 
     /// <summary>Deletes the file when it is on disk.</summary>
-    public static void __nf71320538a5f937a2330ca6f(IFileProvider provider, FileName name) =>
-        __n53b104bf75b35f6eba0276ec(provider, name, PathRecursionDepth.NewDownTo(0U));
+    public static void DeleteFile(IFileProvider provider, FileName name) =>
+        Delete(provider, name, PathRecursionDepth.NewDownTo(0U));
 
     /// <summary>
     /// The bytes of the files below the folder (the provider's workspace folder when none is given),
