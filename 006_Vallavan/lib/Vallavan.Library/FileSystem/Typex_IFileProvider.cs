@@ -30,7 +30,7 @@ public static class Typex_IFileProvider
     /// The bytes of the files below the folder (the provider's workspace folder when none is given),
     /// down to the depth (all the way without one); cancelled with the token.
     /// </summary>
-    public static Task<long> __n027fa683c28fa86036410f21(IFileProvider provider, FSharpOption<FilePath> directory,
+    public static Task<long> GetSizeAsync(IFileProvider provider, FSharpOption<FilePath> directory,
         FSharpOption<PathRecursionDepth> depth, FSharpOption<CancellationToken> cancellationToken)
     {
         var token = cancellationToken == null ? CancellationToken.None : cancellationToken.Value;
