@@ -72,7 +72,7 @@ public static class Typex_IFileProvider
     }
 
     /// <summary>Shows the path in the file explorer where the provider has it on disk; otherwise nothing is shown.</summary>
-    public static void __n66b3d396949e4c8227b69184(IFileProvider provider, FilePath path)
+    public static void RevealInFileExplorer(IFileProvider provider, FilePath path)
     {
         var physical = provider.TryGetPhysicalFileName(FileName.NewFile(path)) ?? provider.TryGetPhysicalFileName(FileName.NewDirectory(path));
         if (physical != null)

@@ -1843,7 +1843,7 @@ namespace Prism.Core
                 }
                 else
                 {
-                    Typex_IFileProvider.__n66b3d396949e4c8227b69184(this.self.fileProvider, this.self.resolution.Path);
+                    Typex_IFileProvider.RevealInFileExplorer(this.self.fileProvider, this.self.resolution.Path);
                     return null;
                 }
             }
