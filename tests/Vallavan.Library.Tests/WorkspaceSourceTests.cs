@@ -48,7 +48,7 @@ public sealed class WorkspaceSourceTests
         {
             var provider = new PhysicalFileProvider(PhysicalFileProviderOptions.Create(
                 FilePath.New(root.FullName), Serilog.Core.Logger.None, ListModule.OfArray(new[] { AccessControl.Read })));
-            Assert.Null(AlFolderConfigSerialization.__n16149c34e2ae2ddae1c7ab12(provider));
+            Assert.Null(AlFolderConfigSerialization.TryRead(provider));
 
             Directory.CreateDirectory(Path.Combine(root.FullName, ".vscode"));
             File.WriteAllText(Path.Combine(root.FullName, ".vscode", "launch.json"), """
@@ -60,7 +60,7 @@ public sealed class WorkspaceSourceTests
                   ]
                 }
                 """);
-            var config = AlFolderConfigSerialization.__n16149c34e2ae2ddae1c7ab12(provider).Value;
+            var config = AlFolderConfigSerialization.TryRead(provider).Value;
 
             var onPrem = Assert.IsType<BcServiceInfo.ServiceInfo.OnPrem>(config.ServiceInfo.Value).Item;
             Assert.True(config.DownloadMethod.IsPrism);

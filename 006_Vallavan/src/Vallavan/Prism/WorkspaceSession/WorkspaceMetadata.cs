@@ -1082,7 +1082,7 @@ public static partial class WorkspaceMetadata
       {
         case 0:
           FSharpOption<IFileProvider> provider = Typex_WorkspaceSourceRef.__n24999dc8d0ddc1410132924f(workspaceSourceRef, this.logger, FSharpOption<FSharpList<AccessControl>>.Some(ListModule.Singleton(AccessControl.All)));
-          FSharpOption<AlFolderConfig> storedConfig = provider != null ? AlFolderConfigSerialization.__n16149c34e2ae2ddae1c7ab12(provider.Value) : null;
+          FSharpOption<AlFolderConfig> storedConfig = provider != null ? AlFolderConfigSerialization.TryRead(provider.Value) : null;
           alFolderConfig = storedConfig != null ? storedConfig.Value : new AlFolderConfig(DownloadMethod.Prism, (FSharpOption<ServiceInfo>) null);
           break;
         case 1:
