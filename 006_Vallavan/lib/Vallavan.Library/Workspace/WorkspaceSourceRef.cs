@@ -291,7 +291,7 @@ public static class Typex_WorkspaceSourceRef
     /// of a service, the folder of a workspace file, or the module folder of one compilation unit;
     /// a package or a provider's files are not read this way (None, or the provider itself).
     /// </summary>
-    public static FSharpOption<IFileProvider> __n24999dc8d0ddc1410132924f(WorkspaceSourceRef source, Serilog.ILogger logger, FSharpOption<FSharpList<AccessControl>> access)
+    public static FSharpOption<IFileProvider> TryGetFileProvider(WorkspaceSourceRef source, Serilog.ILogger logger, FSharpOption<FSharpList<AccessControl>> access)
     {
         FilePath folder;
         switch (source)
