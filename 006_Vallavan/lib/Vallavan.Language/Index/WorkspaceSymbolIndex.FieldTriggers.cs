@@ -84,7 +84,7 @@ namespace Vallavan.Index.Symbol
     public static partial class Typex_SymbolNodes
     {
         /// <summary>A FlowField's formula; None for a field without one.</summary>
-        public static FSharpOption<CalcFormula> __n7b3e200fc30fdb26daffb09e<T>(FieldSymbolNode<T> field) =>
+        public static FSharpOption<CalcFormula> TryCalcFormula<T>(FieldSymbolNode<T> field) =>
             field.TryGetProperty("CalcFormula") is { Value: Property.CalcFormulaProperty p } ? FSharpOption<CalcFormula>.Some(p.Item2) : null;
     }
 }

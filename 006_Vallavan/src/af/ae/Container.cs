@@ -2951,7 +2951,7 @@ namespace af.ae
                         h.ae.Container.dzm.lpy,
                         @this.context.Symbols.DatabaseFieldTriggerEvents(tableSym, objectFieldName));
 
-                    FSharpOption<Vallavan.Syntax.CalcFormula> calcFormulaVal = Vallavan.Index.Symbol.Typex_SymbolNodes.__n7b3e200fc30fdb26daffb09e<Vallavan.Index.Symbol.SymbolContext>(field);
+                    FSharpOption<Vallavan.Syntax.CalcFormula> calcFormulaVal = Vallavan.Index.Symbol.Typex_SymbolNodes.TryCalcFormula<Vallavan.Index.Symbol.SymbolContext>(field);
 
                     FSharpOption<string> formulaText;
                     if (calcFormulaVal is null)
