@@ -100,7 +100,7 @@ namespace Vallavan.Index
         /// name the index knows it under ("Record Customer" for "Record 18"); as written when the index does
         /// not hold the object.
         /// </summary>
-        public static string __n690caf473cd26ebeabb70ac6(TypeDefinition type, WorkspaceSymbolIndex symbols)
+        public static string FormatTypeName(TypeDefinition type, WorkspaceSymbolIndex symbols)
         {
             string text = type.ToString();
             if (type.IsTypeTemporaryRecord || type.TryObjectRef is not { } reference) return text;

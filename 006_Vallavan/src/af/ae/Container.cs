@@ -2940,7 +2940,7 @@ namespace af.ae
                     try
                     {
                         typeName = FSharpOption<string>.Some(
-                            Vallavan.Index.Typex_TypeDefinition.__n690caf473cd26ebeabb70ac6(field.TypeNode.TypeDefinition, @this.context.Symbols));
+                            Vallavan.Index.Typex_TypeDefinition.FormatTypeName(field.TypeNode.TypeDefinition, @this.context.Symbols));
                     }
                     catch (Exception)
                     {
