@@ -132,6 +132,6 @@ namespace Vallavan.IO.FS
     public static class NativeFileSystemModule
     {
         /// <summary>The file as a native file system.</summary>
-        public static NativeFileSystem __n03492b22078438d7f3218075(FileInfo file) => new(file);
+        public static NativeFileSystem FromFile(FileInfo file) => new(file);
     }
 }

@@ -31,7 +31,7 @@ namespace Vallavan.Workspace
                     var parser = new Vallavan.ObjectParser.Parser.ObjectParser(Vallavan.Basis.Text.OemCodePage);
                     var fileInfo = new System.IO.FileInfo("C:\\tmp\\seminar.txt");
                     var textFileSystem = new ObjectTextFileSystem(
-                        Vallavan.IO.FS.NativeFileSystemModule.__n03492b22078438d7f3218075(fileInfo),
+                        Vallavan.IO.FS.NativeFileSystemModule.FromFile(fileInfo),
                         parser);
                     var fileSystemObjectStore = new FileSystemObjectStore(textFileSystem, parser);
                     return new NavTestAdapter(fileSystemObjectStore);
