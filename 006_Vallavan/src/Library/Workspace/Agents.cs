@@ -65,9 +65,6 @@ namespace Vallavan.Workspace
     /// <summary>Functions on the language model's modules.</summary>
     public static class Typex_Module
     {
-        /// <summary>"Name by Publisher Version".</summary>
-        public static string __nee47cedd75a28936183b25e3(Module module) => module.ToString();
-
         /// <summary>
         /// Whether showMyCode still counts for the module: it does until the module sets a
         /// resourceExposurePolicy, which replaced it.

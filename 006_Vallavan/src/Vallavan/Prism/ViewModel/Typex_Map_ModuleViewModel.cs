@@ -178,7 +178,7 @@ public static ModuleViewModel ToModuleViewModel(IMemorySafeWorkspaceService work
         SymbolSourceReason = symbolSourceReason,
         Application = moduleDefinition.Application != null ? moduleDefinition.Application.Value : null,
         PropagateDependenciesNullable = moduleDefinition.PropagateDependencies != null ? new bool?(moduleDefinition.PropagateDependencies.Value) : null,
-        PrettyDescriptor = Typex_Module.__nee47cedd75a28936183b25e3(moduleDefinition),
+        PrettyDescriptor = moduleDefinition.ToString(),
         PreprocessorSymbols = ImmutableArray.CreateRange(
             SeqModule.Map<PreprocessorSymbol, string>(
                 FuncConvert.FromFunc<PreprocessorSymbol, string>(symbol => symbol.Item),
