@@ -69,7 +69,7 @@ namespace Vallavan.Workspace
         /// Whether showMyCode still counts for the module: it does until the module sets a
         /// resourceExposurePolicy, which replaced it.
         /// </summary>
-        public static bool __n3f32ebceecf413079115c201(Module module) => module.ResourceExposurePolicy is null;
+        public static bool IsShowMyCodeInEffect(Module module) => module.ResourceExposurePolicy is null;
 
         /// <summary>A module with no id, name or dependencies.</summary>
         public static Module Empty() => new Module();

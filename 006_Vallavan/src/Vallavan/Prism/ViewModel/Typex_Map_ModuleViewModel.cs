@@ -168,7 +168,7 @@ public static ModuleViewModel ToModuleViewModel(IMemorySafeWorkspaceService work
         SourceType = effectivePrelimSourceType,
         SourceDetails = ModuleSourceDetailsViewModel.Of(effectivePrelimSourceType),
         ShowMyCodeNullable = moduleDefinition.ShowMyCode != null ? new bool?(moduleDefinition.ShowMyCode.Value) : null,
-        IsShowMyCodeVisible = Typex_Module.__n3f32ebceecf413079115c201(moduleDefinition),
+        IsShowMyCodeVisible = Typex_Module.IsShowMyCodeInEffect(moduleDefinition),
         ResourceExposurePolicy = resourceExposurePolicy,
         CompatibilityId = moduleDefinition.CompatibilityId != null ? moduleDefinition.CompatibilityId.Value : null,
         IdRanges = ObservableList.Of(idRanges),
