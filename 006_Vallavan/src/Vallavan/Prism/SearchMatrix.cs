@@ -122,13 +122,13 @@ namespace Vallavan.Prism
                 ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindObjectUsages, null))
 
             // Database trigger events
-            : DispatchActivePatterns.__n521f14468765e61801284217(label) && searchKind == SearchKind.Usages
+            : DispatchActivePatterns.IsDatabaseTriggerEvent(label) && searchKind == SearchKind.Usages
                 ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindDatabaseTriggerEventUsages, null))
-            : DispatchActivePatterns.__n521f14468765e61801284217(label) && searchKind == SearchKind.InboundProceduralFlow
+            : DispatchActivePatterns.IsDatabaseTriggerEvent(label) && searchKind == SearchKind.InboundProceduralFlow
                 ? opp(PrismFeature.FindInboundFlowToDatabaseTriggerEvent)
-            : DispatchActivePatterns.__n521f14468765e61801284217(label) && searchKind == SearchKind.OutboundProceduralFlow
+            : DispatchActivePatterns.IsDatabaseTriggerEvent(label) && searchKind == SearchKind.OutboundProceduralFlow
                 ? opp(PrismFeature.FindOutboundFlowFromDatabaseTriggerEvent)
-            : DispatchActivePatterns.__n521f14468765e61801284217(label) && searchKind == SearchKind.InboundProceduralFlowGraph
+            : DispatchActivePatterns.IsDatabaseTriggerEvent(label) && searchKind == SearchKind.InboundProceduralFlowGraph
                 ? opp(PrismFeature.ShowInboundProceduralFlowGraph)
 
             : tryEventFeature(searchKind, label, default);
@@ -206,18 +206,18 @@ namespace Vallavan.Prism
             NodeLabel label,
             Microsoft.FSharp.Core.Unit unitVar) =>
 
-            DispatchActivePatterns.__n521f14468765e61801284217(label) && searchKind == SearchKind.OutboundProceduralFlowGraph
+            DispatchActivePatterns.IsDatabaseTriggerEvent(label) && searchKind == SearchKind.OutboundProceduralFlowGraph
                 ? opp(PrismFeature.ShowOutboundProceduralFlowGraph)
 
-            : DispatchActivePatterns.__n619aeecee18302f56dcc9bfa(label) && searchKind == SearchKind.Usages
+            : DispatchActivePatterns.IsPageTriggerEvent(label) && searchKind == SearchKind.Usages
                 ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindPageTriggerEventUsages, null))
-            : DispatchActivePatterns.__n619aeecee18302f56dcc9bfa(label) && searchKind == SearchKind.InboundProceduralFlow
+            : DispatchActivePatterns.IsPageTriggerEvent(label) && searchKind == SearchKind.InboundProceduralFlow
                 ? opp(PrismFeature.FindInboundFlowToPageTriggerEvent)
-            : DispatchActivePatterns.__n619aeecee18302f56dcc9bfa(label) && searchKind == SearchKind.OutboundProceduralFlow
+            : DispatchActivePatterns.IsPageTriggerEvent(label) && searchKind == SearchKind.OutboundProceduralFlow
                 ? opp(PrismFeature.FindOutboundFlowFromPageTriggerEvent)
-            : DispatchActivePatterns.__n619aeecee18302f56dcc9bfa(label) && searchKind == SearchKind.InboundProceduralFlowGraph
+            : DispatchActivePatterns.IsPageTriggerEvent(label) && searchKind == SearchKind.InboundProceduralFlowGraph
                 ? opp(PrismFeature.ShowInboundProceduralFlowGraph)
-            : DispatchActivePatterns.__n619aeecee18302f56dcc9bfa(label) && searchKind == SearchKind.OutboundProceduralFlowGraph
+            : DispatchActivePatterns.IsPageTriggerEvent(label) && searchKind == SearchKind.OutboundProceduralFlowGraph
                 ? opp(PrismFeature.ShowOutboundProceduralFlowGraph)
 
             : tryMemberFeature(searchKind, label, default);

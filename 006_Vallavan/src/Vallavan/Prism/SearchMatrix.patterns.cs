@@ -10,11 +10,11 @@ namespace Vallavan.Prism
     public static class DispatchActivePatterns
     {
         /// <summary>A database trigger event: a table trigger event or a subscriber to one.</summary>
-        public static bool __n521f14468765e61801284217(NodeLabel label) =>
+        public static bool IsDatabaseTriggerEvent(NodeLabel label) =>
             label is NodeLabel.TableTriggerEvtSubr or NodeLabel.TriggerEvent;
 
         /// <summary>A page trigger event: a subscriber to a page control's trigger, or the trigger's method.</summary>
-        public static bool __n619aeecee18302f56dcc9bfa(NodeLabel label) =>
+        public static bool IsPageTriggerEvent(NodeLabel label) =>
             label is NodeLabel.ControlTriggerEvtSubr or NodeLabel.ControlTriggerMethod;
     }
 
