@@ -189,7 +189,7 @@ namespace Vallavan.Prism
                    || searchKind == SearchKind.InboundProceduralFlowGraph
                    || searchKind == SearchKind.OutboundProceduralFlowGraph)
                 ? null
-            : NodeLabelActivePatterns.__n4288db4b7bd36facbf3f4d16(label) && searchKind == SearchKind.Usages
+            : NodeLabelActivePatterns.IsPageControl(label) && searchKind == SearchKind.Usages
                 ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindPageControlUsages, null))
             : NodeLabelActivePatterns.__n4f249f72c54979f6c61dacb6(label) && searchKind == SearchKind.Usages
                 ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindPageActionUsages, null))

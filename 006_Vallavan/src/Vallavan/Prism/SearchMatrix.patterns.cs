@@ -22,7 +22,7 @@ namespace Vallavan.Prism
     public static class NodeLabelActivePatterns
     {
         /// <summary>A page control.</summary>
-        public static bool __n4288db4b7bd36facbf3f4d16(NodeLabel label) =>
+        public static bool IsPageControl(NodeLabel label) =>
             label is NodeLabel.PagePartControl or NodeLabel.PageUserControl or NodeLabel.SystemPartControl or NodeLabel.Controls;
 
         /// <summary>A page action (the same labels as IsUserAction).</summary>
