@@ -191,7 +191,7 @@ namespace Vallavan.Prism
                 ? null
             : NodeLabelActivePatterns.IsPageControl(label) && searchKind == SearchKind.Usages
                 ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindPageControlUsages, null))
-            : NodeLabelActivePatterns.__n4f249f72c54979f6c61dacb6(label) && searchKind == SearchKind.Usages
+            : label.IsUserAction() && searchKind == SearchKind.Usages
                 ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindPageActionUsages, null))
 
             : tryElementFeature(searchKind, label, default);

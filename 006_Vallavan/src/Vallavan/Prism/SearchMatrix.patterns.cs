@@ -18,14 +18,11 @@ namespace Vallavan.Prism
             label is NodeLabel.ControlTriggerEvtSubr or NodeLabel.ControlTriggerMethod;
     }
 
-    /// <summary>The page element label groups: page controls (parts, user controls, system parts) and user actions.</summary>
+    /// <summary>The page element label group: page controls (parts, user controls, system parts); user actions are IsUserAction.</summary>
     public static class NodeLabelActivePatterns
     {
         /// <summary>A page control.</summary>
         public static bool IsPageControl(NodeLabel label) =>
             label is NodeLabel.PagePartControl or NodeLabel.PageUserControl or NodeLabel.SystemPartControl or NodeLabel.Controls;
-
-        /// <summary>A page action (the same labels as IsUserAction).</summary>
-        public static bool __n4f249f72c54979f6c61dacb6(NodeLabel label) => label.IsUserAction();
     }
 }
