@@ -218,7 +218,7 @@ namespace Vallavan.Prism
       }
 
       public override PathOption Invoke(NodePath ctx, SystemField sf)
-      => ipj(localKey, Vallavan.Index.Typex_VirtualDeclaration.__n1dd2f73af2d457637e12fcc6(sf), ctx);
+      => ipj(localKey, sf.Name, ctx);
     }
 
     [Serializable]
