@@ -145,7 +145,7 @@ namespace h.ae
             /// </summary>
             public override bool Invoke(T arg) =>
                 @this.DeclarationReference is FSharpOption<DeclarationReference> declaration &&
-                Typex_DeclarationReference.__n3f84912a83255506d189a983(declaration.Value);
+                Typex_DeclarationReference.IsUsageSearchable(declaration.Value);
         }
 
         internal sealed class AlwaysTrueLinkFilter : FSharpFunc<Link, bool>

@@ -145,7 +145,7 @@ namespace Vallavan.Semantics
         /// Whether usages can be searched for the declaration: it must be resolved (an unresolvable
         /// reference, or an object's reference to one, names nothing to search for).
         /// </summary>
-        public static bool __n3f84912a83255506d189a983(DeclarationReference declaration)
+        public static bool IsUsageSearchable(DeclarationReference declaration)
         {
             var local = declaration is DeclarationReference.ExternalReference external ? external.Item2 : declaration;
             return local != null && !local.IsUnresolvableReference;
