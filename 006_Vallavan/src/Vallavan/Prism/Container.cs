@@ -68,7 +68,7 @@ namespace Vallavan.Prism
                 // The view id is resolved to a declaration reference and attached to the run with
                 // the change's link, so the name navigates to the modified view; left-click
                 // navigation follows the context setting.
-                Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.DecorateRun(SemanticAnalysis.resolveIdentifier(@this.context.jkz, @this.viewId, MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context.Symbols), MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context, fsharpObject0, this0.contents.GetLink(), null, Microsoft.FSharp.Core.FSharpOption<bool>.Some(@this.context.jlf.leftClickToNavigate));
+                Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.DecorateRun(SemanticAnalysis.resolveIdentifier(@this.context.contextNodePath, @this.viewId, MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.weakWorkspace).Context.Symbols), MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.weakWorkspace).Context, fsharpObject0, this0.contents.GetLink(), null, Microsoft.FSharp.Core.FSharpOption<bool>.Some(@this.context.objectViewSettings.leftClickToNavigate));
                 System.Windows.Documents.Run run = fsharpObject0;
                 run.BaselineAlignment = System.Windows.BaselineAlignment.Center;
                 fsharpObject.textBlock.Inlines.Add(run);
@@ -148,7 +148,7 @@ namespace Vallavan.Prism
                 // resolvable reference carries its module id, while an unresolvable one falls back
                 // to the raw reference with no module, so the header still shows a reference
                 // either way.
-                DeclarationReference declarationReference = SemanticAnalysis.ResolveObjectReference(@this.context.jkz, @this.oref, MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context.Symbols);
+                DeclarationReference declarationReference = SemanticAnalysis.ResolveObjectReference(@this.context.contextNodePath, @this.oref, MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.weakWorkspace).Context.Symbols);
                 ObjectReferenceViewModel objReferenceViewModel;
                 if (declarationReference.IsResolvable)
                 {
@@ -157,20 +157,20 @@ namespace Vallavan.Prism
                     // FindOrCreateObjectReference looks up the object within that module rather
                     // than by object alone.
                     QualifiableObjectReference fsharpObject1 = new QualifiableObjectReference(Microsoft.FSharp.Core.FSharpValueOption<System.Guid>.NewValueSome(qualifiedReference.Module), qualifiedReference.Object);
-                    objReferenceViewModel = MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).FindOrCreateObjectReference(fsharpObject1);
+                    objReferenceViewModel = MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.weakWorkspace).FindOrCreateObjectReference(fsharpObject1);
                 }
                 else
                 {
                     // ValueNone for the module keeps the reference unqualified; the data item's
                     // own oref is used as written because resolution gave no module to attach.
                     QualifiableObjectReference fsharpObject1 = new QualifiableObjectReference(Microsoft.FSharp.Core.FSharpValueOption<System.Guid>.ValueNone, @this.oref);
-                    objReferenceViewModel = MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).FindOrCreateObjectReference(fsharpObject1);
+                    objReferenceViewModel = MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.weakWorkspace).FindOrCreateObjectReference(fsharpObject1);
                 }
                 
                 // The link points back to this data item, globalized and shown in the base object,
                 // so navigating from the object reference returns to where the item is declared.
                 Link link = @this.context.ShowInBaseObject(@this.context.Globalize(Link.NewReportDataItemLink(@this.identifier)));
-                fsharpObject.Append(objReferenceViewModel.ReferenceUI(Microsoft.FSharp.Core.FSharpOption<Link>.Some(link), Microsoft.FSharp.Core.FSharpOption<ObjectReferenceFormat>.Some(ObjectReferenceFormat.general), Microsoft.FSharp.Core.FSharpOption<bool>.Some(@this.context.jlf.leftClickToNavigate), null));
+                fsharpObject.Append(objReferenceViewModel.ReferenceUI(Microsoft.FSharp.Core.FSharpOption<Link>.Some(link), Microsoft.FSharp.Core.FSharpOption<ObjectReferenceFormat>.Some(ObjectReferenceFormat.general), Microsoft.FSharp.Core.FSharpOption<bool>.Some(@this.context.objectViewSettings.leftClickToNavigate), null));
                 return fsharpObject.textBlock;
             }
         }
@@ -270,7 +270,7 @@ namespace Vallavan.Prism
                 // The caption is formatted with every text shown and used as a caption, in the
                 // workspace's source and target translation languages, and appended after the
                 // separator.
-                fsharpObject1.Append(LabelFormatter.format(new LabelFormatter.Options(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context, this0.contents.TranslationId, v, @this.attributes, isTranslating, localTranslated, MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context.TranslationSourceLanguage, MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context.TranslationTargetLanguage, LabelFormatter.ShowText.All, true, LabelFormatter.TextUse.Caption)));
+                fsharpObject1.Append(LabelFormatter.format(new LabelFormatter.Options(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.weakWorkspace).Context, this0.contents.TranslationId, v, @this.attributes, isTranslating, localTranslated, MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.weakWorkspace).Context.TranslationSourceLanguage, MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.weakWorkspace).Context.TranslationTargetLanguage, LabelFormatter.ShowText.All, true, LabelFormatter.TextUse.Caption)));
                 return fsharpObject.textBlock;
             }
         }
@@ -299,7 +299,7 @@ namespace Vallavan.Prism
                 // The anchor name is resolved and linked like other declaration references, so it
                 // opens the anchored declaration; whether a left click navigates comes from the
                 // context setting.
-                Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.DecorateRun(SemanticAnalysis.resolveIdentifier(@this.context.jkz, @this.anchorId, MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context.Symbols), MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context, fsharpObject0, this0.contents.GetLink(), null, Microsoft.FSharp.Core.FSharpOption<bool>.Some(@this.context.jlf.leftClickToNavigate));
+                Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.DecorateRun(SemanticAnalysis.resolveIdentifier(@this.context.contextNodePath, @this.anchorId, MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.weakWorkspace).Context.Symbols), MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.weakWorkspace).Context, fsharpObject0, this0.contents.GetLink(), null, Microsoft.FSharp.Core.FSharpOption<bool>.Some(@this.context.objectViewSettings.leftClickToNavigate));
                 run0 = fsharpObject0;
                 run0.BaselineAlignment = System.Windows.BaselineAlignment.Center;
                 fsharpObject.textBlock.Inlines.Add(run0);
@@ -327,7 +327,7 @@ namespace Vallavan.Prism
                 run0.BaselineAlignment = System.Windows.BaselineAlignment.Center;
                 fsharpObject.textBlock.Inlines.Add(run0);
                 fsharpObject0 = new System.Windows.Documents.Run(@this.anchorId.Name);
-                Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.DecorateRun(SemanticAnalysis.resolveIdentifier(@this.context.jkz, @this.anchorId, MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context.Symbols), MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context, fsharpObject0, this0.contents.GetLink(), null, Microsoft.FSharp.Core.FSharpOption<bool>.Some(@this.context.jlf.leftClickToNavigate));
+                Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.DecorateRun(SemanticAnalysis.resolveIdentifier(@this.context.contextNodePath, @this.anchorId, MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.weakWorkspace).Context.Symbols), MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.weakWorkspace).Context, fsharpObject0, this0.contents.GetLink(), null, Microsoft.FSharp.Core.FSharpOption<bool>.Some(@this.context.objectViewSettings.leftClickToNavigate));
                 run0 = fsharpObject0;
                 run0.BaselineAlignment = System.Windows.BaselineAlignment.Center;
                 fsharpObject.textBlock.Inlines.Add(run0);
@@ -357,7 +357,7 @@ namespace Vallavan.Prism
                 run0.BaselineAlignment = System.Windows.BaselineAlignment.Center;
                 fsharpObject.textBlock.Inlines.Add(run0);
                 fsharpObject0 = new System.Windows.Documents.Run(@this.anchorId.Name);
-                Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.DecorateRun(SemanticAnalysis.resolveIdentifier(@this.context.jkz, @this.anchorId, MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context.Symbols), MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context, fsharpObject0, this0.contents.GetLink(), null, Microsoft.FSharp.Core.FSharpOption<bool>.Some(@this.context.jlf.leftClickToNavigate));
+                Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.DecorateRun(SemanticAnalysis.resolveIdentifier(@this.context.contextNodePath, @this.anchorId, MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.weakWorkspace).Context.Symbols), MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.weakWorkspace).Context, fsharpObject0, this0.contents.GetLink(), null, Microsoft.FSharp.Core.FSharpOption<bool>.Some(@this.context.objectViewSettings.leftClickToNavigate));
                 run0 = fsharpObject0;
                 run0.BaselineAlignment = System.Windows.BaselineAlignment.Center;
                 fsharpObject.textBlock.Inlines.Add(run0);

@@ -2265,7 +2265,7 @@ namespace af.ae
 
             Vallavan.Prism.ViewModel.ObjectContextViewModel objectContext = declaration.context;
             FSharpList<UIElement> list = SeqModule.ToList<UIElement>(
-                Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(objectContext.jku).Context.GetExpressionUi(declaration.context.jkz, expr, position));
+                Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(objectContext.weakWorkspace).Context.GetExpressionUi(declaration.context.contextNodePath, expr, position));
 
             // An empty UI list means nothing could be built for the expression, so its text is
             // shown instead and nothing is lost from view.
@@ -2457,7 +2457,7 @@ namespace af.ae
 
         internal static void ExecuteEventPublisherCommand(Vallavan.Prism.ViewModel.ObjectContextViewModel context, Vallavan.Prism.ViewModel.EventPublisherScenario scenario, object arg)
         {
-            Vallavan.Prism.ViewModel.EventSubscriberSourceGeneratorViewModel generator = new Vallavan.Prism.ViewModel.EventSubscriberSourceGeneratorViewModel(Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context,
+            Vallavan.Prism.ViewModel.EventSubscriberSourceGeneratorViewModel generator = new Vallavan.Prism.ViewModel.EventSubscriberSourceGeneratorViewModel(Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.weakWorkspace).Context,
                 scenario, context.DefinedInObject,
                 FSharpList<Vallavan.Syntax.Extensions.ParameterDeclarationMeta>.Empty,
                 FSharpOption<string>.Some("Event subscriber source generator")
@@ -2479,7 +2479,7 @@ namespace af.ae
 
             if (eventPublisherCommandAction.Tag != 1)
             {
-                Vallavan.Prism.ViewModel.EventPublisherCommands.Show(Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context.Application.WindowService, generator);
+                Vallavan.Prism.ViewModel.EventPublisherCommands.Show(Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.weakWorkspace).Context.Application.WindowService, generator);
             }
             else
             {
@@ -3125,9 +3125,9 @@ namespace af.ae
 
                 Vallavan.Prism.ViewModel.ObjectContextViewModel context = annoVM.context;
 
-                Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.DecorateRun(declRef, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context,
+                Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.DecorateRun(declRef, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.weakWorkspace).Context,
                     run, FSharpOption<Vallavan.Semantics.Link>.Some(sourceLink), null,
-                    FSharpOption<bool>.Some(annoVM.context.jlf.leftClickToNavigate));
+                    FSharpOption<bool>.Some(annoVM.context.objectViewSettings.leftClickToNavigate));
             }
             else
             {
@@ -3441,7 +3441,7 @@ namespace af.ae
             {
                 Vallavan.Services.FeatureTelemetry.FeatureTelemetry.Trigger(Vallavan.Services.FeatureTelemetry.TelemetryEventKind.CodelineCopyToClipboard,
                     FSharpOption<Vallavan.Workspace.WorkspaceId>.Some(
-                        Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.context.jku).Context.Id),
+                        Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.context.weakWorkspace).Context.Id),
                     null,
                     null
                     );
@@ -3468,7 +3468,7 @@ namespace af.ae
 
                 Exception exn = ex2;
 
-                Vallavan.Prism.Mvvm.ViewModels.Notification.NotificationCollectionViewModel notifications = Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.context.jku).Context.Notifications;
+                Vallavan.Prism.Mvvm.ViewModels.Notification.NotificationCollectionViewModel notifications = Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.context.weakWorkspace).Context.Notifications;
 
                 Vallavan.Prism.ViewModel.NotificationRequestBuilder messageBuilder = Vallavan.Prism.ViewModel.NotificationRequestBuilderModule.notification;
                 Vallavan.Prism.ViewModel.NotificationRequestBuilder titleBuilder = Vallavan.Prism.ViewModel.NotificationRequestBuilderModule.notification;
@@ -3499,7 +3499,7 @@ namespace af.ae
             {
                 Vallavan.Services.FeatureTelemetry.FeatureTelemetry.Trigger(Vallavan.Services.FeatureTelemetry.TelemetryEventKind.CodelineCopyToClipboard,
                     FSharpOption<Vallavan.Workspace.WorkspaceId>.Some(
-                        Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.context.jku).Context.Id),
+                        Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.context.weakWorkspace).Context.Id),
                     null,
                     null
                     );
@@ -3523,7 +3523,7 @@ namespace af.ae
 
                 Exception exn = ex2;
 
-                Vallavan.Prism.Mvvm.ViewModels.Notification.NotificationCollectionViewModel notifications = Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.context.jku).Context.Notifications;
+                Vallavan.Prism.Mvvm.ViewModels.Notification.NotificationCollectionViewModel notifications = Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.context.weakWorkspace).Context.Notifications;
 
                 Vallavan.Prism.ViewModel.NotificationRequestBuilder messageBuilder = Vallavan.Prism.ViewModel.NotificationRequestBuilderModule.notification;
                 Vallavan.Prism.ViewModel.NotificationRequestBuilder titleBuilder = Vallavan.Prism.ViewModel.NotificationRequestBuilderModule.notification;
@@ -3550,7 +3550,7 @@ namespace af.ae
             {
                 Vallavan.Services.FeatureTelemetry.FeatureTelemetry.Trigger(Vallavan.Services.FeatureTelemetry.TelemetryEventKind.CodelineCopyToClipboard,
                     FSharpOption<Vallavan.Workspace.WorkspaceId>.Some(
-                        Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.context.jku).Context.Id),
+                        Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.context.weakWorkspace).Context.Id),
                     null,
                     null
                     );
@@ -3580,7 +3580,7 @@ namespace af.ae
 
                 Exception exn = ex2;
 
-                Vallavan.Prism.Mvvm.ViewModels.Notification.NotificationCollectionViewModel notifications = Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.context.jku).Context.Notifications;
+                Vallavan.Prism.Mvvm.ViewModels.Notification.NotificationCollectionViewModel notifications = Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.context.weakWorkspace).Context.Notifications;
 
                 Vallavan.Prism.ViewModel.NotificationRequestBuilder messageBuilder = Vallavan.Prism.ViewModel.NotificationRequestBuilderModule.notification;
                 Vallavan.Prism.ViewModel.NotificationRequestBuilder titleBuilder = Vallavan.Prism.ViewModel.NotificationRequestBuilderModule.notification;

@@ -82,7 +82,7 @@ namespace h.ae
         // Builds a new context that repeats every other argument of the current one and replaces
         // only the inherited-interface list. The list is snapshotted with ToList here, so entries
         // added to metadata afterwards are not seen by the new context.
-        ObjectContextViewModel context = new ObjectContextViewModel(@this.jku, @this.jkv, @this.jkw, @this.jkx, @this.jky, @this.jkz, @this.jla, SeqModule.ToList<InheritedInterfaceMetadata>((IEnumerable<InheritedInterfaceMetadata>)metadata), @this.jlc, @this.jld, @this.jle, @this.jlf, @this.jlg);
+        ObjectContextViewModel context = new ObjectContextViewModel(@this.weakWorkspace, @this.shownObject, @this.shownObjectSymbol, @this.extensionSymbols, @this.extensionSymbols2, @this.contextNodePath, @this.loadedExtensions, SeqModule.ToList<InheritedInterfaceMetadata>((IEnumerable<InheritedInterfaceMetadata>)metadata), @this.staticAnalysis, @this.mergeExtensions, @this.viewDisposables, @this.objectViewSettings, @this.carriedTag);
         // Wraps the already built context as an async that succeeds at once with it.
         return AsyncPrimitives.MakeAsync<ObjectContextViewModel>(new drz(context));
       }
@@ -279,7 +279,7 @@ namespace h.ae
         // Marks the node path as shown before the translated view model is built and returned.
         @this.OnVisualNodePathShown();
         ObjectContextViewModel context = @this.context;
-        return NodePathTranslation.toViewModel(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.jku).Context, @this.context.jkz, false);
+        return NodePathTranslation.toViewModel(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.weakWorkspace).Context, @this.context.contextNodePath, false);
       }
     }
 
@@ -306,7 +306,7 @@ namespace h.ae
         StringRange value = @this.TrySourceRange.Value;
         ObjectContextViewModel context = @this.context;
         // Moves the source view to the range by start index and length.
-        MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.jku).Context.GoToRangeInSourceView(value.StartIndex, value.Length);
+        MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.weakWorkspace).Context.GoToRangeInSourceView(value.StartIndex, value.Length);
         return null;
       }
     }
@@ -341,7 +341,7 @@ namespace h.ae
           return null;
         Clipboard.SetText(source);
         ObjectContextViewModel context = @this.context;
-        _ = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.jku).Context.Notifications, null, null);
+        _ = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.weakWorkspace).Context.Notifications, null, null);
         return null;
       }
     }
@@ -384,7 +384,7 @@ namespace h.ae
         // The line link is made global for this context and opened in the source view.
         Link link = @this.context.Globalize(Link.NewCodeLineLink(startIndex)).WithView(LinkView.Source);
         ObjectContextViewModel context = @this.context;
-        FSharpAsync<Unit> val = MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.jku).Context.Navigator.GoToAsync(new LinkNavigationOptions(link, null, null));
+        FSharpAsync<Unit> val = MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.weakWorkspace).Context.Navigator.GoToAsync(new LinkNavigationOptions(link, null, null));
         // Waits for the navigation to finish, then ends with unit via dss and dsr.
         return AsyncPrimitives.MakeAsync<Unit>(new dst(val));
       }
@@ -454,7 +454,7 @@ namespace h.ae
         string uriString = prismPath.UriString;
         Clipboard.SetText(uriString);
         ObjectContextViewModel context = @this.context;
-        _ = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.jku).Context.Notifications, null, null);
+        _ = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.weakWorkspace).Context.Notifications, null, null);
         return null;
       }
     }
@@ -467,8 +467,8 @@ namespace h.ae
 
       public override bool Invoke(TArg parameter)
       {
-        // Available only when the semantic check on the context's jkz holds.
-        return Typex_Xliff_Semantics.HasTranslationId(@this.context.jkz);
+        // Available only when the semantic check on the context's contextNodePath holds.
+        return Typex_Xliff_Semantics.HasTranslationId(@this.context.contextNodePath);
       }
     }
 
@@ -486,7 +486,7 @@ namespace h.ae
         if (value == null)
         {
           ObjectContextViewModel context = @this.context;
-          NotificationCollectionViewModel notifications = MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.jku).Context.Notifications;
+          NotificationCollectionViewModel notifications = MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.weakWorkspace).Context.Notifications;
           NotificationRequestBuilder notification = NotificationRequestBuilderModule.notification;
           NotificationRequestBuilder title = NotificationRequestBuilderModule.notification;
           NotificationRequestBuilder warning = NotificationRequestBuilderModule.notification;
@@ -496,7 +496,7 @@ namespace h.ae
         }
         Clipboard.SetText(value);
         ObjectContextViewModel copiedContext = @this.context;
-        _ = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(copiedContext.jku).Context.Notifications, FSharpOption<string>.Some("Translation key copied to clipboard: " + value), null);
+        _ = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(copiedContext.weakWorkspace).Context.Notifications, FSharpOption<string>.Some("Translation key copied to clipboard: " + value), null);
         return null;
       }
     }
@@ -509,12 +509,12 @@ namespace h.ae
 
       public override bool Invoke(TArg parameter)
       {
-        // Needs both the semantic check on jkz and the developer feature of the application; the
-        // check on jkz runs first and cuts off the second.
-        if (!Typex_Xliff_Semantics.HasTranslationId(@this.context.jkz))
+        // Needs both the semantic check on contextNodePath and the developer feature of the application; the
+        // check on contextNodePath runs first and cuts off the second.
+        if (!Typex_Xliff_Semantics.HasTranslationId(@this.context.contextNodePath))
           return false;
         ObjectContextViewModel context = @this.context;
-        return MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.jku).Context.Application.HasDeveloperFeature;
+        return MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.weakWorkspace).Context.Application.HasDeveloperFeature;
       }
     }
 
@@ -532,7 +532,7 @@ namespace h.ae
         if (value == null)
         {
           ObjectContextViewModel context = @this.context;
-          NotificationCollectionViewModel notifications = MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.jku).Context.Notifications;
+          NotificationCollectionViewModel notifications = MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.weakWorkspace).Context.Notifications;
           NotificationRequestBuilder notification = NotificationRequestBuilderModule.notification;
           NotificationRequestBuilder title = NotificationRequestBuilderModule.notification;
           NotificationRequestBuilder warning = NotificationRequestBuilderModule.notification;
@@ -542,7 +542,7 @@ namespace h.ae
         }
         Clipboard.SetText(value);
         ObjectContextViewModel copiedContext = @this.context;
-        _ = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(copiedContext.jku).Context.Notifications, FSharpOption<string>.Some("Translation key copied to clipboard: " + value), null);
+        _ = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(copiedContext.weakWorkspace).Context.Notifications, FSharpOption<string>.Some("Translation key copied to clipboard: " + value), null);
         return null;
       }
     }
@@ -555,11 +555,11 @@ namespace h.ae
 
       public override bool Invoke(TArg parameter)
       {
-        // Same gating as dsx: the semantic check on jkz first, then the developer feature.
-        if (!Typex_Xliff_Semantics.HasTranslationId(@this.context.jkz))
+        // Same gating as dsx: the semantic check on contextNodePath first, then the developer feature.
+        if (!Typex_Xliff_Semantics.HasTranslationId(@this.context.contextNodePath))
           return false;
         ObjectContextViewModel context = @this.context;
-        return MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.jku).Context.Application.HasDeveloperFeature;
+        return MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(context.weakWorkspace).Context.Application.HasDeveloperFeature;
       }
     }
 

@@ -122,7 +122,7 @@ break;
         if (objectRefArg is FSharpOption<_Vallavan.Syntax.Extensions.EventSubscriberReference> subscriberArg)
           {
             var subscriberRef = subscriberArg.Value; 
-            var refSymbol = @this.context.jkz.TryFindSymbol(subscriberRef.ObjectReference, MemoryManagement.__nd5841f5f288749fd081883c0<_Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.context.jku).Context.Symbols);
+            var refSymbol = @this.context.contextNodePath.TryFindSymbol(subscriberRef.ObjectReference, MemoryManagement.__nd5841f5f288749fd081883c0<_Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.context.weakWorkspace).Context.Symbols);
             
         FSharpValueOption<Vallavan.Workspace.QualifiedObjectReference> qualifiedRefValue;
             
@@ -136,7 +136,7 @@ break;
             {
               var sym = refSymbol.Item;
               var ts_id = subscriberRef.ObjectReference;
-              qualifiedRefValue = FSharpValueOption<Vallavan.Workspace.QualifiedObjectReference>.NewValueSome(new Vallavan.Workspace.QualifiedObjectReference(MemoryManagement.__nd5841f5f288749fd081883c0<_Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.context.jku).Context.Symbols.ModuleId(sym), ts_id));
+              qualifiedRefValue = FSharpValueOption<Vallavan.Workspace.QualifiedObjectReference>.NewValueSome(new Vallavan.Workspace.QualifiedObjectReference(MemoryManagement.__nd5841f5f288749fd081883c0<_Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.context.weakWorkspace).Context.Symbols.ModuleId(sym), ts_id));
             }
             var qualifiedRefValueOpt = qualifiedRefValue;
             
@@ -167,7 +167,7 @@ break;
         if (objectDeclRef is FSharpOption<Vallavan.Semantics.DeclarationReference>)
             {
               var idName = subscriberRef.Identifier;
-              var resolved = Vallavan.Semantics.SemanticAnalysis.resolveIdentifier(@this.context.jkz, idName, MemoryManagement.__nd5841f5f288749fd081883c0<_Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.context.jku).Context.Symbols);
+              var resolved = Vallavan.Semantics.SemanticAnalysis.resolveIdentifier(@this.context.contextNodePath, idName, MemoryManagement.__nd5841f5f288749fd081883c0<_Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.context.weakWorkspace).Context.Symbols);
               // The event name gets a declaration only when it resolves. The object declaration is
               // kept either way, so the object can still link when the event does not.
               if (resolved.IsResolvable)
@@ -206,18 +206,18 @@ break;
           var resolved1 = decRef1.Value;
               var objectReference = resolved1.ObjectRef;
               var qualifiedRef = new _Vallavan.Workspace.QualifiableObjectReference(FSharpValueOption<Guid>.NewValueSome(objectReference.Module), objectReference.Object);
-              objectRefViewModel = MemoryManagement.__nd5841f5f288749fd081883c0<_Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.context.jku).FindOrCreateObjectReference(qualifiedRef);
+              objectRefViewModel = MemoryManagement.__nd5841f5f288749fd081883c0<_Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.context.weakWorkspace).FindOrCreateObjectReference(qualifiedRef);
             }
             else
             {
           var unqualifiedRef = new _Vallavan.Workspace.QualifiableObjectReference(FSharpValueOption<Guid>.ValueNone, objectRefArgValue.ObjectReference);
-              objectRefViewModel = MemoryManagement.__nd5841f5f288749fd081883c0<_Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.context.jku).FindOrCreateObjectReference(unqualifiedRef);
+              objectRefViewModel = MemoryManagement.__nd5841f5f288749fd081883c0<_Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.context.weakWorkspace).FindOrCreateObjectReference(unqualifiedRef);
             }
           }
           else
           {
           var unqualifiedRef = new _Vallavan.Workspace.QualifiableObjectReference(FSharpValueOption<Guid>.ValueNone, objectRefArgValue.ObjectReference);
-            objectRefViewModel = MemoryManagement.__nd5841f5f288749fd081883c0<_Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.context.jku).FindOrCreateObjectReference(unqualifiedRef);
+            objectRefViewModel = MemoryManagement.__nd5841f5f288749fd081883c0<_Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.context.weakWorkspace).FindOrCreateObjectReference(unqualifiedRef);
           }
           var name = _Vallavan.Syntax.Extensions.Text(objectRefArgValue.Identifier);
           // Subscriber arguments are shown by position with fixed labels (Object, EventName, and
@@ -571,7 +571,7 @@ internal eep(FSharpOption<_Vallavan.Basis.StringRange> bodyRange)
       /// </summary>
       public override _Microsoft.FSharp.Core.Unit Invoke(object _arg170)
       {
-        MemoryManagement.__nd5841f5f288749fd081883c0<_Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.context.jku).Context.WorkspaceDialogService.UsagesWindow(options, default);
+        MemoryManagement.__nd5841f5f288749fd081883c0<_Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.context.weakWorkspace).Context.WorkspaceDialogService.UsagesWindow(options, default);
         return null;
       }
     }
@@ -605,7 +605,7 @@ internal eer(FSharpOption<_Vallavan.Semantics.DeclarationReference> declRef)
         // Searches every object kind, and the link filter passed with it accepts every link, so no
         // usage is filtered out.
         var query = _Vallavan.Semantics.SearchObjectFilter.All;
-        MemoryManagement.__nd5841f5f288749fd081883c0<_Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.context.jku).Context.WorkspaceDialogService.UsagesWindow(new _Vallavan.Semantics.DeclarationReferenceSearchOptions(_Vallavan.Semantics.DeclarationTarget.NewSingle(@this.DeclarationReference.Value), FSharpValueOption<int>.ValueNone, query, FSharpValueOption<bool>.ValueNone, eet.Instance), default);
+        MemoryManagement.__nd5841f5f288749fd081883c0<_Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.context.weakWorkspace).Context.WorkspaceDialogService.UsagesWindow(new _Vallavan.Semantics.DeclarationReferenceSearchOptions(_Vallavan.Semantics.DeclarationTarget.NewSingle(@this.DeclarationReference.Value), FSharpValueOption<int>.ValueNone, query, FSharpValueOption<bool>.ValueNone, eet.Instance), default);
         return null;
       }
     }
@@ -640,7 +640,7 @@ internal eet()
         
         FSharpOption<_Vallavan.Graph.ICodeGraphService> codeGraphServiceOpt;
         _Vallavan.Prism.ViewModel.ObjectContextViewModel context = @this.context;
-        codeGraphServiceOpt = MemoryManagement.__nd5841f5f288749fd081883c0<_Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context.ActiveGraphService;
+        codeGraphServiceOpt = MemoryManagement.__nd5841f5f288749fd081883c0<_Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.weakWorkspace).Context.ActiveGraphService;
         if (codeGraphServiceOpt is FSharpOption<_Vallavan.Graph.ICodeGraphService> someCodeGraphService)
         {
           var codeGraphService = someCodeGraphService.Value;
@@ -699,7 +699,7 @@ switch (feature.TryFindFlowsDirection.Value)
         }
         var flowScenario = scenario;
 var context = @this.context;
-        MemoryManagement.__nd5841f5f288749fd081883c0<_Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context.WorkspaceDialogService.FlowsWindow(new FlowOptions(flowScenario, default));
+        MemoryManagement.__nd5841f5f288749fd081883c0<_Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.weakWorkspace).Context.WorkspaceDialogService.FlowsWindow(new FlowOptions(flowScenario, default));
         return null;
       }
     }

@@ -36,14 +36,14 @@ namespace h.ae
         // Abbreviated label types crop the shown text to 30 characters, and the following flag is
         // passed as the inverse of that setting.
         return TextContent.NewUI(LabelFormatter.format(new LabelFormatter.Options(
-          MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context,
+          MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.weakWorkspace).Context,
           this0.contents.TranslationId,
           label,
           labelAttributes,
           isTranslating,
           translationUnits,
-          MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context.TranslationSourceLanguage,
-          MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.jku).Context.TranslationTargetLanguage,
+          MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.weakWorkspace).Context.TranslationSourceLanguage,
+          MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(@this.context.weakWorkspace).Context.TranslationTargetLanguage,
           objectViewSettings.abbreviatedLabelTypes ? LabelFormatter.ShowText.NewCropped(30) : LabelFormatter.ShowText.All,
           !objectViewSettings.abbreviatedLabelTypes,
           LabelFormatter.TextUse.Message)));
@@ -74,7 +74,7 @@ namespace h.ae
           // The link is globalized before registration, with the type owner as the element it is
           // registered for.
           var link = this.@this.context.Globalize(Link.NewOptionValueLink(identifier));
-          MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.jku).Context.RegisterLink(link, typeOwner);
+          MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.weakWorkspace).Context.RegisterLink(link, typeOwner);
         }
         return null;
       }
@@ -547,7 +547,7 @@ namespace h.ae
       public override Unit Invoke(object _arg8)
       {
         // The event is triggered before the copy runs, so it is recorded even if the copy throws.
-        FeatureTelemetry.Trigger(TelemetryEventKind.CodelineCopyToNewWindow, FSharpOption<WorkspaceId>.Some(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.jku).Context.Id), null, null);
+        FeatureTelemetry.Trigger(TelemetryEventKind.CodelineCopyToNewWindow, FSharpOption<WorkspaceId>.Some(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.weakWorkspace).Context.Id), null, null);
         this.@this.CopySelectedTextAtLevelToNewWindow();
 
         return null;

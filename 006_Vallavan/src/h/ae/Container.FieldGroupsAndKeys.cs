@@ -13,7 +13,7 @@ internal sealed partial class SystemFieldFindUsages : Microsoft.FSharp.Core.FSha
   public override Microsoft.FSharp.Core.Unit Invoke(object argument)
   {
     Vallavan.Prism.ViewModel.ObjectContextViewModel context = this.@this.context;
-    Vallavan.Prism.IWorkspaceDialogService dialogService = Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context.WorkspaceDialogService;
+    Vallavan.Prism.IWorkspaceDialogService dialogService = Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.weakWorkspace).Context.WorkspaceDialogService;
     Microsoft.FSharp.Core.FSharpValueOption<int> maxResults = Microsoft.FSharp.Core.FSharpValueOption<int>.ValueNone;
     Vallavan.Semantics.SearchObjectFilter objectFilter = Vallavan.Semantics.SearchObjectFilter.All;
     // The link filter passed here accepts every link, so the usages window shows all references to
@@ -56,7 +56,7 @@ internal sealed class SystemFieldFlowsCanExecute : Microsoft.FSharp.Core.FSharpF
   {
     Microsoft.FSharp.Core.FSharpOption<Vallavan.Graph.ICodeGraphService> graphService;
     Vallavan.Prism.ViewModel.ObjectContextViewModel context = this.@this.context;
-    graphService = Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context.ActiveGraphService;
+    graphService = Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.weakWorkspace).Context.ActiveGraphService;
     // A missing graph service is an F# None, which is null at runtime. It must be checked before
     // graphService.Value is read below.
     if ((object)graphService == null)
@@ -108,7 +108,7 @@ internal sealed class SystemFieldFindFlows : Microsoft.FSharp.Core.FSharpFunc<ob
     Vallavan.Prism.ViewModel.ObjectContextViewModel context = this.@this.context;
     // The window is opened only after the scenario is built, so an unsupported direction never
     // opens a window.
-    Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context.WorkspaceDialogService.FlowsWindow(new Vallavan.Prism.FlowOptions(scenario, null));
+    Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.weakWorkspace).Context.WorkspaceDialogService.FlowsWindow(new Vallavan.Prism.FlowOptions(scenario, null));
     return null;
   }
 }
@@ -130,11 +130,11 @@ internal sealed class FieldModificationContent : Microsoft.FSharp.Core.FSharpFun
     Vallavan.Prism.ViewModel.ObjectContextViewModel context = this.@this.context;
     // The identifier is resolved against the workspace symbols in this object context to get the
     // declaration reference that the run will point to.
-    Vallavan.Semantics.DeclarationReference declarationReference = Vallavan.Semantics.SemanticAnalysis.resolveIdentifier(context.jkz, this.@this.fieldIdentifier, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context.Symbols);
+    Vallavan.Semantics.DeclarationReference declarationReference = Vallavan.Semantics.SemanticAnalysis.resolveIdentifier(context.contextNodePath, this.@this.fieldIdentifier, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.weakWorkspace).Context.Symbols);
     Vallavan.Semantics.Link link = context.ShowInBaseObject(context.Globalize(Vallavan.Semantics.Link.NewFieldModificationLink(this.@this.fieldIdentifier)));
     // Attaches reference behaviour to the run. Left-click navigation follows the context setting,
     // and otherwise the link is used.
-    Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.DecorateRun(declarationReference, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context, nameRun, FSharpOption<Vallavan.Semantics.Link>.Some(link), null, FSharpOption<bool>.Some(context.jlf.leftClickToNavigate));
+    Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.DecorateRun(declarationReference, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.weakWorkspace).Context, nameRun, FSharpOption<Vallavan.Semantics.Link>.Some(link), null, FSharpOption<bool>.Some(context.objectViewSettings.leftClickToNavigate));
     // Every run in these text blocks is centred on the baseline so that names and separators line
     // up.
     nameRun.BaselineAlignment = System.Windows.BaselineAlignment.Center;
@@ -200,11 +200,11 @@ internal sealed class FieldGroupFieldsContent : Microsoft.FSharp.Core.FSharpFunc
       }
       System.Windows.Documents.Run fieldRun = new System.Windows.Documents.Run(fieldId.Name);
       Vallavan.Prism.ViewModel.ObjectContextViewModel context = this.@this.context;
-      Vallavan.Semantics.DeclarationReference declarationReference = Vallavan.Semantics.SemanticAnalysis.resolveIdentifier(context.jkz, fieldId, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context.Symbols);
+      Vallavan.Semantics.DeclarationReference declarationReference = Vallavan.Semantics.SemanticAnalysis.resolveIdentifier(context.contextNodePath, fieldId, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.weakWorkspace).Context.Symbols);
       // Every field links to the enclosing field group, not to itself, so clicking any field shows
       // the group in the base object.
       Vallavan.Semantics.Link link = context.ShowInBaseObject(context.Globalize(Vallavan.Semantics.Link.NewFieldGroupLink(this.@this.groupIdentifier)));
-      Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.DecorateRun(declarationReference, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context, fieldRun, FSharpOption<Vallavan.Semantics.Link>.Some(link), null, FSharpOption<bool>.Some(context.jlf.leftClickToNavigate));
+      Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.DecorateRun(declarationReference, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.weakWorkspace).Context, fieldRun, FSharpOption<Vallavan.Semantics.Link>.Some(link), null, FSharpOption<bool>.Some(context.objectViewSettings.leftClickToNavigate));
       fieldRun.BaselineAlignment = System.Windows.BaselineAlignment.Center;
       container.textBlock.Inlines.Add(fieldRun);
       // The tail is advanced only after the body, so the last element is processed before the loop
@@ -229,7 +229,7 @@ internal sealed class FieldGroupFeatureCanExecute : Microsoft.FSharp.Core.FSharp
   {
     Microsoft.FSharp.Core.FSharpOption<Vallavan.Graph.ICodeGraphService> graphService;
     Vallavan.Prism.ViewModel.ObjectContextViewModel context = this.@this.context;
-    graphService = Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context.ActiveGraphService;
+    graphService = Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.weakWorkspace).Context.ActiveGraphService;
     if ((object)Vallavan.Basis.Reflection.tryGetUnionCaseAttribute<Vallavan.License.PrismFeature, Vallavan.License.FindFlowsFeatureAttribute>(this.feature) != null && (object)graphService == null)
       return Vallavan.Prism.CommandArgumentStatus.NewConditionFailure("graph unavailable");
     return Vallavan.Prism.CommandArgumentStatus.Enabled;
@@ -247,7 +247,7 @@ internal sealed class FieldGroupFindUsages : Microsoft.FSharp.Core.FSharpFunc<ob
   public override Microsoft.FSharp.Core.Unit Invoke(object argument)
   {
     Vallavan.Prism.ViewModel.ObjectContextViewModel context = this.@this.context;
-    Vallavan.Prism.IWorkspaceDialogService dialogService = Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context.WorkspaceDialogService;
+    Vallavan.Prism.IWorkspaceDialogService dialogService = Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.weakWorkspace).Context.WorkspaceDialogService;
     Microsoft.FSharp.Core.FSharpValueOption<int> maxResults = Microsoft.FSharp.Core.FSharpValueOption<int>.ValueNone;
     Vallavan.Semantics.SearchObjectFilter objectFilter = Vallavan.Semantics.SearchObjectFilter.All;
     dialogService.UsagesWindow(new Vallavan.Semantics.DeclarationReferenceSearchOptions(Vallavan.Semantics.DeclarationTarget.NewSingle(((Vallavan.Prism.ViewModel.ObjectElementViewModel)this.@this).DeclarationReference.Value), maxResults, objectFilter, Microsoft.FSharp.Core.FSharpValueOption<bool>.ValueNone, Container.FieldGroupUsagesLinkFilter.Instance), null);
@@ -283,9 +283,9 @@ internal sealed class FieldGroupModificationContent : Microsoft.FSharp.Core.FSha
     Vallavan.Prism.ViewModel.TextContentContainer container = new Vallavan.Prism.ViewModel.TextContentContainer();
     System.Windows.Documents.Run groupRun = new System.Windows.Documents.Run(this.@this.fieldGroupIdentifier.Name);
     Vallavan.Prism.ViewModel.ObjectContextViewModel context = this.@this.context;
-    Vallavan.Semantics.DeclarationReference groupReference = Vallavan.Semantics.SemanticAnalysis.resolveIdentifier(context.jkz, this.@this.fieldGroupIdentifier, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context.Symbols);
+    Vallavan.Semantics.DeclarationReference groupReference = Vallavan.Semantics.SemanticAnalysis.resolveIdentifier(context.contextNodePath, this.@this.fieldGroupIdentifier, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.weakWorkspace).Context.Symbols);
     Vallavan.Semantics.Link groupLink = context.ShowInBaseObject(context.Globalize(Vallavan.Semantics.Link.NewFieldGroupLink(this.@this.fieldGroupIdentifier)));
-    Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.DecorateRun(groupReference, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context, groupRun, FSharpOption<Vallavan.Semantics.Link>.Some(groupLink), null, FSharpOption<bool>.Some(context.jlf.leftClickToNavigate));
+    Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.DecorateRun(groupReference, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.weakWorkspace).Context, groupRun, FSharpOption<Vallavan.Semantics.Link>.Some(groupLink), null, FSharpOption<bool>.Some(context.objectViewSettings.leftClickToNavigate));
     groupRun.BaselineAlignment = System.Windows.BaselineAlignment.Center;
     container.textBlock.Inlines.Add(groupRun);
     bool isFirst = true;
@@ -310,10 +310,10 @@ internal sealed class FieldGroupModificationContent : Microsoft.FSharp.Core.FSha
       // The context is re-read on each pass. Every field is linked to the field group
       // modification, not to the field itself.
       context = this.@this.context;
-      Vallavan.Semantics.DeclarationReference fieldReference = Vallavan.Semantics.SemanticAnalysis.resolveIdentifier(context.jkz, fieldId, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context.Symbols);
+      Vallavan.Semantics.DeclarationReference fieldReference = Vallavan.Semantics.SemanticAnalysis.resolveIdentifier(context.contextNodePath, fieldId, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.weakWorkspace).Context.Symbols);
       System.Windows.Documents.Run fieldRun = new System.Windows.Documents.Run(fieldId.Name);
       Vallavan.Semantics.Link fieldLink = context.ShowInBaseObject(context.Globalize(Vallavan.Semantics.Link.NewFieldGroupModificationLink(this.@this.fieldGroupIdentifier)));
-      Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.DecorateRun(fieldReference, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context, fieldRun, FSharpOption<Vallavan.Semantics.Link>.Some(fieldLink), null, FSharpOption<bool>.Some(context.jlf.leftClickToNavigate));
+      Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.DecorateRun(fieldReference, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.weakWorkspace).Context, fieldRun, FSharpOption<Vallavan.Semantics.Link>.Some(fieldLink), null, FSharpOption<bool>.Some(context.objectViewSettings.leftClickToNavigate));
       fieldRun.BaselineAlignment = System.Windows.BaselineAlignment.Center;
       container.textBlock.Inlines.Add(fieldRun);
       remaining = tail;
@@ -348,9 +348,9 @@ internal sealed class KeyFieldsContent : Microsoft.FSharp.Core.FSharpFunc<Micros
       Vallavan.Syntax.Identifier fieldId = entry.Item1;
       System.Windows.Documents.Run fieldRun = entry.Item2;
       Vallavan.Prism.ViewModel.ObjectContextViewModel context = this.@this.context;
-      Vallavan.Semantics.DeclarationReference declarationReference = Vallavan.Semantics.SemanticAnalysis.resolveIdentifier(context.jkz, fieldId, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context.Symbols);
+      Vallavan.Semantics.DeclarationReference declarationReference = Vallavan.Semantics.SemanticAnalysis.resolveIdentifier(context.contextNodePath, fieldId, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.weakWorkspace).Context.Symbols);
       Vallavan.Semantics.Link link = context.ShowInBaseObject(context.Globalize(Vallavan.Semantics.Link.NewKeyLink(this.@this.keyIdentifier)));
-      Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.DecorateRun(declarationReference, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context, fieldRun, FSharpOption<Vallavan.Semantics.Link>.Some(link), null, FSharpOption<bool>.Some(context.jlf.leftClickToNavigate));
+      Vallavan.Prism.ViewModel.DeclarationReferenceExtensions.DecorateRun(declarationReference, Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.weakWorkspace).Context, fieldRun, FSharpOption<Vallavan.Semantics.Link>.Some(link), null, FSharpOption<bool>.Some(context.objectViewSettings.leftClickToNavigate));
       fieldRun.BaselineAlignment = System.Windows.BaselineAlignment.Center;
       container.textBlock.Inlines.Add(fieldRun);
       // fields.Length walks the whole F# list on every pass, so this comparison costs time
@@ -413,7 +413,7 @@ internal sealed class KeyFindUsages : Microsoft.FSharp.Core.FSharpFunc<object, M
   {
     Vallavan.Semantics.DeclarationReference declarationReference = ((Vallavan.Prism.ViewModel.ObjectElementViewModel)this.@this).DeclarationReference.Value;
     Vallavan.Prism.ViewModel.ObjectContextViewModel context = this.@this.context;
-    Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context.WorkspaceDialogService.UsagesWindow(new Vallavan.Semantics.DeclarationReferenceSearchOptions(Vallavan.Semantics.DeclarationTarget.NewSingle(declarationReference), Microsoft.FSharp.Core.FSharpValueOption<int>.ValueNone, Vallavan.Semantics.SearchObjectFilter.All, Microsoft.FSharp.Core.FSharpValueOption<bool>.ValueNone, Container.KeyUsagesLinkFilter.Instance), null);
+    Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.weakWorkspace).Context.WorkspaceDialogService.UsagesWindow(new Vallavan.Semantics.DeclarationReferenceSearchOptions(Vallavan.Semantics.DeclarationTarget.NewSingle(declarationReference), Microsoft.FSharp.Core.FSharpValueOption<int>.ValueNone, Vallavan.Semantics.SearchObjectFilter.All, Microsoft.FSharp.Core.FSharpValueOption<bool>.ValueNone, Container.KeyUsagesLinkFilter.Instance), null);
     return null;
   }
 }

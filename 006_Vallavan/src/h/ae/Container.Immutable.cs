@@ -101,15 +101,15 @@ namespace h.ae
         {
             // When the flag is off the same instance comes back unchanged; otherwise a new view
             // model is built with only the sorted definedIn list replaced.
-            if (@this.jld)
+            if (@this.mergeExtensions)
             {
                 List<Vallavan.Prism.ViewModel.ExtensionObjectMetadata> metadata = new List<Vallavan.Prism.ViewModel.ExtensionObjectMetadata>();
 
                 var computation =
                     ExtraTopLevelOperators.DefaultAsyncBuilder.For(
-                        FrozenSet.ToFrozenSet(@this.jkx.Union(@this.jky)), FuncConvert.FromFunc((int extensionObject) =>
+                        FrozenSet.ToFrozenSet(@this.extensionSymbols.Union(@this.extensionSymbols2)), FuncConvert.FromFunc((int extensionObject) =>
                         {
-                            var lookup = Vallavan.Workspace.ObjectLookup.LookupModuleObjectAsync(MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.jku).Context.Symbols, extensionObject);
+                            var lookup = Vallavan.Workspace.ObjectLookup.LookupModuleObjectAsync(MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.weakWorkspace).Context.Symbols, extensionObject);
 
                             return MakeAsync(FuncConvert.FromFunc((AsyncActivation<Unit> ctxt) =>
                                 AsyncPrimitives.Bind(ctxt, lookup, FuncConvert.FromFunc((ModuleItem<AlObject> mi) =>
@@ -127,9 +127,9 @@ namespace h.ae
                     // Sorting runs only after every lookup has finished, so the list holds all
                     // extension objects; ordering is bottom-up by the module each one came from,
                     // per the symbol index's topological order.
-                    var definedIn = SeqModule.ToList(SeqModule.SortBy(FuncConvert.FromFunc((ExtensionObjectMetadata listing) => MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.jku).Context.Symbols.TopologicalSortOrder(listing.IndexNode.ModuleId, TopologicalDirection.BottomUp)), metadata));
+                    var definedIn = SeqModule.ToList(SeqModule.SortBy(FuncConvert.FromFunc((ExtensionObjectMetadata listing) => MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.weakWorkspace).Context.Symbols.TopologicalSortOrder(listing.IndexNode.ModuleId, TopologicalDirection.BottomUp)), metadata));
 
-                    var result = new ObjectContextViewModel(@this.jku, @this.jkv, @this.jkw, @this.jkx, @this.jky, @this.jkz, definedIn, @this.jlb, @this.jlc, @this.jld, @this.jle, @this.jlf, @this.jlg);
+                    var result = new ObjectContextViewModel(@this.weakWorkspace, @this.shownObject, @this.shownObjectSymbol, @this.extensionSymbols, @this.extensionSymbols2, @this.contextNodePath, definedIn, @this.loadedInheritedInterfaces, @this.staticAnalysis, @this.mergeExtensions, @this.viewDisposables, @this.objectViewSettings, @this.carriedTag);
 
                     return MakeAsync(FuncConvert.FromFunc((AsyncActivation<ObjectContextViewModel> ctxt) => AsyncActivation<ObjectContextViewModel>.Success(ctxt, result)));
                 }));
@@ -155,9 +155,9 @@ namespace h.ae
 
                 var computation =
                     ExtraTopLevelOperators.DefaultAsyncBuilder.For(
-                        MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.jku).Context.Symbols.InterfacesDeclaringInheritedProcedures(@this.DefinedInObject), FuncConvert.FromFunc((int declaringInterface) =>
+                        MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.weakWorkspace).Context.Symbols.InterfacesDeclaringInheritedProcedures(@this.DefinedInObject), FuncConvert.FromFunc((int declaringInterface) =>
                         {
-                            var lookup = Vallavan.Workspace.ObjectLookup.LookupObjectAsync(MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.jku).Context.Symbols, declaringInterface);
+                            var lookup = Vallavan.Workspace.ObjectLookup.LookupObjectAsync(MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.weakWorkspace).Context.Symbols, declaringInterface);
 
                             return MakeAsync(new Container.drx(@this, metadata, declaringInterface, lookup));
                         }));

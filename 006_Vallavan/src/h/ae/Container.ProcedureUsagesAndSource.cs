@@ -147,9 +147,9 @@ namespace h.ae {
             /// usage when that node is symbolic.
             /// </summary>
             public override global::Microsoft.FSharp.Core.Unit Invoke(global::System.Object parameter) {
-                var referencingObjects = ((global::Vallavan.Semantics.DeclarationReference)(global::Vallavan.Semantics.DeclarationReference.NewObjectReference(this.@_.context.Q(this.@_.context.jkw))));
+                var referencingObjects = ((global::Vallavan.Semantics.DeclarationReference)(global::Vallavan.Semantics.DeclarationReference.NewObjectReference(this.@_.context.Q(this.@_.context.shownObjectSymbol))));
                 var roots = ((global::Vallavan.Prism.ViewModel.ObjectContextViewModel)(this.@_.context));
-                var ws = global::Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<global::Vallavan.Prism.ViewModel.WorkspaceViewModel>(roots.jku);
+                var ws = global::Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<global::Vallavan.Prism.ViewModel.WorkspaceViewModel>(roots.weakWorkspace);
                 var workspaceDialogService = ws.Context.WorkspaceDialogService;
                 var target = ((global::Vallavan.Semantics.DeclarationTarget)(global::Vallavan.Semantics.DeclarationTarget.NewSingle(referencingObjects)));
                 global::Vallavan.Index.ObjectGraphNode node = this.@_.usage.Node;
@@ -221,10 +221,10 @@ namespace h.ae {
             /// the context object itself.
             /// </summary>
             public override global::Microsoft.FSharp.Core.Unit Invoke(global::System.Object parameter) {
-                var referencedObject = ((global::Vallavan.Semantics.DeclarationReference)(global::Vallavan.Semantics.DeclarationReference.NewObjectReference(global::Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<global::Vallavan.Prism.ViewModel.WorkspaceViewModel>(((global::Vallavan.Prism.ViewModel.ObjectContextViewModel)(this.@_.context)).jku).Context.Symbols.Object(this.referenceSymbol.Value).QualifiedNameReference)));
+                var referencedObject = ((global::Vallavan.Semantics.DeclarationReference)(global::Vallavan.Semantics.DeclarationReference.NewObjectReference(global::Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<global::Vallavan.Prism.ViewModel.WorkspaceViewModel>(((global::Vallavan.Prism.ViewModel.ObjectContextViewModel)(this.@_.context)).weakWorkspace).Context.Symbols.Object(this.referenceSymbol.Value).QualifiedNameReference)));
                 var roots = ((global::Vallavan.Prism.ViewModel.ObjectContextViewModel)(this.@_.context));
-                var ws = global::Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<global::Vallavan.Prism.ViewModel.WorkspaceViewModel>(roots.jku);
-                ws.Context.WorkspaceDialogService.UsagesWindow(new global::Vallavan.Semantics.DeclarationReferenceSearchOptions(((global::Vallavan.Semantics.DeclarationTarget)(global::Vallavan.Semantics.DeclarationTarget.NewSingle(referencedObject))), global::Microsoft.FSharp.Core.FSharpValueOption<global::System.Int32>.ValueNone, global::Vallavan.Semantics.SearchObjectFilter.NewSingle(this.@_.context.jkw), global::Microsoft.FSharp.Core.FSharpValueOption<global::System.Boolean>.ValueNone, global::h.ae.Container.ecs.Instance), null);
+                var ws = global::Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<global::Vallavan.Prism.ViewModel.WorkspaceViewModel>(roots.weakWorkspace);
+                ws.Context.WorkspaceDialogService.UsagesWindow(new global::Vallavan.Semantics.DeclarationReferenceSearchOptions(((global::Vallavan.Semantics.DeclarationTarget)(global::Vallavan.Semantics.DeclarationTarget.NewSingle(referencedObject))), global::Microsoft.FSharp.Core.FSharpValueOption<global::System.Int32>.ValueNone, global::Vallavan.Semantics.SearchObjectFilter.NewSingle(this.@_.context.shownObjectSymbol), global::Microsoft.FSharp.Core.FSharpValueOption<global::System.Boolean>.ValueNone, global::h.ae.Container.ecs.Instance), null);
                 return null;
             }
         }
@@ -406,7 +406,7 @@ namespace h.ae {
             /// built.
             /// </summary>
             public override global::Microsoft.FSharp.Control.FSharpAsync<global::System.String> Invoke(global::Microsoft.FSharp.Core.Unit unitVar) {
-                var ws = global::Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<global::Vallavan.Prism.ViewModel.WorkspaceViewModel>(this.@_.context.jku);
+                var ws = global::Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<global::Vallavan.Prism.ViewModel.WorkspaceViewModel>(this.@_.context.weakWorkspace);
                 var sourceInfo = global::Vallavan.Workspace.ObjectLookup.SourceFileInfoAsync(ws.Context.Symbols, this.@_.context.DefinedInObject);
                 return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::System.String>(((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::System.String>, global::Microsoft.FSharp.Control.AsyncReturn>)(new global::h.ae.Container.ecz(this.@_, this.addTrailingSemicolon, sourceInfo))));
             }
@@ -465,7 +465,7 @@ namespace h.ae {
             /// counts attempts even when nothing ends up copied.
             /// </summary>
             public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::Microsoft.FSharp.Core.Unit unitVar) {
-                var ws = global::Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<global::Vallavan.Prism.ViewModel.WorkspaceViewModel>(this.@this.context.jku);
+                var ws = global::Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<global::Vallavan.Prism.ViewModel.WorkspaceViewModel>(this.@this.context.weakWorkspace);
                 global::Vallavan.Services.FeatureTelemetry.FeatureTelemetry.Trigger(global::Vallavan.Services.FeatureTelemetry.TelemetryEventKind.ProcedureCopyToClipboard, global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Workspace.WorkspaceId>.Some(ws.Context.Id), null, null);
                 // The source is fetched with a trailing semicolon added.
                 global::Microsoft.FSharp.Control.FSharpAsync<global::System.String> computation = this.@this.GetSourceAsync(true);
@@ -487,7 +487,7 @@ namespace h.ae {
                     return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                 } else {
                     global::System.Windows.Clipboard.SetText(source);
-                    var notifications = ((global::Vallavan.Prism.ViewModel.WorkspaceViewModel)(global::Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<global::Vallavan.Prism.ViewModel.WorkspaceViewModel>(this.@this.context.jku))).Context.Notifications;
+                    var notifications = ((global::Vallavan.Prism.ViewModel.WorkspaceViewModel)(global::Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<global::Vallavan.Prism.ViewModel.WorkspaceViewModel>(this.@this.context.weakWorkspace))).Context.Notifications;
                     // The notification is shown only after the clipboard write returns, so a
                     // clipboard failure raises its exception before any notification appears.
                     global::Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.CopiedToClipboard(notifications, null, null);

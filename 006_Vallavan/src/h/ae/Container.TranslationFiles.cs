@@ -268,7 +268,7 @@ internal static partial class Container
         {
             string value = @this.CreatePathKey(true, true);
             Vallavan.Prism.ViewModel.ObjectContextViewModel context = @this.context;
-            Vallavan.Prism.Mvvm.ViewModels.Notification.NotificationCollectionViewModel notifications = Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.jku).Context.Notifications;
+            Vallavan.Prism.Mvvm.ViewModels.Notification.NotificationCollectionViewModel notifications = Vallavan.Basis.MemoryManagement.__nd5841f5f288749fd081883c0<Vallavan.Prism.ViewModel.WorkspaceViewModel>(context.weakWorkspace).Context.Notifications;
             if (value == null)
             {
                 Vallavan.Prism.ViewModel.NotificationRequestBuilder notification = Vallavan.Prism.ViewModel.NotificationRequestBuilderModule.notification;

@@ -61,7 +61,7 @@ internal static partial class Container
                         }
 
                         oref=patternInput.Value;
-                        this.declRef = SemanticAnalysis.ResolveObjectReference(this.@this.context.jkz, oref, MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.jku).Context.Symbols);
+                        this.declRef = SemanticAnalysis.ResolveObjectReference(this.@this.context.contextNodePath, oref, MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.weakWorkspace).Context.Symbols);
                         // A resolvable reference is rendered as one UI container, and the sequence
                         // ends through state 1. An unresolvable one is shown as the raw name, then
                         // a space, the namespace path and a linked name.
@@ -73,7 +73,7 @@ internal static partial class Container
                             try
                             {
                                 var resolvedObjectRef = (this.declRef.ObjectRef);
-                                if (MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.jku).Context.Application.Logger.IsEnabled(LogEventLevel.Debug))
+                                if (MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.weakWorkspace).Context.Application.Logger.IsEnabled(LogEventLevel.Debug))
                                 {
                                     var oldQN = Vallavan.Syntax.ReferenceExtensions.TryQualifiedName((oref.Reference));
                                     var objRefNewQN = (resolvedObjectRef.Object);
@@ -83,21 +83,21 @@ internal static partial class Container
                                     // level.
                                     if (!oldQN.Equals(newQN, LanguagePrimitives.GenericEqualityComparer))
                                     {
-                                        MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.jku).Context.Application.Logger.Error("Resolved object reference has lost qname equivalence: {Old} => {New}", af.ae.Container.lkv(oldQN), af.ae.Container.lkv(newQN));
+                                        MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.weakWorkspace).Context.Application.Logger.Error("Resolved object reference has lost qname equivalence: {Old} => {New}", af.ae.Container.lkv(oldQN), af.ae.Container.lkv(newQN));
                                     }
                                 }
                             }
                             catch (Exception ex)
                             {
                                 var failureException = ex;
-                                MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.jku).Context.Application.Logger.Warning(failureException, "QName equivalence check failed");
+                                MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.weakWorkspace).Context.Application.Logger.Warning(failureException, "QName equivalence check failed");
                             }
 
                             var objectRef = (this.declRef.ObjectRef);
                             // The lookup key always carries the module, so the model found is the
                             // one for this module-qualified object.
                             var modqobjref = (new QualifiableObjectReference((FSharpValueOption<Guid>.NewValueSome(objectRef.Module)), (objectRef.Object)));
-                            var objectModel = MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.jku).FindOrCreateObjectReference((modqobjref));
+                            var objectModel = MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.weakWorkspace).FindOrCreateObjectReference((modqobjref));
                             // When the owner link has a key identifier, the reference is anchored
                             // at that identifier's position in the defining object. Otherwise it
                             // carries no source location.
@@ -144,7 +144,7 @@ internal static partial class Container
                         FSharpValueOption<QualifiedName> qname;
                         // AsWritten and Resolved take the namespace from the reference in the same
                         // way here. Only Unqualified suppresses it.
-                        switch (MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.jku).QualifiedNameFormat)
+                        switch (MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.weakWorkspace).QualifiedNameFormat)
                         {
                             case QualifiedNameFormat.AsWritten:
                                 qname = Vallavan.Syntax.ReferenceExtensions.TryNamespace((oref.Reference));
@@ -227,7 +227,7 @@ internal static partial class Container
                         // The name run is linked to its declaration, and left-click navigation
                         // follows the object view settings.
                         var run = new Run(Vallavan.Syntax.ReferenceExtensions.SimpleName(oref.Reference));
-                        var reference = new DeclarationReferenceUI(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.jku).Context, declRef, null);
+                        var reference = new DeclarationReferenceUI(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.weakWorkspace).Context, declRef, null);
                         var ownerLink = this.@this.context.ShowInBaseObject((this.@this.context.Globalize(this.@this.ownerLink)));
                         reference.Adorn(run, FSharpOption<Link>.Some(ownerLink), FSharpOption<bool>.Some((objectViewSettings.leftClickToNavigate)));
                         pc=8;
@@ -342,7 +342,7 @@ internal static partial class Container
                 Identifier identifier = chunk.Identifiers[chunk.Identifiers.Length - 1];
                 // The node's context is read without a check, so it has to be present for .NET
                 // type definitions.
-                var declRef = SemanticAnalysis.resolveIdentifier((tydefNode.Context.Value), (identifier), (MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.jku).Context.Symbols));
+                var declRef = SemanticAnalysis.resolveIdentifier((tydefNode.Context.Value), (identifier), (MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.weakWorkspace).Context.Symbols));
                 return new ehx(this.@this, chunk, identifier, declRef, default(QualifiedName), null, 0, null);
             }
             return SeqModule.Empty<TextContent>();
@@ -388,7 +388,7 @@ internal static partial class Container
                     {
                         FSharpValueOption<QualifiedName> patternInput;
 
-                        switch (MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.jku).QualifiedNameFormat)
+                        switch (MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.weakWorkspace).QualifiedNameFormat)
                         {
                             case QualifiedNameFormat.AsWritten:
                             {
@@ -408,7 +408,7 @@ internal static partial class Container
                             case QualifiedNameFormat.Resolved:
                             {
                                 var declRef = this.declRef;
-                                var objectRef = (declRef.TryObjectSymbol((MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.jku).Context.Symbols)));
+                                var objectRef = (declRef.TryObjectSymbol((MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.weakWorkspace).Context.Symbols)));
                                 // Resolved falls back to the as-written namespace when no object
                                 // symbol is found. It shows no namespace when the symbol's module
                                 // has none.
@@ -426,7 +426,7 @@ internal static partial class Container
                                 else
                                 {
                                     var modRef = objectRef.Item;
-                                    var pathOfNamespace = (MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.jku).Context.Symbols.TryNamespace(modRef));
+                                    var pathOfNamespace = (MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.weakWorkspace).Context.Symbols.TryNamespace(modRef));
                                     if (pathOfNamespace != null)
                                     {
                                         patternInput = FSharpValueOption<QualifiedName>.NewValueSome(pathOfNamespace.Value);
@@ -502,13 +502,13 @@ internal static partial class Container
                     }
                     case 6:
                     {
-                        var reference = new DeclarationReferenceUI(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.jku).Context, declRef, null);
+                        var reference = new DeclarationReferenceUI(MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(this.@this.context.weakWorkspace).Context, declRef, null);
                         // The unqualified identifier is styled as a type name whatever format is
                         // chosen. Left-click navigation here follows the context's settings.
                         var run = new Run(Vallavan.Syntax.Extensions.ToSource(unqualifiedId));
                         Vallavan.Prism.Typex_UI_Skin.ogh(run, CodeKind.TypeName);
                         var ownerLink = this.@this.context.ShowInBaseObject((this.@this.context.Globalize(this.@this.ownerLink)));
-                        reference.Adorn(run, FSharpOption<Link>.Some(ownerLink), FSharpOption<bool>.Some(this.@this.context.jlf.leftClickToNavigate));
+                        reference.Adorn(run, FSharpOption<Link>.Some(ownerLink), FSharpOption<bool>.Some(this.@this.context.objectViewSettings.leftClickToNavigate));
                         pc=7;
                         this.current = (TextContent.NewInline(run));
                         return 1;

@@ -29,8 +29,8 @@ namespace h.ae
       
       public override Unit Invoke(Unit unitVar0)
       {
-        // Clears the context's jle collection and returns unit.
-        @_.context.jle.Clear();
+        // Clears the context's viewDisposables collection and returns unit.
+        @_.context.viewDisposables.Clear();
         return null;
       }
     }
@@ -325,7 +325,7 @@ namespace h.ae
         ObjectContextViewModel objectContext = @_.context;
         // Each call dereferences the weak workspace reference again rather than holding the
         // workspace, so this handler does not keep the workspace alive.
-        MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(objectContext.jku).Context.WorkspaceDialogService.OpenDependencyWindow();
+        MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(objectContext.weakWorkspace).Context.WorkspaceDialogService.OpenDependencyWindow();
         return null;
       }
     }
@@ -347,12 +347,12 @@ namespace h.ae
         ObjectContextViewModel objectContext = MemoryManagement.__nd5841f5f288749fd081883c0<ObjectContextViewModel>(context);
         // Link-registration errors are offered only to users with the developer feature; without
         // it the command stays disabled whatever the error state.
-        if (MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(objectContext.jku).Context.Application.HasDeveloperFeature)
+        if (MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(objectContext.weakWorkspace).Context.Application.HasDeveloperFeature)
         {
           // The weak context is dereferenced a second time before reading the error flag instead
           // of reusing the first result.
           objectContext = MemoryManagement.__nd5841f5f288749fd081883c0<ObjectContextViewModel>(context);
-          return MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(objectContext.jku).Context.HasLinkRegistrationErrors;
+          return MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(objectContext.weakWorkspace).Context.HasLinkRegistrationErrors;
         }
         return false;
       }
@@ -375,7 +375,7 @@ namespace h.ae
         // The context is held weakly, so the handler does not keep it alive; it is fetched again
         // on each run.
         ObjectContextViewModel objectContext = MemoryManagement.__nd5841f5f288749fd081883c0<ObjectContextViewModel>(context);
-        MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(objectContext.jku).Context.ShowLinkRegistrationErrors();
+        MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(objectContext.weakWorkspace).Context.ShowLinkRegistrationErrors();
         return null;
       }
     }
@@ -395,7 +395,7 @@ namespace h.ae
       public override Unit Invoke(object _arg14)
       {
         ObjectContextViewModel objectContext = @_.context;
-        MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(objectContext.jku).CurrentObject.GoToDeclarationTitle(@_.nodeKind);
+        MemoryManagement.__nd5841f5f288749fd081883c0<WorkspaceViewModel>(objectContext.weakWorkspace).CurrentObject.GoToDeclarationTitle(@_.nodeKind);
         return null;
       }
     }

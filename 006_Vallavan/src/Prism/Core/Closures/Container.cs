@@ -629,9 +629,9 @@ namespace Prism.Core.Closures
             {
                 // The workspace service forgets the code line marks registered for the object whose
                 // view goes; a workspace already collected has nothing to clear.
-                if (@_.context.jku.TryGetTarget(out WorkspaceViewModel workspace))
+                if (@_.context.weakWorkspace.TryGetTarget(out WorkspaceViewModel workspace))
                 {
-                    workspace.Context.ClearCodeLineMarkRegistrations(FSharpOption<int>.Some(@_.context.jkw));
+                    workspace.Context.ClearCodeLineMarkRegistrations(FSharpOption<int>.Some(@_.context.shownObjectSymbol));
                 }
                 return null;
             }

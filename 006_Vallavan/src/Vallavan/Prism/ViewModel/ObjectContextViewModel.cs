@@ -19,48 +19,48 @@ namespace Vallavan.Prism.ViewModel;
 /// path the elements are read in (the object's own, or an extension's whose declarations are
 /// merged into it), the extension objects and inherited interfaces loaded for it, its static
 /// analysis, its view settings and the disposables that go with the object view.
-/// The fields keep the names the compiled closures read them by (jku..jlg); the named members are
-/// the same values under the names the view models read.
+/// The compiled closures read the fields; the named members are the same values under the names
+/// the view models read.
 /// </summary>
 [Serializable]
 public sealed partial class ObjectContextViewModel
 {
 	/// <summary>The workspace, held weakly so a closed workspace can be collected.</summary>
-	internal WeakReference<WorkspaceViewModel> jku;
+	internal WeakReference<WorkspaceViewModel> weakWorkspace;
 
 	/// <summary>The shown object, as its module and name.</summary>
-	internal QualifiedObjectReference jkv;
+	internal QualifiedObjectReference shownObject;
 
 	/// <summary>The shown object's symbol.</summary>
-	internal int jkw;
+	internal int shownObjectSymbol;
 
 	/// <summary>Symbols of the objects that extend the shown object (two groups, loaded together).</summary>
-	internal IEnumerable<int> jkx;
+	internal IEnumerable<int> extensionSymbols;
 
-	internal IEnumerable<int> jky;
+	internal IEnumerable<int> extensionSymbols2;
 
 	/// <summary>The node path the elements are read in.</summary>
-	internal NodePath jkz;
+	internal NodePath contextNodePath;
 
 	/// <summary>The extension objects loaded by LoadExtensionObjectsAsync.</summary>
-	internal FSharpList<ExtensionObjectMetadata> jla;
+	internal FSharpList<ExtensionObjectMetadata> loadedExtensions;
 
 	/// <summary>The interfaces whose procedures are inherited, loaded by LoadInheritedInterfacesAsync.</summary>
-	internal FSharpList<InheritedInterfaceMetadata> jlb;
+	internal FSharpList<InheritedInterfaceMetadata> loadedInheritedInterfaces;
 
 	/// <summary>The object's static analysis.</summary>
-	internal ObjectStaticAnalysisViewModel jlc;
+	internal ObjectStaticAnalysisViewModel staticAnalysis;
 
 	/// <summary>Whether the declarations of the extension objects are merged into the view.</summary>
-	internal bool jld;
+	internal bool mergeExtensions;
 
 	/// <summary>Disposed with the object view; cleared when it is left.</summary>
-	internal CompositeDisposable jle;
+	internal CompositeDisposable viewDisposables;
 
-	internal ObjectViewSettingsViewModel jlf;
+	internal ObjectViewSettingsViewModel objectViewSettings;
 
 	/// <summary>Carried over unchanged by every copy of the context; nothing in the view models reads it.</summary>
-	internal object jlg;
+	internal object carriedTag;
 
 	public ObjectContextViewModel(
 		WeakReference<WorkspaceViewModel> workspace,
@@ -77,60 +77,60 @@ public sealed partial class ObjectContextViewModel
 		ObjectViewSettingsViewModel viewSettings,
 		object tag)
 	{
-		jku = workspace;
-		jkv = objectReference;
-		jkw = objectId;
-		jkx = extensionObjects;
-		jky = extensionObjects2;
-		jkz = nodePath;
-		jla = extensions;
-		jlb = inheritedInterfaces;
-		jlc = analysis;
-		jld = mergeExtensionDeclarations;
-		jle = disposables;
-		jlf = viewSettings;
-		jlg = tag;
+		weakWorkspace = workspace;
+		shownObject = objectReference;
+		shownObjectSymbol = objectId;
+		extensionSymbols = extensionObjects;
+		extensionSymbols2 = extensionObjects2;
+		contextNodePath = nodePath;
+		loadedExtensions = extensions;
+		loadedInheritedInterfaces = inheritedInterfaces;
+		staticAnalysis = analysis;
+		mergeExtensions = mergeExtensionDeclarations;
+		viewDisposables = disposables;
+		objectViewSettings = viewSettings;
+		carriedTag = tag;
 	}
 
-	public WeakReference<WorkspaceViewModel> workspace => jku;
+	public WeakReference<WorkspaceViewModel> workspace => weakWorkspace;
 
-	public WeakReference<WorkspaceViewModel> workspaceRef => jku;
+	public WeakReference<WorkspaceViewModel> workspaceRef => weakWorkspace;
 
-	public WeakReference<WorkspaceViewModel> WorkspaceCache => jku;
+	public WeakReference<WorkspaceViewModel> WorkspaceCache => weakWorkspace;
 
-	public WorkspaceViewModel rootWorkspace => MemoryManagement.Deref(jku);
+	public WorkspaceViewModel rootWorkspace => MemoryManagement.Deref(weakWorkspace);
 
-	public QualifiedObjectReference objectReference => jkv;
+	public QualifiedObjectReference objectReference => shownObject;
 
-	public int objectId => jkw;
+	public int objectId => shownObjectSymbol;
 
-	public NodePath nodePath => jkz;
+	public NodePath nodePath => contextNodePath;
 
-	public NodePath NodePath => jkz;
+	public NodePath NodePath => contextNodePath;
 
-	public NodePath objectContext => jkz;
+	public NodePath objectContext => contextNodePath;
 
-	public NodePath root_np => jkz;
+	public NodePath root_np => contextNodePath;
 
-	public FSharpList<ExtensionObjectMetadata> Extensions => jla;
+	public FSharpList<ExtensionObjectMetadata> Extensions => loadedExtensions;
 
-	public FSharpList<InheritedInterfaceMetadata> InheritedInterfaces => jlb;
+	public FSharpList<InheritedInterfaceMetadata> InheritedInterfaces => loadedInheritedInterfaces;
 
-	public ObjectStaticAnalysisViewModel analysis => jlc;
+	public ObjectStaticAnalysisViewModel analysis => staticAnalysis;
 
-	public bool MergeExtensionDeclarations => jld;
+	public bool MergeExtensionDeclarations => mergeExtensions;
 
-	public CompositeDisposable disposables => jle;
+	public CompositeDisposable disposables => viewDisposables;
 
-	public ObjectViewSettingsViewModel options => jlf;
+	public ObjectViewSettingsViewModel options => objectViewSettings;
 
-	public ObjectViewSettingsViewModel ViewSettings => jlf;
+	public ObjectViewSettingsViewModel ViewSettings => objectViewSettings;
 
-	public ObjectViewSettingsViewModel config => jlf;
+	public ObjectViewSettingsViewModel config => objectViewSettings;
 
-	public WorkspaceSymbolIndex Symbols => MemoryManagement.Deref(jku).Context.Symbols;
+	public WorkspaceSymbolIndex Symbols => MemoryManagement.Deref(weakWorkspace).Context.Symbols;
 
-	public INavigator Navigator => MemoryManagement.Deref(jku).Context.Navigator;
+	public INavigator Navigator => MemoryManagement.Deref(weakWorkspace).Context.Navigator;
 
 	/// <summary>
 	/// Set only when the node path is in another object than the shown one, i.e. the element comes
@@ -140,8 +140,8 @@ public sealed partial class ObjectContextViewModel
 	{
 		get
 		{
-			int inObject = jkz.ObjectSymbol;
-			return inObject != jkw ? FSharpValueOption<int>.NewValueSome(inObject) : FSharpValueOption<int>.ValueNone;
+			int inObject = contextNodePath.ObjectSymbol;
+			return inObject != shownObjectSymbol ? FSharpValueOption<int>.NewValueSome(inObject) : FSharpValueOption<int>.ValueNone;
 		}
 	}
 
@@ -156,7 +156,7 @@ public sealed partial class ObjectContextViewModel
 		get
 		{
 			FSharpValueOption<int> imported = ImportedFromExtensionalObject;
-			return imported.IsSome ? imported.Item : jkw;
+			return imported.IsSome ? imported.Item : shownObjectSymbol;
 		}
 	}
 
@@ -193,10 +193,10 @@ public sealed partial class ObjectContextViewModel
 		{
 			LinkInfo info = external.Item;
 			bool inExtendedObject = info.View == LinkView.ExtendedObject
-				|| (info.View == LinkView.Current && MemoryManagement.Deref(jku).Context.ViewChoice == PrismViewChoice.ExtendedObject);
+				|| (info.View == LinkView.Current && MemoryManagement.Deref(weakWorkspace).Context.ViewChoice == PrismViewChoice.ExtendedObject);
 			if (inExtendedObject)
 			{
-				return Link.NewExternalReferenceLink(info with { ShowInBaseObject = true, ShownIn = FSharpValueOption<QualifiedObjectReference>.NewValueSome(Q(jkw)) });
+				return Link.NewExternalReferenceLink(info with { ShowInBaseObject = true, ShownIn = FSharpValueOption<QualifiedObjectReference>.NewValueSome(Q(shownObjectSymbol)) });
 			}
 		}
 		return link;
@@ -213,11 +213,11 @@ public sealed partial class ObjectContextViewModel
 
 	/// <summary>The same context, read at the given node path (a declaration of the object).</summary>
 	public ObjectContextViewModel WithNodePath(NodePath path) =>
-		new ObjectContextViewModel(jku, jkv, jkw, jkx, jky, path, jla, jlb, jlc, jld, jle, jlf, jlg);
+		new ObjectContextViewModel(weakWorkspace, shownObject, shownObjectSymbol, extensionSymbols, extensionSymbols2, path, loadedExtensions, loadedInheritedInterfaces, staticAnalysis, mergeExtensions, viewDisposables, objectViewSettings, carriedTag);
 
 	/// <summary>The same context with other view settings (an outline drawn its own way).</summary>
 	public ObjectContextViewModel WithObjectViewSettings(ObjectViewSettingsViewModel viewSettings) =>
-		new ObjectContextViewModel(jku, jkv, jkw, jkx, jky, jkz, jla, jlb, jlc, jld, jle, viewSettings, jlg);
+		new ObjectContextViewModel(weakWorkspace, shownObject, shownObjectSymbol, extensionSymbols, extensionSymbols2, contextNodePath, loadedExtensions, loadedInheritedInterfaces, staticAnalysis, mergeExtensions, viewDisposables, viewSettings, carriedTag);
 
 	/// <summary>The declarations of an object of the given module as index nodes, each in its node path.</summary>
 	public ObjectSnapshotIndexNode<NodePath> CreateSnapshotIndex(Guid moduleId, AlObject @object)

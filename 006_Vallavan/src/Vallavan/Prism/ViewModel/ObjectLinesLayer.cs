@@ -119,9 +119,9 @@ public partial class ObjectLinesLayer:
   internal static bool LaidFor(Object item) {
     return item switch {
       PropertyViewModel property =>
-        property.context.jlf.ShowPropertyValues,
+        property.context.objectViewSettings.ShowPropertyValues,
       DeclarationViewModel declaration =>
-        declaration.context.jlf.ShowTypes,
+        declaration.context.objectViewSettings.ShowTypes,
       _ => false
     };
   }
@@ -246,7 +246,7 @@ public partial class ObjectLinesLayer:
   internal void WriteType(
     PieceWriter w, DeclarationViewModel row, TypeDefinitionViewModel typeModel
   ) {
-    if (row.context.jlf.ShowTypes)
+    if (row.context.objectViewSettings.ShowTypes)
     {
       WriteBlock(w, "TypeColonOperatorTextBlockStyle",
         new PieceOffer(null, null, ClickOption.ValueNone, MenuOption.ValueNone));
@@ -325,7 +325,7 @@ public partial class ObjectLinesLayer:
         // block when the pointer reaches it rather than fixed now.
         WriteText(w, name, Offered.NewFrom(name));
         // The value, when the property values are shown.
-        if (property.context.jlf.ShowPropertyValues)
+        if (property.context.objectViewSettings.ShowPropertyValues)
         {
           WriteBlock(w, "MiscEqualsOperatorTextBlockStyle",
             new PieceOffer(null, null, ClickOption.ValueNone, MenuOption.ValueNone));

@@ -40,7 +40,7 @@ public sealed partial class ObjectTriggerViewModel : TriggerViewModel
 
 	public FSharpOption<DeclarationReference> ReturnDeclarationReference =>
 		this.returnIdOpt is not { Value: var returnId } ? null :
-		FSharpOption<DeclarationReference>.Some(Vallavan.Semantics.DeclarationReference.NewExternalReference(this.context.Q(this.context.jkw), Vallavan.Semantics.DeclarationReference.NewReturnDeclarationReference(new TypedIdentifier(returnId, this.returnTypeOpt.Value.TypeDefinition), ReturnKind.Trigger)));
+		FSharpOption<DeclarationReference>.Some(Vallavan.Semantics.DeclarationReference.NewExternalReference(this.context.Q(this.context.shownObjectSymbol), Vallavan.Semantics.DeclarationReference.NewReturnDeclarationReference(new TypedIdentifier(returnId, this.returnTypeOpt.Value.TypeDefinition), ReturnKind.Trigger)));
 
 	/// <summary>
 	/// Restricts usage search to the object the trigger is defined in, unlike the base class which

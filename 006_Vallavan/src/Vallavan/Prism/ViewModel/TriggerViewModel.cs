@@ -205,7 +205,7 @@ public partial class TriggerViewModel : DeclarationLinkableViewModel
 	/// </summary>
 	public FSharpOption<DeclarationReference> ReturnDeclarationReference =>
 		this.returnIdOpt is not { Value: var returnId } ? null :
-		FSharpOption<DeclarationReference>.Some(Vallavan.Semantics.DeclarationReference.NewExternalReference(this.context.Q(this.context.jkw), Vallavan.Semantics.DeclarationReference.NewReturnDeclarationReference(new TypedIdentifier(returnId, this.returnTypeOpt.Value.TypeDefinition), ReturnKind.Trigger)));
+		FSharpOption<DeclarationReference>.Some(Vallavan.Semantics.DeclarationReference.NewExternalReference(this.context.Q(this.context.shownObjectSymbol), Vallavan.Semantics.DeclarationReference.NewReturnDeclarationReference(new TypedIdentifier(returnId, this.returnTypeOpt.Value.TypeDefinition), ReturnKind.Trigger)));
 
 	public override FeatureCommand FindUsagesCommand =>
 		this.DefaultSearchCommand(NodeLabel.TriggerNode, SearchKind.Usages, base.DeclarationReference, null, null);
