@@ -117,17 +117,17 @@ namespace af.ae
         }
 
         /// <summary>
-        /// Last stage of the ordering chain: compares jlz, jma, jmb and jmc in that order. The
+        /// Last stage of the ordering chain: compares moduleExtensionObjectCount, translationDefinitionCount, tableCount and pageCount in that order. The
         /// first field that differs decides the result, so moving a field changes the sort order of
         /// every list built on it.
         /// </summary>
         internal static int CompareWithComparerPart5(Vallavan.Prism.ViewModel.ObjectMetrics @this, Vallavan.Prism.ViewModel.ObjectMetrics obj, Unit unitVar)
         {
             int num;
-            // The local name says captions but this stage compares jlz; go by the field, not the
+            // The local name says captions but this stage compares moduleExtensionObjectCount; go by the field, not the
             // name.
-            int tempNumberOfCaptions = @this.jlz;
-            int num2 = obj.jlz;
+            int tempNumberOfCaptions = @this.moduleExtensionObjectCount;
+            int num2 = obj.moduleExtensionObjectCount;
             if (tempNumberOfCaptions > num2)
             {
                 num = 1;
@@ -153,8 +153,8 @@ namespace af.ae
             }
             // The two locals swap roles from here on; the direction of the result stays the same
             // because the comparison still reads @this first.
-            num2 = @this.jma;
-            tempNumberOfCaptions = obj.jma;
+            num2 = @this.translationDefinitionCount;
+            tempNumberOfCaptions = obj.translationDefinitionCount;
             if (num2 > tempNumberOfCaptions)
             {
                 num = 1;
@@ -176,8 +176,8 @@ namespace af.ae
             {
                 return num;
             }
-            tempNumberOfCaptions = @this.jmb;
-            num2 = obj.jmb;
+            tempNumberOfCaptions = @this.tableCount;
+            num2 = obj.tableCount;
             if (tempNumberOfCaptions > num2)
             {
                 num = 1;
@@ -201,8 +201,8 @@ namespace af.ae
             }
             // The final field returns -1, 0 or 1 directly since there is no further stage to chain
             // to.
-            tempNumberOfCaptions = @this.jmc;
-            num2 = obj.jmc;
+            tempNumberOfCaptions = @this.pageCount;
+            num2 = obj.pageCount;
             if (tempNumberOfCaptions > num2)
             {
                 return 1;
@@ -216,14 +216,14 @@ namespace af.ae
         }
 
         /// <summary>
-        /// Fourth stage: compares jlv, jlw, jlx and jly, then hands ties to
+        /// Fourth stage: compares permissionSetCount, permissionSetExtensionCount, permissionSetExtensionObjectAccessCount and permissionSetRequestPageCount, then hands ties to
         /// CompareWithComparerPart5.
         /// </summary>
         internal static int CompareWithComparerPart4(Vallavan.Prism.ViewModel.ObjectMetrics @this, Vallavan.Prism.ViewModel.ObjectMetrics obj, Unit unitVar)
         {
             int num;
-            int tempNumberOfCaptions = @this.jlv;
-            int num2 = obj.jlv;
+            int tempNumberOfCaptions = @this.permissionSetCount;
+            int num2 = obj.permissionSetCount;
             if (tempNumberOfCaptions > num2)
             {
                 num = 1;
@@ -245,8 +245,8 @@ namespace af.ae
             {
                 return num;
             }
-            num2 = @this.jlw;
-            tempNumberOfCaptions = obj.jlw;
+            num2 = @this.permissionSetExtensionCount;
+            tempNumberOfCaptions = obj.permissionSetExtensionCount;
             if (num2 > tempNumberOfCaptions)
             {
                 num = 1;
@@ -268,8 +268,8 @@ namespace af.ae
             {
                 return num;
             }
-            tempNumberOfCaptions = @this.jlx;
-            num2 = obj.jlx;
+            tempNumberOfCaptions = @this.permissionSetExtensionObjectAccessCount;
+            num2 = obj.permissionSetExtensionObjectAccessCount;
             if (tempNumberOfCaptions > num2)
             {
                 num = 1;
@@ -291,8 +291,8 @@ namespace af.ae
             {
                 return num;
             }
-            num2 = @this.jly;
-            tempNumberOfCaptions = obj.jly;
+            num2 = @this.permissionSetRequestPageCount;
+            tempNumberOfCaptions = obj.permissionSetRequestPageCount;
             if (num2 > tempNumberOfCaptions)
             {
                 num = 1;
@@ -321,14 +321,14 @@ namespace af.ae
         }
 
         /// <summary>
-        /// Third stage: compares jlr, jls, jlt and jlu, then hands ties to
+        /// Third stage: compares entitlementSetInsertPermissionCount, entitlementSetModifyPermissionCount, entitlementSetDeletePermissionCount and entitlementSetExecutePermissionCount, then hands ties to
         /// CompareWithComparerPart4.
         /// </summary>
         internal static int CompareWithComparerPart3(Vallavan.Prism.ViewModel.ObjectMetrics @this, Vallavan.Prism.ViewModel.ObjectMetrics obj, Unit unitVar)
         {
             int num;
-            int tempNumberOfCaptions = @this.jlr;
-            int num2 = obj.jlr;
+            int tempNumberOfCaptions = @this.entitlementSetInsertPermissionCount;
+            int num2 = obj.entitlementSetInsertPermissionCount;
             if (tempNumberOfCaptions > num2)
             {
                 num = 1;
@@ -350,8 +350,8 @@ namespace af.ae
             {
                 return num;
             }
-            num2 = @this.jls;
-            tempNumberOfCaptions = obj.jls;
+            num2 = @this.entitlementSetModifyPermissionCount;
+            tempNumberOfCaptions = obj.entitlementSetModifyPermissionCount;
             if (num2 > tempNumberOfCaptions)
             {
                 num = 1;
@@ -373,8 +373,8 @@ namespace af.ae
             {
                 return num;
             }
-            tempNumberOfCaptions = @this.jlt;
-            num2 = obj.jlt;
+            tempNumberOfCaptions = @this.entitlementSetDeletePermissionCount;
+            num2 = obj.entitlementSetDeletePermissionCount;
             if (tempNumberOfCaptions > num2)
             {
                 num = 1;
@@ -396,8 +396,8 @@ namespace af.ae
             {
                 return num;
             }
-            tempNumberOfCaptions = @this.jlu;
-            num2 = obj.jlu;
+            tempNumberOfCaptions = @this.entitlementSetExecutePermissionCount;
+            num2 = obj.entitlementSetExecutePermissionCount;
             if (tempNumberOfCaptions > num2)
             {
                 num = 1;
@@ -424,14 +424,14 @@ namespace af.ae
         }
 
         /// <summary>
-        /// Second stage: compares jln, jlo, jlp and jlq, then hands ties to
+        /// Second stage: compares entitlementAssignmentCount, entitlementSetRequestPageCount, entitlementSetCount and entitlementSetReadPermissionCount, then hands ties to
         /// CompareWithComparerPart3.
         /// </summary>
         internal static int CompareWithComparerPart2(Vallavan.Prism.ViewModel.ObjectMetrics @this, Vallavan.Prism.ViewModel.ObjectMetrics obj, Unit unitVar)
         {
             int num;
-            int tempNumberOfCaptions = @this.jln;
-            int num2 = obj.jln;
+            int tempNumberOfCaptions = @this.entitlementAssignmentCount;
+            int num2 = obj.entitlementAssignmentCount;
             if (tempNumberOfCaptions > num2)
             {
                 num = 1;
@@ -453,8 +453,8 @@ namespace af.ae
             {
                 return num;
             }
-            num2 = @this.jlo;
-            tempNumberOfCaptions = obj.jlo;
+            num2 = @this.entitlementSetRequestPageCount;
+            tempNumberOfCaptions = obj.entitlementSetRequestPageCount;
             if (num2 > tempNumberOfCaptions)
             {
                 num = 1;
@@ -476,8 +476,8 @@ namespace af.ae
             {
                 return num;
             }
-            tempNumberOfCaptions = @this.jlp;
-            num2 = obj.jlp;
+            tempNumberOfCaptions = @this.entitlementSetCount;
+            num2 = obj.entitlementSetCount;
             if (tempNumberOfCaptions > num2)
             {
                 num = 1;
@@ -499,8 +499,8 @@ namespace af.ae
             {
                 return num;
             }
-            tempNumberOfCaptions = @this.jlq;
-            num2 = obj.jlq;
+            tempNumberOfCaptions = @this.entitlementSetReadPermissionCount;
+            num2 = obj.entitlementSetReadPermissionCount;
             if (tempNumberOfCaptions > num2)
             {
                 num = 1;
@@ -527,17 +527,17 @@ namespace af.ae
         }
 
         /// <summary>
-        /// Entry point of the comparer-based ordering: compares jlj, jlk, jll and jlm, then chains
-        /// through Parts 2 to 5. Field jli is never read by this chain, so two metrics differing
-        /// only in jli compare as equal.
+        /// Entry point of the comparer-based ordering: compares alObjectCount, assemblyReferenceCount, compilationUnitCount and packageModuleReferenceCount, then chains
+        /// through Parts 2 to 5. Field unknownCount is never read by this chain, so two metrics differing
+        /// only in unknownCount compare as equal.
         /// </summary>
         internal static int CompareWithComparerPart1(Vallavan.Prism.ViewModel.ObjectMetrics @this, Vallavan.Prism.ViewModel.ObjectMetrics obj, Unit unitVar)
         {
             int num;
             // Each field is compared with greater/less tests rather than subtraction, so values
             // near int.MinValue or int.MaxValue cannot overflow into the wrong sign.
-            int tempNumberOfCaptions = @this.jlj;
-            int num2 = obj.jlj;
+            int tempNumberOfCaptions = @this.alObjectCount;
+            int num2 = obj.alObjectCount;
             if (tempNumberOfCaptions > num2)
             {
                 num = 1;
@@ -559,8 +559,8 @@ namespace af.ae
             {
                 return num;
             }
-            num2 = @this.jlk;
-            tempNumberOfCaptions = obj.jlk;
+            num2 = @this.assemblyReferenceCount;
+            tempNumberOfCaptions = obj.assemblyReferenceCount;
             if (num2 > tempNumberOfCaptions)
             {
                 num = 1;
@@ -582,8 +582,8 @@ namespace af.ae
             {
                 return num;
             }
-            tempNumberOfCaptions = @this.jll;
-            num2 = obj.jll;
+            tempNumberOfCaptions = @this.compilationUnitCount;
+            num2 = obj.compilationUnitCount;
             if (tempNumberOfCaptions > num2)
             {
                 num = 1;
@@ -605,8 +605,8 @@ namespace af.ae
             {
                 return num;
             }
-            tempNumberOfCaptions = @this.jlm;
-            num2 = obj.jlm;
+            tempNumberOfCaptions = @this.packageModuleReferenceCount;
+            num2 = obj.packageModuleReferenceCount;
             if (tempNumberOfCaptions > num2)
             {
                 num = 1;
@@ -633,13 +633,13 @@ namespace af.ae
         }
 
         /// <summary>
-        /// Same field order as CompareWithComparerPart5 (jlz, jma, jmb, jmc); the two chains must
+        /// Same field order as CompareWithComparerPart5 (moduleExtensionObjectCount, translationDefinitionCount, tableCount, pageCount); the two chains must
         /// stay in step or Compare and CompareWithComparer will disagree.
         /// </summary>
         internal static int ComparePart5(Vallavan.Prism.ViewModel.ObjectMetrics @this, Vallavan.Prism.ViewModel.ObjectMetrics objTemp, Unit unitVar)
         {
-            int tempNumberOfCaptions = @this.jlz;
-            int num2 = objTemp.jlz;
+            int tempNumberOfCaptions = @this.moduleExtensionObjectCount;
+            int num2 = objTemp.moduleExtensionObjectCount;
             int num;
             if (tempNumberOfCaptions > num2)
             {
@@ -662,8 +662,8 @@ namespace af.ae
             {
                 return num;
             }
-            num2 = @this.jma;
-            tempNumberOfCaptions = objTemp.jma;
+            num2 = @this.translationDefinitionCount;
+            tempNumberOfCaptions = objTemp.translationDefinitionCount;
             if (num2 > tempNumberOfCaptions)
             {
                 num = 1;
@@ -685,8 +685,8 @@ namespace af.ae
             {
                 return num;
             }
-            tempNumberOfCaptions = @this.jmb;
-            num2 = objTemp.jmb;
+            tempNumberOfCaptions = @this.tableCount;
+            num2 = objTemp.tableCount;
             if (tempNumberOfCaptions > num2)
             {
                 num = 1;
@@ -709,8 +709,8 @@ namespace af.ae
                 return num;
             }
             // Last field of the chain; a tie here means every compared field was equal.
-            num2 = @this.jmc;
-            tempNumberOfCaptions = objTemp.jmc;
+            num2 = @this.pageCount;
+            tempNumberOfCaptions = objTemp.pageCount;
             if (num2 > tempNumberOfCaptions)
             {
                 return 1;
@@ -724,12 +724,12 @@ namespace af.ae
         }
 
         /// <summary>
-        /// Same field order as CompareWithComparerPart4: jlv, jlw, jlx, jly, then ComparePart5.
+        /// Same field order as CompareWithComparerPart4: permissionSetCount, permissionSetExtensionCount, permissionSetExtensionObjectAccessCount, permissionSetRequestPageCount, then ComparePart5.
         /// </summary>
         internal static int ComparePart4(Vallavan.Prism.ViewModel.ObjectMetrics @this, Vallavan.Prism.ViewModel.ObjectMetrics objTemp, Unit unitVar)
         {
-            int tempNumberOfCaptions = @this.jlv;
-            int num2 = objTemp.jlv;
+            int tempNumberOfCaptions = @this.permissionSetCount;
+            int num2 = objTemp.permissionSetCount;
             int num;
             if (tempNumberOfCaptions > num2)
             {
@@ -752,8 +752,8 @@ namespace af.ae
             {
                 return num;
             }
-            num2 = @this.jlw;
-            tempNumberOfCaptions = objTemp.jlw;
+            num2 = @this.permissionSetExtensionCount;
+            tempNumberOfCaptions = objTemp.permissionSetExtensionCount;
             if (num2 > tempNumberOfCaptions)
             {
                 num = 1;
@@ -775,8 +775,8 @@ namespace af.ae
             {
                 return num;
             }
-            tempNumberOfCaptions = @this.jlx;
-            num2 = objTemp.jlx;
+            tempNumberOfCaptions = @this.permissionSetExtensionObjectAccessCount;
+            num2 = objTemp.permissionSetExtensionObjectAccessCount;
             if (tempNumberOfCaptions > num2)
             {
                 num = 1;
@@ -798,8 +798,8 @@ namespace af.ae
             {
                 return num;
             }
-            num2 = @this.jly;
-            tempNumberOfCaptions = objTemp.jly;
+            num2 = @this.permissionSetRequestPageCount;
+            tempNumberOfCaptions = objTemp.permissionSetRequestPageCount;
             if (num2 > tempNumberOfCaptions)
             {
                 num = 1;
@@ -826,12 +826,12 @@ namespace af.ae
         }
 
         /// <summary>
-        /// Same field order as CompareWithComparerPart3: jlr, jls, jlt, jlu, then ComparePart4.
+        /// Same field order as CompareWithComparerPart3: entitlementSetInsertPermissionCount, entitlementSetModifyPermissionCount, entitlementSetDeletePermissionCount, entitlementSetExecutePermissionCount, then ComparePart4.
         /// </summary>
         internal static int ComparePart3(Vallavan.Prism.ViewModel.ObjectMetrics @this, Vallavan.Prism.ViewModel.ObjectMetrics objTemp, Unit unitVar)
         {
-            int tempNumberOfCaptions = @this.jlr;
-            int num2 = objTemp.jlr;
+            int tempNumberOfCaptions = @this.entitlementSetInsertPermissionCount;
+            int num2 = objTemp.entitlementSetInsertPermissionCount;
             int num;
             if (tempNumberOfCaptions > num2)
             {
@@ -854,8 +854,8 @@ namespace af.ae
             {
                 return num;
             }
-            num2 = @this.jls;
-            tempNumberOfCaptions = objTemp.jls;
+            num2 = @this.entitlementSetModifyPermissionCount;
+            tempNumberOfCaptions = objTemp.entitlementSetModifyPermissionCount;
             if (num2 > tempNumberOfCaptions)
             {
                 num = 1;
@@ -877,8 +877,8 @@ namespace af.ae
             {
                 return num;
             }
-            tempNumberOfCaptions = @this.jlt;
-            num2 = objTemp.jlt;
+            tempNumberOfCaptions = @this.entitlementSetDeletePermissionCount;
+            num2 = objTemp.entitlementSetDeletePermissionCount;
             if (tempNumberOfCaptions > num2)
             {
                 num = 1;
@@ -900,8 +900,8 @@ namespace af.ae
             {
                 return num;
             }
-            num2 = @this.jlu;
-            tempNumberOfCaptions = objTemp.jlu;
+            num2 = @this.entitlementSetExecutePermissionCount;
+            tempNumberOfCaptions = objTemp.entitlementSetExecutePermissionCount;
             if (num2 > tempNumberOfCaptions)
             {
                 num = 1;
@@ -928,12 +928,12 @@ namespace af.ae
         }
 
         /// <summary>
-        /// Same field order as CompareWithComparerPart2: jln, jlo, jlp, jlq, then ComparePart3.
+        /// Same field order as CompareWithComparerPart2: entitlementAssignmentCount, entitlementSetRequestPageCount, entitlementSetCount, entitlementSetReadPermissionCount, then ComparePart3.
         /// </summary>
         internal static int ComparePart2(Vallavan.Prism.ViewModel.ObjectMetrics @this, Vallavan.Prism.ViewModel.ObjectMetrics objTemp, Unit unitVar)
         {
-            int tempNumberOfCaptions = @this.jln;
-            int num2 = objTemp.jln;
+            int tempNumberOfCaptions = @this.entitlementAssignmentCount;
+            int num2 = objTemp.entitlementAssignmentCount;
             int num;
             if (tempNumberOfCaptions > num2)
             {
@@ -956,8 +956,8 @@ namespace af.ae
             {
                 return num;
             }
-            num2 = @this.jlo;
-            tempNumberOfCaptions = objTemp.jlo;
+            num2 = @this.entitlementSetRequestPageCount;
+            tempNumberOfCaptions = objTemp.entitlementSetRequestPageCount;
             if (num2 > tempNumberOfCaptions)
             {
                 num = 1;
@@ -979,8 +979,8 @@ namespace af.ae
             {
                 return num;
             }
-            tempNumberOfCaptions = @this.jlp;
-            num2 = objTemp.jlp;
+            tempNumberOfCaptions = @this.entitlementSetCount;
+            num2 = objTemp.entitlementSetCount;
             if (tempNumberOfCaptions > num2)
             {
                 num = 1;
@@ -1002,8 +1002,8 @@ namespace af.ae
             {
                 return num;
             }
-            num2 = @this.jlq;
-            tempNumberOfCaptions = objTemp.jlq;
+            num2 = @this.entitlementSetReadPermissionCount;
+            tempNumberOfCaptions = objTemp.entitlementSetReadPermissionCount;
             if (num2 > tempNumberOfCaptions)
             {
                 num = 1;
@@ -1030,13 +1030,13 @@ namespace af.ae
         }
 
         /// <summary>
-        /// Entry point of the plain ordering: jlj, jlk, jll, jlm, then ComparePart2 onward. Like
-        /// the comparer chain it never reads jli.
+        /// Entry point of the plain ordering: alObjectCount, assemblyReferenceCount, compilationUnitCount, packageModuleReferenceCount, then ComparePart2 onward. Like
+        /// the comparer chain it never reads unknownCount.
         /// </summary>
         internal static int ComparePart1(Vallavan.Prism.ViewModel.ObjectMetrics @this, Vallavan.Prism.ViewModel.ObjectMetrics objTemp, Unit unitVar)
         {
-            int tempNumberOfCaptions = @this.jlj;
-            int num2 = objTemp.jlj;
+            int tempNumberOfCaptions = @this.alObjectCount;
+            int num2 = objTemp.alObjectCount;
             int num;
             if (tempNumberOfCaptions > num2)
             {
@@ -1059,8 +1059,8 @@ namespace af.ae
             {
                 return num;
             }
-            num2 = @this.jlk;
-            tempNumberOfCaptions = objTemp.jlk;
+            num2 = @this.assemblyReferenceCount;
+            tempNumberOfCaptions = objTemp.assemblyReferenceCount;
             if (num2 > tempNumberOfCaptions)
             {
                 num = 1;
@@ -1082,8 +1082,8 @@ namespace af.ae
             {
                 return num;
             }
-            tempNumberOfCaptions = @this.jll;
-            num2 = objTemp.jll;
+            tempNumberOfCaptions = @this.compilationUnitCount;
+            num2 = objTemp.compilationUnitCount;
             if (tempNumberOfCaptions > num2)
             {
                 num = 1;
@@ -1105,8 +1105,8 @@ namespace af.ae
             {
                 return num;
             }
-            num2 = @this.jlm;
-            tempNumberOfCaptions = objTemp.jlm;
+            num2 = @this.packageModuleReferenceCount;
+            tempNumberOfCaptions = objTemp.packageModuleReferenceCount;
             if (num2 > tempNumberOfCaptions)
             {
                 num = 1;
@@ -1133,68 +1133,68 @@ namespace af.ae
         }
 
         /// <summary>
-        /// Folds all metric fields into one hash, starting at 0 and running from jmc back to jli.
+        /// Folds all metric fields into one hash, starting at 0 and running from pageCount back to unknownCount.
         /// Each step adds the constant, the field and a shifted mix of the running value, so the
         /// field order matters: swapping two fields gives a different hash.
         /// </summary>
         internal static int MetricsHashCode(Vallavan.Prism.ViewModel.ObjectMetrics @this, Unit unitVar)
         {
-            // Example of one step from the seed 0 with jmc = 5: the shifts give 0 + 0, so the new
+            // Example of one step from the seed 0 with pageCount = 5: the shifts give 0 + 0, so the new
             // value is -1640531527 + 5 = -1640531522.
             int objectValue = 0;
             // unchecked lets the additions and the left shift wrap silently. The right shift is
             // arithmetic on int, so a negative running value keeps its sign bit in that term.
-            objectValue = unchecked(-1640531527 + (@this.jmc + ((objectValue << 6) + (objectValue >> 2))));
-            objectValue = unchecked(-1640531527 + (@this.jmb + ((objectValue << 6) + (objectValue >> 2))));
-            objectValue = unchecked(-1640531527 + (@this.jma + ((objectValue << 6) + (objectValue >> 2))));
-            objectValue = unchecked(-1640531527 + (@this.jlz + ((objectValue << 6) + (objectValue >> 2))));
-            objectValue = unchecked(-1640531527 + (@this.jly + ((objectValue << 6) + (objectValue >> 2))));
-            objectValue = unchecked(-1640531527 + (@this.jlx + ((objectValue << 6) + (objectValue >> 2))));
-            objectValue = unchecked(-1640531527 + (@this.jlw + ((objectValue << 6) + (objectValue >> 2))));
-            objectValue = unchecked(-1640531527 + (@this.jlv + ((objectValue << 6) + (objectValue >> 2))));
-            objectValue = unchecked(-1640531527 + (@this.jlu + ((objectValue << 6) + (objectValue >> 2))));
-            objectValue = unchecked(-1640531527 + (@this.jlt + ((objectValue << 6) + (objectValue >> 2))));
-            objectValue = unchecked(-1640531527 + (@this.jls + ((objectValue << 6) + (objectValue >> 2))));
-            objectValue = unchecked(-1640531527 + (@this.jlr + ((objectValue << 6) + (objectValue >> 2))));
-            objectValue = unchecked(-1640531527 + (@this.jlq + ((objectValue << 6) + (objectValue >> 2))));
-            objectValue = unchecked(-1640531527 + (@this.jlp + ((objectValue << 6) + (objectValue >> 2))));
-            objectValue = unchecked(-1640531527 + (@this.jlo + ((objectValue << 6) + (objectValue >> 2))));
-            objectValue = unchecked(-1640531527 + (@this.jln + ((objectValue << 6) + (objectValue >> 2))));
-            objectValue = unchecked(-1640531527 + (@this.jlm + ((objectValue << 6) + (objectValue >> 2))));
-            objectValue = unchecked(-1640531527 + (@this.jll + ((objectValue << 6) + (objectValue >> 2))));
-            objectValue = unchecked(-1640531527 + (@this.jlk + ((objectValue << 6) + (objectValue >> 2))));
-            objectValue = unchecked(-1640531527 + (@this.jlj + ((objectValue << 6) + (objectValue >> 2))));
-            // jli is mixed in last. Equal objects must hash alike, so any field added to the
+            objectValue = unchecked(-1640531527 + (@this.pageCount + ((objectValue << 6) + (objectValue >> 2))));
+            objectValue = unchecked(-1640531527 + (@this.tableCount + ((objectValue << 6) + (objectValue >> 2))));
+            objectValue = unchecked(-1640531527 + (@this.translationDefinitionCount + ((objectValue << 6) + (objectValue >> 2))));
+            objectValue = unchecked(-1640531527 + (@this.moduleExtensionObjectCount + ((objectValue << 6) + (objectValue >> 2))));
+            objectValue = unchecked(-1640531527 + (@this.permissionSetRequestPageCount + ((objectValue << 6) + (objectValue >> 2))));
+            objectValue = unchecked(-1640531527 + (@this.permissionSetExtensionObjectAccessCount + ((objectValue << 6) + (objectValue >> 2))));
+            objectValue = unchecked(-1640531527 + (@this.permissionSetExtensionCount + ((objectValue << 6) + (objectValue >> 2))));
+            objectValue = unchecked(-1640531527 + (@this.permissionSetCount + ((objectValue << 6) + (objectValue >> 2))));
+            objectValue = unchecked(-1640531527 + (@this.entitlementSetExecutePermissionCount + ((objectValue << 6) + (objectValue >> 2))));
+            objectValue = unchecked(-1640531527 + (@this.entitlementSetDeletePermissionCount + ((objectValue << 6) + (objectValue >> 2))));
+            objectValue = unchecked(-1640531527 + (@this.entitlementSetModifyPermissionCount + ((objectValue << 6) + (objectValue >> 2))));
+            objectValue = unchecked(-1640531527 + (@this.entitlementSetInsertPermissionCount + ((objectValue << 6) + (objectValue >> 2))));
+            objectValue = unchecked(-1640531527 + (@this.entitlementSetReadPermissionCount + ((objectValue << 6) + (objectValue >> 2))));
+            objectValue = unchecked(-1640531527 + (@this.entitlementSetCount + ((objectValue << 6) + (objectValue >> 2))));
+            objectValue = unchecked(-1640531527 + (@this.entitlementSetRequestPageCount + ((objectValue << 6) + (objectValue >> 2))));
+            objectValue = unchecked(-1640531527 + (@this.entitlementAssignmentCount + ((objectValue << 6) + (objectValue >> 2))));
+            objectValue = unchecked(-1640531527 + (@this.packageModuleReferenceCount + ((objectValue << 6) + (objectValue >> 2))));
+            objectValue = unchecked(-1640531527 + (@this.compilationUnitCount + ((objectValue << 6) + (objectValue >> 2))));
+            objectValue = unchecked(-1640531527 + (@this.assemblyReferenceCount + ((objectValue << 6) + (objectValue >> 2))));
+            objectValue = unchecked(-1640531527 + (@this.alObjectCount + ((objectValue << 6) + (objectValue >> 2))));
+            // unknownCount is mixed in last. Equal objects must hash alike, so any field added to the
             // equality checks must also be added here.
-            objectValue = unchecked(-1640531527 + (@this.jli + ((objectValue << 6) + (objectValue >> 2))));
+            objectValue = unchecked(-1640531527 + (@this.unknownCount + ((objectValue << 6) + (objectValue >> 2))));
             return objectValue;
         }
 
         /// <summary>
-        /// Second half of the equality test: jlu through jmc must all match. Only reached after
-        /// MetricsEqualsPart1 has matched jll through jlt.
+        /// Second half of the equality test: entitlementSetExecutePermissionCount through pageCount must all match. Only reached after
+        /// MetricsEqualsPart1 has matched compilationUnitCount through entitlementSetDeletePermissionCount.
         /// </summary>
         internal static bool MetricsEqualsPart2(Vallavan.Prism.ViewModel.ObjectMetrics @this, Vallavan.Prism.ViewModel.ObjectMetrics obj, Unit unitVar)
         {
-            if (@this.jlu == obj.jlu)
+            if (@this.entitlementSetExecutePermissionCount == obj.entitlementSetExecutePermissionCount)
             {
-                if (@this.jlv == obj.jlv)
+                if (@this.permissionSetCount == obj.permissionSetCount)
                 {
-                    if (@this.jlw == obj.jlw)
+                    if (@this.permissionSetExtensionCount == obj.permissionSetExtensionCount)
                     {
-                        if (@this.jlx == obj.jlx)
+                        if (@this.permissionSetExtensionObjectAccessCount == obj.permissionSetExtensionObjectAccessCount)
                         {
-                            if (@this.jly == obj.jly)
+                            if (@this.permissionSetRequestPageCount == obj.permissionSetRequestPageCount)
                             {
-                                if (@this.jlz == obj.jlz)
+                                if (@this.moduleExtensionObjectCount == obj.moduleExtensionObjectCount)
                                 {
-                                    if (@this.jma == obj.jma)
+                                    if (@this.translationDefinitionCount == obj.translationDefinitionCount)
                                     {
-                                        if (@this.jmb == obj.jmb)
+                                        if (@this.tableCount == obj.tableCount)
                                         {
                                             // The last field decides the result directly; every
                                             // earlier mismatch has already returned false.
-                                            return @this.jmc == obj.jmc;
+                                            return @this.pageCount == obj.pageCount;
                                         }
                                         return false;
                                     }
@@ -1214,28 +1214,28 @@ namespace af.ae
         }
 
         /// <summary>
-        /// First half of the equality test: jll through jlt must match before the rest is checked
-        /// in MetricsEqualsPart2. Fields jli, jlj and jlk are not read here.
+        /// First half of the equality test: compilationUnitCount through entitlementSetDeletePermissionCount must match before the rest is checked
+        /// in MetricsEqualsPart2. Fields unknownCount, alObjectCount and assemblyReferenceCount are not read here.
         /// </summary>
         internal static bool MetricsEqualsPart1(Vallavan.Prism.ViewModel.ObjectMetrics @this, Vallavan.Prism.ViewModel.ObjectMetrics obj, Unit unitVar)
         {
-            if (@this.jll == obj.jll)
+            if (@this.compilationUnitCount == obj.compilationUnitCount)
             {
-                if (@this.jlm == obj.jlm)
+                if (@this.packageModuleReferenceCount == obj.packageModuleReferenceCount)
                 {
-                    if (@this.jln == obj.jln)
+                    if (@this.entitlementAssignmentCount == obj.entitlementAssignmentCount)
                     {
-                        if (@this.jlo == obj.jlo)
+                        if (@this.entitlementSetRequestPageCount == obj.entitlementSetRequestPageCount)
                         {
-                            if (@this.jlp == obj.jlp)
+                            if (@this.entitlementSetCount == obj.entitlementSetCount)
                             {
-                                if (@this.jlq == obj.jlq)
+                                if (@this.entitlementSetReadPermissionCount == obj.entitlementSetReadPermissionCount)
                                 {
-                                    if (@this.jlr == obj.jlr)
+                                    if (@this.entitlementSetInsertPermissionCount == obj.entitlementSetInsertPermissionCount)
                                     {
-                                        if (@this.jls == obj.jls)
+                                        if (@this.entitlementSetModifyPermissionCount == obj.entitlementSetModifyPermissionCount)
                                         {
-                                            if (@this.jlt == obj.jlt)
+                                            if (@this.entitlementSetDeletePermissionCount == obj.entitlementSetDeletePermissionCount)
                                             {
                                                 return Container.MetricsEqualsPart2(@this, obj, null);
                                             }
@@ -3618,30 +3618,30 @@ namespace af.ae
         }
 
         /// <summary>
-        /// Second half of the other equality test: jlt through jmc must match. Only reached after
-        /// MetricsEqualsOtherPart1 has matched jlk through jls.
+        /// Second half of the other equality test: entitlementSetDeletePermissionCount through pageCount must match. Only reached after
+        /// MetricsEqualsOtherPart1 has matched assemblyReferenceCount through entitlementSetModifyPermissionCount.
         /// </summary>
         internal static bool MetricsEqualsOtherPart2(Vallavan.Prism.ViewModel.ObjectMetrics @this, Vallavan.Prism.ViewModel.ObjectMetrics obj, Unit unitVar)
         {
-            if (@this.jlt == obj.jlt)
+            if (@this.entitlementSetDeletePermissionCount == obj.entitlementSetDeletePermissionCount)
             {
-                if (@this.jlu == obj.jlu)
+                if (@this.entitlementSetExecutePermissionCount == obj.entitlementSetExecutePermissionCount)
                 {
-                    if (@this.jlv == obj.jlv)
+                    if (@this.permissionSetCount == obj.permissionSetCount)
                     {
-                        if (@this.jlw == obj.jlw)
+                        if (@this.permissionSetExtensionCount == obj.permissionSetExtensionCount)
                         {
-                            if (@this.jlx == obj.jlx)
+                            if (@this.permissionSetExtensionObjectAccessCount == obj.permissionSetExtensionObjectAccessCount)
                             {
-                                if (@this.jly == obj.jly)
+                                if (@this.permissionSetRequestPageCount == obj.permissionSetRequestPageCount)
                                 {
-                                    if (@this.jlz == obj.jlz)
+                                    if (@this.moduleExtensionObjectCount == obj.moduleExtensionObjectCount)
                                     {
-                                        if (@this.jma == obj.jma)
+                                        if (@this.translationDefinitionCount == obj.translationDefinitionCount)
                                         {
-                                            if (@this.jmb == obj.jmb)
+                                            if (@this.tableCount == obj.tableCount)
                                             {
-                                                return @this.jmc == obj.jmc;
+                                                return @this.pageCount == obj.pageCount;
                                             }
                                             return false;
                                         }
@@ -3663,29 +3663,29 @@ namespace af.ae
         }
 
         /// <summary>
-        /// First half of the other equality test: jlk through jls must match before
-        /// MetricsEqualsOtherPart2 checks jlt through jmc. Unlike MetricsEqualsPart1 it includes
-        /// jlk, and neither reads jli or jlj.
+        /// First half of the other equality test: assemblyReferenceCount through entitlementSetModifyPermissionCount must match before
+        /// MetricsEqualsOtherPart2 checks entitlementSetDeletePermissionCount through pageCount. Unlike MetricsEqualsPart1 it includes
+        /// assemblyReferenceCount, and neither reads unknownCount or alObjectCount.
         /// </summary>
         internal static bool MetricsEqualsOtherPart1(Vallavan.Prism.ViewModel.ObjectMetrics @this, Vallavan.Prism.ViewModel.ObjectMetrics obj, Unit unitVar)
         {
-            if (@this.jlk == obj.jlk)
+            if (@this.assemblyReferenceCount == obj.assemblyReferenceCount)
             {
-                if (@this.jll == obj.jll)
+                if (@this.compilationUnitCount == obj.compilationUnitCount)
                 {
-                    if (@this.jlm == obj.jlm)
+                    if (@this.packageModuleReferenceCount == obj.packageModuleReferenceCount)
                     {
-                        if (@this.jln == obj.jln)
+                        if (@this.entitlementAssignmentCount == obj.entitlementAssignmentCount)
                         {
-                            if (@this.jlo == obj.jlo)
+                            if (@this.entitlementSetRequestPageCount == obj.entitlementSetRequestPageCount)
                             {
-                                if (@this.jlp == obj.jlp)
+                                if (@this.entitlementSetCount == obj.entitlementSetCount)
                                 {
-                                    if (@this.jlq == obj.jlq)
+                                    if (@this.entitlementSetReadPermissionCount == obj.entitlementSetReadPermissionCount)
                                     {
-                                        if (@this.jlr == obj.jlr)
+                                        if (@this.entitlementSetInsertPermissionCount == obj.entitlementSetInsertPermissionCount)
                                         {
-                                            if (@this.jls == obj.jls)
+                                            if (@this.entitlementSetModifyPermissionCount == obj.entitlementSetModifyPermissionCount)
                                             {
                                                 return Container.MetricsEqualsOtherPart2(@this, obj, null);
                                             }
