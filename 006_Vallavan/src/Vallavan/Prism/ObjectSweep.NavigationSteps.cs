@@ -54,7 +54,7 @@ public static partial class ObjectSweep
       // Null is FSharpOption's None. It stays None when no frame is rendered before the object's
       // page work finishes.
       FSharpRef<FSharpOption<double>> firstFrame = new FSharpRef<FSharpOption<double>>((FSharpOption<double>)null);
-      IDisposable frameWatch = ObjectSweep.watchFirstFrame(ctx.jqp, new FirstFrameCallback(objectClock, firstFrame));
+      IDisposable frameWatch = ObjectSweep.watchFirstFrame(ctx.ViewModel, new FirstFrameCallback(objectClock, firstFrame));
       // Using disposes the frame watch when the body completes or fails, so a later object's
       // frames never write into this object's firstFrame.
       return ExtraTopLevelOperators.DefaultAsyncBuilder.Using<IDisposable, Unit>(frameWatch, new SweepObjectBody(ctx, options, cts, symbols, progress, bindingMetrics, entries, rowCounts, rowSamples, stoppedEarly, index, item, idAndName, link, logEventCount, errorCount, errors, details, declarations, pageTimes, jumpTimes, objectClock, firstFrame));
@@ -321,7 +321,7 @@ public static partial class ObjectSweep
       // ReloadPolicy.Load forces the page to load, and NavigationErrorPolicy.Fail makes navigation
       // errors throw so NavigationTryWith can record them per object instead of them being skipped
       // silently.
-      FSharpAsync<Unit> computation = ctx.jqo.NavigateToLinkAsync(new LinkNavigationOptions(link, null, FSharpOption<LinkNavigationBehaviorOptions>.Some(new LinkNavigationBehaviorOptions(FSharpValueOption<bool>.ValueNone, ReloadPolicy.Load, true, false, NavigationErrorPolicy.Fail))));
+      FSharpAsync<Unit> computation = ctx.WorkspaceService.NavigateToLinkAsync(new LinkNavigationOptions(link, null, FSharpOption<LinkNavigationBehaviorOptions>.Some(new LinkNavigationBehaviorOptions(FSharpValueOption<bool>.ValueNone, ReloadPolicy.Load, true, false, NavigationErrorPolicy.Fail))));
       // The second one-millisecond sleep comes after navigation. It yields so queued UI work can
       // run before results are read.
       return AsyncPrimitives.MakeAsync<Unit>(new BindNavigationThenSettle(computation));

@@ -216,10 +216,10 @@ namespace Vallavan.Prism
           // recorded, only without page or jump timings.
           if ((options.Scroll && (errors.Count == 0)))
           {
-            // Each virtualized view under ctx.jqq is scrolled through in turn, one after another
+            // Each virtualized view under ctx.Window is scrolled through in turn, one after another
             // and never in parallel. All of them use the same cts, so cancelling it stops the
             // remaining views as well as the jump step.
-            cancellableTask = ExtraTopLevelOperators.DefaultAsyncBuilder.For<global::System.Windows.Controls.ScrollViewer>(ObjectSweep.virtualizedViews(ctx.jqq), new ObjectSweep.bki(cts, pageTimes, idle));
+            cancellableTask = ExtraTopLevelOperators.DefaultAsyncBuilder.For<global::System.Windows.Controls.ScrollViewer>(ObjectSweep.virtualizedViews(ctx.Window), new ObjectSweep.bki(cts, pageTimes, idle));
 
             // The jump step is wrapped in Delay so that it is only built when the scrolling has
             // finished. It shares jumpTimes and the idle ref with the scroll step.

@@ -75,7 +75,7 @@ public static partial class ObjectSweep {
             // This is read before any declaration lines are followed, so the open time excludes
             // the lines pass.
             var openToken = objectClock.Elapsed.TotalMilliseconds;
-            var stages = ctx.jqo.LastOpenStages;
+            var stages = ctx.WorkspaceService.LastOpenStages;
             // The Navigation stage is whatever part of the elapsed time the recorded stages don't
             // cover. For example, 120 ms elapsed with stages summing to 90 ms gives Navigation 30
             // ms. If a Navigation entry already exists, Add replaces it.
@@ -86,7 +86,7 @@ public static partial class ObjectSweep {
             FSharpAsync<Unit> linesPass;
             // Lines are only followed when the option is set and no error has been recorded yet.
             if ( options.Outline && errors.Count == 0 ) {
-                var objectLines = ctx.jqp.CurrentObjectLines;
+                var objectLines = ctx.ViewModel.CurrentObjectLines;
                 // A missing line collection becomes an empty list, so the loop below does nothing.
                 var lines =
                     objectLines?.SourceCollection == null
@@ -124,7 +124,7 @@ public static partial class ObjectSweep {
                     // TryWith below catch a throw from starting it.
                     var navigation = builder.Delay ( FuncConvert.FromFunc<Unit, FSharpAsync<Unit>> ( unit =>
                         builder.Bind (
-                            ctx.jqo.NavigateToLinkAsync ( new LinkNavigationOptions ( target, null, null ) ),
+                            ctx.WorkspaceService.NavigateToLinkAsync ( new LinkNavigationOptions ( target, null, null ) ),
                             FuncConvert.FromFunc<Unit, FSharpAsync<Unit>> ( done => {
                                 // This counts only navigations that completed without an
                                 // exception.

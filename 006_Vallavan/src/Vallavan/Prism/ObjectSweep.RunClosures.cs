@@ -296,7 +296,7 @@ public static partial class ObjectSweep
         {
             // Each failure is logged before the dialog is shown, so the log entry exists even if
             // showing the dialog fails.
-            ctx.jqx.Error(ex, "Object Sweep failed");
+            ctx.Logger.Error(ex, "Object Sweep failed");
             // Bind first to the computation returned by orr, then show the dialog in bmk; the
             // dialog call runs only after that computation has completed.
             var switchComputation = Typex_Threading.orr();
@@ -504,7 +504,7 @@ public static partial class ObjectSweep
         {
             // The dialog shows only the exception message; the full exception has already gone to
             // the log.
-            ctx.jqw.InformationDialog("Object Sweep failed", ex.Message, null);
+            ctx.DialogService.InformationDialog("Object Sweep failed", ex.Message, null);
             // Zero ends the handler with unit after the dialog.
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }

@@ -15,29 +15,17 @@ namespace Vallavan.Prism
 
 		public IMemorySafeWorkspaceService Shell => WorkspaceService;
 
-		public IMemorySafeWorkspaceService jqo => WorkspaceService;
-
 		public WorkspaceViewModel Session => ViewModel;
-
-		public WorkspaceViewModel jqp => ViewModel;
 
 		public WorkspaceViewModel ObjectHandle => ViewModel;
 
 		public IMemorySafeWorkspaceService session => WorkspaceService;
 
-		public IPrismService jqv => Application;
-
 		public IPrismService environment => Application;
-
-		public Window jqq => Window;
 
 		public Window SelectionFrame => Window;
 
 		public Window OwnerWindow => Window;
-
-		public Vallavan.Prism.Mvvm.ViewModels.Windows.IDialogService jqw => DialogService;
-
-		public ILogger jqx => Logger;
 
 		public ILogger logger => Logger;
 

@@ -28,10 +28,10 @@ public static partial class WorkspaceDialogs
         if (item is Vallavan.Workspace.QualifiedObjectReference) {
         var qoRef = (Vallavan.Workspace.QualifiedObjectReference)item;
         // The object definition page is selected before navigation begins.
-        ctx.jqo.SelectPage(PrismPageKind.ObjectDefinition);
+        ctx.WorkspaceService.SelectPage(PrismPageKind.ObjectDefinition);
 
         var navTask =
-          ctx.jqo.Navigator.GoToAsync(new LinkNavigationOptions(Vallavan.Semantics.Link.NewExternalObjectLink(qoRef, FSharpValueOption<ObjectUsageMetadata>.ValueNone), null, null));
+          ctx.WorkspaceService.Navigator.GoToAsync(new LinkNavigationOptions(Vallavan.Semantics.Link.NewExternalObjectLink(qoRef, FSharpValueOption<ObjectUsageMetadata>.ValueNone), null, null));
 
         // StartImmediateAsTask runs the navigation synchronously on the caller's thread up to its
         // first asynchronous wait.
@@ -41,7 +41,7 @@ public static partial class WorkspaceDialogs
         var path = (Vallavan.Syntax.PrismPath.PrismPath)item;
         // The page is switched before the path navigation is started, in the same order as the
         // object-reference case.
-        ctx.jqo.SelectPage(PrismPageKind.ObjectDefinition);
+        ctx.WorkspaceService.SelectPage(PrismPageKind.ObjectDefinition);
 
         var navTask = goToPrismPath.Invoke(path);
 
@@ -54,14 +54,14 @@ public static partial class WorkspaceDialogs
           }
         if (item is PrismPageKind) {
         var page = (PrismPageKind)item;
-          ctx.jqo.SelectPage(page); return Task.CompletedTask;
+          ctx.WorkspaceService.SelectPage(page); return Task.CompletedTask;
         }
         if (item is SettingEntry) {
         var entry = (SettingEntry)item;
 
           // The settings window opens once the palette has closed, with the page that holds the
           // setting selected and the setting focused.
-          ctx.jqq.Dispatcher.InvokeAsync(() => ctx.jqp.App.ShowConfigurationWindow(entry));
+          ctx.Window.Dispatcher.InvokeAsync(() => ctx.ViewModel.App.ShowConfigurationWindow(entry));
           return Task.CompletedTask;
         }
         if (item is MenuItem) {
@@ -102,7 +102,7 @@ public static partial class WorkspaceDialogs
             // needs its own branch above this cast, or the cast throws.
             var goToLine = (PaletteAction.GoToLine)action;
             var lineNo = goToLine._line;
-            var objectSource = ctx.jqo.Source;
+            var objectSource = ctx.WorkspaceService.Source;
             // Lines are 1-based here, while offsetOfLine takes a 0-based index. Line 1 maps to
             // index 0, and the last valid line equals the line count. Anything outside that range
             // is ignored without moving the caret.
@@ -176,7 +176,7 @@ public static partial class WorkspaceDialogs
           var documentLabel = optDocumentLabel;
           var objectSymbol = optObjectSymbol;
           return Vallavan.Prism.ViewModel.DeclarationSearchCommands
-            .tryCreate(ctx.jqo,objectSymbol.Item,documentLabel.Value,kind,maybeDeclRef,maybeDeclRef,null,null);
+            .tryCreate(ctx.WorkspaceService,objectSymbol.Item,documentLabel.Value,kind,maybeDeclRef,maybeDeclRef,null,null);
         }
         else {
           return null;
@@ -191,7 +191,7 @@ public static partial class WorkspaceDialogs
 
         if (ctxMenu != null) {
             var semList = ctxMenu;
-            semList.DataContext = ctx.jqp.FindOrCreateObjectReference(qoref);
+            semList.DataContext = ctx.ViewModel.FindOrCreateObjectReference(qoref);
 
             // The menu's DataContext is set first, and its items are read later at Loaded
             // priority, so work queued at higher priorities, such as binding updates from the new
@@ -286,7 +286,7 @@ public static partial class WorkspaceDialogs
         var matchValue = analyses.TryGetValue(key, out analysis);
 
         {
-          var codegraph = ctx.jqp.WorkspaceCodeGraph.ActiveService;
+          var codegraph = ctx.ViewModel.WorkspaceCodeGraph.ActiveService;
 
           // A null TailOrNull marks an empty F# list, so this needs at least one result and an
           // active code-graph service. Only the first result supplies the navigation key. The view
@@ -297,7 +297,7 @@ public static partial class WorkspaceDialogs
 
             var next = results.HeadOrDefault;
 
-            var objmodel = new ObjectStaticAnalysisViewModel(ctx.jqo,activeService, key.Item1, false);
+            var objmodel = new ObjectStaticAnalysisViewModel(ctx.WorkspaceService,activeService, key.Item1, false);
 
             // The declaration is prepared before CompleteWith hands the full result list to the
             // object model.

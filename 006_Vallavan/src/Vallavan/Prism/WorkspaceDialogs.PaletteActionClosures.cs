@@ -288,7 +288,7 @@ namespace Vallavan.Prism
             if (keys.Tag == 0)
               nodePath = Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>(NoNodePath.Instance);
             else
-              nodePath = ((IMemoryUnsafeWorkspaceService) this.ctx.jqo).TryNodePathAsync(keys.Item.Item1, keys.Item.Item2);
+              nodePath = ((IMemoryUnsafeWorkspaceService) this.ctx.WorkspaceService).TryNodePathAsync(keys.Item.Item1, keys.Item.Item2);
             // The binder receives the node path, or ValueNone, together with the open action and
             // the insight actions, which it combines into the final list.
             Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>, Microsoft.FSharp.Control.FSharpAsync<System.Collections.Generic.IReadOnlyList<Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteHit>>> binder = new NodePathHits(this.symbols, this.tryMemberSearch, this.openAction, this.insightActions);

@@ -145,7 +145,7 @@ namespace Vallavan.Prism
                     op.GeneralTitle = "Saving categorized object usages (CSV)";
                     var options = new CategorizedObjectUsagesReport.Options(
                         fileInfo.FullName,
-                        ctx.jqo.Symbols,
+                        ctx.WorkspaceService.Symbols,
                         UIThread.Progress<ProgressInfo>(FuncConvert.FromAction((ProgressInfo x) =>
                         {
                             // The combined title is the fixed report title followed by the current
@@ -181,7 +181,7 @@ namespace Vallavan.Prism
             return createAndExecuteOperation(
                 ctx: ctx,
                 title: "Saving object dependencies (CSV)",
-                performAsync: (op) => Reports.saveObjectDependenciesAsync(ctx.jqo, Reports.ReportOutput.NewCsv(fileInfo.FullName), FSharpOption<OperationViewModel>.Some(op)),
+                performAsync: (op) => Reports.saveObjectDependenciesAsync(ctx.WorkspaceService, Reports.ReportOutput.NewCsv(fileInfo.FullName), FSharpOption<OperationViewModel>.Some(op)),
                 completed: (op) => op.NewSuccessView(new FileView(fileInfo.FullName))
             );
         }
@@ -192,7 +192,7 @@ namespace Vallavan.Prism
             return createAndExecuteOperation(
                 ctx: ctx,
                 title: "Saving object dependencies (XML)",
-                performAsync: (op) => Reports.saveObjectDependenciesAsync(ctx.jqo, Reports.ReportOutput.NewXml(fileInfo.FullName), FSharpOption<OperationViewModel>.Some(op)),
+                performAsync: (op) => Reports.saveObjectDependenciesAsync(ctx.WorkspaceService, Reports.ReportOutput.NewXml(fileInfo.FullName), FSharpOption<OperationViewModel>.Some(op)),
                 completed: (op) => op.NewSuccessView(new FileView(fileInfo.FullName))
             );
         }
@@ -205,7 +205,7 @@ namespace Vallavan.Prism
             return createAndExecuteOperation(
                 ctx: ctx,
                 title: "Saving object usage name resolution (CSV)",
-                preSync: (op) => (op, ctx.jqo.UpdateSnapshotAsync(op.NewProgress())),
+                preSync: (op) => (op, ctx.WorkspaceService.UpdateSnapshotAsync(op.NewProgress())),
                 performAsync: (FSharpFunc<Tuple<OperationViewModel, FSharpAsync<Unit>>, FSharpAsync<Unit>>)
                     FSharpFunc<Tuple<OperationViewModel, FSharpAsync<Unit>>, FSharpAsync<Unit>>.FromConverter
                     (
@@ -214,7 +214,7 @@ namespace Vallavan.Prism
                             (OperationViewModel op, FSharpAsync<Unit> snapshotUpdatingAsync) = arg;
                             // None applies no declaration filter, so every resolved reference is
                             // written.
-                            return Reports.saveNameResolutionAsync(ctx.jqo, FSharpOption<FSharpFunc<DeclarationReference, bool>>.None, Reports.ReportOutput.NewCsv(fileInfo.FullName), snapshotUpdatingAsync, FSharpOption<OperationViewModel>.Some(op));
+                            return Reports.saveNameResolutionAsync(ctx.WorkspaceService, FSharpOption<FSharpFunc<DeclarationReference, bool>>.None, Reports.ReportOutput.NewCsv(fileInfo.FullName), snapshotUpdatingAsync, FSharpOption<OperationViewModel>.Some(op));
                         }
                     ),
                 completed: (op) => op.NewSuccessView(new FileView(fileInfo.FullName))
@@ -227,14 +227,14 @@ namespace Vallavan.Prism
             return createAndExecuteOperation(
                 ctx: ctx,
                 title: "Saving object usage name resolution (XML)",
-                preSync: (op) => (op, ctx.jqo.UpdateSnapshotAsync(op.NewProgress())),
+                preSync: (op) => (op, ctx.WorkspaceService.UpdateSnapshotAsync(op.NewProgress())),
                 performAsync: (FSharpFunc<Tuple<OperationViewModel, FSharpAsync<Unit>>, FSharpAsync<Unit>>)
                     FSharpFunc<Tuple<OperationViewModel, FSharpAsync<Unit>>, FSharpAsync<Unit>>.FromConverter
                     (
                         (arg) =>
                         {
                             (OperationViewModel op, FSharpAsync<Unit> snapshotUpdatingAsync) = arg;
-                            return Reports.saveNameResolutionAsync(ctx.jqo, FSharpOption<FSharpFunc<DeclarationReference, bool>>.None, Reports.ReportOutput.NewXml(fileInfo.FullName), snapshotUpdatingAsync, FSharpOption<OperationViewModel>.Some(op));
+                            return Reports.saveNameResolutionAsync(ctx.WorkspaceService, FSharpOption<FSharpFunc<DeclarationReference, bool>>.None, Reports.ReportOutput.NewXml(fileInfo.FullName), snapshotUpdatingAsync, FSharpOption<OperationViewModel>.Some(op));
                         }
                     ),
                 completed: (op) => op.NewSuccessView(new FileView(fileInfo.FullName))
@@ -247,13 +247,13 @@ namespace Vallavan.Prism
             return createAndExecuteOperation(
                 ctx: ctx,
                 title: "Saving object usage name resolution (CSV)",
-                preSync: (op) => (op, ctx.jqo.UpdateSnapshotAsync(op.NewProgress())),
+                preSync: (op) => (op, ctx.WorkspaceService.UpdateSnapshotAsync(op.NewProgress())),
                 performAsync: (arg) =>
                 {
                     (OperationViewModel op, FSharpAsync<Unit> snapshotUpdatingAsync) = arg;
                     return Reports.saveNameResolutionAsync
                     (
-                        ctx.jqo, FSharpOption<FSharpFunc<DeclarationReference, bool>>.Some(FuncConvert.FromFunc((DeclarationReference declRef) => declRef.IsExternal)),
+                        ctx.WorkspaceService, FSharpOption<FSharpFunc<DeclarationReference, bool>>.Some(FuncConvert.FromFunc((DeclarationReference declRef) => declRef.IsExternal)),
                         Reports.ReportOutput.NewCsv(fileInfo.FullName), snapshotUpdatingAsync, FSharpOption<OperationViewModel>.Some(op)
                     );
                 },
@@ -267,13 +267,13 @@ namespace Vallavan.Prism
             return createAndExecuteOperation(
                 ctx: ctx,
                 title: "Saving object usage name resolution (XML)",
-                preSync: (op) => (op, ctx.jqo.UpdateSnapshotAsync(op.NewProgress())),
+                preSync: (op) => (op, ctx.WorkspaceService.UpdateSnapshotAsync(op.NewProgress())),
                 performAsync: (arg) =>
                 {
                     (OperationViewModel op, FSharpAsync<Unit> snapshotUpdatingAsync) = arg;
                     return Reports.saveNameResolutionAsync
                     (
-                        ctx.jqo, FSharpOption<FSharpFunc<DeclarationReference, bool>>.Some(FuncConvert.FromFunc((DeclarationReference declRef) => declRef.IsExternal)),
+                        ctx.WorkspaceService, FSharpOption<FSharpFunc<DeclarationReference, bool>>.Some(FuncConvert.FromFunc((DeclarationReference declRef) => declRef.IsExternal)),
                         Reports.ReportOutput.NewXml(fileInfo.FullName), snapshotUpdatingAsync, FSharpOption<OperationViewModel>.Some(op)
                     );
                 },
@@ -289,14 +289,14 @@ namespace Vallavan.Prism
             return createAndExecuteOperation(
                 ctx: ctx,
                 title: "Saving declaration usages (CSV)",
-                preSync: (op) => (op, ctx.jqo.UpdateSnapshotAsync(op.NewProgress())),
+                preSync: (op) => (op, ctx.WorkspaceService.UpdateSnapshotAsync(op.NewProgress())),
                 performAsync: (FSharpFunc<Tuple<OperationViewModel, FSharpAsync<Unit>>, FSharpAsync<Unit>>)
                     (FSharpFunc<Tuple<OperationViewModel, FSharpAsync<Unit>>, FSharpAsync<Unit>>.FromConverter)
                     (
                         (arg) =>
                         {
                             (OperationViewModel op, FSharpAsync<Unit> snapshotUpdatingAsync) = arg;
-                            return Reports.saveDeclarationUsagesAsync(ctx.jqo, Reports.ReportOutput.NewCsv(fileInfo.FullName), snapshotUpdatingAsync, FSharpOption<OperationViewModel>.Some(op));
+                            return Reports.saveDeclarationUsagesAsync(ctx.WorkspaceService, Reports.ReportOutput.NewCsv(fileInfo.FullName), snapshotUpdatingAsync, FSharpOption<OperationViewModel>.Some(op));
                         }
                     ),
                 completed: (op) => op.NewSuccessView(new FileView(fileInfo.FullName))
@@ -309,14 +309,14 @@ namespace Vallavan.Prism
             return createAndExecuteOperation(
                 ctx: ctx,
                 title: "Saving declaration usages (XML)",
-                preSync: (op) => (op, ctx.jqo.UpdateSnapshotAsync(op.NewProgress())),
+                preSync: (op) => (op, ctx.WorkspaceService.UpdateSnapshotAsync(op.NewProgress())),
                 performAsync: (FSharpFunc<Tuple<OperationViewModel, FSharpAsync<Unit>>, FSharpAsync<Unit>>)
                     (FSharpFunc<Tuple<OperationViewModel, FSharpAsync<Unit>>, FSharpAsync<Unit>>.FromConverter)
                     (
                         (arg) =>
                         {
                             (OperationViewModel op, FSharpAsync<Unit> snapshotUpdatingAsync) = arg;
-                            return Reports.saveDeclarationUsagesAsync(ctx.jqo, Reports.ReportOutput.NewXml(fileInfo.FullName), snapshotUpdatingAsync, FSharpOption<OperationViewModel>.Some(op));
+                            return Reports.saveDeclarationUsagesAsync(ctx.WorkspaceService, Reports.ReportOutput.NewXml(fileInfo.FullName), snapshotUpdatingAsync, FSharpOption<OperationViewModel>.Some(op));
                         }
                     ),
                 completed: (op) => op.NewSuccessView(new FileView(fileInfo.FullName))
@@ -336,7 +336,7 @@ namespace Vallavan.Prism
                     op.GeneralTitle = "Saving unreferenced objects (CSV)";
                     var options = new UnreferencedObjectsReport.Options(
                         fileInfo.FullName,
-                        ctx.jqo.Symbols,
+                        ctx.WorkspaceService.Symbols,
                         UIThread.Progress<ProgressInfo>(FuncConvert.FromAction((ProgressInfo x) =>
                         {
                             // The combined title is the fixed report title, a colon and the

@@ -296,7 +296,7 @@ namespace Vallavan.Prism
 
             public override FSharpAsync<Unit> Invoke(Unit unitVar)
             {
-                ctx.jqx.Information("Workspace diagnostics report started");
+                ctx.Logger.Information("Workspace diagnostics report started");
                 // Wrapped in Delay so the probe, including any event subscription, happens only
                 // when the async runs and not while it is being built.
                 FSharpAsync<FSharpOption<Vallavan.Graph.CodeGraphStatus>> initialStatus = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<FSharpOption<Vallavan.Graph.CodeGraphStatus>>((FSharpFunc<Unit, FSharpAsync<FSharpOption<Vallavan.Graph.CodeGraphStatus>>>)new InitialStatusProbe(ctx));
@@ -322,9 +322,9 @@ namespace Vallavan.Prism
             public override FSharpAsync<FSharpOption<Vallavan.Graph.CodeGraphStatus>> Invoke(Unit unitVar)
             {
                 // If the workspace code graph is already active, no event is awaited.
-                if (!ctx.jqp.WorkspaceCodeGraph.IsActive)
+                if (!ctx.ViewModel.WorkspaceCodeGraph.IsActive)
                 {
-                    ICodeGraphServiceSupervisor eventTarget = ctx.jqv.GraphServiceSupervisor;
+                    ICodeGraphServiceSupervisor eventTarget = ctx.Application.GraphServiceSupervisor;
                     // Add and remove are both supplied, so the handler is attached when the
                     // observable is subscribed and detached when that subscription is disposed.
                     IEvent<FSharpHandler<Vallavan.Graph.CodeGraphServiceSupervisorEvent>, Vallavan.Graph.CodeGraphServiceSupervisorEvent> serviceChanged = Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<FSharpHandler<Vallavan.Graph.CodeGraphServiceSupervisorEvent>, Vallavan.Graph.CodeGraphServiceSupervisorEvent>((FSharpFunc<FSharpHandler<Vallavan.Graph.CodeGraphServiceSupervisorEvent>, Unit>)new AddServiceChangedHandler(eventTarget), (FSharpFunc<FSharpHandler<Vallavan.Graph.CodeGraphServiceSupervisorEvent>, Unit>)new RemoveServiceChangedHandler(eventTarget), (FSharpFunc<FSharpFunc<object, FSharpFunc<Vallavan.Graph.CodeGraphServiceSupervisorEvent, Unit>>, FSharpHandler<Vallavan.Graph.CodeGraphServiceSupervisorEvent>>)CreateServiceChangedHandler.Instance);

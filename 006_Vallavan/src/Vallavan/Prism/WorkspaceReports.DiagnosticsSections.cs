@@ -309,7 +309,7 @@ namespace Vallavan.Prism
           StringBuilderOperators.op_PlusDivideEquals<string>(this.sb, "");
           StringBuilderOperators.op_PlusDivideEquals<string>(this.sb, "--------------------------------------------------------------------------------");
           StringBuilderOperators.op_PlusDivideEquals<string>(this.sb, "Compilation unit errors:");
-          IEnumerable<CompilationUnitViewModel> cuError = this.ctx.jqp.CompilationUnitDiagnostics.diagnosticCompilationUnitsView.source;
+          IEnumerable<CompilationUnitViewModel> cuError = this.ctx.ViewModel.CompilationUnitDiagnostics.diagnosticCompilationUnitsView.source;
           FSharpFunc<CompilationUnitViewModel, FSharpAsync<Unit>> func = new baw(this.sb);
           // One line is appended per compilation unit in the view's source order.
           computation3 = ExtraTopLevelOperators.DefaultAsyncBuilder.For<CompilationUnitViewModel>(cuError, func);
@@ -391,10 +391,10 @@ namespace Vallavan.Prism
       {
         // Log entries mark the start and the wait so a stalled report can be traced to the
         // graph-server wait.
-        this.ctx.jqx.Information("Immediate insights report started");
-        Guid id = this.ctx.jqo.Symbols.Module(this.alObject).Id;
-        ObjectType objectType = this.ctx.jqo.Symbols.Object(this.alObject).ObjectType;
-        string name = this.ctx.jqo.Symbols.Name(this.alObject);
+        this.ctx.Logger.Information("Immediate insights report started");
+        Guid id = this.ctx.WorkspaceService.Symbols.Module(this.alObject).Id;
+        ObjectType objectType = this.ctx.WorkspaceService.Symbols.Object(this.alObject).ObjectType;
+        string name = this.ctx.WorkspaceService.Symbols.Name(this.alObject);
         Guid guid = id;
         ObjectType objectType_ = objectType;
         // The identifier gets a zero position because it is built from a symbol name rather than
@@ -405,19 +405,19 @@ namespace Vallavan.Prism
         QualifiedObjectReference objectRef = new QualifiedObjectReference(guid, Typex_ObjectReference.Create(objectType_, Reference.NewNameReference(
                                   new QualifiedName(ImmutableArray.Create<Identifier>(identifier)))));
         
-        this.ctx.jqx.Information("Immediate insights report waiting for graph server to start");
+        this.ctx.Logger.Information("Immediate insights report waiting for graph server to start");
         FSharpAsync<Unit> computation1;
         FSharpAsync<Unit> computation2;
         // If the code graph is already active the wait is skipped; otherwise the workflow waits
         // for a supervisor event.
-        if (this.ctx.jqp.WorkspaceCodeGraph.IsActive)
+        if (this.ctx.ViewModel.WorkspaceCodeGraph.IsActive)
         {
           computation2 = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }
         else
         {
           FSharpFunc<CodeGraphServiceSupervisorEvent, bool> isGraphActive = IsAwaitedStatus.Instance;
-          var graphServiceSupervisor = this.ctx.jqv.GraphServiceSupervisor;
+          var graphServiceSupervisor = this.ctx.Application.GraphServiceSupervisor;
           // The supervisor's event is adapted into an F# event so it can be consumed as an async
           // sequence.
           IEvent<FSharpHandler<CodeGraphServiceSupervisorEvent>, CodeGraphServiceSupervisorEvent> supervisorEvent = RuntimeHelpers.CreateEvent<FSharpHandler<CodeGraphServiceSupervisorEvent>, CodeGraphServiceSupervisorEvent>(

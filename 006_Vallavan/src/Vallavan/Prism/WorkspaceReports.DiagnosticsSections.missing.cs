@@ -21,7 +21,7 @@ namespace Vallavan.Prism
         sb.AppendLine("Workspace: " + this.ctx.WorkspaceSource.Path.Value);
         sb.AppendLine("Created: " + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
         sb.AppendLine("Code graph: " + (status == null ? "none" : status.Value.ToString()));
-        var compilationUnits = this.ctx.jqp.CompilationUnitDiagnostics.diagnosticCompilationUnitsView;
+        var compilationUnits = this.ctx.ViewModel.CompilationUnitDiagnostics.diagnosticCompilationUnitsView;
         var summary = WorkspaceQuery.WorkspaceDiagnosticsSummary.Of(this.ctx.Workspace.Symbols, compilationUnits.Count);
         sb.AppendLine("Unresolved modules: " + summary.UnresolvedModuleCount);
         sb.AppendLine("Compilation units with errors: " + summary.CompilationUnitErrorCount);

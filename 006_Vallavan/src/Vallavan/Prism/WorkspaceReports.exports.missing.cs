@@ -57,15 +57,15 @@ namespace Vallavan.Prism
             /// </summary>
             public override FSharpAsync<Unit> Invoke(Unit unitVar)
             {
-                ctx.jqx.Information("Saving immediate insights report to file at {path}", path);
+                ctx.Logger.Information("Saving immediate insights report to file at {path}", path);
                 StreamWriter writer = new StreamWriter(path, false, new UTF8Encoding(false));
                 CsvWriter csvWriter = new CsvWriter(writer, new CsvConfiguration(CultureInfo.InvariantCulture) { Delimiter = "\t" }, false);
                 FSharpAsync<Unit> computation = ExtraTopLevelOperators.DefaultAsyncBuilder.For(
-                    ctx.jqp.CurrentObjectLines.Cast<object>().ToList(), new WriteInsightLine(csvWriter));
+                    ctx.ViewModel.CurrentObjectLines.Cast<object>().ToList(), new WriteInsightLine(csvWriter));
                 FSharpAsync<Unit> compensation = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter(_ =>
                 {
                     csvWriter.Dispose();
-                    ctx.jqx.Information("Saved immediate insights to '{output}'", path);
+                    ctx.Logger.Information("Saved immediate insights to '{output}'", path);
                     return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                 }));
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(new DelayWithCompensation(computation, compensation));
@@ -91,7 +91,7 @@ namespace Vallavan.Prism
             {
                 FSharpAsyncBuilder builder = ExtraTopLevelOperators.DefaultAsyncBuilder;
                 Link link = Link.NewExternalObjectLink(objectRef, FSharpValueOption<ObjectUsageMetadata>.ValueNone);
-                FSharpAsync<Unit> open = ctx.jqo.NavigateToLinkAsync(new LinkNavigationOptions(link, null, null));
+                FSharpAsync<Unit> open = ctx.WorkspaceService.NavigateToLinkAsync(new LinkNavigationOptions(link, null, null));
                 return builder.Bind(open, FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter(_ =>
                     builder.Bind(Typex_Threading.cycle(DispatcherPriority.ApplicationIdle), FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter(__ =>
                         builder.Delay(new InsightAnalysisReportDelay(ctx, outputFile.LocalPath))))));
