@@ -292,9 +292,6 @@ public sealed class ExtensionObjectMetadata
 
     public ObjectSnapshotIndexNode<NodePath> IndexNode => indexNode;
 
-    /// <summary>The index node under the name the extension-object loading reads it by.</summary>
-    internal ObjectSnapshotIndexNode<NodePath> jkp => indexNode;
-
     /// <summary>
     /// Keeps all fields and properties of this type when trimming, since %+A formatting reads them
     /// by reflection.
