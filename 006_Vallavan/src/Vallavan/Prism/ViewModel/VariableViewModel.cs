@@ -106,21 +106,21 @@ namespace Vallavan.Prism.ViewModel
         internal Link declarationLink;
         internal ObjectContextViewModel context;
         internal bool cached;
-        internal FSharpOption<StringRange> jmf;
+        internal FSharpOption<StringRange> usedIn;
         public override DeclarationViewModel UIClone([OptionalArgument] FSharpOption<ObjectContextViewModel> replaceContextOpt)
         {
             // A None option arrives as null and keeps the current context.
             ObjectContextViewModel newContext = replaceContextOpt != null ? replaceContextOpt.Value : this.context;
-            // The declaration link and the jmf range are handed to the clone unchanged, so its
+            // The declaration link and the usedIn range are handed to the clone unchanged, so its
             // local usage search filters exactly like the source item.
-            UsedGlobalVariableViewModel clone = new UsedGlobalVariableViewModel(newContext, this.identifier, this.varType.UIClone(replaceContextOpt), this.scope, this.declarationLink, this.jmf);
+            UsedGlobalVariableViewModel clone = new UsedGlobalVariableViewModel(newContext, this.identifier, this.varType.UIClone(replaceContextOpt), this.scope, this.declarationLink, this.usedIn);
             clone.Set(ref clone.link, this.link, "Link");
             clone.Set(ref clone.staticAnalysis, this.staticAnalysis, "StaticAnalysis");
             return clone;
         }
         /// <summary>
         /// Builds a usage search limited to local usages by passing every found link through
-        /// IsLocalUsage with this item's jmf range.
+        /// IsLocalUsage with this item's usedIn range.
         /// </summary>
         public FeatureCommand FindLocalUsagesCommand
         {
@@ -129,8 +129,8 @@ namespace Vallavan.Prism.ViewModel
                 FSharpOption<DeclarationReference> declarationReference = base.DeclarationReference;
                 // Copied into a local so the filter closes over the value as it is now, not over
                 // the field.
-                FSharpOption<StringRange> jmf = this.jmf;
-                bool sourceFilter(Link link) => IsLocalUsage(jmf, link);
+                FSharpOption<StringRange> usedIn = this.usedIn;
+                bool sourceFilter(Link link) => IsLocalUsage(usedIn, link);
                 FSharpFunc<Link, bool> sourceDirection = FuncConvert.FromFunc<Link, bool>(sourceFilter);
                 // The Value is read as soon as the getter runs, so a missing DeclarationReference
                 // fails here rather than only when the command runs.

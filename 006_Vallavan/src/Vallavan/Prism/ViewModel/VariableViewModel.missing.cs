@@ -52,7 +52,7 @@ namespace Vallavan.Prism.ViewModel
             this.varType = varType;
             this.scope = scope;
             this.declarationLink = declarationLink;
-            this.jmf = usedIn;
+            this.usedIn = usedIn;
         }
 
         public string Name => this.identifier.Name;
