@@ -45,7 +45,7 @@ namespace FlowSearchClosures
         static FlowSearchResults()
         {
             FlowSearchResultsViewModel.trace = new Trace<FlowSearchResultsViewModel>(PrismActivitySources.activitySource);
-            Volatile.Write(ref FlowSearchResultsViewModel.jqa, 5);
+            Volatile.Write(ref FlowSearchResultsViewModel.initStage, 5);
         }
 
 [Serializable]

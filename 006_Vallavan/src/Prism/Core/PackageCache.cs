@@ -31,26 +31,26 @@ namespace Prism.Core
             // FailStaticInit instead of quietly returning null. WipeAllPackagesJob and WipePackage
             // check that this counter has reached 6 before they use trace.
             PackageCacheAgentViewModel.trace = new Trace<PackageCacheAgentViewModel>(PrismActivitySources.activitySource);
-            Volatile.Write(ref PackageCacheAgentViewModel.jfa, 6);
+            Volatile.Write(ref PackageCacheAgentViewModel.initStage, 6);
             PackageResolutionDepthViewModel.workspace = new PackageResolutionDepthViewModel(PackageResolutionDepth.Workspace);
             // Counter values 1 to 4 follow the order of the four depth assignments. Each check
             // below compares against the value written right after the field it guards.
-            Volatile.Write(ref PackageResolutionDepthViewModel.jfe, 1);
+            Volatile.Write(ref PackageResolutionDepthViewModel.initStage, 1);
             PackageResolutionDepthViewModel.workspaceToPackage = new PackageResolutionDepthViewModel(PackageResolutionDepth.WorkspaceToPackage);
-            Volatile.Write(ref PackageResolutionDepthViewModel.jfe, 2);
+            Volatile.Write(ref PackageResolutionDepthViewModel.initStage, 2);
             PackageResolutionDepthViewModel.workspaceToPackageAndPropagated = new PackageResolutionDepthViewModel(PackageResolutionDepth.WorkspaceToPackageAndPropagated);
-            Volatile.Write(ref PackageResolutionDepthViewModel.jfe, 3);
+            Volatile.Write(ref PackageResolutionDepthViewModel.initStage, 3);
             PackageResolutionDepthViewModel.transitive = new PackageResolutionDepthViewModel(PackageResolutionDepth.Transitive);
-            Volatile.Write(ref PackageResolutionDepthViewModel.jfe, 4);
+            Volatile.Write(ref PackageResolutionDepthViewModel.initStage, 4);
             // The list is built only after all four entries pass their checks, so it never holds a
             // null entry.
-            if (Volatile.Read(ref PackageResolutionDepthViewModel.jfe) < 1) { LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (Volatile.Read(ref PackageResolutionDepthViewModel.initStage) < 1) { LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             PackageResolutionDepthViewModel workspace = PackageResolutionDepthViewModel.workspace;
-            if (Volatile.Read(ref PackageResolutionDepthViewModel.jfe) < 2) { LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (Volatile.Read(ref PackageResolutionDepthViewModel.initStage) < 2) { LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             PackageResolutionDepthViewModel workspaceToPackage = PackageResolutionDepthViewModel.workspaceToPackage;
-            if (Volatile.Read(ref PackageResolutionDepthViewModel.jfe) < 3) { LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (Volatile.Read(ref PackageResolutionDepthViewModel.initStage) < 3) { LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             PackageResolutionDepthViewModel workspaceToPackageAndPropagated = PackageResolutionDepthViewModel.workspaceToPackageAndPropagated;
-            if (Volatile.Read(ref PackageResolutionDepthViewModel.jfe) < 4) { LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (Volatile.Read(ref PackageResolutionDepthViewModel.initStage) < 4) { LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             // The list order is the order the depths are offered in: Workspace,
             // WorkspaceToPackage, WorkspaceToPackageAndPropagated, Transitive.
             PackageResolutionDepthViewModel.items = FSharpList<PackageResolutionDepthViewModel>.Cons(
@@ -61,7 +61,7 @@ namespace Prism.Core
                         workspaceToPackageAndPropagated,
                         FSharpList<PackageResolutionDepthViewModel>.Cons(PackageResolutionDepthViewModel.transitive, FSharpList<PackageResolutionDepthViewModel>.Empty))));
             // 5 marks the items list as assigned, one step past the last single entry.
-            Volatile.Write(ref PackageResolutionDepthViewModel.jfe, 5);
+            Volatile.Write(ref PackageResolutionDepthViewModel.initStage, 5);
         }
         /// <summary>
         /// Entries are weakly keyed. An index that is no longer referenced elsewhere does not stay
@@ -1083,7 +1083,7 @@ namespace Prism.Core
             public List<Tuple<string, string>> failures;
             public override FSharpAsync<Unit> Invoke(Unit unit)
             {
-                if (Volatile.Read(ref PackageCacheAgentViewModel.jfa) < 6) { LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+                if (Volatile.Read(ref PackageCacheAgentViewModel.initStage) < 6) { LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
                 Activity span = PackageCacheAgentViewModel.trace.Info("wipeAllPackagesJob");
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Using(
                     span,
@@ -1365,7 +1365,7 @@ namespace Prism.Core
             public List<Tuple<string, string>> failures;
             public override FSharpAsync<Unit> Invoke(PackageCacheModuleAgentViewModel packageToWipe)
             {
-                if (Volatile.Read(ref PackageCacheAgentViewModel.jfa) < 6) { LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+                if (Volatile.Read(ref PackageCacheAgentViewModel.initStage) < 6) { LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
                 // Each package gets its own span, nested under the job span opened in
                 // WipeAllPackagesJob. Using ends it when that package is done.
                 Activity wipePackageSpan = PackageCacheAgentViewModel.trace.Info("WipeAllPackages");

@@ -24,7 +24,7 @@ namespace h.ae
             // StartService reads this field with Volatile.Read and fails static initialization if
             // it is below 4, so this write must stay after the trace assignment. A start attempted
             // before this constructor finishes will fail rather than run with a null trace.
-            System.Threading.Volatile.Write(ref WorkspaceCodeGraphViewModel.jhi, 4);
+            System.Threading.Volatile.Write(ref WorkspaceCodeGraphViewModel.initStage, 4);
         }
 
         [global::System.Serializable]
@@ -557,7 +557,7 @@ namespace h.ae
                 // service.
                 if (this.@this.status == 0)
                 {
-                    if (System.Threading.Volatile.Read(ref WorkspaceCodeGraphViewModel.jhi) < 4)
+                    if (System.Threading.Volatile.Read(ref WorkspaceCodeGraphViewModel.initStage) < 4)
                     {
                         LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
                     }

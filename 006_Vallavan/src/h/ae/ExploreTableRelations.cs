@@ -45,7 +45,7 @@ namespace h.ae
       };
       // Each kind array is stored before this volatile write, so a thread that reads the new value
       // of this field through a volatile read also sees the array assigned just above it.
-      Volatile.Write<int>(ref ExploreTableRelationsViewModel.jqi, 54);
+      Volatile.Write<int>(ref ExploreTableRelationsViewModel.initStage, 54);
       ExploreTableRelationsViewModel.jqh = new ObjectDependencyKind[4]
       {
         ObjectDependencyKind.RecordVariable,
@@ -55,7 +55,7 @@ namespace h.ae
       };
       // Same rule as the first write: this second array is stored before the field moves to its
       // final value.
-      Volatile.Write<int>(ref ExploreTableRelationsViewModel.jqi, 55);
+      Volatile.Write<int>(ref ExploreTableRelationsViewModel.initStage, 55);
     }
 
     [Serializable]

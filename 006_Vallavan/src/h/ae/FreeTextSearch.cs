@@ -72,7 +72,7 @@ static partial class FreeTextSearch
     FreeTextSearchViewModel.trace = new Trace<FreeTextSearchViewModel>(PrismActivitySources.activitySource);
 
     // The same ordering applies here: the trace is assigned before its flag is published.
-    Volatile.Write(ref FreeTextSearchViewModel.jpq, 3);
+    Volatile.Write(ref FreeTextSearchViewModel.initStage, 3);
   }
 
   [global::System.Serializable]

@@ -8,11 +8,11 @@ namespace h.ae {
 
         /// <summary>
         /// Runs once when the type is first touched. It resets the instance counter to 0, and
-        /// Volatile.Write publishes jjs to other threads.
+        /// Volatile.Write publishes initStage to other threads.
         /// </summary>
         static OutlineViewSettings() {
             ObjectViewSettingsViewModel.lastInstanceId = 0;
-            Volatile.Write(ref ObjectViewSettingsViewModel.jjs, 18);
+            Volatile.Write(ref ObjectViewSettingsViewModel.initStage, 18);
         }
     }
 }

@@ -92,9 +92,9 @@ namespace h.ae {
             MainWindowViewModel.trace = new Trace<MainWindowViewModel>(PrismActivitySources.activitySource);
             // Volatile.Write publishes the progress counter only after trace is assigned, so a
             // thread that sees 3 also sees the trace.
-            Volatile.Write(ref MainWindowViewModel.jke, 3);
+            Volatile.Write(ref MainWindowViewModel.initStage, 3);
             WorkspaceViewModel.trace = new Trace<WorkspaceViewModel>(PrismActivitySources.activitySource);
-            Volatile.Write(ref WorkspaceViewModel.jkh, 4);
+            Volatile.Write(ref WorkspaceViewModel.initStage, 4);
             // Each option pairs an enum value (the modes the outline filter's Match and defaults
             // read) with a display label and a resource key. The array order is the order the
             // choices are listed in.
@@ -103,13 +103,13 @@ namespace h.ae {
 };
             // The counter moves to 2 once obsoleteModeOptions is set and to 3 after
             // searchSyntaxOptions, so each step marks one more field ready.
-            Volatile.Write(ref OutlineFilterViewModel.jkm, 2);
+            Volatile.Write(ref OutlineFilterViewModel.initStage, 2);
             OutlineFilterViewModel.searchSyntaxOptions = new FilterOption<TextSearchKind>[] {
     new FilterOption<TextSearchKind>(TextSearchKind.SubstringWithWildcards, "Substring", "OutlineFilterPanel_SearchSyntaxSubstring"), new FilterOption<TextSearchKind>(TextSearchKind.StringWithWildcards, "Whole name", "OutlineFilterPanel_SearchSyntaxWholeName"), new FilterOption<TextSearchKind>(TextSearchKind.CharacterSequence, "Fuzzy", "OutlineFilterPanel_SearchSyntaxFuzzy")
 };
-            Volatile.Write(ref OutlineFilterViewModel.jkm, 3);
+            Volatile.Write(ref OutlineFilterViewModel.initStage, 3);
             ExploreOutlineViewModel.trace = new Trace<ExploreOutlineViewModel>(PrismActivitySources.activitySource);
-            Volatile.Write(ref ExploreOutlineViewModel.jkn, 5);
+            Volatile.Write(ref ExploreOutlineViewModel.initStage, 5);
             var trace = new Trace<ObjectViewModel>(PrismActivitySources.activitySource);
             // Forces the XamlPath lazy now. Later readers of lln get the same instance as
             // oyr.Value without running the factory again.
@@ -132,9 +132,9 @@ namespace h.ae {
             // Freezing after the loop keeps the cache read-only. A null comparer falls back to the
             // default equality for the enum key.
             ObjectIndexPathCache.propertyPaths = FrozenDictionary.ToFrozenDictionary(properties, (IEqualityComparer<ObjectIndexProperty>)null);
-            // jmd becomes 0 once propertyPaths is published and 1 once dataPropertyPaths is
+            // initStage becomes 0 once propertyPaths is published and 1 once dataPropertyPaths is
             // published.
-            Volatile.Write(ref ObjectIndexPathCache.jmd, 0);
+            Volatile.Write(ref ObjectIndexPathCache.initStage, 0);
             // A new dictionary is needed here. Reusing the frozen source would mix the two path
             // sets.
             properties = new Dictionary<ObjectIndexProperty, string>();
@@ -149,7 +149,7 @@ namespace h.ae {
                 i++;
             }
             ObjectIndexPathCache.dataPropertyPaths = FrozenDictionary.ToFrozenDictionary(properties, (IEqualityComparer<ObjectIndexProperty>)null);
-            Volatile.Write(ref ObjectIndexPathCache.jmd, 1);
+            Volatile.Write(ref ObjectIndexPathCache.initStage, 1);
             // The eager copies are taken after the path caches are built, so these factories run
             // after both are published.
             Container.llo = oys.Value;

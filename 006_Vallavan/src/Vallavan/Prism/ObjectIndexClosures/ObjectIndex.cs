@@ -33,10 +33,10 @@ internal static partial class ObjectIndex
     static ObjectIndex()
     {
         ViewModel.ObjectIndexViewModel.trace = new Vallavan.Basis.Trace<ViewModel.ObjectIndexViewModel>(Vallavan.Basis.PrismActivitySources.activitySource);
-        // The volatile write comes after the trace assignment, so a thread that reads jjn with a
+        // The volatile write comes after the trace assignment, so a thread that reads initStage with a
         // volatile read and sees this value also sees the trace already set. Keep the trace
         // assignment above it.
-        Volatile.Write(ref ViewModel.ObjectIndexViewModel.jjn, 5);
+        Volatile.Write(ref ViewModel.ObjectIndexViewModel.initStage, 5);
     }
 
     internal sealed class AlwaysTrue : FSharpFunc<int, bool>

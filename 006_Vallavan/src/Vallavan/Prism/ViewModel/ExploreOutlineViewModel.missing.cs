@@ -3,5 +3,5 @@ namespace Vallavan.Prism.ViewModel;
 public sealed partial class ExploreOutlineViewModel
 {
     /// <summary>How far the type's static fields are set up (the file-level start counts them).</summary>
-    internal static int jkn;
+    internal static int initStage;
 }

@@ -8,7 +8,7 @@ namespace Vallavan.Prism.ViewModel {
   // The feedback dialog's constructor: the live services for the application, and the form's
   // starting state read from them (reply address, log tail, last error, workspaces, diagnostics).
   public sealed partial class FeedbackViewModel {
-    internal static int jgs;
+    internal static int initStage;
 
     public FeedbackViewModel(IPrismService application, FSharpOption<Vallavan.Services.FeatureTelemetry.FeedbackContext> context) {
       this.@this = new FSharpRef<FeedbackViewModel>(null);

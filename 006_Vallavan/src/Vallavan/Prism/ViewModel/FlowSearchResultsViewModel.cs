@@ -43,7 +43,7 @@ namespace Vallavan.Prism.ViewModel
         internal FSharpOption<int> resultLimitCount;
         internal static Trace<FlowSearchResultsViewModel> trace;
         /// <summary>Set once the type's static part (the trace) is initialised; see FlowSearchClosures.FlowSearchResults.</summary>
-        internal static int jqa;
+        internal static int initStage;
         internal ResourceTracker<FlowSearchResultsViewModel> usage;
         internal ILogger logger;
         internal NodeLabelCounter counter;

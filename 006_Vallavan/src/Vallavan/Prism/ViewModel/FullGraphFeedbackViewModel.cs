@@ -50,7 +50,7 @@ public sealed partial class FullGraphFeedbackViewModel : Mvvm.ViewModels.ViewMod
 {
     internal readonly FullGraphFeedbackServices services;
     internal static Vallavan.Basis.Trace<FullGraphFeedbackViewModel> trace;
-    internal static int jgz;
+    internal static int initStage;
 
     internal string text;
     internal bool isOpen;

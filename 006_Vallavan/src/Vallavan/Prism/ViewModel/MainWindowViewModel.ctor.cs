@@ -19,7 +19,7 @@ using MainClosures = global::h.ae.Container;
 public sealed partial class MainWindowViewModel
 {
     /// <summary>How far the static initialization in h.ae.Container has come.</summary>
-    internal static int jke;
+    internal static int initStage;
 
     internal MainWindowViewModel(IPrismService context, FeatureDashboardViewModel featureDashboard)
     {

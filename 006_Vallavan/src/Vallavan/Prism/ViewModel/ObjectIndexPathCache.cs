@@ -15,7 +15,7 @@ public static class ObjectIndexPathCache
     internal static FrozenDictionary<ObjectIndexProperty, string> dataPropertyPaths;
 
     /// <summary>How far h.ae.Container's static initialization has filled the two maps.</summary>
-    internal static int jmd;
+    internal static int initStage;
 
     /// <summary>
     /// h.ae.Container's static constructor builds both maps; the first read of either runs it, so

@@ -22,7 +22,7 @@ namespace Vallavan.Prism.ViewModel
     public sealed partial class ObjectIndexViewModel
     {
         /// <summary>How far the type's static fields are set up (the file-level start counts them).</summary>
-        internal static int jjn;
+        internal static int initStage;
 
         /// <summary>The workspace's own object references, when the index shows those (the workspace window's).</summary>
         internal IReadOnlyDictionary<int, ObjectReferenceViewModel> references;

@@ -8,7 +8,7 @@ using static Microsoft.FSharp.Core.ExtraTopLevelOperators;
 namespace Vallavan.Prism.ViewModel {
     public sealed partial class ObjectStaticAnalysisViewModel {
         /// <summary>Static init state of the analysis traces; the async entry points need it at 4.</summary>
-        internal static int jja;
+        internal static int initStage;
 
         /// <summary>
         /// The static analysis of an object: its declarations' insights, found over the active code

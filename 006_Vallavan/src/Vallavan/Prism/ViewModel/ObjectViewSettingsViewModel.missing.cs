@@ -7,7 +7,7 @@ using Vallavan.Syntax;
 public sealed partial class ObjectViewSettingsViewModel
 {
 	/// <summary>The static-initialisation flag h.ae.OutlineViewSettings sets once the type's statics are set up.</summary>
-	internal static int jjs;
+	internal static int initStage;
 
 	/// <summary>
 	/// The label names the instance (a clone's label ends in "_clone"); useSettings makes the four

@@ -9,7 +9,7 @@ namespace Vallavan.Prism.ViewModel;
 public sealed partial class OutlineFilterViewModel
 {
 	/// <summary>How far the type's static fields are set up (the file-level start counts them).</summary>
-	internal static int jkm;
+	internal static int initStage;
 
 	/// <summary>
 	/// The filter of an outline of the object type (the key): it starts from the state saved for

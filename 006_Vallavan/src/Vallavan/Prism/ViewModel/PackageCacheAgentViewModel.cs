@@ -30,7 +30,7 @@ public sealed partial class PackageCacheAgentViewModel : ViewModel
     internal static Trace<PackageCacheAgentViewModel> trace;
 
     /// <summary>Set once the trace above is made (by the static constructor of Prism.Core.PackageCache).</summary>
-    internal static int jfa;
+    internal static int initStage;
     internal ObservableCollection<PackageCacheModuleAgentViewModel> packages;
     internal PackageCacheModuleAgentViewModel selectedPackage;
     internal DataLengthViewModel totalSize;

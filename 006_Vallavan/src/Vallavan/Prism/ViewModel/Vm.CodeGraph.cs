@@ -72,7 +72,7 @@ namespace Vallavan.Prism.ViewModel
         /// The initialization step of the code graph closures' file (h.ae.CodeGraph): 4 once the
         /// trace is set; a start before that fails.
         /// </summary>
-        internal static int jhi;
+        internal static int initStage;
         internal readonly ResourceTracker<WorkspaceCodeGraphViewModel> usage;
 
         internal ILogger logger;

@@ -30,7 +30,7 @@ namespace Vallavan.Prism.ViewModel
     public sealed partial class WorkspaceViewModel
     {
         /// <summary>Static initialisation state (h.ae sets it once the trace exists).</summary>
-        internal static int jkh;
+        internal static int initStage;
 
         /// <summary>The view model itself, as the closures made in its constructor reach it.</summary>
         internal FSharpRef<WorkspaceViewModel> @this;

@@ -601,7 +601,7 @@ namespace Vallavan.Prism.ViewModel {
     internal static FSharpList<PackageResolutionDepthViewModel> items;
 
     /// <summary>How far the start-up code (Prism.Core.PackageCache) has come in setting the depths above.</summary>
-    internal static int jfe;
+    internal static int initStage;
 
     /// <summary>The depths are set by the package cache's start-up code, which reading them first runs.</summary>
     static PackageResolutionDepthViewModel() {

@@ -48,7 +48,7 @@ internal static partial class StaticAnalysis
         // Publishes the init flag with a value of 4 after the trace is assigned. The async entry
         // points read this flag before they touch the trace, so this write must stay after the
         // assignment.
-        Volatile.Write(ref ObjectStaticAnalysisViewModel.jja, 4);
+        Volatile.Write(ref ObjectStaticAnalysisViewModel.initStage, 4);
         Trace<DeclarationStaticAnalysisViewModel> trace = new Trace<DeclarationStaticAnalysisViewModel>(
             PrismActivitySources.activitySource);
     }
@@ -161,7 +161,7 @@ internal static partial class StaticAnalysis
         {
             // Guards against running before static init has finished. A value below 4 means the
             // trace field may not be set yet, so it fails instead of dereferencing it.
-            if (Volatile.Read(ref ObjectStaticAnalysisViewModel.jja) < 4)
+            if (Volatile.Read(ref ObjectStaticAnalysisViewModel.initStage) < 4)
             {
                 LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
             }
@@ -332,7 +332,7 @@ internal static partial class StaticAnalysis
         {
             // Same static-init guard as the immediate-insights entry point. It must come before
             // the trace is read on the next line.
-            if (Volatile.Read(ref ObjectStaticAnalysisViewModel.jja) < 4)
+            if (Volatile.Read(ref ObjectStaticAnalysisViewModel.initStage) < 4)
             {
                 LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
             }

@@ -20,7 +20,7 @@ namespace Vallavan.Prism.ViewModel
         static WorkspaceCodeGraphViewModel()
         {
             trace = new Trace<WorkspaceCodeGraphViewModel>(PrismActivitySources.activitySource);
-            Volatile.Write(ref jhi, 4);
+            Volatile.Write(ref initStage, 4);
         }
 
         internal WorkspaceCodeGraphViewModel(IMemorySafeWorkspaceService workspace, ICodeGraphService graphService, CodeGraphEphemeralSettingsViewModel graphSettings)

@@ -56,11 +56,11 @@ namespace Vallavan.Prism.ViewModel.Closures
 			// Publishes the readiness flag only after the trace field above is assigned, so a
 			// reader that sees the value 2 also sees a non-null trace. Keep this write after the
 			// trace assignment.
-			Volatile.Write(ref FeedbackViewModel.jgs, 2);
+			Volatile.Write(ref FeedbackViewModel.initStage, 2);
 			FullGraphFeedbackViewModel.trace = new Trace<FullGraphFeedbackViewModel>(PrismActivitySources.activitySource);
 			// The same ordering rule applies to the full-graph view model: the trace is assigned
 			// first, then the flag is set to 1, which is the value its send path checks for.
-			Volatile.Write(ref FullGraphFeedbackViewModel.jgz, 1);
+			Volatile.Write(ref FullGraphFeedbackViewModel.initStage, 1);
 		}
 
 		[Serializable]
@@ -262,7 +262,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 				// The send path refuses to run until the static constructor has published the
 				// flag. Any value below 2 means the trace field may still be null, so the next
 				// step would fail without a clear cause.
-				if (Volatile.Read(ref FeedbackViewModel.jgs) < 2)
+				if (Volatile.Read(ref FeedbackViewModel.initStage) < 2)
 				{
 					FailStaticInit();
 				}
@@ -1734,7 +1734,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 			{
 				// The full-graph form checks for its own threshold of 1, not 2. Each view model
 				// compares against the exact value its static initializer writes.
-				if (Volatile.Read(ref FullGraphFeedbackViewModel.jgz) < 1)
+				if (Volatile.Read(ref FullGraphFeedbackViewModel.initStage) < 1)
 				{
 					FailStaticInit();
 				}

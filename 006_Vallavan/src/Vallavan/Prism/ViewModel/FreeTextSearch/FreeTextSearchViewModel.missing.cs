@@ -26,7 +26,7 @@ namespace Vallavan.Prism.ViewModel.FreeTextSearch
     public sealed partial class FreeTextSearchViewModel
     {
         /// <summary>Static init state: 3 once the trace is set.</summary>
-        internal static int jpq;
+        internal static int initStage;
 
         /// <summary>The view model itself, for the closures made while it is built.</summary>
         internal FSharpRef<FreeTextSearchViewModel> @this;

@@ -26,7 +26,7 @@ internal static partial class Settings
     // The check in TrySetPackageCachePath fails static initialisation when this flag is below 3,
     // so it must be written after trace is assigned; writing it first would let a caller see the
     // flag set while trace is still null.
-    Volatile.Write(ref Vallavan.Prism.ViewModel.SettingsViewModel.jhd, 3);
+    Volatile.Write(ref Vallavan.Prism.ViewModel.SettingsViewModel.initStage, 3);
   }
 
   [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -410,7 +410,7 @@ internal static partial class Settings
     {
       // Guards against running before the static constructor has finished, because trace is read
       // on the next line and would otherwise be null.
-      if (Volatile.Read(ref Vallavan.Prism.ViewModel.SettingsViewModel.jhd) < 3)
+      if (Volatile.Read(ref Vallavan.Prism.ViewModel.SettingsViewModel.initStage) < 3)
         LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
       // The Activity is disposed by Using when the async computation ends, so the span covers the
       // whole probe rather than only the setup.
