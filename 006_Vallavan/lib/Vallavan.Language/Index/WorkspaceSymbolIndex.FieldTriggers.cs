@@ -84,7 +84,7 @@ namespace Vallavan.Index.Symbol
     public static partial class Typex_SymbolNodes
     {
         /// <summary>A FlowField's formula; None for a field without one.</summary>
-        public static FSharpOption<CalcFormula> __n7b3e200fc30fdb26daffb09e<T>(FieldSymbolNode<T> field) =>
+        public static FSharpOption<CalcFormula> TryCalcFormula<T>(FieldSymbolNode<T> field) =>
             field.TryGetProperty("CalcFormula") is { Value: Property.CalcFormulaProperty p } ? FSharpOption<CalcFormula>.Some(p.Item2) : null;
     }
 }
@@ -100,7 +100,7 @@ namespace Vallavan.Index
         /// name the index knows it under ("Record Customer" for "Record 18"); as written when the index does
         /// not hold the object.
         /// </summary>
-        public static string __n690caf473cd26ebeabb70ac6(TypeDefinition type, WorkspaceSymbolIndex symbols)
+        public static string FormatTypeName(TypeDefinition type, WorkspaceSymbolIndex symbols)
         {
             string text = type.ToString();
             if (type.IsTypeTemporaryRecord || type.TryObjectRef is not { } reference) return text;

@@ -45,7 +45,7 @@ namespace h.ae
       };
       // Each kind array is stored before this volatile write, so a thread that reads the new value
       // of this field through a volatile read also sees the array assigned just above it.
-      Volatile.Write<int>(ref ExploreTableRelationsViewModel.jqi, 54);
+      Volatile.Write<int>(ref ExploreTableRelationsViewModel.initStage, 54);
       ExploreTableRelationsViewModel.jqh = new ObjectDependencyKind[4]
       {
         ObjectDependencyKind.RecordVariable,
@@ -55,7 +55,7 @@ namespace h.ae
       };
       // Same rule as the first write: this second array is stored before the field moves to its
       // final value.
-      Volatile.Write<int>(ref ExploreTableRelationsViewModel.jqi, 55);
+      Volatile.Write<int>(ref ExploreTableRelationsViewModel.initStage, 55);
     }
 
     [Serializable]
@@ -300,7 +300,7 @@ namespace h.ae
         {
           // Any failure in hover handling is logged and goes no further, so it never leaves this
           // event handler.
-          Typex_ILogger.__n53029882100f748671efe218(this.@this.logger, ex, "GViewerObjectUnderMouseCursorChanged", Array.Empty<object>());
+          Typex_ILogger.LogError(this.@this.logger, ex, "GViewerObjectUnderMouseCursorChanged", Array.Empty<object>());
         }
       }
     }
@@ -474,7 +474,7 @@ namespace h.ae
 
       public override Unit Invoke(Exception ex)
       {
-        Typex_ILogger.__n53029882100f748671efe218(this.@this.logger, ex, "ExploreTableRelations: graph swap failed (continuing).", Array.Empty<object>());
+        Typex_ILogger.LogError(this.@this.logger, ex, "ExploreTableRelations: graph swap failed (continuing).", Array.Empty<object>());
         return null;
       }
     }
@@ -1863,7 +1863,7 @@ namespace h.ae
 
       public override Unit Invoke(Exception ex)
       {
-        Typex_ILogger.__n53029882100f748671efe218(this.@this.logger, ex, "ExploreTableRelations: WithViewportPreserved restore failed.", Array.Empty<object>());
+        Typex_ILogger.LogError(this.@this.logger, ex, "ExploreTableRelations: WithViewportPreserved restore failed.", Array.Empty<object>());
         return null;
       }
     }
@@ -2238,7 +2238,7 @@ namespace h.ae
         if (fileOption == null)
           return null;
         FileInfo file = fileOption.Value;
-        PrismGraphControl prismGraphControl = MemoryManagement.__nd5841f5f288749fd081883c0<PrismGraphControl>(this._.graphControlRef);
+        PrismGraphControl prismGraphControl = MemoryManagement.Deref<PrismGraphControl>(this._.graphControlRef);
         // The image is rendered at DpiScale.Double before the file is revealed in the file
         // explorer.
         prismGraphControl.SaveToPngFile(file.FullName, DpiScale.Double);

@@ -72,7 +72,7 @@ static partial class FreeTextSearch
     FreeTextSearchViewModel.trace = new Trace<FreeTextSearchViewModel>(PrismActivitySources.activitySource);
 
     // The same ordering applies here: the trace is assigned before its flag is published.
-    Volatile.Write(ref FreeTextSearchViewModel.jpq, 3);
+    Volatile.Write(ref FreeTextSearchViewModel.initStage, 3);
   }
 
   [global::System.Serializable]
@@ -160,7 +160,7 @@ static partial class FreeTextSearch
 
       // A declaration reference must be present and pass the check before usages can be found.
       // FindUsages relies on this when it reads Value.
-      return fsOption != null && Typex_DeclarationReference.__n3f84912a83255506d189a983(fsOption.Value);
+      return fsOption != null && Typex_DeclarationReference.IsUsageSearchable(fsOption.Value);
     }
   }
 
@@ -551,7 +551,7 @@ static partial class FreeTextSearch
 
     public override FSharpOption<FSharpAsync<Unit>> Invoke(global::System.Exception ex)
     {
-      Typex_ILogger.__n53029882100f748671efe218(@this.logger, ex, "Error loading the code preview for {Link}.", new object[] { ((FtsDataViewModel)line).Link });
+      Typex_ILogger.LogError(@this.logger, ex, "Error loading the code preview for {Link}.", new object[] { ((FtsDataViewModel)line).Link });
       return FSharpOption<FSharpAsync<Unit>>.Some(ExtraTopLevelOperators.DefaultAsyncBuilder.Zero());
     }
   }

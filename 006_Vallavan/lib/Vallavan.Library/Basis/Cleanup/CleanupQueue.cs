@@ -114,13 +114,11 @@ public static class Typex_CleanupQueue
 
     public static void AddDisposable(ITaggedCleanupQueue queue, IDisposable disposable) => pushDisposable(queue, disposable);
 
-    public static void __n6eda6980644928d86d55b7ef(ITaggedCleanupQueue queue, IDisposable disposable) => pushDisposable(queue, disposable);
-
     public static void AddAsyncDisposable(ITaggedCleanupQueue queue, IAsyncDisposable disposable) =>
         queue.Push(ofTask(() => disposable is null ? Task.CompletedTask : disposable.DisposeAsync().AsTask()));
 
     /// <summary>Disposes the items the sequence holds when the cleanup runs, asynchronously where they can.</summary>
-    public static void __ncfbe4ff44c671e9056cdd05b<T>(ITaggedCleanupQueue queue, IEnumerable<T> items) =>
+    public static void pushDisposables<T>(ITaggedCleanupQueue queue, IEnumerable<T> items) =>
         queue.Push(ofTask(async () =>
         {
             foreach (var item in items.ToArray())

@@ -168,7 +168,7 @@ public static ModuleViewModel ToModuleViewModel(IMemorySafeWorkspaceService work
         SourceType = effectivePrelimSourceType,
         SourceDetails = ModuleSourceDetailsViewModel.Of(effectivePrelimSourceType),
         ShowMyCodeNullable = moduleDefinition.ShowMyCode != null ? new bool?(moduleDefinition.ShowMyCode.Value) : null,
-        IsShowMyCodeVisible = Typex_Module.__n3f32ebceecf413079115c201(moduleDefinition),
+        IsShowMyCodeVisible = Typex_Module.IsShowMyCodeInEffect(moduleDefinition),
         ResourceExposurePolicy = resourceExposurePolicy,
         CompatibilityId = moduleDefinition.CompatibilityId != null ? moduleDefinition.CompatibilityId.Value : null,
         IdRanges = ObservableList.Of(idRanges),
@@ -178,7 +178,7 @@ public static ModuleViewModel ToModuleViewModel(IMemorySafeWorkspaceService work
         SymbolSourceReason = symbolSourceReason,
         Application = moduleDefinition.Application != null ? moduleDefinition.Application.Value : null,
         PropagateDependenciesNullable = moduleDefinition.PropagateDependencies != null ? new bool?(moduleDefinition.PropagateDependencies.Value) : null,
-        PrettyDescriptor = Typex_Module.__nee47cedd75a28936183b25e3(moduleDefinition),
+        PrettyDescriptor = moduleDefinition.ToString(),
         PreprocessorSymbols = ImmutableArray.CreateRange(
             SeqModule.Map<PreprocessorSymbol, string>(
                 FuncConvert.FromFunc<PreprocessorSymbol, string>(symbol => symbol.Item),

@@ -26,7 +26,7 @@ internal static partial class Settings
     // The check in TrySetPackageCachePath fails static initialisation when this flag is below 3,
     // so it must be written after trace is assigned; writing it first would let a caller see the
     // flag set while trace is still null.
-    Volatile.Write(ref Vallavan.Prism.ViewModel.SettingsViewModel.jhd, 3);
+    Volatile.Write(ref Vallavan.Prism.ViewModel.SettingsViewModel.initStage, 3);
   }
 
   [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -410,7 +410,7 @@ internal static partial class Settings
     {
       // Guards against running before the static constructor has finished, because trace is read
       // on the next line and would otherwise be null.
-      if (Volatile.Read(ref Vallavan.Prism.ViewModel.SettingsViewModel.jhd) < 3)
+      if (Volatile.Read(ref Vallavan.Prism.ViewModel.SettingsViewModel.initStage) < 3)
         LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
       // The Activity is disposed by Using when the async computation ends, so the span covers the
       // whole probe rather than only the setup.
@@ -517,7 +517,7 @@ internal static partial class Settings
         Exception error = ioError.Item;
         OpenSessionLogLink link = OpenSessionLogLink.WithMessage(this.@this.context, "There was an issue performing IO operations at the location.\n\n", null);
         Typex_Map_NotificationViewModel.nwr(this.@this.context.Notifications, "IO Error", null, FSharpOption<System.Windows.UIElement>.Some(link), null, null, null, null);
-        Typex_ILogger.__n53029882100f748671efe218(this.@this.context.Logger, error, "Error probing user-suggested location for package cache at: {SuggestedPath}.", new object[] { this.newPath });
+        Typex_ILogger.LogError(this.@this.context.Logger, error, "Error probing user-suggested location for package cache at: {SuggestedPath}.", new object[] { this.newPath });
         return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
       }
       if (status is PackageCachePathCheck.Status.IOProbe ioProbe)
