@@ -9,7 +9,7 @@ namespace Vallavan.Prism
 {
   [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Module)]
   [global::Microsoft.FSharp.Core.AutoOpen]
-  public static partial class Typex_NodePath
+  public static partial class NodePathExtensions
   {
     /// <summary>
     /// Used where a node has a text value and positions but no children to search. Every argument

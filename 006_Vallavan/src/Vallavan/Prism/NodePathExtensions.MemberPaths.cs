@@ -6,7 +6,7 @@ using NodePath = Vallavan.Semantics.NodePath;
 
 namespace Vallavan.Prism;
 
-public static partial class Typex_NodePath {
+public static partial class NodePathExtensions {
 	/// <summary>
 	/// Falls back in a fixed order: the identifier's own path, then the folded property result,
 	/// then the folded type result; the first present value wins and none otherwise.

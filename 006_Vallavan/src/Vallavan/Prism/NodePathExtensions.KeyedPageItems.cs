@@ -11,7 +11,7 @@ using Microsoft.FSharp.Core;
 namespace Vallavan.Prism
 {
 #pragma warning disable
-  public static partial class Typex_NodePath
+  public static partial class NodePathExtensions
   {
     /// <summary>
     /// Closure that captures the searched key. Each Invoke call prefers a match on the item's own

@@ -9,7 +9,7 @@ using Vallavan.Syntax;
 
 namespace Vallavan.Prism
 {
-    public static partial class Typex_NodePath
+    public static partial class NodePathExtensions
     {
         /// <summary>
         /// Fold step for a parameter's type: the result is exactly the folded type definition's

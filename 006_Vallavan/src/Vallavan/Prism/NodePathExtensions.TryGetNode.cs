@@ -10,7 +10,7 @@ using Vallavan.Folder;
 namespace Vallavan.Prism;
 
 [AutoOpen]
-public static partial class Typex_NodePath
+public static partial class NodePathExtensions
 {
     /// <summary>
     /// Folds over the extension and returns the first node whose key equals localKey, or ValueNone

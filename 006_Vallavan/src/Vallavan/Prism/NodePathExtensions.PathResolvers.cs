@@ -11,7 +11,7 @@ namespace Vallavan.Prism
   using PathOption = Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>;
   using PathResolver = Microsoft.FSharp.Core.FSharpFunc<System.Collections.Immutable.ImmutableArray<Vallavan.Syntax.Position>, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>;
 
-  public static partial class Typex_NodePath
+  public static partial class NodePathExtensions
   {
     [Serializable]
     internal sealed class ExpressionPathResolver : PathResolver

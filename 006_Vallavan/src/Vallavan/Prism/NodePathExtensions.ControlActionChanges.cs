@@ -5,7 +5,7 @@ using System.Collections.Immutable;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 
-public static partial class Typex_NodePath
+public static partial class NodePathExtensions
 {
     internal sealed partial class bsk : OptimizedClosures.FSharpFunc<Syntax.Identifier, ImmutableArray<Syntax.Position>, FSharpValueOption<Semantics.NodePath>>
     {

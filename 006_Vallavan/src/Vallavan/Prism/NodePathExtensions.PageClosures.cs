@@ -1,6 +1,6 @@
 namespace Vallavan.Prism;
 
-public static partial class Typex_NodePath
+public static partial class NodePathExtensions
 {
     internal sealed partial class bwu : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Folder.Folded<Vallavan.Syntax.Property, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Folder.Folded<Vallavan.Syntax.DataSet, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>>, global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Folder.Folded<global::System.Tuple<Vallavan.Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Vallavan.Syntax.PageLayout>, global::Microsoft.FSharp.Core.FSharpOption<Vallavan.Syntax.PageActions>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Vallavan.Syntax.VariableDeclarations>, Vallavan.Syntax.ProcedureDeclaration, Vallavan.Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Vallavan.Syntax.Position>>, Vallavan.Syntax.Identifier, global::System.Collections.Immutable.ImmutableArray<Vallavan.Syntax.Position>>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>>, global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Folder.Folded<Vallavan.Syntax.Rendering, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>>, global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Folder.Folded<Vallavan.Syntax.Labels, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>>, global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Folder.Folded<global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Vallavan.Syntax.VariableDeclarations>, Vallavan.Syntax.ProcedureDeclaration, Vallavan.Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Vallavan.Syntax.Position>>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>>>
     {
@@ -34,7 +34,7 @@ public static partial class Typex_NodePath
     internal sealed class bwv : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Folder.Folded<Vallavan.Syntax.Labels, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>>, global::Vallavan.Folder.Folded<global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Vallavan.Syntax.VariableDeclarations>, Vallavan.Syntax.ProcedureDeclaration, Vallavan.Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Vallavan.Syntax.Position>>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
         [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-        public global::Vallavan.Prism.Typex_NodePath.bwu parent;
+        public global::Vallavan.Prism.NodePathExtensions.bwu parent;
 
         public global::Vallavan.Semantics.NodePath ctx;
 
@@ -58,7 +58,7 @@ public static partial class Typex_NodePath
         public global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Folder.Folded<Vallavan.Syntax.Rendering, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>> reacc;
 
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal bwv(global::Vallavan.Prism.Typex_NodePath.bwu parent,
+        internal bwv(global::Vallavan.Prism.NodePathExtensions.bwu parent,
         global::Vallavan.Semantics.NodePath ctx,
         global::Vallavan.Folder.Folded<Vallavan.Syntax.Property, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>> pacc,
         global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Folder.Folded<Vallavan.Syntax.DataSet, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>> dsacc,
@@ -193,7 +193,7 @@ public static partial class Typex_NodePath
     internal sealed partial class bwy : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Folder.Folded<Vallavan.Syntax.Labels, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>>, global::Vallavan.Folder.Folded<global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Vallavan.Syntax.VariableDeclarations>, Vallavan.Syntax.ProcedureDeclaration, Vallavan.Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Vallavan.Syntax.Position>>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
         [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-        public global::Vallavan.Prism.Typex_NodePath.bwx ixx;
+        public global::Vallavan.Prism.NodePathExtensions.bwx ixx;
 
         public global::Vallavan.Semantics.NodePath ctx;
 
@@ -216,7 +216,7 @@ public static partial class Typex_NodePath
         public global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Folder.Folded<Vallavan.Syntax.Rendering, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>> reacc;
 
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal bwy(global::Vallavan.Prism.Typex_NodePath.bwx parent,
+        internal bwy(global::Vallavan.Prism.NodePathExtensions.bwx parent,
         global::Vallavan.Semantics.NodePath ctx,
         global::Vallavan.Folder.Folded<Vallavan.Syntax.Property, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>> pacc,
         global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Folder.Folded<Vallavan.Syntax.DataSetChanges, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>> dscacc,

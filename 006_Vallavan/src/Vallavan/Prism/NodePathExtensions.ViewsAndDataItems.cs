@@ -8,7 +8,7 @@ using Cod = Vallavan.Semantics;
 
 namespace Vallavan.Prism;
 
-public static partial class Typex_NodePath {
+public static partial class NodePathExtensions {
     /// <summary>
     /// Combines a node that has an identifier and a property. It keeps the first path found,
     /// checking the identifier before the property.

@@ -8,7 +8,7 @@ namespace Vallavan.Prism;
 using Microsoft.FSharp.Collections;
 using SS = Vallavan.Semantics;
 
-public static partial class Typex_NodePath {
+public static partial class NodePathExtensions {
 
   /// <summary>
   /// Ignores the context and the positions and returns the change's folded result, so the position

@@ -9,7 +9,7 @@ namespace Vallavan.Prism;
 /// </summary>
 [AutoOpen]
 [CompilationMapping(SourceConstructFlags.Module)]
-public static partial class Typex_NodePath
+public static partial class NodePathExtensions
 {
     /// <summary>
     /// Returns ctx unchanged when the identifier starts exactly at localKey; a span that merely

@@ -8,7 +8,7 @@ using Vallavan.Folder;
 
 namespace Vallavan.Prism;
 
-public static partial class Typex_NodePath
+public static partial class NodePathExtensions
 {
     internal sealed partial class bqq : OptimizedClosures.FSharpFunc<NodePath, Folded<FilterExpression, FSharpValueOption<NodePath>>, string, Folded<FilterExpression, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
     {

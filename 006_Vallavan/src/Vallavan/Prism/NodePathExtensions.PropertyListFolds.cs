@@ -7,7 +7,7 @@ using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 using Vallavan.Syntax;
 namespace Vallavan.Prism
 {
-    public static partial class Typex_NodePath
+    public static partial class NodePathExtensions
     {
 
         internal sealed partial class bsa : OptimizedClosures.FSharpFunc<NodePath, Vallavan.Folder.Folded<Tuple<Identifier, Property, FSharpOption<PageExtensionLayout>, ImmutableArray<Position>>, FSharpValueOption<NodePath>>, Vallavan.Folder.Folded<FSharpList<Tuple<Identifier, Property, FSharpOption<PageExtensionLayout>, ImmutableArray<Position>>>, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
@@ -159,7 +159,7 @@ namespace Vallavan.Prism
             {
                 // The parent reference and the captured parts are stored on the returned closure;
                 // nothing is evaluated at this point.
-                return new Typex_NodePath.bsi(this, ctx, pacc, placc, paacc, cacc);
+                return new NodePathExtensions.bsi(this, ctx, pacc, placc, paacc, cacc);
             }
             internal static readonly bsh itz = new bsh();
         }
@@ -235,7 +235,7 @@ namespace Vallavan.Prism
             {
                 // As with pages, the captured parts are read only when the returned function is
                 // called.
-                return new Typex_NodePath.bsk(this, ctx, pacc, pelacc, peaacc, cacc);
+                return new NodePathExtensions.bsk(this, ctx, pacc, pelacc, peaacc, cacc);
             }
             internal static readonly bsj iub = new bsj();
         }

@@ -5,12 +5,12 @@ using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 namespace Vallavan.Prism;
 
-public static partial class Typex_NodePath
+public static partial class NodePathExtensions
 {
     internal sealed partial class bri : FSharpFunc<Folder.Folded<Syntax.PageAction, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
     {
         [DebuggerNonUserCode]
-        internal bri(Typex_NodePath.brh ite, Semantics.NodePath ctx, Syntax.PageGroupKind kind, Syntax.Identifier id, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>> pacc, Folder.Folded<Syntax.PageControl, FSharpValueOption<Semantics.NodePath>> pcacc)
+        internal bri(NodePathExtensions.brh ite, Semantics.NodePath ctx, Syntax.PageGroupKind kind, Syntax.Identifier id, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>> pacc, Folder.Folded<Syntax.PageControl, FSharpValueOption<Semantics.NodePath>> pcacc)
         {
             this.ite = ite;
             this.ctx = ctx;
@@ -96,7 +96,7 @@ public static partial class Typex_NodePath
         /// <summary>
         /// This closure holds no state, so one shared instance serves every call.
         /// </summary>
-        internal static readonly Typex_NodePath.brk itf = new Typex_NodePath.brk();
+        internal static readonly NodePathExtensions.brk itf = new NodePathExtensions.brk();
     }
 
     [Serializable]
@@ -127,7 +127,7 @@ public static partial class Typex_NodePath
         /// <summary>
         /// A stateless singleton, shared across all uses.
         /// </summary>
-        internal static readonly Typex_NodePath.brl itg = new Typex_NodePath.brl();
+        internal static readonly NodePathExtensions.brl itg = new NodePathExtensions.brl();
     }
 
     [Serializable]
@@ -178,7 +178,7 @@ public static partial class Typex_NodePath
         /// <summary>
         /// A stateless singleton, shared across all uses.
         /// </summary>
-        internal static readonly Typex_NodePath.brn ith = new Typex_NodePath.brn();
+        internal static readonly NodePathExtensions.brn ith = new NodePathExtensions.brn();
     }
 
     [Serializable]
@@ -201,7 +201,7 @@ public static partial class Typex_NodePath
         /// <summary>
         /// A stateless singleton, shared across all uses.
         /// </summary>
-        internal static readonly Typex_NodePath.bro iti = new Typex_NodePath.bro();
+        internal static readonly NodePathExtensions.bro iti = new NodePathExtensions.bro();
     }
 
     [Serializable]
@@ -252,7 +252,7 @@ public static partial class Typex_NodePath
         /// <summary>
         /// A stateless singleton, shared across all uses.
         /// </summary>
-        internal static readonly Typex_NodePath.brq itj = new Typex_NodePath.brq();
+        internal static readonly NodePathExtensions.brq itj = new NodePathExtensions.brq();
     }
 
     [Serializable]
@@ -282,7 +282,7 @@ public static partial class Typex_NodePath
         /// <summary>
         /// A stateless singleton, shared across all uses.
         /// </summary>
-        internal static readonly Typex_NodePath.brr itk = new Typex_NodePath.brr();
+        internal static readonly NodePathExtensions.brr itk = new NodePathExtensions.brr();
     }
 
     [Serializable]
@@ -300,7 +300,7 @@ public static partial class Typex_NodePath
             return pacc.Result;
         }
 
-        internal static readonly Typex_NodePath.brs itl = new Typex_NodePath.brs();
+        internal static readonly NodePathExtensions.brs itl = new NodePathExtensions.brs();
     }
 
     [Serializable]
@@ -317,7 +317,7 @@ public static partial class Typex_NodePath
             return pacc.Result;
         }
 
-        internal static readonly Typex_NodePath.brt itm = new Typex_NodePath.brt();
+        internal static readonly NodePathExtensions.brt itm = new NodePathExtensions.brt();
     }
 
     [Serializable]
@@ -334,7 +334,7 @@ public static partial class Typex_NodePath
             return pacc.Result;
         }
 
-        internal static readonly Typex_NodePath.bru itn = new Typex_NodePath.bru();
+        internal static readonly NodePathExtensions.bru itn = new NodePathExtensions.bru();
     }
 
     [Serializable]
@@ -352,7 +352,7 @@ public static partial class Typex_NodePath
             return cpaacc.Result;
         }
 
-        internal static readonly Typex_NodePath.brv ito = new Typex_NodePath.brv();
+        internal static readonly NodePathExtensions.brv ito = new NodePathExtensions.brv();
     }
 
     [Serializable]
@@ -402,7 +402,7 @@ public static partial class Typex_NodePath
         /// <summary>
         /// A stateless singleton, shared across all uses.
         /// </summary>
-        internal static readonly Typex_NodePath.brx itp = new Typex_NodePath.brx();
+        internal static readonly NodePathExtensions.brx itp = new NodePathExtensions.brx();
     }
 
     [Serializable]
@@ -432,7 +432,7 @@ public static partial class Typex_NodePath
         /// <summary>
         /// A stateless singleton, shared across all uses.
         /// </summary>
-        internal static readonly Typex_NodePath.bry itq = new Typex_NodePath.bry();
+        internal static readonly NodePathExtensions.bry itq = new NodePathExtensions.bry();
     }
 
     [Serializable]
@@ -472,7 +472,7 @@ public static partial class Typex_NodePath
         /// <summary>
         /// A stateless singleton, shared across all uses.
         /// </summary>
-        internal static readonly Typex_NodePath.brz itr = new Typex_NodePath.brz();
+        internal static readonly NodePathExtensions.brz itr = new NodePathExtensions.brz();
     }
 
     [Serializable]

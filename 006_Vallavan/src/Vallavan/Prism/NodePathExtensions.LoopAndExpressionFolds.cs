@@ -10,12 +10,12 @@ using Microsoft.FSharp.Core;
 
 namespace Vallavan.Prism;
 
-public static partial class Typex_NodePath
+public static partial class NodePathExtensions
 {
     internal sealed partial class bms : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Statement, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal bms(global::Vallavan.Prism.Typex_NodePath.bmr a, global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>> e1acc, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>> e2acc, global::Vallavan.Syntax.ForDirection d, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>> e3acc)
+        internal bms(global::Vallavan.Prism.NodePathExtensions.bmr a, global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>> e1acc, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>> e2acc, global::Vallavan.Syntax.ForDirection d, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>> e3acc)
         {
             // Captures the loop header accumulators so that Invoke can rank them ahead of the
             // body's result when it runs later.
@@ -87,7 +87,7 @@ public static partial class Typex_NodePath
         /// <summary>
         /// Shared instance: the callback holds no state, so one object serves every call.
         /// </summary>
-        internal static readonly global::Vallavan.Prism.Typex_NodePath.bmt iqa = new global::Vallavan.Prism.Typex_NodePath.bmt();
+        internal static readonly global::Vallavan.Prism.NodePathExtensions.bmt iqa = new global::Vallavan.Prism.NodePathExtensions.bmt();
     }
     
     [global::System.Serializable]
@@ -116,7 +116,7 @@ public static partial class Typex_NodePath
         /// <summary>
         /// Shared stateless instance reused for every call.
         /// </summary>
-        internal static readonly global::Vallavan.Prism.Typex_NodePath.bmu iqb = new global::Vallavan.Prism.Typex_NodePath.bmu();
+        internal static readonly global::Vallavan.Prism.NodePathExtensions.bmu iqb = new global::Vallavan.Prism.NodePathExtensions.bmu();
     }
     
     [global::System.Serializable]
@@ -164,7 +164,7 @@ public static partial class Typex_NodePath
         /// <summary>
         /// Shared stateless instance reused for every call.
         /// </summary>
-        internal static readonly global::Vallavan.Prism.Typex_NodePath.bmw iqc = new global::Vallavan.Prism.Typex_NodePath.bmw();
+        internal static readonly global::Vallavan.Prism.NodePathExtensions.bmw iqc = new global::Vallavan.Prism.NodePathExtensions.bmw();
     }
     
     [global::System.Serializable]
@@ -205,7 +205,7 @@ public static partial class Typex_NodePath
         /// <summary>
         /// Shared stateless instance reused for every call.
         /// </summary>
-        internal static readonly global::Vallavan.Prism.Typex_NodePath.bmy iqd = new global::Vallavan.Prism.Typex_NodePath.bmy();
+        internal static readonly global::Vallavan.Prism.NodePathExtensions.bmy iqd = new global::Vallavan.Prism.NodePathExtensions.bmy();
     }
     
     [global::System.Serializable]
@@ -255,7 +255,7 @@ public static partial class Typex_NodePath
         /// <summary>
         /// Shared stateless instance reused for every call.
         /// </summary>
-        internal static readonly global::Vallavan.Prism.Typex_NodePath.bna iqe = new global::Vallavan.Prism.Typex_NodePath.bna();
+        internal static readonly global::Vallavan.Prism.NodePathExtensions.bna iqe = new global::Vallavan.Prism.NodePathExtensions.bna();
     }
     
     [global::System.Serializable]
@@ -283,7 +283,7 @@ public static partial class Typex_NodePath
         /// <summary>
         /// Shared stateless instance reused for every call.
         /// </summary>
-        internal static readonly global::Vallavan.Prism.Typex_NodePath.bnb iqf = new global::Vallavan.Prism.Typex_NodePath.bnb();
+        internal static readonly global::Vallavan.Prism.NodePathExtensions.bnb iqf = new global::Vallavan.Prism.NodePathExtensions.bnb();
     }
     
     [global::System.Serializable]
@@ -331,7 +331,7 @@ public static partial class Typex_NodePath
         /// <summary>
         /// Shared stateless instance reused for every call.
         /// </summary>
-        internal static readonly global::Vallavan.Prism.Typex_NodePath.bnd iqg = new global::Vallavan.Prism.Typex_NodePath.bnd();
+        internal static readonly global::Vallavan.Prism.NodePathExtensions.bnd iqg = new global::Vallavan.Prism.NodePathExtensions.bnd();
     }
     
     [global::System.Serializable]
@@ -370,7 +370,7 @@ public static partial class Typex_NodePath
         /// <summary>
         /// Shared stateless instance reused for every call.
         /// </summary>
-        internal static readonly global::Vallavan.Prism.Typex_NodePath.bnf iqh = new global::Vallavan.Prism.Typex_NodePath.bnf();
+        internal static readonly global::Vallavan.Prism.NodePathExtensions.bnf iqh = new global::Vallavan.Prism.NodePathExtensions.bnf();
     }
     
     [global::System.Serializable]
@@ -392,7 +392,7 @@ public static partial class Typex_NodePath
         /// <summary>
         /// Shared stateless instance reused for every call.
         /// </summary>
-        internal static readonly global::Vallavan.Prism.Typex_NodePath.bng iqi = new global::Vallavan.Prism.Typex_NodePath.bng();
+        internal static readonly global::Vallavan.Prism.NodePathExtensions.bng iqi = new global::Vallavan.Prism.NodePathExtensions.bng();
     }
     
     [global::System.Serializable]

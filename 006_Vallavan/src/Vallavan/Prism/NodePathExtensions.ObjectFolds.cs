@@ -3,7 +3,7 @@ using Vallavan.Semantics;
 using System;
 namespace Vallavan.Prism
 {
-    public static partial class Typex_NodePath
+    public static partial class NodePathExtensions
     {
         internal sealed partial class bwy : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.Labels, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>>, Folder.Folded<global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>
         {
@@ -169,12 +169,12 @@ namespace Vallavan.Prism
             {
                 // Captures all five arguments so the result can be produced later, when the
                 // position array is supplied.
-                return new Typex_NodePath.bxa(this, ctx, id, name, oref, rebacc);
+                return new NodePathExtensions.bxa(this, ctx, id, name, oref, rebacc);
             }
             /// <summary>
             /// Shared instance so callers do not allocate a new closure for each object.
             /// </summary>
-            internal static readonly Typex_NodePath.bwz ixy = new Typex_NodePath.bwz();
+            internal static readonly NodePathExtensions.bwz ixy = new NodePathExtensions.bwz();
         }
         /// <summary>
         /// Final stage of the bwz closure, waiting for the position array.
@@ -183,7 +183,7 @@ namespace Vallavan.Prism
         internal sealed class bxa : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>
         {
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public Typex_NodePath.bwz ixz;
+            public NodePathExtensions.bwz ixz;
             /// <summary>
             /// The captured fields keep the values passed to bwz.Invoke; only rebacc is read when
             /// the closure runs.
@@ -194,7 +194,7 @@ namespace Vallavan.Prism
             public Syntax.ObjectReference oref;
             public Folder.Folded<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.DataSetChanges>, global::Microsoft.FSharp.Core.FSharpOption<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionLayout>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionActions>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, Syntax.Identifier, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Rendering>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Labels>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> rebacc;
             [global::System.Diagnostics.DebuggerNonUserCode]
-            internal bxa(Typex_NodePath.bwz a, Vallavan.Semantics.NodePath ctx, int id, string name, Syntax.ObjectReference oref, Folder.Folded<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.DataSetChanges>, global::Microsoft.FSharp.Core.FSharpOption<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionLayout>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionActions>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, Syntax.Identifier, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Rendering>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Labels>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> rebacc)
+            internal bxa(NodePathExtensions.bwz a, Vallavan.Semantics.NodePath ctx, int id, string name, Syntax.ObjectReference oref, Folder.Folded<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.DataSetChanges>, global::Microsoft.FSharp.Core.FSharpOption<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionLayout>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionActions>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, Syntax.Identifier, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Rendering>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Labels>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> rebacc)
             {
                 this.ixz = a;
                 this.ctx = ctx;
@@ -231,12 +231,12 @@ namespace Vallavan.Prism
             public override global::Microsoft.FSharp.Core.FSharpFunc<Folder.Folded<global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> Invoke(Vallavan.Semantics.NodePath ctx, Folder.Folded<Syntax.Property, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> pacc, Folder.Folded<Syntax.Fields, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> facc, Folder.Folded<Syntax.Keys, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> kacc, global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.FieldGroups, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>> gacc)
             {
                 // Only captures the accumulators; the merge happens in bxc.Invoke.
-                return new Typex_NodePath.bxc(this, ctx, pacc, facc, kacc, gacc);
+                return new NodePathExtensions.bxc(this, ctx, pacc, facc, kacc, gacc);
             }
             /// <summary>
             /// Shared instance so callers do not allocate a new closure for each table.
             /// </summary>
-            internal static readonly Typex_NodePath.bxb iya = new Typex_NodePath.bxb();
+            internal static readonly NodePathExtensions.bxb iya = new NodePathExtensions.bxb();
         }
         /// <summary>
         /// Merges a table's folded parts. The first found position wins in this order: property,
@@ -246,14 +246,14 @@ namespace Vallavan.Prism
         internal sealed class bxc : global::Microsoft.FSharp.Core.FSharpFunc<Folder.Folded<global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>
         {
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public Typex_NodePath.bxb iyb;
+            public NodePathExtensions.bxb iyb;
             public Vallavan.Semantics.NodePath ctx;
             public Folder.Folded<Syntax.Property, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> pacc;
             public Folder.Folded<Syntax.Fields, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> facc;
             public Folder.Folded<Syntax.Keys, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> kacc;
             public global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.FieldGroups, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>> gacc;
             [global::System.Diagnostics.DebuggerNonUserCode]
-            internal bxc(Typex_NodePath.bxb a, Vallavan.Semantics.NodePath ctx, Folder.Folded<Syntax.Property, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> pacc, Folder.Folded<Syntax.Fields, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> facc, Folder.Folded<Syntax.Keys, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> kacc, global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.FieldGroups, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>> gacc)
+            internal bxc(NodePathExtensions.bxb a, Vallavan.Semantics.NodePath ctx, Folder.Folded<Syntax.Property, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> pacc, Folder.Folded<Syntax.Fields, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> facc, Folder.Folded<Syntax.Keys, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> kacc, global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.FieldGroups, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>> gacc)
             {
                 this.iyb = a;
                 this.ctx = ctx;
@@ -355,12 +355,12 @@ namespace Vallavan.Prism
             public override global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> Invoke(Vallavan.Semantics.NodePath ctx, int id, string name, Folder.Folded<global::System.Tuple<Syntax.Property, Syntax.Fields, Syntax.Keys, global::Microsoft.FSharp.Core.FSharpOption<Syntax.FieldGroups>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> tbacc, Folder.Folded<global::Microsoft.FSharp.Collections.FSharpList<Syntax.SystemField>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> sfsacc)
             {
                 // Defers all work to bxe by passing along every argument and this instance.
-                return new Typex_NodePath.bxe(this, ctx, id, name, tbacc, sfsacc);
+                return new NodePathExtensions.bxe(this, ctx, id, name, tbacc, sfsacc);
             }
             /// <summary>
             /// Shared instance so callers do not allocate a new closure for each table.
             /// </summary>
-            internal static readonly Typex_NodePath.bxd iyc = new Typex_NodePath.bxd();
+            internal static readonly NodePathExtensions.bxd iyc = new NodePathExtensions.bxd();
         }
 
         /// <summary>
@@ -369,14 +369,14 @@ namespace Vallavan.Prism
         [global::System.Serializable]
         internal sealed class bxe : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>
         {
-            public Typex_NodePath.bxd parent;
+            public NodePathExtensions.bxd parent;
             public Vallavan.Semantics.NodePath ctx;
             public int id;
             public string name;
             public Folder.Folded<global::System.Tuple<Syntax.Property, Syntax.Fields, Syntax.Keys, global::Microsoft.FSharp.Core.FSharpOption<Syntax.FieldGroups>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> tbacc;
             public Folder.Folded<global::Microsoft.FSharp.Collections.FSharpList<Syntax.SystemField>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> sfsacc;
 
-            internal bxe(Typex_NodePath.bxd parent, Vallavan.Semantics.NodePath ctx, int id, string name, Folder.Folded<global::System.Tuple<Syntax.Property, Syntax.Fields, Syntax.Keys, global::Microsoft.FSharp.Core.FSharpOption<Syntax.FieldGroups>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> tbacc, Folder.Folded<global::Microsoft.FSharp.Collections.FSharpList<Syntax.SystemField>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> sfsacc)
+            internal bxe(NodePathExtensions.bxd parent, Vallavan.Semantics.NodePath ctx, int id, string name, Folder.Folded<global::System.Tuple<Syntax.Property, Syntax.Fields, Syntax.Keys, global::Microsoft.FSharp.Core.FSharpOption<Syntax.FieldGroups>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> tbacc, Folder.Folded<global::Microsoft.FSharp.Collections.FSharpList<Syntax.SystemField>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> sfsacc)
             {
                 this.parent = parent;
                 this.ctx = ctx;
@@ -388,7 +388,7 @@ namespace Vallavan.Prism
 
             public override global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(global::System.Collections.Immutable.ImmutableArray<Syntax.Position> p)
             {
-                return Typex_NodePath.N_TableBody_Some(ctx, id, name, tbacc, sfsacc, p);
+                return NodePathExtensions.N_TableBody_Some(ctx, id, name, tbacc, sfsacc, p);
             }
         }
     }

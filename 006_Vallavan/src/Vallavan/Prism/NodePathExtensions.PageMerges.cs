@@ -9,7 +9,7 @@ using Vallavan.Syntax;
 
 namespace Vallavan.Prism
 {
-    public static partial class Typex_NodePath
+    public static partial class NodePathExtensions
     {
         internal sealed partial class bwh : FSharpFunc<ImmutableArray<Position>, FSharpValueOption<NodePath>>
         {
@@ -116,7 +116,7 @@ namespace Vallavan.Prism
                 FSharpOption<Folded<PageActions, FSharpValueOption<NodePath>>> paacc,
                 FSharpOption<Folded<PageViews, FSharpValueOption<NodePath>>> pvacc)
             {
-                return new Typex_NodePath.bwl(this, ctx, pacc, placc, paacc, pvacc);
+                return new NodePathExtensions.bwl(this, ctx, pacc, placc, paacc, pvacc);
             }
 
             internal static readonly bwk ixj = new bwk();
@@ -130,7 +130,7 @@ namespace Vallavan.Prism
         internal sealed class bwl : OptimizedClosures.FSharpFunc<FSharpOption<Folded<AnalysisViews, FSharpValueOption<NodePath>>>, Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public Typex_NodePath.bwk parent;
+            public NodePathExtensions.bwk parent;
 
             public NodePath ctx;
 
@@ -143,7 +143,7 @@ namespace Vallavan.Prism
             public FSharpOption<Folded<PageViews, FSharpValueOption<NodePath>>> pvacc;
 
             [DebuggerNonUserCode]
-            internal bwl(Typex_NodePath.bwk parent, NodePath ctx, Folded<Property, FSharpValueOption<NodePath>> pacc, FSharpOption<Folded<PageLayout, FSharpValueOption<NodePath>>> placc, FSharpOption<Folded<PageActions, FSharpValueOption<NodePath>>> paacc, FSharpOption<Folded<PageViews, FSharpValueOption<NodePath>>> pvacc)
+            internal bwl(NodePathExtensions.bwk parent, NodePath ctx, Folded<Property, FSharpValueOption<NodePath>> pacc, FSharpOption<Folded<PageLayout, FSharpValueOption<NodePath>>> placc, FSharpOption<Folded<PageActions, FSharpValueOption<NodePath>>> paacc, FSharpOption<Folded<PageViews, FSharpValueOption<NodePath>>> pvacc)
             {
                 this.parent = parent;
                 this.ctx = ctx;
@@ -320,7 +320,7 @@ namespace Vallavan.Prism
                 FSharpOption<Folded<PageExtensionActions, FSharpValueOption<NodePath>>> peaaccOpt,
                 FSharpOption<Folded<PageExtensionViews, FSharpValueOption<NodePath>>> pvaccOpt)
             {
-                return new Typex_NodePath.bwo(this, ctx, pacc, pelaccOpt, peaaccOpt, pvaccOpt);
+                return new NodePathExtensions.bwo(this, ctx, pacc, pelaccOpt, peaaccOpt, pvaccOpt);
             }
 
             internal static readonly bwn ixm = new bwn();
@@ -333,7 +333,7 @@ namespace Vallavan.Prism
             /// Fields keep the captured arguments in the same order as the constructor parameters.
             /// </summary>
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public Typex_NodePath.bwn ixn;
+            public NodePathExtensions.bwn ixn;
 
             public NodePath ctx;
 
@@ -346,7 +346,7 @@ namespace Vallavan.Prism
             public FSharpOption<Folded<PageExtensionViews, FSharpValueOption<NodePath>>> pvaccOpt;
 
             [DebuggerNonUserCode]
-            internal bwo(Typex_NodePath.bwn parent, NodePath ctx, Folded<Property, FSharpValueOption<NodePath>> pacc, FSharpOption<Folded<PageExtensionLayout, FSharpValueOption<NodePath>>> pelaccOpt, FSharpOption<Folded<PageExtensionActions, FSharpValueOption<NodePath>>> peaaccOpt, FSharpOption<Folded<PageExtensionViews, FSharpValueOption<NodePath>>> pvaccOpt)
+            internal bwo(NodePathExtensions.bwn parent, NodePath ctx, Folded<Property, FSharpValueOption<NodePath>> pacc, FSharpOption<Folded<PageExtensionLayout, FSharpValueOption<NodePath>>> pelaccOpt, FSharpOption<Folded<PageExtensionActions, FSharpValueOption<NodePath>>> peaaccOpt, FSharpOption<Folded<PageExtensionViews, FSharpValueOption<NodePath>>> pvaccOpt)
             {
                 this.ixn = parent;
                 this.ctx = ctx;
@@ -362,7 +362,7 @@ namespace Vallavan.Prism
             /// </summary>
             public override FSharpValueOption<NodePath> Invoke(FSharpOption<Folded<PageExtensionAnalysisViews, FSharpValueOption<NodePath>>> peavaccOpt, Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<NodePath>> cacc)
             {
-                return Typex_NodePath.pageExtensionWithTriggers_NodePath(ctx, pacc, pelaccOpt, peaaccOpt, pvaccOpt, peavaccOpt, cacc);
+                return NodePathExtensions.pageExtensionWithTriggers_NodePath(ctx, pacc, pelaccOpt, peaaccOpt, pvaccOpt, peavaccOpt, cacc);
             }
         }
     }

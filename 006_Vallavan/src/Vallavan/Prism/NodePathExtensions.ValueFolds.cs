@@ -1,6 +1,6 @@
 namespace Vallavan.Prism
 {
-  public static partial class Typex_NodePath
+  public static partial class NodePathExtensions
   {
     internal sealed partial class bpi : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Syntax.Property, global::Vallavan.Syntax.Identifier, string, global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.LabelAttributes>, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>>
     {
@@ -21,7 +21,7 @@ namespace Vallavan.Prism
         // A label holds no nested node, so the search has nothing to descend into. The closure
         // returned here ignores the position list it later receives and yields the starting
         // result.
-        return new global::Vallavan.Prism.Typex_NodePath.LabelResult(initial, this, ctx, node, k, v, attributes);
+        return new global::Vallavan.Prism.NodePathExtensions.LabelResult(initial, this, ctx, node, k, v, attributes);
       }
     }
     /// <summary>
@@ -35,14 +35,14 @@ namespace Vallavan.Prism
       [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
       public global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial;
       [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-      public global::Vallavan.Prism.Typex_NodePath.bpi parent;
+      public global::Vallavan.Prism.NodePathExtensions.bpi parent;
       public global::Vallavan.Semantics.NodePath ctx;
       public global::Vallavan.Syntax.Property node;
       public global::Vallavan.Syntax.Identifier k;
       public string v;
       public global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.LabelAttributes> attributes;
       [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-      internal LabelResult(global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial, global::Vallavan.Prism.Typex_NodePath.bpi parent, global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier k, string v, global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.LabelAttributes> attributes)
+      internal LabelResult(global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial, global::Vallavan.Prism.NodePathExtensions.bpi parent, global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier k, string v, global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.LabelAttributes> attributes)
       {
         this.initial = initial;
         this.parent = parent;
@@ -58,7 +58,7 @@ namespace Vallavan.Prism
       /// </summary>
       public override global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> Invoke(global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
       {
-        global::Vallavan.Prism.Typex_NodePath.bpi owner = this.parent;
+        global::Vallavan.Prism.NodePathExtensions.bpi owner = this.parent;
         // The result is read from the owning bpi when this runs, not from the copy stored in this
         // object's own initial field. The two only match while bpi's initial is not reassigned
         // after construction.
@@ -85,7 +85,7 @@ namespace Vallavan.Prism
       /// A single shared instance is enough because the handler has no fields. Reusing it avoids an
       /// allocation on every property visit.
       /// </summary>
-      internal static readonly global::Vallavan.Prism.Typex_NodePath.ValuesFolder Instance = new global::Vallavan.Prism.Typex_NodePath.ValuesFolder();
+      internal static readonly global::Vallavan.Prism.NodePathExtensions.ValuesFolder Instance = new global::Vallavan.Prism.NodePathExtensions.ValuesFolder();
     }
     [global::System.Serializable]
     internal sealed class IdentifierEqualsStringsFolder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Syntax.Property, global::Vallavan.Syntax.Identifier, global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Syntax.IdentifierEqualsString>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
@@ -193,7 +193,7 @@ namespace Vallavan.Prism
       /// This is shared and stateless like the other Instance fields, and is safe to reuse across
       /// calls because nothing is stored.
       /// </summary>
-      internal static readonly global::Vallavan.Prism.Typex_NodePath.PermissionFolder Instance = new global::Vallavan.Prism.Typex_NodePath.PermissionFolder();
+      internal static readonly global::Vallavan.Prism.NodePathExtensions.PermissionFolder Instance = new global::Vallavan.Prism.NodePathExtensions.PermissionFolder();
     }
     [global::System.Serializable]
     internal sealed class ExpressionFolder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Syntax.Property, global::Vallavan.Syntax.Identifier, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::Vallavan.Syntax.Position, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>>
@@ -208,10 +208,10 @@ namespace Vallavan.Prism
         // The expression, having been folded before this runs, already carries its search result
         // in eacc. The returned closure yields that result once positions arrive, so no position
         // is compared here.
-        return new global::Vallavan.Prism.Typex_NodePath.ExpressionResult(this, ctx, node, k, eacc, epos);
+        return new global::Vallavan.Prism.NodePathExtensions.ExpressionResult(this, ctx, node, k, eacc, epos);
       }
 
-      internal static readonly global::Vallavan.Prism.Typex_NodePath.ExpressionFolder Instance = new global::Vallavan.Prism.Typex_NodePath.ExpressionFolder();
+      internal static readonly global::Vallavan.Prism.NodePathExtensions.ExpressionFolder Instance = new global::Vallavan.Prism.NodePathExtensions.ExpressionFolder();
     }
     /// <summary>
     /// This captures one expression visit, including its position epos, until the position list is
@@ -222,14 +222,14 @@ namespace Vallavan.Prism
     internal sealed class ExpressionResult : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
       [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-      public global::Vallavan.Prism.Typex_NodePath.ExpressionFolder parent;
+      public global::Vallavan.Prism.NodePathExtensions.ExpressionFolder parent;
       public global::Vallavan.Semantics.NodePath ctx;
       public global::Vallavan.Syntax.Property node;
       public global::Vallavan.Syntax.Identifier k;
       public global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>> eacc;
       public global::Vallavan.Syntax.Position epos;
       [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-      internal ExpressionResult(global::Vallavan.Prism.Typex_NodePath.ExpressionFolder parent, global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier k, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>> eacc, global::Vallavan.Syntax.Position epos)
+      internal ExpressionResult(global::Vallavan.Prism.NodePathExtensions.ExpressionFolder parent, global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier k, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>> eacc, global::Vallavan.Syntax.Position epos)
       {
         this.parent = parent;
         this.ctx = ctx;
@@ -260,10 +260,10 @@ namespace Vallavan.Prism
       {
         // This mirrors ExpressionFolder with a separate closure type. Both return eacc.Result
         // unchanged, so a change to one should be checked against the other.
-        return new global::Vallavan.Prism.Typex_NodePath.SecondExpressionResult(this, ctx, node, k, eacc, epos);
+        return new global::Vallavan.Prism.NodePathExtensions.SecondExpressionResult(this, ctx, node, k, eacc, epos);
       }
 
-      internal static readonly global::Vallavan.Prism.Typex_NodePath.SecondExpressionFolder Instance = new global::Vallavan.Prism.Typex_NodePath.SecondExpressionFolder();
+      internal static readonly global::Vallavan.Prism.NodePathExtensions.SecondExpressionFolder Instance = new global::Vallavan.Prism.NodePathExtensions.SecondExpressionFolder();
     }
     /// <summary>
     /// This carries the same captured fields as ExpressionResult. epos and the context values are
@@ -273,14 +273,14 @@ namespace Vallavan.Prism
     internal sealed class SecondExpressionResult : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
       [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-      public global::Vallavan.Prism.Typex_NodePath.SecondExpressionFolder parent;
+      public global::Vallavan.Prism.NodePathExtensions.SecondExpressionFolder parent;
       public global::Vallavan.Semantics.NodePath ctx;
       public global::Vallavan.Syntax.Property node;
       public global::Vallavan.Syntax.Identifier k;
       public global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>> eacc;
       public global::Vallavan.Syntax.Position epos;
       [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-      internal SecondExpressionResult(global::Vallavan.Prism.Typex_NodePath.SecondExpressionFolder parent, global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier k, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>> eacc, global::Vallavan.Syntax.Position epos)
+      internal SecondExpressionResult(global::Vallavan.Prism.NodePathExtensions.SecondExpressionFolder parent, global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier k, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>> eacc, global::Vallavan.Syntax.Position epos)
       {
         this.parent = parent;
         this.ctx = ctx;
@@ -311,7 +311,7 @@ namespace Vallavan.Prism
         return trsacc.Result;
       }
 
-      internal static readonly global::Vallavan.Prism.Typex_NodePath.TableRelationsFolder Instance = new global::Vallavan.Prism.Typex_NodePath.TableRelationsFolder();
+      internal static readonly global::Vallavan.Prism.NodePathExtensions.TableRelationsFolder Instance = new global::Vallavan.Prism.NodePathExtensions.TableRelationsFolder();
     }
     [global::System.Serializable]
     internal sealed class ViewExpressionFolder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Syntax.Property, global::Vallavan.Syntax.Identifier, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.ViewExpression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
@@ -325,7 +325,7 @@ namespace Vallavan.Prism
         return veacc.Result;
       }
 
-      internal static readonly global::Vallavan.Prism.Typex_NodePath.ViewExpressionFolder Instance = new global::Vallavan.Prism.Typex_NodePath.ViewExpressionFolder();
+      internal static readonly global::Vallavan.Prism.NodePathExtensions.ViewExpressionFolder Instance = new global::Vallavan.Prism.NodePathExtensions.ViewExpressionFolder();
     }
     [global::System.Serializable]
     internal sealed class OrderByFolder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Syntax.Property, global::Vallavan.Syntax.Identifier, global::Vallavan.Folder.Folded<global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Syntax.OrderByExpression>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
@@ -339,7 +339,7 @@ namespace Vallavan.Prism
         return obesacc.Result;
       }
 
-      internal static readonly global::Vallavan.Prism.Typex_NodePath.OrderByFolder Instance = new global::Vallavan.Prism.Typex_NodePath.OrderByFolder();
+      internal static readonly global::Vallavan.Prism.NodePathExtensions.OrderByFolder Instance = new global::Vallavan.Prism.NodePathExtensions.OrderByFolder();
     }
     [global::System.Serializable]
     internal sealed class ConditionsFolder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Syntax.Property, global::Vallavan.Syntax.Identifier, global::Vallavan.Folder.Folded<global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Syntax.Condition>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
@@ -353,7 +353,7 @@ namespace Vallavan.Prism
         return leacc.Result;
       }
 
-      internal static readonly global::Vallavan.Prism.Typex_NodePath.ConditionsFolder Instance = new global::Vallavan.Prism.Typex_NodePath.ConditionsFolder();
+      internal static readonly global::Vallavan.Prism.NodePathExtensions.ConditionsFolder Instance = new global::Vallavan.Prism.NodePathExtensions.ConditionsFolder();
     }
   }
 }

@@ -10,7 +10,7 @@ using Vallavan.Semantics;
 
 namespace Vallavan.Prism;
 
-public static partial class Typex_NodePath
+public static partial class NodePathExtensions
 {
     /// <summary>
     /// Picks the first of two lookup results that holds a value, so earlier arguments take
@@ -34,7 +34,7 @@ public static partial class Typex_NodePath
             // parameters, then the body. A match on the identifier hides any match further down,
             // so reordering these calls changes which path is reported when several match. The
             // return type and position arguments never feed the result.
-            return FirstFound(FirstFound(FirstFound(Typex_NodePath.ipj(obj.localKey, id, nodePath), annosacc.Result), paramacc.Result), pbacc.Result);
+            return FirstFound(FirstFound(FirstFound(NodePathExtensions.ipj(obj.localKey, id, nodePath), annosacc.Result), paramacc.Result), pbacc.Result);
         }
     }
 
@@ -56,7 +56,7 @@ public static partial class Typex_NodePath
         {
             // A match on the identifier itself takes precedence over any match found among the
             // properties.
-            return FirstFound(Typex_NodePath.ipj(localKey, lid, ctx), pacc.Result);
+            return FirstFound(NodePathExtensions.ipj(localKey, lid, ctx), pacc.Result);
         }
     }
 
@@ -75,7 +75,7 @@ public static partial class Typex_NodePath
             // The field identifier is tried first, then the expression fold, then the properties.
             // A match inside the expression therefore wins over one in the field's properties. The
             // position argument is ignored.
-            return FirstFound(FirstFound(Typex_NodePath.ipj(localKey, fid, ctx), eacc.Result), pacc.Result);
+            return FirstFound(FirstFound(NodePathExtensions.ipj(localKey, fid, ctx), eacc.Result), pacc.Result);
         }
     }
 
@@ -93,7 +93,7 @@ public static partial class Typex_NodePath
         {
             // The type identifier is not searched, so a name that appears only as a type never
             // produces a match here.
-            return FirstFound(Typex_NodePath.ipj(localKey, pid, ctx), pacc.Result);
+            return FirstFound(NodePathExtensions.ipj(localKey, pid, ctx), pacc.Result);
         }
     }
 
@@ -111,7 +111,7 @@ public static partial class Typex_NodePath
         {
             // Same shape as bzk. Only the declared identifier and its properties are searched, and
             // the second identifier argument is ignored.
-            return FirstFound(Typex_NodePath.ipj(localKey, pid, ctx), pacc.Result);
+            return FirstFound(NodePathExtensions.ipj(localKey, pid, ctx), pacc.Result);
         }
     }
 
@@ -129,7 +129,7 @@ public static partial class Typex_NodePath
         {
             // The object reference is not searched; only the identifier and its properties can
             // match.
-            return FirstFound(Typex_NodePath.ipj(localKey, pid, ctx), pacc.Result);
+            return FirstFound(NodePathExtensions.ipj(localKey, pid, ctx), pacc.Result);
         }
     }
 
@@ -147,7 +147,7 @@ public static partial class Typex_NodePath
         {
             // Only uid and the properties are consulted. The object reference cid takes no part in
             // the match.
-            return FirstFound(Typex_NodePath.ipj(localKey, uid, ctx), pacc.Result);
+            return FirstFound(NodePathExtensions.ipj(localKey, uid, ctx), pacc.Result);
         }
     }
 
@@ -208,7 +208,7 @@ public static partial class Typex_NodePath
             // Order is the group identifier, then properties, then controls, then actions. The
             // page group kind is captured but never consulted, so groups of every kind resolve the
             // same way.
-            return FirstFound(FirstFound(FirstFound(Typex_NodePath.ipj(obj.localKey, id, nodePath), pacc.Result), pcacc.Result), paacc.Result);
+            return FirstFound(FirstFound(FirstFound(NodePathExtensions.ipj(obj.localKey, id, nodePath), pacc.Result), pcacc.Result), paacc.Result);
         }
     }
 
@@ -227,7 +227,7 @@ public static partial class Typex_NodePath
             // Controls are consulted before properties here, unlike bzt and bzu, where properties
             // or referenced identifiers come in their own order. Keep each order as written when
             // editing, because the first non-empty result wins.
-            return FirstFound(FirstFound(Typex_NodePath.ipj(localKey, id, ctx), pcacc.Result), pacc.Result);
+            return FirstFound(FirstFound(NodePathExtensions.ipj(localKey, id, ctx), pcacc.Result), pacc.Result);
         }
     }
 
@@ -243,7 +243,7 @@ public static partial class Typex_NodePath
 
         public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Identifier aid, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc)
         {
-            return FirstFound(Typex_NodePath.ipj(localKey, aid, ctx), pacc.Result);
+            return FirstFound(NodePathExtensions.ipj(localKey, aid, ctx), pacc.Result);
         }
     }
 
@@ -261,7 +261,7 @@ public static partial class Typex_NodePath
         {
             // Leaf case with no child folds: the result depends only on whether the identifier
             // itself is the sought local.
-            return Typex_NodePath.ipj(localKey, aid, ctx);
+            return NodePathExtensions.ipj(localKey, aid, ctx);
         }
     }
 
@@ -279,7 +279,7 @@ public static partial class Typex_NodePath
         {
             // The identifier is checked first, then the properties, then nested actions. A
             // property match shadows a match inside a child action.
-            return FirstFound(FirstFound(Typex_NodePath.ipj(localKey, aid, ctx), pacc.Result), paacc.Result);
+            return FirstFound(FirstFound(NodePathExtensions.ipj(localKey, aid, ctx), pacc.Result), paacc.Result);
         }
     }
 
@@ -297,7 +297,7 @@ public static partial class Typex_NodePath
         {
             // The action identifier wins first, then any referenced identifier found in ridacc,
             // then properties.
-            return FirstFound(FirstFound(Typex_NodePath.ipj(localKey, aid, ctx), ridacc.Result), pacc.Result);
+            return FirstFound(FirstFound(NodePathExtensions.ipj(localKey, aid, ctx), ridacc.Result), pacc.Result);
         }
     }
 
@@ -313,7 +313,7 @@ public static partial class Typex_NodePath
 
         public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Identifier aid, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc)
         {
-            return FirstFound(Typex_NodePath.ipj(localKey, aid, ctx), pacc.Result);
+            return FirstFound(NodePathExtensions.ipj(localKey, aid, ctx), pacc.Result);
         }
     }
 }

@@ -22,7 +22,7 @@ using Vallavan.Folder;
 // These extension methods provide a more type-safe interface to the
 // SemanticAnalysis NodePath code, which unfortunately exposes the internal
 // node type Id as an obviously unsafe 'a type parameter.
-public static partial class Typex_NodePath
+public static partial class NodePathExtensions
 {
     /// <summary>
     /// Fold over the FieldGroupModifications in a NodePath, returning the

@@ -8,7 +8,7 @@ using Vallavan.Syntax;
 
 namespace Vallavan.Prism;
 
-public static partial class Typex_NodePath
+public static partial class NodePathExtensions
 {
     internal sealed partial class bvr : OptimizedClosures.FSharpFunc<NodePath, Identifier, Folded<Expression, FSharpValueOption<NodePath>>, Folded<XmlPortNode, FSharpValueOption<NodePath>>, Folded<Property, FSharpValueOption<NodePath>>, FSharpFunc<Position, FSharpValueOption<NodePath>>>
     {

@@ -22,7 +22,7 @@ using Statement = Vallavan.Syntax.Statement;
 
 namespace Vallavan.Prism
 {
-    public static partial class Typex_NodePath
+    public static partial class NodePathExtensions
     {
         // The path named by the property's identifier wins over the one found in its value.
         private static PathResult PreferSubPath(int localKey, Identifier id, NodePath ctx, PathResult accumulated)

@@ -7,7 +7,7 @@ using Vallavan.Syntax;
 using Vallavan.Folder;
 using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 
-public static partial class Typex_NodePath
+public static partial class NodePathExtensions
 {
     /// <summary>
     /// Order is the group's own name first, then the nested field lists, then properties; the first

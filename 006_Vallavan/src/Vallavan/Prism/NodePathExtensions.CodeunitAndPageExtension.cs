@@ -8,7 +8,7 @@ using Vallavan.Semantics; using static Vallavan.Semantics.SemanticAnalysis;
 
 namespace Vallavan.Prism
 {
-    public static partial class Typex_NodePath
+    public static partial class NodePathExtensions
     {
         /// <summary>
         /// The folded accumulator already carries the answer. The context, name, reference and

@@ -11,7 +11,7 @@ namespace Vallavan.Prism;
 
 [Microsoft.FSharp.Core.AutoOpenAttribute]
 [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.Module)]
-public static partial class Typex_NodePath
+public static partial class NodePathExtensions
 {
   /// <summary>
   /// Each folder here is a stateless callback for one node kind and keeps only a path already found

@@ -12,7 +12,7 @@ using NodePathResult = Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantic
 
 namespace Vallavan.Prism;
 
-public static partial class Typex_NodePath
+public static partial class NodePathExtensions
 {
 	internal sealed partial class TypeDefinitionLookup : OptimizedClosures.FSharpFunc<NodePath, FSharpOption<Identifier>, Folded<TypeDefinition, NodePathResult>, NodePathResult>
 	{

@@ -11,7 +11,7 @@ namespace Vallavan.Prism
     using Folded = Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>;
     using PosArray = ImmutableArray<Syntax.Position>;
 
-    public static partial class Typex_NodePath
+    public static partial class NodePathExtensions
     {
         /// <summary>
         /// The context and positions are accepted to fit the folder's step signature. Only the two

@@ -7,7 +7,7 @@ using Vallavan.Syntax;
 
 namespace Vallavan.Prism;
 
-public static partial class Typex_NodePath
+public static partial class NodePathExtensions
 {
     /// <summary>
     /// First found wins: the table body's path takes priority, and system fields are consulted only
