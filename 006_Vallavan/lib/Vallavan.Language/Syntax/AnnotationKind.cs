@@ -17,7 +17,7 @@ namespace Vallavan.Syntax
         Tool, Relationship, ExternalBusinessEvent, IntegrationEvent, InternalEvent,
     }
 
-    public static class Typex_Annotation
+    public static class AnnotationExtensions
     {
         /// <summary>The kind of an attribute, by its name (case does not matter); none for others.</summary>
         public static FSharpValueOption<AnnotationKind> TryKind(Annotation annotation) =>

@@ -70,7 +70,7 @@ namespace h.ae
         else
         {
         }
-        var annotationKind = Typex_Annotation.TryKind(@this.annotation);
+        var annotationKind = AnnotationExtensions.TryKind(@this.annotation);
         // An annotation of unknown kind is still displayed. Its arguments are shown without names,
         // as they are for kinds that have no name list.
         if (annotationKind.IsValueNone)

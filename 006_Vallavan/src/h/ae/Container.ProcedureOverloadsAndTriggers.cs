@@ -229,7 +229,7 @@ namespace h.ae
 
             public override bool Invoke(AnnotationViewModel viewModel)
             {
-                FSharpValueOption<AnnotationKind> opt = Typex_Annotation.TryKind(viewModel.Annotation);
+                FSharpValueOption<AnnotationKind> opt = AnnotationExtensions.TryKind(viewModel.Annotation);
                 // Tag 1 is the ValueSome case, so a missing annotation kind always yields false.
                 if (opt.Tag == 1)
                 {
