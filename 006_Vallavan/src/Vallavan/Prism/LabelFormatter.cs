@@ -17,7 +17,7 @@ using Vallavan.Services;
 using Vallavan.Services.WorkspaceQuery;
 using Vallavan.Syntax;
 using Vallavan.Syntax.Xliff;
-using Typex_Application = Vallavan.Prism.Typex_Application;
+using ApplicationWindowExtensions = Vallavan.Prism.ApplicationWindowExtensions;
 using Typex_String = Vallavan.Basis.Typex_String;
 using Typex_UI_Skin = Vallavan.Prism.Typex_UI_Skin;
 using Typex_Wpf = Vallavan.Prism.Typex_Wpf;

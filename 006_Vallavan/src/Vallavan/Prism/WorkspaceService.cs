@@ -287,7 +287,7 @@ public sealed partial class WorkspaceService :
             var options = new DeclarationReferenceSearchOptions(DeclarationTarget.NewSingle(searchDeclRef), FSharpValueOption<int>.NewValueSome(targetObject), SearchObjectFilter.NewSingle(sourceObject), FSharpValueOption<bool>.ValueNone, UsagesLinkFilter.Instance);
             // The window is owned by the parent window of the current WPF application, not by this
             // workspace's window.
-            memorySafe.WorkspaceDialogService.UsagesWindow(options, Typex_Application.getParentWindow(System.Windows.Application.Current));
+            memorySafe.WorkspaceDialogService.UsagesWindow(options, ApplicationWindowExtensions.getParentWindow(System.Windows.Application.Current));
         }
         else
         {

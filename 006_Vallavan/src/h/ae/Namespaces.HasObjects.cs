@@ -111,7 +111,7 @@ internal static class Namespaces {
             // Owner and DataContext are set before Show so the window opens already owned and
             // bound to the navigation view model.
             Window d = a.GetWindow(PrismWindowKind.Navigation);
-            d.Owner = Typex_Application.nht(Application.Current);
+            d.Owner = ApplicationWindowExtensions.nht(Application.Current);
             d.DataContext = c;
             d.Show();
             return null;

@@ -148,7 +148,7 @@ namespace h.ae {
                     System.Windows.Window window = windowService.GetWindow(PrismWindowKind.NavigationWindow);
                     // Owner and DataContext are set before Show, so the window opens already bound
                     // and owned.
-                    window.Owner = Vallavan.Prism.Typex_Application.getParentWindow(System.Windows.Application.Current)?.Value;
+                    window.Owner = Vallavan.Prism.ApplicationWindowExtensions.getParentWindow(System.Windows.Application.Current)?.Value;
                     window.DataContext = vm;
                     window.Show();
                     return unit;

@@ -45,7 +45,7 @@ public sealed class FeatureInformationGenerator {
         var hyperlink = new Hyperlink();
         // The style lookup yields None (null) when no DefaultHyperlink resource is found, and the
         // hyperlink then keeps its default look.
-        FSharpOption<Style> style = Typex_Application.ool<Style>(Application.Current, "DefaultHyperlink", null);
+        FSharpOption<Style> style = ApplicationWindowExtensions.ool<Style>(Application.Current, "DefaultHyperlink", null);
         if (style != null) {
             hyperlink.Style = style.Value;
         }

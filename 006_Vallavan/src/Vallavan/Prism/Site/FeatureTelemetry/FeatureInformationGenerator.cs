@@ -826,7 +826,7 @@ namespace Vallavan.Prism.Site.FeatureTelemetry
         Hyperlink hyperlink = new Hyperlink();
         // The style is optional. If the application has no "DefaultHyperlink" resource, the
         // hyperlink keeps its default look rather than failing.
-        FSharpOption<Style> style = Typex_Application.TryFindResource<Style>(Application.Current, "DefaultHyperlink", null);
+        FSharpOption<Style> style = ApplicationWindowExtensions.TryFindResource<Style>(Application.Current, "DefaultHyperlink", null);
         if (style != null) {
             hyperlink.Style = style.Value;
         }

@@ -4,7 +4,7 @@ using Vallavan.Basis;
 namespace Vallavan.Prism
 {
   [AutoOpen]
-  public static class Typex_Application
+  public static class ApplicationWindowExtensions
   {
     /// <summary>
     /// A single trace instance for Application, shared through the trace property.
@@ -16,7 +16,7 @@ namespace Vallavan.Prism
     {
       get
       {
-        return Typex_Application.applicationTrace;
+        return ApplicationWindowExtensions.applicationTrace;
       }
     }
 
