@@ -11,9 +11,9 @@ public sealed class CleanupTests
     {
         var queue = new CleanupQueue<string>();
         var ran = new List<string>();
-        Typex_CleanupQueue.pushAction(queue.WithTag("first"), FuncConvert.FromAction(() => ran.Add("first")));
-        Typex_CleanupQueue.pushAction(queue.WithTag("failing"), FuncConvert.FromAction(() => throw new InvalidOperationException("cleanup failed")));
-        Typex_CleanupQueue.pushDisposable(queue.WithTag("last"), new Disposable(() => ran.Add("last")));
+        CleanupQueueExtensions.pushAction(queue.WithTag("first"), FuncConvert.FromAction(() => ran.Add("first")));
+        CleanupQueueExtensions.pushAction(queue.WithTag("failing"), FuncConvert.FromAction(() => throw new InvalidOperationException("cleanup failed")));
+        CleanupQueueExtensions.pushDisposable(queue.WithTag("last"), new Disposable(() => ran.Add("last")));
 
         await FSharpAsync.StartAsTask(queue.DisposeAsync(), null, null);
         await FSharpAsync.StartAsTask(queue.DisposeAsync(), null, null);

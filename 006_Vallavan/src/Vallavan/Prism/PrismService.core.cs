@@ -730,7 +730,7 @@ public sealed partial class PrismService
     {
         return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(FuncConvert.FromFunc(() =>
         {
-            Typex_CleanupQueue.pushDisposable(this.serviceCleanup.WithTag(PrismServiceTag.RemotingServer), RemotingServer.start(this, this.logger));
+            CleanupQueueExtensions.pushDisposable(this.serviceCleanup.WithTag(PrismServiceTag.RemotingServer), RemotingServer.start(this, this.logger));
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }));
     }

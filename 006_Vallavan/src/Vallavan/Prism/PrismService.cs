@@ -159,10 +159,10 @@ public sealed partial class PrismService : IPrismService, IRecipient<RemoveAllRe
         // shutdown can release them together.
         var cleanup = serviceCleanup.WithTag(PrismServiceTag.LicenseRefresh);
         
-        Typex_CleanupQueue.pushAction(cleanup,
+        CleanupQueueExtensions.pushAction(cleanup,
             FuncConvert.FromAction(() => licenseCheckForExpirationTimer.Stop()));
         
-        Typex_CleanupQueue.pushDisposable(cleanup, licenseFileWatcher);
+        CleanupQueueExtensions.pushDisposable(cleanup, licenseFileWatcher);
         
         LicenseExpirationWatch.subscribe(this, null);
     }
@@ -179,7 +179,7 @@ public sealed partial class PrismService : IPrismService, IRecipient<RemoveAllRe
 
     internal void InitializeAutomationChannel()
     {
-        Typex_CleanupQueue.pushDisposable(serviceCleanup.WithTag(PrismServiceTag.AutomationChannel), AutomationChannelServer.start(this, logger));
+        CleanupQueueExtensions.pushDisposable(serviceCleanup.WithTag(PrismServiceTag.AutomationChannel), AutomationChannelServer.start(this, logger));
     }
 
     internal void InitializeCleanGraphTempDir()
@@ -250,7 +250,7 @@ public sealed partial class PrismService : IPrismService, IRecipient<RemoveAllRe
     /// </summary>
     internal void InitializeSessionManagerShutdownHandler()
     {
-        Typex_CleanupQueue.pushAsync(serviceCleanup.WithTag(PrismServiceTag.WorkspaceMetadataManager), ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(FuncConvert.FromFunc(() => shutdownWorkspaceMetadataManagerAsync())));
+        CleanupQueueExtensions.pushAsync(serviceCleanup.WithTag(PrismServiceTag.WorkspaceMetadataManager), ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(FuncConvert.FromFunc(() => shutdownWorkspaceMetadataManagerAsync())));
     }
 
     internal void InitializeRemoveAbandonedTempPackageCacheDirectories()

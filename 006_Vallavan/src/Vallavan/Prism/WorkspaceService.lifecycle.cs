@@ -201,7 +201,7 @@ public sealed partial class WorkspaceService
         {
             @this.navigator = new Navigator(@this.memorySafe);
             @this.viewModel = WorkspaceViewModel.New(@this.appShell, @this.graphSettings, @this.memorySafe);
-            Typex_CleanupQueue.AddAsyncDisposable(@this.cleanup.WithTag(WorkspaceServiceTag.ViewModel), @this.viewModel);
+            CleanupQueueExtensions.AddAsyncDisposable(@this.cleanup.WithTag(WorkspaceServiceTag.ViewModel), @this.viewModel);
             return null;
         }
     }

@@ -207,12 +207,12 @@ namespace Vallavan.Prism
                 // each is observed on the UI synchronization context, so every handler touches
                 // bindable state on the dispatcher. Each disposable is tagged so that cleanup can
                 // name it.
-                Typex_CleanupQueue.AddDisposable(
+                CleanupQueueExtensions.AddDisposable(
                     @_.cleanup.WithTag("OnDiscoveryUpdateUI"),
                     ObservableExtensions.Subscribe(
                         Observable.ObserveOn((IObservable<WorkspaceDiscovery>)@_.startupAgent.Discovery.OnDiscovery, UIThreadSynchronizationContext.Current),
                         new Action<WorkspaceDiscovery>(new OnDiscoveryUpdateUI(@_).Invoke)));
-                Typex_CleanupQueue.AddDisposable(
+                CleanupQueueExtensions.AddDisposable(
                     @_.cleanup.WithTag("OnNewModuleUpdateUI"),
                     ObservableExtensions.Subscribe(
                         Observable.ObserveOn((IObservable<IWorkspaceModule>)@_.startupAgent.Workspace.OnNewModule, UIThreadSynchronizationContext.Current),
@@ -220,12 +220,12 @@ namespace Vallavan.Prism
                 // The agent is placed in the cleanup queue before StartAsync is called. This way
                 // it is disposed even if starting fails or the screen is torn down partway
                 // through.
-                Typex_CleanupQueue.AddAsyncDisposable(
+                CleanupQueueExtensions.AddAsyncDisposable(
                     @_.cleanup.WithTag("StartupAgent"),
                     (IAsyncDisposable)@_.startupAgent);
                 // The periodic refresh runs on the UI context at updateInterval. Its disposable
                 // sits in the same queue, so the timer stops together with the subscriptions.
-                Typex_CleanupQueue.AddDisposable(
+                CleanupQueueExtensions.AddDisposable(
                     @_.cleanup.WithTag("TimerUpdateUI"),
                     Typex_Async.RunPeriodically(
                         @_.updateInterval,

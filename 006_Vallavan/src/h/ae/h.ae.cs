@@ -233,11 +233,11 @@ namespace h.ae {
             }
 
             public override async Task<Unit> Invoke(Unit unitVar0) {
-                Typex_CleanupQueue.pushDisposables<WorkspaceViewModel>(
+                CleanupQueueExtensions.pushDisposables<WorkspaceViewModel>(
                     @_.cleanup.WithTag(MainWindowViewModelTag.Workspace),
                     (IEnumerable<WorkspaceViewModel>)@_.openWorkspaces
                 );
-                Typex_CleanupQueue.pushDisposable(
+                CleanupQueueExtensions.pushDisposable(
                     @_.cleanup.WithTag(MainWindowViewModelTag.OperationStartedSubscription),
                     @_.operationStartedSubscription
                 );

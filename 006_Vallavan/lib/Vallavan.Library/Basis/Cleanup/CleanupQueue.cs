@@ -92,7 +92,7 @@ public readonly struct TaggedCleanupQueue<TTag> : ITaggedCleanupQueue
 }
 
 /// <summary>The kinds of cleanup a tagged queue takes.</summary>
-public static class Typex_CleanupQueue
+public static class CleanupQueueExtensions
 {
     internal static FSharpAsync<Unit> ofAction(Action action) =>
         ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(FuncConvert.FromFunc<Unit, FSharpAsync<Unit>>(_ =>

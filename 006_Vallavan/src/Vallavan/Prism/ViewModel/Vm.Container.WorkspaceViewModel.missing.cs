@@ -113,12 +113,12 @@ namespace Vallavan.Prism.ViewModel
 
             // What the view model made is let go of when it is disposed, in the order of the tags.
             this.operationStartedSubscription = OperationWindowProgress.subscribe(this, this.operations);
-            Typex_CleanupQueue.pushDisposable(this.cleanup.WithTag(WorkspaceViewModelTag.OperationStartedSubscription), this.operationStartedSubscription);
-            Typex_CleanupQueue.pushDisposable(this.cleanup.WithTag(WorkspaceViewModelTag.SelectedModuleObjectTypeCounts), this.selectedModuleObjectTypeCounts);
-            Typex_CleanupQueue.AddAsyncDisposable(this.cleanup.WithTag(WorkspaceViewModelTag.WorkspaceCodeGraph), this.workspaceCodeGraph);
-            Typex_CleanupQueue.AddAsyncDisposable(this.cleanup.WithTag(WorkspaceViewModelTag.ObjectIndex), this.objectIndex);
-            Typex_CleanupQueue.pushDisposable(this.cleanup.WithTag(WorkspaceViewModelTag.Navigator), this.navigator);
-            Typex_CleanupQueue.AddAsyncDisposable(this.cleanup.WithTag(WorkspaceViewModelTag.Operations), this.operations);
+            CleanupQueueExtensions.pushDisposable(this.cleanup.WithTag(WorkspaceViewModelTag.OperationStartedSubscription), this.operationStartedSubscription);
+            CleanupQueueExtensions.pushDisposable(this.cleanup.WithTag(WorkspaceViewModelTag.SelectedModuleObjectTypeCounts), this.selectedModuleObjectTypeCounts);
+            CleanupQueueExtensions.AddAsyncDisposable(this.cleanup.WithTag(WorkspaceViewModelTag.WorkspaceCodeGraph), this.workspaceCodeGraph);
+            CleanupQueueExtensions.AddAsyncDisposable(this.cleanup.WithTag(WorkspaceViewModelTag.ObjectIndex), this.objectIndex);
+            CleanupQueueExtensions.pushDisposable(this.cleanup.WithTag(WorkspaceViewModelTag.Navigator), this.navigator);
+            CleanupQueueExtensions.AddAsyncDisposable(this.cleanup.WithTag(WorkspaceViewModelTag.Operations), this.operations);
 
             this.AddDefaultPages();
             this.UpdateSelectedModuleMetrics();
