@@ -353,7 +353,7 @@ public static partial class CodeColoring
     }
 
     /// <summary>A line's tokens as the runs it is drawn with.</summary>
-    public static class Typex_CodeLineTokens_CodeRun_Array
+    public static class CodeLineTokensExtensions
     {
         /// <summary>
         /// The runs of a line: each token's text with its kind, and the blanks between tokens (and

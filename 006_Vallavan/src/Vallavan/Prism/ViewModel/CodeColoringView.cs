@@ -398,7 +398,7 @@ public static partial class CodeColoringView
         return SeqModule.Map (FSharpFunc<CodeLineTokens, CodeLine>.FromConverter (line => {
             // One Lazy is shared by the Runs property and the render closure, so coloring a line
             // happens at most once however often it is rendered.
-            Lazy<CodeRun[]> lazy = Microsoft.FSharp.Control.LazyExtensions.Create<CodeRun[]>(FSharpFunc<Unit, CodeRun[]>.FromConverter(_ => Typex_CodeLineTokens_CodeRun_Array.Colored(coloring, source, line)));
+            Lazy<CodeRun[]> lazy = Microsoft.FSharp.Control.LazyExtensions.Create<CodeRun[]>(FSharpFunc<Unit, CodeRun[]>.FromConverter(_ => CodeLineTokensExtensions.Colored(coloring, source, line)));
             CodeLine codeLine = new CodeLine (source, line.StartPos, identifiers (line), lazy, FSharpFunc<CodeRun, FSharpValueOption<RunInteraction>>.FromConverter (codeRun => runInteraction (options, owner, source, codeRun)), FSharpFunc<Unit, UIElement>.FromConverter (_ => render (options, owner, source, lazy.Value)));
             codeLine.objectLineNo = line.ObjectLineNo;
             codeLine.procedureLineNo = line.ProcedureLineNo;
