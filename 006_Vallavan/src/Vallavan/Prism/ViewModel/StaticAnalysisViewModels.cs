@@ -218,7 +218,7 @@ this.commitResult = new CommitStaticAnalysisViewModel(this);
 this.commitResult.AddOccurrence();
 // Results stay ordered by AnalysisOrder, so finding groups appear in a fixed order regardless of
 // arrival order.
-Typex_Collection.InsertSortedBy(
+CollectionSortExtensions.InsertSortedBy(
 (Collection<StaticAnalysisResultViewModel>)this.results,
 (StaticAnalysisResultViewModel)this.commitResult,
 (IComparer<int>)Comparer<int>.Default,
@@ -234,7 +234,7 @@ item.AddOccurrence();
 else {
 this.userActionResult = new UserActionStaticAnalysisViewModel(this);
 this.userActionResult.AddOccurrence();
-Typex_Collection.InsertSortedBy(
+CollectionSortExtensions.InsertSortedBy(
 (Collection<StaticAnalysisResultViewModel>)this.results,
 (StaticAnalysisResultViewModel)this.userActionResult,
 (IComparer<int>)Comparer<int>.Default,
@@ -250,7 +250,7 @@ item.AddOccurrence();
 else {
 this.eventPublisherResult = new EventPublisherStaticAnalysisViewModel(this);
 this.eventPublisherResult.AddOccurrence();
-Typex_Collection.InsertSortedBy(
+CollectionSortExtensions.InsertSortedBy(
 (Collection<StaticAnalysisResultViewModel>)this.results,
 (StaticAnalysisResultViewModel)this.eventPublisherResult,
 (IComparer<int>)Comparer<int>.Default,
@@ -291,7 +291,7 @@ var x = Typex_NodeLabel_Classification.TryRimdClassification(x1).Value;
 var item3 = new RimdStaticAnalysisViewModel(this, x);
 item3.AddTable(insight.DiscoveryObjectSymbol);
 setRimdSeverity(x1, item3, Typex_NodeLabel_Classification.Severity(x1));
-Typex_Collection.InsertSortedBy(
+CollectionSortExtensions.InsertSortedBy(
 (Collection<StaticAnalysisResultViewModel>)this.results,
 (StaticAnalysisResultViewModel)item3,
 (IComparer<int>)Comparer<int>.Default,

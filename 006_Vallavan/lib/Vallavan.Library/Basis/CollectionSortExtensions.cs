@@ -6,7 +6,7 @@ namespace Vallavan.Basis;
 
 /// <summary>Collection helpers the view models call.</summary>
 [CompilationMapping(SourceConstructFlags.Module)]
-public static class Typex_Collection
+public static class CollectionSortExtensions
 {
     /// <summary>
     /// Inserts the item into a collection kept sorted by the key: after every item whose key is not
