@@ -1,7 +1,7 @@
 namespace Vallavan.Index
 {
     /// <summary>Functions on a table's trigger events.</summary>
-    public static class Typex_DatabaseTriggerEvent
+    public static class DatabaseTriggerEventExtensions
     {
         /// <summary>The events a table raises for one of its fields (its validation), not for the record.</summary>
         public static bool IsFieldEvent(DatabaseTriggerEvent e) =>

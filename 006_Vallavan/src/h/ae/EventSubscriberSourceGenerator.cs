@@ -32,9 +32,9 @@ namespace h.ae
 				// chosen".
 				if (element != null)
 				{
-					return Typex_DatabaseTriggerEvent.IsFieldEvent(x);
+					return DatabaseTriggerEventExtensions.IsFieldEvent(x);
 				}
-				return !Typex_DatabaseTriggerEvent.IsFieldEvent(x);
+				return !DatabaseTriggerEventExtensions.IsFieldEvent(x);
 			}
 		}
 
