@@ -160,7 +160,7 @@ static partial class FreeTextSearch
 
       // A declaration reference must be present and pass the check before usages can be found.
       // FindUsages relies on this when it reads Value.
-      return fsOption != null && Typex_DeclarationReference.IsUsageSearchable(fsOption.Value);
+      return fsOption != null && DeclarationReferenceSearchExtensions.IsUsageSearchable(fsOption.Value);
     }
   }
 

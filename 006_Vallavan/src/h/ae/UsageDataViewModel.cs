@@ -145,7 +145,7 @@ namespace h.ae
             /// </summary>
             public override bool Invoke(T arg) =>
                 @this.DeclarationReference is FSharpOption<DeclarationReference> declaration &&
-                Typex_DeclarationReference.IsUsageSearchable(declaration.Value);
+                DeclarationReferenceSearchExtensions.IsUsageSearchable(declaration.Value);
         }
 
         internal sealed class AlwaysTrueLinkFilter : FSharpFunc<Link, bool>

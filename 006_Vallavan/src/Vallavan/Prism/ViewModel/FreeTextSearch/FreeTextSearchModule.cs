@@ -139,7 +139,7 @@ namespace Vallavan.Prism.ViewModel.FreeTextSearch
 namespace Vallavan.Semantics
 {
     /// <summary>What the free text search's rows ask of a declaration reference.</summary>
-    public static partial class Typex_DeclarationReference
+    public static partial class DeclarationReferenceSearchExtensions
     {
         /// <summary>
         /// Whether usages can be searched for the declaration: it must be resolved (an unresolvable
