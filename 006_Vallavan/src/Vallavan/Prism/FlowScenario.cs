@@ -401,13 +401,13 @@ namespace Vallavan.Prism
                     {
                         FlowScenario.InboundFlows inboundFlows = (FlowScenario.InboundFlows)this;
                         DeclarationReference target = inboundFlows._target;
-                        return "Find inbound flow to " + Typex_DeclarationReferenceFormat.DisplayText(target, symbols);
+                        return "Find inbound flow to " + DeclarationReferenceDisplayExtensions.DisplayText(target, symbols);
                     }
                 case 1:
                     {
                         FlowScenario.OutboundFlows outboundFlows = (FlowScenario.OutboundFlows)this;
                         DeclarationReference source = outboundFlows._source;
-                        return "Find outbound flow from " + Typex_DeclarationReferenceFormat.DisplayText(source, symbols);
+                        return "Find outbound flow from " + DeclarationReferenceDisplayExtensions.DisplayText(source, symbols);
                     }
                 case 2:
                     {
@@ -421,12 +421,12 @@ namespace Vallavan.Prism
                         // path", and with only a source it is "Shortest path from X".
                         FSharpOption<DeclarationReference> sourceReference = source.DeclarationReference;
                         string sourcePart = sourceReference != null
-                            ? " from " + Typex_DeclarationReferenceFormat.DisplayText(sourceReference.Value, symbols)
+                            ? " from " + DeclarationReferenceDisplayExtensions.DisplayText(sourceReference.Value, symbols)
                             : "";
 
                         FSharpOption<DeclarationReference> targetReference = target.DeclarationReference;
                         string targetPart = targetReference != null
-                            ? " to " + Typex_DeclarationReferenceFormat.DisplayText(targetReference.Value, symbols)
+                            ? " to " + DeclarationReferenceDisplayExtensions.DisplayText(targetReference.Value, symbols)
                             : "";
 
                         return string.Concat(title, sourcePart, targetPart);
@@ -435,13 +435,13 @@ namespace Vallavan.Prism
                     {
                         FlowScenario.ShortestCycle shortestCycle = (FlowScenario.ShortestCycle)this;
                         DeclarationReference source = shortestCycle._source;
-                        return "Shortest cycle through " + Typex_DeclarationReferenceFormat.DisplayText(source, symbols);
+                        return "Shortest cycle through " + DeclarationReferenceDisplayExtensions.DisplayText(source, symbols);
                     }
                 case 4:
                     {
                         FlowScenario.ReachableCommitting reachableCommitting = (FlowScenario.ReachableCommitting)this;
                         DeclarationReference source = reachableCommitting._source;
-                        return "Find committing procedure/triggers from " + Typex_DeclarationReferenceFormat.DisplayText(source, symbols);
+                        return "Find committing procedure/triggers from " + DeclarationReferenceDisplayExtensions.DisplayText(source, symbols);
                     }
                 default:
                     {
@@ -451,7 +451,7 @@ namespace Vallavan.Prism
                         // The table is an index, not a declaration, so it is formatted through the
                         // symbol index by simple name. The result still reads as a name when the
                         // symbol lacks one, because of the "OrId" format.
-                        return "Find RIMD sites for table " + symbols.Format(table, ObjectReferenceFormat.SimpleNameOrId) + " from " + Typex_DeclarationReferenceFormat.DisplayText(source, symbols);
+                        return "Find RIMD sites for table " + symbols.Format(table, ObjectReferenceFormat.SimpleNameOrId) + " from " + DeclarationReferenceDisplayExtensions.DisplayText(source, symbols);
                     }
             }
         }

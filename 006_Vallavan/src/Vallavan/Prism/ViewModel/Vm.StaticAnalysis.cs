@@ -1917,7 +1917,7 @@ internal static partial class StaticAnalysis
         {
             ((WindowViewModel)this0.contents).WindowTitle =
                 "Table RIMD overview for " +
-                Typex_DeclarationReferenceFormat.DisplayText(declRef, this.@this.workspace.Symbols);
+                DeclarationReferenceDisplayExtensions.DisplayText(declRef, this.@this.workspace.Symbols);
             return DefaultAsyncBuilder.Zero();
         }
     }

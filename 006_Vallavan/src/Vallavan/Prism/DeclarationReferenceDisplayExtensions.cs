@@ -7,7 +7,7 @@ namespace Vallavan.Prism
 {
   [AutoOpen]
   [CompilationMapping(SourceConstructFlags.Module)]
-  public static class Typex_DeclarationReferenceFormat
+  public static class DeclarationReferenceDisplayExtensions
   {
     [CompilationArgumentCounts(new int[] {1, 1})]
     public static string DisplayText(DeclarationReference @this, WorkspaceSymbolIndex symbols)
