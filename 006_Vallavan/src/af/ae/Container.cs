@@ -2768,7 +2768,7 @@ namespace af.ae
         /// </summary>
         internal static void NavigateToDeclaration(Vallavan.Prism.ViewModel.ObjectReferenceViewModel objectReference, FSharpOption<Vallavan.Semantics.Link> sourceLink, Vallavan.Semantics.DeclarationReference declRef, RoutedEventArgs args)
         {
-            objectReference.context.Navigator.GoTo(new Vallavan.Prism.LinkNavigationOptions(Vallavan.Semantics.Typex_DeclarationReference_Link.ToLink(declRef, objectReference.context.Symbols), sourceLink, null));
+            objectReference.context.Navigator.GoTo(new Vallavan.Prism.LinkNavigationOptions(Vallavan.Semantics.DeclarationReferenceLinkExtensions.ToLink(declRef, objectReference.context.Symbols), sourceLink, null));
         }
 
 #if OTHER_VERSION // nothing calls these command wrappers and their closures stand nowhere: the view models build these commands themselves

@@ -22,7 +22,7 @@ namespace h.aa
         internal static void NavigateToDeclaration(DeclarationReferenceUI declarationUI, FSharpOption<Link> sourceLink, RoutedEventArgs eventArgs)
         {
             // The optional sourceLink records where the navigation started.
-            declarationUI.workspace.Navigator.GoTo(new LinkNavigationOptions(Typex_DeclarationReference_Link.ToLink(declarationUI.declRef, declarationUI.workspace.Symbols), sourceLink, null));
+            declarationUI.workspace.Navigator.GoTo(new LinkNavigationOptions(DeclarationReferenceLinkExtensions.ToLink(declarationUI.declRef, declarationUI.workspace.Symbols), sourceLink, null));
         }
         /// <summary>
         /// Add and remove halves of a MouseLeftButtonUp event on one Run. Both must get the same

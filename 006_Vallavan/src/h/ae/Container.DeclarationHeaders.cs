@@ -108,7 +108,7 @@ internal sealed class QueryColumnHeader : FSharpFunc<Unit, UIElement>
             DeclarationReference fieldDeclRef = SemanticAnalysis.ResolveFieldIdentifier(context.nodePath, field, workspace.Context.Symbols);
             // The link is built from the column's own declaration reference, while the anchor uses
             // the resolved field declaration.
-            Link link = Typex_DeclarationReference_Link.ToLink(@this.globalDeclRef, workspace.Context.Symbols);
+            Link link = DeclarationReferenceLinkExtensions.ToLink(@this.globalDeclRef, workspace.Context.Symbols);
             var fieldRun = new Run(field.Name);
             Typex_UI_Skin.ApplySkin(fieldRun, HeaderElement.Identifier);
             DeclarationReferenceExtensions.DecorateRun(fieldDeclRef, workspace.Context, fieldRun, FSharpOption<Link>.Some(link), null, FSharpOption<bool>.Some(@this.context.options.leftClickToNavigate));
@@ -148,7 +148,7 @@ internal sealed class QueryFilterHeader : FSharpFunc<Unit, UIElement>
         // resolves against that table rather than by scope alone.
         DeclarationReference fieldDeclRef = SemanticAnalysis.ResolveTableField(context.nodePath, @this.field, @this.dataItemTable, workspace.Context.Symbols);
         // The link comes from the filter's declaration reference, not from the field's.
-        Link link = Typex_DeclarationReference_Link.ToLink(@this.globalDeclRef, workspace.Context.Symbols);
+        Link link = DeclarationReferenceLinkExtensions.ToLink(@this.globalDeclRef, workspace.Context.Symbols);
         var fieldRun = new Run(@this.field.Name);
         Typex_UI_Skin.ApplySkin(fieldRun, HeaderElement.Identifier);
         DeclarationReferenceExtensions.DecorateRun(fieldDeclRef, workspace.Context, fieldRun, FSharpOption<Link>.Some(link), null, FSharpOption<bool>.Some(@this.context.options.leftClickToNavigate));

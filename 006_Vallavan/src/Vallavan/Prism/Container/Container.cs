@@ -72,7 +72,7 @@ namespace Vallavan.Prism
                 outerInlines.textBlock.Inlines.Add(separatorInline);
                 // The link is computed against the workspace symbols at build time, so it reflects
                 // the workspace as it stood when the header was constructed.
-                var linkString = @this.context.ShowInBaseObject(Typex_DeclarationReference_Link.ToLink(globalDeclRef, MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context.Symbols));
+                var linkString = @this.context.ShowInBaseObject(DeclarationReferenceLinkExtensions.ToLink(globalDeclRef, MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context.Symbols));
                 var referenceInline = @this.partRef.ReferenceUI(FSharpOption<Link>.Some(linkString), FSharpOption<ObjectReferenceFormat>.Some(ObjectReferenceFormat.Reference), FSharpOption<bool>.Some(@this.context.options.leftClickToNavigate), null);
 
                 // Append is used instead of adding a Run because ReferenceUI returns its own UI,

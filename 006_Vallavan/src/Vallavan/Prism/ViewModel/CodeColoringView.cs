@@ -184,7 +184,7 @@ public static partial class CodeColoringView
         // Both references are globalized against the owner for the tooltip. The left-click
         // navigation, however, links the function reference as it stands.
         DeclarationReferenceUI declarationReferenceUI = new DeclarationReferenceUI (options.workspace, functionDeclRef.Globalize (owner), FSharpOption<DeclarationReference>.Some (secondary.Globalize (owner)));
-        FSharpFunc<Unit, Unit> goToFunction = FSharpFunc<Unit, Unit>.FromConverter (_ => { options.workspace.NavigateToLink(new LinkNavigationOptions(Typex_DeclarationReference_Link.ToLink(functionDeclRef, options.workspace.Symbols), null, null)); return null; });
+        FSharpFunc<Unit, Unit> goToFunction = FSharpFunc<Unit, Unit>.FromConverter (_ => { options.workspace.NavigateToLink(new LinkNavigationOptions(DeclarationReferenceLinkExtensions.ToLink(functionDeclRef, options.workspace.Symbols), null, null)); return null; });
         FSharpFunc<Unit, Unit> goToSecondary = FSharpFunc<Unit, Unit>.FromConverter (_ => {
             // The text from the token's start index to the end of the source is passed through
             // shownLine, and the result is stored as the link's source line. This lets the target
@@ -193,7 +193,7 @@ public static partial class CodeColoringView
             Link link = CodeColoringView.externalLink (options, owner, Link.NewCodeLineLink (p.StartIndex), lineNo, shownLine.Invoke (rest)); 
             options.workspace.Navigator.GoTo (
                 new LinkNavigationOptions (
-                    Typex_DeclarationReference_Link.ToLink (secondary.Globalize (owner), options.workspace.Symbols),
+                    DeclarationReferenceLinkExtensions.ToLink (secondary.Globalize (owner), options.workspace.Symbols),
                     FSharpOption<Link>.Some (link), null));
             return null;
         });

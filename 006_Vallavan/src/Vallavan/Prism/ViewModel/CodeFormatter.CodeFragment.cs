@@ -283,7 +283,7 @@ public static partial class CodeFormatter
             // within the link mapped through ShowInBaseObject.
             FSharpOption<Link> shownIn = FSharpOption<Link>.Some(context.ShowInBaseObject(Link.NewExternalReferenceLink(target)));
             context.workspaceService.Navigator.GoTo(new LinkNavigationOptions(
-                Typex_DeclarationReference_Link.ToLink(keyDeclRef.Globalize(owner), context.workspaceService.Symbols),
+                DeclarationReferenceLinkExtensions.ToLink(keyDeclRef.Globalize(owner), context.workspaceService.Symbols),
                 shownIn,
                 null));
             return null;

@@ -22,7 +22,7 @@ public static partial class CodeFormatter
     internal static void SelectFunctionDeclaration(Options context, DeclarationReference functionDeclRef, MouseButtonEventArgs _e)
     {
         context.workspaceService.Navigator.GoTo(new LinkNavigationOptions(
-            Typex_DeclarationReference_Link.ToLink(functionDeclRef, context.workspaceService.Symbols),
+            DeclarationReferenceLinkExtensions.ToLink(functionDeclRef, context.workspaceService.Symbols),
             null,
             null));
     }
@@ -40,7 +40,7 @@ public static partial class CodeFormatter
             var target = new LinkInfo(info.Object, info.Local, info.Resolution, info.View, info.ShowInBaseObject, info.ShownIn, info.LineNo, info.IsSkipped, FSharpValueOption<string>.NewValueSome(name));
             FSharpOption<Link> shownIn = FSharpOption<Link>.Some(context.ShowInBaseObject(Link.NewExternalReferenceLink(target)));
             context.workspaceService.Navigator.GoTo(new LinkNavigationOptions(
-                Typex_DeclarationReference_Link.ToLink(triggerDeclRef.Globalize(owner), context.workspaceService.Symbols),
+                DeclarationReferenceLinkExtensions.ToLink(triggerDeclRef.Globalize(owner), context.workspaceService.Symbols),
                 shownIn,
                 null));
             return null;

@@ -17,5 +17,5 @@ public sealed partial class DeclarationReferenceUI
 
     /// <summary>Goes to the declaration, coming from the source link when there is one.</summary>
     internal void NavigateToDeclaration(FSharpOption<Link> sourceLink) =>
-        this.workspace.Navigator.GoTo(new LinkNavigationOptions(Typex_DeclarationReference_Link.ToLink(this.declRef, this.workspace.Symbols), sourceLink, null));
+        this.workspace.Navigator.GoTo(new LinkNavigationOptions(DeclarationReferenceLinkExtensions.ToLink(this.declRef, this.workspace.Symbols), sourceLink, null));
 }

@@ -224,7 +224,7 @@ namespace Vallavan.Prism.ViewModel
             if (pointer.viewerObject != null && VisualGraphActivePatterns.TryGetNodeViewModel(pointer.viewerObject.Value) is { IsSome: true } node
                 && graph.workspace.ActiveGraphService is { Value: { } service }
                 && service.DeclarationOfNode(node.Item.nodeId, graph.workspace.Symbols) is { Value: { } declaration })
-                graph.workspace.NavigateToLink(new LinkNavigationOptions(Vallavan.Semantics.Typex_DeclarationReference_Link.ToLink(declaration, graph.workspace.Symbols), null, null));
+                graph.workspace.NavigateToLink(new LinkNavigationOptions(Vallavan.Semantics.DeclarationReferenceLinkExtensions.ToLink(declaration, graph.workspace.Symbols), null, null));
             return null;
         }
 

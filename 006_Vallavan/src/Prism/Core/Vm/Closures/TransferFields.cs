@@ -56,7 +56,7 @@ internal static partial class TransferFields
 
     public override FSharpAsync<Unit> Invoke(Unit unitVar)
     {
-      LinkNavigationOptions options = new LinkNavigationOptions(Typex_DeclarationReference_Link.ToLink(field.declRef, field.context.Symbols), null, null);
+      LinkNavigationOptions options = new LinkNavigationOptions(DeclarationReferenceLinkExtensions.ToLink(field.declRef, field.context.Symbols), null, null);
       FSharpAsync<Unit> computation = field.context.Navigator.GoToAsync(options);
       // Runs the navigation and then finishes with unit, so callers get no navigation result.
       return AsyncPrimitives.MakeAsync<Unit>(new bindNavigation(computation));

@@ -35,7 +35,7 @@ namespace Vallavan.Prism.Internal
         // Resolves the declaration reference against the workspace symbol index at click time, so
         // the link reflects the symbols current when the user clicks rather than when the run was
         // built.
-        view.workspace.Navigator.GoTo(new LinkNavigationOptions(Typex_DeclarationReference_Link.ToLink(view.declRef, view.workspace.Symbols), sourceLink, null));
+        view.workspace.Navigator.GoTo(new LinkNavigationOptions(DeclarationReferenceLinkExtensions.ToLink(view.declRef, view.workspace.Symbols), sourceLink, null));
         return (Unit)null;
       }
     }

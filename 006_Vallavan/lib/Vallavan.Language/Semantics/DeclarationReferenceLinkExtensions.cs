@@ -3,7 +3,7 @@ using Vallavan.Index.Symbol;
 namespace Vallavan.Semantics
 {
     /// <summary>Where navigation goes for a declaration reference.</summary>
-    public static class Typex_DeclarationReference_Link
+    public static class DeclarationReferenceLinkExtensions
     {
         /// <summary>
         /// The link to the referenced declaration: in its object for an external reference, in the
