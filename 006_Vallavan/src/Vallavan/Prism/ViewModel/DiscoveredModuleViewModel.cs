@@ -406,7 +406,7 @@ namespace Vallavan.Prism.ViewModel
                         Exception errorValue = fSharpResult.ErrorValue;
 #pragma warning restore 618
 #pragma warning disable 618
-                        return Typex_Exception.@is<RuntimePackageFormatNotSupportedException>(errorValue);
+                        return ExceptionExtensions.@is<RuntimePackageFormatNotSupportedException>(errorValue);
 #pragma warning restore 618
                     }
                 }

@@ -207,7 +207,7 @@ namespace Vallavan.Prism.ViewModel {
         // false.
         if ((result.Tag == 1)) {
           Exception error = result.ErrorValue;
-          return Typex_Exception.Is<RuntimePackageFormatNotSupportedException>(error);
+          return ExceptionExtensions.Is<RuntimePackageFormatNotSupportedException>(error);
         } else {
           return default(Boolean); }} else {
         return default(Boolean); }}}

@@ -3,7 +3,7 @@ using System;
 namespace Vallavan.Basis;
 
 /// <summary>Functions on exceptions.</summary>
-public static class Typex_Exception
+public static class ExceptionExtensions
 {
     /// <summary>
     /// Whether the exception is a T, or wraps one: an aggregate's inner exceptions and every inner
