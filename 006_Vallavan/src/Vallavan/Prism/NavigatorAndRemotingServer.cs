@@ -36,7 +36,7 @@ namespace Vallavan.Prism
             var textBlock = new TextBlock(new Run(message));
             // Applies the style by resource key; the helper name suggests a missing key is not an
             // error.
-            Typex_FrameworkElement.TrySetStyle(textBlock, "BodyTextBlockStyle");
+            FrameworkElementExtensions.TrySetStyle(textBlock, "BodyTextBlockStyle");
             return new OpenSessionLogLink(prismService, FSharpOption<TextBlock>.Some(textBlock), linkCaption);
         }
     }

@@ -106,7 +106,7 @@ public static partial class WorkspaceDialogs
             Vallavan.Services.FeatureTelemetry.FeatureTelemetry.TriggerOutcome(options.FeatureKind.TelemetryEventKind, Vallavan.Services.FeatureTelemetry.SearchOutcome.Nothing, FSharpOption<WorkspaceId>.Some(ctx.WorkspaceId));
             var message = new TextBlock();
             // The style is applied only if it is found; the text is still shown without it.
-            var ifResult = Typex_FrameworkElement.TrySetStyle(message, "BodyTextBlockStyle");
+            var ifResult = FrameworkElementExtensions.TrySetStyle(message, "BodyTextBlockStyle");
             message.Inlines.Add(new Run("Query for "));
             // The feature title sits in its own italic run so it stands out between the plain
             // surrounding text.

@@ -3,7 +3,7 @@ using System.Windows;
 namespace Vallavan.Prism;
 
 /// <summary>Styles for framework elements by resource key.</summary>
-public static class Typex_FrameworkElement
+public static class FrameworkElementExtensions
 {
     /// <summary>
     /// Gives the element the style under the key (from its own resources up the tree, else the
