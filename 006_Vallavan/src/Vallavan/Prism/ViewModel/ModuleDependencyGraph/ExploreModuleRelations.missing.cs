@@ -62,7 +62,7 @@ namespace Vallavan.Prism.ViewModel.ModuleDependencyGraph
 		/// <summary>A right click on a module's node offers its menu: details, workspace, copies, and the highlights.</summary>
 		internal static void HandleControlPointer(ModuleDependencyGraphViewModel vm, PrismGraphControl control)
 		{
-			if (Typex_Graph_Types.nodeData(vm.nodeUnderCursor) is not { } data)
+			if (GraphNodeDataExtensions.nodeData(vm.nodeUnderCursor) is not { } data)
 			{
 				return;
 			}

@@ -36,7 +36,7 @@ using Microsoft.Msagl.WpfGraphControl;
 using Microsoft.Msagl.Core.Layout;
 using Microsoft.Msagl.Layout.MDS;
 using Microsoft.Msagl.Layout.Incremental;
-using static Typex_Graph_Types;
+using static GraphNodeDataExtensions;
 using static Typex_Workspace_Ext;
 using Microsoft.Win32;
 using Microsoft.Msagl.Layout.LargeGraphLayout;
@@ -140,7 +140,7 @@ public sealed partial class ModuleDependencyGraphViewModel(WeakReference<Workspa
 
         // Linear scan over all drawn nodes; a node with no geometry yet (before layout) also
         // yields None rather than a zero position.
-        if (SeqModule.TryFind(FSharpFunc<Node, bool>.FromConverter(node => Typex_Graph_Types.nodeData(node).moduleId == moduleId), graph.Nodes) is not FSharpOption<Node>{ Value: { GeometryNode: { } geometryNode } })
+        if (SeqModule.TryFind(FSharpFunc<Node, bool>.FromConverter(node => GraphNodeDataExtensions.nodeData(node).moduleId == moduleId), graph.Nodes) is not FSharpOption<Node>{ Value: { GeometryNode: { } geometryNode } })
         {
             return null;
         }
@@ -277,7 +277,7 @@ public sealed partial class ModuleDependencyGraphViewModel(WeakReference<Workspa
     /// <summary>
     /// None when nothing is hovered; CurrentModule then falls back to the actively selected module.
     /// </summary>
-    public FSharpOption<Guid> ModuleUnderCursor => NodeUnderCursor != null ? FSharpOption<Guid>.Some(Typex_Graph_Types.nodeData(NodeUnderCursor).moduleId) : null;
+    public FSharpOption<Guid> ModuleUnderCursor => NodeUnderCursor != null ? FSharpOption<Guid>.Some(GraphNodeDataExtensions.nodeData(NodeUnderCursor).moduleId) : null;
 
     // Currently selected module is separate from hovering in graph.
     public ModuleViewModel ActiveSelectedModule
@@ -335,16 +335,16 @@ public sealed partial class ModuleDependencyGraphViewModel(WeakReference<Workspa
     /// <summary>
     /// Source and target module ids in that order; None when no edge is hovered.
     /// </summary>
-    public FSharpOption<Tuple<Guid, Guid>> ConnectionUnderCursor => HasEdgeUnderCursor ? FSharpOption<Tuple<Guid, Guid>>.Some(new Tuple<Guid, Guid>(Typex_Graph_Types.nodeData(EdgeUnderCursor.SourceNode).moduleId, Typex_Graph_Types.nodeData(EdgeUnderCursor.TargetNode).moduleId)) : null;
+    public FSharpOption<Tuple<Guid, Guid>> ConnectionUnderCursor => HasEdgeUnderCursor ? FSharpOption<Tuple<Guid, Guid>>.Some(new Tuple<Guid, Guid>(GraphNodeDataExtensions.nodeData(EdgeUnderCursor.SourceNode).moduleId, GraphNodeDataExtensions.nodeData(EdgeUnderCursor.TargetNode).moduleId)) : null;
 
-    public ModuleViewModel EdgeUnderCursorSource => edgeUnderCursor != null ? MemoryManagement.resolve(contextViewModel).GetModuleDefinitionOrDefault(Typex_Graph_Types.nodeData(edgeUnderCursor.SourceNode).moduleId) : null;
-    public ModuleViewModel EdgeUnderCursorTarget => edgeUnderCursor != null ? MemoryManagement.resolve(contextViewModel).GetModuleDefinitionOrDefault(Typex_Graph_Types.nodeData(edgeUnderCursor.TargetNode).moduleId) : null;
+    public ModuleViewModel EdgeUnderCursorSource => edgeUnderCursor != null ? MemoryManagement.resolve(contextViewModel).GetModuleDefinitionOrDefault(GraphNodeDataExtensions.nodeData(edgeUnderCursor.SourceNode).moduleId) : null;
+    public ModuleViewModel EdgeUnderCursorTarget => edgeUnderCursor != null ? MemoryManagement.resolve(contextViewModel).GetModuleDefinitionOrDefault(GraphNodeDataExtensions.nodeData(edgeUnderCursor.TargetNode).moduleId) : null;
     /// <summary>
     /// An edge with no magic kind is shown as "Direct"; any magic kind that is neither application
     /// nor propagated is shown as "System". Empty text means no edge is hovered.
     /// </summary>
     public string EdgeUnderCursorMagic => edgeUnderCursor != null
-        ? Typex_Graph_Types.edgeData(edgeUnderCursor).magic is { } magic
+        ? GraphNodeDataExtensions.edgeData(edgeUnderCursor).magic is { } magic
             ? magic.Value switch
             {
                 { IsApplication: true } => "Application",
@@ -353,7 +353,7 @@ public sealed partial class ModuleDependencyGraphViewModel(WeakReference<Workspa
             }
             : "Direct"
         : "";
-    public string EdgeUnderCursorVersion => edgeUnderCursor != null ? Typex_Graph_Types.edgeData(edgeUnderCursor).version is { } version ? version.Value : "" : "";
+    public string EdgeUnderCursorVersion => edgeUnderCursor != null ? GraphNodeDataExtensions.edgeData(edgeUnderCursor).version is { } version ? version.Value : "" : "";
 
     #endregion
 
@@ -838,7 +838,7 @@ public sealed partial class ModuleDependencyGraphViewModel(WeakReference<Workspa
 
             // A null magic kind means a direct dependency and falls to the default branch; any
             // magic kind that is neither system nor application is styled as propagated.
-            switch (Typex_Graph_Types.edgeData(edge).magic?.Value)
+            switch (GraphNodeDataExtensions.edgeData(edge).magic?.Value)
             {
                 case { IsSystem: true }:
                     edge.Attr.Color = SkinColors.lookupMsaglColor(Skin.Graph.Module.Color.SystemEdgeStrokeColor.ResourceKey);
@@ -874,7 +874,7 @@ public sealed partial class ModuleDependencyGraphViewModel(WeakReference<Workspa
                     // For direct edges the checks run in order: into the application module, out
                     // of the artificial module, onto a module without metadata, and then by role,
                     // so the first match decides the colour.
-                    if (Typex_Graph_Types.nodeData(edge.TargetNode).moduleId == Modules.Application.Id)
+                    if (GraphNodeDataExtensions.nodeData(edge.TargetNode).moduleId == Modules.Application.Id)
                     {
                         edge.Attr.Color = SkinColors.lookupMsaglColor(Skin.Graph.Module.Color.ApplicationIsEdgeTargetStrokeColor.ResourceKey);
 
@@ -883,7 +883,7 @@ public sealed partial class ModuleDependencyGraphViewModel(WeakReference<Workspa
                             edge.Label.FontColor = SkinColors.lookupMsaglColor(Skin.Graph.Module.Color.ApplicationIsEdgeTargetTextFillColor.ResourceKey);
                         }
                     }
-                    else if (Typex_Graph_Types.nodeData(edge.SourceNode).moduleId == Modules.Artificial.Id)
+                    else if (GraphNodeDataExtensions.nodeData(edge.SourceNode).moduleId == Modules.Artificial.Id)
                     {
                         edge.Attr.Color = SkinColors.lookupMsaglColor(Skin.Graph.Module.Color.ArtificialIsEdgeSourceStrokeColor.ResourceKey);
 
@@ -892,7 +892,7 @@ public sealed partial class ModuleDependencyGraphViewModel(WeakReference<Workspa
                             edge.Label.FontColor = SkinColors.lookupMsaglColor(Skin.Graph.Module.Color.ArtificialIsEdgeSourceTextFillColor.ResourceKey);
                         }
                     }
-                    else if (context.Symbols.TryGetModule(Typex_Graph_Types.nodeData(edge.TargetNode).moduleId) is not {Value: { } moduleInEdgeOrDefault})
+                    else if (context.Symbols.TryGetModule(GraphNodeDataExtensions.nodeData(edge.TargetNode).moduleId) is not {Value: { } moduleInEdgeOrDefault})
                     {
                         // Dependency onto a hypothesised (unallocated) module — no known metadata yet.
                         edge.Attr.Color = SkinColors.lookupMsaglColor(Skin.Graph.Module.Color.UnknownIsEdgeTargetStrokeColor.ResourceKey);
@@ -936,7 +936,7 @@ public sealed partial class ModuleDependencyGraphViewModel(WeakReference<Workspa
 
             // The mismatch style is applied after the kind colours so it overrides them; the width
             // only grows, to at least 1.75.
-            if ((edge.TargetNode is not null) && Typex_Graph_Types.nodeData(edge.TargetNode) is {} targetModuleIdOrDefault && IsTargetVersionMismatched(targetModuleIdOrDefault.moduleId))
+            if ((edge.TargetNode is not null) && GraphNodeDataExtensions.nodeData(edge.TargetNode) is {} targetModuleIdOrDefault && IsTargetVersionMismatched(targetModuleIdOrDefault.moduleId))
             {
                 edge.Attr.Color = SkinColors.lookupMsaglColor(Skin.Graph.Module.Color.RejectedCandidateEdgeStrokeColor.ResourceKey);
                 edge.Attr.AddStyle(Microsoft.Msagl.Drawing.Style.Dashed);
@@ -957,13 +957,13 @@ public sealed partial class ModuleDependencyGraphViewModel(WeakReference<Workspa
 
             // Edges into the selected module are checked first, so a self-edge gets the "into
             // selection" style.
-            if ((emphasis.IsDependsOnlyOnSelected || emphasis.IsDependsOnSelectedOrOn) && Typex_Graph_Types.nodeData(edge.TargetNode).moduleId == activelySelectedModule.Id)
+            if ((emphasis.IsDependsOnlyOnSelected || emphasis.IsDependsOnSelectedOrOn) && GraphNodeDataExtensions.nodeData(edge.TargetNode).moduleId == activelySelectedModule.Id)
             {
                 edge.Attr.LineWidth = 2;
                 edge.Attr.Color = SkinColors.lookupMsaglColor(Skin.Graph.Module.Color.ActivelySelectedIsEdgeTargetStrokeColor.ResourceKey);
                 edge.Attr.ArrowheadLength = 16;
             }
-            else if ((emphasis.IsDependsOnOnlySelected || emphasis.IsDependsOnSelectedOrOn) && Typex_Graph_Types.nodeData(edge.SourceNode).moduleId == activelySelectedModule.Id)
+            else if ((emphasis.IsDependsOnOnlySelected || emphasis.IsDependsOnSelectedOrOn) && GraphNodeDataExtensions.nodeData(edge.SourceNode).moduleId == activelySelectedModule.Id)
             {
                 edge.Attr.LineWidth = 2;
                 edge.Attr.Color = SkinColors.lookupMsaglColor(Skin.Graph.Module.Color.ActivelySelectedIsEdgeSourceStrokeColor.ResourceKey);

@@ -288,7 +288,7 @@ public sealed partial class ModuleDependencyGraphViewModel
     /// </summary>
     public void FormatNode(Node node)
     {
-        if (node == null || Typex_Graph_Types.nodeData(node) is not { } data)
+        if (node == null || GraphNodeDataExtensions.nodeData(node) is not { } data)
         {
             return;
         }
@@ -366,7 +366,7 @@ public sealed partial class ModuleDependencyGraphViewModel
         var workspaceModules = this.context.Symbols;
         foreach (var node in graph.Nodes)
         {
-            if (Typex_Graph_Types.nodeData(node) is not { } data)
+            if (GraphNodeDataExtensions.nodeData(node) is not { } data)
             {
                 continue;
             }
@@ -408,7 +408,7 @@ public sealed partial class ModuleDependencyGraphViewModel
 }
 
 /// <summary>What the module graph's MSAGL nodes and edges carry (their UserData), read typed.</summary>
-public static class Typex_Graph_Types
+public static class GraphNodeDataExtensions
 {
     /// <summary>A module node's data: the module it draws.</summary>
     public sealed class NodeData(Guid moduleId)
