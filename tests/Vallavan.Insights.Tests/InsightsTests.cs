@@ -112,7 +112,7 @@ public class InsightsTests : IClassFixture<InsightsWorkspace>
         {
             // The key the object page prepares the overload's analysis row under (its link's).
             var row = Link.NewProcedureLink(procedures[k].Identifier, FSharpValueOption<Identifier>.ValueNone, CodeUsageFlags.None).Globalize(index.Dereference(overloads));
-            Assert.Equal(InsightsQuery.tryDeclarationNodes(graphIndex, (overloads, k)).Value.Item2, Typex_ICodeGraphService.TryGetNodeId(service, row.NavigationKey(index).Item, index).Value);
+            Assert.Equal(InsightsQuery.tryDeclarationNodes(graphIndex, (overloads, k)).Value.Item2, CodeGraphServiceExtensions.TryGetNodeId(service, row.NavigationKey(index).Item, index).Value);
         }
     }
 

@@ -91,7 +91,7 @@ namespace Vallavan.Graph
     }
 
     /// <summary>Functions on code graph services (the F# module beside the interface).</summary>
-    public static class Typex_ICodeGraphService
+    public static class CodeGraphServiceExtensions
     {
         /// <summary>The node of a declaration given with its object.</summary>
         public static FSharpValueOption<int> FindGlobalNodeId(ICodeGraphService service, DeclarationReference declaration, WorkspaceSymbolIndex symbols) =>

@@ -159,7 +159,7 @@ public static partial class WorkspaceDialogs
             // know) falls through to the None result below.
             var nodes = InsightsQuery.tryDeclarationNodes(service.Value.GraphIndex.Value, key);
             if (nodes != null)
-                return ExtraTopLevelOperators.DefaultAsyncBuilder.Return(Typex_ICodeGraphService.tryDeclarationAt(service.Value, nodes.Value.Item2, symbols));
+                return ExtraTopLevelOperators.DefaultAsyncBuilder.Return(CodeGraphServiceExtensions.tryDeclarationAt(service.Value, nodes.Value.Item2, symbols));
         }
 
         // Return None as a completed async, so callers always get an FSharpAsync and never null.

@@ -398,7 +398,7 @@ public static partial class WorkspaceDialogs
             }
             // Nodes the service cannot map to an id are rejected here, before any thread switch or
             // query.
-            FSharpValueOption<int> fSharpValueOption = Typex_ICodeGraphService.TryGetNodeId(service, origin, ctx.Workspace.Symbols);
+            FSharpValueOption<int> fSharpValueOption = CodeGraphServiceExtensions.TryGetNodeId(service, origin, ctx.Workspace.Symbols);
             if (!fSharpValueOption.IsSome)
             {
                 throw new Exception("Unsupported operation for node type");

@@ -149,7 +149,7 @@ namespace Vallavan.Prism
           // Some(false) means the graph has no root node for the declaration, so the search is
           // treated as unsupported. Some(true) lets it continue.
           showNotFound =
-            Typex_ICodeGraphService.findRootNodeByDeclaration(service, target, ctx.WorkspaceViewModel.Symbols).IsNone
+            CodeGraphServiceExtensions.findRootNodeByDeclaration(service, target, ctx.WorkspaceViewModel.Symbols).IsNone
               ? FSharpOption<bool>.Some(false)
               : FSharpOption<bool>.Some(true);
           break;
@@ -159,7 +159,7 @@ namespace Vallavan.Prism
           var source = outbound._source;
 
           showNotFound =
-            Typex_ICodeGraphService.findRootNodeByDeclaration(service, source, ctx.WorkspaceViewModel.Symbols).IsNone
+            CodeGraphServiceExtensions.findRootNodeByDeclaration(service, source, ctx.WorkspaceViewModel.Symbols).IsNone
               ? FSharpOption<bool>.Some(false)
               : FSharpOption<bool>.Some(true);
 

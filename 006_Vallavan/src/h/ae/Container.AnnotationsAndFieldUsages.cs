@@ -644,11 +644,11 @@ internal eet()
         if (codeGraphServiceOpt is FSharpOption<_Vallavan.Graph.ICodeGraphService> someCodeGraphService)
         {
           var codeGraphService = someCodeGraphService.Value;
-          if (_Vallavan.Graph.Typex_ICodeGraphService.TrySyntaxTranslationError(codeGraphService, @this.context.DefinedInObject) is not null)
+          if (_Vallavan.Graph.CodeGraphServiceExtensions.TrySyntaxTranslationError(codeGraphService, @this.context.DefinedInObject) is not null)
           {
             return _Vallavan.Prism.CommandArgumentStatus.NewConditionFailure("graph syntax translation error");
           }
-          else if (_Vallavan.Graph.Typex_ICodeGraphService.TryNameResolutionTranslationError(codeGraphService, @this.context.DefinedInObject) is not null)
+          else if (_Vallavan.Graph.CodeGraphServiceExtensions.TryNameResolutionTranslationError(codeGraphService, @this.context.DefinedInObject) is not null)
           {
             return _Vallavan.Prism.CommandArgumentStatus.NewConditionFailure("graph name resolution translation error");
           }

@@ -63,11 +63,11 @@ internal sealed class SystemFieldFlowsCanExecute : Microsoft.FSharp.Core.FSharpF
       return Vallavan.Prism.CommandArgumentStatus.NewConditionFailure("graph unavailable");
     // A non-null result here is treated as a syntax translation error for the object that defines
     // the field. Flows are refused because the graph for that object cannot be relied on.
-    if ((object)Vallavan.Graph.Typex_ICodeGraphService.TrySyntaxTranslationError(graphService.Value, this.@this.context.DefinedInObject) != null)
+    if ((object)Vallavan.Graph.CodeGraphServiceExtensions.TrySyntaxTranslationError(graphService.Value, this.@this.context.DefinedInObject) != null)
       return Vallavan.Prism.CommandArgumentStatus.NewConditionFailure("graph syntax translation error");
     // Name resolution errors are checked only after syntax errors, so an object with both reports
     // the syntax error.
-    if ((object)Vallavan.Graph.Typex_ICodeGraphService.TryNameResolutionTranslationError(graphService.Value, this.@this.context.DefinedInObject) != null)
+    if ((object)Vallavan.Graph.CodeGraphServiceExtensions.TryNameResolutionTranslationError(graphService.Value, this.@this.context.DefinedInObject) != null)
       return Vallavan.Prism.CommandArgumentStatus.NewConditionFailure("graph name resolution translation error");
     // Detail is read with .Value, so the active graph is expected to always carry a detail level
     // once the checks above pass.

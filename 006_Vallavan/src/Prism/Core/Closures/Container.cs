@@ -225,7 +225,7 @@ namespace Prism.Core.Closures
                 ICodeGraphService graph = MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context.ActiveGraphService.Value;
                 // The lookup needs both the active graph and the workspace symbol index. The
                 // result is a value option, so a miss is reported as None and never raises.
-                FSharpValueOption<int> nodeId = Typex_ICodeGraphService.FindGlobalNodeId(graph, globalDeclRef,
+                FSharpValueOption<int> nodeId = CodeGraphServiceExtensions.FindGlobalNodeId(graph, globalDeclRef,
                     MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context.Symbols);
 
                 // Each outcome posts exactly one notification. A hit reports the node id formatted

@@ -95,7 +95,7 @@ public static class DeclarationSearchCommands {
           // ActiveGraphService and the node lookup are read without checks; canExecute reports
           // "graph unavailable" when there is no active graph service.
           var cg = workspaceService.ActiveGraphService.Value;
-          var graphNodeId = Typex_ICodeGraphService.FindGlobalNodeId (cg, graphDeclarationRef.Value, workspaceService.Symbols);
+          var graphNodeId = CodeGraphServiceExtensions.FindGlobalNodeId (cg, graphDeclarationRef.Value, workspaceService.Symbols);
           var nodeId = graphNodeId.Value;
           workspaceService.WorkspaceDialogService.ProceduralGraphWindow (nodeId, direction, null);
           break;
@@ -156,10 +156,10 @@ public static class DeclarationSearchCommands {
         var program = graphService.Value;
         // Translation errors for the defining object block the search before the feature's own
         // requirements are checked, so the more specific message is shown first.
-        if (Typex_ICodeGraphService.TrySyntaxTranslationError (program, definedInObject) != null) {
+        if (CodeGraphServiceExtensions.TrySyntaxTranslationError (program, definedInObject) != null) {
           return CommandArgumentStatus.NewConditionFailure ("graph syntax translation error");
         }
-        if (Typex_ICodeGraphService.TryNameResolutionTranslationError (program, definedInObject) != null) {
+        if (CodeGraphServiceExtensions.TryNameResolutionTranslationError (program, definedInObject) != null) {
           return CommandArgumentStatus.NewConditionFailure ("graph name resolution translation error");
         }
         var result = searchFeature.CheckIsSatisfied (graphDetail);
@@ -177,10 +177,10 @@ public static class DeclarationSearchCommands {
           return CommandArgumentStatus.NewConditionFailure ("graph unavailable");
         }
         var program = graphService.Value;
-        if (Typex_ICodeGraphService.TrySyntaxTranslationError (program, definedInObject) != null) {
+        if (CodeGraphServiceExtensions.TrySyntaxTranslationError (program, definedInObject) != null) {
           return CommandArgumentStatus.NewConditionFailure ("graph syntax translation error");
         }
-        if (Typex_ICodeGraphService.TryNameResolutionTranslationError (program, definedInObject) != null) {
+        if (CodeGraphServiceExtensions.TryNameResolutionTranslationError (program, definedInObject) != null) {
           return CommandArgumentStatus.NewConditionFailure ("graph name resolution translation error");
         }
         var result = searchFeature.CheckIsSatisfied (graphDetail);

@@ -178,7 +178,7 @@ namespace Vallavan.Prism.ViewModel
 
                 var position = result_.Value;
 
-                return Typex_ICodeGraphService.FindNodeIdByItemNameWithinDocumentAtPositionInSpan(
+                return CodeGraphServiceExtensions.FindNodeIdByItemNameWithinDocumentAtPositionInSpan(
                     codeGraphService,
                     this.context.Q(this.context.DefinedInObject),
                     position.StartIndex,

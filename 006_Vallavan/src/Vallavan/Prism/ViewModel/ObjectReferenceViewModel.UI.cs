@@ -480,7 +480,7 @@ public sealed partial class ObjectReferenceViewModel
             // Both graph-service and symbol must be present; otherwise no error is reported.
             if (context.ActiveGraphService is var graphService && graphService is not null
                 && lazySymbol.Value is var symbol && symbol.IsValueSome
-                && Vallavan.Graph.Typex_ICodeGraphService.TrySyntaxTranslationError(graphService.Value, symbol.Value) is not null)
+                && Vallavan.Graph.CodeGraphServiceExtensions.TrySyntaxTranslationError(graphService.Value, symbol.Value) is not null)
                 return true;
             return false;
         }
@@ -493,7 +493,7 @@ public sealed partial class ObjectReferenceViewModel
         {
             if (context.ActiveGraphService is var graphService && graphService is not null
                 && lazySymbol.Value is var symbol && symbol.IsValueSome
-                && Vallavan.Graph.Typex_ICodeGraphService.TryNameResolutionTranslationError(graphService.Value, symbol.Value) is not null)
+                && Vallavan.Graph.CodeGraphServiceExtensions.TryNameResolutionTranslationError(graphService.Value, symbol.Value) is not null)
                 return true;
             return false;
         }

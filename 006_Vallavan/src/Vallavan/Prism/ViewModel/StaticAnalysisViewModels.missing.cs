@@ -30,9 +30,9 @@ namespace Vallavan.Prism.ViewModel {
             this.readOnlyResults = new ReadOnlyObservableCollection<StaticAnalysisResultViewModel>(this.results);
             this.resultsView = new ListCollectionView<StaticAnalysisResultViewModel, ObservableCollection<StaticAnalysisResultViewModel>>(this.results);
             var service = objectAnalysis.service.Service;
-            this.getDeclarationRefAsync = Typex_ICodeGraphService.DeclarationOfKeyAsync(service, key, workspace.Symbols);
+            this.getDeclarationRefAsync = CodeGraphServiceExtensions.DeclarationOfKeyAsync(service, key, workspace.Symbols);
             this.getNodeIdAsync = DefaultAsyncBuilder.Delay(FSharpFunc<Unit, FSharpAsync<FSharpOption<int>>>.FromConverter(_ => {
-                var node = Typex_ICodeGraphService.TryGetNodeId(service, key, workspace.Symbols);
+                var node = CodeGraphServiceExtensions.TryGetNodeId(service, key, workspace.Symbols);
                 return DefaultAsyncBuilder.Return(node.IsValueSome ? FSharpOption<int>.Some(node.Value) : null);
             }));
         }

@@ -937,7 +937,7 @@ internal static partial class StaticAnalysis
                 fSharpOption = @this.workspace.TryDeclarationReference(@this.key);
             if (fSharpOption == null)
             {
-                return Typex_ICodeGraphService.DeclarationOfKeyAsync(@this.workspace.ActiveGraphService.Value,
+                return CodeGraphServiceExtensions.DeclarationOfKeyAsync(@this.workspace.ActiveGraphService.Value,
                     @this.key, @this.workspace.Symbols);
             }
 
@@ -1000,7 +1000,7 @@ internal static partial class StaticAnalysis
             }
 
             DeclarationReference key = _arg20.Value;
-            FSharpValueOption<int> fSharpValueOption = Typex_ICodeGraphService.TryGetNodeId(service,
+            FSharpValueOption<int> fSharpValueOption = CodeGraphServiceExtensions.TryGetNodeId(service,
                 key, @this.workspace.Symbols);
             // A value-option tag of 1 means ValueSome. Any other tag means the reference has no
             // node in the graph, and the result is None.
@@ -1327,7 +1327,7 @@ internal static partial class StaticAnalysis
             }
             FlowDirection flowDirection = value;
             ICodeGraphService value2 = @_.workspace.ActiveGraphService.Value;
-            FSharpValueOption<int> fSharpValueOption = Typex_ICodeGraphService.TryGetNodeId(value2,
+            FSharpValueOption<int> fSharpValueOption = CodeGraphServiceExtensions.TryGetNodeId(value2,
                 @_.key, @_.workspace.Symbols);
             // The declaration key is resolved to its graph node id, which is used as the root of
             // the procedural graph.
@@ -1600,11 +1600,11 @@ internal static partial class StaticAnalysis
             // only for telemetry.
             int objectSymbol =
                 @this.workspace.Symbols.ContextFreeObjectSymbol(@this.key.ObjectReference);
-            FSharpValueOption<int> fSharpValueOption = Typex_ICodeGraphService.TryGetNodeId(value,
+            FSharpValueOption<int> fSharpValueOption = CodeGraphServiceExtensions.TryGetNodeId(value,
                 @this.key, @this.workspace.Symbols);
             int declNodeId = fSharpValueOption.Value;
             FSharpAsync<FSharpOption<DeclarationReference>> computation =
-                Typex_ICodeGraphService.DeclarationOfNodeAsync(value, declNodeId,
+                CodeGraphServiceExtensions.DeclarationOfNodeAsync(value, declNodeId,
                     @this.workspace.Symbols);
             return AsyncPrimitives.MakeAsync<Unit>(new CommitDetailsBindReference(@this, viewModel, cancellationToken,
                 value, objectSymbol, declNodeId, computation));
@@ -1711,7 +1711,7 @@ internal static partial class StaticAnalysis
         public override FSharpAsync<Unit> Invoke(ChannelReader<int> resultsReader)
         {
             FSharpAsync<FindFlowsResultSet>
-                computation = Typex_ICodeGraphService.FindFlowsAsync(service,
+                computation = CodeGraphServiceExtensions.FindFlowsAsync(service,
                     DataStream<int>.Of(resultsReader), null);
             return AsyncPrimitives.MakeAsync<Unit>(new CommitDetailsBindFlows(@this, declRef, computation));
         }
@@ -2235,11 +2235,11 @@ internal static partial class StaticAnalysis
             // Both the graph index and the origin node id must exist at this point. The operation
             // depends on them before any reference lookup is made.
             WorkspaceCodeGraphIndex valueOrDefault = value.GraphIndex.Value;
-            FSharpValueOption<int> fSharpValueOption = Typex_ICodeGraphService.TryGetNodeId(value,
+            FSharpValueOption<int> fSharpValueOption = CodeGraphServiceExtensions.TryGetNodeId(value,
                 @_.decl.key, @_.workspace.Symbols);
             int originNodeId = fSharpValueOption.Value;
             FSharpAsync<FSharpOption<DeclarationReference>>
-                computation = Typex_ICodeGraphService.DeclarationOfNodeAsync(value, originNodeId,
+                computation = CodeGraphServiceExtensions.DeclarationOfNodeAsync(value, originNodeId,
                     @_.workspace.Symbols);
             return AsyncPrimitives.MakeAsync<Unit>(new InvocationSitesBindReference(@_, viewModel, value, valueOrDefault,
                 originNodeId, computation));
@@ -2613,7 +2613,7 @@ internal static partial class StaticAnalysis
         {
             FSharpAsync<FindFlowsResultSet>
             computation =
-            Typex_ICodeGraphService.FindFlowsAsync(service, DataStream<int>.Of(invocationNodeIds), null);
+            CodeGraphServiceExtensions.FindFlowsAsync(service, DataStream<int>.Of(invocationNodeIds), null);
             return AsyncPrimitives.MakeAsync<Unit>(new InvocationSitesBindFlows(@_, declRef, invocationNodeDescriptors,
                 computation));
         }
