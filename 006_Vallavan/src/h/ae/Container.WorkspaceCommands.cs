@@ -635,7 +635,7 @@ namespace h.ae
             {
                 // The dialog returns None when no file is chosen; F# represents None as null,
                 // which is what the check below tests.
-                global::Microsoft.FSharp.Core.FSharpOption<global::System.IO.FileInfo> fi = global::Vallavan.Prism.Typex_IDialogService.TrySaveFileDialog(global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.CheckThis<global::Vallavan.Prism.ViewModel.WorkspaceViewModel>(this.@this.@this.contents).Context.DialogService, "Save solution metrics to Excel file", ".xlsx", "Excel files (*.xlsx)|*.xlsx", null, null);
+                global::Microsoft.FSharp.Core.FSharpOption<global::System.IO.FileInfo> fi = global::Vallavan.Prism.DialogServiceExtensions.TrySaveFileDialog(global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.CheckThis<global::Vallavan.Prism.ViewModel.WorkspaceViewModel>(this.@this.@this.contents).Context.DialogService, "Save solution metrics to Excel file", ".xlsx", "Excel files (*.xlsx)|*.xlsx", null, null);
 
                 global::System.Boolean matchVal = fi == null;
 

@@ -2234,7 +2234,7 @@ namespace h.ae
       public override Unit Invoke(TArg parameter)
       {
         // A cancelled dialog returns None and nothing is saved.
-        FSharpOption<FileInfo> fileOption = Vallavan.Prism.Typex_IDialogService.nsz(this._.context.DialogService, "Save graph to image file", ".png", "Image files (*.png)|*.png", null, null);
+        FSharpOption<FileInfo> fileOption = Vallavan.Prism.DialogServiceExtensions.nsz(this._.context.DialogService, "Save graph to image file", ".png", "Image files (*.png)|*.png", null, null);
         if (fileOption == null)
           return null;
         FileInfo file = fileOption.Value;

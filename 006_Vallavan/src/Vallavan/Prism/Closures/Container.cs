@@ -74,7 +74,7 @@ public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.F
 {
 	// Some(false) turns off the overwrite prompt and null leaves the existence check to the
 	// dialog service. The dialog result decides whether any of the later steps run at all.
-	global::Microsoft.FSharp.Core.FSharpOption<global::System.IO.FileInfo> selection = global::Vallavan.Prism.Typex_IDialogService.TrySaveFileDialog(viewModel.dialogService, "Save usage metrics snapshot", ".json", "Snapshot files (*.json)|*.json", global::Microsoft.FSharp.Core.FSharpOption<bool>.Some(false), null);
+	global::Microsoft.FSharp.Core.FSharpOption<global::System.IO.FileInfo> selection = global::Vallavan.Prism.DialogServiceExtensions.TrySaveFileDialog(viewModel.dialogService, "Save usage metrics snapshot", ".json", "Snapshot files (*.json)|*.json", global::Microsoft.FSharp.Core.FSharpOption<bool>.Some(false), null);
 	// A null FSharpOption is None, meaning the dialog produced no file. The command then completes
 	// with unit, and no sleeps, collections or writes happen.
 	if(selection != null)

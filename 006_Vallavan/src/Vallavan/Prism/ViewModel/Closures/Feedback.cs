@@ -870,7 +870,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 			{
 				// The save target is asked for synchronously when the delayed body runs.
 				// Cancelling returns None straight away, and no stream is opened.
-				FSharpOption<FileInfo> target = Typex_IDialogService.TrySaveFileDialog(context.DialogService, "Save feedback as an e-mail", ".eml", "E-mail message (*.eml)|*.eml", null, null);
+				FSharpOption<FileInfo> target = DialogServiceExtensions.TrySaveFileDialog(context.DialogService, "Save feedback as an e-mail", ".eml", "E-mail message (*.eml)|*.eml", null, null);
 
 				if (target is null)
 				{

@@ -5,7 +5,7 @@ using Microsoft.FSharp.Core;
 namespace Vallavan.Prism
 {
     [AutoOpen]
-    public static class Typex_IDialogService
+    public static class DialogServiceExtensions
     {
         /// <summary>
         /// F# callers may pass only the receiver, or all four arguments.
