@@ -1793,7 +1793,7 @@ namespace Prism.Core
                 // stamped 3 and 4 overlap and 3 finishes last: its size is dropped because the
                 // current version is 4.
                 int version = Interlocked.Increment(ref this.@this.cacheVersion);
-                long size = await Typex_IFileProvider.GetSizeAsync(this.@this.agent.FileProvider, FSharpOption<FilePath>.Some(this.@this.agent.LocalPath), null, FSharpOption<CancellationToken>.Some(this.@this.cts.Token));
+                long size = await FileProviderExtensions.GetSizeAsync(this.@this.agent.FileProvider, FSharpOption<FilePath>.Some(this.@this.agent.LocalPath), null, FSharpOption<CancellationToken>.Some(this.@this.cts.Token));
                 // The size is applied through UIThread.Safe because the await may resume on
                 // another thread.
                 UIThread.Safe<Unit>(new ApplyComputedSize(this.@this, version, size), null);
@@ -1843,7 +1843,7 @@ namespace Prism.Core
                 }
                 else
                 {
-                    Typex_IFileProvider.RevealInFileExplorer(this.self.fileProvider, this.self.resolution.Path);
+                    FileProviderExtensions.RevealInFileExplorer(this.self.fileProvider, this.self.resolution.Path);
                     return null;
                 }
             }

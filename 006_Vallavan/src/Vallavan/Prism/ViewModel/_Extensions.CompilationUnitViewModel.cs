@@ -37,7 +37,7 @@ public static class Typex_Map_CompilationUnitViewModel
 
   internal static string ReadSourceCode(IMemorySafeWorkspaceService workspaceService, CompilationUnitFile file)
   {
-    return Typex_IFileProvider.__n55d4cb35d637a5d9ecde8b22(workspaceService.Symbols.FileProvider, file.Filestamp.Path);
+    return FileProviderExtensions.__n55d4cb35d637a5d9ecde8b22(workspaceService.Symbols.FileProvider, file.Filestamp.Path);
   }
 
   internal static string ParseErrorSummary(IParseError parseError)
@@ -64,7 +64,7 @@ public static class Typex_Map_CompilationUnitViewModel
     // example GoToLine falls back to line 1.
     try
     {
-      return ParseErrorView.Create(Typex_IFileProvider.__n55d4cb35d637a5d9ecde8b22(workspaceService.Symbols.FileProvider, file.Filestamp.Path), diagnostic.Offset, diagnostic.Token, expected, diagnostic.Summary);
+      return ParseErrorView.Create(FileProviderExtensions.__n55d4cb35d637a5d9ecde8b22(workspaceService.Symbols.FileProvider, file.Filestamp.Path), diagnostic.Offset, diagnostic.Token, expected, diagnostic.Summary);
     }
     catch (Exception)
     {
@@ -98,7 +98,7 @@ public static class Typex_Map_CompilationUnitViewModel
 
   internal static bool FileExists(IMemorySafeWorkspaceService workspaceService, CompilationUnitFile file)
   {
-    return Typex_IFileProvider.__n25b4304be5d4debd95e258f6(workspaceService.Symbols.FileProvider, file.Filestamp.Path).IsFile;
+    return FileProviderExtensions.__n25b4304be5d4debd95e258f6(workspaceService.Symbols.FileProvider, file.Filestamp.Path).IsFile;
   }
 
   internal static void GoToLine(IMemorySafeWorkspaceService workspaceService, CompilationUnitFile file, Lazy<ParseErrorView> parseErrorView)
@@ -107,7 +107,7 @@ public static class Typex_Map_CompilationUnitViewModel
     // When there is no parse error view, which is null for noParseErrorView or a failed
     // CreateParseErrorView, the editor opens at line 1.
     int line = view == null ? 1 : view.Line;
-    Uri fileUri = Typex_IFileProvider.__n25b4304be5d4debd95e258f6(workspaceService.Symbols.FileProvider, file.Filestamp.Path);
+    Uri fileUri = FileProviderExtensions.__n25b4304be5d4debd95e258f6(workspaceService.Symbols.FileProvider, file.Filestamp.Path);
     ((IMemoryUnsafeWorkspaceService)workspaceService).GotoLineInVSCode(fileUri.LocalPath, line);
   }
 
@@ -193,7 +193,7 @@ public static class Typex_Map_CompilationUnitViewModel
     {
       get
       {
-        return Typex_IFileProvider.__n25b4304be5d4debd95e258f6(workspaceService.Symbols.FileProvider, file.Filestamp.Path);
+        return FileProviderExtensions.__n25b4304be5d4debd95e258f6(workspaceService.Symbols.FileProvider, file.Filestamp.Path);
       }
     }
   }

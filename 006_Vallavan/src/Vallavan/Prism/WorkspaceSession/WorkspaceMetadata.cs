@@ -870,7 +870,7 @@ public static partial class WorkspaceMetadata
         if (removeData)
         {
           this.workspaces.Remove(workspaceSourceRef);
-          Typex_IFileProvider.Delete(this.fileProvider, WorkspaceMetadata.SessionFileName(workspace.SessionName), PathRecursionDepth.NewDownTo(0U));
+          FileProviderExtensions.Delete(this.fileProvider, WorkspaceMetadata.SessionFileName(workspace.SessionName), PathRecursionDepth.NewDownTo(0U));
           num1 = 1;
         }
         else if (workspace.showInRecent)
@@ -999,7 +999,7 @@ public static partial class WorkspaceMetadata
           WorkspaceRoot.Version1 version1 = (WorkspaceRoot.Version1) workspaceRoot;
           Context context1 = new Context(serializer, fileProvider, version1.item, logger);
           context1.SaveRoot();
-          Typex_IFileProvider.DeleteFile(fileProvider, FileName.FromFileName(SessionsXmlFileName));
+          FileProviderExtensions.DeleteFile(fileProvider, FileName.FromFileName(SessionsXmlFileName));
           context = context1;
         }
       }

@@ -4,7 +4,7 @@ using Microsoft.FSharp.Core;
 namespace Vallavan.FileSystem;
 
 /// <summary>Removing files from a provider's folder on disk (the workspace metadata's session files).</summary>
-public static class Typex_IFileProvider
+public static class FileProviderExtensions
 {
     /// <summary>
     /// Deletes the file, or the folder with what lies below it when the depth reaches below it;
