@@ -69,7 +69,7 @@ public static class Shell
 }
 
 /// <summary>Logging an error with its exception, as the F# code calls it on a logger.</summary>
-public static class Typex_ILogger
+public static class LoggerErrorExtensions
 {
     public static void LogError(ILogger logger, Exception exception, string messageTemplate, object[] propertyValues) =>
         logger.Error(exception, messageTemplate, propertyValues);

@@ -296,7 +296,7 @@ public sealed partial class ModuleStatusViewModel : Mvvm.ViewModels.ViewModel
     }
     catch (Exception ex)
     {
-      Typex_ILogger.LogError(this.logger, ex, "{member} member raised error", new object[1]
+      LoggerErrorExtensions.LogError(this.logger, ex, "{member} member raised error", new object[1]
       {
         membr
       });

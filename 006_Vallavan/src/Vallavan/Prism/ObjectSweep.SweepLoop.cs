@@ -664,7 +664,7 @@ namespace Vallavan.Prism
       {
         // The failure is logged before the exception propagates, so it appears in the log even if
         // the caller handles it.
-        Typex_ILogger.LogError(
+        LoggerErrorExtensions.LogError(
           ctx.Logger,
           ex,
           "Object Sweep failed",

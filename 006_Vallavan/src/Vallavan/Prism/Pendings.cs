@@ -172,7 +172,7 @@ public sealed partial class LocalApplicationDataMirror
                 }
             } catch (Exception exception)
             {
-                Typex_ILogger.Error(logger, exception, "Failed mirroring file ({Source} into {Target}) ({Overwrite})", new object[] { effectivePath, mirrorPath, doOverwrite });
+                LoggerErrorExtensions.Error(logger, exception, "Failed mirroring file ({Source} into {Target}) ({Overwrite})", new object[] { effectivePath, mirrorPath, doOverwrite });
                 // The failure is logged here and then rethrown; SafeCopy relies on this and
                 // swallows the exception without logging it again.
                 throw;

@@ -33,7 +33,7 @@ namespace Vallavan.Prism
         {
             try
             {
-                Typex_ILogger.LogError(Log.Logger, ex, msg, Array.Empty<object>());
+                LoggerErrorExtensions.LogError(Log.Logger, ex, msg, Array.Empty<object>());
             }
             catch (Exception)
             {
@@ -178,7 +178,7 @@ namespace Vallavan.Prism
             }
             catch (Exception ex)
             {
-                Typex_ILogger.LogError(logger, ex, "Error logging environment information", Array.Empty<object>());
+                LoggerErrorExtensions.LogError(logger, ex, "Error logging environment information", Array.Empty<object>());
             }
         }
 

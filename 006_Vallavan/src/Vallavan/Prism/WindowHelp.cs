@@ -133,7 +133,7 @@ public static partial class WindowHelp
         {
             if (!(logger is null))
             {
-                Typex_ILogger.LogError(logger, ex,
+                LoggerErrorExtensions.LogError(logger, ex,
                     "{descriptor:l} failed to register F1 help key binding on window with resource path {resourcePath}",
                     new object?[] { descriptor, windowName });
             }
@@ -243,7 +243,7 @@ public static partial class WindowHelp
                 Exception exception = item.ErrorValue;
                 if (!(logger is null))
                 {
-                    Typex_ILogger.LogError(logger, exception,
+                    LoggerErrorExtensions.LogError(logger, exception,
                         "{descriptor:l} Could not execute WindowHelp due to invalid command parameter",
                         new object?[] { WindowHelp.descriptor });
                 }

@@ -223,7 +223,7 @@ namespace Vallavan.Prism
         }
 
         // Log exception
-        Typex_ILogger.error(ctx.LogService, ex, "Error finding flows", Array.Empty<object>());
+        LoggerErrorExtensions.error(ctx.LogService, ex, "Error finding flows", Array.Empty<object>());
 
         // The operation is marked failed before the notice appears, so the operations list
         // reflects the error too.

@@ -1714,7 +1714,7 @@ namespace af.ae
 
                 Exception exception2 = ex2;
 
-                Vallavan.Basis.Typex_ILogger.LogError(workspaceModulesViewModel.logger, exception2,
+                Vallavan.Basis.LoggerErrorExtensions.LogError(workspaceModulesViewModel.logger, exception2,
                     "Error updating repository information.",
                     Array.Empty<object>()
                 );
@@ -1935,7 +1935,7 @@ namespace af.ae
             {
                 Exception exn2 = new Exception("Inconsistent object view settings - outline has wrong object view settings instance");
 
-                Vallavan.Basis.Typex_ILogger.LogError(writer.logger, exn2, "Inconsistent object view settings", Array.Empty<object>());
+                Vallavan.Basis.LoggerErrorExtensions.LogError(writer.logger, exn2, "Inconsistent object view settings", Array.Empty<object>());
 
                 throw exn2;
             }
@@ -3483,7 +3483,7 @@ namespace af.ae
 
                 // The template has an {Error} placeholder but no values are passed, so the
                 // exception itself carries the detail.
-                Vallavan.Basis.Typex_ILogger.LogError(@this.Logger, exn, "Error trying to copy source code lines to clipboard: {Error}",
+                Vallavan.Basis.LoggerErrorExtensions.LogError(@this.Logger, exn, "Error trying to copy source code lines to clipboard: {Error}",
                     Array.Empty<object>()
                     );
             }
@@ -3534,7 +3534,7 @@ namespace af.ae
 
                 Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.Notify(notifications, notifRequest);
 
-                Vallavan.Basis.Typex_ILogger.LogError(@this.Logger, exn, "Error trying to copy source code lines to clipboard: {Error}",
+                Vallavan.Basis.LoggerErrorExtensions.LogError(@this.Logger, exn, "Error trying to copy source code lines to clipboard: {Error}",
                     Array.Empty<object>()
                     );
             }
@@ -3591,7 +3591,7 @@ namespace af.ae
 
                 Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.Notify(notifications, notifRequest);
 
-                Vallavan.Basis.Typex_ILogger.LogError(@this.Logger, exn, "Error trying to copy source code lines to text file: {Error}",
+                Vallavan.Basis.LoggerErrorExtensions.LogError(@this.Logger, exn, "Error trying to copy source code lines to text file: {Error}",
                     Array.Empty<object>()
                     );
             }

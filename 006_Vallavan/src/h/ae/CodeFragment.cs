@@ -29,7 +29,7 @@ namespace h.ae
                             "Error"),
                         "Error trying to copy source code lines to clipboard.");
                 Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.Notify(notifications, request);
-                Vallavan.Basis.Typex_ILogger.LogError(@this.logger, error, "Error trying to copy source code lines to clipboard: {Error}", Array.Empty<object>());
+                Vallavan.Basis.LoggerErrorExtensions.LogError(@this.logger, error, "Error trying to copy source code lines to clipboard: {Error}", Array.Empty<object>());
             }
         }
 

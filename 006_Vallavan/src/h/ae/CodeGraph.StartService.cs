@@ -62,7 +62,7 @@ internal static partial class CodeGraph
                     FSharpOption<WorkspaceId>.Some(this.@this.workspace.Id),
                     null,
                     FSharpOption<object>.Some((object)ex));
-                Typex_ILogger.LogError(
+                LoggerErrorExtensions.LogError(
                     this.@this.logger,
                     ex,
                     "Error starting code graph service",

@@ -134,7 +134,7 @@ namespace h.ae {
       public ObjectReferenceViewModel @this;
       internal RenderLayoutErrorHandler(ObjectReferenceViewModel @this) { this.@this = @this; }
       public override FSharpOption<FSharpAsync<Unit>> Invoke(Exception ex) {
-        Vallavan.Basis.Typex_ILogger.LogError(@this.logger, ex, "Error rendering page layout for {ObjectReference}.", new object[]{@this.qualifiableObjectRef});
+        Vallavan.Basis.LoggerErrorExtensions.LogError(@this.logger, ex, "Error rendering page layout for {ObjectReference}.", new object[]{@this.qualifiableObjectRef});
         // Returning Some(Zero) marks every exception as handled; returning None would rethrow it
         // to the command runner instead.
         return FSharpOption<FSharpAsync<Unit>>.Some(ExtraTopLevelOperators.DefaultAsyncBuilder.Zero());
@@ -322,7 +322,7 @@ namespace h.ae {
       public override FSharpOption<FSharpAsync<Unit>> Invoke(Exception ex) {
         // Same policy as the layout render handler: log with the object reference and complete
         // normally.
-        Vallavan.Basis.Typex_ILogger.LogError(@this.logger, ex, "Error opening page layout visualizer for {ObjectReference}.", new object[]{@this.qualifiableObjectRef});
+        Vallavan.Basis.LoggerErrorExtensions.LogError(@this.logger, ex, "Error opening page layout visualizer for {ObjectReference}.", new object[]{@this.qualifiableObjectRef});
         return FSharpOption<FSharpAsync<Unit>>.Some(ExtraTopLevelOperators.DefaultAsyncBuilder.Zero());
       }
     }

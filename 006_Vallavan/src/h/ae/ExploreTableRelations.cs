@@ -300,7 +300,7 @@ namespace h.ae
         {
           // Any failure in hover handling is logged and goes no further, so it never leaves this
           // event handler.
-          Typex_ILogger.LogError(this.@this.logger, ex, "GViewerObjectUnderMouseCursorChanged", Array.Empty<object>());
+          LoggerErrorExtensions.LogError(this.@this.logger, ex, "GViewerObjectUnderMouseCursorChanged", Array.Empty<object>());
         }
       }
     }
@@ -474,7 +474,7 @@ namespace h.ae
 
       public override Unit Invoke(Exception ex)
       {
-        Typex_ILogger.LogError(this.@this.logger, ex, "ExploreTableRelations: graph swap failed (continuing).", Array.Empty<object>());
+        LoggerErrorExtensions.LogError(this.@this.logger, ex, "ExploreTableRelations: graph swap failed (continuing).", Array.Empty<object>());
         return null;
       }
     }
@@ -1863,7 +1863,7 @@ namespace h.ae
 
       public override Unit Invoke(Exception ex)
       {
-        Typex_ILogger.LogError(this.@this.logger, ex, "ExploreTableRelations: WithViewportPreserved restore failed.", Array.Empty<object>());
+        LoggerErrorExtensions.LogError(this.@this.logger, ex, "ExploreTableRelations: WithViewportPreserved restore failed.", Array.Empty<object>());
         return null;
       }
     }

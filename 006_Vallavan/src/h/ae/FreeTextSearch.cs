@@ -551,7 +551,7 @@ static partial class FreeTextSearch
 
     public override FSharpOption<FSharpAsync<Unit>> Invoke(global::System.Exception ex)
     {
-      Typex_ILogger.LogError(@this.logger, ex, "Error loading the code preview for {Link}.", new object[] { ((FtsDataViewModel)line).Link });
+      LoggerErrorExtensions.LogError(@this.logger, ex, "Error loading the code preview for {Link}.", new object[] { ((FtsDataViewModel)line).Link });
       return FSharpOption<FSharpAsync<Unit>>.Some(ExtraTopLevelOperators.DefaultAsyncBuilder.Zero());
     }
   }

@@ -407,7 +407,7 @@ namespace h.ae
       /// the caller as an exception.
       /// </summary>
       public override FSharpOption<FSharpAsync<Microsoft.FSharp.Core.Unit>> Invoke(global::System.Exception ex) {
-        Vallavan.Basis.Typex_ILogger.LogError(this.@this.logger, ex, "Error getting source code for {ObjectReference}.", new object[] { this.@this.qualifiableObjectRef });
+        Vallavan.Basis.LoggerErrorExtensions.LogError(this.@this.logger, ex, "Error getting source code for {ObjectReference}.", new object[] { this.@this.qualifiableObjectRef });
         return FSharpOption<FSharpAsync<Microsoft.FSharp.Core.Unit>>.Some(ExtraTopLevelOperators.DefaultAsyncBuilder.Zero());
       }
     }
@@ -555,7 +555,7 @@ namespace h.ae
       internal OpenInEditorErrorHandler(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this) { this.@this = @this; }
 
       public override FSharpOption<FSharpAsync<Microsoft.FSharp.Core.Unit>> Invoke(global::System.Exception ex) {
-        Vallavan.Basis.Typex_ILogger.LogError(this.@this.logger, ex, "Error opening source code for {ObjectReference} in text editor.", new object[] { this.@this.qualifiableObjectRef });
+        Vallavan.Basis.LoggerErrorExtensions.LogError(this.@this.logger, ex, "Error opening source code for {ObjectReference} in text editor.", new object[] { this.@this.qualifiableObjectRef });
         return FSharpOption<FSharpAsync<Microsoft.FSharp.Core.Unit>>.Some(ExtraTopLevelOperators.DefaultAsyncBuilder.Zero());
       }
     }

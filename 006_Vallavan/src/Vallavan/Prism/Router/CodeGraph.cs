@@ -287,7 +287,7 @@ namespace Vallavan.Prism.Router
                 // started, Value throws inside the handler.
                 int nodeId = this.@this.nodeId.Value;
 
-                Typex_ILogger.LogError(logger, ex, logMessage + nodeId.ToString((string)null, CultureInfo.InvariantCulture), Array.Empty<object>());
+                LoggerErrorExtensions.LogError(logger, ex, logMessage + nodeId.ToString((string)null, CultureInfo.InvariantCulture), Array.Empty<object>());
 
                 var parts = new string[5];
                 parts[0] = "Error navigating to node ";

@@ -22,7 +22,7 @@ internal static partial class CodeFragment
       // The catch replaces the notification set before the copy, so only the error notification is
       // shown.
       value = Typex_Map_NotificationViewModel.nwl(typexExtensionParameter.Notifications, NotificationRequestBuilderModule.notification.message(NotificationRequestBuilderModule.notification.title(NotificationRequestBuilderModule.notification.error(null), "Error"), "Error trying to copy source code lines to clipboard."));
-      Vallavan.Basis.Typex_ILogger.LogError(typexExtensionParameter.logger, innerException, "Error trying to copy source code lines to clipboard: {Error}");
+      Vallavan.Basis.LoggerErrorExtensions.LogError(typexExtensionParameter.logger, innerException, "Error trying to copy source code lines to clipboard: {Error}");
     }
   }
 }

@@ -1608,7 +1608,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 
 			public override Unit Invoke(Exception ex, string message)
 			{
-				Typex_ILogger.LogError(context.Logger, ex, message, Array.Empty<object>());
+				LoggerErrorExtensions.LogError(context.Logger, ex, message, Array.Empty<object>());
 				return null;
 			}
 		}
@@ -1704,7 +1704,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 			{
 				// The error is logged and then a user-facing error notification is raised. The
 				// form stays open because its state is not touched here.
-				Typex_ILogger.LogError(context.Logger, ex, "Error sending full graph feedback", Array.Empty<object>());
+				LoggerErrorExtensions.LogError(context.Logger, ex, "Error sending full graph feedback", Array.Empty<object>());
 
 				NotificationViewModel notification = Typex_Map_NotificationViewModel.ErrorTrace(context.Notifications, "Error sending feedback", FSharpOption<string>.Some("Please try again. If the error persists, then please send an email to feedback@vendor.example"), null, null, null, null, null);
 

@@ -517,7 +517,7 @@ internal static partial class Settings
         Exception error = ioError.Item;
         OpenSessionLogLink link = OpenSessionLogLink.WithMessage(this.@this.context, "There was an issue performing IO operations at the location.\n\n", null);
         Typex_Map_NotificationViewModel.nwr(this.@this.context.Notifications, "IO Error", null, FSharpOption<System.Windows.UIElement>.Some(link), null, null, null, null);
-        Typex_ILogger.LogError(this.@this.context.Logger, error, "Error probing user-suggested location for package cache at: {SuggestedPath}.", new object[] { this.newPath });
+        LoggerErrorExtensions.LogError(this.@this.context.Logger, error, "Error probing user-suggested location for package cache at: {SuggestedPath}.", new object[] { this.newPath });
         return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
       }
       if (status is PackageCachePathCheck.Status.IOProbe ioProbe)
