@@ -15,7 +15,7 @@ public abstract partial class ObjectElementViewModel
 	FSharpOption<Tuple<LanguageToLanguage, int>> TranslationTarget()
 	{
 		var workspace = MemoryManagement.Deref<WorkspaceViewModel>(context.workspace).Context;
-		FSharpOption<LanguageToLanguage> pair = Typex_IMemorySafeWorkspaceService.TranslationLanguagePair(workspace);
+		FSharpOption<LanguageToLanguage> pair = MemorySafeWorkspaceServiceExtensions.TranslationLanguagePair(workspace);
 		var current = workspace.CurrentObjectReference;
 		if (pair is null || current is null)
 		{

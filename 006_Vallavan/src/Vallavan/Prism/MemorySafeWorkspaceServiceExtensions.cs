@@ -5,7 +5,7 @@ namespace Vallavan.Prism
 {
   [AutoOpen]
   [CompilationMapping(SourceConstructFlags.Module)]
-  public static class Typex_IMemorySafeWorkspaceService
+  public static class MemorySafeWorkspaceServiceExtensions
   {
     /// <summary>
     /// Yields a pair only when a target language is set (value option tag 1 is ValueSome); with no
