@@ -129,7 +129,7 @@ internal static class BootApplication
             {
                 // Deletes recursively with up to 10 attempts, one second apart, so files still
                 // held briefly by the stopping service can be retried.
-                var deletion = Typex_IO_Types.DeleteDirectoryAsync(path, true, 10u, FSharpOption<TimeSpan>.Some(TimeSpan.FromSeconds(1)), null);
+                var deletion = IOExtensions.DeleteDirectoryAsync(path, true, 10u, FSharpOption<TimeSpan>.Some(TimeSpan.FromSeconds(1)), null);
                 await FSharpAsync.StartAsTask(deletion, null, null);
             }
             catch (Exception ex)

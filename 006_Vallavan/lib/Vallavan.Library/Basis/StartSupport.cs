@@ -40,7 +40,7 @@ public static class FSharpCore
         typeof(FSharpCore).Assembly.GetCustomAttribute<AssemblyInformationalVersionAttribute>()?.InformationalVersion ?? "";
 }
 
-public static class Typex_IO_Types
+public static class IOExtensions
 {
     /// <summary>A new file at the path (an existing one is replaced), open for writing.</summary>
     public static Stream createWriteStream(string path) => new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.Read);

@@ -173,7 +173,7 @@ namespace Prism.Core
             {
                 // The stream is created each time the function is invoked, not when the closure is
                 // built. The path is only opened when the recorder asks for it.
-                return global::Vallavan.Basis.Typex_IO_Types.createFileStream(wrecFilePath.Name);
+                return global::Vallavan.Basis.IOExtensions.createFileStream(wrecFilePath.Name);
             }
         }
 
@@ -296,7 +296,7 @@ namespace Prism.Core
             public override global::System.IO.Stream Invoke(global::Microsoft.FSharp.Core.Unit unitVar0)
             {
                 // Opens the stream lazily on each call, the same way as the file recording does.
-                return global::Vallavan.Basis.Typex_IO_Types.createFileStream(wrecFilePath.Name);
+                return global::Vallavan.Basis.IOExtensions.createFileStream(wrecFilePath.Name);
             }
         }
 

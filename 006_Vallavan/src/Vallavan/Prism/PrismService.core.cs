@@ -740,7 +740,7 @@ public sealed partial class PrismService
     {
         if (!EnvironmentVariables.DeleteTempGraphServerFiles)
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
-        return Typex_IO_Types.DeleteDirectoryAsync(GraphServerEnv.serviceDataRoot, true, 10u, FSharpOption<TimeSpan>.Some(TimeSpan.FromSeconds(1)), null);
+        return IOExtensions.DeleteDirectoryAsync(GraphServerEnv.serviceDataRoot, true, 10u, FSharpOption<TimeSpan>.Some(TimeSpan.FromSeconds(1)), null);
     }
 
     /// <summary>Asks for telemetry consent once, while the user has not decided.</summary>

@@ -1458,7 +1458,7 @@ public static partial class ResourceMetrics
         /// </summary>
         public override FSharpAsync<Unit> Invoke(Unit unitVar)
         {
-            var saveStream = Typex_IO_Types.createWriteStream(this.fileName);
+            var saveStream = IOExtensions.createWriteStream(this.fileName);
             // The serialize task starts here, inside Invoke, with a default token. Cancelling the
             // surrounding async does not stop the JSON write itself; it only affects the await.
             var serialize = FSharpAsync.AwaitTask(JsonSerializer.SerializeAsync<ResourceMetrics.ResourceMetricsSnapshot>(saveStream, this.snapshot, ResourceMetrics.snapshotOptions, default(CancellationToken)));

@@ -48,7 +48,7 @@ namespace Vallavan.Prism
 
             // Disposal runs in reverse order of declaration, so the CsvWriter is disposed first
             // and, with leaveOpen false, flushes and closes the writer and stream.
-            using var outputStream = Typex_IO_Types.createWriteStream(outputPath);
+            using var outputStream = IOExtensions.createWriteStream(outputPath);
 
             using var writer = new StreamWriter(outputStream);
 
@@ -100,7 +100,7 @@ namespace Vallavan.Prism
 
             ctx.Logger.Information("Saving version control insights to file at {path}", outputPath);
 
-            using var outputStream = Typex_IO_Types.createWriteStream(outputPath);
+            using var outputStream = IOExtensions.createWriteStream(outputPath);
             using var writer = new StreamWriter(outputStream);
 
             var csvConfig =

@@ -73,7 +73,7 @@ namespace Vallavan.Prism
                     new OnPremUsagesReport.Options(
                         ctx.App.ActiveGraphService.Value,
                         ctx.App.Symbols,
-                        FuncConvert.FromFunc<Stream>(() => Typex_IO_Types.CreateFile(fileInfo.FullName)),
+                        FuncConvert.FromFunc<Stream>(() => IOExtensions.CreateFile(fileInfo.FullName)),
                         suspendResume,
                         UIThread.Progress<ProgressInfo>(FuncConvert.FromAction<ProgressInfo>(x =>
                         {
