@@ -121,18 +121,18 @@ public sealed class WorkspaceGraphTranslationErrorEqualityComparer
   public override bool Equals(WorkspaceGraphTranslationError? err1, 
     WorkspaceGraphTranslationError? err2) =>
     err1!.kind.Equals(err2!.kind)
-    && Typex_IObjectReferenceViewModel.ObjectId(err1.oref)
-      .Equals(Typex_IObjectReferenceViewModel.ObjectId(err2.oref));
+    && ObjectReferenceViewModelExtensions.ObjectId(err1.oref)
+      .Equals(ObjectReferenceViewModelExtensions.ObjectId(err2.oref));
 
   /// <summary>
   /// Hashes the same two fields that Equals compares, keeping equal errors in the same hash bucket.
   /// </summary>
   public override int GetHashCode(WorkspaceGraphTranslationError err) =>
-    HashCode.Combine(Typex_IObjectReferenceViewModel.ObjectId(err.oref), err.kind);
+    HashCode.Combine(ObjectReferenceViewModelExtensions.ObjectId(err.oref), err.kind);
 }
 
 /// <summary>Functions on object references.</summary>
-public static class Typex_IObjectReferenceViewModel
+public static class ObjectReferenceViewModelExtensions
 {
   /// <summary>What tells the referenced object apart: its symbol in the index, none when it is not indexed.</summary>
   public static Microsoft.FSharp.Core.FSharpValueOption<int> ObjectId(IObjectReferenceViewModel oref) => oref.TryObjectSymbol;
