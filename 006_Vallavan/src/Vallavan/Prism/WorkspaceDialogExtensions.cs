@@ -82,7 +82,7 @@ namespace Vallavan.Prism
 	}
 
 	/// <summary>Observables of the app: a resource disposed at the first event.</summary>
-	public static class Typex_IObservable
+	public static class ObservableDisposalExtensions
 	{
 		public static IDisposable disposeOnFirst<T>(IObservable<T> trigger, IDisposable resource) => trigger.AddDisposable(resource);
 

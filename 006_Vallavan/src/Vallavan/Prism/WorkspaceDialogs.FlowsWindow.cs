@@ -57,7 +57,7 @@ public static partial class WorkspaceDialogs
 
                             // Subscribes to Closed before Show so the first close disposes the
                             // view model exactly once; later Closed events are ignored.
-                            Typex_IObservable.once(
+                            ObservableDisposalExtensions.once(
                                 Observable.FromEventPattern<EventHandler, EventArgs>(
                                     handler => flowsWindow.Closed += handler,
                                     handler => flowsWindow.Closed -= handler)

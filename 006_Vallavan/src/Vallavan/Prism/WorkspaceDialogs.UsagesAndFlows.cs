@@ -85,7 +85,7 @@ namespace Vallavan.Prism
             handler => usagesWindow.Closed -= handler);
 
         // Only the first Closed event disposes the view model.
-        Typex_IObservable.disposeOnFirst<EventArgs>(closed, viewModel);
+        ObservableDisposalExtensions.disposeOnFirst<EventArgs>(closed, viewModel);
 
         // The window opens at a fixed 1000 by 700 size.
         usagesWindow.Width = 1000;
