@@ -11,7 +11,7 @@ namespace Vallavan.Graph.Sparql
     }
 
     /// <summary>Functions on SPARQL services (the F# module beside the interface).</summary>
-    public static class Typex_ISparqlService
+    public static class SparqlServiceExtensions
     {
         public static FSharpAsync<SparqlResultsStream> QueryAsync(ISparqlService service, string query) => service.QueryAsync(query);
     }

@@ -413,7 +413,7 @@ internal static partial class CodeGraph
                 FSharpResult<string, string> notSupported = FSharpResult<string, string>.NewError("SPARQL is not supported by service");
                 return AsyncPrimitives.MakeAsync<FSharpResult<string, string>>(new ReturnResult(notSupported));
             }
-            FSharpAsync<SparqlResultsStream> sparqlResultStream = Typex_ISparqlService.QueryAsync(sparqlService.Value, query);
+            FSharpAsync<SparqlResultsStream> sparqlResultStream = SparqlServiceExtensions.QueryAsync(sparqlService.Value, query);
             // The query text and the token are passed along with the result stream, so reading the
             // stream can be cancelled.
             return AsyncPrimitives.MakeAsync<FSharpResult<string, string>>(new flu(query, cancellationToken, sparqlResultStream));
