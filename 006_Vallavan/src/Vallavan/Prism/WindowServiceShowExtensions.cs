@@ -6,7 +6,7 @@ using Vallavan.Prism.Mvvm.ViewModels.Windows;
 namespace Vallavan.Prism
 {
   [AutoOpen]
-  public static class Typex_IWindowService
+  public static class WindowServiceShowExtensions
   {
     public static void ShowWindow(
   IWindowService @this,
