@@ -5,7 +5,7 @@ namespace Vallavan.Prism
     /// <summary>
     /// Turns the case tag of a Link into a readable name for the kind of reference it points at.
     /// </summary>
-    public static class Typex_Link_SyntaxType
+    public static class SyntaxTypeLinkExtensions
     {
         public static string SyntaxType(Link link)
         {
