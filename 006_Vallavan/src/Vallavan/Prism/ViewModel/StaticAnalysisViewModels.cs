@@ -195,7 +195,7 @@ if (t3 is { Value: var x } && declarationKind(x) is { } x1)
 return DefaultAsyncBuilder.Return<object>(x1);
 return DefaultAsyncBuilder.Return<object>(this.Key.Kind);
 }))));
-return Typex_Map_AsyncValueViewModel.OfAsync(t, default);
+return AsyncValueViewModelMapExtensions.OfAsync(t, default);
 }
 }
 public int RimdTableCount {

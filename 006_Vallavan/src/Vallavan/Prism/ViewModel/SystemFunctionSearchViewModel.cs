@@ -40,7 +40,7 @@ public partial class SystemFunctionSearchViewModel : WindowViewModel
 
     public string TargetLabel => context.SymbolIndex.Format(target);
 
-    public AsyncValueViewModel TargetNodePath => Typex_Map_AsyncValueViewModel.OfAsync(updateValue(() => target)(), null);
+    public AsyncValueViewModel TargetNodePath => AsyncValueViewModelMapExtensions.OfAsync(updateValue(() => target)(), null);
 
     public string SearchFilterExpression
     {

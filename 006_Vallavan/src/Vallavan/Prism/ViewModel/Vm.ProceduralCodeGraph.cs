@@ -147,7 +147,7 @@ public sealed partial class ProceduralGraphViewModel : WindowViewModel, IPrismGr
     public object GetNodeToolTip(ProceduralGraphNodeViewModel node)
     {
         ProceduralGraphViewModel proceduralGraphViewModel = this;
-        return Typex_Map_AsyncValueViewModel.ofAsync<object>(proceduralGraphViewModel.GetNodeToolTipAsync(node), null);
+        return AsyncValueViewModelMapExtensions.ofAsync<object>(proceduralGraphViewModel.GetNodeToolTipAsync(node), null);
     }
 
     public object GetEdgeToolTip(ProceduralGraphEdgeViewModel edge)

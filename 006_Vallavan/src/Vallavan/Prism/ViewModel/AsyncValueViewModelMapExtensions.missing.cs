@@ -6,9 +6,9 @@ using Vallavan.Prism.Mvvm.ViewModels.Async;
 
 namespace Vallavan.Prism.ViewModel;
 
-// What Typex_Map_AsyncValueViewModel's callers name and its other piece leaves out: the start of
+// What AsyncValueViewModelMapExtensions's callers name and its other piece leaves out: the start of
 // the wrapped computation, and the names its callers give the wrapping (ntw).
-public static partial class Typex_Map_AsyncValueViewModel
+public static partial class AsyncValueViewModelMapExtensions
 {
     /// <summary>Starts the computation as a task on the thread pool, with the token when one is given.</summary>
     internal static Task<object> ntx(FSharpOption<CancellationToken> cancellationToken, FSharpRef<FSharpAsync<object>> computation, object _) =>

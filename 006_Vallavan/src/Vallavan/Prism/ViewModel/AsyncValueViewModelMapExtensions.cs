@@ -5,7 +5,7 @@ using Microsoft.FSharp.Control;
 using Vallavan.Prism.Mvvm.ViewModels.Async;
 namespace Vallavan.Prism.ViewModel;
 [AutoOpen]
-public static partial class Typex_Map_AsyncValueViewModel
+public static partial class AsyncValueViewModelMapExtensions
 {
   /// <summary>
   /// Wraps a typed async computation as an AsyncValueViewModel, boxing its result to object so one
