@@ -12,7 +12,7 @@ using Vallavan.Prism.Mvvm.ViewModels.Al.Module;
 using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
 using Vallavan.Workspace;
 namespace Vallavan.Prism.ViewModel;
-public static class Typex_Map_CompilationUnitViewModel
+public static class CompilationUnitViewModelMapExtensions
 {
   private static readonly SolidColorBrush primaryTextBrush = SkinResources.lookupAs<SolidColorBrush>("TextFillColorPrimaryBrush");
   private static readonly Lazy<ParseErrorView> emptyParseErrorView = LazyExtensions.CreateFromValue<ParseErrorView>(null);
@@ -22,7 +22,7 @@ public static class Typex_Map_CompilationUnitViewModel
   {
     get
     {
-      return Typex_Map_CompilationUnitViewModel.primaryTextBrush;
+      return CompilationUnitViewModelMapExtensions.primaryTextBrush;
     }
   }
 
@@ -31,7 +31,7 @@ public static class Typex_Map_CompilationUnitViewModel
   {
     get
     {
-      return Typex_Map_CompilationUnitViewModel.emptyParseErrorView;
+      return CompilationUnitViewModelMapExtensions.emptyParseErrorView;
     }
   }
 
