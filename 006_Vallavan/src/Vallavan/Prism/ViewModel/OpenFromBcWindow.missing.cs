@@ -33,7 +33,7 @@ using ServiceInfo = Vallavan.Prism.BcService.BcServiceInfo.ServiceInfo;
 
 namespace Vallavan.Prism.ViewModel
 {
-  using MapConnectToServiceError = Typex_Map_ConnectToServiceWindowViewModel.ConnectToServiceError;
+  using MapConnectToServiceError = ConnectToServiceWindowViewModelMapExtensions.ConnectToServiceError;
 
   // The open-from-service module's pieces its other file leaves out: the closures' constructors, the
   // steps after a sign-in (the download into the chosen folder, and a recent service workspace's

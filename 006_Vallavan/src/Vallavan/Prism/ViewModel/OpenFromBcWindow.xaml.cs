@@ -33,7 +33,7 @@ using ServiceInfo = Vallavan.Prism.BcService.BcServiceInfo.ServiceInfo;
 
 namespace Vallavan.Prism.ViewModel
 {
-  using MapConnectToServiceError = Typex_Map_ConnectToServiceWindowViewModel.ConnectToServiceError;
+  using MapConnectToServiceError = ConnectToServiceWindowViewModelMapExtensions.ConnectToServiceError;
 
   [AutoOpen]
   [CompilationMapping(SourceConstructFlags.Module)]
@@ -488,7 +488,7 @@ namespace Vallavan.Prism.ViewModel
       {
         // The hint derived from the connection string is awaited first. It is then passed to
         // TryParse as cosmoAlpacaHint.
-        FSharpAsync<bool> cosmoAlpacaHint = Typex_Map_ConnectToServiceWindowViewModel.mpw(this.prism, this.connectionString);
+        FSharpAsync<bool> cosmoAlpacaHint = ConnectToServiceWindowViewModelMapExtensions.mpw(this.prism, this.connectionString);
         return AsyncPrimitives.MakeAsync<Unit>(new BindConnectionHint(this.@this, this.connectionString, cosmoAlpacaHint));
       }
     }
@@ -844,7 +844,7 @@ namespace Vallavan.Prism.ViewModel
 
         // StoreEntraCredentials is forwarded as given. The connect result is handled in
         // BindDownloadCredentials.
-        FSharpAsync<FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>>> connect = Typex_Map_ConnectToServiceWindowViewModel.mpv(this.prism, sourceRef, serviceInfo, identifier, FSharpOption<bool>.Some(this.@this.StoreEntraCredentials));
+        FSharpAsync<FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>>> connect = ConnectToServiceWindowViewModelMapExtensions.mpv(this.prism, sourceRef, serviceInfo, identifier, FSharpOption<bool>.Some(this.@this.StoreEntraCredentials));
         return AsyncPrimitives.MakeAsync<Unit>(new BindDownloadCredentials(this.@this, this.prism, serviceInfo, connect));
       }
     }
@@ -985,7 +985,7 @@ namespace Vallavan.Prism.ViewModel
         if (storedIdentifier != null)
         {
           CredentialIdentifier identifier = storedIdentifier.Value;
-          return Typex_Map_ConnectToServiceWindowViewModel.mpv(this.context, this.sourceRef.contents, this.serviceInfo.contents, identifier, null);
+          return ConnectToServiceWindowViewModelMapExtensions.mpv(this.context, this.sourceRef.contents, this.serviceInfo.contents, identifier, null);
         }
 
         // Without a stored identifier, the user goes through the re-download window, which opens

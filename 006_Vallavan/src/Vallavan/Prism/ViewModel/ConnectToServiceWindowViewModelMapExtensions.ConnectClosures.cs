@@ -10,7 +10,7 @@ using System.Threading;
 using System.Windows;
 using AuthResult = global::Microsoft.FSharp.Core.FSharpResult<global::Vallavan.Prism.BcService.BcServiceInfo.Credentials, global::System.Tuple<global::Vallavan.Prism.BcService.BcServiceInfo.ServiceEndPoint, global::Vallavan.Prism.BcService.BcServiceClient.ServiceError>>;
 using CloudAuthResult = global::Microsoft.FSharp.Core.FSharpResult<global::Vallavan.Prism.BcService.BcCredentialManager.EntraIdCredentials, global::System.Tuple<global::Vallavan.Prism.BcService.BcServiceInfo.ServiceEndPoint, global::Vallavan.Prism.BcService.BcServiceClient.ServiceError>>;
-using ConnectResult = global::Microsoft.FSharp.Core.FSharpOption<global::Microsoft.FSharp.Core.FSharpResult<global::Vallavan.Prism.BcService.BcServiceInfo.Credentials, global::Vallavan.Prism.ViewModel.Typex_Map_ConnectToServiceWindowViewModel.ConnectToServiceError>>;
+using ConnectResult = global::Microsoft.FSharp.Core.FSharpOption<global::Microsoft.FSharp.Core.FSharpResult<global::Vallavan.Prism.BcService.BcServiceInfo.Credentials, global::Vallavan.Prism.ViewModel.ConnectToServiceWindowViewModelMapExtensions.ConnectToServiceError>>;
 using BcServiceContext = global::Vallavan.Prism.BcService.BcServiceClient.Context;
 using CredentialIdentifier = global::Vallavan.Prism.BcService.BcServiceInfo.CredentialIdentifier;
 using CredentialManager = global::Vallavan.Prism.BcService.BcCredentialManager.CredentialManager;
@@ -21,7 +21,7 @@ using DeviceCodeResult = global::Microsoft.Identity.Client.DeviceCodeResult;
 
 namespace Vallavan.Prism.ViewModel
 {
-    public static partial class Typex_Map_ConnectToServiceWindowViewModel
+    public static partial class ConnectToServiceWindowViewModelMapExtensions
     {
         [Serializable]
         internal sealed class AddClosingHandler : FSharpFunc<CancelEventHandler, Unit>

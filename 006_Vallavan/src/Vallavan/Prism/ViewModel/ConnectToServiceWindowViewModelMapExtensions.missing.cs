@@ -1,7 +1,7 @@
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 using Vallavan.Workspace;
-using ConnectResult = global::Microsoft.FSharp.Core.FSharpOption<global::Microsoft.FSharp.Core.FSharpResult<global::Vallavan.Prism.BcService.BcServiceInfo.Credentials, global::Vallavan.Prism.ViewModel.Typex_Map_ConnectToServiceWindowViewModel.ConnectToServiceError>>;
+using ConnectResult = global::Microsoft.FSharp.Core.FSharpOption<global::Microsoft.FSharp.Core.FSharpResult<global::Vallavan.Prism.BcService.BcServiceInfo.Credentials, global::Vallavan.Prism.ViewModel.ConnectToServiceWindowViewModelMapExtensions.ConnectToServiceError>>;
 using CredentialIdentifier = global::Vallavan.Prism.BcService.BcServiceInfo.CredentialIdentifier;
 using ServiceInfo = global::Vallavan.Prism.BcService.BcServiceInfo.ServiceInfo;
 
@@ -9,7 +9,7 @@ namespace Vallavan.Prism.ViewModel
 {
     // The connect window module's functions under the names the open-from-service window calls them
     // by, and the error's message (the connect view model's record words it).
-    public static partial class Typex_Map_ConnectToServiceWindowViewModel
+    public static partial class ConnectToServiceWindowViewModelMapExtensions
     {
         public static FSharpAsync<ConnectResult> mpv(IPrismService prismService, WorkspaceSourceRef sourceRef, ServiceInfo serviceInfo, CredentialIdentifier identifier, [OptionalArgument] FSharpOption<bool> storeEntraCredentials) =>
             ConnectToService(prismService, sourceRef, serviceInfo, identifier, storeEntraCredentials);

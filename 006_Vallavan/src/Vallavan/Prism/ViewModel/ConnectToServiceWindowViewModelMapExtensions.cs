@@ -10,7 +10,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Threading;
 using System.Windows;
 using AuthResult = global::Microsoft.FSharp.Core.FSharpResult<global::Vallavan.Prism.BcService.BcServiceInfo.Credentials, global::System.Tuple<global::Vallavan.Prism.BcService.BcServiceInfo.ServiceEndPoint, global::Vallavan.Prism.BcService.BcServiceClient.ServiceError>>;
-using ConnectResult = global::Microsoft.FSharp.Core.FSharpOption<global::Microsoft.FSharp.Core.FSharpResult<global::Vallavan.Prism.BcService.BcServiceInfo.Credentials, global::Vallavan.Prism.ViewModel.Typex_Map_ConnectToServiceWindowViewModel.ConnectToServiceError>>;
+using ConnectResult = global::Microsoft.FSharp.Core.FSharpOption<global::Microsoft.FSharp.Core.FSharpResult<global::Vallavan.Prism.BcService.BcServiceInfo.Credentials, global::Vallavan.Prism.ViewModel.ConnectToServiceWindowViewModelMapExtensions.ConnectToServiceError>>;
 using BcServiceContext = global::Vallavan.Prism.BcService.BcServiceClient.Context;
 using CredentialIdentifier = global::Vallavan.Prism.BcService.BcServiceInfo.CredentialIdentifier;
 using CredentialManager = global::Vallavan.Prism.BcService.BcCredentialManager.CredentialManager;
@@ -24,7 +24,7 @@ namespace Vallavan.Prism.ViewModel
 {
     [global::Microsoft.FSharp.Core.AutoOpenAttribute]
     [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Module)]
-    public static partial class Typex_Map_ConnectToServiceWindowViewModel
+    public static partial class ConnectToServiceWindowViewModelMapExtensions
     {
 
         /// <summary>
@@ -153,7 +153,7 @@ namespace Vallavan.Prism.ViewModel
                 ConnectToServiceError e = (ConnectToServiceError)((object)obj);
                 if ((object)this != null)
                 {
-                    if ((Typex_Map_ConnectToServiceWindowViewModel.ConnectToServiceError)((object)obj) != null)
+                    if ((ConnectToServiceWindowViewModelMapExtensions.ConnectToServiceError)((object)obj) != null)
                     {
                         int num = this.service.CompareTo((object)e.service, comp);
                         if (num < 0)
@@ -170,7 +170,7 @@ namespace Vallavan.Prism.ViewModel
                     else
                         return 1;
                 }
-                else if ((Typex_Map_ConnectToServiceWindowViewModel.ConnectToServiceError)((object)obj) != null)
+                else if ((ConnectToServiceWindowViewModelMapExtensions.ConnectToServiceError)((object)obj) != null)
                     return -1;
                 else
                     return 0;
