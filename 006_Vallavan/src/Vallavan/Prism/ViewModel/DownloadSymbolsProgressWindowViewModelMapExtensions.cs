@@ -10,7 +10,7 @@ using Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral;
 namespace Vallavan.Prism.ViewModel;
 
 [CompilationMapping(SourceConstructFlags.Module)]
-public static class Typex_Map_DownloadSymbolsProgressWindowViewModel
+public static class DownloadSymbolsProgressWindowViewModelMapExtensions
 {
     /// <summary>
     /// The caller owns the token source. Closing the window by any means cancels it, whether or not
