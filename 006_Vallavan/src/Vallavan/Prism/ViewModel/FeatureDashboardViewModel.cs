@@ -73,7 +73,7 @@ namespace Vallavan.Prism.ViewModel
                 if (cardsByFeatureEventKind.ContainsKey(t))
                     continue;
 
-                var card = Typex_Map_FeatureCardViewModel.FeatureCardViewModel(app, t, generator.Generate(t));
+                var card = FeatureCardViewModelMapExtensions.FeatureCardViewModel(app, t, generator.Generate(t));
                 cardsByFeatureEventKind[t] = card;
                 // Cons prepends, so the list is built reversed and flipped once at the end. The
                 // cards then follow enum order in linear time.

@@ -1,5 +1,5 @@
 // The WPF app's own library: the feature dashboard's card of one feature, written from
-// its callers (FeatureDashboardViewModel, Typex_Map_FeatureCardViewModel, the dashboard's filters).
+// its callers (FeatureDashboardViewModel, FeatureCardViewModelMapExtensions, the dashboard's filters).
 // Here beside the app because it holds the app's FeatureEventKind and its long description is a
 // WPF element.
 using System;

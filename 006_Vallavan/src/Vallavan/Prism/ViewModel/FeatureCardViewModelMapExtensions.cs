@@ -9,7 +9,7 @@ using Vallavan.Services.FeatureTelemetry;
 namespace Vallavan.Prism.ViewModel
 {
     [AutoOpen]
-    public static class Typex_Map_FeatureCardViewModel
+    public static class FeatureCardViewModelMapExtensions
     {
         public static FeatureCardViewModel FeatureCardViewModel(IPrismService prism, FeatureEventKind feature, FeatureInformation info)
         {
