@@ -9,7 +9,7 @@ using Vallavan.Prism.Mvvm.ViewModels.FileSystem;
 namespace Vallavan.Prism.ViewModel;
 
 [global::Microsoft.FSharp.Core.AutoOpenAttribute]
-public static class Typex_Map_FileSystemPathViewModel
+public static class FileSystemPathViewModelMapExtensions
 {
     public static ImmutableArray<FileSystemPathSegmentViewModel> CreateSegments(
         ImmutableArray<string> segments,
