@@ -8,7 +8,7 @@ using Microsoft.FSharp.Core;
 namespace Vallavan.Prism.ViewModel;
 
 [AutoOpen]
-public static partial class Typex_Map_HeaderVisualStyle
+public static partial class HeaderVisualStyleMapExtensions
 {
 	/// <summary>
 	/// Maps a declaration reference to a header style. External references take the style of the

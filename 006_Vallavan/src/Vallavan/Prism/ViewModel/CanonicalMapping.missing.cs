@@ -46,7 +46,7 @@ public static partial class OutlineFilterStateModule
     }
 }
 
-public static partial class Typex_Map_HeaderVisualStyle
+public static partial class HeaderVisualStyleMapExtensions
 {
 	/// <summary>
 	/// The header style of a node kind: request pages first (a kind carrying that flag is drawn as a

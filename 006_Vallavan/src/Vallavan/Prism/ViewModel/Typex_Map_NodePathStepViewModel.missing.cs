@@ -99,7 +99,7 @@ public static partial class Typex_Map_NodePathStepViewModel
   public static DataTypeStepViewModel mna(TypeId typeId, FSharpValueOption<QualifiedObjectReference> instanceObjectType) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.Type;
     return new DataTypeStepViewModel() {
-      HeaderVisualStyle = Typex_Map_HeaderVisualStyle.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
       SyntaxNameEvaluator = step => defaultSyntaxNameEvaluator(descriptorKind, step),
       TypeId = typeId,
       InstanceObjectTypeName = instanceObjectType.IsSome
@@ -118,7 +118,7 @@ public static partial class Typex_Map_NodePathStepViewModel
 
   internal static NodePathStepViewModel builtInFunctionStep(BuiltInFunctionDefinition bifd, string syntaxName) =>
     new SystemFunctionStepViewModel() {
-      HeaderVisualStyle = Typex_Map_HeaderVisualStyle.nyj(OutlineNodeKind.Procedure),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(OutlineNodeKind.Procedure),
       SyntaxName = syntaxName,
       Name = bifd.Name,
     };

@@ -488,7 +488,7 @@ public sealed class DeclarationUsageDataViewModel(IMemorySafeWorkspaceService wo
     internal readonly Link link = link;
 
     public string Kind => local.SyntaxType;
-    public override HeaderVisualStyle HeaderVisualStyle => Typex_Map_HeaderVisualStyle.toHeaderVisualStyle(declRef);
+    public override HeaderVisualStyle HeaderVisualStyle => HeaderVisualStyleMapExtensions.toHeaderVisualStyle(declRef);
 
     /// <summary>
     /// Declarations without a local key sort with -1.

@@ -115,7 +115,7 @@ public sealed class DeclarationFtsDataViewModel : FtsDataViewModel
     public override UsageForest.Key Key => key;
     public override FSharpOption<Link> Link => FSharpOption<Link>.Some(link);
 
-    public HeaderVisualStyle HeaderVisualStyle => Typex_Map_HeaderVisualStyle.toHeaderVisualStyle(globalDeclRef);
+    public HeaderVisualStyle HeaderVisualStyle => HeaderVisualStyleMapExtensions.toHeaderVisualStyle(globalDeclRef);
 
     public string Kind => local.Kind;
     public int LocalKey => key.LocalSortKey;
