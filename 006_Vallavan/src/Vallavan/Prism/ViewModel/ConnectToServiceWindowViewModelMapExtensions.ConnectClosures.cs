@@ -300,7 +300,7 @@ namespace Vallavan.Prism.ViewModel
             /// </summary>
             public override Unit Invoke(Unit _arg2)
             {
-                var tuple = Typex_Map_MessageWindowViewModel.mqc(
+                var tuple = MessageWindowViewModelMapExtensions.mqc(
                     prismService,
                     FSharpOption<string>.Some("Device code"),
                     FSharpOption<string>.Some(result.Message)

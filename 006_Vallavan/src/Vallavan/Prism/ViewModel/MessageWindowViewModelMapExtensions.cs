@@ -11,7 +11,7 @@ namespace Vallavan.Prism.ViewModel;
 
 [global::Microsoft.FSharp.Core.AutoOpenAttribute]
 [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Module)]
-public static class Typex_Map_MessageWindowViewModel
+public static class MessageWindowViewModelMapExtensions
 {
     /// <summary>
     /// Returns the view model and the window together so the caller can show the window and still
