@@ -17,7 +17,7 @@ namespace Vallavan.Prism.ViewModel
             this.path = discovery.Path;
             this.physicalPathOpt = null;
             this.moduleDef = discovery.TryGetModule is { } module
-                ? Typex_Map_ModuleViewModel.ToModuleViewModel(context, module.Value, discovery.IsWorkspaceModule ? ModuleSourceType.WorkspaceSource : ModuleSourceType.Package)
+                ? ModuleViewModelMapExtensions.ToModuleViewModel(context, module.Value, discovery.IsWorkspaceModule ? ModuleSourceType.WorkspaceSource : ModuleSourceType.Package)
                 : null;
         }
 

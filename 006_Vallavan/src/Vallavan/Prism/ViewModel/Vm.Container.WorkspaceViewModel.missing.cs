@@ -75,7 +75,7 @@ namespace Vallavan.Prism.ViewModel
             // module groups name (AddModuleDefinition has no other caller).
             var symbols = workspaceService.Symbols;
             foreach (var module in symbols.AllModules)
-                this.AddModuleDefinition(Typex_Map_ModuleViewModel.ToModuleViewModel(workspaceService, module, ModuleSourceType.WorkspaceSource));
+                this.AddModuleDefinition(ModuleViewModelMapExtensions.ToModuleViewModel(workspaceService, module, ModuleSourceType.WorkspaceSource));
             // Each file of the index is a compilation unit; the solution diagnostics page lists those with errors.
             foreach (var file in symbols.CompilationUnitFiles)
                 this.AddCompilationUnit(new CompilationUnitViewModel(workspaceService, new WeakReference<WorkspaceViewModel>(this), file));

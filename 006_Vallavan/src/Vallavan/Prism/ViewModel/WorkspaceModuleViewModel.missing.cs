@@ -43,7 +43,7 @@ namespace Vallavan.Prism.ViewModel
                 ? VersionConstraintViewModel.Create(resolved.ResultValue)
                 : VersionConstraintViewModel.Create((FSharpOption<VersionConstraint>)null);
             this.moduleDefViewModel = new Lazy<Mvvm.ViewModels.Al.Module.ModuleViewModel>(() =>
-                Typex_Map_ModuleViewModel.ToModuleViewModel(workspaceService, this.moduleDef, this.IsWorkspaceSource ? ModuleSourceType.WorkspaceSource : ModuleSourceType.Package));
+                ModuleViewModelMapExtensions.ToModuleViewModel(workspaceService, this.moduleDef, this.IsWorkspaceSource ? ModuleSourceType.WorkspaceSource : ModuleSourceType.Package));
             this.namespaces = new Lazy<NamespaceCollectionViewModel>(this.moduleNamespaces);
             this.applicableTranslationFiles = new ObservableCollection<ApplicableTranslationFileViewModel>(translationFiles(file, this));
             this.candidateDiscoveries = new ObservableCollection<WorkspaceDiscoveryCandidateViewModel>();

@@ -33,10 +33,10 @@ namespace Vallavan.Prism.ViewModel.ModuleDependencyGraph
 		}
 
 		internal static FSharpFunc<T, Unit> navigateToUriAction<T>(ModuleDependencyGraphViewModel vm) =>
-			Typex_Map_ModuleViewModel.NavigateToUri<T>(vm.context);
+			ModuleViewModelMapExtensions.NavigateToUri<T>(vm.context);
 
 		internal static FSharpFunc<T, bool> navigateToCanExecute<T>() where T : class =>
-			Typex_Map_ModuleViewModel.CanNavigateToUri<T>();
+			ModuleViewModelMapExtensions.CanNavigateToUri<T>();
 
 		internal static FSharpFunc<T, Unit> updateGraphAction<T>(ModuleDependencyGraphViewModel vm) =>
 			FuncConvert.FromAction<T>(_ => Redraw(vm));

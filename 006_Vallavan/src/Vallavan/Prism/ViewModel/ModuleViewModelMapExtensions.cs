@@ -18,7 +18,7 @@ namespace Vallavan.Prism.ViewModel
 {
 
 [AutoOpen]
-public static partial class Typex_Map_ModuleViewModel
+public static partial class ModuleViewModelMapExtensions
 {
 public static ModuleViewModel ToModuleViewModel(IMemorySafeWorkspaceService workspace, Module moduleDefinition, ModuleSourceType preliminarySourceType, FSharpOption<ModuleProvenance> provenance = null)
 {

@@ -7,7 +7,7 @@ namespace Vallavan.Prism.ViewModel
 {
   // The module page's conversions of app.json's optional texts, and its links' command: a link is
   // followed when it is a full address, in the user's web browser.
-  public static partial class Typex_Map_ModuleViewModel
+  public static partial class ModuleViewModelMapExtensions
   {
     /// <summary>The optional text converted to T (app.json's addresses to Uri); null when absent or not convertible.</summary>
     internal static T lyq<T>(FSharpOption<string> text) where T : class
