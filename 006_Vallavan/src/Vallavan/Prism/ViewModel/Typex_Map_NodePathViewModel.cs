@@ -96,7 +96,7 @@ public static class Typex_Map_NodePathViewModel
       FSharpOption<QualifiedName> qualifiedName = compilationUnitInfo.Namespace;
       if (qualifiedName != null)
       {
-        namespce1 = Typex_Map_NamespaceNameViewModel.mno(workspace, qualifiedName.Value);
+        namespce1 = NamespaceNameViewModelMapExtensions.mno(workspace, qualifiedName.Value);
         compilationUnit1 = FSharpOption<CompilationUnitInfo>.Some(compilationUnitInfo);
       }
     }

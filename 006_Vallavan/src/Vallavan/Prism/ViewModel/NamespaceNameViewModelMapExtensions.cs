@@ -6,7 +6,7 @@ using Vallavan.Prism.Mvvm.ViewModels.Al.Object;
 namespace Vallavan.Prism.ViewModel;
 [global::Microsoft.FSharp.Core.AutoOpenAttribute]
 [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Module)]
-public static class Typex_Map_NamespaceNameViewModel
+public static class NamespaceNameViewModelMapExtensions
 {
     public static NamespaceNameViewModel mno(IMemorySafeWorkspaceService workspaceService, global::Vallavan.Syntax.QualifiedName qname)
     {
