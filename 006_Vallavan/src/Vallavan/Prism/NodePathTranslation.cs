@@ -52,7 +52,7 @@ namespace Vallavan.Prism
             switch (stepPath.Tag)
             {
                 case NodePathTags.ObjectStep:
-                    return FSharpOption<NodePathStepViewModel>.Some(Typex_Map_NodePathStepViewModel.objectStep(context, stepPath.QualifiedObjectRef));
+                    return FSharpOption<NodePathStepViewModel>.Some(NodePathStepViewModelMapExtensions.objectStep(context, stepPath.QualifiedObjectRef));
                 case NodePathTags.ProcedureStep:
                 {
                     var procStep = (Vallavan.Semantics.NodePath.ProcedureStep)stepPath;
@@ -61,7 +61,7 @@ namespace Vallavan.Prism
                     if (procStep.Item.Node is Vallavan.Syntax.ProcedureDeclaration.Procedure declaration)
                     {
                         var parts = declaration.Item1;
-                        return FSharpOption<NodePathStepViewModel>.Some(Typex_Map_NodePathStepViewModel.procedureStep(context, stepPath, parts.Item3, parts.Item2, parts.Item5));
+                        return FSharpOption<NodePathStepViewModel>.Some(NodePathStepViewModelMapExtensions.procedureStep(context, stepPath, parts.Item3, parts.Item2, parts.Item5));
                     }
                     return null;
                 }
@@ -71,7 +71,7 @@ namespace Vallavan.Prism
                     // The same applies to events: only an event declaration yields an item.
                     if (eventStep.Item.Node is Vallavan.Syntax.EventDeclaration.Event declaration)
                     {
-                        return FSharpOption<NodePathStepViewModel>.Some(Typex_Map_NodePathStepViewModel.eventStep(declaration.Item2));
+                        return FSharpOption<NodePathStepViewModel>.Some(NodePathStepViewModelMapExtensions.eventStep(declaration.Item2));
                     }
                     return null;
                 }
@@ -100,7 +100,7 @@ namespace Vallavan.Prism
                 {
                     var exPropStep = (Vallavan.Semantics.NodePath.ExpressionPropertyStep)stepPath;
                     // The expression UI is built against the full path.
-                    return FSharpOption<NodePathStepViewModel>.Some(Typex_Map_NodePathStepViewModel.expressionPropertyStep(context, fullPath, exPropStep.Item.Node));
+                    return FSharpOption<NodePathStepViewModel>.Some(NodePathStepViewModelMapExtensions.expressionPropertyStep(context, fullPath, exPropStep.Item.Node));
                 }
                 case NodePathTags.ReportDataItemStep:
                 {
@@ -119,12 +119,12 @@ namespace Vallavan.Prism
                 case NodePathTags.QueryColumnStep:
                 {
                     var queryColumnStep = (Vallavan.Semantics.NodePath.QueryColumnStep)stepPath;
-                    return FSharpOption<NodePathStepViewModel>.Some(Typex_Map_NodePathStepViewModel.queryColumnStep(queryColumnStep.Item.Node));
+                    return FSharpOption<NodePathStepViewModel>.Some(NodePathStepViewModelMapExtensions.queryColumnStep(queryColumnStep.Item.Node));
                 }
                 case NodePathTags.ReportColumnStep:
                 {
                     var reportColumnStep = (Vallavan.Semantics.NodePath.ReportColumnStep)stepPath;
-                    return FSharpOption<NodePathStepViewModel>.Some(Typex_Map_NodePathStepViewModel.reportColumnStep(reportColumnStep.Item.Node));
+                    return FSharpOption<NodePathStepViewModel>.Some(NodePathStepViewModelMapExtensions.reportColumnStep(reportColumnStep.Item.Node));
                 }
                 case NodePathTags.DataportDataItemStep:
                 {
@@ -138,7 +138,7 @@ namespace Vallavan.Prism
                     // Only a key definition names its fields.
                     if (keyStep.Item.Node is Vallavan.Syntax.Key.KeyDefinition key)
                     {
-                        return FSharpOption<NodePathStepViewModel>.Some(Typex_Map_NodePathStepViewModel.keyStep(key.Item2, key.Item3));
+                        return FSharpOption<NodePathStepViewModel>.Some(NodePathStepViewModelMapExtensions.keyStep(key.Item2, key.Item3));
                     }
                     return null;
                 }
@@ -147,7 +147,7 @@ namespace Vallavan.Prism
                     var fieldGroupStep = (Vallavan.Semantics.NodePath.FieldGroupStep)stepPath;
                     if (fieldGroupStep.Item.Node is Vallavan.Syntax.FieldGroup.FieldGroupDefinition fieldGroup)
                     {
-                        return FSharpOption<NodePathStepViewModel>.Some(Typex_Map_NodePathStepViewModel.fieldGroupStep(fieldGroup.Item1, fieldGroup.Item2));
+                        return FSharpOption<NodePathStepViewModel>.Some(NodePathStepViewModelMapExtensions.fieldGroupStep(fieldGroup.Item1, fieldGroup.Item2));
                     }
                     return null;
                 }
@@ -166,14 +166,14 @@ namespace Vallavan.Prism
                     VariableScope scope = isInCode(stepPath)
                         ? VariableScope.Local
                         : VariableScope.NewGlobal(node.AccessModifier == VariableAccessModifier.Protected && node.Positions.Length > 0 ? FSharpOption<Position>.Some(node.Positions[0]) : null);
-                    return FSharpOption<NodePathStepViewModel>.Some(Typex_Map_NodePathStepViewModel.variableStep(context, stepPath, scope, node.TypedIdentifier));
+                    return FSharpOption<NodePathStepViewModel>.Some(NodePathStepViewModelMapExtensions.variableStep(context, stepPath, scope, node.TypedIdentifier));
                 }
                 case NodePathTags.ParameterStep:
                 {
                     var paramStep = (Vallavan.Semantics.NodePath.ParameterStep)stepPath;
                     if (paramStep.Item.Node is Vallavan.Syntax.ParameterDeclaration.Parameter parameter)
                     {
-                        return FSharpOption<NodePathStepViewModel>.Some(Typex_Map_NodePathStepViewModel.parameterStep(context, stepPath, new TypedIdentifier(parameter.Item2, parameter.Item3), parameter.Item1));
+                        return FSharpOption<NodePathStepViewModel>.Some(NodePathStepViewModelMapExtensions.parameterStep(context, stepPath, new TypedIdentifier(parameter.Item2, parameter.Item3), parameter.Item1));
                     }
                     return null;
                 }
@@ -185,22 +185,22 @@ namespace Vallavan.Prism
                 {
                     // A form is the C/AL page: its control is shown as a page control.
                     var formControlStep = (Vallavan.Semantics.NodePath.FormControlStep)stepPath;
-                    return FSharpOption<NodePathStepViewModel>.Some(Typex_Map_NodePathStepViewModel.pageControlStep(new Vallavan.Semantics.PageControlNode(formControlStep.Item.Node, null)));
+                    return FSharpOption<NodePathStepViewModel>.Some(NodePathStepViewModelMapExtensions.pageControlStep(new Vallavan.Semantics.PageControlNode(formControlStep.Item.Node, null)));
                 }
                 case NodePathTags.PageControlStep:
                 {
                     var pageControlStep = (Vallavan.Semantics.NodePath.PageControlStep)stepPath;
-                    return FSharpOption<NodePathStepViewModel>.Some(Typex_Map_NodePathStepViewModel.pageControlStep(pageControlStep.Item.Node));
+                    return FSharpOption<NodePathStepViewModel>.Some(NodePathStepViewModelMapExtensions.pageControlStep(pageControlStep.Item.Node));
                 }
                 case NodePathTags.PageActionStep:
                 {
                     var pActionStep = (Vallavan.Semantics.NodePath.PageActionStep)stepPath;
-                    return FSharpOption<NodePathStepViewModel>.Some(Typex_Map_NodePathStepViewModel.pageActionStep(pActionStep.Item.Node));
+                    return FSharpOption<NodePathStepViewModel>.Some(NodePathStepViewModelMapExtensions.pageActionStep(pActionStep.Item.Node));
                 }
                 case NodePathTags.PropertyStep:
                 {
                     var propertyStep = (Vallavan.Semantics.NodePath.PropertyStep)stepPath;
-                    return FSharpOption<NodePathStepViewModel>.Some(Typex_Map_NodePathStepViewModel.propertyStep(propertyStep.Item.Node));
+                    return FSharpOption<NodePathStepViewModel>.Some(NodePathStepViewModelMapExtensions.propertyStep(propertyStep.Item.Node));
                 }
                 case NodePathTags.ActionsContainerStep:
                 {
@@ -282,7 +282,7 @@ namespace Vallavan.Prism
               return committedRoot.contents.Value;
             }
 
-            return Typex_Map_NodePathStepViewModel.objectStep(context, fullPath.QualifiedObjectRef);
+            return NodePathStepViewModelMapExtensions.objectStep(context, fullPath.QualifiedObjectRef);
         }
 
         /// <summary>

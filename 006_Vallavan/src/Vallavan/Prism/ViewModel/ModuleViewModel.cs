@@ -306,12 +306,12 @@ public static partial class NodePathViewModelTypeExtensions
             }
         }
 
-        DataTypeStepViewModel node = Typex_Map_NodePathStepViewModel.mna(typeId, declarationRef);
+        DataTypeStepViewModel node = NodePathStepViewModelMapExtensions.mna(typeId, declarationRef);
 
         NodePathStepViewModel functionStep;
         if (scopeOpt == null)
         {
-            functionStep = Typex_Map_NodePathStepViewModel.mnc(bifd);
+            functionStep = NodePathStepViewModelMapExtensions.mnc(bifd);
         }
         else
         {
@@ -322,11 +322,11 @@ public static partial class NodePathViewModelTypeExtensions
                 || ScopeModule.TryVariableLocalScope(s).IsSome
                 || ScopeModule.TryFieldScope(s).IsSome)
             {
-                functionStep = Typex_Map_NodePathStepViewModel.mnd(bifd, scopeOpt);
+                functionStep = NodePathStepViewModelMapExtensions.mnd(bifd, scopeOpt);
             }
             else if (ScopeModule.TryRecordScope(s).IsSome)
             {
-                functionStep = Typex_Map_NodePathStepViewModel.mnc(bifd);
+                functionStep = NodePathStepViewModelMapExtensions.mnc(bifd);
             }
             else if (ScopeModule.TryObjectScope(s).IsSome)
             {

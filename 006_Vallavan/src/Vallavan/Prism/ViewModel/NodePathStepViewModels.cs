@@ -11,7 +11,7 @@ namespace Vallavan.Prism.Mvvm.ViewModels.Al.NodePath;
 
 /// <summary>
 /// One step of a node path (the breadcrumb above code and in the outline's tool tips). The steps are
-/// plain view models: the node path translations (Typex_Map_NodePathStepViewModel for AL paths,
+/// plain view models: the node path translations (NodePathStepViewModelMapExtensions for AL paths,
 /// NodePathTranslation for C/AL paths) fill their properties when they make them. A step's syntax name
 /// is the one it was given, or else what its evaluator makes of it.
 /// NodePathStepViewModel.cs, NodeTypes.cs, Outline.cs and ModuleStepViewModel.cs are other versions of

@@ -68,19 +68,19 @@ public static class Typex_Map_NodePathViewModel
       if (typeDefinition != null && typeDefinition.Value.Tag == 37)
         typeId = TypeId.Interface;
     }
-    DataTypeStepViewModel dataTypeStep = Typex_Map_NodePathStepViewModel.mna(typeId, reference);
+    DataTypeStepViewModel dataTypeStep = NodePathStepViewModelMapExtensions.mna(typeId, reference);
     NodePathStepViewModel nodePathStepViewModel;
     if (scopeOpt == null)
-      nodePathStepViewModel = Typex_Map_NodePathStepViewModel.mnc(bifd);
+      nodePathStepViewModel = NodePathStepViewModelMapExtensions.mnc(bifd);
     else
     {
       Scope scope = scopeOpt.Value;
       // The first three scope kinds give a step tied to the scope, the fourth gives the same step
       // as having no scope, and the fifth kind or any other throws.
       if (ScopeModule.__n5ed7c4179ea2645e91f7f32d(scope).Tag == 1 || ScopeModule.__na16188be5bb4a66ef763cf8c(scope).Tag == 1 || ScopeModule.__n3dae2c905c8337824f046698(scope).Tag == 1)
-        nodePathStepViewModel = Typex_Map_NodePathStepViewModel.mnd(bifd, scopeOpt);
+        nodePathStepViewModel = NodePathStepViewModelMapExtensions.mnd(bifd, scopeOpt);
       else if (ScopeModule.__n121b67b9ca1d865782ee7049(scope).Tag == 1)
-        nodePathStepViewModel = Typex_Map_NodePathStepViewModel.mnc(bifd);
+        nodePathStepViewModel = NodePathStepViewModelMapExtensions.mnc(bifd);
       else if (ScopeModule.__nc162904b03e45d399bbea191(scope).Tag == 1)
         throw new Exception("Unexpected scope");
       else

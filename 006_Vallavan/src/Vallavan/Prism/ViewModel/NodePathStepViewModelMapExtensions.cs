@@ -16,7 +16,7 @@ namespace Vallavan.Prism.ViewModel;
 
 [global::Microsoft.FSharp.Core.AutoOpen]
 [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Module)]
-public static partial class Typex_Map_NodePathStepViewModel {
+public static partial class NodePathStepViewModelMapExtensions {
   /// <summary>
   /// Turns a node kind into its display label with no extra attributes; the stack flag is fixed to
   /// true and the developer-category flag to false, so the DefaultArg fallbacks of false never
@@ -78,7 +78,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
   public static ModuleStepViewModel moduleStep(Guid moduleId, [global::Microsoft.FSharp.Core.OptionalArgument] FSharpOption<string> publisher, [global::Microsoft.FSharp.Core.OptionalArgument] FSharpOption<string> name, [global::Microsoft.FSharp.Core.OptionalArgument] FSharpOption<string> version) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.Module;
     ModuleStepViewModel viewModel = new ModuleStepViewModel() {
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.ModuleStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.ModuleStepSyntaxName(descriptorKind).Invoke),
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind)
     };
     viewModel.Id = moduleId;
@@ -97,7 +97,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     FSharpValueOption<int> idOpt = workspace.Symbols.Id(tempSymId);
     int? tempId = idOpt.IsSome ? (int?)idOpt.Value : null;
     ObjectStepViewModel viewModel = new ObjectStepViewModel() {
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.ObjectStepSyntaxName(objectReference).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.ObjectStepSyntaxName(objectReference).Invoke),
       HeaderVisualStyle = global::Vallavan.Prism.Mvvm.ViewModels.Al.Object.HeaderVisualStyle.Object
     };
     {
@@ -117,7 +117,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
   public static CompilationUnitStepViewModel compilationUnitStep(CompilationUnitInfo compilationUnit) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.CompilationUnit;
     CompilationUnitStepViewModel viewModel = new CompilationUnitStepViewModel() {
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.CompilationUnitStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.CompilationUnitStepSyntaxName(descriptorKind).Invoke),
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind)
     };
     // The same file path feeds both the full and the compact view; only the compact one passes
@@ -141,7 +141,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     bool variableIsTextConstant = typedId.Type.IsTypeTextConst;
     FSharpOption<Identifier> declarationId = nodePath.TryDeclarationIdentifier;
     VariableStepViewModel viewModel = new VariableStepViewModel() {
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.VariableStepSyntaxName(variableIsTextConstant).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.VariableStepSyntaxName(variableIsTextConstant).Invoke),
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
       Name = declarationId != null ? declarationId.Value.Name : null,
       IsTextConstant = variableIsTextConstant,
@@ -158,7 +158,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     FSharpOption<Identifier> declarationId = nodePath.TryDeclarationIdentifier;
     ParameterStepViewModel viewModel = new ParameterStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.ParameterStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.ParameterStepSyntaxName(descriptorKind).Invoke),
       Name = declarationId != null ? declarationId.Value.Name : null,
       TypeUI = workspace.GetTypeDefinitionUi(nodePath, typedId.Type),
       IsByReference = eval.Tag == 1
@@ -172,7 +172,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.None;
     ThisStepViewModel viewModel = new ThisStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.ThisStepSyntaxName(requestPageId).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.ThisStepSyntaxName(requestPageId).Invoke),
       Name = "this"
     };
     return viewModel;
@@ -183,7 +183,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.Procedure;
     ProcedureStepViewModel viewModel = new ProcedureStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.ProcedureStepSyntaxName(scope).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.ProcedureStepSyntaxName(scope).Invoke),
       Name = id.Name
     };
     // Only a named return yields ReturnName; an unnamed return type, or no return type at all,
@@ -204,7 +204,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.Event;
     EventStepViewModel viewModel = new EventStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.EventStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.EventStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name
     };
     return viewModel;
@@ -215,7 +215,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.Type;
     TypeDefinitionStepViewModel viewModel = new TypeDefinitionStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.TypeDefinitionStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.TypeDefinitionStepSyntaxName(descriptorKind).Invoke),
       IsDeveloperCentric = true,
       TypeUI = workspace.GetTypeDefinitionUi(nodePath, typeDef)
     };
@@ -228,7 +228,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.None;
     DotStepViewModel viewModel = new DotStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.DotStepSyntaxName(workspace).Invoke)
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.DotStepSyntaxName(workspace).Invoke)
     };
     // The left-hand UI needs a source position; when the left side has none, LhsUI stays null
     // while RhsName is still filled.
@@ -243,7 +243,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.Trigger;
     TriggerStepViewModel viewModel = new TriggerStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.TriggerStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.TriggerStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name
     };
     return viewModel;
@@ -254,7 +254,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.TableField;
     FieldStepViewModel viewModel = new FieldStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.FieldStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.FieldStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name,
       Number = fieldNumber,
       TypeUI = workspace.GetTypeDefinitionUi(nodePath, typeDef)
@@ -267,7 +267,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.SystemField;
     SystemFieldStepViewModel viewModel = new SystemFieldStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.SystemFieldStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.SystemFieldStepSyntaxName(descriptorKind).Invoke),
       Name = name,
       Number = fieldNumber,
       TypeUI = workspace.GetTypeDefinitionUi(nodePath, typeDef)
@@ -280,7 +280,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.TableFieldModification;
     FieldModificationStepViewModel viewModel = new FieldModificationStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.FieldModificationStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.FieldModificationStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name
     };
     return viewModel;
@@ -291,9 +291,9 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.TableKey;
     KeyStepViewModel viewModel = new KeyStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.KeyStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.KeyStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name,
-      FieldNames = ImmutableArray.CreateRange<string>(SeqModule.Map<Identifier, string>(Typex_Map_NodePathStepViewModel.KeyFieldName.Instance, (IEnumerable<Identifier>)fields))
+      FieldNames = ImmutableArray.CreateRange<string>(SeqModule.Map<Identifier, string>(NodePathStepViewModelMapExtensions.KeyFieldName.Instance, (IEnumerable<Identifier>)fields))
     };
     return viewModel;
   }
@@ -303,9 +303,9 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.TableFieldGroup;
     FieldGroupStepViewModel viewModel = new FieldGroupStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.FieldGroupStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.FieldGroupStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name,
-      FieldNames = ImmutableArray.CreateRange<string>(SeqModule.Map<Identifier, string>(Typex_Map_NodePathStepViewModel.FieldGroupFieldName.Instance, (IEnumerable<Identifier>)fields))
+      FieldNames = ImmutableArray.CreateRange<string>(SeqModule.Map<Identifier, string>(NodePathStepViewModelMapExtensions.FieldGroupFieldName.Instance, (IEnumerable<Identifier>)fields))
     };
     return viewModel;
   }
@@ -315,9 +315,9 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.TableFieldGroupModification;
     FieldGroupModificationStepViewModel viewModel = new FieldGroupModificationStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.FieldGroupModificationStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.FieldGroupModificationStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name,
-      FieldNames = ImmutableArray.CreateRange<string>(SeqModule.Map<Identifier, string>(Typex_Map_NodePathStepViewModel.FieldGroupModificationFieldName.Instance, (IEnumerable<Identifier>)fields))
+      FieldNames = ImmutableArray.CreateRange<string>(SeqModule.Map<Identifier, string>(NodePathStepViewModelMapExtensions.FieldGroupModificationFieldName.Instance, (IEnumerable<Identifier>)fields))
     };
     return viewModel;
   }
@@ -327,7 +327,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.Property;
     RootPropertyStepViewModel viewModel = new RootPropertyStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.RootPropertyStepSyntaxName(workspace, descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.RootPropertyStepSyntaxName(workspace, descriptorKind).Invoke),
       IsDeveloperCentric = true
     };
     return viewModel;
@@ -338,8 +338,8 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.Property;
     PropertyStepViewModel viewModel = new PropertyStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.PropertyStepSyntaxName(descriptorKind).Invoke),
-      Name = Typex_Map_NodePathStepViewModel.getPropertyName(property)
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.PropertyStepSyntaxName(descriptorKind).Invoke),
+      Name = NodePathStepViewModelMapExtensions.getPropertyName(property)
     };
     return viewModel;
   }
@@ -349,8 +349,8 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.Property;
     LinkPropertyStepViewModel viewModel = new LinkPropertyStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.LinkPropertyStepSyntaxName(workspace, descriptorKind).Invoke),
-      Name = Typex_Map_NodePathStepViewModel.getPropertyName(property)
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.LinkPropertyStepSyntaxName(workspace, descriptorKind).Invoke),
+      Name = NodePathStepViewModelMapExtensions.getPropertyName(property)
     };
     return viewModel;
   }
@@ -360,7 +360,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.Property;
     CalcFormulaPropertyStepViewModel viewModel = new CalcFormulaPropertyStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.CalcFormulaPropertyStepSyntaxName(workspace, descriptorKind).Invoke)
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.CalcFormulaPropertyStepSyntaxName(workspace, descriptorKind).Invoke)
     };
     return viewModel;
   }
@@ -370,8 +370,8 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.Property;
     ExpressionPropertyStepViewModel viewModel = new ExpressionPropertyStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.ExpressionPropertyStepSyntaxName(workspace, descriptorKind).Invoke),
-      Name = Typex_Map_NodePathStepViewModel.getPropertyName(property)
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.ExpressionPropertyStepSyntaxName(workspace, descriptorKind).Invoke),
+      Name = NodePathStepViewModelMapExtensions.getPropertyName(property)
     };
     // Only an expression property carries an expression to show; any other property kind leaves
     // ExpressionUI null.
@@ -391,8 +391,8 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.Property;
     EnumLiteralPropertyStepViewModel viewModel = new EnumLiteralPropertyStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.EnumLiteralPropertyStepSyntaxName(workspace, descriptorKind).Invoke),
-      Name = Typex_Map_NodePathStepViewModel.getPropertyName(property)
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.EnumLiteralPropertyStepSyntaxName(workspace, descriptorKind).Invoke),
+      Name = NodePathStepViewModelMapExtensions.getPropertyName(property)
     };
     {
       // Name and id of the reference are looked up separately; either may be missing, leaving that
@@ -412,8 +412,8 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.Property;
     PageFieldReferencePropertyStepViewModel viewModel = new PageFieldReferencePropertyStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.PageFieldReferencePropertyStepSyntaxName(workspace, descriptorKind).Invoke),
-      Name = Typex_Map_NodePathStepViewModel.getPropertyName(property)
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.PageFieldReferencePropertyStepSyntaxName(workspace, descriptorKind).Invoke),
+      Name = NodePathStepViewModelMapExtensions.getPropertyName(property)
     };
     return viewModel;
   }
@@ -423,8 +423,8 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.Property;
     OrderByPropertyStepViewModel viewModel = new OrderByPropertyStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.OrderByPropertyStepSyntaxName(workspace, descriptorKind).Invoke),
-      Name = Typex_Map_NodePathStepViewModel.getPropertyName(property)
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.OrderByPropertyStepSyntaxName(workspace, descriptorKind).Invoke),
+      Name = NodePathStepViewModelMapExtensions.getPropertyName(property)
     };
     return viewModel;
   }
@@ -434,8 +434,8 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.Property;
     ViewPropertyStepViewModel viewModel = new ViewPropertyStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.ViewPropertyStepSyntaxName(workspace, descriptorKind).Invoke),
-      Name = Typex_Map_NodePathStepViewModel.getPropertyName(property)
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.ViewPropertyStepSyntaxName(workspace, descriptorKind).Invoke),
+      Name = NodePathStepViewModelMapExtensions.getPropertyName(property)
     };
     return viewModel;
   }
@@ -445,8 +445,8 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.Property;
     FieldListPropertyStepViewModel viewModel = new FieldListPropertyStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.FieldListPropertyStepSyntaxName(workspace, descriptorKind).Invoke),
-      Name = Typex_Map_NodePathStepViewModel.getPropertyName(property)
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.FieldListPropertyStepSyntaxName(workspace, descriptorKind).Invoke),
+      Name = NodePathStepViewModelMapExtensions.getPropertyName(property)
     };
     return viewModel;
   }
@@ -459,7 +459,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     ImmutableArray<Identifier> identifiers = tr.RelatedTableField.Identifiers;
     TableRelationStepViewModel viewModel = new TableRelationStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.TableRelationStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.TableRelationStepSyntaxName(descriptorKind).Invoke),
       TableName = identifiers[0].Name,
       FieldName = identifiers.Length >= 2 ? identifiers[1].Name : null
     };
@@ -471,7 +471,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.RequestPage;
     RequestPageStepViewModel viewModel = new RequestPageStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.RequestPageStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.RequestPageStepSyntaxName(descriptorKind).Invoke),
       Keyword = keyword.Name
     };
     return viewModel;
@@ -482,7 +482,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.ReportDataItem;
     ReportDataItemStepViewModel viewModel = new ReportDataItemStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.ReportDataItemStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.ReportDataItemStepSyntaxName(descriptorKind).Invoke),
       DataItemName = dataItem.Name,
       TypeUI = workspace.GetTypeDefinitionUi(nodePath, td)
     };
@@ -494,7 +494,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.ReportColumn;
     ReportColumnStepViewModel viewModel = new ReportColumnStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.ReportColumnStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.ReportColumnStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name
     };
     return viewModel;
@@ -505,7 +505,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.ReportLayout;
     ReportLayoutStepViewModel viewModel = new ReportLayoutStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.ReportLayoutStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.ReportLayoutStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name
     };
     return viewModel;
@@ -516,7 +516,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.ReportLabel;
     ReportLabelStepViewModel viewModel = new ReportLabelStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.ReportLabelStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.ReportLabelStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name
     };
     return viewModel;
@@ -527,7 +527,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.ReportAddColumns;
     ReportAddColumnsStepViewModel viewModel = new ReportAddColumnsStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.ReportAddColumnsStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.ReportAddColumnsStepSyntaxName(descriptorKind).Invoke),
       AnchorName = anchor.Name,
       TableName = "____________________TODO____________________"
     };
@@ -539,7 +539,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.ReportAddDataItems;
     ReportAddDataItemsStepViewModel viewModel = new ReportAddDataItemsStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.ReportAddDataItemsStepSyntaxName(step).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.ReportAddDataItemsStepSyntaxName(step).Invoke),
       AnchorName = step.Anchor.Name
     };
     return viewModel;
@@ -550,7 +550,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.ReportModifyDataItem;
     ReportModifyDataItemStepViewModel viewModel = new ReportModifyDataItemStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.ReportModifyDataItemStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.ReportModifyDataItemStepSyntaxName(descriptorKind).Invoke),
       AnchorName = anchor.Name
     };
     return viewModel;
@@ -561,7 +561,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.QueryDataItem;
     QueryDataItemStepViewModel viewModel = new QueryDataItemStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.QueryDataItemStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.QueryDataItemStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name
     };
     {
@@ -577,7 +577,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.QueryColumn;
     QueryColumnStepViewModel viewModel = new QueryColumnStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.QueryColumnStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.QueryColumnStepSyntaxName(descriptorKind).Invoke),
       Name = step.Name.Name
     };
     {
@@ -606,7 +606,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.QueryFilter;
     QueryFilterStepViewModel viewModel = new QueryFilterStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.QueryFilterStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.QueryFilterStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name
     };
     return viewModel;
@@ -617,7 +617,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.XmlPortTableElement;
     XmlPortTableElementStepViewModel viewModel = new XmlPortTableElementStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.XmlPortTableElementStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.XmlPortTableElementStepSyntaxName(descriptorKind).Invoke),
       TableElementName = tableElement.Name,
       TypeUI = workspace.GetTypeDefinitionUi(nodePath, td)
     };
@@ -629,7 +629,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.XmlPortTextElement;
     XmlPortTextElementStepViewModel viewModel = new XmlPortTextElementStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.XmlPortTextElementStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.XmlPortTextElementStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name
     };
     return viewModel;
@@ -640,7 +640,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.XmlPortTextAttribute;
     XmlPortTextAttributeStepViewModel viewModel = new XmlPortTextAttributeStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.XmlPortTextAttributeStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.XmlPortTextAttributeStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name
     };
     return viewModel;
@@ -651,7 +651,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.XmlPortFieldElement;
     XmlPortFieldElementStepViewModel viewModel = new XmlPortFieldElementStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.XmlPortFieldElementStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.XmlPortFieldElementStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name
     };
     return viewModel;
@@ -662,7 +662,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.XmlPortFieldAttribute;
     XmlPortFieldAttributeStepViewModel viewModel = new XmlPortFieldAttributeStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.XmlPortFieldAttributeStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.XmlPortFieldAttributeStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name
     };
     return viewModel;
@@ -675,7 +675,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeDescriptor descriptor = new OutlineNodeDescriptor(step.SubObjectReference != null ? OutlineNodeKind.PagePart : OutlineNodeKind.PageField);
     PageControlStepViewModel viewModel = new PageControlStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptor.kind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.PageControlStepSyntaxName(descriptor).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.PageControlStepSyntaxName(descriptor).Invoke),
       Name = step.Control.Name
     };
     {
@@ -705,7 +705,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.PageControlArea;
     PageControlAreaStepViewModel viewModel = new PageControlAreaStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.PageControlAreaStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.PageControlAreaStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name
     };
     return viewModel;
@@ -718,11 +718,11 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeDescriptor descriptor = new OutlineNodeDescriptor(OutlineNodeKind.PageControlChange);
     PageControlChangeStepViewModel viewModel = new PageControlChangeStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptor.kind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.PageControlChangeStepSyntaxName(descriptor).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.PageControlChangeStepSyntaxName(descriptor).Invoke),
       AnchorName = step.Change.Name
     };
     // Additional names keep their source order; none gives an empty array, never null.
-    viewModel.AdditionalNames = ImmutableArray.CreateRange<string>(SeqModule.Map<Identifier, string>(Typex_Map_NodePathStepViewModel.PageControlChangeAdditionalName.Instance, (IEnumerable<Identifier>)step.AdditionalIdentifiers));
+    viewModel.AdditionalNames = ImmutableArray.CreateRange<string>(SeqModule.Map<Identifier, string>(NodePathStepViewModelMapExtensions.PageControlChangeAdditionalName.Instance, (IEnumerable<Identifier>)step.AdditionalIdentifiers));
     return viewModel;
   }
 
@@ -732,7 +732,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeDescriptor descriptor = new OutlineNodeDescriptor(OutlineNodeKind.PageAction);
     PageActionStepViewModel viewModel = new PageActionStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptor.kind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.PageActionStepSyntaxName(descriptor).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.PageActionStepSyntaxName(descriptor).Invoke),
       Name = step.Action.Name
     };
     {
@@ -762,7 +762,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.PageActionRef;
     PageActionRefStepViewModel viewModel = new PageActionRefStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.PageActionRefStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.PageActionRefStepSyntaxName(descriptorKind).Invoke),
       Name = step.Action.Name,
       ActionName = step.ActionReference.Name
     };
@@ -774,7 +774,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.PageActionArea;
     PageActionAreaStepViewModel viewModel = new PageActionAreaStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.PageActionAreaStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.PageActionAreaStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name
     };
     return viewModel;
@@ -786,11 +786,11 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeDescriptor descriptor = new OutlineNodeDescriptor(OutlineNodeKind.PageActionChange);
     PageActionChangeStepViewModel viewModel = new PageActionChangeStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptor.kind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.PageActionChangeStepSyntaxName(descriptor).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.PageActionChangeStepSyntaxName(descriptor).Invoke),
       AnchorName = step.Change.Name
     };
     // Additional names keep their source order; none gives an empty array, never null.
-    viewModel.AdditionalNames = ImmutableArray.CreateRange<string>(SeqModule.Map<Identifier, string>(Typex_Map_NodePathStepViewModel.PageActionChangeAdditionalName.Instance, (IEnumerable<Identifier>)step.AdditionalIdentifiers));
+    viewModel.AdditionalNames = ImmutableArray.CreateRange<string>(SeqModule.Map<Identifier, string>(NodePathStepViewModelMapExtensions.PageActionChangeAdditionalName.Instance, (IEnumerable<Identifier>)step.AdditionalIdentifiers));
     return viewModel;
   }
 
@@ -799,7 +799,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.PageView;
     PageViewStepViewModel viewModel = new PageViewStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.PageViewStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.PageViewStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name
     };
     return viewModel;
@@ -811,7 +811,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeDescriptor descriptor = new OutlineNodeDescriptor(OutlineNodeKind.PageViewChange);
     PageViewChangeStepViewModel viewModel = new PageViewChangeStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptor.kind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.PageViewChangeStepSyntaxName(descriptor).Invoke)
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.PageViewChangeStepSyntaxName(descriptor).Invoke)
     };
     {
       FSharpOption<Identifier> anchor = FSharpOption<Identifier>.Some(step.Change);
@@ -820,7 +820,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
       viewModel.AnchorName = anchor != null ? anchor.Value.Name : null;
     }
     // Additional names keep their source order; none gives an empty array, never null.
-    viewModel.AdditionalNames = ImmutableArray.CreateRange<string>(SeqModule.Map<Identifier, string>(Typex_Map_NodePathStepViewModel.PageViewChangeAdditionalName.Instance, (IEnumerable<Identifier>)step.AdditionalIdentifiers));
+    viewModel.AdditionalNames = ImmutableArray.CreateRange<string>(SeqModule.Map<Identifier, string>(NodePathStepViewModelMapExtensions.PageViewChangeAdditionalName.Instance, (IEnumerable<Identifier>)step.AdditionalIdentifiers));
     // LinkId is read without an option check, so the step must always carry one.
     viewModel.LinkId = step.LinkId.Name;
     return viewModel;
@@ -831,7 +831,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.AnalysisView;
     AnalysisViewStepViewModel viewModel = new AnalysisViewStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.AnalysisViewStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.AnalysisViewStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name
     };
     return viewModel;
@@ -843,14 +843,14 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeDescriptor descriptor = new OutlineNodeDescriptor(OutlineNodeKind.AnalysisViewChange);
     AnalysisViewChangeStepViewModel viewModel = new AnalysisViewChangeStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptor.kind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.AnalysisViewChangeStepSyntaxName(descriptor).Invoke)
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.AnalysisViewChangeStepSyntaxName(descriptor).Invoke)
     };
     {
       FSharpOption<Identifier> anchor = FSharpOption<Identifier>.Some(step.Change);
       viewModel.AnchorName = anchor != null ? anchor.Value.Name : null;
     }
     // Additional names keep their source order; none gives an empty array, never null.
-    viewModel.AdditionalNames = ImmutableArray.CreateRange<string>(SeqModule.Map<Identifier, string>(Typex_Map_NodePathStepViewModel.AnalysisViewChangeAdditionalName.Instance, (IEnumerable<Identifier>)step.AdditionalIdentifiers));
+    viewModel.AdditionalNames = ImmutableArray.CreateRange<string>(SeqModule.Map<Identifier, string>(NodePathStepViewModelMapExtensions.AnalysisViewChangeAdditionalName.Instance, (IEnumerable<Identifier>)step.AdditionalIdentifiers));
     // LinkId is read without an option check, so the step must always carry one.
     viewModel.LinkId = step.LinkId.Name;
     return viewModel;
@@ -861,7 +861,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.EnumValue;
     EnumValueStepViewModel viewModel = new EnumValueStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.EnumValueStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.EnumValueStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name
     };
     return viewModel;
@@ -872,7 +872,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.OptionValue;
     OptionValueStepViewModel viewModel = new OptionValueStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.OptionValueStepSyntaxName(descriptorKind).Invoke)
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.OptionValueStepSyntaxName(descriptorKind).Invoke)
     };
     {
       FSharpOption<Identifier> optIdentifier = ov.Identifier;
@@ -889,7 +889,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.DotNetAssembly;
     DotNetAssemblyStepViewModel viewModel = new DotNetAssemblyStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.DotNetAssemblyStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.DotNetAssemblyStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name
     };
     return viewModel;
@@ -900,7 +900,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.DotNetType;
     DotNetTypeStepViewModel viewModel = new DotNetTypeStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.DotNetTypeStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.DotNetTypeStepSyntaxName(descriptorKind).Invoke),
       Name = step.Identifier.Name
     };
     {
@@ -916,7 +916,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     FSharpOption<Identifier> field = step.Field;
     EventSubscriberStepViewModel viewModel = new EventSubscriberStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.EventSubscriberStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.EventSubscriberStepSyntaxName(descriptorKind).Invoke),
       FieldName = field != null ? field.Value.Name : null,
       ObjectType = step.ObjectReference.Type
     };
@@ -933,7 +933,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.NamespaceDeclaration;
     NamespaceStepViewModel viewModel = new NamespaceStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.NamespaceStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.NamespaceStepSyntaxName(descriptorKind).Invoke),
       Namespace = namespce
     };
     return viewModel;
@@ -944,7 +944,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.TriggerEvent;
     DatabaseTriggerEventStepViewModel viewModel = new DatabaseTriggerEventStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.DatabaseTriggerEventStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.DatabaseTriggerEventStepSyntaxName(descriptorKind).Invoke),
       Name = dte.getText()
     };
     return viewModel;
@@ -955,7 +955,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     OutlineNodeKind descriptorKind = OutlineNodeKind.TriggerEvent;
     PageTriggerEventStepViewModel viewModel = new PageTriggerEventStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
-      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new Typex_Map_NodePathStepViewModel.PageTriggerEventStepSyntaxName(descriptorKind).Invoke),
+      SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.PageTriggerEventStepSyntaxName(descriptorKind).Invoke),
       Name = pte.getText()
     };
     return viewModel;
@@ -975,7 +975,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -1010,7 +1010,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -1033,7 +1033,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
       if (isTextConst) {
         nodeKind = OutlineNodeKind.TextConstant;
       }
-      return Typex_Map_NodePathStepViewModel.nodeKindToSyntaxName(nodeKind);
+      return NodePathStepViewModelMapExtensions.nodeKindToSyntaxName(nodeKind);
     }
   }
 
@@ -1052,13 +1052,13 @@ public static partial class Typex_Map_NodePathStepViewModel {
         // The "as" cast yields null for any child that is not a VariableStepViewModel, so a single
         // non-variable child falls through to the Variable label rather than throwing.
         if (variableStep is not null && variableStep.IsTextConstant) {
-          return Typex_Map_NodePathStepViewModel.nodeKindsToSyntaxName(OutlineNodeKind.TextConstant);
+          return NodePathStepViewModelMapExtensions.nodeKindsToSyntaxName(OutlineNodeKind.TextConstant);
         }
-        return Typex_Map_NodePathStepViewModel.nodeKindsToSyntaxName(OutlineNodeKind.Variable);
+        return NodePathStepViewModelMapExtensions.nodeKindsToSyntaxName(OutlineNodeKind.Variable);
       }
       // Zero children or two or more children both get the Variable label, even if every child is
       // a text constant.
-      return Typex_Map_NodePathStepViewModel.nodeKindsToSyntaxName(OutlineNodeKind.Variable);
+      return NodePathStepViewModelMapExtensions.nodeKindsToSyntaxName(OutlineNodeKind.Variable);
     }
   }
 
@@ -1141,7 +1141,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -1156,7 +1156,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -1211,7 +1211,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -1256,7 +1256,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -1271,7 +1271,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -1286,7 +1286,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -1301,7 +1301,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -1332,7 +1332,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -1363,7 +1363,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -1400,7 +1400,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     /// differ with workspace settings.
     /// </summary>
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel _arg13) {
-      return Developer.Append("Root", workspace, Typex_Map_NodePathStepViewModel.nodeKindToSyntaxName(nodeKind));
+      return Developer.Append("Root", workspace, NodePathStepViewModelMapExtensions.nodeKindToSyntaxName(nodeKind));
     }
   }
 
@@ -1415,7 +1415,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -1433,7 +1433,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel _arg14) {
       // "Link" is combined with the kind label through the workspace.
-      return Developer.Append("Link", workspace, Typex_Map_NodePathStepViewModel.nodeKindToSyntaxName(nodeKind));
+      return Developer.Append("Link", workspace, NodePathStepViewModelMapExtensions.nodeKindToSyntaxName(nodeKind));
     }
   }
 
@@ -1451,7 +1451,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel _arg15) {
       // "CalcFormula" is combined with the kind label through the workspace.
-      return Developer.Append("CalcFormula", workspace, Typex_Map_NodePathStepViewModel.nodeKindToSyntaxName(nodeKind));
+      return Developer.Append("CalcFormula", workspace, NodePathStepViewModelMapExtensions.nodeKindToSyntaxName(nodeKind));
     }
   }
 
@@ -1469,7 +1469,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel _arg16) {
       // "Expression" is combined with the kind label through the workspace.
-      return Developer.Append("Expression", workspace, Typex_Map_NodePathStepViewModel.nodeKindToSyntaxName(nodeKind));
+      return Developer.Append("Expression", workspace, NodePathStepViewModelMapExtensions.nodeKindToSyntaxName(nodeKind));
     }
   }
 
@@ -1487,7 +1487,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel _arg17) {
       // "EnumLiteral" is combined with the kind label through the workspace.
-      return Developer.Append("EnumLiteral", workspace, Typex_Map_NodePathStepViewModel.nodeKindToSyntaxName(nodeKind));
+      return Developer.Append("EnumLiteral", workspace, NodePathStepViewModelMapExtensions.nodeKindToSyntaxName(nodeKind));
     }
   }
 
@@ -1505,7 +1505,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel _arg18) {
       // "PageFieldReference" is combined with the kind label through the workspace.
-      return Developer.Append("PageFieldReference", workspace, Typex_Map_NodePathStepViewModel.nodeKindToSyntaxName(nodeKind));
+      return Developer.Append("PageFieldReference", workspace, NodePathStepViewModelMapExtensions.nodeKindToSyntaxName(nodeKind));
     }
   }
 
@@ -1523,7 +1523,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel _arg19) {
       // "OrderBy" is combined with the kind label through the workspace.
-      return Developer.Append("OrderBy", workspace, Typex_Map_NodePathStepViewModel.nodeKindToSyntaxName(nodeKind));
+      return Developer.Append("OrderBy", workspace, NodePathStepViewModelMapExtensions.nodeKindToSyntaxName(nodeKind));
     }
   }
 
@@ -1541,7 +1541,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel _arg20) {
       // "View" is combined with the kind label through the workspace.
-      return Developer.Append("View", workspace, Typex_Map_NodePathStepViewModel.nodeKindToSyntaxName(nodeKind));
+      return Developer.Append("View", workspace, NodePathStepViewModelMapExtensions.nodeKindToSyntaxName(nodeKind));
     }
   }
 
@@ -1559,7 +1559,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel _arg21) {
       // "FieldList" is combined with the kind label through the workspace.
-      return Developer.Append("FieldList", workspace, Typex_Map_NodePathStepViewModel.nodeKindToSyntaxName(nodeKind));
+      return Developer.Append("FieldList", workspace, NodePathStepViewModelMapExtensions.nodeKindToSyntaxName(nodeKind));
     }
   }
 
@@ -1574,7 +1574,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -1599,7 +1599,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -1614,7 +1614,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -1629,7 +1629,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -1644,7 +1644,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -1659,7 +1659,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -1674,7 +1674,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -1710,7 +1710,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -1725,7 +1725,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -1740,7 +1740,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -1755,7 +1755,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -1770,7 +1770,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -1785,7 +1785,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -1800,7 +1800,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -1815,7 +1815,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -1830,7 +1830,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -1846,7 +1846,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
       // Only the kind of the descriptor is used, so its attributes do not reach this label.
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(descriptor.kind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(descriptor.kind, arg);
     }
   }
 
@@ -1861,7 +1861,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -1910,7 +1910,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
       // Only the kind of the descriptor is used, so its attributes do not reach this label.
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(descriptor.kind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(descriptor.kind, arg);
     }
   }
 
@@ -1925,7 +1925,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -1940,7 +1940,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -1987,7 +1987,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -2034,7 +2034,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -2081,7 +2081,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -2096,7 +2096,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -2111,7 +2111,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -2126,7 +2126,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -2141,7 +2141,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -2156,7 +2156,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -2221,7 +2221,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 
@@ -2236,7 +2236,7 @@ public static partial class Typex_Map_NodePathStepViewModel {
     }
 
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel arg) {
-      return Typex_Map_NodePathStepViewModel.defaultSyntaxNameEvaluator(nodeKind, arg);
+      return NodePathStepViewModelMapExtensions.defaultSyntaxNameEvaluator(nodeKind, arg);
     }
   }
 }

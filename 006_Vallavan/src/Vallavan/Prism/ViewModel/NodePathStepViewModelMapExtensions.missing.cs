@@ -13,7 +13,7 @@ using Expression = Vallavan.Syntax.Expression;
 
 namespace Vallavan.Prism.ViewModel;
 
-public static partial class Typex_Map_NodePathStepViewModel
+public static partial class NodePathStepViewModelMapExtensions
 {
   /// <summary>
   /// The label a step shows when its evaluator has nothing more particular: the node kind's display
