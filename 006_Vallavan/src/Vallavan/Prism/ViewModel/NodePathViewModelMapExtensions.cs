@@ -16,7 +16,7 @@ namespace Vallavan.Prism.ViewModel;
 
 [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Module)]
 [global::Microsoft.FSharp.Core.AutoOpen]
-public static class Typex_Map_NodePathViewModel
+public static class NodePathViewModelMapExtensions
 {
   public static NodePathViewModel Create(IMemorySafeWorkspaceService workspace, NodePathStepViewModel fullRoot, NodePathStepViewModel compactedRoot, NamespaceNameViewModel namespce, [Microsoft.FSharp.Core.OptionalArgument] FSharpOption<Link> link, [Microsoft.FSharp.Core.OptionalArgument] FSharpOption<CompilationUnitInfo> compilationUnit)
   {
@@ -53,7 +53,7 @@ public static class Typex_Map_NodePathViewModel
       symbol = TryResolveSymbol(workspace, valueOption, null);
     else
       symbol = FSharpValueOption<int>.ValueNone;
-    FSharpFunc<int, QualifiedObjectReference> fsharpFunc = new Typex_Map_NodePathViewModel.QualifiedNameReferenceClosure(workspace.Symbols);
+    FSharpFunc<int, QualifiedObjectReference> fsharpFunc = new NodePathViewModelMapExtensions.QualifiedNameReferenceClosure(workspace.Symbols);
     FSharpValueOption<QualifiedObjectReference> reference;
     if (symbol.Tag == 1)
       reference = FSharpValueOption<QualifiedObjectReference>.NewValueSome(fsharpFunc.Invoke(symbol.Item));
@@ -106,13 +106,13 @@ public static class Typex_Map_NodePathViewModel
     return PrismSettings.Instance.ShowCompilationUnitInToolTips ? Create(workspace, dataTypeStep, dataTypeStep, namespce1, null, compilationUnit1) : Create(workspace, dataTypeStep, dataTypeStep, namespce1, null, null);
   }
 
-  internal static FSharpFunc<T, bool> CanNavigate<T>(FSharpOption<Link> link) => new Typex_Map_NodePathViewModel.CanNavigateClosure<T>(link);
+  internal static FSharpFunc<T, bool> CanNavigate<T>(FSharpOption<Link> link) => new NodePathViewModelMapExtensions.CanNavigateClosure<T>(link);
 
   internal static FSharpFunc<T, Unit> Navigate<T>(
     IMemorySafeWorkspaceService workspace,
     FSharpOption<Link> link)
   {
-    return new Typex_Map_NodePathViewModel.NavigateClosure<T>(workspace, link);
+    return new NodePathViewModelMapExtensions.NavigateClosure<T>(workspace, link);
   }
 
   /// <summary>
