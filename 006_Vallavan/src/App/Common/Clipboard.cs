@@ -13,7 +13,7 @@ namespace Vallavan.Prism.Common.Extensions
             Vallavan.Prism.Commands.Clipboard.copy(text);
             if (workspace?.Notifications != null)
             {
-                UIThread.Safe<Unit>(FuncConvert.FromAction(() => { Typex_Map_NotificationViewModel.CopiedToClipboard(workspace.Notifications, null, null); }), null);
+                UIThread.Safe<Unit>(FuncConvert.FromAction(() => { NotificationViewModelMapExtensions.CopiedToClipboard(workspace.Notifications, null, null); }), null);
             }
         }
     }

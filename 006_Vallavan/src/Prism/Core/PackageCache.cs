@@ -183,7 +183,7 @@ namespace Prism.Core
                 // after the last one.
                 string clipboard = StringModule.Concat(Environment.NewLine + Environment.NewLine, lines);
                 Clipboard.SetText(clipboard);
-                Typex_Map_NotificationViewModel.CopiedToClipboard(LanguagePrimitives.IntrinsicFunctions.CheckThis<PackagesInUseViewModel>(this.self.@this.contents).Notifications, null, null);
+                NotificationViewModelMapExtensions.CopiedToClipboard(LanguagePrimitives.IntrinsicFunctions.CheckThis<PackagesInUseViewModel>(this.self.@this.contents).Notifications, null, null);
                 return null;
             }
         }
@@ -246,7 +246,7 @@ namespace Prism.Core
             public override Unit Invoke(object parameter)
             {
                 this.@this.copyDefenderScript.Invoke((Unit)null);
-                Typex_Map_NotificationViewModel.CopiedToClipboard(this.@this.Notifications, null, null);
+                NotificationViewModelMapExtensions.CopiedToClipboard(this.@this.Notifications, null, null);
                 return null;
             }
         }
@@ -606,7 +606,7 @@ namespace Prism.Core
                 if (this.rescanFailure != null)
                 {
                     Exception message = this.rescanFailure.Value;
-                    Typex_Map_NotificationViewModel.ErrorTrace(this.@this.notifications, "Could not re-read the package cache", FSharpOption<string>.Some(message.Message), null, null, null, null, null);
+                    NotificationViewModelMapExtensions.ErrorTrace(this.@this.notifications, "Could not re-read the package cache", FSharpOption<string>.Some(message.Message), null, null, null, null, null);
                     return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                 }
 
@@ -861,7 +861,7 @@ namespace Prism.Core
                 if (this.outcome is PackageWipeOutcome.Failed failed)
                 {
                     Exception ex = failed.Item;
-                    Typex_Map_NotificationViewModel.ErrorTrace(this.@this.notifications, "Could not delete " + this.target.LocalPath, FSharpOption<string>.Some(ex.Message), null, null, null, null, null);
+                    NotificationViewModelMapExtensions.ErrorTrace(this.@this.notifications, "Could not delete " + this.target.LocalPath, FSharpOption<string>.Some(ex.Message), null, null, null, null, null);
                     tmp = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                 }
                 else if (this.outcome.IsRemoved)

@@ -48,7 +48,7 @@ public static class LicenseExpirationWatch
                 ? "The licence has expired. Enter a new licence key to go on using the licensed features."
                 : "The licence expires soon. Enter a new licence key before it runs out.";
             service.logger.Warning("Licence: {Notice}", notice);
-            Typex_Map_NotificationViewModel.Notify(service.viewModel.Notifications, "Licence", FSharpOption<string>.Some(message), null,
+            NotificationViewModelMapExtensions.Notify(service.viewModel.Notifications, "Licence", FSharpOption<string>.Some(message), null,
                 FSharpOption<NotificationStatus>.Some(notice == Notice.Expired ? NotificationStatus.Error : NotificationStatus.Warning), null, null, null, null);
         }
         LicenseManager.Instance.LicenseStatusChanged += (sender, args) => UIThread.Safe<Unit>(FuncConvert.FromAction(check), null);

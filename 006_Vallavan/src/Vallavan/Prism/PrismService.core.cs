@@ -217,7 +217,7 @@ public sealed partial class PrismService
             if (status.HasInvalidLicense || (status.IsTrial && status.IsExpired))
             {
                 this.logger.Warning("Licence is not valid: {LicenseProfile}", status.ActiveApplicationProfile.Name);
-                Typex_Map_NotificationViewModel.Notify(this.viewModel.Notifications, "Licence", FSharpOption<string>.Some(this.viewModel.LicenseStatus.LicenseText), null, null, null, null, null, null);
+                NotificationViewModelMapExtensions.Notify(this.viewModel.Notifications, "Licence", FSharpOption<string>.Some(this.viewModel.LicenseStatus.LicenseText), null, null, null, null, null, null);
             }
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }));
@@ -714,7 +714,7 @@ public sealed partial class PrismService
             catch (Exception ex)
             {
                 this.logger.Error(ex, "Partitioning the symbol reference file failed");
-                Typex_Map_NotificationViewModel.Notify(this.viewModel.Notifications, "Partitioning failed", FSharpOption<string>.Some(ex.Message), null, FSharpOption<NotificationStatus>.Some(NotificationStatus.Error), null, null, null, null);
+                NotificationViewModelMapExtensions.Notify(this.viewModel.Notifications, "Partitioning failed", FSharpOption<string>.Some(ex.Message), null, FSharpOption<NotificationStatus>.Some(NotificationStatus.Error), null, null, null, null);
             }
             UIThread.Safe<Unit>(FuncConvert.FromAction(() => window.Close()), null);
             return null;
@@ -767,7 +767,7 @@ public sealed partial class PrismService
     internal async Task<Unit> showDocumentationTipAsync(CancellationToken cancellationToken)
     {
         await Task.Delay(TimeSpan.FromMinutes(1), cancellationToken);
-        Typex_Map_NotificationViewModel.Notify(this.viewModel.Notifications, "Documentation", FSharpOption<string>.Some("Press F1 in any window to open its documentation."), null, null, null, null, null, null);
+        NotificationViewModelMapExtensions.Notify(this.viewModel.Notifications, "Documentation", FSharpOption<string>.Some("Press F1 in any window to open its documentation."), null, null, null, null, null, null);
         PrismSettings.Instance.HasShownDocumentationTip = true;
         PrismSettings.Instance.Save();
         return null;

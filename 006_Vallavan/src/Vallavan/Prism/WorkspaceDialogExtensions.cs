@@ -70,11 +70,11 @@ namespace Vallavan.Prism
 			return subscription;
 		}
 
-		/// <summary>A notice in the list from loose options (Typex_Map_NotificationViewModel.addNotification).</summary>
+		/// <summary>A notice in the list from loose options (NotificationViewModelMapExtensions.addNotification).</summary>
 		public static Vallavan.Prism.Mvvm.ViewModels.Notification.NotificationViewModel AddNotification(this Vallavan.Prism.Mvvm.ViewModels.Notification.NotificationCollectionViewModel notifications, string title,
 			FSharpOption<string> message, FSharpOption<UIElement> messageUi, FSharpOption<Vallavan.Prism.Mvvm.ViewModels.Notification.NotificationStatus> status,
 			FSharpOption<bool> mouseDownCloses, FSharpOption<TimeSpan> closeAfter, FSharpOption<bool> focusWindow) =>
-			Typex_Map_NotificationViewModel.addNotification(notifications, title, message, messageUi, status, mouseDownCloses, closeAfter, focusWindow);
+			NotificationViewModelMapExtensions.addNotification(notifications, title, message, messageUi, status, mouseDownCloses, closeAfter, focusWindow);
 
 		/// <summary>An object reference written out as text (ObjectReferenceTexts.ObjectReferenceTextOf).</summary>
 		public static string Qualify(this Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols, Vallavan.Workspace.QualifiableObjectReference qoref, Vallavan.Syntax.ObjectReferenceFormat format) =>

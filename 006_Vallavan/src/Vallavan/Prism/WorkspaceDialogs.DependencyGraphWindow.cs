@@ -50,7 +50,7 @@ public static partial class WorkspaceDialogs
             // edges".
             if (unexplored.Value.Count > 0)
             {
-                Typex_Map_NotificationViewModel.ShowMessage(
+                NotificationViewModelMapExtensions.ShowMessage(
                     proceduralGraphViewModel.Notifications,
                     "Too big to show",
                     FSharpOption<string>.Some(
@@ -77,7 +77,7 @@ public static partial class WorkspaceDialogs
         UIThread.Safe(FuncConvert.FromFunc<Unit, Unit>(_ =>
         {
             var link = OpenSessionLogLink.WithMessage(ctx.Services, ex.Message.Trim() + "\n\n", null);
-            Typex_Map_NotificationViewModel.ShowWithUIElement(
+            NotificationViewModelMapExtensions.ShowWithUIElement(
                 ctx.MainViewModel.Notifications,
                 "Could not open dependency graph",
                 null,

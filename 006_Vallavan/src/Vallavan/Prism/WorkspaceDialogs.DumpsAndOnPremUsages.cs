@@ -48,7 +48,7 @@ namespace Vallavan.Prism
                 // Nothing is enqueued or notified when the dialog is cancelled.
                 if (browser.ShowDialog(ctx.Owner))
                 {
-                    Typex_Map_NotificationViewModel.Info(
+                    NotificationViewModelMapExtensions.Info(
                         ctx.App.Notifications,
                         "OnPrem Usages",
                         FSharpOption<string>.Some($"Report started: {browser.FileName}"),
@@ -93,7 +93,7 @@ namespace Vallavan.Prism
                 }
                 catch (Exception ex)
                 {
-                    Typex_Map_NotificationViewModel.Error(
+                    NotificationViewModelMapExtensions.Error(
                         ctx.App.Notifications,
                         "OnPrem usages report failed",
                         FSharpOption<string>.Some(ex.Message),
@@ -128,7 +128,7 @@ namespace Vallavan.Prism
                     }
                     catch (Exception ex)
                     {
-                        Typex_Map_NotificationViewModel.Error(
+                        NotificationViewModelMapExtensions.Error(
                             ctx.App.Notifications,
                             "Save Object AST failed",
                             FSharpOption<string>.Some(ex.Message),

@@ -41,7 +41,7 @@ public static partial class WorkspaceDialogs
         {
             var link = OpenSessionLogLink.WithMessage(ctx.SessionLog, ex.Message.Trim() + "\n\n", null);
 
-            Typex_Map_NotificationViewModel.Show(
+            NotificationViewModelMapExtensions.Show(
                 ctx.Shell.Notifications,
                 "Find usages error",
                 null,

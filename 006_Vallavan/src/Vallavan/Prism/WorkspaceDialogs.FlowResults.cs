@@ -114,7 +114,7 @@ public static partial class WorkspaceDialogs
             elem.FontStyle = FontStyles.Italic;
             message.Inlines.Add(elem);
             message.Inlines.Add(new Run(" did not return any data."));
-            var notification = Prism.ViewModel.Typex_Map_NotificationViewModel.showContent(notifications, "No data found", null, FSharpOption<UIElement>.Some(message), FSharpOption<bool>.Some(true), null, null, null);
+            var notification = Prism.ViewModel.NotificationViewModelMapExtensions.showContent(notifications, "No data found", null, FSharpOption<UIElement>.Some(message), FSharpOption<bool>.Some(true), null, null, null);
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }
 

@@ -171,7 +171,7 @@ namespace Vallavan.Prism
                 }
                 catch (Exception ex)
                 {
-                    Typex_Map_NotificationViewModel.NotifyError(this.ctx.Workspace.Notifications, "Save Object AST failed", FSharpOption<string>.Some(ex.Message), null, null, null, null, null);
+                    NotificationViewModelMapExtensions.NotifyError(this.ctx.Workspace.Notifications, "Save Object AST failed", FSharpOption<string>.Some(ex.Message), null, null, null, null, null);
                 }
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
             }

@@ -83,12 +83,12 @@ namespace Vallavan.Prism
                         case FlowDirection.Backward:{
                             // The notice closes after six seconds. Only the detail text differs
                             // between the two directions.
-                            Typex_Map_NotificationViewModel.info(ctx.mainWindowViewModel.Notifications, "Procedural flow graph is empty", FSharpOption<string>.Some("The declaration has no inbound procedural flow."), null, FSharpOption<bool>.Some(true), FSharpOption<TimeSpan>.Some(TimeSpan.FromSeconds(6.0)), null, null);
+                            NotificationViewModelMapExtensions.info(ctx.mainWindowViewModel.Notifications, "Procedural flow graph is empty", FSharpOption<string>.Some("The declaration has no inbound procedural flow."), null, FSharpOption<bool>.Some(true), FSharpOption<TimeSpan>.Some(TimeSpan.FromSeconds(6.0)), null, null);
                             break;
                         }
                         case FlowDirection.Outbound:
                         case FlowDirection.Forward:{
-                            Typex_Map_NotificationViewModel.info(ctx.mainWindowViewModel.Notifications, "Procedural flow graph is empty", FSharpOption<string>.Some("The declaration has no outbound procedural flow."), null, FSharpOption<bool>.Some(true), FSharpOption<TimeSpan>.Some(TimeSpan.FromSeconds(6.0)), null, null);
+                            NotificationViewModelMapExtensions.info(ctx.mainWindowViewModel.Notifications, "Procedural flow graph is empty", FSharpOption<string>.Some("The declaration has no outbound procedural flow."), null, FSharpOption<bool>.Some(true), FSharpOption<TimeSpan>.Some(TimeSpan.FromSeconds(6.0)), null, null);
                             break;
                         }
                     }

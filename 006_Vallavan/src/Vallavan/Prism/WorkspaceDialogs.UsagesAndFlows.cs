@@ -49,7 +49,7 @@ namespace Vallavan.Prism
         if (usages.Count == 0)
         {
           // Show not-found notification
-          Typex_Map_NotificationViewModel.showText(
+          NotificationViewModelMapExtensions.showText(
             ctx.WorkspaceViewModel.Notifications,
             "No usages found",
             FSharpOption<string>.Some("Could not find any usages"),
@@ -183,7 +183,7 @@ namespace Vallavan.Prism
       // null skip this notice.
       if (Object.Equals(showNotFound, FSharpOption<bool>.Some(false)))
       {
-        Typex_Map_NotificationViewModel.showText(
+        NotificationViewModelMapExtensions.showText(
           notifications,
           "Not supported",
           FSharpOption<string>.Some("Cannot find flows for this node type yet (planned)"),
@@ -233,7 +233,7 @@ namespace Vallavan.Prism
         // (the link is a WPF element, so the notice is made on the UI thread)
         UIThread.Safe(FuncConvert.FromFunc<Unit, Unit>(_ => {
         var link = OpenSessionLogLink.WithMessage(ctx.SessionLog, ex.Message.Trim() + "\n\n", null);
-        Typex_Map_NotificationViewModel.showContent(
+        NotificationViewModelMapExtensions.showContent(
           notifications,
           "Error",
           null,

@@ -29,7 +29,7 @@ namespace Vallavan.Prism
       if (origin.IsNone)
       {
         operationViewModel.TryComplete();
-        Typex_Map_NotificationViewModel.showText(
+        NotificationViewModelMapExtensions.showText(
           notifications,
           "Not found",
           FSharpOption<string>.Some("The code graph has no node to start this query from"),

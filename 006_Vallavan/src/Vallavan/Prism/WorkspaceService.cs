@@ -293,7 +293,7 @@ public sealed partial class WorkspaceService :
         {
             // The reported feature is the namespace-to-namespace variant, although
             // FindObjectUsages is the flag checked above.
-            Typex_Map_NotificationViewModel.PrismFeatureUnavailable(viewModel.Notifications, PrismFeature.FindNamespaceToNamespaceObjectUsages);
+            NotificationViewModelMapExtensions.PrismFeatureUnavailable(viewModel.Notifications, PrismFeature.FindNamespaceToNamespaceObjectUsages);
         }
     }
 
@@ -312,7 +312,7 @@ public sealed partial class WorkspaceService :
         }
         else
         {
-            Typex_Map_NotificationViewModel.PrismFeatureUnavailable(viewModel.Notifications, PrismFeature.FindNamespaceUsageDetails);
+            NotificationViewModelMapExtensions.PrismFeatureUnavailable(viewModel.Notifications, PrismFeature.FindNamespaceUsageDetails);
         }
     }
 
@@ -743,7 +743,7 @@ public sealed partial class WorkspaceService :
             // The cast assumes CodeCmdSetupError is the only other case of the error union.
             var e = (VsCodeHelper.VsCodeHelperError.CodeCmdSetupError)vsCodeError;
             var filePath = e._filePath;
-            _ = Typex_Map_NotificationViewModel.ErrorF(viewModel.Notifications, "Visual Studio Code setup error", FSharpOption<string>.Some($"The file {filePath} does not exist. Please correct your Prism settings."), null, null, null, null, null);
+            _ = NotificationViewModelMapExtensions.ErrorF(viewModel.Notifications, "Visual Studio Code setup error", FSharpOption<string>.Some($"The file {filePath} does not exist. Please correct your Prism settings."), null, null, null, null, null);
         }
     }
 

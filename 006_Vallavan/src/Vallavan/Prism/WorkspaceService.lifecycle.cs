@@ -80,7 +80,7 @@ public sealed partial class WorkspaceService
             {
                 this.logger.Warning("Link {Link} names no object of the workspace", options.Target);
                 UIThread.Safe(FuncConvert.FromFunc<Unit, NotificationViewModel>(_ =>
-                    Typex_Map_NotificationViewModel.Notify(this.viewModel.Notifications, "Object not found",
+                    NotificationViewModelMapExtensions.Notify(this.viewModel.Notifications, "Object not found",
                         FSharpOption<string>.Some($"{options.Target} names no object of this workspace."), null, null, null, null, null, null)), null);
                 return null;
             }

@@ -64,7 +64,7 @@ namespace Vallavan.Prism
         if (!error.IsLaunchError)
         {
           var data = (VsCodeHelper.VsCodeHelperError.CodeCmdSetupError)error;
-          var notification = Typex_Map_NotificationViewModel.addNotification(
+          var notification = NotificationViewModelMapExtensions.addNotification(
               ctx.page.Notifications,
               "Visual Studio Code setup error",
               FSharpOption<string>.Some("The file " + data.filePath + " does not exist. Please correct your Prism settings."),
@@ -100,7 +100,7 @@ namespace Vallavan.Prism
         if (!error.IsLaunchError)
         {
           var data = (VsCodeHelper.VsCodeHelperError.CodeCmdSetupError)error;
-          var notification = Typex_Map_NotificationViewModel.addNotification(
+          var notification = NotificationViewModelMapExtensions.addNotification(
               ctx.page.Notifications,
               "Visual Studio Code setup error",
               FSharpOption<string>.Some("The file " + data.filePath + " does not exist. Please correct your Prism settings."),

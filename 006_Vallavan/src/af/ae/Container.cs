@@ -3479,7 +3479,7 @@ namespace af.ae
                     titleBuilder.title(errorBuilder.error(null),
                     "Error"), "Error trying to copy source code lines to clipboard.");
 
-                Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.Notify(notifications, notifRequest);
+                Vallavan.Prism.ViewModel.NotificationViewModelMapExtensions.Notify(notifications, notifRequest);
 
                 // The template has an {Error} placeholder but no values are passed, so the
                 // exception itself carries the detail.
@@ -3532,7 +3532,7 @@ namespace af.ae
                     titleBuilder.title(errorBuilder.error(null),
                     "Error"), "Error trying to copy source code lines to clipboard.");
 
-                Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.Notify(notifications, notifRequest);
+                Vallavan.Prism.ViewModel.NotificationViewModelMapExtensions.Notify(notifications, notifRequest);
 
                 Vallavan.Basis.LoggerErrorExtensions.LogError(@this.Logger, exn, "Error trying to copy source code lines to clipboard: {Error}",
                     Array.Empty<object>()
@@ -3589,7 +3589,7 @@ namespace af.ae
                     titleBuilder.title(errorBuilder.error(null),
                     "Error"), "Error trying to copy source code lines to text file.");
 
-                Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.Notify(notifications, notifRequest);
+                Vallavan.Prism.ViewModel.NotificationViewModelMapExtensions.Notify(notifications, notifRequest);
 
                 Vallavan.Basis.LoggerErrorExtensions.LogError(@this.Logger, exn, "Error trying to copy source code lines to text file: {Error}",
                     Array.Empty<object>()

@@ -17,7 +17,7 @@ namespace h.ae
                 global::System.Windows.Clipboard.SetText(GetText(@this, null));
                 // Reached only if SetText did not throw, so the "copied" notice is never shown for
                 // a failed copy.
-                Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.CopiedToClipboard(@this.Notifications, null, null);
+                Vallavan.Prism.ViewModel.NotificationViewModelMapExtensions.CopiedToClipboard(@this.Notifications, null, null);
             }
             catch (Exception error)
             {
@@ -28,7 +28,7 @@ namespace h.ae
                             Vallavan.Prism.ViewModel.NotificationRequestBuilderModule.notification.error(null),
                             "Error"),
                         "Error trying to copy source code lines to clipboard.");
-                Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.Notify(notifications, request);
+                Vallavan.Prism.ViewModel.NotificationViewModelMapExtensions.Notify(notifications, request);
                 Vallavan.Basis.LoggerErrorExtensions.LogError(@this.logger, error, "Error trying to copy source code lines to clipboard: {Error}", Array.Empty<object>());
             }
         }

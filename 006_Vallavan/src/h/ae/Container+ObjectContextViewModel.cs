@@ -341,7 +341,7 @@ namespace h.ae
           return null;
         Clipboard.SetText(source);
         ObjectContextViewModel context = @this.context;
-        _ = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.Deref<WorkspaceViewModel>(context.weakWorkspace).Context.Notifications, null, null);
+        _ = NotificationViewModelMapExtensions.CopiedToClipboard(MemoryManagement.Deref<WorkspaceViewModel>(context.weakWorkspace).Context.Notifications, null, null);
         return null;
       }
     }
@@ -454,7 +454,7 @@ namespace h.ae
         string uriString = prismPath.UriString;
         Clipboard.SetText(uriString);
         ObjectContextViewModel context = @this.context;
-        _ = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.Deref<WorkspaceViewModel>(context.weakWorkspace).Context.Notifications, null, null);
+        _ = NotificationViewModelMapExtensions.CopiedToClipboard(MemoryManagement.Deref<WorkspaceViewModel>(context.weakWorkspace).Context.Notifications, null, null);
         return null;
       }
     }
@@ -491,12 +491,12 @@ namespace h.ae
           NotificationRequestBuilder title = NotificationRequestBuilderModule.notification;
           NotificationRequestBuilder warning = NotificationRequestBuilderModule.notification;
           NotificationRequest request = notification.message(title.title(warning.warning(null), "Translation key not found"), "No translation key found for node.");
-          _ = Typex_Map_NotificationViewModel.Notify(notifications, request);
+          _ = NotificationViewModelMapExtensions.Notify(notifications, request);
           return null;
         }
         Clipboard.SetText(value);
         ObjectContextViewModel copiedContext = @this.context;
-        _ = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.Deref<WorkspaceViewModel>(copiedContext.weakWorkspace).Context.Notifications, FSharpOption<string>.Some("Translation key copied to clipboard: " + value), null);
+        _ = NotificationViewModelMapExtensions.CopiedToClipboard(MemoryManagement.Deref<WorkspaceViewModel>(copiedContext.weakWorkspace).Context.Notifications, FSharpOption<string>.Some("Translation key copied to clipboard: " + value), null);
         return null;
       }
     }
@@ -537,12 +537,12 @@ namespace h.ae
           NotificationRequestBuilder title = NotificationRequestBuilderModule.notification;
           NotificationRequestBuilder warning = NotificationRequestBuilderModule.notification;
           NotificationRequest request = notification.message(title.title(warning.warning(null), "Translation key not found"), "No translation key found for node.");
-          _ = Typex_Map_NotificationViewModel.Notify(notifications, request);
+          _ = NotificationViewModelMapExtensions.Notify(notifications, request);
           return null;
         }
         Clipboard.SetText(value);
         ObjectContextViewModel copiedContext = @this.context;
-        _ = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.Deref<WorkspaceViewModel>(copiedContext.weakWorkspace).Context.Notifications, FSharpOption<string>.Some("Translation key copied to clipboard: " + value), null);
+        _ = NotificationViewModelMapExtensions.CopiedToClipboard(MemoryManagement.Deref<WorkspaceViewModel>(copiedContext.weakWorkspace).Context.Notifications, FSharpOption<string>.Some("Translation key copied to clipboard: " + value), null);
         return null;
       }
     }

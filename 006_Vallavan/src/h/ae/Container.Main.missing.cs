@@ -36,7 +36,7 @@ namespace h.ae
                 FSharpOption<Vallavan.Services.WorkspaceQuery.PageLayout> layout = kind is null ? null : Vallavan.Services.WorkspaceQuery.PageLayoutQuery.computeFromOutline(trees, kind.Value);
                 if (layout is null)
                 {
-                    Typex_Map_NotificationViewModel.WarningTrace(this.@this.Context.Notifications, "Show Page Layout", FSharpOption<string>.Some("Page layout preview is only available for page objects (not extensions or customizations)."), null, null, null, null, null);
+                    NotificationViewModelMapExtensions.WarningTrace(this.@this.Context.Notifications, "Show Page Layout", FSharpOption<string>.Some("Page layout preview is only available for page objects (not extensions or customizations)."), null, null, null, null, null);
                     return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                 }
                 string rendered = Vallavan.Services.WorkspaceQuery.PageLayoutRenderer.render(this.objectName, layout.Value);

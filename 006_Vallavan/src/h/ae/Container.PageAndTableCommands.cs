@@ -352,7 +352,7 @@ internal static partial class Container
       Clipboard.SetText(uriString);
 
       Vallavan.Prism.Mvvm.ViewModels.Notification.NotificationViewModel notification =
-        Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.CopiedToClipboard(_.context.Notifications,
+        Vallavan.Prism.ViewModel.NotificationViewModelMapExtensions.CopiedToClipboard(_.context.Notifications,
           null, null);
 
       return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();

@@ -35,7 +35,7 @@ internal static partial class Container
       // is notified and nothing more runs.
       if (body.Tag != 1)
       {
-        notificationViewModel = Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.WarningTrace(@this.context.Notifications, "Show Page Layout", Microsoft.FSharp.Core.FSharpOption<string>.Some("Page layout preview is not available (no parsed AL object)."), null, null, null, null, null);
+        notificationViewModel = Vallavan.Prism.ViewModel.NotificationViewModelMapExtensions.WarningTrace(@this.context.Notifications, "Show Page Layout", Microsoft.FSharp.Core.FSharpOption<string>.Some("Page layout preview is not available (no parsed AL object)."), null, null, null, null, null);
         // Zero completes the workflow normally, so a missing object ends with a notification
         // rather than an exception.
         return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
@@ -91,7 +91,7 @@ internal static partial class Container
       // before the outline trees are used.
       if (kindOpt == null)
       {
-        notificationViewModel = Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.WarningTrace(@this.context.Notifications, "Show Page Layout", Microsoft.FSharp.Core.FSharpOption<string>.Some("Page layout preview is only available for page objects (not extensions or customizations)."), null, null, null, null, null);
+        notificationViewModel = Vallavan.Prism.ViewModel.NotificationViewModelMapExtensions.WarningTrace(@this.context.Notifications, "Show Page Layout", Microsoft.FSharp.Core.FSharpOption<string>.Some("Page layout preview is only available for page objects (not extensions or customizations)."), null, null, null, null, null);
         return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
       }
       Vallavan.Services.WorkspaceQuery.PageLayoutKind kind = kindOpt.Value;
@@ -100,7 +100,7 @@ internal static partial class Container
       // and nothing further runs.
       if (layoutOpt == null)
       {
-        notificationViewModel = Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.WarningTrace(@this.context.Notifications, "Show Page Layout", Microsoft.FSharp.Core.FSharpOption<string>.Some("Page layout preview is only available for page objects (not extensions or customizations)."), null, null, null, null, null);
+        notificationViewModel = Vallavan.Prism.ViewModel.NotificationViewModelMapExtensions.WarningTrace(@this.context.Notifications, "Show Page Layout", Microsoft.FSharp.Core.FSharpOption<string>.Some("Page layout preview is only available for page objects (not extensions or customizations)."), null, null, null, null, null);
         return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
       }
       Vallavan.Services.WorkspaceQuery.PageLayout computed = layoutOpt.Value;

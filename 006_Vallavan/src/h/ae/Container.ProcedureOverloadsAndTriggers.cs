@@ -477,7 +477,7 @@ namespace h.ae
                 PrismPath runtimePath = PrismPathResolution.appendRuntimeStep(TriggerEventExtensions.getText(this.@this.@event), path);
                 string text = runtimePath.UriString;
                 Clipboard.SetText(text);
-                NotificationViewModel notificationViewModel = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.Deref<WorkspaceViewModel>(this.@this.context.workspace).Context.Notifications, null, null);
+                NotificationViewModel notificationViewModel = NotificationViewModelMapExtensions.CopiedToClipboard(MemoryManagement.Deref<WorkspaceViewModel>(this.@this.context.workspace).Context.Notifications, null, null);
                 return null;
             }
         }
@@ -541,7 +541,7 @@ namespace h.ae
                 PrismPath runtimePath = PrismPathResolution.appendRuntimeStep(TriggerEventExtensions.getText(this.@this.@event), path);
                 string text = runtimePath.UriString;
                 Clipboard.SetText(text);
-                NotificationViewModel notificationViewModel = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.Deref<WorkspaceViewModel>(this.@this.context.workspace).Context.Notifications, null, null);
+                NotificationViewModel notificationViewModel = NotificationViewModelMapExtensions.CopiedToClipboard(MemoryManagement.Deref<WorkspaceViewModel>(this.@this.context.workspace).Context.Notifications, null, null);
                 return null;
             }
         }

@@ -490,7 +490,7 @@ namespace h.ae {
                     var notifications = ((global::Vallavan.Prism.ViewModel.WorkspaceViewModel)(global::Vallavan.Basis.MemoryManagement.Deref<global::Vallavan.Prism.ViewModel.WorkspaceViewModel>(this.@this.context.weakWorkspace))).Context.Notifications;
                     // The notification is shown only after the clipboard write returns, so a
                     // clipboard failure raises its exception before any notification appears.
-                    global::Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.CopiedToClipboard(notifications, null, null);
+                    global::Vallavan.Prism.ViewModel.NotificationViewModelMapExtensions.CopiedToClipboard(notifications, null, null);
                     return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                 }
             }

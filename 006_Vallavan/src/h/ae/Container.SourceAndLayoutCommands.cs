@@ -178,7 +178,7 @@ namespace h.ae {
         else {
           // The notification result is not awaited or used; the workflow completes immediately
           // after posting it.
-          var notification = Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.WarningTrace(@this.context.Notifications, "Show Page Layout", FSharpOption<string>.Some("Page layout preview is not available (no parsed AL object)."), null, null, null, null, null);
+          var notification = Vallavan.Prism.ViewModel.NotificationViewModelMapExtensions.WarningTrace(@this.context.Notifications, "Show Page Layout", FSharpOption<string>.Some("Page layout preview is not available (no parsed AL object)."), null, null, null, null, null);
           return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }
         Vallavan.Syntax.AlObject alObject = matchValue.Item;
@@ -227,7 +227,7 @@ namespace h.ae {
         // kindOf yields nothing for objects that have no page layout of their own, which the
         // message describes as extensions or customizations.
         if (matchValue is null) {
-          var notification = Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.WarningTrace(this.@this.context.Notifications, "Show Page Layout", FSharpOption<string>.Some("Page layout preview is only available for page objects (not extensions or customizations)."), null, null, null, null, null);
+          var notification = Vallavan.Prism.ViewModel.NotificationViewModelMapExtensions.WarningTrace(this.@this.context.Notifications, "Show Page Layout", FSharpOption<string>.Some("Page layout preview is only available for page objects (not extensions or customizations)."), null, null, null, null, null);
           return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }
         FSharpOption<Vallavan.Services.WorkspaceQuery.PageLayoutKind> value = matchValue;
@@ -236,7 +236,7 @@ namespace h.ae {
         // computeFromOutline can still yield nothing for a page whose outline gives no layout; the
         // same message as above is shown in that case too.
         if (matchValue1 is null) {
-          var notification1 = Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.WarningTrace(this.@this.context.Notifications, "Show Page Layout", FSharpOption<string>.Some("Page layout preview is only available for page objects (not extensions or customizations)."), null, null, null, null, null);
+          var notification1 = Vallavan.Prism.ViewModel.NotificationViewModelMapExtensions.WarningTrace(this.@this.context.Notifications, "Show Page Layout", FSharpOption<string>.Some("Page layout preview is only available for page objects (not extensions or customizations)."), null, null, null, null, null);
           return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }
         FSharpOption<Vallavan.Services.WorkspaceQuery.PageLayout> value1 = matchValue1;

@@ -218,7 +218,7 @@ internal static partial class Container
             // shown instead.
             if (!sourceModule.IsWorkspaceSource && !workspace.Application.HasDeveloperFeature)
             {
-                Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.InformationalTrace(workspace.Notifications,
+                Vallavan.Prism.ViewModel.NotificationViewModelMapExtensions.InformationalTrace(workspace.Notifications,
                         "Cache protected",
                         FSharpOption<string>.Some(
                             "The package cache is protected but you can navigate to translation files in source modules."),
@@ -273,11 +273,11 @@ internal static partial class Container
             {
                 Vallavan.Prism.ViewModel.NotificationRequestBuilder notification = Vallavan.Prism.ViewModel.NotificationRequestBuilderModule.notification;
                 Vallavan.Prism.ViewModel.NotificationRequest request = notification.message(notification.title(notification.warning(null), "Translation key not found"), "No translation key found for node.");
-                _ = Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.Notify(notifications, request);
+                _ = Vallavan.Prism.ViewModel.NotificationViewModelMapExtensions.Notify(notifications, request);
                 return null;
             }
             System.Windows.Clipboard.SetText(value);
-            _ = Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.CopiedToClipboard(notifications, Microsoft.FSharp.Core.FSharpOption<string>.Some("Translation key copied to clipboard: " + value), null);
+            _ = Vallavan.Prism.ViewModel.NotificationViewModelMapExtensions.CopiedToClipboard(notifications, Microsoft.FSharp.Core.FSharpOption<string>.Some("Translation key copied to clipboard: " + value), null);
             return null;
         }
     }

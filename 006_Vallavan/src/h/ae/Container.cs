@@ -194,7 +194,7 @@ namespace h.ae
           var ex = (Exception) obj3;
           // Any failure to open the log is reported as a notification rather than propagated, so
           // the command itself never throws from here.
-          var notificationViewModel2 = Typex_Map_NotificationViewModel.ErrorTrace(this.@this.Notifications, "Error", FSharpOption<string>.Some("Could not open log file"), null, null, null, null, null);
+          var notificationViewModel2 = NotificationViewModelMapExtensions.ErrorTrace(this.@this.Notifications, "Error", FSharpOption<string>.Some("Could not open log file"), null, null, null, null, null);
         }
         return null;
       }
@@ -219,7 +219,7 @@ namespace h.ae
           var ex = (Exception) obj3;
           // Every failure here is reported as missing in-memory entries, whatever the actual
           // cause.
-          var notificationViewModel2 = Typex_Map_NotificationViewModel.ErrorTrace(this.@this.Notifications, "Error", FSharpOption<string>.Some("No in-memory log entries."), null, null, null, null, null);
+          var notificationViewModel2 = NotificationViewModelMapExtensions.ErrorTrace(this.@this.Notifications, "Error", FSharpOption<string>.Some("No in-memory log entries."), null, null, null, null, null);
         }
         return null;
       }
@@ -253,7 +253,7 @@ namespace h.ae
 
           var ex = (Exception) obj3;
           // As in OpenInMemoryLog, all failures are shown as missing in-memory entries.
-          var notificationViewModel2 = Typex_Map_NotificationViewModel.ErrorTrace(this.@this.Notifications, "Error", FSharpOption<string>.Some("No in-memory log entries."), null, null, null, null, null);
+          var notificationViewModel2 = NotificationViewModelMapExtensions.ErrorTrace(this.@this.Notifications, "Error", FSharpOption<string>.Some("No in-memory log entries."), null, null, null, null, null);
         }
         return null;
       }
@@ -322,7 +322,7 @@ namespace h.ae
       {
         this.@this.context.CopyWindowsDefenderScriptToClipboard();
         // The notice is shown after the copy call returns; if the copy throws, no notice appears.
-        var notificationViewModel = Typex_Map_NotificationViewModel.CopiedToClipboard(this.@this.Notifications, FSharpOption<string>.Some("The script has been copied to the clipboard."), null);
+        var notificationViewModel = NotificationViewModelMapExtensions.CopiedToClipboard(this.@this.Notifications, FSharpOption<string>.Some("The script has been copied to the clipboard."), null);
         return null;
       }
     }

@@ -27,7 +27,7 @@ using ObservableList=Vallavan.Prism.Mvvm.ViewModels.ObservableList;
 using OperationViewModel=Vallavan.Prism.Mvvm.ViewModels.Operation.OperationViewModel;
 using NotificationStatus=Vallavan.Prism.Mvvm.ViewModels.Notification.NotificationStatus;
 using NotificationCollectionViewModel=Vallavan.Prism.Mvvm.ViewModels.Notification.NotificationCollectionViewModel;
-using Typex_Map_NotificationViewModel=Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel;
+using NotificationViewModelMapExtensions=Vallavan.Prism.ViewModel.NotificationViewModelMapExtensions;
 using NotificationRequest=Vallavan.Prism.ViewModel.NotificationRequest;
 using NotificationRequestBuilder=Vallavan.Prism.ViewModel.NotificationRequestBuilder;
 using NotificationRequestBuilderModule=Vallavan.Prism.ViewModel.NotificationRequestBuilderModule;
@@ -1543,7 +1543,7 @@ internal static partial class Reports
         NotificationRequestBuilder builder = NotificationRequestBuilderModule.notification;
         // The builder chain sets status, then title, then the results grid as the message content.
         NotificationRequest request = notification.messageUi(builder.title(NotificationRequestBuilderModule.notification.status(null, FSharpOption<NotificationStatus>.Some(status)), "Report batch completed"), resultsTable);
-        Typex_Map_NotificationViewModel.Notify(notifications, request);
+        NotificationViewModelMapExtensions.Notify(notifications, request);
       }
       return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
     }

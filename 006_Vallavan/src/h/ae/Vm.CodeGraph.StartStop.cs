@@ -132,7 +132,7 @@ internal static partial class CodeGraph
       // The error notification carries the message together with a link that opens the session
       // log.
       NotificationRequest request = builder.messageUi(builder.title(builder.error(null), "Graph initialization failure"), OpenSessionLogLink.WithMessage(@this.workspace.Application, msg.contents, null));
-      Typex_Map_NotificationViewModel.Notify(notifications, request);
+      NotificationViewModelMapExtensions.Notify(notifications, request);
       return DefaultAsyncBuilder.Zero();
     }
   }

@@ -277,7 +277,7 @@ namespace h.ae {
                     );
                     // Adding the request to Notifications is the side effect that matters here.
                     // The returned view model is not used.
-                    NotificationViewModel value2 = Typex_Map_NotificationViewModel.Notify(value, request);
+                    NotificationViewModel value2 = NotificationViewModelMapExtensions.Notify(value, request);
                     return null;
                 }
                 return null;

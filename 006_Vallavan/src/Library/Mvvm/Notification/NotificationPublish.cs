@@ -18,6 +18,6 @@ namespace Vallavan.Prism.Mvvm.ViewModels.Notification
             FSharpOption<TimeSpan> closeAfter,
             FSharpOption<bool> focusWindow,
             FSharpOption<object> tag) =>
-            Typex_Map_NotificationViewModel.Notify(notifications, title, message, messageUi, null, mouseDownCloses, closeAfter, focusWindow, tag);
+            NotificationViewModelMapExtensions.Notify(notifications, title, message, messageUi, null, mouseDownCloses, closeAfter, focusWindow, tag);
     }
 }

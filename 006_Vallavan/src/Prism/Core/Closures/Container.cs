@@ -234,7 +234,7 @@ namespace Prism.Core.Closures
                 if (nodeId.IsSome)
                 {
                     NotificationCollectionViewModel found = MemoryManagement.Deref<WorkspaceViewModel>(@this.context.workspace).Context.Notifications;
-                    Typex_Map_NotificationViewModel.Add(found, "Declaration found",
+                    NotificationViewModelMapExtensions.Add(found, "Declaration found",
                         FSharpOption<string>.Some("Node ID = " + nodeId.Value.ToString(null, CultureInfo.InvariantCulture)),
                         null, null, null, null, null, null);
                     return null;
@@ -245,7 +245,7 @@ namespace Prism.Core.Closures
                 NotificationRequest request = builder.message(
                     builder.title(builder.error(null), "Declaration not found"),
                     "Could not locate declaration in the graph");
-                Typex_Map_NotificationViewModel.Add(notifications, request);
+                NotificationViewModelMapExtensions.Add(notifications, request);
                 return null;
             }
         }

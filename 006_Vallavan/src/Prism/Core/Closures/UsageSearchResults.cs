@@ -179,7 +179,7 @@ namespace Prism.Core.Closures
         Vallavan.Prism.Clipboard.copy(text);
         // The notification is shown only after Clipboard.copy returns, so a failed copy never
         // reports success.
-        NotificationViewModel notificationViewModel = Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel.ShowCopied(((Vallavan.Prism.Mvvm.ViewModels.Windows.WindowViewModel)this.@this).Notifications, null, null);
+        NotificationViewModel notificationViewModel = Vallavan.Prism.ViewModel.NotificationViewModelMapExtensions.ShowCopied(((Vallavan.Prism.Mvvm.ViewModels.Windows.WindowViewModel)this.@this).Notifications, null, null);
         return null;
       }
     }

@@ -188,13 +188,13 @@ internal static partial class Container
         // picked.Item, which is only valid on Some.
         if (picked.IsNone)
         {
-            Typex_Map_NotificationViewModel.Notify(workspace.Notifications, "You did not pick an object", null, null, null, null, null, null, null);
+            NotificationViewModelMapExtensions.Notify(workspace.Notifications, "You did not pick an object", null, null, null, null, null, null, null);
             return;
         }
 
         // The picked symbol id is formatted with the invariant culture, so the message is the same
         // regardless of the user's locale.
-        Typex_Map_NotificationViewModel.Notify(workspace.Notifications, "You picked " + picked.Item.ToString(CultureInfo.InvariantCulture), null, null, null, null, null, null, null);
+        NotificationViewModelMapExtensions.Notify(workspace.Notifications, "You picked " + picked.Item.ToString(CultureInfo.InvariantCulture), null, null, null, null, null, null, null);
     }
 
     /// <summary>
@@ -394,7 +394,7 @@ internal static partial class Container
         // reads current.Item, which is only valid on Some.
         if (current.IsNone)
         {
-            Typex_Map_NotificationViewModel.Notify(workspace.Notifications, "Go to object", FSharpOption<string>.Some("Please navigate to a page first."), null, null, null, null, null, null);
+            NotificationViewModelMapExtensions.Notify(workspace.Notifications, "Go to object", FSharpOption<string>.Some("Please navigate to a page first."), null, null, null, null, null, null);
             return;
         }
 
@@ -421,7 +421,7 @@ internal static partial class Container
                 var kind = PageLayoutQuery.kindOf(alObject);
                 if (kind == null)
                 {
-                    Typex_Map_NotificationViewModel.Notify(workspace.Notifications, "No layout", FSharpOption<string>.Some("This page object has no layout section."), null, null, null, null, null, null);
+                    NotificationViewModelMapExtensions.Notify(workspace.Notifications, "No layout", FSharpOption<string>.Some("This page object has no layout section."), null, null, null, null, null, null);
                     return;
                 }
 
@@ -431,7 +431,7 @@ internal static partial class Container
                 var layout = PageLayoutQuery.computeFromOutline(trees, kind.Value);
                 if (layout == null)
                 {
-                    Typex_Map_NotificationViewModel.Notify(workspace.Notifications, "No layout", FSharpOption<string>.Some("This page object has no layout section."), null, null, null, null, null, null);
+                    NotificationViewModelMapExtensions.Notify(workspace.Notifications, "No layout", FSharpOption<string>.Some("This page object has no layout section."), null, null, null, null, null, null);
                     return;
                 }
 
@@ -446,6 +446,6 @@ internal static partial class Container
                 return;
         }
 
-        Typex_Map_NotificationViewModel.Notify(workspace.Notifications, "Not a page", FSharpOption<string>.Some("Please navigate to a page, page extension, or page customization."), null, null, null, null, null, null);
+        NotificationViewModelMapExtensions.Notify(workspace.Notifications, "Not a page", FSharpOption<string>.Some("Please navigate to a page, page extension, or page customization."), null, null, null, null, null, null);
     }
 }

@@ -312,7 +312,7 @@ namespace Vallavan.Prism.Router
                                     titleBuilder.title(errorBuilder.error(null), "Navigation error"),
                                     OpenSessionLogLink.WithMessage(this.@this.workspace.Application, message, null));
 
-                var notification = Typex_Map_NotificationViewModel.AddNotification(notifications, request);
+                var notification = NotificationViewModelMapExtensions.AddNotification(notifications, request);
 
                 // Returning Some(Zero) marks the exception as handled. Returning None would
                 // rethrow it to StartOperation instead.

@@ -15,13 +15,13 @@ internal static partial class CodeFragment
     try
     {
       Clipboard.SetText(lcr(typexExtensionParameter, null));
-      value = Typex_Map_NotificationViewModel.nwt(typexExtensionParameter.Notifications, null, null);
+      value = NotificationViewModelMapExtensions.nwt(typexExtensionParameter.Notifications, null, null);
     }
     catch (Exception innerException)
     {
       // The catch replaces the notification set before the copy, so only the error notification is
       // shown.
-      value = Typex_Map_NotificationViewModel.nwl(typexExtensionParameter.Notifications, NotificationRequestBuilderModule.notification.message(NotificationRequestBuilderModule.notification.title(NotificationRequestBuilderModule.notification.error(null), "Error"), "Error trying to copy source code lines to clipboard."));
+      value = NotificationViewModelMapExtensions.nwl(typexExtensionParameter.Notifications, NotificationRequestBuilderModule.notification.message(NotificationRequestBuilderModule.notification.title(NotificationRequestBuilderModule.notification.error(null), "Error"), "Error trying to copy source code lines to clipboard."));
       Vallavan.Basis.LoggerErrorExtensions.LogError(typexExtensionParameter.logger, innerException, "Error trying to copy source code lines to clipboard: {Error}");
     }
   }

@@ -309,7 +309,7 @@ internal static partial class Container
                 // use by an open workspace were not deleted."
                 string arg0 = PrintfModule.PrintFormatToStringThen<FSharpFunc<int, string>>(new PrintfFormat<FSharpFunc<int, string>, Unit, string, string, int>("%d package(s) currently in use by an open workspace were not deleted. They remain in the list.")).Invoke(skipped.Count);
 
-                NotificationViewModel res = Typex_Map_NotificationViewModel.WarningTrace(@this.Notifications, "Some packages were not deleted", FSharpOption<string>.Some(arg0), null, null, null, null, null);
+                NotificationViewModel res = NotificationViewModelMapExtensions.WarningTrace(@this.Notifications, "Some packages were not deleted", FSharpOption<string>.Some(arg0), null, null, null, null, null);
 
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
             }

@@ -142,7 +142,7 @@ namespace Vallavan.Prism.ViewModel
         // created or deleted.
         if (System.IO.File.Exists(targetFolder))
         {
-          Typex_Map_NotificationViewModel.nwr(@this.Notifications, "Invalid path", FSharpOption<string>.Some("The target folder is a file"), null, null, null, null, null);
+          NotificationViewModelMapExtensions.nwr(@this.Notifications, "Invalid path", FSharpOption<string>.Some("The target folder is a file"), null, null, null, null, null);
           return FSharpResult<Unit, Unit>.NewError(null);
         }
 
@@ -161,7 +161,7 @@ namespace Vallavan.Prism.ViewModel
         // DownloadPath itself names a file, so no folder can be made under it.
         if (System.IO.File.Exists(@this.DownloadPath))
         {
-          Typex_Map_NotificationViewModel.nwr(@this.Notifications, "Invalid path", FSharpOption<string>.Some("The download folder is a file"), null, null, null, null, null);
+          NotificationViewModelMapExtensions.nwr(@this.Notifications, "Invalid path", FSharpOption<string>.Some("The download folder is a file"), null, null, null, null, null);
           return FSharpResult<Unit, Unit>.NewError(null);
         }
 
@@ -303,7 +303,7 @@ namespace Vallavan.Prism.ViewModel
       }
       catch (Exception exception)
       {
-        Typex_Map_NotificationViewModel.nwr(@this.Notifications, "Unable to create folder", FSharpOption<string>.Some(exception.Message), null, null, null, null, null);
+        NotificationViewModelMapExtensions.nwr(@this.Notifications, "Unable to create folder", FSharpOption<string>.Some(exception.Message), null, null, null, null, null);
         return FSharpResult<Unit, Unit>.NewError(null);
       }
     }

@@ -43,23 +43,23 @@ public sealed partial class PackageCacheAgentViewModel
     /// <summary>The package cache's status: a notice that stays until the returned handle is disposed.</summary>
     internal IDisposable SetCommandStatusForever(string message)
     {
-        var notice = Typex_Map_NotificationViewModel.InformationalTrace(this.notifications, message, null, null, null, null, FSharpOption<bool>.Some(false), FSharpOption<object>.Some(this));
+        var notice = NotificationViewModelMapExtensions.InformationalTrace(this.notifications, message, null, null, null, null, FSharpOption<bool>.Some(false), FSharpOption<object>.Some(this));
         return System.Reactive.Disposables.Disposable.Create(() => UIThread.Safe(() => notice.Close(), null));
     }
 
     /// <summary>A status that closes by itself after a few seconds.</summary>
     internal void SetCommandStatus(string message) =>
-        Typex_Map_NotificationViewModel.SuccessTrace(this.notifications, message, null, null, FSharpOption<bool>.Some(true), FSharpOption<TimeSpan>.Some(TimeSpan.FromSeconds(5)), FSharpOption<bool>.Some(false), null);
+        NotificationViewModelMapExtensions.SuccessTrace(this.notifications, message, null, null, FSharpOption<bool>.Some(true), FSharpOption<TimeSpan>.Some(TimeSpan.FromSeconds(5)), FSharpOption<bool>.Some(false), null);
 
     /// <summary>The command is done: the status that stays until then is closed.</summary>
     internal void SetCommandStatusComplete() =>
         this.notifications.CloseWithTag(this);
 
     internal void SetStatusInfo(string message) =>
-        Typex_Map_NotificationViewModel.InformationalTrace(this.notifications, message, null, null, FSharpOption<bool>.Some(true), null, FSharpOption<bool>.Some(false), null);
+        NotificationViewModelMapExtensions.InformationalTrace(this.notifications, message, null, null, FSharpOption<bool>.Some(true), null, FSharpOption<bool>.Some(false), null);
 
     internal void SetStatusError(Exception error) =>
-        Typex_Map_NotificationViewModel.ErrorTrace(this.notifications, "Package cache", FSharpOption<string>.Some(error.Message), null, null, null, null, null);
+        NotificationViewModelMapExtensions.ErrorTrace(this.notifications, "Package cache", FSharpOption<string>.Some(error.Message), null, null, null, null, null);
 
     /// <summary>
     /// A row stays in the view when it is pinned (or only pinned rows are not asked for) and its

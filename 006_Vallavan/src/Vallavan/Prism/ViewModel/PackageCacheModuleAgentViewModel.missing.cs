@@ -62,7 +62,7 @@ public sealed partial class PackageCacheModuleAgentViewModel
                     this.SetDeleteState(PackageDeleteState.Idle, null);
                 notice?.Close();
             };
-            notice = Typex_Map_NotificationViewModel.InformationalTrace(this.cache.notifications, $"Deleting {this.DisplayName}", null, FSharpOption<System.Windows.UIElement>.Some(undo), FSharpOption<bool>.Some(false), FSharpOption<TimeSpan>.Some(undoWindow), FSharpOption<bool>.Some(false), null);
+            notice = NotificationViewModelMapExtensions.InformationalTrace(this.cache.notifications, $"Deleting {this.DisplayName}", null, FSharpOption<System.Windows.UIElement>.Some(undo), FSharpOption<bool>.Some(false), FSharpOption<TimeSpan>.Some(undoWindow), FSharpOption<bool>.Some(false), null);
         }, null);
         Task.Delay(undoWindow).ContinueWith(_ =>
         {

@@ -61,7 +61,7 @@ public static class RecentItemViewModelModule
         public void NotifyError(string caption, string message)
         {
             // The result of NotifyError is discarded; this method only raises the notification.
-            var _ = Typex_Map_NotificationViewModel.ErrorTrace(prism.Notifications, caption, FSharpOption<string>.Some(message), null, null, null, null, null);
+            var _ = NotificationViewModelMapExtensions.ErrorTrace(prism.Notifications, caption, FSharpOption<string>.Some(message), null, null, null, null, null);
         }
 
         public IDialogService DialogService => prism.DialogService;

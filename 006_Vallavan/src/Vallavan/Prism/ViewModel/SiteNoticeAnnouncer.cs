@@ -39,7 +39,7 @@ namespace Vallavan.Prism.ViewModel
 		            ? FSharpOption<UIElement>.Some(SiteNotices.linkContent(browse, link.Value))
 		            : null;
 	            // Severities other than Warning and Error are shown as Information.
-	            var viewModel = Typex_Map_NotificationViewModel.Add(notifications, notice.Title, FSharpOption<string>.Some(notice.Message),
+	            var viewModel = NotificationViewModelMapExtensions.Add(notifications, notice.Title, FSharpOption<string>.Some(notice.Message),
 		            content, FSharpOption<NotificationStatus>.Some(notice.Severity.Tag switch
 		            {
 			            SiteNoticeSeverity.Tags.Warning => NotificationStatus.Warning,

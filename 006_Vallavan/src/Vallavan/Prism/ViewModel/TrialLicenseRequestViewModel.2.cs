@@ -48,7 +48,7 @@ public partial class TrialLicenseRequestViewModel
             // An earlier trial counts as handled, so the dialog closes without sending a new
             // request.
             case var _ when response.IsLicenseExists:
-                Typex_Map_NotificationViewModel.InformationalTrace(
+                NotificationViewModelMapExtensions.InformationalTrace(
                     notifications,
                     "A trial license was recently issued",
                     FSharpOption<string>.Some("We have recently issued a trial license to you. Please email us at sales@vendor.example if you need a new trial license."),
@@ -60,7 +60,7 @@ public partial class TrialLicenseRequestViewModel
             // After a failure the window stays open, so the user can try again without retyping
             // the form.
             case TrialLicenseClient.Response.Failed:
-                Typex_Map_NotificationViewModel.ErrorTrace(
+                NotificationViewModelMapExtensions.ErrorTrace(
                     notifications,
                     "The trial license processing failed",
                     FSharpOption<string>.Some("Ooops, something went wrong. Please try again or email us at sales@vendor.example to get a trial license."),
@@ -70,7 +70,7 @@ public partial class TrialLicenseRequestViewModel
 
             // Every other response counts as success and closes the window.
             default:
-                Typex_Map_NotificationViewModel.SuccessTrace(
+                NotificationViewModelMapExtensions.SuccessTrace(
                     notifications,
                     "Your trial license has been issued",
                     FSharpOption<string>.Some($"We have just emailed your trial license to {email}. Please check your inbox."),

@@ -30,7 +30,7 @@ namespace Vallavan.Prism.ViewModel
             text.AppendLine("Language mapping: " + (mapping != null ? mapping.Value?.ToString() : "none"));
             text.AppendLine("View: " + (IsExtendedObjectViewShown ? "object with its extensions" : "object"));
             text.Append("Translations read: " + (HasTranslationsReady ? "yes" : "no"));
-            Typex_Map_NotificationViewModel.showText(Notifications, "Translation metadata", FSharpOption<string>.Some(text.ToString()), null, FSharpOption<bool>.Some(true), null, null, null);
+            NotificationViewModelMapExtensions.showText(Notifications, "Translation metadata", FSharpOption<string>.Some(text.ToString()), null, FSharpOption<bool>.Some(true), null, null, null);
         }
     }
 

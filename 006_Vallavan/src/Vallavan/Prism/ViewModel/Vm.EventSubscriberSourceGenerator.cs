@@ -435,7 +435,7 @@ namespace Vallavan.Prism.ViewModel {
       // column zero.
       var a = Typex_String.TrimCommonIndent(eventSubscriberSource, 4, null);
       System.Windows.Clipboard.SetText(a);
-      var a2 = Typex_Map_NotificationViewModel.Notify(this.workspace.Notifications, null, null, null, null, null, null, null, null);
+      var a2 = NotificationViewModelMapExtensions.Notify(this.workspace.Notifications, null, null, null, null, null, null, null, null);
       return;
     }
 

@@ -1650,7 +1650,7 @@ internal static partial class StaticAnalysis
                 // When the reference cannot be resolved, a notification is shown for 3 s and the
                 // operation ends without telemetry or a search.
                 NotificationViewModel
-                    notification = Typex_Map_NotificationViewModel.WarningTrace(@this.workspace.Notifications,
+                    notification = NotificationViewModelMapExtensions.WarningTrace(@this.workspace.Notifications,
                         "Unresolved declaration",
                         FSharpOption<string>.Some("Could not resolve declaration"), null, null,
                         FSharpOption<TimeSpan>.Some(TimeSpan.FromSeconds(3.0)), null, null);

@@ -15,7 +15,7 @@ public partial class WindowViewModel
         if (this.notifications is null)
             return;
         OperationViewModel operation = args.Operation;
-        var notice = Typex_Map_NotificationViewModel.InformationalTrace(this.notifications, operation.Title ?? operation.GeneralTitle ?? "Operation", null, null, FSharpOption<bool>.Some(false), null, FSharpOption<bool>.Some(false), FSharpOption<object>.Some(operation));
+        var notice = NotificationViewModelMapExtensions.InformationalTrace(this.notifications, operation.Title ?? operation.GeneralTitle ?? "Operation", null, null, FSharpOption<bool>.Some(false), null, FSharpOption<bool>.Some(false), FSharpOption<object>.Some(operation));
         try
         {
             await operation.Completion;

@@ -259,7 +259,7 @@ static class FeatureDashboard
     {
       // Reset is what undoes "mark all as explored", as the confirmation text tells the user.
       @this.Reset();
-      NotificationViewModel notification = Typex_Map_NotificationViewModel.Show(@this.Notifications, "Dismissed features restored", null, null, FSharpOption<bool>.Some(true), FSharpOption<TimeSpan>.Some(TimeSpan.FromSeconds(2)), null, null);
+      NotificationViewModel notification = NotificationViewModelMapExtensions.Show(@this.Notifications, "Dismissed features restored", null, null, FSharpOption<bool>.Some(true), FSharpOption<TimeSpan>.Some(TimeSpan.FromSeconds(2)), null, null);
       return null;
     }
   }
@@ -313,7 +313,7 @@ static class FeatureDashboard
       if (@this.dialogService.ConfirmDialog("Mark all as explored", message))
       {
         @this.Dismiss();
-        NotificationViewModel notification = Typex_Map_NotificationViewModel.Show(@this.Notifications, "All features marked as explored", null, null, FSharpOption<bool>.Some(true), FSharpOption<TimeSpan>.Some(TimeSpan.FromSeconds(2)), null, null);
+        NotificationViewModel notification = NotificationViewModelMapExtensions.Show(@this.Notifications, "All features marked as explored", null, null, FSharpOption<bool>.Some(true), FSharpOption<TimeSpan>.Some(TimeSpan.FromSeconds(2)), null, null);
         return null;
       }
       return null;
@@ -384,7 +384,7 @@ static class FeatureDashboard
       // Congratulate only on the first use; after Trigger the count is 1 just once for each card.
       if (card.Usages == 1)
       {
-        var notification = Typex_Map_NotificationViewModel.Show(@this.Notifications, "Feature explored", FSharpOption<string>.Some(string.Concat("Congratulations, you tried the '", card.Name, "' feature!")), null, null, null, null, null);
+        var notification = NotificationViewModelMapExtensions.Show(@this.Notifications, "Feature explored", FSharpOption<string>.Some(string.Concat("Congratulations, you tried the '", card.Name, "' feature!")), null, null, null, null, null);
         return null;
       }
       return null;

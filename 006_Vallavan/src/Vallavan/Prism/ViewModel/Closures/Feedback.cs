@@ -1568,7 +1568,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 				// count as a send.
 				FeatureTelemetry.Trigger(TelemetryEventKind.SendFeedback, null, null, null);
 
-				NotificationViewModel notification = Typex_Map_NotificationViewModel.SuccessTrace(context.Notifications, "Feedback sent", FSharpOption<string>.Some("Thanks for your feedback."), null, null, null, null, null);
+				NotificationViewModel notification = NotificationViewModelMapExtensions.SuccessTrace(context.Notifications, "Feedback sent", FSharpOption<string>.Some("Thanks for your feedback."), null, null, null, null, null);
 
 				return null;
 			}
@@ -1589,7 +1589,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 			{
 				// The message names the file returned by the save step, which is a bare name
 				// rather than a path.
-				NotificationViewModel notification = Typex_Map_NotificationViewModel.SuccessTrace(context.Notifications, "Feedback saved", FSharpOption<string>.Some("Open " + fileName + " in your mail client and send it to " + "feedback@vendor.example" + "."), null, null, null, null, null);
+				NotificationViewModel notification = NotificationViewModelMapExtensions.SuccessTrace(context.Notifications, "Feedback saved", FSharpOption<string>.Some("Open " + fileName + " in your mail client and send it to " + "feedback@vendor.example" + "."), null, null, null, null, null);
 
 				return null;
 			}
@@ -1683,7 +1683,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 
 			public override Unit Invoke(Unit _)
 			{
-				NotificationViewModel notification = Typex_Map_NotificationViewModel.SuccessTrace(context.Notifications, "Feedback sent", FSharpOption<string>.Some("Thank you, this helps us decide the full graph's future."), null, null, null, null, null);
+				NotificationViewModel notification = NotificationViewModelMapExtensions.SuccessTrace(context.Notifications, "Feedback sent", FSharpOption<string>.Some("Thank you, this helps us decide the full graph's future."), null, null, null, null, null);
 
 				return null;
 			}
@@ -1706,7 +1706,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 				// form stays open because its state is not touched here.
 				LoggerErrorExtensions.LogError(context.Logger, ex, "Error sending full graph feedback", Array.Empty<object>());
 
-				NotificationViewModel notification = Typex_Map_NotificationViewModel.ErrorTrace(context.Notifications, "Error sending feedback", FSharpOption<string>.Some("Please try again. If the error persists, then please send an email to feedback@vendor.example"), null, null, null, null, null);
+				NotificationViewModel notification = NotificationViewModelMapExtensions.ErrorTrace(context.Notifications, "Error sending feedback", FSharpOption<string>.Some("Please try again. If the error persists, then please send an email to feedback@vendor.example"), null, null, null, null, null);
 
 				return null;
 			}

@@ -7,7 +7,7 @@ using Vallavan.License;
 using Vallavan.Prism.Mvvm.ViewModels.Notification;
 
 // The notices the workspace service gives: a feature the licence does not include, and an error.
-public static partial class Typex_Map_NotificationViewModel
+public static partial class NotificationViewModelMapExtensions
 {
     /// <summary>Tells the user that the licence in use does not include the feature.</summary>
     public static NotificationViewModel PrismFeatureUnavailable(NotificationCollectionViewModel @this, PrismFeature feature) =>

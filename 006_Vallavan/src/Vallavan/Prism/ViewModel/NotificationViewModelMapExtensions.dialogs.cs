@@ -7,7 +7,7 @@ using Vallavan.Prism.Mvvm.ViewModels.Notification;
 
 // The names the workspace dialogs show their notices under: a plain notice (text or content) is a
 // neutral one, info an informational one.
-public static partial class Typex_Map_NotificationViewModel
+public static partial class NotificationViewModelMapExtensions
 {
     public static NotificationViewModel Show(NotificationCollectionViewModel @this, string title, [OptionalArgument] FSharpOption<string> message, [OptionalArgument] FSharpOption<UIElement> messageUi,
         [OptionalArgument] FSharpOption<bool> mouseDownCloses, [OptionalArgument] FSharpOption<TimeSpan> closeAfter, [OptionalArgument] FSharpOption<bool> focusWindow, [OptionalArgument] FSharpOption<object> tag) =>

@@ -6,7 +6,7 @@ using Microsoft.FSharp.Core;
 using Vallavan.Prism.Mvvm.ViewModels.Notification;
 
 [AutoOpen]
-public static partial class Typex_Map_NotificationViewModel
+public static partial class NotificationViewModelMapExtensions
 {
     /// <summary>
     /// Builds a notice from a prepared request. Options left unset become null, and both flags
