@@ -636,7 +636,7 @@ public sealed partial class PrismService
     {
         var created = ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(Typex_Threading.switchToUI(),
             FSharpFunc<Unit, FSharpAsync<Tuple<Mvvm.ViewModels.Services.BusinessCentral.OpenFromServiceWindowViewModel, Window>>>.FromConverter(_ =>
-                Typex_Map_OpenFromServiceWindowViewModel.CreateWindowAsync(this, null)));
+                OpenFromServiceWindowViewModelMapExtensions.CreateWindowAsync(this, null)));
         return ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(created,
             FSharpFunc<Tuple<Mvvm.ViewModels.Services.BusinessCentral.OpenFromServiceWindowViewModel, Window>, FSharpAsync<Unit>>.FromConverter(dialog =>
             {

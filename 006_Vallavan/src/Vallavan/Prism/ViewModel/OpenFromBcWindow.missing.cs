@@ -38,7 +38,7 @@ namespace Vallavan.Prism.ViewModel
   // The open-from-service module's pieces its other file leaves out: the closures' constructors, the
   // steps after a sign-in (the download into the chosen folder, and a recent service workspace's
   // re-download) and the functions under the names the recent items call them by.
-  public static partial class Typex_Map_OpenFromServiceWindowViewModel
+  public static partial class OpenFromServiceWindowViewModelMapExtensions
   {
     /// <summary>Whether a recent service workspace is downloaded again before it opens (ShouldRedownload).</summary>
     public static bool DefaultReDownload(IPrismService prism) => ShouldRedownload(prism);

@@ -37,7 +37,7 @@ namespace Vallavan.Prism.ViewModel
 
   [AutoOpen]
   [CompilationMapping(SourceConstructFlags.Module)]
-  public static partial class Typex_Map_OpenFromServiceWindowViewModel
+  public static partial class OpenFromServiceWindowViewModelMapExtensions
   {
     private const string SourceFile = "C:\\workspace\\repos\\vallavan-prism\\PrismForAL\\src\\Prism.Core\\Map.OpenFromService.fs";
 
@@ -738,7 +738,7 @@ namespace Vallavan.Prism.ViewModel
         // the form fields come out as if the user had pasted that URL. ApplyServiceInfo runs only
         // after this load completes, and then overwrites the values the stored info holds
         // directly.
-        FSharpAsync<Unit> loadConnection = Typex_Map_OpenFromServiceWindowViewModel.LoadAsync(this.@this, this.prism, this.serviceInfo.ApplicationUrl.AbsoluteUri);
+        FSharpAsync<Unit> loadConnection = OpenFromServiceWindowViewModelMapExtensions.LoadAsync(this.@this, this.prism, this.serviceInfo.ApplicationUrl.AbsoluteUri);
         return AsyncPrimitives.MakeAsync<Unit>(new BindApplyServiceInfo(this.@this, this.serviceInfo, this.path, loadConnection));
       }
     }
@@ -812,7 +812,7 @@ namespace Vallavan.Prism.ViewModel
         // The workspace source is the target folder, DownloadPath combined with FolderName, the
         // same path PrepareDownloadFolder checked.
         WorkspaceSourceRef sourceRef = WorkspaceSourceRef.NewDirectory(FilePath.New(new string[] { IOPath.Combine(this.@this.DownloadPath, this.@this.FolderName) }));
-        ServiceInfo serviceInfo = Typex_Map_OpenFromServiceWindowViewModel.ToServiceInfo(this.@this);
+        ServiceInfo serviceInfo = OpenFromServiceWindowViewModelMapExtensions.ToServiceInfo(this.@this);
         CredentialIdentifier identifier;
         switch (this.@this.ServiceType)
         {
@@ -990,7 +990,7 @@ namespace Vallavan.Prism.ViewModel
 
         // Without a stored identifier, the user goes through the re-download window, which opens
         // at its Details step.
-        FSharpAsync<Tuple<Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.OpenFromServiceWindowViewModel, System.Windows.Window>> createWindow = Typex_Map_OpenFromServiceWindowViewModel.ShowRedownloadWindowAsync(this.context, this.sourceRef.contents, this.serviceInfo.contents);
+        FSharpAsync<Tuple<Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.OpenFromServiceWindowViewModel, System.Windows.Window>> createWindow = OpenFromServiceWindowViewModelMapExtensions.ShowRedownloadWindowAsync(this.context, this.sourceRef.contents, this.serviceInfo.contents);
         return AsyncPrimitives.MakeAsync<FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>>>(new BindRedownloadWindow(this.context, this.serviceInfo, this.sourceRef, createWindow));
       }
     }
@@ -1338,7 +1338,7 @@ namespace Vallavan.Prism.ViewModel
         FSharpOption<FilePath> workspacePath = this.sourceRef.WorkspacePath;
         // A source without a workspace path loads with FilePath.Empty.
         FilePath path = workspacePath != null ? workspacePath.Value : FilePath.Empty;
-        FSharpAsync<Unit> load = Typex_Map_OpenFromServiceWindowViewModel.LoadAsync(this.vm, this.prism, this.si, path);
+        FSharpAsync<Unit> load = OpenFromServiceWindowViewModelMapExtensions.LoadAsync(this.vm, this.prism, this.si, path);
         return AsyncPrimitives.MakeAsync<Tuple<Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.OpenFromServiceWindowViewModel, System.Windows.Window>>(new BindLoadRedownloadWindow(this.vm, this.dialog, load));
       }
     }
@@ -1472,7 +1472,7 @@ namespace Vallavan.Prism.ViewModel
       public override FSharpAsync<Tuple<Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.OpenFromServiceWindowViewModel, System.Windows.Window>> Invoke(Unit unit)
       {
         // The redownload flow reuses the normal window and only changes its title.
-        FSharpAsync<Tuple<Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.OpenFromServiceWindowViewModel, System.Windows.Window>> createWindow = Typex_Map_OpenFromServiceWindowViewModel.CreateWindowAsync(this.prism, FSharpOption<string>.Some("Re-download symbol files"));
+        FSharpAsync<Tuple<Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.OpenFromServiceWindowViewModel, System.Windows.Window>> createWindow = OpenFromServiceWindowViewModelMapExtensions.CreateWindowAsync(this.prism, FSharpOption<string>.Some("Re-download symbol files"));
         return AsyncPrimitives.MakeAsync<Tuple<Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.OpenFromServiceWindowViewModel, System.Windows.Window>>(new BindRedownloadWindowCreated(this.prism, this.sourceRef, this.si, createWindow));
       }
     }
@@ -1548,9 +1548,9 @@ namespace Vallavan.Prism.ViewModel
         {
           // ToServiceInfo runs twice here, and each call rebuilds the info from the current form
           // fields.
-          Uri applicationUrl = Typex_Map_OpenFromServiceWindowViewModel.ToServiceInfo(this.viewModel.contents).ApplicationUrl;
+          Uri applicationUrl = OpenFromServiceWindowViewModelMapExtensions.ToServiceInfo(this.viewModel.contents).ApplicationUrl;
           string trimmed = applicationUrl.AbsoluteUri.TrimEnd('/');
-          string host = Typex_Map_OpenFromServiceWindowViewModel.ToServiceInfo(this.viewModel.contents).Host;
+          string host = OpenFromServiceWindowViewModelMapExtensions.ToServiceInfo(this.viewModel.contents).Host;
           bool hostEmpty;
           if (host != null)
           {
@@ -1649,7 +1649,7 @@ namespace Vallavan.Prism.ViewModel
         {
           // Filled server fields are not enough. The download path must also pass
           // IsDownloadPathValid.
-          return Typex_Map_OpenFromServiceWindowViewModel.IsDownloadPathValid(this.viewModel.contents);
+          return OpenFromServiceWindowViewModelMapExtensions.IsDownloadPathValid(this.viewModel.contents);
         }
         else
         {
@@ -1774,7 +1774,7 @@ namespace Vallavan.Prism.ViewModel
 
         // On Error the wizard stays on the current step. Any message was already shown by
         // PrepareDownloadFolder, and a declined dialog shows none.
-        FSharpResult<Unit, Unit> prepared = Typex_Map_OpenFromServiceWindowViewModel.PrepareDownloadFolder(this.viewModel.contents, this.prism);
+        FSharpResult<Unit, Unit> prepared = OpenFromServiceWindowViewModelMapExtensions.PrepareDownloadFolder(this.viewModel.contents, this.prism);
         if (prepared.IsOk)
         {
           switchToUi = Typex_Threading.orr();
@@ -1806,7 +1806,7 @@ namespace Vallavan.Prism.ViewModel
 
       public override FSharpAsync<Unit> Invoke(Unit unit)
       {
-        FSharpAsync<Unit> load = Typex_Map_OpenFromServiceWindowViewModel.LoadAsync(this.viewModel.contents, this.prism, this.viewModel.contents.ConnectionString);
+        FSharpAsync<Unit> load = OpenFromServiceWindowViewModelMapExtensions.LoadAsync(this.viewModel.contents, this.prism, this.viewModel.contents.ConnectionString);
         return AsyncPrimitives.MakeAsync<Unit>(new BindShowDetails(this.window, this.viewModel, load));
       }
     }
@@ -1966,7 +1966,7 @@ namespace Vallavan.Prism.ViewModel
         // StartImmediate runs the download on the current thread up to its first asynchronous wait
         // and does not await it. This step, and the Task from NextAsync, finish before the
         // download does. The token comes from the window's cts, so closing the window cancels it.
-        FSharpAsync.StartImmediate(Typex_Map_OpenFromServiceWindowViewModel.DownloadAsync(this.viewModel.contents, this.prism), FSharpOption<CancellationToken>.Some(this.cts.Token));
+        FSharpAsync.StartImmediate(OpenFromServiceWindowViewModelMapExtensions.DownloadAsync(this.viewModel.contents, this.prism), FSharpOption<CancellationToken>.Some(this.cts.Token));
         return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
       }
     }

@@ -86,7 +86,7 @@ public static class RecentItemViewModelModule
                 // fetch from the server first.
                 bool downloadIt = reDownload is not null
                     ? reDownload.Value
-                    : Typex_Map_OpenFromServiceWindowViewModel.ShouldRedownload(prism);
+                    : OpenFromServiceWindowViewModelMapExtensions.ShouldRedownload(prism);
                 // Without a download the workspace opens directly from its existing local copy.
                 if (!downloadIt)
                 {
@@ -95,7 +95,7 @@ public static class RecentItemViewModelModule
 
                 var downloaded = new FSharpRef<WorkspaceSourceRef>(sourceRef);
                 FSharpAsync<FSharpResult<Unit, Unit>> workflow =
-                    Typex_Map_OpenFromServiceWindowViewModel.ConnectWorkspaceAsync(prism, downloaded, serviceInfo);
+                    OpenFromServiceWindowViewModelMapExtensions.ConnectWorkspaceAsync(prism, downloaded, serviceInfo);
 
                 // The workspace is opened only when the server fetch succeeds, from the folder the
                 // symbols went to; on error the workflow completes with no result and nothing is opened.

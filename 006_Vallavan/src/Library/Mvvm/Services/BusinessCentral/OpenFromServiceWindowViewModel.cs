@@ -1,7 +1,7 @@
 // The open-from-service window's view model ("Open from BC"): the form for a service's address,
 // sign-in and download folder, in two steps (the connection string, then the details). What it
 // does with the form (the application address shown, the folder picker, the Next step and whether
-// it may be taken) is the service handed in (Typex_Map_OpenFromServiceWindowViewModel.OpenFromService).
+// it may be taken) is the service handed in (OpenFromServiceWindowViewModelMapExtensions.OpenFromService).
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
