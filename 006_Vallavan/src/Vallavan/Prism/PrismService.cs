@@ -173,7 +173,7 @@ public sealed partial class PrismService : IPrismService, IRecipient<RemoveAllRe
         // Startup operations run through the operations view model; passing the developer flag
         // lets that view model decide on visibility, and cancelling is disabled because these
         // tasks must finish.
-        OperationViewModel operation = Typex_Map_OperationsViewModel.StartOperation(viewModel.Operations, onActionAccepted, logger, null, null, FSharpOption<bool>.Some(((IPrismService)this).HasDeveloperFeature));
+        OperationViewModel operation = OperationsViewModelMapExtensions.StartOperation(viewModel.Operations, onActionAccepted, logger, null, null, FSharpOption<bool>.Some(((IPrismService)this).HasDeveloperFeature));
         operation.AllowCancel = false;
     }
 
@@ -185,7 +185,7 @@ public sealed partial class PrismService : IPrismService, IRecipient<RemoveAllRe
     internal void InitializeCleanGraphTempDir()
     {
         var action = FuncConvert.FromFunc<OperationViewModel, FSharpAsync<Unit>>(cleanGraphTempDirAsync);
-        OperationViewModel operation = Typex_Map_OperationsViewModel.StartOperation(viewModel.Operations, action, logger, null, null, FSharpOption<bool>.Some(((IPrismService)this).HasDeveloperFeature));
+        OperationViewModel operation = OperationsViewModelMapExtensions.StartOperation(viewModel.Operations, action, logger, null, null, FSharpOption<bool>.Some(((IPrismService)this).HasDeveloperFeature));
         operation.AllowCancel = false;
     }
 
@@ -240,7 +240,7 @@ public sealed partial class PrismService : IPrismService, IRecipient<RemoveAllRe
     {
         var hasDeveloperFeature = ((IPrismService)this).HasDeveloperFeature;
         var check = FuncConvert.FromFunc<OperationViewModel, FSharpAsync<Unit>>(checkLicenseAsync);
-        OperationViewModel operation = Typex_Map_OperationsViewModel.StartOperation(viewModel.Operations, check, logger, null, null, FSharpOption<bool>.Some(hasDeveloperFeature));
+        OperationViewModel operation = OperationsViewModelMapExtensions.StartOperation(viewModel.Operations, check, logger, null, null, FSharpOption<bool>.Some(hasDeveloperFeature));
         operation.AllowCancel = false;
     }
 
@@ -256,7 +256,7 @@ public sealed partial class PrismService : IPrismService, IRecipient<RemoveAllRe
     internal void InitializeRemoveAbandonedTempPackageCacheDirectories()
     {
         var action = FuncConvert.FromFunc<OperationViewModel, FSharpAsync<Unit>>(removeAbandonedTempPackageCacheDirectoriesAsync);
-        OperationViewModel operation = Typex_Map_OperationsViewModel.StartOperation(viewModel.Operations, action, logger, null, null, FSharpOption<bool>.Some(((IPrismService)this).HasDeveloperFeature));
+        OperationViewModel operation = OperationsViewModelMapExtensions.StartOperation(viewModel.Operations, action, logger, null, null, FSharpOption<bool>.Some(((IPrismService)this).HasDeveloperFeature));
         operation.AllowCancel = false;
     }
 

@@ -18,18 +18,18 @@ namespace Vallavan.Prism
 	/// </summary>
 	public static class WorkspaceDialogExtensions
 	{
-		/// <summary>Starts a job as an operation of the list (Typex_Map_OperationsViewModel.StartOperation).</summary>
+		/// <summary>Starts a job as an operation of the list (OperationsViewModelMapExtensions.StartOperation).</summary>
 		public static OperationViewModel Map(this OperationsViewModel operations, FSharpFunc<OperationViewModel, FSharpAsync<Unit>> job, ILogger logger,
 			FSharpOption<SuspendResumeTokenSource> suspendResumeTokenSource = null, FSharpOption<CancellationTokenSource> cancellationTokenSource = null, FSharpOption<bool> isVisible = null) =>
-			Typex_Map_OperationsViewModel.StartOperation(operations, job, logger, suspendResumeTokenSource, cancellationTokenSource, isVisible);
+			OperationsViewModelMapExtensions.StartOperation(operations, job, logger, suspendResumeTokenSource, cancellationTokenSource, isVisible);
 
 		/// <summary>
 		/// Starts a job that gets its operation and the async that waits while the operation is
-		/// suspended (Typex_Map_OperationsViewModel.StartSuspendableOperation).
+		/// suspended (OperationsViewModelMapExtensions.StartSuspendableOperation).
 		/// </summary>
 		public static OperationViewModel StartCancellableOperation(this OperationsViewModel operations, FSharpFunc<Tuple<OperationViewModel, FSharpAsync<Unit>>, FSharpAsync<Unit>> job, ILogger logger,
 			FSharpOption<CancellationTokenSource> cancellationTokenSource = null, FSharpOption<bool> isVisible = null) =>
-			Typex_Map_OperationsViewModel.StartSuspendableOperation(operations, job, logger, cancellationTokenSource, isVisible);
+			OperationsViewModelMapExtensions.StartSuspendableOperation(operations, job, logger, cancellationTokenSource, isVisible);
 
 		/// <summary>The save-file dialog; None when the user cancels.</summary>
 		public static FSharpOption<FileInfo> SaveFile(this IDialogService dialogService, string caption, string defaultExtension, string filter, FSharpOption<bool> overwritePrompt, FSharpOption<bool> checkFileExists)

@@ -654,7 +654,7 @@ namespace h.ae
 
                     // The title is set on the object returned by the operation start, so it labels
                     // this export in the operations list.
-                    global::Vallavan.Prism.ViewModel.Typex_Map_OperationsViewModel.StartOperation(this.@this.workspaceService.Operations, startFn, this.@this.logger, null, null, null).GeneralTitle = "Saving solution metrics (Excel)";
+                    global::Vallavan.Prism.ViewModel.OperationsViewModelMapExtensions.StartOperation(this.@this.workspaceService.Operations, startFn, this.@this.logger, null, null, null).GeneralTitle = "Saving solution metrics (Excel)";
 
                     return null;
                 }

@@ -57,7 +57,7 @@ internal static partial class Reports
       // setting the result from a command handler does not run the loop inline on the caller's
       // stack.
       @this.completion = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
-      var op = Vallavan.Prism.ViewModel.Typex_Map_OperationsViewModel.ntt(@this.workspace.Operations, newCompletion, @this.workspace.Application.Logger, null, null);
+      var op = Vallavan.Prism.ViewModel.OperationsViewModelMapExtensions.ntt(@this.workspace.Operations, newCompletion, @this.workspace.Application.Logger, null, null);
       op.Tag = Vallavan.Prism.ViewModel.DeveloperOperationTag.oyp;
       op.Title = @this.newOperationTitle;
       // An indeterminate operation keeps its default progress; otherwise progress starts at zero

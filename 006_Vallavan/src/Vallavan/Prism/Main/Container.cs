@@ -208,7 +208,7 @@ internal static partial class Container
             Reports.saveObjectDependenciesAsync(workspace.workspaceService, Reports.DeveloperSqlOutput, FSharpOption<OperationViewModel>.Some(op)));
         // The operation view model is passed into the report so that its progress is shown in the
         // workspace operations list. Failures are reported through workspace.logger.
-        Typex_Map_OperationsViewModel.StartOperation(workspace.operations, work, workspace.logger, null, null, null);
+        OperationsViewModelMapExtensions.StartOperation(workspace.operations, work, workspace.logger, null, null, null);
     }
 
     /// <summary>
@@ -223,7 +223,7 @@ internal static partial class Container
         // the operation and Item2 is the async.
         var work = FuncConvert.FromFunc<Tuple<OperationViewModel, FSharpAsync<Unit>>, FSharpAsync<Unit>>(args =>
             Reports.saveNameResolutionAsync(workspace.workspaceService, null, Reports.DeveloperSqlOutput, args.Item2, FSharpOption<OperationViewModel>.Some(args.Item1)));
-        Typex_Map_OperationsViewModel.StartSuspendableOperation(workspace.operations, work, workspace.logger, null, null);
+        OperationsViewModelMapExtensions.StartSuspendableOperation(workspace.operations, work, workspace.logger, null, null);
     }
 
     /// <summary>

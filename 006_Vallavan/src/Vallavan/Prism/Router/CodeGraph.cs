@@ -69,7 +69,7 @@ namespace Vallavan.Prism.Router
 
                 // The returned operation is not awaited. The command returns at once, and progress
                 // and errors show up through workspace.Operations and the logger.
-                var operation = Typex_Map_OperationsViewModel.StartOperation(
+                var operation = OperationsViewModelMapExtensions.StartOperation(
                                     this.@this.workspace.Operations, run, this.@this.logger,
                                     null, null, null
                                     );
@@ -189,7 +189,7 @@ namespace Vallavan.Prism.Router
                 var func1 = new CodeGraph.NavigateOperation(this.@this);
                 // Fire and forget, as with contextualize. Errors inside the navigate chain are
                 // handled by NavigateErrorHandler, not here.
-                var result = Typex_Map_OperationsViewModel.StartOperation(
+                var result = OperationsViewModelMapExtensions.StartOperation(
                                 this.@this.workspace.Operations, func1, this.@this.logger,
                                 null, null, null
                                 );

@@ -30,7 +30,7 @@ internal static partial class Container
         {
             // Runs the collection as a tracked operation under the main window's operation list.
             // The returned view model is not kept.
-            OperationViewModel res = Typex_Map_OperationsViewModel.RunOperation(@_.operations, new TelemetryCollectionOperation(@_), @_.logger, null, null, null);
+            OperationViewModel res = OperationsViewModelMapExtensions.RunOperation(@_.operations, new TelemetryCollectionOperation(@_), @_.logger, null, null, null);
 
             return null;
         }

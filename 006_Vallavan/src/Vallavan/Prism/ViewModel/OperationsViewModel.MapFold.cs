@@ -10,10 +10,10 @@ namespace Vallavan.Prism.Mvvm.ViewModels.Operation
     {
         /// <summary>Starts an operation that runs <paramref name="createOperation"/> and cannot be suspended.</summary>
         public OperationViewModel MapFoldProgressAsync(FSharpFunc<OperationViewModel, FSharpAsync<Unit>> createOperation, Serilog.ILogger logger) =>
-            Typex_Map_OperationsViewModel.RunOperation(this, createOperation, logger, null, null, null);
+            OperationsViewModelMapExtensions.RunOperation(this, createOperation, logger, null, null, null);
 
         /// <summary>Starts a suspendable operation; <paramref name="createOperation"/> gets the computation that waits while it is suspended.</summary>
         public OperationViewModel MapFoldResumingAsync(FSharpFunc<System.Tuple<OperationViewModel, FSharpAsync<Unit>>, FSharpAsync<Unit>> createOperation, Serilog.ILogger logger) =>
-            Typex_Map_OperationsViewModel.ntt(this, createOperation, logger, null, null);
+            OperationsViewModelMapExtensions.ntt(this, createOperation, logger, null, null);
     }
 }

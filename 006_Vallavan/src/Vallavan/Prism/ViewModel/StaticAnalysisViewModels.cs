@@ -97,7 +97,7 @@ t);
 })
 );
 this.workspace.ManageCurrentObjectResource(this);
-var completion = Typex_Map_OperationsViewModel.StartOperation(
+var completion = OperationsViewModelMapExtensions.StartOperation(
 this.workspace.Operations,
 FSharpFunc<OperationViewModel, FSharpAsync<Unit>>.FromConverter(_ => writeInsightsAsync),
 this.logger,

@@ -1551,7 +1551,7 @@ internal static partial class StaticAnalysis
                 new CommitDetailsOperation(@this);
             // Runs as a tracked operation, which gives it progress, cancellation and logging
             // through the workspace operations list.
-            OperationViewModel operation = Typex_Map_OperationsViewModel.StartOperation(@this.workspace.Operations,
+            OperationViewModel operation = OperationsViewModelMapExtensions.StartOperation(@this.workspace.Operations,
                 start0,
                 @this.workspace.Application.Logger, null, null, null);
             return null;
@@ -2190,7 +2190,7 @@ internal static partial class StaticAnalysis
                 new InvocationSitesOperation(@_);
             // Starts the invocation-site search as a tracked operation in the workspace operations
             // list.
-            OperationViewModel operation = Typex_Map_OperationsViewModel.StartOperation(@_.workspace.Operations, start0,
+            OperationViewModel operation = OperationsViewModelMapExtensions.StartOperation(@_.workspace.Operations, start0,
                 @_.workspace.Application.Logger, null, null, null);
             return null;
         }

@@ -14,7 +14,7 @@ namespace Vallavan.Prism.ViewModel;
 
 [AutoOpen]
 [CompilationMapping(SourceConstructFlags.Module)]
-public static partial class Typex_Map_OperationsViewModel
+public static partial class OperationsViewModelMapExtensions
 {
   [CompilationArgumentCounts(new int[] {
       1, 5

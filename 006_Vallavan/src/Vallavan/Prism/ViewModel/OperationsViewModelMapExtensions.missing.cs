@@ -8,7 +8,7 @@ using Microsoft.FSharp.Core;
 
 namespace Vallavan.Prism.ViewModel;
 
-public static partial class Typex_Map_OperationsViewModel
+public static partial class OperationsViewModelMapExtensions
 {
   internal partial struct SuspendResumeStateMachine
   {
@@ -40,7 +40,7 @@ public static partial class Typex_Map_OperationsViewModel
   }
 }
 
-public static partial class Typex_Map_OperationsViewModel
+public static partial class OperationsViewModelMapExtensions
 {
   /// <summary>Runs the work as a tracked operation in the list: the same as StartOperation.</summary>
   public static OperationViewModel RunOperation(Mvvm.ViewModels.Operation.OperationsViewModel @this, FSharpFunc<OperationViewModel, Microsoft.FSharp.Control.FSharpAsync<Unit>> createOperation, Serilog.ILogger logger,
@@ -50,7 +50,7 @@ public static partial class Typex_Map_OperationsViewModel
     StartOperation(@this, createOperation, logger, suspendResumeTokenSource, cancellationTokenSource, isVisible);
 }
 
-public static partial class Typex_Map_OperationsViewModel
+public static partial class OperationsViewModelMapExtensions
 {
   // The names other modules start operations under.
 
