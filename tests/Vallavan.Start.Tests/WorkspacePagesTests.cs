@@ -166,7 +166,7 @@ public class WorkspacePagesTests(OpenedWorkspace workspace) : IClassFixture<Open
             Assert.True(workspace.Agent.Workspace.Discovery.IsDiscoveryUsed(discovery.Path));
 
             var candidates = workspace.Discoveries.Where(d => d.TryGetModule is { } module
-                && Typex_Module.Matches(this.symbols.TryGetModule(module.Value.Id)?.Value ?? Typex_Module.Empty(), ModuleRef.NewModuleId(resolved.Module.Id)));
+                && WorkspaceModuleExtensions.Matches(this.symbols.TryGetModule(module.Value.Id)?.Value ?? WorkspaceModuleExtensions.Empty(), ModuleRef.NewModuleId(resolved.Module.Id)));
             Assert.Equal(new[] { discovery }, candidates);
         }
         // The module summary lists the dependent module before the one it depends on.

@@ -63,7 +63,7 @@ namespace Vallavan.Workspace
     }
 
     /// <summary>Functions on the language model's modules.</summary>
-    public static class Typex_Module
+    public static class WorkspaceModuleExtensions
     {
         /// <summary>
         /// Whether showMyCode still counts for the module: it does until the module sets a

@@ -21,7 +21,7 @@ namespace Vallavan.Workspace
             var result = new List<Rejection>();
             foreach (KeyValuePair<ModuleRef, RequiredModuleStatus> required in modules)
             {
-                if (!Typex_Module.Matches(candidate, required.Key))
+                if (!WorkspaceModuleExtensions.Matches(candidate, required.Key))
                 {
                     continue;
                 }

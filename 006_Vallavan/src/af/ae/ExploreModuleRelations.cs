@@ -45,7 +45,7 @@ internal static class ExploreModuleRelations
             if (moduleOpt is not null)
             {
                 global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Workspace.Module> moduleOpt2 = moduleOpt;
-                if (Typex_Module.__na8ac75c86a00300a236233d9(moduleOpt2.Value))
+                if (WorkspaceModuleExtensions.__na8ac75c86a00300a236233d9(moduleOpt2.Value))
                     return ModuleNodeStatus.Propagator;
             }
             return ModuleNodeStatus.Resolved;

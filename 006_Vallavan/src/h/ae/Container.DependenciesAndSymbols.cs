@@ -181,7 +181,7 @@ namespace h.ae
 				var dependencies = @this.moduleAgent.moduleDef.Dependencies;
 				// SeqModule.Find throws when no dependency matches targetId, so this only works
 				// while the owning module still declares a dependency on the target.
-				return Typex_Module.DependencyVersionConstraint(SeqModule.Find(new dwd(targetId), dependencies));
+				return WorkspaceModuleExtensions.DependencyVersionConstraint(SeqModule.Find(new dwd(targetId), dependencies));
 			}
 		}
 

@@ -127,12 +127,12 @@ namespace h.ae
                         // A candidate whose module is not found in the symbols is tested as an
                         // empty module instead of being skipped.
                         FSharpOption<Module> candidateModule = @this.workspaceService.Symbols.TryGetModule(candidate.ModuleDefinition.Id);
-                        Module module = candidateModule != null ? candidateModule.Value : Typex_Module.Empty();
+                        Module module = candidateModule != null ? candidateModule.Value : WorkspaceModuleExtensions.Empty();
 
                         bool matches =
-                            Typex_Module.Matches(module, ModuleRef.NewModuleId(resolved.Module.Id))
+                            WorkspaceModuleExtensions.Matches(module, ModuleRef.NewModuleId(resolved.Module.Id))
                             || (string.Equals(resolved.Module.Name, "Application", StringComparison.OrdinalIgnoreCase)
-                                && Typex_Module.Matches(module, ModuleRef.Application));
+                                && WorkspaceModuleExtensions.Matches(module, ModuleRef.Application));
                         if (!matches)
                         {
                             continue;
@@ -220,9 +220,9 @@ namespace h.ae
 
                 Module module = discovered.Value;
                 bool matches =
-                    Typex_Module.Matches(module, ModuleRef.NewModuleId(dep.Id))
+                    WorkspaceModuleExtensions.Matches(module, ModuleRef.NewModuleId(dep.Id))
                     || (string.Equals(dep.Name, "Application", StringComparison.OrdinalIgnoreCase)
-                        && Typex_Module.Matches(module, ModuleRef.Application));
+                        && WorkspaceModuleExtensions.Matches(module, ModuleRef.Application));
                 if (!matches)
                 {
                     return FSharpOption<Tuple<DiscoveredModuleViewModel, Module>>.None;

@@ -9,7 +9,7 @@ public static class ModuleExtensions
     public static bool GetShowMyCode(Module module) => module.ShowMyCode?.Value ?? false;
 
     /// <summary>showMyCode still counts until the module sets a resourceExposurePolicy, which replaced it.</summary>
-    public static bool IsShowMyCodeVisible(Module module) => Typex_Module.IsShowMyCodeInEffect(module);
+    public static bool IsShowMyCodeVisible(Module module) => WorkspaceModuleExtensions.IsShowMyCodeInEffect(module);
 
     /// <summary>propagateDependencies, false when not set.</summary>
     public static bool GetPropagateDependencies(Module module) => module.PropagateDependencies?.Value ?? false;

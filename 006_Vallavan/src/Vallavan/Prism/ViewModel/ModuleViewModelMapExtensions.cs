@@ -168,7 +168,7 @@ public static ModuleViewModel ToModuleViewModel(IMemorySafeWorkspaceService work
         SourceType = effectivePrelimSourceType,
         SourceDetails = ModuleSourceDetailsViewModel.Of(effectivePrelimSourceType),
         ShowMyCodeNullable = moduleDefinition.ShowMyCode != null ? new bool?(moduleDefinition.ShowMyCode.Value) : null,
-        IsShowMyCodeVisible = Typex_Module.IsShowMyCodeInEffect(moduleDefinition),
+        IsShowMyCodeVisible = WorkspaceModuleExtensions.IsShowMyCodeInEffect(moduleDefinition),
         ResourceExposurePolicy = resourceExposurePolicy,
         CompatibilityId = moduleDefinition.CompatibilityId != null ? moduleDefinition.CompatibilityId.Value : null,
         IdRanges = ObservableList.Of(idRanges),

@@ -185,7 +185,7 @@ public sealed partial class WorkspaceModuleAgentViewModel : Vallavan.Prism.Mvvm.
                         publisher = dependency.Publisher;
                         name = dependency.Name;
                         magic = dependency.Magic;
-                        FSharpOption<VersionConstraint> constraintOpt = Typex_Module.TryGetVersionConstraint(dependency);
+                        FSharpOption<VersionConstraint> constraintOpt = WorkspaceModuleExtensions.TryGetVersionConstraint(dependency);
                         if (constraintOpt != null) {
                             VersionConstraint constraint = constraintOpt.Value;
                             versionConstraintViewModel = VersionConstraintViewModel.Create(constraint);
@@ -859,13 +859,13 @@ public sealed partial class WorkspaceModuleAgentViewModel : Vallavan.Prism.Mvvm.
     /// </summary>
     public bool PropagateDependencies {
         get {
-            return Typex_Module.GetPropagateDependencies(moduleDef);
+            return WorkspaceModuleExtensions.GetPropagateDependencies(moduleDef);
         }
     }
 
     public bool ShowMyCode {
         get {
-            return Typex_Module.GetShowMyCode(moduleDef);
+            return WorkspaceModuleExtensions.GetShowMyCode(moduleDef);
         }
     }
 
@@ -906,7 +906,7 @@ public sealed partial class WorkspaceModuleAgentViewModel : Vallavan.Prism.Mvvm.
     /// </summary>
     public bool IsSymbolSource {
         get {
-            return !Typex_Module.HasSourceCode(moduleDef) && this.IsPackageSource;
+            return !WorkspaceModuleExtensions.HasSourceCode(moduleDef) && this.IsPackageSource;
         }
     }
 

@@ -30,7 +30,7 @@ namespace Vallavan.Prism.ViewModel
                 .FirstOrDefault(status => status.Resolution.IsValueSome && status.Resolution.Value.Module.Id == moduleId);
             this.resolution = required is not null
                 ? required.Resolution.Value
-                : new ResolvedModule(symbols.TryGetModule(moduleId)?.Value ?? Typex_Module.Empty(), null, 0u);
+                : new ResolvedModule(symbols.TryGetModule(moduleId)?.Value ?? WorkspaceModuleExtensions.Empty(), null, 0u);
             this.moduleDef = this.resolution.Module;
             var file = this.resolution.Discovery?.Value.Path;
             this.physicalFileNameOpt = file is null ? null : FSharpOption<FileName>.Some(FileName.NewFile(file));

@@ -27,7 +27,7 @@ namespace Vallavan.Prism.ViewModel.ModuleDependencyGraph
 			if (moduleId == Modules.System.Id || moduleId == Modules.SystemApplication.Id || moduleId == Modules.BaseApplication.Id) return ModuleNodeStatus.System;
 			if (resolution != null)
 			{
-				return module != null && Typex_Module.isPropagator(module.Value) ? ModuleNodeStatus.Propagator : ModuleNodeStatus.Resolved;
+				return module != null && WorkspaceModuleExtensions.isPropagator(module.Value) ? ModuleNodeStatus.Propagator : ModuleNodeStatus.Resolved;
 			}
 			return module != null ? ModuleNodeStatus.UnresolvedKnown : ModuleNodeStatus.UnresolvedUnknown;
 		}

@@ -921,7 +921,7 @@ public sealed partial class ModuleDependencyGraphViewModel(WeakReference<Workspa
                         // node card; a propagator target then overrides this.
                         edge.Attr.Color = new Microsoft.Msagl.Drawing.Color(roleColor.R, roleColor.G, roleColor.B);
 
-                        if (Typex_Module.isPropagator(moduleInEdgeOrDefault))
+                        if (WorkspaceModuleExtensions.isPropagator(moduleInEdgeOrDefault))
                         {
                             edge.Attr.Color = SkinColors.lookupMsaglColor(Skin.Graph.Module.Color.KnownDependencyPropagatorIsEdgeTargetStrokeColor.ResourceKey);
 
