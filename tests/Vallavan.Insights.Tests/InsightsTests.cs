@@ -99,7 +99,7 @@ public class InsightsTests : IClassFixture<InsightsWorkspace>
         // data operations by operation: the insight reaches that row as an Insert.
         var row = Link.NewProcedureLink(Procedure("CreateOrder").Localize.TryGetIdentifier.Value, FSharpValueOption<Identifier>.ValueNone, CodeUsageFlags.None).Globalize(index.Dereference(mgt));
         Assert.Contains(results.OfType<StaticAnalysisResult.Rimd>(), r => r.NavigationKey(index).Equals(row.NavigationKey(index).Item)
-            && Typex_NodeLabel_Classification.TryRimd(r.Item.DiscoveryType).Item.Equals(RimdPlus.Insert));
+            && NodeLabelClassificationExtensions.TryRimd(r.Item.DiscoveryType).Item.Equals(RimdPlus.Insert));
         Assert.Equal(StaticAnalysisResult.Tags.Rimd, rimd.Count > 0 ? results.First(r => r is StaticAnalysisResult.Rimd).Tag : -1);
     }
 

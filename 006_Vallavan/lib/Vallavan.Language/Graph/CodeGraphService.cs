@@ -178,13 +178,13 @@ namespace Vallavan.Graph
     public static class NodeLabelExtensions
     {
         public static bool IsField(this NodeLabel l) => l is NodeLabel.Field or NodeLabel.FieldNode or NodeLabel.FieldDeclaration;
-        public static bool IsRIMD(this NodeLabel l) => Typex_NodeLabel_Classification.TryRimdClassification(l) != null;
+        public static bool IsRIMD(this NodeLabel l) => NodeLabelClassificationExtensions.TryRimdClassification(l) != null;
         public static bool IsRimd(this NodeLabel l) => l.IsRIMD();
         public static bool IsUserAction(this NodeLabel l) => l is NodeLabel.Action or NodeLabel.PageCustomAction or NodeLabel.PageActionRef;
     }
 
     /// <summary>What node labels say about data operations.</summary>
-    public static class Typex_NodeLabel_Classification
+    public static class NodeLabelClassificationExtensions
     {
         /// <summary>The data operation and its certainty a label stands for.</summary>
         public static FSharpOption<Tuple<RimdPlus, Certainty>> TryRimdClassification(NodeLabel l)

@@ -133,7 +133,7 @@ namespace Vallavan.Graph.Rdf
                 {
                     var edge = Edge(label, graph.Nodes[target].Parent == source);
                     w.WriteLine($"{Node(source)} {Term(edge)} {Node(target)} .");
-                    if (Typex_NodeLabel_Classification.TryRimdClassification(label) is { } rimd)
+                    if (NodeLabelClassificationExtensions.TryRimdClassification(label) is { } rimd)
                     {
                         // The operation as a statement, so its certainty can be given.
                         var statement = $"_:e{source}x{target}x{(int)label}";

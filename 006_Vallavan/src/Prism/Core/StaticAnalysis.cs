@@ -44,7 +44,7 @@ namespace Prism.Core {
         /// Passes the certainty taken from the node label to the trigger view.
         /// </summary>
         internal static void AddNodeCertainty(NodeLabel dispatch, RimdStaticAnalysisViewModel vm, FSharpValueOption<Certainty> tupledArg1) {
-            var certainty = Typex_NodeLabel_Classification.TryCertainty(dispatch);
+            var certainty = NodeLabelClassificationExtensions.TryCertainty(dispatch);
             // A label with no certainty adds nothing to the trigger view. The tupledArg1 argument
             // is never read.
             if (certainty.IsValueNone) {

@@ -16,7 +16,7 @@ public static partial class WorkspaceDialogs
     /// </summary>
     public override FSharpOption<string> Invoke(StaticAnalysisResult result) =>
       result is StaticAnalysisResult.Rimd { Item: var rimd }
-        && Typex_NodeLabel_Classification.TryRimdClassification(rimd.DiscoveryType) is { Value: var classification }
+        && NodeLabelClassificationExtensions.TryRimdClassification(rimd.DiscoveryType) is { Value: var classification }
         && classification.Item1.Equals(operation)
         ? FSharpOption<string>.Some(symbols.Name(rimd.DiscoveryObjectSymbol))
         : null;

@@ -32,7 +32,7 @@ public sealed class DispatchProceduralGraphNodeViewModel : ProceduralGraphNodeVi
     /// </summary>
     public override string Name {
         get {
-            var triggerCertainty = Vallavan.Graph.Typex_NodeLabel_Classification.TryCertainty(label);
+            var triggerCertainty = Vallavan.Graph.NodeLabelClassificationExtensions.TryCertainty(label);
             if (triggerCertainty.IsValueSome) {
                 var certainty = triggerCertainty.Item;
                 switch (certainty.Tag) {
@@ -58,7 +58,7 @@ public sealed class DispatchProceduralGraphNodeViewModel : ProceduralGraphNodeVi
     /// </summary>
     public string? Symbol {
         get {
-            var triggerCertainty = Vallavan.Graph.Typex_NodeLabel_Classification.TryCertainty(label);
+            var triggerCertainty = Vallavan.Graph.NodeLabelClassificationExtensions.TryCertainty(label);
             if (triggerCertainty.IsValueSome) {
                 var certainty = triggerCertainty.Item;
                 return certainty.ToString(PrismSettings.Instance.CertaintyStringKind);
@@ -74,7 +74,7 @@ public sealed class DispatchProceduralGraphNodeViewModel : ProceduralGraphNodeVi
     /// </summary>
     public string FormattedName {
         get {
-            var triggerCertainty = Vallavan.Graph.Typex_NodeLabel_Classification.TryCertainty(label);
+            var triggerCertainty = Vallavan.Graph.NodeLabelClassificationExtensions.TryCertainty(label);
             if (triggerCertainty.IsValueSome) {
                 var certainty = triggerCertainty.Item;
                 return Name + "(" + certainty.ToString(PrismSettings.Instance.CertaintyStringKind) + ")";
@@ -97,7 +97,7 @@ public sealed class DispatchProceduralGraphNodeViewModel : ProceduralGraphNodeVi
     /// </summary>
     public System.Nullable<Vallavan.Graph.Certainty> RimdPlusTriggerCertainty {
         get {
-            var triggerCertainty = Vallavan.Graph.Typex_NodeLabel_Classification.TryCertainty(label);
+            var triggerCertainty = Vallavan.Graph.NodeLabelClassificationExtensions.TryCertainty(label);
             if (triggerCertainty.IsValueSome) {
                 var certainty = triggerCertainty.Item;
                 return new System.Nullable<Vallavan.Graph.Certainty>(certainty);

@@ -8,11 +8,11 @@ public static partial class NodeLabelClassification
   /// <summary>What the runtime dispatches: a data operation (read, insert, modify, delete,
   /// rename) or a raised event.</summary>
   public static bool isDispatch( NodeLabel label )
-    => Typex_NodeLabel_Classification.TryRimd( label ).IsValueSome || label == NodeLabel.TriggerEvent;
+    => NodeLabelClassificationExtensions.TryRimd( label ).IsValueSome || label == NodeLabel.TriggerEvent;
 
   /// <summary>A read, insert, modify or delete (a rename is not one).</summary>
   public static bool isRimd( NodeLabel label )
-    => Typex_NodeLabel_Classification.TryRimd( label ) is { IsValueSome: true } rimd && !rimd.Item.IsRename;
+    => NodeLabelClassificationExtensions.TryRimd( label ) is { IsValueSome: true } rimd && !rimd.Item.IsRename;
 
   /// <summary>A dispatch the user sets off: a trigger event the runtime raises on a user's action
   /// (the data operations are dispatched by code).</summary>

@@ -38,11 +38,11 @@ public static class ProceduralFlowPattern
 
   /// <summary>A read, insert, modify or delete.</summary>
   public static bool IsRimd( NodeLabel label )
-    => Typex_NodeLabel_Classification.TryRimd( label ) is { IsValueSome: true } rimd && !rimd.Item.IsRename;
+    => NodeLabelClassificationExtensions.TryRimd( label ) is { IsValueSome: true } rimd && !rimd.Item.IsRename;
 
   /// <summary>A data operation, rename included.</summary>
   public static bool IsRimdPlus( NodeLabel label )
-    => Typex_NodeLabel_Classification.TryRimd( label ).IsValueSome;
+    => NodeLabelClassificationExtensions.TryRimd( label ).IsValueSome;
 
   public static bool IsEventPublisherDispatch( NodeLabel label )
     => label is NodeLabel.TriggerEvent;

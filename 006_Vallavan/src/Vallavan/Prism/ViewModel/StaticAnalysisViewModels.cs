@@ -279,18 +279,18 @@ var x1 = insight.DiscoveryType;
 // entry instead of creating another.
 var existing = SeqModule.TryPick(
 FSharpFunc<StaticAnalysisResultViewModel, FSharpOption<RimdStaticAnalysisViewModel>>.FromConverter(
-r => r is RimdStaticAnalysisViewModel t2 && Equals(t2.Key, Typex_NodeLabel_Classification.TryRimd(x1).Value) ? FSharpOption<RimdStaticAnalysisViewModel>.Some(t2) : null),
+r => r is RimdStaticAnalysisViewModel t2 && Equals(t2.Key, NodeLabelClassificationExtensions.TryRimd(x1).Value) ? FSharpOption<RimdStaticAnalysisViewModel>.Some(t2) : null),
 this.results);
 if (existing is { Value: var item2 }) {
 item2.AddTable(insight.DiscoveryObjectSymbol);
 // Severity is reapplied on every finding, both for new and existing entries.
-setRimdSeverity(x1, item2, Typex_NodeLabel_Classification.Severity(x1));
+setRimdSeverity(x1, item2, NodeLabelClassificationExtensions.Severity(x1));
 } else {
 // Value is read without a check, so a discovery type reaching here must have a classification.
-var x = Typex_NodeLabel_Classification.TryRimdClassification(x1).Value;
+var x = NodeLabelClassificationExtensions.TryRimdClassification(x1).Value;
 var item3 = new RimdStaticAnalysisViewModel(this, x);
 item3.AddTable(insight.DiscoveryObjectSymbol);
-setRimdSeverity(x1, item3, Typex_NodeLabel_Classification.Severity(x1));
+setRimdSeverity(x1, item3, NodeLabelClassificationExtensions.Severity(x1));
 CollectionSortExtensions.InsertSortedBy(
 (Collection<StaticAnalysisResultViewModel>)this.results,
 (StaticAnalysisResultViewModel)item3,

@@ -48,7 +48,7 @@ namespace Vallavan.Prism.ViewModel {
 
         /// <summary>Adds the finding's certainty (which its severity ranks) to the data operation's entry.</summary>
         internal static void setRimdSeverity(NodeLabel discoveryType, RimdStaticAnalysisViewModel item, int severity) {
-            var certainty = Typex_NodeLabel_Classification.TryCertainty(discoveryType);
+            var certainty = NodeLabelClassificationExtensions.TryCertainty(discoveryType);
             if (severity > 0 && certainty.IsValueSome)
                 item.AddTriggerCertainty(certainty.Value);
         }

@@ -1245,7 +1245,7 @@ internal static partial class StaticAnalysis
             {
                 RimdPlus rimdPlus = rimdStaticAnalysisViewModel.RimdPlus;
                 FSharpValueOption<RimdPlus> fSharpValueOption =
-                    Typex_NodeLabel_Classification.TryRimd(dispatch);
+                    NodeLabelClassificationExtensions.TryRimd(dispatch);
                 RimdPlus y = fSharpValueOption.Value;
                 // Uses F# generic equality, so RimdPlus is compared by value and not by reference.
                 if (rimdPlus.Equals(y, LanguagePrimitives.GenericEqualityComparer))
