@@ -7,7 +7,7 @@ namespace Vallavan.Basis;
 /// What the traces add to an activity (a span): tags, events and exceptions. The activity may be
 /// null (nothing listens to its source), and then nothing is added.
 /// </summary>
-public static class Typex_OTel
+public static class OTelExtensions
 {
     public static void AddTag(Activity activity, string key, object value) => activity?.SetTag(key, value);
 

@@ -1109,7 +1109,7 @@ namespace Prism.Core
             {
                 // An exception that escapes the whole loop is recorded on the outer span, and
                 // wipeFailed is set.
-                Typex_OTel.RecordException(this.wipeAllPackagesSpan, ex);
+                OTelExtensions.RecordException(this.wipeAllPackagesSpan, ex);
                 this.wipeFailed.contents = true;
                 // After a failure, WipeCleanAsync runs on the thread pool. Any error it raises is
                 // ignored, so the original failure stays the one recorded.
@@ -1395,11 +1395,11 @@ namespace Prism.Core
             {
                 // The module id, publisher, name, version and file name are tagged on the span
                 // before deletion, so a failure can be traced to its package.
-                Typex_OTel.AddTag(wipePackageSpan, "module.id", this.packageToWipe.Module.Id);
-                Typex_OTel.AddTag(wipePackageSpan, "module.publisher", this.packageToWipe.Module.Publisher);
-                Typex_OTel.AddTag(wipePackageSpan, "module.name", this.packageToWipe.Module.Name);
-                Typex_OTel.AddTag(wipePackageSpan, "module.version", this.packageToWipe.Module.Version);
-                Typex_OTel.AddTag(wipePackageSpan, "file.name", this.packageToWipe.LocalPath);
+                OTelExtensions.AddTag(wipePackageSpan, "module.id", this.packageToWipe.Module.Id);
+                OTelExtensions.AddTag(wipePackageSpan, "module.publisher", this.packageToWipe.Module.Publisher);
+                OTelExtensions.AddTag(wipePackageSpan, "module.name", this.packageToWipe.Module.Name);
+                OTelExtensions.AddTag(wipePackageSpan, "module.version", this.packageToWipe.Module.Version);
+                OTelExtensions.AddTag(wipePackageSpan, "file.name", this.packageToWipe.LocalPath);
                 FilePath localPath = FilePath.New(this.packageToWipe.LocalPath);
                 FSharpAsync<Unit> await_ = Typex_Threading.switchToUI();
                 return AsyncPrimitives.MakeAsync(new BindStartPackageWipe(this.@this, this.progressViewModel, this.skippedInUse, this.blockedEntries, this.blockedDetails, this.failures, this.packageToWipe, wipePackageSpan, localPath, await_));
@@ -1555,7 +1555,7 @@ namespace Prism.Core
                 else if (this.outcome is PackageWipeOutcome.Failed failed)
                 {
                     Exception ex = failed.Item;
-                    Typex_OTel.RecordException(this.wipePackageSpan, ex);
+                    OTelExtensions.RecordException(this.wipePackageSpan, ex);
                     this.failures.Add(new Tuple<string, string>(this.localPath.Name, ex.Message));
                     tmp = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                 }

@@ -25,7 +25,7 @@ namespace Prism.Core {
 
                 // The trace event carries each part of the navigation key as a tag so the missing
                 // target can be found from the trace alone.
-                Typex_OTel.AddEvent<object>(
+                OTelExtensions.AddEvent<object>(
                     Activity.Current,
                     "StaticAnalysisTargetNotFound",
                     ListModule.OfArray(new[] {

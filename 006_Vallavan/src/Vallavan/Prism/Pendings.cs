@@ -542,7 +542,7 @@ public sealed class UIThread
         // in the dispatcher queue at the given priority. If tracing gives no activity, the null
         // checks skip both the tag and the dispose.
         var activity = trace.Info("Dispatch");
-        Typex_OTel.AddTag(activity, "priority", (object)priority);
+        OTelExtensions.AddTag(activity, "priority", (object)priority);
         var operation = UIThread.InvokeAsync(FSharpFunc<Unit, Unit>.FromConverter(_ =>
         {
             activity?.Dispose();

@@ -381,7 +381,7 @@ namespace Vallavan.Prism
                 // Any exception from awaiting completion is recorded on the RunAsync span. It is
                 // then handled back on the UI thread, and the handler's result becomes the result
                 // of RunAsync.
-                Typex_OTel.RecordException(span, ex);
+                OTelExtensions.RecordException(span, ex);
                 FSharpAsync<Unit> switchToUI = ThreadingExtensions.SwitchToUIThread();
                 return FSharpOption<FSharpAsync<IndexResult>>.Some(
                     AsyncPrimitives.MakeAsync<IndexResult>(new RunAsyncAwaitErrorUI(this.@this, ex, switchToUI)));
@@ -445,7 +445,7 @@ namespace Vallavan.Prism
 
             public override FSharpAsync<IndexResult> Invoke(ResetRef<WorkspaceSymbolIndex> result)
             {
-                Typex_OTel.AddEvent(span, "StartupAgent.Completion");
+                OTelExtensions.AddEvent(span, "StartupAgent.Completion");
                 this.@this.logger.Information("{descriptor:l} completed.", this.@this.descriptor);
                 // WorkflowState drives CanConfirm and CanCancel, which are read by bound commands,
                 // so it is changed only after the switch back to the UI thread.

@@ -56,7 +56,7 @@ internal static partial class CodeGraph
             {
                 // The error is recorded on the span and in telemetry and the log before any check
                 // for cancellation, so cancelled starts are still recorded there.
-                Typex_OTel.RecordException(this.span, ex);
+                OTelExtensions.RecordException(this.span, ex);
                 FeatureTelemetry.Trigger(
                     TelemetryEventKind.CodegraphStartupError,
                     FSharpOption<WorkspaceId>.Some(this.@this.workspace.Id),

@@ -279,7 +279,7 @@ internal static partial class StaticAnalysis
             // Records an event on the span once results arrive. This happens before the results
             // are passed on, so the event marks when retrieval finished and not when consumption
             // finished.
-            Typex_OTel.AddEvent(span, "ImmediateInsightsRetrieved");
+            OTelExtensions.AddEvent(span, "ImmediateInsightsRetrieved");
             return AsyncPrimitives.MakeAsync<ImmutableArray<StaticAnalysisResult>>(new ImmediateInsightsReturn(
                 results));
         }
@@ -421,7 +421,7 @@ internal static partial class StaticAnalysis
         /// </summary>
         public override FSharpOption<FSharpAsync<Unit>> Invoke(Exception ex)
         {
-            Typex_OTel.RecordException(span, ex);
+            OTelExtensions.RecordException(span, ex);
             @this.Fail(ex);
             return FSharpOption<FSharpAsync<Unit>>.Some(DefaultAsyncBuilder.Zero());
         }

@@ -338,7 +338,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 				// user can act on it by removing an attachment.
 				if (x is FeedbackSizeExceededException)
 				{
-					Typex_OTel.RecordException(span, x);
+					OTelExtensions.RecordException(span, x);
 					this.@this.SetSendError("Your feedback is larger than the service accepts. Remove an attachment, then send again.");
 
 					handled = DefaultAsyncBuilder.Zero();
@@ -348,7 +348,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 					// Every other failure is recorded on the span and logged through the
 					// error-logging service. The user's text is kept so they can retry or fall
 					// back to e-mail.
-					Typex_OTel.RecordException(span, x);
+					OTelExtensions.RecordException(span, x);
 					FSharpFunc<Exception, string>.InvokeFast<Unit>(this.@this.services.LogError, x, "Error sending feedback");
 					this.@this.SetSendError("Couldn't send your feedback. Your text is kept: try again, or save it as an e-mail and send it yourself.");
 
@@ -1791,7 +1791,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 
 			public override FSharpOption<FSharpAsync<Unit>> Invoke(Exception ex)
 			{
-				Typex_OTel.RecordException(span, ex);
+				OTelExtensions.RecordException(span, ex);
 				// The error goes to the span and to the reporting service, and is then swallowed.
 				// The finally block above still clears IsSending.
 				this.@this.services.ReportError.Invoke(ex);

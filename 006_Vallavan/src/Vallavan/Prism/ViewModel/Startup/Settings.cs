@@ -429,8 +429,8 @@ internal static partial class Settings
     {
       // The path and the interactive option are recorded on the span before any branching, so
       // every attempt is traced, including ones rejected straight away.
-      Typex_OTel.__nd5598b590e94e0eb360ec94c(span, "file.name", this.newPath);
-      Typex_OTel.__nd5598b590e94e0eb360ec94c(span, "interactive", this.interactive);
+      OTelExtensions.__nd5598b590e94e0eb360ec94c(span, "file.name", this.newPath);
+      OTelExtensions.__nd5598b590e94e0eb360ec94c(span, "interactive", this.interactive);
       FSharpRef<bool> changed = new FSharpRef<bool>(false);
       FSharpAsync<Unit> change;
       // An identical path is a no-op and reports false without probing. The comparison is ordinal
