@@ -1328,7 +1328,7 @@ namespace af.ae
         /// </summary>
         internal static LogEventLevel ParseLogLevel<T>(T levelName)
         {
-            string levelText = Vallavan.Basis.Typex_Object.ToStringOrEmpty(levelName);
+            string levelText = Vallavan.Basis.ObjectExtensions.ToStringOrEmpty(levelName);
             // string.Equals is ordinal here, so "debug" or "DEBUG" does not match and falls
             // through to Information.
             if (string.Equals(levelText, "Information"))

@@ -526,7 +526,7 @@ namespace h.ae
         // The argument's text is a one-based position in the recent-items list, so "1" maps to
         // index 0. A non-numeric value makes int.Parse throw, and "0" or a negative value gives an
         // index below zero.
-        int num = int.Parse(Typex_Object.ToStringOrEmpty((object) (e) arg)) - 1;
+        int num = int.Parse(ObjectExtensions.ToStringOrEmpty((object) (e) arg)) - 1;
         // Only the upper bound is checked, so a count of 3 accepts indices 0 to 2 and an empty
         // list always returns false; a negative index still reaches the indexer.
         if (this._.recentItems.Items.Count > num)
@@ -549,7 +549,7 @@ namespace h.ae
       {
         // Same one-based mapping as the can-execute check, but with no bounds check here; an index
         // past the end throws, so this relies on CanOpenRecentItem having returned true first.
-        int num = int.Parse(Typex_Object.ToStringOrEmpty((object) (e) arg)) - 1;
+        int num = int.Parse(ObjectExtensions.ToStringOrEmpty((object) (e) arg)) - 1;
         // The recent item's own command receives null rather than the original argument.
         this._.recentItems.Items[num].OpenWorkspaceCommand.Execute((object) null);
         return null;

@@ -98,7 +98,7 @@ public sealed partial class WorkspaceModuleAgentViewModel : Vallavan.Prism.Mvvm.
                     WorkspaceModuleAgentViewModel dependent = dependentOpt.Value;
                     publisher = dependent.Module.Publisher;
                     name = dependent.Module.Name;
-                    version = Typex_Object.ToDisplayString(dependent.Module.Version);
+                    version = ObjectExtensions.ToDisplayString(dependent.Module.Version);
                 }
                 // Inbound entries are always marked resolved and never flagged as unresolved,
                 // whether or not the map lookup found the dependent.

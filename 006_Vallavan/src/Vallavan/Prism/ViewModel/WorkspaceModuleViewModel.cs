@@ -11,7 +11,7 @@ using Vallavan.FileSystem;
 using Vallavan.Index.Symbol;
 using CommunityToolkit.Mvvm.Input;
 using PrismEnv = Vallavan.Basis.PrismEnv;
-using static Vallavan.Basis.Typex_Object;
+using static Vallavan.Basis.ObjectExtensions;
 using IO = System.IO;
 using RecentItemPathParts = Vallavan.Prism.Mvvm.ViewModels.Recent.RecentItemPathParts;
 using RepositoryViewModel = Vallavan.Prism.Mvvm.ViewModels.Git.RepositoryViewModel;
