@@ -41,7 +41,7 @@ namespace Vallavan.Prism
             /// Runs before the caller's ObjectFilter, so objects that fail this check never reach
             /// it and are never counted in the progress total.
             /// </summary>
-            public override bool Invoke(QualifiedObjectReference qoref) => Typex_ObjectReference.IsSearchable(qoref.Object);
+            public override bool Invoke(QualifiedObjectReference qoref) => ObjectReferenceExtensions.IsSearchable(qoref.Object);
 
             internal static readonly ObjectReferenceFilter Instance = new ObjectReferenceFilter();
         }

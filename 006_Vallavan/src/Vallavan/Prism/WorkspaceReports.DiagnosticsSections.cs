@@ -402,7 +402,7 @@ namespace Vallavan.Prism
         Identifier identifier = new Identifier(Typex_String.ToName(name), new Position(0, 0, 0, 0));
         // The reference is qualified by the module id so objects with the same type and name in
         // different modules stay distinct.
-        QualifiedObjectReference objectRef = new QualifiedObjectReference(guid, Typex_ObjectReference.Create(objectType_, Reference.NewNameReference(
+        QualifiedObjectReference objectRef = new QualifiedObjectReference(guid, ObjectReferenceExtensions.Create(objectType_, Reference.NewNameReference(
                                   new QualifiedName(ImmutableArray.Create<Identifier>(identifier)))));
         
         this.ctx.Logger.Information("Immediate insights report waiting for graph server to start");

@@ -149,7 +149,7 @@ public static partial class WorkspaceReports
             Identifier identifier = new Identifier(Typex_String.ToName(name), new Position(0, 0, 0, 0));
             // The object is referenced by its plain name inside its module, which makes a one-part
             // qualified name.
-            QualifiedObjectReference qoref = new QualifiedObjectReference(moduleId, Typex_ObjectReference.Create(objectType, Reference.NewNameReference(new QualifiedName(ImmutableArray.Create<Identifier>(identifier)))));
+            QualifiedObjectReference qoref = new QualifiedObjectReference(moduleId, ObjectReferenceExtensions.Create(objectType, Reference.NewNameReference(new QualifiedName(ImmutableArray.Create<Identifier>(identifier)))));
             ctx.logger.Debug<QualifiedObjectReference>("Find usages report searching object {qoref}", qoref);
             // The token of the running async is captured so the search can be stopped when the
             // report is canceled.
