@@ -228,7 +228,7 @@ namespace Vallavan.Prism
     /// </summary>
     [AutoOpen]
     [CompilationMapping(SourceConstructFlags.Module)]
-    public static class Typex_ObjectSymbolIndexNode
+    public static class ObjectSymbolIndexNodeExtensions
     {
         /// <summary>
         /// Returns None both when the property is absent and when it exists but is not boolean, so
