@@ -74,7 +74,7 @@ namespace DialogActions
         {
             // An unknown type name throws before the export starts, so a bad request writes no
             // report.
-            var objectType = Typex_ObjectType.tryFromName(objectTypeName.AsSpan());
+            var objectType = ObjectTypeNameExtensions.tryFromName(objectTypeName.AsSpan());
             if (objectType.IsNone)
                 throw new Exception("Unknown object type name " + objectTypeName);
             return objectType.Value;

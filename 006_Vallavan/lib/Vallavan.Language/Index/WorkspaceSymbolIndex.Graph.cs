@@ -147,8 +147,8 @@ namespace Vallavan.Index.Symbol
             if (args.Count < 2) return null;
             string Member(Expression e) => e is Expression.BinaryOp b && b.Item2 == BinaryOperator.Lookup && b.Item3 is Expression.Identifier id ? id.Item.Name : null;
             var typeName = Member(args[0]);
-            if (typeName == null || !Typex_ObjectType.tryFromName(typeName).IsSome) return null;
-            var type = Typex_ObjectType.tryFromName(typeName).Item;
+            if (typeName == null || !ObjectTypeNameExtensions.tryFromName(typeName).IsSome) return null;
+            var type = ObjectTypeNameExtensions.tryFromName(typeName).Item;
             if (args[1] is Expression.BinaryOp reference && reference.Item3 is Expression.Identifier name)
                 return new ObjectReference(type, Reference.NewNameReference(new QualifiedName(name.Item)));
             if (args[1] is Expression.Integer number)

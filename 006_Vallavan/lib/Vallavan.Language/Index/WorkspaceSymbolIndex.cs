@@ -285,7 +285,7 @@ namespace Vallavan.Index.Symbol
         public string Format(int symbol, ObjectReferenceFormat format)
         {
             var o = objects[symbol];
-            var type = Typex_ObjectType.ObjectTypeToAlStringHack(o.ObjectType);
+            var type = ObjectTypeNameExtensions.ObjectTypeToAlStringHack(o.ObjectType);
             var name = QualifiedName.NeedsQuotes(o.Name) ? "\"" + o.Name + "\"" : o.Name;
             var id = o.Id.IsSome ? o.Id.Item.ToString(CultureInfo.InvariantCulture) : null;
             return format switch

@@ -81,7 +81,7 @@ namespace Vallavan.Syntax
             new QualifiedName(Namespace.Identifiers.Add(Identifier));
 
         public override string ToString() =>
-            Typex_ObjectType.ObjectTypeToAlStringHack(ObjectType) + (Id.IsSome ? " " + Id.Item : "") + " " + Identifier.Name;
+            ObjectTypeNameExtensions.ObjectTypeToAlStringHack(ObjectType) + (Id.IsSome ? " " + Id.Item : "") + " " + Identifier.Name;
     }
 
     /// <summary>A problem the parser found in a file: its code, severity, message and place.</summary>

@@ -112,7 +112,7 @@ namespace Vallavan.Syntax
         public static string GroupName(ObjectType t)
         {
             var extended = ExtendedType(t);
-            return Typex_ObjectType.label(extended.IsValueSome ? extended.Value : t);
+            return ObjectTypeNameExtensions.label(extended.IsValueSome ? extended.Value : t);
         }
 
         /// <summary>The type that an extension of the given type extends.</summary>
@@ -131,15 +131,15 @@ namespace Vallavan.Syntax
         extension(ObjectType t)
         {
             /// <summary>The type's name for people ("Table Extension").</summary>
-            public string Descriptor => Typex_ObjectType.label(t);
-            public string ToTitleString() => Typex_ObjectType.label(t);
+            public string Descriptor => ObjectTypeNameExtensions.label(t);
+            public string ToTitleString() => ObjectTypeNameExtensions.label(t);
             /// <summary>The type's segment in a module member address (lower case, no spaces).</summary>
             public string ToModuleMemberSpecifier() => Keyword(t);
         }
     }
 
     /// <summary>Functions on object types (the F# module beside the type).</summary>
-    public static class Typex_ObjectType
+    public static class ObjectTypeNameExtensions
     {
         public static string label(ObjectType t) => t switch
         {

@@ -139,7 +139,7 @@ namespace Vallavan.Syntax
         public int TypeSortOrder => ObjectTypeExtensions.SortOrder(Type);
 
         /// <summary>"Table Customer" or "Codeunit 80": the type and the reference as AL writes them.</summary>
-        public string Format => Typex_ObjectType.ObjectTypeToAlStringHack(Type) + " " + Reference.Format;
+        public string Format => ObjectTypeNameExtensions.ObjectTypeToAlStringHack(Type) + " " + Reference.Format;
         public FSharpValueOption<int> Id => Reference.ReferenceId();
         public FSharpValueOption<QualifiedName> QualifiedName => ReferenceExtensions.TryQualifiedName(Reference);
 

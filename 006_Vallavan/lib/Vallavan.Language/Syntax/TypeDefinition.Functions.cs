@@ -86,7 +86,7 @@ namespace Vallavan.Syntax
             TypeLabel l => "Label '" + l.Item1 + "'",
             TypeTextConst => "TextConst",
             TypeSimpleUnspecified s => s.Item1,
-            _ when TryObjectRef is { } o => Typex_ObjectType.ObjectTypeToAlStringHack(o.Value.Type) switch
+            _ when TryObjectRef is { } o => ObjectTypeNameExtensions.ObjectTypeToAlStringHack(o.Value.Type) switch
             {
                 "Table" => "Record",
                 var n => GetType().Name.Substring(4) == "TestPage" ? "TestPage" : GetType().Name.Substring(4) == "TestRequestPage" ? "TestRequestPage" : n,

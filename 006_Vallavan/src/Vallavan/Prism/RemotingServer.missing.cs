@@ -80,7 +80,7 @@ namespace Vallavan.Prism
         /// <summary>An object type by its name, keyword or label; an unknown name throws.</summary>
         private static ObjectType ObjectTypeOf(string objectTypeName)
         {
-            FSharpValueOption<ObjectType> objectType = Typex_ObjectType.tryFromName(objectTypeName);
+            FSharpValueOption<ObjectType> objectType = ObjectTypeNameExtensions.tryFromName(objectTypeName);
             if (objectType.IsNone)
             {
                 throw new Exception("Unknown object type name " + objectTypeName);

@@ -28,7 +28,7 @@ public static partial class WorkspaceDialogs
     // An absent namespace becomes null, the same as for id below, so the owner carries plain nulls
     // instead of options.
     var ns = node.Namespace is { } tmp ? FSharpOption<string>.Some(tmp.Value.ToAlString(null)) : null;
-    var type = Typex_ObjectType.ObjectTypeToAlStringHack(node.ObjectType);
+    var type = ObjectTypeNameExtensions.ObjectTypeToAlStringHack(node.ObjectType);
     FSharpValueOption<string> id;
     var tmp2 = node.Id;
     if (tmp2.IsSome)
@@ -82,7 +82,7 @@ public static partial class WorkspaceDialogs
       Owner = OwnerFromSymbol(item.Object),
       ModuleSource = ModuleSourceToken(symbols, item.Object),
       Kind = item.Kind.Label,
-      ObjectName = Typex_ObjectType.ObjectTypeToAlStringHack(item.Object.ObjectType) + " " + item.Object.Name,
+      ObjectName = ObjectTypeNameExtensions.ObjectTypeToAlStringHack(item.Object.ObjectType) + " " + item.Object.Name,
       Pills = PillsOrNull(item.Flags)
     };
     return hit;
@@ -161,7 +161,7 @@ public static partial class WorkspaceDialogs
         return "global";
       }
       case SearchPaletteGroupBy.Object:
-        return Typex_ObjectType.ObjectTypeToAlStringHack(node.ObjectType) + " " + node.Name;
+        return ObjectTypeNameExtensions.ObjectTypeToAlStringHack(node.ObjectType) + " " + node.Name;
     }
 
     // Any GroupBy value other than Module, Namespace or Object groups everything under the empty

@@ -99,7 +99,7 @@ public static partial class WorkspaceDialogs
     {
         var path = SymbolsQuery.objectHeaderPath(node);
         // Object hits carry no highlight positions.
-        return new SearchPaletteHit(path.UriString, Typex_ObjectType.label(node.ObjectType), node.ObjectType, Array.Empty<int>(), path, null);
+        return new SearchPaletteHit(path.UriString, ObjectTypeNameExtensions.label(node.ObjectType), node.ObjectType, Array.Empty<int>(), path, null);
     }
 
     /// <summary>The member name of a workspace path: what follows the object segment.</summary>

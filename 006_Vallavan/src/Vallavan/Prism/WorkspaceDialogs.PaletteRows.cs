@@ -119,15 +119,15 @@ namespace Vallavan.Prism
         {
             var node = hit.Object;
             var key = GroupByValue(symbols, request, node);
-            var row = new SearchPaletteHit(node.Name, Typex_ObjectType.label(node.ObjectType), node.ObjectType, GuardedFuzzyPositions(highlight, node.Name), node.QualifiedNameReference, null);
+            var row = new SearchPaletteHit(node.Name, ObjectTypeNameExtensions.label(node.ObjectType), node.ObjectType, GuardedFuzzyPositions(highlight, node.Name), node.QualifiedNameReference, null);
             row.Location = ModuleDescription(symbols, node);
             row.Owner = OwnerFromSymbol(node);
             row.ModuleSource = ModuleSourceToken(symbols, node);
             // DetailNumber stays null for objects without an id; the id is formatted with the
             // invariant culture so it never picks up locale digit grouping.
             row.DetailNumber = node.Id.IsSome ? node.Id.Item.ToString(CultureInfo.InvariantCulture) : null;
-            row.Kind = Typex_ObjectType.label(node.ObjectType);
-            row.ObjectName = Typex_ObjectType.label(node.ObjectType) + " " + node.Name;
+            row.Kind = ObjectTypeNameExtensions.label(node.ObjectType);
+            row.ObjectName = ObjectTypeNameExtensions.label(node.ObjectType) + " " + node.Name;
             row.ObjectPath = SymbolsQuery.objectHeaderPath(node);
             row.Pills = PillsOrNull(PaletteFlags.ofObject(node));
             // Bookmark and history marks are looked up by symbol, not by name, so two objects with

@@ -235,7 +235,7 @@ internal static partial class Container {
         internal ebs() {
         }
         /// <summary>
-        /// Orders type groups by the key that Typex_ObjectType returns for the type of the group's
+        /// Orders type groups by the key that ObjectTypeNameExtensions returns for the type of the group's
         /// first usage. Every usage in the group has the same type because the groups are formed on
         /// that type, so the first usage stands for the whole group.
         /// </summary>

@@ -191,7 +191,7 @@ namespace Vallavan.Services.ModelContextProtocol
         }
 
         private static string describe(ObjectSymbolIndexNode node) =>
-            $"{Vallavan.Syntax.Typex_ObjectType.ObjectTypeToAlStringHack(node.ObjectType)} {(node.Id.IsSome ? node.Id.Item + " " : "")}\"{node.Name}\""
+            $"{Vallavan.Syntax.ObjectTypeNameExtensions.ObjectTypeToAlStringHack(node.ObjectType)} {(node.Id.IsSome ? node.Id.Item + " " : "")}\"{node.Name}\""
             + (node.Namespace is null ? "" : $" in {node.Namespace.Value.ToAlString(null)}");
 
         private IEnumerable<McpServerTool> tools()

@@ -243,7 +243,7 @@ public sealed partial class ExploreOutlineViewModel : WindowViewModel, IAsyncDis
 
             var objectId = workspaceService.CurrentObjectSymbol.Value;
 
-            var isTableOrTableExtension = Typex_ObjectType.IsAnyTable(symbolIndex.Object(objectId).ObjectType);
+            var isTableOrTableExtension = ObjectTypeNameExtensions.IsAnyTable(symbolIndex.Object(objectId).ObjectType);
 
             // The extension-only filter applies only when the current object is a table or table
             // extension; for any other object type this check always passes.

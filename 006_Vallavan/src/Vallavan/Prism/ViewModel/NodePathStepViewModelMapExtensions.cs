@@ -995,7 +995,7 @@ public static partial class NodePathStepViewModelMapExtensions {
     /// </summary>
     internal string? Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel _arg1) {
       ObjectReference objRef = objectReference.Object;
-      return global::Vallavan.Syntax.Typex_ObjectType.label(objRef.Type);
+      return global::Vallavan.Syntax.ObjectTypeNameExtensions.label(objRef.Type);
     }
   }
 

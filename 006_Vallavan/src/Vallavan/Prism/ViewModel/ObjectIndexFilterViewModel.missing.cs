@@ -133,5 +133,5 @@ public sealed partial class ObjectIndexFilter
 
     /// <summary>The object types as the filter summary names them, in order.</summary>
     internal static string objectTypeSummary(ObjectType[] types) =>
-        string.Join(", ", types.Select(Typex_ObjectType.label));
+        string.Join(", ", types.Select(ObjectTypeNameExtensions.label));
 }

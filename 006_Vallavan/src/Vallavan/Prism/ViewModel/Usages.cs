@@ -403,7 +403,7 @@ public sealed class ObjectUsageDataViewModel(
     public ObjectUsageMetadata? Metadata => metadata is { IsSome: true } value ? value.Value : null;
 
     public ObjectType Type => objectReference.Object.Type;
-    public string TypeName => Typex_ObjectType.label(objectReference.Object.Type);
+    public string TypeName => ObjectTypeNameExtensions.label(objectReference.Object.Type);
     public int TypeSortOrder => objectReference.Object.Type.SortOrder();
 
     public int? ObjectId
