@@ -196,7 +196,7 @@ public static class DeclarationSearchCommands {
 }
 
 [AutoOpen]
-public static class Typex_ObjectViewSettingsViewModel {
+public static class ObjectViewSettingsViewModelExtensions {
   /// <summary>
   /// A null outline entry is skipped. A virtual entry is written only when the settings include
   /// virtual entries.
