@@ -1080,7 +1080,7 @@ namespace h.ae
           case Vallavan.Prism.ViewModel.ExpansionCommand.ExpandPinned:
             // Pinned nodes are not collapsed. They are revealed instead.
             if (node.node.IsPinned) {
-              Vallavan.Prism.ViewModel.Typex_ObservableTreeNode.RevealNode(node.node);
+              Vallavan.Prism.ViewModel.ObservableTreeNodeExtensions.RevealNode(node.node);
             } else
               node.node.IsExpanded = false;
             break;

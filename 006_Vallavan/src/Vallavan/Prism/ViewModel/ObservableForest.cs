@@ -168,7 +168,7 @@ public sealed partial class ObservableForest : Vallavan.Prism.Mvvm.ViewModels.Vi
     {
         // Expands ancestors first so the selected node is visible once the selection change is
         // raised.
-        Typex_ObservableTreeNode.RevealNode(node);
+        ObservableTreeNodeExtensions.RevealNode(node);
         this.SelectedNode = node;
     }
 

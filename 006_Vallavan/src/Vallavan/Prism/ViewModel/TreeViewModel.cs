@@ -29,7 +29,7 @@ public static class TreeNodeViewSeq
 }
 
 [AutoOpen]
-public static class Typex_ObservableTreeNode
+public static class ObservableTreeNodeExtensions
 {
   [MethodImpl(MethodImplOptions.AggressiveInlining)]
   public static void Iterate(TreeNode @this, [InlineIfLambda] FSharpFunc<TreeNode, Unit> action)
