@@ -5,7 +5,7 @@ using Vallavan.Prism.Mvvm.ViewModels.Tree;
 namespace Vallavan.Prism.ViewModel
 {
     /// <summary>Functions on a written outline.</summary>
-    public static class Typex_OutlineResult
+    public static class OutlineResultExtensions
     {
         /// <summary>
         /// The outline shown with other view settings: every node's data takes them (what it shows of
