@@ -9,7 +9,7 @@ namespace Vallavan.Index
     }
 
     /// <summary>Functions on a page's trigger events.</summary>
-    public static class Typex_PageTriggerEvent
+    public static class PageTriggerEventExtensions
     {
         /// <summary>The events a page raises for itself (opening, closing, reading records), not for a control or an action.</summary>
         public static bool IsPageLevelEvent(PageTriggerEvent e) =>

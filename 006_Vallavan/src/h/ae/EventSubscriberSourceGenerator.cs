@@ -81,7 +81,7 @@ namespace h.ae
 					}
 					return true;
 				}
-				return Typex_PageTriggerEvent.IsPageLevelEvent(x);
+				return PageTriggerEventExtensions.IsPageLevelEvent(x);
 			}
 		}
 
