@@ -4,7 +4,7 @@ namespace Vallavan.Prism.ViewModel
 {
   [AutoOpen]
   [CompilationMapping(SourceConstructFlags.Module)]
-  public static class Typex_PrismViewChoiceType
+  public static class PrismViewChoiceExtensions
   {
     [CompilationArgumentCounts(new int[] {1, 0})]
     public static bool IsObjectView(PrismViewChoice a)
