@@ -10,7 +10,7 @@ namespace Vallavan.Prism.ViewModel;
 /// by the node's static type.
 /// </summary>
 [AutoOpen]
-public static class Typex_SnapshotNode
+public static class SnapshotNodeExtensions
 {
   /// <summary>
   /// Procedure links carry no secondary identifier and default usage flags, so they point at the
