@@ -11,11 +11,11 @@ using Vallavan.Workspace;
 
 [CompilationMapping(SourceConstructFlags.Module)]
 [AutoOpen]
-public static partial class Typex_SnapshotNodes
+public static partial class SnapshotNodesExtensions
 {
     public static DeclarationReference FieldDeclarationReference<c>(FieldIndexNode<c> a)
     {
-        return DeclarationReference.NewFieldDeclarationReference(Vallavan.Index.Snapshot.Typex_SnapshotNodes.__n315755d4b350f5cc8c7e1a97<c>(a));
+        return DeclarationReference.NewFieldDeclarationReference(Vallavan.Index.Snapshot.SnapshotNodesExtensions.__n315755d4b350f5cc8c7e1a97<c>(a));
     }
 
     public static DeclarationReference FieldModificationDeclarationReference<c>(FieldModificationIndexNode<c> a)
@@ -182,12 +182,12 @@ public static partial class Typex_SnapshotNodes
 
     public static DeclarationReference VariableDeclarationReference<c>(VariableIndexNode<c> a)
     {
-        return DeclarationReference.NewVariableDeclarationReference(Vallavan.Index.Snapshot.Typex_SnapshotNodes.__n4bcf2d1b68644612e1b4f9ab<c>(a), a.VariableScope);
+        return DeclarationReference.NewVariableDeclarationReference(Vallavan.Index.Snapshot.SnapshotNodesExtensions.__n4bcf2d1b68644612e1b4f9ab<c>(a), a.VariableScope);
     }
 
     public static DeclarationReference ParameterDeclarationReference<c>(ParameterIndexNode<c> a)
     {
-        return DeclarationReference.NewParameterDeclarationReference(Vallavan.Index.Snapshot.Typex_SnapshotNodes.__nf5ce62ae8cb7766f83374655<c>(a), a.Evaluation);
+        return DeclarationReference.NewParameterDeclarationReference(Vallavan.Index.Snapshot.SnapshotNodesExtensions.__nf5ce62ae8cb7766f83374655<c>(a), a.Evaluation);
     }
 
     /// <summary>
