@@ -71,8 +71,8 @@ public static class FlowResultsExcelReport
         static string Step(GraphNode node) => node switch
         {
             GraphNode.Module m => "Module " + m.moduleId,
-            GraphNode.Object o => ReportRows.TypeName(o.objectType) + " " + Typex_String.quote(o.name, Quoting.WhenRequired, null),
-            GraphNode.Generic { name.IsSome: true } g => g.label + " " + Typex_String.quote(g.name.Value, Quoting.WhenRequired, null),
+            GraphNode.Object o => ReportRows.TypeName(o.objectType) + " " + StringExtensions.quote(o.name, Quoting.WhenRequired, null),
+            GraphNode.Generic { name.IsSome: true } g => g.label + " " + StringExtensions.quote(g.name.Value, Quoting.WhenRequired, null),
             GraphNode.Runtime r => r.name,
             _ => node.Label.ToString(),
         };

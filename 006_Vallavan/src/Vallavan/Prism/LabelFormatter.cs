@@ -18,7 +18,7 @@ using Vallavan.Services.WorkspaceQuery;
 using Vallavan.Syntax;
 using Vallavan.Syntax.Xliff;
 using ApplicationWindowExtensions = Vallavan.Prism.ApplicationWindowExtensions;
-using Typex_String = Vallavan.Basis.Typex_String;
+using StringExtensions = Vallavan.Basis.StringExtensions;
 using Typex_UI_Skin = Vallavan.Prism.Typex_UI_Skin;
 using Typex_Wpf = Vallavan.Prism.Typex_Wpf;
 
@@ -930,18 +930,18 @@ public static partial class LabelFormatter
             }
             else
             {
-                textToTooltip = Typex_String.quote(textToShow, Quoting.Always, FSharpOption<char>.Some('\''));
+                textToTooltip = StringExtensions.quote(textToShow, Quoting.Always, FSharpOption<char>.Some('\''));
                 run2 = null;
             }
         }
         else if (textToShow.Length > maxLengthOrUnlimited)
         {
-            textToTooltip = Typex_String.quote(textToShow[..Math.Max(0, maxLengthOrUnlimited)], Quoting.Always, FSharpOption<char>.Some('\''));
+            textToTooltip = StringExtensions.quote(textToShow[..Math.Max(0, maxLengthOrUnlimited)], Quoting.Always, FSharpOption<char>.Some('\''));
             run2 = null;
         }
         else
         {
-            textToTooltip = Typex_String.quote(textToShow, Quoting.Always, FSharpOption<char>.Some('\''));
+            textToTooltip = StringExtensions.quote(textToShow, Quoting.Always, FSharpOption<char>.Some('\''));
             run2 = null;
         }
 

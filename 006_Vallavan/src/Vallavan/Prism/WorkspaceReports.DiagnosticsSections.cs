@@ -399,7 +399,7 @@ namespace Vallavan.Prism
         ObjectType objectType_ = objectType;
         // The identifier gets a zero position because it is built from a symbol name rather than
         // parsed from source text.
-        Identifier identifier = new Identifier(Typex_String.ToName(name), new Position(0, 0, 0, 0));
+        Identifier identifier = new Identifier(StringExtensions.ToName(name), new Position(0, 0, 0, 0));
         // The reference is qualified by the module id so objects with the same type and name in
         // different modules stay distinct.
         QualifiedObjectReference objectRef = new QualifiedObjectReference(guid, ObjectReferenceExtensions.Create(objectType_, Reference.NewNameReference(

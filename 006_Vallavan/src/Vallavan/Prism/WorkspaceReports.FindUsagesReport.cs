@@ -146,7 +146,7 @@ public static partial class WorkspaceReports
             string name = ctx.session.Symbols.Name(alObject);
             // The identifier gets a zero position because it is built for lookup, not taken from
             // any source text.
-            Identifier identifier = new Identifier(Typex_String.ToName(name), new Position(0, 0, 0, 0));
+            Identifier identifier = new Identifier(StringExtensions.ToName(name), new Position(0, 0, 0, 0));
             // The object is referenced by its plain name inside its module, which makes a one-part
             // qualified name.
             QualifiedObjectReference qoref = new QualifiedObjectReference(moduleId, ObjectReferenceExtensions.Create(objectType, Reference.NewNameReference(new QualifiedName(ImmutableArray.Create<Identifier>(identifier)))));

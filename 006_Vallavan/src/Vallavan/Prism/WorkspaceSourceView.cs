@@ -230,7 +230,7 @@ namespace Vallavan.Prism
       }
       else
       {
-        var selectionStart = Typex_String.getLineStart(source, position);
+        var selectionStart = StringExtensions.getLineStart(source, position);
         sourceTextBox.Select(selectionStart, length);
         sourceTextBox.ScrollToLine(line.Value);
         delay2 = FSharpAsync.Sleep(1);
@@ -287,8 +287,8 @@ namespace Vallavan.Prism
       else
       {
         var line2 = line.Value;
-        var initSelectionStart = Typex_String.getLineStart(source, position);
-        var initSelectionLength = Typex_String.getLineSpan(source, position).Length;
+        var initSelectionStart = StringExtensions.getLineStart(source, position);
+        var initSelectionLength = StringExtensions.getLineSpan(source, position).Length;
         // The character at the position decides the caret behaviour: on a line break the caret is
         // placed before it, and any other character is selected one wide.
         var ch = source[position];

@@ -189,7 +189,7 @@ public static partial class CodeColoringView
             // The text from the token's start index to the end of the source is passed through
             // shownLine, and the result is stored as the link's source line. This lets the target
             // show the calling line.
-            string rest = Typex_String.SliceFrom (source, p.StartIndex).ToString ();
+            string rest = StringExtensions.SliceFrom (source, p.StartIndex).ToString ();
             Link link = CodeColoringView.externalLink (options, owner, Link.NewCodeLineLink (p.StartIndex), lineNo, shownLine.Invoke (rest)); 
             options.workspace.Navigator.GoTo (
                 new LinkNavigationOptions (

@@ -273,7 +273,7 @@ public static partial class CodeFormatter
         {
             // The slice of the source from the position's start index becomes the optional name on
             // the link target.
-            string name = Typex_String.Slice(source, Position2.StartIndex).ToString();
+            string name = StringExtensions.Slice(source, Position2.StartIndex).ToString();
             Link local = Link.NewCodeLineLink(Position2.StartIndex);
             LinkInfo info = LinkInfo.Create(owner, local, null, null);
             // Rebuilds the LinkInfo from the created one, changing only the last field to the

@@ -35,7 +35,7 @@ public static partial class CodeFormatter
         /// </summary>
         public override Unit Invoke(RoutedEventArgs _e)
         {
-            string name = Typex_String.Slice(source, Anchor.StartIndex).ToString();
+            string name = StringExtensions.Slice(source, Anchor.StartIndex).ToString();
             LinkInfo info = LinkInfo.Create(owner, Link.NewCodeLineLink(Anchor.StartIndex), null, null);
             var target = new LinkInfo(info.Object, info.Local, info.Resolution, info.View, info.ShowInBaseObject, info.ShownIn, info.LineNo, info.IsSkipped, FSharpValueOption<string>.NewValueSome(name));
             FSharpOption<Link> shownIn = FSharpOption<Link>.Some(context.ShowInBaseObject(Link.NewExternalReferenceLink(target)));

@@ -100,7 +100,7 @@ public partial class PropertyViewModel : DeclarationLinkableViewModel
             {
                 // A literal value is passed through a string helper first and then styled as a
                 // string literal.
-                var run = new Run(Vallavan.Basis.Typex_String.ToDisplayText(value));
+                var run = new Run(Vallavan.Basis.StringExtensions.ToDisplayText(value));
                 Typex_UI_Skin.ogh(run, Vallavan.Services.WorkspaceQuery.CodeKind.StringLiteral);
                 Run run2 = run;
                 run2.BaselineAlignment = BaselineAlignment.Center;

@@ -204,7 +204,7 @@ namespace Vallavan.Prism.ViewModel
         /// <summary>
         /// The raw value is stored unchanged and converted to display text only when read.
         /// </summary>
-        public string Value => Typex_String.ToDisplayText(this.constValue);
+        public string Value => StringExtensions.ToDisplayText(this.constValue);
         internal bool IsGlobal
         {
             get

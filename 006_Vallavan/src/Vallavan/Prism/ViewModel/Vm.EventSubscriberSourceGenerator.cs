@@ -433,7 +433,7 @@ namespace Vallavan.Prism.ViewModel {
 
       // Strips the shared leading indent (up to 4 spaces per level) so the pasted code starts at
       // column zero.
-      var a = Typex_String.TrimCommonIndent(eventSubscriberSource, 4, null);
+      var a = StringExtensions.TrimCommonIndent(eventSubscriberSource, 4, null);
       System.Windows.Clipboard.SetText(a);
       var a2 = NotificationViewModelMapExtensions.Notify(this.workspace.Notifications, null, null, null, null, null, null, null, null);
       return;

@@ -291,7 +291,7 @@ namespace Vallavan.Prism.ViewModel.FlowSearch
                 StringBuilderOperators.op_AdditionAssignment<string>(sb, item.Label.ToString());
                 if (!(item.Name == null))
                 {
-                    StringBuilderOperators.op_AdditionAssignment<string>(sb, " " + Typex_String.quote(
+                    StringBuilderOperators.op_AdditionAssignment<string>(sb, " " + StringExtensions.quote(
                         item.Name, Quoting.quot, null));
                 }
                 if (item.IsDispatch)

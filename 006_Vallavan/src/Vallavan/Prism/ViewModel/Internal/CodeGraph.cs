@@ -161,7 +161,7 @@ namespace Vallavan.Prism.ViewModel.Internal
 		/// </summary>
 		internal static FSharpAsync<FSharpResult<string, string>> ErrorResultFromException(Exception ex, Unit unitVar)
 		{
-			ReadOnlySpan<char> messageSpan = Typex_String.Slice(ex.Message, 0);
+			ReadOnlySpan<char> messageSpan = StringExtensions.Slice(ex.Message, 0);
 			string message = messageSpan.ToString();
 			int messageLength = message.Length;
 			int length;

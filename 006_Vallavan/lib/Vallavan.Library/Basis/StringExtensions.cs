@@ -13,7 +13,7 @@ public enum Quoting
 }
 
 /// <summary>Slices, lines and quoting of strings, as the app's views cut and show source text.</summary>
-public static class Typex_String
+public static class StringExtensions
 {
     /// <summary>The name a text stands for: without the double quotes of a quoted name.</summary>
     public static string ToName(string text) =>
