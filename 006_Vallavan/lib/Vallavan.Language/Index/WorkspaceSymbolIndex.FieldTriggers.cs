@@ -81,7 +81,7 @@ namespace Vallavan.Index.Symbol
         public TypeSymbolNode<T> TypeNode => new TypeSymbolNode<T>(Context, Identifier, Positions, TypeDefinition);
     }
 
-    public static partial class Typex_SymbolNodes
+    public static partial class SymbolNodesExtensions
     {
         /// <summary>A FlowField's formula; None for a field without one.</summary>
         public static FSharpOption<CalcFormula> TryCalcFormula<T>(FieldSymbolNode<T> field) =>

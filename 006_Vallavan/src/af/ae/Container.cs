@@ -2951,7 +2951,7 @@ namespace af.ae
                         h.ae.Container.dzm.lpy,
                         @this.context.Symbols.DatabaseFieldTriggerEvents(tableSym, objectFieldName));
 
-                    FSharpOption<Vallavan.Syntax.CalcFormula> calcFormulaVal = Vallavan.Index.Symbol.Typex_SymbolNodes.TryCalcFormula<Vallavan.Index.Symbol.SymbolContext>(field);
+                    FSharpOption<Vallavan.Syntax.CalcFormula> calcFormulaVal = Vallavan.Index.Symbol.SymbolNodesExtensions.TryCalcFormula<Vallavan.Index.Symbol.SymbolContext>(field);
 
                     FSharpOption<string> formulaText;
                     if (calcFormulaVal is null)
