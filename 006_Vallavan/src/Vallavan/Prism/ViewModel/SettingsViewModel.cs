@@ -939,7 +939,7 @@ public sealed partial class SettingsViewModel : WindowViewModel
 		get {
 			var themeModeKind = this.model.ThemeModeKind;
 
-			return Typex_ThemeModeKind.opo(themeModeKind);
+			return ThemeModeKindConversionExtensions.opo(themeModeKind);
 		}
 	}
 

@@ -7,7 +7,7 @@ namespace Vallavan.Prism
 {
     [AutoOpen]
     [CompilationMapping(SourceConstructFlags.Module)]
-    public static class Typex_ThemeModeKind
+    public static class ThemeModeKindConversionExtensions
     {
         /// <summary>
         /// Maps a theme mode kind to the WPF theme mode.
