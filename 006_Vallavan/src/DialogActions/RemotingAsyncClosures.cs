@@ -126,7 +126,7 @@ namespace DialogActions
         /// Resizes a window's rendered content on the UI dispatcher.
         /// </summary>
         internal static FSharpAsync<PrismForALStatus> SetWindowSizeAsync(RpcSetWindowSizeRequest request) =>
-            Delay(() => Then(Typex_Threading.nku(), onUiThread =>
+            Delay(() => Then(UIThreadExtensions.nku(), onUiThread =>
             {
                 var window = FindWindow(request.WindowTitle);
                 WindowCapture.setSize(request.Width, request.Height, window);
@@ -138,7 +138,7 @@ namespace DialogActions
         /// focus is cleared first and the UI given time to settle.
         /// </summary>
         internal static FSharpAsync<RpcCaptureWindowResult> CaptureWindowAsync(RpcCaptureWindowRequest request) =>
-            Delay(() => Then(Typex_Threading.nku(), onUiThread =>
+            Delay(() => Then(UIThreadExtensions.nku(), onUiThread =>
             {
                 var window = FindWindow(request.WindowTitle);
                 FSharpAsync<Unit> settle;
@@ -151,7 +151,7 @@ namespace DialogActions
                     // The 500 ms pause gives focus visuals time to clear; the capture must then
                     // run back on the UI dispatcher, because WPF elements may only be read from
                     // it.
-                    settle = Then(FSharpAsync.Sleep(500), slept => Typex_Threading.nku());
+                    settle = Then(FSharpAsync.Sleep(500), slept => UIThreadExtensions.nku());
                 }
                 else
                 {
@@ -215,7 +215,7 @@ namespace DialogActions
                     Mouse.Synchronize();
                     // The 300 ms pause lets hover visuals fade; the continuation returns to the UI
                     // dispatcher because the sleep can resume on a pool thread.
-                    settle = Then(FSharpAsync.Sleep(300), slept => Typex_Threading.nku());
+                    settle = Then(FSharpAsync.Sleep(300), slept => UIThreadExtensions.nku());
                 }
                 else
                 {
@@ -265,7 +265,7 @@ namespace DialogActions
         /// Closes every open window on the UI dispatcher.
         /// </summary>
         internal static FSharpAsync<PrismForALStatus> CloseAllAsync() =>
-            Delay(() => Then(Typex_Threading.nku(), onUiThread =>
+            Delay(() => Then(UIThreadExtensions.nku(), onUiThread =>
             {
                 WindowInteraction.closeAll();
                 return Done(PrismForALStatus.OK);
@@ -277,7 +277,7 @@ namespace DialogActions
                 var uri = new Uri(Uri.UnescapeDataString(workspaceUri));
                 // The host is looked up on the UI dispatcher, with the URI parsed beforehand, so a
                 // malformed URI fails before any hop to the UI thread.
-                return Then(Typex_Threading.nku(), onUiThread => Done(DescribeMcpEndpoint(server.app.TryGetMcpHost(uri))));
+                return Then(UIThreadExtensions.nku(), onUiThread => Done(DescribeMcpEndpoint(server.app.TryGetMcpHost(uri))));
             });
 
         private static RpcMcpEndpoint DescribeMcpEndpoint(FSharpOption<IMcpHostService> host)
@@ -335,7 +335,7 @@ namespace DialogActions
                 // The scope is built before moving to the UI thread; only the window lookup and
                 // the command itself need the dispatcher.
                 var scope = ScopeOf(request);
-                return Then(Typex_Threading.nku(), onUiThread =>
+                return Then(UIThreadExtensions.nku(), onUiThread =>
                 {
                     // A missing window throws, so the async fails and no OK status is returned.
                     var window = FindWindow(request.WindowTitle);

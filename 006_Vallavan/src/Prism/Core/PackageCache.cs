@@ -428,7 +428,7 @@ namespace Prism.Core
                 // state is then refreshed from the same snapshot, not from counts that may change
                 // mid-loop.
                 IReadOnlyDictionary<string, int> foreignSnapshot = this.@this.agent.SnapshotForeignPinCounts();
-                FSharpAsync<Unit> await_ = Typex_Threading.switchToUI();
+                FSharpAsync<Unit> await_ = UIThreadExtensions.switchToUI();
                 return AsyncPrimitives.MakeAsync(new BindReconcile(this.@this, rescanFailure, foreignSnapshot, await_));
             }
         }
@@ -841,7 +841,7 @@ namespace Prism.Core
             public PackageCacheModuleAgentViewModel target;
             public override FSharpAsync<Unit> Invoke(PackageWipeOutcome outcome)
             {
-                FSharpAsync<Unit> await_ = Typex_Threading.switchToUI();
+                FSharpAsync<Unit> await_ = UIThreadExtensions.switchToUI();
                 return AsyncPrimitives.MakeAsync(new BindApplyWipeOutcome(this.@this, this.target, outcome, await_));
             }
         }
@@ -1328,7 +1328,7 @@ namespace Prism.Core
             public List<Tuple<string, string>> failures;
             public override FSharpAsync<Unit> Invoke(Unit unit)
             {
-                FSharpAsync<Unit> await_ = Typex_Threading.switchToUI();
+                FSharpAsync<Unit> await_ = UIThreadExtensions.switchToUI();
                 return AsyncPrimitives.MakeAsync(
                     new BindWipeAllOnUiThread(
                         this.@this,
@@ -1401,7 +1401,7 @@ namespace Prism.Core
                 OTelExtensions.AddTag(wipePackageSpan, "module.version", this.packageToWipe.Module.Version);
                 OTelExtensions.AddTag(wipePackageSpan, "file.name", this.packageToWipe.LocalPath);
                 FilePath localPath = FilePath.New(this.packageToWipe.LocalPath);
-                FSharpAsync<Unit> await_ = Typex_Threading.switchToUI();
+                FSharpAsync<Unit> await_ = UIThreadExtensions.switchToUI();
                 return AsyncPrimitives.MakeAsync(new BindStartPackageWipe(this.@this, this.progressViewModel, this.skippedInUse, this.blockedEntries, this.blockedDetails, this.failures, this.packageToWipe, wipePackageSpan, localPath, await_));
             }
         }
@@ -1484,7 +1484,7 @@ namespace Prism.Core
             public FilePath localPath;
             public override FSharpAsync<Unit> Invoke(PackageWipeOutcome outcome)
             {
-                FSharpAsync<Unit> await_ = Typex_Threading.switchToUI();
+                FSharpAsync<Unit> await_ = UIThreadExtensions.switchToUI();
                 return AsyncPrimitives.MakeAsync(
                     new BindRecordPackageWipeOutcome(
                         this.@this,
@@ -1745,7 +1745,7 @@ namespace Prism.Core
             }
             public override FSharpAsync<Unit> Invoke(Unit unit)
             {
-                FSharpAsync<Unit> await_ = Typex_Threading.switchToUI();
+                FSharpAsync<Unit> await_ = UIThreadExtensions.switchToUI();
                 return AsyncPrimitives.MakeAsync(new BindStopProgress(this.progressWindow, this.progressViewModel, await_));
             }
         }

@@ -82,7 +82,7 @@ namespace Vallavan.Prism
                         // After the system-info lines arrive, execution returns to the UI thread,
                         // because the steps that follow touch the progress view model and window.
                         return builder.Bind(systemInfoAsync(), FuncConvert.FromFunc((FSharpList<string> lines) =>
-                            builder.Bind(Typex_Threading.switchToUI(), FuncConvert.FromFunc((Unit resumed) =>
+                            builder.Bind(UIThreadExtensions.switchToUI(), FuncConvert.FromFunc((Unit resumed) =>
                                 builder.Return(FSharpOption<FSharpList<string>>.Some(lines))))));
                     }))
                 : builder.Delay(FuncConvert.FromFunc((Unit unit) =>

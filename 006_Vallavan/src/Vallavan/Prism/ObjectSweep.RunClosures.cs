@@ -299,7 +299,7 @@ public static partial class ObjectSweep
             ctx.Logger.Error(ex, "Object Sweep failed");
             // Bind first to the computation returned by orr, then show the dialog in bmk; the
             // dialog call runs only after that computation has completed.
-            var switchComputation = Typex_Threading.orr();
+            var switchComputation = UIThreadExtensions.orr();
             // Returning Some tells TryWith the exception is handled, so it does not propagate past
             // this workflow after the dialog.
             return FSharpOption<FSharpAsync<Unit>>.Some(AsyncPrimitives.MakeAsync(new bml(ctx, ex, switchComputation)));

@@ -285,7 +285,7 @@ public static partial class ObjectSweep
     public static FSharpAsync<ObjectSweepReport> runAsync(WorkspaceDialogContext ctx, ObjectSweepOptions options, CancellationToken cancellationToken)
     {
         // The sweep opens a window and objects, so it runs on the UI thread.
-        return ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(Typex_Threading.switchToUI(),
+        return ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(UIThreadExtensions.switchToUI(),
             FSharpFunc<Unit, FSharpAsync<ObjectSweepReport>>.FromConverter(_ => asyncRun(ctx, options, cancellationToken)));
     }
 

@@ -60,7 +60,7 @@ namespace Vallavan.Prism
         FSharpAsync<Unit> loop = builder.While(
           FSharpFunc<Unit, bool>.FromConverter(_ => stoppedEarly.contents == null && index.contents < selected.Length),
           // Each object starts on the UI thread, whichever thread the last wait ended on.
-          builder.Bind(Typex_Threading.switchToUI(), FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter(_ =>
+          builder.Bind(UIThreadExtensions.switchToUI(), FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter(_ =>
             builder.Delay(new biz(ctx, options, cts, symbols, progress, bindingMetrics, entries, rowCounts, rowSamples, stoppedEarly, index, selected)))));
         // The window closes and the binding listener is detached also when the loop fails.
         FSharpAsync<Unit> swept = builder.TryFinally(
@@ -238,7 +238,7 @@ namespace Vallavan.Prism
     /// <summary>The computation's result, handed on on the UI thread (the steps after it touch the window).</summary>
     static FSharpAsync<T> onUiThread<T>(FSharpAsync<T> computation) =>
       ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(computation, FSharpFunc<T, FSharpAsync<T>>.FromConverter(result =>
-        ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(Typex_Threading.switchToUI(), FSharpFunc<Unit, FSharpAsync<T>>.FromConverter(_ =>
+        ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(UIThreadExtensions.switchToUI(), FSharpFunc<Unit, FSharpAsync<T>>.FromConverter(_ =>
           ExtraTopLevelOperators.DefaultAsyncBuilder.Return(result)))));
 
     /// <summary>How many events the log holds now; the errors an object logs are those after this count.</summary>

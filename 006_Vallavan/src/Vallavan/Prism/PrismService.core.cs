@@ -634,7 +634,7 @@ public sealed partial class PrismService
     /// </summary>
     internal FSharpAsync<Unit> openFromBcDialogCoreAsync()
     {
-        var created = ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(Typex_Threading.switchToUI(),
+        var created = ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(UIThreadExtensions.switchToUI(),
             FSharpFunc<Unit, FSharpAsync<Tuple<Mvvm.ViewModels.Services.BusinessCentral.OpenFromServiceWindowViewModel, Window>>>.FromConverter(_ =>
                 OpenFromServiceWindowViewModelMapExtensions.CreateWindowAsync(this, null)));
         return ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(created,

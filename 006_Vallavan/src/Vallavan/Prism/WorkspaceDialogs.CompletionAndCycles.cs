@@ -32,7 +32,7 @@ public static partial class WorkspaceDialogs {
             // The flow window is a UI object, so opening it must happen after switching to the UI
             // thread.
             return builder.Bind(
-                Typex_Threading.switchToUI(),
+                UIThreadExtensions.switchToUI(),
                 FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter(unit => {
                     ctx.Shell.WorkspaceDialogService.FlowsWindow(new FlowOptions(
                         FlowScenario.NewShortestCycle(declRef, cycle),
@@ -67,7 +67,7 @@ public static partial class WorkspaceDialogs {
                 return builder.Zero();
             var link = call.Value;
             return builder.Bind(
-                Typex_Threading.switchToUI(),
+                UIThreadExtensions.switchToUI(),
                 FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter(unit => {
                     // The explorer page is selected before navigating so the link opens in that
                     // page.

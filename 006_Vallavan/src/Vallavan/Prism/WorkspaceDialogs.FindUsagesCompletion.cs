@@ -21,7 +21,7 @@ public static partial class WorkspaceDialogs
         // Delay keeps the UI switch and Complete from running until the returned async is started.
         return builder.Delay(FuncConvert.FromFunc<Unit, FSharpAsync<Unit>>(unitVar =>
             builder.Bind(
-                Typex_Threading.switchToUI(),
+                UIThreadExtensions.switchToUI(),
                 FuncConvert.FromFunc<Unit, FSharpAsync<Unit>>(unit =>
                 {
                     operationViewModel.Complete();
@@ -79,7 +79,7 @@ public static partial class WorkspaceDialogs
                 busyCursor,
                 FuncConvert.FromFunc<IDisposable, FSharpAsync<Unit>>(cursor =>
                     builder.Bind(
-                        Typex_Threading.switchToUI(),
+                        UIThreadExtensions.switchToUI(),
                         FuncConvert.FromFunc<Unit, FSharpAsync<Unit>>(unit =>
                         {
                             // A cancelled search is reported only as Cancelled; the empty-result

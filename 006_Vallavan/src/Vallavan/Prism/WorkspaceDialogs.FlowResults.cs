@@ -80,7 +80,7 @@ public static partial class WorkspaceDialogs
                 // Showing results creates WPF elements and changes view-model state, so the
                 // continuation first moves onto the UI thread; skipping this switch would touch
                 // controls from a background thread.
-                FSharpAsync<Unit> switchToUi = Typex_Threading.switchToUI();
+                FSharpAsync<Unit> switchToUi = UIThreadExtensions.switchToUI();
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(
                     switchToUi,
                     FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter(_ => ShowFlowItemsAsync(ctx, options, notifications, operationViewModel, flowSearchResultsViewModel, items))

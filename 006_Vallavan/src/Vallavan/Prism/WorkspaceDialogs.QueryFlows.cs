@@ -358,7 +358,7 @@ public static partial class WorkspaceDialogs
                     {
                         NodeDescriptor target = shortestPath._target;
                         NodeDescriptor source = shortestPath._source;
-                        FSharpAsync<Microsoft.FSharp.Core.Unit> item = Typex_Threading.SwitchToThreadPool();
+                        FSharpAsync<Microsoft.FSharp.Core.Unit> item = UIThreadExtensions.SwitchToThreadPool();
                         return AsyncPrimitives.MakeAsync(new byi(service, operationViewModel, flowSearchResultsViewModel, operationTitle, target, source, item));
                     }
                 // The cycle's node ids are contextualized through the service, and the stream is
@@ -406,7 +406,7 @@ public static partial class WorkspaceDialogs
             int originId = fSharpValueOption.Value;
             // The thread switch happens after the id lookup, so the lookup itself runs on the
             // calling context.
-            FSharpAsync<Microsoft.FSharp.Core.Unit> computation = Typex_Threading.SwitchToThreadPool();
+            FSharpAsync<Microsoft.FSharp.Core.Unit> computation = UIThreadExtensions.SwitchToThreadPool();
             return AsyncPrimitives.MakeAsync(new StartOriginQuery(options, service, operationViewModel, flowSearchResultsViewModel, operationTitle, originId, computation));
         }
     }

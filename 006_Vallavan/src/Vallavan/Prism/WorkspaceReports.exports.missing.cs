@@ -93,7 +93,7 @@ namespace Vallavan.Prism
                 Link link = Link.NewExternalObjectLink(objectRef, FSharpValueOption<ObjectUsageMetadata>.ValueNone);
                 FSharpAsync<Unit> open = ctx.WorkspaceService.NavigateToLinkAsync(new LinkNavigationOptions(link, null, null));
                 return builder.Bind(open, FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter(_ =>
-                    builder.Bind(Typex_Threading.cycle(DispatcherPriority.ApplicationIdle), FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter(__ =>
+                    builder.Bind(UIThreadExtensions.cycle(DispatcherPriority.ApplicationIdle), FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter(__ =>
                         builder.Delay(new InsightAnalysisReportDelay(ctx, outputFile.LocalPath))))));
             }
         }

@@ -153,7 +153,7 @@ namespace Vallavan.Prism
               null);
           // Waiting one dispatcher cycle at ApplicationIdle lets the page switch finish before the
           // text box is looked up.
-          var delay = Typex_Threading.cycle(
+          var delay = UIThreadExtensions.cycle(
             DispatcherPriority.ApplicationIdle);
           return andThen(delay, () => goToPositionWaitUntilInViewAsync(
             ctx, position, lineNo, selectLine, source));

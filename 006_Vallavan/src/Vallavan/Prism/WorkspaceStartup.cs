@@ -521,7 +521,7 @@ namespace Vallavan.Prism
 
             public override FSharpAsync<IndexResult> Invoke(Unit unit)
             {
-                FSharpAsync<Unit> yieldToUI = Typex_Threading.YieldToUIThread(DispatcherPriority.Normal);
+                FSharpAsync<Unit> yieldToUI = UIThreadExtensions.YieldToUIThread(DispatcherPriority.Normal);
                 return AsyncPrimitives.MakeAsync<IndexResult>(new RunAsyncAwaitYield(result, yieldToUI));
             }
         }

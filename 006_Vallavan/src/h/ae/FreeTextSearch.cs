@@ -757,7 +757,7 @@ static partial class FreeTextSearch
 
     public override FSharpAsync<Unit> Invoke(string source)
     {
-      FSharpAsync<Unit> part1 = Typex_Threading.switchToUI();
+      FSharpAsync<Unit> part1 = UIThreadExtensions.switchToUI();
 
       return
         AsyncPrimitives.MakeAsync<Unit>
@@ -1027,7 +1027,7 @@ static partial class FreeTextSearch
 
     public override FSharpAsync<Unit> Invoke(IDisposable _)
     {
-      FSharpAsync<Unit> part2 = Typex_Threading.switchToUI();
+      FSharpAsync<Unit> part2 = UIThreadExtensions.switchToUI();
 
       return
         AsyncPrimitives.MakeAsync<Unit>
@@ -1304,7 +1304,7 @@ static partial class FreeTextSearch
 
     public override FSharpAsync<Unit> Invoke(Unit _)
     {
-      FSharpAsync<Unit> part2 = Typex_Threading.switchToUI();
+      FSharpAsync<Unit> part2 = UIThreadExtensions.switchToUI();
 
       return
         AsyncPrimitives.MakeAsync<Unit>

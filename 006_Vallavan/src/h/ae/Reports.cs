@@ -17,7 +17,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using SkinResources=Vallavan.Prism.SkinResources;
-using Typex_Threading=Vallavan.Prism.Typex_Threading;
+using UIThreadExtensions=Vallavan.Prism.UIThreadExtensions;
 using Block=Vallavan.Basis.Block;
 using StringBuilderOperators=Vallavan.Basis.StringBuilderOperators;
 using ReportOutputSpec=Vallavan.Prism.Reporting.ReportOutputSpec;
@@ -455,7 +455,7 @@ internal static partial class Reports
         clock.contents.Restart();
         // The thread switch runs before the progress update, since Progress is a view-model
         // property that the UI observes.
-        var computation = Typex_Threading.orr();
+        var computation = UIThreadExtensions.orr();
         return AsyncPrimitives.MakeAsync<Unit>(new BindIncrementProgress(op, computation));
       }
       return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
@@ -1064,7 +1064,7 @@ internal static partial class Reports
       ImmutableArray<itm<bool, bool, string, string>> results = ImmutableArray.CreateRange<itm<bool, bool, string, string>>(SeqModule.Map<KeyValuePair<Tuple<ReportKind,ReportOutputKind>,OperationViewModel>,itm<bool, bool, string, string>>(ToBatchResult.Instance, rawResults));
       // The switch happens before the Grid is built, because WPF elements must be created on the
       // thread that will display them.
-      var computation = Typex_Threading.orr();
+      var computation = UIThreadExtensions.orr();
       return AsyncPrimitives.MakeAsync<Unit>(new BindAfterThreadSwitch(this.@this, unusableTargets, results, computation));
     }
   }

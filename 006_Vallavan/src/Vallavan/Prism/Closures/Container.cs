@@ -180,7 +180,7 @@ public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.F
 	// The thread switch comes before the last collection and the snapshot write. WriteSnapshotStep
 	// reads Application.Current.Windows, and WPF windows belong to the dispatcher thread, so
 	// moving the window read ahead of this bind could touch them from a thread-pool thread.
-	global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> switchThread = global::Vallavan.Prism.Typex_Threading.switchToUI();
+	global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> switchThread = global::Vallavan.Prism.UIThreadExtensions.switchToUI();
 	return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Microsoft.FSharp.Core.Unit>(new global::Vallavan.Prism.Closures.Container.BindSwitchThread(viewModel, fileName, switchThread));
 }
 }

@@ -25,7 +25,7 @@ namespace Vallavan.Prism.Router
             {
                 // The resume runs before ShowResultStep, so the result is shown after switching
                 // back to the thread ResumeAsync targets, which WPF view models need.
-                var resumed = Typex_Threading.ResumeAsync();
+                var resumed = UIThreadExtensions.ResumeAsync();
                 return AsyncPrimitives.MakeAsync<Unit>(new CodeGraph.ShowResultStep(this.@this, this.result, resumed));
             }
         }

@@ -884,7 +884,7 @@ namespace Vallavan.Prism.ViewModel
             /// orr switches to the UI context before the window is closed; the close runs only
             /// after that switch.
             /// </summary>
-            public override FSharpAsync<Unit> Invoke(Unit unitVar) { var switchToContext = Typex_Threading.orr(); return AsyncPrimitives.MakeAsync<Unit>(new BindCloseOnUiThread(window, switchToContext)); }
+            public override FSharpAsync<Unit> Invoke(Unit unitVar) { var switchToContext = UIThreadExtensions.orr(); return AsyncPrimitives.MakeAsync<Unit>(new BindCloseOnUiThread(window, switchToContext)); }
         }
 
         [Serializable]
@@ -1239,7 +1239,7 @@ namespace Vallavan.Prism.ViewModel
             {
                 this.window = window;
             }
-            public override FSharpAsync<Unit> Invoke(Unit unitVar) { var switchToContext = Typex_Threading.orr(); return AsyncPrimitives.MakeAsync<Unit>(new BindCloseCheckWindow(window, switchToContext)); }
+            public override FSharpAsync<Unit> Invoke(Unit unitVar) { var switchToContext = UIThreadExtensions.orr(); return AsyncPrimitives.MakeAsync<Unit>(new BindCloseCheckWindow(window, switchToContext)); }
         }
 
         [Serializable]

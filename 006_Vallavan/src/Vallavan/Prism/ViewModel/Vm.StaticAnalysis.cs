@@ -454,9 +454,9 @@ internal static partial class StaticAnalysis
 
         public override FSharpAsync<Unit> Invoke(ImmutableArray<StaticAnalysisResult> immediateInsights)
         {
-            // Awaits Typex_Threading.switchToUI before the results are processed. The insights are then
+            // Awaits UIThreadExtensions.switchToUI before the results are processed. The insights are then
             // added only after this step has finished.
-            FSharpAsync<Unit> part1 = Typex_Threading.switchToUI();
+            FSharpAsync<Unit> part1 = UIThreadExtensions.switchToUI();
             return AsyncPrimitives.MakeAsync<Unit>(new ReaderJobBindSwitch(@this, cycleTicker, occurrenceTicker,
                 immediateInsights, part1));
         }
@@ -488,7 +488,7 @@ internal static partial class StaticAnalysis
             {
                 // Background priority lets pending input and render work run first. That keeps the
                 // UI responsive while a long result list is added.
-                FSharpAsync<Unit> part2 = Typex_Threading.cycleUI(DispatcherPriority.Background);
+                FSharpAsync<Unit> part2 = UIThreadExtensions.cycleUI(DispatcherPriority.Background);
                 part1 = AsyncPrimitives.MakeAsync<Unit>(new YieldOnCycle(part2));
             }
 
@@ -729,7 +729,7 @@ internal static partial class StaticAnalysis
                 // StaticAnalysis.lxd is called on the view model before the background yield, so
                 // the refresh is queued before control goes back to the dispatcher.
                 global::af.ae.StaticAnalysis.lxd(@this, null);
-                FSharpAsync<Unit> computation = Typex_Threading.cycleUI(DispatcherPriority.Background);
+                FSharpAsync<Unit> computation = UIThreadExtensions.cycleUI(DispatcherPriority.Background);
                 return AsyncPrimitives.MakeAsync<Unit>(new RefreshYield(computation));
             }
 
@@ -798,7 +798,7 @@ internal static partial class StaticAnalysis
             // ticker is in. This ensures the last insights are shown even if fewer than 1 s has
             // passed since the previous refresh.
             global::af.ae.StaticAnalysis.lxd(@this, null);
-            FSharpAsync<Unit> computation = Typex_Threading.cycleUI(DispatcherPriority.Background);
+            FSharpAsync<Unit> computation = UIThreadExtensions.cycleUI(DispatcherPriority.Background);
             // Complete runs only after the background yield. The final refresh therefore reaches
             // the UI before the status leaves Pending.
             return AsyncPrimitives.MakeAsync<Unit>(new CompleteAfterYield(@this, computation));
@@ -1860,9 +1860,9 @@ internal static partial class StaticAnalysis
             {
                 FSharpOption<DeclarationReference> fSharpOption = _arg36;
                 DeclarationReference item = fSharpOption.Value;
-                // Awaits Typex_Threading.orr before the title is written, so the title is set only
+                // Awaits UIThreadExtensions.orr before the title is written, so the title is set only
                 // after that step has finished.
-                FSharpAsync<Unit> part = Typex_Threading.switchToUI();
+                FSharpAsync<Unit> part = UIThreadExtensions.switchToUI();
                 return AsyncPrimitives.MakeAsync<Unit>(new RimdWindowTitleBindUi(@this, this0, item, part));
             }
             return DefaultAsyncBuilder.Zero();

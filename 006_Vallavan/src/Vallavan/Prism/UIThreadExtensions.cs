@@ -7,7 +7,7 @@ namespace Vallavan.Prism;
 
 [AutoOpen]
 [CompilationMapping(SourceConstructFlags.Module)]
-public static class Typex_Threading
+public static class UIThreadExtensions
 {
     /// <summary>
     /// Returns a workflow that, when run, resumes the rest of the caller's workflow on the UI
@@ -15,7 +15,7 @@ public static class Typex_Threading
     /// </summary>
     public static FSharpAsync<Unit> switchToUI()
     {
-        return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(Typex_Threading.SwitchToUIBody.Instance);
+        return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(UIThreadExtensions.SwitchToUIBody.Instance);
     }
 
     /// <summary>The switch to the UI thread under the name its callers use.</summary>
@@ -78,7 +78,7 @@ public static class Typex_Threading
 
         public override FSharpAsync<Unit> Invoke(Unit _arg1)
         {
-            return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync(Typex_Threading.SwitchUnitResult.Instance);
+            return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync(UIThreadExtensions.SwitchUnitResult.Instance);
         }
 
         internal static readonly ReturnUnitAfterSwitch Instance = new ReturnUnitAfterSwitch();
@@ -96,7 +96,7 @@ public static class Typex_Threading
 
         public override Microsoft.FSharp.Control.AsyncReturn Invoke(Microsoft.FSharp.Control.AsyncActivation<Unit> ctxt)
         {
-            return Microsoft.FSharp.Control.AsyncPrimitives.Bind(ctxt, this.computation, Typex_Threading.ReturnUnitAfterSwitch.Instance);
+            return Microsoft.FSharp.Control.AsyncPrimitives.Bind(ctxt, this.computation, UIThreadExtensions.ReturnUnitAfterSwitch.Instance);
         }
     }
 
@@ -113,7 +113,7 @@ public static class Typex_Threading
             // UIThreadSynchronizationContext.Current is read each time the workflow starts, not
             // once when switchToUI is called.
             FSharpAsync<Unit> a = FSharpAsync.SwitchToContext(UIThreadSynchronizationContext.Current);
-            return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync(new Typex_Threading.BindSwitchToUI(a));
+            return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync(new UIThreadExtensions.BindSwitchToUI(a));
         }
 
         internal static readonly SwitchToUIBody Instance = new SwitchToUIBody();
@@ -142,11 +142,11 @@ public static class Typex_Threading
             // awaited task completes, so a caller never sees that placeholder on success.
             b = default;
             a = new FSharpRef<T>(b);
-            FSharpFunc<Unit, Unit> c = new Typex_Threading.StoreCallbackResult<T>(callback, a);
+            FSharpFunc<Unit, Unit> c = new UIThreadExtensions.StoreCallbackResult<T>(callback, a);
             // Awaiting the task carries a fault or cancellation from the UI-thread call into this
             // workflow, in which case the stored result is never read.
             FSharpAsync<Unit> d = FSharpAsync.AwaitTask(UIThread.InvokeAsync(c, priority).Task);
-            return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync(new Typex_Threading.BindInvokeOnUI<T>(a, d));
+            return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync(new UIThreadExtensions.BindInvokeOnUI<T>(a, d));
         }
     }
 
@@ -187,7 +187,7 @@ public static class Typex_Threading
             // Read after the bind on the dispatcher task, so this is the callback's value, not the
             // initial default.
             T a = this.result.contents;
-            return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync(new Typex_Threading.ValueResult<T>(a));
+            return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync(new UIThreadExtensions.ValueResult<T>(a));
         }
     }
 
@@ -222,7 +222,7 @@ public static class Typex_Threading
 
         public override Microsoft.FSharp.Control.AsyncReturn Invoke(Microsoft.FSharp.Control.AsyncActivation<T> ctxt)
         {
-            return Microsoft.FSharp.Control.AsyncPrimitives.Bind(ctxt, this.computation, new Typex_Threading.ReturnStoredResult<T>(result));
+            return Microsoft.FSharp.Control.AsyncPrimitives.Bind(ctxt, this.computation, new UIThreadExtensions.ReturnStoredResult<T>(result));
         }
     }
 
@@ -250,7 +250,7 @@ public static class Typex_Threading
 
         public override FSharpAsync<Unit> Invoke(Unit _arg3)
         {
-            return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync(Typex_Threading.CycleUnitResult.Instance);
+            return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync(UIThreadExtensions.CycleUnitResult.Instance);
         }
 
         internal static readonly ReturnUnitAfterCycle Instance = new ReturnUnitAfterCycle();
@@ -268,7 +268,7 @@ public static class Typex_Threading
 
         public override Microsoft.FSharp.Control.AsyncReturn Invoke(Microsoft.FSharp.Control.AsyncActivation<Unit> ctxt)
         {
-            return Microsoft.FSharp.Control.AsyncPrimitives.Bind(ctxt, this.computation, Typex_Threading.ReturnUnitAfterCycle.Instance);
+            return Microsoft.FSharp.Control.AsyncPrimitives.Bind(ctxt, this.computation, UIThreadExtensions.ReturnUnitAfterCycle.Instance);
         }
     }
 
@@ -287,7 +287,7 @@ public static class Typex_Threading
             // Built inside the delayed body, so each run of the workflow starts a fresh cycle
             // instead of reusing one.
             FSharpAsync<Unit> a = UIThread.CycleAsync(this.priority);
-            return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync(new Typex_Threading.BindCycle(a));
+            return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync(new UIThreadExtensions.BindCycle(a));
         }
     }
 }
