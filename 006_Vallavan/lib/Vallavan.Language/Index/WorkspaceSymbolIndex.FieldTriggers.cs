@@ -93,7 +93,7 @@ namespace Vallavan.Index
 {
     using Vallavan.Index.Symbol;
 
-    public static partial class Typex_TypeDefinition
+    public static partial class TypeDefinitionFormatExtensions
     {
         /// <summary>
         /// A type as AL writes it, with the object a Record, Codeunit, Page... type names written by the

@@ -2940,7 +2940,7 @@ namespace af.ae
                     try
                     {
                         typeName = FSharpOption<string>.Some(
-                            Vallavan.Index.Typex_TypeDefinition.FormatTypeName(field.TypeNode.TypeDefinition, @this.context.Symbols));
+                            Vallavan.Index.TypeDefinitionFormatExtensions.FormatTypeName(field.TypeNode.TypeDefinition, @this.context.Symbols));
                     }
                     catch (Exception)
                     {
