@@ -19,7 +19,7 @@ using Vallavan.Syntax;
 using Vallavan.Syntax.Xliff;
 using ApplicationWindowExtensions = Vallavan.Prism.ApplicationWindowExtensions;
 using StringExtensions = Vallavan.Basis.StringExtensions;
-using Typex_UI_Skin = Vallavan.Prism.Typex_UI_Skin;
+using SkinExtensions = Vallavan.Prism.SkinExtensions;
 using Typex_Wpf = Vallavan.Prism.Typex_Wpf;
 
 namespace Vallavan.Prism;
@@ -754,7 +754,7 @@ public static partial class LabelFormatter
                 case LabelToken.Placeholder placeholder:
                 {
                     Run run = new Run(placeholder.text) { ToolTip = placeholderDescription(descriptions, placeholder.index) };
-                    Typex_UI_Skin.ApplySkin(run, CodeKind.Placeholder);
+                    SkinExtensions.ApplySkin(run, CodeKind.Placeholder);
                     return run;
                 }
                 case LabelToken.DialogField dialogField:
@@ -764,7 +764,7 @@ public static partial class LabelFormatter
                         ToolTip = "Dialog field " + dialogField.index.ToString(global::System.Globalization.CultureInfo.InvariantCulture) + ", " +
                             dialogField.text.Length.ToString(global::System.Globalization.CultureInfo.InvariantCulture) + " characters wide"
                     };
-                    Typex_UI_Skin.ApplySkin(run, CodeKind.Placeholder);
+                    SkinExtensions.ApplySkin(run, CodeKind.Placeholder);
                     return run;
                 }
                 case LabelToken.ProgressIndicator progressIndicator:
@@ -773,13 +773,13 @@ public static partial class LabelFormatter
                     {
                         ToolTip = "Dialog progress indicator " + progressIndicator.index.ToString(global::System.Globalization.CultureInfo.InvariantCulture)
                     };
-                    Typex_UI_Skin.ApplySkin(run, CodeKind.Placeholder);
+                    SkinExtensions.ApplySkin(run, CodeKind.Placeholder);
                     return run;
                 }
                 default:
                 {
                     Run run = new Run("\\") { ToolTip = "Line break" };
-                    Typex_UI_Skin.ApplySkin(run, Skin.Type.TextElement.LineBreak);
+                    SkinExtensions.ApplySkin(run, Skin.Type.TextElement.LineBreak);
                     return run;
                 }
             }
@@ -876,7 +876,7 @@ public static partial class LabelFormatter
                 TextBlock textBlock = new TextBlock();
                 textBlock.Inlines.Add(new Run("Text has a comment: "));
                 Run commentRun = new Run(comment.Value);
-                Typex_UI_Skin.ApplySkin(commentRun, CodeKind.LiteralStr);
+                SkinExtensions.ApplySkin(commentRun, CodeKind.LiteralStr);
                 textBlock.Inlines.Add(commentRun);
                 return textBlock;
             });
@@ -950,15 +950,15 @@ public static partial class LabelFormatter
             {
                 if (isTranslated)
                 {
-                    Typex_UI_Skin.ApplySkin(run, Skin.Type.TextElement.TranslatedTextLiteral);
+                    SkinExtensions.ApplySkin(run, Skin.Type.TextElement.TranslatedTextLiteral);
                     return null;
                 }
 
-                Typex_UI_Skin.ApplySkin(run, Skin.Type.TextElement.UntranslatedTextLiteral);
+                SkinExtensions.ApplySkin(run, Skin.Type.TextElement.UntranslatedTextLiteral);
             }
             else
             {
-                Typex_UI_Skin.ApplySkin(run, CodeKind.Value);
+                SkinExtensions.ApplySkin(run, CodeKind.Value);
             }
 
             return null;

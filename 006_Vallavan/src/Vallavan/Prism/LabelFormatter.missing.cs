@@ -37,16 +37,16 @@ public static partial class LabelFormatter
         void add(string name, string value, bool quoted)
         {
             Run separator = new Run(", ");
-            Typex_UI_Skin.ApplySkin(separator, Skin.Type.TextElement.Punctuation);
+            SkinExtensions.ApplySkin(separator, Skin.Type.TextElement.Punctuation);
             labelTextBlock.Inlines.Add(separator);
             Run attribute = new Run(name);
-            Typex_UI_Skin.ApplySkin(attribute, Skin.Type.TextElement.Attribute);
+            SkinExtensions.ApplySkin(attribute, Skin.Type.TextElement.Attribute);
             labelTextBlock.Inlines.Add(attribute);
             Run equals = new Run(" = ");
-            Typex_UI_Skin.ApplySkin(equals, Skin.Type.TextElement.Punctuation);
+            SkinExtensions.ApplySkin(equals, Skin.Type.TextElement.Punctuation);
             labelTextBlock.Inlines.Add(equals);
             Run literal = new Run(quoted ? "'" + value + "'" : value);
-            Typex_UI_Skin.ApplySkin(literal, quoted ? Vallavan.Services.WorkspaceQuery.CodeKind.LiteralStr : Vallavan.Services.WorkspaceQuery.CodeKind.Value);
+            SkinExtensions.ApplySkin(literal, quoted ? Vallavan.Services.WorkspaceQuery.CodeKind.LiteralStr : Vallavan.Services.WorkspaceQuery.CodeKind.Value);
             labelTextBlock.Inlines.Add(literal);
         }
 

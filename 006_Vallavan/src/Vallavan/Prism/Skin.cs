@@ -604,7 +604,7 @@ public static class Skin
 
         /// <summary>
         /// The look of a piece of code by what it is; each member is styled by the skin's
-        /// Code&lt;Name&gt;TextElementStyle (Typex_UI_Skin.ApplySkin).
+        /// Code&lt;Name&gt;TextElementStyle (SkinExtensions.ApplySkin).
         /// </summary>
         public enum TextElement : byte
         {

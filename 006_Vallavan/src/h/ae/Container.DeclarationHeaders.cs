@@ -31,7 +31,7 @@ internal sealed partial class QueryDataItemHeader : FSharpFunc<Unit, UIElement>
     {
         var container = new TextContentContainer();
         var nameRun = new Run(LanguagePrimitives.IntrinsicFunctions.CheckThis(this0.contents).Name);
-        Typex_UI_Skin.ApplySkin(nameRun, HeaderElement.Identifier);
+        SkinExtensions.ApplySkin(nameRun, HeaderElement.Identifier);
         // The context menu targets the item's own global declaration, while the reference after
         // the separator targets the object the item reads.
         LanguagePrimitives.IntrinsicFunctions.CheckThis(this0.contents).AddDeclarationReferenceContextMenu(NodeLabel.QueryDataItem, @this.globalDeclRef, nameRun);
@@ -84,7 +84,7 @@ internal sealed class QueryColumnHeader : FSharpFunc<Unit, UIElement>
     {
         var container = new TextContentContainer();
         var nameRun = new Run(@this.identifier.Name);
-        Typex_UI_Skin.ApplySkin(nameRun, HeaderElement.Identifier);
+        SkinExtensions.ApplySkin(nameRun, HeaderElement.Identifier);
         LanguagePrimitives.IntrinsicFunctions.CheckThis(this0.contents).AddDeclarationReferenceContextMenu(NodeLabel.QueryColumn, @this.globalDeclRef, nameRun);
         Inline inline = nameRun;
         inline.BaselineAlignment = BaselineAlignment.Center;
@@ -110,7 +110,7 @@ internal sealed class QueryColumnHeader : FSharpFunc<Unit, UIElement>
             // the resolved field declaration.
             Link link = DeclarationReferenceLinkExtensions.ToLink(@this.globalDeclRef, workspace.Context.Symbols);
             var fieldRun = new Run(field.Name);
-            Typex_UI_Skin.ApplySkin(fieldRun, HeaderElement.Identifier);
+            SkinExtensions.ApplySkin(fieldRun, HeaderElement.Identifier);
             DeclarationReferenceExtensions.DecorateRun(fieldDeclRef, workspace.Context, fieldRun, FSharpOption<Link>.Some(link), null, FSharpOption<bool>.Some(@this.context.options.leftClickToNavigate));
             inline = fieldRun;
             inline.BaselineAlignment = BaselineAlignment.Center;
@@ -131,7 +131,7 @@ internal sealed class QueryFilterHeader : FSharpFunc<Unit, UIElement>
     {
         var container = new TextContentContainer();
         var nameRun = new Run(@this.identifier.Name);
-        Typex_UI_Skin.ApplySkin(nameRun, HeaderElement.Identifier);
+        SkinExtensions.ApplySkin(nameRun, HeaderElement.Identifier);
         LanguagePrimitives.IntrinsicFunctions.CheckThis(this0.contents).AddDeclarationReferenceContextMenu(NodeLabel.QueryFilter, @this.globalDeclRef, nameRun);
         Inline inline = nameRun;
         inline.BaselineAlignment = BaselineAlignment.Center;
@@ -150,7 +150,7 @@ internal sealed class QueryFilterHeader : FSharpFunc<Unit, UIElement>
         // The link comes from the filter's declaration reference, not from the field's.
         Link link = DeclarationReferenceLinkExtensions.ToLink(@this.globalDeclRef, workspace.Context.Symbols);
         var fieldRun = new Run(@this.field.Name);
-        Typex_UI_Skin.ApplySkin(fieldRun, HeaderElement.Identifier);
+        SkinExtensions.ApplySkin(fieldRun, HeaderElement.Identifier);
         DeclarationReferenceExtensions.DecorateRun(fieldDeclRef, workspace.Context, fieldRun, FSharpOption<Link>.Some(link), null, FSharpOption<bool>.Some(@this.context.options.leftClickToNavigate));
         inline = fieldRun;
         inline.BaselineAlignment = BaselineAlignment.Center;
@@ -170,7 +170,7 @@ internal sealed class XmlPortTableElementHeader : FSharpFunc<Unit, UIElement>
     {
         var container = new TextContentContainer();
         var nameRun = new Run(@this.identifier.Name);
-        Typex_UI_Skin.ApplySkin(nameRun, HeaderElement.Identifier);
+        SkinExtensions.ApplySkin(nameRun, HeaderElement.Identifier);
         LanguagePrimitives.IntrinsicFunctions.CheckThis(this0.contents).AddDeclarationReferenceContextMenu(NodeLabel.XmlPortTableElement, @this.globalDeclRef, nameRun);
         Inline inline = nameRun;
         inline.BaselineAlignment = BaselineAlignment.Center;
@@ -220,7 +220,7 @@ internal sealed class XmlPortFieldAttributeHeader : FSharpFunc<Unit, UIElement>
     {
         var container = new TextContentContainer();
         var nameRun = new Run(@this.identifier.Name);
-        Typex_UI_Skin.ApplySkin(nameRun, HeaderElement.Identifier);
+        SkinExtensions.ApplySkin(nameRun, HeaderElement.Identifier);
         Inline inline = nameRun;
         inline.BaselineAlignment = BaselineAlignment.Center;
         container.textBlock.Inlines.Add(inline);
@@ -239,7 +239,7 @@ internal sealed class XmlPortTextAttributeHeader : FSharpFunc<Unit, UIElement>
     {
         var container = new TextContentContainer();
         var nameRun = new Run(@this.identifier.Name);
-        Typex_UI_Skin.ApplySkin(nameRun, HeaderElement.Identifier);
+        SkinExtensions.ApplySkin(nameRun, HeaderElement.Identifier);
         LanguagePrimitives.IntrinsicFunctions.CheckThis(this0.contents).AddDeclarationReferenceContextMenu(NodeLabel.XmlPortTextAttribute, @this.globalDeclRef, nameRun);
         Inline inline = nameRun;
         inline.BaselineAlignment = BaselineAlignment.Center;
@@ -259,7 +259,7 @@ internal sealed class XmlPortTextElementHeader : FSharpFunc<Unit, UIElement>
     {
         var container = new TextContentContainer();
         var nameRun = new Run(@this.identifier.Name);
-        Typex_UI_Skin.ApplySkin(nameRun, HeaderElement.Identifier);
+        SkinExtensions.ApplySkin(nameRun, HeaderElement.Identifier);
         LanguagePrimitives.IntrinsicFunctions.CheckThis(this0.contents).AddDeclarationReferenceContextMenu(NodeLabel.XmlPortTextElement, @this.globalDeclRef, nameRun);
         Inline inline = nameRun;
         inline.BaselineAlignment = BaselineAlignment.Center;
@@ -302,7 +302,7 @@ internal sealed class TableRelationHeader : FSharpFunc<Unit, UIElement>
             var dot = new Run(".");
             // The dot is styled as an operator rather than a separator, which makes the relation
             // read as Table.Field.
-            Typex_UI_Skin.ApplySkin(dot, CodeKind.Operator);
+            SkinExtensions.ApplySkin(dot, CodeKind.Operator);
             Inline inline = dot;
             inline.BaselineAlignment = BaselineAlignment.Center;
             container.textBlock.Inlines.Add(inline);
@@ -343,7 +343,7 @@ internal sealed class FieldListPropertyHeader : FSharpFunc<Unit, UIElement>
         foreach (Run run in runs.Tail)
         {
             var comma = new Run(", ");
-            Typex_UI_Skin.ApplySkin(comma, CodeKind.Delimiter);
+            SkinExtensions.ApplySkin(comma, CodeKind.Delimiter);
             inline = comma;
             inline.BaselineAlignment = BaselineAlignment.Center;
             container.textBlock.Inlines.Add(inline);
@@ -370,7 +370,7 @@ internal sealed partial class FieldListPropertyFieldRun : FSharpFunc<Identifier,
         // only styled as an identifier and carries no anchor or link.
         if (nodeContextOpt == null)
         {
-            Typex_UI_Skin.ApplySkin(run, HeaderElement.Identifier);
+            SkinExtensions.ApplySkin(run, HeaderElement.Identifier);
             return run;
         }
 

@@ -155,7 +155,7 @@ internal sealed class FieldGroupHeaderContent : Microsoft.FSharp.Core.FSharpFunc
   {
     Vallavan.Prism.ViewModel.TextContentContainer container = new Vallavan.Prism.ViewModel.TextContentContainer();
     System.Windows.Documents.Run headerRun = new System.Windows.Documents.Run(this.@this.groupIdentifier.Name);
-    Vallavan.Prism.Typex_UI_Skin.ApplySkin(headerRun, Vallavan.Prism.Skin.Header.TextElement.Title);
+    Vallavan.Prism.SkinExtensions.ApplySkin(headerRun, Vallavan.Prism.Skin.Header.TextElement.Title);
     headerRun.BaselineAlignment = System.Windows.BaselineAlignment.Center;
     container.textBlock.Inlines.Add(headerRun);
     return container.textBlock;
@@ -449,7 +449,7 @@ internal sealed class PageControlHeaderContent : Microsoft.FSharp.Core.FSharpFun
   {
     Vallavan.Prism.ViewModel.TextContentContainer container = new Vallavan.Prism.ViewModel.TextContentContainer();
     System.Windows.Documents.Run headerRun = new System.Windows.Documents.Run(Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.CheckThis<Vallavan.Prism.ViewModel.PageControlViewModel>(this.@this.contents).Name);
-    Vallavan.Prism.Typex_UI_Skin.ApplySkin(headerRun, Vallavan.Prism.Skin.Header.TextElement.Title);
+    Vallavan.Prism.SkinExtensions.ApplySkin(headerRun, Vallavan.Prism.Skin.Header.TextElement.Title);
     // The context menu is attached before the run is added, so the run is complete when it enters
     // the text block.
     Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.CheckThis<Vallavan.Prism.ViewModel.PageControlViewModel>(this.@this.contents).AddDeclarationReferenceContextMenu(this.nodeLabel, this.globalDeclRef, headerRun);

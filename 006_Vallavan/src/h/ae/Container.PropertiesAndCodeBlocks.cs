@@ -58,12 +58,12 @@ namespace h.ae
                 else
                     direction = "Ascending";
                 global::System.Windows.Documents.Run run = new global::System.Windows.Documents.Run(direction);
-                global::Vallavan.Prism.Typex_UI_Skin.ApplySkin(run, global::Vallavan.Services.WorkspaceQuery.CodeKind.Keyword);
+                global::Vallavan.Prism.SkinExtensions.ApplySkin(run, global::Vallavan.Services.WorkspaceQuery.CodeKind.Keyword);
                 global::System.Windows.Documents.Inline item = run;
                 item.BaselineAlignment = global::System.Windows.BaselineAlignment.Center;
                 tcc.textBlock.Inlines.Add(item);
                 global::System.Windows.Documents.Run spacer = new global::System.Windows.Documents.Run();
-                global::Vallavan.Prism.Typex_UI_Skin.ApplySkin(spacer, global::Vallavan.Prism.Skin.Code.Run.SingleSpace);
+                global::Vallavan.Prism.SkinExtensions.ApplySkin(spacer, global::Vallavan.Prism.Skin.Code.Run.SingleSpace);
                 // A default-styled empty run is added after the direction keyword and before the
                 // field names.
                 tcc.Append(global::Vallavan.Prism.ViewModel.TextContent.NewInline(spacer));
@@ -78,7 +78,7 @@ namespace h.ae
                     else
                     {
                         global::System.Windows.Documents.Run separator = new global::System.Windows.Documents.Run(", ");
-                        global::Vallavan.Prism.Typex_UI_Skin.ApplySkin(separator, global::Vallavan.Services.WorkspaceQuery.CodeKind.Comma);
+                        global::Vallavan.Prism.SkinExtensions.ApplySkin(separator, global::Vallavan.Services.WorkspaceQuery.CodeKind.Comma);
                         item = separator;
                         item.BaselineAlignment = global::System.Windows.BaselineAlignment.Center;
                         tcc.textBlock.Inlines.Add(item);
@@ -133,7 +133,7 @@ namespace h.ae
                 if (@this.cf.Negated)
                 {
                     global::System.Windows.Documents.Run run2 = new global::System.Windows.Documents.Run("-");
-                    global::Vallavan.Prism.Typex_UI_Skin.ApplySkin(run2, global::Vallavan.Services.WorkspaceQuery.CodeKind.Operator);
+                    global::Vallavan.Prism.SkinExtensions.ApplySkin(run2, global::Vallavan.Services.WorkspaceQuery.CodeKind.Operator);
                     run = run2;
                     item = run;
                     item.BaselineAlignment = global::System.Windows.BaselineAlignment.Center;
@@ -141,13 +141,13 @@ namespace h.ae
                 }
                 global::Vallavan.Syntax.CalcMethod function = @this.cf.Function;
                 global::System.Windows.Documents.Run run3 = new global::System.Windows.Documents.Run(function.Name);
-                global::Vallavan.Prism.Typex_UI_Skin.ApplySkin(run3, global::Vallavan.Services.WorkspaceQuery.CodeKind.Keyword);
+                global::Vallavan.Prism.SkinExtensions.ApplySkin(run3, global::Vallavan.Services.WorkspaceQuery.CodeKind.Keyword);
                 run = run3;
                 item = run;
                 item.BaselineAlignment = global::System.Windows.BaselineAlignment.Center;
                 textcontent.textBlock.Inlines.Add(item);
                 global::System.Windows.Documents.Run run4 = new global::System.Windows.Documents.Run("(");
-                global::Vallavan.Prism.Typex_UI_Skin.ApplySkin(run4, global::Vallavan.Services.WorkspaceQuery.CodeKind.Bracket);
+                global::Vallavan.Prism.SkinExtensions.ApplySkin(run4, global::Vallavan.Services.WorkspaceQuery.CodeKind.Bracket);
                 run = run4;
                 item = run;
                 item.BaselineAlignment = global::System.Windows.BaselineAlignment.Center;
@@ -164,7 +164,7 @@ namespace h.ae
                 {
                     global::Vallavan.Syntax.Identifier value = tryField.Value;
                     global::System.Windows.Documents.Run dot = new global::System.Windows.Documents.Run(".");
-                    global::Vallavan.Prism.Typex_UI_Skin.ApplySkin(dot, global::Vallavan.Services.WorkspaceQuery.CodeKind.Dot);
+                    global::Vallavan.Prism.SkinExtensions.ApplySkin(dot, global::Vallavan.Services.WorkspaceQuery.CodeKind.Dot);
                     run = dot;
                     item = run;
                     item.BaselineAlignment = global::System.Windows.BaselineAlignment.Center;
@@ -187,7 +187,7 @@ namespace h.ae
                 }
 
                 global::System.Windows.Documents.Run run5 = new global::System.Windows.Documents.Run(")");
-                global::Vallavan.Prism.Typex_UI_Skin.ApplySkin(run5, global::Vallavan.Services.WorkspaceQuery.CodeKind.Bracket);
+                global::Vallavan.Prism.SkinExtensions.ApplySkin(run5, global::Vallavan.Services.WorkspaceQuery.CodeKind.Bracket);
                 run = run5;
                 item = run;
                 item.BaselineAlignment = global::System.Windows.BaselineAlignment.Center;

@@ -100,7 +100,7 @@ namespace h.ae
                 Vallavan.Prism.ViewModel.SystemPartControlViewModel control = LanguagePrimitives.IntrinsicFunctions.CheckThis(this.this0.contents);
                 Vallavan.Prism.ViewModel.TextContentContainer container = new Vallavan.Prism.ViewModel.TextContentContainer();
                 System.Windows.Documents.Run nameRun = new System.Windows.Documents.Run(control.Name);
-                Vallavan.Prism.Typex_UI_Skin.ApplySkin(nameRun, Vallavan.Prism.Skin.Header.TextElement.Name);
+                Vallavan.Prism.SkinExtensions.ApplySkin(nameRun, Vallavan.Prism.Skin.Header.TextElement.Name);
                 control.AddDeclarationReferenceContextMenu(Vallavan.Graph.NodeLabel.SystemPartControl, this.@this.globalDeclRef, nameRun);
                 nameRun.BaselineAlignment = System.Windows.BaselineAlignment.Center;
                 container.textBlock.Inlines.Add(nameRun);
@@ -108,7 +108,7 @@ namespace h.ae
                 separator.BaselineAlignment = System.Windows.BaselineAlignment.Center;
                 container.textBlock.Inlines.Add(separator);
                 System.Windows.Documents.Run typeRun = new System.Windows.Documents.Run(this.@this.systemPartType.Name);
-                Vallavan.Prism.Typex_UI_Skin.ApplySkin(typeRun, Vallavan.Services.WorkspaceQuery.CodeKind.ObjectType);
+                Vallavan.Prism.SkinExtensions.ApplySkin(typeRun, Vallavan.Services.WorkspaceQuery.CodeKind.ObjectType);
                 typeRun.ToolTip = "System part";
                 typeRun.BaselineAlignment = System.Windows.BaselineAlignment.Center;
                 container.textBlock.Inlines.Add(typeRun);

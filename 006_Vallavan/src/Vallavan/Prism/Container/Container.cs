@@ -28,7 +28,7 @@ namespace Vallavan.Prism
             {
                 var outerInlines = new TextContentContainer();
                 var nameInline = new Run(@this.Name);
-                Typex_UI_Skin.ApplySkin(nameInline, TextElement.Name);
+                SkinExtensions.ApplySkin(nameInline, TextElement.Name);
 
                 // The context menu is attached to the name run only, so right-clicking the
                 // separator or type text does not offer declaration actions.
@@ -41,7 +41,7 @@ namespace Vallavan.Prism
                 separatorInline.BaselineAlignment = BaselineAlignment.Center;
                 outerInlines.textBlock.Inlines.Add(separatorInline);
                 var typeInline = new Run(@this.systemPartType.Name);
-                Typex_UI_Skin.ApplySkin(typeInline, Vallavan.Services.WorkspaceQuery.CodeKind.ObjectType);
+                SkinExtensions.ApplySkin(typeInline, Vallavan.Services.WorkspaceQuery.CodeKind.ObjectType);
                 typeInline.ToolTip = "System part";
                 typeInline.BaselineAlignment = BaselineAlignment.Center;
                 outerInlines.textBlock.Inlines.Add(typeInline);
@@ -63,7 +63,7 @@ namespace Vallavan.Prism
                 var globalDeclRef = @this.context.Globalize(DeclarationReference.NewPageControlDeclarationReference(new PageControlNode((@this.identifier), fqn == null ? null : FSharpOption<Vallavan.Syntax.ObjectReference>.Some(fqn.Value.Object))));
                 var outerInlines = new TextContentContainer();
                 var nameInline = new Run(@this.Name);
-                Typex_UI_Skin.ApplySkin(nameInline, TextElement.Name);
+                SkinExtensions.ApplySkin(nameInline, TextElement.Name);
                 @this.AddDeclarationReferenceContextMenu(NodeLabel.PagePartControl, @this.globalDeclRef, nameInline);
                 nameInline.BaselineAlignment = BaselineAlignment.Center;
                 outerInlines.textBlock.Inlines.Add(nameInline);
@@ -96,7 +96,7 @@ namespace Vallavan.Prism
                     new PageControlNode((@this.identifier), fqn == null ? null : FSharpOption<Vallavan.Syntax.ObjectReference>.Some(fqn.Value.Object))));
                 var outerInlines = new TextContentContainer();
                 var nameInline = new Run(@this.Name);
-                Typex_UI_Skin.ApplySkin(nameInline, TextElement.Name);
+                SkinExtensions.ApplySkin(nameInline, TextElement.Name);
                 @this.AddDeclarationReferenceContextMenu(NodeLabel.PageUserControl, @this.globalDeclRef, nameInline);
                 nameInline.BaselineAlignment = BaselineAlignment.Center;
                 outerInlines.textBlock.Inlines.Add(nameInline);
@@ -106,7 +106,7 @@ namespace Vallavan.Prism
                 var controlRefInline = new Run(@this.controlRefName);
                 // The referenced control name is styled as a declaration name until code
                 // appearance is applied below, which only happens when a qualified name exists.
-                Typex_UI_Skin.ApplySkin(controlRefInline, TextElement.Name);
+                SkinExtensions.ApplySkin(controlRefInline, TextElement.Name);
                 controlRefInline.BaselineAlignment = BaselineAlignment.Center;
                 outerInlines.textBlock.Inlines.Add(controlRefInline);
                 // The tooltip needs controlRef itself, so it is set under the same null guard as
@@ -140,7 +140,7 @@ namespace Vallavan.Prism
             {
                 var outerInlines = new TextContentContainer();
                 var nameInline = new Run(@this.identifier.Name);
-                Typex_UI_Skin.ApplySkin(nameInline, TextElement.Name);
+                SkinExtensions.ApplySkin(nameInline, TextElement.Name);
                 @this.AddDeclarationReferenceContextMenu(nodeLabel, globalDeclRef, nameInline);
                 nameInline.BaselineAlignment = BaselineAlignment.Center;
                 outerInlines.textBlock.Inlines.Add(nameInline);
@@ -168,7 +168,7 @@ namespace Vallavan.Prism
             {
                 var outerInlines = new TextContentContainer();
                 var nameInline = new Run(@this.identifier.Name);
-                Typex_UI_Skin.ApplySkin(nameInline, TextElement.Name);
+                SkinExtensions.ApplySkin(nameInline, TextElement.Name);
                 @this.AddDeclarationReferenceContextMenu(NodeLabel.PageActionRef, @this.globalDeclRef, nameInline);
                 nameInline.BaselineAlignment = BaselineAlignment.Center;
                 outerInlines.textBlock.Inlines.Add(nameInline);
@@ -194,7 +194,7 @@ namespace Vallavan.Prism
             {
                 var outerInlines = new TextContentContainer();
                 var nameInline = new Run(@this.identifier.Name);
-                Typex_UI_Skin.ApplySkin(nameInline, TextElement.Name);
+                SkinExtensions.ApplySkin(nameInline, TextElement.Name);
                 @this.AddDeclarationReferenceContextMenu(NodeLabel.PageCustomAction, @this.globalDeclRef, nameInline);
                 nameInline.BaselineAlignment = BaselineAlignment.Center;
                 outerInlines.textBlock.Inlines.Add(nameInline);
@@ -221,7 +221,7 @@ namespace Vallavan.Prism
                 var outerInlines = new TextContentContainer();
                 // The label text is fixed; only the anchor name after it links to a declaration.
                 var anchorInline = new Run("anchor" + ": ");
-                Typex_UI_Skin.ApplySkin(anchorInline, TextElement.Title);
+                SkinExtensions.ApplySkin(anchorInline, TextElement.Title);
                 anchorInline.ToolTip = "Modify this anchor.";
                 anchorInline.BaselineAlignment = BaselineAlignment.Center;
                 outerInlines.textBlock.Inlines.Add(anchorInline);
@@ -263,7 +263,7 @@ namespace Vallavan.Prism
             {
                 var outerInlines = new TextContentContainer();
                 var anchorInline = new Run("anchor" + ": ");
-                Typex_UI_Skin.ApplySkin(anchorInline, TextElement.Title);
+                SkinExtensions.ApplySkin(anchorInline, TextElement.Title);
                 anchorInline.ToolTip = "Modify this anchor.";
                 anchorInline.BaselineAlignment = BaselineAlignment.Center;
                 outerInlines.textBlock.Inlines.Add(anchorInline);
@@ -294,7 +294,7 @@ namespace Vallavan.Prism
             {
                 var outerInlines = new TextContentContainer();
                 var nameInline = new Run(@this.identifier.Name);
-                Typex_UI_Skin.ApplySkin(nameInline, TextElement.Name);
+                SkinExtensions.ApplySkin(nameInline, TextElement.Name);
                 @this.AddDeclarationReferenceContextMenu(NodeLabel.PageView, @this.globalDeclRef, nameInline);
                 nameInline.BaselineAlignment = BaselineAlignment.Center;
                 outerInlines.textBlock.Inlines.Add(nameInline);

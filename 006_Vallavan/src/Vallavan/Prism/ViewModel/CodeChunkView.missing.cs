@@ -180,7 +180,7 @@ namespace Vallavan.Prism.ViewModel
         /// <summary>The properties of a kind's runs; without a kind, the default code style's.</summary>
         internal static CodeRunProperties Of(CodeKind? kind)
         {
-            string key = Typex_UI_Skin.StyleKeyOf(kind ?? CodeKind.Default);
+            string key = SkinExtensions.StyleKeyOf(kind ?? CodeKind.Default);
             return new CodeRunProperties(CodeLooks.ofStyle(key, SkinResources.lookupAs<Style>(key)));
         }
 

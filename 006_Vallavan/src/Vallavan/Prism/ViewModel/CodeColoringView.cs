@@ -269,7 +269,7 @@ public static partial class CodeColoringView
             CodeRun codeRun = runs[num];
             Run run = new Run (codeRun.Text);
             // The skin styles the run from its token kind before any interaction is attached.
-            Typex_UI_Skin.ApplySkin (run, codeRun.Kind);
+            SkinExtensions.ApplySkin (run, codeRun.Kind);
             FSharpValueOption<RunInteraction> option = runInteraction (options, owner, source, codeRun);
             if (option.Tag == 0) { }
             else

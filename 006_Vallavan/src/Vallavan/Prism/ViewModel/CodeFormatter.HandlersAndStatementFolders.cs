@@ -131,13 +131,13 @@ public static partial class CodeFormatter
             {
                 case 1:
                     Run markerRun = new Run("^");
-                    Typex_UI_Skin.ApplySkin(markerRun, Skin.Code.TextElement.Marker);
+                    SkinExtensions.ApplySkin(markerRun, Skin.Code.TextElement.Marker);
                     pc = 2;
                     current = markerRun;
                     return 1;
                 case 2:
                     Run sourceRun = @this.PositionedRun(source);
-                    Typex_UI_Skin.ApplySkin(sourceRun, Skin.Code.TextElement.Default);
+                    SkinExtensions.ApplySkin(sourceRun, Skin.Code.TextElement.Default);
                     pc = 3;
                     current = sourceRun;
                     return 1;
@@ -151,7 +151,7 @@ public static partial class CodeFormatter
                     // marked. An indent of 0 gives an empty run, but the run is still yielded, and
                     // a negative indent makes the string constructor throw.
                     Run indentRun = new Run(new string(' ', indent));
-                    Typex_UI_Skin.ApplySkin(indentRun, Skin.Code.TextElement.Default);
+                    SkinExtensions.ApplySkin(indentRun, Skin.Code.TextElement.Default);
                     pc = 1;
                     current = indentRun;
                     return 1;

@@ -108,7 +108,7 @@ public static partial class CodeFormatter
                 // A temporary table, or a caller forcing one, is emphasized; any other reference is
                 // colored as the kind of code it names.
                 if (reference.Value.IsTemporaryRecordType || (forceTemporaryTable.IsValueSome && forceTemporaryTable.Item))
-                    Typex_UI_Skin.ApplySkin(run, Skin.Code.TextElement.Emphasized);
+                    SkinExtensions.ApplySkin(run, Skin.Code.TextElement.Emphasized);
                 else
                     DeclarationReferenceExtensions.Colorize(reference.Value, run);
             }

@@ -63,10 +63,10 @@ public static partial class CodeFormatter
                     if (objectReference.item4.IsSome)
                         Decorate(context, owner, run, objectReference.item1, objectReference.item4.Item);
                     else
-                        Typex_UI_Skin.ApplySkin(run, CodeKind.ObjectReference);
+                        SkinExtensions.ApplySkin(run, CodeKind.ObjectReference);
                     break;
                 default:
-                    Typex_UI_Skin.ApplySkin(run, KindOf(Tag));
+                    SkinExtensions.ApplySkin(run, KindOf(Tag));
                     break;
             }
             yield return run;

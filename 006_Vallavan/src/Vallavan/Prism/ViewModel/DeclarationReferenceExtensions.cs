@@ -72,7 +72,7 @@ namespace Vallavan.Prism.ViewModel
 
             var tt = new TextBlock();
             var tn = new Run(type);
-            Typex_UI_Skin.ApplySkin(tn, Skin.Header.TextElement.Subtitle);
+            SkinExtensions.ApplySkin(tn, Skin.Header.TextElement.Subtitle);
             tt.Inlines.Add(tn);
 
             var tb = new TextBlock();
@@ -82,7 +82,7 @@ namespace Vallavan.Prism.ViewModel
             {
                 var definition = resolvable.Value.ToString();
                 var del = new Run(" → ");
-                Typex_UI_Skin.ApplySkin(del, Vallavan.Services.WorkspaceQuery.CodeKind.Operator);
+                SkinExtensions.ApplySkin(del, Vallavan.Services.WorkspaceQuery.CodeKind.Operator);
 
                 // The arrow is only shown between a non-empty name and the definition.
                 if (declarationName is null || declarationName.Length != 0)

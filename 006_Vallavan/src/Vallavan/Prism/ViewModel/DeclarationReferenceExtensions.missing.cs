@@ -26,7 +26,7 @@ namespace Vallavan.Prism.ViewModel
 
         /// <summary>Colors the run as the kind of code the reference names.</summary>
         internal static void Colorize(DeclarationReference declRef, Run run) =>
-            Typex_UI_Skin.ApplySkin(run, CodeKindOf(declRef));
+            SkinExtensions.ApplySkin(run, CodeKindOf(declRef));
 
         /// <summary>Goes to the declaration, from the link the run was shown at.</summary>
         internal static void navigateDeclarationRef(DeclarationReference declRef, FSharpOption<Link> sourceLink, IMemorySafeWorkspaceService context, MouseButtonEventArgs args)

@@ -501,7 +501,7 @@ namespace Vallavan.Prism.ViewModel
             void addCode(string text, CodeKind kind)
             {
                 var codeRun = new Run(text);
-                Typex_UI_Skin.ApplySkin(codeRun, kind);
+                SkinExtensions.ApplySkin(codeRun, kind);
                 addInline(codeRun);
             }
 

@@ -20,7 +20,7 @@ public static partial class TypeDefinitionFormatter
     internal static IEnumerable<TextContent> typeToken(string typeName, bool indent)
     {
         var run = new Run((indent ? " " : "") + typeName);
-        Typex_UI_Skin.ApplySkin(run, Skin.Type.TextElement.TypeName);
+        SkinExtensions.ApplySkin(run, Skin.Type.TextElement.TypeName);
         yield return TextContent.NewInline(run);
     }
 
@@ -97,7 +97,7 @@ public static partial class TypeDefinitionFormatter
                 // The empty run carries the default code style and sits between the "Option" name
                 // and the first member.
                 var emptyRun = new Run();
-                Typex_UI_Skin.ApplySkin(emptyRun, Vallavan.Services.WorkspaceQuery.CodeKind.Default);
+                SkinExtensions.ApplySkin(emptyRun, Vallavan.Services.WorkspaceQuery.CodeKind.Default);
                 yield return TextContent.NewInline(emptyRun);
                 var itemIndex = 0;
                 // Option members are shown in declaration order. A separator goes before every
@@ -113,7 +113,7 @@ public static partial class TypeDefinitionFormatter
                     // keeps the index and count in later tooltips matching the member's position.
                     string idString = idOpt != null ? Extensions.ToText(idOpt.Value) : "";
                     var valueRun = new Run(idString);
-                    Typex_UI_Skin.ApplySkin(valueRun, Skin.Type.TextElement.OptionLiteral);
+                    SkinExtensions.ApplySkin(valueRun, Skin.Type.TextElement.OptionLiteral);
                     // The tooltip gives both the zero-based index and the one-based position. For
                     // example, the second of three members reads "Option value at index 1 (2 of 3)
                     // : x". Invariant culture keeps the digits the same whatever the UI locale is.
@@ -183,7 +183,7 @@ public static partial class TypeDefinitionFormatter
                     // and "Record" form one label. They are collected into a list because the
                     // callback takes a single sequence of pieces.
                     var runElem = new Run("Temporary ");
-                    Typex_UI_Skin.ApplySkin(runElem, Skin.Type.TextElement.TypeName);
+                    SkinExtensions.ApplySkin(runElem, Skin.Type.TextElement.TypeName);
                     var content = new List<TextContent> { TextContent.NewInline(runElem) };
                     content.AddRange(typeToken("Record", false));
                     foreach (var x in ctx.formatObjectReferenceType.Invoke(new Tuple<bool, string, IEnumerable<TextContent>, TypeDefinition>(false, "Temporary Record", content, ty))) yield return x;

@@ -11,21 +11,21 @@ public static partial class TypeDefinitionFormatter
     internal static TextContent punctuation(string text)
     {
         var run = new Run(text);
-        Typex_UI_Skin.ApplySkin(run, Skin.Type.TextElement.Punctuation);
+        SkinExtensions.ApplySkin(run, Skin.Type.TextElement.Punctuation);
         return TextContent.NewInline(run);
     }
 
     internal static TextContent number(int value)
     {
         var run = new Run(value.ToString(CultureInfo.InvariantCulture));
-        Typex_UI_Skin.ApplySkin(run, CodeKind.Number);
+        SkinExtensions.ApplySkin(run, CodeKind.Number);
         return TextContent.NewInline(run);
     }
 
     internal static TextContent keyword(string text)
     {
         var run = new Run(text);
-        Typex_UI_Skin.ApplySkin(run, CodeKind.Keyword);
+        SkinExtensions.ApplySkin(run, CodeKind.Keyword);
         return TextContent.NewInline(run);
     }
 

@@ -140,7 +140,7 @@ namespace Vallavan.Prism.ViewModel
             var container = new TextContentContainer();
             var run = new Run();
             // The leading empty run carries the code skin ahead of the formatted text.
-            Typex_UI_Skin.ApplySkin(run, Skin.Code.Run.Body);
+            SkinExtensions.ApplySkin(run, Skin.Code.Run.Body);
             container.Append(TextContent.NewInline(run));
             // Formatted content is appended after the styled run, so it follows it in the
             // resulting text block.

@@ -11,7 +11,7 @@ namespace Vallavan.Prism.ViewModel
         public static Run Hint(string name)
         {
             var run = new Run(name + ": ");
-            Typex_UI_Skin.ApplySkin(run, Skin.Header.TextElement.Title);
+            SkinExtensions.ApplySkin(run, Skin.Header.TextElement.Title);
             return run;
         }
 
@@ -22,7 +22,7 @@ namespace Vallavan.Prism.ViewModel
         public static Run DeclarationHeaderSeparator()
         {
             var run = new Run(": ");
-            Typex_UI_Skin.ApplySkin(run, Skin.Misc.TextElement.DeclarationHeaderSeparator);
+            SkinExtensions.ApplySkin(run, Skin.Misc.TextElement.DeclarationHeaderSeparator);
             return run;
         }
 
@@ -30,7 +30,7 @@ namespace Vallavan.Prism.ViewModel
         public static Run DeclarationListSeparator()
         {
             var run = new Run(", ");
-            Typex_UI_Skin.ApplySkin(run, Skin.Misc.TextElement.DeclarationListSeparator);
+            SkinExtensions.ApplySkin(run, Skin.Misc.TextElement.DeclarationListSeparator);
             return run;
         }
     }

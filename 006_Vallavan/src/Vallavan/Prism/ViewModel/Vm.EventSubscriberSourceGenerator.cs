@@ -546,7 +546,7 @@ namespace Vallavan.Prism.ViewModel {
     public void AppendSpace() {
       var container = this;
       var run = new Run();
-      Typex_UI_Skin.ApplySkin(run, Skin.Code.Run.Body);
+      SkinExtensions.ApplySkin(run, Skin.Code.Run.Body);
       container.Append(TextContent.NewInline(run));
     }
   }

@@ -241,7 +241,7 @@ namespace Vallavan.Prism.ViewModel
         /// </summary>
         public static TextContent Space() {
             var space = new Run();
-            Typex_UI_Skin.ApplySkin(space, Skin.Code.Run.SingleSpace);
+            SkinExtensions.ApplySkin(space, Skin.Code.Run.SingleSpace);
             return NewInline(space);
         }
         
@@ -255,21 +255,21 @@ namespace Vallavan.Prism.ViewModel
         
         public static TextContent Run(string text, CodeKind style) {
             Run next = new Run(text);
-            Typex_UI_Skin.ApplySkin(next, style);
+            SkinExtensions.ApplySkin(next, style);
             var run = next;
             return NewInline(run);
         }
         
         public static TextContent Run(string text, Skin.Type.TextElement style) {
             Run next = new Run(text);
-            Typex_UI_Skin.ApplySkin(next, style);
+            SkinExtensions.ApplySkin(next, style);
             var run = next;
             return NewInline(run);
         }
         
         public static TextContent Run(string text, CodeKind style, TextColorContext accent) {
             Run next = new Run(text);
-            Typex_UI_Skin.ApplySkin(next, style);
+            SkinExtensions.ApplySkin(next, style);
             var run = next;
             // The accent brush is assigned after withStyle so it ends up as the run's final local
             // Foreground. Only Tag 1 changes the colour, and every other context keeps the styled
@@ -280,7 +280,7 @@ namespace Vallavan.Prism.ViewModel
         
         public static TextContent Run(string text, Skin.Type.TextElement style, TextColorContext accent) {
             Run next = new Run(text);
-            Typex_UI_Skin.ApplySkin(next, style);
+            SkinExtensions.ApplySkin(next, style);
             var run = next;
             // Same accent override as the CodeKind overload.
             if (accent.Tag == 1) run.Foreground = SkinResources.lookupAs<SolidColorBrush>("TextOnAccentFillColorPrimaryBrush");

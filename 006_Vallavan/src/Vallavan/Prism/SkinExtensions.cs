@@ -10,7 +10,7 @@ namespace Vallavan.Prism
     /// Maps skin keys to named XAML styles and colour resources; a key with no mapping throws
     /// instead of leaving the element unstyled.
     /// </summary>
-    public static class Typex_UI_Skin
+    public static class SkinExtensions
     {
         internal static Style LookupStyle(string key)
         {
