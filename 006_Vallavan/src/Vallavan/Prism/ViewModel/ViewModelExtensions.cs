@@ -9,7 +9,7 @@ namespace Vallavan.Prism.ViewModel;
 #nullable enable
 
 [AutoOpen]
-public static class Typex_ViewModel
+public static class ViewModelExtensions
 {
   public static IObservable<PropertyChangedEventArgs> PropertyChangedAsObservable(Vallavan.Prism.Mvvm.ViewModels.ViewModel x, string propertyName)
   {
