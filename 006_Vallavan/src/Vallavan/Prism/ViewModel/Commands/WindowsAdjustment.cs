@@ -223,7 +223,7 @@ internal static int initialized;
       }
       public override Microsoft.FSharp.Core.Unit Invoke(object parameter)
       {
-        Typex_Window.CenterOnScreen(@_.ixq,Microsoft.FSharp.Core.FSharpOption<bool>.Some(true));
+        WindowHelperExtensions.CenterOnScreen(@_.ixq,Microsoft.FSharp.Core.FSharpOption<bool>.Some(true));
         return null;
       }
     }
@@ -432,7 +432,7 @@ internal static int initialized;
       public WindowsAdjustmentViewModel @this;
       public override Microsoft.FSharp.Core.Unit Invoke(object parameter)
       {
-        Typex_Window.SetToolTipsVisible(@this.ixq,false);
+        WindowHelperExtensions.SetToolTipsVisible(@this.ixq,false);
         if(System.Threading.Volatile.Read(ref WindowsAdjustmentViewModel.ixr)<2)
         {
           Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit();

@@ -3,7 +3,7 @@ using System.Windows;
 
 namespace Vallavan.Prism
 {
-  public static partial class Typex_Window
+  public static partial class WindowHelperExtensions
   {
     /// <summary>The window's element of that name and type (from its name scope); None when there is none.</summary>
     public static FSharpOption<TResult> TryFindName<TResult>(Window @this, string name) where TResult : class =>

@@ -7,14 +7,14 @@ using System.Windows.Input;
 namespace Vallavan.Prism
 {
   [AutoOpen]
-  public static partial class Typex_Window
+  public static partial class WindowHelperExtensions
   {
     /// <summary>
     /// A name that is not found gives a WeakReference holding null rather than an exception.
     /// </summary>
     public static WeakReference<TResult> FindNameWeak<TResult>(Window @this, string name) where TResult : class
     {
-      FSharpOption<TResult> fsharpOption = Typex_Window.TryFindName<TResult>(@this, name);
+      FSharpOption<TResult> fsharpOption = WindowHelperExtensions.TryFindName<TResult>(@this, name);
       TResult result;
       if (fsharpOption != null)
         result = fsharpOption.Value;
@@ -38,7 +38,7 @@ namespace Vallavan.Prism
 
     public static void CenterOnScreen(Window @this, [Optional] FSharpOption<bool> ensureTopLeftVisible)
     {
-      Point center = Typex_Window.VirtualScreenCenter(@this);
+      Point center = WindowHelperExtensions.VirtualScreenCenter(@this);
       // Uses Width and Height, so a window sized automatically (NaN) gets NaN coordinates.
       double left = center.X - ((FrameworkElement) @this).Width / 2.0;
       double top = center.Y - ((FrameworkElement) @this).Height / 2.0;
@@ -47,7 +47,7 @@ namespace Vallavan.Prism
       // The top-left check runs only for Some true; None and Some false skip it.
       if (!LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<FSharpOption<bool>>(ensureTopLeftVisible, FSharpOption<bool>.Some(true)))
         return;
-      Typex_Window.EnsureTopLeftVisible(@this);
+      WindowHelperExtensions.EnsureTopLeftVisible(@this);
     }
 
     public static void ClearFocus(Window window)
