@@ -284,7 +284,7 @@ public sealed class WorkspaceSourceRefEqualityComparer : EqualityComparer<Worksp
 }
 
 /// <summary>Functions on workspace sources.</summary>
-public static class Typex_WorkspaceSourceRef
+public static class WorkspaceSourceRefExtensions
 {
     /// <summary>
     /// The files of a source that lie in a folder on disk: the folder itself, the download folder

@@ -1081,7 +1081,7 @@ public static partial class WorkspaceMetadata
       switch (workspaceSourceRef.Tag)
       {
         case 0:
-          FSharpOption<IFileProvider> provider = Typex_WorkspaceSourceRef.TryGetFileProvider(workspaceSourceRef, this.logger, FSharpOption<FSharpList<AccessControl>>.Some(ListModule.Singleton(AccessControl.All)));
+          FSharpOption<IFileProvider> provider = WorkspaceSourceRefExtensions.TryGetFileProvider(workspaceSourceRef, this.logger, FSharpOption<FSharpList<AccessControl>>.Some(ListModule.Singleton(AccessControl.All)));
           FSharpOption<AlFolderConfig> storedConfig = provider != null ? AlFolderConfigSerialization.TryRead(provider.Value) : null;
           alFolderConfig = storedConfig != null ? storedConfig.Value : new AlFolderConfig(DownloadMethod.Prism, (FSharpOption<ServiceInfo>) null);
           break;
