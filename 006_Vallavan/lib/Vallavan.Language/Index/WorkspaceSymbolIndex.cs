@@ -393,7 +393,7 @@ namespace Vallavan.Index.Symbol
     }
 
     /// <summary>Functions on the index (the F# module beside the type).</summary>
-    public static class Typex_WorkspaceSymbolIndex
+    public static class WorkspaceSymbolIndexExtensions
     {
         public static ObjectSymbolIndexNode GetObjectNode(WorkspaceSymbolIndex index, QualifiedObjectReference qoref) =>
             index.Object(index.ContextFreeObjectSymbol(qoref));

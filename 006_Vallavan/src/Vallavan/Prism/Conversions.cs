@@ -61,7 +61,7 @@ namespace Vallavan.Prism
       // The result is the owning object's simple name or id, then " › ", then the reference's own
       // name.
       return string.Concat(
-        Typex_WorkspaceSymbolIndex.FormatObjectReference(symbols, reference.ObjectRef, ObjectReferenceFormat.SimpleNameOrId),
+        WorkspaceSymbolIndexExtensions.FormatObjectReference(symbols, reference.ObjectRef, ObjectReferenceFormat.SimpleNameOrId),
         " › ",
         reference.Localize.DisplayName(symbols));
     }

@@ -13,7 +13,7 @@ namespace Vallavan.Prism
     public static string DisplayText(DeclarationReference @this, WorkspaceSymbolIndex symbols)
     {
       // Example: an object shown as "Order" with a localized name "Total" gives "Order › Total".
-      string str = Typex_WorkspaceSymbolIndex.FormatObjectReference(symbols, @this.ObjectRef, ObjectReferenceFormat.SimpleNameOrId) + " › " + @this.Localize.DisplayName(symbols);
+      string str = WorkspaceSymbolIndexExtensions.FormatObjectReference(symbols, @this.ObjectRef, ObjectReferenceFormat.SimpleNameOrId) + " › " + @this.Localize.DisplayName(symbols);
       return str;
     }
   }

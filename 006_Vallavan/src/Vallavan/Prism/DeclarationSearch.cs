@@ -199,7 +199,7 @@ namespace Vallavan.Prism
                 // The title shows the object currently being searched, set when its sequence
                 // starts.
                 progress.Title = qoref.FormatQuoted;
-                ObjectSymbolIndexNode s = Typex_WorkspaceSymbolIndex.GetObjectNode(symbols, qoref);
+                ObjectSymbolIndexNode s = WorkspaceSymbolIndexExtensions.GetObjectNode(symbols, qoref);
                 AsyncSeq.AsyncSeqBuilder builder = AsyncSeqExtensions.asyncSeq;
                 global::FSharp.Control.IAsyncEnumerable<Link> links;
                 // Scope precedence is Triggers, then Fields, and anything else searches procedures

@@ -123,7 +123,7 @@ namespace Vallavan.Prism
                     {
                         // Any failure in the lookup or the XML save becomes an error notification
                         // and is swallowed, unlike the CSV report, which rethrows.
-                        var noInfo = await Await(Typex_WorkspaceSymbolIndex.GetObject(ctx.App.Symbols, sym));
+                        var noInfo = await Await(WorkspaceSymbolIndexExtensions.GetObject(ctx.App.Symbols, sym));
                         XmlXform.ToXml(noInfo.Item).Save(fileInfo);
                     }
                     catch (Exception ex)

@@ -22,7 +22,7 @@ public static class HistoryItemViewModelModule
     {
         IHistoryService historyService = new WorkspaceHistoryService(workspace);
         Link link = item.Link;
-        string group = Typex_WorkspaceSymbolIndex.FormatObjectReference(workspace.Symbols, link.ObjectReference, ObjectReferenceFormat.Default);
+        string group = WorkspaceSymbolIndexExtensions.FormatObjectReference(workspace.Symbols, link.ObjectReference, ObjectReferenceFormat.Default);
         // A localized link that is local gets its formatted local part appended after an arrow;
         // otherwise the label equals the group.
         Link localized = link.Localize;

@@ -46,11 +46,11 @@ internal static class ExploreTableRelations {
     // reference is built from the name alone, and the full name is null when none is known.
     if (existing == null) {
       WorkspaceSymbolIndex symbols = owner.context.Symbols;
-      FSharpValueOption<string> fullNameOpt = Typex_WorkspaceSymbolIndex.ObjectFullName(symbols,node);
+      FSharpValueOption<string> fullNameOpt = WorkspaceSymbolIndexExtensions.ObjectFullName(symbols,node);
       string fullName = fullNameOpt.Tag == 1 ? fullNameOpt.Item : null;
       ObjectReferenceViewModel reference;
       if (node is ObjectGraphNode.Syntactic) {
-        reference = new ObjectReferenceViewModel(owner.context, new QualifiableObjectReference(FSharpValueOption<Guid>.ValueNone, ((ObjectGraphNode.Syntactic)node).Item), Typex_WorkspaceSymbolIndex.ObjectName(symbols,node), null, null, null);
+        reference = new ObjectReferenceViewModel(owner.context, new QualifiableObjectReference(FSharpValueOption<Guid>.ValueNone, ((ObjectGraphNode.Syntactic)node).Item), WorkspaceSymbolIndexExtensions.ObjectName(symbols,node), null, null, null);
       } else {
         ObjectGraphNode.Symbolic symbolic = (ObjectGraphNode.Symbolic)node;
         reference = (ObjectReferenceViewModel)(object)owner.context.GetObjectReference(symbolic.Item);
