@@ -44,7 +44,7 @@ namespace Vallavan.Workspace
 namespace Vallavan
 {
     /// <summary>The symbol index's modules as the module views count and resolve them.</summary>
-    public static class Typex_Workspace_Ext
+    public static class WorkspaceExtensions
     {
         extension(WorkspaceSymbolIndex symbols)
         {

@@ -37,7 +37,7 @@ using Microsoft.Msagl.Core.Layout;
 using Microsoft.Msagl.Layout.MDS;
 using Microsoft.Msagl.Layout.Incremental;
 using static GraphNodeDataExtensions;
-using static Typex_Workspace_Ext;
+using static WorkspaceExtensions;
 using Microsoft.Win32;
 using Microsoft.Msagl.Layout.LargeGraphLayout;
 using System.Windows.Media;
