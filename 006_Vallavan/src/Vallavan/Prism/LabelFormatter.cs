@@ -20,7 +20,7 @@ using Vallavan.Syntax.Xliff;
 using ApplicationWindowExtensions = Vallavan.Prism.ApplicationWindowExtensions;
 using StringExtensions = Vallavan.Basis.StringExtensions;
 using SkinExtensions = Vallavan.Prism.SkinExtensions;
-using Typex_Wpf = Vallavan.Prism.Typex_Wpf;
+using WpfHelperExtensions = Vallavan.Prism.WpfHelperExtensions;
 
 namespace Vallavan.Prism;
 
@@ -965,11 +965,11 @@ public static partial class LabelFormatter
         });
 
         options.Workspace.ManageCurrentObjectResource(
-            Typex_Wpf.ooz(labelTextBlock)
+            WpfHelperExtensions.ooz(labelTextBlock)
                 .Subscribe((Action<MouseButtonEventArgs>)delegate (MouseButtonEventArgs _arg1) { System.Windows.Clipboard.SetText(textToShow); }));
 
         options.Workspace.ManageCurrentObjectResource(
-            Typex_Wpf.opa(labelTextBlock)
+            WpfHelperExtensions.opa(labelTextBlock)
                 .Subscribe((Action<MouseButtonEventArgs>)delegate (MouseButtonEventArgs _arg2) { FSharpAsync.StartImmediate(
                 Shell.openTemporaryTextFileAsync(LanguageTranslation.printTranslations(options.Workspace.Symbols,
                 options.TranslationId, sourceText, FSharpOption<string>.Some(textToShow), options.Translations, true)), null); }));

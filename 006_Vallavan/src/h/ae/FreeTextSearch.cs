@@ -1550,7 +1550,7 @@ static partial class FreeTextSearch
 
         FSharpFunc<XamlPath, XamlPath> path1 = ModuleOrderPath.Instance;
 
-        Typex_Wpf.opf(root._view, ListSortDirection.Descending, path1);
+        WpfHelperExtensions.opf(root._view, ListSortDirection.Descending, path1);
 
         return null;
       }
@@ -1563,25 +1563,25 @@ static partial class FreeTextSearch
       {
         FSharpFunc<XamlPath, XamlPath> path2 = ObjectTypeOrderPath.Instance;
 
-        Typex_Wpf.opf(view, ListSortDirection.Ascending, path2);
+        WpfHelperExtensions.opf(view, ListSortDirection.Ascending, path2);
 
         // The second description only breaks ties of the first, so objects of the same type are
         // ordered by name.
-        Typex_Wpf.opf(view, ListSortDirection.Ascending, ObjectNamePath.Instance);
+        WpfHelperExtensions.opf(view, ListSortDirection.Ascending, ObjectNamePath.Instance);
 
         return null;
       }
 
       if (data.Data is ObjectFtsDataViewModel)
       {
-        Typex_Wpf.opf(view, ListSortDirection.Ascending, DeclarationKeyPath.Instance);
+        WpfHelperExtensions.opf(view, ListSortDirection.Ascending, DeclarationKeyPath.Instance);
 
         return null;
       }
 
       if (data.Data is DeclarationFtsDataViewModel)
       {
-        Typex_Wpf.opf(view, ListSortDirection.Ascending, NestedDeclarationKeyPath.Instance);
+        WpfHelperExtensions.opf(view, ListSortDirection.Ascending, NestedDeclarationKeyPath.Instance);
 
         return null;
       }

@@ -19,7 +19,7 @@ namespace Vallavan.Prism
 {
     [AutoOpen]
     [CompilationMapping(SourceConstructFlags.Module)]
-    public static partial class Typex_Wpf
+    public static partial class WpfHelperExtensions
     {
         /// <summary>
         /// Shows this window as a dialog then maps the nullable result to a

@@ -2,8 +2,8 @@ using System.Windows;
 
 namespace Vallavan.Prism
 {
-    // The constructors of Typex_Wpf's mouse-down closures: each holds the element its handler goes on.
-    public static partial class Typex_Wpf
+    // The constructors of WpfHelperExtensions's mouse-down closures: each holds the element its handler goes on.
+    public static partial class WpfHelperExtensions
     {
         internal sealed partial class AddMouseDownHandler
         {
