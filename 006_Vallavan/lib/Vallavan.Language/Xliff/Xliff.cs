@@ -69,7 +69,7 @@ namespace Vallavan.Syntax.Xliff
 namespace Vallavan.Semantics.Xliff
 {
     /// <summary>Translation ids of the elements node paths lead to (the module Semantics.Xliff).</summary>
-    public static class Typex_Xliff_Semantics
+    public static class XliffSemanticsExtensions
     {
         static string ObjectKind(ObjectType t) => t switch
         {

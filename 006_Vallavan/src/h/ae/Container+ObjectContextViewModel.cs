@@ -468,7 +468,7 @@ namespace h.ae
       public override bool Invoke(TArg parameter)
       {
         // Available only when the semantic check on the context's contextNodePath holds.
-        return Typex_Xliff_Semantics.HasTranslationId(@this.context.contextNodePath);
+        return XliffSemanticsExtensions.HasTranslationId(@this.context.contextNodePath);
       }
     }
 
@@ -511,7 +511,7 @@ namespace h.ae
       {
         // Needs both the semantic check on contextNodePath and the developer feature of the application; the
         // check on contextNodePath runs first and cuts off the second.
-        if (!Typex_Xliff_Semantics.HasTranslationId(@this.context.contextNodePath))
+        if (!XliffSemanticsExtensions.HasTranslationId(@this.context.contextNodePath))
           return false;
         ObjectContextViewModel context = @this.context;
         return MemoryManagement.Deref<WorkspaceViewModel>(context.weakWorkspace).Context.Application.HasDeveloperFeature;
@@ -556,7 +556,7 @@ namespace h.ae
       public override bool Invoke(TArg parameter)
       {
         // Same gating as dsx: the semantic check on contextNodePath first, then the developer feature.
-        if (!Typex_Xliff_Semantics.HasTranslationId(@this.context.contextNodePath))
+        if (!XliffSemanticsExtensions.HasTranslationId(@this.context.contextNodePath))
           return false;
         ObjectContextViewModel context = @this.context;
         return MemoryManagement.Deref<WorkspaceViewModel>(context.weakWorkspace).Context.Application.HasDeveloperFeature;

@@ -119,7 +119,7 @@ public abstract partial class ObjectElementViewModel : TreeNodeViewModel, IObjec
 		{
 			// With hashed true the key is hashed; with contextualize false the path is built
 			// without context.
-			Typex_Xliff_Semantics.AppendNodePath(builder, context.nodePath, FSharpOption<bool>.Some(contextualize));
+			XliffSemanticsExtensions.AppendNodePath(builder, context.nodePath, FSharpOption<bool>.Some(contextualize));
 			return builder.ToString(hashed);
 		}
 		finally
@@ -138,7 +138,7 @@ public abstract partial class ObjectElementViewModel : TreeNodeViewModel, IObjec
 			{
 				// Translation ids always use the contextualized path, so they can differ from an
 				// uncontextualized path key.
-				Typex_Xliff_Semantics.AppendNodePath(builder, context.nodePath, FSharpOption<bool>.Some(true));
+				XliffSemanticsExtensions.AppendNodePath(builder, context.nodePath, FSharpOption<bool>.Some(true));
 				return builder.ToTranslationId();
 			}
 			finally
