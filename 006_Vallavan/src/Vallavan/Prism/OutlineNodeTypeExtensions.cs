@@ -4,7 +4,7 @@ using static Vallavan.Prism.ViewModel.OutlineNodeKind;
 namespace Vallavan.Prism;
 [global::Microsoft.FSharp.Core.AutoOpenAttribute]
 [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Module)]
-public static class Typex_Al_OutlineNodeType
+public static class OutlineNodeTypeExtensions
 {
     /// <summary>
     /// Maps a page control to its outline node kind by union tag; tag 0 and any unknown tag fall
