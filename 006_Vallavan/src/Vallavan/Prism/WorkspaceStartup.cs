@@ -227,7 +227,7 @@ namespace Vallavan.Prism
                 // sits in the same queue, so the timer stops together with the subscriptions.
                 CleanupQueueExtensions.AddDisposable(
                     @_.cleanup.WithTag("TimerUpdateUI"),
-                    Typex_Async.RunPeriodically(
+                    AsyncExtensions.RunPeriodically(
                         @_.updateInterval,
                         ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new TimerUpdateUI(@_)),
                         FSharpOption<SynchronizationContext>.Some(UIThreadSynchronizationContext.Current)));

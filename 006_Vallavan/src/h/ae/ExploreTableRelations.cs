@@ -1382,7 +1382,7 @@ namespace h.ae
         Node drawingNode = TypeOperations.castAs<Node>(entity.DrawingObject);
         if (drawingNode == null)
           return null;
-        ObjectGraphNode graphNode = Typex_GraphDrawingNode.ksk(drawingNode);
+        ObjectGraphNode graphNode = GraphDrawingNodeExtensions.ksk(drawingNode);
         bool matches;
         if (graphNode is ObjectGraphNode.Syntactic syntactic)
           matches = this.objectGraphNode is ObjectGraphNode.Syntactic targetSyntactic && ObjectReferenceEqualityComparer.Instance.Equals(syntactic.Item, targetSyntactic.Item);
@@ -1732,7 +1732,7 @@ namespace h.ae
 
       public override bool Invoke(Node n)
       {
-        ObjectGraphNode objectGraphNode = Typex_GraphDrawingNode.ksk(n);
+        ObjectGraphNode objectGraphNode = GraphDrawingNodeExtensions.ksk(n);
         if (objectGraphNode == null)
           return false;
         if (objectGraphNode is ObjectGraphNode.Syntactic syntactic)
@@ -1840,7 +1840,7 @@ namespace h.ae
 
       public override bool Invoke(Node n)
       {
-        ObjectGraphNode objectGraphNode = Typex_GraphDrawingNode.ksk(n);
+        ObjectGraphNode objectGraphNode = GraphDrawingNodeExtensions.ksk(n);
         if (objectGraphNode == null)
           return false;
         if (objectGraphNode is ObjectGraphNode.Syntactic syntactic)
