@@ -183,7 +183,7 @@ namespace Prism.Core
                 // after the last one.
                 string clipboard = StringModule.Concat(Environment.NewLine + Environment.NewLine, lines);
                 Clipboard.SetText(clipboard);
-                Typex_Map_NotificationViewModel.CopiedToClipboard(LanguagePrimitives.IntrinsicFunctions.CheckThis<PackagesInUseViewModel>(this.self.@this.contents).Notifications, null, null);
+                NotificationViewModelMapExtensions.CopiedToClipboard(LanguagePrimitives.IntrinsicFunctions.CheckThis<PackagesInUseViewModel>(this.self.@this.contents).Notifications, null, null);
                 return null;
             }
         }
@@ -246,7 +246,7 @@ namespace Prism.Core
             public override Unit Invoke(object parameter)
             {
                 this.@this.copyDefenderScript.Invoke((Unit)null);
-                Typex_Map_NotificationViewModel.CopiedToClipboard(this.@this.Notifications, null, null);
+                NotificationViewModelMapExtensions.CopiedToClipboard(this.@this.Notifications, null, null);
                 return null;
             }
         }
@@ -428,7 +428,7 @@ namespace Prism.Core
                 // state is then refreshed from the same snapshot, not from counts that may change
                 // mid-loop.
                 IReadOnlyDictionary<string, int> foreignSnapshot = this.@this.agent.SnapshotForeignPinCounts();
-                FSharpAsync<Unit> await_ = Typex_Threading.switchToUI();
+                FSharpAsync<Unit> await_ = UIThreadExtensions.switchToUI();
                 return AsyncPrimitives.MakeAsync(new BindReconcile(this.@this, rescanFailure, foreignSnapshot, await_));
             }
         }
@@ -606,7 +606,7 @@ namespace Prism.Core
                 if (this.rescanFailure != null)
                 {
                     Exception message = this.rescanFailure.Value;
-                    Typex_Map_NotificationViewModel.ErrorTrace(this.@this.notifications, "Could not re-read the package cache", FSharpOption<string>.Some(message.Message), null, null, null, null, null);
+                    NotificationViewModelMapExtensions.ErrorTrace(this.@this.notifications, "Could not re-read the package cache", FSharpOption<string>.Some(message.Message), null, null, null, null, null);
                     return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                 }
 
@@ -817,7 +817,7 @@ namespace Prism.Core
             public override Unit Invoke(Unit unit)
             {
                 Window wnd = this.self.windowService.GetWindow(PrismWindowKind.PackagesInUse);
-                wnd.Owner = Typex_Application.ooo(this.self.windowService.Application);
+                wnd.Owner = ApplicationWindowExtensions.ooo(this.self.windowService.Application);
                 wnd.DataContext = new PackagesInUseViewModel(this.blocked, this.retry);
                 // ShowDialog is modal. The call returns only when the in-use window closes, and
                 // the window is owned by the application's window.
@@ -841,7 +841,7 @@ namespace Prism.Core
             public PackageCacheModuleAgentViewModel target;
             public override FSharpAsync<Unit> Invoke(PackageWipeOutcome outcome)
             {
-                FSharpAsync<Unit> await_ = Typex_Threading.switchToUI();
+                FSharpAsync<Unit> await_ = UIThreadExtensions.switchToUI();
                 return AsyncPrimitives.MakeAsync(new BindApplyWipeOutcome(this.@this, this.target, outcome, await_));
             }
         }
@@ -861,7 +861,7 @@ namespace Prism.Core
                 if (this.outcome is PackageWipeOutcome.Failed failed)
                 {
                     Exception ex = failed.Item;
-                    Typex_Map_NotificationViewModel.ErrorTrace(this.@this.notifications, "Could not delete " + this.target.LocalPath, FSharpOption<string>.Some(ex.Message), null, null, null, null, null);
+                    NotificationViewModelMapExtensions.ErrorTrace(this.@this.notifications, "Could not delete " + this.target.LocalPath, FSharpOption<string>.Some(ex.Message), null, null, null, null, null);
                     tmp = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                 }
                 else if (this.outcome.IsRemoved)
@@ -1109,7 +1109,7 @@ namespace Prism.Core
             {
                 // An exception that escapes the whole loop is recorded on the outer span, and
                 // wipeFailed is set.
-                Typex_OTel.RecordException(this.wipeAllPackagesSpan, ex);
+                OTelExtensions.RecordException(this.wipeAllPackagesSpan, ex);
                 this.wipeFailed.contents = true;
                 // After a failure, WipeCleanAsync runs on the thread pool. Any error it raises is
                 // ignored, so the original failure stays the one recorded.
@@ -1328,7 +1328,7 @@ namespace Prism.Core
             public List<Tuple<string, string>> failures;
             public override FSharpAsync<Unit> Invoke(Unit unit)
             {
-                FSharpAsync<Unit> await_ = Typex_Threading.switchToUI();
+                FSharpAsync<Unit> await_ = UIThreadExtensions.switchToUI();
                 return AsyncPrimitives.MakeAsync(
                     new BindWipeAllOnUiThread(
                         this.@this,
@@ -1395,13 +1395,13 @@ namespace Prism.Core
             {
                 // The module id, publisher, name, version and file name are tagged on the span
                 // before deletion, so a failure can be traced to its package.
-                Typex_OTel.AddTag(wipePackageSpan, "module.id", this.packageToWipe.Module.Id);
-                Typex_OTel.AddTag(wipePackageSpan, "module.publisher", this.packageToWipe.Module.Publisher);
-                Typex_OTel.AddTag(wipePackageSpan, "module.name", this.packageToWipe.Module.Name);
-                Typex_OTel.AddTag(wipePackageSpan, "module.version", this.packageToWipe.Module.Version);
-                Typex_OTel.AddTag(wipePackageSpan, "file.name", this.packageToWipe.LocalPath);
+                OTelExtensions.AddTag(wipePackageSpan, "module.id", this.packageToWipe.Module.Id);
+                OTelExtensions.AddTag(wipePackageSpan, "module.publisher", this.packageToWipe.Module.Publisher);
+                OTelExtensions.AddTag(wipePackageSpan, "module.name", this.packageToWipe.Module.Name);
+                OTelExtensions.AddTag(wipePackageSpan, "module.version", this.packageToWipe.Module.Version);
+                OTelExtensions.AddTag(wipePackageSpan, "file.name", this.packageToWipe.LocalPath);
                 FilePath localPath = FilePath.New(this.packageToWipe.LocalPath);
-                FSharpAsync<Unit> await_ = Typex_Threading.switchToUI();
+                FSharpAsync<Unit> await_ = UIThreadExtensions.switchToUI();
                 return AsyncPrimitives.MakeAsync(new BindStartPackageWipe(this.@this, this.progressViewModel, this.skippedInUse, this.blockedEntries, this.blockedDetails, this.failures, this.packageToWipe, wipePackageSpan, localPath, await_));
             }
         }
@@ -1484,7 +1484,7 @@ namespace Prism.Core
             public FilePath localPath;
             public override FSharpAsync<Unit> Invoke(PackageWipeOutcome outcome)
             {
-                FSharpAsync<Unit> await_ = Typex_Threading.switchToUI();
+                FSharpAsync<Unit> await_ = UIThreadExtensions.switchToUI();
                 return AsyncPrimitives.MakeAsync(
                     new BindRecordPackageWipeOutcome(
                         this.@this,
@@ -1555,7 +1555,7 @@ namespace Prism.Core
                 else if (this.outcome is PackageWipeOutcome.Failed failed)
                 {
                     Exception ex = failed.Item;
-                    Typex_OTel.RecordException(this.wipePackageSpan, ex);
+                    OTelExtensions.RecordException(this.wipePackageSpan, ex);
                     this.failures.Add(new Tuple<string, string>(this.localPath.Name, ex.Message));
                     tmp = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                 }
@@ -1745,7 +1745,7 @@ namespace Prism.Core
             }
             public override FSharpAsync<Unit> Invoke(Unit unit)
             {
-                FSharpAsync<Unit> await_ = Typex_Threading.switchToUI();
+                FSharpAsync<Unit> await_ = UIThreadExtensions.switchToUI();
                 return AsyncPrimitives.MakeAsync(new BindStopProgress(this.progressWindow, this.progressViewModel, await_));
             }
         }
@@ -1793,7 +1793,7 @@ namespace Prism.Core
                 // stamped 3 and 4 overlap and 3 finishes last: its size is dropped because the
                 // current version is 4.
                 int version = Interlocked.Increment(ref this.@this.cacheVersion);
-                long size = await Typex_IFileProvider.GetSizeAsync(this.@this.agent.FileProvider, FSharpOption<FilePath>.Some(this.@this.agent.LocalPath), null, FSharpOption<CancellationToken>.Some(this.@this.cts.Token));
+                long size = await FileProviderExtensions.GetSizeAsync(this.@this.agent.FileProvider, FSharpOption<FilePath>.Some(this.@this.agent.LocalPath), null, FSharpOption<CancellationToken>.Some(this.@this.cts.Token));
                 // The size is applied through UIThread.Safe because the await may resume on
                 // another thread.
                 UIThread.Safe<Unit>(new ApplyComputedSize(this.@this, version, size), null);
@@ -1843,7 +1843,7 @@ namespace Prism.Core
                 }
                 else
                 {
-                    Typex_IFileProvider.RevealInFileExplorer(this.self.fileProvider, this.self.resolution.Path);
+                    FileProviderExtensions.RevealInFileExplorer(this.self.fileProvider, this.self.resolution.Path);
                     return null;
                 }
             }

@@ -41,7 +41,7 @@ namespace Vallavan.Prism
             /// Runs before the caller's ObjectFilter, so objects that fail this check never reach
             /// it and are never counted in the progress total.
             /// </summary>
-            public override bool Invoke(QualifiedObjectReference qoref) => Typex_ObjectReference.IsSearchable(qoref.Object);
+            public override bool Invoke(QualifiedObjectReference qoref) => ObjectReferenceExtensions.IsSearchable(qoref.Object);
 
             internal static readonly ObjectReferenceFilter Instance = new ObjectReferenceFilter();
         }
@@ -199,7 +199,7 @@ namespace Vallavan.Prism
                 // The title shows the object currently being searched, set when its sequence
                 // starts.
                 progress.Title = qoref.FormatQuoted;
-                ObjectSymbolIndexNode s = Typex_WorkspaceSymbolIndex.GetObjectNode(symbols, qoref);
+                ObjectSymbolIndexNode s = WorkspaceSymbolIndexExtensions.GetObjectNode(symbols, qoref);
                 AsyncSeq.AsyncSeqBuilder builder = AsyncSeqExtensions.asyncSeq;
                 global::FSharp.Control.IAsyncEnumerable<Link> links;
                 // Scope precedence is Triggers, then Fields, and anything else searches procedures

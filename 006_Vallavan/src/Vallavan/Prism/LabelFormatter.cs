@@ -17,10 +17,10 @@ using Vallavan.Services;
 using Vallavan.Services.WorkspaceQuery;
 using Vallavan.Syntax;
 using Vallavan.Syntax.Xliff;
-using Typex_Application = Vallavan.Prism.Typex_Application;
-using Typex_String = Vallavan.Basis.Typex_String;
-using Typex_UI_Skin = Vallavan.Prism.Typex_UI_Skin;
-using Typex_Wpf = Vallavan.Prism.Typex_Wpf;
+using ApplicationWindowExtensions = Vallavan.Prism.ApplicationWindowExtensions;
+using StringExtensions = Vallavan.Basis.StringExtensions;
+using SkinExtensions = Vallavan.Prism.SkinExtensions;
+using WpfHelperExtensions = Vallavan.Prism.WpfHelperExtensions;
 
 namespace Vallavan.Prism;
 
@@ -764,7 +764,7 @@ public static partial class LabelFormatter
                 case LabelToken.Placeholder placeholder:
                 {
                     Run run = new Run(placeholder.text) { ToolTip = placeholderDescription(descriptions, placeholder.index) };
-                    Typex_UI_Skin.ApplySkin(run, CodeKind.Placeholder);
+                    SkinExtensions.ApplySkin(run, CodeKind.Placeholder);
                     return run;
                 }
                 case LabelToken.DialogField dialogField:
@@ -774,7 +774,7 @@ public static partial class LabelFormatter
                         ToolTip = "Dialog field " + dialogField.index.ToString(global::System.Globalization.CultureInfo.InvariantCulture) + ", " +
                             dialogField.text.Length.ToString(global::System.Globalization.CultureInfo.InvariantCulture) + " characters wide"
                     };
-                    Typex_UI_Skin.ApplySkin(run, CodeKind.Placeholder);
+                    SkinExtensions.ApplySkin(run, CodeKind.Placeholder);
                     return run;
                 }
                 case LabelToken.ProgressIndicator progressIndicator:
@@ -783,13 +783,13 @@ public static partial class LabelFormatter
                     {
                         ToolTip = "Dialog progress indicator " + progressIndicator.index.ToString(global::System.Globalization.CultureInfo.InvariantCulture)
                     };
-                    Typex_UI_Skin.ApplySkin(run, CodeKind.Placeholder);
+                    SkinExtensions.ApplySkin(run, CodeKind.Placeholder);
                     return run;
                 }
                 default:
                 {
                     Run run = new Run("\\") { ToolTip = "Line break" };
-                    Typex_UI_Skin.ApplySkin(run, Skin.Type.TextElement.LineBreak);
+                    SkinExtensions.ApplySkin(run, Skin.Type.TextElement.LineBreak);
                     return run;
                 }
             }
@@ -886,7 +886,7 @@ public static partial class LabelFormatter
                 TextBlock textBlock = new TextBlock();
                 textBlock.Inlines.Add(new Run("Text has a comment: "));
                 Run commentRun = new Run(comment.Value);
-                Typex_UI_Skin.ApplySkin(commentRun, CodeKind.LiteralStr);
+                SkinExtensions.ApplySkin(commentRun, CodeKind.LiteralStr);
                 textBlock.Inlines.Add(commentRun);
                 return textBlock;
             });
@@ -940,18 +940,18 @@ public static partial class LabelFormatter
             }
             else
             {
-                textToTooltip = Typex_String.quote(textToShow, Quoting.Always, FSharpOption<char>.Some('\''));
+                textToTooltip = StringExtensions.quote(textToShow, Quoting.Always, FSharpOption<char>.Some('\''));
                 run2 = null;
             }
         }
         else if (textToShow.Length > maxLengthOrUnlimited)
         {
-            textToTooltip = Typex_String.quote(textToShow[..Math.Max(0, maxLengthOrUnlimited)], Quoting.Always, FSharpOption<char>.Some('\''));
+            textToTooltip = StringExtensions.quote(textToShow[..Math.Max(0, maxLengthOrUnlimited)], Quoting.Always, FSharpOption<char>.Some('\''));
             run2 = null;
         }
         else
         {
-            textToTooltip = Typex_String.quote(textToShow, Quoting.Always, FSharpOption<char>.Some('\''));
+            textToTooltip = StringExtensions.quote(textToShow, Quoting.Always, FSharpOption<char>.Some('\''));
             run2 = null;
         }
 
@@ -960,26 +960,26 @@ public static partial class LabelFormatter
             {
                 if (isTranslated)
                 {
-                    Typex_UI_Skin.ApplySkin(run, Skin.Type.TextElement.TranslatedTextLiteral);
+                    SkinExtensions.ApplySkin(run, Skin.Type.TextElement.TranslatedTextLiteral);
                     return null;
                 }
 
-                Typex_UI_Skin.ApplySkin(run, Skin.Type.TextElement.UntranslatedTextLiteral);
+                SkinExtensions.ApplySkin(run, Skin.Type.TextElement.UntranslatedTextLiteral);
             }
             else
             {
-                Typex_UI_Skin.ApplySkin(run, CodeKind.Value);
+                SkinExtensions.ApplySkin(run, CodeKind.Value);
             }
 
             return null;
         });
 
         options.Workspace.ManageCurrentObjectResource(
-            Typex_Wpf.ooz(labelTextBlock)
+            WpfHelperExtensions.ooz(labelTextBlock)
                 .Subscribe((Action<MouseButtonEventArgs>)delegate (MouseButtonEventArgs _arg1) { System.Windows.Clipboard.SetText(textToShow); }));
 
         options.Workspace.ManageCurrentObjectResource(
-            Typex_Wpf.opa(labelTextBlock)
+            WpfHelperExtensions.opa(labelTextBlock)
                 .Subscribe((Action<MouseButtonEventArgs>)delegate (MouseButtonEventArgs _arg2) { FSharpAsync.StartImmediate(
                 Shell.openTemporaryTextFileAsync(LanguageTranslation.printTranslations(options.Workspace.Symbols,
                 options.TranslationId, sourceText, FSharpOption<string>.Some(textToShow), options.Translations, true)), null); }));

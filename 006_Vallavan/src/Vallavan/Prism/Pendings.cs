@@ -172,7 +172,7 @@ public sealed partial class LocalApplicationDataMirror
                 }
             } catch (Exception exception)
             {
-                Typex_ILogger.Error(logger, exception, "Failed mirroring file ({Source} into {Target}) ({Overwrite})", new object[] { effectivePath, mirrorPath, doOverwrite });
+                LoggerErrorExtensions.Error(logger, exception, "Failed mirroring file ({Source} into {Target}) ({Overwrite})", new object[] { effectivePath, mirrorPath, doOverwrite });
                 // The failure is logged here and then rethrown; SafeCopy relies on this and
                 // swallows the exception without logging it again.
                 throw;
@@ -542,7 +542,7 @@ public sealed class UIThread
         // in the dispatcher queue at the given priority. If tracing gives no activity, the null
         // checks skip both the tag and the dispose.
         var activity = trace.Info("Dispatch");
-        Typex_OTel.AddTag(activity, "priority", (object)priority);
+        OTelExtensions.AddTag(activity, "priority", (object)priority);
         var operation = UIThread.InvokeAsync(FSharpFunc<Unit, Unit>.FromConverter(_ =>
         {
             activity?.Dispose();

@@ -217,7 +217,7 @@ public sealed partial class PrismService
             if (status.HasInvalidLicense || (status.IsTrial && status.IsExpired))
             {
                 this.logger.Warning("Licence is not valid: {LicenseProfile}", status.ActiveApplicationProfile.Name);
-                Typex_Map_NotificationViewModel.Notify(this.viewModel.Notifications, "Licence", FSharpOption<string>.Some(this.viewModel.LicenseStatus.LicenseText), null, null, null, null, null, null);
+                NotificationViewModelMapExtensions.Notify(this.viewModel.Notifications, "Licence", FSharpOption<string>.Some(this.viewModel.LicenseStatus.LicenseText), null, null, null, null, null, null);
             }
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }));
@@ -634,9 +634,9 @@ public sealed partial class PrismService
     /// </summary>
     internal FSharpAsync<Unit> openFromBcDialogCoreAsync()
     {
-        var created = ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(Typex_Threading.switchToUI(),
+        var created = ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(UIThreadExtensions.switchToUI(),
             FSharpFunc<Unit, FSharpAsync<Tuple<Mvvm.ViewModels.Services.BusinessCentral.OpenFromServiceWindowViewModel, Window>>>.FromConverter(_ =>
-                Typex_Map_OpenFromServiceWindowViewModel.CreateWindowAsync(this, null)));
+                OpenFromServiceWindowViewModelMapExtensions.CreateWindowAsync(this, null)));
         return ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(created,
             FSharpFunc<Tuple<Mvvm.ViewModels.Services.BusinessCentral.OpenFromServiceWindowViewModel, Window>, FSharpAsync<Unit>>.FromConverter(dialog =>
             {
@@ -714,7 +714,7 @@ public sealed partial class PrismService
             catch (Exception ex)
             {
                 this.logger.Error(ex, "Partitioning the symbol reference file failed");
-                Typex_Map_NotificationViewModel.Notify(this.viewModel.Notifications, "Partitioning failed", FSharpOption<string>.Some(ex.Message), null, FSharpOption<NotificationStatus>.Some(NotificationStatus.Error), null, null, null, null);
+                NotificationViewModelMapExtensions.Notify(this.viewModel.Notifications, "Partitioning failed", FSharpOption<string>.Some(ex.Message), null, FSharpOption<NotificationStatus>.Some(NotificationStatus.Error), null, null, null, null);
             }
             UIThread.Safe<Unit>(FuncConvert.FromAction(() => window.Close()), null);
             return null;
@@ -730,7 +730,7 @@ public sealed partial class PrismService
     {
         return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(FuncConvert.FromFunc(() =>
         {
-            Typex_CleanupQueue.pushDisposable(this.serviceCleanup.WithTag(PrismServiceTag.RemotingServer), RemotingServer.start(this, this.logger));
+            CleanupQueueExtensions.pushDisposable(this.serviceCleanup.WithTag(PrismServiceTag.RemotingServer), RemotingServer.start(this, this.logger));
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }));
     }
@@ -740,7 +740,7 @@ public sealed partial class PrismService
     {
         if (!EnvironmentVariables.DeleteTempGraphServerFiles)
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
-        return Typex_IO_Types.DeleteDirectoryAsync(GraphServerEnv.serviceDataRoot, true, 10u, FSharpOption<TimeSpan>.Some(TimeSpan.FromSeconds(1)), null);
+        return IOExtensions.DeleteDirectoryAsync(GraphServerEnv.serviceDataRoot, true, 10u, FSharpOption<TimeSpan>.Some(TimeSpan.FromSeconds(1)), null);
     }
 
     /// <summary>Asks for telemetry consent once, while the user has not decided.</summary>
@@ -767,7 +767,7 @@ public sealed partial class PrismService
     internal async Task<Unit> showDocumentationTipAsync(CancellationToken cancellationToken)
     {
         await Task.Delay(TimeSpan.FromMinutes(1), cancellationToken);
-        Typex_Map_NotificationViewModel.Notify(this.viewModel.Notifications, "Documentation", FSharpOption<string>.Some("Press F1 in any window to open its documentation."), null, null, null, null, null, null);
+        NotificationViewModelMapExtensions.Notify(this.viewModel.Notifications, "Documentation", FSharpOption<string>.Some("Press F1 in any window to open its documentation."), null, null, null, null, null, null);
         PrismSettings.Instance.HasShownDocumentationTip = true;
         PrismSettings.Instance.Save();
         return null;

@@ -159,10 +159,10 @@ public sealed partial class PrismService : IPrismService, IRecipient<RemoveAllRe
         // shutdown can release them together.
         var cleanup = serviceCleanup.WithTag(PrismServiceTag.LicenseRefresh);
         
-        Typex_CleanupQueue.pushAction(cleanup,
+        CleanupQueueExtensions.pushAction(cleanup,
             FuncConvert.FromAction(() => licenseCheckForExpirationTimer.Stop()));
         
-        Typex_CleanupQueue.pushDisposable(cleanup, licenseFileWatcher);
+        CleanupQueueExtensions.pushDisposable(cleanup, licenseFileWatcher);
         
         LicenseExpirationWatch.subscribe(this, null);
     }
@@ -173,19 +173,19 @@ public sealed partial class PrismService : IPrismService, IRecipient<RemoveAllRe
         // Startup operations run through the operations view model; passing the developer flag
         // lets that view model decide on visibility, and cancelling is disabled because these
         // tasks must finish.
-        OperationViewModel operation = Typex_Map_OperationsViewModel.StartOperation(viewModel.Operations, onActionAccepted, logger, null, null, FSharpOption<bool>.Some(((IPrismService)this).HasDeveloperFeature));
+        OperationViewModel operation = OperationsViewModelMapExtensions.StartOperation(viewModel.Operations, onActionAccepted, logger, null, null, FSharpOption<bool>.Some(((IPrismService)this).HasDeveloperFeature));
         operation.AllowCancel = false;
     }
 
     internal void InitializeAutomationChannel()
     {
-        Typex_CleanupQueue.pushDisposable(serviceCleanup.WithTag(PrismServiceTag.AutomationChannel), AutomationChannelServer.start(this, logger));
+        CleanupQueueExtensions.pushDisposable(serviceCleanup.WithTag(PrismServiceTag.AutomationChannel), AutomationChannelServer.start(this, logger));
     }
 
     internal void InitializeCleanGraphTempDir()
     {
         var action = FuncConvert.FromFunc<OperationViewModel, FSharpAsync<Unit>>(cleanGraphTempDirAsync);
-        OperationViewModel operation = Typex_Map_OperationsViewModel.StartOperation(viewModel.Operations, action, logger, null, null, FSharpOption<bool>.Some(((IPrismService)this).HasDeveloperFeature));
+        OperationViewModel operation = OperationsViewModelMapExtensions.StartOperation(viewModel.Operations, action, logger, null, null, FSharpOption<bool>.Some(((IPrismService)this).HasDeveloperFeature));
         operation.AllowCancel = false;
     }
 
@@ -240,7 +240,7 @@ public sealed partial class PrismService : IPrismService, IRecipient<RemoveAllRe
     {
         var hasDeveloperFeature = ((IPrismService)this).HasDeveloperFeature;
         var check = FuncConvert.FromFunc<OperationViewModel, FSharpAsync<Unit>>(checkLicenseAsync);
-        OperationViewModel operation = Typex_Map_OperationsViewModel.StartOperation(viewModel.Operations, check, logger, null, null, FSharpOption<bool>.Some(hasDeveloperFeature));
+        OperationViewModel operation = OperationsViewModelMapExtensions.StartOperation(viewModel.Operations, check, logger, null, null, FSharpOption<bool>.Some(hasDeveloperFeature));
         operation.AllowCancel = false;
     }
 
@@ -250,13 +250,13 @@ public sealed partial class PrismService : IPrismService, IRecipient<RemoveAllRe
     /// </summary>
     internal void InitializeSessionManagerShutdownHandler()
     {
-        Typex_CleanupQueue.pushAsync(serviceCleanup.WithTag(PrismServiceTag.WorkspaceMetadataManager), ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(FuncConvert.FromFunc(() => shutdownWorkspaceMetadataManagerAsync())));
+        CleanupQueueExtensions.pushAsync(serviceCleanup.WithTag(PrismServiceTag.WorkspaceMetadataManager), ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(FuncConvert.FromFunc(() => shutdownWorkspaceMetadataManagerAsync())));
     }
 
     internal void InitializeRemoveAbandonedTempPackageCacheDirectories()
     {
         var action = FuncConvert.FromFunc<OperationViewModel, FSharpAsync<Unit>>(removeAbandonedTempPackageCacheDirectoriesAsync);
-        OperationViewModel operation = Typex_Map_OperationsViewModel.StartOperation(viewModel.Operations, action, logger, null, null, FSharpOption<bool>.Some(((IPrismService)this).HasDeveloperFeature));
+        OperationViewModel operation = OperationsViewModelMapExtensions.StartOperation(viewModel.Operations, action, logger, null, null, FSharpOption<bool>.Some(((IPrismService)this).HasDeveloperFeature));
         operation.AllowCancel = false;
     }
 

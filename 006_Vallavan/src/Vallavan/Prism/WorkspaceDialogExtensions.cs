@@ -18,18 +18,18 @@ namespace Vallavan.Prism
 	/// </summary>
 	public static class WorkspaceDialogExtensions
 	{
-		/// <summary>Starts a job as an operation of the list (Typex_Map_OperationsViewModel.StartOperation).</summary>
+		/// <summary>Starts a job as an operation of the list (OperationsViewModelMapExtensions.StartOperation).</summary>
 		public static OperationViewModel Map(this OperationsViewModel operations, FSharpFunc<OperationViewModel, FSharpAsync<Unit>> job, ILogger logger,
 			FSharpOption<SuspendResumeTokenSource> suspendResumeTokenSource = null, FSharpOption<CancellationTokenSource> cancellationTokenSource = null, FSharpOption<bool> isVisible = null) =>
-			Typex_Map_OperationsViewModel.StartOperation(operations, job, logger, suspendResumeTokenSource, cancellationTokenSource, isVisible);
+			OperationsViewModelMapExtensions.StartOperation(operations, job, logger, suspendResumeTokenSource, cancellationTokenSource, isVisible);
 
 		/// <summary>
 		/// Starts a job that gets its operation and the async that waits while the operation is
-		/// suspended (Typex_Map_OperationsViewModel.StartSuspendableOperation).
+		/// suspended (OperationsViewModelMapExtensions.StartSuspendableOperation).
 		/// </summary>
 		public static OperationViewModel StartCancellableOperation(this OperationsViewModel operations, FSharpFunc<Tuple<OperationViewModel, FSharpAsync<Unit>>, FSharpAsync<Unit>> job, ILogger logger,
 			FSharpOption<CancellationTokenSource> cancellationTokenSource = null, FSharpOption<bool> isVisible = null) =>
-			Typex_Map_OperationsViewModel.StartSuspendableOperation(operations, job, logger, cancellationTokenSource, isVisible);
+			OperationsViewModelMapExtensions.StartSuspendableOperation(operations, job, logger, cancellationTokenSource, isVisible);
 
 		/// <summary>The save-file dialog; None when the user cancels.</summary>
 		public static FSharpOption<FileInfo> SaveFile(this IDialogService dialogService, string caption, string defaultExtension, string filter, FSharpOption<bool> overwritePrompt, FSharpOption<bool> checkFileExists)
@@ -70,11 +70,11 @@ namespace Vallavan.Prism
 			return subscription;
 		}
 
-		/// <summary>A notice in the list from loose options (Typex_Map_NotificationViewModel.addNotification).</summary>
+		/// <summary>A notice in the list from loose options (NotificationViewModelMapExtensions.addNotification).</summary>
 		public static Vallavan.Prism.Mvvm.ViewModels.Notification.NotificationViewModel AddNotification(this Vallavan.Prism.Mvvm.ViewModels.Notification.NotificationCollectionViewModel notifications, string title,
 			FSharpOption<string> message, FSharpOption<UIElement> messageUi, FSharpOption<Vallavan.Prism.Mvvm.ViewModels.Notification.NotificationStatus> status,
 			FSharpOption<bool> mouseDownCloses, FSharpOption<TimeSpan> closeAfter, FSharpOption<bool> focusWindow) =>
-			Typex_Map_NotificationViewModel.addNotification(notifications, title, message, messageUi, status, mouseDownCloses, closeAfter, focusWindow);
+			NotificationViewModelMapExtensions.addNotification(notifications, title, message, messageUi, status, mouseDownCloses, closeAfter, focusWindow);
 
 		/// <summary>An object reference written out as text (ObjectReferenceTexts.ObjectReferenceTextOf).</summary>
 		public static string Qualify(this Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols, Vallavan.Workspace.QualifiableObjectReference qoref, Vallavan.Syntax.ObjectReferenceFormat format) =>
@@ -82,7 +82,7 @@ namespace Vallavan.Prism
 	}
 
 	/// <summary>Observables of the app: a resource disposed at the first event.</summary>
-	public static class Typex_IObservable
+	public static class ObservableDisposalExtensions
 	{
 		public static IDisposable disposeOnFirst<T>(IObservable<T> trigger, IDisposable resource) => trigger.AddDisposable(resource);
 

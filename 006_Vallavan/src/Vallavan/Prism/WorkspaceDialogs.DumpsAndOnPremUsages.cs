@@ -48,7 +48,7 @@ namespace Vallavan.Prism
                 // Nothing is enqueued or notified when the dialog is cancelled.
                 if (browser.ShowDialog(ctx.Owner))
                 {
-                    Typex_Map_NotificationViewModel.Info(
+                    NotificationViewModelMapExtensions.Info(
                         ctx.App.Notifications,
                         "OnPrem Usages",
                         FSharpOption<string>.Some($"Report started: {browser.FileName}"),
@@ -73,7 +73,7 @@ namespace Vallavan.Prism
                     new OnPremUsagesReport.Options(
                         ctx.App.ActiveGraphService.Value,
                         ctx.App.Symbols,
-                        FuncConvert.FromFunc<Stream>(() => Typex_IO_Types.CreateFile(fileInfo.FullName)),
+                        FuncConvert.FromFunc<Stream>(() => IOExtensions.CreateFile(fileInfo.FullName)),
                         suspendResume,
                         UIThread.Progress<ProgressInfo>(FuncConvert.FromAction<ProgressInfo>(x =>
                         {
@@ -93,7 +93,7 @@ namespace Vallavan.Prism
                 }
                 catch (Exception ex)
                 {
-                    Typex_Map_NotificationViewModel.Error(
+                    NotificationViewModelMapExtensions.Error(
                         ctx.App.Notifications,
                         "OnPrem usages report failed",
                         FSharpOption<string>.Some(ex.Message),
@@ -123,12 +123,12 @@ namespace Vallavan.Prism
                     {
                         // Any failure in the lookup or the XML save becomes an error notification
                         // and is swallowed, unlike the CSV report, which rethrows.
-                        var noInfo = await Await(Typex_WorkspaceSymbolIndex.GetObject(ctx.App.Symbols, sym));
+                        var noInfo = await Await(WorkspaceSymbolIndexExtensions.GetObject(ctx.App.Symbols, sym));
                         XmlXform.ToXml(noInfo.Item).Save(fileInfo);
                     }
                     catch (Exception ex)
                     {
-                        Typex_Map_NotificationViewModel.Error(
+                        NotificationViewModelMapExtensions.Error(
                             ctx.App.Notifications,
                             "Save Object AST failed",
                             FSharpOption<string>.Some(ex.Message),

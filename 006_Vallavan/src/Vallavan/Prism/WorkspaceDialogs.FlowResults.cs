@@ -80,7 +80,7 @@ public static partial class WorkspaceDialogs
                 // Showing results creates WPF elements and changes view-model state, so the
                 // continuation first moves onto the UI thread; skipping this switch would touch
                 // controls from a background thread.
-                FSharpAsync<Unit> switchToUi = Typex_Threading.switchToUI();
+                FSharpAsync<Unit> switchToUi = UIThreadExtensions.switchToUI();
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(
                     switchToUi,
                     FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter(_ => ShowFlowItemsAsync(ctx, options, notifications, operationViewModel, flowSearchResultsViewModel, items))
@@ -106,7 +106,7 @@ public static partial class WorkspaceDialogs
             Vallavan.Services.FeatureTelemetry.FeatureTelemetry.TriggerOutcome(options.FeatureKind.TelemetryEventKind, Vallavan.Services.FeatureTelemetry.SearchOutcome.Nothing, FSharpOption<WorkspaceId>.Some(ctx.WorkspaceId));
             var message = new TextBlock();
             // The style is applied only if it is found; the text is still shown without it.
-            var ifResult = Typex_FrameworkElement.TrySetStyle(message, "BodyTextBlockStyle");
+            var ifResult = FrameworkElementExtensions.TrySetStyle(message, "BodyTextBlockStyle");
             message.Inlines.Add(new Run("Query for "));
             // The feature title sits in its own italic run so it stands out between the plain
             // surrounding text.
@@ -114,7 +114,7 @@ public static partial class WorkspaceDialogs
             elem.FontStyle = FontStyles.Italic;
             message.Inlines.Add(elem);
             message.Inlines.Add(new Run(" did not return any data."));
-            var notification = Prism.ViewModel.Typex_Map_NotificationViewModel.showContent(notifications, "No data found", null, FSharpOption<UIElement>.Some(message), FSharpOption<bool>.Some(true), null, null, null);
+            var notification = Prism.ViewModel.NotificationViewModelMapExtensions.showContent(notifications, "No data found", null, FSharpOption<UIElement>.Some(message), FSharpOption<bool>.Some(true), null, null, null);
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }
 

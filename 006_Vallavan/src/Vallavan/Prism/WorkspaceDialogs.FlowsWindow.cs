@@ -32,7 +32,7 @@ public static partial class WorkspaceDialogs
         // Delay defers all work until the async is started, and each start opens a new window.
         return builder.Delay(FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter(start =>
             builder.Bind(
-                Typex_Threading.orr(),
+                UIThreadExtensions.orr(),
                 FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter(switched =>
                     builder.Combine(
                         builder.For<TreeNodeView<GraphDataViewModel>>(
@@ -57,7 +57,7 @@ public static partial class WorkspaceDialogs
 
                             // Subscribes to Closed before Show so the first close disposes the
                             // view model exactly once; later Closed events are ignored.
-                            Typex_IObservable.once(
+                            ObservableDisposalExtensions.once(
                                 Observable.FromEventPattern<EventHandler, EventArgs>(
                                     handler => flowsWindow.Closed += handler,
                                     handler => flowsWindow.Closed -= handler)

@@ -99,7 +99,7 @@ public static partial class WorkspaceDialogs
     {
         var path = SymbolsQuery.objectHeaderPath(node);
         // Object hits carry no highlight positions.
-        return new SearchPaletteHit(path.UriString, Typex_ObjectType.label(node.ObjectType), node.ObjectType, Array.Empty<int>(), path, null);
+        return new SearchPaletteHit(path.UriString, ObjectTypeNameExtensions.label(node.ObjectType), node.ObjectType, Array.Empty<int>(), path, null);
     }
 
     /// <summary>The member name of a workspace path: what follows the object segment.</summary>
@@ -159,7 +159,7 @@ public static partial class WorkspaceDialogs
             // know) falls through to the None result below.
             var nodes = InsightsQuery.tryDeclarationNodes(service.Value.GraphIndex.Value, key);
             if (nodes != null)
-                return ExtraTopLevelOperators.DefaultAsyncBuilder.Return(Typex_ICodeGraphService.tryDeclarationAt(service.Value, nodes.Value.Item2, symbols));
+                return ExtraTopLevelOperators.DefaultAsyncBuilder.Return(CodeGraphServiceExtensions.tryDeclarationAt(service.Value, nodes.Value.Item2, symbols));
         }
 
         // Return None as a completed async, so callers always get an FSharpAsync and never null.

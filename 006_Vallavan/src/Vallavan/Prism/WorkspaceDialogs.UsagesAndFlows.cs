@@ -49,7 +49,7 @@ namespace Vallavan.Prism
         if (usages.Count == 0)
         {
           // Show not-found notification
-          Typex_Map_NotificationViewModel.showText(
+          NotificationViewModelMapExtensions.showText(
             ctx.WorkspaceViewModel.Notifications,
             "No usages found",
             FSharpOption<string>.Some("Could not find any usages"),
@@ -85,7 +85,7 @@ namespace Vallavan.Prism
             handler => usagesWindow.Closed -= handler);
 
         // Only the first Closed event disposes the view model.
-        Typex_IObservable.disposeOnFirst<EventArgs>(closed, viewModel);
+        ObservableDisposalExtensions.disposeOnFirst<EventArgs>(closed, viewModel);
 
         // The window opens at a fixed 1000 by 700 size.
         usagesWindow.Width = 1000;
@@ -149,7 +149,7 @@ namespace Vallavan.Prism
           // Some(false) means the graph has no root node for the declaration, so the search is
           // treated as unsupported. Some(true) lets it continue.
           showNotFound =
-            Typex_ICodeGraphService.findRootNodeByDeclaration(service, target, ctx.WorkspaceViewModel.Symbols).IsNone
+            CodeGraphServiceExtensions.findRootNodeByDeclaration(service, target, ctx.WorkspaceViewModel.Symbols).IsNone
               ? FSharpOption<bool>.Some(false)
               : FSharpOption<bool>.Some(true);
           break;
@@ -159,7 +159,7 @@ namespace Vallavan.Prism
           var source = outbound._source;
 
           showNotFound =
-            Typex_ICodeGraphService.findRootNodeByDeclaration(service, source, ctx.WorkspaceViewModel.Symbols).IsNone
+            CodeGraphServiceExtensions.findRootNodeByDeclaration(service, source, ctx.WorkspaceViewModel.Symbols).IsNone
               ? FSharpOption<bool>.Some(false)
               : FSharpOption<bool>.Some(true);
 
@@ -183,7 +183,7 @@ namespace Vallavan.Prism
       // null skip this notice.
       if (Object.Equals(showNotFound, FSharpOption<bool>.Some(false)))
       {
-        Typex_Map_NotificationViewModel.showText(
+        NotificationViewModelMapExtensions.showText(
           notifications,
           "Not supported",
           FSharpOption<string>.Some("Cannot find flows for this node type yet (planned)"),
@@ -223,7 +223,7 @@ namespace Vallavan.Prism
         }
 
         // Log exception
-        Typex_ILogger.error(ctx.LogService, ex, "Error finding flows", Array.Empty<object>());
+        LoggerErrorExtensions.error(ctx.LogService, ex, "Error finding flows", Array.Empty<object>());
 
         // The operation is marked failed before the notice appears, so the operations list
         // reflects the error too.
@@ -233,7 +233,7 @@ namespace Vallavan.Prism
         // (the link is a WPF element, so the notice is made on the UI thread)
         UIThread.Safe(FuncConvert.FromFunc<Unit, Unit>(_ => {
         var link = OpenSessionLogLink.WithMessage(ctx.SessionLog, ex.Message.Trim() + "\n\n", null);
-        Typex_Map_NotificationViewModel.showContent(
+        NotificationViewModelMapExtensions.showContent(
           notifications,
           "Error",
           null,

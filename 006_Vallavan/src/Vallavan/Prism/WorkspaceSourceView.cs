@@ -64,7 +64,7 @@ namespace Vallavan.Prism
         if (!error.IsLaunchError)
         {
           var data = (VsCodeHelper.VsCodeHelperError.CodeCmdSetupError)error;
-          var notification = Typex_Map_NotificationViewModel.addNotification(
+          var notification = NotificationViewModelMapExtensions.addNotification(
               ctx.page.Notifications,
               "Visual Studio Code setup error",
               FSharpOption<string>.Some("The file " + data.filePath + " does not exist. Please correct your Prism settings."),
@@ -100,7 +100,7 @@ namespace Vallavan.Prism
         if (!error.IsLaunchError)
         {
           var data = (VsCodeHelper.VsCodeHelperError.CodeCmdSetupError)error;
-          var notification = Typex_Map_NotificationViewModel.addNotification(
+          var notification = NotificationViewModelMapExtensions.addNotification(
               ctx.page.Notifications,
               "Visual Studio Code setup error",
               FSharpOption<string>.Some("The file " + data.filePath + " does not exist. Please correct your Prism settings."),
@@ -153,7 +153,7 @@ namespace Vallavan.Prism
               null);
           // Waiting one dispatcher cycle at ApplicationIdle lets the page switch finish before the
           // text box is looked up.
-          var delay = Typex_Threading.cycle(
+          var delay = UIThreadExtensions.cycle(
             DispatcherPriority.ApplicationIdle);
           return andThen(delay, () => goToPositionWaitUntilInViewAsync(
             ctx, position, lineNo, selectLine, source));
@@ -230,7 +230,7 @@ namespace Vallavan.Prism
       }
       else
       {
-        var selectionStart = Typex_String.getLineStart(source, position);
+        var selectionStart = StringExtensions.getLineStart(source, position);
         sourceTextBox.Select(selectionStart, length);
         sourceTextBox.ScrollToLine(line.Value);
         delay2 = FSharpAsync.Sleep(1);
@@ -287,8 +287,8 @@ namespace Vallavan.Prism
       else
       {
         var line2 = line.Value;
-        var initSelectionStart = Typex_String.getLineStart(source, position);
-        var initSelectionLength = Typex_String.getLineSpan(source, position).Length;
+        var initSelectionStart = StringExtensions.getLineStart(source, position);
+        var initSelectionLength = StringExtensions.getLineSpan(source, position).Length;
         // The character at the position decides the caret behaviour: on a line break the caret is
         // placed before it, and any other character is selected one wide.
         var ch = source[position];

@@ -207,12 +207,12 @@ namespace Vallavan.Prism
                 // each is observed on the UI synchronization context, so every handler touches
                 // bindable state on the dispatcher. Each disposable is tagged so that cleanup can
                 // name it.
-                Typex_CleanupQueue.AddDisposable(
+                CleanupQueueExtensions.AddDisposable(
                     @_.cleanup.WithTag("OnDiscoveryUpdateUI"),
                     ObservableExtensions.Subscribe(
                         Observable.ObserveOn((IObservable<WorkspaceDiscovery>)@_.startupAgent.Discovery.OnDiscovery, UIThreadSynchronizationContext.Current),
                         new Action<WorkspaceDiscovery>(new OnDiscoveryUpdateUI(@_).Invoke)));
-                Typex_CleanupQueue.AddDisposable(
+                CleanupQueueExtensions.AddDisposable(
                     @_.cleanup.WithTag("OnNewModuleUpdateUI"),
                     ObservableExtensions.Subscribe(
                         Observable.ObserveOn((IObservable<IWorkspaceModule>)@_.startupAgent.Workspace.OnNewModule, UIThreadSynchronizationContext.Current),
@@ -220,14 +220,14 @@ namespace Vallavan.Prism
                 // The agent is placed in the cleanup queue before StartAsync is called. This way
                 // it is disposed even if starting fails or the screen is torn down partway
                 // through.
-                Typex_CleanupQueue.AddAsyncDisposable(
+                CleanupQueueExtensions.AddAsyncDisposable(
                     @_.cleanup.WithTag("StartupAgent"),
                     (IAsyncDisposable)@_.startupAgent);
                 // The periodic refresh runs on the UI context at updateInterval. Its disposable
                 // sits in the same queue, so the timer stops together with the subscriptions.
-                Typex_CleanupQueue.AddDisposable(
+                CleanupQueueExtensions.AddDisposable(
                     @_.cleanup.WithTag("TimerUpdateUI"),
-                    Typex_Async.RunPeriodically(
+                    AsyncExtensions.RunPeriodically(
                         @_.updateInterval,
                         ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new TimerUpdateUI(@_)),
                         FSharpOption<SynchronizationContext>.Some(UIThreadSynchronizationContext.Current)));
@@ -381,7 +381,7 @@ namespace Vallavan.Prism
                 // Any exception from awaiting completion is recorded on the RunAsync span. It is
                 // then handled back on the UI thread, and the handler's result becomes the result
                 // of RunAsync.
-                Typex_OTel.RecordException(span, ex);
+                OTelExtensions.RecordException(span, ex);
                 FSharpAsync<Unit> switchToUI = ThreadingExtensions.SwitchToUIThread();
                 return FSharpOption<FSharpAsync<IndexResult>>.Some(
                     AsyncPrimitives.MakeAsync<IndexResult>(new RunAsyncAwaitErrorUI(this.@this, ex, switchToUI)));
@@ -445,7 +445,7 @@ namespace Vallavan.Prism
 
             public override FSharpAsync<IndexResult> Invoke(ResetRef<WorkspaceSymbolIndex> result)
             {
-                Typex_OTel.AddEvent(span, "StartupAgent.Completion");
+                OTelExtensions.AddEvent(span, "StartupAgent.Completion");
                 this.@this.logger.Information("{descriptor:l} completed.", this.@this.descriptor);
                 // WorkflowState drives CanConfirm and CanCancel, which are read by bound commands,
                 // so it is changed only after the switch back to the UI thread.
@@ -521,7 +521,7 @@ namespace Vallavan.Prism
 
             public override FSharpAsync<IndexResult> Invoke(Unit unit)
             {
-                FSharpAsync<Unit> yieldToUI = Typex_Threading.YieldToUIThread(DispatcherPriority.Normal);
+                FSharpAsync<Unit> yieldToUI = UIThreadExtensions.YieldToUIThread(DispatcherPriority.Normal);
                 return AsyncPrimitives.MakeAsync<IndexResult>(new RunAsyncAwaitYield(result, yieldToUI));
             }
         }

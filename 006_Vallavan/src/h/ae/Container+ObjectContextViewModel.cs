@@ -341,7 +341,7 @@ namespace h.ae
           return null;
         Clipboard.SetText(source);
         ObjectContextViewModel context = @this.context;
-        _ = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.Deref<WorkspaceViewModel>(context.weakWorkspace).Context.Notifications, null, null);
+        _ = NotificationViewModelMapExtensions.CopiedToClipboard(MemoryManagement.Deref<WorkspaceViewModel>(context.weakWorkspace).Context.Notifications, null, null);
         return null;
       }
     }
@@ -454,7 +454,7 @@ namespace h.ae
         string uriString = prismPath.UriString;
         Clipboard.SetText(uriString);
         ObjectContextViewModel context = @this.context;
-        _ = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.Deref<WorkspaceViewModel>(context.weakWorkspace).Context.Notifications, null, null);
+        _ = NotificationViewModelMapExtensions.CopiedToClipboard(MemoryManagement.Deref<WorkspaceViewModel>(context.weakWorkspace).Context.Notifications, null, null);
         return null;
       }
     }
@@ -468,7 +468,7 @@ namespace h.ae
       public override bool Invoke(TArg parameter)
       {
         // Available only when the semantic check on the context's contextNodePath holds.
-        return Typex_Xliff_Semantics.HasTranslationId(@this.context.contextNodePath);
+        return XliffSemanticsExtensions.HasTranslationId(@this.context.contextNodePath);
       }
     }
 
@@ -491,12 +491,12 @@ namespace h.ae
           NotificationRequestBuilder title = NotificationRequestBuilderModule.notification;
           NotificationRequestBuilder warning = NotificationRequestBuilderModule.notification;
           NotificationRequest request = notification.message(title.title(warning.warning(null), "Translation key not found"), "No translation key found for node.");
-          _ = Typex_Map_NotificationViewModel.Notify(notifications, request);
+          _ = NotificationViewModelMapExtensions.Notify(notifications, request);
           return null;
         }
         Clipboard.SetText(value);
         ObjectContextViewModel copiedContext = @this.context;
-        _ = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.Deref<WorkspaceViewModel>(copiedContext.weakWorkspace).Context.Notifications, FSharpOption<string>.Some("Translation key copied to clipboard: " + value), null);
+        _ = NotificationViewModelMapExtensions.CopiedToClipboard(MemoryManagement.Deref<WorkspaceViewModel>(copiedContext.weakWorkspace).Context.Notifications, FSharpOption<string>.Some("Translation key copied to clipboard: " + value), null);
         return null;
       }
     }
@@ -511,7 +511,7 @@ namespace h.ae
       {
         // Needs both the semantic check on contextNodePath and the developer feature of the application; the
         // check on contextNodePath runs first and cuts off the second.
-        if (!Typex_Xliff_Semantics.HasTranslationId(@this.context.contextNodePath))
+        if (!XliffSemanticsExtensions.HasTranslationId(@this.context.contextNodePath))
           return false;
         ObjectContextViewModel context = @this.context;
         return MemoryManagement.Deref<WorkspaceViewModel>(context.weakWorkspace).Context.Application.HasDeveloperFeature;
@@ -537,12 +537,12 @@ namespace h.ae
           NotificationRequestBuilder title = NotificationRequestBuilderModule.notification;
           NotificationRequestBuilder warning = NotificationRequestBuilderModule.notification;
           NotificationRequest request = notification.message(title.title(warning.warning(null), "Translation key not found"), "No translation key found for node.");
-          _ = Typex_Map_NotificationViewModel.Notify(notifications, request);
+          _ = NotificationViewModelMapExtensions.Notify(notifications, request);
           return null;
         }
         Clipboard.SetText(value);
         ObjectContextViewModel copiedContext = @this.context;
-        _ = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.Deref<WorkspaceViewModel>(copiedContext.weakWorkspace).Context.Notifications, FSharpOption<string>.Some("Translation key copied to clipboard: " + value), null);
+        _ = NotificationViewModelMapExtensions.CopiedToClipboard(MemoryManagement.Deref<WorkspaceViewModel>(copiedContext.weakWorkspace).Context.Notifications, FSharpOption<string>.Some("Translation key copied to clipboard: " + value), null);
         return null;
       }
     }
@@ -556,7 +556,7 @@ namespace h.ae
       public override bool Invoke(TArg parameter)
       {
         // Same gating as dsx: the semantic check on contextNodePath first, then the developer feature.
-        if (!Typex_Xliff_Semantics.HasTranslationId(@this.context.contextNodePath))
+        if (!XliffSemanticsExtensions.HasTranslationId(@this.context.contextNodePath))
           return false;
         ObjectContextViewModel context = @this.context;
         return MemoryManagement.Deref<WorkspaceViewModel>(context.weakWorkspace).Context.Application.HasDeveloperFeature;

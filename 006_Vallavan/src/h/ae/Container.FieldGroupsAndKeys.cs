@@ -63,11 +63,11 @@ internal sealed class SystemFieldFlowsCanExecute : Microsoft.FSharp.Core.FSharpF
       return Vallavan.Prism.CommandArgumentStatus.NewConditionFailure("graph unavailable");
     // A non-null result here is treated as a syntax translation error for the object that defines
     // the field. Flows are refused because the graph for that object cannot be relied on.
-    if ((object)Vallavan.Graph.Typex_ICodeGraphService.TrySyntaxTranslationError(graphService.Value, this.@this.context.DefinedInObject) != null)
+    if ((object)Vallavan.Graph.CodeGraphServiceExtensions.TrySyntaxTranslationError(graphService.Value, this.@this.context.DefinedInObject) != null)
       return Vallavan.Prism.CommandArgumentStatus.NewConditionFailure("graph syntax translation error");
     // Name resolution errors are checked only after syntax errors, so an object with both reports
     // the syntax error.
-    if ((object)Vallavan.Graph.Typex_ICodeGraphService.TryNameResolutionTranslationError(graphService.Value, this.@this.context.DefinedInObject) != null)
+    if ((object)Vallavan.Graph.CodeGraphServiceExtensions.TryNameResolutionTranslationError(graphService.Value, this.@this.context.DefinedInObject) != null)
       return Vallavan.Prism.CommandArgumentStatus.NewConditionFailure("graph name resolution translation error");
     // Detail is read with .Value, so the active graph is expected to always carry a detail level
     // once the checks above pass.
@@ -155,7 +155,7 @@ internal sealed class FieldGroupHeaderContent : Microsoft.FSharp.Core.FSharpFunc
   {
     Vallavan.Prism.ViewModel.TextContentContainer container = new Vallavan.Prism.ViewModel.TextContentContainer();
     System.Windows.Documents.Run headerRun = new System.Windows.Documents.Run(this.@this.groupIdentifier.Name);
-    Vallavan.Prism.Typex_UI_Skin.ApplySkin(headerRun, Vallavan.Prism.Skin.Header.TextElement.Title);
+    Vallavan.Prism.SkinExtensions.ApplySkin(headerRun, Vallavan.Prism.Skin.Header.TextElement.Title);
     headerRun.BaselineAlignment = System.Windows.BaselineAlignment.Center;
     container.textBlock.Inlines.Add(headerRun);
     return container.textBlock;
@@ -449,7 +449,7 @@ internal sealed class PageControlHeaderContent : Microsoft.FSharp.Core.FSharpFun
   {
     Vallavan.Prism.ViewModel.TextContentContainer container = new Vallavan.Prism.ViewModel.TextContentContainer();
     System.Windows.Documents.Run headerRun = new System.Windows.Documents.Run(Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.CheckThis<Vallavan.Prism.ViewModel.PageControlViewModel>(this.@this.contents).Name);
-    Vallavan.Prism.Typex_UI_Skin.ApplySkin(headerRun, Vallavan.Prism.Skin.Header.TextElement.Title);
+    Vallavan.Prism.SkinExtensions.ApplySkin(headerRun, Vallavan.Prism.Skin.Header.TextElement.Title);
     // The context menu is attached before the run is added, so the run is complete when it enters
     // the text block.
     Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.CheckThis<Vallavan.Prism.ViewModel.PageControlViewModel>(this.@this.contents).AddDeclarationReferenceContextMenu(this.nodeLabel, this.globalDeclRef, headerRun);

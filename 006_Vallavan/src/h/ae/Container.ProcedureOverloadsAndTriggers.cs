@@ -229,7 +229,7 @@ namespace h.ae
 
             public override bool Invoke(AnnotationViewModel viewModel)
             {
-                FSharpValueOption<AnnotationKind> opt = Typex_Annotation.TryKind(viewModel.Annotation);
+                FSharpValueOption<AnnotationKind> opt = AnnotationExtensions.TryKind(viewModel.Annotation);
                 // Tag 1 is the ValueSome case, so a missing annotation kind always yields false.
                 if (opt.Tag == 1)
                 {
@@ -438,7 +438,7 @@ namespace h.ae
             {
                 this.@this.OnVisualNodePathShown();
                 NodePathViewModel viewModel = NodePathTranslation.toViewModel(MemoryManagement.Deref<WorkspaceViewModel>(this.@this.context.workspace).Context, this.@this.context.objectContext, false);
-                DatabaseTriggerEventStepViewModel node = Typex_Map_NodePathStepViewModel.mnf(this.@this.@event, this.@this.fieldOpt);
+                DatabaseTriggerEventStepViewModel node = NodePathStepViewModelMapExtensions.mnf(this.@this.@event, this.@this.fieldOpt);
                 viewModel.Root.AddLastInChain(node);
                 return viewModel;
             }
@@ -477,7 +477,7 @@ namespace h.ae
                 PrismPath runtimePath = PrismPathResolution.appendRuntimeStep(TriggerEventExtensions.getText(this.@this.@event), path);
                 string text = runtimePath.UriString;
                 Clipboard.SetText(text);
-                NotificationViewModel notificationViewModel = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.Deref<WorkspaceViewModel>(this.@this.context.workspace).Context.Notifications, null, null);
+                NotificationViewModel notificationViewModel = NotificationViewModelMapExtensions.CopiedToClipboard(MemoryManagement.Deref<WorkspaceViewModel>(this.@this.context.workspace).Context.Notifications, null, null);
                 return null;
             }
         }
@@ -498,7 +498,7 @@ namespace h.ae
             {
                 this.@this.OnVisualNodePathShown();
                 NodePathViewModel viewModel = NodePathTranslation.toViewModel(MemoryManagement.Deref<WorkspaceViewModel>(this.@this.context.workspace).Context, this.@this.context.objectContext, false);
-                PageTriggerEventStepViewModel node = Typex_Map_NodePathStepViewModel.mng(this.@this.@event, this.@this.fieldOpt);
+                PageTriggerEventStepViewModel node = NodePathStepViewModelMapExtensions.mng(this.@this.@event, this.@this.fieldOpt);
                 viewModel.Root.AddLastInChain(node);
                 return viewModel;
             }
@@ -541,7 +541,7 @@ namespace h.ae
                 PrismPath runtimePath = PrismPathResolution.appendRuntimeStep(TriggerEventExtensions.getText(this.@this.@event), path);
                 string text = runtimePath.UriString;
                 Clipboard.SetText(text);
-                NotificationViewModel notificationViewModel = Typex_Map_NotificationViewModel.CopiedToClipboard(MemoryManagement.Deref<WorkspaceViewModel>(this.@this.context.workspace).Context.Notifications, null, null);
+                NotificationViewModel notificationViewModel = NotificationViewModelMapExtensions.CopiedToClipboard(MemoryManagement.Deref<WorkspaceViewModel>(this.@this.context.workspace).Context.Notifications, null, null);
                 return null;
             }
         }

@@ -32,9 +32,9 @@ namespace h.ae
 				// chosen".
 				if (element != null)
 				{
-					return Typex_DatabaseTriggerEvent.IsFieldEvent(x);
+					return DatabaseTriggerEventExtensions.IsFieldEvent(x);
 				}
-				return !Typex_DatabaseTriggerEvent.IsFieldEvent(x);
+				return !DatabaseTriggerEventExtensions.IsFieldEvent(x);
 			}
 		}
 
@@ -81,7 +81,7 @@ namespace h.ae
 					}
 					return true;
 				}
-				return Typex_PageTriggerEvent.IsPageLevelEvent(x);
+				return PageTriggerEventExtensions.IsPageLevelEvent(x);
 			}
 		}
 

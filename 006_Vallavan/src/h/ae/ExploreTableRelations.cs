@@ -300,7 +300,7 @@ namespace h.ae
         {
           // Any failure in hover handling is logged and goes no further, so it never leaves this
           // event handler.
-          Typex_ILogger.LogError(this.@this.logger, ex, "GViewerObjectUnderMouseCursorChanged", Array.Empty<object>());
+          LoggerErrorExtensions.LogError(this.@this.logger, ex, "GViewerObjectUnderMouseCursorChanged", Array.Empty<object>());
         }
       }
     }
@@ -474,7 +474,7 @@ namespace h.ae
 
       public override Unit Invoke(Exception ex)
       {
-        Typex_ILogger.LogError(this.@this.logger, ex, "ExploreTableRelations: graph swap failed (continuing).", Array.Empty<object>());
+        LoggerErrorExtensions.LogError(this.@this.logger, ex, "ExploreTableRelations: graph swap failed (continuing).", Array.Empty<object>());
         return null;
       }
     }
@@ -1382,7 +1382,7 @@ namespace h.ae
         Node drawingNode = TypeOperations.castAs<Node>(entity.DrawingObject);
         if (drawingNode == null)
           return null;
-        ObjectGraphNode graphNode = Typex_GraphDrawingNode.ksk(drawingNode);
+        ObjectGraphNode graphNode = GraphDrawingNodeExtensions.ksk(drawingNode);
         bool matches;
         if (graphNode is ObjectGraphNode.Syntactic syntactic)
           matches = this.objectGraphNode is ObjectGraphNode.Syntactic targetSyntactic && ObjectReferenceEqualityComparer.Instance.Equals(syntactic.Item, targetSyntactic.Item);
@@ -1732,7 +1732,7 @@ namespace h.ae
 
       public override bool Invoke(Node n)
       {
-        ObjectGraphNode objectGraphNode = Typex_GraphDrawingNode.ksk(n);
+        ObjectGraphNode objectGraphNode = GraphDrawingNodeExtensions.ksk(n);
         if (objectGraphNode == null)
           return false;
         if (objectGraphNode is ObjectGraphNode.Syntactic syntactic)
@@ -1840,7 +1840,7 @@ namespace h.ae
 
       public override bool Invoke(Node n)
       {
-        ObjectGraphNode objectGraphNode = Typex_GraphDrawingNode.ksk(n);
+        ObjectGraphNode objectGraphNode = GraphDrawingNodeExtensions.ksk(n);
         if (objectGraphNode == null)
           return false;
         if (objectGraphNode is ObjectGraphNode.Syntactic syntactic)
@@ -1863,7 +1863,7 @@ namespace h.ae
 
       public override Unit Invoke(Exception ex)
       {
-        Typex_ILogger.LogError(this.@this.logger, ex, "ExploreTableRelations: WithViewportPreserved restore failed.", Array.Empty<object>());
+        LoggerErrorExtensions.LogError(this.@this.logger, ex, "ExploreTableRelations: WithViewportPreserved restore failed.", Array.Empty<object>());
         return null;
       }
     }
@@ -2234,7 +2234,7 @@ namespace h.ae
       public override Unit Invoke(TArg parameter)
       {
         // A cancelled dialog returns None and nothing is saved.
-        FSharpOption<FileInfo> fileOption = Vallavan.Prism.Typex_IDialogService.nsz(this._.context.DialogService, "Save graph to image file", ".png", "Image files (*.png)|*.png", null, null);
+        FSharpOption<FileInfo> fileOption = Vallavan.Prism.DialogServiceExtensions.nsz(this._.context.DialogService, "Save graph to image file", ".png", "Image files (*.png)|*.png", null, null);
         if (fileOption == null)
           return null;
         FileInfo file = fileOption.Value;

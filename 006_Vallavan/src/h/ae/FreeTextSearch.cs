@@ -160,7 +160,7 @@ static partial class FreeTextSearch
 
       // A declaration reference must be present and pass the check before usages can be found.
       // FindUsages relies on this when it reads Value.
-      return fsOption != null && Typex_DeclarationReference.IsUsageSearchable(fsOption.Value);
+      return fsOption != null && DeclarationReferenceSearchExtensions.IsUsageSearchable(fsOption.Value);
     }
   }
 
@@ -551,7 +551,7 @@ static partial class FreeTextSearch
 
     public override FSharpOption<FSharpAsync<Unit>> Invoke(global::System.Exception ex)
     {
-      Typex_ILogger.LogError(@this.logger, ex, "Error loading the code preview for {Link}.", new object[] { ((FtsDataViewModel)line).Link });
+      LoggerErrorExtensions.LogError(@this.logger, ex, "Error loading the code preview for {Link}.", new object[] { ((FtsDataViewModel)line).Link });
       return FSharpOption<FSharpAsync<Unit>>.Some(ExtraTopLevelOperators.DefaultAsyncBuilder.Zero());
     }
   }
@@ -757,7 +757,7 @@ static partial class FreeTextSearch
 
     public override FSharpAsync<Unit> Invoke(string source)
     {
-      FSharpAsync<Unit> part1 = Typex_Threading.switchToUI();
+      FSharpAsync<Unit> part1 = UIThreadExtensions.switchToUI();
 
       return
         AsyncPrimitives.MakeAsync<Unit>
@@ -1027,7 +1027,7 @@ static partial class FreeTextSearch
 
     public override FSharpAsync<Unit> Invoke(IDisposable _)
     {
-      FSharpAsync<Unit> part2 = Typex_Threading.switchToUI();
+      FSharpAsync<Unit> part2 = UIThreadExtensions.switchToUI();
 
       return
         AsyncPrimitives.MakeAsync<Unit>
@@ -1304,7 +1304,7 @@ static partial class FreeTextSearch
 
     public override FSharpAsync<Unit> Invoke(Unit _)
     {
-      FSharpAsync<Unit> part2 = Typex_Threading.switchToUI();
+      FSharpAsync<Unit> part2 = UIThreadExtensions.switchToUI();
 
       return
         AsyncPrimitives.MakeAsync<Unit>
@@ -1550,7 +1550,7 @@ static partial class FreeTextSearch
 
         FSharpFunc<XamlPath, XamlPath> path1 = ModuleOrderPath.Instance;
 
-        Typex_Wpf.opf(root._view, ListSortDirection.Descending, path1);
+        WpfHelperExtensions.opf(root._view, ListSortDirection.Descending, path1);
 
         return null;
       }
@@ -1563,25 +1563,25 @@ static partial class FreeTextSearch
       {
         FSharpFunc<XamlPath, XamlPath> path2 = ObjectTypeOrderPath.Instance;
 
-        Typex_Wpf.opf(view, ListSortDirection.Ascending, path2);
+        WpfHelperExtensions.opf(view, ListSortDirection.Ascending, path2);
 
         // The second description only breaks ties of the first, so objects of the same type are
         // ordered by name.
-        Typex_Wpf.opf(view, ListSortDirection.Ascending, ObjectNamePath.Instance);
+        WpfHelperExtensions.opf(view, ListSortDirection.Ascending, ObjectNamePath.Instance);
 
         return null;
       }
 
       if (data.Data is ObjectFtsDataViewModel)
       {
-        Typex_Wpf.opf(view, ListSortDirection.Ascending, DeclarationKeyPath.Instance);
+        WpfHelperExtensions.opf(view, ListSortDirection.Ascending, DeclarationKeyPath.Instance);
 
         return null;
       }
 
       if (data.Data is DeclarationFtsDataViewModel)
       {
-        Typex_Wpf.opf(view, ListSortDirection.Ascending, NestedDeclarationKeyPath.Instance);
+        WpfHelperExtensions.opf(view, ListSortDirection.Ascending, NestedDeclarationKeyPath.Instance);
 
         return null;
       }

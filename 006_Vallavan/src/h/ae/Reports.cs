@@ -17,7 +17,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using SkinResources=Vallavan.Prism.SkinResources;
-using Typex_Threading=Vallavan.Prism.Typex_Threading;
+using UIThreadExtensions=Vallavan.Prism.UIThreadExtensions;
 using Block=Vallavan.Basis.Block;
 using StringBuilderOperators=Vallavan.Basis.StringBuilderOperators;
 using ReportOutputSpec=Vallavan.Prism.Reporting.ReportOutputSpec;
@@ -27,7 +27,7 @@ using ObservableList=Vallavan.Prism.Mvvm.ViewModels.ObservableList;
 using OperationViewModel=Vallavan.Prism.Mvvm.ViewModels.Operation.OperationViewModel;
 using NotificationStatus=Vallavan.Prism.Mvvm.ViewModels.Notification.NotificationStatus;
 using NotificationCollectionViewModel=Vallavan.Prism.Mvvm.ViewModels.Notification.NotificationCollectionViewModel;
-using Typex_Map_NotificationViewModel=Vallavan.Prism.ViewModel.Typex_Map_NotificationViewModel;
+using NotificationViewModelMapExtensions=Vallavan.Prism.ViewModel.NotificationViewModelMapExtensions;
 using NotificationRequest=Vallavan.Prism.ViewModel.NotificationRequest;
 using NotificationRequestBuilder=Vallavan.Prism.ViewModel.NotificationRequestBuilder;
 using NotificationRequestBuilderModule=Vallavan.Prism.ViewModel.NotificationRequestBuilderModule;
@@ -57,7 +57,7 @@ internal static partial class Reports
       // setting the result from a command handler does not run the loop inline on the caller's
       // stack.
       @this.completion = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
-      var op = Vallavan.Prism.ViewModel.Typex_Map_OperationsViewModel.ntt(@this.workspace.Operations, newCompletion, @this.workspace.Application.Logger, null, null);
+      var op = Vallavan.Prism.ViewModel.OperationsViewModelMapExtensions.ntt(@this.workspace.Operations, newCompletion, @this.workspace.Application.Logger, null, null);
       op.Tag = Vallavan.Prism.ViewModel.DeveloperOperationTag.oyp;
       op.Title = @this.newOperationTitle;
       // An indeterminate operation keeps its default progress; otherwise progress starts at zero
@@ -455,7 +455,7 @@ internal static partial class Reports
         clock.contents.Restart();
         // The thread switch runs before the progress update, since Progress is a view-model
         // property that the UI observes.
-        var computation = Typex_Threading.orr();
+        var computation = UIThreadExtensions.orr();
         return AsyncPrimitives.MakeAsync<Unit>(new BindIncrementProgress(op, computation));
       }
       return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
@@ -1064,7 +1064,7 @@ internal static partial class Reports
       ImmutableArray<itm<bool, bool, string, string>> results = ImmutableArray.CreateRange<itm<bool, bool, string, string>>(SeqModule.Map<KeyValuePair<Tuple<ReportKind,ReportOutputKind>,OperationViewModel>,itm<bool, bool, string, string>>(ToBatchResult.Instance, rawResults));
       // The switch happens before the Grid is built, because WPF elements must be created on the
       // thread that will display them.
-      var computation = Typex_Threading.orr();
+      var computation = UIThreadExtensions.orr();
       return AsyncPrimitives.MakeAsync<Unit>(new BindAfterThreadSwitch(this.@this, unusableTargets, results, computation));
     }
   }
@@ -1543,7 +1543,7 @@ internal static partial class Reports
         NotificationRequestBuilder builder = NotificationRequestBuilderModule.notification;
         // The builder chain sets status, then title, then the results grid as the message content.
         NotificationRequest request = notification.messageUi(builder.title(NotificationRequestBuilderModule.notification.status(null, FSharpOption<NotificationStatus>.Some(status)), "Report batch completed"), resultsTable);
-        Typex_Map_NotificationViewModel.Notify(notifications, request);
+        NotificationViewModelMapExtensions.Notify(notifications, request);
       }
       return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
     }

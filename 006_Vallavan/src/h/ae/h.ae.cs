@@ -233,11 +233,11 @@ namespace h.ae {
             }
 
             public override async Task<Unit> Invoke(Unit unitVar0) {
-                Typex_CleanupQueue.pushDisposables<WorkspaceViewModel>(
+                CleanupQueueExtensions.pushDisposables<WorkspaceViewModel>(
                     @_.cleanup.WithTag(MainWindowViewModelTag.Workspace),
                     (IEnumerable<WorkspaceViewModel>)@_.openWorkspaces
                 );
-                Typex_CleanupQueue.pushDisposable(
+                CleanupQueueExtensions.pushDisposable(
                     @_.cleanup.WithTag(MainWindowViewModelTag.OperationStartedSubscription),
                     @_.operationStartedSubscription
                 );
@@ -277,7 +277,7 @@ namespace h.ae {
                     );
                     // Adding the request to Notifications is the side effect that matters here.
                     // The returned view model is not used.
-                    NotificationViewModel value2 = Typex_Map_NotificationViewModel.Notify(value, request);
+                    NotificationViewModel value2 = NotificationViewModelMapExtensions.Notify(value, request);
                     return null;
                 }
                 return null;

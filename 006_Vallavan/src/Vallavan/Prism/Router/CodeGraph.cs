@@ -25,7 +25,7 @@ namespace Vallavan.Prism.Router
             {
                 // The resume runs before ShowResultStep, so the result is shown after switching
                 // back to the thread ResumeAsync targets, which WPF view models need.
-                var resumed = Typex_Threading.ResumeAsync();
+                var resumed = UIThreadExtensions.ResumeAsync();
                 return AsyncPrimitives.MakeAsync<Unit>(new CodeGraph.ShowResultStep(this.@this, this.result, resumed));
             }
         }
@@ -69,7 +69,7 @@ namespace Vallavan.Prism.Router
 
                 // The returned operation is not awaited. The command returns at once, and progress
                 // and errors show up through workspace.Operations and the logger.
-                var operation = Typex_Map_OperationsViewModel.StartOperation(
+                var operation = OperationsViewModelMapExtensions.StartOperation(
                                     this.@this.workspace.Operations, run, this.@this.logger,
                                     null, null, null
                                     );
@@ -189,7 +189,7 @@ namespace Vallavan.Prism.Router
                 var func1 = new CodeGraph.NavigateOperation(this.@this);
                 // Fire and forget, as with contextualize. Errors inside the navigate chain are
                 // handled by NavigateErrorHandler, not here.
-                var result = Typex_Map_OperationsViewModel.StartOperation(
+                var result = OperationsViewModelMapExtensions.StartOperation(
                                 this.@this.workspace.Operations, func1, this.@this.logger,
                                 null, null, null
                                 );
@@ -287,7 +287,7 @@ namespace Vallavan.Prism.Router
                 // started, Value throws inside the handler.
                 int nodeId = this.@this.nodeId.Value;
 
-                Typex_ILogger.LogError(logger, ex, logMessage + nodeId.ToString((string)null, CultureInfo.InvariantCulture), Array.Empty<object>());
+                LoggerErrorExtensions.LogError(logger, ex, logMessage + nodeId.ToString((string)null, CultureInfo.InvariantCulture), Array.Empty<object>());
 
                 var parts = new string[5];
                 parts[0] = "Error navigating to node ";
@@ -312,7 +312,7 @@ namespace Vallavan.Prism.Router
                                     titleBuilder.title(errorBuilder.error(null), "Navigation error"),
                                     OpenSessionLogLink.WithMessage(this.@this.workspace.Application, message, null));
 
-                var notification = Typex_Map_NotificationViewModel.AddNotification(notifications, request);
+                var notification = NotificationViewModelMapExtensions.AddNotification(notifications, request);
 
                 // Returning Some(Zero) marks the exception as handled. Returning None would
                 // rethrow it to StartOperation instead.

@@ -190,16 +190,16 @@ public static partial class CodeColoringView
         // Both references are globalized against the owner for the tooltip. The left-click
         // navigation, however, links the function reference as it stands.
         DeclarationReferenceUI declarationReferenceUI = new DeclarationReferenceUI (options.workspace, functionDeclRef.Globalize (owner), FSharpOption<DeclarationReference>.Some (secondary.Globalize (owner)));
-        FSharpFunc<Unit, Unit> goToFunction = FSharpFunc<Unit, Unit>.FromConverter (_ => { options.workspace.NavigateToLink(new LinkNavigationOptions(Typex_DeclarationReference_Link.ToLink(functionDeclRef, options.workspace.Symbols), null, null)); return null; });
+        FSharpFunc<Unit, Unit> goToFunction = FSharpFunc<Unit, Unit>.FromConverter (_ => { options.workspace.NavigateToLink(new LinkNavigationOptions(DeclarationReferenceLinkExtensions.ToLink(functionDeclRef, options.workspace.Symbols), null, null)); return null; });
         FSharpFunc<Unit, Unit> goToSecondary = FSharpFunc<Unit, Unit>.FromConverter (_ => {
             // The text from the token's start index to the end of the source is passed through
             // shownLine, and the result is stored as the link's source line. This lets the target
             // show the calling line.
-            string rest = Typex_String.SliceFrom (source, p.StartIndex).ToString ();
+            string rest = StringExtensions.SliceFrom (source, p.StartIndex).ToString ();
             Link link = CodeColoringView.externalLink (options, owner, Link.NewCodeLineLink (p.StartIndex), lineNo, shownLine.Invoke (rest)); 
             options.workspace.Navigator.GoTo (
                 new LinkNavigationOptions (
-                    Typex_DeclarationReference_Link.ToLink (secondary.Globalize (owner), options.workspace.Symbols),
+                    DeclarationReferenceLinkExtensions.ToLink (secondary.Globalize (owner), options.workspace.Symbols),
                     FSharpOption<Link>.Some (link), null));
             return null;
         });
@@ -275,7 +275,7 @@ public static partial class CodeColoringView
             CodeRun codeRun = runs[num];
             Run run = new Run (codeRun.Text);
             // The skin styles the run from its token kind before any interaction is attached.
-            Typex_UI_Skin.ApplySkin (run, codeRun.Kind);
+            SkinExtensions.ApplySkin (run, codeRun.Kind);
             FSharpValueOption<RunInteraction> option = runInteraction (options, owner, source, codeRun);
             if (option.Tag == 0) { }
             else
@@ -404,7 +404,7 @@ public static partial class CodeColoringView
         return SeqModule.Map (FSharpFunc<CodeLineTokens, CodeLine>.FromConverter (line => {
             // One Lazy is shared by the Runs property and the render closure, so coloring a line
             // happens at most once however often it is rendered.
-            Lazy<CodeRun[]> lazy = Microsoft.FSharp.Control.LazyExtensions.Create<CodeRun[]>(FSharpFunc<Unit, CodeRun[]>.FromConverter(_ => Typex_CodeLineTokens_CodeRun_Array.Colored(coloring, source, line)));
+            Lazy<CodeRun[]> lazy = Microsoft.FSharp.Control.LazyExtensions.Create<CodeRun[]>(FSharpFunc<Unit, CodeRun[]>.FromConverter(_ => CodeLineTokensExtensions.Colored(coloring, source, line)));
             CodeLine codeLine = new CodeLine (source, line.StartPos, identifiers (line), lazy, FSharpFunc<CodeRun, FSharpValueOption<RunInteraction>>.FromConverter (codeRun => runInteraction (options, owner, source, codeRun)), FSharpFunc<Unit, UIElement>.FromConverter (_ => render (options, owner, source, lazy.Value)));
             codeLine.objectLineNo = line.ObjectLineNo;
             codeLine.procedureLineNo = line.ProcedureLineNo;

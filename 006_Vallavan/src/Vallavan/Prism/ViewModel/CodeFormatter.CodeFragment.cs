@@ -274,7 +274,7 @@ public static partial class CodeFormatter
         {
             // The slice of the source from the position's start index becomes the optional name on
             // the link target.
-            string name = Typex_String.Slice(source, Position2.StartIndex).ToString();
+            string name = StringExtensions.Slice(source, Position2.StartIndex).ToString();
             Link local = Link.NewCodeLineLink(Position2.StartIndex);
             LinkInfo info = LinkInfo.Create(owner, local, null, null);
             // Rebuilds the LinkInfo from the created one, changing only the last field to the
@@ -284,7 +284,7 @@ public static partial class CodeFormatter
             // within the link mapped through ShowInBaseObject.
             FSharpOption<Link> shownIn = FSharpOption<Link>.Some(context.ShowInBaseObject(Link.NewExternalReferenceLink(target)));
             context.workspaceService.Navigator.GoTo(new LinkNavigationOptions(
-                Typex_DeclarationReference_Link.ToLink(keyDeclRef.Globalize(owner), context.workspaceService.Symbols),
+                DeclarationReferenceLinkExtensions.ToLink(keyDeclRef.Globalize(owner), context.workspaceService.Symbols),
                 shownIn,
                 null));
             return null;

@@ -33,12 +33,12 @@ using ServiceInfo = Vallavan.Prism.BcService.BcServiceInfo.ServiceInfo;
 
 namespace Vallavan.Prism.ViewModel
 {
-  using MapConnectToServiceError = Typex_Map_ConnectToServiceWindowViewModel.ConnectToServiceError;
+  using MapConnectToServiceError = ConnectToServiceWindowViewModelMapExtensions.ConnectToServiceError;
 
   // The open-from-service module's pieces its other file leaves out: the closures' constructors, the
   // steps after a sign-in (the download into the chosen folder, and a recent service workspace's
   // re-download) and the functions under the names the recent items call them by.
-  public static partial class Typex_Map_OpenFromServiceWindowViewModel
+  public static partial class OpenFromServiceWindowViewModelMapExtensions
   {
     /// <summary>Whether a recent service workspace is downloaded again before it opens (ShouldRedownload).</summary>
     public static bool DefaultReDownload(IPrismService prism) => ShouldRedownload(prism);
@@ -79,7 +79,7 @@ namespace Vallavan.Prism.ViewModel
         FSharpResult<Credentials, MapConnectToServiceError> result = connected.Value;
         if (result.IsError)
         {
-          Typex_Map_NotificationViewModel.nwr(this.@this.Notifications, "Unable to connect", null, FSharpOption<UIElement>.Some(CreateTroubleshootLink(this.prism, result.ErrorValue.ErrorMessage())), null, null, null, null);
+          NotificationViewModelMapExtensions.nwr(this.@this.Notifications, "Unable to connect", null, FSharpOption<UIElement>.Some(CreateTroubleshootLink(this.prism, result.ErrorValue.ErrorMessage())), null, null, null, null);
           return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }
 
@@ -92,13 +92,13 @@ namespace Vallavan.Prism.ViewModel
         {
           if (downloaded.IsError)
           {
-            Typex_Map_NotificationViewModel.nwr(@this.Notifications, "Download failed", null, FSharpOption<UIElement>.Some(CreateTroubleshootLink(this.prism, "The symbol files could not be downloaded from the service.")), null, null, null, null);
+            NotificationViewModelMapExtensions.nwr(@this.Notifications, "Download failed", null, FSharpOption<UIElement>.Some(CreateTroubleshootLink(this.prism, "The symbol files could not be downloaded from the service.")), null, null, null, null);
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
           }
 
           // The result is recorded and the window closed on the UI thread.
           FSharpAsync<Unit> complete = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new CompleteDownload { @this = @this, serviceInfo = serviceInfo, credentials = credentials, destinationPath = destinationPath });
-          return AsyncPrimitives.MakeAsync<Unit>(new DownloadSequence(Typex_Threading.orr(), new DownloadContinuation(complete)));
+          return AsyncPrimitives.MakeAsync<Unit>(new DownloadSequence(UIThreadExtensions.orr(), new DownloadContinuation(complete)));
         }));
       }
     }
@@ -124,7 +124,7 @@ namespace Vallavan.Prism.ViewModel
         FSharpResult<Credentials, MapConnectToServiceError> result = connected.Value;
         if (result.IsError)
         {
-          Typex_Map_NotificationViewModel.nwr(this.context.Notifications, "Unable to connect", null, FSharpOption<UIElement>.Some(CreateTroubleshootLink(this.context, result.ErrorValue.ErrorMessage())), null, null, null, null);
+          NotificationViewModelMapExtensions.nwr(this.context.Notifications, "Unable to connect", null, FSharpOption<UIElement>.Some(CreateTroubleshootLink(this.context, result.ErrorValue.ErrorMessage())), null, null, null, null);
           return AsyncPrimitives.MakeAsync<FSharpResult<Unit, Unit>>(new ReturnError(FSharpResult<Unit, Unit>.NewError(null)));
         }
 

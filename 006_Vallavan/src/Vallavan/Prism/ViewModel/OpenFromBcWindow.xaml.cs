@@ -33,11 +33,11 @@ using ServiceInfo = Vallavan.Prism.BcService.BcServiceInfo.ServiceInfo;
 
 namespace Vallavan.Prism.ViewModel
 {
-  using MapConnectToServiceError = Typex_Map_ConnectToServiceWindowViewModel.ConnectToServiceError;
+  using MapConnectToServiceError = ConnectToServiceWindowViewModelMapExtensions.ConnectToServiceError;
 
   [AutoOpen]
   [CompilationMapping(SourceConstructFlags.Module)]
-  public static partial class Typex_Map_OpenFromServiceWindowViewModel
+  public static partial class OpenFromServiceWindowViewModelMapExtensions
   {
     private const string SourceFile = "C:\\workspace\\repos\\vallavan-prism\\PrismForAL\\src\\Prism.Core\\Map.OpenFromService.fs";
 
@@ -142,7 +142,7 @@ namespace Vallavan.Prism.ViewModel
         // created or deleted.
         if (System.IO.File.Exists(targetFolder))
         {
-          Typex_Map_NotificationViewModel.nwr(@this.Notifications, "Invalid path", FSharpOption<string>.Some("The target folder is a file"), null, null, null, null, null);
+          NotificationViewModelMapExtensions.nwr(@this.Notifications, "Invalid path", FSharpOption<string>.Some("The target folder is a file"), null, null, null, null, null);
           return FSharpResult<Unit, Unit>.NewError(null);
         }
 
@@ -161,7 +161,7 @@ namespace Vallavan.Prism.ViewModel
         // DownloadPath itself names a file, so no folder can be made under it.
         if (System.IO.File.Exists(@this.DownloadPath))
         {
-          Typex_Map_NotificationViewModel.nwr(@this.Notifications, "Invalid path", FSharpOption<string>.Some("The download folder is a file"), null, null, null, null, null);
+          NotificationViewModelMapExtensions.nwr(@this.Notifications, "Invalid path", FSharpOption<string>.Some("The download folder is a file"), null, null, null, null, null);
           return FSharpResult<Unit, Unit>.NewError(null);
         }
 
@@ -244,7 +244,7 @@ namespace Vallavan.Prism.ViewModel
       icon.Margin = new Thickness(8, 0, 24, 0);
       link.Inlines.Add(icon);
       TextBlock text = new TextBlock();
-      Typex_FrameworkElement.ooj(text, "BodyTextBlockStyle");
+      FrameworkElementExtensions.ooj(text, "BodyTextBlockStyle");
       text.Inlines.Add(errorMessage);
       text.Inlines.Add(new LineBreak());
       text.Inlines.Add(new LineBreak());
@@ -268,7 +268,7 @@ namespace Vallavan.Prism.ViewModel
       icon.Margin = new Thickness(8, 0, 24, 0);
       link.Inlines.Add(icon);
       TextBlock text = new TextBlock();
-      Typex_FrameworkElement.ooj(text, "BodyTextBlockStyle");
+      FrameworkElementExtensions.ooj(text, "BodyTextBlockStyle");
       text.Inlines.Add(message);
       text.Inlines.Add(new LineBreak());
       text.Inlines.Add(new LineBreak());
@@ -303,7 +303,7 @@ namespace Vallavan.Prism.ViewModel
       }
       catch (Exception exception)
       {
-        Typex_Map_NotificationViewModel.nwr(@this.Notifications, "Unable to create folder", FSharpOption<string>.Some(exception.Message), null, null, null, null, null);
+        NotificationViewModelMapExtensions.nwr(@this.Notifications, "Unable to create folder", FSharpOption<string>.Some(exception.Message), null, null, null, null, null);
         return FSharpResult<Unit, Unit>.NewError(null);
       }
     }
@@ -488,7 +488,7 @@ namespace Vallavan.Prism.ViewModel
       {
         // The hint derived from the connection string is awaited first. It is then passed to
         // TryParse as cosmoAlpacaHint.
-        FSharpAsync<bool> cosmoAlpacaHint = Typex_Map_ConnectToServiceWindowViewModel.mpw(this.prism, this.connectionString);
+        FSharpAsync<bool> cosmoAlpacaHint = ConnectToServiceWindowViewModelMapExtensions.mpw(this.prism, this.connectionString);
         return AsyncPrimitives.MakeAsync<Unit>(new BindConnectionHint(this.@this, this.connectionString, cosmoAlpacaHint));
       }
     }
@@ -738,7 +738,7 @@ namespace Vallavan.Prism.ViewModel
         // the form fields come out as if the user had pasted that URL. ApplyServiceInfo runs only
         // after this load completes, and then overwrites the values the stored info holds
         // directly.
-        FSharpAsync<Unit> loadConnection = Typex_Map_OpenFromServiceWindowViewModel.LoadAsync(this.@this, this.prism, this.serviceInfo.ApplicationUrl.AbsoluteUri);
+        FSharpAsync<Unit> loadConnection = OpenFromServiceWindowViewModelMapExtensions.LoadAsync(this.@this, this.prism, this.serviceInfo.ApplicationUrl.AbsoluteUri);
         return AsyncPrimitives.MakeAsync<Unit>(new BindApplyServiceInfo(this.@this, this.serviceInfo, this.path, loadConnection));
       }
     }
@@ -812,7 +812,7 @@ namespace Vallavan.Prism.ViewModel
         // The workspace source is the target folder, DownloadPath combined with FolderName, the
         // same path PrepareDownloadFolder checked.
         WorkspaceSourceRef sourceRef = WorkspaceSourceRef.NewDirectory(FilePath.New(new string[] { IOPath.Combine(this.@this.DownloadPath, this.@this.FolderName) }));
-        ServiceInfo serviceInfo = Typex_Map_OpenFromServiceWindowViewModel.ToServiceInfo(this.@this);
+        ServiceInfo serviceInfo = OpenFromServiceWindowViewModelMapExtensions.ToServiceInfo(this.@this);
         CredentialIdentifier identifier;
         switch (this.@this.ServiceType)
         {
@@ -844,7 +844,7 @@ namespace Vallavan.Prism.ViewModel
 
         // StoreEntraCredentials is forwarded as given. The connect result is handled in
         // BindDownloadCredentials.
-        FSharpAsync<FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>>> connect = Typex_Map_ConnectToServiceWindowViewModel.mpv(this.prism, sourceRef, serviceInfo, identifier, FSharpOption<bool>.Some(this.@this.StoreEntraCredentials));
+        FSharpAsync<FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>>> connect = ConnectToServiceWindowViewModelMapExtensions.mpv(this.prism, sourceRef, serviceInfo, identifier, FSharpOption<bool>.Some(this.@this.StoreEntraCredentials));
         return AsyncPrimitives.MakeAsync<Unit>(new BindDownloadCredentials(this.@this, this.prism, serviceInfo, connect));
       }
     }
@@ -985,12 +985,12 @@ namespace Vallavan.Prism.ViewModel
         if (storedIdentifier != null)
         {
           CredentialIdentifier identifier = storedIdentifier.Value;
-          return Typex_Map_ConnectToServiceWindowViewModel.mpv(this.context, this.sourceRef.contents, this.serviceInfo.contents, identifier, null);
+          return ConnectToServiceWindowViewModelMapExtensions.mpv(this.context, this.sourceRef.contents, this.serviceInfo.contents, identifier, null);
         }
 
         // Without a stored identifier, the user goes through the re-download window, which opens
         // at its Details step.
-        FSharpAsync<Tuple<Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.OpenFromServiceWindowViewModel, System.Windows.Window>> createWindow = Typex_Map_OpenFromServiceWindowViewModel.ShowRedownloadWindowAsync(this.context, this.sourceRef.contents, this.serviceInfo.contents);
+        FSharpAsync<Tuple<Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.OpenFromServiceWindowViewModel, System.Windows.Window>> createWindow = OpenFromServiceWindowViewModelMapExtensions.ShowRedownloadWindowAsync(this.context, this.sourceRef.contents, this.serviceInfo.contents);
         return AsyncPrimitives.MakeAsync<FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>>>(new BindRedownloadWindow(this.context, this.serviceInfo, this.sourceRef, createWindow));
       }
     }
@@ -1305,7 +1305,7 @@ namespace Vallavan.Prism.ViewModel
         System.Windows.Window dialog = created.Item2;
         // Loading writes view model properties that raise change notifications, so it runs after
         // the switchToUi step.
-        FSharpAsync<Unit> switchToUi = Typex_Threading.orr();
+        FSharpAsync<Unit> switchToUi = UIThreadExtensions.orr();
         return AsyncPrimitives.MakeAsync<Tuple<Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.OpenFromServiceWindowViewModel, System.Windows.Window>>(new BindUiThreadForLoad(this.prism, this.sourceRef, this.si, viewModel, dialog, switchToUi));
       }
     }
@@ -1338,7 +1338,7 @@ namespace Vallavan.Prism.ViewModel
         FSharpOption<FilePath> workspacePath = this.sourceRef.WorkspacePath;
         // A source without a workspace path loads with FilePath.Empty.
         FilePath path = workspacePath != null ? workspacePath.Value : FilePath.Empty;
-        FSharpAsync<Unit> load = Typex_Map_OpenFromServiceWindowViewModel.LoadAsync(this.vm, this.prism, this.si, path);
+        FSharpAsync<Unit> load = OpenFromServiceWindowViewModelMapExtensions.LoadAsync(this.vm, this.prism, this.si, path);
         return AsyncPrimitives.MakeAsync<Tuple<Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.OpenFromServiceWindowViewModel, System.Windows.Window>>(new BindLoadRedownloadWindow(this.vm, this.dialog, load));
       }
     }
@@ -1472,7 +1472,7 @@ namespace Vallavan.Prism.ViewModel
       public override FSharpAsync<Tuple<Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.OpenFromServiceWindowViewModel, System.Windows.Window>> Invoke(Unit unit)
       {
         // The redownload flow reuses the normal window and only changes its title.
-        FSharpAsync<Tuple<Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.OpenFromServiceWindowViewModel, System.Windows.Window>> createWindow = Typex_Map_OpenFromServiceWindowViewModel.CreateWindowAsync(this.prism, FSharpOption<string>.Some("Re-download symbol files"));
+        FSharpAsync<Tuple<Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.OpenFromServiceWindowViewModel, System.Windows.Window>> createWindow = OpenFromServiceWindowViewModelMapExtensions.CreateWindowAsync(this.prism, FSharpOption<string>.Some("Re-download symbol files"));
         return AsyncPrimitives.MakeAsync<Tuple<Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.OpenFromServiceWindowViewModel, System.Windows.Window>>(new BindRedownloadWindowCreated(this.prism, this.sourceRef, this.si, createWindow));
       }
     }
@@ -1548,9 +1548,9 @@ namespace Vallavan.Prism.ViewModel
         {
           // ToServiceInfo runs twice here, and each call rebuilds the info from the current form
           // fields.
-          Uri applicationUrl = Typex_Map_OpenFromServiceWindowViewModel.ToServiceInfo(this.viewModel.contents).ApplicationUrl;
+          Uri applicationUrl = OpenFromServiceWindowViewModelMapExtensions.ToServiceInfo(this.viewModel.contents).ApplicationUrl;
           string trimmed = applicationUrl.AbsoluteUri.TrimEnd('/');
-          string host = Typex_Map_OpenFromServiceWindowViewModel.ToServiceInfo(this.viewModel.contents).Host;
+          string host = OpenFromServiceWindowViewModelMapExtensions.ToServiceInfo(this.viewModel.contents).Host;
           bool hostEmpty;
           if (host != null)
           {
@@ -1649,7 +1649,7 @@ namespace Vallavan.Prism.ViewModel
         {
           // Filled server fields are not enough. The download path must also pass
           // IsDownloadPathValid.
-          return Typex_Map_OpenFromServiceWindowViewModel.IsDownloadPathValid(this.viewModel.contents);
+          return OpenFromServiceWindowViewModelMapExtensions.IsDownloadPathValid(this.viewModel.contents);
         }
         else
         {
@@ -1736,7 +1736,7 @@ namespace Vallavan.Prism.ViewModel
       public override FSharpAsync<Unit> Invoke(Unit unit)
       {
         // The folder dialog opens only after the switchToUi step.
-        FSharpAsync<Unit> switchToUi = Typex_Threading.orr();
+        FSharpAsync<Unit> switchToUi = UIThreadExtensions.orr();
         return AsyncPrimitives.MakeAsync<Unit>(new BindPickDownloadPath(this.prism, this.viewModel, switchToUi));
       }
     }
@@ -1768,16 +1768,16 @@ namespace Vallavan.Prism.ViewModel
         // checks run here.
         if (this.viewModel.contents.CurrentStep == OpenFromBcStep.Connect)
         {
-          switchToUi = Typex_Threading.orr();
+          switchToUi = UIThreadExtensions.orr();
           return AsyncPrimitives.MakeAsync<Unit>(new BindConnectFromConnectionString(this.prism, this.window, this.viewModel, switchToUi));
         }
 
         // On Error the wizard stays on the current step. Any message was already shown by
         // PrepareDownloadFolder, and a declined dialog shows none.
-        FSharpResult<Unit, Unit> prepared = Typex_Map_OpenFromServiceWindowViewModel.PrepareDownloadFolder(this.viewModel.contents, this.prism);
+        FSharpResult<Unit, Unit> prepared = OpenFromServiceWindowViewModelMapExtensions.PrepareDownloadFolder(this.viewModel.contents, this.prism);
         if (prepared.IsOk)
         {
-          switchToUi = Typex_Threading.orr();
+          switchToUi = UIThreadExtensions.orr();
           return AsyncPrimitives.MakeAsync<Unit>(new BindStartDownload(this.prism, this.viewModel, this.cts, switchToUi));
         }
         else
@@ -1806,7 +1806,7 @@ namespace Vallavan.Prism.ViewModel
 
       public override FSharpAsync<Unit> Invoke(Unit unit)
       {
-        FSharpAsync<Unit> load = Typex_Map_OpenFromServiceWindowViewModel.LoadAsync(this.viewModel.contents, this.prism, this.viewModel.contents.ConnectionString);
+        FSharpAsync<Unit> load = OpenFromServiceWindowViewModelMapExtensions.LoadAsync(this.viewModel.contents, this.prism, this.viewModel.contents.ConnectionString);
         return AsyncPrimitives.MakeAsync<Unit>(new BindShowDetails(this.window, this.viewModel, load));
       }
     }
@@ -1966,7 +1966,7 @@ namespace Vallavan.Prism.ViewModel
         // StartImmediate runs the download on the current thread up to its first asynchronous wait
         // and does not await it. This step, and the Task from NextAsync, finish before the
         // download does. The token comes from the window's cts, so closing the window cancels it.
-        FSharpAsync.StartImmediate(Typex_Map_OpenFromServiceWindowViewModel.DownloadAsync(this.viewModel.contents, this.prism), FSharpOption<CancellationToken>.Some(this.cts.Token));
+        FSharpAsync.StartImmediate(OpenFromServiceWindowViewModelMapExtensions.DownloadAsync(this.viewModel.contents, this.prism), FSharpOption<CancellationToken>.Some(this.cts.Token));
         return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
       }
     }
@@ -2023,7 +2023,7 @@ namespace Vallavan.Prism.ViewModel
         // The sequence is enumerated once into a list before switchToUi. The same list serves for
         // adding entries and for counting them.
         FSharpList<IAccount> accountList = SeqModule.ToList<IAccount>(accounts);
-        FSharpAsync<Unit> switchToUi = Typex_Threading.orr();
+        FSharpAsync<Unit> switchToUi = UIThreadExtensions.orr();
         return AsyncPrimitives.MakeAsync<Tuple<Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.OpenFromServiceWindowViewModel, System.Windows.Window>>(new BindFillAccountList(this.prism, this.window, this.viewModel, this.cts, accountList, switchToUi));
       }
     }

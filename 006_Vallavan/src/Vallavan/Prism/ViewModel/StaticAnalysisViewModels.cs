@@ -97,7 +97,7 @@ t);
 })
 );
 this.workspace.ManageCurrentObjectResource(this);
-var completion = Typex_Map_OperationsViewModel.StartOperation(
+var completion = OperationsViewModelMapExtensions.StartOperation(
 this.workspace.Operations,
 FSharpFunc<OperationViewModel, FSharpAsync<Unit>>.FromConverter(_ => writeInsightsAsync),
 this.logger,
@@ -195,7 +195,7 @@ if (t3 is { Value: var x } && declarationKind(x) is { } x1)
 return DefaultAsyncBuilder.Return<object>(x1);
 return DefaultAsyncBuilder.Return<object>(this.Key.Kind);
 }))));
-return Typex_Map_AsyncValueViewModel.OfAsync(t, default);
+return AsyncValueViewModelMapExtensions.OfAsync(t, default);
 }
 }
 public int RimdTableCount {
@@ -218,7 +218,7 @@ this.commitResult = new CommitStaticAnalysisViewModel(this);
 this.commitResult.AddOccurrence();
 // Results stay ordered by AnalysisOrder, so finding groups appear in a fixed order regardless of
 // arrival order.
-Typex_Collection.InsertSortedBy(
+CollectionSortExtensions.InsertSortedBy(
 (Collection<StaticAnalysisResultViewModel>)this.results,
 (StaticAnalysisResultViewModel)this.commitResult,
 (IComparer<int>)Comparer<int>.Default,
@@ -234,7 +234,7 @@ item.AddOccurrence();
 else {
 this.userActionResult = new UserActionStaticAnalysisViewModel(this);
 this.userActionResult.AddOccurrence();
-Typex_Collection.InsertSortedBy(
+CollectionSortExtensions.InsertSortedBy(
 (Collection<StaticAnalysisResultViewModel>)this.results,
 (StaticAnalysisResultViewModel)this.userActionResult,
 (IComparer<int>)Comparer<int>.Default,
@@ -250,7 +250,7 @@ item.AddOccurrence();
 else {
 this.eventPublisherResult = new EventPublisherStaticAnalysisViewModel(this);
 this.eventPublisherResult.AddOccurrence();
-Typex_Collection.InsertSortedBy(
+CollectionSortExtensions.InsertSortedBy(
 (Collection<StaticAnalysisResultViewModel>)this.results,
 (StaticAnalysisResultViewModel)this.eventPublisherResult,
 (IComparer<int>)Comparer<int>.Default,
@@ -279,19 +279,19 @@ var x1 = insight.DiscoveryType;
 // entry instead of creating another.
 var existing = SeqModule.TryPick(
 FSharpFunc<StaticAnalysisResultViewModel, FSharpOption<RimdStaticAnalysisViewModel>>.FromConverter(
-r => r is RimdStaticAnalysisViewModel t2 && Equals(t2.Key, Typex_NodeLabel_Classification.TryRimd(x1).Value) ? FSharpOption<RimdStaticAnalysisViewModel>.Some(t2) : null),
+r => r is RimdStaticAnalysisViewModel t2 && Equals(t2.Key, NodeLabelClassificationExtensions.TryRimd(x1).Value) ? FSharpOption<RimdStaticAnalysisViewModel>.Some(t2) : null),
 this.results);
 if (existing is { Value: var item2 }) {
 item2.AddTable(insight.DiscoveryObjectSymbol);
 // Severity is reapplied on every finding, both for new and existing entries.
-setRimdSeverity(x1, item2, Typex_NodeLabel_Classification.Severity(x1));
+setRimdSeverity(x1, item2, NodeLabelClassificationExtensions.Severity(x1));
 } else {
 // Value is read without a check, so a discovery type reaching here must have a classification.
-var x = Typex_NodeLabel_Classification.TryRimdClassification(x1).Value;
+var x = NodeLabelClassificationExtensions.TryRimdClassification(x1).Value;
 var item3 = new RimdStaticAnalysisViewModel(this, x);
 item3.AddTable(insight.DiscoveryObjectSymbol);
-setRimdSeverity(x1, item3, Typex_NodeLabel_Classification.Severity(x1));
-Typex_Collection.InsertSortedBy(
+setRimdSeverity(x1, item3, NodeLabelClassificationExtensions.Severity(x1));
+CollectionSortExtensions.InsertSortedBy(
 (Collection<StaticAnalysisResultViewModel>)this.results,
 (StaticAnalysisResultViewModel)item3,
 (IComparer<int>)Comparer<int>.Default,

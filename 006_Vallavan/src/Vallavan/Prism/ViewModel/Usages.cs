@@ -403,7 +403,7 @@ public sealed class ObjectUsageDataViewModel(
     public ObjectUsageMetadata? Metadata => metadata is { IsSome: true } value ? value.Value : null;
 
     public ObjectType Type => objectReference.Object.Type;
-    public string TypeName => Typex_ObjectType.label(objectReference.Object.Type);
+    public string TypeName => ObjectTypeNameExtensions.label(objectReference.Object.Type);
     public int TypeSortOrder => objectReference.Object.Type.SortOrder();
 
     public int? ObjectId
@@ -488,7 +488,7 @@ public sealed class DeclarationUsageDataViewModel(IMemorySafeWorkspaceService wo
     internal readonly Link link = link;
 
     public string Kind => local.SyntaxType;
-    public override HeaderVisualStyle HeaderVisualStyle => Typex_Map_HeaderVisualStyle.toHeaderVisualStyle(declRef);
+    public override HeaderVisualStyle HeaderVisualStyle => HeaderVisualStyleMapExtensions.toHeaderVisualStyle(declRef);
 
     /// <summary>
     /// Declarations without a local key sort with -1.

@@ -75,7 +75,7 @@ namespace Vallavan.Prism.ViewModel
             // module groups name (AddModuleDefinition has no other caller).
             var symbols = workspaceService.Symbols;
             foreach (var module in symbols.AllModules)
-                this.AddModuleDefinition(Typex_Map_ModuleViewModel.ToModuleViewModel(workspaceService, module, ModuleSourceType.WorkspaceSource));
+                this.AddModuleDefinition(ModuleViewModelMapExtensions.ToModuleViewModel(workspaceService, module, ModuleSourceType.WorkspaceSource));
             // Each file of the index is a compilation unit; the solution diagnostics page lists those with errors.
             foreach (var file in symbols.CompilationUnitFiles)
                 this.AddCompilationUnit(new CompilationUnitViewModel(workspaceService, new WeakReference<WorkspaceViewModel>(this), file));
@@ -113,12 +113,12 @@ namespace Vallavan.Prism.ViewModel
 
             // What the view model made is let go of when it is disposed, in the order of the tags.
             this.operationStartedSubscription = OperationWindowProgress.subscribe(this, this.operations);
-            Typex_CleanupQueue.pushDisposable(this.cleanup.WithTag(WorkspaceViewModelTag.OperationStartedSubscription), this.operationStartedSubscription);
-            Typex_CleanupQueue.pushDisposable(this.cleanup.WithTag(WorkspaceViewModelTag.SelectedModuleObjectTypeCounts), this.selectedModuleObjectTypeCounts);
-            Typex_CleanupQueue.AddAsyncDisposable(this.cleanup.WithTag(WorkspaceViewModelTag.WorkspaceCodeGraph), this.workspaceCodeGraph);
-            Typex_CleanupQueue.AddAsyncDisposable(this.cleanup.WithTag(WorkspaceViewModelTag.ObjectIndex), this.objectIndex);
-            Typex_CleanupQueue.pushDisposable(this.cleanup.WithTag(WorkspaceViewModelTag.Navigator), this.navigator);
-            Typex_CleanupQueue.AddAsyncDisposable(this.cleanup.WithTag(WorkspaceViewModelTag.Operations), this.operations);
+            CleanupQueueExtensions.pushDisposable(this.cleanup.WithTag(WorkspaceViewModelTag.OperationStartedSubscription), this.operationStartedSubscription);
+            CleanupQueueExtensions.pushDisposable(this.cleanup.WithTag(WorkspaceViewModelTag.SelectedModuleObjectTypeCounts), this.selectedModuleObjectTypeCounts);
+            CleanupQueueExtensions.AddAsyncDisposable(this.cleanup.WithTag(WorkspaceViewModelTag.WorkspaceCodeGraph), this.workspaceCodeGraph);
+            CleanupQueueExtensions.AddAsyncDisposable(this.cleanup.WithTag(WorkspaceViewModelTag.ObjectIndex), this.objectIndex);
+            CleanupQueueExtensions.pushDisposable(this.cleanup.WithTag(WorkspaceViewModelTag.Navigator), this.navigator);
+            CleanupQueueExtensions.AddAsyncDisposable(this.cleanup.WithTag(WorkspaceViewModelTag.Operations), this.operations);
 
             this.AddDefaultPages();
             this.UpdateSelectedModuleMetrics();

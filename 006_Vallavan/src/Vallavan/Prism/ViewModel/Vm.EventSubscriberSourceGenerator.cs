@@ -433,9 +433,9 @@ namespace Vallavan.Prism.ViewModel {
 
       // Strips the shared leading indent (up to 4 spaces per level) so the pasted code starts at
       // column zero.
-      var a = Typex_String.TrimCommonIndent(eventSubscriberSource, 4, null);
+      var a = StringExtensions.TrimCommonIndent(eventSubscriberSource, 4, null);
       System.Windows.Clipboard.SetText(a);
-      var a2 = Typex_Map_NotificationViewModel.Notify(this.workspace.Notifications, null, null, null, null, null, null, null, null);
+      var a2 = NotificationViewModelMapExtensions.Notify(this.workspace.Notifications, null, null, null, null, null, null, null, null);
       return;
     }
 
@@ -546,7 +546,7 @@ namespace Vallavan.Prism.ViewModel {
     public void AppendSpace() {
       var container = this;
       var run = new Run();
-      Typex_UI_Skin.ApplySkin(run, Skin.Code.Run.Body);
+      SkinExtensions.ApplySkin(run, Skin.Code.Run.Body);
       container.Append(TextContent.NewInline(run));
     }
   }

@@ -338,7 +338,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 				// user can act on it by removing an attachment.
 				if (x is FeedbackSizeExceededException)
 				{
-					Typex_OTel.RecordException(span, x);
+					OTelExtensions.RecordException(span, x);
 					this.@this.SetSendError("Your feedback is larger than the service accepts. Remove an attachment, then send again.");
 
 					handled = DefaultAsyncBuilder.Zero();
@@ -348,7 +348,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 					// Every other failure is recorded on the span and logged through the
 					// error-logging service. The user's text is kept so they can retry or fall
 					// back to e-mail.
-					Typex_OTel.RecordException(span, x);
+					OTelExtensions.RecordException(span, x);
 					FSharpFunc<Exception, string>.InvokeFast<Unit>(this.@this.services.LogError, x, "Error sending feedback");
 					this.@this.SetSendError("Couldn't send your feedback. Your text is kept: try again, or save it as an e-mail and send it yourself.");
 
@@ -870,7 +870,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 			{
 				// The save target is asked for synchronously when the delayed body runs.
 				// Cancelling returns None straight away, and no stream is opened.
-				FSharpOption<FileInfo> target = Typex_IDialogService.TrySaveFileDialog(context.DialogService, "Save feedback as an e-mail", ".eml", "E-mail message (*.eml)|*.eml", null, null);
+				FSharpOption<FileInfo> target = DialogServiceExtensions.TrySaveFileDialog(context.DialogService, "Save feedback as an e-mail", ".eml", "E-mail message (*.eml)|*.eml", null, null);
 
 				if (target is null)
 				{
@@ -1568,7 +1568,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 				// count as a send.
 				FeatureTelemetry.Trigger(TelemetryEventKind.SendFeedback, null, null, null);
 
-				NotificationViewModel notification = Typex_Map_NotificationViewModel.SuccessTrace(context.Notifications, "Feedback sent", FSharpOption<string>.Some("Thanks for your feedback."), null, null, null, null, null);
+				NotificationViewModel notification = NotificationViewModelMapExtensions.SuccessTrace(context.Notifications, "Feedback sent", FSharpOption<string>.Some("Thanks for your feedback."), null, null, null, null, null);
 
 				return null;
 			}
@@ -1589,7 +1589,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 			{
 				// The message names the file returned by the save step, which is a bare name
 				// rather than a path.
-				NotificationViewModel notification = Typex_Map_NotificationViewModel.SuccessTrace(context.Notifications, "Feedback saved", FSharpOption<string>.Some("Open " + fileName + " in your mail client and send it to " + "feedback@vendor.example" + "."), null, null, null, null, null);
+				NotificationViewModel notification = NotificationViewModelMapExtensions.SuccessTrace(context.Notifications, "Feedback saved", FSharpOption<string>.Some("Open " + fileName + " in your mail client and send it to " + "feedback@vendor.example" + "."), null, null, null, null, null);
 
 				return null;
 			}
@@ -1608,7 +1608,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 
 			public override Unit Invoke(Exception ex, string message)
 			{
-				Typex_ILogger.LogError(context.Logger, ex, message, Array.Empty<object>());
+				LoggerErrorExtensions.LogError(context.Logger, ex, message, Array.Empty<object>());
 				return null;
 			}
 		}
@@ -1683,7 +1683,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 
 			public override Unit Invoke(Unit _)
 			{
-				NotificationViewModel notification = Typex_Map_NotificationViewModel.SuccessTrace(context.Notifications, "Feedback sent", FSharpOption<string>.Some("Thank you, this helps us decide the full graph's future."), null, null, null, null, null);
+				NotificationViewModel notification = NotificationViewModelMapExtensions.SuccessTrace(context.Notifications, "Feedback sent", FSharpOption<string>.Some("Thank you, this helps us decide the full graph's future."), null, null, null, null, null);
 
 				return null;
 			}
@@ -1704,9 +1704,9 @@ namespace Vallavan.Prism.ViewModel.Closures
 			{
 				// The error is logged and then a user-facing error notification is raised. The
 				// form stays open because its state is not touched here.
-				Typex_ILogger.LogError(context.Logger, ex, "Error sending full graph feedback", Array.Empty<object>());
+				LoggerErrorExtensions.LogError(context.Logger, ex, "Error sending full graph feedback", Array.Empty<object>());
 
-				NotificationViewModel notification = Typex_Map_NotificationViewModel.ErrorTrace(context.Notifications, "Error sending feedback", FSharpOption<string>.Some("Please try again. If the error persists, then please send an email to feedback@vendor.example"), null, null, null, null, null);
+				NotificationViewModel notification = NotificationViewModelMapExtensions.ErrorTrace(context.Notifications, "Error sending feedback", FSharpOption<string>.Some("Please try again. If the error persists, then please send an email to feedback@vendor.example"), null, null, null, null, null);
 
 				return null;
 			}
@@ -1791,7 +1791,7 @@ namespace Vallavan.Prism.ViewModel.Closures
 
 			public override FSharpOption<FSharpAsync<Unit>> Invoke(Exception ex)
 			{
-				Typex_OTel.RecordException(span, ex);
+				OTelExtensions.RecordException(span, ex);
 				// The error goes to the span and to the reporting service, and is then swallowed.
 				// The finally block above still clears IsSending.
 				this.@this.services.ReportError.Invoke(ex);

@@ -27,16 +27,16 @@ namespace Vallavan.Prism.ViewModel.ModuleDependencyGraph
 			if (moduleId == Modules.System.Id || moduleId == Modules.SystemApplication.Id || moduleId == Modules.BaseApplication.Id) return ModuleNodeStatus.System;
 			if (resolution != null)
 			{
-				return module != null && Typex_Module.isPropagator(module.Value) ? ModuleNodeStatus.Propagator : ModuleNodeStatus.Resolved;
+				return module != null && WorkspaceModuleExtensions.isPropagator(module.Value) ? ModuleNodeStatus.Propagator : ModuleNodeStatus.Resolved;
 			}
 			return module != null ? ModuleNodeStatus.UnresolvedKnown : ModuleNodeStatus.UnresolvedUnknown;
 		}
 
 		internal static FSharpFunc<T, Unit> navigateToUriAction<T>(ModuleDependencyGraphViewModel vm) =>
-			Typex_Map_ModuleViewModel.NavigateToUri<T>(vm.context);
+			ModuleViewModelMapExtensions.NavigateToUri<T>(vm.context);
 
 		internal static FSharpFunc<T, bool> navigateToCanExecute<T>() where T : class =>
-			Typex_Map_ModuleViewModel.CanNavigateToUri<T>();
+			ModuleViewModelMapExtensions.CanNavigateToUri<T>();
 
 		internal static FSharpFunc<T, Unit> updateGraphAction<T>(ModuleDependencyGraphViewModel vm) =>
 			FuncConvert.FromAction<T>(_ => Redraw(vm));
@@ -62,7 +62,7 @@ namespace Vallavan.Prism.ViewModel.ModuleDependencyGraph
 		/// <summary>A right click on a module's node offers its menu: details, workspace, copies, and the highlights.</summary>
 		internal static void HandleControlPointer(ModuleDependencyGraphViewModel vm, PrismGraphControl control)
 		{
-			if (Typex_Graph_Types.nodeData(vm.nodeUnderCursor) is not { } data)
+			if (GraphNodeDataExtensions.nodeData(vm.nodeUnderCursor) is not { } data)
 			{
 				return;
 			}
