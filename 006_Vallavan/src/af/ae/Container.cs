@@ -2077,52 +2077,52 @@ namespace af.ae
 
         internal static FSharpFunc<T, Vallavan.Prism.CommandArgumentStatus> ElementArgumentStatus1<T>(Vallavan.Prism.ViewModel.ObjectElementViewModel @this)
         {
-            return new h.ae.Container.dsm<T>(@this);
+            return new h.ae.Container.ObjectElementPositionStatus<T>(@this);
         }
 
         internal static FSharpFunc<T, Unit> ElementExecute1<T>(Vallavan.Prism.ViewModel.ObjectElementViewModel @this)
         {
-            return new h.ae.Container.dsn<T>(@this);
+            return new h.ae.Container.ObjectElementCopySource<T>(@this);
         }
 
         internal static FSharpFunc<T, bool> ElementCanExecute1<T>(Vallavan.Prism.ViewModel.ObjectElementViewModel @this)
         {
-            return new h.ae.Container.dso<T>(@this);
+            return new h.ae.Container.ObjectElementHasPosition<T>(@this);
         }
 
         internal static FSharpFunc<T, Microsoft.FSharp.Control.FSharpAsync<Unit>> ElementExecuteAsync1<T>(Vallavan.Prism.ViewModel.ObjectElementViewModel @this)
         {
-            return new h.ae.Container.dsp<T>(@this);
+            return new h.ae.Container.ObjectElementGoToCodeLine<T>(@this);
         }
 
         internal static FSharpFunc<T, Unit> ElementExecute2<T>(Vallavan.Prism.ViewModel.ObjectElementViewModel @this)
         {
-            return new h.ae.Container.dsu<T>(@this);
+            return new h.ae.Container.ObjectElementCopyPrismPath<T>(@this);
         }
 
         internal static FSharpFunc<T, bool> ElementCanExecute2<T>(Vallavan.Prism.ViewModel.ObjectElementViewModel @this)
         {
-            return new h.ae.Container.dsv<T>(@this);
+            return new h.ae.Container.ObjectElementHasTranslationId<T>(@this);
         }
 
         internal static FSharpFunc<T, Unit> ElementExecute3<T>(Vallavan.Prism.ViewModel.ObjectElementViewModel @this)
         {
-            return new h.ae.Container.dsw<T>(@this);
+            return new h.ae.Container.ObjectElementCopyTranslationKey<T>(@this);
         }
 
         internal static FSharpFunc<T, bool> ElementCanExecute3<T>(Vallavan.Prism.ViewModel.ObjectElementViewModel @this)
         {
-            return new h.ae.Container.dsx<T>(@this);
+            return new h.ae.Container.ObjectElementCanCopyTranslationKey<T>(@this);
         }
 
         internal static FSharpFunc<T, Unit> ElementExecute4<T>(Vallavan.Prism.ViewModel.ObjectElementViewModel @this)
         {
-            return new h.ae.Container.dsy<T>(@this);
+            return new h.ae.Container.ObjectElementCopyPathTranslationKey<T>(@this);
         }
 
         internal static FSharpFunc<T, bool> ElementCanExecute4<T>(Vallavan.Prism.ViewModel.ObjectElementViewModel @this)
         {
-            return new h.ae.Container.dsz<T>(@this);
+            return new h.ae.Container.ObjectElementCanCopyPathTranslationKey<T>(@this);
         }
 
         /// <summary>
@@ -2131,7 +2131,7 @@ namespace af.ae
         /// </summary>
         internal static void WriteTranslationUnit(Vallavan.Basis.PrettyTextBuilder sb, Vallavan.Index.Xliff.ContextualizedXliffTranslationUnit ctu)
         {
-            sb.Scope("ContextualizedXliffTranslationUnit", new h.ae.Container.dtb(sb, ctu));
+            sb.Scope("ContextualizedXliffTranslationUnit", new h.ae.Container.WriteContextualizedTranslationUnit(sb, ctu));
         }
 
         internal static FSharpFunc<T, Unit> ElementExecute5<T>(Vallavan.Prism.ViewModel.ObjectElementViewModel @this)

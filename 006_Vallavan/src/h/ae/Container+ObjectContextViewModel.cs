@@ -47,7 +47,7 @@ namespace h.ae
     }
 
     [Serializable]
-    internal sealed class drx : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+    internal sealed class BindInheritedInterfaceLookup : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
     {
       public ObjectContextViewModel @this;
 
@@ -57,7 +57,7 @@ namespace h.ae
 
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public FSharpAsync<ObjectLookupResult> computation;
-      internal drx(ObjectContextViewModel @this, List<InheritedInterfaceMetadata> metadata, int declaringInterface, FSharpAsync<ObjectLookupResult> computation) { this.@this = @this; this.metadata = metadata; this.declaringInterface = declaringInterface; this.computation = computation; }
+      internal BindInheritedInterfaceLookup(ObjectContextViewModel @this, List<InheritedInterfaceMetadata> metadata, int declaringInterface, FSharpAsync<ObjectLookupResult> computation) { this.@this = @this; this.metadata = metadata; this.declaringInterface = declaringInterface; this.computation = computation; }
 
       /// <summary>
       /// Runs the lookup computation and continues into drw with the same view model, list and
@@ -70,12 +70,12 @@ namespace h.ae
     }
 
     [Serializable]
-    internal sealed class dry : FSharpFunc<Unit, FSharpAsync<ObjectContextViewModel>>
+    internal sealed class RebuildContextWithInheritedInterfaces : FSharpFunc<Unit, FSharpAsync<ObjectContextViewModel>>
     {
       public ObjectContextViewModel @this;
 
       public List<InheritedInterfaceMetadata> metadata;
-      internal dry(ObjectContextViewModel @this, List<InheritedInterfaceMetadata> metadata) { this.@this = @this; this.metadata = metadata; }
+      internal RebuildContextWithInheritedInterfaces(ObjectContextViewModel @this, List<InheritedInterfaceMetadata> metadata) { this.@this = @this; this.metadata = metadata; }
 
       public override FSharpAsync<ObjectContextViewModel> Invoke(Unit unitVar)
       {
@@ -84,18 +84,18 @@ namespace h.ae
         // added to metadata afterwards are not seen by the new context.
         ObjectContextViewModel context = new ObjectContextViewModel(@this.weakWorkspace, @this.shownObject, @this.shownObjectSymbol, @this.extensionSymbols, @this.extensionSymbols2, @this.contextNodePath, @this.loadedExtensions, SeqModule.ToList<InheritedInterfaceMetadata>((IEnumerable<InheritedInterfaceMetadata>)metadata), @this.staticAnalysis, @this.mergeExtensions, @this.viewDisposables, @this.objectViewSettings, @this.carriedTag);
         // Wraps the already built context as an async that succeeds at once with it.
-        return AsyncPrimitives.MakeAsync<ObjectContextViewModel>(new drz(context));
+        return AsyncPrimitives.MakeAsync<ObjectContextViewModel>(new ReturnRebuiltObjectContext(context));
       }
     }
 
     [Serializable]
-    internal sealed class drz : FSharpFunc<AsyncActivation<ObjectContextViewModel>, AsyncReturn>
+    internal sealed class ReturnRebuiltObjectContext : FSharpFunc<AsyncActivation<ObjectContextViewModel>, AsyncReturn>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public ObjectContextViewModel value;
 
       [DebuggerNonUserCode]
-      internal drz(ObjectContextViewModel value)
+      internal ReturnRebuiltObjectContext(ObjectContextViewModel value)
       {
         this.value = value;
       }
@@ -110,7 +110,7 @@ namespace h.ae
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     [SpecialName]
     [CompilationMapping(SourceConstructFlags.Closure)]
-    internal static class dsa
+    internal static class CompilationUnitHasException
     {
       internal static bool Invoke(CompilationUnitViewModel compilationUnit)
       {
@@ -119,13 +119,13 @@ namespace h.ae
     }
 
     [Serializable]
-    internal sealed class dsb : FSharpFunc<Func<CompilationUnitViewModel, bool>, int>
+    internal sealed class CountCompilationUnits : FSharpFunc<Func<CompilationUnitViewModel, bool>, int>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public IEnumerable<CompilationUnitViewModel> objectArg;
 
       [DebuggerNonUserCode]
-      internal dsb(IEnumerable<CompilationUnitViewModel> objectArg)
+      internal CountCompilationUnits(IEnumerable<CompilationUnitViewModel> objectArg)
       {
         this.objectArg = objectArg;
       }
@@ -145,7 +145,7 @@ namespace h.ae
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     [SpecialName]
     [CompilationMapping(SourceConstructFlags.Closure)]
-    internal static class dsc
+    internal static class CompilationUnitHasConversionException
     {
       internal static bool Invoke(CompilationUnitViewModel compilationUnit)
       {
@@ -154,49 +154,49 @@ namespace h.ae
     }
 
     [Serializable]
-    internal sealed class dsd : FSharpFunc<CompilationUnitViewModel, bool>
+    internal sealed class KeepCompilationUnitsWithException : FSharpFunc<CompilationUnitViewModel, bool>
     {
       [DebuggerNonUserCode]
-      internal dsd()
+      internal KeepCompilationUnitsWithException()
       {
       }
 
       /// <summary>
-      /// Keeps only units that hold an exception; the same test appears in dsa.
+      /// Keeps only units that hold an exception; the same test appears in CompilationUnitHasException.
       /// </summary>
       public override bool Invoke(CompilationUnitViewModel compilationUnit)
       {
         return compilationUnit.HasException;
       }
 
-      internal static readonly dsd lol = new dsd();
+      internal static readonly KeepCompilationUnitsWithException Instance = new KeepCompilationUnitsWithException();
     }
 
     [Serializable]
-    internal sealed class dse : FSharpFunc<CompilationUnitViewModel, string>
+    internal sealed class CompilationUnitModuleProperty : FSharpFunc<CompilationUnitViewModel, string>
     {
       [DebuggerNonUserCode]
-      internal dse()
+      internal CompilationUnitModuleProperty()
       {
       }
 
       /// <summary>
-      /// Gives the same header text for every unit, whatever x holds; the joined forms in dsf and
-      /// dsg yield "Module.Publisher" and "Module.Name".
+      /// Gives the same header text for every unit, whatever x holds; the joined forms in CompilationUnitModulePublisherProperty and
+      /// CompilationUnitModuleNameProperty yield "Module.Publisher" and "Module.Name".
       /// </summary>
       public override string Invoke(CompilationUnitViewModel x)
       {
         return "Module";
       }
 
-      internal static readonly dse lom = new dse();
+      internal static readonly CompilationUnitModuleProperty Instance = new CompilationUnitModuleProperty();
     }
 
     [Serializable]
-    internal sealed class dsf : FSharpFunc<CompilationUnitViewModel, string>
+    internal sealed class CompilationUnitModulePublisherProperty : FSharpFunc<CompilationUnitViewModel, string>
     {
       [DebuggerNonUserCode]
-      internal dsf()
+      internal CompilationUnitModulePublisherProperty()
       {
       }
 
@@ -210,14 +210,14 @@ namespace h.ae
         });
       }
 
-      internal static readonly dsf lon = new dsf();
+      internal static readonly CompilationUnitModulePublisherProperty Instance = new CompilationUnitModulePublisherProperty();
     }
 
     [Serializable]
-    internal sealed class dsg : FSharpFunc<CompilationUnitViewModel, string>
+    internal sealed class CompilationUnitModuleNameProperty : FSharpFunc<CompilationUnitViewModel, string>
     {
       [DebuggerNonUserCode]
-      internal dsg()
+      internal CompilationUnitModuleNameProperty()
       {
       }
 
@@ -231,14 +231,14 @@ namespace h.ae
         });
       }
 
-      internal static readonly dsg loo = new dsg();
+      internal static readonly CompilationUnitModuleNameProperty Instance = new CompilationUnitModuleNameProperty();
     }
 
     [Serializable]
-    internal sealed class dsh : FSharpFunc<CompilationUnitViewModel, string>
+    internal sealed class CompilationUnitPathProperty : FSharpFunc<CompilationUnitViewModel, string>
     {
       [DebuggerNonUserCode]
-      internal dsh()
+      internal CompilationUnitPathProperty()
       {
       }
 
@@ -247,11 +247,11 @@ namespace h.ae
         return "Path";
       }
 
-      internal static readonly dsh lop = new dsh();
+      internal static readonly CompilationUnitPathProperty Instance = new CompilationUnitPathProperty();
     }
 
     [Serializable]
-    internal sealed class dsi : FSharpFunc<CompilationUnitViewModel, bool>
+    internal sealed class CompilationUnitDiagnosticsFilter : FSharpFunc<CompilationUnitViewModel, bool>
     {
       public WorkspaceCompilationUnitDiagnosticsViewModel @this;
 
@@ -270,7 +270,7 @@ namespace h.ae
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     [SpecialName]
     [CompilationMapping(SourceConstructFlags.Closure)]
-    internal sealed class dsj
+    internal sealed class ObjectElementVisualNodePath
     {
       public ObjectElementViewModel @this;
 
@@ -284,20 +284,20 @@ namespace h.ae
     }
 
     [Serializable]
-    internal sealed class dsk : FSharpFunc<object, bool>
+    internal sealed class ObjectElementHasSourceRange : FSharpFunc<object, bool>
     {
       public ObjectElementViewModel @this;
 
       public override bool Invoke(object parameter)
       {
-        // The range counts as present only when the option tag is 1; dsl reads Value and depends
+        // The range counts as present only when the option tag is 1; ObjectElementGoToSourceRange reads Value and depends
         // on this check having passed.
         return @this.TrySourceRange.Tag == 1;
       }
     }
 
     [Serializable]
-    internal sealed class dsl : FSharpFunc<object, Unit>
+    internal sealed class ObjectElementGoToSourceRange : FSharpFunc<object, Unit>
     {
       public ObjectElementViewModel @this;
 
@@ -312,10 +312,10 @@ namespace h.ae
     }
 
     [Serializable]
-    internal sealed class dsm<TArg> : FSharpFunc<TArg, CommandArgumentStatus>
+    internal sealed class ObjectElementPositionStatus<TArg> : FSharpFunc<TArg, CommandArgumentStatus>
     {
       public ObjectElementViewModel @this;
-      internal dsm(ObjectElementViewModel @this) { this.@this = @this; }
+      internal ObjectElementPositionStatus(ObjectElementViewModel @this) { this.@this = @this; }
 
       public override CommandArgumentStatus Invoke(TArg parameter)
       {
@@ -328,10 +328,10 @@ namespace h.ae
     }
 
     [Serializable]
-    internal sealed class dsn<TArg> : FSharpFunc<TArg, Unit>
+    internal sealed class ObjectElementCopySource<TArg> : FSharpFunc<TArg, Unit>
     {
       public ObjectElementViewModel @this;
-      internal dsn(ObjectElementViewModel @this) { this.@this = @this; }
+      internal ObjectElementCopySource(ObjectElementViewModel @this) { this.@this = @this; }
 
       public override Unit Invoke(TArg parameter)
       {
@@ -347,10 +347,10 @@ namespace h.ae
     }
 
     [Serializable]
-    internal sealed class dso<TArg> : FSharpFunc<TArg, bool>
+    internal sealed class ObjectElementHasPosition<TArg> : FSharpFunc<TArg, bool>
     {
       public ObjectElementViewModel @this;
-      internal dso(ObjectElementViewModel @this) { this.@this = @this; }
+      internal ObjectElementHasPosition(ObjectElementViewModel @this) { this.@this = @this; }
 
       public override bool Invoke(TArg parameter)
       {
@@ -359,42 +359,42 @@ namespace h.ae
     }
 
     [Serializable]
-    internal sealed class dsp<TArg> : FSharpFunc<TArg, FSharpAsync<Unit>>
+    internal sealed class ObjectElementGoToCodeLine<TArg> : FSharpFunc<TArg, FSharpAsync<Unit>>
     {
       public ObjectElementViewModel @this;
-      internal dsp(ObjectElementViewModel @this) { this.@this = @this; }
+      internal ObjectElementGoToCodeLine(ObjectElementViewModel @this) { this.@this = @this; }
 
       public override FSharpAsync<Unit> Invoke(TArg parameter)
       {
-        return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new dsq(@this));
+        return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new ObjectElementGoToCodeLineBody(@this));
       }
     }
 
     [Serializable]
-    internal sealed class dsq : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed class ObjectElementGoToCodeLineBody : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
       public ObjectElementViewModel @this;
-      internal dsq(ObjectElementViewModel @this) { this.@this = @this; }
+      internal ObjectElementGoToCodeLineBody(ObjectElementViewModel @this) { this.@this = @this; }
 
       public override FSharpAsync<Unit> Invoke(Unit unitVar)
       {
-        // Reads Value without a check, so this relies on the command's can-run test (dso) having
+        // Reads Value without a check, so this relies on the command's can-run test (ObjectElementHasPosition) having
         // found a position.
         int startIndex = @this.TryPosition.Value.StartIndex;
         // The line link is made global for this context and opened in the source view.
         Link link = @this.context.Globalize(Link.NewCodeLineLink(startIndex)).WithView(LinkView.Source);
         ObjectContextViewModel context = @this.context;
         FSharpAsync<Unit> val = MemoryManagement.Deref<WorkspaceViewModel>(context.weakWorkspace).Context.Navigator.GoToAsync(new LinkNavigationOptions(link, null, null));
-        // Waits for the navigation to finish, then ends with unit via dss and dsr.
-        return AsyncPrimitives.MakeAsync<Unit>(new dst(val));
+        // Waits for the navigation to finish, then ends with unit via ObjectElementReturnUnitAsync and ObjectElementCompleteWithUnit.
+        return AsyncPrimitives.MakeAsync<Unit>(new ObjectElementAwaitThenReturnUnit(val));
       }
     }
 
     [Serializable]
-    internal sealed class dsr : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+    internal sealed class ObjectElementCompleteWithUnit : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
     {
       [DebuggerNonUserCode]
-      internal dsr()
+      internal ObjectElementCompleteWithUnit()
       {
       }
 
@@ -403,49 +403,49 @@ namespace h.ae
         return AsyncActivation<Unit>.Success(ctxt, null);
       }
 
-      internal static readonly dsr loq = new dsr();
+      internal static readonly ObjectElementCompleteWithUnit Instance = new ObjectElementCompleteWithUnit();
     }
 
     [Serializable]
-    internal sealed class dss : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed class ObjectElementReturnUnitAsync : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
       [DebuggerNonUserCode]
-      internal dss()
+      internal ObjectElementReturnUnitAsync()
       {
       }
 
       public override FSharpAsync<Unit> Invoke(Unit unitVar)
       {
         // Shared continuation that finishes at once with unit and carries no state.
-        return AsyncPrimitives.MakeAsync<Unit>(dsr.loq);
+        return AsyncPrimitives.MakeAsync<Unit>(ObjectElementCompleteWithUnit.Instance);
       }
 
-      internal static readonly dss lor = new dss();
+      internal static readonly ObjectElementReturnUnitAsync Instance = new ObjectElementReturnUnitAsync();
     }
 
     [Serializable]
-    internal sealed class dst : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+    internal sealed class ObjectElementAwaitThenReturnUnit : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public FSharpAsync<Unit> computation;
 
       [DebuggerNonUserCode]
-      internal dst(FSharpAsync<Unit> computation)
+      internal ObjectElementAwaitThenReturnUnit(FSharpAsync<Unit> computation)
       {
         this.computation = computation;
       }
 
       public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
       {
-        return AsyncPrimitives.Bind<Unit, Unit>(ctxt, computation, dss.lor);
+        return AsyncPrimitives.Bind<Unit, Unit>(ctxt, computation, ObjectElementReturnUnitAsync.Instance);
       }
     }
 
     [Serializable]
-    internal sealed class dsu<TArg> : FSharpFunc<TArg, Unit>
+    internal sealed class ObjectElementCopyPrismPath<TArg> : FSharpFunc<TArg, Unit>
     {
       public ObjectElementViewModel @this;
-      internal dsu(ObjectElementViewModel @this) { this.@this = @this; }
+      internal ObjectElementCopyPrismPath(ObjectElementViewModel @this) { this.@this = @this; }
 
       public override Unit Invoke(TArg parameter)
       {
@@ -460,10 +460,10 @@ namespace h.ae
     }
 
     [Serializable]
-    internal sealed class dsv<TArg> : FSharpFunc<TArg, bool>
+    internal sealed class ObjectElementHasTranslationId<TArg> : FSharpFunc<TArg, bool>
     {
       public ObjectElementViewModel @this;
-      internal dsv(ObjectElementViewModel @this) { this.@this = @this; }
+      internal ObjectElementHasTranslationId(ObjectElementViewModel @this) { this.@this = @this; }
 
       public override bool Invoke(TArg parameter)
       {
@@ -473,10 +473,10 @@ namespace h.ae
     }
 
     [Serializable]
-    internal sealed class dsw<TArg> : FSharpFunc<TArg, Unit>
+    internal sealed class ObjectElementCopyTranslationKey<TArg> : FSharpFunc<TArg, Unit>
     {
       public ObjectElementViewModel @this;
-      internal dsw(ObjectElementViewModel @this) { this.@this = @this; }
+      internal ObjectElementCopyTranslationKey(ObjectElementViewModel @this) { this.@this = @this; }
 
       public override Unit Invoke(TArg parameter)
       {
@@ -502,10 +502,10 @@ namespace h.ae
     }
 
     [Serializable]
-    internal sealed class dsx<TArg> : FSharpFunc<TArg, bool>
+    internal sealed class ObjectElementCanCopyTranslationKey<TArg> : FSharpFunc<TArg, bool>
     {
       public ObjectElementViewModel @this;
-      internal dsx(ObjectElementViewModel @this) { this.@this = @this; }
+      internal ObjectElementCanCopyTranslationKey(ObjectElementViewModel @this) { this.@this = @this; }
 
       public override bool Invoke(TArg parameter)
       {
@@ -519,15 +519,15 @@ namespace h.ae
     }
 
     [Serializable]
-    internal sealed class dsy<TArg> : FSharpFunc<TArg, Unit>
+    internal sealed class ObjectElementCopyPathTranslationKey<TArg> : FSharpFunc<TArg, Unit>
     {
       public ObjectElementViewModel @this;
-      internal dsy(ObjectElementViewModel @this) { this.@this = @this; }
+      internal ObjectElementCopyPathTranslationKey(ObjectElementViewModel @this) { this.@this = @this; }
 
       public override Unit Invoke(TArg parameter)
       {
         // Builds a path-based key with the two flags false and true; a null result takes the same
-        // warning path as dsw.
+        // warning path as ObjectElementCopyTranslationKey.
         string value = @this.CreatePathKey(false, true);
         if (value == null)
         {
@@ -548,14 +548,14 @@ namespace h.ae
     }
 
     [Serializable]
-    internal sealed class dsz<TArg> : FSharpFunc<TArg, bool>
+    internal sealed class ObjectElementCanCopyPathTranslationKey<TArg> : FSharpFunc<TArg, bool>
     {
       public ObjectElementViewModel @this;
-      internal dsz(ObjectElementViewModel @this) { this.@this = @this; }
+      internal ObjectElementCanCopyPathTranslationKey(ObjectElementViewModel @this) { this.@this = @this; }
 
       public override bool Invoke(TArg parameter)
       {
-        // Same gating as dsx: the semantic check on contextNodePath first, then the developer feature.
+        // Same gating as ObjectElementCanCopyTranslationKey: the semantic check on contextNodePath first, then the developer feature.
         if (!XliffSemanticsExtensions.HasTranslationId(@this.context.contextNodePath))
           return false;
         ObjectContextViewModel context = @this.context;
@@ -564,14 +564,14 @@ namespace h.ae
     }
 
     [Serializable]
-    internal sealed class dtb : FSharpFunc<Unit, Unit>
+    internal sealed class WriteContextualizedTranslationUnit : FSharpFunc<Unit, Unit>
     {
       public PrettyTextBuilder sb;
 
       public ContextualizedXliffTranslationUnit ctu;
 
       [DebuggerNonUserCode]
-      internal dtb(PrettyTextBuilder sb, ContextualizedXliffTranslationUnit ctu)
+      internal WriteContextualizedTranslationUnit(PrettyTextBuilder sb, ContextualizedXliffTranslationUnit ctu)
       {
         this.sb = sb;
         this.ctu = ctu;

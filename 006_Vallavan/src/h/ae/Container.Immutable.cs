@@ -159,12 +159,12 @@ namespace h.ae
                         {
                             var lookup = Vallavan.Workspace.ObjectLookup.LookupObjectAsync(MemoryManagement.Deref<Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.weakWorkspace).Context.Symbols, declaringInterface);
 
-                            return MakeAsync(new Container.drx(@this, metadata, declaringInterface, lookup));
+                            return MakeAsync(new Container.BindInheritedInterfaceLookup(@this, metadata, declaringInterface, lookup));
                         }));
 
                 // Delay keeps the result from being built until every declaring interface has been
                 // processed and metadata is complete.
-                var computation2 = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(new Container.dry(@this, metadata));
+                var computation2 = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(new Container.RebuildContextWithInheritedInterfaces(@this, metadata));
 
                 var part2 = FuncConvert.FromFunc((Unit unitVar0) => computation2);
 

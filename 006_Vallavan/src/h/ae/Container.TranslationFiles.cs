@@ -262,7 +262,7 @@ internal static partial class Container
 
         /// <summary>
         /// Copies the element's hashed translation key (the key with its context) to the
-        /// clipboard, like dsy does with the plain key; with no key a warning notice is shown.
+        /// clipboard, like ObjectElementCopyPathTranslationKey does with the plain key; with no key a warning notice is shown.
         /// </summary>
         public override Microsoft.FSharp.Core.Unit Invoke(e parameter)
         {
