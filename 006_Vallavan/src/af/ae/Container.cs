@@ -2062,7 +2062,7 @@ namespace af.ae
         /// </summary>
         internal static string JoinFilterTypeNames(IEnumerable<Vallavan.Prism.ViewModel.OutlineFilterType> types)
         {
-            return StringModule.Concat(", ", SeqModule.Map<Vallavan.Prism.ViewModel.OutlineFilterType, string>(h.ae.Container.dpz.lod, types));
+            return StringModule.Concat(", ", SeqModule.Map<Vallavan.Prism.ViewModel.OutlineFilterType, string>(h.ae.Container.OutlineFilterScopeLabel.Instance, types));
         }
 
         /// <summary>

@@ -24,11 +24,11 @@ namespace h.ae
         {
             // The search runs with the token from cts, so cancelling that source stops the forest
             // search before the binder sees a result.
-            var computation = @this.forest.SearchDataAsync<OutlineDataViewModel>(new Container.dqz(@this), cts.Token, null);
+            var computation = @this.forest.SearchDataAsync<OutlineDataViewModel>(new Container.ExploreOutlineSearchMatch(@this), cts.Token, null);
 
             // The binder gets the same cts so the continuation can check or reuse the cancellation
             // of this search.
-            var binder = new Container.dra(@this, cts);
+            var binder = new Container.UpdateNodeCountsUnlessCancelled(@this, cts);
 
             return MakeAsync(FuncConvert.FromFunc((AsyncActivation<Unit> ctxt) =>
             {

@@ -28,7 +28,7 @@ namespace h.ae {
         }
       }
 
-      internal sealed partial class dpx : FSharpFunc<OutlineFilterItemViewModel, Unit> {
+      internal sealed partial class OutlineFilterShowOnlyItem : FSharpFunc<OutlineFilterItemViewModel, Unit> {
         public OutlineFilterViewModel @this;
 
         /// <summary>
@@ -48,7 +48,7 @@ namespace h.ae {
         }
       }
 
-      internal sealed partial class dpy : FSharpFunc<object, Unit> {
+      internal sealed partial class OutlineFilterReset : FSharpFunc<object, Unit> {
         public OutlineFilterViewModel @this;
 
         /// <summary>
@@ -60,9 +60,9 @@ namespace h.ae {
         }
       }
 
-      internal sealed partial class dpz : FSharpFunc<OutlineFilterType, string> {
+      internal sealed partial class OutlineFilterScopeLabel : FSharpFunc<OutlineFilterType, string> {
         [DebuggerNonUserCode]
-        internal dpz() {
+        internal OutlineFilterScopeLabel() {
         }
 
         /// <summary>
@@ -71,10 +71,10 @@ namespace h.ae {
         public override string Invoke(OutlineFilterType filterType) {
           return OutlineFilterTypes.infoOf(filterType).scopeLabel.ToLowerInvariant();
         }
-        internal static readonly dpz lod = new dpz();
+        internal static readonly OutlineFilterScopeLabel Instance = new OutlineFilterScopeLabel();
       }
 
-      internal sealed partial class dqa : FSharpFunc<OutlineFilterType, bool> {
+      internal sealed partial class OutlineFilterIsTypeShown : FSharpFunc<OutlineFilterType, bool> {
         public OutlineFilterViewModel @this;
 
         /// <summary>
@@ -85,7 +85,7 @@ namespace h.ae {
         }
       }
 
-      internal sealed partial class dqb : FSharpFunc<ProcedureAccess, bool> {
+      internal sealed partial class OutlineFilterIsAccessShown : FSharpFunc<ProcedureAccess, bool> {
         public OutlineFilterViewModel @this;
 
         /// <summary>
@@ -96,18 +96,18 @@ namespace h.ae {
         }
       }
 
-      internal sealed partial class dqc : FSharpFunc<ProcedureAccess, string> {
+      internal sealed partial class OutlineFilterAccessName : FSharpFunc<ProcedureAccess, string> {
         [DebuggerNonUserCode]
-        internal dqc() {
+        internal OutlineFilterAccessName() {
         }
 
         public override string Invoke(ProcedureAccess access) {
           return OutlineFilterTypes.accessName(access);
         }
-        internal static readonly dqc loe = new dqc();
+        internal static readonly OutlineFilterAccessName Instance = new OutlineFilterAccessName();
       }
 
-      internal sealed partial class dqe : FSharpFunc<Unit, Unit> {
+      internal sealed partial class ExploreOutlineFilterChanged : FSharpFunc<Unit, Unit> {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public ExploreOutlineViewModel @this;
 
@@ -133,17 +133,17 @@ namespace h.ae {
         }
       }
 
-      internal sealed partial class dqf : FSharpFunc<FSharpHandler<ObjectViewSettingsChangedEvent>, Unit> {
+      internal sealed partial class ExploreOutlineAddSettingsChangedHandler : FSharpFunc<FSharpHandler<ObjectViewSettingsChangedEvent>, Unit> {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public ObjectViewSettingsViewModel eventTarget;
 
         [DebuggerNonUserCode]
-        internal dqf(ObjectViewSettingsViewModel eventTarget) {
+        internal ExploreOutlineAddSettingsChangedHandler(ObjectViewSettingsViewModel eventTarget) {
           this.eventTarget = eventTarget;
         }
         
         /// <summary>
-        /// Subscribes a handler to the settings-changed event; dqg removes the same delegate, so
+        /// Subscribes a handler to the settings-changed event; ExploreOutlineRemoveSettingsChangedHandler removes the same delegate, so
         /// pass the identical instance to unsubscribe.
         /// </summary>
         public override Unit Invoke(FSharpHandler<ObjectViewSettingsChangedEvent> eventDelegate) {
@@ -152,12 +152,12 @@ namespace h.ae {
         }
       }
 
-      internal sealed partial class dqg : FSharpFunc<FSharpHandler<ObjectViewSettingsChangedEvent>, Unit> {
+      internal sealed partial class ExploreOutlineRemoveSettingsChangedHandler : FSharpFunc<FSharpHandler<ObjectViewSettingsChangedEvent>, Unit> {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public ObjectViewSettingsViewModel eventTarget;
 
         [DebuggerNonUserCode]
-        internal dqg(ObjectViewSettingsViewModel eventTarget) {
+        internal ExploreOutlineRemoveSettingsChangedHandler(ObjectViewSettingsViewModel eventTarget) {
           this.eventTarget = eventTarget;
         }
         
@@ -170,11 +170,11 @@ namespace h.ae {
       [Serializable]
       [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
       [CompilationMapping(SourceConstructFlags.Closure)]
-      internal sealed partial class dqh {
+      internal sealed partial class ExploreOutlineInvokeSettingsChangedCallback {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public FSharpFunc<object, FSharpFunc<ObjectViewSettingsChangedEvent, Unit>> callback;
 
-        public dqh(FSharpFunc<object, FSharpFunc<ObjectViewSettingsChangedEvent, Unit>> callback) {
+        public ExploreOutlineInvokeSettingsChangedCallback(FSharpFunc<object, FSharpFunc<ObjectViewSettingsChangedEvent, Unit>> callback) {
           this.callback = callback;
         }
         
@@ -187,9 +187,9 @@ namespace h.ae {
         }
       }
 
-      internal sealed partial class dqi : FSharpFunc<FSharpFunc<object, FSharpFunc<ObjectViewSettingsChangedEvent, Unit>>, FSharpHandler<ObjectViewSettingsChangedEvent>> {
+      internal sealed partial class ExploreOutlineToSettingsChangedHandler : FSharpFunc<FSharpFunc<object, FSharpFunc<ObjectViewSettingsChangedEvent, Unit>>, FSharpHandler<ObjectViewSettingsChangedEvent>> {
         [DebuggerNonUserCode]
-        internal dqi() {
+        internal ExploreOutlineToSettingsChangedHandler() {
         }
         
         /// <summary>
@@ -197,22 +197,22 @@ namespace h.ae {
         /// delegate, so keep the result if it has to be removed later.
         /// </summary>
         public override FSharpHandler<ObjectViewSettingsChangedEvent> Invoke(FSharpFunc<object, FSharpFunc<ObjectViewSettingsChangedEvent, Unit>> callback) {
-          return new FSharpHandler<ObjectViewSettingsChangedEvent>(new dqh(callback).Invoke);
+          return new FSharpHandler<ObjectViewSettingsChangedEvent>(new ExploreOutlineInvokeSettingsChangedCallback(callback).Invoke);
         }
-        internal static readonly dqi lof = new dqi();
+        internal static readonly ExploreOutlineToSettingsChangedHandler Instance = new ExploreOutlineToSettingsChangedHandler();
       }
 
-      internal sealed partial class dqj : FSharpFunc<FSharpHandler<Unit>, Unit> {
+      internal sealed partial class ExploreOutlineAddFilterChangedHandler : FSharpFunc<FSharpHandler<Unit>, Unit> {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public OutlineFilterViewModel eventTarget;
 
         [DebuggerNonUserCode]
-        internal dqj(OutlineFilterViewModel eventTarget) {
+        internal ExploreOutlineAddFilterChangedHandler(OutlineFilterViewModel eventTarget) {
           this.eventTarget = eventTarget;
         }
         
         /// <summary>
-        /// Subscribes to the filter's changed event; dqk removes the handler again.
+        /// Subscribes to the filter's changed event; ExploreOutlineRemoveFilterChangedHandler removes the handler again.
         /// </summary>
         public override Unit Invoke(FSharpHandler<Unit> eventDelegate) {
           ((IDelegateEvent<FSharpHandler<Unit>>)eventTarget.changed.Publish).AddHandler(eventDelegate);
@@ -220,12 +220,12 @@ namespace h.ae {
         }
       }
 
-      internal sealed partial class dqk : FSharpFunc<FSharpHandler<Unit>, Unit> {
+      internal sealed partial class ExploreOutlineRemoveFilterChangedHandler : FSharpFunc<FSharpHandler<Unit>, Unit> {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public OutlineFilterViewModel eventTarget;
 
         [DebuggerNonUserCode]
-        internal dqk(OutlineFilterViewModel eventTarget) {
+        internal ExploreOutlineRemoveFilterChangedHandler(OutlineFilterViewModel eventTarget) {
           this.eventTarget = eventTarget;
         }
         
@@ -238,11 +238,11 @@ namespace h.ae {
       [Serializable]
       [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
       [CompilationMapping(SourceConstructFlags.Closure)]
-      internal sealed partial class dql {
+      internal sealed partial class ExploreOutlineInvokeFilterChangedCallback {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public FSharpFunc<object, FSharpFunc<Unit, Unit>> callback;
 
-        public dql(FSharpFunc<object, FSharpFunc<Unit, Unit>> callback) {
+        public ExploreOutlineInvokeFilterChangedCallback(FSharpFunc<object, FSharpFunc<Unit, Unit>> callback) {
           this.callback = callback;
         }
         
@@ -251,9 +251,9 @@ namespace h.ae {
         }
       }
 
-      internal sealed partial class dqm : FSharpFunc<FSharpFunc<object, FSharpFunc<Unit, Unit>>, FSharpHandler<Unit>> {
+      internal sealed partial class ExploreOutlineToFilterChangedHandler : FSharpFunc<FSharpFunc<object, FSharpFunc<Unit, Unit>>, FSharpHandler<Unit>> {
         [DebuggerNonUserCode]
-        internal dqm() {
+        internal ExploreOutlineToFilterChangedHandler() {
         }
         
         /// <summary>
@@ -261,17 +261,17 @@ namespace h.ae {
         /// added.
         /// </summary>
         public override FSharpHandler<Unit> Invoke(FSharpFunc<object, FSharpFunc<Unit, Unit>> callback) {
-          return new FSharpHandler<Unit>(new dql(callback).Invoke);
+          return new FSharpHandler<Unit>(new ExploreOutlineInvokeFilterChangedCallback(callback).Invoke);
         }
-        internal static readonly dqm loh = new dqm();
+        internal static readonly ExploreOutlineToFilterChangedHandler Instance = new ExploreOutlineToFilterChangedHandler();
       }
 
-      internal sealed partial class dqn : FSharpFunc<FSharpHandler<CancellationTokenSource>, Unit> {
+      internal sealed partial class ExploreOutlineAddSearchDebouncerFireHandler : FSharpFunc<FSharpHandler<CancellationTokenSource>, Unit> {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public SearchDebouncer eventTarget;
 
         [DebuggerNonUserCode]
-        internal dqn(SearchDebouncer eventTarget) {
+        internal ExploreOutlineAddSearchDebouncerFireHandler(SearchDebouncer eventTarget) {
           this.eventTarget = eventTarget;
         }
         
@@ -285,12 +285,12 @@ namespace h.ae {
         }
       }
 
-      internal sealed partial class dqo : FSharpFunc<FSharpHandler<CancellationTokenSource>, Unit> {
+      internal sealed partial class ExploreOutlineRemoveSearchDebouncerFireHandler : FSharpFunc<FSharpHandler<CancellationTokenSource>, Unit> {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public SearchDebouncer eventTarget;
 
         [DebuggerNonUserCode]
-        internal dqo(SearchDebouncer eventTarget) {
+        internal ExploreOutlineRemoveSearchDebouncerFireHandler(SearchDebouncer eventTarget) {
           this.eventTarget = eventTarget;
         }
         
@@ -303,11 +303,11 @@ namespace h.ae {
       [Serializable]
       [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
       [CompilationMapping(SourceConstructFlags.Closure)]
-      internal sealed partial class dqp {
+      internal sealed partial class ExploreOutlineInvokeSearchDebouncerFireCallback {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public FSharpFunc<object, FSharpFunc<CancellationTokenSource, Unit>> callback;
 
-        public dqp(FSharpFunc<object, FSharpFunc<CancellationTokenSource, Unit>> callback) {
+        public ExploreOutlineInvokeSearchDebouncerFireCallback(FSharpFunc<object, FSharpFunc<CancellationTokenSource, Unit>> callback) {
           this.callback = callback;
         }
         
@@ -316,21 +316,21 @@ namespace h.ae {
         }
       }
 
-      internal sealed partial class dqq : FSharpFunc<FSharpFunc<object, FSharpFunc<CancellationTokenSource, Unit>>, FSharpHandler<CancellationTokenSource>> {
+      internal sealed partial class ExploreOutlineToSearchDebouncerFireHandler : FSharpFunc<FSharpFunc<object, FSharpFunc<CancellationTokenSource, Unit>>, FSharpHandler<CancellationTokenSource>> {
         [DebuggerNonUserCode]
-        internal dqq() {
+        internal ExploreOutlineToSearchDebouncerFireHandler() {
         }
         
         /// <summary>
         /// Builds a new handler on every call; keep the returned delegate if it has to be removed.
         /// </summary>
         public override FSharpHandler<CancellationTokenSource> Invoke(FSharpFunc<object, FSharpFunc<CancellationTokenSource, Unit>> callback) {
-          return new FSharpHandler<CancellationTokenSource>(new dqp(callback).Invoke);
+          return new FSharpHandler<CancellationTokenSource>(new ExploreOutlineInvokeSearchDebouncerFireCallback(callback).Invoke);
         }
-        internal static readonly dqq loi = new dqq();
+        internal static readonly ExploreOutlineToSearchDebouncerFireHandler Instance = new ExploreOutlineToSearchDebouncerFireHandler();
       }
 
-      internal sealed partial class dqr : FSharpFunc<CancellationTokenSource, Unit> {
+      internal sealed partial class ExploreOutlineRunSearch : FSharpFunc<CancellationTokenSource, Unit> {
         public ExploreOutlineViewModel @this;
 
         /// <summary>
@@ -342,17 +342,17 @@ namespace h.ae {
         }
       }
 
-      internal sealed partial class dqs : FSharpFunc<EventHandler<SelectedNodeChangedEventArgs>, Unit> {
+      internal sealed partial class ExploreOutlineAddSelectedNodeChangedHandler : FSharpFunc<EventHandler<SelectedNodeChangedEventArgs>, Unit> {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public Vallavan.Prism.ViewModel.ObservableForest eventTarget;
 
         [DebuggerNonUserCode]
-        internal dqs(Vallavan.Prism.ViewModel.ObservableForest eventTarget) {
+        internal ExploreOutlineAddSelectedNodeChangedHandler(Vallavan.Prism.ViewModel.ObservableForest eventTarget) {
           this.eventTarget = eventTarget;
         }
         
         /// <summary>
-        /// Subscribes to the forest's selected-node event; dqt removes the same delegate.
+        /// Subscribes to the forest's selected-node event; ExploreOutlineRemoveSelectedNodeChangedHandler removes the same delegate.
         /// </summary>
         public override Unit Invoke(EventHandler<SelectedNodeChangedEventArgs> eventDelegate) {
           ((IDelegateEvent<EventHandler<SelectedNodeChangedEventArgs>>)eventTarget.selectedNodeChanged.Publish).AddHandler(eventDelegate);
@@ -360,12 +360,12 @@ namespace h.ae {
         }
       }
 
-      internal sealed partial class dqt : FSharpFunc<EventHandler<SelectedNodeChangedEventArgs>, Unit> {
+      internal sealed partial class ExploreOutlineRemoveSelectedNodeChangedHandler : FSharpFunc<EventHandler<SelectedNodeChangedEventArgs>, Unit> {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public Vallavan.Prism.ViewModel.ObservableForest eventTarget;
 
         [DebuggerNonUserCode]
-        internal dqt(Vallavan.Prism.ViewModel.ObservableForest eventTarget) {
+        internal ExploreOutlineRemoveSelectedNodeChangedHandler(Vallavan.Prism.ViewModel.ObservableForest eventTarget) {
           this.eventTarget = eventTarget;
         }
         
@@ -378,11 +378,11 @@ namespace h.ae {
       [Serializable]
       [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
       [CompilationMapping(SourceConstructFlags.Closure)]
-      internal sealed partial class dqu {
+      internal sealed partial class ExploreOutlineInvokeSelectedNodeChangedCallback {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public FSharpFunc<object, FSharpFunc<SelectedNodeChangedEventArgs, Unit>> callback;
 
-        public dqu(FSharpFunc<object, FSharpFunc<SelectedNodeChangedEventArgs, Unit>> callback) {
+        public ExploreOutlineInvokeSelectedNodeChangedCallback(FSharpFunc<object, FSharpFunc<SelectedNodeChangedEventArgs, Unit>> callback) {
           this.callback = callback;
         }
         
@@ -391,9 +391,9 @@ namespace h.ae {
         }
       }
 
-      internal sealed partial class dqv : FSharpFunc<FSharpFunc<object, FSharpFunc<SelectedNodeChangedEventArgs, Unit>>, EventHandler<SelectedNodeChangedEventArgs>> {
+      internal sealed partial class ExploreOutlineToSelectedNodeChangedHandler : FSharpFunc<FSharpFunc<object, FSharpFunc<SelectedNodeChangedEventArgs, Unit>>, EventHandler<SelectedNodeChangedEventArgs>> {
         [DebuggerNonUserCode]
-        internal dqv() {
+        internal ExploreOutlineToSelectedNodeChangedHandler() {
         }
         
         /// <summary>
@@ -401,12 +401,12 @@ namespace h.ae {
         /// event.
         /// </summary>
         public override EventHandler<SelectedNodeChangedEventArgs> Invoke(FSharpFunc<object, FSharpFunc<SelectedNodeChangedEventArgs, Unit>> callback) {
-          return new EventHandler<SelectedNodeChangedEventArgs>(new dqu(callback).Invoke);
+          return new EventHandler<SelectedNodeChangedEventArgs>(new ExploreOutlineInvokeSelectedNodeChangedCallback(callback).Invoke);
         }
-        internal static readonly dqv loj = new dqv();
+        internal static readonly ExploreOutlineToSelectedNodeChangedHandler Instance = new ExploreOutlineToSelectedNodeChangedHandler();
       }
 
-      internal sealed partial class dqw : FSharpFunc<SelectedNodeChangedEventArgs, Unit> {
+      internal sealed partial class ExploreOutlineSelectedNodeChanged : FSharpFunc<SelectedNodeChangedEventArgs, Unit> {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public ExploreOutlineViewModel @this;
         public ExploreOutlineViewModel this0;
@@ -431,13 +431,13 @@ namespace h.ae {
         }
       }
 
-      internal sealed partial class dqx : FSharpFunc<TreeNodeView<OutlineDataViewModel>, RecursionChoice> {
+      internal sealed partial class CountOutlineNodes : FSharpFunc<TreeNodeView<OutlineDataViewModel>, RecursionChoice> {
         
         public FSharpRef<int> shown;
         public FSharpRef<int> total;
 
         [DebuggerNonUserCode]
-        internal dqx(FSharpRef<int> shown, FSharpRef<int> total) {
+        internal CountOutlineNodes(FSharpRef<int> shown, FSharpRef<int> total) {
           this.shown = shown;
           this.total = total;
         }
@@ -470,7 +470,7 @@ namespace h.ae {
         }
       }
 
-      internal sealed partial class dqy : FSharpFunc<OutlineDataViewModel, NodeMatch> {
+      internal sealed partial class ExploreOutlineMatchNode : FSharpFunc<OutlineDataViewModel, NodeMatch> {
         public ExploreOutlineViewModel @this;
 
         /// <summary>
@@ -481,19 +481,19 @@ namespace h.ae {
         }
       }
 
-      internal sealed partial class dqz : FSharpFunc<OutlineDataViewModel, NodeMatch> {
+      internal sealed partial class ExploreOutlineSearchMatch : FSharpFunc<OutlineDataViewModel, NodeMatch> {
         public ExploreOutlineViewModel @this;
-      internal dqz(ExploreOutlineViewModel @this) { this.@this = @this; }
+      internal ExploreOutlineSearchMatch(ExploreOutlineViewModel @this) { this.@this = @this; }
 
         public override NodeMatch Invoke(OutlineDataViewModel data) {
           return @this.matches(data);
         }
       }
 
-      internal sealed partial class dra : FSharpFunc<Unit, FSharpAsync<Unit>> {
+      internal sealed partial class UpdateNodeCountsUnlessCancelled : FSharpFunc<Unit, FSharpAsync<Unit>> {
         public ExploreOutlineViewModel @this;
         public CancellationTokenSource cts;
-      internal dra(ExploreOutlineViewModel @this, CancellationTokenSource cts) { this.@this = @this; this.cts = cts; }
+      internal UpdateNodeCountsUnlessCancelled(ExploreOutlineViewModel @this, CancellationTokenSource cts) { this.@this = @this; this.cts = cts; }
 
         /// <summary>
         /// Refreshes the node counts after a search unless that search's token was cancelled, so a

@@ -118,7 +118,7 @@ public sealed partial class ExploreOutlineViewModel : WindowViewModel, IAsyncDis
         
         var totalRef = new FSharpRef<int>(0);
 
-        forest.RecurseDepthFirst<OutlineDataViewModel>(new h.ae.Container.dqx(shownRef, totalRef));
+        forest.RecurseDepthFirst<OutlineDataViewModel>(new h.ae.Container.CountOutlineNodes(shownRef, totalRef));
 
         shownNodeCount = shownRef.Value;
 

@@ -57,18 +57,18 @@ public sealed partial class ExploreOutlineViewModel
             vm.generate();
             vm.searchDebouncer.Schedule();
         };
-        new h.ae.Container.dqf(vm.objectViewSettings).Invoke(onSettings);
-        var onFilter = new h.ae.Container.dqe { @this = vm };
+        new h.ae.Container.ExploreOutlineAddSettingsChangedHandler(vm.objectViewSettings).Invoke(onSettings);
+        var onFilter = new h.ae.Container.ExploreOutlineFilterChanged { @this = vm };
         FSharpHandler<Unit> onFilterChanged = (_, args) => onFilter.Invoke(args);
-        new h.ae.Container.dqj(vm.filter).Invoke(onFilterChanged);
-        var onFire = new h.ae.Container.dqr { @this = vm };
+        new h.ae.Container.ExploreOutlineAddFilterChangedHandler(vm.filter).Invoke(onFilterChanged);
+        var onFire = new h.ae.Container.ExploreOutlineRunSearch { @this = vm };
         FSharpHandler<CancellationTokenSource> onFired = (_, cts) => onFire.Invoke(cts);
-        new h.ae.Container.dqn(vm.searchDebouncer).Invoke(onFired);
+        new h.ae.Container.ExploreOutlineAddSearchDebouncerFireHandler(vm.searchDebouncer).Invoke(onFired);
         vm.cleanup.WithTag("outline handlers").Push(ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(FuncConvert.FromFunc<Unit, FSharpAsync<Unit>>(_ =>
         {
-            new h.ae.Container.dqg(vm.objectViewSettings).Invoke(onSettings);
-            new h.ae.Container.dqk(vm.filter).Invoke(onFilterChanged);
-            new h.ae.Container.dqo(vm.searchDebouncer).Invoke(onFired);
+            new h.ae.Container.ExploreOutlineRemoveSettingsChangedHandler(vm.objectViewSettings).Invoke(onSettings);
+            new h.ae.Container.ExploreOutlineRemoveFilterChangedHandler(vm.filter).Invoke(onFilterChanged);
+            new h.ae.Container.ExploreOutlineRemoveSearchDebouncerFireHandler(vm.searchDebouncer).Invoke(onFired);
             vm.searchDebouncer.CancelAndReset();
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         })));
@@ -79,12 +79,12 @@ public sealed partial class ExploreOutlineViewModel
     /// <summary>Picking a node in the outline goes to its declaration (unless revealing picked it).</summary>
     internal void handleSelectedNodeChanged(ExploreOutlineViewModel vm)
     {
-        var onSelected = new h.ae.Container.dqw { @this = vm, this0 = vm };
+        var onSelected = new h.ae.Container.ExploreOutlineSelectedNodeChanged { @this = vm, this0 = vm };
         EventHandler<SelectedNodeChangedEventArgs> onSelectedChanged = (_, args) => onSelected.Invoke(args);
-        new h.ae.Container.dqs(vm.forest).Invoke(onSelectedChanged);
+        new h.ae.Container.ExploreOutlineAddSelectedNodeChangedHandler(vm.forest).Invoke(onSelectedChanged);
         vm.cleanup.WithTag("outline selection").Push(ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(FuncConvert.FromFunc<Unit, FSharpAsync<Unit>>(_ =>
         {
-            new h.ae.Container.dqt(vm.forest).Invoke(onSelectedChanged);
+            new h.ae.Container.ExploreOutlineRemoveSelectedNodeChangedHandler(vm.forest).Invoke(onSelectedChanged);
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         })));
     }
