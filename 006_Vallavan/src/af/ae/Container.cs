@@ -3099,17 +3099,17 @@ namespace af.ae
 
         internal static FSharpFunc<T, bool> ProcedureCanExecute<T>(Vallavan.Prism.ViewModel.ProcedureViewModel @this)
         {
-            return new h.ae.Container.edr<T>(@this);
+            return new h.ae.Container.ProcedureHasEventAnnotation<T>(@this);
         }
 
         internal static FSharpFunc<T, Unit> DatabaseTriggerExecute<T>(Vallavan.Prism.ViewModel.DatabaseTriggerEventViewModel @this)
         {
-            return new h.ae.Container.eee<T>(@this);
+            return new h.ae.Container.DatabaseTriggerEventCopyPrismPath<T>(@this);
         }
 
         internal static FSharpFunc<T, Unit> PageTriggerExecute<T>(Vallavan.Prism.ViewModel.PageTriggerEventViewModel @this)
         {
-            return new h.ae.Container.eeh<T>(@this);
+            return new h.ae.Container.PageTriggerEventCopyPrismPath<T>(@this);
         }
 
         /// <summary>

@@ -40,7 +40,7 @@ namespace h.ae
         }
 
         [Serializable]
-        internal sealed class edi : FSharpFunc<object, bool>
+        internal sealed class ProcedureCanOpenInTextEditor : FSharpFunc<object, bool>
         {
             public ProcedureViewModel @this;
 
@@ -54,38 +54,38 @@ namespace h.ae
         }
 
         [Serializable]
-        internal sealed class edj : FSharpFunc<object, FSharpAsync<Unit>>
+        internal sealed class OpenProcedureInTextEditor : FSharpFunc<object, FSharpAsync<Unit>>
         {
             public ProcedureViewModel @this;
 
             public override FSharpAsync<Unit> Invoke(object parameter)
             {
-                return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new edk(@this));
+                return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new OpenProcedureInTextEditorBody(@this));
             }
         }
 
         [Serializable]
-        internal sealed class edk : FSharpFunc<Unit, FSharpAsync<Unit>>
+        internal sealed class OpenProcedureInTextEditorBody : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             public ProcedureViewModel @this;
-      internal edk(ProcedureViewModel @this) { this.@this = @this; }
+      internal OpenProcedureInTextEditorBody(ProcedureViewModel @this) { this.@this = @this; }
 
             public override FSharpAsync<Unit> Invoke(Unit unitVar)
             {
                 // Usage is recorded as soon as the async body runs, before the source is fetched,
                 // so it is counted even when the source turns out to be empty.
                 FeatureTelemetry.Trigger(TelemetryEventKind.ProcedureOpenInTextEditor, FSharpOption<WorkspaceId>.Some(MemoryManagement.Deref<WorkspaceViewModel>(this.@this.context.workspace).Context.Id), null, null);
-                // Source retrieval is bound asynchronously, and its result flows into edl.
+                // Source retrieval is bound asynchronously, and its result flows into OpenProcedureSourceFile.
                 FSharpAsync<string> computation = this.@this.GetSourceAsync(true);
-                return AsyncPrimitives.MakeAsync<Unit>(new edm(computation));
+                return AsyncPrimitives.MakeAsync<Unit>(new AwaitProcedureSourceThenOpen(computation));
             }
         }
 
         [Serializable]
-        internal sealed class edl : FSharpFunc<string, FSharpAsync<Unit>>
+        internal sealed class OpenProcedureSourceFile : FSharpFunc<string, FSharpAsync<Unit>>
         {
             [DebuggerNonUserCode]
-            internal edl()
+            internal OpenProcedureSourceFile()
             {
             }
 
@@ -98,7 +98,7 @@ namespace h.ae
                 if (!string.IsNullOrWhiteSpace(source))
                 {
                     FSharpAsync<Unit> openFile = Shell.openTemporaryTextFileAsync(source);
-                    return AsyncPrimitives.MakeAsync<Unit>(new edp(openFile));
+                    return AsyncPrimitives.MakeAsync<Unit>(new ProcedureAwaitThenReturnUnit(openFile));
                 }
                 else
                 {
@@ -106,35 +106,35 @@ namespace h.ae
                 }
             }
 
-            internal static readonly edl lqz = new edl();
+            internal static readonly OpenProcedureSourceFile Instance = new OpenProcedureSourceFile();
         }
 
         [Serializable]
-        internal sealed class edm : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+        internal sealed class AwaitProcedureSourceThenOpen : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public FSharpAsync<string> computation;
 
             [DebuggerNonUserCode]
-            internal edm(FSharpAsync<string> computation)
+            internal AwaitProcedureSourceThenOpen(FSharpAsync<string> computation)
             {
                 this.computation = computation;
             }
 
             /// <summary>
-            /// Binds the source fetch to edl, so opening the file waits for the source to arrive.
+            /// Binds the source fetch to OpenProcedureSourceFile, so opening the file waits for the source to arrive.
             /// </summary>
             public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
             {
-                return AsyncPrimitives.Bind(ctxt, this.computation, edl.lqz);
+                return AsyncPrimitives.Bind(ctxt, this.computation, OpenProcedureSourceFile.Instance);
             }
         }
 
         [Serializable]
-        internal sealed class edn : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+        internal sealed class ProcedureCompleteWithUnit : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
         {
             [DebuggerNonUserCode]
-            internal edn()
+            internal ProcedureCompleteWithUnit()
             {
             }
 
@@ -143,53 +143,53 @@ namespace h.ae
                 return AsyncActivation<Unit>.Success(ctxt, null);
             }
 
-            internal static readonly edn lra = new edn();
+            internal static readonly ProcedureCompleteWithUnit Instance = new ProcedureCompleteWithUnit();
         }
 
         [Serializable]
-        internal sealed class edo : FSharpFunc<Unit, FSharpAsync<Unit>>
+        internal sealed class ProcedureReturnUnitAsync : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             [DebuggerNonUserCode]
-            internal edo()
+            internal ProcedureReturnUnitAsync()
             {
             }
 
             public override FSharpAsync<Unit> Invoke(Unit unitVar)
             {
-                return AsyncPrimitives.MakeAsync<Unit>(edn.lra);
+                return AsyncPrimitives.MakeAsync<Unit>(ProcedureCompleteWithUnit.Instance);
             }
 
-            internal static readonly edo lrb = new edo();
+            internal static readonly ProcedureReturnUnitAsync Instance = new ProcedureReturnUnitAsync();
         }
 
         [Serializable]
-        internal sealed class edp : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+        internal sealed class ProcedureAwaitThenReturnUnit : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public FSharpAsync<Unit> computation;
 
             [DebuggerNonUserCode]
-            internal edp(FSharpAsync<Unit> computation)
+            internal ProcedureAwaitThenReturnUnit(FSharpAsync<Unit> computation)
             {
                 this.computation = computation;
             }
 
             /// <summary>
-            /// Runs the file-open computation and then continues with a unit result from edo/edn.
+            /// Runs the file-open computation and then continues with a unit result from ProcedureReturnUnitAsync/ProcedureCompleteWithUnit.
             /// </summary>
             public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
             {
-                return AsyncPrimitives.Bind(ctxt, this.computation, edo.lrb);
+                return AsyncPrimitives.Bind(ctxt, this.computation, ProcedureReturnUnitAsync.Instance);
             }
         }
 
         [Serializable]
-        internal sealed class edq : FSharpFunc<object, Unit>
+        internal sealed class ProcedureCopyName : FSharpFunc<object, Unit>
         {
             public ProcedureViewModel @_;
 
             [DebuggerNonUserCode]
-            internal edq(ProcedureViewModel @_)
+            internal ProcedureCopyName(ProcedureViewModel @_)
             {
                 this.@_ = @_;
             }
@@ -204,26 +204,26 @@ namespace h.ae
         }
 
         [Serializable]
-        internal sealed class edr<e> : FSharpFunc<e, bool>
+        internal sealed class ProcedureHasEventAnnotation<e> : FSharpFunc<e, bool>
         {
             public ProcedureViewModel @this;
-      internal edr(ProcedureViewModel @this) { this.@this = @this; }
+      internal ProcedureHasEventAnnotation(ProcedureViewModel @this) { this.@this = @this; }
 
             /// <summary>
             /// Command predicate: true when any annotation is one of the four event kinds listed in
-            /// eds; the parameter is ignored.
+            /// IsEventAnnotation; the parameter is ignored.
             /// </summary>
             public override bool Invoke(e parameter)
             {
-                return SeqModule.Exists<AnnotationViewModel>(eds.lrc, this.@this.Annotations);
+                return SeqModule.Exists<AnnotationViewModel>(IsEventAnnotation.Instance, this.@this.Annotations);
             }
         }
 
         [Serializable]
-        internal sealed class eds : FSharpFunc<AnnotationViewModel, bool>
+        internal sealed class IsEventAnnotation : FSharpFunc<AnnotationViewModel, bool>
         {
             [DebuggerNonUserCode]
-            internal eds()
+            internal IsEventAnnotation()
             {
             }
 
@@ -245,11 +245,11 @@ namespace h.ae
                 return false;
             }
 
-            internal static readonly eds lrc = new eds();
+            internal static readonly IsEventAnnotation Instance = new IsEventAnnotation();
         }
 
         [Serializable]
-        internal sealed class edt : FSharpFunc<object, Unit>
+        internal sealed class ProcedureOpenEventSubscriberSourceGenerator : FSharpFunc<object, Unit>
         {
             public ProcedureViewModel @this;
 
@@ -257,9 +257,9 @@ namespace h.ae
             {
                 // SeqModule.Pick throws KeyNotFoundException when no annotation yields a
                 // descriptor. This command therefore relies on the procedure having an
-                // event-publisher annotation, which the eds predicate checks for the four event
+                // event-publisher annotation, which the IsEventAnnotation predicate checks for the four event
                 // kinds.
-                EventPublisherDescriptor ann = SeqModule.Pick<AnnotationViewModel, EventPublisherDescriptor>(edu.lrd, this.@this.Annotations);
+                EventPublisherDescriptor ann = SeqModule.Pick<AnnotationViewModel, EventPublisherDescriptor>(AnnotationEventPublisherDescriptor.Instance, this.@this.Annotations);
                 // Maps the first event-publisher descriptor to a generator scenario. The business,
                 // external business, integration and internal kinds carry the procedure name and
                 // the descriptor item. Any other descriptor becomes a page or database trigger
@@ -287,10 +287,10 @@ namespace h.ae
         }
 
         [Serializable]
-        internal sealed class edu : FSharpFunc<AnnotationViewModel, FSharpOption<EventPublisherDescriptor>>
+        internal sealed class AnnotationEventPublisherDescriptor : FSharpFunc<AnnotationViewModel, FSharpOption<EventPublisherDescriptor>>
         {
             [DebuggerNonUserCode]
-            internal edu()
+            internal AnnotationEventPublisherDescriptor()
             {
             }
 
@@ -299,11 +299,11 @@ namespace h.ae
                 return EventPublisherDescriptor.OfAnnotation(viewModel.Annotation);
             }
 
-            internal static readonly edu lrd = new edu();
+            internal static readonly AnnotationEventPublisherDescriptor Instance = new AnnotationEventPublisherDescriptor();
         }
 
         [Serializable]
-        internal sealed class edv : FSharpFunc<OverloadedProcedureViewModel, bool>
+        internal sealed class IsLowerOverload : FSharpFunc<OverloadedProcedureViewModel, bool>
         {
             public OverloadedProcedureViewModel @this;
 
@@ -321,10 +321,10 @@ namespace h.ae
         }
 
         [Serializable]
-        internal sealed class edw : OptimizedClosures.FSharpFunc<OverloadedProcedureViewModel, OverloadedProcedureViewModel, int>
+        internal sealed class CompareOverloadIdsDescending : OptimizedClosures.FSharpFunc<OverloadedProcedureViewModel, OverloadedProcedureViewModel, int>
         {
             [DebuggerNonUserCode]
-            internal edw()
+            internal CompareOverloadIdsDescending()
             {
             }
 
@@ -342,11 +342,11 @@ namespace h.ae
                 return ((num > value) ? 1 : 0) - ((num < value) ? 1 : 0);
             }
 
-            internal static readonly edw lre = new edw();
+            internal static readonly CompareOverloadIdsDescending Instance = new CompareOverloadIdsDescending();
         }
 
         [Serializable]
-        internal sealed class edx : FSharpFunc<OverloadedProcedureViewModel, bool>
+        internal sealed class IsHigherOverload : FSharpFunc<OverloadedProcedureViewModel, bool>
         {
             public OverloadedProcedureViewModel @this;
 
@@ -363,10 +363,10 @@ namespace h.ae
         }
 
         [Serializable]
-        internal sealed class edy : FSharpFunc<OverloadedProcedureViewModel, int>
+        internal sealed class OverloadIdKey : FSharpFunc<OverloadedProcedureViewModel, int>
         {
             [DebuggerNonUserCode]
-            internal edy()
+            internal OverloadIdKey()
             {
             }
 
@@ -380,14 +380,14 @@ namespace h.ae
                 return nullable.Value;
             }
 
-            internal static readonly edy lrf = new edy();
+            internal static readonly OverloadIdKey Instance = new OverloadIdKey();
         }
 
         [Serializable]
-        internal sealed class edz : FSharpFunc<OverloadedProcedureViewModel, bool>
+        internal sealed class IsCurrentOverload : FSharpFunc<OverloadedProcedureViewModel, bool>
         {
             [DebuggerNonUserCode]
-            internal edz()
+            internal IsCurrentOverload()
             {
             }
 
@@ -396,7 +396,7 @@ namespace h.ae
                 return overload.IsCurrentMember;
             }
 
-            internal static readonly edz lrg = new edz();
+            internal static readonly IsCurrentOverload Instance = new IsCurrentOverload();
         }
 
         [Serializable]
@@ -425,7 +425,7 @@ namespace h.ae
         [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
         [SpecialName]
         [CompilationMapping(SourceConstructFlags.Closure)]
-        internal sealed class eec
+        internal sealed class DatabaseTriggerEventNodePath
         {
             public DatabaseTriggerEventViewModel @this;
 
@@ -445,7 +445,7 @@ namespace h.ae
         }
 
         [Serializable]
-        internal sealed class eed : OptimizedClosures.FSharpFunc<FSharpFunc<object, Unit>, object, Unit>
+        internal sealed class DatabaseTriggerEventRecordUsage : OptimizedClosures.FSharpFunc<FSharpFunc<object, Unit>, object, Unit>
         {
             public DatabaseTriggerEventViewModel @this;
 
@@ -461,10 +461,10 @@ namespace h.ae
         }
 
         [Serializable]
-        internal sealed class eee<e> : FSharpFunc<e, Unit>
+        internal sealed class DatabaseTriggerEventCopyPrismPath<e> : FSharpFunc<e, Unit>
         {
             public DatabaseTriggerEventViewModel @this;
-      internal eee(DatabaseTriggerEventViewModel @this) { this.@this = @this; }
+      internal DatabaseTriggerEventCopyPrismPath(DatabaseTriggerEventViewModel @this) { this.@this = @this; }
 
             /// <summary>
             /// Copies the object's path, extended with the runtime step for this event, to the
@@ -486,12 +486,12 @@ namespace h.ae
         [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
         [SpecialName]
         [CompilationMapping(SourceConstructFlags.Closure)]
-        internal sealed class eef
+        internal sealed class PageTriggerEventNodePath
         {
             public PageTriggerEventViewModel @this;
 
             /// <summary>
-            /// Page-trigger counterpart of eec; the step comes from the page event and the optional
+            /// Page-trigger counterpart of DatabaseTriggerEventNodePath; the step comes from the page event and the optional
             /// field.
             /// </summary>
             internal object Invoke()
@@ -505,7 +505,7 @@ namespace h.ae
         }
 
         [Serializable]
-        internal sealed class eeg : OptimizedClosures.FSharpFunc<FSharpFunc<object, Unit>, object, Unit>
+        internal sealed class PageTriggerEventRecordUsage : OptimizedClosures.FSharpFunc<FSharpFunc<object, Unit>, object, Unit>
         {
             public PageTriggerEventViewModel @this;
 
@@ -526,13 +526,13 @@ namespace h.ae
         }
 
         [Serializable]
-        internal sealed class eeh<e> : FSharpFunc<e, Unit>
+        internal sealed class PageTriggerEventCopyPrismPath<e> : FSharpFunc<e, Unit>
         {
             public PageTriggerEventViewModel @this;
-      internal eeh(PageTriggerEventViewModel @this) { this.@this = @this; }
+      internal PageTriggerEventCopyPrismPath(PageTriggerEventViewModel @this) { this.@this = @this; }
 
             /// <summary>
-            /// Page-trigger counterpart of eee: it copies the runtime-step path URI and then
+            /// Page-trigger counterpart of DatabaseTriggerEventCopyPrismPath: it copies the runtime-step path URI and then
             /// creates a notification.
             /// </summary>
             public override Unit Invoke(e parameter)
@@ -550,7 +550,7 @@ namespace h.ae
         [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
         [SpecialName]
         [CompilationMapping(SourceConstructFlags.Closure)]
-        internal static class eei
+        internal static class AnnotationIsEventPublisher
         {
             internal static bool Invoke(AnnotationViewModel anno)
             {
@@ -562,7 +562,7 @@ namespace h.ae
         [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
         [SpecialName]
         [CompilationMapping(SourceConstructFlags.Closure)]
-        internal static class eej
+        internal static class AnnotationIsEventSubscriber
         {
             internal static bool Invoke(AnnotationViewModel anno)
             {

@@ -56,10 +56,10 @@ namespace Vallavan.Prism.ViewModel
 
         internal FSharpFunc<object, FSharpAsync<Unit>> CopyToClipboardExecute() => new h.ae.Container.ede { @this = this };
         internal FSharpFunc<object, bool> CopyToClipboardCanExecute() => new h.ae.Container.edd { @this = this };
-        internal FSharpFunc<object, FSharpAsync<Unit>> OpenInTextEditorExecute() => new h.ae.Container.edj { @this = this };
-        internal FSharpFunc<object, bool> OpenInTextEditorCanExecute() => new h.ae.Container.edi { @this = this };
-        internal FSharpFunc<object, Unit> CopyNameToClipboardExecute() => new h.ae.Container.edq(this);
-        internal FSharpFunc<object, Unit> OpenEventSubscriberSourceGeneratorExecute() => new h.ae.Container.edt { @this = this };
+        internal FSharpFunc<object, FSharpAsync<Unit>> OpenInTextEditorExecute() => new h.ae.Container.OpenProcedureInTextEditor { @this = this };
+        internal FSharpFunc<object, bool> OpenInTextEditorCanExecute() => new h.ae.Container.ProcedureCanOpenInTextEditor { @this = this };
+        internal FSharpFunc<object, Unit> CopyNameToClipboardExecute() => new h.ae.Container.ProcedureCopyName(this);
+        internal FSharpFunc<object, Unit> OpenEventSubscriberSourceGeneratorExecute() => new h.ae.Container.ProcedureOpenEventSubscriberSourceGenerator { @this = this };
     }
 
     /// <summary>When a procedure's commands can run.</summary>
@@ -67,7 +67,7 @@ namespace Vallavan.Prism.ViewModel
     {
         /// <summary>The event subscriber generator runs for a procedure that publishes an event.</summary>
         public static FSharpFunc<T, bool> CanOpenEventSubscriberSourceGenerator<T>(ProcedureViewModel procedure) =>
-            new h.ae.Container.edr<T>(procedure);
+            new h.ae.Container.ProcedureHasEventAnnotation<T>(procedure);
     }
 
     public sealed partial class ProcedureOverloadSetViewModel
