@@ -2718,7 +2718,7 @@ namespace af.ae
 
         internal static FSharpFunc<T, Unit> UnresolvedDependencyExecute<T>(Vallavan.Prism.ViewModel.UnresolvedModuleDependencyViewModel viewModel)
         {
-            return new h.ae.Container.dwf<T>(viewModel);
+            return new h.ae.Container.UnresolvedDependencyShowDependencyGraph<T>(viewModel);
         }
 
         /// <summary>

@@ -19,13 +19,13 @@ namespace h.ae
 	internal static partial class Container
 	{
 		[Serializable]
-		internal sealed class dvu : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+		internal sealed class AwaitModuleTextThenOpen : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
 		{
 			[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 			public FSharpAsync<string> computation;
 
 			[DebuggerNonUserCode]
-			internal dvu(FSharpAsync<string> computation)
+			internal AwaitModuleTextThenOpen(FSharpAsync<string> computation)
 			{
 				this.computation = computation;
 			}
@@ -39,12 +39,12 @@ namespace h.ae
 		}
 
 		[Serializable]
-		internal sealed class dvv : FSharpFunc<object, Unit>
+		internal sealed class WorkspaceModuleShowDependencyGraph : FSharpFunc<object, Unit>
 		{
 			public WorkspaceModuleViewModel @_;
 
 			[DebuggerNonUserCode]
-			internal dvv(WorkspaceModuleViewModel @_)
+			internal WorkspaceModuleShowDependencyGraph(WorkspaceModuleViewModel @_)
 			{
 				this.@_ = @_;
 			}
@@ -59,12 +59,12 @@ namespace h.ae
 		}
 
 		[Serializable]
-		internal sealed class dvw : FSharpFunc<object, Unit>
+		internal sealed class WorkspaceModuleSelect : FSharpFunc<object, Unit>
 		{
 			public WorkspaceModuleViewModel @_;
 
 			[DebuggerNonUserCode]
-			internal dvw(WorkspaceModuleViewModel @_)
+			internal WorkspaceModuleSelect(WorkspaceModuleViewModel @_)
 			{
 				this.@_ = @_;
 			}
@@ -79,10 +79,10 @@ namespace h.ae
 		}
 
 		[Serializable]
-		internal sealed class dvx : FSharpFunc<OutboundModuleDependencyViewModel, bool>
+		internal sealed class OutboundDependencyIsUnresolvedStatus : FSharpFunc<OutboundModuleDependencyViewModel, bool>
 		{
 			[DebuggerNonUserCode]
-			internal dvx()
+			internal OutboundDependencyIsUnresolvedStatus()
 			{
 			}
 
@@ -93,14 +93,14 @@ namespace h.ae
 				return _arg103.IsUnresolvedStatusDependency;
 			}
 
-			internal static readonly dvx lpi = new dvx();
+			internal static readonly OutboundDependencyIsUnresolvedStatus Instance = new OutboundDependencyIsUnresolvedStatus();
 		}
 
 		[Serializable]
-		internal sealed class dvy : FSharpFunc<OutboundModuleDependencyViewModel, bool>
+		internal sealed class OutboundDependencyIsUnresolvedWorkspace : FSharpFunc<OutboundModuleDependencyViewModel, bool>
 		{
 			[DebuggerNonUserCode]
-			internal dvy()
+			internal OutboundDependencyIsUnresolvedWorkspace()
 			{
 			}
 
@@ -109,14 +109,14 @@ namespace h.ae
 				return _arg104.IsUnresolvedWorkspaceDependency;
 			}
 
-			internal static readonly dvy lpj = new dvy();
+			internal static readonly OutboundDependencyIsUnresolvedWorkspace Instance = new OutboundDependencyIsUnresolvedWorkspace();
 		}
 
 		[Serializable]
-		internal sealed class dvz : FSharpFunc<OutboundModuleDependencyViewModel, bool>
+		internal sealed class OutboundDependencyIsUnresolvedNonWorkspace : FSharpFunc<OutboundModuleDependencyViewModel, bool>
 		{
 			[DebuggerNonUserCode]
-			internal dvz()
+			internal OutboundDependencyIsUnresolvedNonWorkspace()
 			{
 			}
 
@@ -125,14 +125,14 @@ namespace h.ae
 				return _arg105.IsUnresolvedNonWorkspaceDependency;
 			}
 
-			internal static readonly dvz lpk = new dvz();
+			internal static readonly OutboundDependencyIsUnresolvedNonWorkspace Instance = new OutboundDependencyIsUnresolvedNonWorkspace();
 		}
 
 		[Serializable]
 		[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 		[SpecialName]
 		[CompilationMapping(SourceConstructFlags.Closure)]
-		internal static class dwa
+		internal static class CompareTranslationFilesByLanguage
 		{
 			internal static int Invoke(ApplicableTranslationFileViewModel a, ApplicableTranslationFileViewModel b)
 			{
@@ -146,7 +146,7 @@ namespace h.ae
 		}
 
 		[Serializable]
-		internal sealed class dwb : FSharpFunc<Unit, ModuleViewModel>
+		internal sealed class StampWorkspaceModuleDefinition : FSharpFunc<Unit, ModuleViewModel>
 		{
 			public WorkspaceModuleViewModel @this;
 
@@ -169,7 +169,7 @@ namespace h.ae
 		}
 		
 		[Serializable]
-		internal sealed class dwc : FSharpFunc<Unit, FSharpOption<VersionConstraint>>
+		internal sealed class InboundDependencyVersionConstraint : FSharpFunc<Unit, FSharpOption<VersionConstraint>>
 		{
 			[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 			public InboundModuleDependencyViewModel @this;
@@ -181,17 +181,17 @@ namespace h.ae
 				var dependencies = @this.moduleAgent.moduleDef.Dependencies;
 				// SeqModule.Find throws when no dependency matches targetId, so this only works
 				// while the owning module still declares a dependency on the target.
-				return WorkspaceModuleExtensions.DependencyVersionConstraint(SeqModule.Find(new dwd(targetId), dependencies));
+				return WorkspaceModuleExtensions.DependencyVersionConstraint(SeqModule.Find(new DependencyHasTargetId(targetId), dependencies));
 			}
 		}
 
 		[Serializable]
-		internal sealed class dwd : FSharpFunc<ModuleDependency, bool>
+		internal sealed class DependencyHasTargetId : FSharpFunc<ModuleDependency, bool>
 		{
 			public Guid targetId;
 
 			[DebuggerNonUserCode]
-			internal dwd(Guid targetId)
+			internal DependencyHasTargetId(Guid targetId)
 			{
 				this.targetId = targetId;
 			}
@@ -205,14 +205,14 @@ namespace h.ae
 		}
 
 		[Serializable]
-		internal sealed class dwe : FSharpFunc<object, Unit>
+		internal sealed class SelectModuleById : FSharpFunc<object, Unit>
 		{
 			public IMemorySafeWorkspaceService workspaceService;
 
 			public Guid id;
 
 			[DebuggerNonUserCode]
-			internal dwe(IMemorySafeWorkspaceService workspaceService, Guid id)
+			internal SelectModuleById(IMemorySafeWorkspaceService workspaceService, Guid id)
 			{
 				this.workspaceService = workspaceService;
 				this.id = id;
@@ -226,12 +226,12 @@ namespace h.ae
 		}
 
 		[Serializable]
-		internal sealed class dwf<e> : FSharpFunc<e, Unit>
+		internal sealed class UnresolvedDependencyShowDependencyGraph<e> : FSharpFunc<e, Unit>
 		{
 			public UnresolvedModuleDependencyViewModel @_;
 
 			[DebuggerNonUserCode]
-			internal dwf(UnresolvedModuleDependencyViewModel @_)
+			internal UnresolvedDependencyShowDependencyGraph(UnresolvedModuleDependencyViewModel @_)
 			{
 				this.@_ = @_;
 			}
@@ -246,7 +246,7 @@ namespace h.ae
 		}
 
 		[Serializable]
-		internal sealed class dwg : FSharpFunc<Unit, FSharpValueOption<int>>
+		internal sealed class ResolveObjectReferenceSymbol : FSharpFunc<Unit, FSharpValueOption<int>>
 		{
 			[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 			public ObjectReferenceViewModel @this;
@@ -271,7 +271,7 @@ namespace h.ae
 		}
 
 		[Serializable]
-		internal sealed class dwh : FSharpFunc<Unit, FSharpOption<ObjectSymbolIndexNode>>
+		internal sealed class ObjectReferenceNode : FSharpFunc<Unit, FSharpOption<ObjectSymbolIndexNode>>
 		{
 			[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 			public ObjectReferenceViewModel @this;
@@ -279,7 +279,7 @@ namespace h.ae
 			public override FSharpOption<ObjectSymbolIndexNode> Invoke(Unit unitVar)
 			{
 				var symbol = @this.lazySymbol.Value;
-				FSharpFunc<int, ObjectSymbolIndexNode> getObject = new dwi(@this.context.Symbols);
+				FSharpFunc<int, ObjectSymbolIndexNode> getObject = new SymbolIndexObject(@this.context.Symbols);
 				// With no resolved symbol the node is None rather than an exception, so the
 				// caption, base object and event count fall back to their defaults.
 				if (!symbol.IsSome)
@@ -295,13 +295,13 @@ namespace h.ae
 		}
 
 		[Serializable]
-		internal sealed class dwi : FSharpFunc<int, ObjectSymbolIndexNode>
+		internal sealed class SymbolIndexObject : FSharpFunc<int, ObjectSymbolIndexNode>
 		{
 			[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 			public WorkspaceSymbolIndex objectArg;
 
 			[DebuggerNonUserCode]
-			internal dwi(WorkspaceSymbolIndex objectArg)
+			internal SymbolIndexObject(WorkspaceSymbolIndex objectArg)
 			{
 				this.objectArg = objectArg;
 			}
@@ -313,7 +313,7 @@ namespace h.ae
 		}
 
 		[Serializable]
-		internal sealed class dwj : FSharpFunc<Unit, FSharpOption<QualifiedObjectReference>>
+		internal sealed class ObjectReferenceQualifiedReference : FSharpFunc<Unit, FSharpOption<QualifiedObjectReference>>
 		{
 			[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 			public ObjectReferenceViewModel @this;
@@ -321,7 +321,7 @@ namespace h.ae
 			public override FSharpOption<QualifiedObjectReference> Invoke(Unit unitVar)
 			{
 				var symbol = @this.lazySymbol.Value;
-				FSharpFunc<int, QualifiedObjectReference> getReference = new dwk(@this.context.Symbols);
+				FSharpFunc<int, QualifiedObjectReference> getReference = new SymbolIndexQualifiedReference(@this.context.Symbols);
 				if (!symbol.IsSome)
 				{
 					return null;
@@ -333,13 +333,13 @@ namespace h.ae
 		}
 
 		[Serializable]
-		internal sealed class dwk : FSharpFunc<int, QualifiedObjectReference>
+		internal sealed class SymbolIndexQualifiedReference : FSharpFunc<int, QualifiedObjectReference>
 		{
 			[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 			public WorkspaceSymbolIndex objectArg;
 
 			[DebuggerNonUserCode]
-			internal dwk(WorkspaceSymbolIndex objectArg)
+			internal SymbolIndexQualifiedReference(WorkspaceSymbolIndex objectArg)
 			{
 				this.objectArg = objectArg;
 			}
@@ -351,7 +351,7 @@ namespace h.ae
 		}
 
 		[Serializable]
-		internal sealed class dwl : FSharpFunc<Unit, FSharpOption<DeclarationReference>>
+		internal sealed class ObjectReferenceDeclarationReference : FSharpFunc<Unit, FSharpOption<DeclarationReference>>
 		{
 			[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 			public ObjectReferenceViewModel @this;
@@ -372,7 +372,7 @@ namespace h.ae
 		}
 
 		[Serializable]
-		internal sealed class dwm : FSharpFunc<Unit, string>
+		internal sealed class ObjectReferenceCaption : FSharpFunc<Unit, string>
 		{
 			[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 			public ObjectReferenceViewModel @this;
@@ -404,7 +404,7 @@ namespace h.ae
 		}
 
 		[Serializable]
-		internal sealed class dwn : FSharpFunc<Unit, bool>
+		internal sealed class ObjectReferenceIsRemoved : FSharpFunc<Unit, bool>
 		{
 			[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 			public ObjectReferenceViewModel @this;
@@ -427,7 +427,7 @@ namespace h.ae
 		}
 
 		[Serializable]
-		internal sealed class dwo : FSharpFunc<Unit, FSharpOption<ObjectReference>>
+		internal sealed class ObjectReferenceBaseObject : FSharpFunc<Unit, FSharpOption<ObjectReference>>
 		{
 			[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 			public ObjectReferenceViewModel @this;
@@ -447,7 +447,7 @@ namespace h.ae
 		}
 
 		[Serializable]
-		internal sealed class dwp : FSharpFunc<Unit, FSharpOption<ObjectReference>>
+		internal sealed class ObjectReferenceSourceTable : FSharpFunc<Unit, FSharpOption<ObjectReference>>
 		{
 			[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 			public ObjectReferenceViewModel @this;
@@ -468,7 +468,7 @@ namespace h.ae
 		}
 
 		[Serializable]
-		internal sealed class dwq : FSharpFunc<Unit, int>
+		internal sealed class ObjectReferenceExtensionCount : FSharpFunc<Unit, int>
 		{
 			[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 			public ObjectReferenceViewModel @this;
@@ -489,7 +489,7 @@ namespace h.ae
 		}
 
 		[Serializable]
-		internal sealed class dwr : FSharpFunc<Unit, int>
+		internal sealed class ObjectReferenceEventPublisherCount : FSharpFunc<Unit, int>
 		{
 			[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 			public ObjectReferenceViewModel @this;
@@ -504,15 +504,15 @@ namespace h.ae
 
 				var procedures = node.Value.Procedures;
 				// Counts only procedures flagged as event publishers; an unresolved node gives 0.
-				return SeqModule.Length(SeqModule.Filter(dws.lpl, (IEnumerable<ProcedureSymbolNode<SymbolContext>>)procedures));
+				return SeqModule.Length(SeqModule.Filter(IsEventPublisherProcedure.Instance, (IEnumerable<ProcedureSymbolNode<SymbolContext>>)procedures));
 			}
 		}
 
 		[Serializable]
-		internal sealed class dws : FSharpFunc<ProcedureSymbolNode<SymbolContext>, bool>
+		internal sealed class IsEventPublisherProcedure : FSharpFunc<ProcedureSymbolNode<SymbolContext>, bool>
 		{
 			[DebuggerNonUserCode]
-			internal dws()
+			internal IsEventPublisherProcedure()
 			{
 			}
 
@@ -521,11 +521,11 @@ namespace h.ae
 				return _arg112.IsEventPublisher;
 			}
 
-			internal static readonly dws lpl = new dws();
+			internal static readonly IsEventPublisherProcedure Instance = new IsEventPublisherProcedure();
 		}
 
 		[Serializable]
-		internal sealed class dwt : FSharpFunc<Unit, int>
+		internal sealed class ObjectReferenceSortOrder : FSharpFunc<Unit, int>
 		{
 			[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 			public ObjectReferenceViewModel @this;
@@ -533,7 +533,7 @@ namespace h.ae
 			public override int Invoke(Unit unitVar)
 			{
 				var value = @this.lazySymbol.Value;
-				FSharpFunc<int, int> topologicalSortOrder = new dwu(@this.context.Symbols);
+				FSharpFunc<int, int> topologicalSortOrder = new SymbolIndexTopologicalSortOrder(@this.context.Symbols);
 				FSharpValueOption<int> sortOrder;
 				if (value.IsSome)
 				{
@@ -552,13 +552,13 @@ namespace h.ae
 		}
 
 		[Serializable]
-		internal sealed class dwu : FSharpFunc<int, int>
+		internal sealed class SymbolIndexTopologicalSortOrder : FSharpFunc<int, int>
 		{
 			[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 			public WorkspaceSymbolIndex objectArg;
 
 			[DebuggerNonUserCode]
-			internal dwu(WorkspaceSymbolIndex objectArg)
+			internal SymbolIndexTopologicalSortOrder(WorkspaceSymbolIndex objectArg)
 			{
 				this.objectArg = objectArg;
 			}
@@ -570,7 +570,7 @@ namespace h.ae
 		}
 
 		[Serializable]
-		internal sealed class dwv : FSharpFunc<Unit, FSharpAsync<object>>
+		internal sealed class ObjectReferenceDeclarationPath : FSharpFunc<Unit, FSharpAsync<object>>
 		{
 			[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 			public ObjectReferenceViewModel @this;
@@ -582,7 +582,7 @@ namespace h.ae
 				{
 					// No declaration reference completes with a null result instead of calling the
 					// workspace service, so the UI gets an empty path rather than an error.
-					return AsyncPrimitives.MakeAsync(dww.lpm);
+					return AsyncPrimitives.MakeAsync(CompleteWithNull.Instance);
 				}
 
 				var declarationReference2 = declarationReference.Value;
@@ -593,10 +593,10 @@ namespace h.ae
 		}
 
 		[Serializable]
-		internal sealed class dww : FSharpFunc<AsyncActivation<object>, AsyncReturn>
+		internal sealed class CompleteWithNull : FSharpFunc<AsyncActivation<object>, AsyncReturn>
 		{
 			[DebuggerNonUserCode]
-			internal dww()
+			internal CompleteWithNull()
 			{
 			}
 
@@ -607,7 +607,7 @@ namespace h.ae
 				return AsyncActivation<object>.Success(ctxt, null);
 			}
 
-			internal static readonly dww lpm = new dww();
+			internal static readonly CompleteWithNull Instance = new CompleteWithNull();
 		}
 	}
 }

@@ -636,7 +636,7 @@ namespace h.ae
         // file's filestamp.
         FSharpAsync<string> moduleText = new Vallavan.Workspace.SourceFile(@_.fileProvider, Vallavan.FileSystem.FileName.NewFile(moduleFile.Filestamp.Path)).ReadTextAsync();
         // The read text is bound onward to open it as a temporary text file.
-        return AsyncPrimitives.MakeAsync<Unit>(new dvu(moduleText));
+        return AsyncPrimitives.MakeAsync<Unit>(new AwaitModuleTextThenOpen(moduleText));
       }
     }
     
