@@ -2578,7 +2578,7 @@ namespace af.ae
 
         internal static FSharpFunc<IEnumerable<T>, Unit> AddDeclarationGroup<T>(Vallavan.Prism.ViewModel.ObjectViewModel @this, FSharpRef<bool> topSpaceBefore) where T : Vallavan.Prism.ViewModel.DeclarationViewModel
         {
-            return new h.ae.Container.dus<T>(@this, topSpaceBefore);
+            return new h.ae.Container.AddDeclarationItemsFunc<T>(@this, topSpaceBefore);
         }
 
         /// <summary>
@@ -2621,12 +2621,12 @@ namespace af.ae
 
         internal static FSharpFunc<T, bool> DiscoveredModuleCanExecute<T>(Vallavan.Prism.ViewModel.DiscoveredModuleViewModel viewModel)
         {
-            return new h.ae.Container.dve<T>(viewModel);
+            return new h.ae.Container.RevealModuleCanExecute<T>(viewModel);
         }
 
         internal static FSharpFunc<T, Unit> DiscoveredModuleExecute<T>(Vallavan.Prism.ViewModel.DiscoveredModuleViewModel viewModel)
         {
-            return new h.ae.Container.dvf<T>(viewModel);
+            return new h.ae.Container.RevealModuleInExplorer<T>(viewModel);
         }
 
         /// <summary>

@@ -34,7 +34,7 @@ namespace h.ae
 			{
 				// Runs the wrapped string computation and passes its result on to the shared
 				// continuation, keeping the caller's cancellation and error handling.
-				return AsyncPrimitives.Bind(ctxt, computation, dvt.lph);
+				return AsyncPrimitives.Bind(ctxt, computation, OpenModuleTextAsTemporaryFile.Instance);
 			}
 		}
 

@@ -16,12 +16,12 @@ namespace h.ae
   
   internal static partial class Container
   {
-    internal sealed partial class duj : FSharpFunc<Unit, Unit>
+    internal sealed partial class ClearViewDisposables : FSharpFunc<Unit, Unit>
     {
       public ObjectViewModel @_;
 
       [global::System.Diagnostics.DebuggerNonUserCode]
-      internal duj(ObjectViewModel @_)
+      internal ClearViewDisposables(ObjectViewModel @_)
         : base()
       {
         this.@_ = @_;
@@ -36,10 +36,10 @@ namespace h.ae
     }
     
     [global::System.Serializable]
-    internal sealed class duk : FSharpFunc<Tuple<InheritedFromViewModel, List<ProcedureViewModel>>, List<ProcedureViewModel>>
+    internal sealed class InheritedProcedures : FSharpFunc<Tuple<InheritedFromViewModel, List<ProcedureViewModel>>, List<ProcedureViewModel>>
     {
       [global::System.Diagnostics.DebuggerNonUserCode]
-      internal duk()
+      internal InheritedProcedures()
         : base()
       {
       }
@@ -51,14 +51,14 @@ namespace h.ae
         return tupledArg.Item2;
       }
       
-      internal static readonly duk lox = new duk();
+      internal static readonly InheritedProcedures Instance = new InheritedProcedures();
     }
     
     [global::System.Serializable]
-    internal sealed class dul : FSharpFunc<ProcedureViewModel, string>
+    internal sealed class LowerCaseProcedureName : FSharpFunc<ProcedureViewModel, string>
     {
       [global::System.Diagnostics.DebuggerNonUserCode]
-      internal dul()
+      internal LowerCaseProcedureName()
         : base()
       {
       }
@@ -70,14 +70,14 @@ namespace h.ae
         return _arg93.Name.ToLower();
       }
       
-      internal static readonly dul loy = new dul();
+      internal static readonly LowerCaseProcedureName Instance = new LowerCaseProcedureName();
     }
     
     [global::System.Serializable]
-    internal sealed class dum : FSharpFunc<Tuple<string, IEnumerable<ProcedureViewModel>>, bool>
+    internal sealed class IsOverloadGroup : FSharpFunc<Tuple<string, IEnumerable<ProcedureViewModel>>, bool>
     {
       [global::System.Diagnostics.DebuggerNonUserCode]
-      internal dum()
+      internal IsOverloadGroup()
         : base()
       {
       }
@@ -90,14 +90,14 @@ namespace h.ae
         return SeqModule.Length<ProcedureViewModel>(procedures).CompareTo(1) > 0;
       }
       
-      internal static readonly dum loz = new dum();
+      internal static readonly IsOverloadGroup Instance = new IsOverloadGroup();
     }
     
     [global::System.Serializable]
-    internal sealed class dun : FSharpFunc<Tuple<string, IEnumerable<ProcedureViewModel>>, bool>
+    internal sealed class GroupLacksOverloadIds : FSharpFunc<Tuple<string, IEnumerable<ProcedureViewModel>>, bool>
     {
       [global::System.Diagnostics.DebuggerNonUserCode]
-      internal dun()
+      internal GroupLacksOverloadIds()
         : base()
       {
       }
@@ -105,17 +105,17 @@ namespace h.ae
       public override bool Invoke(Tuple<string, IEnumerable<ProcedureViewModel>> tupledArg)
       {
         // ForAll is true on an empty group, so a group with no procedures passes this test.
-        return SeqModule.ForAll<ProcedureViewModel>(new duo(), tupledArg.Item2);
+        return SeqModule.ForAll<ProcedureViewModel>(new LacksOverloadId(), tupledArg.Item2);
       }
       
-      internal static readonly dun lpa = new dun();
+      internal static readonly GroupLacksOverloadIds Instance = new GroupLacksOverloadIds();
     }
     
     [global::System.Serializable]
-    internal sealed class duo : FSharpFunc<ProcedureViewModel, bool>
+    internal sealed class LacksOverloadId : FSharpFunc<ProcedureViewModel, bool>
     {
       [global::System.Diagnostics.DebuggerNonUserCode]
-      internal duo()
+      internal LacksOverloadId()
         : base()
       {
       }
@@ -126,35 +126,35 @@ namespace h.ae
       /// </summary>
       public override bool Invoke(ProcedureViewModel x) => !x.OverloadId.HasValue;
         
-      internal static readonly duo lpb = new duo();
+      internal static readonly LacksOverloadId Instance = new LacksOverloadId();
     }
     
     [global::System.Serializable]
-    internal sealed class dup : FSharpFunc<ProcedureViewModel, string>
+    internal sealed class ProcedureNameOf : FSharpFunc<ProcedureViewModel, string>
     {
       [global::System.Diagnostics.DebuggerNonUserCode]
-      internal dup()
+      internal ProcedureNameOf()
         : base()
       {
       }
       
       public override string Invoke(ProcedureViewModel x) => x.Name;
         
-      internal static readonly dup lpc = new dup();
+      internal static readonly ProcedureNameOf Instance = new ProcedureNameOf();
     }
     
     [global::System.Serializable]
-    internal sealed partial class duq<e> : FSharpFunc<Tuple<IEnumerable<e>, bool, bool>, Unit>
+    internal sealed partial class AddDeclarationGroupFunc<e> : FSharpFunc<Tuple<IEnumerable<e>, bool, bool>, Unit>
       where e : DeclarationViewModel
     {
       public ObjectViewModel @this;
       
       public FSharpRef<bool> topSpaceBefore;
-      internal duq(ObjectViewModel @this, FSharpRef<bool> topSpaceBefore) { this.@this = @this; this.topSpaceBefore = topSpaceBefore; }
+      internal AddDeclarationGroupFunc(ObjectViewModel @this, FSharpRef<bool> topSpaceBefore) { this.@this = @this; this.topSpaceBefore = topSpaceBefore; }
       
       public override Unit Invoke(Tuple<IEnumerable<e>, bool, bool> tupledArg)
       {
-        af.ae.Container.liu<e>(@this, topSpaceBefore, tupledArg);
+        af.ae.Container.AddDeclarationGroupItems<e>(@this, topSpaceBefore, tupledArg);
         return null;
       }
     }
@@ -163,7 +163,7 @@ namespace h.ae
     [global::System.Serializable]
     [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
     [SpecialName]
-    internal sealed class dur
+    internal sealed class AddDeclarationGroupClosure
     {
       public ObjectViewModel @this;
       
@@ -172,12 +172,12 @@ namespace h.ae
       internal FSharpFunc<Tuple<IEnumerable<e>, bool, bool>, Unit> DirectInvoke<e>()
         where e : DeclarationViewModel
       {
-        return new duq<e>(this.@this, topSpaceBefore);
+        return new AddDeclarationGroupFunc<e>(this.@this, topSpaceBefore);
       }
     }
     
     [global::System.Serializable]
-    internal sealed class dus<e> : FSharpFunc<IEnumerable<e>, Unit>
+    internal sealed class AddDeclarationItemsFunc<e> : FSharpFunc<IEnumerable<e>, Unit>
       where e : DeclarationViewModel
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -185,29 +185,29 @@ namespace h.ae
       
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public FSharpRef<bool> topSpaceBefore;
-      internal dus(ObjectViewModel @this, FSharpRef<bool> topSpaceBefore) { this.@this = @this; this.topSpaceBefore = topSpaceBefore; }
+      internal AddDeclarationItemsFunc(ObjectViewModel @this, FSharpRef<bool> topSpaceBefore) { this.@this = @this; this.topSpaceBefore = topSpaceBefore; }
       
       public override Unit Invoke(IEnumerable<e> items)
       {
         // Both flags are passed as true for this plain item list; the tupled handler lets callers
         // choose them.
-        af.ae.Container.liu<e>(this.@this, topSpaceBefore, new Tuple<IEnumerable<e>, bool, bool>(items, true, true));
+        af.ae.Container.AddDeclarationGroupItems<e>(this.@this, topSpaceBefore, new Tuple<IEnumerable<e>, bool, bool>(items, true, true));
         return null;
       }
     }
     
     [global::System.Serializable]
-    internal sealed partial class dut<e> : FSharpFunc<Tuple<InheritedFromViewModel, IEnumerable<e>>, Unit>
+    internal sealed partial class AddInheritedDeclarationGroupFunc<e> : FSharpFunc<Tuple<InheritedFromViewModel, IEnumerable<e>>, Unit>
       where e : DeclarationViewModel
     {
       public ObjectViewModel @this;
       
       public FSharpRef<bool> topSpaceBefore;
-      internal dut(ObjectViewModel @this, FSharpRef<bool> topSpaceBefore) { this.@this = @this; this.topSpaceBefore = topSpaceBefore; }
+      internal AddInheritedDeclarationGroupFunc(ObjectViewModel @this, FSharpRef<bool> topSpaceBefore) { this.@this = @this; this.topSpaceBefore = topSpaceBefore; }
       
       public override Unit Invoke(Tuple<InheritedFromViewModel, IEnumerable<e>> tupledArg)
       {
-        af.ae.Container.liw<e>(@this, topSpaceBefore, tupledArg);
+        af.ae.Container.AddInheritedDeclarations<e>(@this, topSpaceBefore, tupledArg);
         return null;
       }
     }
@@ -216,7 +216,7 @@ namespace h.ae
     [global::System.Serializable]
     [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
     [SpecialName]
-    internal sealed class duu
+    internal sealed class AddInheritedDeclarationGroupClosure
     {
       public ObjectViewModel @this;
       
@@ -225,17 +225,17 @@ namespace h.ae
       internal FSharpFunc<Tuple<InheritedFromViewModel, IEnumerable<e>>, Unit> DirectInvoke<e>()
         where e : DeclarationViewModel
       {
-        return new dut<e>(this.@this, topSpaceBefore);
+        return new AddInheritedDeclarationGroupFunc<e>(this.@this, topSpaceBefore);
       }
     }
     
     [global::System.Serializable]
-    internal sealed class duv : FSharpFunc<Tuple<ObjectViewSettingsViewModel, ILogger>, OutlineResult>
+    internal sealed class BuildClonedOutline : FSharpFunc<Tuple<ObjectViewSettingsViewModel, ILogger>, OutlineResult>
     {
       public OutlineResult clonedOutline;
       
       [global::System.Diagnostics.DebuggerNonUserCode]
-      internal duv(OutlineResult clonedOutline)
+      internal BuildClonedOutline(OutlineResult clonedOutline)
         : base()
       {
         this.clonedOutline = clonedOutline;
@@ -252,12 +252,12 @@ namespace h.ae
     }
     
     [global::System.Serializable]
-    internal sealed class duw : FSharpFunc<TopViewModel, bool>
+    internal sealed class HasOutlineKind : FSharpFunc<TopViewModel, bool>
     {
       public OutlineNodeKind outlineType;
       
       [global::System.Diagnostics.DebuggerNonUserCode]
-      internal duw(OutlineNodeKind outlineType)
+      internal HasOutlineKind(OutlineNodeKind outlineType)
         : base()
       {
         this.outlineType = outlineType;
@@ -273,10 +273,10 @@ namespace h.ae
     }
     
     [global::System.Serializable]
-    internal sealed class dux : FSharpFunc<Tuple<InheritedFromViewModel, List<ProcedureViewModel>>, List<ProcedureViewModel>>
+    internal sealed class InheritedProcedures2 : FSharpFunc<Tuple<InheritedFromViewModel, List<ProcedureViewModel>>, List<ProcedureViewModel>>
     {
       [global::System.Diagnostics.DebuggerNonUserCode]
-      internal dux()
+      internal InheritedProcedures2()
         : base()
       {
       }
@@ -286,16 +286,16 @@ namespace h.ae
         return tupledArg.Item2;
       }
       
-      internal static readonly dux lpd = new dux();
+      internal static readonly InheritedProcedures2 Instance = new InheritedProcedures2();
     }
     
     [global::System.Serializable]
-    internal sealed class duy : FSharpFunc<object, bool>
+    internal sealed class OpenDependencyWindowCanExecute : FSharpFunc<object, bool>
     {
       public ObjectViewModel @_;
       
       [global::System.Diagnostics.DebuggerNonUserCode]
-      internal duy(ObjectViewModel @_)
+      internal OpenDependencyWindowCanExecute(ObjectViewModel @_)
         : base()
       {
         this.@_ = @_;
@@ -309,12 +309,12 @@ namespace h.ae
     }
     
     [global::System.Serializable]
-    internal sealed class duz : FSharpFunc<object, Unit>
+    internal sealed class OpenDependencyWindowAction : FSharpFunc<object, Unit>
     {
       public ObjectViewModel @_;
       
       [global::System.Diagnostics.DebuggerNonUserCode]
-      internal duz(ObjectViewModel @_)
+      internal OpenDependencyWindowAction(ObjectViewModel @_)
         : base()
       {
         this.@_ = @_;
@@ -331,12 +331,12 @@ namespace h.ae
     }
     
     [global::System.Serializable]
-    internal sealed class dva : FSharpFunc<object, bool>
+    internal sealed class ShowLinkRegistrationErrorsCanExecute : FSharpFunc<object, bool>
     {
       public WeakReference<ObjectContextViewModel> context;
       
       [global::System.Diagnostics.DebuggerNonUserCode]
-      internal dva(WeakReference<ObjectContextViewModel> context)
+      internal ShowLinkRegistrationErrorsCanExecute(WeakReference<ObjectContextViewModel> context)
         : base()
       {
         this.context = context;
@@ -359,12 +359,12 @@ namespace h.ae
     }
     
     [global::System.Serializable]
-    internal sealed class dvb : FSharpFunc<object, Unit>
+    internal sealed class ShowLinkRegistrationErrorsAction : FSharpFunc<object, Unit>
     {
       public WeakReference<ObjectContextViewModel> context;
       
       [global::System.Diagnostics.DebuggerNonUserCode]
-      internal dvb(WeakReference<ObjectContextViewModel> context)
+      internal ShowLinkRegistrationErrorsAction(WeakReference<ObjectContextViewModel> context)
         : base()
       {
         this.context = context;
@@ -381,12 +381,12 @@ namespace h.ae
     }
     
     [global::System.Serializable]
-    internal sealed class dvc : FSharpFunc<object, Unit>
+    internal sealed class GoToDeclarationGroupAction : FSharpFunc<object, Unit>
     {
       public DeclarationGroupShortcutViewModel @_;
       
       [global::System.Diagnostics.DebuggerNonUserCode]
-      internal dvc(DeclarationGroupShortcutViewModel @_)
+      internal GoToDeclarationGroupAction(DeclarationGroupShortcutViewModel @_)
         : base()
       {
         this.@_ = @_;
@@ -401,7 +401,7 @@ namespace h.ae
     }
     
     [global::System.Serializable]
-    internal sealed class dvd : FSharpFunc<object, Unit>
+    internal sealed class DereferenceLinkAction : FSharpFunc<object, Unit>
     {
       public DeclarationLinkViewModel @this;
       
@@ -414,12 +414,12 @@ namespace h.ae
     }
     
     [global::System.Serializable]
-    internal sealed class dve<e> : FSharpFunc<e, bool>
+    internal sealed class RevealModuleCanExecute<e> : FSharpFunc<e, bool>
     {
       public DiscoveredModuleViewModel @_;
       
       [global::System.Diagnostics.DebuggerNonUserCode]
-      internal dve(DiscoveredModuleViewModel @_)
+      internal RevealModuleCanExecute(DiscoveredModuleViewModel @_)
         : base()
       {
         this.@_ = @_;
@@ -434,12 +434,12 @@ namespace h.ae
     }
     
     [global::System.Serializable]
-    internal sealed class dvf<e> : FSharpFunc<e, Unit>
+    internal sealed class RevealModuleInExplorer<e> : FSharpFunc<e, Unit>
     {
       public DiscoveredModuleViewModel @_;
       
       [global::System.Diagnostics.DebuggerNonUserCode]
-      internal dvf(DiscoveredModuleViewModel @_)
+      internal RevealModuleInExplorer(DiscoveredModuleViewModel @_)
         : base()
       {
         this.@_ = @_;
@@ -456,7 +456,7 @@ namespace h.ae
     }
     
     [global::System.Serializable]
-    internal sealed class dvg : FSharpFunc<object, Unit>
+    internal sealed class ShowModuleDiscovery : FSharpFunc<object, Unit>
     {
       public DiscoveredModuleViewModel @this;
       
@@ -471,10 +471,10 @@ namespace h.ae
     }
     
     [global::System.Serializable]
-    internal sealed class dvi : FSharpFunc<NamespaceName, NamespaceName>
+    internal sealed class NamespaceNameIdentity : FSharpFunc<NamespaceName, NamespaceName>
     {
       [global::System.Diagnostics.DebuggerNonUserCode]
-      internal dvi()
+      internal NamespaceNameIdentity()
         : base()
       {
       }
@@ -484,11 +484,11 @@ namespace h.ae
         return x;
       }
       
-      internal static readonly dvi lpe = new dvi();
+      internal static readonly NamespaceNameIdentity Instance = new NamespaceNameIdentity();
     }
     
     [global::System.Serializable]
-    internal sealed class dvj : FSharpFunc<Unit, Vallavan.Prism.Mvvm.ViewModels.Al.Module.ModuleViewModel>
+    internal sealed class CurrentModuleDefinition : FSharpFunc<Unit, Vallavan.Prism.Mvvm.ViewModels.Al.Module.ModuleViewModel>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public WorkspaceModuleViewModel @this;
@@ -502,14 +502,14 @@ namespace h.ae
     }
     
     [global::System.Serializable]
-    internal sealed class dvk : FSharpFunc<object, Unit>
+    internal sealed class SelectInboundModule : FSharpFunc<object, Unit>
     {
       public WorkspaceModuleViewModel @_;
       
       public Guid inboundId;
       
       [global::System.Diagnostics.DebuggerNonUserCode]
-      internal dvk(WorkspaceModuleViewModel @_, Guid inboundId)
+      internal SelectInboundModule(WorkspaceModuleViewModel @_, Guid inboundId)
         : base()
       {
         this.@_ = @_;
@@ -526,14 +526,14 @@ namespace h.ae
     }
     
     [global::System.Serializable]
-    internal sealed class dvl : FSharpFunc<object, Unit>
+    internal sealed class SelectOutboundModule : FSharpFunc<object, Unit>
     {
       public WorkspaceModuleViewModel @_;
       
       public Guid outboundId;
       
       [global::System.Diagnostics.DebuggerNonUserCode]
-      internal dvl(WorkspaceModuleViewModel @_, Guid outboundId)
+      internal SelectOutboundModule(WorkspaceModuleViewModel @_, Guid outboundId)
         : base()
       {
         this.@_ = @_;
@@ -550,12 +550,12 @@ namespace h.ae
     }
     
     [global::System.Serializable]
-    internal sealed class dvm : FSharpFunc<ModuleDependency, bool>
+    internal sealed class IsOutboundDependency : FSharpFunc<ModuleDependency, bool>
     {
       public Guid outboundId;
       
       [global::System.Diagnostics.DebuggerNonUserCode]
-      internal dvm(Guid outboundId)
+      internal IsOutboundDependency(Guid outboundId)
         : base()
       {
         this.outboundId = outboundId;
@@ -569,14 +569,14 @@ namespace h.ae
     }
     
     [global::System.Serializable]
-    internal sealed class dvn : FSharpFunc<object, Unit>
+    internal sealed class SelectOutboundModule2 : FSharpFunc<object, Unit>
     {
       public WorkspaceModuleViewModel @_;
       
       public Guid outboundId;
       
       [global::System.Diagnostics.DebuggerNonUserCode]
-      internal dvn(WorkspaceModuleViewModel @_, Guid outboundId)
+      internal SelectOutboundModule2(WorkspaceModuleViewModel @_, Guid outboundId)
         : base()
       {
         this.@_ = @_;
@@ -591,12 +591,12 @@ namespace h.ae
     }
     
     [global::System.Serializable]
-    internal sealed class dvo : FSharpFunc<object, FSharpAsync<Unit>>
+    internal sealed class OpenModuleSourceCommand : FSharpFunc<object, FSharpAsync<Unit>>
     {
       public WorkspaceModuleViewModel @_;
       
       [global::System.Diagnostics.DebuggerNonUserCode]
-      internal dvo(WorkspaceModuleViewModel @_)
+      internal OpenModuleSourceCommand(WorkspaceModuleViewModel @_)
         : base()
       {
         this.@_ = @_;
@@ -606,17 +606,17 @@ namespace h.ae
       {
         // Delay defers the lookup and the file read until the async is started, not when the
         // command builds it.
-        return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new dvp(@_));
+        return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new OpenModuleSourceAsync(@_));
       }
     }
     
     [global::System.Serializable]
-    internal sealed class dvp : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed class OpenModuleSourceAsync : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
       public WorkspaceModuleViewModel @_;
       
       [global::System.Diagnostics.DebuggerNonUserCode]
-      internal dvp(WorkspaceModuleViewModel @_)
+      internal OpenModuleSourceAsync(WorkspaceModuleViewModel @_)
         : base()
       {
         this.@_ = @_;
@@ -641,10 +641,10 @@ namespace h.ae
     }
     
     [global::System.Serializable]
-    internal sealed class dvq : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+    internal sealed class OpenModuleSourceDone : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
     {
       [global::System.Diagnostics.DebuggerNonUserCode]
-      internal dvq()
+      internal OpenModuleSourceDone()
         : base()
       {
       }
@@ -654,34 +654,34 @@ namespace h.ae
       /// </summary>
       public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) => AsyncActivation<Unit>.Success(ctxt, null);
         
-      internal static readonly dvq lpf = new dvq();
+      internal static readonly OpenModuleSourceDone Instance = new OpenModuleSourceDone();
     }
     
     [global::System.Serializable]
-    internal sealed class dvr : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed class OpenModuleSourceFinish : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
       [global::System.Diagnostics.DebuggerNonUserCode]
-      internal dvr()
+      internal OpenModuleSourceFinish()
         : base()
       {
       }
       
       public override FSharpAsync<Unit> Invoke(Unit _arg102)
       {
-        return AsyncPrimitives.MakeAsync<Unit>(dvq.lpf);
+        return AsyncPrimitives.MakeAsync<Unit>(OpenModuleSourceDone.Instance);
       }
       
-      internal static readonly dvr lpg = new dvr();
+      internal static readonly OpenModuleSourceFinish Instance = new OpenModuleSourceFinish();
     }
     
     [global::System.Serializable]
-    internal sealed class dvs : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+    internal sealed class OpenTemporaryModuleFileStep : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public FSharpAsync<Unit> computation;
       
       [global::System.Diagnostics.DebuggerNonUserCode]
-      internal dvs(FSharpAsync<Unit> computation)
+      internal OpenTemporaryModuleFileStep(FSharpAsync<Unit> computation)
         : base()
       {
         this.computation = computation;
@@ -691,15 +691,15 @@ namespace h.ae
       {
         // Runs the open-file computation, then completes with unit so the command's async result
         // carries no value.
-        return AsyncPrimitives.Bind<Unit, Unit>(ctxt, this.computation, new dvr());
+        return AsyncPrimitives.Bind<Unit, Unit>(ctxt, this.computation, new OpenModuleSourceFinish());
       }
     }
     
     [global::System.Serializable]
-    internal sealed class dvt : FSharpFunc<string, FSharpAsync<Unit>>
+    internal sealed class OpenModuleTextAsTemporaryFile : FSharpFunc<string, FSharpAsync<Unit>>
     {
       [global::System.Diagnostics.DebuggerNonUserCode]
-      internal dvt()
+      internal OpenModuleTextAsTemporaryFile()
         : base()
       {
       }
@@ -709,10 +709,10 @@ namespace h.ae
         // The module source opens as a temporary text file rather than the file on disk, so edits
         // there do not reach the module itself.
         FSharpAsync<Unit> openFile = Shell.openTemporaryTextFileAsync(moduleText);
-        return AsyncPrimitives.MakeAsync<Unit>(new dvs(openFile));
+        return AsyncPrimitives.MakeAsync<Unit>(new OpenTemporaryModuleFileStep(openFile));
       }
       
-      internal static readonly dvt lph = new dvt();
+      internal static readonly OpenModuleTextAsTemporaryFile Instance = new OpenModuleTextAsTemporaryFile();
     }
   }
 }

@@ -15,7 +15,7 @@ namespace af.ae
         /// spacer before it when the first flag is set (not before the first group), then each
         /// declaration, with its static analysis and annotations above it when the second flag is set.
         /// </summary>
-        internal static void liu<e>(Vallavan.Prism.ViewModel.ObjectViewModel @this, FSharpRef<bool> topSpaceBefore, Tuple<IEnumerable<e>, bool, bool> tupledArg) where e : Vallavan.Prism.ViewModel.DeclarationViewModel
+        internal static void AddDeclarationGroupItems<e>(Vallavan.Prism.ViewModel.ObjectViewModel @this, FSharpRef<bool> topSpaceBefore, Tuple<IEnumerable<e>, bool, bool> tupledArg) where e : Vallavan.Prism.ViewModel.DeclarationViewModel
         {
             FSharpList<e> items = SeqModule.ToList<e>(tupledArg.Item1);
             if (items.IsEmpty)
@@ -51,7 +51,7 @@ namespace af.ae
         /// Adds the declarations inherited from another object: nothing for an empty group; else a
         /// spacer, then the declarations as a group of their own.
         /// </summary>
-        internal static void liw<e>(Vallavan.Prism.ViewModel.ObjectViewModel @this, FSharpRef<bool> topSpaceBefore, Tuple<Vallavan.Prism.ViewModel.InheritedFromViewModel, IEnumerable<e>> tupledArg) where e : Vallavan.Prism.ViewModel.DeclarationViewModel
+        internal static void AddInheritedDeclarations<e>(Vallavan.Prism.ViewModel.ObjectViewModel @this, FSharpRef<bool> topSpaceBefore, Tuple<Vallavan.Prism.ViewModel.InheritedFromViewModel, IEnumerable<e>> tupledArg) where e : Vallavan.Prism.ViewModel.DeclarationViewModel
         {
             FSharpList<e> items = SeqModule.ToList<e>(tupledArg.Item2);
             if (items.IsEmpty)
@@ -60,7 +60,7 @@ namespace af.ae
             }
 
             Container.AddSpacerIfNeeded(@this, topSpaceBefore, null);
-            Container.liu<e>(@this, topSpaceBefore, new Tuple<IEnumerable<e>, bool, bool>(items, false, true));
+            Container.AddDeclarationGroupItems<e>(@this, topSpaceBefore, new Tuple<IEnumerable<e>, bool, bool>(items, false, true));
         }
     }
 }
