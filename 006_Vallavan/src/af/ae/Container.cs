@@ -22,7 +22,7 @@ namespace af.ae
         {
             Vallavan.Basis.XamlPath.XamlPath empty = Vallavan.Basis.XamlPath.XamlPath.Empty;
             Vallavan.Basis.XamlPath.XamlPath newPath =
-                empty.Property<Vallavan.Prism.Mvvm.ViewModels.Tree.ObservableTreeNode>(h.ae.Container.ebg.lqe);
+                empty.Property<Vallavan.Prism.Mvvm.ViewModels.Tree.ObservableTreeNode>(h.ae.Container.DataPropertyName.Instance);
 
             return newPath;
         }
@@ -86,7 +86,7 @@ namespace af.ae
         internal static string[] DependencyKindTitles()
         {
             Tuple<ObjectDependencyKind, string, string>[] source =
-                ArrayModule.Filter<Tuple<ObjectDependencyKind, string, string>>(h.ae.Container.ebm.lqk, h.ae.Container.oyt.Value);
+                ArrayModule.Filter<Tuple<ObjectDependencyKind, string, string>>(h.ae.Container.IsNotExcludedKind.Instance, h.ae.Container.oyt.Value);
             // Filter is not expected to return null; the check mirrors the usual array-argument
             // guard and raises under the parameter name "array".
             if (source == null)

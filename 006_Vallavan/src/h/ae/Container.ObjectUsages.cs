@@ -12,9 +12,9 @@ namespace h.ae;
 
 internal static partial class Container {
     [global::System.Serializable]
-    internal sealed class ebg : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Prism.Mvvm.ViewModels.Tree.ObservableTreeNode, string> {
+    internal sealed class DataPropertyName : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Prism.Mvvm.ViewModels.Tree.ObservableTreeNode, string> {
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal ebg() {
+        internal DataPropertyName() {
         }
         /// <summary>
         /// Returns the same label for every node and ignores the node itself.
@@ -22,12 +22,12 @@ internal static partial class Container {
         public override string Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Tree.ObservableTreeNode x) {
             return "Data";
         }
-        internal static readonly global::h.ae.Container.ebg lqe = new global::h.ae.Container.ebg();
+        internal static readonly global::h.ae.Container.DataPropertyName Instance = new global::h.ae.Container.DataPropertyName();
     }
     [global::System.Serializable]
-    internal sealed class ebh : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Vallavan.Index.ObjectDependencyKind[]> {
+    internal sealed class EventAndInterfaceDependencyKinds : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Vallavan.Index.ObjectDependencyKind[]> {
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal ebh() {
+        internal EventAndInterfaceDependencyKinds() {
         }
         /// <summary>
         /// These kinds are listed together as one fixed set.
@@ -35,22 +35,22 @@ internal static partial class Container {
         public override global::Vallavan.Index.ObjectDependencyKind[] Invoke(global::Microsoft.FSharp.Core.Unit unit) {
             return new global::Vallavan.Index.ObjectDependencyKind[] { global::Vallavan.Index.ObjectDependencyKind.HasEvent, global::Vallavan.Index.ObjectDependencyKind.InterfaceDeclaration, global::Vallavan.Index.ObjectDependencyKind.InterfaceImplementation, global::Vallavan.Index.ObjectDependencyKind.SubscribedBy, global::Vallavan.Index.ObjectDependencyKind.SubscribesTo, global::Vallavan.Index.ObjectDependencyKind.TemporaryInterfaceImplementation, global::Vallavan.Index.ObjectDependencyKind.ImplementsInterfaceTypes, global::Vallavan.Index.ObjectDependencyKind.ImplementsInterfaceModuleMethod, global::Vallavan.Index.ObjectDependencyKind.ExtendsType, global::Vallavan.Index.ObjectDependencyKind.ExtendedBy };
         }
-        internal static readonly global::h.ae.Container.ebh lqf = new global::h.ae.Container.ebh();
+        internal static readonly global::h.ae.Container.EventAndInterfaceDependencyKinds Instance = new global::h.ae.Container.EventAndInterfaceDependencyKinds();
     }
     [global::System.Serializable]
-    internal sealed class ebi : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::System.Tuple<global::Vallavan.Index.ObjectDependencyKind, string, string>[]> {
+    internal sealed class CreateDependencyKinds : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::System.Tuple<global::Vallavan.Index.ObjectDependencyKind, string, string>[]> {
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal ebi() {
+        internal CreateDependencyKinds() {
         }
         public override global::System.Tuple<global::Vallavan.Index.ObjectDependencyKind, string, string>[] Invoke(global::Microsoft.FSharp.Core.Unit unit) {
             return global::af.ae.Container.DependencyKinds();
         }
-        internal static readonly global::h.ae.Container.ebi lqg = new global::h.ae.Container.ebi();
+        internal static readonly global::h.ae.Container.CreateDependencyKinds Instance = new global::h.ae.Container.CreateDependencyKinds();
     }
     [global::System.Serializable]
-    internal sealed class ebj : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, string> {
+    internal sealed class EventSubscriberLabel : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, string> {
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal ebj() {
+        internal EventSubscriberLabel() {
         }
         /// <summary>
         /// A fixed label.
@@ -58,12 +58,12 @@ internal static partial class Container {
         public override string Invoke(global::Microsoft.FSharp.Core.Unit unit) {
             return "Event subscriber";
         }
-        internal static readonly global::h.ae.Container.ebj lqh = new global::h.ae.Container.ebj();
+        internal static readonly global::h.ae.Container.EventSubscriberLabel Instance = new global::h.ae.Container.EventSubscriberLabel();
     }
     [global::System.Serializable]
-    internal sealed class ebk : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Vallavan.Index.ObjectDependencyKind[]> {
+    internal sealed class ContainmentDependencyKinds : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Vallavan.Index.ObjectDependencyKind[]> {
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal ebk() {
+        internal ContainmentDependencyKinds() {
         }
         /// <summary>
         /// This is the second fixed set of kinds. Each call returns a new array, so callers may
@@ -72,22 +72,22 @@ internal static partial class Container {
         public override global::Vallavan.Index.ObjectDependencyKind[] Invoke(global::Microsoft.FSharp.Core.Unit unit) {
             return new global::Vallavan.Index.ObjectDependencyKind[] { global::Vallavan.Index.ObjectDependencyKind.Contains, global::Vallavan.Index.ObjectDependencyKind.PackagedWithin, global::Vallavan.Index.ObjectDependencyKind.HasDependency, global::Vallavan.Index.ObjectDependencyKind.DependencyOf };
         }
-        internal static readonly global::h.ae.Container.ebk lqi = new global::h.ae.Container.ebk();
+        internal static readonly global::h.ae.Container.ContainmentDependencyKinds Instance = new global::h.ae.Container.ContainmentDependencyKinds();
     }
     [global::System.Serializable]
-    internal sealed class ebl : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, string[]> {
+    internal sealed class CreateDependencyKindTitles : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, string[]> {
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal ebl() {
+        internal CreateDependencyKindTitles() {
         }
         public override string[] Invoke(global::Microsoft.FSharp.Core.Unit unit) {
             return global::af.ae.Container.DependencyKindTitles();
         }
-        internal static readonly global::h.ae.Container.ebl lqj = new global::h.ae.Container.ebl();
+        internal static readonly global::h.ae.Container.CreateDependencyKindTitles Instance = new global::h.ae.Container.CreateDependencyKindTitles();
     }
     [global::System.Serializable]
-    internal sealed class ebm : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Tuple<global::Vallavan.Index.ObjectDependencyKind, string, string>, bool> {
+    internal sealed class IsNotExcludedKind : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Tuple<global::Vallavan.Index.ObjectDependencyKind, string, string>, bool> {
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal ebm() {
+        internal IsNotExcludedKind() {
         }
         public override bool Invoke(global::System.Tuple<global::Vallavan.Index.ObjectDependencyKind, string, string> tupledArg) {
             global::Vallavan.Index.ObjectDependencyKind kind = tupledArg.Item1;
@@ -110,17 +110,17 @@ internal static partial class Container {
             }
             return !found;
         }
-        internal static readonly global::h.ae.Container.ebm lqk = new global::h.ae.Container.ebm();
+        internal static readonly global::h.ae.Container.IsNotExcludedKind Instance = new global::h.ae.Container.IsNotExcludedKind();
     }
     /// <summary>
     /// Membership test against the captured set, used as a filter predicate.
     /// </summary>
     [global::System.Serializable]
-    internal sealed class ebn : global::Microsoft.FSharp.Core.FSharpFunc<string, bool> {
+    internal sealed class ContainedInSet : global::Microsoft.FSharp.Core.FSharpFunc<string, bool> {
         [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
         public global::System.Collections.Generic.HashSet<string> objectArg;
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal ebn(global::System.Collections.Generic.HashSet<string> objectArg) {
+        internal ContainedInSet(global::System.Collections.Generic.HashSet<string> objectArg) {
             this.objectArg = objectArg;
         }
         /// <summary>
@@ -132,9 +132,9 @@ internal static partial class Container {
         }
     }
     [global::System.Serializable]
-    internal sealed class ebo : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel, global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Prism.Mvvm.ViewModels.Al.Module.ModuleViewModel>> {
+    internal sealed class UsageModuleOption : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel, global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Prism.Mvvm.ViewModels.Al.Module.ModuleViewModel>> {
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal ebo() {
+        internal UsageModuleOption() {
         }
         /// <summary>
         /// A usage whose object has no module definition maps to None. GroupBy then puts all such
@@ -147,12 +147,12 @@ internal static partial class Container {
             }
             return global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Prism.Mvvm.ViewModels.Al.Module.ModuleViewModel>.Some(moduleDefinition);
         }
-        internal static readonly global::h.ae.Container.ebo lql = new global::h.ae.Container.ebo();
+        internal static readonly global::h.ae.Container.UsageModuleOption Instance = new global::h.ae.Container.UsageModuleOption();
     }
     [global::System.Serializable]
-    internal sealed class ebp : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::System.Tuple<global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Prism.Mvvm.ViewModels.Al.Module.ModuleViewModel>, global::System.Collections.Generic.IEnumerable<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel>>, global::System.Tuple<global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Prism.Mvvm.ViewModels.Al.Module.ModuleViewModel>, global::System.Collections.Generic.IEnumerable<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel>>, int> {
+    internal sealed class CompareModuleGroupsDescending : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::System.Tuple<global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Prism.Mvvm.ViewModels.Al.Module.ModuleViewModel>, global::System.Collections.Generic.IEnumerable<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel>>, global::System.Tuple<global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Prism.Mvvm.ViewModels.Al.Module.ModuleViewModel>, global::System.Collections.Generic.IEnumerable<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel>>, int> {
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal ebp() {
+        internal CompareModuleGroupsDescending() {
         }
         /// <summary>
         /// Descending comparer on the ModuleSortOrder of each group's first usage. If first is 2
@@ -169,10 +169,10 @@ internal static partial class Container {
             int firstOrder = global::Microsoft.FSharp.Collections.SeqModule.Head<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel>(usages).Object.ModuleSortOrder;
             return (secondOrder > firstOrder ? 1 : 0) - (secondOrder < firstOrder ? 1 : 0);
         }
-        internal static readonly global::h.ae.Container.ebp lqm = new global::h.ae.Container.ebp();
+        internal static readonly global::h.ae.Container.CompareModuleGroupsDescending Instance = new global::h.ae.Container.CompareModuleGroupsDescending();
     }
     [global::System.Serializable]
-    internal sealed class ebq : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Tuple<global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Prism.Mvvm.ViewModels.Al.Module.ModuleViewModel>, global::System.Collections.Generic.IEnumerable<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel>>, global::Microsoft.FSharp.Core.Unit> {
+    internal sealed class AddModuleGroupNode : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Tuple<global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Prism.Mvvm.ViewModels.Al.Module.ModuleViewModel>, global::System.Collections.Generic.IEnumerable<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel>>, global::Microsoft.FSharp.Core.Unit> {
         [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
         public global::Vallavan.Prism.ViewModel.ObjectUsageListViewModel @this;
 
@@ -204,35 +204,35 @@ internal static partial class Container {
             // name.
             if (this.@this.settings.groupsByType) {
                 global::Microsoft.FSharp.Collections.SeqModule.Iterate<global::System.Tuple<global::Vallavan.Syntax.ObjectType, global::System.Collections.Generic.IEnumerable<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel>>>(
-                    new global::h.ae.Container.ebt(group),
+                    new global::h.ae.Container.AddTypeGroupNode(group),
                     global::Microsoft.FSharp.Collections.SeqModule.SortBy<global::System.Tuple<global::Vallavan.Syntax.ObjectType, global::System.Collections.Generic.IEnumerable<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel>>, int>(
-                        global::h.ae.Container.ebs.lqo,
-                        global::Microsoft.FSharp.Collections.SeqModule.GroupBy<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel, global::Vallavan.Syntax.ObjectType>(global::h.ae.Container.ebr.lqn, usages)));
+                        global::h.ae.Container.TypeGroupSortKey.Instance,
+                        global::Microsoft.FSharp.Collections.SeqModule.GroupBy<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel, global::Vallavan.Syntax.ObjectType>(global::h.ae.Container.UsageObjectType.Instance, usages)));
             } else {
                 global::Microsoft.FSharp.Collections.SeqModule.Iterate<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel>(
-                    new global::h.ae.Container.ebx(group),
-                    global::Microsoft.FSharp.Collections.SeqModule.SortBy<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel, global::System.Tuple<int, string>>(global::h.ae.Container.ebw.lqq, usages));
+                    new global::h.ae.Container.AddUsageToModuleGroup(group),
+                    global::Microsoft.FSharp.Collections.SeqModule.SortBy<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel, global::System.Tuple<int, string>>(global::h.ae.Container.UsageTypeNameKey.Instance, usages));
             }
             this.roots.Add(group);
             return null;
         }
     }
     [global::System.Serializable]
-    internal sealed class ebr : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel, global::Vallavan.Syntax.ObjectType> {
+    internal sealed class UsageObjectType : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel, global::Vallavan.Syntax.ObjectType> {
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal ebr() {
+        internal UsageObjectType() {
         }
         public override global::Vallavan.Syntax.ObjectType Invoke(global::Vallavan.Prism.ViewModel.ObjectUsageViewModel usage) {
             global::Vallavan.Prism.ViewModel.ObjectReferenceViewModel objectViewModel = usage.Object;
             global::Vallavan.Syntax.ObjectReference reference = objectViewModel.qualifiableObjectRef.Object;
             return reference.Type;
         }
-        internal static readonly global::h.ae.Container.ebr lqn = new global::h.ae.Container.ebr();
+        internal static readonly global::h.ae.Container.UsageObjectType Instance = new global::h.ae.Container.UsageObjectType();
     }
     [global::System.Serializable]
-    internal sealed class ebs : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Tuple<global::Vallavan.Syntax.ObjectType, global::System.Collections.Generic.IEnumerable<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel>>, int> {
+    internal sealed class TypeGroupSortKey : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Tuple<global::Vallavan.Syntax.ObjectType, global::System.Collections.Generic.IEnumerable<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel>>, int> {
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal ebs() {
+        internal TypeGroupSortKey() {
         }
         /// <summary>
         /// Orders type groups by the key that ObjectTypeNameExtensions returns for the type of the group's
@@ -246,13 +246,13 @@ internal static partial class Container {
             global::Vallavan.Syntax.ObjectReference reference = objectViewModel.qualifiableObjectRef.Object;
             return global::Vallavan.Syntax.ObjectTypeExtensions.SortOrder(reference.Type);
         }
-        internal static readonly global::h.ae.Container.ebs lqo = new global::h.ae.Container.ebs();
+        internal static readonly global::h.ae.Container.TypeGroupSortKey Instance = new global::h.ae.Container.TypeGroupSortKey();
     }
     [global::System.Serializable]
-    internal sealed class ebt : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Tuple<global::Vallavan.Syntax.ObjectType, global::System.Collections.Generic.IEnumerable<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel>>, global::Microsoft.FSharp.Core.Unit> {
+    internal sealed class AddTypeGroupNode : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Tuple<global::Vallavan.Syntax.ObjectType, global::System.Collections.Generic.IEnumerable<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel>>, global::Microsoft.FSharp.Core.Unit> {
         public global::Vallavan.Prism.Mvvm.ViewModels.Tree.ObservableTreeNode group;
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal ebt(global::Vallavan.Prism.Mvvm.ViewModels.Tree.ObservableTreeNode group) {
+        internal AddTypeGroupNode(global::Vallavan.Prism.Mvvm.ViewModels.Tree.ObservableTreeNode group) {
             this.group = group;
         }
         /// <summary>
@@ -270,8 +270,8 @@ internal static partial class Container {
             // Inside a type group, usages are sorted by object Id and then by name. Name only
             // breaks ties between equal Ids.
             global::Microsoft.FSharp.Collections.SeqModule.Iterate<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel>(
-                new global::h.ae.Container.ebv(typeGroup),
-                global::Microsoft.FSharp.Collections.SeqModule.SortBy<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel, global::System.Tuple<int, string>>(global::h.ae.Container.ebu.lqp, usages));
+                new global::h.ae.Container.AddUsageToTypeGroup(typeGroup),
+                global::Microsoft.FSharp.Collections.SeqModule.SortBy<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel, global::System.Tuple<int, string>>(global::h.ae.Container.UsageIdNameKey.Instance, usages));
             // The type node is attached after its children are added, for the same reason as the
             // module node.
             this.group.AddChild(typeGroup);
@@ -279,9 +279,9 @@ internal static partial class Container {
         }
     }
     [global::System.Serializable]
-    internal sealed class ebu : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel, global::System.Tuple<int, string>> {
+    internal sealed class UsageIdNameKey : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel, global::System.Tuple<int, string>> {
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal ebu() {
+        internal UsageIdNameKey() {
         }
         /// <summary>
         /// This is the sort key for usages inside a type group, as the tuple (Id, name). Tuples
@@ -290,13 +290,13 @@ internal static partial class Container {
         public override global::System.Tuple<int, string> Invoke(global::Vallavan.Prism.ViewModel.ObjectUsageViewModel usage) {
             return new global::System.Tuple<int, string>(usage.Object.Id, usage.Object.name);
         }
-        internal static readonly global::h.ae.Container.ebu lqp = new global::h.ae.Container.ebu();
+        internal static readonly global::h.ae.Container.UsageIdNameKey Instance = new global::h.ae.Container.UsageIdNameKey();
     }
     [global::System.Serializable]
-    internal sealed class ebv : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel, global::Microsoft.FSharp.Core.Unit> {
+    internal sealed class AddUsageToTypeGroup : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel, global::Microsoft.FSharp.Core.Unit> {
         public global::Vallavan.Prism.Mvvm.ViewModels.Tree.ObservableTreeNode typeGroup;
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal ebv(global::Vallavan.Prism.Mvvm.ViewModels.Tree.ObservableTreeNode typeGroup) {
+        internal AddUsageToTypeGroup(global::Vallavan.Prism.Mvvm.ViewModels.Tree.ObservableTreeNode typeGroup) {
             this.typeGroup = typeGroup;
         }
         public override global::Microsoft.FSharp.Core.Unit Invoke(global::Vallavan.Prism.ViewModel.ObjectUsageViewModel usage) {
@@ -308,9 +308,9 @@ internal static partial class Container {
         }
     }
     [global::System.Serializable]
-    internal sealed class ebw : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel, global::System.Tuple<int, string>> {
+    internal sealed class UsageTypeNameKey : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel, global::System.Tuple<int, string>> {
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal ebw() {
+        internal UsageTypeNameKey() {
         }
         /// <summary>
         /// This is the sort key for the flat layout, as the tuple (type key, name). Usages of the
@@ -321,13 +321,13 @@ internal static partial class Container {
             global::Vallavan.Syntax.ObjectReference reference = objectViewModel.qualifiableObjectRef.Object;
             return new global::System.Tuple<int, string>(global::Vallavan.Syntax.ObjectTypeExtensions.SortOrder(reference.Type), usage.Object.name);
         }
-        internal static readonly global::h.ae.Container.ebw lqq = new global::h.ae.Container.ebw();
+        internal static readonly global::h.ae.Container.UsageTypeNameKey Instance = new global::h.ae.Container.UsageTypeNameKey();
     }
     [global::System.Serializable]
-    internal sealed class ebx : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel, global::Microsoft.FSharp.Core.Unit> {
+    internal sealed class AddUsageToModuleGroup : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel, global::Microsoft.FSharp.Core.Unit> {
         public global::Vallavan.Prism.Mvvm.ViewModels.Tree.ObservableTreeNode group;
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal ebx(global::Vallavan.Prism.Mvvm.ViewModels.Tree.ObservableTreeNode group) {
+        internal AddUsageToModuleGroup(global::Vallavan.Prism.Mvvm.ViewModels.Tree.ObservableTreeNode group) {
             this.group = group;
         }
         public override global::Microsoft.FSharp.Core.Unit Invoke(global::Vallavan.Prism.ViewModel.ObjectUsageViewModel usage) {
@@ -339,7 +339,7 @@ internal static partial class Container {
         }
     }
     [global::System.Serializable]
-    internal sealed class eby : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Prism.ViewModel.TextSearchViewModel, global::Microsoft.FSharp.Core.Unit> {
+    internal sealed class RefreshOnFilterUpdated : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Prism.ViewModel.TextSearchViewModel, global::Microsoft.FSharp.Core.Unit> {
         [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
         public global::Vallavan.Prism.ViewModel.ObjectUsageListViewModel @this;
         public override global::Microsoft.FSharp.Core.Unit Invoke(global::Vallavan.Prism.ViewModel.TextSearchViewModel _arg3) {
@@ -348,12 +348,12 @@ internal static partial class Container {
         }
     }
     [global::System.Serializable]
-    internal sealed class ebz : global::Microsoft.FSharp.Core.FSharpFunc<global::System.ComponentModel.PropertyChangedEventHandler, global::Microsoft.FSharp.Core.Unit> {
+    internal sealed class AddSettingsPropertyChanged : global::Microsoft.FSharp.Core.FSharpFunc<global::System.ComponentModel.PropertyChangedEventHandler, global::Microsoft.FSharp.Core.Unit> {
         [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
         public global::Vallavan.Prism.ViewModel.DependencyListSettingsViewModel eventTarget;
 
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal ebz(global::Vallavan.Prism.ViewModel.DependencyListSettingsViewModel eventTarget) {
+        internal AddSettingsPropertyChanged(global::Vallavan.Prism.ViewModel.DependencyListSettingsViewModel eventTarget) {
             this.eventTarget = eventTarget;
         }
 
@@ -366,11 +366,11 @@ internal static partial class Container {
         }
     }
     [global::System.Serializable]
-    internal sealed class eca : global::Microsoft.FSharp.Core.FSharpFunc<global::System.ComponentModel.PropertyChangedEventHandler, global::Microsoft.FSharp.Core.Unit> {
+    internal sealed class RemoveSettingsPropertyChanged : global::Microsoft.FSharp.Core.FSharpFunc<global::System.ComponentModel.PropertyChangedEventHandler, global::Microsoft.FSharp.Core.Unit> {
         [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
         public global::Vallavan.Prism.ViewModel.DependencyListSettingsViewModel eventTarget;
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal eca(global::Vallavan.Prism.ViewModel.DependencyListSettingsViewModel eventTarget) {
+        internal RemoveSettingsPropertyChanged(global::Vallavan.Prism.ViewModel.DependencyListSettingsViewModel eventTarget) {
             this.eventTarget = eventTarget;
         }
 
@@ -390,10 +390,10 @@ internal static partial class Container {
     [global::System.Serializable]
     [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto), global::System.Runtime.CompilerServices.SpecialName]
     [CompilationMapping(SourceConstructFlags.Closure)]
-    internal sealed class ecb {
+    internal sealed class SettingsPropertyChangedInvoker {
         [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
         public global::Microsoft.FSharp.Core.FSharpFunc<object, global::Microsoft.FSharp.Core.FSharpFunc<global::System.ComponentModel.PropertyChangedEventArgs, global::Microsoft.FSharp.Core.Unit>> callback;
-        public ecb(global::Microsoft.FSharp.Core.FSharpFunc<object, global::Microsoft.FSharp.Core.FSharpFunc<global::System.ComponentModel.PropertyChangedEventArgs, global::Microsoft.FSharp.Core.Unit>> callback) {
+        public SettingsPropertyChangedInvoker(global::Microsoft.FSharp.Core.FSharpFunc<object, global::Microsoft.FSharp.Core.FSharpFunc<global::System.ComponentModel.PropertyChangedEventArgs, global::Microsoft.FSharp.Core.Unit>> callback) {
             this.callback = callback;
         }
         internal void Invoke(object sender, global::System.ComponentModel.PropertyChangedEventArgs e) {
@@ -401,21 +401,21 @@ internal static partial class Container {
         }
     }
     [global::System.Serializable]
-    internal sealed class ecc : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.FSharpFunc<object, global::Microsoft.FSharp.Core.FSharpFunc<global::System.ComponentModel.PropertyChangedEventArgs, global::Microsoft.FSharp.Core.Unit>>, global::System.ComponentModel.PropertyChangedEventHandler> {
+    internal sealed class CreateSettingsPropertyChangedHandler : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.FSharpFunc<object, global::Microsoft.FSharp.Core.FSharpFunc<global::System.ComponentModel.PropertyChangedEventArgs, global::Microsoft.FSharp.Core.Unit>>, global::System.ComponentModel.PropertyChangedEventHandler> {
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal ecc() {
+        internal CreateSettingsPropertyChangedHandler() {
         }
         /// <summary>
         /// Each call makes a new wrapper and a new delegate. Callers must keep the result if they
         /// intend to remove it later.
         /// </summary>
         public override global::System.ComponentModel.PropertyChangedEventHandler Invoke(global::Microsoft.FSharp.Core.FSharpFunc<object, global::Microsoft.FSharp.Core.FSharpFunc<global::System.ComponentModel.PropertyChangedEventArgs, global::Microsoft.FSharp.Core.Unit>> callback) {
-            return new global::System.ComponentModel.PropertyChangedEventHandler(new global::h.ae.Container.ecb(callback).Invoke);
+            return new global::System.ComponentModel.PropertyChangedEventHandler(new global::h.ae.Container.SettingsPropertyChangedInvoker(callback).Invoke);
         }
-        internal static readonly global::h.ae.Container.ecc lqr = new global::h.ae.Container.ecc();
+        internal static readonly global::h.ae.Container.CreateSettingsPropertyChangedHandler Instance = new global::h.ae.Container.CreateSettingsPropertyChangedHandler();
     }
     [global::System.Serializable]
-    internal sealed class ecd : global::Microsoft.FSharp.Core.FSharpFunc<global::System.ComponentModel.PropertyChangedEventArgs, global::Microsoft.FSharp.Core.Unit> {
+    internal sealed class RebuildOnGroupsByType : global::Microsoft.FSharp.Core.FSharpFunc<global::System.ComponentModel.PropertyChangedEventArgs, global::Microsoft.FSharp.Core.Unit> {
         [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
         public global::Vallavan.Prism.ViewModel.ObjectUsageListViewModel @this;
 
@@ -436,9 +436,9 @@ internal static partial class Container {
         }
     }
     [global::System.Serializable]
-    internal sealed class ece : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel, string[]> {
+    internal sealed class UsageFilterLabels : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Prism.ViewModel.ObjectUsageViewModel, string[]> {
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal ece() {
+        internal UsageFilterLabels() {
         }
         /// <summary>
         /// Returns a usage's labels, which can then be flattened across usages for counting.
@@ -446,12 +446,12 @@ internal static partial class Container {
         public override string[] Invoke(global::Vallavan.Prism.ViewModel.ObjectUsageViewModel _arg152) {
             return _arg152.FilterLabels;
         }
-        internal static readonly global::h.ae.Container.ece lqs = new global::h.ae.Container.ece();
+        internal static readonly global::h.ae.Container.UsageFilterLabels Instance = new global::h.ae.Container.UsageFilterLabels();
     }
     [global::System.Serializable]
-    internal sealed class ecf : global::Microsoft.FSharp.Core.FSharpFunc<string, string> {
+    internal sealed class FilterLabelIdentity : global::Microsoft.FSharp.Core.FSharpFunc<string, string> {
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal ecf() {
+        internal FilterLabelIdentity() {
         }
         /// <summary>
         /// Identity key, so labels are grouped or counted by their exact text.
@@ -459,12 +459,12 @@ internal static partial class Container {
         public override string Invoke(string x) {
             return x;
         }
-        internal static readonly global::h.ae.Container.ecf lqt = new global::h.ae.Container.ecf();
+        internal static readonly global::h.ae.Container.FilterLabelIdentity Instance = new global::h.ae.Container.FilterLabelIdentity();
     }
     [global::System.Serializable]
-    internal sealed class ecg : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Tuple<string, int>, int> {
+    internal sealed class FilterLabelOrder : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Tuple<string, int>, int> {
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal ecg() {
+        internal FilterLabelOrder() {
         }
         /// <summary>
         /// Filter labels are ordered only by the rank from DependencyKindLabels. The count is
@@ -475,10 +475,10 @@ internal static partial class Container {
             int count = tupledArg.Item2;
             return global::Vallavan.Prism.ViewModel.DependencyKindLabels.order(label);
         }
-        internal static readonly global::h.ae.Container.ecg lqu = new global::h.ae.Container.ecg();
+        internal static readonly global::h.ae.Container.FilterLabelOrder Instance = new global::h.ae.Container.FilterLabelOrder();
     }
     [global::System.Serializable]
-    internal sealed partial class ech : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, global::System.Tuple<string, int>, global::Microsoft.FSharp.Core.Unit> {
+    internal sealed partial class AddKindFilter : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, global::System.Tuple<string, int>, global::Microsoft.FSharp.Core.Unit> {
         [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
         public global::Vallavan.Prism.ViewModel.ObjectUsageListViewModel @this;
     }

@@ -1,7 +1,7 @@
 namespace h.ae {
     internal static partial class Container {
 
-        internal sealed partial class ech : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<   int, global::System.Tuple<string, int>, global::Microsoft.FSharp.Core.Unit> {
+        internal sealed partial class AddKindFilter : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<   int, global::System.Tuple<string, int>, global::Microsoft.FSharp.Core.Unit> {
             /// <summary>
             /// Builds one dependency kind filter from an index and a pair of kind name and count,
             /// wires its selection to the owning list view model, and files it under the primary or

@@ -84,11 +84,11 @@ namespace h.ae {
         /// </summary>
         static Container() {
             Container.llh = LazyExtensions.Create<XamlPath>(Container.DefaultXamlPath.Instance);
-            Container.lli = LazyExtensions.Create<ObjectDependencyKind[]>(Container.ebh.lqf);
-            Container.llj = LazyExtensions.Create<Tuple<ObjectDependencyKind, string, string>[]>(Container.ebi.lqg);
-            Container.llk = LazyExtensions.Create<string>(Container.ebj.lqh);
-            Container.lll = LazyExtensions.Create<ObjectDependencyKind[]>(Container.ebk.lqi);
-            Container.llm = LazyExtensions.Create<string[]>(Container.ebl.lqj);
+            Container.lli = LazyExtensions.Create<ObjectDependencyKind[]>(Container.EventAndInterfaceDependencyKinds.Instance);
+            Container.llj = LazyExtensions.Create<Tuple<ObjectDependencyKind, string, string>[]>(Container.CreateDependencyKinds.Instance);
+            Container.llk = LazyExtensions.Create<string>(Container.EventSubscriberLabel.Instance);
+            Container.lll = LazyExtensions.Create<ObjectDependencyKind[]>(Container.ContainmentDependencyKinds.Instance);
+            Container.llm = LazyExtensions.Create<string[]>(Container.CreateDependencyKindTitles.Instance);
             MainWindowViewModel.trace = new Trace<MainWindowViewModel>(PrismActivitySources.activitySource);
             // Volatile.Write publishes the progress counter only after trace is assigned, so a
             // thread that sees 3 also sees the trace.

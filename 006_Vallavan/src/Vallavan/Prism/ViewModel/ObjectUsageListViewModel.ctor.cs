@@ -31,9 +31,9 @@ public sealed partial class ObjectUsageListViewModel
         this.moreKindFilters = new ObservableCollection<DependencyKindFilterViewModel>();
         this.selectedKinds = new HashSet<string>();
         this.rootNodes = new ObservableCollection<ObservableTreeNode>();
-        this.filterSubscription = ObservableModule.Subscribe(new UsageClosures.eby { @this = this }, textSearch.FilterUpdated);
+        this.filterSubscription = ObservableModule.Subscribe(new UsageClosures.RefreshOnFilterUpdated { @this = this }, textSearch.FilterUpdated);
         var settingsChanged = RuntimeHelpers.CreateEvent<PropertyChangedEventHandler, PropertyChangedEventArgs>(
-            new UsageClosures.ebz(settings), new UsageClosures.eca(settings), UsageClosures.ecc.lqr);
-        this.settingsSubscription = ObservableModule.Subscribe(new UsageClosures.ecd { @this = this }, settingsChanged);
+            new UsageClosures.AddSettingsPropertyChanged(settings), new UsageClosures.RemoveSettingsPropertyChanged(settings), UsageClosures.CreateSettingsPropertyChangedHandler.Instance);
+        this.settingsSubscription = ObservableModule.Subscribe(new UsageClosures.RebuildOnGroupsByType { @this = this }, settingsChanged);
     }
 }

@@ -19,9 +19,9 @@ public sealed partial class ObjectUsageListViewModel
         this.kindFilters.Clear();
         this.moreKindFilters.Clear();
         this.selectedKinds.Clear();
-        var labels = SeqModule.Collect<ObjectUsageViewModel, string[], string>(UsageClosures.ece.lqs, this.items);
-        var counts = SeqModule.CountBy<string, string>(UsageClosures.ecf.lqt, labels);
-        SeqModule.IterateIndexed(new UsageClosures.ech { @this = this }, SeqModule.SortBy<System.Tuple<string, int>, int>(UsageClosures.ecg.lqu, counts));
+        var labels = SeqModule.Collect<ObjectUsageViewModel, string[], string>(UsageClosures.UsageFilterLabels.Instance, this.items);
+        var counts = SeqModule.CountBy<string, string>(UsageClosures.FilterLabelIdentity.Instance, labels);
+        SeqModule.IterateIndexed(new UsageClosures.AddKindFilter { @this = this }, SeqModule.SortBy<System.Tuple<string, int>, int>(UsageClosures.FilterLabelOrder.Instance, counts));
     }
 
     /// <summary>
@@ -31,8 +31,8 @@ public sealed partial class ObjectUsageListViewModel
     internal void buildTree()
     {
         this.rootNodes.Clear();
-        var groups = SeqModule.SortWith(UsageClosures.ebp.lqm, SeqModule.GroupBy(UsageClosures.ebo.lql, this.items));
-        SeqModule.Iterate(new UsageClosures.ebq { @this = this, roots = this.rootNodes }, groups);
+        var groups = SeqModule.SortWith(UsageClosures.CompareModuleGroupsDescending.Instance, SeqModule.GroupBy(UsageClosures.UsageModuleOption.Instance, this.items));
+        SeqModule.Iterate(new UsageClosures.AddModuleGroupNode { @this = this, roots = this.rootNodes }, groups);
     }
 
     /// <summary>
