@@ -31,11 +31,11 @@ namespace h.ae
         internal sealed partial class edh : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
         {
             /// <summary>
-            /// Binds the string computation to continuation edg for this view model.
+            /// Binds the string computation to continuation CopyProcedureSourceToClipboard for this view model.
             /// </summary>
             public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
             {
-                return AsyncPrimitives.Bind<Unit, string>(ctxt, computation, new edg(@this));
+                return AsyncPrimitives.Bind<Unit, string>(ctxt, computation, new CopyProcedureSourceToClipboard(@this));
             }
         }
 

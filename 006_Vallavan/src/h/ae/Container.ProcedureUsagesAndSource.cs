@@ -17,7 +17,7 @@ namespace h.ae {
                 // collection, so the filter reports selection changes from the moment it becomes
                 // visible. The subscription is never removed here, so it lives as long as the
                 // filter and the list view model that holds it.
-                global::Microsoft.FSharp.Control.CommonExtensions.AddToObservable<global::System.ComponentModel.PropertyChangedEventArgs>(((global::System.IObservable<global::System.ComponentModel.PropertyChangedEventArgs>)(global::Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<global::System.ComponentModel.PropertyChangedEventHandler, global::System.ComponentModel.PropertyChangedEventArgs>(((global::Microsoft.FSharp.Core.FSharpFunc<global::System.ComponentModel.PropertyChangedEventHandler, global::Microsoft.FSharp.Core.Unit>)(new global::h.ae.Container.eci(filter))), ((global::Microsoft.FSharp.Core.FSharpFunc<global::System.ComponentModel.PropertyChangedEventHandler, global::Microsoft.FSharp.Core.Unit>)(new global::h.ae.Container.ecj(filter))), ((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.FSharpFunc<global::System.Object, global::Microsoft.FSharp.Core.FSharpFunc<global::System.ComponentModel.PropertyChangedEventArgs, global::Microsoft.FSharp.Core.Unit>>, global::System.ComponentModel.PropertyChangedEventHandler>)global::h.ae.Container.ecl.Instance)))), ((global::Microsoft.FSharp.Core.FSharpFunc<global::System.ComponentModel.PropertyChangedEventArgs, global::Microsoft.FSharp.Core.Unit>)(new global::h.ae.Container.ecm(this.@this, filter))));
+                global::Microsoft.FSharp.Control.CommonExtensions.AddToObservable<global::System.ComponentModel.PropertyChangedEventArgs>(((global::System.IObservable<global::System.ComponentModel.PropertyChangedEventArgs>)(global::Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<global::System.ComponentModel.PropertyChangedEventHandler, global::System.ComponentModel.PropertyChangedEventArgs>(((global::Microsoft.FSharp.Core.FSharpFunc<global::System.ComponentModel.PropertyChangedEventHandler, global::Microsoft.FSharp.Core.Unit>)(new global::h.ae.Container.AddKindFilterPropertyChanged(filter))), ((global::Microsoft.FSharp.Core.FSharpFunc<global::System.ComponentModel.PropertyChangedEventHandler, global::Microsoft.FSharp.Core.Unit>)(new global::h.ae.Container.RemoveKindFilterPropertyChanged(filter))), ((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.FSharpFunc<global::System.Object, global::Microsoft.FSharp.Core.FSharpFunc<global::System.ComponentModel.PropertyChangedEventArgs, global::Microsoft.FSharp.Core.Unit>>, global::System.ComponentModel.PropertyChangedEventHandler>)global::h.ae.Container.CreateKindFilterPropertyChangedHandler.Instance)))), ((global::Microsoft.FSharp.Core.FSharpFunc<global::System.ComponentModel.PropertyChangedEventArgs, global::Microsoft.FSharp.Core.Unit>)(new global::h.ae.Container.OnKindFilterSelectionChanged(this.@this, filter))));
                 // Filters are split by their position in the input sequence: the first
                 // primaryKindFilterCount kinds go to kindFilters and the rest to moreKindFilters.
                 // With a count of 3 and five kinds, indexes 0 to 2 are primary and indexes 3 and 4
@@ -34,14 +34,14 @@ namespace h.ae {
 
 
         [global::System.Serializable]
-        internal sealed class eci : global::Microsoft.FSharp.Core.FSharpFunc<global::System.ComponentModel.PropertyChangedEventHandler, global::Microsoft.FSharp.Core.Unit> {
+        internal sealed class AddKindFilterPropertyChanged : global::Microsoft.FSharp.Core.FSharpFunc<global::System.ComponentModel.PropertyChangedEventHandler, global::Microsoft.FSharp.Core.Unit> {
             public global::Vallavan.Prism.Mvvm.ViewModels.Al.Object.DependencyKindFilterViewModel filter;
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            internal eci(global::Vallavan.Prism.Mvvm.ViewModels.Al.Object.DependencyKindFilterViewModel filter) {
+            internal AddKindFilterPropertyChanged(global::Vallavan.Prism.Mvvm.ViewModels.Al.Object.DependencyKindFilterViewModel filter) {
                 this.filter = filter;
             }
             /// <summary>
-            /// Adds the handler when the event wrapper gains a subscriber; ecj removes the same
+            /// Adds the handler when the event wrapper gains a subscriber; RemoveKindFilterPropertyChanged removes the same
             /// delegate, so both must act on the same filter instance.
             /// </summary>
             public override global::Microsoft.FSharp.Core.Unit Invoke(global::System.ComponentModel.PropertyChangedEventHandler eventDelegate) {
@@ -52,10 +52,10 @@ namespace h.ae {
 
 
         [global::System.Serializable]
-        internal sealed class ecj : global::Microsoft.FSharp.Core.FSharpFunc<global::System.ComponentModel.PropertyChangedEventHandler, global::Microsoft.FSharp.Core.Unit> {
+        internal sealed class RemoveKindFilterPropertyChanged : global::Microsoft.FSharp.Core.FSharpFunc<global::System.ComponentModel.PropertyChangedEventHandler, global::Microsoft.FSharp.Core.Unit> {
             public global::Vallavan.Prism.Mvvm.ViewModels.Al.Object.DependencyKindFilterViewModel filter;
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            internal ecj(global::Vallavan.Prism.Mvvm.ViewModels.Al.Object.DependencyKindFilterViewModel filter) {
+            internal RemoveKindFilterPropertyChanged(global::Vallavan.Prism.Mvvm.ViewModels.Al.Object.DependencyKindFilterViewModel filter) {
                 this.filter = filter;
             }
             public override global::Microsoft.FSharp.Core.Unit Invoke(global::System.ComponentModel.PropertyChangedEventHandler eventDelegate) {
@@ -69,10 +69,10 @@ namespace h.ae {
         [global::System.Runtime.CompilerServices.SpecialName()]
         [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
         [global::System.Serializable]
-        internal sealed class eck {
+        internal sealed class KindFilterPropertyChangedInvoker {
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public global::Microsoft.FSharp.Core.FSharpFunc<global::System.Object, global::Microsoft.FSharp.Core.FSharpFunc<global::System.ComponentModel.PropertyChangedEventArgs, global::Microsoft.FSharp.Core.Unit>> callback;
-            public eck(global::Microsoft.FSharp.Core.FSharpFunc<global::System.Object, global::Microsoft.FSharp.Core.FSharpFunc<global::System.ComponentModel.PropertyChangedEventArgs, global::Microsoft.FSharp.Core.Unit>> callback) {
+            public KindFilterPropertyChangedInvoker(global::Microsoft.FSharp.Core.FSharpFunc<global::System.Object, global::Microsoft.FSharp.Core.FSharpFunc<global::System.ComponentModel.PropertyChangedEventArgs, global::Microsoft.FSharp.Core.Unit>> callback) {
                 this.callback = callback;
             }
             /// <summary>
@@ -86,28 +86,28 @@ namespace h.ae {
 
 
         [global::System.Serializable]
-        internal sealed class ecl : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.FSharpFunc<global::System.Object, global::Microsoft.FSharp.Core.FSharpFunc<global::System.ComponentModel.PropertyChangedEventArgs, global::Microsoft.FSharp.Core.Unit>>, global::System.ComponentModel.PropertyChangedEventHandler> {
+        internal sealed class CreateKindFilterPropertyChangedHandler : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.FSharpFunc<global::System.Object, global::Microsoft.FSharp.Core.FSharpFunc<global::System.ComponentModel.PropertyChangedEventArgs, global::Microsoft.FSharp.Core.Unit>>, global::System.ComponentModel.PropertyChangedEventHandler> {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            internal ecl() {
+            internal CreateKindFilterPropertyChangedHandler() {
             }
             /// <summary>
             /// Wraps the callback in a standard PropertyChangedEventHandler so it can be attached
             /// to and detached from the event like any other handler.
             /// </summary>
             public override global::System.ComponentModel.PropertyChangedEventHandler Invoke(global::Microsoft.FSharp.Core.FSharpFunc<global::System.Object, global::Microsoft.FSharp.Core.FSharpFunc<global::System.ComponentModel.PropertyChangedEventArgs, global::Microsoft.FSharp.Core.Unit>> callback) {
-                var x = new global::h.ae.Container.eck(callback);
+                var x = new global::h.ae.Container.KindFilterPropertyChangedInvoker(callback);
                 return new global::System.ComponentModel.PropertyChangedEventHandler(x.Invoke);
             }
-            internal static readonly global::h.ae.Container.ecl Instance = new global::h.ae.Container.ecl();
+            internal static readonly global::h.ae.Container.CreateKindFilterPropertyChangedHandler Instance = new global::h.ae.Container.CreateKindFilterPropertyChangedHandler();
         }
 
 
         [global::System.Serializable]
-        internal sealed class ecm : global::Microsoft.FSharp.Core.FSharpFunc<global::System.ComponentModel.PropertyChangedEventArgs, global::Microsoft.FSharp.Core.Unit> {
+        internal sealed class OnKindFilterSelectionChanged : global::Microsoft.FSharp.Core.FSharpFunc<global::System.ComponentModel.PropertyChangedEventArgs, global::Microsoft.FSharp.Core.Unit> {
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public global::Vallavan.Prism.ViewModel.ObjectUsageListViewModel @this;
             public global::Vallavan.Prism.Mvvm.ViewModels.Al.Object.DependencyKindFilterViewModel filter;
-            internal ecm(global::Vallavan.Prism.ViewModel.ObjectUsageListViewModel @this, global::Vallavan.Prism.Mvvm.ViewModels.Al.Object.DependencyKindFilterViewModel filter) { this.@this = @this; this.filter = filter; }
+            internal OnKindFilterSelectionChanged(global::Vallavan.Prism.ViewModel.ObjectUsageListViewModel @this, global::Vallavan.Prism.Mvvm.ViewModels.Al.Object.DependencyKindFilterViewModel filter) { this.@this = @this; this.filter = filter; }
             public override global::Microsoft.FSharp.Core.Unit Invoke(global::System.ComponentModel.PropertyChangedEventArgs e) {
                 // Only a change to the filter's selection re-runs onKindFilterChanged;
                 // notifications for any other property of the filter are ignored, so a filter
@@ -122,9 +122,9 @@ namespace h.ae {
 
 
         [global::System.Serializable]
-        internal sealed class ecn : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Prism.Mvvm.ViewModels.Al.Object.DependencyKindFilterViewModel, global::System.Boolean> {
+        internal sealed class IsKindFilterSelected : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Prism.Mvvm.ViewModels.Al.Object.DependencyKindFilterViewModel, global::System.Boolean> {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            internal ecn() {
+            internal IsKindFilterSelected() {
             }
             /// <summary>
             /// Selection predicate for filters; true only for filters the user has selected.
@@ -132,14 +132,14 @@ namespace h.ae {
             public override global::System.Boolean Invoke(global::Vallavan.Prism.Mvvm.ViewModels.Al.Object.DependencyKindFilterViewModel filter) {
                 return filter.IsSelected;
             }
-            internal static readonly global::h.ae.Container.ecn lqw = new global::h.ae.Container.ecn();
+            internal static readonly global::h.ae.Container.IsKindFilterSelected Instance = new global::h.ae.Container.IsKindFilterSelected();
         }
 
         [global::System.Serializable]
-        internal sealed class eco : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Object, global::Microsoft.FSharp.Core.Unit> {
+        internal sealed class ShowObjectUsedByUsages : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Object, global::Microsoft.FSharp.Core.Unit> {
             public global::Vallavan.Prism.ViewModel.ObjectUsedByViewModel @_;
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            internal eco(global::Vallavan.Prism.ViewModel.ObjectUsedByViewModel @_) {
+            internal ShowObjectUsedByUsages(global::Vallavan.Prism.ViewModel.ObjectUsedByViewModel @_) {
                 this.@_ = @_;
             }
             /// <summary>
@@ -165,16 +165,16 @@ namespace h.ae {
                 }
                 // Neither an explicit count nor the flag option is given here, and the link
                 // predicate accepts every link.
-                workspaceDialogService.UsagesWindow(new global::Vallavan.Semantics.DeclarationReferenceSearchOptions(target, global::Microsoft.FSharp.Core.FSharpValueOption<global::System.Int32>.ValueNone, searchObjectFilter, global::Microsoft.FSharp.Core.FSharpValueOption<global::System.Boolean>.ValueNone, global::h.ae.Container.ecp.Instance), null);
+                workspaceDialogService.UsagesWindow(new global::Vallavan.Semantics.DeclarationReferenceSearchOptions(target, global::Microsoft.FSharp.Core.FSharpValueOption<global::System.Int32>.ValueNone, searchObjectFilter, global::Microsoft.FSharp.Core.FSharpValueOption<global::System.Boolean>.ValueNone, global::h.ae.Container.AcceptAnyUsedByLink.Instance), null);
                 return null;
             }
         }
 
 
         [global::System.Serializable]
-        internal sealed class ecp : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Semantics.Link, global::System.Boolean> {
+        internal sealed class AcceptAnyUsedByLink : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Semantics.Link, global::System.Boolean> {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            internal ecp() {
+            internal AcceptAnyUsedByLink() {
             }
             /// <summary>
             /// Accepts every link, so the usages search applies no filtering by link.
@@ -182,19 +182,19 @@ namespace h.ae {
             public override global::System.Boolean Invoke(global::Vallavan.Semantics.Link link) {
                 return true;
             }
-            internal static readonly global::h.ae.Container.ecp Instance = new global::h.ae.Container.ecp();
+            internal static readonly global::h.ae.Container.AcceptAnyUsedByLink Instance = new global::h.ae.Container.AcceptAnyUsedByLink();
         }
 
         [global::System.Serializable]
-        internal sealed class ecq : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Object, global::Vallavan.Prism.CommandArgumentStatus> {
+        internal sealed class ShowObjectUsingUsagesCanExecute : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Object, global::Vallavan.Prism.CommandArgumentStatus> {
             public global::Microsoft.FSharp.Core.FSharpValueOption<global::System.Int32> referenceSymbol;
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            internal ecq(global::Microsoft.FSharp.Core.FSharpValueOption<global::System.Int32> referenceSymbol) {
+            internal ShowObjectUsingUsagesCanExecute(global::Microsoft.FSharp.Core.FSharpValueOption<global::System.Int32> referenceSymbol) {
                 this.referenceSymbol = referenceSymbol;
             }
             /// <summary>
             /// The command is disabled with the reason "unresolved object" when the reference has
-            /// no symbol, and enabled otherwise. ecr reads referenceSymbol.Value without its own
+            /// no symbol, and enabled otherwise. ShowObjectUsingUsages reads referenceSymbol.Value without its own
             /// check, so it relies on this guard running first.
             /// </summary>
             public override global::Vallavan.Prism.CommandArgumentStatus Invoke(global::System.Object parameter) {
@@ -207,42 +207,42 @@ namespace h.ae {
         }
 
         [global::System.Serializable]
-        internal sealed class ecr : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Object, global::Microsoft.FSharp.Core.Unit> {
+        internal sealed class ShowObjectUsingUsages : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Object, global::Microsoft.FSharp.Core.Unit> {
             public global::Vallavan.Prism.ViewModel.ObjectUsingViewModel @_;
             public global::Microsoft.FSharp.Core.FSharpValueOption<global::System.Int32> referenceSymbol;
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            internal ecr(global::Vallavan.Prism.ViewModel.ObjectUsingViewModel @_, global::Microsoft.FSharp.Core.FSharpValueOption<global::System.Int32> referenceSymbol) {
+            internal ShowObjectUsingUsages(global::Vallavan.Prism.ViewModel.ObjectUsingViewModel @_, global::Microsoft.FSharp.Core.FSharpValueOption<global::System.Int32> referenceSymbol) {
                 this.@_ = @_;
                 this.referenceSymbol = referenceSymbol;
             }
             /// <summary>
             /// Opens the usages window for the referenced object, limited to usages coming from the
-            /// object of this context. This is the reverse of eco, which searches for references to
+            /// object of this context. This is the reverse of ShowObjectUsedByUsages, which searches for references to
             /// the context object itself.
             /// </summary>
             public override global::Microsoft.FSharp.Core.Unit Invoke(global::System.Object parameter) {
                 var referencedObject = ((global::Vallavan.Semantics.DeclarationReference)(global::Vallavan.Semantics.DeclarationReference.NewObjectReference(global::Vallavan.Basis.MemoryManagement.Deref<global::Vallavan.Prism.ViewModel.WorkspaceViewModel>(((global::Vallavan.Prism.ViewModel.ObjectContextViewModel)(this.@_.context)).weakWorkspace).Context.Symbols.Object(this.referenceSymbol.Value).QualifiedNameReference)));
                 var roots = ((global::Vallavan.Prism.ViewModel.ObjectContextViewModel)(this.@_.context));
                 var ws = global::Vallavan.Basis.MemoryManagement.Deref<global::Vallavan.Prism.ViewModel.WorkspaceViewModel>(roots.weakWorkspace);
-                ws.Context.WorkspaceDialogService.UsagesWindow(new global::Vallavan.Semantics.DeclarationReferenceSearchOptions(((global::Vallavan.Semantics.DeclarationTarget)(global::Vallavan.Semantics.DeclarationTarget.NewSingle(referencedObject))), global::Microsoft.FSharp.Core.FSharpValueOption<global::System.Int32>.ValueNone, global::Vallavan.Semantics.SearchObjectFilter.NewSingle(this.@_.context.shownObjectSymbol), global::Microsoft.FSharp.Core.FSharpValueOption<global::System.Boolean>.ValueNone, global::h.ae.Container.ecs.Instance), null);
+                ws.Context.WorkspaceDialogService.UsagesWindow(new global::Vallavan.Semantics.DeclarationReferenceSearchOptions(((global::Vallavan.Semantics.DeclarationTarget)(global::Vallavan.Semantics.DeclarationTarget.NewSingle(referencedObject))), global::Microsoft.FSharp.Core.FSharpValueOption<global::System.Int32>.ValueNone, global::Vallavan.Semantics.SearchObjectFilter.NewSingle(this.@_.context.shownObjectSymbol), global::Microsoft.FSharp.Core.FSharpValueOption<global::System.Boolean>.ValueNone, global::h.ae.Container.AcceptAnyUsingLink.Instance), null);
                 return null;
             }
         }
 
 
         [global::System.Serializable]
-        internal sealed class ecs : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Semantics.Link, global::System.Boolean> {
+        internal sealed class AcceptAnyUsingLink : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Semantics.Link, global::System.Boolean> {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            internal ecs() {
+            internal AcceptAnyUsingLink() {
             }
             public override global::System.Boolean Invoke(global::Vallavan.Semantics.Link link) {
                 return true;
             }
-            internal static readonly global::h.ae.Container.ecs Instance = new global::h.ae.Container.ecs();
+            internal static readonly global::h.ae.Container.AcceptAnyUsingLink Instance = new global::h.ae.Container.AcceptAnyUsingLink();
         }
 
         [global::System.Serializable]
-        internal sealed class ect : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::System.Windows.UIElement> {
+        internal sealed class ProcedureScopeLabel : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::System.Windows.UIElement> {
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public global::Vallavan.Prism.ViewModel.ProcedureViewModel @this;
             /// <summary>
@@ -284,7 +284,7 @@ namespace h.ae {
         [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
         [global::System.Runtime.CompilerServices.SpecialName()]
         [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
-        internal static class ecu {
+        internal static class IsEventPublisherAnnotation {
             /// <summary>
             /// Predicate used to select annotations that publish events.
             /// </summary>
@@ -298,7 +298,7 @@ namespace h.ae {
         [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
         [global::System.Runtime.CompilerServices.SpecialName()]
         [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
-        internal static class ecv {
+        internal static class IsEventSubscriberAnnotation {
             /// <summary>
             /// Predicate used to select annotations that subscribe to events.
             /// </summary>
@@ -308,29 +308,29 @@ namespace h.ae {
         }
 
         [global::System.Serializable]
-        internal sealed class ecw : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Workspace.SourceFileInfo, global::Microsoft.FSharp.Control.FSharpAsync<global::System.String>> {
+        internal sealed class ReadProcedureSourceFile : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Workspace.SourceFileInfo, global::Microsoft.FSharp.Control.FSharpAsync<global::System.String>> {
             public global::Vallavan.Prism.ViewModel.ProcedureViewModel @_;
             public global::System.Boolean addTrailingSemicolon;
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            internal ecw(global::Vallavan.Prism.ViewModel.ProcedureViewModel @_, global::System.Boolean addTrailingSemicolon) {
+            internal ReadProcedureSourceFile(global::Vallavan.Prism.ViewModel.ProcedureViewModel @_, global::System.Boolean addTrailingSemicolon) {
                 this.@_ = @_;
                 this.addTrailingSemicolon = addTrailingSemicolon;
             }
             /// <summary>
-            /// Reads the whole file text and passes it on to ecx for slicing.
+            /// Reads the whole file text and passes it on to SliceProcedureSource for slicing.
             /// </summary>
             public override global::Microsoft.FSharp.Control.FSharpAsync<global::System.String> Invoke(global::Vallavan.Workspace.SourceFileInfo sourceInfo) {
                 global::Microsoft.FSharp.Control.FSharpAsync<global::System.String> computation = sourceInfo.Source.ReadTextAsync();
-                return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::System.String>(((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::System.String>, global::Microsoft.FSharp.Control.AsyncReturn>)(new global::h.ae.Container.ecy(this.@_, this.addTrailingSemicolon, computation))));
+                return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::System.String>(((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::System.String>, global::Microsoft.FSharp.Control.AsyncReturn>)(new global::h.ae.Container.BindProcedureSourceText(this.@_, this.addTrailingSemicolon, computation))));
             }
         }
 
         [global::System.Serializable]
-        internal sealed class ecx : global::Microsoft.FSharp.Core.FSharpFunc<global::System.String, global::Microsoft.FSharp.Control.FSharpAsync<global::System.String>> {
+        internal sealed class SliceProcedureSource : global::Microsoft.FSharp.Core.FSharpFunc<global::System.String, global::Microsoft.FSharp.Control.FSharpAsync<global::System.String>> {
             public global::Vallavan.Prism.ViewModel.ProcedureViewModel @_;
             public global::System.Boolean addTrailingSemicolon;
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            internal ecx(global::Vallavan.Prism.ViewModel.ProcedureViewModel @_, global::System.Boolean addTrailingSemicolon) {
+            internal SliceProcedureSource(global::Vallavan.Prism.ViewModel.ProcedureViewModel @_, global::System.Boolean addTrailingSemicolon) {
                 this.@_ = @_;
                 this.addTrailingSemicolon = addTrailingSemicolon;
             }
@@ -346,56 +346,56 @@ namespace h.ae {
                 // and no check for an existing one.
                 if (this.addTrailingSemicolon) {
                     global::System.String value = global::System.String.Concat(sourceText, ";");
-                    return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::System.String>(((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::System.String>, global::Microsoft.FSharp.Control.AsyncReturn>)(new global::h.ae.Container.edb(value))));
+                    return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::System.String>(((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::System.String>, global::Microsoft.FSharp.Control.AsyncReturn>)(new global::h.ae.Container.ReturnProcedureSourceWithSemicolon(value))));
                 } else {
                     global::System.String src = sourceText;
-                    return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::System.String>(((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::System.String>, global::Microsoft.FSharp.Control.AsyncReturn>)(new global::h.ae.Container.edc(src))));
+                    return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::System.String>(((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::System.String>, global::Microsoft.FSharp.Control.AsyncReturn>)(new global::h.ae.Container.ReturnProcedureSource(src))));
                 }
             }
         }
 
         [global::System.Serializable]
-        internal sealed class ecy : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::System.String>, global::Microsoft.FSharp.Control.AsyncReturn> {
+        internal sealed class BindProcedureSourceText : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::System.String>, global::Microsoft.FSharp.Control.AsyncReturn> {
             public global::Vallavan.Prism.ViewModel.ProcedureViewModel @_;
             public global::System.Boolean addTrailingSemicolon;
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public global::Microsoft.FSharp.Control.FSharpAsync<global::System.String> computation;
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            internal ecy(global::Vallavan.Prism.ViewModel.ProcedureViewModel @_, global::System.Boolean addTrailingSemicolon, global::Microsoft.FSharp.Control.FSharpAsync<global::System.String> computation) {
+            internal BindProcedureSourceText(global::Vallavan.Prism.ViewModel.ProcedureViewModel @_, global::System.Boolean addTrailingSemicolon, global::Microsoft.FSharp.Control.FSharpAsync<global::System.String> computation) {
                 this.@_ = @_;
                 this.addTrailingSemicolon = addTrailingSemicolon;
                 this.computation = computation;
             }
             public override global::Microsoft.FSharp.Control.AsyncReturn Invoke(global::Microsoft.FSharp.Control.AsyncActivation<global::System.String> ctxt) {
-                // Runs the file read first and passes its text on to ecx.
-                return global::Microsoft.FSharp.Control.AsyncPrimitives.Bind<global::System.String, global::System.String>(ctxt, this.computation, new global::h.ae.Container.ecx(this.@_, this.addTrailingSemicolon));
+                // Runs the file read first and passes its text on to SliceProcedureSource.
+                return global::Microsoft.FSharp.Control.AsyncPrimitives.Bind<global::System.String, global::System.String>(ctxt, this.computation, new global::h.ae.Container.SliceProcedureSource(this.@_, this.addTrailingSemicolon));
             }
         }
 
         [global::System.Serializable]
-        internal sealed class ecz : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::System.String>, global::Microsoft.FSharp.Control.AsyncReturn> {
+        internal sealed class BindProcedureSourceFile : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::System.String>, global::Microsoft.FSharp.Control.AsyncReturn> {
             public global::Vallavan.Prism.ViewModel.ProcedureViewModel @_;
             public global::System.Boolean addTrailingSemicolon;
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public global::Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Workspace.SourceFileInfo> computation;
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            internal ecz(global::Vallavan.Prism.ViewModel.ProcedureViewModel @_, global::System.Boolean addTrailingSemicolon, global::Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Workspace.SourceFileInfo> computation) {
+            internal BindProcedureSourceFile(global::Vallavan.Prism.ViewModel.ProcedureViewModel @_, global::System.Boolean addTrailingSemicolon, global::Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Workspace.SourceFileInfo> computation) {
                 this.@_ = @_;
                 this.addTrailingSemicolon = addTrailingSemicolon;
                 this.computation = computation;
             }
             public override global::Microsoft.FSharp.Control.AsyncReturn Invoke(global::Microsoft.FSharp.Control.AsyncActivation<global::System.String> ctxt) {
-                // Runs the source file lookup first and passes the result on to ecw.
-                return global::Microsoft.FSharp.Control.AsyncPrimitives.Bind<global::System.String, global::Vallavan.Workspace.SourceFileInfo>(ctxt, this.computation, new global::h.ae.Container.ecw(this.@_, this.addTrailingSemicolon));
+                // Runs the source file lookup first and passes the result on to ReadProcedureSourceFile.
+                return global::Microsoft.FSharp.Control.AsyncPrimitives.Bind<global::System.String, global::Vallavan.Workspace.SourceFileInfo>(ctxt, this.computation, new global::h.ae.Container.ReadProcedureSourceFile(this.@_, this.addTrailingSemicolon));
             }
         }
 
         [global::System.Serializable]
-        internal sealed class eda : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::System.String>> {
+        internal sealed class GetProcedureSourceAsync : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::System.String>> {
             public global::Vallavan.Prism.ViewModel.ProcedureViewModel @_;
             public global::System.Boolean addTrailingSemicolon;
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            internal eda(global::Vallavan.Prism.ViewModel.ProcedureViewModel @_, global::System.Boolean addTrailingSemicolon) {
+            internal GetProcedureSourceAsync(global::Vallavan.Prism.ViewModel.ProcedureViewModel @_, global::System.Boolean addTrailingSemicolon) {
                 this.@_ = @_;
                 this.addTrailingSemicolon = addTrailingSemicolon;
             }
@@ -408,16 +408,16 @@ namespace h.ae {
             public override global::Microsoft.FSharp.Control.FSharpAsync<global::System.String> Invoke(global::Microsoft.FSharp.Core.Unit unitVar) {
                 var ws = global::Vallavan.Basis.MemoryManagement.Deref<global::Vallavan.Prism.ViewModel.WorkspaceViewModel>(this.@_.context.weakWorkspace);
                 var sourceInfo = global::Vallavan.Workspace.ObjectLookup.SourceFileInfoAsync(ws.Context.Symbols, this.@_.context.DefinedInObject);
-                return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::System.String>(((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::System.String>, global::Microsoft.FSharp.Control.AsyncReturn>)(new global::h.ae.Container.ecz(this.@_, this.addTrailingSemicolon, sourceInfo))));
+                return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::System.String>(((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::System.String>, global::Microsoft.FSharp.Control.AsyncReturn>)(new global::h.ae.Container.BindProcedureSourceFile(this.@_, this.addTrailingSemicolon, sourceInfo))));
             }
         }
 
         [global::System.Serializable]
-        internal sealed class edb : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::System.String>, global::Microsoft.FSharp.Control.AsyncReturn> {
+        internal sealed class ReturnProcedureSourceWithSemicolon : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::System.String>, global::Microsoft.FSharp.Control.AsyncReturn> {
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public global::System.String value;
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            internal edb(global::System.String value) {
+            internal ReturnProcedureSourceWithSemicolon(global::System.String value) {
                 this.value = value;
             }
             public override global::Microsoft.FSharp.Control.AsyncReturn Invoke(global::Microsoft.FSharp.Control.AsyncActivation<global::System.String> ctxt) {
@@ -426,10 +426,10 @@ namespace h.ae {
         }
 
         [global::System.Serializable]
-        internal sealed class edc : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::System.String>, global::Microsoft.FSharp.Control.AsyncReturn> {
+        internal sealed class ReturnProcedureSource : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::System.String>, global::Microsoft.FSharp.Control.AsyncReturn> {
             public global::System.String src;
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            internal edc(global::System.String src) {
+            internal ReturnProcedureSource(global::System.String src) {
                 this.src = src;
             }
             public override global::Microsoft.FSharp.Control.AsyncReturn Invoke(global::Microsoft.FSharp.Control.AsyncActivation<global::System.String> ctxt) {
@@ -438,7 +438,7 @@ namespace h.ae {
         }
 
         [global::System.Serializable]
-        internal sealed class edd : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Object, global::System.Boolean> {
+        internal sealed class CopyProcedureSourceCanExecute : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Object, global::System.Boolean> {
             public global::Vallavan.Prism.ViewModel.ProcedureViewModel @this;
             /// <summary>
             /// The copy command is enabled only while the procedure has source text.
@@ -449,17 +449,17 @@ namespace h.ae {
         }
 
         [global::System.Serializable]
-        internal sealed class ede : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Object, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>> {
+        internal sealed class CopyProcedureSourceExecute : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Object, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>> {
             public global::Vallavan.Prism.ViewModel.ProcedureViewModel @this;
             public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::System.Object parameter) {
-                return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new global::h.ae.Container.edf(this.@this));
+                return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new global::h.ae.Container.CopyProcedureSourceAsync(this.@this));
             }
         }
 
         [global::System.Serializable]
-        internal sealed class edf : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>> {
+        internal sealed class CopyProcedureSourceAsync : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>> {
             public global::Vallavan.Prism.ViewModel.ProcedureViewModel @this;
-            internal edf(global::Vallavan.Prism.ViewModel.ProcedureViewModel @this) { this.@this = @this; }
+            internal CopyProcedureSourceAsync(global::Vallavan.Prism.ViewModel.ProcedureViewModel @this) { this.@this = @this; }
             /// <summary>
             /// Telemetry is recorded as soon as the command runs, before the source is read, so it
             /// counts attempts even when nothing ends up copied.
@@ -474,9 +474,9 @@ namespace h.ae {
         }
 
         [global::System.Serializable]
-        internal sealed class edg : global::Microsoft.FSharp.Core.FSharpFunc<global::System.String, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>> {
+        internal sealed class CopyProcedureSourceToClipboard : global::Microsoft.FSharp.Core.FSharpFunc<global::System.String, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>> {
             public global::Vallavan.Prism.ViewModel.ProcedureViewModel @this;
-            internal edg(global::Vallavan.Prism.ViewModel.ProcedureViewModel @this) { this.@this = @this; }
+            internal CopyProcedureSourceToClipboard(global::Vallavan.Prism.ViewModel.ProcedureViewModel @this) { this.@this = @this; }
             /// <summary>
             /// Blank or whitespace-only source is skipped without writing to the clipboard and
             /// without a notification. Clipboard.SetText has to run on the UI thread, because WPF

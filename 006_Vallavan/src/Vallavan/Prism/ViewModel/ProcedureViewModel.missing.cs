@@ -42,7 +42,7 @@ namespace Vallavan.Prism.ViewModel
             this.variables = new List<VariableViewModel>();
             this.usedGlobalVariables = new List<UsedGlobalVariableViewModel>();
             this.codelines = new List<CodeLineViewModel>();
-            this.scopeUI = new ViewUI(() => new h.ae.Container.ect { @this = this }.Invoke(null));
+            this.scopeUI = new ViewUI(() => new h.ae.Container.ProcedureScopeLabel { @this = this }.Invoke(null));
         }
 
         /// <summary>Whether an annotation makes the procedure an event publisher (business, integration, internal or external business event).</summary>
@@ -52,10 +52,10 @@ namespace Vallavan.Prism.ViewModel
 
         /// <summary>The procedure's text, read from its object's source file (with a closing semicolon when asked).</summary>
         internal FSharpAsync<string> ReadSourceAsync(bool addTrailingSemicolon) =>
-            new h.ae.Container.eda(this, addTrailingSemicolon).Invoke(null);
+            new h.ae.Container.GetProcedureSourceAsync(this, addTrailingSemicolon).Invoke(null);
 
-        internal FSharpFunc<object, FSharpAsync<Unit>> CopyToClipboardExecute() => new h.ae.Container.ede { @this = this };
-        internal FSharpFunc<object, bool> CopyToClipboardCanExecute() => new h.ae.Container.edd { @this = this };
+        internal FSharpFunc<object, FSharpAsync<Unit>> CopyToClipboardExecute() => new h.ae.Container.CopyProcedureSourceExecute { @this = this };
+        internal FSharpFunc<object, bool> CopyToClipboardCanExecute() => new h.ae.Container.CopyProcedureSourceCanExecute { @this = this };
         internal FSharpFunc<object, FSharpAsync<Unit>> OpenInTextEditorExecute() => new h.ae.Container.edj { @this = this };
         internal FSharpFunc<object, bool> OpenInTextEditorCanExecute() => new h.ae.Container.edi { @this = this };
         internal FSharpFunc<object, Unit> CopyNameToClipboardExecute() => new h.ae.Container.edq(this);
