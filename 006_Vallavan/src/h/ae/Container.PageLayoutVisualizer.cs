@@ -128,9 +128,9 @@ internal static partial class Container
       // directly with the same arguments.
       Microsoft.FSharp.Core.FSharpFunc<Vallavan.Services.WorkspaceQuery.LayoutField, Vallavan.Services.WorkspaceQuery.LayoutField> markField = new Container.MarkFieldFunc(@this, baseSym, pageModuleId, tableSymOpt);
       Microsoft.FSharp.Core.FSharpFunc<Vallavan.Services.WorkspaceQuery.FastTabItem, Vallavan.Services.WorkspaceQuery.FastTabItem> itemMap = new Container.MarkFastTabItemFunc(@this, baseSym, pageModuleId, tableSymOpt, markField);
-      Microsoft.FSharp.Core.FSharpFunc<Vallavan.Services.WorkspaceQuery.FastTab, Vallavan.Services.WorkspaceQuery.FastTab> tabMap = new Container.dzs(itemMap);
-      Microsoft.FSharp.Core.FSharpFunc<Vallavan.Services.WorkspaceQuery.ActionNode, Vallavan.Services.WorkspaceQuery.ActionNode> nodeMap = new Container.dzt(baseSym);
-      Microsoft.FSharp.Core.FSharpFunc<Vallavan.Services.WorkspaceQuery.ActionGroup, Vallavan.Services.WorkspaceQuery.ActionGroup> groupMap = new Container.dzu(nodeMap);
+      Microsoft.FSharp.Core.FSharpFunc<Vallavan.Services.WorkspaceQuery.FastTab, Vallavan.Services.WorkspaceQuery.FastTab> tabMap = new Container.MarkFastTabFunc(itemMap);
+      Microsoft.FSharp.Core.FSharpFunc<Vallavan.Services.WorkspaceQuery.ActionNode, Vallavan.Services.WorkspaceQuery.ActionNode> nodeMap = new Container.MarkActionNodeFunc(baseSym);
+      Microsoft.FSharp.Core.FSharpFunc<Vallavan.Services.WorkspaceQuery.ActionGroup, Vallavan.Services.WorkspaceQuery.ActionGroup> groupMap = new Container.MarkActionGroupFunc(nodeMap);
       // The content, header and footer tabs pass through the same tabMap, so all of them get field
       // links. The repeater, its columns and the fact boxes are copied through unchanged. The fact
       // boxes are filled in afterwards by the parallel load. Only the actions go through
@@ -139,7 +139,7 @@ internal static partial class Container
       // A null degree of parallelism puts no limit on concurrency, so every fact box loads at
       // once. Async.Parallel keeps results in the same order as withLinks.FactBoxes, whatever
       // order they finish in. If one load fails, the whole parallel step fails.
-      Microsoft.FSharp.Control.FSharpAsync<Vallavan.Services.WorkspaceQuery.FactBox[]> fsharpAsync = Microsoft.FSharp.Control.FSharpAsync.Parallel<Vallavan.Services.WorkspaceQuery.FactBox>(Microsoft.FSharp.Collections.ListModule.Map<Vallavan.Services.WorkspaceQuery.FactBox, Microsoft.FSharp.Control.FSharpAsync<Vallavan.Services.WorkspaceQuery.FactBox>>(new Container.dzv(@this), withLinks.FactBoxes), null);
+      Microsoft.FSharp.Control.FSharpAsync<Vallavan.Services.WorkspaceQuery.FactBox[]> fsharpAsync = Microsoft.FSharp.Control.FSharpAsync.Parallel<Vallavan.Services.WorkspaceQuery.FactBox>(Microsoft.FSharp.Collections.ListModule.Map<Vallavan.Services.WorkspaceQuery.FactBox, Microsoft.FSharp.Control.FSharpAsync<Vallavan.Services.WorkspaceQuery.FactBox>>(new Container.ResolveFactBox(@this), withLinks.FactBoxes), null);
       // BindResolvedFactBoxes receives the linked layout and the not-yet-started fact box computation. The fact
       // boxes load only when it binds that computation.
       return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<Microsoft.FSharp.Core.Unit>(new Container.BindResolvedFactBoxes(@this, baseSym, tableSymOpt, withLinks, fsharpAsync));

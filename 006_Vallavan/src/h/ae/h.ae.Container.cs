@@ -2,12 +2,12 @@ namespace h.ae;
 internal static partial class Container
 {
     [global::System.Serializable]
-    internal sealed class dzs : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Services.WorkspaceQuery.FastTab, global::Vallavan.Services.WorkspaceQuery.FastTab>
+    internal sealed class MarkFastTabFunc : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Services.WorkspaceQuery.FastTab, global::Vallavan.Services.WorkspaceQuery.FastTab>
     {
         public global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Services.WorkspaceQuery.FastTabItem, global::Vallavan.Services.WorkspaceQuery.FastTabItem> markItem;
 
 		[global::System.Diagnostics.DebuggerNonUserCode]
-		internal dzs(global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Services.WorkspaceQuery.FastTabItem, global::Vallavan.Services.WorkspaceQuery.FastTabItem> markItem)
+		internal MarkFastTabFunc(global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Services.WorkspaceQuery.FastTabItem, global::Vallavan.Services.WorkspaceQuery.FastTabItem> markItem)
 		{
 			this.markItem = markItem;
 		}
@@ -20,12 +20,12 @@ internal static partial class Container
 	}
 
 	[global::System.Serializable]
-	internal sealed class dzt : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Services.WorkspaceQuery.ActionNode, global::Vallavan.Services.WorkspaceQuery.ActionNode>
+	internal sealed class MarkActionNodeFunc : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Services.WorkspaceQuery.ActionNode, global::Vallavan.Services.WorkspaceQuery.ActionNode>
     {
         public int baseSym;
 
 		[global::System.Diagnostics.DebuggerNonUserCode]
-		internal dzt(int baseSym)
+		internal MarkActionNodeFunc(int baseSym)
 		{
 			this.baseSym = baseSym;
 		}
@@ -49,12 +49,12 @@ internal static partial class Container
 	}
 
 	[global::System.Serializable]
-	internal sealed class dzu : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Services.WorkspaceQuery.ActionGroup, global::Vallavan.Services.WorkspaceQuery.ActionGroup>
+	internal sealed class MarkActionGroupFunc : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Services.WorkspaceQuery.ActionGroup, global::Vallavan.Services.WorkspaceQuery.ActionGroup>
     {
         public global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Services.WorkspaceQuery.ActionNode, global::Vallavan.Services.WorkspaceQuery.ActionNode> markActionNode;
 
 		[global::System.Diagnostics.DebuggerNonUserCode]
-		internal dzu(global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Services.WorkspaceQuery.ActionNode, global::Vallavan.Services.WorkspaceQuery.ActionNode> markActionNode)
+		internal MarkActionGroupFunc(global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Services.WorkspaceQuery.ActionNode, global::Vallavan.Services.WorkspaceQuery.ActionNode> markActionNode)
 		{
 			this.markActionNode = markActionNode;
 		}
@@ -66,30 +66,30 @@ internal static partial class Container
 	}
 
 	[global::System.Serializable]
-	internal sealed class dzv : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Services.WorkspaceQuery.FactBox, global::Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Services.WorkspaceQuery.FactBox>>
+	internal sealed class ResolveFactBox : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Services.WorkspaceQuery.FactBox, global::Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Services.WorkspaceQuery.FactBox>>
     {
         public global::Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this;
-      internal dzv(global::Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this) { this.@this = @this; }
+      internal ResolveFactBox(global::Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this) { this.@this = @this; }
 
 		/// <summary>
-		/// dzv maps one fact box to an async that resolves its related page and fills in a preview.
+		/// ResolveFactBox maps one fact box to an async that resolves its related page and fills in a preview.
 		/// It returns the input as it is whenever a step finds nothing.
 		/// </summary>
 		public override global::Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Services.WorkspaceQuery.FactBox> Invoke(global::Vallavan.Services.WorkspaceQuery.FactBox fb)
 		{
 			// Delay defers all lookups until the async runs. Building this value for each fact box
 			// does no work by itself.
-			return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Vallavan.Services.WorkspaceQuery.FactBox>(new global::h.ae.Container.dzw(@this, fb));
+			return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Vallavan.Services.WorkspaceQuery.FactBox>(new global::h.ae.Container.ResolveFactBoxAsync(@this, fb));
 		}
 	}
 
 	[global::System.Serializable]
-	internal sealed class dzw : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Services.WorkspaceQuery.FactBox>>
+	internal sealed class ResolveFactBoxAsync : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Services.WorkspaceQuery.FactBox>>
     {
         public global::Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this;
 
         public global::Vallavan.Services.WorkspaceQuery.FactBox fb;
-      internal dzw(global::Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this, global::Vallavan.Services.WorkspaceQuery.FactBox fb) { this.@this = @this; this.fb = fb; }
+      internal ResolveFactBoxAsync(global::Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this, global::Vallavan.Services.WorkspaceQuery.FactBox fb) { this.@this = @this; this.fb = fb; }
 
         public override global::Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Services.WorkspaceQuery.FactBox> Invoke(global::Microsoft.FSharp.Core.Unit unitVar)
 		{
@@ -98,7 +98,7 @@ internal static partial class Container
 			// are not reset.
 			if (related == null)
 			{
-				return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Vallavan.Services.WorkspaceQuery.FactBox>(new global::h.ae.Container.dzx(fb));
+				return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Vallavan.Services.WorkspaceQuery.FactBox>(new global::h.ae.Container.FactBoxWithoutRelated(fb));
 			}
 			global::Microsoft.FSharp.Core.FSharpOption<string> fSharpOption = related;
 			string text = fSharpOption.Value;
@@ -107,30 +107,30 @@ internal static partial class Container
 			string text2 = text.Trim('"');
 			// This returns the first page symbol whose name matches. When several pages share a
 			// name, the order of ObjectSymbols decides which one is used.
-			global::Microsoft.FSharp.Core.FSharpOption<int> fSharpOption2 = global::Microsoft.FSharp.Collections.SeqModule.TryFind<int>(new global::h.ae.Container.dzy(@this, text2), @this.context.Symbols.ObjectSymbols);
+			global::Microsoft.FSharp.Core.FSharpOption<int> fSharpOption2 = global::Microsoft.FSharp.Collections.SeqModule.TryFind<int>(new global::h.ae.Container.IsRelatedPageSymbol(@this, text2), @this.context.Symbols.ObjectSymbols);
 			// When no page carries the related name, the fact box is also returned unchanged
 			// rather than failing.
 			if (fSharpOption2 == null)
 			{
-				return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Vallavan.Services.WorkspaceQuery.FactBox>(new global::h.ae.Container.dzz(fb));
+				return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Vallavan.Services.WorkspaceQuery.FactBox>(new global::h.ae.Container.FactBoxWithoutPage(fb));
 			}
 			global::Microsoft.FSharp.Core.FSharpOption<int> fSharpOption3 = fSharpOption2;
 			int item = fSharpOption3.Value;
-			// The object lookup result is passed to eaa, which needs the symbol again for the
+			// The object lookup result is passed to ResolveFactBoxPage, which needs the symbol again for the
 			// outline query and for stamping sources.
 			global::Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Workspace.ObjectLookupResult> computation = global::Vallavan.Workspace.ObjectLookup.LookupObjectAsync(@this.context.Symbols, item);
-			global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Workspace.ObjectLookupResult, global::Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Services.WorkspaceQuery.FactBox>> binder = new global::h.ae.Container.eaa(@this, fb, item);
-			return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Vallavan.Services.WorkspaceQuery.FactBox>(new global::h.ae.Container.eab(computation, binder));
+			global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Workspace.ObjectLookupResult, global::Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Services.WorkspaceQuery.FactBox>> binder = new global::h.ae.Container.ResolveFactBoxPage(@this, fb, item);
+			return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Vallavan.Services.WorkspaceQuery.FactBox>(new global::h.ae.Container.BindFactBoxPageLookup(computation, binder));
 		}
 	}
 
 	[global::System.Serializable]
-	internal sealed class dzx : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::Vallavan.Services.WorkspaceQuery.FactBox>, global::Microsoft.FSharp.Control.AsyncReturn>
+	internal sealed class FactBoxWithoutRelated : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::Vallavan.Services.WorkspaceQuery.FactBox>, global::Microsoft.FSharp.Control.AsyncReturn>
     {
         public global::Vallavan.Services.WorkspaceQuery.FactBox fb;
 
         [global::System.Diagnostics.DebuggerNonUserCode]
-		internal dzx(global::Vallavan.Services.WorkspaceQuery.FactBox fb)
+		internal FactBoxWithoutRelated(global::Vallavan.Services.WorkspaceQuery.FactBox fb)
 		{
 			this.fb = fb;
 		}
@@ -143,12 +143,12 @@ internal static partial class Container
 	}
 
 	[global::System.Serializable]
-	internal sealed class dzy : global::Microsoft.FSharp.Core.FSharpFunc<int, bool>
+	internal sealed class IsRelatedPageSymbol : global::Microsoft.FSharp.Core.FSharpFunc<int, bool>
     {
         public global::Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this;
 
         public string pageName;
-      internal dzy(global::Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this, string pageName) { this.@this = @this; this.pageName = pageName; }
+      internal IsRelatedPageSymbol(global::Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this, string pageName) { this.@this = @this; this.pageName = pageName; }
 
         public override bool Invoke(int sym)
 		{
@@ -166,12 +166,12 @@ internal static partial class Container
 	}
 
 	[global::System.Serializable]
-	internal sealed class dzz : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::Vallavan.Services.WorkspaceQuery.FactBox>, global::Microsoft.FSharp.Control.AsyncReturn>
+	internal sealed class FactBoxWithoutPage : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::Vallavan.Services.WorkspaceQuery.FactBox>, global::Microsoft.FSharp.Control.AsyncReturn>
     {
         public global::Vallavan.Services.WorkspaceQuery.FactBox fb;
 
         [global::System.Diagnostics.DebuggerNonUserCode]
-		internal dzz(global::Vallavan.Services.WorkspaceQuery.FactBox fb)
+		internal FactBoxWithoutPage(global::Vallavan.Services.WorkspaceQuery.FactBox fb)
 		{
 			this.fb = fb;
 		}
@@ -184,35 +184,35 @@ internal static partial class Container
 	}
 
 	[global::System.Serializable]
-	internal sealed class eaa : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Workspace.ObjectLookupResult, global::Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Services.WorkspaceQuery.FactBox>>
+	internal sealed class ResolveFactBoxPage : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Workspace.ObjectLookupResult, global::Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Services.WorkspaceQuery.FactBox>>
     {
         public global::Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this;
 
         public global::Vallavan.Services.WorkspaceQuery.FactBox fb;
 
         public int sym;
-      internal eaa(global::Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this, global::Vallavan.Services.WorkspaceQuery.FactBox fb, int sym) { this.@this = @this; this.fb = fb; this.sym = sym; }
+      internal ResolveFactBoxPage(global::Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this, global::Vallavan.Services.WorkspaceQuery.FactBox fb, int sym) { this.@this = @this; this.fb = fb; this.sym = sym; }
 
         public override global::Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Services.WorkspaceQuery.FactBox> Invoke(global::Vallavan.Workspace.ObjectLookupResult pageInfo)
 		{
 			global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Syntax.AlObject> body = pageInfo.Body;
 			// Tag 1 is the ValueSome case. Without a parsed body there is nothing to lay out, so
-			// the fact box comes back unchanged through eac.
+			// the fact box comes back unchanged through FactBoxWithoutBody.
 			if (body.Tag == 1)
 			{
 				global::Vallavan.Syntax.AlObject item = body.Item;
 				// The outline query runs with CancellationToken.None, so it cannot be cancelled
 				// from here once it starts.
 				global::Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Services.WorkspaceQuery.OutlineQueryResult> computation = global::Microsoft.FSharp.Control.FSharpAsync.AwaitTask<global::Vallavan.Services.WorkspaceQuery.OutlineQueryResult>(global::Vallavan.Services.WorkspaceQuery.OutlineQuery.run(new global::Vallavan.Services.WorkspaceQuery.OutlineQueryOptions(@this.context.Symbols, sym, false, false, global::System.Threading.CancellationToken.None)));
-				global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Services.WorkspaceQuery.OutlineQueryResult, global::Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Services.WorkspaceQuery.FactBox>> binder = new global::h.ae.Container.ead(fb, sym, item);
-				return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Vallavan.Services.WorkspaceQuery.FactBox>(new global::h.ae.Container.eae(computation, binder));
+				global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Services.WorkspaceQuery.OutlineQueryResult, global::Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Services.WorkspaceQuery.FactBox>> binder = new global::h.ae.Container.FillFactBoxLayout(fb, sym, item);
+				return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Vallavan.Services.WorkspaceQuery.FactBox>(new global::h.ae.Container.BindFactBoxOutline(computation, binder));
 			}
-			return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Vallavan.Services.WorkspaceQuery.FactBox>(new global::h.ae.Container.eac(fb));
+			return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Vallavan.Services.WorkspaceQuery.FactBox>(new global::h.ae.Container.FactBoxWithoutBody(fb));
 		}
 	}
 
 	[global::System.Serializable]
-	internal sealed class eab : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::Vallavan.Services.WorkspaceQuery.FactBox>, global::Microsoft.FSharp.Control.AsyncReturn>
+	internal sealed class BindFactBoxPageLookup : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::Vallavan.Services.WorkspaceQuery.FactBox>, global::Microsoft.FSharp.Control.AsyncReturn>
     {
         [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
         public global::Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Workspace.ObjectLookupResult> computation;
@@ -221,26 +221,26 @@ internal static partial class Container
         public global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Workspace.ObjectLookupResult, global::Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Services.WorkspaceQuery.FactBox>> binder;
 
         [global::System.Diagnostics.DebuggerNonUserCode]
-		internal eab(global::Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Workspace.ObjectLookupResult> computation, global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Workspace.ObjectLookupResult, global::Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Services.WorkspaceQuery.FactBox>> binder)
+		internal BindFactBoxPageLookup(global::Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Workspace.ObjectLookupResult> computation, global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Workspace.ObjectLookupResult, global::Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Services.WorkspaceQuery.FactBox>> binder)
 		{
 			this.computation = computation;
 			this.binder = binder;
 		}
 		public override global::Microsoft.FSharp.Control.AsyncReturn Invoke(global::Microsoft.FSharp.Control.AsyncActivation<global::Vallavan.Services.WorkspaceQuery.FactBox> ctxt)
 		{
-			// This binds the lookup to the continuation: eaa runs only after the lookup completes,
+			// This binds the lookup to the continuation: ResolveFactBoxPage runs only after the lookup completes,
 			// and a failure in the lookup skips it.
 			return global::Microsoft.FSharp.Control.AsyncPrimitives.Bind<global::Vallavan.Services.WorkspaceQuery.FactBox, global::Vallavan.Workspace.ObjectLookupResult>(ctxt, computation, binder);
 		}
 	}
 
 	[global::System.Serializable]
-	internal sealed class eac : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::Vallavan.Services.WorkspaceQuery.FactBox>, global::Microsoft.FSharp.Control.AsyncReturn>
+	internal sealed class FactBoxWithoutBody : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::Vallavan.Services.WorkspaceQuery.FactBox>, global::Microsoft.FSharp.Control.AsyncReturn>
     {
         public global::Vallavan.Services.WorkspaceQuery.FactBox fb;
 
         [global::System.Diagnostics.DebuggerNonUserCode]
-		internal eac(global::Vallavan.Services.WorkspaceQuery.FactBox fb)
+		internal FactBoxWithoutBody(global::Vallavan.Services.WorkspaceQuery.FactBox fb)
 		{
 			this.fb = fb;
 		}
@@ -253,7 +253,7 @@ internal static partial class Container
 	}
 
 	[global::System.Serializable]
-	internal sealed class ead : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Services.WorkspaceQuery.OutlineQueryResult, global::Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Services.WorkspaceQuery.FactBox>>
+	internal sealed class FillFactBoxLayout : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Services.WorkspaceQuery.OutlineQueryResult, global::Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Services.WorkspaceQuery.FactBox>>
     {
         public global::Vallavan.Services.WorkspaceQuery.FactBox fb;
 
@@ -262,7 +262,7 @@ internal static partial class Container
         public global::Vallavan.Syntax.AlObject alObj;
 
         [global::System.Diagnostics.DebuggerNonUserCode]
-		internal ead(global::Vallavan.Services.WorkspaceQuery.FactBox fb, int sym, global::Vallavan.Syntax.AlObject alObj)
+		internal FillFactBoxLayout(global::Vallavan.Services.WorkspaceQuery.FactBox fb, int sym, global::Vallavan.Syntax.AlObject alObj)
 		{
 			this.fb = fb;
 			this.sym = sym;
@@ -303,7 +303,7 @@ internal static partial class Container
 					// Fields are gathered with ContentTabs before HeaderTabs, and within each tab
 					// Left before Right. This order decides which fields survive the cut to 8
 					// below.
-					global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Services.WorkspaceQuery.LayoutField> fSharpList2 = global::Microsoft.FSharp.Collections.ListModule.Collect<global::Vallavan.Services.WorkspaceQuery.FastTabItem, global::Vallavan.Services.WorkspaceQuery.LayoutField>(global::h.ae.Container.eag.Instance, global::Microsoft.FSharp.Collections.ListModule.Collect<global::Vallavan.Services.WorkspaceQuery.FastTab, global::Vallavan.Services.WorkspaceQuery.FastTabItem>(global::h.ae.Container.eaf.Instance, global::Microsoft.FSharp.Core.Operators.op_Append<global::Vallavan.Services.WorkspaceQuery.FastTab>(item2.ContentTabs, item2.HeaderTabs)));
+					global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Services.WorkspaceQuery.LayoutField> fSharpList2 = global::Microsoft.FSharp.Collections.ListModule.Collect<global::Vallavan.Services.WorkspaceQuery.FastTabItem, global::Vallavan.Services.WorkspaceQuery.LayoutField>(global::h.ae.Container.FastTabItemFields.Instance, global::Microsoft.FSharp.Collections.ListModule.Collect<global::Vallavan.Services.WorkspaceQuery.FastTab, global::Vallavan.Services.WorkspaceQuery.FastTabItem>(global::h.ae.Container.FastTabAllItems.Instance, global::Microsoft.FSharp.Core.Operators.op_Append<global::Vallavan.Services.WorkspaceQuery.FastTab>(item2.ContentTabs, item2.HeaderTabs)));
 					global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Services.WorkspaceQuery.LayoutField> list = fSharpList2;
 					// Hidden and Additional fields are filtered out before the list is cut to 8,
 					// so hidden fields never take up preview slots. Repeater columns are appended
@@ -311,7 +311,7 @@ internal static partial class Container
 					// visible fields. For example, 10 tab fields with 3 hidden plus 4 visible
 					// repeater columns gives 7 + 4 = 11 candidates, and the first 8 are kept: all
 					// 7 tab fields and 1 repeater column.
-					fSharpList = global::Microsoft.FSharp.Collections.ListModule.Truncate<global::Vallavan.Services.WorkspaceQuery.LayoutField>(8, global::Microsoft.FSharp.Collections.ListModule.Filter<global::Vallavan.Services.WorkspaceQuery.LayoutField>(global::h.ae.Container.eah.Instance, global::Microsoft.FSharp.Core.Operators.op_Append<global::Vallavan.Services.WorkspaceQuery.LayoutField>(list, item2.RepeaterColumns)));
+					fSharpList = global::Microsoft.FSharp.Collections.ListModule.Truncate<global::Vallavan.Services.WorkspaceQuery.LayoutField>(8, global::Microsoft.FSharp.Collections.ListModule.Filter<global::Vallavan.Services.WorkspaceQuery.LayoutField>(global::h.ae.Container.IsPreviewFieldShown.Instance, global::Microsoft.FSharp.Core.Operators.op_Append<global::Vallavan.Services.WorkspaceQuery.LayoutField>(list, item2.RepeaterColumns)));
 					// The cue group flag is computed over the same ContentTabs and HeaderTabs as
 					// the field list. Repeater columns take no part in it.
 					showMandatoryFlat = global::af.ae.Container.HasCueGroup(global::Microsoft.FSharp.Core.Operators.op_Append<global::Vallavan.Services.WorkspaceQuery.FastTab>(item2.ContentTabs, item2.HeaderTabs));
@@ -320,13 +320,13 @@ internal static partial class Container
 			}
 			// The result keeps the fact box's name, caption, related name and sizing. Fields, the
 			// cue group flag and the layout are always replaced, even on the empty path.
-			global::Vallavan.Services.WorkspaceQuery.FactBox fSharpChoiceResponse = new global::Vallavan.Services.WorkspaceQuery.FactBox(fb.Name, fb.Caption, fb.Related, global::Microsoft.FSharp.Collections.ListModule.Map<global::Vallavan.Services.WorkspaceQuery.LayoutField, global::Vallavan.Services.WorkspaceQuery.LayoutField>(new global::h.ae.Container.eaj(sym), fSharpList), showMandatoryFlat, fb.Sizing, pageLayout);
-			return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Vallavan.Services.WorkspaceQuery.FactBox>(new global::h.ae.Container.eai(fSharpChoiceResponse));
+			global::Vallavan.Services.WorkspaceQuery.FactBox fSharpChoiceResponse = new global::Vallavan.Services.WorkspaceQuery.FactBox(fb.Name, fb.Caption, fb.Related, global::Microsoft.FSharp.Collections.ListModule.Map<global::Vallavan.Services.WorkspaceQuery.LayoutField, global::Vallavan.Services.WorkspaceQuery.LayoutField>(new global::h.ae.Container.StampFactBoxFieldSource(sym), fSharpList), showMandatoryFlat, fb.Sizing, pageLayout);
+			return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Vallavan.Services.WorkspaceQuery.FactBox>(new global::h.ae.Container.ReturnFilledFactBox(fSharpChoiceResponse));
 		}
 	}
 
 	[global::System.Serializable]
-	internal sealed class eae : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::Vallavan.Services.WorkspaceQuery.FactBox>, global::Microsoft.FSharp.Control.AsyncReturn>
+	internal sealed class BindFactBoxOutline : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::Vallavan.Services.WorkspaceQuery.FactBox>, global::Microsoft.FSharp.Control.AsyncReturn>
     {
         [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
         public global::Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Services.WorkspaceQuery.OutlineQueryResult> computation;
@@ -335,26 +335,26 @@ internal static partial class Container
         public global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Services.WorkspaceQuery.OutlineQueryResult, global::Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Services.WorkspaceQuery.FactBox>> binder;
 
         [global::System.Diagnostics.DebuggerNonUserCode]
-		internal eae(global::Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Services.WorkspaceQuery.OutlineQueryResult> computation, global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Services.WorkspaceQuery.OutlineQueryResult, global::Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Services.WorkspaceQuery.FactBox>> binder)
+		internal BindFactBoxOutline(global::Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Services.WorkspaceQuery.OutlineQueryResult> computation, global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Services.WorkspaceQuery.OutlineQueryResult, global::Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Services.WorkspaceQuery.FactBox>> binder)
 		{
 			this.computation = computation;
 			this.binder = binder;
 		}
 		public override global::Microsoft.FSharp.Control.AsyncReturn Invoke(global::Microsoft.FSharp.Control.AsyncActivation<global::Vallavan.Services.WorkspaceQuery.FactBox> ctxt)
 		{
-			// This binds the same way for the outline query. ead sees the result only after the
+			// This binds the same way for the outline query. FillFactBoxLayout sees the result only after the
 			// task finishes.
 			return global::Microsoft.FSharp.Control.AsyncPrimitives.Bind<global::Vallavan.Services.WorkspaceQuery.FactBox, global::Vallavan.Services.WorkspaceQuery.OutlineQueryResult>(ctxt, computation, binder);
 		}
 	}
 
 	[global::System.Serializable]
-	internal sealed class eaf : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Services.WorkspaceQuery.FastTab, global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Services.WorkspaceQuery.FastTabItem>>
+	internal sealed class FastTabAllItems : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Services.WorkspaceQuery.FastTab, global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Services.WorkspaceQuery.FastTabItem>>
     {
-        internal static readonly global::h.ae.Container.eaf Instance = new global::h.ae.Container.eaf();
+        internal static readonly global::h.ae.Container.FastTabAllItems Instance = new global::h.ae.Container.FastTabAllItems();
 
         [global::System.Diagnostics.DebuggerNonUserCode]
-		internal eaf()
+		internal FastTabAllItems()
 		{
 		}
 		public override global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Services.WorkspaceQuery.FastTabItem> Invoke(global::Vallavan.Services.WorkspaceQuery.FastTab t)
@@ -365,12 +365,12 @@ internal static partial class Container
 	}
 
 	[global::System.Serializable]
-	internal sealed class eag : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Services.WorkspaceQuery.FastTabItem, global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Services.WorkspaceQuery.LayoutField>>
+	internal sealed class FastTabItemFields : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Services.WorkspaceQuery.FastTabItem, global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Services.WorkspaceQuery.LayoutField>>
     {
-        internal static readonly global::h.ae.Container.eag Instance = new global::h.ae.Container.eag();
+        internal static readonly global::h.ae.Container.FastTabItemFields Instance = new global::h.ae.Container.FastTabItemFields();
 
         [global::System.Diagnostics.DebuggerNonUserCode]
-		internal eag()
+		internal FastTabItemFields()
 		{
 		}
 		public override global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Services.WorkspaceQuery.LayoutField> Invoke(global::Vallavan.Services.WorkspaceQuery.FastTabItem tabItem)
@@ -395,12 +395,12 @@ internal static partial class Container
 	}
 
 	[global::System.Serializable]
-	internal sealed class eah : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Services.WorkspaceQuery.LayoutField, bool>
+	internal sealed class IsPreviewFieldShown : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Services.WorkspaceQuery.LayoutField, bool>
     {
-        internal static readonly global::h.ae.Container.eah Instance = new global::h.ae.Container.eah();
+        internal static readonly global::h.ae.Container.IsPreviewFieldShown Instance = new global::h.ae.Container.IsPreviewFieldShown();
 
         [global::System.Diagnostics.DebuggerNonUserCode]
-		internal eah()
+		internal IsPreviewFieldShown()
 		{
 		}
 		public override bool Invoke(global::Vallavan.Services.WorkspaceQuery.LayoutField f)
@@ -414,13 +414,13 @@ internal static partial class Container
 	}
 
 	[global::System.Serializable]
-	internal sealed class eai : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::Vallavan.Services.WorkspaceQuery.FactBox>, global::Microsoft.FSharp.Control.AsyncReturn>
+	internal sealed class ReturnFilledFactBox : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::Vallavan.Services.WorkspaceQuery.FactBox>, global::Microsoft.FSharp.Control.AsyncReturn>
     {
         [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
         public global::Vallavan.Services.WorkspaceQuery.FactBox value;
 
         [global::System.Diagnostics.DebuggerNonUserCode]
-		internal eai(global::Vallavan.Services.WorkspaceQuery.FactBox value)
+		internal ReturnFilledFactBox(global::Vallavan.Services.WorkspaceQuery.FactBox value)
 		{
 			this.value = value;
 		}
@@ -432,12 +432,12 @@ internal static partial class Container
 	}
 
 	[global::System.Serializable]
-	internal sealed class eaj : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Services.WorkspaceQuery.LayoutField, global::Vallavan.Services.WorkspaceQuery.LayoutField>
+	internal sealed class StampFactBoxFieldSource : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Services.WorkspaceQuery.LayoutField, global::Vallavan.Services.WorkspaceQuery.LayoutField>
     {
         public int sym;
 
         [global::System.Diagnostics.DebuggerNonUserCode]
-		internal eaj(int sym)
+		internal StampFactBoxFieldSource(int sym)
 		{
 			this.sym = sym;
 		}
