@@ -3428,7 +3428,7 @@ namespace af.ae
         /// </summary>
         internal static IEnumerable<int> LineNumbers(IEnumerable<Vallavan.Prism.ViewModel.CodeLineViewModel> codelines)
         {
-            return SeqModule.Map<Vallavan.Prism.ViewModel.CodeLineViewModel, int>(h.ae.Container.eik.lru, codelines);
+            return SeqModule.Map<Vallavan.Prism.ViewModel.CodeLineViewModel, int>(h.ae.Container.CodeLineStartIndex.Instance, codelines);
         }
 
         /// <summary>

@@ -50,7 +50,7 @@ namespace h.ae
       }
     }
 
-    internal sealed class ehz : FSharpFunc<Unit, UIElement>
+    internal sealed class GenerateTypeDefinition : FSharpFunc<Unit, UIElement>
     {
       public TypeDefinitionViewModel @this;
 
@@ -60,7 +60,7 @@ namespace h.ae
       }
     }
 
-    internal sealed class eia : OptimizedClosures.FSharpFunc<Unit, OptionValue, Unit>
+    internal sealed class RegisterOptionValueLink : OptimizedClosures.FSharpFunc<Unit, OptionValue, Unit>
     {
       public TypeDefinitionViewModel @this;
       public ObjectElementViewModel typeOwner;
@@ -80,10 +80,10 @@ namespace h.ae
       }
     }
 
-    internal sealed class eib : FSharpFunc<Unit, UIElement>
+    internal sealed class RenderCodeLine : FSharpFunc<Unit, UIElement>
     {
       public CodeLine objectArg;
-      internal eib(CodeLine objectArg)
+      internal RenderCodeLine(CodeLine objectArg)
       {
         this.objectArg = objectArg;
       }
@@ -94,7 +94,7 @@ namespace h.ae
       }
     }
 
-    internal sealed partial class eic : GeneratedSequenceBase<ITreeNode>
+    internal sealed partial class LevelNodesSequence : GeneratedSequenceBase<ITreeNode>
     {
       public CodeLineViewModel @this;
       public IEnumerator<TreeNodeViewModel> @enum;
@@ -187,11 +187,11 @@ namespace h.ae
       {
         // Each enumeration gets a new instance in its initial state, so separate enumerations
         // never share progress.
-        return new eic(this.@this, null, 0, null);
+        return new LevelNodesSequence(this.@this, null, 0, null);
       }
     }
 
-    internal sealed partial class eid : GeneratedSequenceBase<CodeLineViewModel>
+    internal sealed partial class LevelCodeLinesSequence : GeneratedSequenceBase<CodeLineViewModel>
     {
       public CodeLineViewModel @this;
       public IEnumerator<ITreeNode> @enum;
@@ -275,11 +275,11 @@ namespace h.ae
       [System.Diagnostics.DebuggerNonUserCode]
       public override IEnumerator<CodeLineViewModel> GetFreshEnumerator()
       {
-        return new eid(this.@this, null, 0, null);
+        return new LevelCodeLinesSequence(this.@this, null, 0, null);
       }
     }
 
-    internal sealed partial class eie : GeneratedSequenceBase<CodeLineAnnotation>
+    internal sealed partial class LevelAnnotationsSequence : GeneratedSequenceBase<CodeLineAnnotation>
     {
       /// <summary>
       /// Yields one annotation per code line at this level, describing how it sits relative to the
@@ -424,13 +424,13 @@ namespace h.ae
       {
         // Starts from state 0, so the marked count and flags are captured anew for each
         // enumeration.
-        return new eie(this.@this, 0, null, null, null, 0, null);
+        return new LevelAnnotationsSequence(this.@this, 0, null, null, null, 0, null);
       }
     }
 
-    internal sealed class eif : FSharpFunc<CodeLineAnnotation, bool>
+    internal sealed class IsSelectedAnnotation : FSharpFunc<CodeLineAnnotation, bool>
     {
-      internal static readonly eif lrr = new eif();
+      internal static readonly IsSelectedAnnotation Instance = new IsSelectedAnnotation();
 
       /// <summary>
       /// Keeps only annotations flagged as selected.
@@ -441,9 +441,9 @@ namespace h.ae
       }
     }
 
-    internal sealed class eig : FSharpFunc<CodeLineAnnotation, CodeLineViewModel>
+    internal sealed class AnnotationCodeLine : FSharpFunc<CodeLineAnnotation, CodeLineViewModel>
     {
-      internal static readonly eig lrs = new eig();
+      internal static readonly AnnotationCodeLine Instance = new AnnotationCodeLine();
 
       public override CodeLineViewModel Invoke(CodeLineAnnotation x)
       {
@@ -451,9 +451,9 @@ namespace h.ae
       }
     }
 
-    internal sealed class eih : FSharpFunc<CodeLineViewModel, int>
+    internal sealed class MarkedAsCount : FSharpFunc<CodeLineViewModel, int>
     {
-      internal static readonly eih lrt = new eih();
+      internal static readonly MarkedAsCount Instance = new MarkedAsCount();
 
       /// <summary>
       /// Gives 1 for a marked line and 0 otherwise, so summing over lines counts the marked ones.
@@ -465,7 +465,7 @@ namespace h.ae
       }
     }
 
-    internal sealed class eii : FSharpFunc<object, bool>
+    internal sealed class ToggleMarkedCanExecute : FSharpFunc<object, bool>
     {
       public CodeLineViewModel @this;
 
@@ -480,7 +480,7 @@ namespace h.ae
       }
     }
 
-    internal sealed class eij : FSharpFunc<object, Unit>
+    internal sealed class ToggleMarkedAction : FSharpFunc<object, Unit>
     {
       public CodeLineViewModel @this;
 
@@ -493,9 +493,9 @@ namespace h.ae
       }
     }
 
-    internal sealed class eik : FSharpFunc<CodeLineViewModel, int>
+    internal sealed class CodeLineStartIndex : FSharpFunc<CodeLineViewModel, int>
     {
-      internal static readonly eik lru = new eik();
+      internal static readonly CodeLineStartIndex Instance = new CodeLineStartIndex();
 
       /// <summary>
       /// Keys a line by its start index, so lines order by where they begin in the source text.
@@ -507,7 +507,7 @@ namespace h.ae
       }
     }
 
-    internal sealed class eil : FSharpFunc<object, Unit>
+    internal sealed class CopyCodeLinesAction : FSharpFunc<object, Unit>
     {
       public CodeLineViewModel @this;
 
@@ -518,7 +518,7 @@ namespace h.ae
       }
     }
 
-    internal sealed class eim : FSharpFunc<object, Unit>
+    internal sealed class CopyCodeLinesWithNumbersAction : FSharpFunc<object, Unit>
     {
       public CodeLineViewModel @this;
 
@@ -529,7 +529,7 @@ namespace h.ae
       }
     }
 
-    internal sealed class ein : FSharpFunc<object, Unit>
+    internal sealed class OpenCodeLinesAsTextFileAction : FSharpFunc<object, Unit>
     {
       public CodeLineViewModel @this;
 
@@ -540,7 +540,7 @@ namespace h.ae
       }
     }
 
-    internal sealed class eio : FSharpFunc<object, Unit>
+    internal sealed class CopyCodeLinesToNewWindowAction : FSharpFunc<object, Unit>
     {
       public CodeLineViewModel @this;
 

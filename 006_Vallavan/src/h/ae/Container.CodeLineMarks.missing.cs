@@ -10,9 +10,9 @@ namespace h.ae
   // own GetFreshEnumerator use: the line, then the enumeration state in the order of the fields.
   internal static partial class Container
   {
-    internal sealed partial class eic
+    internal sealed partial class LevelNodesSequence
     {
-      internal eic(CodeLineViewModel @this, IEnumerator<TreeNodeViewModel> @enum, int pc, ITreeNode current)
+      internal LevelNodesSequence(CodeLineViewModel @this, IEnumerator<TreeNodeViewModel> @enum, int pc, ITreeNode current)
       {
         this.@this = @this;
         this.@enum = @enum;
@@ -21,9 +21,9 @@ namespace h.ae
       }
     }
 
-    internal sealed partial class eid
+    internal sealed partial class LevelCodeLinesSequence
     {
-      internal eid(CodeLineViewModel @this, IEnumerator<ITreeNode> @enum, int pc, CodeLineViewModel current)
+      internal LevelCodeLinesSequence(CodeLineViewModel @this, IEnumerator<ITreeNode> @enum, int pc, CodeLineViewModel current)
       {
         this.@this = @this;
         this.@enum = @enum;
@@ -32,9 +32,9 @@ namespace h.ae
       }
     }
 
-    internal sealed partial class eie
+    internal sealed partial class LevelAnnotationsSequence
     {
-      internal eie(CodeLineViewModel @this, int markedCount, FSharpRef<bool> started, FSharpRef<bool> stopped,
+      internal LevelAnnotationsSequence(CodeLineViewModel @this, int markedCount, FSharpRef<bool> started, FSharpRef<bool> stopped,
         IEnumerator<CodeLineViewModel> @enum, int pc, CodeLineAnnotation current)
       {
         this.@this = @this;

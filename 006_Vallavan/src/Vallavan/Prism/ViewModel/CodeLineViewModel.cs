@@ -107,23 +107,23 @@ public sealed class CodeLineViewModel : ObjectElementViewModel
     }
 
     /// <summary>The nodes at the line's level: its parent's children, the line among them.</summary>
-    public IEnumerable<ITreeNode> LevelNodes => new LineClosures.eic(this, null, 0, null);
+    public IEnumerable<ITreeNode> LevelNodes => new LineClosures.LevelNodesSequence(this, null, 0, null);
 
     /// <summary>The code lines at the line's level, in order.</summary>
-    public IEnumerable<CodeLineViewModel> LevelCodeLines => new LineClosures.eid(this, null, 0, null);
+    public IEnumerable<CodeLineViewModel> LevelCodeLines => new LineClosures.LevelCodeLinesSequence(this, null, 0, null);
 
     /// <summary>How many lines at the line's level are marked.</summary>
-    public int LevelMarkedCount => SeqModule.Map(LineClosures.eih.lrt, LevelCodeLines).Sum();
+    public int LevelMarkedCount => SeqModule.Map(LineClosures.MarkedAsCount.Instance, LevelCodeLines).Sum();
 
     /// <summary>Each line at the line's level with where it sits in the marked range.</summary>
-    public IEnumerable<CodeLineAnnotation> LevelAnnotations => new LineClosures.eie(this, 0, null, null, null, 0, null);
+    public IEnumerable<CodeLineAnnotation> LevelAnnotations => new LineClosures.LevelAnnotationsSequence(this, 0, null, null, null, 0, null);
 
     /// <summary>The lines in the marked range at the line's level; this line alone when none is marked.</summary>
     public IEnumerable<CodeLineViewModel> LevelSelectedCodeLines
     {
         get
         {
-            List<CodeLineViewModel> selected = SeqModule.Map(LineClosures.eig.lrs, SeqModule.Filter(LineClosures.eif.lrr, LevelAnnotations)).ToList();
+            List<CodeLineViewModel> selected = SeqModule.Map(LineClosures.AnnotationCodeLine.Instance, SeqModule.Filter(LineClosures.IsSelectedAnnotation.Instance, LevelAnnotations)).ToList();
             return selected.Count > 0 ? selected : new List<CodeLineViewModel> { this };
         }
     }
@@ -211,17 +211,17 @@ public sealed class CodeLineViewModel : ObjectElementViewModel
 
     /// <summary>Marks or unmarks the line; a third line of a level can't be marked.</summary>
     public IRelayCommand<object> ToggleMarkedCommand =>
-        Command.Sync<object>(new LineClosures.eij { @this = this }, FSharpOption<FSharpFunc<object, bool>>.Some(new LineClosures.eii { @this = this }));
+        Command.Sync<object>(new LineClosures.ToggleMarkedAction { @this = this }, FSharpOption<FSharpFunc<object, bool>>.Some(new LineClosures.ToggleMarkedCanExecute { @this = this }));
 
     public IRelayCommand<object> ClearMarksCommand => Command.Sync<object>(new LineClosures.eip { @this = this }, null);
 
-    public IRelayCommand<object> CopyToClipboardCommand => Command.Sync<object>(new LineClosures.eil { @this = this }, null);
+    public IRelayCommand<object> CopyToClipboardCommand => Command.Sync<object>(new LineClosures.CopyCodeLinesAction { @this = this }, null);
 
-    public IRelayCommand<object> CopyWithLineNumbersToClipboardCommand => Command.Sync<object>(new LineClosures.eim { @this = this }, null);
+    public IRelayCommand<object> CopyWithLineNumbersToClipboardCommand => Command.Sync<object>(new LineClosures.CopyCodeLinesWithNumbersAction { @this = this }, null);
 
-    public IRelayCommand<object> OpenAsTextFileCommand => Command.Sync<object>(new LineClosures.ein { @this = this }, null);
+    public IRelayCommand<object> OpenAsTextFileCommand => Command.Sync<object>(new LineClosures.OpenCodeLinesAsTextFileAction { @this = this }, null);
 
-    public IRelayCommand<object> CopyToNewWindowCommand => Command.Sync<object>(new LineClosures.eio { @this = this }, null);
+    public IRelayCommand<object> CopyToNewWindowCommand => Command.Sync<object>(new LineClosures.CopyCodeLinesToNewWindowAction { @this = this }, null);
 
     public IRelayCommand<object> DereferenceCommand => Command.Sync<object>(new LineClosures.DereferenceCodeLine { @this = this }, null);
 
