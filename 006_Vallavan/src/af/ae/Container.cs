@@ -22,7 +22,7 @@ namespace af.ae
         {
             Vallavan.Basis.XamlPath.XamlPath empty = Vallavan.Basis.XamlPath.XamlPath.Empty;
             Vallavan.Basis.XamlPath.XamlPath newPath =
-                empty.Property<Vallavan.Prism.Mvvm.ViewModels.Tree.ObservableTreeNode>(h.ae.Container.ebg.lqe);
+                empty.Property<Vallavan.Prism.Mvvm.ViewModels.Tree.ObservableTreeNode>(h.ae.Container.DataPropertyName.Instance);
 
             return newPath;
         }
@@ -86,7 +86,7 @@ namespace af.ae
         internal static string[] DependencyKindTitles()
         {
             Tuple<ObjectDependencyKind, string, string>[] source =
-                ArrayModule.Filter<Tuple<ObjectDependencyKind, string, string>>(h.ae.Container.ebm.lqk, h.ae.Container.oyt.Value);
+                ArrayModule.Filter<Tuple<ObjectDependencyKind, string, string>>(h.ae.Container.IsNotExcludedKind.Instance, h.ae.Container.oyt.Value);
             // Filter is not expected to return null; the check mirrors the usual array-argument
             // guard and raises under the parameter name "array".
             if (source == null)
@@ -2578,7 +2578,7 @@ namespace af.ae
 
         internal static FSharpFunc<IEnumerable<T>, Unit> AddDeclarationGroup<T>(Vallavan.Prism.ViewModel.ObjectViewModel @this, FSharpRef<bool> topSpaceBefore) where T : Vallavan.Prism.ViewModel.DeclarationViewModel
         {
-            return new h.ae.Container.dus<T>(@this, topSpaceBefore);
+            return new h.ae.Container.AddDeclarationItemsFunc<T>(@this, topSpaceBefore);
         }
 
         /// <summary>
@@ -2621,12 +2621,12 @@ namespace af.ae
 
         internal static FSharpFunc<T, bool> DiscoveredModuleCanExecute<T>(Vallavan.Prism.ViewModel.DiscoveredModuleViewModel viewModel)
         {
-            return new h.ae.Container.dve<T>(viewModel);
+            return new h.ae.Container.RevealModuleCanExecute<T>(viewModel);
         }
 
         internal static FSharpFunc<T, Unit> DiscoveredModuleExecute<T>(Vallavan.Prism.ViewModel.DiscoveredModuleViewModel viewModel)
         {
-            return new h.ae.Container.dvf<T>(viewModel);
+            return new h.ae.Container.RevealModuleInExplorer<T>(viewModel);
         }
 
         /// <summary>
@@ -3428,7 +3428,7 @@ namespace af.ae
         /// </summary>
         internal static IEnumerable<int> LineNumbers(IEnumerable<Vallavan.Prism.ViewModel.CodeLineViewModel> codelines)
         {
-            return SeqModule.Map<Vallavan.Prism.ViewModel.CodeLineViewModel, int>(h.ae.Container.eik.lru, codelines);
+            return SeqModule.Map<Vallavan.Prism.ViewModel.CodeLineViewModel, int>(h.ae.Container.CodeLineStartIndex.Instance, codelines);
         }
 
         /// <summary>
