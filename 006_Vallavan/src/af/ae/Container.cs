@@ -86,7 +86,7 @@ namespace af.ae
         internal static string[] DependencyKindTitles()
         {
             Tuple<ObjectDependencyKind, string, string>[] source =
-                ArrayModule.Filter<Tuple<ObjectDependencyKind, string, string>>(h.ae.Container.ebm.lqk, h.ae.Container.oyt.Value);
+                ArrayModule.Filter<Tuple<ObjectDependencyKind, string, string>>(h.ae.Container.ebm.lqk, h.ae.Container.LazyDependencyKinds.Value);
             // Filter is not expected to return null; the check mirrors the usual array-argument
             // guard and raises under the parameter name "array".
             if (source == null)

@@ -96,7 +96,7 @@ internal static partial class Container {
             // Returns true only when the kind is absent from the excluded list, so the caller
             // keeps every kind not listed. An empty list keeps all kinds; a null list throws
             // instead of keeping or dropping everything.
-            global::Vallavan.Index.ObjectDependencyKind[] excludedKinds = global::h.ae.Container.oys.Value;
+            global::Vallavan.Index.ObjectDependencyKind[] excludedKinds = global::h.ae.Container.LazyExcludedDependencyKinds.Value;
             if ((object)excludedKinds == null) {
                 throw new global::System.ArgumentNullException("array");
             }

@@ -27,55 +27,55 @@ namespace h.ae {
     internal static partial class Container {
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        internal static readonly Lazy<XamlPath> llh;
+        internal static readonly Lazy<XamlPath> lazyXamlPath;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        internal static readonly Lazy<ObjectDependencyKind[]> lli;
+        internal static readonly Lazy<ObjectDependencyKind[]> lazyExcludedDependencyKinds;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        internal static readonly Lazy<Tuple<ObjectDependencyKind, string, string>[]> llj;
+        internal static readonly Lazy<Tuple<ObjectDependencyKind, string, string>[]> lazyDependencyKinds;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        internal static readonly Lazy<string> llk;
+        internal static readonly Lazy<string> lazyEventSubscriberTitle;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        internal static readonly Lazy<ObjectDependencyKind[]> lll;
+        internal static readonly Lazy<ObjectDependencyKind[]> lazyModuleRelationKinds;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        internal static readonly Lazy<string[]> llm;
+        internal static readonly Lazy<string[]> lazyDependencyKindTitles;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        internal static readonly XamlPath lln;
+        internal static readonly XamlPath xamlPath;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        internal static readonly ObjectDependencyKind[] llo;
+        internal static readonly ObjectDependencyKind[] excludedDependencyKinds;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        internal static readonly Tuple<ObjectDependencyKind, string, string>[] llp;
+        internal static readonly Tuple<ObjectDependencyKind, string, string>[] dependencyKinds;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        internal static readonly string llq;
+        internal static readonly string eventSubscriberTitle;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        internal static readonly ObjectDependencyKind[] llr;
+        internal static readonly ObjectDependencyKind[] moduleRelationKinds;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        internal static readonly string[] lls;
+        internal static readonly string[] dependencyKindTitles;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal static int llt;
 
-        internal static Lazy<XamlPath> oyr => llh;
+        internal static Lazy<XamlPath> LazyXamlPath => lazyXamlPath;
 
-        internal static Lazy<ObjectDependencyKind[]> oys => lli;
+        internal static Lazy<ObjectDependencyKind[]> LazyExcludedDependencyKinds => lazyExcludedDependencyKinds;
 
-        internal static Lazy<Tuple<ObjectDependencyKind, string, string>[]> oyt => llj;
+        internal static Lazy<Tuple<ObjectDependencyKind, string, string>[]> LazyDependencyKinds => lazyDependencyKinds;
 
-        internal static Lazy<string> oyu => llk;
+        internal static Lazy<string> LazyEventSubscriberTitle => lazyEventSubscriberTitle;
 
-        internal static Lazy<ObjectDependencyKind[]> oyv => lll;
+        internal static Lazy<ObjectDependencyKind[]> LazyModuleRelationKinds => lazyModuleRelationKinds;
 
-        internal static Lazy<string[]> oyw => llm;
+        internal static Lazy<string[]> LazyDependencyKindTitles => lazyDependencyKindTitles;
 
         /// <summary>
         /// Static constructor for the cached values. Each lazy is created before any of the eager
@@ -83,12 +83,12 @@ namespace h.ae {
         /// order.
         /// </summary>
         static Container() {
-            Container.llh = LazyExtensions.Create<XamlPath>(Container.DefaultXamlPath.Instance);
-            Container.lli = LazyExtensions.Create<ObjectDependencyKind[]>(Container.ebh.lqf);
-            Container.llj = LazyExtensions.Create<Tuple<ObjectDependencyKind, string, string>[]>(Container.ebi.lqg);
-            Container.llk = LazyExtensions.Create<string>(Container.ebj.lqh);
-            Container.lll = LazyExtensions.Create<ObjectDependencyKind[]>(Container.ebk.lqi);
-            Container.llm = LazyExtensions.Create<string[]>(Container.ebl.lqj);
+            Container.lazyXamlPath = LazyExtensions.Create<XamlPath>(Container.DefaultXamlPath.Instance);
+            Container.lazyExcludedDependencyKinds = LazyExtensions.Create<ObjectDependencyKind[]>(Container.ebh.lqf);
+            Container.lazyDependencyKinds = LazyExtensions.Create<Tuple<ObjectDependencyKind, string, string>[]>(Container.ebi.lqg);
+            Container.lazyEventSubscriberTitle = LazyExtensions.Create<string>(Container.ebj.lqh);
+            Container.lazyModuleRelationKinds = LazyExtensions.Create<ObjectDependencyKind[]>(Container.ebk.lqi);
+            Container.lazyDependencyKindTitles = LazyExtensions.Create<string[]>(Container.ebl.lqj);
             MainWindowViewModel.trace = new Trace<MainWindowViewModel>(PrismActivitySources.activitySource);
             // Volatile.Write publishes the progress counter only after trace is assigned, so a
             // thread that sees 3 also sees the trace.
@@ -111,9 +111,9 @@ namespace h.ae {
             ExploreOutlineViewModel.trace = new Trace<ExploreOutlineViewModel>(PrismActivitySources.activitySource);
             Volatile.Write(ref ExploreOutlineViewModel.initStage, 5);
             var trace = new Trace<ObjectViewModel>(PrismActivitySources.activitySource);
-            // Forces the XamlPath lazy now. Later readers of lln get the same instance as
-            // oyr.Value without running the factory again.
-            Container.lln = oyr.Value;
+            // Forces the XamlPath lazy now. Later readers of xamlPath get the same instance as
+            // LazyXamlPath.Value without running the factory again.
+            Container.xamlPath = LazyXamlPath.Value;
             // Builds one path string per ObjectIndexProperty, resolved from an empty root. Every
             // enum value gets an entry, so lookups by any defined member find a key.
             Dictionary<ObjectIndexProperty, string> properties = new Dictionary<ObjectIndexProperty, string>();
@@ -152,15 +152,15 @@ namespace h.ae {
             Volatile.Write(ref ObjectIndexPathCache.initStage, 1);
             // The eager copies are taken after the path caches are built, so these factories run
             // after both are published.
-            Container.llo = oys.Value;
-            Container.llp = oyt.Value;
-            Container.llq = oyu.Value;
-            Container.llr = oyv.Value;
-            Container.lls = oyw.Value;
+            Container.excludedDependencyKinds = LazyExcludedDependencyKinds.Value;
+            Container.dependencyKinds = LazyDependencyKinds.Value;
+            Container.eventSubscriberTitle = LazyEventSubscriberTitle.Value;
+            Container.moduleRelationKinds = LazyModuleRelationKinds.Value;
+            Container.dependencyKindTitles = LazyDependencyKindTitles.Value;
         }
 
         [Serializable]
-        internal sealed class del : FSharpFunc<Unit, FSharpList<WorkspaceInfo>> {
+        internal sealed class GetRecentWorkspaces : FSharpFunc<Unit, FSharpList<WorkspaceInfo>> {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public MainWindowViewModel @this;
             public override FSharpList<WorkspaceInfo> Invoke(Unit unitVar0) {
@@ -169,21 +169,21 @@ namespace h.ae {
         }
 
         [Serializable]
-        internal sealed class dem : FSharpFunc<WorkspaceSourceRef, bool> {
+        internal sealed class IsWorkspaceOpen : FSharpFunc<WorkspaceSourceRef, bool> {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public MainWindowViewModel @this;
             public WorkspaceSourceRefEqualityComparer sourceRefComparer;
             public override bool Invoke(WorkspaceSourceRef sourceRef) {
-                return ((IEnumerable<WorkspaceViewModel>)this.@this.openWorkspaces).Any<WorkspaceViewModel>(new Func<WorkspaceViewModel, bool>(new Container.den(sourceRefComparer, sourceRef).Invoke));
+                return ((IEnumerable<WorkspaceViewModel>)this.@this.openWorkspaces).Any<WorkspaceViewModel>(new Func<WorkspaceViewModel, bool>(new Container.OpenWorkspaceMatchesSourceRef(sourceRefComparer, sourceRef).Invoke));
             }
         }
 
         [Serializable]
-        internal sealed class den {
+        internal sealed class OpenWorkspaceMatchesSourceRef {
             public WorkspaceSourceRefEqualityComparer sourceRefComparer;
             public WorkspaceSourceRef sourceRef;
 
-            public den(WorkspaceSourceRefEqualityComparer sourceRefComparer, WorkspaceSourceRef sourceRef) {
+            public OpenWorkspaceMatchesSourceRef(WorkspaceSourceRefEqualityComparer sourceRefComparer, WorkspaceSourceRef sourceRef) {
                 this.sourceRefComparer = sourceRefComparer;
                 this.sourceRef = sourceRef;
             }
@@ -193,7 +193,7 @@ namespace h.ae {
         }
 
         [Serializable]
-        internal sealed class deo : FSharpFunc<Uri, Unit> {
+        internal sealed class BrowseProductUpdateUri : FSharpFunc<Uri, Unit> {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public MainWindowViewModel @this;
             public override Unit Invoke(Uri uri) {
@@ -203,7 +203,7 @@ namespace h.ae {
         }
 
         [Serializable]
-        internal sealed class deq : FSharpFunc<Uri, Unit> {
+        internal sealed class BrowseSiteNoticeUri : FSharpFunc<Uri, Unit> {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public MainWindowViewModel @this;
             public override Unit Invoke(Uri uri) {
@@ -213,7 +213,7 @@ namespace h.ae {
         }
 
         [Serializable]
-        internal sealed class der : FSharpFunc<Unit, WorkspaceTroubleshootingOptions> {
+        internal sealed class GetTroubleshootingOptions : FSharpFunc<Unit, WorkspaceTroubleshootingOptions> {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public MainWindowViewModel @this;
             /// <summary>
@@ -226,9 +226,9 @@ namespace h.ae {
         }
 
         [Serializable]
-        internal sealed class des : FSharpFunc<Unit, Task<Unit>> {
+        internal sealed class DisposeMainWindowCleanup : FSharpFunc<Unit, Task<Unit>> {
 
-            internal des(MainWindowViewModel @_) {
+            internal DisposeMainWindowCleanup(MainWindowViewModel @_) {
                 this.@_ = @_;
             }
 
@@ -316,9 +316,9 @@ namespace h.ae {
         }
 
         [Serializable]
-        internal sealed class dey : FSharpFunc<object, Unit> {
+        internal sealed class ExitApplication : FSharpFunc<object, Unit> {
 
-            internal dey(MainWindowViewModel @_) {
+            internal ExitApplication(MainWindowViewModel @_) {
                 this.@_ = @_;
             }
 
@@ -331,9 +331,9 @@ namespace h.ae {
         }
 
         [Serializable]
-        internal sealed class dez : FSharpFunc<object, Unit> {
+        internal sealed class CloseMainWindowAction : FSharpFunc<object, Unit> {
 
-            internal dez(MainWindowViewModel @_) {
+            internal CloseMainWindowAction(MainWindowViewModel @_) {
                 this.@_ = @_;
             }
 
@@ -347,9 +347,9 @@ namespace h.ae {
         }
 
         [Serializable]
-        internal sealed class dfa : FSharpFunc<object, Unit> {
+        internal sealed class MinimizeMainWindowAction : FSharpFunc<object, Unit> {
 
-            internal dfa(MainWindowViewModel @_) {
+            internal MinimizeMainWindowAction(MainWindowViewModel @_) {
                 this.@_ = @_;
             }
 
@@ -362,9 +362,9 @@ namespace h.ae {
         }
 
         [Serializable]
-        internal sealed class dfb : FSharpFunc<object, Unit> {
+        internal sealed class BrowseLearnLink : FSharpFunc<object, Unit> {
 
-            internal dfb(MainWindowViewModel @_) {
+            internal BrowseLearnLink(MainWindowViewModel @_) {
                 this.@_ = @_;
             }
 
@@ -377,7 +377,7 @@ namespace h.ae {
         }
 
         [Serializable]
-        internal sealed partial class dfc : FSharpFunc<object, Unit> {
+        internal sealed partial class OpenReleaseNotes : FSharpFunc<object, Unit> {
             public MainWindowViewModel @_;
         }
     }

@@ -2,7 +2,7 @@
 // The other version of the main window's commands: bodies written against service members that
 // stand nowhere in IPrismService/PrismService (SharedNavigation pages, WindowManager.Instance,
 // context.*Command methods, Task-returning async commands). The built version takes the closures
-// in h.ae (h.ae.cs dev..dfc, Container.cs); this file stays out of the build (OtherVersions).
+// in h.ae (h.ae.cs dev..OpenReleaseNotes, Container.cs); this file stays out of the build (OtherVersions).
 namespace Vallavan.Prism.ViewModel;
 
 using System;

@@ -309,7 +309,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new MainClosures.dey(this), null);
+            return Command.Sync<object>(new MainClosures.ExitApplication(this), null);
         }
     }
 
@@ -317,7 +317,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new MainClosures.dez(this), null);
+            return Command.Sync<object>(new MainClosures.CloseMainWindowAction(this), null);
         }
     }
 
@@ -328,7 +328,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new MainClosures.dfa(this), null);
+            return Command.Sync<object>(new MainClosures.MinimizeMainWindowAction(this), null);
         }
     }
 
@@ -336,7 +336,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new MainClosures.dfb(this), null);
+            return Command.Sync<object>(new MainClosures.BrowseLearnLink(this), null);
         }
     }
 
@@ -344,7 +344,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     {
         get
         {
-            return Command.Sync<object>(new MainClosures.dfc { @_ = this }, null);
+            return Command.Sync<object>(new MainClosures.OpenReleaseNotes { @_ = this }, null);
         }
     }
 
@@ -1325,7 +1325,7 @@ public sealed partial class MainWindowViewModel : NavigationWindowViewModel, IAp
     /// </summary>
     ValueTask IAsyncDisposable.DisposeAsync() =>
         usage.DisposeAsync(
-            next: new MainClosures.des(this));
+            next: new MainClosures.DisposeMainWindowCleanup(this));
 
     #region Messaging
 

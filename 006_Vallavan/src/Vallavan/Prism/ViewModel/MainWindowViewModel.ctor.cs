@@ -37,17 +37,17 @@ public sealed partial class MainWindowViewModel
         this.installedVersion = FSharpCore.informationalVersion;
         this.recentItems = new RecentItemsViewModel(
             RecentItemViewModelModule.createOpenContext(context),
-            new MainClosures.dem { @this = this, sourceRefComparer = new WorkspaceSourceRefEqualityComparer() },
-            new MainClosures.del { @this = this });
+            new MainClosures.IsWorkspaceOpen { @this = this, sourceRefComparer = new WorkspaceSourceRefEqualityComparer() },
+            new MainClosures.GetRecentWorkspaces { @this = this });
         this.startup = new StartupViewModel();
         this.packageResolutionDepths = new ObservableCollection<PackageResolutionDepthViewModel>(PackageResolutionDepthViewModel.Items);
         this.packageResolutionDepth = PackageResolutionDepthViewModel.Workspace;
         this.licenseStatus = new LicenseStatusViewModel(TimeProvider.System, context.LicenseStatus);
-        this.productUpdate = new ProductUpdateViewModel(this.installedVersion, PrismEnv.ReleaseChannel, new MainClosures.deo { @this = this });
-        this.siteNotices = new SiteNoticeAnnouncer(this.notifications, new MainClosures.deq { @this = this });
+        this.productUpdate = new ProductUpdateViewModel(this.installedVersion, PrismEnv.ReleaseChannel, new MainClosures.BrowseProductUpdateUri { @this = this });
+        this.siteNotices = new SiteNoticeAnnouncer(this.notifications, new MainClosures.BrowseSiteNoticeUri { @this = this });
         this.grapSettings = new CodeGraphEphemeralSettingsViewModel();
         this.fullGraphFeedback = new FullGraphFeedbackViewModel(FullGraphFeedbackServices.Live(context));
-        this.troubleshooting = new TroubleshootingViewModel(this.notifications, new MainClosures.der { @this = this }, this.dialogService);
+        this.troubleshooting = new TroubleshootingViewModel(this.notifications, new MainClosures.GetTroubleshootingOptions { @this = this }, this.dialogService);
         this.WindowTitle = "Vallavan Prism " + this.installedVersion;
     }
 
