@@ -416,7 +416,7 @@ internal static partial class CodeGraph
             FSharpAsync<SparqlResultsStream> sparqlResultStream = SparqlServiceExtensions.QueryAsync(sparqlService.Value, query);
             // The query text and the token are passed along with the result stream, so reading the
             // stream can be cancelled.
-            return AsyncPrimitives.MakeAsync<FSharpResult<string, string>>(new flu(query, cancellationToken, sparqlResultStream));
+            return AsyncPrimitives.MakeAsync<FSharpResult<string, string>>(new BindResultStream(query, cancellationToken, sparqlResultStream));
         }
     }
 

@@ -32,7 +32,7 @@ namespace h.ae
     /// with the body's outcome and the three outer continuations.
     /// </summary>
     [Serializable]
-    internal sealed class flk<a, b, c> : FSharpFunc<Exception, Unit> where b : Exception
+    internal sealed class OnCompensationError<a, b, c> : FSharpFunc<Exception, Unit> where b : Exception
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public FSharpChoice<a, b, c> compResult;
@@ -47,7 +47,7 @@ namespace h.ae
       public FSharpFunc<c, Unit> tupledArg2;
 
       [DebuggerNonUserCode]
-      internal flk(
+      internal OnCompensationError(
         FSharpChoice<a, b, c> compResult,
         FSharpFunc<a, Unit> tupledArg0,
         FSharpFunc<Exception, Unit> tupledArg1,
@@ -80,7 +80,7 @@ namespace h.ae
     /// same way, keeping it apart from an ordinary exception.
     /// </summary>
     [Serializable]
-    internal sealed class fll<a, b, c> : FSharpFunc<OperationCanceledException, Unit> where b : Exception
+    internal sealed class OnCompensationCancelled<a, b, c> : FSharpFunc<OperationCanceledException, Unit> where b : Exception
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public FSharpChoice<a, b, c> compResult;
@@ -95,7 +95,7 @@ namespace h.ae
       public FSharpFunc<c, Unit> tupledArg2;
 
       [DebuggerNonUserCode]
-      internal fll(
+      internal OnCompensationCancelled(
         FSharpChoice<a, b, c> compResult,
         FSharpFunc<a, Unit> tupledArg0,
         FSharpFunc<Exception, Unit> tupledArg1,
@@ -128,7 +128,7 @@ namespace h.ae
     /// value.
     /// </summary>
     [Serializable]
-    internal sealed class flm : FSharpFunc<FSharpResult<string, string>, Unit>
+    internal sealed class CompensateThenNext : FSharpFunc<FSharpResult<string, string>, Unit>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public FSharpAsync<Unit> compensation;
@@ -143,7 +143,7 @@ namespace h.ae
       public FSharpFunc<OperationCanceledException, Unit> onCancel;
 
       [DebuggerNonUserCode]
-      internal flm(
+      internal CompensateThenNext(
         FSharpAsync<Unit> compensation,
         FSharpFunc<FSharpResult<string, string>, Unit> onNext,
         FSharpFunc<Exception, Unit> onError,
@@ -174,7 +174,7 @@ namespace h.ae
     }
 
     [Serializable]
-    internal sealed class fln : FSharpFunc<Exception, Unit>
+    internal sealed class CompensateThenError : FSharpFunc<Exception, Unit>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public FSharpAsync<Unit> compensation;
@@ -189,7 +189,7 @@ namespace h.ae
       public FSharpFunc<OperationCanceledException, Unit> onCancel;
 
       [DebuggerNonUserCode]
-      internal fln(
+      internal CompensateThenError(
         FSharpAsync<Unit> compensation,
         FSharpFunc<FSharpResult<string, string>, Unit> onNext,
         FSharpFunc<Exception, Unit> onError,
@@ -220,7 +220,7 @@ namespace h.ae
     }
 
     [Serializable]
-    internal sealed class flo : FSharpFunc<OperationCanceledException, Unit>
+    internal sealed class CompensateThenCancel : FSharpFunc<OperationCanceledException, Unit>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public FSharpAsync<Unit> compensation;
@@ -235,7 +235,7 @@ namespace h.ae
       public FSharpFunc<OperationCanceledException, Unit> onCancel;
 
       [DebuggerNonUserCode]
-      internal flo(
+      internal CompensateThenCancel(
         FSharpAsync<Unit> compensation,
         FSharpFunc<FSharpResult<string, string>, Unit> onNext,
         FSharpFunc<Exception, Unit> onError,
@@ -270,7 +270,7 @@ namespace h.ae
     /// one tuple.
     /// </summary>
     [Serializable]
-    internal sealed class flp
+    internal sealed class StartBodyWithCompensation
       : FSharpFunc<
         Tuple<
           FSharpFunc<FSharpResult<string, string>, Unit>,
@@ -290,7 +290,7 @@ namespace h.ae
       public CancellationToken ct;
 
       [DebuggerNonUserCode]
-      internal flp(
+      internal StartBodyWithCompensation(
         FSharpAsync<FSharpResult<string, string>> computation,
         FSharpAsync<Unit> compensation,
         CancellationToken ct
@@ -317,9 +317,9 @@ namespace h.ae
         // paths skips the cleanup.
         FSharpAsync.StartWithContinuations<FSharpResult<string, string>>(
           computation,
-          new CodeGraph.flm(compensation, item, item2, item3),
-          new CodeGraph.fln(compensation, item, item2, item3),
-          new CodeGraph.flo(compensation, item, item2, item3),
+          new CodeGraph.CompensateThenNext(compensation, item, item2, item3),
+          new CodeGraph.CompensateThenError(compensation, item, item2, item3),
+          new CodeGraph.CompensateThenCancel(compensation, item, item2, item3),
           FSharpOption<CancellationToken>.Some(ct)
         );
         return null;
@@ -331,7 +331,7 @@ namespace h.ae
     /// same token.
     /// </summary>
     [Serializable]
-    internal sealed class flq : FSharpFunc<CancellationToken, FSharpAsync<FSharpResult<string, string>>>
+    internal sealed class QueryTryFinallyWithToken : FSharpFunc<CancellationToken, FSharpAsync<FSharpResult<string, string>>>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public FSharpAsync<FSharpResult<string, string>> computation;
@@ -340,7 +340,7 @@ namespace h.ae
       public FSharpAsync<Unit> compensation;
 
       [DebuggerNonUserCode]
-      internal flq(
+      internal QueryTryFinallyWithToken(
         FSharpAsync<FSharpResult<string, string>> computation,
         FSharpAsync<Unit> compensation
       )
@@ -365,7 +365,7 @@ namespace h.ae
     /// with the binder.
     /// </summary>
     [Serializable]
-    internal sealed class flr
+    internal sealed class BindQueryCancellationToken
       : FSharpFunc<
         AsyncActivation<FSharpResult<string, string>>,
         Microsoft.FSharp.Control.AsyncReturn
@@ -378,7 +378,7 @@ namespace h.ae
       public FSharpFunc<CancellationToken, FSharpAsync<FSharpResult<string, string>>> binder;
 
       [DebuggerNonUserCode]
-      internal flr(
+      internal BindQueryCancellationToken(
         FSharpAsync<CancellationToken> computation,
         FSharpFunc<CancellationToken, FSharpAsync<FSharpResult<string, string>>> binder
       )
@@ -404,7 +404,7 @@ namespace h.ae
     /// runs, not when it is built.
     /// </summary>
     [Serializable]
-    internal sealed class fls : FSharpFunc<Unit, FSharpAsync<FSharpResult<string, string>>>
+    internal sealed class DelayedQueryTryFinally : FSharpFunc<Unit, FSharpAsync<FSharpResult<string, string>>>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public FSharpAsync<FSharpResult<string, string>> computation;
@@ -413,7 +413,7 @@ namespace h.ae
       public FSharpAsync<Unit> compensation;
 
       [DebuggerNonUserCode]
-      internal fls(
+      internal DelayedQueryTryFinally(
         FSharpAsync<FSharpResult<string, string>> computation,
         FSharpAsync<Unit> compensation
       )
@@ -428,9 +428,9 @@ namespace h.ae
         // compensation follows whatever token the caller started the workflow with.
         FSharpAsync<CancellationToken> cancellationToken = FSharpAsync.CancellationToken;
         FSharpFunc<CancellationToken, FSharpAsync<FSharpResult<string, string>>> arg =
-          new CodeGraph.flq(computation, compensation);
+          new CodeGraph.QueryTryFinallyWithToken(computation, compensation);
         return AsyncPrimitives.MakeAsync<FSharpResult<string, string>>(
-          new CodeGraph.flr(cancellationToken, arg)
+          new CodeGraph.BindQueryCancellationToken(cancellationToken, arg)
         );
       }
     }
@@ -440,14 +440,14 @@ namespace h.ae
     /// unchanged.
     /// </summary>
     [Serializable]
-    internal sealed class flt : FSharpFunc<SparqlResultsStream, FSharpAsync<FSharpResult<string, string>>>
+    internal sealed class ReadResultStream : FSharpFunc<SparqlResultsStream, FSharpAsync<FSharpResult<string, string>>>
     {
       public string query;
 
       public CancellationToken cancellationToken;
 
       [DebuggerNonUserCode]
-      internal flt(string query, CancellationToken cancellationToken)
+      internal ReadResultStream(string query, CancellationToken cancellationToken)
       {
         this.query = query;
         this.cancellationToken = cancellationToken;
@@ -464,7 +464,7 @@ namespace h.ae
         StreamReader reader = new StreamReader(sparqlResultStream.Stream);
         computation = ExtraTopLevelOperators.DefaultAsyncBuilder.Using<StreamReader, FSharpResult<string, string>>(
           reader,
-          new CodeGraph.flv(query, cancellationToken)
+          new CodeGraph.ReadResultText(query, cancellationToken)
         );
         // Compensation is only delayed here, not run; WriteResultStream is invoked later by RunCompensation after the
         // computation settles, so the result stream is closed on every outcome and not just on
@@ -474,16 +474,16 @@ namespace h.ae
             new CodeGraph.WriteResultStream(sparqlResultStream)
           );
         return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<FSharpResult<string, string>>(
-          new CodeGraph.fls(computation, compensation)
+          new CodeGraph.DelayedQueryTryFinally(computation, compensation)
         );
       }
     }
 
     /// <summary>
-    /// Bind step that waits for the result stream to open and then hands it to flt.
+    /// Bind step that waits for the result stream to open and then hands it to ReadResultStream.
     /// </summary>
     [Serializable]
-    internal sealed class flu : FSharpFunc<
+    internal sealed class BindResultStream : FSharpFunc<
       AsyncActivation<FSharpResult<string, string>>,
       Microsoft.FSharp.Control.AsyncReturn
     >
@@ -496,7 +496,7 @@ namespace h.ae
       public FSharpAsync<SparqlResultsStream> computation;
 
       [DebuggerNonUserCode]
-      internal flu(
+      internal BindResultStream(
         string query,
         CancellationToken cancellationToken,
         FSharpAsync<SparqlResultsStream> computation
@@ -511,12 +511,12 @@ namespace h.ae
         AsyncActivation<FSharpResult<string, string>> ctxt
       )
       {
-        // If opening the stream fails or is cancelled, flt never runs, so no reader or
+        // If opening the stream fails or is cancelled, ReadResultStream never runs, so no reader or
         // compensation exists for a stream that was never obtained.
         return AsyncPrimitives.Bind<FSharpResult<string, string>, SparqlResultsStream>(
           ctxt,
           computation,
-          new CodeGraph.flt(query, cancellationToken)
+          new CodeGraph.ReadResultStream(query, cancellationToken)
         );
       }
     }
@@ -526,14 +526,14 @@ namespace h.ae
     /// query.
     /// </summary>
     [Serializable]
-    internal sealed class flv : FSharpFunc<StreamReader, FSharpAsync<FSharpResult<string, string>>>
+    internal sealed class ReadResultText : FSharpFunc<StreamReader, FSharpAsync<FSharpResult<string, string>>>
     {
       public string query;
 
       public CancellationToken cancellationToken;
 
       [DebuggerNonUserCode]
-      internal flv(string query, CancellationToken cancellationToken)
+      internal ReadResultText(string query, CancellationToken cancellationToken)
       {
         this.query = query;
         this.cancellationToken = cancellationToken;
@@ -555,12 +555,12 @@ namespace h.ae
     }
 
     [Serializable]
-    internal sealed partial class flw : FSharpFunc<string, FSharpAsync<FSharpResult<string, string>>>
+    internal sealed partial class FormatQueryResult : FSharpFunc<string, FSharpAsync<FSharpResult<string, string>>>
     {
       public string query;
 
       [DebuggerNonUserCode]
-      internal flw(string query)
+      internal FormatQueryResult(string query)
       {
         this.query = query;
       }

@@ -184,7 +184,7 @@ namespace h.ae
 		}
 
 		/// <summary>The query's result: the query and its results as text (the view model's formatter).</summary>
-		internal sealed partial class flw
+		internal sealed partial class FormatQueryResult
 		{
 			public override FSharpAsync<FSharpResult<string, string>> Invoke(string text) =>
 				new global::Vallavan.Prism.ViewModel.CodeGraph.FormatSparqlResult(this.query).Invoke(text);
