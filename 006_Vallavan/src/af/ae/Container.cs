@@ -3257,12 +3257,12 @@ namespace af.ae
 
         internal static void AppendArgumentList(Vallavan.Prism.ViewModel.AnnotationViewModel @this, Vallavan.Prism.ViewModel.TextContentContainer container, System.Collections.Immutable.ImmutableArray<Tuple<int, Vallavan.Syntax.Expression>> args, Unit unitVar0)
         {
-            Container.AppendArguments(container, args, new h.ae.Container.eem(@this, container));
+            Container.AppendArguments(container, args, new h.ae.Container.AppendUnnamedArgument(@this, container));
         }
 
         internal static void AppendNamedArguments(Vallavan.Prism.ViewModel.AnnotationViewModel @this, Vallavan.Prism.ViewModel.TextContentContainer container, System.Collections.Immutable.ImmutableArray<Tuple<int, Vallavan.Syntax.Expression>> args, string[] names)
         {
-            Container.AppendArguments(container, args, new h.ae.Container.een(@this, container, names));
+            Container.AppendArguments(container, args, new h.ae.Container.AppendNamedArgument(@this, container, names));
         }
 
         /// <summary>

@@ -47,7 +47,7 @@ namespace h.ae
         var container = new _Vallavan.Prism.ViewModel.TextContentContainer();
         // Pairs each argument with its zero-based position, so the renderers can choose a label by
         // index. For example, the third argument arrives as (2, expr).
-        var args = ImmutableArray.CreateRange<Tuple<int, Expression>>(_Microsoft.FSharp.Collections.SeqModule.MapIndexed(Container.eel.Instance, @this.annotation.Arguments));
+        var args = ImmutableArray.CreateRange<Tuple<int, Expression>>(_Microsoft.FSharp.Collections.SeqModule.MapIndexed(Container.PairArgumentWithIndex.Instance, @this.annotation.Arguments));
         // The link is made once and shared. The subscriber renderer attaches it to the object and
         // event parts so that they point back to this annotation.
         var linkA = @this.context.ShowInBaseObject(@this.context.Globalize(Link.NewAnnotationLink(@this.annotation.Identifier)));
@@ -222,7 +222,7 @@ break;
           var name = _Vallavan.Syntax.Extensions.Text(objectRefArgValue.Identifier);
           // Subscriber arguments are shown by position with fixed labels (Object, EventName, and
           // so on) rather than through a name array.
-          _af.ae.Container.AppendArguments(container, args, new eeo(@this, container, linkA, decRefRef, objectRefViewModel, name));
+          _af.ae.Container.AppendArguments(container, args, new AppendSubscriberArgument(@this, container, linkA, decRefRef, objectRefViewModel, name));
           break;
         }
       case AnnotationKind.Description:
@@ -349,26 +349,26 @@ _af.ae.Container.AppendArgumentList(@this, container, args, null);
     /// above.
     /// </summary>
     [SerializableAttribute]
-    internal sealed class eel : _Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, Expression, Tuple<int, Expression>>
+    internal sealed class PairArgumentWithIndex : _Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, Expression, Tuple<int, Expression>>
     {
 [DebuggerNonUserCodeAttribute]
-internal eel()
+internal PairArgumentWithIndex()
       {
       }
-      static internal readonly eel Instance = new eel();
+      static internal readonly PairArgumentWithIndex Instance = new PairArgumentWithIndex();
       public override Tuple<int, Expression> Invoke(int i, Expression x)
       {
         return new Tuple<int, Expression>(i, x);
       }
     }
     [SerializableAttribute]
-    internal sealed class eem : _Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, Expression, bool>
+    internal sealed class AppendUnnamedArgument : _Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, Expression, bool>
     {
       [DebuggerBrowsableAttribute(DebuggerBrowsableState.Never)]
       public _Vallavan.Prism.ViewModel.AnnotationViewModel @this;
       [DebuggerBrowsableAttribute(DebuggerBrowsableState.Never)]
       public _Vallavan.Prism.ViewModel.TextContentContainer container;
-      internal eem(_Vallavan.Prism.ViewModel.AnnotationViewModel @this, _Vallavan.Prism.ViewModel.TextContentContainer container) { this.@this = @this; this.container = container; }
+      internal AppendUnnamedArgument(_Vallavan.Prism.ViewModel.AnnotationViewModel @this, _Vallavan.Prism.ViewModel.TextContentContainer container) { this.@this = @this; this.container = container; }
       /// <summary>
       /// Shows the argument without a name and always returns true.
       /// </summary>
@@ -379,14 +379,14 @@ _af.ae.Container.AppendExpressionValue(@this, container, arg);
       }
     }
     [SerializableAttribute]
-    internal sealed class een : _Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, Expression, bool>
+    internal sealed class AppendNamedArgument : _Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, Expression, bool>
     {
       [DebuggerBrowsableAttribute(DebuggerBrowsableState.Never)]
       public _Vallavan.Prism.ViewModel.AnnotationViewModel @this;
       [DebuggerBrowsableAttribute(DebuggerBrowsableState.Never)]
       public _Vallavan.Prism.ViewModel.TextContentContainer container;
       public string[] names;
-      internal een(_Vallavan.Prism.ViewModel.AnnotationViewModel @this, _Vallavan.Prism.ViewModel.TextContentContainer container, string[] names) { this.@this = @this; this.container = container; this.names = names; }
+      internal AppendNamedArgument(_Vallavan.Prism.ViewModel.AnnotationViewModel @this, _Vallavan.Prism.ViewModel.TextContentContainer container, string[] names) { this.@this = @this; this.container = container; this.names = names; }
       /// <summary>
       /// Arguments at positions inside the name list are shown as "Name=value". Those past its end
       /// are shown as the value alone. For example, with names {"Behavior"} and two arguments, the
@@ -410,7 +410,7 @@ _af.ae.Container.AppendExpressionValue(@this, container, arg);
       }
     }
     [SerializableAttribute]
-    internal sealed class eeo : _Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, Expression, bool>
+    internal sealed class AppendSubscriberArgument : _Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, Expression, bool>
     {
       [DebuggerBrowsableAttribute(DebuggerBrowsableState.Never)]
       public _Vallavan.Prism.ViewModel.AnnotationViewModel @this;
@@ -419,7 +419,7 @@ _af.ae.Container.AppendExpressionValue(@this, container, arg);
       public _Microsoft.FSharp.Core.FSharpRef<FSharpOption<Vallavan.Semantics.DeclarationReference>> procedureDeclRefOpt;
       public _Vallavan.Prism.ViewModel.ObjectReferenceViewModel objectRefViewModel;
       public string procedureText;
-      internal eeo(_Vallavan.Prism.ViewModel.AnnotationViewModel @this, _Vallavan.Prism.ViewModel.TextContentContainer container, _Vallavan.Semantics.Link sourceLink, _Microsoft.FSharp.Core.FSharpRef<FSharpOption<Vallavan.Semantics.DeclarationReference>> procedureDeclRefOpt, _Vallavan.Prism.ViewModel.ObjectReferenceViewModel objectRefViewModel, string procedureText) { this.@this = @this; this.container = container; this.sourceLink = sourceLink; this.procedureDeclRefOpt = procedureDeclRefOpt; this.objectRefViewModel = objectRefViewModel; this.procedureText = procedureText; }
+      internal AppendSubscriberArgument(_Vallavan.Prism.ViewModel.AnnotationViewModel @this, _Vallavan.Prism.ViewModel.TextContentContainer container, _Vallavan.Semantics.Link sourceLink, _Microsoft.FSharp.Core.FSharpRef<FSharpOption<Vallavan.Semantics.DeclarationReference>> procedureDeclRefOpt, _Vallavan.Prism.ViewModel.ObjectReferenceViewModel objectRefViewModel, string procedureText) { this.@this = @this; this.container = container; this.sourceLink = sourceLink; this.procedureDeclRefOpt = procedureDeclRefOpt; this.objectRefViewModel = objectRefViewModel; this.procedureText = procedureText; }
       /// <summary>
       /// The position decides the label. Position 2 is never shown. Position 3 is left out when it
       /// is empty. Positions from 6 up are shown without a label. For every other position this
@@ -508,11 +508,11 @@ _af.ae.Container.AppendExpressionValue(@this, container, arg);
       }
     }
     [SerializableAttribute]
-    internal sealed class eep : _Microsoft.FSharp.Core.FSharpFunc<_Vallavan.Semantics.Link, bool>
+    internal sealed class LinkInBodyRange : _Microsoft.FSharp.Core.FSharpFunc<_Vallavan.Semantics.Link, bool>
     {
       public FSharpOption<_Vallavan.Basis.StringRange> bodyRange;
 [DebuggerNonUserCodeAttribute]
-internal eep(FSharpOption<_Vallavan.Basis.StringRange> bodyRange)
+internal LinkInBodyRange(FSharpOption<_Vallavan.Basis.StringRange> bodyRange)
       {
         this.bodyRange = bodyRange;
       }
@@ -561,7 +561,7 @@ internal eep(FSharpOption<_Vallavan.Basis.StringRange> bodyRange)
       }
     }
     [SerializableAttribute]
-    internal sealed class eeq : _Microsoft.FSharp.Core.FSharpFunc<object, _Microsoft.FSharp.Core.Unit>
+    internal sealed class OpenGlobalVariableUsages : _Microsoft.FSharp.Core.FSharpFunc<object, _Microsoft.FSharp.Core.Unit>
     {
       public _Vallavan.Prism.ViewModel.UsedGlobalVariableViewModel @this;
       public _Vallavan.Semantics.DeclarationReferenceSearchOptions options;
@@ -576,11 +576,11 @@ internal eep(FSharpOption<_Vallavan.Basis.StringRange> bodyRange)
       }
     }
     [SerializableAttribute]
-    internal sealed class eer : _Microsoft.FSharp.Core.FSharpFunc<object, _Vallavan.Prism.CommandArgumentStatus>
+    internal sealed class HasDeclarationReferenceStatus : _Microsoft.FSharp.Core.FSharpFunc<object, _Vallavan.Prism.CommandArgumentStatus>
     {
       public FSharpOption<_Vallavan.Semantics.DeclarationReference> declRef;
 [DebuggerNonUserCodeAttribute]
-internal eer(FSharpOption<_Vallavan.Semantics.DeclarationReference> declRef)
+internal HasDeclarationReferenceStatus(FSharpOption<_Vallavan.Semantics.DeclarationReference> declRef)
       {
         this.declRef = declRef;
       }
@@ -597,7 +597,7 @@ internal eer(FSharpOption<_Vallavan.Semantics.DeclarationReference> declRef)
       }
     }
     [SerializableAttribute]
-    internal sealed class ees : _Microsoft.FSharp.Core.FSharpFunc<object, _Microsoft.FSharp.Core.Unit>
+    internal sealed class FieldFindUsages : _Microsoft.FSharp.Core.FSharpFunc<object, _Microsoft.FSharp.Core.Unit>
     {
       public _Vallavan.Prism.ViewModel.FieldViewModel @this;
       public override _Microsoft.FSharp.Core.Unit Invoke(object _arg19)
@@ -605,29 +605,29 @@ internal eer(FSharpOption<_Vallavan.Semantics.DeclarationReference> declRef)
         // Searches every object kind, and the link filter passed with it accepts every link, so no
         // usage is filtered out.
         var query = _Vallavan.Semantics.SearchObjectFilter.All;
-        MemoryManagement.Deref<_Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.context.weakWorkspace).Context.WorkspaceDialogService.UsagesWindow(new _Vallavan.Semantics.DeclarationReferenceSearchOptions(_Vallavan.Semantics.DeclarationTarget.NewSingle(@this.DeclarationReference.Value), FSharpValueOption<int>.ValueNone, query, FSharpValueOption<bool>.ValueNone, eet.Instance), default);
+        MemoryManagement.Deref<_Vallavan.Prism.ViewModel.WorkspaceViewModel>(@this.context.weakWorkspace).Context.WorkspaceDialogService.UsagesWindow(new _Vallavan.Semantics.DeclarationReferenceSearchOptions(_Vallavan.Semantics.DeclarationTarget.NewSingle(@this.DeclarationReference.Value), FSharpValueOption<int>.ValueNone, query, FSharpValueOption<bool>.ValueNone, FieldUsagesAcceptAnyLink.Instance), default);
         return null;
       }
     }
     [SerializableAttribute]
-    internal sealed class eet : _Microsoft.FSharp.Core.FSharpFunc<_Vallavan.Semantics.Link, bool>
+    internal sealed class FieldUsagesAcceptAnyLink : _Microsoft.FSharp.Core.FSharpFunc<_Vallavan.Semantics.Link, bool>
     {
 [DebuggerNonUserCodeAttribute]
-internal eet()
+internal FieldUsagesAcceptAnyLink()
       {
       }
       /// <summary>
       /// A shared filter that accepts every link. It is used for searches that are not limited to a
       /// code range.
       /// </summary>
-      static internal readonly eet Instance = new eet();
+      static internal readonly FieldUsagesAcceptAnyLink Instance = new FieldUsagesAcceptAnyLink();
       public override bool Invoke(_Vallavan.Semantics.Link _arg18)
       {
         return true;
       }
     }
     [SerializableAttribute]
-    internal sealed class eeu : _Microsoft.FSharp.Core.FSharpFunc<object, _Vallavan.Prism.CommandArgumentStatus>
+    internal sealed class FieldFlowsStatus : _Microsoft.FSharp.Core.FSharpFunc<object, _Vallavan.Prism.CommandArgumentStatus>
     {
       public _Vallavan.Prism.ViewModel.FieldViewModel @this;
       /// <summary>
@@ -676,7 +676,7 @@ internal eet()
       }
     }
     [SerializableAttribute]
-    internal sealed class eev : _Microsoft.FSharp.Core.FSharpFunc<object, _Microsoft.FSharp.Core.Unit>
+    internal sealed class OpenFieldFlows : _Microsoft.FSharp.Core.FSharpFunc<object, _Microsoft.FSharp.Core.Unit>
     {
       public _Vallavan.Prism.ViewModel.FieldViewModel @this;
       public _Vallavan.License.PrismFeature feature;
