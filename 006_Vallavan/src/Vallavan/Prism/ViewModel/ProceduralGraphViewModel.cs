@@ -169,16 +169,16 @@ namespace Vallavan.Prism.ViewModel.Internal
 {
     internal static class ProceduralCodeGraph
     {
-        internal static FSharpFunc<T, bool> CreateFirstFilter<T>(Vallavan.Prism.ViewModel.ProceduralGraphViewModel proceduralGraph) => new h.ae.ProceduralCodeGraph.faa<T>(proceduralGraph);
-        internal static FSharpFunc<T, Unit> CreateFirstHandler<T>(Vallavan.Prism.ViewModel.ProceduralGraphViewModel proceduralGraph) => new h.ae.ProceduralCodeGraph.fab<T>(proceduralGraph);
-        internal static FSharpFunc<T, bool> CreateSecondFilter<T>(Vallavan.Prism.ViewModel.ProceduralGraphViewModel proceduralGraph) => new h.ae.ProceduralCodeGraph.fac<T>(proceduralGraph);
-        internal static FSharpFunc<T, Unit> CreateSecondHandler<T>(Vallavan.Prism.ViewModel.ProceduralGraphViewModel proceduralGraph) => new h.ae.ProceduralCodeGraph.fad<T>(proceduralGraph);
-        internal static FSharpFunc<T, Unit> CreateThirdHandler<T>(Vallavan.Prism.ViewModel.ProceduralGraphViewModel proceduralGraph) => new h.ae.ProceduralCodeGraph.fae<T>(proceduralGraph);
-        internal static FSharpFunc<T, Unit> CreateFourthHandler<T>(Vallavan.Prism.ViewModel.ProceduralGraphViewModel proceduralGraph) => new h.ae.ProceduralCodeGraph.faf<T>(proceduralGraph);
+        internal static FSharpFunc<T, bool> CreateFirstFilter<T>(Vallavan.Prism.ViewModel.ProceduralGraphViewModel proceduralGraph) => new h.ae.ProceduralCodeGraph.CanLesserDepthLimit<T>(proceduralGraph);
+        internal static FSharpFunc<T, Unit> CreateFirstHandler<T>(Vallavan.Prism.ViewModel.ProceduralGraphViewModel proceduralGraph) => new h.ae.ProceduralCodeGraph.LesserDepthLimit<T>(proceduralGraph);
+        internal static FSharpFunc<T, bool> CreateSecondFilter<T>(Vallavan.Prism.ViewModel.ProceduralGraphViewModel proceduralGraph) => new h.ae.ProceduralCodeGraph.CanGreaterDepthLimit<T>(proceduralGraph);
+        internal static FSharpFunc<T, Unit> CreateSecondHandler<T>(Vallavan.Prism.ViewModel.ProceduralGraphViewModel proceduralGraph) => new h.ae.ProceduralCodeGraph.GreaterDepthLimit<T>(proceduralGraph);
+        internal static FSharpFunc<T, Unit> CreateThirdHandler<T>(Vallavan.Prism.ViewModel.ProceduralGraphViewModel proceduralGraph) => new h.ae.ProceduralCodeGraph.ResetGraph<T>(proceduralGraph);
+        internal static FSharpFunc<T, Unit> CreateFourthHandler<T>(Vallavan.Prism.ViewModel.ProceduralGraphViewModel proceduralGraph) => new h.ae.ProceduralCodeGraph.SaveGraphToPngFile<T>(proceduralGraph);
         /// <summary>
         /// Delay defers the work, so nothing runs until the returned async is started.
         /// </summary>
-        internal static Microsoft.FSharp.Control.FSharpAsync<Unit> OpenLinkAsync(Vallavan.Prism.ViewModel.ProceduralGraphViewModel proceduralGraph, Vallavan.Semantics.Link link) => ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new h.ae.ProceduralCodeGraph.far(proceduralGraph, link));
+        internal static Microsoft.FSharp.Control.FSharpAsync<Unit> OpenLinkAsync(Vallavan.Prism.ViewModel.ProceduralGraphViewModel proceduralGraph, Vallavan.Semantics.Link link) => ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new h.ae.ProceduralCodeGraph.OpenLinkInWorkspace(proceduralGraph, link));
 
         internal static string FormatNodeLabel(Vallavan.Prism.ViewModel.ProceduralGraphNodeViewModel node, string name)
         {
