@@ -2805,17 +2805,17 @@ namespace af.ae
 
         internal static FSharpFunc<T, Vallavan.Prism.CommandArgumentStatus> ObjectReferenceArgumentStatus4<T>(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this)
         {
-            return new h.ae.Container.dyj<T> { @this = @this };
+            return new h.ae.Container.RenderLayoutStatus<T> { @this = @this };
         }
 
         internal static FSharpFunc<T, Microsoft.FSharp.Control.FSharpAsync<Unit>> ObjectReferenceExecuteAsync3<T>(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this)
         {
-            return new h.ae.Container.dyk<T> { @this = @this };
+            return new h.ae.Container.RenderLayoutExecute<T> { @this = @this };
         }
 
         internal static FSharpFunc<T, Vallavan.Prism.CommandArgumentStatus> ObjectReferenceArgumentStatus5<T>(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this)
         {
-            return new h.ae.Container.dyw<T> { @this = @this };
+            return new h.ae.Container.PageLayoutVisualizerStatus<T> { @this = @this };
         }
 
         /// <summary>
@@ -2897,7 +2897,7 @@ namespace af.ae
 
             FSharpList<Tuple<string, FSharpOption<int>>> moves =
                 ListModule.MapIndexed<Tuple<int, Vallavan.Services.WorkspaceQuery.ChangeVerb, string>, Tuple<string, FSharpOption<int>>>(
-                    new h.ae.Container.dzh(@this, moveSourceCount), ListModule.Reverse(moveSources));
+                    new h.ae.Container.FormatMoveSourceEntry(@this, moveSourceCount), ListModule.Reverse(moveSources));
 
             string objectFieldName = f.Name;
 
@@ -2913,7 +2913,7 @@ namespace af.ae
             }
 
             bool pageTrigger = SeqModule.Exists<ObjectDependencyKind>(
-                h.ae.Container.dzl.lpx,
+                h.ae.Container.IsExtFieldKindForPage.Instance,
                 @this.context.Symbols.PageFieldTriggerEvents(fieldSym, objectFieldName));
 
             FSharpOption<Vallavan.Syntax.FieldClass> fieldClass = null;
@@ -2948,7 +2948,7 @@ namespace af.ae
                     }
 
                     bool databaseTrigger = SeqModule.Exists<ObjectDependencyKind>(
-                        h.ae.Container.dzm.lpy,
+                        h.ae.Container.IsExtFieldKindForTable.Instance,
                         @this.context.Symbols.DatabaseFieldTriggerEvents(tableSym, objectFieldName));
 
                     FSharpOption<Vallavan.Syntax.CalcFormula> calcFormulaVal = Vallavan.Index.Symbol.SymbolNodesExtensions.TryCalcFormula<Vallavan.Index.Symbol.SymbolContext>(field);
@@ -2989,7 +2989,7 @@ namespace af.ae
             {
                 FSharpOption<int> extensionSource = f.Source;
                 // Only extension fields get an extension name; base fields leave it empty.
-                FSharpFunc<int, string> fullExtensionName = new h.ae.Container.dzq(@this.context.Symbols);
+                FSharpFunc<int, string> fullExtensionName = new h.ae.Container.ResolveSymbolName(@this.context.Symbols);
 
                 if (extensionSource is null)
                 {
@@ -3052,7 +3052,7 @@ namespace af.ae
 
         internal static FSharpFunc<T, Microsoft.FSharp.Control.FSharpAsync<Unit>> ObjectReferenceExecuteAsync4<T>(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this)
         {
-            return new h.ae.Container.dyx<T> { @this = @this };
+            return new h.ae.Container.PageLayoutVisualizerExecute<T> { @this = @this };
         }
 
 #if OTHER_VERSION // nothing calls these command wrappers and their closures stand nowhere: the view models build these commands themselves

@@ -5,13 +5,13 @@ namespace h.ae;
 
 internal static partial class Container
 {
-#if OTHER_VERSION // the attribute is on dza's piece in Container.SourceAndLayoutCommands.cs
+#if OTHER_VERSION // the attribute is on PageLayoutVisualizerBody's piece in Container.SourceAndLayoutCommands.cs
   [System.Serializable]
 #endif
-  internal sealed partial class dza : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>>
+  internal sealed partial class PageLayoutVisualizerBody : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>>
   {
     /// <summary>
-    /// Invoking with unit builds the lookup workflow but does not run it; dyz receives the delayed
+    /// Invoking with unit builds the lookup workflow but does not run it; PageLayoutVisualizerTryWith receives the delayed
     /// computation.
     /// </summary>
     public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> Invoke(Microsoft.FSharp.Core.Unit unitVar)
@@ -19,7 +19,7 @@ internal static partial class Container
       // Delay defers the symbol lookup until the returned async is actually run, not when Invoke
       // is called.
       Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> computation = Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Microsoft.FSharp.Core.Unit>(new Container.ObjectLookupStart(@this));
-      return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<Microsoft.FSharp.Core.Unit>(new Container.dyz(@this, computation));
+      return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<Microsoft.FSharp.Core.Unit>(new Container.PageLayoutVisualizerTryWith(@this, computation));
     }
   }
   [System.Serializable]
@@ -124,7 +124,7 @@ internal static partial class Container
       }
       else
         tableSymOpt = null;
-      // markField is used for fields inside sub-groups and grids. Top-level fields call ljq
+      // markField is used for fields inside sub-groups and grids. Top-level fields call EnrichLayoutField
       // directly with the same arguments.
       Microsoft.FSharp.Core.FSharpFunc<Vallavan.Services.WorkspaceQuery.LayoutField, Vallavan.Services.WorkspaceQuery.LayoutField> markField = new Container.MarkFieldFunc(@this, baseSym, pageModuleId, tableSymOpt);
       Microsoft.FSharp.Core.FSharpFunc<Vallavan.Services.WorkspaceQuery.FastTabItem, Vallavan.Services.WorkspaceQuery.FastTabItem> itemMap = new Container.MarkFastTabItemFunc(@this, baseSym, pageModuleId, tableSymOpt, markField);
@@ -175,11 +175,11 @@ internal static partial class Container
     }
   }
   [System.Serializable]
-  internal sealed class dzh : Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, System.Tuple<int, Vallavan.Services.WorkspaceQuery.ChangeVerb, string>, System.Tuple<string, Microsoft.FSharp.Core.FSharpOption<int>>>
+  internal sealed class FormatMoveSourceEntry : Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, System.Tuple<int, Vallavan.Services.WorkspaceQuery.ChangeVerb, string>, System.Tuple<string, Microsoft.FSharp.Core.FSharpOption<int>>>
   {
     public Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this;
     public int n;
-    internal dzh(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this, int n) { this.@this = @this; this.n = n; }
+    internal FormatMoveSourceEntry(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this, int n) { this.@this = @this; this.n = n; }
     public override System.Tuple<string, Microsoft.FSharp.Core.FSharpOption<int>> Invoke(int i, System.Tuple<int, Vallavan.Services.WorkspaceQuery.ChangeVerb, string> tupledArg)
     {
       int sym = tupledArg.Item1;
@@ -274,10 +274,10 @@ internal static partial class Container
     }
   }
   [System.Serializable]
-  internal sealed class dzl : Microsoft.FSharp.Core.FSharpFunc<Vallavan.Index.ObjectDependencyKind, bool>
+  internal sealed class IsExtFieldKindForPage : Microsoft.FSharp.Core.FSharpFunc<Vallavan.Index.ObjectDependencyKind, bool>
   {
     [System.Diagnostics.DebuggerNonUserCode]
-    internal dzl()
+    internal IsExtFieldKindForPage()
     {
     }
     public override bool Invoke(Vallavan.Index.ObjectDependencyKind dk)
@@ -290,13 +290,13 @@ internal static partial class Container
     /// <summary>
     /// The closure captures nothing, so one shared instance serves every call.
     /// </summary>
-    internal static readonly Container.dzl lpx = new Container.dzl();
+    internal static readonly Container.IsExtFieldKindForPage Instance = new Container.IsExtFieldKindForPage();
   }
   [System.Serializable]
-  internal sealed class dzm : Microsoft.FSharp.Core.FSharpFunc<Vallavan.Index.ObjectDependencyKind, bool>
+  internal sealed class IsExtFieldKindForTable : Microsoft.FSharp.Core.FSharpFunc<Vallavan.Index.ObjectDependencyKind, bool>
   {
     [System.Diagnostics.DebuggerNonUserCode]
-    internal dzm()
+    internal IsExtFieldKindForTable()
     {
     }
     public override bool Invoke(Vallavan.Index.ObjectDependencyKind dk)
@@ -305,9 +305,9 @@ internal static partial class Container
     }
 
     /// <summary>
-    /// There is one shared instance here too. The predicate matches the same two kinds as dzl.
+    /// There is one shared instance here too. The predicate matches the same two kinds as IsExtFieldKindForPage.
     /// </summary>
-    internal static readonly Container.dzm lpy = new Container.dzm();
+    internal static readonly Container.IsExtFieldKindForTable Instance = new Container.IsExtFieldKindForTable();
   }
   [System.Serializable]
   internal sealed class StringFormat3 : Microsoft.FSharp.Core.FSharpFunc<string, string>
@@ -344,12 +344,12 @@ internal static partial class Container
     }
   }
   [System.Serializable]
-  internal sealed class dzp : Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, string>>>
+  internal sealed class StringFormat1 : Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, string>>>
   {
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
     public Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, string>>> inner;
     [System.Diagnostics.DebuggerNonUserCode]
-    internal dzp(Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, string>>> inner)
+    internal StringFormat1(Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, string>>> inner)
     {
       this.inner = inner;
     }
@@ -364,12 +364,12 @@ internal static partial class Container
     }
   }
   [System.Serializable]
-  internal sealed class dzq : Microsoft.FSharp.Core.FSharpFunc<int, string>
+  internal sealed class ResolveSymbolName : Microsoft.FSharp.Core.FSharpFunc<int, string>
   {
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
     public Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols;
     [System.Diagnostics.DebuggerNonUserCode]
-    internal dzq(Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols)
+    internal ResolveSymbolName(Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols)
     {
       this.symbols = symbols;
     }

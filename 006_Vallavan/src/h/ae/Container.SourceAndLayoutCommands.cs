@@ -9,7 +9,7 @@ using Vallavan.Prism;
 using Vallavan.Prism.ViewModel;
 namespace h.ae {
   internal static partial class Container {
-    internal sealed partial class @dyb : FSharpFunc<Vallavan.Workspace.SourceFileInfo,FSharpAsync<Unit>> {
+    internal sealed partial class @ReadAndOpenSourceFile : FSharpFunc<Vallavan.Workspace.SourceFileInfo,FSharpAsync<Unit>> {
       /// <summary>
       /// Reads the source text of the resolved file and opens it in a temporary text file; this
       /// chain has no try/with, so a read or open failure propagates to the caller.
@@ -19,7 +19,7 @@ namespace h.ae {
         FSharpAsync<string> readText = sourceInfo.Source.ReadTextAsync();
         return AsyncPrimitives.MakeAsync<Unit>(new ReadSourceBindStep(readText));
       }
-      internal static readonly @dyb Instance = new @dyb();
+      internal static readonly @ReadAndOpenSourceFile Instance = new @ReadAndOpenSourceFile();
     }
     [Serializable]
     internal sealed class OpenSourceDoneReturn : FSharpFunc<AsyncActivation<Unit>,AsyncReturn> {
@@ -91,14 +91,14 @@ namespace h.ae {
         this.computation = computation;
       }
       public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) {
-        // Resolves the source file for the symbol first, then hands it to @dyb to read and open.
-        return AsyncPrimitives.Bind<Unit,Vallavan.Workspace.SourceFileInfo>(ctxt, computation, @dyb.Instance);
+        // Resolves the source file for the symbol first, then hands it to @ReadAndOpenSourceFile to read and open.
+        return AsyncPrimitives.Bind<Unit,Vallavan.Workspace.SourceFileInfo>(ctxt, computation, @ReadAndOpenSourceFile.Instance);
       }
     }
     [Serializable]
-    internal sealed class @dyi : FSharpFunc<Unit,FSharpAsync<Unit>> {
+    internal sealed class @OpenInEditorLookup : FSharpFunc<Unit,FSharpAsync<Unit>> {
       public ObjectReferenceViewModel @this;
-      internal dyi(ObjectReferenceViewModel @this) { this.@this = @this; }
+      internal OpenInEditorLookup(ObjectReferenceViewModel @this) { this.@this = @this; }
       public override FSharpAsync<Unit> Invoke(Unit unitVar) {
         // Symbols are read at invocation, not capture time, so the current workspace index is
         // used.
@@ -112,7 +112,7 @@ namespace h.ae {
       }
     }
     [Serializable]
-    internal sealed class @dyj<e> : FSharpFunc<e,CommandArgumentStatus> {
+    internal sealed class @RenderLayoutStatus<e> : FSharpFunc<e,CommandArgumentStatus> {
       public ObjectReferenceViewModel @this;
       public override CommandArgumentStatus Invoke(e _arg129) {
         // The command is disabled, with an explanatory reason, whenever the reference is not
@@ -121,7 +121,7 @@ namespace h.ae {
       }
     }
     [Serializable]
-    internal sealed class @dyk<e> : FSharpFunc<e,FSharpAsync<Unit>> {
+    internal sealed class @RenderLayoutExecute<e> : FSharpFunc<e,FSharpAsync<Unit>> {
       public ObjectReferenceViewModel @this;
       public override FSharpAsync<Unit> Invoke(e _arg130) {
         // Delay defers the whole lookup until the command actually runs, so creating the async
@@ -301,7 +301,7 @@ namespace h.ae {
       }
     }
     [Serializable]
-    internal sealed class @dyw<e> : FSharpFunc<e,CommandArgumentStatus> {
+    internal sealed class @PageLayoutVisualizerStatus<e> : FSharpFunc<e,CommandArgumentStatus> {
       public ObjectReferenceViewModel @this;
       public override CommandArgumentStatus Invoke(e _arg135) {
         // Same enablement rule as the layout preview command.
@@ -309,10 +309,10 @@ namespace h.ae {
       }
     }
     [Serializable]
-    internal sealed class @dyx<e> : FSharpFunc<e,FSharpAsync<Unit>> {
+    internal sealed class @PageLayoutVisualizerExecute<e> : FSharpFunc<e,FSharpAsync<Unit>> {
       public ObjectReferenceViewModel @this;
       public override FSharpAsync<Unit> Invoke(e _arg136) {
-        return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new @dza(@this));
+        return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new @PageLayoutVisualizerBody(@this));
       }
     }
     [Serializable]
@@ -327,19 +327,19 @@ namespace h.ae {
       }
     }
     [Serializable]
-    internal sealed class @dyz : FSharpFunc<AsyncActivation<Unit>,AsyncReturn> {
+    internal sealed class @PageLayoutVisualizerTryWith : FSharpFunc<AsyncActivation<Unit>,AsyncReturn> {
       public ObjectReferenceViewModel @this;
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public FSharpAsync<Unit> computation;
-      internal dyz(ObjectReferenceViewModel @this, FSharpAsync<Unit> computation) { this.@this = @this; this.computation = computation; }
+      internal PageLayoutVisualizerTryWith(ObjectReferenceViewModel @this, FSharpAsync<Unit> computation) { this.@this = @this; this.computation = computation; }
       public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) {
         return AsyncPrimitives.TryWith<Unit>(ctxt, computation, new VisualizerErrorHandler(@this));
       }
     }
     [Serializable]
-    internal sealed partial class @dza : FSharpFunc<Unit,FSharpAsync<Unit>> {
+    internal sealed partial class @PageLayoutVisualizerBody : FSharpFunc<Unit,FSharpAsync<Unit>> {
       public ObjectReferenceViewModel @this;
-    internal dza(ObjectReferenceViewModel @this) { this.@this = @this; }
+    internal PageLayoutVisualizerBody(ObjectReferenceViewModel @this) { this.@this = @this; }
     }
   }
 }

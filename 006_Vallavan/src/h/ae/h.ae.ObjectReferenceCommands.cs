@@ -585,16 +585,16 @@ namespace h.ae
       /// thrown.
       /// </summary>
       public override FSharpAsync<Microsoft.FSharp.Core.Unit> Invoke(Microsoft.FSharp.Core.Unit unitVar0) {
-        FSharpAsync<Microsoft.FSharp.Core.Unit> delay = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Microsoft.FSharp.Core.Unit>(new Container.dyi(this.@this));
+        FSharpAsync<Microsoft.FSharp.Core.Unit> delay = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Microsoft.FSharp.Core.Unit>(new Container.OpenInEditorLookup(this.@this));
         return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<Microsoft.FSharp.Core.Unit>(new Container.OpenInEditorTryWith(this.@this, delay));
       }
     }
 
     [global::System.Serializable]
-    internal sealed partial class dyb : FSharpFunc<Vallavan.Workspace.SourceFileInfo, FSharpAsync<Microsoft.FSharp.Core.Unit>>
+    internal sealed partial class ReadAndOpenSourceFile : FSharpFunc<Vallavan.Workspace.SourceFileInfo, FSharpAsync<Microsoft.FSharp.Core.Unit>>
     {
       [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-      internal dyb() {
+      internal ReadAndOpenSourceFile() {
       }
     }
   }
