@@ -401,7 +401,7 @@ namespace h.ae
       public MainWindowViewModel @this;
       public override bool Invoke(object levelName)
       {
-        // The command parameter is converted to a Serilog level through the shared lgf helper, so
+        // The command parameter is converted to a Serilog level through the shared ParseLogLevel helper, so
         // this check and SetLogLevel map the same names to the same levels.
         LogEventLevel obj1 = global::af.ae.Container.ParseLogLevel<object>(levelName);
         // The command is enabled only for levels other than the current minimum, so reselecting

@@ -83,7 +83,7 @@ internal static partial class Container
                                     // level.
                                     if (!oldQN.Equals(newQN, LanguagePrimitives.GenericEqualityComparer))
                                     {
-                                        MemoryManagement.Deref<WorkspaceViewModel>(this.@this.context.weakWorkspace).Context.Application.Logger.Error("Resolved object reference has lost qname equivalence: {Old} => {New}", af.ae.Container.lkv(oldQN), af.ae.Container.lkv(newQN));
+                                        MemoryManagement.Deref<WorkspaceViewModel>(this.@this.context.weakWorkspace).Context.Application.Logger.Error("Resolved object reference has lost qname equivalence: {Old} => {New}", af.ae.Container.QualifiedNameText(oldQN), af.ae.Container.QualifiedNameText(newQN));
                                     }
                                 }
                             }

@@ -43,7 +43,7 @@ namespace h.ae
                 // even if an unchanged cached one exists.
                 if (forceDiff)
                 {
-                    repositoryViewModel = af.ae.Container.lgn(this.@this, foldersByRepository, repoPath);
+                    repositoryViewModel = af.ae.Container.CreateRepositoryViewModel(this.@this, foldersByRepository, repoPath);
                 }
                 else
                 {
@@ -67,12 +67,12 @@ namespace h.ae
                         }
                         else
                         {
-                            repositoryViewModel = af.ae.Container.lgn(this.@this, foldersByRepository, repoPath);
+                            repositoryViewModel = af.ae.Container.CreateRepositoryViewModel(this.@this, foldersByRepository, repoPath);
                         }
                     }
                     else
                     {
-                        repositoryViewModel = af.ae.Container.lgn(this.@this, foldersByRepository, repoPath);
+                        repositoryViewModel = af.ae.Container.CreateRepositoryViewModel(this.@this, foldersByRepository, repoPath);
                     }
                 }
 
