@@ -3225,7 +3225,7 @@ namespace af.ae
                     break;
             }
 
-            Container.lki(@this, container, arg, kind);
+            Container.AppendExpressionCode(@this, container, arg, kind);
         }
 
         /// <summary>

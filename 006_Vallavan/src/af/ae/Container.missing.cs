@@ -5,7 +5,7 @@ namespace af.ae
         /// <summary>
         /// Appends an annotation argument's value as code text in the style of the given kind.
         /// </summary>
-        internal static void lki(Vallavan.Prism.ViewModel.AnnotationViewModel @this, Vallavan.Prism.ViewModel.TextContentContainer container, Vallavan.Syntax.Expression arg, Vallavan.Services.WorkspaceQuery.CodeKind kind)
+        internal static void AppendExpressionCode(Vallavan.Prism.ViewModel.AnnotationViewModel @this, Vallavan.Prism.ViewModel.TextContentContainer container, Vallavan.Syntax.Expression arg, Vallavan.Services.WorkspaceQuery.CodeKind kind)
         {
             Container.AppendCode(container, Vallavan.Syntax.ExpressionText.Of(arg), kind);
         }

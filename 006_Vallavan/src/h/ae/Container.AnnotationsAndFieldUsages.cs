@@ -487,19 +487,19 @@ var id = identifierArg.Item;
           }
 _af.ae.Container.AppendHeader(container, "ElementName", _Vallavan.Prism.Skin.Header.TextElement.HintName);
 _af.ae.Container.AppendHeader(container, "=", _Vallavan.Prism.Skin.Header.TextElement.HintName);
-_af.ae.Container.lki(@this, container, arg, _Vallavan.Services.WorkspaceQuery.CodeKind.Normal);
+_af.ae.Container.AppendExpressionCode(@this, container, arg, _Vallavan.Services.WorkspaceQuery.CodeKind.Normal);
           return true;
         }
         case 4:
 _af.ae.Container.AppendHeader(container, "SkipOnMissingLicense", _Vallavan.Prism.Skin.Header.TextElement.HintName);
 _af.ae.Container.AppendHeader(container, "=", _Vallavan.Prism.Skin.Header.TextElement.HintName);
 // These two flags are drawn in the Boolean code style, not the Normal style used for ElementName.
-_af.ae.Container.lki(@this, container, arg, _Vallavan.Services.WorkspaceQuery.CodeKind.Boolean);
+_af.ae.Container.AppendExpressionCode(@this, container, arg, _Vallavan.Services.WorkspaceQuery.CodeKind.Boolean);
           return true;
         case 5:
 _af.ae.Container.AppendHeader(container, "SkipOnMissingPermission", _Vallavan.Prism.Skin.Header.TextElement.HintName);
 _af.ae.Container.AppendHeader(container, "=", _Vallavan.Prism.Skin.Header.TextElement.HintName);
-_af.ae.Container.lki(@this, container, arg, _Vallavan.Services.WorkspaceQuery.CodeKind.Boolean);
+_af.ae.Container.AppendExpressionCode(@this, container, arg, _Vallavan.Services.WorkspaceQuery.CodeKind.Boolean);
           return true;
         default:
 _af.ae.Container.AppendExpressionValue(@this, container, arg);

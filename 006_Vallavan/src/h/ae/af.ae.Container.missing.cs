@@ -6,7 +6,7 @@ using Microsoft.FSharp.Core;
 namespace af.ae
 {
     // The module functions of af.ae.Container that its closures call and that the file lacks: the
-    // object view's declaration groups (its own, and those inherited from another object); lki
+    // object view's declaration groups (its own, and those inherited from another object); AppendExpressionCode
     // (an annotation argument in a code style) is in af/ae/Container.missing.cs.
     internal static partial class Container
     {
