@@ -597,7 +597,7 @@ namespace h.ae
         // The file's whole path is printed.
         sb4.AppendLine("FilePath = " + filePath.Name);
         this.sb.Scope("File", new dtc(this.sb, ctu));
-        this.sb.Scope("TranslationUnit", new dtd(this.sb, ctu));
+        this.sb.Scope("TranslationUnit", new DumpTranslationUnit(this.sb, ctu));
         return null;
       }
     }

@@ -705,8 +705,8 @@ namespace h.ae
 
       public override FSharpAsync<Unit> Invoke(object _arg33)
       {
-        // Deferred to start time like the other async commands; DeferredAction.lme is the body.
-        return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>((FSharpFunc<Unit, FSharpAsync<Unit>>) Container.DeferredAction.lme);
+        // Deferred to start time like the other async commands; DeferredAction.Instance is the body.
+        return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>((FSharpFunc<Unit, FSharpAsync<Unit>>) Container.DeferredAction.Instance);
       }
 
       internal static readonly Container.RunDeferredAsync Instance = new Container.RunDeferredAsync();

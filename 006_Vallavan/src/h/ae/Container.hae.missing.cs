@@ -31,13 +31,13 @@ namespace h.ae
         /// The trans-unit itself: its id, source, target (with its state) and notes, one line each.
         /// </summary>
         [System.Serializable]
-        internal sealed class dtd : FSharpFunc<Unit, Unit>
+        internal sealed class DumpTranslationUnit : FSharpFunc<Unit, Unit>
         {
             public PrettyTextBuilder sb;
 
             public ContextualizedXliffTranslationUnit ctu;
 
-            internal dtd(PrettyTextBuilder sb, ContextualizedXliffTranslationUnit ctu)
+            internal DumpTranslationUnit(PrettyTextBuilder sb, ContextualizedXliffTranslationUnit ctu)
             {
                 this.sb = sb;
                 this.ctu = ctu;
@@ -120,7 +120,7 @@ namespace h.ae
         // it (RunDeferredAsync, which would start it, is not used). It completes without effect.
         internal sealed partial class DeferredAction
         {
-            internal static readonly DeferredAction lme = new DeferredAction();
+            internal static readonly DeferredAction Instance = new DeferredAction();
 
             public override FSharpAsync<Unit> Invoke(Unit unitVar) => ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }
@@ -153,18 +153,18 @@ namespace h.ae
     {
         /// <summary>A count map's update: one more (a missing count is zero).</summary>
         [System.Serializable]
-        internal sealed class drg : FSharpFunc<FSharpOption<int>, FSharpOption<int>>
+        internal sealed class IncrementCountUpdate : FSharpFunc<FSharpOption<int>, FSharpOption<int>>
         {
-            internal static readonly drg lok = new drg();
+            internal static readonly IncrementCountUpdate Instance = new IncrementCountUpdate();
 
             public override FSharpOption<int> Invoke(FSharpOption<int> count) => Container.IncrementCount(count);
         }
 
         /// <summary>The indentation test of a code line's leading characters.</summary>
         [System.Serializable]
-        internal sealed class eho : FSharpFunc<char, bool>
+        internal sealed class IsIndentChar : FSharpFunc<char, bool>
         {
-            internal static readonly eho lro = new eho();
+            internal static readonly IsIndentChar Instance = new IsIndentChar();
 
             public override bool Invoke(char c) => char.IsWhiteSpace(c);
         }
@@ -174,9 +174,9 @@ namespace h.ae
         /// with wildcards), which each row is then tested against.
         /// </summary>
         [System.Serializable]
-        internal sealed class dug<T> : FSharpFunc<string, FSharpFunc<T, bool>>
+        internal sealed class ObjectUsageTextFilter<T> : FSharpFunc<string, FSharpFunc<T, bool>>
         {
-            internal static readonly dug<T> low = new dug<T>();
+            internal static readonly ObjectUsageTextFilter<T> Instance = new ObjectUsageTextFilter<T>();
 
             public override FSharpFunc<T, bool> Invoke(string text)
             {

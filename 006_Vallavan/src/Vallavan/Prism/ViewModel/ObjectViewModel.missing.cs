@@ -64,7 +64,7 @@ namespace Vallavan.Prism.ViewModel
             this.xmlPortNodes = new List<XmlPortNodeViewModel>();
             this.requestPage = null;
             this.requestPageExtension = null;
-            this.dependencyTextSearch = new TextSearchViewModel(global::h.ae.Container.dug<object>.low);
+            this.dependencyTextSearch = new TextSearchViewModel(global::h.ae.Container.ObjectUsageTextFilter<object>.Instance);
             this.objectUsages = new ObjectUsageListViewModel(this.dependencyTextSearch, context.workspace.Value.DependencyListSettings);
             this.objectUsings = new ObjectUsageListViewModel(this.dependencyTextSearch, context.workspace.Value.DependencyListSettings);
         }
