@@ -13,13 +13,13 @@ namespace h
   /// of the fields after the product name and version, and the bodies of its deferred e-mail and
   /// send workflows, which hand on to the feedback client.
   /// </summary>
-  internal static class gnf
+  internal static class FeedbackFunctions
   {
     /// <summary>Orders two records with equal product name and version by the remaining fields, in field order.</summary>
-    internal static int lgx(Feedback x, Feedback y, Unit _) => lgy(LanguagePrimitives.GenericComparer, x, y, null);
+    internal static int CompareRest(Feedback x, Feedback y, Unit _) => CompareRestWith(LanguagePrimitives.GenericComparer, x, y, null);
 
-    /// <summary>As lgx, through the given comparer.</summary>
-    internal static int lgy(IComparer comp, Feedback x, Feedback y, Unit _)
+    /// <summary>As CompareRest, through the given comparer.</summary>
+    internal static int CompareRestWith(IComparer comp, Feedback x, Feedback y, Unit _)
     {
       int c = string.CompareOrdinal(x.description, y.description);
       if (c != 0) return c;
@@ -33,7 +33,7 @@ namespace h
     }
 
     /// <summary>The record's hash over all seven fields, through the given comparer.</summary>
-    internal static int lgz(IEqualityComparer comp, Feedback x, Unit _)
+    internal static int HashWith(IEqualityComparer comp, Feedback x, Unit _)
     {
       int hash = 0;
       hash = -1640531527 + ((x.fromEmail?.GetHashCode() ?? 0) + ((hash << 6) + (hash >> 2)));
@@ -52,12 +52,12 @@ namespace h
 
     /// <summary>WriteEmlToAsync's body: the feedback written as an unsent e-mail to the stream.</summary>
     [Serializable]
-    internal sealed class gob : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed class WriteEmlToBody : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
       public Feedback _;
       public Stream output;
 
-      internal gob(Feedback _, Stream output)
+      internal WriteEmlToBody(Feedback _, Stream output)
       {
         this._ = _;
         this.output = output;
@@ -68,12 +68,12 @@ namespace h
 
     /// <summary>SendAsync's body: the feedback posted to the service at the resource.</summary>
     [Serializable]
-    internal sealed class gow : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed class SendBody : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
       public Feedback _;
       public Uri resource;
 
-      internal gow(Feedback _, Uri resource)
+      internal SendBody(Feedback _, Uri resource)
       {
         this._ = _;
         this.resource = resource;

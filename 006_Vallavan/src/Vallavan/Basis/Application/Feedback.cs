@@ -210,7 +210,7 @@ namespace Vallavan.Basis.Application {
                     return num1;
                 // Only reached when name and version are equal; the remaining fields decide the
                 // order there.
-                return h.gnf.lgx(_, obj_, null);
+                return h.FeedbackFunctions.CompareRest(_, obj_, null);
             } else {
                 // A non-null record always sorts after null.
                 return 1;
@@ -245,7 +245,7 @@ namespace Vallavan.Basis.Application {
                     return num1;
                 if (num1 > 0)
                     return num1;
-                return h.gnf.lgy(comp, _, y, null);
+                return h.FeedbackFunctions.CompareRestWith(comp, _, y, null);
             } else {
                 return 1;
             }
@@ -259,7 +259,7 @@ namespace Vallavan.Basis.Application {
       public int GetHashCode(IEqualityComparer comp) {
           Feedback _ = this;
           if ((object)this != null)
-            return h.gnf.lgz(comp, _, null);
+            return h.FeedbackFunctions.HashWith(comp, _, null);
           return 0;
       }
 
@@ -316,7 +316,7 @@ namespace Vallavan.Basis.Application {
       /// </summary>
       public FSharpAsync<Unit> WriteEmlToAsync(Stream output) {
           Feedback _ = this;
-          return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new h.gnf.gob(_, output));
+          return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new h.FeedbackFunctions.WriteEmlToBody(_, output));
       }
 
       /// <summary>
@@ -324,7 +324,7 @@ namespace Vallavan.Basis.Application {
       /// </summary>
       public FSharpAsync<Unit> SendAsync(Uri resource, ILogger logger) {
           Feedback _ = this;
-          return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new h.gnf.gow(_, resource));
+          return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new h.FeedbackFunctions.SendBody(_, resource));
       }
 
       public bool Equals(Feedback obj) {
