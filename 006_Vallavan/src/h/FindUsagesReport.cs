@@ -128,7 +128,7 @@ internal static partial class FindUsagesReport {
 
   /// <summary>
   /// Continuation that forwards a normal completion of the compensation, together with the saved
-  /// body result, to af.hff.myt.
+  /// body result, to Vallavan.Prism.WorkspaceReports.combineOutcomes.
   /// </summary>
   internal sealed class UnitContinuationOnNext<TNext, TError, TCancel> : FSharpFunc<Unit, Unit> where TError : Exception {
     public FSharpChoice<TNext, TError, TCancel> compResult;
@@ -146,7 +146,7 @@ internal static partial class FindUsagesReport {
     public override Unit Invoke(Unit unitVar0) {
       // The compensation's own outcome is passed as choice one, alongside the body result held in
       // compResult.
-      af.hff.myt<TNext, TError, TCancel, Exception, Exception>(compResult, FSharpChoice<Unit, Exception, Exception>.NewChoice1Of3((Unit)null), tupledArg0, tupledArg1, tupledArg2);
+      Vallavan.Prism.WorkspaceReports.combineOutcomes<TNext, TError, TCancel, Exception, Exception>(compResult, FSharpChoice<Unit, Exception, Exception>.NewChoice1Of3((Unit)null), tupledArg0, tupledArg1, tupledArg2);
       return null;
     }
   }
@@ -166,7 +166,7 @@ internal static partial class FindUsagesReport {
 
     public override Unit Invoke(Exception exn) {
       // An exception from the compensation is passed as choice two.
-      af.hff.myt<TNext, TError, TCancel, Exception, Exception>(compResult, FSharpChoice<Unit, Exception, Exception>.NewChoice2Of3(exn), tupledArg0, tupledArg1, tupledArg2);
+      Vallavan.Prism.WorkspaceReports.combineOutcomes<TNext, TError, TCancel, Exception, Exception>(compResult, FSharpChoice<Unit, Exception, Exception>.NewChoice2Of3(exn), tupledArg0, tupledArg1, tupledArg2);
       return null;
     }
   }
@@ -186,14 +186,14 @@ internal static partial class FindUsagesReport {
 
     public override Unit Invoke(OperationCanceledException exn) {
       // A cancellation of the compensation is passed as choice three.
-      af.hff.myt<TNext, TError, TCancel, Exception, OperationCanceledException>(compResult, FSharpChoice<Unit, Exception, OperationCanceledException>.NewChoice3Of3(exn), tupledArg0, tupledArg1, tupledArg2);
+      Vallavan.Prism.WorkspaceReports.combineOutcomes<TNext, TError, TCancel, Exception, OperationCanceledException>(compResult, FSharpChoice<Unit, Exception, OperationCanceledException>.NewChoice3Of3(exn), tupledArg0, tupledArg1, tupledArg2);
       return null;
     }
   }
 
   /// <summary>
   /// Runs the compensation after the body finished normally, then hands on the body result through
-  /// af.hff.myu.
+  /// af.FindUsagesReportTryFinally.RunUnitCompensation.
   /// </summary>
   internal sealed class UnitFinallyOnNext : FSharpFunc<Unit, Unit> {
     public FSharpAsync<Unit> compensation;
@@ -209,7 +209,7 @@ internal static partial class FindUsagesReport {
     }
 
     public override Unit Invoke(Unit x) {
-      af.hff.myu<Unit, Exception, OperationCanceledException>(compensation, FSharpChoice<Unit, Exception, OperationCanceledException>.NewChoice1Of3(x), onNext, onError, onCancel);
+      af.FindUsagesReportTryFinally.RunUnitCompensation<Unit, Exception, OperationCanceledException>(compensation, FSharpChoice<Unit, Exception, OperationCanceledException>.NewChoice1Of3(x), onNext, onError, onCancel);
       return null;
     }
   }
@@ -231,7 +231,7 @@ internal static partial class FindUsagesReport {
     }
 
     public override Unit Invoke(Exception exn) {
-      af.hff.myu<Unit, Exception, OperationCanceledException>(compensation, FSharpChoice<Unit, Exception, OperationCanceledException>.NewChoice2Of3(exn), onNext, onError, onCancel);
+      af.FindUsagesReportTryFinally.RunUnitCompensation<Unit, Exception, OperationCanceledException>(compensation, FSharpChoice<Unit, Exception, OperationCanceledException>.NewChoice2Of3(exn), onNext, onError, onCancel);
       return null;
     }
   }
@@ -253,7 +253,7 @@ internal static partial class FindUsagesReport {
     }
 
     public override Unit Invoke(OperationCanceledException exn) {
-      af.hff.myu<Unit, Exception, OperationCanceledException>(compensation, FSharpChoice<Unit, Exception, OperationCanceledException>.NewChoice3Of3(exn), onNext, onError, onCancel);
+      af.FindUsagesReportTryFinally.RunUnitCompensation<Unit, Exception, OperationCanceledException>(compensation, FSharpChoice<Unit, Exception, OperationCanceledException>.NewChoice3Of3(exn), onNext, onError, onCancel);
       return null;
     }
   }
@@ -296,7 +296,7 @@ internal static partial class FindUsagesReport {
     public override FSharpAsync<Unit> Invoke(CancellationToken ct) {
       // FromContinuations lets the body's three outcomes be routed through the compensation
       // instead of going straight to the caller.
-      return FSharpAsync.FromContinuations<Unit>(af.hff.myv(computation, compensation, ct));
+      return FSharpAsync.FromContinuations<Unit>(af.FindUsagesReportTryFinally.StartUnitBody(computation, compensation, ct));
     }
   }
 
@@ -482,9 +482,9 @@ internal static partial class FindUsagesReport {
         totalPart = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
       }
 
-      // The remaining output, built by hge, runs after the optional total; the "Progress" object
+      // The remaining output, built by WriteUsagesAndLog, runs after the optional total; the "Progress" object
       // is still open at this point.
-      FSharpAsync<Unit> rest = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new hge(this.@this, symbols, cancellationToken, writer));
+      FSharpAsync<Unit> rest = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new WriteUsagesAndLog(this.@this, symbols, cancellationToken, writer));
       FSharpFunc<Unit, FSharpAsync<Unit>> next = new WriteMetricsNext(rest);
       return AsyncPrimitives.MakeAsync<Unit>(new BindMetrics(totalPart, next));
     }
@@ -800,7 +800,7 @@ internal static partial class FindUsagesReport {
   }
 
   /// <summary>
-  /// String counterpart of UnitContinuationOnNext, forwarding a compensation result to af.hff.myw.
+  /// String counterpart of UnitContinuationOnNext, forwarding a compensation result to Vallavan.Prism.WorkspaceReports.combineOutcomes.
   /// </summary>
   internal sealed class StringContinuationOnNext<TNext, TError, TCancel> : FSharpFunc<Unit, Unit> where TError : Exception {
     public FSharpChoice<TNext, TError, TCancel> compResult;
@@ -816,7 +816,7 @@ internal static partial class FindUsagesReport {
     }
 
     public override Unit Invoke(Unit unitVar0) {
-      af.hff.myw<TNext, TError, TCancel, Exception, Exception>(compResult, FSharpChoice<Unit, Exception, Exception>.NewChoice1Of3((Unit)null), tupledArg0, tupledArg1, tupledArg2);
+      Vallavan.Prism.WorkspaceReports.combineOutcomes<TNext, TError, TCancel, Exception, Exception>(compResult, FSharpChoice<Unit, Exception, Exception>.NewChoice1Of3((Unit)null), tupledArg0, tupledArg1, tupledArg2);
       return null;
     }
   }
@@ -835,7 +835,7 @@ internal static partial class FindUsagesReport {
     }
 
     public override Unit Invoke(Exception exn) {
-      af.hff.myw<TNext, TError, TCancel, Exception, Exception>(compResult, FSharpChoice<Unit, Exception, Exception>.NewChoice2Of3(exn), tupledArg0, tupledArg1, tupledArg2);
+      Vallavan.Prism.WorkspaceReports.combineOutcomes<TNext, TError, TCancel, Exception, Exception>(compResult, FSharpChoice<Unit, Exception, Exception>.NewChoice2Of3(exn), tupledArg0, tupledArg1, tupledArg2);
       return null;
     }
   }
@@ -854,14 +854,14 @@ internal static partial class FindUsagesReport {
     }
 
     public override Unit Invoke(OperationCanceledException exn) {
-      af.hff.myw<TNext, TError, TCancel, Exception, OperationCanceledException>(compResult, FSharpChoice<Unit, Exception, OperationCanceledException>.NewChoice3Of3(exn), tupledArg0, tupledArg1, tupledArg2);
+      Vallavan.Prism.WorkspaceReports.combineOutcomes<TNext, TError, TCancel, Exception, OperationCanceledException>(compResult, FSharpChoice<Unit, Exception, OperationCanceledException>.NewChoice3Of3(exn), tupledArg0, tupledArg1, tupledArg2);
       return null;
     }
   }
 
   /// <summary>
   /// Runs the compensation after the string body succeeded, then passes the string on through
-  /// af.hff.myx.
+  /// af.FindUsagesReportTryFinally.RunStringCompensation.
   /// </summary>
   internal sealed class StringFinallyOnNext : FSharpFunc<string, Unit> {
     public FSharpAsync<Unit> compensation;
@@ -877,7 +877,7 @@ internal static partial class FindUsagesReport {
     }
 
     public override Unit Invoke(string x) {
-      af.hff.myx<string, Exception, OperationCanceledException>(compensation, FSharpChoice<string, Exception, OperationCanceledException>.NewChoice1Of3(x), onNext, onError, onCancel);
+      af.FindUsagesReportTryFinally.RunStringCompensation<string, Exception, OperationCanceledException>(compensation, FSharpChoice<string, Exception, OperationCanceledException>.NewChoice1Of3(x), onNext, onError, onCancel);
       return null;
     }
   }
@@ -899,7 +899,7 @@ internal static partial class FindUsagesReport {
     }
 
     public override Unit Invoke(Exception exn) {
-      af.hff.myx<string, Exception, OperationCanceledException>(compensation, FSharpChoice<string, Exception, OperationCanceledException>.NewChoice2Of3(exn), onNext, onError, onCancel);
+      af.FindUsagesReportTryFinally.RunStringCompensation<string, Exception, OperationCanceledException>(compensation, FSharpChoice<string, Exception, OperationCanceledException>.NewChoice2Of3(exn), onNext, onError, onCancel);
       return null;
     }
   }
@@ -921,7 +921,7 @@ internal static partial class FindUsagesReport {
     }
 
     public override Unit Invoke(OperationCanceledException exn) {
-      af.hff.myx<string, Exception, OperationCanceledException>(compensation, FSharpChoice<string, Exception, OperationCanceledException>.NewChoice3Of3(exn), onNext, onError, onCancel);
+      af.FindUsagesReportTryFinally.RunStringCompensation<string, Exception, OperationCanceledException>(compensation, FSharpChoice<string, Exception, OperationCanceledException>.NewChoice3Of3(exn), onNext, onError, onCancel);
       return null;
     }
   }
@@ -961,7 +961,7 @@ internal static partial class FindUsagesReport {
 
     public override FSharpAsync<string> Invoke(CancellationToken ct) {
       // Routes all three outcomes of the string body through the compensation.
-      return FSharpAsync.FromContinuations<string>(af.hff.myy(computation, compensation, ct));
+      return FSharpAsync.FromContinuations<string>(af.FindUsagesReportTryFinally.StartStringBody(computation, compensation, ct));
     }
   }
 

@@ -7,18 +7,13 @@ namespace af
 {
     /// <summary>
     /// The try/finally steps the find-usages report writer (h.FindUsagesReport) runs its body and
-    /// its compensation through, for a unit result (myt, myu, myv) and a string result (myw, myx,
-    /// myy). The merge of the two outcomes follows WorkspaceReports.combineOutcomes.
+    /// its compensation through, for a unit result (RunUnitCompensation, StartUnitBody) and a string result (RunStringCompensation, StartStringBody). The
+    /// merge of the two outcomes is WorkspaceReports.combineOutcomes.
     /// </summary>
-    internal static class hff
+    internal static class FindUsagesReportTryFinally
     {
-        /// <summary>Merges the body's outcome with the compensation's and calls one continuation.</summary>
-        internal static void myt<TNext, TError, TCancel, TCompError, TCompCancel>(FSharpChoice<TNext, TError, TCancel> result, FSharpChoice<Unit, TCompError, TCompCancel> compensationResult, FSharpFunc<TNext, Unit> onNext, FSharpFunc<Exception, Unit> onError, FSharpFunc<TCancel, Unit> onCancel)
-            where TError : Exception where TCompError : Exception where TCompCancel : Exception =>
-            Vallavan.Prism.WorkspaceReports.combineOutcomes(result, compensationResult, onNext, onError, onCancel);
-
         /// <summary>Runs the compensation, then merges its outcome with the body's (held in result).</summary>
-        internal static void myu<TNext, TError, TCancel>(FSharpAsync<Unit> compensation, FSharpChoice<TNext, TError, TCancel> result, FSharpFunc<TNext, Unit> onNext, FSharpFunc<Exception, Unit> onError, FSharpFunc<TCancel, Unit> onCancel)
+        internal static void RunUnitCompensation<TNext, TError, TCancel>(FSharpAsync<Unit> compensation, FSharpChoice<TNext, TError, TCancel> result, FSharpFunc<TNext, Unit> onNext, FSharpFunc<Exception, Unit> onError, FSharpFunc<TCancel, Unit> onCancel)
             where TError : Exception =>
             FSharpAsync.StartWithContinuations<Unit>(compensation,
                 new h.FindUsagesReport.UnitContinuationOnNext<TNext, TError, TCancel>(result, onNext, onError, onCancel),
@@ -27,14 +22,10 @@ namespace af
                 null);
 
         /// <summary>Starts the body so that each of its outcomes runs the compensation first.</summary>
-        internal static FSharpFunc<Tuple<FSharpFunc<Unit, Unit>, FSharpFunc<Exception, Unit>, FSharpFunc<OperationCanceledException, Unit>>, Unit> myv(FSharpAsync<Unit> computation, FSharpAsync<Unit> compensation, CancellationToken ct) =>
+        internal static FSharpFunc<Tuple<FSharpFunc<Unit, Unit>, FSharpFunc<Exception, Unit>, FSharpFunc<OperationCanceledException, Unit>>, Unit> StartUnitBody(FSharpAsync<Unit> computation, FSharpAsync<Unit> compensation, CancellationToken ct) =>
             new h.FindUsagesReport.UnitFinallyStart(computation, compensation, ct);
 
-        internal static void myw<TNext, TError, TCancel, TCompError, TCompCancel>(FSharpChoice<TNext, TError, TCancel> result, FSharpChoice<Unit, TCompError, TCompCancel> compensationResult, FSharpFunc<TNext, Unit> onNext, FSharpFunc<Exception, Unit> onError, FSharpFunc<TCancel, Unit> onCancel)
-            where TError : Exception where TCompError : Exception where TCompCancel : Exception =>
-            Vallavan.Prism.WorkspaceReports.combineOutcomes(result, compensationResult, onNext, onError, onCancel);
-
-        internal static void myx<TNext, TError, TCancel>(FSharpAsync<Unit> compensation, FSharpChoice<TNext, TError, TCancel> result, FSharpFunc<TNext, Unit> onNext, FSharpFunc<Exception, Unit> onError, FSharpFunc<TCancel, Unit> onCancel)
+        internal static void RunStringCompensation<TNext, TError, TCancel>(FSharpAsync<Unit> compensation, FSharpChoice<TNext, TError, TCancel> result, FSharpFunc<TNext, Unit> onNext, FSharpFunc<Exception, Unit> onError, FSharpFunc<TCancel, Unit> onCancel)
             where TError : Exception =>
             FSharpAsync.StartWithContinuations<Unit>(compensation,
                 new h.FindUsagesReport.StringContinuationOnNext<TNext, TError, TCancel>(result, onNext, onError, onCancel),
@@ -42,7 +33,7 @@ namespace af
                 new h.FindUsagesReport.StringContinuationOnCancel<TNext, TError, TCancel>(result, onNext, onError, onCancel),
                 null);
 
-        internal static FSharpFunc<Tuple<FSharpFunc<string, Unit>, FSharpFunc<Exception, Unit>, FSharpFunc<OperationCanceledException, Unit>>, Unit> myy(FSharpAsync<string> computation, FSharpAsync<Unit> compensation, CancellationToken ct) =>
+        internal static FSharpFunc<Tuple<FSharpFunc<string, Unit>, FSharpFunc<Exception, Unit>, FSharpFunc<OperationCanceledException, Unit>>, Unit> StartStringBody(FSharpAsync<string> computation, FSharpAsync<Unit> compensation, CancellationToken ct) =>
             new h.FindUsagesReport.StringFinallyStart(computation, compensation, ct);
     }
 }

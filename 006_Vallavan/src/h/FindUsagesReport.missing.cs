@@ -26,13 +26,13 @@ internal static partial class FindUsagesReport {
   /// The part after the progress count: closes "Progress", writes the usages as an array of their
   /// texts, then goes on with the log (WriteLog), which closes the root object and flushes.
   /// </summary>
-  internal sealed class hge : FSharpFunc<Unit, FSharpAsync<Unit>> {
+  internal sealed class WriteUsagesAndLog : FSharpFunc<Unit, FSharpAsync<Unit>> {
     public Vallavan.Prism.FindUsagesReport @this;
     public Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols;
     public CancellationToken cancellationToken;
     public Utf8JsonWriter writer;
 
-    internal hge(Vallavan.Prism.FindUsagesReport @this, Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols, CancellationToken cancellationToken, Utf8JsonWriter writer) {
+    internal WriteUsagesAndLog(Vallavan.Prism.FindUsagesReport @this, Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols, CancellationToken cancellationToken, Utf8JsonWriter writer) {
       this.@this = @this;
       this.symbols = symbols;
       this.cancellationToken = cancellationToken;
