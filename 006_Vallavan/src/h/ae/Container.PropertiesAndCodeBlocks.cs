@@ -429,7 +429,7 @@ namespace h.ae
                 // nothing is produced until the result is enumerated. oref, nsQname, declRef and
                 // the enumerator start empty and pc starts at 0, the state from which enumeration
                 // begins.
-                return new ehv(@this, objectViewSettings, objectRefFormatSansType, objectRefFormatSansTypeAndModule, rawTypeName, typeName, tydef, omitModuleDetails2, oref, null, nsQname, null, 0, null);
+                return new TypeDefinitionTextSequence(@this, objectViewSettings, objectRefFormatSansType, objectRefFormatSansTypeAndModule, rawTypeName, typeName, tydef, omitModuleDetails2, oref, null, nsQname, null, 0, null);
             }
         }
 
@@ -437,12 +437,12 @@ namespace h.ae
         [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
         [global::System.Runtime.CompilerServices.SpecialName]
         [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
-        internal sealed partial class ehv
+        internal sealed partial class TypeDefinitionTextSequence
           : global::Microsoft.FSharp.Core.CompilerServices.GeneratedSequenceBase<global::Vallavan.Prism.ViewModel.TextContent>
         {
-            // The fields and the body of this sequence are ehv's other piece (Vm.Container.cs);
+            // The fields and the body of this sequence are TypeDefinitionTextSequence's other piece (Vm.Container.cs);
             // this piece is its constructor.
-        internal ehv(global::Vallavan.Prism.ViewModel.TypeDefinitionViewModel @this, global::Vallavan.Prism.ViewModel.ObjectViewSettingsViewModel objectViewSettings, global::Vallavan.Syntax.ObjectReferenceFormat objectRefFormatSansType, global::Vallavan.Syntax.ObjectReferenceFormat objectRefFormatSansTypeAndModule, string rawTypeName, global::System.Collections.Generic.IEnumerable<global::Vallavan.Prism.ViewModel.TextContent> typeName, global::Vallavan.Syntax.TypeDefinition tydef, bool omitModuleDetails, global::Vallavan.Syntax.ObjectReference oref, global::Vallavan.Semantics.DeclarationReference declRef, global::Vallavan.Syntax.QualifiedName nsQname, global::System.Collections.Generic.IEnumerator<global::Vallavan.Syntax.Identifier> @enum, int pc, global::Vallavan.Prism.ViewModel.TextContent current) { this.@this = @this; this.objectViewSettings = objectViewSettings; this.objectRefFormatSansType = objectRefFormatSansType; this.objectRefFormatSansTypeAndModule = objectRefFormatSansTypeAndModule; this.rawTypeName = rawTypeName; this.typeName = typeName; this.tydef = tydef; this.omitModuleDetails = omitModuleDetails; this.oref = oref; this.declRef = declRef; this.nsQname = nsQname; this.@enum = @enum; this.pc = pc; this.current = current; }
+        internal TypeDefinitionTextSequence(global::Vallavan.Prism.ViewModel.TypeDefinitionViewModel @this, global::Vallavan.Prism.ViewModel.ObjectViewSettingsViewModel objectViewSettings, global::Vallavan.Syntax.ObjectReferenceFormat objectRefFormatSansType, global::Vallavan.Syntax.ObjectReferenceFormat objectRefFormatSansTypeAndModule, string rawTypeName, global::System.Collections.Generic.IEnumerable<global::Vallavan.Prism.ViewModel.TextContent> typeName, global::Vallavan.Syntax.TypeDefinition tydef, bool omitModuleDetails, global::Vallavan.Syntax.ObjectReference oref, global::Vallavan.Semantics.DeclarationReference declRef, global::Vallavan.Syntax.QualifiedName nsQname, global::System.Collections.Generic.IEnumerator<global::Vallavan.Syntax.Identifier> @enum, int pc, global::Vallavan.Prism.ViewModel.TextContent current) { this.@this = @this; this.objectViewSettings = objectViewSettings; this.objectRefFormatSansType = objectRefFormatSansType; this.objectRefFormatSansTypeAndModule = objectRefFormatSansTypeAndModule; this.rawTypeName = rawTypeName; this.typeName = typeName; this.tydef = tydef; this.omitModuleDetails = omitModuleDetails; this.oref = oref; this.declRef = declRef; this.nsQname = nsQname; this.@enum = @enum; this.pc = pc; this.current = current; }
         }
     }
 }

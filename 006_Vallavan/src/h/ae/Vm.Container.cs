@@ -19,7 +19,7 @@ using QualifiableObjectReference = Vallavan.Workspace.QualifiableObjectReference
 
 internal static partial class Container
 {
-    internal sealed partial class ehv : GeneratedSequenceBase<TextContent>
+    internal sealed partial class TypeDefinitionTextSequence : GeneratedSequenceBase<TextContent>
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public TypeDefinitionViewModel @this;
@@ -319,11 +319,11 @@ internal static partial class Container
         {
             // A fresh enumerator copies only the captured inputs and starts at state 0 with every
             // working field cleared. Each enumeration therefore renders from scratch.
-            return new ehv(@this, objectViewSettings, objectRefFormatSansType, objectRefFormatSansTypeAndModule, rawTypeName, typeName, tydef, omitModuleDetails, default(ObjectReference), null, default(QualifiedName), null, 0, null);
+            return new TypeDefinitionTextSequence(@this, objectViewSettings, objectRefFormatSansType, objectRefFormatSansTypeAndModule, rawTypeName, typeName, tydef, omitModuleDetails, default(ObjectReference), null, default(QualifiedName), null, 0, null);
         }
     }
     [Serializable]
-    internal sealed class ehw : FSharpFunc<Vallavan.Index.Snapshot.TypeDefinitionIndexNode<NodePath>, IEnumerable<TextContent>>
+    internal sealed class DotNetTypeNameContent : FSharpFunc<Vallavan.Index.Snapshot.TypeDefinitionIndexNode<NodePath>, IEnumerable<TextContent>>
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public TypeDefinitionViewModel @this;
@@ -343,7 +343,7 @@ internal static partial class Container
                 // The node's context is read without a check, so it has to be present for .NET
                 // type definitions.
                 var declRef = SemanticAnalysis.resolveIdentifier((tydefNode.Context.Value), (identifier), (MemoryManagement.Deref<WorkspaceViewModel>(this.@this.context.weakWorkspace).Context.Symbols));
-                return new ehx(this.@this, chunk, identifier, declRef, default(QualifiedName), null, 0, null);
+                return new DotNetQualifiedNameSequence(this.@this, chunk, identifier, declRef, default(QualifiedName), null, 0, null);
             }
             return SeqModule.Empty<TextContent>();
         }
@@ -351,7 +351,7 @@ internal static partial class Container
     [CompilationMapping(SourceConstructFlags.Closure)]
     [Serializable]
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-    internal sealed partial class ehx : GeneratedSequenceBase<TextContent>
+    internal sealed partial class DotNetQualifiedNameSequence : GeneratedSequenceBase<TextContent>
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public TypeDefinitionViewModel @this;
@@ -589,7 +589,7 @@ internal static partial class Container
         {
             // Only the captured inputs are copied, and the namespace and enumerator start cleared
             // at state 0.
-            return new ehx(@this, qn, unqualifiedId, declRef, default(QualifiedName), null, 0, null);
+            return new DotNetQualifiedNameSequence(@this, qn, unqualifiedId, declRef, default(QualifiedName), null, 0, null);
         }
     }
     [Serializable]

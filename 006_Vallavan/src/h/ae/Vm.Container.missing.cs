@@ -8,9 +8,9 @@ internal static partial class Container
 {
     // The .NET type definition header sequence's constructor, from its fields in their order
     // (Vm.Container.cs builds it with the inputs and state 0).
-    internal sealed partial class ehx
+    internal sealed partial class DotNetQualifiedNameSequence
     {
-        internal ehx(TypeDefinitionViewModel @this, QualifiedName qn, Identifier unqualifiedId, DeclarationReference declRef, QualifiedName nsQname, IEnumerator<Identifier> @enum, int pc, TextContent current)
+        internal DotNetQualifiedNameSequence(TypeDefinitionViewModel @this, QualifiedName qn, Identifier unqualifiedId, DeclarationReference declRef, QualifiedName nsQname, IEnumerator<Identifier> @enum, int pc, TextContent current)
         {
             this.@this = @this;
             this.qn = qn;
