@@ -2136,7 +2136,7 @@ namespace af.ae
 
         internal static FSharpFunc<T, Unit> ElementExecute5<T>(Vallavan.Prism.ViewModel.ObjectElementViewModel @this)
         {
-            return new h.ae.Container.dta<T>(@this);
+            return new h.ae.Container.CopyHashedTranslationKey<T>(@this);
         }
 
         internal static FSharpFunc<T, bool> DeclarationCanExecute<T>(Vallavan.Prism.ViewModel.DeclarationViewModel @this)

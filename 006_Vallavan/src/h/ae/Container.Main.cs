@@ -18,7 +18,7 @@ namespace h.ae {
 
 internal static partial class Container {
   /// <summary>
-  /// Async step that runs computation and continues with dor, which receives the view model, module
+  /// Async step that runs computation and continues with OpenRenderedPageLayout, which receives the view model, module
   /// item and object name held here.
   /// </summary>
   [Serializable]
@@ -28,7 +28,7 @@ internal static partial class Container {
     public string objectName;
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public FSharpAsync<OutlineQueryResult> computation;
-    public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) => AsyncPrimitives.Bind(ctxt, computation, new dor(this.@this, this.mi, this.objectName));
+    public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) => AsyncPrimitives.Bind(ctxt, computation, new OpenRenderedPageLayout(this.@this, this.mi, this.objectName));
   }
 
 #if OTHER_VERSION // another version of ReturnUnit; the built copy is in h.ae.WorkspaceEvents.cs

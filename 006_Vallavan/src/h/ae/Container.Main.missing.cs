@@ -16,13 +16,13 @@ namespace h.ae
         /// layout of its own (an extension or customization) gets a warning notice instead.
         /// </summary>
         [Serializable]
-        internal sealed class dor : FSharpFunc<Vallavan.Services.WorkspaceQuery.OutlineQueryResult, FSharpAsync<Unit>>
+        internal sealed class OpenRenderedPageLayout : FSharpFunc<Vallavan.Services.WorkspaceQuery.OutlineQueryResult, FSharpAsync<Unit>>
         {
             public WorkspaceViewModel @this;
             public Vallavan.Workspace.ModuleItem<AlObject> mi;
             public string objectName;
 
-            internal dor(WorkspaceViewModel @this, Vallavan.Workspace.ModuleItem<AlObject> mi, string objectName)
+            internal OpenRenderedPageLayout(WorkspaceViewModel @this, Vallavan.Workspace.ModuleItem<AlObject> mi, string objectName)
             {
                 this.@this = @this;
                 this.mi = mi;

@@ -255,10 +255,10 @@ internal static partial class Container
     }
 
     [Serializable]
-    internal sealed partial class dta<e> : Microsoft.FSharp.Core.FSharpFunc<e, Microsoft.FSharp.Core.Unit>
+    internal sealed partial class CopyHashedTranslationKey<e> : Microsoft.FSharp.Core.FSharpFunc<e, Microsoft.FSharp.Core.Unit>
     {
         public Vallavan.Prism.ViewModel.ObjectElementViewModel @this;
-    internal dta(Vallavan.Prism.ViewModel.ObjectElementViewModel @this) { this.@this = @this; }
+    internal CopyHashedTranslationKey(Vallavan.Prism.ViewModel.ObjectElementViewModel @this) { this.@this = @this; }
 
         /// <summary>
         /// Copies the element's hashed translation key (the key with its context) to the

@@ -272,7 +272,7 @@ namespace h.ae
 			public override Unit Invoke(Unit unitVar)
 			{
 				// Cleanup touches view-model state, so it is routed through the UI thread.
-				return UIThread.Safe<Unit>(new cjy(this.@this, searchResults), null);
+				return UIThread.Safe<Unit>(new ShowSearchResults(this.@this, searchResults), null);
 			}
 		}
 
@@ -605,12 +605,12 @@ namespace h.ae
 		/// per module, the count and the excluded remainder are shown, and the search state clears.
 		/// </summary>
 		[Serializable]
-		internal sealed class cjy : FSharpFunc<Unit, Unit>
+		internal sealed class ShowSearchResults : FSharpFunc<Unit, Unit>
 		{
 			public DeclarationSearchViewModel @this;
 			public List<Link> searchResults;
 
-			internal cjy(DeclarationSearchViewModel @this, List<Link> searchResults)
+			internal ShowSearchResults(DeclarationSearchViewModel @this, List<Link> searchResults)
 			{
 				this.@this = @this;
 				this.searchResults = searchResults;

@@ -11,15 +11,15 @@ namespace h.ae
 		/// options' default does), so a failed swap leaves the host showing what was built.
 		/// </summary>
 		[Serializable]
-		internal sealed class fdr : FSharpFunc<Exception, Unit>
+		internal sealed class IgnoreSwapError : FSharpFunc<Exception, Unit>
 		{
-			internal fdr()
+			internal IgnoreSwapError()
 			{
 			}
 
 			public override Unit Invoke(Exception ex) => null;
 
-			internal static readonly fdr mcx = new fdr();
+			internal static readonly IgnoreSwapError Instance = new IgnoreSwapError();
 		}
 	}
 }

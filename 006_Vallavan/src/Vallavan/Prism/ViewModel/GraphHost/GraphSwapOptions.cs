@@ -67,5 +67,5 @@ public sealed class GraphSwapOptions
     /// The default clears registered creators, registers no cards, uses the transition overlay and
     /// routes errors to a predefined handler. Each read allocates a new instance.
     /// </summary>
-    public static GraphSwapOptions Default => new GraphSwapOptions(clearRegisteredCreators: true, null, useTransitionOverlay: true, h.ae.GraphHostSwap.fdr.mcx);
+    public static GraphSwapOptions Default => new GraphSwapOptions(clearRegisteredCreators: true, null, useTransitionOverlay: true, h.ae.GraphHostSwap.IgnoreSwapError.Instance);
 }
