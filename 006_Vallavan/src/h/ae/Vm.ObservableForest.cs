@@ -258,7 +258,7 @@ namespace h.ae
           Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
         }
         return builder.Using<System.Diagnostics.Activity, Microsoft.FSharp.Core.Unit>(Vallavan.Prism.ViewModel.ObservableForest.trace.Info("SearchDataAsync")
-        , new icc<TData>(this.@this, acceptData, cancellationToken, batchSize));
+        , new SearchUnderActivity<TData>(this.@this, acceptData, cancellationToken, batchSize));
       }
     }
 
@@ -324,7 +324,7 @@ namespace h.ae
 
         // A tag-2 result from an ancestor is passed down as is, and acceptData is not called again
         // for the subtree. Any other inherited value makes each node be tested on its own.
-        Vallavan.Prism.ViewModel.NodeMatch matching = inheritedMatch.Tag == 2 ? inheritedMatch : af.ae.ObservableForest.nxa<TData>(acceptData, node);
+        Vallavan.Prism.ViewModel.NodeMatch matching = inheritedMatch.Tag == 2 ? inheritedMatch : af.ae.ObservableForest.MatchData<TData>(acceptData, node);
         // Only tag 0 counts as a match. Nodes covered by an inherited tag-2 result are counted as
         // matches only if that tag is 0.
         if (matching.Tag == 0)
@@ -422,7 +422,7 @@ namespace h.ae
       public Vallavan.Prism.ViewModel.NodeMatch matching;
       public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> Invoke(Microsoft.FSharp.Core.Unit unitVar)
       {
-        Microsoft.FSharp.Control.FSharpAsync<int> search = af.ae.ObservableForest.nxb<TData>(this.@this, acceptData, cancellationToken, batchSize, generation, totalNodeCount, totalMatchNodeCount, processed, stopped, node.Children, matching);
+        Microsoft.FSharp.Control.FSharpAsync<int> search = af.ae.ObservableForest.SearchSiblings<TData>(this.@this, acceptData, cancellationToken, batchSize, generation, totalNodeCount, totalMatchNodeCount, processed, stopped, node.Children, matching);
         Microsoft.FSharp.Core.FSharpFunc<int, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>> apply = new ApplyNodeVisibility<TData>(this.@this, cancellationToken, batchSize, generation, processed, stopped, visibles, node, matching);
         return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<Microsoft.FSharp.Core.Unit>(new SearchChildrenBind(search, apply));
       }
@@ -466,7 +466,7 @@ namespace h.ae
         // Yields only on every batchSize-th processed node. With 500, it yields after nodes 500,
         // 1000, and so on. batchSize must be positive, because a zero modulus throws.
         if (processed.contents % batchSize == 0) {
-          if (af.ae.ObservableForest.nwz(this.@this, cancellationToken, generation, null))
+          if (af.ae.ObservableForest.IsSearchStale(this.@this, cancellationToken, generation, null))
             stopped.contents = true;
           Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> check = Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
 
@@ -563,7 +563,7 @@ namespace h.ae
       {
         // Re-checked after the yield, because cancellation or a root change may have happened
         // while paused.
-        stopped.contents = af.ae.ObservableForest.nwz(this.@this, cancellationToken, generation, null);
+        stopped.contents = af.ae.ObservableForest.IsSearchStale(this.@this, cancellationToken, generation, null);
         return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
       }
     }
@@ -629,7 +629,7 @@ namespace h.ae
       public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> Invoke(int totalVisibleCount)
       {
         // Outdated or cancelled searches leave the staged counts and node views untouched.
-        if (af.ae.ObservableForest.nwz(this.@this, cancellationToken, generation, null)) return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
+        if (af.ae.ObservableForest.IsSearchStale(this.@this, cancellationToken, generation, null)) return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
 
         // Counts are staged in temp fields. They become the public properties only in
         // PublishCounts, after the refresh, and only if the work is still current.
@@ -742,7 +742,7 @@ namespace h.ae
         // disturb the enumeration.
         Vallavan.Prism.Mvvm.ViewModels.Tree.ObservableTreeNode[] roots = Microsoft.FSharp.Collections.SeqModule.ToArray<Vallavan.Prism.Mvvm.ViewModels.Tree.ObservableTreeNode>(rootNodes);
 
-        Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> refresh = af.ae.ObservableForest.nxd(this.@this, cancellationToken, size, generation, processed, stopped, roots);
+        Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> refresh = af.ae.ObservableForest.RefreshSiblings(this.@this, cancellationToken, size, generation, processed, stopped, roots);
         Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>> publish = new PublishCounts(this.@this, cancellationToken, generation);
         return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<Microsoft.FSharp.Core.Unit>(new PublishCountsBind(refresh, publish));
       }
@@ -776,7 +776,7 @@ namespace h.ae
         // The yield runs before the children are visited, so a stop found here also prevents
         // descending into this node.
         if (processed.contents % batchSize == 0) {
-          if (af.ae.ObservableForest.nxc(this.@this, cancellationToken, generation, null))
+          if (af.ae.ObservableForest.IsRefreshStale(this.@this, cancellationToken, generation, null))
             stopped.contents = true;
           Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> check = Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
 
@@ -906,7 +906,7 @@ namespace h.ae
       public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> Invoke(Microsoft.FSharp.Core.Unit unitVar)
       {
         // Same re-check as in the search pass, done after the UI has had its turn.
-        stopped.contents = af.ae.ObservableForest.nxc(this.@this, cancellationToken, generation, null);
+        stopped.contents = af.ae.ObservableForest.IsRefreshStale(this.@this, cancellationToken, generation, null);
         return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
       }
     }
@@ -946,7 +946,7 @@ namespace h.ae
         // Checked again after the yield, since the batch check may have stopped the work.
         if (stopped.contents) return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
 
-        Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> children = af.ae.ObservableForest.nxd(this.@this, cancellationToken, batchSize, generation, processed, stopped, node.Children);
+        Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> children = af.ae.ObservableForest.RefreshSiblings(this.@this, cancellationToken, batchSize, generation, processed, stopped, node.Children);
         Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>> done = RefreshChildrenDone.Instance;
         return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<Microsoft.FSharp.Core.Unit>(new RefreshChildrenBind(children, done));
       }
@@ -998,7 +998,7 @@ namespace h.ae
       {
         // Counts are published only if the roots are unchanged and the work was not cancelled.
         // This keeps numbers from an outdated pass off the properties.
-        if (af.ae.ObservableForest.nxc(this.@this, cancellationToken, generation, null)) return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
+        if (af.ae.ObservableForest.IsRefreshStale(this.@this, cancellationToken, generation, null)) return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
 
         int count = this.@this.tempMatchNodeCount;
         // Each Set call passes its property name, so bindings on MatchNodeCount, VisibleNodeCount
@@ -1243,9 +1243,9 @@ namespace h.ae
             step = StepFinish;
             break;
           case 2:
-            // Descendants come from nxe over the children and are yielded straight after their
+            // Descendants come from AllDescendants over the children and are yielded straight after their
             // parent, giving pre-order output.
-            inner = af.ae.ObservableForest.nxe(node.Children).GetEnumerator();
+            inner = af.ae.ObservableForest.AllDescendants(node.Children).GetEnumerator();
             state = 3;
             step = StepInner;
             break;
@@ -1395,8 +1395,8 @@ namespace h.ae
             step = StepFinish;
             break;
           case 2:
-            // Descendants come from nxf, so the visible filter applies at every level.
-            inner = af.ae.ObservableForest.nxf(node.Children).GetEnumerator();
+            // Descendants come from VisibleDescendants, so the visible filter applies at every level.
+            inner = af.ae.ObservableForest.VisibleDescendants(node.Children).GetEnumerator();
             state = 3;
             step = StepInner;
             break;
@@ -1436,7 +1436,7 @@ namespace h.ae
             case StepOuter:
               while (outer.MoveNext()) {
                 node = outer.Current;
-                // A hidden node is skipped along with all its descendants, because nxf is never
+                // A hidden node is skipped along with all its descendants, because VisibleDescendants is never
                 // reached for it.
                 if (node.IsVisible) {
                   state = 2;

@@ -10,14 +10,14 @@ namespace h.ae
     /// falls back to 500 nodes between yields, as in the refresh.
     /// </summary>
     [System.Serializable]
-    internal sealed class icc<TData> : Microsoft.FSharp.Core.FSharpFunc<System.Diagnostics.Activity, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>> where TData : class
+    internal sealed class SearchUnderActivity<TData> : Microsoft.FSharp.Core.FSharpFunc<System.Diagnostics.Activity, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>> where TData : class
     {
       public Vallavan.Prism.ViewModel.ObservableForest @this;
       public Microsoft.FSharp.Core.FSharpFunc<TData, Vallavan.Prism.ViewModel.NodeMatch> acceptData;
       public System.Threading.CancellationToken cancellationToken;
       public Microsoft.FSharp.Core.FSharpOption<int> batchSize;
 
-      internal icc(Vallavan.Prism.ViewModel.ObservableForest @this, Microsoft.FSharp.Core.FSharpFunc<TData, Vallavan.Prism.ViewModel.NodeMatch> acceptData, System.Threading.CancellationToken cancellationToken, Microsoft.FSharp.Core.FSharpOption<int> batchSize)
+      internal SearchUnderActivity(Vallavan.Prism.ViewModel.ObservableForest @this, Microsoft.FSharp.Core.FSharpFunc<TData, Vallavan.Prism.ViewModel.NodeMatch> acceptData, System.Threading.CancellationToken cancellationToken, Microsoft.FSharp.Core.FSharpOption<int> batchSize)
       {
         this.@this = @this;
         this.acceptData = acceptData;
@@ -35,7 +35,7 @@ namespace h.ae
         int generation = this.@this.rootsGeneration;
         Vallavan.Prism.ViewModel.TreeNodeView<TData>[] roots = Microsoft.FSharp.Collections.SeqModule.ToArray(
           Microsoft.FSharp.Collections.SeqModule.Map(WrapRootNode<TData>.Instance, this.@this.rootNodes));
-        Microsoft.FSharp.Control.FSharpAsync<int> search = af.ae.ObservableForest.nxb<TData>(this.@this, acceptData, cancellationToken, size, generation, totalNodeCount, totalMatchNodeCount, processed, stopped, roots, Vallavan.Prism.ViewModel.NodeMatch.Accept);
+        Microsoft.FSharp.Control.FSharpAsync<int> search = af.ae.ObservableForest.SearchSiblings<TData>(this.@this, acceptData, cancellationToken, size, generation, totalNodeCount, totalMatchNodeCount, processed, stopped, roots, Vallavan.Prism.ViewModel.NodeMatch.Accept);
         var completed = new SearchCompleted { @this = this.@this, cancellationToken = cancellationToken, batchSize = size, totalNodeCount = totalNodeCount, totalMatchNodeCount = totalMatchNodeCount, generation = generation };
         return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<Microsoft.FSharp.Core.Unit>(new SearchCompletedBind(search, completed));
       }
