@@ -8,7 +8,7 @@ namespace af.ae
     internal static class Namespaces
     {
         /// <summary>Whether any object of the workspace is in the namespace.</summary>
-        internal static bool lvb(NamespacesPageViewModel @this, NamespaceName ns)
+        internal static bool NamespaceHasObjects(NamespacesPageViewModel @this, NamespaceName ns)
         {
             return !SeqModule.IsEmpty<int>(@this.workspaceService.Symbols.Namespaces.Objects(ns));
         }

@@ -16,7 +16,7 @@ namespace af.ae {
         /// newObjects). Returns the levels whose first one the added nodes stand for, so the caller
         /// can sort them by it.
         /// </summary>
-        internal static FSharpList<ObjectIndexLevelDescriptor> lvm(ObjectIndexViewModel @this, FSharpOption<int> selectedObjectIndexNodeSymbol, List<ObservableTreeNode> newTree, Dictionary<int, ObservableTreeNode> newObjects, FSharpList<ObjectIndexLevelDescriptor> levelDescriptors, FSharpOption<ObservableTreeNode> parentNode, IReadOnlyList<int> symbols)
+        internal static FSharpList<ObjectIndexLevelDescriptor> BuildLevels(ObjectIndexViewModel @this, FSharpOption<int> selectedObjectIndexNodeSymbol, List<ObservableTreeNode> newTree, Dictionary<int, ObservableTreeNode> newObjects, FSharpList<ObjectIndexLevelDescriptor> levelDescriptors, FSharpOption<ObservableTreeNode> parentNode, IReadOnlyList<int> symbols)
         {
             if (levelDescriptors.IsEmpty || levelDescriptors.Head.Level.IsObject) {
                 Dictionary<Guid, Vallavan.Prism.Mvvm.ViewModels.Al.Module.ModuleViewModel> moduleById = @this.moduleById();

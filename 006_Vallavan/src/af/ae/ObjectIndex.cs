@@ -67,14 +67,14 @@ namespace af.ae {
         }
 
         /// <summary>
-        /// Creates a node for data and builds its subtree from members through lvm, with the new
-        /// node as parent. The returned list contains the levels lvm did not consume.
+        /// Creates a node for data and builds its subtree from members through BuildLevels, with the new
+        /// node as parent. The returned list contains the levels BuildLevels did not consume.
         /// </summary>
         internal static Tuple<ObservableTreeNode, FSharpList<ObjectIndexLevelDescriptor>> CreateNode(ObjectIndexViewModel @this, FSharpOption<int> selectedObjectIndexNodeSymbol, List<ObservableTreeNode> newTree, Dictionary<int, ObservableTreeNode> newObjects, FSharpList<ObjectIndexLevelDescriptor> remainingLevelDescriptors, object data, IReadOnlyList<int> members)
         {
             ObservableTreeNode node = new ObservableTreeNode();
             node.Data = data;
-            FSharpList<ObjectIndexLevelDescriptor> levelDescriptors = lvm(@this, selectedObjectIndexNodeSymbol, newTree, newObjects, remainingLevelDescriptors, FSharpOption<ObservableTreeNode>.Some(node), members);
+            FSharpList<ObjectIndexLevelDescriptor> levelDescriptors = BuildLevels(@this, selectedObjectIndexNodeSymbol, newTree, newObjects, remainingLevelDescriptors, FSharpOption<ObservableTreeNode>.Some(node), members);
             // Only when a level remains does the node get a view setup for its children, taken
             // from that next level's descriptor.
             if (levelDescriptors.TailOrNull != null) {

@@ -59,7 +59,7 @@ namespace af.ae {
             // and the symbols go straight to the remaining levels.
             if (xs.groups.IsEmpty) {
                 if (0 == xs.unplaced.Count || 0 == xs.atRoot.Count) {
-                    return lvm(@this, selectedObjectIndexNodeSymbol, newTree, newObjects, remainingLevelDescriptors, parentNode, symbols);
+                    return BuildLevels(@this, selectedObjectIndexNodeSymbol, newTree, newObjects, remainingLevelDescriptors, parentNode, symbols);
                 }
             }
 
@@ -80,7 +80,7 @@ namespace af.ae {
             }
 
             // Returns the caller's levelDescriptors unchanged, whereas the early exit above
-            // returns lvm's result.
+            // returns BuildLevels's result.
             return levelDescriptors;
         }
 

@@ -9,9 +9,9 @@ namespace af.ae;
 internal static class Reports
 {
     /// <summary>A target can run when its check passed (its result is Ok).</summary>
-    internal static bool mgt<TKind, TValue, TError>(Tuple<TKind, FSharpResult<TValue, TError>> target) => target.Item2.IsOk;
+    internal static bool TargetCanRun<TKind, TValue, TError>(Tuple<TKind, FSharpResult<TValue, TError>> target) => target.Item2.IsOk;
 
     /// <summary>The output kind of a target whose check passed.</summary>
-    internal static ReportOutputKind mgu<TError>(FSharpResult<ReportOutputSpec, TError> result) =>
+    internal static ReportOutputKind TargetOutputKind<TError>(FSharpResult<ReportOutputSpec, TError> result) =>
         result.IsOk ? result.ResultValue.Kind : throw new InvalidOperationException("The target failed its check: " + result.ErrorValue);
 }

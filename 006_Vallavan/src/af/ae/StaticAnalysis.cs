@@ -7,7 +7,7 @@ namespace af.ae;
 // whose occurrence count grew since the last refresh tell their bindings.
 internal static class StaticAnalysis
 {
-    internal static void lxd(ObjectStaticAnalysisViewModel @this, Unit _)
+    internal static void NotifyOccurrenceCounts(ObjectStaticAnalysisViewModel @this, Unit _)
     {
         foreach (var declaration in @this.analyses.Values)
             foreach (var result in declaration.results)

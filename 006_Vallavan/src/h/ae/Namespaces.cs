@@ -21,12 +21,12 @@ namespace h.ae {
             public Vallavan.Prism.ViewModel.NamespacesPageViewModel @this;
 
             /// <summary>
-            /// Delegates to af.ae.Namespaces.lvb with the captured view model, so it matches
-            /// exactly the namespaces that lvb accepts.
+            /// Delegates to af.ae.Namespaces.NamespaceHasObjects with the captured view model, so it matches
+            /// exactly the namespaces that NamespaceHasObjects accepts.
             /// </summary>
             public override bool Invoke(Vallavan.Syntax.NamespaceName ns)
             {
-                return af.ae.Namespaces.lvb(@this, ns);
+                return af.ae.Namespaces.NamespaceHasObjects(@this, ns);
             }
         }
 
@@ -43,7 +43,7 @@ namespace h.ae {
             /// </summary>
             public override bool Invoke(Vallavan.Syntax.NamespaceName ns)
             {
-                return !af.ae.Namespaces.lvb(@this, ns);
+                return !af.ae.Namespaces.NamespaceHasObjects(@this, ns);
             }
         }
 

@@ -978,7 +978,7 @@ internal static partial class Reports
       this.valueFunc = valueFunc;
     }
     public override bool Invoke(Tuple<TKind,FSharpResult<TValue,TError>> tupledArg) {
-      return af.ae.Reports.mgt<TKind, TValue, TError>(tupledArg);
+      return af.ae.Reports.TargetCanRun<TKind, TValue, TError>(tupledArg);
     }
   }
   [Serializable]
@@ -988,7 +988,7 @@ internal static partial class Reports
     internal IsUnusableTarget() {
     }
     public override bool Invoke(Tuple<ReportKind,FSharpResult<ReportOutputSpec,string>> x) {
-      return !af.ae.Reports.mgt<ReportKind, ReportOutputSpec, string>(x);
+      return !af.ae.Reports.TargetCanRun<ReportKind, ReportOutputSpec, string>(x);
     }
     internal static readonly IsUnusableTarget Instance = new IsUnusableTarget();
   }
@@ -1051,7 +1051,7 @@ internal static partial class Reports
     public override Tuple<ReportKind,ReportOutputKind> Invoke(Tuple<ReportKind,FSharpResult<ReportOutputSpec,string>> tupledArg) {
       ReportKind reportKind = tupledArg.Item1;
       FSharpResult<ReportOutputSpec,string> result = tupledArg.Item2;
-      return new Tuple<ReportKind,ReportOutputKind>(reportKind, af.ae.Reports.mgu<string>(result));
+      return new Tuple<ReportKind,ReportOutputKind>(reportKind, af.ae.Reports.TargetOutputKind<string>(result));
     }
     internal static readonly ToOutputKey Instance = new ToOutputKey();
   }

@@ -126,7 +126,7 @@ namespace Vallavan.Prism.ViewModel
             var selected = (this.forest.SelectedNode?.Data as IObjectReferenceViewModel)?.TryObjectSymbol;
             var newObjects = new Dictionary<int, ObservableTreeNode>();
             var roots = new List<ObservableTreeNode>();
-            af.ae.ObjectIndex.lvm(this, selected is { IsSome: true } selectedSymbol ? FSharpOption<int>.Some(selectedSymbol.Value) : null, roots, newObjects, this.levelDescriptors, null, this.prefilteredObjectSymbols.ToList());
+            af.ae.ObjectIndex.BuildLevels(this, selected is { IsSome: true } selectedSymbol ? FSharpOption<int>.Some(selectedSymbol.Value) : null, roots, newObjects, this.levelDescriptors, null, this.prefilteredObjectSymbols.ToList());
             this.objects = newObjects.ToFrozenDictionary();
             this.forest.RootNodes.Clear();
             foreach (var root in roots)

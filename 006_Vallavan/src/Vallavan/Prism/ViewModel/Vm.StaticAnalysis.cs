@@ -723,12 +723,12 @@ internal static partial class StaticAnalysis
         public override FSharpAsync<Unit> Invoke(Unit unitVar)
         {
             // The intermediate refresh runs at most once per second. Without this gate,
-            // StaticAnalysis.lxd would be called for every insight.
+            // StaticAnalysis.NotifyOccurrenceCounts would be called for every insight.
             if (occurrenceTicker.IsNext())
             {
-                // StaticAnalysis.lxd is called on the view model before the background yield, so
+                // StaticAnalysis.NotifyOccurrenceCounts is called on the view model before the background yield, so
                 // the refresh is queued before control goes back to the dispatcher.
-                global::af.ae.StaticAnalysis.lxd(@this, null);
+                global::af.ae.StaticAnalysis.NotifyOccurrenceCounts(@this, null);
                 FSharpAsync<Unit> computation = UIThreadExtensions.cycleUI(DispatcherPriority.Background);
                 return AsyncPrimitives.MakeAsync<Unit>(new RefreshYield(computation));
             }
@@ -794,10 +794,10 @@ internal static partial class StaticAnalysis
 
         public override FSharpAsync<Unit> Invoke(Unit unitVar)
         {
-            // The final StaticAnalysis.lxd runs unconditionally, whatever state the occurrence
+            // The final StaticAnalysis.NotifyOccurrenceCounts runs unconditionally, whatever state the occurrence
             // ticker is in. This ensures the last insights are shown even if fewer than 1 s has
             // passed since the previous refresh.
-            global::af.ae.StaticAnalysis.lxd(@this, null);
+            global::af.ae.StaticAnalysis.NotifyOccurrenceCounts(@this, null);
             FSharpAsync<Unit> computation = UIThreadExtensions.cycleUI(DispatcherPriority.Background);
             // Complete runs only after the background yield. The final refresh therefore reaches
             // the UI before the status leaves Pending.
