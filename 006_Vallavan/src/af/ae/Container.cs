@@ -86,7 +86,7 @@ namespace af.ae
         internal static string[] DependencyKindTitles()
         {
             Tuple<ObjectDependencyKind, string, string>[] source =
-                ArrayModule.Filter<Tuple<ObjectDependencyKind, string, string>>(h.ae.Container.IsNotExcludedKind.Instance, h.ae.Container.oyt.Value);
+                ArrayModule.Filter<Tuple<ObjectDependencyKind, string, string>>(h.ae.Container.IsNotExcludedKind.Instance, h.ae.Container.LazyDependencyKinds.Value);
             // Filter is not expected to return null; the check mirrors the usual array-argument
             // guard and raises under the parameter name "array".
             if (source == null)
@@ -2136,7 +2136,7 @@ namespace af.ae
 
         internal static FSharpFunc<T, Unit> ElementExecute5<T>(Vallavan.Prism.ViewModel.ObjectElementViewModel @this)
         {
-            return new h.ae.Container.dta<T>(@this);
+            return new h.ae.Container.CopyHashedTranslationKey<T>(@this);
         }
 
         internal static FSharpFunc<T, bool> DeclarationCanExecute<T>(Vallavan.Prism.ViewModel.DeclarationViewModel @this)
@@ -2805,17 +2805,17 @@ namespace af.ae
 
         internal static FSharpFunc<T, Vallavan.Prism.CommandArgumentStatus> ObjectReferenceArgumentStatus4<T>(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this)
         {
-            return new h.ae.Container.dyj<T> { @this = @this };
+            return new h.ae.Container.RenderLayoutStatus<T> { @this = @this };
         }
 
         internal static FSharpFunc<T, Microsoft.FSharp.Control.FSharpAsync<Unit>> ObjectReferenceExecuteAsync3<T>(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this)
         {
-            return new h.ae.Container.dyk<T> { @this = @this };
+            return new h.ae.Container.RenderLayoutExecute<T> { @this = @this };
         }
 
         internal static FSharpFunc<T, Vallavan.Prism.CommandArgumentStatus> ObjectReferenceArgumentStatus5<T>(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this)
         {
-            return new h.ae.Container.dyw<T> { @this = @this };
+            return new h.ae.Container.PageLayoutVisualizerStatus<T> { @this = @this };
         }
 
         /// <summary>
@@ -2897,7 +2897,7 @@ namespace af.ae
 
             FSharpList<Tuple<string, FSharpOption<int>>> moves =
                 ListModule.MapIndexed<Tuple<int, Vallavan.Services.WorkspaceQuery.ChangeVerb, string>, Tuple<string, FSharpOption<int>>>(
-                    new h.ae.Container.dzh(@this, moveSourceCount), ListModule.Reverse(moveSources));
+                    new h.ae.Container.FormatMoveSourceEntry(@this, moveSourceCount), ListModule.Reverse(moveSources));
 
             string objectFieldName = f.Name;
 
@@ -2913,7 +2913,7 @@ namespace af.ae
             }
 
             bool pageTrigger = SeqModule.Exists<ObjectDependencyKind>(
-                h.ae.Container.dzl.lpx,
+                h.ae.Container.IsExtFieldKindForPage.Instance,
                 @this.context.Symbols.PageFieldTriggerEvents(fieldSym, objectFieldName));
 
             FSharpOption<Vallavan.Syntax.FieldClass> fieldClass = null;
@@ -2948,7 +2948,7 @@ namespace af.ae
                     }
 
                     bool databaseTrigger = SeqModule.Exists<ObjectDependencyKind>(
-                        h.ae.Container.dzm.lpy,
+                        h.ae.Container.IsExtFieldKindForTable.Instance,
                         @this.context.Symbols.DatabaseFieldTriggerEvents(tableSym, objectFieldName));
 
                     FSharpOption<Vallavan.Syntax.CalcFormula> calcFormulaVal = Vallavan.Index.Symbol.SymbolNodesExtensions.TryCalcFormula<Vallavan.Index.Symbol.SymbolContext>(field);
@@ -2989,7 +2989,7 @@ namespace af.ae
             {
                 FSharpOption<int> extensionSource = f.Source;
                 // Only extension fields get an extension name; base fields leave it empty.
-                FSharpFunc<int, string> fullExtensionName = new h.ae.Container.dzq(@this.context.Symbols);
+                FSharpFunc<int, string> fullExtensionName = new h.ae.Container.ResolveSymbolName(@this.context.Symbols);
 
                 if (extensionSource is null)
                 {
@@ -3052,7 +3052,7 @@ namespace af.ae
 
         internal static FSharpFunc<T, Microsoft.FSharp.Control.FSharpAsync<Unit>> ObjectReferenceExecuteAsync4<T>(Vallavan.Prism.ViewModel.ObjectReferenceViewModel @this)
         {
-            return new h.ae.Container.dyx<T> { @this = @this };
+            return new h.ae.Container.PageLayoutVisualizerExecute<T> { @this = @this };
         }
 
 #if OTHER_VERSION // nothing calls these command wrappers and their closures stand nowhere: the view models build these commands themselves
@@ -3225,7 +3225,7 @@ namespace af.ae
                     break;
             }
 
-            Container.lki(@this, container, arg, kind);
+            Container.AppendExpressionCode(@this, container, arg, kind);
         }
 
         /// <summary>
@@ -3257,12 +3257,12 @@ namespace af.ae
 
         internal static void AppendArgumentList(Vallavan.Prism.ViewModel.AnnotationViewModel @this, Vallavan.Prism.ViewModel.TextContentContainer container, System.Collections.Immutable.ImmutableArray<Tuple<int, Vallavan.Syntax.Expression>> args, Unit unitVar0)
         {
-            Container.AppendArguments(container, args, new h.ae.Container.eem(@this, container));
+            Container.AppendArguments(container, args, new h.ae.Container.AppendUnnamedArgument(@this, container));
         }
 
         internal static void AppendNamedArguments(Vallavan.Prism.ViewModel.AnnotationViewModel @this, Vallavan.Prism.ViewModel.TextContentContainer container, System.Collections.Immutable.ImmutableArray<Tuple<int, Vallavan.Syntax.Expression>> args, string[] names)
         {
-            Container.AppendArguments(container, args, new h.ae.Container.een(@this, container, names));
+            Container.AppendArguments(container, args, new h.ae.Container.AppendNamedArgument(@this, container, names));
         }
 
         /// <summary>
