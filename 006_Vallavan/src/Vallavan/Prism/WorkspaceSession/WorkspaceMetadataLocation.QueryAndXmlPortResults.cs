@@ -11,18 +11,18 @@ namespace Vallavan.Prism.WorkspaceSession;
 
 public static partial class WorkspaceMetadataLocation
 {
-    internal sealed partial class hue : FSharpFunc<ImmutableArray<Position>, Unit>
+    internal sealed partial class IgnoreFieldGroupModificationAt : FSharpFunc<ImmutableArray<Position>, Unit>
     {
         /// <summary>
         /// The debugger skips this constructor when stepping, because it only copies arguments into
         /// fields.
         /// </summary>
         [DebuggerNonUserCode]
-        internal hue(WorkspaceMetadataLocation.hud parent, NodePath ctx, Folded<Identifier, Unit> aidacc, FieldGroupModification fgm, Folded<FSharpList<Identifier>, Unit> fieldsacc, Folded<Property, Unit> pacc)
+        internal IgnoreFieldGroupModificationAt(WorkspaceMetadataLocation.IgnoreFieldGroupModification parent, NodePath ctx, Folded<Identifier, Unit> aidacc, FieldGroupModification fgm, Folded<FSharpList<Identifier>, Unit> fieldsacc, Folded<Property, Unit> pacc)
         {
-            // The field named npt keeps the parent closure so it lives as long as this one. Each
+            // The field named owner keeps the parent closure so it lives as long as this one. Each
             // remaining argument is stored under its own name for use after the positions arrive.
-            npt = parent;
+            owner = parent;
             this.ctx = ctx;
             this.aidacc = aidacc;
             this.fgm = fgm;

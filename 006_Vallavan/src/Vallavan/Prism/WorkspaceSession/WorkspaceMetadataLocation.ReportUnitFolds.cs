@@ -15,7 +15,7 @@ using FSharp = Microsoft.FSharp;
 /// <summary>Static helper type containing metadata for different traversal functions on the AL syntax tree.</summary>
 public static partial class WorkspaceMetadataLocation
 {
-    internal sealed partial class htf : OptimizedClosures.FSharpFunc<NodePath, Folded<ReportLabel, FSharp.Core.Unit>, Folded<ReportLabel, FSharp.Core.Unit>, FSharp.Core.Unit>
+    internal sealed partial class IgnoreReportLabelPair : OptimizedClosures.FSharpFunc<NodePath, Folded<ReportLabel, FSharp.Core.Unit>, Folded<ReportLabel, FSharp.Core.Unit>, FSharp.Core.Unit>
     {
         /// <summary>
         /// Merges two report label results. Because the fold carries unit, there is nothing to
@@ -32,13 +32,13 @@ public static partial class WorkspaceMetadataLocation
         /// Every callback holds no state, so one shared instance serves every traversal. Sharing it
         /// across threads is harmless because Invoke reads no fields.
         /// </summary>
-        internal static readonly htf nos = new htf();
+        internal static readonly IgnoreReportLabelPair Instance = new IgnoreReportLabelPair();
     }
 
     [Serializable]
-    internal sealed class htg : OptimizedClosures.FSharpFunc<NodePath, Identifier, string, FSharp.Core.FSharpOption<LabelAttributes>, ImmutableArray<Position>, FSharp.Core.Unit>
+    internal sealed class IgnoreReportLabel : OptimizedClosures.FSharpFunc<NodePath, Identifier, string, FSharp.Core.FSharpOption<LabelAttributes>, ImmutableArray<Position>, FSharp.Core.Unit>
     {
-        internal htg()
+        internal IgnoreReportLabel()
         {
         }
 
@@ -51,13 +51,13 @@ public static partial class WorkspaceMetadataLocation
             return null;
         }
 
-        internal static readonly htg nou = new htg();
+        internal static readonly IgnoreReportLabel Instance = new IgnoreReportLabel();
     }
 
     [Serializable]
-    internal sealed class hth : OptimizedClosures.FSharpFunc<NodePath, Identifier, FSharpList<IdentifierEqualsString>, ImmutableArray<Position>, FSharp.Core.Unit>
+    internal sealed class IgnoreMultiLanguageLabel : OptimizedClosures.FSharpFunc<NodePath, Identifier, FSharpList<IdentifierEqualsString>, ImmutableArray<Position>, FSharp.Core.Unit>
     {
-        internal hth()
+        internal IgnoreMultiLanguageLabel()
         {
         }
 
@@ -70,13 +70,13 @@ public static partial class WorkspaceMetadataLocation
             return null;
         }
 
-        internal static readonly hth nov = new hth();
+        internal static readonly IgnoreMultiLanguageLabel Instance = new IgnoreMultiLanguageLabel();
     }
 
     [Serializable]
-    internal sealed class hti : OptimizedClosures.FSharpFunc<NodePath, Folded<Identifier, FSharp.Core.Unit>, Folded<ReportColumns, FSharp.Core.Unit>, FSharp.Core.Unit>
+    internal sealed class IgnoreAddColumns : OptimizedClosures.FSharpFunc<NodePath, Folded<Identifier, FSharp.Core.Unit>, Folded<ReportColumns, FSharp.Core.Unit>, FSharp.Core.Unit>
     {
-        internal hti()
+        internal IgnoreAddColumns()
         {
         }
 
@@ -89,13 +89,13 @@ public static partial class WorkspaceMetadataLocation
             return null;
         }
 
-        internal static readonly hti nox = new hti();
+        internal static readonly IgnoreAddColumns Instance = new IgnoreAddColumns();
     }
 
     [Serializable]
-    internal sealed class htj : OptimizedClosures.FSharpFunc<NodePath, Positioning, Folded<Identifier, FSharp.Core.Unit>, Folded<ReportDataItems, FSharp.Core.Unit>, FSharp.Core.Unit>
+    internal sealed class IgnoreAddDataItems : OptimizedClosures.FSharpFunc<NodePath, Positioning, Folded<Identifier, FSharp.Core.Unit>, Folded<ReportDataItems, FSharp.Core.Unit>, FSharp.Core.Unit>
     {
-        internal htj()
+        internal IgnoreAddDataItems()
         {
         }
 
@@ -107,13 +107,13 @@ public static partial class WorkspaceMetadataLocation
             return null;
         }
 
-        internal static readonly htj noy = new htj();
+        internal static readonly IgnoreAddDataItems Instance = new IgnoreAddDataItems();
     }
 
     [Serializable]
-    internal sealed class htk : OptimizedClosures.FSharpFunc<NodePath, Folded<Identifier, FSharp.Core.Unit>, Folded<Property, FSharp.Core.Unit>, FSharp.Core.Unit>
+    internal sealed class IgnoreModifyDataSetElement : OptimizedClosures.FSharpFunc<NodePath, Folded<Identifier, FSharp.Core.Unit>, Folded<Property, FSharp.Core.Unit>, FSharp.Core.Unit>
     {
-        internal htk()
+        internal IgnoreModifyDataSetElement()
         {
         }
 
@@ -122,13 +122,13 @@ public static partial class WorkspaceMetadataLocation
             return null;
         }
 
-        internal static readonly htk noz = new htk();
+        internal static readonly IgnoreModifyDataSetElement Instance = new IgnoreModifyDataSetElement();
     }
 
     [Serializable]
-    internal sealed class htl : FSharp.Core.FSharpFunc<NodePath, FSharp.Core.Unit>
+    internal sealed class IgnoreEmptyDataSetChanges : FSharp.Core.FSharpFunc<NodePath, FSharp.Core.Unit>
     {
-        internal htl()
+        internal IgnoreEmptyDataSetChanges()
         {
         }
 
@@ -140,13 +140,13 @@ public static partial class WorkspaceMetadataLocation
             return null;
         }
 
-        internal static readonly htl npa = new htl();
+        internal static readonly IgnoreEmptyDataSetChanges Instance = new IgnoreEmptyDataSetChanges();
     }
 
     [Serializable]
-    internal sealed class htm : OptimizedClosures.FSharpFunc<NodePath, Folded<DataSetChange, FSharp.Core.Unit>, Folded<DataSetChange, FSharp.Core.Unit>, FSharp.Core.Unit>
+    internal sealed class IgnoreDataSetChangePair : OptimizedClosures.FSharpFunc<NodePath, Folded<DataSetChange, FSharp.Core.Unit>, Folded<DataSetChange, FSharp.Core.Unit>, FSharp.Core.Unit>
     {
-        internal htm()
+        internal IgnoreDataSetChangePair()
         {
         }
 
@@ -158,13 +158,13 @@ public static partial class WorkspaceMetadataLocation
             return null;
         }
 
-        internal static readonly htm npb = new htm();
+        internal static readonly IgnoreDataSetChangePair Instance = new IgnoreDataSetChangePair();
     }
 
     [Serializable]
-    internal sealed class htn : OptimizedClosures.FSharpFunc<NodePath, Folded<ConcreteDataSetChange, FSharp.Core.Unit>, ImmutableArray<Position>, FSharp.Core.Unit>
+    internal sealed class DataSetChangeResult : OptimizedClosures.FSharpFunc<NodePath, Folded<ConcreteDataSetChange, FSharp.Core.Unit>, ImmutableArray<Position>, FSharp.Core.Unit>
     {
-        internal htn()
+        internal DataSetChangeResult()
         {
         }
 
@@ -176,13 +176,13 @@ public static partial class WorkspaceMetadataLocation
             return cdscacc.Result;
         }
 
-        internal static readonly htn npc = new htn();
+        internal static readonly DataSetChangeResult Instance = new DataSetChangeResult();
     }
 
     [Serializable]
-    internal sealed class hto : FSharp.Core.FSharpFunc<NodePath, FSharp.Core.Unit>
+    internal sealed class IgnoreEmptyKeys : FSharp.Core.FSharpFunc<NodePath, FSharp.Core.Unit>
     {
-        internal hto()
+        internal IgnoreEmptyKeys()
         {
         }
 
@@ -191,13 +191,13 @@ public static partial class WorkspaceMetadataLocation
             return null;
         }
 
-        internal static readonly hto npd = new hto();
+        internal static readonly IgnoreEmptyKeys Instance = new IgnoreEmptyKeys();
     }
 
     [Serializable]
-    internal sealed class htp : OptimizedClosures.FSharpFunc<NodePath, Folded<Key, FSharp.Core.Unit>, Folded<Key, FSharp.Core.Unit>, FSharp.Core.Unit>
+    internal sealed class IgnoreKeyPair : OptimizedClosures.FSharpFunc<NodePath, Folded<Key, FSharp.Core.Unit>, Folded<Key, FSharp.Core.Unit>, FSharp.Core.Unit>
     {
-        internal htp()
+        internal IgnoreKeyPair()
         {
         }
 
@@ -210,13 +210,13 @@ public static partial class WorkspaceMetadataLocation
             return null;
         }
 
-        internal static readonly htp npe = new htp();
+        internal static readonly IgnoreKeyPair Instance = new IgnoreKeyPair();
     }
 
     [Serializable]
-    internal sealed class htq : OptimizedClosures.FSharpFunc<NodePath, bool, Identifier, Folded<FSharpList<Identifier>, FSharp.Core.Unit>, Folded<Property, FSharp.Core.Unit>, FSharp.Core.FSharpFunc<ImmutableArray<Position>, FSharp.Core.Unit>>
+    internal sealed class IgnoreKey : OptimizedClosures.FSharpFunc<NodePath, bool, Identifier, Folded<FSharpList<Identifier>, FSharp.Core.Unit>, Folded<Property, FSharp.Core.Unit>, FSharp.Core.FSharpFunc<ImmutableArray<Position>, FSharp.Core.Unit>>
     {
-        internal htq()
+        internal IgnoreKey()
         {
         }
 
@@ -224,21 +224,21 @@ public static partial class WorkspaceMetadataLocation
         {
             // Only five arguments are applied here. The positions arrive in a second call on the
             // returned closure, so every value given now is captured in that closure until then.
-            return new htr(this, ctx, e, n, fieldsacc, pacc);
+            return new IgnoreKeyAt(this, ctx, e, n, fieldsacc, pacc);
         }
 
-        internal static readonly htq npf = new htq();
+        internal static readonly IgnoreKey Instance = new IgnoreKey();
     }
 
     [Serializable]
-    internal sealed class htr : FSharp.Core.FSharpFunc<ImmutableArray<Position>, FSharp.Core.Unit>
+    internal sealed class IgnoreKeyAt : FSharp.Core.FSharpFunc<ImmutableArray<Position>, FSharp.Core.Unit>
     {
         /// <summary>
         /// Hidden from the debugger's variable view so that inspecting a captured closure shows
         /// only the values it carries, not the stateless owner.
         /// </summary>
         [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-        public htq owner;
+        public IgnoreKey owner;
 
         public NodePath ctx;
 
@@ -254,7 +254,7 @@ public static partial class WorkspaceMetadataLocation
         /// Stores each argument given to the owning callback so the later positions call sees the
         /// same context, name, flag and accumulators. The owner reference is kept as well.
         /// </summary>
-        internal htr(htq owner, NodePath ctx, bool e, Identifier n, Folded<FSharpList<Identifier>, FSharp.Core.Unit> fieldsacc, Folded<Property, FSharp.Core.Unit> pacc)
+        internal IgnoreKeyAt(IgnoreKey owner, NodePath ctx, bool e, Identifier n, Folded<FSharpList<Identifier>, FSharp.Core.Unit> fieldsacc, Folded<Property, FSharp.Core.Unit> pacc)
         {
             this.owner = owner;
             this.ctx = ctx;
@@ -275,9 +275,9 @@ public static partial class WorkspaceMetadataLocation
     }
 
     [Serializable]
-    internal sealed class hts : OptimizedClosures.FSharpFunc<NodePath, Folded<Key, FSharp.Core.Unit>, ImmutableArray<Position>, FSharp.Core.Unit>
+    internal sealed class KeysResult : OptimizedClosures.FSharpFunc<NodePath, Folded<Key, FSharp.Core.Unit>, ImmutableArray<Position>, FSharp.Core.Unit>
     {
-        internal hts()
+        internal KeysResult()
         {
         }
 
@@ -288,13 +288,13 @@ public static partial class WorkspaceMetadataLocation
             return kacc.Result;
         }
 
-        internal static readonly hts nph = new hts();
+        internal static readonly KeysResult Instance = new KeysResult();
     }
 
     [Serializable]
-    internal sealed class htt : OptimizedClosures.FSharpFunc<NodePath, Folded<Field, FSharp.Core.Unit>, Folded<Field, FSharp.Core.Unit>, FSharp.Core.Unit>
+    internal sealed class IgnoreFieldPair : OptimizedClosures.FSharpFunc<NodePath, Folded<Field, FSharp.Core.Unit>, Folded<Field, FSharp.Core.Unit>, FSharp.Core.Unit>
     {
-        internal htt()
+        internal IgnoreFieldPair()
         {
         }
 
@@ -303,13 +303,13 @@ public static partial class WorkspaceMetadataLocation
             return null;
         }
 
-        internal static readonly htt npi = new htt();
+        internal static readonly IgnoreFieldPair Instance = new IgnoreFieldPair();
     }
 
     [Serializable]
-    internal sealed class htu : OptimizedClosures.FSharpFunc<NodePath, Tuple<int, Identifier, TypeDefinition>, Folded<TypeDefinition, FSharp.Core.Unit>, Folded<Property, FSharp.Core.Unit>, ImmutableArray<Position>, FSharp.Core.Unit>
+    internal sealed class IgnoreField : OptimizedClosures.FSharpFunc<NodePath, Tuple<int, Identifier, TypeDefinition>, Folded<TypeDefinition, FSharp.Core.Unit>, Folded<Property, FSharp.Core.Unit>, ImmutableArray<Position>, FSharp.Core.Unit>
     {
-        internal htu()
+        internal IgnoreField()
         {
         }
 
@@ -322,13 +322,13 @@ public static partial class WorkspaceMetadataLocation
             return null;
         }
 
-        internal static readonly htu npj = new htu();
+        internal static readonly IgnoreField Instance = new IgnoreField();
     }
 
     [Serializable]
-    internal sealed class htv : OptimizedClosures.FSharpFunc<NodePath, SystemField, FSharp.Core.Unit>
+    internal sealed class IgnoreSystemField : OptimizedClosures.FSharpFunc<NodePath, SystemField, FSharp.Core.Unit>
     {
-        internal htv()
+        internal IgnoreSystemField()
         {
         }
 
@@ -340,13 +340,13 @@ public static partial class WorkspaceMetadataLocation
             return null;
         }
 
-        internal static readonly htv npk = new htv();
+        internal static readonly IgnoreSystemField Instance = new IgnoreSystemField();
     }
 
     [Serializable]
-    internal sealed class htw : OptimizedClosures.FSharpFunc<NodePath, Folded<SystemField, FSharp.Core.Unit>, Folded<FSharpList<SystemField>, FSharp.Core.Unit>, FSharp.Core.Unit>
+    internal sealed class IgnoreSystemFieldList : OptimizedClosures.FSharpFunc<NodePath, Folded<SystemField, FSharp.Core.Unit>, Folded<FSharpList<SystemField>, FSharp.Core.Unit>, FSharp.Core.Unit>
     {
-        internal htw()
+        internal IgnoreSystemFieldList()
         {
         }
 
@@ -359,13 +359,13 @@ public static partial class WorkspaceMetadataLocation
             return null;
         }
 
-        internal static readonly htw npl = new htw();
+        internal static readonly IgnoreSystemFieldList Instance = new IgnoreSystemFieldList();
     }
 
     [Serializable]
-    internal sealed class htx : OptimizedClosures.FSharpFunc<NodePath, Folded<Identifier, FSharp.Core.Unit>, Folded<Property, FSharp.Core.Unit>, ImmutableArray<Position>, FSharp.Core.Unit>
+    internal sealed class IgnoreFieldModification : OptimizedClosures.FSharpFunc<NodePath, Folded<Identifier, FSharp.Core.Unit>, Folded<Property, FSharp.Core.Unit>, ImmutableArray<Position>, FSharp.Core.Unit>
     {
-        internal htx()
+        internal IgnoreFieldModification()
         {
         }
 
@@ -374,13 +374,13 @@ public static partial class WorkspaceMetadataLocation
             return null;
         }
 
-        internal static readonly htx npm = new htx();
+        internal static readonly IgnoreFieldModification Instance = new IgnoreFieldModification();
     }
 
     [Serializable]
-    internal sealed class hty : OptimizedClosures.FSharpFunc<NodePath, Folded<Field, FSharp.Core.Unit>, ImmutableArray<Position>, FSharp.Core.Unit>
+    internal sealed class FieldsResult : OptimizedClosures.FSharpFunc<NodePath, Folded<Field, FSharp.Core.Unit>, ImmutableArray<Position>, FSharp.Core.Unit>
     {
-        internal hty()
+        internal FieldsResult()
         {
         }
 
@@ -391,13 +391,13 @@ public static partial class WorkspaceMetadataLocation
             return facc.Result;
         }
 
-        internal static readonly hty npn = new hty();
+        internal static readonly FieldsResult Instance = new FieldsResult();
     }
 
     [Serializable]
-    internal sealed class htz : FSharp.Core.FSharpFunc<NodePath, FSharp.Core.Unit>
+    internal sealed class IgnoreEmptyFieldGroups : FSharp.Core.FSharpFunc<NodePath, FSharp.Core.Unit>
     {
-        internal htz()
+        internal IgnoreEmptyFieldGroups()
         {
         }
 
@@ -406,13 +406,13 @@ public static partial class WorkspaceMetadataLocation
             return null;
         }
 
-        internal static readonly htz npo = new htz();
+        internal static readonly IgnoreEmptyFieldGroups Instance = new IgnoreEmptyFieldGroups();
     }
 
     [Serializable]
-    internal sealed class hua : OptimizedClosures.FSharpFunc<NodePath, Folded<FieldGroup, FSharp.Core.Unit>, Folded<FieldGroup, FSharp.Core.Unit>, FSharp.Core.Unit>
+    internal sealed class IgnoreFieldGroupPair : OptimizedClosures.FSharpFunc<NodePath, Folded<FieldGroup, FSharp.Core.Unit>, Folded<FieldGroup, FSharp.Core.Unit>, FSharp.Core.Unit>
     {
-        internal hua()
+        internal IgnoreFieldGroupPair()
         {
         }
 
@@ -424,13 +424,13 @@ public static partial class WorkspaceMetadataLocation
             return null;
         }
 
-        internal static readonly hua npp = new hua();
+        internal static readonly IgnoreFieldGroupPair Instance = new IgnoreFieldGroupPair();
     }
 
     [Serializable]
-    internal sealed class hub : OptimizedClosures.FSharpFunc<NodePath, FSharpOption<int>, Identifier, Folded<FSharpList<Identifier>, FSharp.Core.Unit>, Folded<Property, FSharp.Core.Unit>, FSharp.Core.FSharpFunc<ImmutableArray<Position>, FSharp.Core.Unit>>
+    internal sealed class IgnoreFieldGroup : OptimizedClosures.FSharpFunc<NodePath, FSharpOption<int>, Identifier, Folded<FSharpList<Identifier>, FSharp.Core.Unit>, Folded<Property, FSharp.Core.Unit>, FSharp.Core.FSharpFunc<ImmutableArray<Position>, FSharp.Core.Unit>>
     {
-        internal hub()
+        internal IgnoreFieldGroup()
         {
         }
 
@@ -439,21 +439,21 @@ public static partial class WorkspaceMetadataLocation
             // As with the key-like callback above, the five arguments are captured in a closure
             // that waits for the positions. The optional number stays wrapped and is not inspected
             // at this point.
-            return new huc(this, ctx, no, id, fieldsacc, pacc);
+            return new IgnoreFieldGroupAt(this, ctx, no, id, fieldsacc, pacc);
         }
 
-        internal static readonly hub npq = new hub();
+        internal static readonly IgnoreFieldGroup Instance = new IgnoreFieldGroup();
     }
 
     [Serializable]
-    internal sealed class huc : FSharp.Core.FSharpFunc<ImmutableArray<Position>, FSharp.Core.Unit>
+    internal sealed class IgnoreFieldGroupAt : FSharp.Core.FSharpFunc<ImmutableArray<Position>, FSharp.Core.Unit>
     {
         /// <summary>
         /// Kept out of the debugger display for the same reason as the other closure owners, since
         /// the owner holds no state of its own.
         /// </summary>
         [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-        public hub owner;
+        public IgnoreFieldGroup owner;
 
         public NodePath ctx;
 
@@ -470,7 +470,7 @@ public static partial class WorkspaceMetadataLocation
         /// are public and mutable, so any change to them before Invoke runs is what Invoke will
         /// see.
         /// </summary>
-        internal huc(hub owner, NodePath ctx, FSharpOption<int> no, Identifier id, Folded<FSharpList<Identifier>, FSharp.Core.Unit> fieldsacc, Folded<Property, FSharp.Core.Unit> pacc)
+        internal IgnoreFieldGroupAt(IgnoreFieldGroup owner, NodePath ctx, FSharpOption<int> no, Identifier id, Folded<FSharpList<Identifier>, FSharp.Core.Unit> fieldsacc, Folded<Property, FSharp.Core.Unit> pacc)
         {
             this.owner = owner;
             this.ctx = ctx;
@@ -491,9 +491,9 @@ public static partial class WorkspaceMetadataLocation
     }
 
     [Serializable]
-    internal sealed class hud : OptimizedClosures.FSharpFunc<NodePath, Folded<Identifier, FSharp.Core.Unit>, FieldGroupModification, Folded<FSharpList<Identifier>, FSharp.Core.Unit>, Folded<Property, FSharp.Core.Unit>, FSharp.Core.FSharpFunc<ImmutableArray<Position>, FSharp.Core.Unit>>
+    internal sealed class IgnoreFieldGroupModification : OptimizedClosures.FSharpFunc<NodePath, Folded<Identifier, FSharp.Core.Unit>, FieldGroupModification, Folded<FSharpList<Identifier>, FSharp.Core.Unit>, Folded<Property, FSharp.Core.Unit>, FSharp.Core.FSharpFunc<ImmutableArray<Position>, FSharp.Core.Unit>>
     {
-        internal hud()
+        internal IgnoreFieldGroupModification()
         {
         }
 
@@ -502,20 +502,20 @@ public static partial class WorkspaceMetadataLocation
             // The field group modification and the three accumulators are captured as they are.
             // The closure receives the positions later, so nothing here is evaluated ahead of that
             // call.
-            return new hue(this, ctx, aidacc, fgm, fieldsacc, pacc);
+            return new IgnoreFieldGroupModificationAt(this, ctx, aidacc, fgm, fieldsacc, pacc);
         }
 
-        internal static readonly hud nps = new hud();
+        internal static readonly IgnoreFieldGroupModification Instance = new IgnoreFieldGroupModification();
     }
 
     [Serializable]
-    internal sealed partial class hue : FSharp.Core.FSharpFunc<ImmutableArray<Position>, FSharp.Core.Unit>
+    internal sealed partial class IgnoreFieldGroupModificationAt : FSharp.Core.FSharpFunc<ImmutableArray<Position>, FSharp.Core.Unit>
     {
         /// <summary>
         /// The debugger does not display this back reference to the creating callback.
         /// </summary>
         [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-        public hud npt;
+        public IgnoreFieldGroupModification owner;
 
         public NodePath ctx;
 
