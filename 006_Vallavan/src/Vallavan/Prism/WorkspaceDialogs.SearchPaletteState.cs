@@ -24,7 +24,7 @@ namespace Vallavan.Prism;
 
 public static partial class WorkspaceDialogs
 {
-    internal sealed partial class bsa
+    internal sealed partial class RunPaletteSearch
     {
         public WorkspaceDialogContext ctx;
         public Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols;
@@ -48,7 +48,7 @@ public static partial class WorkspaceDialogs
         /// request and a token. The sets, dictionaries and the FSharpRef are held as references, so
         /// the caller's later changes to them show up on the next search.
         /// </summary>
-        public bsa(
+        public RunPaletteSearch(
           WorkspaceDialogContext ctx,
           Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols,
           global::System.Threading.Tasks.Task<Vallavan.Services.
@@ -122,7 +122,7 @@ public static partial class WorkspaceDialogs
     /// <summary>
     /// Holds what moving to a chosen hit needs: the two navigation functions and the opened flag.
     /// </summary>
-    internal sealed class bsb
+    internal sealed class OpenPaletteHit
     {
         public WorkspaceDialogContext ctx;
 
@@ -140,7 +140,7 @@ public static partial class WorkspaceDialogs
         public global::Microsoft.FSharp.Core.FSharpRef<bool>
           opened;
 
-        public bsb(
+        public OpenPaletteHit(
           WorkspaceDialogContext ctx,
           global::Microsoft.FSharp.Core.FSharpFunc<Vallavan.Syntax.
             PrismPath.PrismPath,
@@ -164,7 +164,7 @@ public static partial class WorkspaceDialogs
         }
     }
 
-    internal sealed class bsc
+    internal sealed class PaletteMemberSearchForHit
     {
         public WorkspaceDialogContext ctx;
 
@@ -178,7 +178,7 @@ public static partial class WorkspaceDialogs
           FSharpFunc<Vallavan.License.SearchKind, Microsoft.FSharp.Core.
           FSharpOption<FeatureCommand>>> tryMemberSearch;
 
-        public bsc(
+        public PaletteMemberSearchForHit(
           WorkspaceDialogContext ctx,
           Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols,
           global::Microsoft.FSharp.Core.FSharpFunc<
@@ -205,7 +205,7 @@ public static partial class WorkspaceDialogs
         }
     }
 
-    internal sealed class bsd
+    internal sealed class PreviewPaletteHitText
     {
         public Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols;
 
@@ -218,7 +218,7 @@ public static partial class WorkspaceDialogs
           SearchPaletteHit, global::System.ValueTuple<int, int, int,
           int[]>> previewOrigins;
 
-        public bsd(
+        public PreviewPaletteHitText(
           Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols,
           global::System.Collections.Concurrent.
             ConcurrentDictionary<Vallavan.Prism.Mvvm.ViewModels.Windows.
@@ -239,7 +239,7 @@ public static partial class WorkspaceDialogs
         }
     }
 
-    internal sealed class bse
+    internal sealed class RequestPaletteInsightsAndUsages
     {
         public WorkspaceDialogContext ctx;
 
@@ -274,7 +274,7 @@ public static partial class WorkspaceDialogs
 
         public global::System.TimeSpan usagesTimeLimit;
 
-        public bse(
+        public RequestPaletteInsightsAndUsages(
           WorkspaceDialogContext ctx,
           Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols,
           global::System.Collections.Concurrent.
@@ -319,7 +319,7 @@ public static partial class WorkspaceDialogs
         }
     }
 
-    internal sealed class bsf
+    internal sealed class PreviewPaletteHitColouring
     {
         public Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols;
 
@@ -351,7 +351,7 @@ public static partial class WorkspaceDialogs
         public global::Microsoft.FSharp.Core.FSharpRef<Vallavan.
           Prism.Mvvm.ViewModels.Windows.SearchPaletteHit> latestColouring;
 
-        public bsf(
+        public PreviewPaletteHitColouring(
           Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols,
           global::System.Collections.Concurrent.
             ConcurrentDictionary<Vallavan.Prism.Mvvm.ViewModels.Windows.
@@ -389,7 +389,7 @@ public static partial class WorkspaceDialogs
         }
     }
 
-    internal sealed class bsg
+    internal sealed class OpenPalettePin
     {
         public WorkspaceDialogContext ctx;
 
@@ -404,13 +404,13 @@ public static partial class WorkspaceDialogs
           opened;
 
         /// <summary>
-        /// Shared with the close handler in bsx. That handler reads the cell when the window
+        /// Shared with the close handler in OnPaletteClosedUnlessTornOff. That handler reads the cell when the window
         /// closes, not when it is built.
         /// </summary>
         public global::Microsoft.FSharp.Core.FSharpRef<bool>
           tornOff;
 
-        public bsg(
+        public OpenPalettePin(
           WorkspaceDialogContext ctx,
           global::Microsoft.FSharp.Core.FSharpFunc<Vallavan.Syntax.
             PrismPath.PrismPath,
@@ -429,19 +429,19 @@ public static partial class WorkspaceDialogs
         internal void Invoke(
           Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPalettePin obj)
         {
-            // Like bsb, but kgl also receives the tornOff cell, so opening a pin can see or set
+            // Like OpenPaletteHit, but kgl also receives the tornOff cell, so opening a pin can see or set
             // the torn-off state.
             WorkspaceDialogs.kgl(this.ctx, this.goToPrismPath,
               this.goToPosition, this.opened, this.tornOff, obj);
         }
     }
 
-    internal sealed class bsh
+    internal sealed class RefreshPaletteOnMembersLoaded
     {
         public Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteViewModel
           viewModel;
 
-        public bsh(
+        public RefreshPaletteOnMembersLoaded(
           Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteViewModel
             viewModel)
         {
@@ -460,12 +460,12 @@ public static partial class WorkspaceDialogs
         }
     }
 
-    internal sealed class bsi
+    internal sealed class RefreshPaletteOnSettingsLoaded
     {
         public Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteViewModel
           viewModel;
 
-        public bsi(
+        public RefreshPaletteOnSettingsLoaded(
           Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteViewModel
             viewModel)
         {
@@ -473,7 +473,7 @@ public static partial class WorkspaceDialogs
         }
 
         /// <summary>
-        /// As in bsh, the task's outcome is not looked at, so every call refreshes.
+        /// As in RefreshPaletteOnMembersLoaded, the task's outcome is not looked at, so every call refreshes.
         /// </summary>
         internal void Invoke(
           global::System.Threading.Tasks.Task<
@@ -485,16 +485,16 @@ public static partial class WorkspaceDialogs
     }
 
     /// <summary>
-    /// Adds a handler to the view model's PropertyChanged. bsk is the matching remove.
+    /// Adds a handler to the view model's PropertyChanged. RemovePalettePropertyChanged is the matching remove.
     /// </summary>
-    internal sealed class bsj : global::Microsoft.FSharp.Core.FSharpFunc<
+    internal sealed class AddPalettePropertyChanged : global::Microsoft.FSharp.Core.FSharpFunc<
       global::System.ComponentModel.PropertyChangedEventHandler,
       global::Microsoft.FSharp.Core.Unit>
     {
         public Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteViewModel
           viewModel;
 
-        internal bsj(
+        internal AddPalettePropertyChanged(
           Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteViewModel
             viewModel)
         {
@@ -512,17 +512,17 @@ public static partial class WorkspaceDialogs
     }
 
     /// <summary>
-    /// Removes a handler. It has to be given the same delegate instance that bsj added, because a
+    /// Removes a handler. It has to be given the same delegate instance that AddPalettePropertyChanged added, because a
     /// fresh delegate around the same callback does not compare equal and is left attached.
     /// </summary>
-    internal sealed class bsk : global::Microsoft.FSharp.Core.FSharpFunc<
+    internal sealed class RemovePalettePropertyChanged : global::Microsoft.FSharp.Core.FSharpFunc<
       global::System.ComponentModel.PropertyChangedEventHandler,
       global::Microsoft.FSharp.Core.Unit>
     {
         public Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteViewModel
           viewModel;
 
-        internal bsk(
+        internal RemovePalettePropertyChanged(
           Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteViewModel
             viewModel)
         {
@@ -541,7 +541,7 @@ public static partial class WorkspaceDialogs
     /// <summary>
     /// Bridges the .NET (sender, e) handler shape to a curried F# callback.
     /// </summary>
-    internal sealed class bsl
+    internal sealed class PalettePropertyChangedBridge
     {
         [global::System.Diagnostics.DebuggerBrowsable(
           global::System.Diagnostics.DebuggerBrowsableState.Never)]
@@ -550,7 +550,7 @@ public static partial class WorkspaceDialogs
             global::System.ComponentModel.PropertyChangedEventArgs,
             global::Microsoft.FSharp.Core.Unit>> callback;
 
-        public bsl(
+        public PalettePropertyChangedBridge(
           global::Microsoft.FSharp.Core.FSharpFunc<object,
             global::Microsoft.FSharp.Core.FSharpFunc<
               global::System.ComponentModel.PropertyChangedEventArgs,
@@ -571,7 +571,7 @@ public static partial class WorkspaceDialogs
         }
     }
 
-    internal sealed class bsm : global::Microsoft.FSharp.Core.FSharpFunc<
+    internal sealed class ToPalettePropertyChangedHandler : global::Microsoft.FSharp.Core.FSharpFunc<
       global::Microsoft.FSharp.Core.FSharpFunc<object,
         global::Microsoft.FSharp.Core.FSharpFunc<
           global::System.ComponentModel.PropertyChangedEventArgs,
@@ -581,10 +581,10 @@ public static partial class WorkspaceDialogs
         /// <summary>
         /// One shared instance is enough because this conversion keeps no state.
         /// </summary>
-        internal static readonly WorkspaceDialogs.bsm kir =
-          new WorkspaceDialogs.bsm();
+        internal static readonly WorkspaceDialogs.ToPalettePropertyChangedHandler Instance =
+          new WorkspaceDialogs.ToPalettePropertyChangedHandler();
 
-        internal bsm()
+        internal ToPalettePropertyChangedHandler()
         {
         }
 
@@ -595,18 +595,18 @@ public static partial class WorkspaceDialogs
                 global::System.ComponentModel.PropertyChangedEventArgs,
                 global::Microsoft.FSharp.Core.Unit>> callback)
         {
-            // Each call wraps the callback in a new bsl, so two calls with the same callback give
+            // Each call wraps the callback in a new PalettePropertyChangedBridge, so two calls with the same callback give
             // two delegates that are not equal. Detaching must use the exact delegate returned
             // here.
             return new global::System.ComponentModel.
-              PropertyChangedEventHandler(new WorkspaceDialogs.bsl(callback).Invoke);
+              PropertyChangedEventHandler(new WorkspaceDialogs.PalettePropertyChangedBridge(callback).Invoke);
         }
     }
 
     /// <summary>
     /// Keeps the window title in step with the query text.
     /// </summary>
-    internal sealed class bsn : global::Microsoft.FSharp.Core.FSharpFunc<
+    internal sealed class UpdatePaletteWindowTitle : global::Microsoft.FSharp.Core.FSharpFunc<
       global::System.ComponentModel.PropertyChangedEventArgs,
       global::Microsoft.FSharp.Core.Unit>
     {
@@ -616,7 +616,7 @@ public static partial class WorkspaceDialogs
         public Vallavan.Prism.Mvvm.ViewModels.Windows.NavigationWindowViewModel
           windowViewModel;
 
-        internal bsn(
+        internal UpdatePaletteWindowTitle(
           Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteViewModel
             viewModel,
           Vallavan.Prism.Mvvm.ViewModels.Windows.NavigationWindowViewModel
@@ -642,14 +642,14 @@ public static partial class WorkspaceDialogs
     }
 
     /// <summary>
-    /// Adds a handler to window.Closed. bsp removes it and needs the same delegate instance.
+    /// Adds a handler to window.Closed. RemovePaletteWindowClosed removes it and needs the same delegate instance.
     /// </summary>
-    internal sealed class bso : global::Microsoft.FSharp.Core.FSharpFunc<
+    internal sealed class AddPaletteWindowClosed : global::Microsoft.FSharp.Core.FSharpFunc<
       global::System.EventHandler, global::Microsoft.FSharp.Core.Unit>
     {
         public global::System.Windows.Window window;
 
-        internal bso(global::System.Windows.Window window)
+        internal AddPaletteWindowClosed(global::System.Windows.Window window)
         {
             this.window = window;
         }
@@ -665,12 +665,12 @@ public static partial class WorkspaceDialogs
     /// <summary>
     /// Removes a Closed handler. A delegate that was never added is ignored without error.
     /// </summary>
-    internal sealed class bsp : global::Microsoft.FSharp.Core.FSharpFunc<
+    internal sealed class RemovePaletteWindowClosed : global::Microsoft.FSharp.Core.FSharpFunc<
       global::System.EventHandler, global::Microsoft.FSharp.Core.Unit>
     {
         public global::System.Windows.Window window;
 
-        internal bsp(global::System.Windows.Window window)
+        internal RemovePaletteWindowClosed(global::System.Windows.Window window)
         {
             this.window = window;
         }
@@ -684,9 +684,9 @@ public static partial class WorkspaceDialogs
     }
 
     /// <summary>
-    /// Same bridge as bsl, for Closed's EventHandler shape.
+    /// Same bridge as PalettePropertyChangedBridge, for Closed's EventHandler shape.
     /// </summary>
-    internal sealed class bsq
+    internal sealed class PaletteClosedBridge
     {
         [global::System.Diagnostics.DebuggerBrowsable(
           global::System.Diagnostics.DebuggerBrowsableState.Never)]
@@ -694,7 +694,7 @@ public static partial class WorkspaceDialogs
           global::Microsoft.FSharp.Core.FSharpFunc<global::System.EventArgs,
             global::Microsoft.FSharp.Core.Unit>> callback;
 
-        public bsq(
+        public PaletteClosedBridge(
           global::Microsoft.FSharp.Core.FSharpFunc<object,
             global::Microsoft.FSharp.Core.FSharpFunc<global::System.EventArgs,
               global::Microsoft.FSharp.Core.Unit>> callback)
@@ -712,19 +712,19 @@ public static partial class WorkspaceDialogs
     }
 
     /// <summary>
-    /// Stateless converter, so kis is a single shared instance. Each call still makes a new
+    /// Stateless converter, so Instance is a single shared instance. Each call still makes a new
     /// delegate, so removal must reuse the one returned.
     /// </summary>
-    internal sealed class bsr : global::Microsoft.FSharp.Core.FSharpFunc<
+    internal sealed class ToPaletteClosedHandler : global::Microsoft.FSharp.Core.FSharpFunc<
       global::Microsoft.FSharp.Core.FSharpFunc<object,
         global::Microsoft.FSharp.Core.FSharpFunc<global::System.EventArgs,
           global::Microsoft.FSharp.Core.Unit>>,
       global::System.EventHandler>
     {
-        internal static readonly WorkspaceDialogs.bsr kis =
-          new WorkspaceDialogs.bsr();
+        internal static readonly WorkspaceDialogs.ToPaletteClosedHandler Instance =
+          new WorkspaceDialogs.ToPaletteClosedHandler();
 
-        internal bsr()
+        internal ToPaletteClosedHandler()
         {
         }
 
@@ -734,14 +734,14 @@ public static partial class WorkspaceDialogs
               global::Microsoft.FSharp.Core.Unit>> callback)
         {
             return new global::System.EventHandler(
-              new WorkspaceDialogs.bsq(callback).Invoke);
+              new WorkspaceDialogs.PaletteClosedBridge(callback).Invoke);
         }
     }
 
     /// <summary>
     /// Close handler that logs paint times and then calls kgm with the opened flag.
     /// </summary>
-    internal sealed class bss : global::Microsoft.FSharp.Core.FSharpFunc<
+    internal sealed class OnPaletteClosed : global::Microsoft.FSharp.Core.FSharpFunc<
       global::System.EventArgs, global::Microsoft.FSharp.Core.Unit>
     {
         public WorkspaceDialogContext ctx;
@@ -751,7 +751,7 @@ public static partial class WorkspaceDialogs
         public Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteViewModel
           viewModel;
 
-        internal bss(
+        internal OnPaletteClosed(
           WorkspaceDialogContext ctx,
           global::Microsoft.FSharp.Core.FSharpRef<bool> opened,
           Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteViewModel
@@ -769,22 +769,22 @@ public static partial class WorkspaceDialogs
             // flag.
             this.viewModel.LogPaintTimes();
             // The opened cell is passed by reference, so whatever kgm writes to it is seen by
-            // every other holder, such as bsb and bsg.
+            // every other holder, such as OpenPaletteHit and OpenPalettePin.
             WorkspaceDialogs.kgm(this.ctx, this.opened, null!);
             return null!;
         }
     }
 
     /// <summary>
-    /// A second add/remove pair for Closed, separate from bso and bsp, so each subscription is
+    /// A second add/remove pair for Closed, separate from AddPaletteWindowClosed and RemovePaletteWindowClosed, so each subscription is
     /// attached and detached on its own.
     /// </summary>
-    internal sealed class bst : global::Microsoft.FSharp.Core.FSharpFunc<
+    internal sealed class AddPaletteWindowClosedUnlessTornOff : global::Microsoft.FSharp.Core.FSharpFunc<
       global::System.EventHandler, global::Microsoft.FSharp.Core.Unit>
     {
         public global::System.Windows.Window window;
 
-        internal bst(global::System.Windows.Window window)
+        internal AddPaletteWindowClosedUnlessTornOff(global::System.Windows.Window window)
         {
             this.window = window;
         }
@@ -797,12 +797,12 @@ public static partial class WorkspaceDialogs
         }
     }
 
-    internal sealed class bsu : global::Microsoft.FSharp.Core.FSharpFunc<
+    internal sealed class RemovePaletteWindowClosedUnlessTornOff : global::Microsoft.FSharp.Core.FSharpFunc<
       global::System.EventHandler, global::Microsoft.FSharp.Core.Unit>
     {
         public global::System.Windows.Window window;
 
-        internal bsu(global::System.Windows.Window window)
+        internal RemovePaletteWindowClosedUnlessTornOff(global::System.Windows.Window window)
         {
             this.window = window;
         }
@@ -816,9 +816,9 @@ public static partial class WorkspaceDialogs
     }
 
     /// <summary>
-    /// Same bridge as bsq, kept separate so the second Closed subscription has its own delegate.
+    /// Same bridge as PaletteClosedBridge, kept separate so the second Closed subscription has its own delegate.
     /// </summary>
-    internal sealed class bsv
+    internal sealed class PaletteClosedUnlessTornOffBridge
     {
         [global::System.Diagnostics.DebuggerBrowsable(
           global::System.Diagnostics.DebuggerBrowsableState.Never)]
@@ -826,7 +826,7 @@ public static partial class WorkspaceDialogs
           global::Microsoft.FSharp.Core.FSharpFunc<global::System.EventArgs,
             global::Microsoft.FSharp.Core.Unit>> callback;
 
-        public bsv(
+        public PaletteClosedUnlessTornOffBridge(
           global::Microsoft.FSharp.Core.FSharpFunc<object,
             global::Microsoft.FSharp.Core.FSharpFunc<global::System.EventArgs,
               global::Microsoft.FSharp.Core.Unit>> callback)
@@ -844,18 +844,18 @@ public static partial class WorkspaceDialogs
     }
 
     /// <summary>
-    /// Stateless converter like bsr. kit is shared, but every call makes a new delegate.
+    /// Stateless converter like ToPaletteClosedHandler. Instance is shared, but every call makes a new delegate.
     /// </summary>
-    internal sealed class bsw : global::Microsoft.FSharp.Core.FSharpFunc<
+    internal sealed class ToPaletteClosedUnlessTornOffHandler : global::Microsoft.FSharp.Core.FSharpFunc<
       global::Microsoft.FSharp.Core.FSharpFunc<object,
         global::Microsoft.FSharp.Core.FSharpFunc<global::System.EventArgs,
           global::Microsoft.FSharp.Core.Unit>>,
       global::System.EventHandler>
     {
-        internal static readonly WorkspaceDialogs.bsw kit =
-          new WorkspaceDialogs.bsw();
+        internal static readonly WorkspaceDialogs.ToPaletteClosedUnlessTornOffHandler Instance =
+          new WorkspaceDialogs.ToPaletteClosedUnlessTornOffHandler();
 
-        internal bsw()
+        internal ToPaletteClosedUnlessTornOffHandler()
         {
         }
 
@@ -865,14 +865,14 @@ public static partial class WorkspaceDialogs
               global::Microsoft.FSharp.Core.Unit>> callback)
         {
             return new global::System.EventHandler(
-              new WorkspaceDialogs.bsv(callback).Invoke);
+              new WorkspaceDialogs.PaletteClosedUnlessTornOffBridge(callback).Invoke);
         }
     }
 
     /// <summary>
     /// Close handler that runs kgm only when the palette is not torn off.
     /// </summary>
-    internal sealed class bsx : global::Microsoft.FSharp.Core.FSharpFunc<
+    internal sealed class OnPaletteClosedUnlessTornOff : global::Microsoft.FSharp.Core.FSharpFunc<
       global::System.EventArgs, global::Microsoft.FSharp.Core.Unit>
     {
         public WorkspaceDialogContext ctx;
@@ -881,7 +881,7 @@ public static partial class WorkspaceDialogs
 
         public global::Microsoft.FSharp.Core.FSharpRef<bool> tornOff;
 
-        internal bsx(
+        internal OnPaletteClosedUnlessTornOff(
           WorkspaceDialogContext ctx,
           global::Microsoft.FSharp.Core.FSharpRef<bool> opened,
           global::Microsoft.FSharp.Core.FSharpRef<bool> tornOff)
