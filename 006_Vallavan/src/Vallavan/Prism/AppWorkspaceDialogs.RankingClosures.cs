@@ -15,9 +15,9 @@ namespace Vallavan.Prism;
 
 public static partial class AppWorkspaceDialogs
 {
-    internal sealed partial class ws : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Tuple<int, string, string, global::System.Windows.Controls.MenuItem>, global::Microsoft.FSharp.Core.FSharpOption<global::System.Tuple<global::System.ValueTuple<int, int>, SearchPaletteHit>>>
+    internal sealed partial class ScoreActionMenuItem : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Tuple<int, string, string, global::System.Windows.Controls.MenuItem>, global::Microsoft.FSharp.Core.FSharpOption<global::System.Tuple<global::System.ValueTuple<int, int>, SearchPaletteHit>>>
     {
-        internal ws( FuzzyQuery fuzzy )
+        internal ScoreActionMenuItem( FuzzyQuery fuzzy )
         {
             this.fuzzy= fuzzy;
         }
@@ -46,7 +46,7 @@ public static partial class AppWorkspaceDialogs
 
     }
     [global::System.Serializable]
-    internal sealed class wt : OptimizedClosures.FSharpFunc<int, global::System.Tuple<string, string, global::System.Windows.Controls.MenuItem>, global::System.Tuple<int, string, string, global::System.Windows.Controls.MenuItem>>
+    internal sealed class IndexActionMenuItem : OptimizedClosures.FSharpFunc<int, global::System.Tuple<string, string, global::System.Windows.Controls.MenuItem>, global::System.Tuple<int, string, string, global::System.Windows.Controls.MenuItem>>
     {
         /// <summary>
         /// This pairs each menu entry with its position. That position becomes the second part of
@@ -54,10 +54,10 @@ public static partial class AppWorkspaceDialogs
         /// </summary>
         public override global::System.Tuple<int, string, string, global::System.Windows.Controls.MenuItem> Invoke( int index, global::System.Tuple<string, string, global::System.Windows.Controls.MenuItem> tupledArg ) => new global::System.Tuple<int, string, string, global::System.Windows.Controls.MenuItem>( index, tupledArg.Item1, tupledArg.Item2, tupledArg.Item3 );
 
-        internal static readonly wt Instance= new wt();
+        internal static readonly IndexActionMenuItem Instance= new IndexActionMenuItem();
     }
     [global::System.Serializable]
-    internal sealed class wu( string[] segments ) : global::Microsoft.FSharp.Core.FSharpFunc<PaletteObject, bool>
+    internal sealed class ObjectTypeStartsWithSegment( string[] segments ) : global::Microsoft.FSharp.Core.FSharpFunc<PaletteObject, bool>
     {
         public string[] segments= segments;
 
@@ -69,7 +69,7 @@ public static partial class AppWorkspaceDialogs
 
     }
     [global::System.Serializable]
-    internal sealed class wv : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Tuple<int, PaletteObject>, SearchPaletteHit>
+    internal sealed class PaletteObjectPathHit : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Tuple<int, PaletteObject>, SearchPaletteHit>
     {
         public override SearchPaletteHit Invoke( global::System.Tuple<int, PaletteObject> tupledArg )
         {
@@ -80,10 +80,10 @@ public static partial class AppWorkspaceDialogs
                     "prism:" + path.ToString(), po.Reference.TypeName, po.ObjectType, global::System.Array.Empty<int>(), (object) po.Path, null );
         }
 
-        internal static readonly wv Instance= new wv();
+        internal static readonly PaletteObjectPathHit Instance= new PaletteObjectPathHit();
     }
     [global::System.Serializable]
-    internal sealed class ww : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Tuple<int, PaletteObject>, global::System.Tuple<int, int>>
+    internal sealed class PaletteObjectRankKey : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Tuple<int, PaletteObject>, global::System.Tuple<int, int>>
     {
         public override global::System.Tuple<int, int> Invoke( global::System.Tuple<int, PaletteObject> tupledArg )
         {
@@ -95,10 +95,10 @@ public static partial class AppWorkspaceDialogs
             return new global::System.Tuple<int, int>( -score, po.Name.Length );
         }
 
-        internal static readonly ww Instance= new ww();
+        internal static readonly PaletteObjectRankKey Instance= new PaletteObjectRankKey();
     }
     [global::System.Serializable]
-    internal sealed class wx( FuzzyQuery fuzzy ) : global::Microsoft.FSharp.Core.FSharpFunc<PaletteObject, global::Microsoft.FSharp.Core.FSharpOption<global::System.Tuple<int, PaletteObject>>>
+    internal sealed class ScorePaletteObjectName( FuzzyQuery fuzzy ) : global::Microsoft.FSharp.Core.FSharpFunc<PaletteObject, global::Microsoft.FSharp.Core.FSharpOption<global::System.Tuple<int, PaletteObject>>>
     {
         public FuzzyQuery fuzzy= fuzzy;
 
@@ -113,7 +113,7 @@ public static partial class AppWorkspaceDialogs
 
     }
     [global::System.Serializable]
-    internal sealed class wy( string[] segments, string named ) : global::Microsoft.FSharp.Core.FSharpFunc<PaletteObject, bool>
+    internal sealed class PaletteObjectNamedOrPathEnds( string[] segments, string named ) : global::Microsoft.FSharp.Core.FSharpFunc<PaletteObject, bool>
     {
         public string[] segments= segments;
         public string named= named;
@@ -132,7 +132,7 @@ public static partial class AppWorkspaceDialogs
 
     }
     [global::System.Serializable]
-    internal sealed class wz : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Tuple<int, string, PaletteMember>, SearchPaletteHit>
+    internal sealed class PaletteMemberPathHit : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Tuple<int, string, PaletteMember>, SearchPaletteHit>
     {
         public override SearchPaletteHit Invoke( global::System.Tuple<int, string, PaletteMember> tupledArg )
         {
@@ -143,10 +143,10 @@ public static partial class AppWorkspaceDialogs
                     description, pm.KindLabel, pm.IconKey, global::System.Array.Empty<int>(), (object) pm.Path, null );
         }
 
-        internal static readonly wz Instance= new wz();
+        internal static readonly PaletteMemberPathHit Instance= new PaletteMemberPathHit();
     }
     [global::System.Serializable]
-    internal sealed class xa : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Tuple<int, string, PaletteMember>, global::System.Tuple<int, int>>
+    internal sealed class PaletteMemberRankKey : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Tuple<int, string, PaletteMember>, global::System.Tuple<int, int>>
     {
         public override global::System.Tuple<int, int> Invoke( global::System.Tuple<int, string, PaletteMember> tupledArg )
         {
@@ -157,10 +157,10 @@ public static partial class AppWorkspaceDialogs
             return new global::System.Tuple<int, int>( -score, description.Length );
         }
 
-        internal static readonly xa Instance= new xa();
+        internal static readonly PaletteMemberRankKey Instance= new PaletteMemberRankKey();
     }
     [global::System.Serializable]
-    internal sealed class xb( FuzzyQuery fuzzy ) : global::Microsoft.FSharp.Core.FSharpFunc<PaletteMember, global::Microsoft.FSharp.Core.FSharpOption<global::System.Tuple<int, string, PaletteMember>>>
+    internal sealed class ScorePaletteMemberName( FuzzyQuery fuzzy ) : global::Microsoft.FSharp.Core.FSharpFunc<PaletteMember, global::Microsoft.FSharp.Core.FSharpOption<global::System.Tuple<int, string, PaletteMember>>>
     {
         public FuzzyQuery fuzzy= fuzzy;
 
@@ -184,7 +184,7 @@ public static partial class AppWorkspaceDialogs
 
     }
     [global::System.Serializable]
-    internal sealed class xc( global::System.Collections.Generic.HashSet<ObjectReference> objectsNamed ) : global::Microsoft.FSharp.Core.FSharpFunc<PaletteMember, bool>
+    internal sealed class MemberOfNamedObjects( global::System.Collections.Generic.HashSet<ObjectReference> objectsNamed ) : global::Microsoft.FSharp.Core.FSharpFunc<PaletteMember, bool>
     {
         public global::System.Collections.Generic.HashSet<ObjectReference> objectsNamed= objectsNamed;
 
@@ -195,7 +195,7 @@ public static partial class AppWorkspaceDialogs
         public override bool Invoke( PaletteMember item ) => this.objectsNamed.Contains( item.Object.Reference );
     }
     [global::System.Serializable]
-    internal sealed class xd : global::Microsoft.FSharp.Core.FSharpFunc<PaletteCompletion, SearchPaletteHit>
+    internal sealed class PaletteCompletionHit : global::Microsoft.FSharp.Core.FSharpFunc<PaletteCompletion, SearchPaletteHit>
     {
         public override SearchPaletteHit Invoke( PaletteCompletion value )
         {
@@ -206,10 +206,10 @@ public static partial class AppWorkspaceDialogs
             return sph;
         }
 
-        internal static readonly xd Instance= new xd();
+        internal static readonly PaletteCompletionHit Instance= new PaletteCompletionHit();
     }
     [global::System.Serializable]
-    internal sealed class xf : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Tuple<string, global::Microsoft.FSharp.Collections.FSharpList<PaletteCompletion>>, SearchPaletteGroup>
+    internal sealed class GroupedPaletteCompletions : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Tuple<string, global::Microsoft.FSharp.Collections.FSharpList<PaletteCompletion>>, SearchPaletteGroup>
     {
         public override SearchPaletteGroup Invoke( global::System.Tuple<string, global::Microsoft.FSharp.Collections.FSharpList<PaletteCompletion>> tupledArg )
         {
@@ -217,14 +217,14 @@ public static partial class AppWorkspaceDialogs
             global::Microsoft.FSharp.Collections.FSharpList<PaletteCompletion> items= tupledArg.Item2;
             global::System.Collections.Generic.List<SearchPaletteHit> hits=
                 new global::System.Collections.Generic.List<SearchPaletteHit>(
-                    global::Microsoft.FSharp.Collections.ListModule.Map( xd.Instance, items ) );
+                    global::Microsoft.FSharp.Collections.ListModule.Map( PaletteCompletionHit.Instance, items ) );
             return new SearchPaletteGroup( group, hits, false, 0 );
         }
 
-        internal static readonly xf Instance= new xf();
+        internal static readonly GroupedPaletteCompletions Instance= new GroupedPaletteCompletions();
     }
     [global::System.Serializable]
-    internal sealed class xg : global::Microsoft.FSharp.Core.FSharpFunc<PaletteCompletion, string>
+    internal sealed class PaletteCompletionGroupName : global::Microsoft.FSharp.Core.FSharpFunc<PaletteCompletion, string>
     {
         public override string Invoke( PaletteCompletion _arg3 )
         {
@@ -232,10 +232,10 @@ public static partial class AppWorkspaceDialogs
             return _arg3.Group;
         }
 
-        internal static readonly xg Instance= new xg();
+        internal static readonly PaletteCompletionGroupName Instance= new PaletteCompletionGroupName();
     }
     [global::System.Serializable]
-    internal sealed class xh( FSharpValueOption<FuzzyQuery> highlight ) : global::Microsoft.FSharp.Core.FSharpFunc<PaletteMemberHit, SearchPaletteHit>
+    internal sealed class HighlightedMemberHit( FSharpValueOption<FuzzyQuery> highlight ) : global::Microsoft.FSharp.Core.FSharpFunc<PaletteMemberHit, SearchPaletteHit>
     {
         public FSharpValueOption<FuzzyQuery> highlight= highlight;
 
@@ -249,7 +249,7 @@ public static partial class AppWorkspaceDialogs
 
     }
     [global::System.Serializable]
-    internal sealed class xi( WorkspaceSymbolIndex symbols, PaletteFilter filter, ObjectReference currentId ) : global::Microsoft.FSharp.Core.FSharpFunc<PaletteMember, bool>
+    internal sealed class MemberOfCurrentObject( WorkspaceSymbolIndex symbols, PaletteFilter filter, ObjectReference currentId ) : global::Microsoft.FSharp.Core.FSharpFunc<PaletteMember, bool>
     {
         public WorkspaceSymbolIndex symbols= symbols;
         public PaletteFilter filter= filter;
@@ -269,7 +269,7 @@ public static partial class AppWorkspaceDialogs
 
     }
     [global::System.Serializable]
-    internal sealed class xj : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Tuple<string, string, HistoryLink>, SearchPaletteHit>
+    internal sealed class PaletteRecentHit : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Tuple<string, string, HistoryLink>, SearchPaletteHit>
     {
         public override SearchPaletteHit Invoke( global::System.Tuple<string, string, HistoryLink> tupledArg )
         {
@@ -283,10 +283,10 @@ public static partial class AppWorkspaceDialogs
                     (object) new SearchPaletteRecent( (object) h.id, r ), null );
         }
 
-        internal static readonly xj Instance= new xj();
+        internal static readonly PaletteRecentHit Instance= new PaletteRecentHit();
     }
     [global::System.Serializable]
-    internal sealed class xk( ObjectFilterEvaluator viewFilter ) : global::Microsoft.FSharp.Core.FSharpFunc<PaletteObject, bool>
+    internal sealed class PaletteObjectInViewFilter( ObjectFilterEvaluator viewFilter ) : global::Microsoft.FSharp.Core.FSharpFunc<PaletteObject, bool>
     {
         public ObjectFilterEvaluator viewFilter= viewFilter;
 
@@ -297,7 +297,7 @@ public static partial class AppWorkspaceDialogs
 
     }
     [global::System.Serializable]
-    internal sealed class xl( PaletteFilter filter, global::Microsoft.FSharp.Core.FSharpFunc<PaletteObject, bool> scope ) : global::Microsoft.FSharp.Core.FSharpFunc<PaletteObject, bool>
+    internal sealed class PaletteObjectInScopeAndFilter( PaletteFilter filter, global::Microsoft.FSharp.Core.FSharpFunc<PaletteObject, bool> scope ) : global::Microsoft.FSharp.Core.FSharpFunc<PaletteObject, bool>
     {
         public PaletteFilter filter= filter;
         public global::Microsoft.FSharp.Core.FSharpFunc<PaletteObject, bool> scope= scope;
@@ -311,7 +311,7 @@ public static partial class AppWorkspaceDialogs
 
     }
     [global::System.Serializable]
-    internal sealed class xm( SearchPaletteRequest request, FSharpValueOption<FuzzyQuery> highlight ) : global::Microsoft.FSharp.Core.FSharpFunc<PaletteObjectHit, global::System.Tuple<string, SearchPaletteHit>>
+    internal sealed class GroupedPaletteObjectHit( SearchPaletteRequest request, FSharpValueOption<FuzzyQuery> highlight ) : global::Microsoft.FSharp.Core.FSharpFunc<PaletteObjectHit, global::System.Tuple<string, SearchPaletteHit>>
     {
         public SearchPaletteRequest request= request;
         public FSharpValueOption<FuzzyQuery> highlight= highlight;
@@ -336,7 +336,7 @@ public static partial class AppWorkspaceDialogs
         }
     }
     [global::System.Serializable]
-    internal sealed class xo( PaletteFilter filter, global::Microsoft.FSharp.Core.FSharpFunc<PaletteObject, bool> scope ) : global::Microsoft.FSharp.Core.FSharpFunc<PaletteMember, bool>
+    internal sealed class PaletteMemberInScopeAndFilter( PaletteFilter filter, global::Microsoft.FSharp.Core.FSharpFunc<PaletteObject, bool> scope ) : global::Microsoft.FSharp.Core.FSharpFunc<PaletteMember, bool>
     {
         public PaletteFilter filter= filter;
         public global::Microsoft.FSharp.Core.FSharpFunc<PaletteObject, bool> scope= scope;
@@ -350,7 +350,7 @@ public static partial class AppWorkspaceDialogs
 
     }
     [global::System.Serializable]
-    internal sealed class xp( SearchPaletteRequest request, FSharpValueOption<FuzzyQuery> highlight ) : global::Microsoft.FSharp.Core.FSharpFunc<PaletteMemberHit, global::System.Tuple<string, SearchPaletteHit>>
+    internal sealed class GroupedPaletteMemberHit( SearchPaletteRequest request, FSharpValueOption<FuzzyQuery> highlight ) : global::Microsoft.FSharp.Core.FSharpFunc<PaletteMemberHit, global::System.Tuple<string, SearchPaletteHit>>
     {
         public SearchPaletteRequest request= request;
         public FSharpValueOption<FuzzyQuery> highlight= highlight;
@@ -371,7 +371,7 @@ public static partial class AppWorkspaceDialogs
         }
     }
     [global::System.Serializable]
-    internal sealed partial class xq( FuzzyQuery fuzzy ) : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Tuple<PrismPageKind, string>, global::Microsoft.FSharp.Core.FSharpOption<SearchPaletteHit>>
+    internal sealed partial class ScorePalettePage( FuzzyQuery fuzzy ) : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Tuple<PrismPageKind, string>, global::Microsoft.FSharp.Core.FSharpOption<SearchPaletteHit>>
     {
         public FuzzyQuery fuzzy= fuzzy;
     }
