@@ -16,7 +16,7 @@ namespace Vallavan.Prism.WorkspaceSession
     public static partial class WorkspaceMetadataLocation
     {
         /* Extension analysis views; the collected code block is not inspected further */
-        internal sealed partial class hvr : OptimizedClosures.FSharpFunc<FSharpOption<Folded<PageExtensionAnalysisViews, Unit>>, Folded<CodeBlock, Unit>, Unit>
+        internal sealed partial class IgnorePageExtensionBodyTail : OptimizedClosures.FSharpFunc<FSharpOption<Folded<PageExtensionAnalysisViews, Unit>>, Folded<CodeBlock, Unit>, Unit>
         {
             /// <summary>
             /// Both the optional views fold and the code block fold are accepted but never read, so

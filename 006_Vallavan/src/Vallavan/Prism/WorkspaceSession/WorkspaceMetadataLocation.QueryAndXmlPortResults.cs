@@ -564,10 +564,10 @@ public static partial class WorkspaceMetadataLocation
     }
 
     [Serializable]
-    internal sealed partial class hve : FSharpFunc<NodePath, Unit>
+    internal sealed partial class IgnoreEmptyTypeDeclarations : FSharpFunc<NodePath, Unit>
     {
         [DebuggerNonUserCode]
-        internal hve()
+        internal IgnoreEmptyTypeDeclarations()
         {
         }
     }

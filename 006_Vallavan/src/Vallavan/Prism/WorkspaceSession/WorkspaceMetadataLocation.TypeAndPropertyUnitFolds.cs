@@ -10,7 +10,7 @@ using Vallavan.Syntax;
 namespace Vallavan.Prism.WorkspaceSession;
 
 public static partial class WorkspaceMetadataLocation {
-    internal sealed partial class hve : FSharpFunc<NodePath, Unit> {
+    internal sealed partial class IgnoreEmptyTypeDeclarations : FSharpFunc<NodePath, Unit> {
         public override Unit Invoke(NodePath ctx) {
             // F# represents unit as null in .NET, so null here is the unit value, not a missing
             // result.
@@ -21,14 +21,14 @@ public static partial class WorkspaceMetadataLocation {
         /// Only instance. The closure holds no state, so every use can share it instead of
         /// allocating a new one.
         /// </summary>
-        internal static readonly hve nqt = new();
+        internal static readonly IgnoreEmptyTypeDeclarations Instance = new();
     }
 
     [Serializable]
-    internal sealed class hvf
+    internal sealed class IgnoreTypeDeclarationPair
         : OptimizedClosures.FSharpFunc<NodePath, Folded<DotNetTypeDeclaration, Unit>, Folded<DotNetTypeDeclaration, Unit>, Unit> {
         [DebuggerNonUserCode]
-        internal hvf() {
+        internal IgnoreTypeDeclarationPair() {
         }
 
         /// <summary>
@@ -42,15 +42,15 @@ public static partial class WorkspaceMetadataLocation {
         /// <summary>
         /// Stateless, so one shared instance is enough.
         /// </summary>
-        internal static readonly hvf nqu = new();
+        internal static readonly IgnoreTypeDeclarationPair Instance = new();
     }
 
     [Serializable]
-    internal sealed class hvg
+    internal sealed class AliasedExpressionResult
         : OptimizedClosures.FSharpFunc<NodePath, Identifier, Expression, FSharpOption<Identifier>,
             Folded<Property, Unit>, FSharpFunc<ImmutableArray<Position>, Unit>> {
         [DebuggerNonUserCode]
-        internal hvg() {
+        internal AliasedExpressionResult() {
         }
 
         [DebuggerNonUserCode]
@@ -59,17 +59,17 @@ public static partial class WorkspaceMetadataLocation {
             FSharpOption<Identifier> @alias,
             Folded<Property, Unit> pacc) {
             // Takes the first five arguments and returns a closure that waits for the positions.
-            // The values captured here are what the resulting hvh sees when it is later invoked.
-            return new hvh(this, ctx, id, exp, @alias, pacc);
+            // The values captured here are what the resulting AliasedExpressionResultAt sees when it is later invoked.
+            return new AliasedExpressionResultAt(this, ctx, id, exp, @alias, pacc);
         }
 
-        internal static readonly hvg nqv = new();
+        internal static readonly AliasedExpressionResult Instance = new();
     }
 
     [Serializable]
-    internal sealed class hvh : FSharpFunc<ImmutableArray<Position>, Unit> {
+    internal sealed class AliasedExpressionResultAt : FSharpFunc<ImmutableArray<Position>, Unit> {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        public hvg parent;
+        public AliasedExpressionResult parent;
 
         public NodePath ctx;
 
@@ -82,7 +82,7 @@ public static partial class WorkspaceMetadataLocation {
         public Folded<Property, Unit> pacc;
 
         [DebuggerNonUserCode]
-        internal hvh(hvg parent, NodePath ctx, Identifier id, Expression exp, FSharpOption<Identifier> @alias,
+        internal AliasedExpressionResultAt(AliasedExpressionResult parent, NodePath ctx, Identifier id, Expression exp, FSharpOption<Identifier> @alias,
             Folded<Property, Unit> pacc) {
             this.parent = parent;
             this.ctx = ctx;
@@ -102,12 +102,12 @@ public static partial class WorkspaceMetadataLocation {
     }
 
     [Serializable]
-    internal sealed class hvi
+    internal sealed class IgnorePropertiesAndCode
         : OptimizedClosures.FSharpFunc<NodePath, Folded<Property, Unit>,
             Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration,
                 ImmutableArray<Position>>, Unit>, Unit> {
         [DebuggerNonUserCode]
-        internal hvi() {
+        internal IgnorePropertiesAndCode() {
         }
 
         public override Unit Invoke(NodePath ctx, Folded<Property, Unit> pacc,
@@ -118,17 +118,17 @@ public static partial class WorkspaceMetadataLocation {
             return null;
         }
 
-        internal static readonly hvi nqx = new();
+        internal static readonly IgnorePropertiesAndCode Instance = new();
     }
 
     [Serializable]
-    internal sealed class hvj
+    internal sealed class CodeunitResult
         : OptimizedClosures.FSharpFunc<NodePath, int, string, FSharpList<ObjectReference>,
             Folded<Tuple<Property, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration,
                 ImmutableArray<Position>>>, Unit>, FSharpFunc<
             ImmutableArray<Position>, Unit>> {
         [DebuggerNonUserCode]
-        internal hvj() {
+        internal CodeunitResult() {
         }
 
         [DebuggerNonUserCode]
@@ -137,17 +137,17 @@ public static partial class WorkspaceMetadataLocation {
             Folded<Tuple<Property, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration,
                 ImmutableArray<Position>>>, Unit> cbacc) {
             // The first five arguments are captured. The positions argument is applied later
-            // through hvk.
-            return new hvk(this, ctx, id, name, interfaces, cbacc);
+            // through CodeunitResultAt.
+            return new CodeunitResultAt(this, ctx, id, name, interfaces, cbacc);
         }
 
-        internal static readonly hvj nqy = new();
+        internal static readonly CodeunitResult Instance = new();
     }
 
     [Serializable]
-    internal sealed class hvk : FSharpFunc<ImmutableArray<Position>, Unit> {
+    internal sealed class CodeunitResultAt : FSharpFunc<ImmutableArray<Position>, Unit> {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        public hvj parent;
+        public CodeunitResult parent;
 
         public NodePath ctx;
 
@@ -161,7 +161,7 @@ public static partial class WorkspaceMetadataLocation {
             ImmutableArray<Position>>>, Unit> cbacc;
 
         [DebuggerNonUserCode]
-        internal hvk(hvj parent, NodePath ctx, int id, string name, FSharpList<ObjectReference> interfaces,
+        internal CodeunitResultAt(CodeunitResult parent, NodePath ctx, int id, string name, FSharpList<ObjectReference> interfaces,
             Folded<Tuple<Property, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration,
                 ImmutableArray<Position>>>, Unit> cbacc) {
             this.parent = parent;
@@ -180,10 +180,10 @@ public static partial class WorkspaceMetadataLocation {
     }
 
     [Serializable]
-    internal sealed class hvl : OptimizedClosures.FSharpFunc<NodePath, Folded<Property, Unit>, Folded<ProcedureDeclaration, Unit>
+    internal sealed class IgnoreInterfaceBody : OptimizedClosures.FSharpFunc<NodePath, Folded<Property, Unit>, Folded<ProcedureDeclaration, Unit>
         , Unit> {
         [DebuggerNonUserCode]
-        internal hvl() {
+        internal IgnoreInterfaceBody() {
         }
 
         public override Unit Invoke(NodePath ctx, Folded<Property, Unit> pacc, Folded<ProcedureDeclaration, Unit> pdacc
@@ -192,15 +192,15 @@ public static partial class WorkspaceMetadataLocation {
             return null;
         }
 
-        internal static readonly hvl nra = new();
+        internal static readonly IgnoreInterfaceBody Instance = new();
     }
 
     [Serializable]
-    internal sealed class hvm
+    internal sealed class InterfaceResult
         : OptimizedClosures.FSharpFunc<NodePath, string, FSharpList<ObjectReference>,
             Folded<Tuple<Property, ProcedureDeclaration>, Unit>, ImmutableArray<Position>, Unit> {
         [DebuggerNonUserCode]
-        internal hvm() {
+        internal InterfaceResult() {
         }
 
         public override Unit Invoke(NodePath ctx, string extends, FSharpList<ObjectReference> name,
@@ -210,11 +210,11 @@ public static partial class WorkspaceMetadataLocation {
             return ibacc.Result;
         }
 
-        internal static readonly hvm nrb = new();
+        internal static readonly InterfaceResult Instance = new();
     }
 
     [Serializable]
-    internal sealed class hvn
+    internal sealed class IgnorePageBody
         : OptimizedClosures.FSharpFunc<NodePath, Folded<Property, Unit>,
             FSharpOption<Folded<PageLayout, Unit>>, FSharpOption<Folded<PageActions, Unit>>,
             FSharpOption<Folded<PageViews, Unit>>, FSharpFunc<
@@ -222,7 +222,7 @@ public static partial class WorkspaceMetadataLocation {
                 FSharpFunc<Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration,
                     ImmutableArray<Position>>, Unit>, Unit>>> {
         [DebuggerNonUserCode]
-        internal hvn() {
+        internal IgnorePageBody() {
         }
 
         [DebuggerNonUserCode]
@@ -232,20 +232,20 @@ public static partial class WorkspaceMetadataLocation {
             FSharpOption<Folded<PageLayout, Unit>> placc,
             FSharpOption<Folded<PageActions, Unit>> paacc, FSharpOption<Folded<PageViews, Unit>> pvacc) {
             // Split point of a seven-argument step. The first five arguments are captured here,
-            // and the analysis views and code fold arrive through hvo in a second call.
-            return new hvo(this, ctx, pacc, placc, paacc, pvacc);
+            // and the analysis views and code fold arrive through IgnorePageBodyTail in a second call.
+            return new IgnorePageBodyTail(this, ctx, pacc, placc, paacc, pvacc);
         }
 
-        internal static readonly hvn nrc = new();
+        internal static readonly IgnorePageBody Instance = new();
     }
 
     [Serializable]
-    internal sealed class hvo : OptimizedClosures.FSharpFunc<FSharpOption<Folded<AnalysisViews, Unit>>,
+    internal sealed class IgnorePageBodyTail : OptimizedClosures.FSharpFunc<FSharpOption<Folded<AnalysisViews, Unit>>,
         Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration,
             ImmutableArray<Position>>, Unit>,
         Unit> {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        public hvn parent;
+        public IgnorePageBody parent;
 
         public NodePath ctx;
 
@@ -258,7 +258,7 @@ public static partial class WorkspaceMetadataLocation {
         public FSharpOption<Folded<PageViews, Unit>> pvacc;
 
         [DebuggerNonUserCode]
-        internal hvo(hvn parent, NodePath ctx, Folded<Property, Unit> pacc,
+        internal IgnorePageBodyTail(IgnorePageBody parent, NodePath ctx, Folded<Property, Unit> pacc,
             FSharpOption<Folded<PageLayout, Unit>> placc,
             FSharpOption<Folded<PageActions, Unit>> paacc, FSharpOption<Folded<PageViews, Unit>> pvacc) {
             this.parent = parent;
@@ -279,14 +279,14 @@ public static partial class WorkspaceMetadataLocation {
     }
 
     [Serializable]
-    internal sealed class hvp
+    internal sealed class PageResult
         : OptimizedClosures.FSharpFunc<NodePath, int, string,
             Folded<Tuple<Property, FSharpOption<PageLayout>, FSharpOption<PageActions>,
                 FSharpOption<PageViews>, FSharpOption<AnalysisViews>, Tuple<FSharpList<VariableDeclarations>,
                     ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>>, Unit>,
             ImmutableArray<Position>, Unit> {
         [DebuggerNonUserCode]
-        internal hvp() {
+        internal PageResult() {
         }
 
         public override Unit Invoke(NodePath ctx, int id, string name,
@@ -298,18 +298,18 @@ public static partial class WorkspaceMetadataLocation {
             return pbacc.Result;
         }
 
-        internal static readonly hvp nre = new();
+        internal static readonly PageResult Instance = new();
     }
 
     [Serializable]
-    internal sealed class hvq
+    internal sealed class IgnorePageExtensionBody
         : OptimizedClosures.FSharpFunc<NodePath, Folded<Property, Unit>, FSharpOption<Folded<PageExtensionLayout, Unit>>,
             FSharpOption<Folded<PageExtensionActions, Unit>>, FSharpOption<Folded<PageExtensionViews, Unit>>, FSharpFunc
                 <FSharpOption<Folded<PageExtensionAnalysisViews, Unit>>,
                     FSharpFunc<Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration,
                         ImmutableArray<Position>>, Unit>, Unit>>> {
         [DebuggerNonUserCode]
-        internal hvq() {
+        internal IgnorePageExtensionBody() {
         }
 
         [DebuggerNonUserCode]
@@ -319,21 +319,21 @@ public static partial class WorkspaceMetadataLocation {
             FSharpOption<Folded<PageExtensionLayout, Unit>> pelaccOpt,
             FSharpOption<Folded<PageExtensionActions, Unit>> peaaccOpt,
             FSharpOption<Folded<PageExtensionViews, Unit>> pvaccOpt) {
-            // The same split as hvn, for page extensions. The first five arguments wait in hvr for
+            // The same split as IgnorePageBody, for page extensions. The first five arguments wait in IgnorePageExtensionBodyTail for
             // the analysis views and the code fold.
-            return new hvr(this, ctx, pacc, pelaccOpt, peaaccOpt, pvaccOpt);
+            return new IgnorePageExtensionBodyTail(this, ctx, pacc, pelaccOpt, peaaccOpt, pvaccOpt);
         }
 
-        internal static readonly hvq nrf = new();
+        internal static readonly IgnorePageExtensionBody Instance = new();
     }
 
     [Serializable]
-    internal sealed partial class hvr
+    internal sealed partial class IgnorePageExtensionBodyTail
         : OptimizedClosures.FSharpFunc<FSharpOption<Folded<PageExtensionAnalysisViews, Unit>>,
             Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration,
                 ImmutableArray<Position>>, Unit>, Unit> {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        public hvq nrg;
+        public IgnorePageExtensionBody owner;
 
         public NodePath ctx;
 
@@ -346,11 +346,11 @@ public static partial class WorkspaceMetadataLocation {
         public FSharpOption<Folded<PageExtensionViews, Unit>> pvaccOpt;
 
         [DebuggerNonUserCode]
-        internal hvr(hvq parent, NodePath ctx, Folded<Property, Unit> pacc,
+        internal IgnorePageExtensionBodyTail(IgnorePageExtensionBody parent, NodePath ctx, Folded<Property, Unit> pacc,
             FSharpOption<Folded<PageExtensionLayout, Unit>> pelaccOpt,
             FSharpOption<Folded<PageExtensionActions, Unit>> peaaccOpt,
             FSharpOption<Folded<PageExtensionViews, Unit>> pvaccOpt) {
-            nrg = parent;
+            owner = parent;
             this.ctx = ctx;
             this.pacc = pacc;
             this.pelaccOpt = pelaccOpt;
