@@ -9,12 +9,12 @@ namespace Vallavan.Prism;
 
 public static partial class ObjectSweep
 {
-    internal sealed partial class blr : FSharpFunc<AsyncActivation<Microsoft.FSharp.Core.Unit>, AsyncReturn>
+    internal sealed partial class SweepToFileWithHandler : FSharpFunc<AsyncActivation<Microsoft.FSharp.Core.Unit>, AsyncReturn>
     {
         public WorkspaceDialogContext ctx;
         public FSharpAsync<Microsoft.FSharp.Core.Unit> computation;
 
-        internal blr(WorkspaceDialogContext ctx, FSharpAsync<Microsoft.FSharp.Core.Unit> computation)
+        internal SweepToFileWithHandler(WorkspaceDialogContext ctx, FSharpAsync<Microsoft.FSharp.Core.Unit> computation)
         {
             this.ctx = ctx;
             this.computation = computation;
@@ -24,12 +24,12 @@ public static partial class ObjectSweep
         {
             // The workflow for the user-chosen file is wrapped in a handler as well, so its
             // failures are caught in the same way.
-            return AsyncPrimitives.TryWith(ctxt, computation, new bmc(ctx));
+            return AsyncPrimitives.TryWith(ctxt, computation, new ReportSweepFailure(ctx));
         }
     }
 
     [System.Serializable]
-    internal sealed class bls : FSharpFunc<Microsoft.FSharp.Core.Unit, FSharpAsync<Microsoft.FSharp.Core.Unit>>
+    internal sealed class SweepToFileWorkflow : FSharpFunc<Microsoft.FSharp.Core.Unit, FSharpAsync<Microsoft.FSharp.Core.Unit>>
     {
         /// <summary>
         /// Captured state for one run; the fields are set once in the constructor and copied into
@@ -42,7 +42,7 @@ public static partial class ObjectSweep
         public ObjectSweepOptions options;
 
         [System.Diagnostics.DebuggerNonUserCodeAttribute]
-        internal bls(WorkspaceDialogContext ctx, Uri outputFile, ObjectSweepOptions options)
+        internal SweepToFileWorkflow(WorkspaceDialogContext ctx, Uri outputFile, ObjectSweepOptions options)
         {
             this.ctx = ctx;
             this.outputFile = outputFile;
@@ -54,13 +54,13 @@ public static partial class ObjectSweep
             // Delay defers building the workflow until it runs, so the cancellation token and the
             // sweep are taken per run.
             FSharpAsync<Microsoft.FSharp.Core.Unit> computation = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(
-                new bma(ctx, outputFile, options));
-            return AsyncPrimitives.MakeAsync(new blr(ctx, computation));
+                new SweepToFileBody(ctx, outputFile, options));
+            return AsyncPrimitives.MakeAsync(new SweepToFileWithHandler(ctx, computation));
         }
     }
 
     [System.Serializable]
-    internal sealed class blt : FSharpFunc<System.Threading.CancellationToken, FSharpAsync<Microsoft.FSharp.Core.Unit>>
+    internal sealed class StartSweepToFile : FSharpFunc<System.Threading.CancellationToken, FSharpAsync<Microsoft.FSharp.Core.Unit>>
     {
         public WorkspaceDialogContext ctx;
 
@@ -69,7 +69,7 @@ public static partial class ObjectSweep
         public ObjectSweepOptions options;
 
         [System.Diagnostics.DebuggerNonUserCodeAttribute]
-        internal blt(WorkspaceDialogContext ctx, Uri outputFile, ObjectSweepOptions options)
+        internal StartSweepToFile(WorkspaceDialogContext ctx, Uri outputFile, ObjectSweepOptions options)
         {
             this.ctx = ctx;
             this.outputFile = outputFile;
@@ -84,12 +84,12 @@ public static partial class ObjectSweep
                 ctx: ctx,
                 options: options,
                 cancellationToken: cancellationToken);
-            return AsyncPrimitives.MakeAsync(new bly(ctx, outputFile, options, reportComputation));
+            return AsyncPrimitives.MakeAsync(new AwaitSweepForFile(ctx, outputFile, options, reportComputation));
         }
     }
 
     [System.Serializable]
-    internal sealed class blu : FSharpFunc<ObjectSweepReport, FSharpAsync<Unit>>
+    internal sealed class SaveSweepToFile : FSharpFunc<ObjectSweepReport, FSharpAsync<Unit>>
     {
         public WorkspaceDialogContext ctx;
 
@@ -98,7 +98,7 @@ public static partial class ObjectSweep
         public ObjectSweepOptions options;
 
         [System.Diagnostics.DebuggerNonUserCodeAttribute]
-        internal blu(WorkspaceDialogContext ctx, Uri outputFile, ObjectSweepOptions options)
+        internal SaveSweepToFile(WorkspaceDialogContext ctx, Uri outputFile, ObjectSweepOptions options)
         {
             this.ctx = ctx;
             this.outputFile = outputFile;
@@ -112,37 +112,37 @@ public static partial class ObjectSweep
                 path: outputFile.LocalPath,
                 options: options,
                 report: report);
-            // The saved report is thrown away (blv); this path does not open the file, unlike the
+            // The saved report is thrown away (IgnoreSavedSweepReport); this path does not open the file, unlike the
             // desktop path.
-            return AsyncPrimitives.MakeAsync(new blx(saving));
+            return AsyncPrimitives.MakeAsync(new AwaitSweepFileSave(saving));
         }
     }
 
     [System.Serializable]
-    internal sealed class blv : FSharpFunc<ObjectSweepReport, FSharpAsync<Unit>>
+    internal sealed class IgnoreSavedSweepReport : FSharpFunc<ObjectSweepReport, FSharpAsync<Unit>>
     {
         [System.Diagnostics.DebuggerNonUserCodeAttribute]
-        internal blv()
+        internal IgnoreSavedSweepReport()
         {
         }
 
         public override FSharpAsync<Unit> Invoke(ObjectSweepReport _arg3)
         {
             // Single shared instance; the continuation does nothing but complete with unit.
-            return AsyncPrimitives.MakeAsync(blw.kea);
+            return AsyncPrimitives.MakeAsync(CompleteFileSweep.Instance);
         }
 
         /// <summary>
         /// Stateless, so one shared instance serves every run.
         /// </summary>
-        internal static readonly blv kdz = new blv();
+        internal static readonly IgnoreSavedSweepReport Instance = new IgnoreSavedSweepReport();
     }
 
     [System.Serializable]
-    internal sealed class blw : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+    internal sealed class CompleteFileSweep : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
     {
         [System.Diagnostics.DebuggerNonUserCodeAttribute]
-        internal blw()
+        internal CompleteFileSweep()
         {
         }
 
@@ -155,17 +155,17 @@ public static partial class ObjectSweep
         /// <summary>
         /// Stateless, so one shared instance serves every run.
         /// </summary>
-        internal static readonly blw kea = new blw();
+        internal static readonly CompleteFileSweep Instance = new CompleteFileSweep();
     }
 
     [System.Serializable]
-    internal sealed class blx : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+    internal sealed class AwaitSweepFileSave : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
     {
         [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
         public FSharpAsync<ObjectSweepReport> computation;
 
         [System.Diagnostics.DebuggerNonUserCodeAttribute]
-        internal blx(FSharpAsync<ObjectSweepReport> computation)
+        internal AwaitSweepFileSave(FSharpAsync<ObjectSweepReport> computation)
         {
             this.computation = computation;
         }
@@ -174,12 +174,12 @@ public static partial class ObjectSweep
         {
             // Waits for the save to finish before completing, so save errors reach the enclosing
             // handler.
-            return AsyncPrimitives.Bind(ctxt, computation, blv.kdz);
+            return AsyncPrimitives.Bind(ctxt, computation, IgnoreSavedSweepReport.Instance);
         }
     }
 
     [System.Serializable]
-    internal sealed class bly : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+    internal sealed class AwaitSweepForFile : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
     {
         public WorkspaceDialogContext ctx;
 
@@ -191,7 +191,7 @@ public static partial class ObjectSweep
         public FSharpAsync<ObjectSweepReport> computation;
 
         [System.Diagnostics.DebuggerNonUserCodeAttribute]
-        internal bly(WorkspaceDialogContext ctx, Uri outputFile, ObjectSweepOptions options,
+        internal AwaitSweepForFile(WorkspaceDialogContext ctx, Uri outputFile, ObjectSweepOptions options,
             FSharpAsync<ObjectSweepReport> computation)
         {
             this.ctx = ctx;
@@ -203,12 +203,12 @@ public static partial class ObjectSweep
         public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
         {
             // The sweep must finish before its report is passed on to be saved to outputFile.
-            return AsyncPrimitives.Bind(ctxt, computation, new blu(ctx, outputFile, options));
+            return AsyncPrimitives.Bind(ctxt, computation, new SaveSweepToFile(ctx, outputFile, options));
         }
     }
 
     [System.Serializable]
-    internal sealed class blz : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+    internal sealed class SweepToFileWithToken : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
     {
         public WorkspaceDialogContext ctx;
 
@@ -220,7 +220,7 @@ public static partial class ObjectSweep
         public FSharpAsync<System.Threading.CancellationToken> computation;
 
         [System.Diagnostics.DebuggerNonUserCodeAttribute]
-        internal blz(WorkspaceDialogContext ctx, Uri outputFile, ObjectSweepOptions options,
+        internal SweepToFileWithToken(WorkspaceDialogContext ctx, Uri outputFile, ObjectSweepOptions options,
             FSharpAsync<System.Threading.CancellationToken> computation)
         {
             this.ctx = ctx;
@@ -231,13 +231,13 @@ public static partial class ObjectSweep
 
         public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
         {
-            // Reads the current token first, then starts the sweep with it in blt.
-            return AsyncPrimitives.Bind(ctxt, computation, new blt(ctx, outputFile, options));
+            // Reads the current token first, then starts the sweep with it in StartSweepToFile.
+            return AsyncPrimitives.Bind(ctxt, computation, new StartSweepToFile(ctx, outputFile, options));
         }
     }
 
     [System.Serializable]
-    internal sealed class bma : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed class SweepToFileBody : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
         public WorkspaceDialogContext ctx;
 
@@ -246,7 +246,7 @@ public static partial class ObjectSweep
         public ObjectSweepOptions options;
 
         [System.Diagnostics.DebuggerNonUserCodeAttribute]
-        internal bma(WorkspaceDialogContext ctx, Uri outputFile, ObjectSweepOptions options)
+        internal SweepToFileBody(WorkspaceDialogContext ctx, Uri outputFile, ObjectSweepOptions options)
         {
             this.ctx = ctx;
             this.outputFile = outputFile;
@@ -258,15 +258,15 @@ public static partial class ObjectSweep
             // The token is read when the workflow runs, not when it is built, so the sweep gets
             // the token of whichever run started it.
             FSharpAsync<System.Threading.CancellationToken> cancellationToken = FSharpAsync.CancellationToken;
-            return AsyncPrimitives.MakeAsync(new blz(ctx, outputFile, options, cancellationToken));
+            return AsyncPrimitives.MakeAsync(new SweepToFileWithToken(ctx, outputFile, options, cancellationToken));
         }
     }
 
     [System.Serializable]
-    internal sealed class bmb : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+    internal sealed class CompleteSweepWithUnit : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
     {
         [System.Diagnostics.DebuggerNonUserCodeAttribute]
-        internal bmb()
+        internal CompleteSweepWithUnit()
         {
         }
 
@@ -278,16 +278,16 @@ public static partial class ObjectSweep
         /// <summary>
         /// Stateless, so one shared instance serves every run.
         /// </summary>
-        internal static readonly bmb keb = new bmb();
+        internal static readonly CompleteSweepWithUnit Instance = new CompleteSweepWithUnit();
     }
 
     [System.Serializable]
-    internal sealed class bmc : FSharpFunc<Exception, FSharpOption<FSharpAsync<Microsoft.FSharp.Core.Unit>>>
+    internal sealed class ReportSweepFailure : FSharpFunc<Exception, FSharpOption<FSharpAsync<Microsoft.FSharp.Core.Unit>>>
     {
         public WorkspaceDialogContext ctx;
 
         [System.Diagnostics.DebuggerNonUserCodeAttribute]
-        internal bmc(WorkspaceDialogContext ctx)
+        internal ReportSweepFailure(WorkspaceDialogContext ctx)
         {
             this.ctx = ctx;
         }
@@ -297,17 +297,17 @@ public static partial class ObjectSweep
             // Each failure is logged before the dialog is shown, so the log entry exists even if
             // showing the dialog fails.
             ctx.Logger.Error(ex, "Object Sweep failed");
-            // Bind first to the computation returned by orr, then show the dialog in bmk; the
+            // Bind first to the computation returned by orr, then show the dialog in ShowSweepFailureDialog; the
             // dialog call runs only after that computation has completed.
             var switchComputation = UIThreadExtensions.orr();
             // Returning Some tells TryWith the exception is handled, so it does not propagate past
             // this workflow after the dialog.
-            return FSharpOption<FSharpAsync<Unit>>.Some(AsyncPrimitives.MakeAsync(new bml(ctx, ex, switchComputation)));
+            return FSharpOption<FSharpAsync<Unit>>.Some(AsyncPrimitives.MakeAsync(new ShowSweepFailureOnUI(ctx, ex, switchComputation)));
         }
     }
 
     [System.Serializable]
-    internal sealed class bmd : FSharpFunc<AsyncActivation<Microsoft.FSharp.Core.Unit>, AsyncReturn>
+    internal sealed class SweepToDesktopWithHandler : FSharpFunc<AsyncActivation<Microsoft.FSharp.Core.Unit>, AsyncReturn>
     {
         public WorkspaceDialogContext ctx;
 
@@ -315,7 +315,7 @@ public static partial class ObjectSweep
         public FSharpAsync<Microsoft.FSharp.Core.Unit> computation;
 
         [System.Diagnostics.DebuggerNonUserCodeAttribute]
-        internal bmd(WorkspaceDialogContext ctx, FSharpAsync<Microsoft.FSharp.Core.Unit> computation)
+        internal SweepToDesktopWithHandler(WorkspaceDialogContext ctx, FSharpAsync<Microsoft.FSharp.Core.Unit> computation)
         {
             this.ctx = ctx;
             this.computation = computation;
@@ -325,15 +325,15 @@ public static partial class ObjectSweep
         {
             // The whole desktop-save workflow runs inside this handler, so sweep, save and open
             // failures all end in the same log entry and dialog.
-            return AsyncPrimitives.TryWith(ctxt, computation, new bmc(ctx));
+            return AsyncPrimitives.TryWith(ctxt, computation, new ReportSweepFailure(ctx));
         }
     }
 
     [System.Serializable]
-    internal sealed class bme : FSharpFunc<Microsoft.FSharp.Core.Unit, FSharpAsync<Microsoft.FSharp.Core.Unit>>
+    internal sealed class SweepToDesktopWorkflow : FSharpFunc<Microsoft.FSharp.Core.Unit, FSharpAsync<Microsoft.FSharp.Core.Unit>>
     {
         /// <summary>
-        /// Captured state for the desktop run; the caller's options here are only a base that bmf
+        /// Captured state for the desktop run; the caller's options here are only a base that StartSweepToDesktop
         /// overrides.
         /// </summary>
         public WorkspaceDialogContext ctx;
@@ -341,7 +341,7 @@ public static partial class ObjectSweep
         public ObjectSweepOptions options;
 
         [System.Diagnostics.DebuggerNonUserCodeAttribute]
-        internal bme(WorkspaceDialogContext ctx, ObjectSweepOptions options)
+        internal SweepToDesktopWorkflow(WorkspaceDialogContext ctx, ObjectSweepOptions options)
         {
             this.ctx = ctx;
             this.options = options;
@@ -352,20 +352,20 @@ public static partial class ObjectSweep
             // Delay keeps the sweep from starting until the workflow runs, and it makes exceptions
             // thrown while building the sweep land inside the TryWith.
             FSharpAsync<Microsoft.FSharp.Core.Unit> computation = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(
-                new bmf(ctx, options));
-            return AsyncPrimitives.MakeAsync(new bmd(ctx, computation));
+                new StartSweepToDesktop(ctx, options));
+            return AsyncPrimitives.MakeAsync(new SweepToDesktopWithHandler(ctx, computation));
         }
     }
 
     [System.Serializable]
-    internal sealed class bmf : FSharpFunc<Microsoft.FSharp.Core.Unit, FSharpAsync<Microsoft.FSharp.Core.Unit>>
+    internal sealed class StartSweepToDesktop : FSharpFunc<Microsoft.FSharp.Core.Unit, FSharpAsync<Microsoft.FSharp.Core.Unit>>
     {
         public WorkspaceDialogContext ctx;
 
         public ObjectSweepOptions options;
 
         [System.Diagnostics.DebuggerNonUserCodeAttribute]
-        internal bmf(WorkspaceDialogContext ctx, ObjectSweepOptions options)
+        internal StartSweepToDesktop(WorkspaceDialogContext ctx, ObjectSweepOptions options)
         {
             this.ctx = ctx;
             this.options = options;
@@ -381,19 +381,19 @@ public static partial class ObjectSweep
                 cancellationToken: System.Threading.CancellationToken.None);
             // The save step gets sweepOptions, not the caller's options, so the saved report
             // matches the settings the sweep actually ran with.
-            return AsyncPrimitives.MakeAsync(new bmh(ctx, sweepOptions, reportComputation));
+            return AsyncPrimitives.MakeAsync(new AwaitSweepForDesktop(ctx, sweepOptions, reportComputation));
         }
     }
 
     [System.Serializable]
-    internal sealed class bmg : FSharpFunc<ObjectSweepReport, FSharpAsync<Microsoft.FSharp.Core.Unit>>
+    internal sealed class SaveSweepToDesktop : FSharpFunc<ObjectSweepReport, FSharpAsync<Microsoft.FSharp.Core.Unit>>
     {
         public WorkspaceDialogContext ctx;
 
         public ObjectSweepOptions options;
 
         [System.Diagnostics.DebuggerNonUserCodeAttribute]
-        internal bmg(WorkspaceDialogContext ctx, ObjectSweepOptions options)
+        internal SaveSweepToDesktop(WorkspaceDialogContext ctx, ObjectSweepOptions options)
         {
             this.ctx = ctx;
             this.options = options;
@@ -413,12 +413,12 @@ public static partial class ObjectSweep
                 path: path,
                 options: options,
                 report: report);
-            return AsyncPrimitives.MakeAsync(new bmj(path, saving));
+            return AsyncPrimitives.MakeAsync(new AwaitSweepDesktopSave(path, saving));
         }
     }
 
     [System.Serializable]
-    internal sealed class bmh : FSharpFunc<AsyncActivation<Microsoft.FSharp.Core.Unit>, AsyncReturn>
+    internal sealed class AwaitSweepForDesktop : FSharpFunc<AsyncActivation<Microsoft.FSharp.Core.Unit>, AsyncReturn>
     {
         public WorkspaceDialogContext ctx;
 
@@ -428,7 +428,7 @@ public static partial class ObjectSweep
         public FSharpAsync<ObjectSweepReport> computation;
 
         [System.Diagnostics.DebuggerNonUserCodeAttribute]
-        internal bmh(WorkspaceDialogContext ctx, ObjectSweepOptions options,
+        internal AwaitSweepForDesktop(WorkspaceDialogContext ctx, ObjectSweepOptions options,
             FSharpAsync<ObjectSweepReport> computation)
         {
             this.ctx = ctx;
@@ -438,18 +438,18 @@ public static partial class ObjectSweep
 
         public override AsyncReturn Invoke(AsyncActivation<Microsoft.FSharp.Core.Unit> ctxt)
         {
-            // Waits for the sweep report, then picks a desktop path and saves it in bmg.
-            return AsyncPrimitives.Bind(ctxt, computation, new bmg(ctx, options));
+            // Waits for the sweep report, then picks a desktop path and saves it in SaveSweepToDesktop.
+            return AsyncPrimitives.Bind(ctxt, computation, new SaveSweepToDesktop(ctx, options));
         }
     }
 
     [System.Serializable]
-    internal sealed class bmi : FSharpFunc<ObjectSweepReport, FSharpAsync<Unit>>
+    internal sealed class OpenSavedSweepReport : FSharpFunc<ObjectSweepReport, FSharpAsync<Unit>>
     {
         public string path;
 
         [System.Diagnostics.DebuggerNonUserCodeAttribute]
-        internal bmi(string path)
+        internal OpenSavedSweepReport(string path)
         {
             this.path = path;
         }
@@ -465,7 +465,7 @@ public static partial class ObjectSweep
     }
 
     [System.Serializable]
-    internal sealed class bmj : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+    internal sealed class AwaitSweepDesktopSave : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
     {
         public string path;
 
@@ -473,7 +473,7 @@ public static partial class ObjectSweep
         public FSharpAsync<ObjectSweepReport> computation;
 
         [System.Diagnostics.DebuggerNonUserCodeAttribute]
-        internal bmj(string path, FSharpAsync<ObjectSweepReport> computation)
+        internal AwaitSweepDesktopSave(string path, FSharpAsync<ObjectSweepReport> computation)
         {
             this.path = path;
             this.computation = computation;
@@ -482,19 +482,19 @@ public static partial class ObjectSweep
         public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
         {
             // Waits for the save to finish, then opens the file at the same path.
-            return AsyncPrimitives.Bind(ctxt, computation, new bmi(path));
+            return AsyncPrimitives.Bind(ctxt, computation, new OpenSavedSweepReport(path));
         }
     }
 
     [System.Serializable]
-    internal sealed class bmk : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed class ShowSweepFailureDialog : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
         public WorkspaceDialogContext ctx;
 
         public Exception ex;
 
         [System.Diagnostics.DebuggerNonUserCodeAttribute]
-        internal bmk(WorkspaceDialogContext ctx, Exception ex)
+        internal ShowSweepFailureDialog(WorkspaceDialogContext ctx, Exception ex)
         {
             this.ctx = ctx;
             this.ex = ex;
@@ -511,7 +511,7 @@ public static partial class ObjectSweep
     }
 
     [System.Serializable]
-    internal sealed class bml : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+    internal sealed class ShowSweepFailureOnUI : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
     {
         public WorkspaceDialogContext ctx;
 
@@ -521,7 +521,7 @@ public static partial class ObjectSweep
         public FSharpAsync<Unit> computation;
 
         [System.Diagnostics.DebuggerNonUserCodeAttribute]
-        internal bml(WorkspaceDialogContext ctx, Exception ex, FSharpAsync<Unit> computation)
+        internal ShowSweepFailureOnUI(WorkspaceDialogContext ctx, Exception ex, FSharpAsync<Unit> computation)
         {
             this.ctx = ctx;
             this.ex = ex;
@@ -530,8 +530,8 @@ public static partial class ObjectSweep
 
         public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
         {
-            // Bind to the result of orr first, then show the failure dialog in bmk.
-            return AsyncPrimitives.Bind(ctxt, computation, new bmk(ctx, ex));
+            // Bind to the result of orr first, then show the failure dialog in ShowSweepFailureDialog.
+            return AsyncPrimitives.Bind(ctxt, computation, new ShowSweepFailureDialog(ctx, ex));
         }
     }
 }

@@ -309,7 +309,7 @@ public static partial class ObjectSweep
     })]
     public static FSharpAsync<Unit> exportAsync(WorkspaceDialogContext ctx, Uri outputFile, ObjectSweepOptions options)
     {
-        return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new bls(ctx, outputFile, options));
+        return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new SweepToFileWorkflow(ctx, outputFile, options));
     }
 
     [CompilationArgumentCounts(new int[]
@@ -319,7 +319,7 @@ public static partial class ObjectSweep
     })]
     public static void sweepToDesktop(WorkspaceDialogContext ctx, ObjectSweepOptions options)
     {
-        FSharpAsync<Unit> sweep = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new bme(ctx, options));
+        FSharpAsync<Unit> sweep = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new SweepToDesktopWorkflow(ctx, options));
         // Starts without waiting and without a cancellation token, so the caller returns at once
         // and the sweep cannot be stopped from here.
         FSharpAsync.Start(sweep, null);
