@@ -300,7 +300,7 @@ namespace Vallavan.Prism
                 // Wrapped in Delay so the probe, including any event subscription, happens only
                 // when the async runs and not while it is being built.
                 FSharpAsync<FSharpOption<Vallavan.Graph.CodeGraphStatus>> initialStatus = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<FSharpOption<Vallavan.Graph.CodeGraphStatus>>((FSharpFunc<Unit, FSharpAsync<FSharpOption<Vallavan.Graph.CodeGraphStatus>>>)new InitialStatusProbe(ctx));
-                return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>)new bam(ctx, outputFile, initialStatus));
+                return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>)new AwaitGraphStatusForDiagnostics(ctx, outputFile, initialStatus));
             }
         }
 

@@ -23,7 +23,7 @@ namespace Vallavan.Prism
 {
   public static partial class WorkspaceReports
   {
-    internal sealed partial class bak : FSharpFunc<AsyncActivation<FSharpOption<CodeGraphStatus>>, AsyncReturn>
+    internal sealed partial class ReturnCodeGraphStatus : FSharpFunc<AsyncActivation<FSharpOption<CodeGraphStatus>>, AsyncReturn>
     {
       /// <summary>
       /// Completes the activation immediately with the stored value, without any asynchronous work.
@@ -35,14 +35,14 @@ namespace Vallavan.Prism
     }
 
     [Serializable]
-    internal sealed partial class bal : FSharpFunc<FSharpOption<CodeGraphStatus>, FSharpAsync<Unit>>
+    internal sealed partial class WriteDiagnosticsReport : FSharpFunc<FSharpOption<CodeGraphStatus>, FSharpAsync<Unit>>
     {
       public WorkspaceDialogContext ctx;
 
       public Uri outputFile;
 
       [DebuggerNonUserCode]
-      internal bal(WorkspaceDialogContext ctx, Uri outputFile)
+      internal WriteDiagnosticsReport(WorkspaceDialogContext ctx, Uri outputFile)
       {
         this.ctx = ctx;
         this.outputFile = outputFile;
@@ -50,7 +50,7 @@ namespace Vallavan.Prism
     }
 
     [Serializable]
-    internal sealed class bam : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+    internal sealed class AwaitGraphStatusForDiagnostics : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
     {
       public WorkspaceDialogContext ctx;
 
@@ -62,7 +62,7 @@ namespace Vallavan.Prism
 
 
       [DebuggerNonUserCode]
-      internal bam(WorkspaceDialogContext ctx, Uri outputFile, FSharpAsync<FSharpOption<CodeGraphStatus>> computation)
+      internal AwaitGraphStatusForDiagnostics(WorkspaceDialogContext ctx, Uri outputFile, FSharpAsync<FSharpOption<CodeGraphStatus>> computation)
       {
         this.ctx = ctx;
         this.outputFile = outputFile;
@@ -73,18 +73,18 @@ namespace Vallavan.Prism
       {
         // Runs the status computation first and passes its result, with the context and output
         // file, to the continuation.
-        return AsyncPrimitives.Bind<Unit, FSharpOption<CodeGraphStatus>>(ctxt, this.computation, new bal(this.ctx, this.outputFile));
+        return AsyncPrimitives.Bind<Unit, FSharpOption<CodeGraphStatus>>(ctxt, this.computation, new WriteDiagnosticsReport(this.ctx, this.outputFile));
       }
     }
 
     [Serializable]
-    internal sealed class ban : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed class ReportReturnComputation : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public FSharpAsync<Unit> computation2;
 
       [DebuggerNonUserCode]
-      internal ban(FSharpAsync<Unit> computation2)
+      internal ReportReturnComputation(FSharpAsync<Unit> computation2)
       {
         this.computation2 = computation2;
       }
@@ -96,7 +96,7 @@ namespace Vallavan.Prism
     }
 
     [Serializable]
-    internal sealed class bao : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+    internal sealed class ReportBindComputations : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public FSharpAsync<Unit> computation1;
@@ -107,7 +107,7 @@ namespace Vallavan.Prism
 
 
       [DebuggerNonUserCode]
-      internal bao(FSharpAsync<Unit> computation1, FSharpFunc<Unit, FSharpAsync<Unit>> part2)
+      internal ReportBindComputations(FSharpAsync<Unit> computation1, FSharpFunc<Unit, FSharpAsync<Unit>> part2)
       {
         this.computation1 = computation1;
         this.part2 = part2;
@@ -121,13 +121,13 @@ namespace Vallavan.Prism
     }
 
     [Serializable]
-    internal sealed class bap : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed class ThenCompilationErrorsSection : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public FSharpAsync<Unit> computation2;
 
       [DebuggerNonUserCode]
-      internal bap(FSharpAsync<Unit> computation2)
+      internal ThenCompilationErrorsSection(FSharpAsync<Unit> computation2)
       {
         this.computation2 = computation2;
       }
@@ -139,7 +139,7 @@ namespace Vallavan.Prism
     }
 
     [Serializable]
-    internal sealed class baq : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+    internal sealed class UnresolvedModulesThenErrors : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public FSharpAsync<Unit> computation1;
@@ -150,7 +150,7 @@ namespace Vallavan.Prism
 
 
       [DebuggerNonUserCode]
-      internal baq(FSharpAsync<Unit> computation1, FSharpFunc<Unit, FSharpAsync<Unit>> part2)
+      internal UnresolvedModulesThenErrors(FSharpAsync<Unit> computation1, FSharpFunc<Unit, FSharpAsync<Unit>> part2)
       {
         this.computation1 = computation1;
         this.part2 = part2;
@@ -163,7 +163,7 @@ namespace Vallavan.Prism
     }
 
     [Serializable]
-    internal sealed class bar : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed class AppendUnresolvedModulesSection : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
       public WorkspaceDialogContext ctx;
 
@@ -174,7 +174,7 @@ namespace Vallavan.Prism
       public StringBuilder sb;
 
       [DebuggerNonUserCode]
-      internal bar(WorkspaceDialogContext ctx, Uri outputFile, WorkspaceQuery.WorkspaceDiagnosticsSummary summary, StringBuilder sb)
+      internal AppendUnresolvedModulesSection(WorkspaceDialogContext ctx, Uri outputFile, WorkspaceQuery.WorkspaceDiagnosticsSummary summary, StringBuilder sb)
       {
         this.ctx = ctx;
         this.outputFile = outputFile;
@@ -196,7 +196,7 @@ namespace Vallavan.Prism
           StringBuilderOperators.op_PlusDivideEquals<string>(this.sb, "--------------------------------------------------------------------------------");
           StringBuilderOperators.op_PlusDivideEquals<string>(this.sb, "Unresolved modules:");
           IEnumerable<WorkspaceQuery.UnresolvedModuleInfo> uModule = this.summary.UnresolvedModules;
-          FSharpFunc<WorkspaceQuery.UnresolvedModuleInfo, FSharpAsync<Unit>> func = new bas(this.sb);
+          FSharpFunc<WorkspaceQuery.UnresolvedModuleInfo, FSharpAsync<Unit>> func = new AppendUnresolvedModuleLine(this.sb);
           // The loop appends one line per module in the summary's enumeration order.
           computation3 = ExtraTopLevelOperators.DefaultAsyncBuilder.For<WorkspaceQuery.UnresolvedModuleInfo>(uModule, func);
         }
@@ -205,21 +205,21 @@ namespace Vallavan.Prism
           computation3 = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }
         FSharpAsync<Unit> computation = computation3;
-        FSharpFunc<Unit, FSharpAsync<Unit>> part2 = new bap(ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new bav(ctx, outputFile, summary, sb)));
+        FSharpFunc<Unit, FSharpAsync<Unit>> part2 = new ThenCompilationErrorsSection(ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new AppendCompilationErrorsSection(ctx, outputFile, summary, sb)));
         // Ordering rule: the unresolved-module loop runs to completion before the delayed
         // compilation-error step starts, so sections always appear modules first, then errors,
         // then the closing rule.
-        return AsyncPrimitives.MakeAsync<Unit>(new baq(computation, part2));
+        return AsyncPrimitives.MakeAsync<Unit>(new UnresolvedModulesThenErrors(computation, part2));
       }
     }
 
     [Serializable]
-    internal sealed class bas : FSharpFunc<WorkspaceQuery.UnresolvedModuleInfo, FSharpAsync<Unit>>
+    internal sealed class AppendUnresolvedModuleLine : FSharpFunc<WorkspaceQuery.UnresolvedModuleInfo, FSharpAsync<Unit>>
     {
       public StringBuilder sb;
 
       [DebuggerNonUserCode]
-      internal bas(StringBuilder sb)
+      internal AppendUnresolvedModuleLine(StringBuilder sb)
       {
         this.sb = sb;
       }
@@ -235,7 +235,7 @@ namespace Vallavan.Prism
     }
 
     [Serializable]
-    internal sealed class bat : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed class ThenWriteDiagnosticsFile : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public FSharpAsync<Unit> computation2;
@@ -243,7 +243,7 @@ namespace Vallavan.Prism
 
 
       [DebuggerNonUserCode]
-      internal bat(FSharpAsync<Unit> computation2)
+      internal ThenWriteDiagnosticsFile(FSharpAsync<Unit> computation2)
       {
         this.computation2 = computation2;
       }
@@ -255,7 +255,7 @@ namespace Vallavan.Prism
     }
 
     [Serializable]
-    internal sealed class bau : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+    internal sealed class CompilationErrorsThenWriteFile : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public FSharpAsync<Unit> computation1;
@@ -266,7 +266,7 @@ namespace Vallavan.Prism
 
 
       [DebuggerNonUserCode]
-      internal bau(FSharpAsync<Unit> computation1, FSharpFunc<Unit, FSharpAsync<Unit>> part2)
+      internal CompilationErrorsThenWriteFile(FSharpAsync<Unit> computation1, FSharpFunc<Unit, FSharpAsync<Unit>> part2)
       {
         this.computation1 = computation1;
         this.part2 = part2;
@@ -279,7 +279,7 @@ namespace Vallavan.Prism
     }
 
     [Serializable]
-    internal sealed class bav : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed class AppendCompilationErrorsSection : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
       public WorkspaceDialogContext ctx;
 
@@ -290,7 +290,7 @@ namespace Vallavan.Prism
       public StringBuilder sb;
 
       [DebuggerNonUserCode]
-      internal bav(WorkspaceDialogContext ctx, Uri outputFile, WorkspaceQuery.WorkspaceDiagnosticsSummary summary, StringBuilder sb)
+      internal AppendCompilationErrorsSection(WorkspaceDialogContext ctx, Uri outputFile, WorkspaceQuery.WorkspaceDiagnosticsSummary summary, StringBuilder sb)
       {
         this.ctx = ctx;
         this.outputFile = outputFile;
@@ -310,7 +310,7 @@ namespace Vallavan.Prism
           StringBuilderOperators.op_PlusDivideEquals<string>(this.sb, "--------------------------------------------------------------------------------");
           StringBuilderOperators.op_PlusDivideEquals<string>(this.sb, "Compilation unit errors:");
           IEnumerable<CompilationUnitViewModel> cuError = this.ctx.ViewModel.CompilationUnitDiagnostics.diagnosticCompilationUnitsView.source;
-          FSharpFunc<CompilationUnitViewModel, FSharpAsync<Unit>> func = new baw(this.sb);
+          FSharpFunc<CompilationUnitViewModel, FSharpAsync<Unit>> func = new AppendCompilationErrorLine(this.sb);
           // One line is appended per compilation unit in the view's source order.
           computation3 = ExtraTopLevelOperators.DefaultAsyncBuilder.For<CompilationUnitViewModel>(cuError, func);
         }
@@ -319,18 +319,18 @@ namespace Vallavan.Prism
           computation3 = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }
         FSharpAsync<Unit> computation = computation3;
-        FSharpFunc<Unit, FSharpAsync<Unit>> part2 = new bat(ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new bax(outputFile, sb)));
-        return AsyncPrimitives.MakeAsync<Unit>(new bau(computation, part2));
+        FSharpFunc<Unit, FSharpAsync<Unit>> part2 = new ThenWriteDiagnosticsFile(ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new WriteDiagnosticsFile(outputFile, sb)));
+        return AsyncPrimitives.MakeAsync<Unit>(new CompilationErrorsThenWriteFile(computation, part2));
       }
     }
 
     [Serializable]
-    internal sealed class baw : FSharpFunc<CompilationUnitViewModel, FSharpAsync<Unit>>
+    internal sealed class AppendCompilationErrorLine : FSharpFunc<CompilationUnitViewModel, FSharpAsync<Unit>>
     {
       public StringBuilder sb;
 
       [DebuggerNonUserCode]
-      internal baw(StringBuilder sb)
+      internal AppendCompilationErrorLine(StringBuilder sb)
       {
         this.sb = sb;
       }
@@ -344,14 +344,14 @@ namespace Vallavan.Prism
     }
 
     [Serializable]
-    internal sealed class bax : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed class WriteDiagnosticsFile : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
       public Uri outputFile;
 
       public StringBuilder sb;
 
       [DebuggerNonUserCode]
-      internal bax(Uri outputFile, StringBuilder sb)
+      internal WriteDiagnosticsFile(Uri outputFile, StringBuilder sb)
       {
         this.outputFile = outputFile;
         this.sb = sb;
@@ -371,7 +371,7 @@ namespace Vallavan.Prism
     }
 
     [Serializable]
-    internal sealed class bay : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed class StartInsightReport : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
       public WorkspaceDialogContext ctx;
 
@@ -380,7 +380,7 @@ namespace Vallavan.Prism
       public int alObject;
 
       [DebuggerNonUserCode]
-      internal bay(WorkspaceDialogContext ctx, Uri outputFile, int alObject)
+      internal StartInsightReport(WorkspaceDialogContext ctx, Uri outputFile, int alObject)
       {
         this.ctx = ctx;
         this.outputFile = outputFile;
@@ -434,19 +434,19 @@ namespace Vallavan.Prism
         }
         computation1 = computation2;
         // The report body is delayed so it only runs after the wait step has finished.
-        FSharpFunc<Unit, FSharpAsync<Unit>> part2 = new baz(ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new bbj(this.ctx, this.outputFile, objectRef)));
-        return AsyncPrimitives.MakeAsync<Unit>(new bba(computation1, part2));
+        FSharpFunc<Unit, FSharpAsync<Unit>> part2 = new ThenOpenObjectForInsights(ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new OpenObjectThenInsightReport(this.ctx, this.outputFile, objectRef)));
+        return AsyncPrimitives.MakeAsync<Unit>(new AwaitGraphThenInsightReport(computation1, part2));
       }
     }
 
     [Serializable]
-    internal sealed class baz : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed class ThenOpenObjectForInsights : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public FSharpAsync<Unit> computation2;
 
       [DebuggerNonUserCode]
-      internal baz(FSharpAsync<Unit> computation2)
+      internal ThenOpenObjectForInsights(FSharpAsync<Unit> computation2)
       {
         this.computation2 = computation2;
       }
@@ -458,9 +458,9 @@ namespace Vallavan.Prism
     }
 
     [Serializable]
-    internal sealed partial class bba : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+    internal sealed partial class AwaitGraphThenInsightReport : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
     {
-        internal bba(FSharpAsync<Unit> computation1, FSharpFunc<Unit, FSharpAsync<Unit>> part2) { this.computation1 = computation1; this.part2 = part2; }
+        internal AwaitGraphThenInsightReport(FSharpAsync<Unit> computation1, FSharpFunc<Unit, FSharpAsync<Unit>> part2) { this.computation1 = computation1; this.part2 = part2; }
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public FSharpAsync<Unit> computation1;
 

@@ -11,8 +11,8 @@ namespace Vallavan.Prism
   public static partial class WorkspaceReports
   {
     // The diagnostics report once the code graph's status is known: its heading (the workspace,
-    // the time and the graph's status), then the summary's sections (bar), then the file (bax).
-    internal sealed partial class bal
+    // the time and the graph's status), then the summary's sections (AppendUnresolvedModulesSection), then the file (WriteDiagnosticsFile).
+    internal sealed partial class WriteDiagnosticsReport
     {
       public override FSharpAsync<Unit> Invoke(FSharpOption<CodeGraphStatus> status)
       {
@@ -25,7 +25,7 @@ namespace Vallavan.Prism
         var summary = WorkspaceQuery.WorkspaceDiagnosticsSummary.Of(this.ctx.Workspace.Symbols, compilationUnits.Count);
         sb.AppendLine("Unresolved modules: " + summary.UnresolvedModuleCount);
         sb.AppendLine("Compilation units with errors: " + summary.CompilationUnitErrorCount);
-        return new bar(this.ctx, this.outputFile, summary, sb).Invoke(null);
+        return new AppendUnresolvedModulesSection(this.ctx, this.outputFile, summary, sb).Invoke(null);
       }
     }
   }

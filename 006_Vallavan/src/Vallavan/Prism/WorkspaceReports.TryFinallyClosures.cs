@@ -11,10 +11,10 @@ namespace Vallavan.Prism;
 
 public static partial class WorkspaceReports
 {
-  internal sealed partial class bcp<a, b, c> : FSharpFunc<Unit, Unit> where b : Exception
+  internal sealed partial class FinallyResultOnNext<a, b, c> : FSharpFunc<Unit, Unit> where b : Exception
   {
     [DebuggerNonUserCode]
-    internal bcp(FSharpChoice<a, b, c> compResult, FSharpFunc<a, Unit> tupledArg0, FSharpFunc<Exception, Unit> tupledArg1, FSharpFunc<c, Unit> tupledArg2)
+    internal FinallyResultOnNext(FSharpChoice<a, b, c> compResult, FSharpFunc<a, Unit> tupledArg0, FSharpFunc<Exception, Unit> tupledArg1, FSharpFunc<c, Unit> tupledArg2)
     {
       this.compResult = compResult;
       this.tupledArg0 = tupledArg0;
@@ -330,7 +330,7 @@ public static partial class WorkspaceReports
     public override Unit Invoke(Unit unitVar0)
     {
       // This is the clean-up continuation for a successful clean-up. kbc, not kbf, receives the
-      // saved outcome here, so this type serves a different composition than bcp.
+      // saved outcome here, so this type serves a different composition than FinallyResultOnNext.
       kbc<TResult, TError, TCancel, Exception, Exception>(compResult, FSharpChoice<Unit, Exception, Exception>.NewChoice1Of3((Unit)null), tupledArg0, tupledArg1, tupledArg2);
       return null;
     }

@@ -29,7 +29,7 @@ namespace Vallavan.Prism
 
         public static FSharpAsync<Unit> exportImmediateInsightsReportAsync(WorkspaceDialogContext ctx, Uri outputFile, int alObject)
         {
-            return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new bay(ctx, outputFile, alObject));
+            return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new StartInsightReport(ctx, outputFile, alObject));
         }
 
         /// <summary>

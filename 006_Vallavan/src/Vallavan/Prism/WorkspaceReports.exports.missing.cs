@@ -74,13 +74,13 @@ namespace Vallavan.Prism
 
         /// <summary>Opens the object's page, lets the page settle, then writes its insights (InsightAnalysisReportDelay).</summary>
         [Serializable]
-        internal sealed class bbj : FSharpFunc<Unit, FSharpAsync<Unit>>
+        internal sealed class OpenObjectThenInsightReport : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             public WorkspaceDialogContext ctx;
             public Uri outputFile;
             public QualifiedObjectReference objectRef;
 
-            internal bbj(WorkspaceDialogContext ctx, Uri outputFile, QualifiedObjectReference objectRef)
+            internal OpenObjectThenInsightReport(WorkspaceDialogContext ctx, Uri outputFile, QualifiedObjectReference objectRef)
             {
                 this.ctx = ctx;
                 this.outputFile = outputFile;

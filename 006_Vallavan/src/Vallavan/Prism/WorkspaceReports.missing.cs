@@ -68,19 +68,19 @@ namespace Vallavan.Prism
         internal static FSharpFunc<Tuple<FSharpFunc<Unit, Unit>, FSharpFunc<Exception, Unit>, FSharpFunc<OperationCanceledException, Unit>>, Unit> withCompensation(FSharpAsync<Unit> computation, FSharpAsync<Unit> compensation, CancellationToken ct) =>
             startWithCompensation(computation, compensation, ct);
 
-        internal sealed partial class bak
+        internal sealed partial class ReturnCodeGraphStatus
         {
             public FSharpOption<Vallavan.Graph.CodeGraphStatus> value;
         }
 
-        internal sealed partial class bba
+        internal sealed partial class AwaitGraphThenInsightReport
         {
             /// <summary>Runs the wait, then the report's second part.</summary>
             public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) =>
                 AsyncPrimitives.Bind<Unit, Unit>(ctxt, this.computation1, this.part2);
         }
 
-        internal sealed partial class bcp<a, b, c>
+        internal sealed partial class FinallyResultOnNext<a, b, c>
         {
             public FSharpChoice<a, b, c> compResult;
 
