@@ -118,7 +118,7 @@ namespace Vallavan.Prism
             AsyncBuilder builder = ExtraTopLevelOperators.DefaultAsyncBuilder;
 
             return builder.Bind<Unit, ObjectSweepReport>(
-                UIThreadExtensions.orr(),
+                UIThreadExtensions.switchToUI(),
                 FSharpFunc<Unit, FSharpAsync<ObjectSweepReport>>.FromConverter(_ =>
                     builder.Using<CancellationTokenSource, ObjectSweepReport>(
                         CancellationTokenSource.CreateLinkedTokenSource(cancellationToken),

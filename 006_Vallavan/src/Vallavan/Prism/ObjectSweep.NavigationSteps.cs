@@ -16,7 +16,7 @@ namespace Vallavan.Prism;
 
 public static partial class ObjectSweep
 {
-  internal sealed partial class biz : FSharpFunc<Unit, FSharpAsync<Unit>>
+  internal sealed partial class SweepNextObject : FSharpFunc<Unit, FSharpAsync<Unit>>
   {
     public override FSharpAsync<Unit> Invoke(Unit unitVar)
     {
@@ -169,9 +169,9 @@ public static partial class ObjectSweep
     }
 
     /// <summary>
-    /// The order is fixed: navigate, and catch any failure, then run bjo to collect results.
+    /// The order is fixed: navigate, and catch any failure, then run StartObjectPass to collect results.
     /// Because the catch sits around navigation only, a failed page still produces a result, and
-    /// failures inside bjo are not caught here.
+    /// failures inside StartObjectPass are not caught here.
     /// </summary>
     public override FSharpAsync<Unit> Invoke(IDisposable frameWatch)
     {
@@ -179,7 +179,7 @@ public static partial class ObjectSweep
       FSharpAsync<Unit> computation = AsyncPrimitives.MakeAsync<Unit>(new NavigationTryWith(ctx, symbols, link, errors, details, computation2));
       // This reuses the computation2 variable. The navigation computation has already been
       // captured in NavigationTryWith above, so overwriting it does not change what runs first.
-      computation2 = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new bjo(ctx, options, cts, symbols, progress, bindingMetrics, entries, rowCounts, rowSamples, stoppedEarly, index, qoref, idAndName, link, logged, bindingFailures, errors, details, declarations, pageTimes, jumpTimes, objectClock, firstFrame));
+      computation2 = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new StartObjectPass(ctx, options, cts, symbols, progress, bindingMetrics, entries, rowCounts, rowSamples, stoppedEarly, index, qoref, idAndName, link, logged, bindingFailures, errors, details, declarations, pageTimes, jumpTimes, objectClock, firstFrame));
       FSharpFunc<Unit, FSharpAsync<Unit>> part2 = new ReturnComputation(computation2);
       return AsyncPrimitives.MakeAsync<Unit>(new BindComputations(computation, part2));
     }
@@ -473,9 +473,9 @@ public static partial class ObjectSweep
   }
 
   [Serializable]
-  internal sealed partial class bjo : FSharpFunc<Unit, FSharpAsync<Unit>>
+  internal sealed partial class StartObjectPass : FSharpFunc<Unit, FSharpAsync<Unit>>
   {
-      internal bjo(WorkspaceDialogContext ctx, ObjectSweepOptions options, CancellationTokenSource cts, WorkspaceSymbolIndex symbols, ProgressDialogViewModel progress, IBindingFailureMetrics bindingMetrics, List<ObjectSweepEntry> entries, Dictionary<string, int> rowCounts, List<ObjectSweepRowSample> rowSamples, FSharpRef<FSharpOption<string>> stoppedEarly, FSharpRef<int> index, QualifiedObjectReference qoref, IdAndName idAndName, Link link, int logged, int bindingFailures, List<string> errors, List<string> details, FSharpRef<int> declarations, FSharpRef<FSharpList<double>> pageTimes, FSharpRef<FSharpList<double>> jumpTimes, Stopwatch objectClock, FSharpRef<FSharpOption<double>> firstFrame) { this.ctx = ctx; this.options = options; this.cts = cts; this.symbols = symbols; this.progress = progress; this.bindingMetrics = bindingMetrics; this.entries = entries; this.rowCounts = rowCounts; this.rowSamples = rowSamples; this.stoppedEarly = stoppedEarly; this.index = index; this.qoref = qoref; this.idAndName = idAndName; this.link = link; this.logged = logged; this.bindingFailures = bindingFailures; this.errors = errors; this.details = details; this.declarations = declarations; this.pageTimes = pageTimes; this.jumpTimes = jumpTimes; this.objectClock = objectClock; this.firstFrame = firstFrame; }
+      internal StartObjectPass(WorkspaceDialogContext ctx, ObjectSweepOptions options, CancellationTokenSource cts, WorkspaceSymbolIndex symbols, ProgressDialogViewModel progress, IBindingFailureMetrics bindingMetrics, List<ObjectSweepEntry> entries, Dictionary<string, int> rowCounts, List<ObjectSweepRowSample> rowSamples, FSharpRef<FSharpOption<string>> stoppedEarly, FSharpRef<int> index, QualifiedObjectReference qoref, IdAndName idAndName, Link link, int logged, int bindingFailures, List<string> errors, List<string> details, FSharpRef<int> declarations, FSharpRef<FSharpList<double>> pageTimes, FSharpRef<FSharpList<double>> jumpTimes, Stopwatch objectClock, FSharpRef<FSharpOption<double>> firstFrame) { this.ctx = ctx; this.options = options; this.cts = cts; this.symbols = symbols; this.progress = progress; this.bindingMetrics = bindingMetrics; this.entries = entries; this.rowCounts = rowCounts; this.rowSamples = rowSamples; this.stoppedEarly = stoppedEarly; this.index = index; this.qoref = qoref; this.idAndName = idAndName; this.link = link; this.logged = logged; this.bindingFailures = bindingFailures; this.errors = errors; this.details = details; this.declarations = declarations; this.pageTimes = pageTimes; this.jumpTimes = jumpTimes; this.objectClock = objectClock; this.firstFrame = firstFrame; }
     public WorkspaceDialogContext ctx;
 
     public ObjectSweepOptions options;

@@ -16,7 +16,7 @@ namespace Vallavan.Prism
     /// earlier ones wrote.
     /// </summary>
     [Serializable]
-    internal sealed class bkd : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed class WaitThenExerciseObject : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
       public WorkspaceDialogContext ctx;
 
@@ -69,7 +69,7 @@ namespace Vallavan.Prism
       public FSharpMap<ObjectOpenStage, double> openStages;
 
       [System.Diagnostics.DebuggerNonUserCode]
-      internal bkd(WorkspaceDialogContext ctx, ObjectSweepOptions options, CancellationTokenSource cts, Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols, Vallavan.Prism.ViewModel.ProgressDialogViewModel progress, Vallavan.Prism.Mvvm.Helpers.Bindings.IBindingFailureMetrics bindingMetrics, List<ObjectSweepEntry> entries, Dictionary<string, int> rowCounts, List<ObjectSweepRowSample> rowSamples, FSharpRef<FSharpOption<string>> stoppedEarly, FSharpRef<int> index, Vallavan.Workspace.QualifiedObjectReference qoref, Vallavan.Syntax.IdAndName idAndName, Vallavan.Semantics.Link link, int logged, int bindingFailures, List<string> errors, List<string> details, FSharpRef<int> declarations, FSharpRef<FSharpList<double>> pageTimes, FSharpRef<FSharpList<double>> jumpTimes, Stopwatch objectClock, FSharpRef<FSharpOption<double>> firstFrame, double opened, FSharpMap<ObjectOpenStage, double> openStages)
+      internal WaitThenExerciseObject(WorkspaceDialogContext ctx, ObjectSweepOptions options, CancellationTokenSource cts, Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols, Vallavan.Prism.ViewModel.ProgressDialogViewModel progress, Vallavan.Prism.Mvvm.Helpers.Bindings.IBindingFailureMetrics bindingMetrics, List<ObjectSweepEntry> entries, Dictionary<string, int> rowCounts, List<ObjectSweepRowSample> rowSamples, FSharpRef<FSharpOption<string>> stoppedEarly, FSharpRef<int> index, Vallavan.Workspace.QualifiedObjectReference qoref, Vallavan.Syntax.IdAndName idAndName, Vallavan.Semantics.Link link, int logged, int bindingFailures, List<string> errors, List<string> details, FSharpRef<int> declarations, FSharpRef<FSharpList<double>> pageTimes, FSharpRef<FSharpList<double>> jumpTimes, Stopwatch objectClock, FSharpRef<FSharpOption<double>> firstFrame, double opened, FSharpMap<ObjectOpenStage, double> openStages)
       {
         this.ctx = ctx;
         this.options = options;
@@ -100,13 +100,13 @@ namespace Vallavan.Prism
 
       /// <summary>
       /// First step for one object: waits for deferred work to settle. Its bool result becomes the
-      /// starting idle value in bke.
+      /// starting idle value in ScrollJumpThenRecord.
       /// </summary>
       public override FSharpAsync<Unit> Invoke(Unit unitVar)
       {
         // The wait is created here, so each call of this step starts a new wait.
         FSharpAsync<bool> computation = ObjectSweep.waitForDeferredWorkAsync();
-        return AsyncPrimitives.MakeAsync(new ObjectSweep.bkf(ctx, options, cts, symbols, progress, bindingMetrics, entries, rowCounts, rowSamples, stoppedEarly, index, qoref, idAndName, link, logged, bindingFailures, errors, details, declarations, pageTimes, jumpTimes, objectClock, firstFrame, opened, openStages, computation));
+        return AsyncPrimitives.MakeAsync(new ObjectSweep.AwaitDeferredWork(ctx, options, cts, symbols, progress, bindingMetrics, entries, rowCounts, rowSamples, stoppedEarly, index, qoref, idAndName, link, logged, bindingFailures, errors, details, declarations, pageTimes, jumpTimes, objectClock, firstFrame, opened, openStages, computation));
       }
     }
 
@@ -115,7 +115,7 @@ namespace Vallavan.Prism
     /// recording step always runs.
     /// </summary>
     [Serializable]
-    internal sealed class bke : FSharpFunc<bool, FSharpAsync<Unit>>
+    internal sealed class ScrollJumpThenRecord : FSharpFunc<bool, FSharpAsync<Unit>>
     {
       public WorkspaceDialogContext ctx;
 
@@ -168,7 +168,7 @@ namespace Vallavan.Prism
       public FSharpMap<ObjectOpenStage, double> openStages;
 
       [System.Diagnostics.DebuggerNonUserCode]
-      internal bke(WorkspaceDialogContext ctx, ObjectSweepOptions options, CancellationTokenSource cts, Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols, Vallavan.Prism.ViewModel.ProgressDialogViewModel progress, Vallavan.Prism.Mvvm.Helpers.Bindings.IBindingFailureMetrics bindingMetrics, List<ObjectSweepEntry> entries, Dictionary<string, int> rowCounts, List<ObjectSweepRowSample> rowSamples, FSharpRef<FSharpOption<string>> stoppedEarly, FSharpRef<int> index, Vallavan.Workspace.QualifiedObjectReference qoref, Vallavan.Syntax.IdAndName idAndName, Vallavan.Semantics.Link link, int logged, int bindingFailures, List<string> errors, List<string> details, FSharpRef<int> declarations, FSharpRef<FSharpList<double>> pageTimes, FSharpRef<FSharpList<double>> jumpTimes, Stopwatch objectClock, FSharpRef<FSharpOption<double>> firstFrame, double opened, FSharpMap<ObjectOpenStage, double> openStages)
+      internal ScrollJumpThenRecord(WorkspaceDialogContext ctx, ObjectSweepOptions options, CancellationTokenSource cts, Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols, Vallavan.Prism.ViewModel.ProgressDialogViewModel progress, Vallavan.Prism.Mvvm.Helpers.Bindings.IBindingFailureMetrics bindingMetrics, List<ObjectSweepEntry> entries, Dictionary<string, int> rowCounts, List<ObjectSweepRowSample> rowSamples, FSharpRef<FSharpOption<string>> stoppedEarly, FSharpRef<int> index, Vallavan.Workspace.QualifiedObjectReference qoref, Vallavan.Syntax.IdAndName idAndName, Vallavan.Semantics.Link link, int logged, int bindingFailures, List<string> errors, List<string> details, FSharpRef<int> declarations, FSharpRef<FSharpList<double>> pageTimes, FSharpRef<FSharpList<double>> jumpTimes, Stopwatch objectClock, FSharpRef<FSharpOption<double>> firstFrame, double opened, FSharpMap<ObjectOpenStage, double> openStages)
       {
         this.ctx = ctx;
         this.options = options;
@@ -199,13 +199,13 @@ namespace Vallavan.Prism
 
       /// <summary>
       /// Runs once the deferred-work wait has finished, with its result as idleAfterOpen. The
-      /// scroll and jump steps run first, if they run at all, and the recording step in bkr runs
+      /// scroll and jump steps run first, if they run at all, and the recording step in SettleAndRecordObject runs
       /// after them in every case.
       /// </summary>
       public override FSharpAsync<Unit> Invoke(bool idleAfterOpen)
       {
-        // The flag goes into a shared ref so that the scroll steps can clear it and bkr reads the
-        // final value. A plain bool would reach bkr only as a copy of the value it had at this
+        // The flag goes into a shared ref so that the scroll steps can clear it and SettleAndRecordObject reads the
+        // final value. A plain bool would reach SettleAndRecordObject only as a copy of the value it had at this
         // point.
         FSharpRef<bool> idle = new FSharpRef<bool>(idleAfterOpen);
         FSharpAsync<Unit> part1;
@@ -219,17 +219,17 @@ namespace Vallavan.Prism
             // Each virtualized view under ctx.Window is scrolled through in turn, one after another
             // and never in parallel. All of them use the same cts, so cancelling it stops the
             // remaining views as well as the jump step.
-            cancellableTask = ExtraTopLevelOperators.DefaultAsyncBuilder.For<global::System.Windows.Controls.ScrollViewer>(ObjectSweep.virtualizedViews(ctx.Window), new ObjectSweep.bki(cts, pageTimes, idle));
+            cancellableTask = ExtraTopLevelOperators.DefaultAsyncBuilder.For<global::System.Windows.Controls.ScrollViewer>(ObjectSweep.virtualizedViews(ctx.Window), new ObjectSweep.ScrollThroughView(cts, pageTimes, idle));
 
             // The jump step is wrapped in Delay so that it is only built when the scrolling has
             // finished. It shares jumpTimes and the idle ref with the scroll step.
             FSharpAsync<Unit> computation1 = ObjectSweep.jumpThroughViewsAsync(ctx, cts, jumpTimes, idle);
 
-            part2 = new ObjectSweep.bkj(computation1);
+            part2 = new ObjectSweep.ThenJumpThroughViews(computation1);
 
             // Binds the scroll loop and then the jump step, so jumps always follow a full pass
             // over every view.
-            FSharpFunc<AsyncActivation<Unit>, AsyncReturn> scrollThenJump = new ObjectSweep.bkk(cancellableTask, part2);
+            FSharpFunc<AsyncActivation<Unit>, AsyncReturn> scrollThenJump = new ObjectSweep.ScrollThenJump(cancellableTask, part2);
 
             part1 = AsyncPrimitives.MakeAsync(scrollThenJump);
           }
@@ -246,19 +246,19 @@ namespace Vallavan.Prism
         // every page time, jump time and idle change they made. The ints and the double (logged,
         // bindingFailures, opened) are copied values, so a change made to them in an earlier step
         // does not show up here.
-        FSharpAsync<Unit> computation = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new ObjectSweep.bkr(ctx, options, symbols, progress, bindingMetrics, entries, rowCounts, rowSamples, stoppedEarly, index, qoref, idAndName, link, logged, bindingFailures, errors, details, declarations, pageTimes, jumpTimes, objectClock, firstFrame, opened, openStages, idle));
+        FSharpAsync<Unit> computation = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new ObjectSweep.SettleAndRecordObject(ctx, options, symbols, progress, bindingMetrics, entries, rowCounts, rowSamples, stoppedEarly, index, qoref, idAndName, link, logged, bindingFailures, errors, details, declarations, pageTimes, jumpTimes, objectClock, firstFrame, opened, openStages, idle));
 
-        part2 = new ObjectSweep.bkg(computation);
+        part2 = new ObjectSweep.ThenSettleAndRecord(computation);
 
-        return AsyncPrimitives.MakeAsync(new ObjectSweep.bkh(cancellableTask, part2));
+        return AsyncPrimitives.MakeAsync(new ObjectSweep.ExerciseThenRecord(cancellableTask, part2));
       }
     }
 
     /// <summary>
-    /// Binds the deferred-work wait to bke, passing all the per-object state along unchanged.
+    /// Binds the deferred-work wait to ScrollJumpThenRecord, passing all the per-object state along unchanged.
     /// </summary>
     [Serializable]
-    internal sealed class bkf : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+    internal sealed class AwaitDeferredWork : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
     {
       public WorkspaceDialogContext ctx;
 
@@ -314,7 +314,7 @@ namespace Vallavan.Prism
       public FSharpAsync<bool> computation;
 
       [System.Diagnostics.DebuggerNonUserCode]
-      internal bkf(WorkspaceDialogContext ctx, ObjectSweepOptions options, CancellationTokenSource cts, Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols, Vallavan.Prism.ViewModel.ProgressDialogViewModel progress, Vallavan.Prism.Mvvm.Helpers.Bindings.IBindingFailureMetrics bindingMetrics, List<ObjectSweepEntry> entries, Dictionary<string, int> rowCounts, List<ObjectSweepRowSample> rowSamples, FSharpRef<FSharpOption<string>> stoppedEarly, FSharpRef<int> index, Vallavan.Workspace.QualifiedObjectReference qoref, Vallavan.Syntax.IdAndName idAndName, Vallavan.Semantics.Link link, int logged, int bindingFailures, List<string> errors, List<string> details, FSharpRef<int> declarations, FSharpRef<FSharpList<double>> pageTimes, FSharpRef<FSharpList<double>> jumpTimes, Stopwatch objectClock, FSharpRef<FSharpOption<double>> firstFrame, double opened, FSharpMap<ObjectOpenStage, double> openStages, FSharpAsync<bool> computation)
+      internal AwaitDeferredWork(WorkspaceDialogContext ctx, ObjectSweepOptions options, CancellationTokenSource cts, Vallavan.Index.Symbol.WorkspaceSymbolIndex symbols, Vallavan.Prism.ViewModel.ProgressDialogViewModel progress, Vallavan.Prism.Mvvm.Helpers.Bindings.IBindingFailureMetrics bindingMetrics, List<ObjectSweepEntry> entries, Dictionary<string, int> rowCounts, List<ObjectSweepRowSample> rowSamples, FSharpRef<FSharpOption<string>> stoppedEarly, FSharpRef<int> index, Vallavan.Workspace.QualifiedObjectReference qoref, Vallavan.Syntax.IdAndName idAndName, Vallavan.Semantics.Link link, int logged, int bindingFailures, List<string> errors, List<string> details, FSharpRef<int> declarations, FSharpRef<FSharpList<double>> pageTimes, FSharpRef<FSharpList<double>> jumpTimes, Stopwatch objectClock, FSharpRef<FSharpOption<double>> firstFrame, double opened, FSharpMap<ObjectOpenStage, double> openStages, FSharpAsync<bool> computation)
       {
         this.ctx = ctx;
         this.options = options;
@@ -346,7 +346,7 @@ namespace Vallavan.Prism
 
       public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
       {
-        return AsyncPrimitives.Bind(ctxt, this.computation, new ObjectSweep.bke(ctx, options, cts, symbols, progress, bindingMetrics, entries, rowCounts, rowSamples, stoppedEarly, index, qoref, idAndName, link, logged, bindingFailures, errors, details, declarations, pageTimes, jumpTimes, objectClock, firstFrame, opened, openStages));
+        return AsyncPrimitives.Bind(ctxt, this.computation, new ObjectSweep.ScrollJumpThenRecord(ctx, options, cts, symbols, progress, bindingMetrics, entries, rowCounts, rowSamples, stoppedEarly, index, qoref, idAndName, link, logged, bindingFailures, errors, details, declarations, pageTimes, jumpTimes, objectClock, firstFrame, opened, openStages));
       }
     }
 
@@ -355,13 +355,13 @@ namespace Vallavan.Prism
     /// built once, so the same instance is bound on every call.
     /// </summary>
     [Serializable]
-    internal sealed class bkg : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed class ThenSettleAndRecord : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public FSharpAsync<Unit> computation2;
 
       [System.Diagnostics.DebuggerNonUserCode]
-      internal bkg(FSharpAsync<Unit> computation2)
+      internal ThenSettleAndRecord(FSharpAsync<Unit> computation2)
       {
         this.computation2 = computation2;
       }
@@ -376,7 +376,7 @@ namespace Vallavan.Prism
     /// Runs computation1 to completion, then the async that part2 returns.
     /// </summary>
     [Serializable]
-    internal sealed class bkh : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+    internal sealed class ExerciseThenRecord : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public FSharpAsync<Unit> computation1;
@@ -385,7 +385,7 @@ namespace Vallavan.Prism
       public FSharpFunc<Unit, FSharpAsync<Unit>> part2;
 
       [System.Diagnostics.DebuggerNonUserCode]
-      internal bkh(FSharpAsync<Unit> computation1, FSharpFunc<Unit, FSharpAsync<Unit>> part2)
+      internal ExerciseThenRecord(FSharpAsync<Unit> computation1, FSharpFunc<Unit, FSharpAsync<Unit>> part2)
       {
         this.computation1 = computation1;
         this.part2 = part2;
@@ -402,7 +402,7 @@ namespace Vallavan.Prism
     /// cancelling stops the scroll.
     /// </summary>
     [Serializable]
-    internal sealed class bki : FSharpFunc<global::System.Windows.Controls.ScrollViewer, FSharpAsync<Unit>>
+    internal sealed class ScrollThroughView : FSharpFunc<global::System.Windows.Controls.ScrollViewer, FSharpAsync<Unit>>
     {
       public CancellationTokenSource cts;
 
@@ -411,7 +411,7 @@ namespace Vallavan.Prism
       public FSharpRef<bool> idle;
 
       [System.Diagnostics.DebuggerNonUserCode]
-      internal bki(CancellationTokenSource cts, FSharpRef<FSharpList<double>> pageTimes, FSharpRef<bool> idle)
+      internal ScrollThroughView(CancellationTokenSource cts, FSharpRef<FSharpList<double>> pageTimes, FSharpRef<bool> idle)
       {
         this.cts = cts;
         this.pageTimes = pageTimes;
@@ -421,7 +421,7 @@ namespace Vallavan.Prism
       public override FSharpAsync<Unit> Invoke(global::System.Windows.Controls.ScrollViewer viewer)
       {
         FSharpAsync<Tuple<FSharpList<double>, bool>> computation = ObjectSweep.scrollThroughAsync(viewer, this.cts.Token);
-        return AsyncPrimitives.MakeAsync(new ObjectSweep.bkm(pageTimes, idle, computation));
+        return AsyncPrimitives.MakeAsync(new ObjectSweep.AwaitViewScroll(pageTimes, idle, computation));
       }
     }
 
@@ -429,13 +429,13 @@ namespace Vallavan.Prism
     /// Returns the jump step built earlier, ignoring its unit argument.
     /// </summary>
     [Serializable]
-    internal sealed class bkj : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed class ThenJumpThroughViews : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public FSharpAsync<Unit> computation2;
 
       [System.Diagnostics.DebuggerNonUserCode]
-      internal bkj(FSharpAsync<Unit> computation2)
+      internal ThenJumpThroughViews(FSharpAsync<Unit> computation2)
       {
         this.computation2 = computation2;
       }
@@ -450,7 +450,7 @@ namespace Vallavan.Prism
     /// Chains the scroll loop to the jump step in that order.
     /// </summary>
     [Serializable]
-    internal sealed class bkk : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+    internal sealed class ScrollThenJump : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public FSharpAsync<Unit> computation1;
@@ -459,7 +459,7 @@ namespace Vallavan.Prism
       public FSharpFunc<Unit, FSharpAsync<Unit>> part2;
 
       [System.Diagnostics.DebuggerNonUserCode]
-      internal bkk(FSharpAsync<Unit> computation1, FSharpFunc<Unit, FSharpAsync<Unit>> part2)
+      internal ScrollThenJump(FSharpAsync<Unit> computation1, FSharpFunc<Unit, FSharpAsync<Unit>> part2)
       {
         this.computation1 = computation1;
         this.part2 = part2;
@@ -475,14 +475,14 @@ namespace Vallavan.Prism
     /// Merges one viewer's scroll result into the shared page times and the idle flag.
     /// </summary>
     [Serializable]
-    internal sealed class bkl : FSharpFunc<Tuple<FSharpList<double>, bool>, FSharpAsync<Unit>>
+    internal sealed class RecordPageTimes : FSharpFunc<Tuple<FSharpList<double>, bool>, FSharpAsync<Unit>>
     {
       public FSharpRef<FSharpList<double>> pageTimes;
 
       public FSharpRef<bool> idle;
 
       [System.Diagnostics.DebuggerNonUserCode]
-      internal bkl(FSharpRef<FSharpList<double>> pageTimes, FSharpRef<bool> idle)
+      internal RecordPageTimes(FSharpRef<FSharpList<double>> pageTimes, FSharpRef<bool> idle)
       {
         this.pageTimes = pageTimes;
         this.idle = idle;
@@ -526,10 +526,10 @@ namespace Vallavan.Prism
     }
 
     /// <summary>
-    /// Binds the scroll of one viewer to bkl, which folds its result in.
+    /// Binds the scroll of one viewer to RecordPageTimes, which folds its result in.
     /// </summary>
     [Serializable]
-    internal sealed class bkm : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+    internal sealed class AwaitViewScroll : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
     {
       public FSharpRef<FSharpList<double>> pageTimes;
 
@@ -539,7 +539,7 @@ namespace Vallavan.Prism
       public FSharpAsync<Tuple<FSharpList<double>, bool>> computation;
 
       [System.Diagnostics.DebuggerNonUserCode]
-      internal bkm(FSharpRef<FSharpList<double>> pageTimes, FSharpRef<bool> idle, FSharpAsync<Tuple<FSharpList<double>, bool>> computation)
+      internal AwaitViewScroll(FSharpRef<FSharpList<double>> pageTimes, FSharpRef<bool> idle, FSharpAsync<Tuple<FSharpList<double>, bool>> computation)
       {
         this.pageTimes = pageTimes;
         this.idle = idle;
@@ -548,12 +548,12 @@ namespace Vallavan.Prism
 
       public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
       {
-        return AsyncPrimitives.Bind(ctxt, this.computation, new ObjectSweep.bkl(pageTimes, idle));
+        return AsyncPrimitives.Bind(ctxt, this.computation, new ObjectSweep.RecordPageTimes(pageTimes, idle));
       }
     }
 
     [Serializable]
-    internal sealed partial class bkn : FSharpFunc<global::System.Windows.Controls.ScrollViewer, FSharpAsync<Unit>>
+    internal sealed partial class JumpThroughView : FSharpFunc<global::System.Windows.Controls.ScrollViewer, FSharpAsync<Unit>>
     {
       public CancellationTokenSource cts;
 

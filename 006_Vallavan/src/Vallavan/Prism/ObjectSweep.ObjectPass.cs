@@ -98,7 +98,7 @@ public static partial class ObjectSweep {
                 linesPass = builder.Zero ();
             }
 
-            var rest = builder.Delay ( new bkd (
+            var rest = builder.Delay ( new WaitThenExerciseObject (
                 ctx, options, cts, symbols, progress, bindingMetrics, entries, rowCounts, rowSamples, stoppedEarly,
                 index, qoref, idAndName, link, logged, bindingFailures, errors, details, declarations,
                 pageTimes, jumpTimes, objectClock, firstFrame, openToken, prefixOpen ) );

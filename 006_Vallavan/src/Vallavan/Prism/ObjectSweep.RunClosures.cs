@@ -297,9 +297,9 @@ public static partial class ObjectSweep
             // Each failure is logged before the dialog is shown, so the log entry exists even if
             // showing the dialog fails.
             ctx.Logger.Error(ex, "Object Sweep failed");
-            // Bind first to the computation returned by orr, then show the dialog in ShowSweepFailureDialog; the
+            // Bind first to the computation returned by switchToUI, then show the dialog in ShowSweepFailureDialog; the
             // dialog call runs only after that computation has completed.
-            var switchComputation = UIThreadExtensions.orr();
+            var switchComputation = UIThreadExtensions.switchToUI();
             // Returning Some tells TryWith the exception is handled, so it does not propagate past
             // this workflow after the dialog.
             return FSharpOption<FSharpAsync<Unit>>.Some(AsyncPrimitives.MakeAsync(new ShowSweepFailureOnUI(ctx, ex, switchComputation)));
@@ -530,7 +530,7 @@ public static partial class ObjectSweep
 
         public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
         {
-            // Bind to the result of orr first, then show the failure dialog in ShowSweepFailureDialog.
+            // Bind to the result of switchToUI first, then show the failure dialog in ShowSweepFailureDialog.
             return AsyncPrimitives.Bind(ctxt, computation, new ShowSweepFailureDialog(ctx, ex));
         }
     }

@@ -20,7 +20,7 @@ using Vallavan.Workspace;
 
 namespace Vallavan.Prism
 {
-  // The parts of the object sweep that join its steps: the loop over the selected objects (biz for
+  // The parts of the object sweep that join its steps: the loop over the selected objects (SweepNextObject for
   // each one, then the report in RunSweep), the hand-over between the per-object steps, and the
   // measurements the steps call (scrolling, jumping, frame checks, logged errors, git state).
   public static partial class ObjectSweep
@@ -61,7 +61,7 @@ namespace Vallavan.Prism
           FSharpFunc<Unit, bool>.FromConverter(_ => stoppedEarly.contents == null && index.contents < selected.Length),
           // Each object starts on the UI thread, whichever thread the last wait ended on.
           builder.Bind(UIThreadExtensions.switchToUI(), FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter(_ =>
-            builder.Delay(new biz(ctx, options, cts, symbols, progress, bindingMetrics, entries, rowCounts, rowSamples, stoppedEarly, index, selected)))));
+            builder.Delay(new SweepNextObject(ctx, options, cts, symbols, progress, bindingMetrics, entries, rowCounts, rowSamples, stoppedEarly, index, selected)))));
         // The window closes and the binding listener is detached also when the loop fails.
         FSharpAsync<Unit> swept = builder.TryFinally(
           AsyncPrimitives.MakeAsync(new RunLogged(ctx, loop)),
@@ -72,7 +72,7 @@ namespace Vallavan.Prism
       }));
     }
 
-    internal sealed partial class biz
+    internal sealed partial class SweepNextObject
     {
       public WorkspaceDialogContext ctx;
       public ObjectSweepOptions options;
@@ -87,7 +87,7 @@ namespace Vallavan.Prism
       public FSharpRef<int> index;
       public FSharpList<Tuple<QualifiedObjectReference, IdAndName>> selected;
 
-      internal biz(WorkspaceDialogContext ctx, ObjectSweepOptions options, CancellationTokenSource cts, WorkspaceSymbolIndex symbols,
+      internal SweepNextObject(WorkspaceDialogContext ctx, ObjectSweepOptions options, CancellationTokenSource cts, WorkspaceSymbolIndex symbols,
         ProgressDialogViewModel progress, IBindingFailureMetrics bindingMetrics, List<ObjectSweepEntry> entries,
         Dictionary<string, int> rowCounts, List<ObjectSweepRowSample> rowSamples, FSharpRef<FSharpOption<string>> stoppedEarly,
         FSharpRef<int> index, FSharpList<Tuple<QualifiedObjectReference, IdAndName>> selected)
@@ -108,7 +108,7 @@ namespace Vallavan.Prism
     }
 
     /// <summary>After the object's page is open: follows its declaration lines (ObjectPass) and goes on from there.</summary>
-    internal sealed partial class bjo
+    internal sealed partial class StartObjectPass
     {
       public override FSharpAsync<Unit> Invoke(Unit unitVar) =>
         ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(new ObjectPass(ctx, options, cts, symbols, progress, bindingMetrics, entries,
@@ -145,7 +145,7 @@ namespace Vallavan.Prism
 
     /// <summary>The last step for one object: settles it and records its entry (RecordEntryStep).</summary>
     [Serializable]
-    internal sealed class bkr : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed class SettleAndRecordObject : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
       public WorkspaceDialogContext ctx;
       public ObjectSweepOptions options;
@@ -173,7 +173,7 @@ namespace Vallavan.Prism
       public FSharpMap<ObjectOpenStage, double> openStages;
       public FSharpRef<bool> idle;
 
-      internal bkr(WorkspaceDialogContext ctx, ObjectSweepOptions options, WorkspaceSymbolIndex symbols, ProgressDialogViewModel progress,
+      internal SettleAndRecordObject(WorkspaceDialogContext ctx, ObjectSweepOptions options, WorkspaceSymbolIndex symbols, ProgressDialogViewModel progress,
         IBindingFailureMetrics bindingMetrics, List<ObjectSweepEntry> entries, Dictionary<string, int> rowCounts,
         List<ObjectSweepRowSample> rowSamples, FSharpRef<FSharpOption<string>> stoppedEarly, FSharpRef<int> index,
         QualifiedObjectReference qoref, IdAndName idAndName, Link link, int logged, int bindingFailures, List<string> errors,
@@ -215,9 +215,9 @@ namespace Vallavan.Prism
             declarations, pageTimes, jumpTimes, objectClock, firstFrame, idle, stages, loggedErrors)));
     }
 
-    internal sealed partial class bkn
+    internal sealed partial class JumpThroughView
     {
-      internal bkn(CancellationTokenSource cts, FSharpRef<FSharpList<double>> jumpTimes, FSharpRef<bool> idle)
+      internal JumpThroughView(CancellationTokenSource cts, FSharpRef<FSharpList<double>> jumpTimes, FSharpRef<bool> idle)
       {
         this.cts = cts;
         this.jumpTimes = jumpTimes;
