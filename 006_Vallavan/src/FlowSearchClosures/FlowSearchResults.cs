@@ -67,7 +67,7 @@ internal sealed class ShortestPathNodeView : FSharpFunc<Unit, FSharpAsync<object
     if (declRef != null)
       return ((IMemoryUnsafeWorkspaceService)this.@this.workspaceService).GetDeclarationPathUiAsync(declRef.Value, (FSharpOption<DeclarationReference>)null, FSharpOption<bool>.Some(true));
     
-    FSharpAsync<Unit> computation = UIThreadExtensions.orr();
+    FSharpAsync<Unit> computation = UIThreadExtensions.switchToUI();
     
     return AsyncPrimitives.MakeAsync<object>(new BindSelectedNodePlaceholder(computation));
   }

@@ -18,14 +18,8 @@ public static class UIThreadExtensions
         return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(UIThreadExtensions.SwitchToUIBody.Instance);
     }
 
-    /// <summary>The switch to the UI thread under the name its callers use.</summary>
-    public static FSharpAsync<Unit> orr() => switchToUI();
-
     /// <summary>The wait for a dispatcher cycle under the name its callers use.</summary>
     public static FSharpAsync<Unit> cycle(System.Windows.Threading.DispatcherPriority priority) => cycleUI(priority);
-
-    /// <summary>The wait for a dispatcher cycle (e.g. until the UI is idle) under another name its callers use.</summary>
-    public static FSharpAsync<Unit> ort(System.Windows.Threading.DispatcherPriority priority) => cycleUI(priority);
 
     /// <summary>
     /// Runs callback on the UI thread through UIThread.InvokeAsync and yields its result; priority

@@ -32,7 +32,7 @@ public static partial class WorkspaceDialogs
         // Delay defers all work until the async is started, and each start opens a new window.
         return builder.Delay(FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter(start =>
             builder.Bind(
-                UIThreadExtensions.orr(),
+                UIThreadExtensions.switchToUI(),
                 FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter(switched =>
                     builder.Combine(
                         builder.For<TreeNodeView<GraphDataViewModel>>(

@@ -67,7 +67,7 @@ internal static partial class CodeGraph
                     ex,
                     "Error starting code graph service",
                     new object[0]);
-                FSharpAsync<Unit> a = UIThreadExtensions.orr();
+                FSharpAsync<Unit> a = UIThreadExtensions.switchToUI();
                 // Returning Some tells TryWith the exception is handled; the start completes
                 // normally instead of rethrowing to the caller.
                 return FSharpOption<FSharpAsync<Unit>>.Some(
@@ -164,7 +164,7 @@ internal static partial class CodeGraph
                     new CodeGraph.SetCountsBind(
                         this.@this,
                         op,
-                        UIThreadExtensions.orr()));
+                        UIThreadExtensions.switchToUI()));
             }
         }
 
@@ -277,7 +277,7 @@ internal static partial class CodeGraph
                 AsyncPrimitives.MakeAsync<Unit>(
                     (FSharpFunc<AsyncActivation<Unit>, AsyncReturn>)
                     new CodeGraph.BindReturnUnit(
-                        UIThreadExtensions.ort(DispatcherPriority.ApplicationIdle)));
+                        UIThreadExtensions.cycleUI(DispatcherPriority.ApplicationIdle)));
 
             internal static readonly
                 CodeGraph.WaitForIdle Instance =
@@ -324,7 +324,7 @@ internal static partial class CodeGraph
                         new CodeGraph.TrimStackTraceBind(
                             this.@this,
                             this.ex,
-                            UIThreadExtensions.orr()));
+                            UIThreadExtensions.switchToUI()));
 
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
             }

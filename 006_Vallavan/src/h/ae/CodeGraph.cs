@@ -349,7 +349,7 @@ namespace h.ae
                 // effect.
                 if (!this.@this.workspace.IsDisposed)
                 {
-                    FSharpAsync<Unit> switchContext = UIThreadExtensions.orr();
+                    FSharpAsync<Unit> switchContext = UIThreadExtensions.switchToUI();
                     // Navigation is bound after the context switch completes, so it never starts
                     // before that switch.
                     return AsyncPrimitives.MakeAsync<Unit>(new RefreshBind(this.@this, switchContext));

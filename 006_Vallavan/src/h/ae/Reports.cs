@@ -455,7 +455,7 @@ internal static partial class Reports
         clock.contents.Restart();
         // The thread switch runs before the progress update, since Progress is a view-model
         // property that the UI observes.
-        var computation = UIThreadExtensions.orr();
+        var computation = UIThreadExtensions.switchToUI();
         return AsyncPrimitives.MakeAsync<Unit>(new BindIncrementProgress(op, computation));
       }
       return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
@@ -1064,7 +1064,7 @@ internal static partial class Reports
       ImmutableArray<itm<bool, bool, string, string>> results = ImmutableArray.CreateRange<itm<bool, bool, string, string>>(SeqModule.Map<KeyValuePair<Tuple<ReportKind,ReportOutputKind>,OperationViewModel>,itm<bool, bool, string, string>>(ToBatchResult.Instance, rawResults));
       // The switch happens before the Grid is built, because WPF elements must be created on the
       // thread that will display them.
-      var computation = UIThreadExtensions.orr();
+      var computation = UIThreadExtensions.switchToUI();
       return AsyncPrimitives.MakeAsync<Unit>(new BindAfterThreadSwitch(this.@this, unusableTargets, results, computation));
     }
   }

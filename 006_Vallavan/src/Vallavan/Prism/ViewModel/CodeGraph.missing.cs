@@ -60,6 +60,6 @@ internal static partial class CodeGraph
 
         /// <summary>The node output is a view property: it is set once the workflow is on the UI thread.</summary>
         public override FSharpAsync<Unit> Invoke(Unit unitVar) =>
-            AsyncPrimitives.MakeAsync<Unit>(new BindSetNodeOutput(this.@this, this.result, UIThreadExtensions.orr()));
+            AsyncPrimitives.MakeAsync<Unit>(new BindSetNodeOutput(this.@this, this.result, UIThreadExtensions.switchToUI()));
     }
 }

@@ -881,10 +881,10 @@ namespace Vallavan.Prism.ViewModel
                 this.window = window;
             }
             /// <summary>
-            /// orr switches to the UI context before the window is closed; the close runs only
+            /// switchToUI switches to the UI context before the window is closed; the close runs only
             /// after that switch.
             /// </summary>
-            public override FSharpAsync<Unit> Invoke(Unit unitVar) { var switchToContext = UIThreadExtensions.orr(); return AsyncPrimitives.MakeAsync<Unit>(new BindCloseOnUiThread(window, switchToContext)); }
+            public override FSharpAsync<Unit> Invoke(Unit unitVar) { var switchToContext = UIThreadExtensions.switchToUI(); return AsyncPrimitives.MakeAsync<Unit>(new BindCloseOnUiThread(window, switchToContext)); }
         }
 
         [Serializable]
@@ -1239,7 +1239,7 @@ namespace Vallavan.Prism.ViewModel
             {
                 this.window = window;
             }
-            public override FSharpAsync<Unit> Invoke(Unit unitVar) { var switchToContext = UIThreadExtensions.orr(); return AsyncPrimitives.MakeAsync<Unit>(new BindCloseCheckWindow(window, switchToContext)); }
+            public override FSharpAsync<Unit> Invoke(Unit unitVar) { var switchToContext = UIThreadExtensions.switchToUI(); return AsyncPrimitives.MakeAsync<Unit>(new BindCloseCheckWindow(window, switchToContext)); }
         }
 
         [Serializable]

@@ -98,7 +98,7 @@ namespace Vallavan.Prism.ViewModel
 
           // The result is recorded and the window closed on the UI thread.
           FSharpAsync<Unit> complete = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new CompleteDownload { @this = @this, serviceInfo = serviceInfo, credentials = credentials, destinationPath = destinationPath });
-          return AsyncPrimitives.MakeAsync<Unit>(new DownloadSequence(UIThreadExtensions.orr(), new DownloadContinuation(complete)));
+          return AsyncPrimitives.MakeAsync<Unit>(new DownloadSequence(UIThreadExtensions.switchToUI(), new DownloadContinuation(complete)));
         }));
       }
     }

@@ -1305,7 +1305,7 @@ namespace Vallavan.Prism.ViewModel
         System.Windows.Window dialog = created.Item2;
         // Loading writes view model properties that raise change notifications, so it runs after
         // the switchToUi step.
-        FSharpAsync<Unit> switchToUi = UIThreadExtensions.orr();
+        FSharpAsync<Unit> switchToUi = UIThreadExtensions.switchToUI();
         return AsyncPrimitives.MakeAsync<Tuple<Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.OpenFromServiceWindowViewModel, System.Windows.Window>>(new BindUiThreadForLoad(this.prism, this.sourceRef, this.si, viewModel, dialog, switchToUi));
       }
     }
@@ -1736,7 +1736,7 @@ namespace Vallavan.Prism.ViewModel
       public override FSharpAsync<Unit> Invoke(Unit unit)
       {
         // The folder dialog opens only after the switchToUi step.
-        FSharpAsync<Unit> switchToUi = UIThreadExtensions.orr();
+        FSharpAsync<Unit> switchToUi = UIThreadExtensions.switchToUI();
         return AsyncPrimitives.MakeAsync<Unit>(new BindPickDownloadPath(this.prism, this.viewModel, switchToUi));
       }
     }
@@ -1768,7 +1768,7 @@ namespace Vallavan.Prism.ViewModel
         // checks run here.
         if (this.viewModel.contents.CurrentStep == OpenFromBcStep.Connect)
         {
-          switchToUi = UIThreadExtensions.orr();
+          switchToUi = UIThreadExtensions.switchToUI();
           return AsyncPrimitives.MakeAsync<Unit>(new BindConnectFromConnectionString(this.prism, this.window, this.viewModel, switchToUi));
         }
 
@@ -1777,7 +1777,7 @@ namespace Vallavan.Prism.ViewModel
         FSharpResult<Unit, Unit> prepared = OpenFromServiceWindowViewModelMapExtensions.PrepareDownloadFolder(this.viewModel.contents, this.prism);
         if (prepared.IsOk)
         {
-          switchToUi = UIThreadExtensions.orr();
+          switchToUi = UIThreadExtensions.switchToUI();
           return AsyncPrimitives.MakeAsync<Unit>(new BindStartDownload(this.prism, this.viewModel, this.cts, switchToUi));
         }
         else
@@ -2023,7 +2023,7 @@ namespace Vallavan.Prism.ViewModel
         // The sequence is enumerated once into a list before switchToUi. The same list serves for
         // adding entries and for counting them.
         FSharpList<IAccount> accountList = SeqModule.ToList<IAccount>(accounts);
-        FSharpAsync<Unit> switchToUi = UIThreadExtensions.orr();
+        FSharpAsync<Unit> switchToUi = UIThreadExtensions.switchToUI();
         return AsyncPrimitives.MakeAsync<Tuple<Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.OpenFromServiceWindowViewModel, System.Windows.Window>>(new BindFillAccountList(this.prism, this.window, this.viewModel, this.cts, accountList, switchToUi));
       }
     }

@@ -1860,7 +1860,7 @@ internal static partial class StaticAnalysis
             {
                 FSharpOption<DeclarationReference> fSharpOption = _arg36;
                 DeclarationReference item = fSharpOption.Value;
-                // Awaits UIThreadExtensions.orr before the title is written, so the title is set only
+                // Awaits UIThreadExtensions.switchToUI before the title is written, so the title is set only
                 // after that step has finished.
                 FSharpAsync<Unit> part = UIThreadExtensions.switchToUI();
                 return AsyncPrimitives.MakeAsync<Unit>(new RimdWindowTitleBindUi(@this, this0, item, part));
