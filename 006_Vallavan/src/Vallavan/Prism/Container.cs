@@ -28,7 +28,7 @@ namespace Vallavan.Prism
             {
                 TextContentContainer fsharpObject = new TextContentContainer();
                 System.Windows.Documents.Run run = new System.Windows.Documents.Run(@this.identifier.Name);
-                Vallavan.Prism.SkinExtensions.ogh(run, Vallavan.Prism.Skin.Header.TextElement.Name);
+                Vallavan.Prism.SkinExtensions.ApplySkin(run, Vallavan.Prism.Skin.Header.TextElement.Name);
                 this0.contents.AddDeclarationReferenceContextMenu(NodeLabel.view, @this.globalDeclRef, run);
                 System.Windows.Documents.Run run0 = run;
                 // Every run is centred on the baseline so runs in different styles line up
@@ -88,7 +88,7 @@ namespace Vallavan.Prism
                 TextContentContainer fsharpObject = new TextContentContainer();
                 System.Windows.Documents.Run fsharpObject0;
                 System.Windows.Documents.Run run = new System.Windows.Documents.Run(@this.identifier.Name);
-                Vallavan.Prism.SkinExtensions.ogh(run, Vallavan.Prism.Skin.Header.TextElement.Name);
+                Vallavan.Prism.SkinExtensions.ApplySkin(run, Vallavan.Prism.Skin.Header.TextElement.Name);
                 fsharpObject0 = run;
                 this0.contents.AddDeclarationReferenceContextMenu(NodeLabel.dotNetType, @this.globalDeclRef, fsharpObject0);
                 System.Windows.Documents.Run run0 = fsharpObject0;
@@ -100,12 +100,12 @@ namespace Vallavan.Prism
                 if (@this.@alias != null)
                 {
                     fsharpObject0 = new System.Windows.Documents.Run();
-                    Vallavan.Prism.SkinExtensions.ogh(fsharpObject0, Vallavan.Prism.Skin.Misc.TextElement.DeclarationHeaderSeparator);
+                    Vallavan.Prism.SkinExtensions.ApplySkin(fsharpObject0, Vallavan.Prism.Skin.Misc.TextElement.DeclarationHeaderSeparator);
                     run0 = fsharpObject0;
                     run0.BaselineAlignment = System.Windows.BaselineAlignment.Center;
                     fsharpObject.textBlock.Inlines.Add(run0);
                     run = new System.Windows.Documents.Run(@this.@alias.Value.Name);
-                    Vallavan.Prism.SkinExtensions.ogh(run, Vallavan.Prism.Skin.Header.TextElement.Name);
+                    Vallavan.Prism.SkinExtensions.ApplySkin(run, Vallavan.Prism.Skin.Header.TextElement.Name);
                     fsharpObject0 = run;
                     // The alias run shares the type's global declaration reference, so its context
                     // menu targets the aliased type and not a separate declaration.
@@ -131,7 +131,7 @@ namespace Vallavan.Prism
                 TextContentContainer fsharpObject = new TextContentContainer();
                 System.Windows.Documents.Run fsharpObject0;
                 System.Windows.Documents.Run run = new System.Windows.Documents.Run(@this.identifier.Name);
-                Vallavan.Prism.SkinExtensions.ogh(run, Vallavan.Prism.Skin.Header.TextElement.Name);
+                Vallavan.Prism.SkinExtensions.ApplySkin(run, Vallavan.Prism.Skin.Header.TextElement.Name);
                 fsharpObject0 = run;
                 this0.contents.AddDeclarationReferenceContextMenu(NodeLabel.dataItem, @this.globalDeclRef, fsharpObject0);
                 System.Windows.Documents.Run run0 = fsharpObject0;
@@ -140,7 +140,7 @@ namespace Vallavan.Prism
                 // The separator between the item name and its object reference is added
                 // unconditionally, because the object reference part is always appended below.
                 run = new System.Windows.Documents.Run();
-                Vallavan.Prism.SkinExtensions.ogh(run, Vallavan.Prism.Skin.Misc.TextElement.DeclarationHeaderSeparator);
+                Vallavan.Prism.SkinExtensions.ApplySkin(run, Vallavan.Prism.Skin.Misc.TextElement.DeclarationHeaderSeparator);
                 run0 = run;
                 run0.BaselineAlignment = System.Windows.BaselineAlignment.Center;
                 fsharpObject.textBlock.Inlines.Add(run0);
@@ -188,7 +188,7 @@ namespace Vallavan.Prism
                 TextContentContainer fsharpObject = new TextContentContainer();
                 System.Windows.Documents.Run fsharpObject0;
                 System.Windows.Documents.Run run = new System.Windows.Documents.Run(@this.identifier.Name);
-                Vallavan.Prism.SkinExtensions.ogh(run, Vallavan.Prism.Skin.Header.TextElement.Name);
+                Vallavan.Prism.SkinExtensions.ApplySkin(run, Vallavan.Prism.Skin.Header.TextElement.Name);
                 fsharpObject0 = run;
                 this0.contents.AddDeclarationReferenceContextMenu(NodeLabel.dataColumn, @this.globalDeclRef, fsharpObject0);
                 System.Windows.Documents.Run run0 = fsharpObject0;
@@ -210,7 +210,7 @@ namespace Vallavan.Prism
                 TextContentContainer fsharpObject = new TextContentContainer();
                 System.Windows.Documents.Run fsharpObject0;
                 System.Windows.Documents.Run run = new System.Windows.Documents.Run(@this.identifier.Name);
-                Vallavan.Prism.SkinExtensions.ogh(run, Vallavan.Prism.Skin.Header.TextElement.Name);
+                Vallavan.Prism.SkinExtensions.ApplySkin(run, Vallavan.Prism.Skin.Header.TextElement.Name);
                 fsharpObject0 = run;
                 System.Windows.Documents.Run run0 = fsharpObject0;
                 run0.BaselineAlignment = System.Windows.BaselineAlignment.Center;
@@ -232,7 +232,7 @@ namespace Vallavan.Prism
                 TextContentContainer fsharpObject = new TextContentContainer();
                 System.Windows.Documents.Run fsharpObject0;
                 System.Windows.Documents.Run run = new System.Windows.Documents.Run(@this.identifier.Name);
-                Vallavan.Prism.SkinExtensions.ogh(run, Vallavan.Prism.Skin.Header.TextElement.Name);
+                Vallavan.Prism.SkinExtensions.ApplySkin(run, Vallavan.Prism.Skin.Header.TextElement.Name);
                 fsharpObject0 = run;
                 System.Windows.Documents.Run run0 = fsharpObject0;
                 run0.BaselineAlignment = System.Windows.BaselineAlignment.Center;
@@ -246,7 +246,7 @@ namespace Vallavan.Prism
                 }
                 string v = fsValueOption.Item;
                 fsharpObject0 = new System.Windows.Documents.Run();
-                Vallavan.Prism.SkinExtensions.ogh(fsharpObject0, Vallavan.Prism.Skin.Misc.TextElement.DeclarationHeaderSeparator);
+                Vallavan.Prism.SkinExtensions.ApplySkin(fsharpObject0, Vallavan.Prism.Skin.Misc.TextElement.DeclarationHeaderSeparator);
                 run0 = fsharpObject0;
                 run0.BaselineAlignment = System.Windows.BaselineAlignment.Center;
                 fsharpObject.textBlock.Inlines.Add(run0);
@@ -289,7 +289,7 @@ namespace Vallavan.Prism
                 // The "anchor: " prefix is styled as a label, not a name, so it reads as a caption
                 // in front of the linked anchor name.
                 System.Windows.Documents.Run run = new System.Windows.Documents.Run("anchor" + ": ");
-                Vallavan.Prism.SkinExtensions.ogh(run, Vallavan.Prism.Skin.Header.TextElement.Label);
+                Vallavan.Prism.SkinExtensions.ApplySkin(run, Vallavan.Prism.Skin.Header.TextElement.Label);
                 run.ToolTip = "Add columns to this anchor";
                 fsharpObject0 = run;
                 System.Windows.Documents.Run run0 = fsharpObject0;
@@ -320,7 +320,7 @@ namespace Vallavan.Prism
                 System.Windows.Documents.Run fsharpObject0;
                 // Same layout as the column change header, differing only in the tooltip text.
                 System.Windows.Documents.Run run = new System.Windows.Documents.Run("anchor" + ": ");
-                Vallavan.Prism.SkinExtensions.ogh(run, Vallavan.Prism.Skin.Header.TextElement.Label);
+                Vallavan.Prism.SkinExtensions.ApplySkin(run, Vallavan.Prism.Skin.Header.TextElement.Label);
                 run.ToolTip = "Add data items to this anchor.";
                 fsharpObject0 = run;
                 System.Windows.Documents.Run run0 = fsharpObject0;
@@ -350,7 +350,7 @@ namespace Vallavan.Prism
                 // Same layout as the other report change headers, with a tooltip that marks the
                 // change as a modification.
                 System.Windows.Documents.Run run = new System.Windows.Documents.Run("anchor" + ": ");
-                Vallavan.Prism.SkinExtensions.ogh(run, Vallavan.Prism.Skin.Header.TextElement.Label);
+                Vallavan.Prism.SkinExtensions.ApplySkin(run, Vallavan.Prism.Skin.Header.TextElement.Label);
                 run.ToolTip = "Modify this anchor";
                 fsharpObject0 = run;
                 System.Windows.Documents.Run run0 = fsharpObject0;

@@ -144,20 +144,6 @@ namespace Vallavan.Prism
             }
         }
 
-        /// <summary>The skin's style for a run, under the name the closures call it by.</summary>
-        public static void ogh(Run @this, Skin.Code.Run key) => ApplySkin(@this, key);
-
-        public static void ogh(Run @this, Vallavan.Services.WorkspaceQuery.CodeKind kind) => ApplySkin(@this, kind);
-
-        public static void ogh(Run @this, Skin.Header.TextElement key) => ApplySkin(@this, key);
-
-        public static void ogh(Run @this, Skin.Type.TextElement key) => ApplySkin(@this, key);
-
-        public static void ogh(Run @this, Skin.Misc.TextElement key) => ApplySkin(@this, key);
-
-        /// <summary>The skin's style for a menu item, under the name the closures call it by.</summary>
-        public static void ogj(MenuItem @this, Skin.Misc.MenuItem key) => ApplySkin(@this, key);
-
         /// <summary>
         /// Each graph palette can produce both a WPF brush and an MSAGL colour from the same
         /// resource key, so the two renderings stay in step.

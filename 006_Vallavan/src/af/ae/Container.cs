@@ -2232,7 +2232,7 @@ namespace af.ae
             copyTranslationKeyToClipboardMenuItem.Command = command;
 
             // The item gets the developer menu style.
-            Vallavan.Prism.SkinExtensions.ogj(copyTranslationKeyToClipboardMenuItem, Vallavan.Prism.Skin.Misc.MenuItem.Developer);
+            Vallavan.Prism.SkinExtensions.ApplySkin(copyTranslationKeyToClipboardMenuItem, Vallavan.Prism.Skin.Misc.MenuItem.Developer);
 
             return copyTranslationKeyToClipboardMenuItem;
         }
@@ -2315,7 +2315,7 @@ namespace af.ae
                         Run run10 = new Run("..");
 
                         // A range-from filter is shown as the operand followed by "..".
-                        Vallavan.Prism.SkinExtensions.ogh(run10, Vallavan.Services.WorkspaceQuery.CodeKind.Symbol);
+                        Vallavan.Prism.SkinExtensions.ApplySkin(run10, Vallavan.Services.WorkspaceQuery.CodeKind.Symbol);
 
                         Inline rangeInline = run10;
                         rangeInline.BaselineAlignment = BaselineAlignment.Center;
@@ -2333,21 +2333,21 @@ namespace af.ae
                         Container.AppendExpression(declaration, container, left);
 
                         Run run6 = new Run();
-                        Vallavan.Prism.SkinExtensions.ogh(run6, Vallavan.Prism.Skin.Code.Run.SingleSpace);
+                        Vallavan.Prism.SkinExtensions.ApplySkin(run6, Vallavan.Prism.Skin.Code.Run.SingleSpace);
                         // Empty single-space runs go through container.Append while symbol runs go
                         // straight into the Inlines, so the two paths must both end in the same
                         // text block for the order to hold.
                         container.Append(Vallavan.Prism.ViewModel.TextContent.NewInline(run6));
 
                         Run run7 = new Run(op);
-                        Vallavan.Prism.SkinExtensions.ogh(run7, Vallavan.Services.WorkspaceQuery.CodeKind.Symbol);
+                        Vallavan.Prism.SkinExtensions.ApplySkin(run7, Vallavan.Services.WorkspaceQuery.CodeKind.Symbol);
 
                         Inline opInline = run7;
                         opInline.BaselineAlignment = BaselineAlignment.Center;
                         container.textBlock.Inlines.Add(opInline);
 
                         Run run8 = new Run();
-                        Vallavan.Prism.SkinExtensions.ogh(run8, Vallavan.Prism.Skin.Code.Run.SingleSpace);
+                        Vallavan.Prism.SkinExtensions.ApplySkin(run8, Vallavan.Prism.Skin.Code.Run.SingleSpace);
                         container.Append(Vallavan.Prism.ViewModel.TextContent.NewInline(run8));
 
                         Container.AppendExpression(declaration, container, right);
@@ -2366,18 +2366,18 @@ namespace af.ae
                         Container.AppendFilterExpression(declaration, container, left);
 
                         Run run2 = new Run();
-                        Vallavan.Prism.SkinExtensions.ogh(run2, Vallavan.Prism.Skin.Code.Run.SingleSpace);
+                        Vallavan.Prism.SkinExtensions.ApplySkin(run2, Vallavan.Prism.Skin.Code.Run.SingleSpace);
                         container.Append(Vallavan.Prism.ViewModel.TextContent.NewInline(run2));
 
                         Run run3 = new Run(op);
-                        Vallavan.Prism.SkinExtensions.ogh(run3, Vallavan.Services.WorkspaceQuery.CodeKind.Symbol);
+                        Vallavan.Prism.SkinExtensions.ApplySkin(run3, Vallavan.Services.WorkspaceQuery.CodeKind.Symbol);
 
                         Inline opInline = run3;
                         opInline.BaselineAlignment = BaselineAlignment.Center;
                         container.textBlock.Inlines.Add(opInline);
 
                         Run run5 = new Run();
-                        Vallavan.Prism.SkinExtensions.ogh(run5, Vallavan.Prism.Skin.Code.Run.SingleSpace);
+                        Vallavan.Prism.SkinExtensions.ApplySkin(run5, Vallavan.Prism.Skin.Code.Run.SingleSpace);
                         container.Append(Vallavan.Prism.ViewModel.TextContent.NewInline(run5));
 
                         // Reassigning expr and continuing renders the right operand without a new
@@ -2394,7 +2394,7 @@ namespace af.ae
 
                         // Parentheses use the structure style, not the symbol style used for
                         // operators.
-                        Vallavan.Prism.SkinExtensions.ogh(run11, Vallavan.Services.WorkspaceQuery.CodeKind.IndentStructure);
+                        Vallavan.Prism.SkinExtensions.ApplySkin(run11, Vallavan.Services.WorkspaceQuery.CodeKind.IndentStructure);
 
                         Inline openInline = run11;
                         openInline.BaselineAlignment = BaselineAlignment.Center;
@@ -2402,7 +2402,7 @@ namespace af.ae
                         Container.AppendFilterExpression(declaration, container, item);
                         Run run12 = new Run(")");
 
-                        Vallavan.Prism.SkinExtensions.ogh(run12, Vallavan.Services.WorkspaceQuery.CodeKind.IndentStructure);
+                        Vallavan.Prism.SkinExtensions.ApplySkin(run12, Vallavan.Services.WorkspaceQuery.CodeKind.IndentStructure);
 
                         Inline closeInline = run12;
                         closeInline.BaselineAlignment = BaselineAlignment.Center;
@@ -2418,14 +2418,14 @@ namespace af.ae
                         Vallavan.Syntax.Expression expression = unary.Item2;
 
                         Run run = new Run(op);
-                        Vallavan.Prism.SkinExtensions.ogh(run, Vallavan.Services.WorkspaceQuery.CodeKind.Symbol);
+                        Vallavan.Prism.SkinExtensions.ApplySkin(run, Vallavan.Services.WorkspaceQuery.CodeKind.Symbol);
 
                         Inline opInline = run;
                         opInline.BaselineAlignment = BaselineAlignment.Center;
                         container.textBlock.Inlines.Add(opInline);
 
                         Run run4 = new Run();
-                        Vallavan.Prism.SkinExtensions.ogh(run4, Vallavan.Prism.Skin.Code.Run.SingleSpace);
+                        Vallavan.Prism.SkinExtensions.ApplySkin(run4, Vallavan.Prism.Skin.Code.Run.SingleSpace);
                         container.Append(Vallavan.Prism.ViewModel.TextContent.NewInline(run4));
 
                         Container.AppendExpression(declaration, container, expression);
@@ -3131,7 +3131,7 @@ namespace af.ae
             }
             else
             {
-                Vallavan.Prism.SkinExtensions.ogh(run, Vallavan.Services.WorkspaceQuery.CodeKind.Default);
+                Vallavan.Prism.SkinExtensions.ApplySkin(run, Vallavan.Services.WorkspaceQuery.CodeKind.Default);
             }
 
             return run;
@@ -3144,14 +3144,14 @@ namespace af.ae
         internal static Run CreateCodeRun(string str, Vallavan.Services.WorkspaceQuery.CodeKind key)
         {
             Run run = new Run(str);
-            Vallavan.Prism.SkinExtensions.ogh(run, key);
+            Vallavan.Prism.SkinExtensions.ApplySkin(run, key);
             return run;
         }
 
         internal static Run CreateHeaderRun(string str, Vallavan.Prism.Skin.Header.TextElement key)
         {
             Run run = new Run(str);
-            Vallavan.Prism.SkinExtensions.ogh(run, key);
+            Vallavan.Prism.SkinExtensions.ApplySkin(run, key);
             return run;
         }
 

@@ -113,7 +113,7 @@ internal static partial class Container
                             foreach (TextContent typeNameText in typeName) textContainer.Append(typeNameText);
 
                             var runQuote = new Run();
-                            Vallavan.Prism.SkinExtensions.ogh(runQuote, Skin.Code.Run.SingleSpace);
+                            Vallavan.Prism.SkinExtensions.ApplySkin(runQuote, Skin.Code.Run.SingleSpace);
                             textContainer.Append(TextContent.NewInline(runQuote));
 
                             var objectReferenceFormat  = omitModuleDetails
@@ -133,7 +133,7 @@ internal static partial class Container
                             var runQuote = new Run((!object.ReferenceEquals(rawTypeName, null)
                                                         ? rawTypeName
                                                         : ""));
-                            Vallavan.Prism.SkinExtensions.ogh(runQuote, CodeKind.Unresolved);
+                            Vallavan.Prism.SkinExtensions.ApplySkin(runQuote, CodeKind.Unresolved);
                             this.current = (TextContent.NewInline(runQuote));
                             return 1;
 
@@ -167,14 +167,14 @@ internal static partial class Container
                             nsQname=patternInput.Item;
                             pc=3;
                             var runQuote = new Run();
-                            Vallavan.Prism.SkinExtensions.ogh(runQuote, Skin.Code.Run.SingleSpace);
+                            Vallavan.Prism.SkinExtensions.ApplySkin(runQuote, Skin.Code.Run.SingleSpace);
                             this.current = (TextContent.NewInline(runQuote));
                             return 1;
                         }
 
                         pc=7;
                         var spaceRun = new Run();
-                        Vallavan.Prism.SkinExtensions.ogh(spaceRun, Skin.Code.Run.SingleSpace);
+                        Vallavan.Prism.SkinExtensions.ApplySkin(spaceRun, Skin.Code.Run.SingleSpace);
                         this.current = (TextContent.NewInline(spaceRun));
                         return 1;
                     }
@@ -190,7 +190,7 @@ internal static partial class Container
                     {
                         pc=6;
                         var runQuote = new Run(".");
-                        Vallavan.Prism.SkinExtensions.ogh(runQuote, Skin.Type.TextElement.Punctuation);
+                        Vallavan.Prism.SkinExtensions.ApplySkin(runQuote, Skin.Type.TextElement.Punctuation);
                         this.current = (TextContent.NewInline(runQuote));
                         return 1;
                     }
@@ -205,7 +205,7 @@ internal static partial class Container
                             var identifier = this.@enum.Current;
                             pc=5;
                             var runQuote = new Run((identifier.Name));
-                            Vallavan.Prism.SkinExtensions.ogh(runQuote, CodeKind.Namespace);
+                            Vallavan.Prism.SkinExtensions.ApplySkin(runQuote, CodeKind.Namespace);
                             this.current = (TextContent.NewInline(runQuote));
                             return 1;
 
@@ -380,7 +380,7 @@ internal static partial class Container
                     {
                         pc=1;
                         var runQuote = new Run("dotnet");
-                        Vallavan.Prism.SkinExtensions.ogh(runQuote, CodeKind.Keyword);
+                        Vallavan.Prism.SkinExtensions.ApplySkin(runQuote, CodeKind.Keyword);
                         this.current = (TextContent.NewInline(runQuote));
                         return 1;
                     }
@@ -451,14 +451,14 @@ internal static partial class Container
                             nsQname=patternInput.Item;
                             pc=2;
                             var runQuote = new Run();
-                            Vallavan.Prism.SkinExtensions.ogh(runQuote, Skin.Code.Run.SingleSpace);
+                            Vallavan.Prism.SkinExtensions.ApplySkin(runQuote, Skin.Code.Run.SingleSpace);
                             this.current = (TextContent.NewInline(runQuote));
                             return 1;
                         }
 
                         pc=6;
                         var spaceRun = new Run();
-                        Vallavan.Prism.SkinExtensions.ogh(spaceRun, Skin.Code.Run.SingleSpace);
+                        Vallavan.Prism.SkinExtensions.ApplySkin(spaceRun, Skin.Code.Run.SingleSpace);
                         this.current = (TextContent.NewInline(spaceRun));
                         return 1;
                     }
@@ -472,7 +472,7 @@ internal static partial class Container
                     {
                         pc=5;
                         var runQuote = new Run(".");
-                        Vallavan.Prism.SkinExtensions.ogh(runQuote, Skin.Type.TextElement.Punctuation);
+                        Vallavan.Prism.SkinExtensions.ApplySkin(runQuote, Skin.Type.TextElement.Punctuation);
                         this.current = (TextContent.NewInline(runQuote));
                         return 1;
                     }
@@ -485,7 +485,7 @@ internal static partial class Container
                             var identifier = this.@enum.Current;
                             pc=4;
                             var runQuote = new Run((identifier.Name));
-                            Vallavan.Prism.SkinExtensions.ogh(runQuote, CodeKind.Namespace);
+                            Vallavan.Prism.SkinExtensions.ApplySkin(runQuote, CodeKind.Namespace);
                             this.current = (TextContent.NewInline(runQuote));
                             return 1;
 
@@ -506,7 +506,7 @@ internal static partial class Container
                         // The unqualified identifier is styled as a type name whatever format is
                         // chosen. Left-click navigation here follows the context's settings.
                         var run = new Run(Vallavan.Syntax.Extensions.ToSource(unqualifiedId));
-                        Vallavan.Prism.SkinExtensions.ogh(run, CodeKind.TypeName);
+                        Vallavan.Prism.SkinExtensions.ApplySkin(run, CodeKind.TypeName);
                         var ownerLink = this.@this.context.ShowInBaseObject((this.@this.context.Globalize(this.@this.ownerLink)));
                         reference.Adorn(run, FSharpOption<Link>.Some(ownerLink), FSharpOption<bool>.Some(this.@this.context.objectViewSettings.leftClickToNavigate));
                         pc=7;

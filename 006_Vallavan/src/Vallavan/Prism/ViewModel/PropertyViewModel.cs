@@ -101,7 +101,7 @@ public partial class PropertyViewModel : DeclarationLinkableViewModel
                 // A literal value is passed through a string helper first and then styled as a
                 // string literal.
                 var run = new Run(Vallavan.Basis.StringExtensions.ToDisplayText(value));
-                SkinExtensions.ogh(run, Vallavan.Services.WorkspaceQuery.CodeKind.StringLiteral);
+                SkinExtensions.ApplySkin(run, Vallavan.Services.WorkspaceQuery.CodeKind.StringLiteral);
                 Run run2 = run;
                 run2.BaselineAlignment = BaselineAlignment.Center;
                 textContentContainer.textBlock.Inlines.Add(run2);
@@ -109,7 +109,7 @@ public partial class PropertyViewModel : DeclarationLinkableViewModel
             else
             {
                 var run = new Run(value);
-                SkinExtensions.ogh(run, Vallavan.Services.WorkspaceQuery.CodeKind.Default);
+                SkinExtensions.ApplySkin(run, Vallavan.Services.WorkspaceQuery.CodeKind.Default);
                 Run run2 = run;
                 run2.BaselineAlignment = BaselineAlignment.Center;
                 textContentContainer.textBlock.Inlines.Add(run2);
