@@ -975,11 +975,11 @@ public static partial class LabelFormatter
         });
 
         options.Workspace.ManageCurrentObjectResource(
-            WpfHelperExtensions.ooz(labelTextBlock)
+            WpfHelperExtensions.SingleClicks(labelTextBlock)
                 .Subscribe((Action<MouseButtonEventArgs>)delegate (MouseButtonEventArgs _arg1) { System.Windows.Clipboard.SetText(textToShow); }));
 
         options.Workspace.ManageCurrentObjectResource(
-            WpfHelperExtensions.opa(labelTextBlock)
+            WpfHelperExtensions.DoubleClicks(labelTextBlock)
                 .Subscribe((Action<MouseButtonEventArgs>)delegate (MouseButtonEventArgs _arg2) { FSharpAsync.StartImmediate(
                 Shell.openTemporaryTextFileAsync(LanguageTranslation.printTranslations(options.Workspace.Symbols,
                 options.TranslationId, sourceText, FSharpOption<string>.Some(textToShow), options.Translations, true)), null); }));

@@ -26,7 +26,7 @@ namespace Vallavan.Prism
         /// <see cref="T:Vallavan.Prism.ViewModel.PrismDialogResult"/>.
         /// </summary>
         [CompilationArgumentCounts(new int[] {1, 0})]
-        public static PrismDialogResult oox(Window a)
+        public static PrismDialogResult ShowDialogAsPrismResult(Window a)
         {
             FSharpValueOption<bool> fsharpValueOption;
             // ShowDialog blocks until the window closes. Its nullable result maps one to one: null
@@ -47,7 +47,7 @@ namespace Vallavan.Prism
         }
 
         [CompilationArgumentCounts(new int[] {1, 0})]
-        public static IObservable<MouseButtonEventArgs> ooy(UIElement a)
+        public static IObservable<MouseButtonEventArgs> LeftMouseDowns(UIElement a)
         {
             // Each subscription adds its own MouseDown handler, and disposing it removes that same
             // handler. The element keeps no handler from this stream once every subscriber has
@@ -63,25 +63,25 @@ namespace Vallavan.Prism
         }
 
         [CompilationArgumentCounts(new int[] {1, 0})]
-        public static IObservable<MouseButtonEventArgs> ooz(UIElement a)
+        public static IObservable<MouseButtonEventArgs> SingleClicks(UIElement a)
         {
             // ClickCount counts rapid presses, so the first press of a double click also passes
             // here with a count of 1.
-            return ObservableModule.Filter<MouseButtonEventArgs>(IsSingleClick.Instance, ooy(a));
+            return ObservableModule.Filter<MouseButtonEventArgs>(IsSingleClick.Instance, LeftMouseDowns(a));
         }
 
         [CompilationArgumentCounts(new int[] {1, 0})]
-        public static IObservable<MouseButtonEventArgs> opa(UIElement a)
+        public static IObservable<MouseButtonEventArgs> DoubleClicks(UIElement a)
         {
             // Only the second rapid press passes. A third press has a count of 3 and is dropped.
-            return ObservableModule.Filter<MouseButtonEventArgs>(IsDoubleClick.Instance, ooy(a));
+            return ObservableModule.Filter<MouseButtonEventArgs>(IsDoubleClick.Instance, LeftMouseDowns(a));
         }
 
         /// <summary>
         /// Adds a sort description whose property path the builder makes from an empty XAML path.
         /// </summary>
         [CompilationArgumentCounts(new int[] {1, 2})]
-        public static void opf(ICollectionView @this, ListSortDirection direction,
+        public static void AddSortDescription(ICollectionView @this, ListSortDirection direction,
             FSharpFunc<XamlPath, XamlPath> builder)
         {
             // The builder always starts from a path with no steps, so the built path holds only

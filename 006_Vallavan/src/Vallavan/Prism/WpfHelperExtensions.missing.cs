@@ -16,6 +16,6 @@ namespace Vallavan.Prism
         }
 
         /// <summary>The window shown modally, its result as a PrismDialogResult (the form the view models call).</summary>
-        public static Vallavan.Prism.ViewModel.PrismDialogResult ShowPrismDialog(this Window window) => oox(window);
+        public static Vallavan.Prism.ViewModel.PrismDialogResult ShowPrismDialog(this Window window) => ShowDialogAsPrismResult(window);
     }
 }

@@ -1550,7 +1550,7 @@ static partial class FreeTextSearch
 
         FSharpFunc<XamlPath, XamlPath> path1 = ModuleOrderPath.Instance;
 
-        WpfHelperExtensions.opf(root._view, ListSortDirection.Descending, path1);
+        WpfHelperExtensions.AddSortDescription(root._view, ListSortDirection.Descending, path1);
 
         return null;
       }
@@ -1563,25 +1563,25 @@ static partial class FreeTextSearch
       {
         FSharpFunc<XamlPath, XamlPath> path2 = ObjectTypeOrderPath.Instance;
 
-        WpfHelperExtensions.opf(view, ListSortDirection.Ascending, path2);
+        WpfHelperExtensions.AddSortDescription(view, ListSortDirection.Ascending, path2);
 
         // The second description only breaks ties of the first, so objects of the same type are
         // ordered by name.
-        WpfHelperExtensions.opf(view, ListSortDirection.Ascending, ObjectNamePath.Instance);
+        WpfHelperExtensions.AddSortDescription(view, ListSortDirection.Ascending, ObjectNamePath.Instance);
 
         return null;
       }
 
       if (data.Data is ObjectFtsDataViewModel)
       {
-        WpfHelperExtensions.opf(view, ListSortDirection.Ascending, DeclarationKeyPath.Instance);
+        WpfHelperExtensions.AddSortDescription(view, ListSortDirection.Ascending, DeclarationKeyPath.Instance);
 
         return null;
       }
 
       if (data.Data is DeclarationFtsDataViewModel)
       {
-        WpfHelperExtensions.opf(view, ListSortDirection.Ascending, NestedDeclarationKeyPath.Instance);
+        WpfHelperExtensions.AddSortDescription(view, ListSortDirection.Ascending, NestedDeclarationKeyPath.Instance);
 
         return null;
       }
