@@ -10,7 +10,7 @@ public static class OutlineNodeTypeExtensions
     /// Maps a page control to its outline node kind by union tag; tag 0 and any unknown tag fall
     /// back to PageLabel.
     /// </summary>
-    public static ViewModel.OutlineNodeDescriptor mnq(global::Vallavan.Syntax.ConcretePageControl a)
+    public static ViewModel.OutlineNodeDescriptor OfPageControl(global::Vallavan.Syntax.ConcretePageControl a)
     {
         switch (a.Tag)
         {
@@ -41,7 +41,7 @@ public static class OutlineNodeTypeExtensions
     /// Maps a control change to an outline node kind. Modify takes no attributes, while Move and
     /// Add take attributes built from the positioning in the first tuple item.
     /// </summary>
-    public static ViewModel.OutlineNodeDescriptor mnr(global::Vallavan.Syntax.ConcreteControlChange a)
+    public static ViewModel.OutlineNodeDescriptor OfControlChange(global::Vallavan.Syntax.ConcreteControlChange a)
     {
         var change = a;
         if (change is global::Vallavan.Syntax.ConcreteControlChange.Modify _)
@@ -66,7 +66,7 @@ public static class OutlineNodeTypeExtensions
     /// Maps a page action to its outline node kind by union tag; tag 0 and any unknown tag fall
     /// back to PageAction.
     /// </summary>
-    public static ViewModel.OutlineNodeDescriptor mns(global::Vallavan.Syntax.ConcretePageAction a)
+    public static ViewModel.OutlineNodeDescriptor OfPageAction(global::Vallavan.Syntax.ConcretePageAction a)
     {
         switch (a.Tag)
         {
@@ -91,7 +91,7 @@ public static class OutlineNodeTypeExtensions
     /// Mirrors the control-change mapping for actions: Modify has no attributes, Move and Add carry
     /// positioning attributes.
     /// </summary>
-    public static ViewModel.OutlineNodeDescriptor mnt(global::Vallavan.Syntax.ConcreteActionChange a)
+    public static ViewModel.OutlineNodeDescriptor OfActionChange(global::Vallavan.Syntax.ConcreteActionChange a)
     {
         var change = a;
         if (change is global::Vallavan.Syntax.ConcreteActionChange.Modify _)
