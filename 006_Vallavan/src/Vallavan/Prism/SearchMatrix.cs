@@ -26,31 +26,31 @@ namespace Vallavan.Prism
             label == NodeLabel.ProcedureNode && searchKind == SearchKind.Usages
                 ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindProcedureUsages, null))
             : label == NodeLabel.ProcedureNode && searchKind == SearchKind.InboundProceduralFlow
-                ? opp(PrismFeature.FindInboundFlowToProcedure)
+                ? proceduralSearchFeature(PrismFeature.FindInboundFlowToProcedure)
             : label == NodeLabel.ProcedureNode && searchKind == SearchKind.OutboundProceduralFlow
-                ? opp(PrismFeature.FindOutboundFlowFromProcedure)
+                ? proceduralSearchFeature(PrismFeature.FindOutboundFlowFromProcedure)
             : label == NodeLabel.ProcedureNode && searchKind == SearchKind.InboundProceduralFlowGraph
-                ? opp(PrismFeature.ShowInboundProceduralFlowGraph)
+                ? proceduralSearchFeature(PrismFeature.ShowInboundProceduralFlowGraph)
             : label == NodeLabel.ProcedureNode && searchKind == SearchKind.OutboundProceduralFlowGraph
-                ? opp(PrismFeature.ShowOutboundProceduralFlowGraph)
+                ? proceduralSearchFeature(PrismFeature.ShowOutboundProceduralFlowGraph)
 
             // TriggerNode
             : label == NodeLabel.TriggerNode && searchKind == SearchKind.Usages
                 ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindTriggerUsages, null))
             : label == NodeLabel.TriggerNode && searchKind == SearchKind.InboundProceduralFlow
-                ? opp(PrismFeature.FindInboundFlowToTrigger)
+                ? proceduralSearchFeature(PrismFeature.FindInboundFlowToTrigger)
             : label == NodeLabel.TriggerNode && searchKind == SearchKind.OutboundProceduralFlow
-                ? opp(PrismFeature.FindOutboundFlowFromTrigger)
+                ? proceduralSearchFeature(PrismFeature.FindOutboundFlowFromTrigger)
             : label == NodeLabel.TriggerNode && searchKind == SearchKind.InboundProceduralFlowGraph
-                ? opp(PrismFeature.ShowInboundProceduralFlowGraph)
+                ? proceduralSearchFeature(PrismFeature.ShowInboundProceduralFlowGraph)
             : label == NodeLabel.TriggerNode && searchKind == SearchKind.OutboundProceduralFlowGraph
-                ? opp(PrismFeature.ShowOutboundProceduralFlowGraph)
+                ? proceduralSearchFeature(PrismFeature.ShowOutboundProceduralFlowGraph)
 
             // ParameterNode
             : label == NodeLabel.ParameterNode && searchKind == SearchKind.Usages
                 ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindParameterUsages, null))
             : label == NodeLabel.ParameterNode && searchKind == SearchKind.InboundProceduralFlow
-                ? opq(PrismFeature.FindInboundFlowToParameter)
+                ? dataFlowSearchFeature(PrismFeature.FindInboundFlowToParameter)
             // ParameterNode: OutboundProceduralFlow / graphs not supported
             : label == NodeLabel.ParameterNode
                && (searchKind == SearchKind.OutboundProceduralFlow
@@ -62,7 +62,7 @@ namespace Vallavan.Prism
             : label == NodeLabel.ReturnNode && searchKind == SearchKind.Usages
                 ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindReturnUsages, null))
             : label == NodeLabel.ReturnNode && searchKind == SearchKind.InboundProceduralFlow
-                ? opq(PrismFeature.FindInboundFlowToReturn)
+                ? dataFlowSearchFeature(PrismFeature.FindInboundFlowToReturn)
             // ReturnNode: OutboundProceduralFlow / graphs not supported
             : label == NodeLabel.ReturnNode
                && (searchKind == SearchKind.OutboundProceduralFlow
@@ -74,7 +74,7 @@ namespace Vallavan.Prism
             : label == NodeLabel.VariableNode && searchKind == SearchKind.Usages
                 ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindVariableUsages, null))
             : label == NodeLabel.VariableNode && searchKind == SearchKind.InboundProceduralFlow
-                ? opq(PrismFeature.FindInboundFlowToVariable)
+                ? dataFlowSearchFeature(PrismFeature.FindInboundFlowToVariable)
             // VariableNode: OutboundProceduralFlow / graphs not supported
             : label == NodeLabel.VariableNode
                && (searchKind == SearchKind.OutboundProceduralFlow
@@ -86,7 +86,7 @@ namespace Vallavan.Prism
             : label == NodeLabel.TextConstantNode && searchKind == SearchKind.Usages
                 ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindTextConstantUsages, null))
             : label == NodeLabel.TextConstantNode && searchKind == SearchKind.InboundProceduralFlow
-                ? opq(PrismFeature.FindInboundFlowToTextConstant)
+                ? dataFlowSearchFeature(PrismFeature.FindInboundFlowToTextConstant)
             // TextConstantNode: OutboundProceduralFlow / graphs not supported
             : label == NodeLabel.TextConstantNode
                && (searchKind == SearchKind.OutboundProceduralFlow
@@ -98,7 +98,7 @@ namespace Vallavan.Prism
             : label == NodeLabel.FieldNode && searchKind == SearchKind.Usages
                 ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindFieldUsages, null))
             : label == NodeLabel.FieldNode && searchKind == SearchKind.InboundProceduralFlow
-                ? opq(PrismFeature.FindInboundFlowToField)
+                ? dataFlowSearchFeature(PrismFeature.FindInboundFlowToField)
             // FieldNode: OutboundProceduralFlow / graphs not supported
             : label == NodeLabel.FieldNode
                && (searchKind == SearchKind.OutboundProceduralFlow
@@ -125,11 +125,11 @@ namespace Vallavan.Prism
             : DispatchActivePatterns.IsDatabaseTriggerEvent(label) && searchKind == SearchKind.Usages
                 ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindDatabaseTriggerEventUsages, null))
             : DispatchActivePatterns.IsDatabaseTriggerEvent(label) && searchKind == SearchKind.InboundProceduralFlow
-                ? opp(PrismFeature.FindInboundFlowToDatabaseTriggerEvent)
+                ? proceduralSearchFeature(PrismFeature.FindInboundFlowToDatabaseTriggerEvent)
             : DispatchActivePatterns.IsDatabaseTriggerEvent(label) && searchKind == SearchKind.OutboundProceduralFlow
-                ? opp(PrismFeature.FindOutboundFlowFromDatabaseTriggerEvent)
+                ? proceduralSearchFeature(PrismFeature.FindOutboundFlowFromDatabaseTriggerEvent)
             : DispatchActivePatterns.IsDatabaseTriggerEvent(label) && searchKind == SearchKind.InboundProceduralFlowGraph
-                ? opp(PrismFeature.ShowInboundProceduralFlowGraph)
+                ? proceduralSearchFeature(PrismFeature.ShowInboundProceduralFlowGraph)
 
             : tryEventFeature(searchKind, label, default);
 
@@ -182,7 +182,7 @@ namespace Vallavan.Prism
             : label == NodeLabel.EnumValueNode && searchKind == SearchKind.Usages
                 ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindEnumValueUsages, null))
             : label == NodeLabel.EnumValueNode && searchKind == SearchKind.InboundProceduralFlow
-                ? opq(PrismFeature.FindInboundFlowToEnumValue)
+                ? dataFlowSearchFeature(PrismFeature.FindInboundFlowToEnumValue)
             // (EnumValueNode): OutboundProceduralFlow / graphs not supported
             : label == NodeLabel.EnumValueNode
                && (searchKind == SearchKind.OutboundProceduralFlow
@@ -207,24 +207,24 @@ namespace Vallavan.Prism
             Microsoft.FSharp.Core.Unit unitVar) =>
 
             DispatchActivePatterns.IsDatabaseTriggerEvent(label) && searchKind == SearchKind.OutboundProceduralFlowGraph
-                ? opp(PrismFeature.ShowOutboundProceduralFlowGraph)
+                ? proceduralSearchFeature(PrismFeature.ShowOutboundProceduralFlowGraph)
 
             : DispatchActivePatterns.IsPageTriggerEvent(label) && searchKind == SearchKind.Usages
                 ? FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindPageTriggerEventUsages, null))
             : DispatchActivePatterns.IsPageTriggerEvent(label) && searchKind == SearchKind.InboundProceduralFlow
-                ? opp(PrismFeature.FindInboundFlowToPageTriggerEvent)
+                ? proceduralSearchFeature(PrismFeature.FindInboundFlowToPageTriggerEvent)
             : DispatchActivePatterns.IsPageTriggerEvent(label) && searchKind == SearchKind.OutboundProceduralFlow
-                ? opp(PrismFeature.FindOutboundFlowFromPageTriggerEvent)
+                ? proceduralSearchFeature(PrismFeature.FindOutboundFlowFromPageTriggerEvent)
             : DispatchActivePatterns.IsPageTriggerEvent(label) && searchKind == SearchKind.InboundProceduralFlowGraph
-                ? opp(PrismFeature.ShowInboundProceduralFlowGraph)
+                ? proceduralSearchFeature(PrismFeature.ShowInboundProceduralFlowGraph)
             : DispatchActivePatterns.IsPageTriggerEvent(label) && searchKind == SearchKind.OutboundProceduralFlowGraph
-                ? opp(PrismFeature.ShowOutboundProceduralFlowGraph)
+                ? proceduralSearchFeature(PrismFeature.ShowOutboundProceduralFlowGraph)
 
             : tryMemberFeature(searchKind, label, default);
     }
 
     /// <summary>
-    /// AutoOpen lets F# callers use opu without qualifying the module name.
+    /// AutoOpen lets F# callers use TryGetBooleanProperty without qualifying the module name.
     /// </summary>
     [AutoOpen]
     [CompilationMapping(SourceConstructFlags.Module)]
@@ -236,7 +236,7 @@ namespace Vallavan.Prism
         /// set to false.
         /// </summary>
         [CompilationArgumentCounts(new int[] { 1, 1 })]
-        public static FSharpOption<bool> opu(ObjectSymbolIndexNode @this, string name)
+        public static FSharpOption<bool> TryGetBooleanProperty(ObjectSymbolIndexNode @this, string name)
         {
             // The F# option comes back as null when the lookup finds nothing, so the next check is
             // the None test.

@@ -15,29 +15,29 @@ namespace Vallavan.Prism
         internal static FSharpOption<SearchFeature> tryDeclarationFeature(SearchKind searchKind, NodeLabel label) =>
             (label, searchKind) switch
             {
-                (NodeLabel.NType_Procedure, SearchKind.InDataFlow_All) => opp(PrismFeature.FindInboundFlowToProcedure),
-                (NodeLabel.NType_Procedure, SearchKind.OutDataFlow_All) => opp(PrismFeature.FindOutboundFlowFromProcedure),
-                (NodeLabel.NType_Procedure, SearchKind.InControlFlow_All) => opp(PrismFeature.ShowInboundProceduralFlowGraph),
-                (NodeLabel.NType_Procedure, SearchKind.OutControlFlow_All) => opp(PrismFeature.ShowOutboundProceduralFlowGraph),
+                (NodeLabel.NType_Procedure, SearchKind.InDataFlow_All) => proceduralSearchFeature(PrismFeature.FindInboundFlowToProcedure),
+                (NodeLabel.NType_Procedure, SearchKind.OutDataFlow_All) => proceduralSearchFeature(PrismFeature.FindOutboundFlowFromProcedure),
+                (NodeLabel.NType_Procedure, SearchKind.InControlFlow_All) => proceduralSearchFeature(PrismFeature.ShowInboundProceduralFlowGraph),
+                (NodeLabel.NType_Procedure, SearchKind.OutControlFlow_All) => proceduralSearchFeature(PrismFeature.ShowOutboundProceduralFlowGraph),
                 (NodeLabel.NType_Return, SearchKind.New_All) => FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindReturnUsages, null)),
-                (NodeLabel.NType_Return, SearchKind.InDataFlow_All) => opq(PrismFeature.FindInboundFlowToReturn),
+                (NodeLabel.NType_Return, SearchKind.InDataFlow_All) => dataFlowSearchFeature(PrismFeature.FindInboundFlowToReturn),
                 (NodeLabel.Trigger, SearchKind.FindUsages) => FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindTriggerUsages, null)),
-                (NodeLabel.Trigger, SearchKind.FindInboundFlow) => opp(PrismFeature.FindInboundFlowToTrigger),
-                (NodeLabel.Trigger, SearchKind.FindOutboundFlow) => opp(PrismFeature.FindOutboundFlowFromTrigger),
-                (NodeLabel.Trigger, SearchKind.ShowInboundProceduralFlowGraph) => opp(PrismFeature.ShowInboundProceduralFlowGraph),
-                (NodeLabel.Trigger, SearchKind.ShowOutboundProceduralFlowGraph) => opp(PrismFeature.ShowOutboundProceduralFlowGraph),
+                (NodeLabel.Trigger, SearchKind.FindInboundFlow) => proceduralSearchFeature(PrismFeature.FindInboundFlowToTrigger),
+                (NodeLabel.Trigger, SearchKind.FindOutboundFlow) => proceduralSearchFeature(PrismFeature.FindOutboundFlowFromTrigger),
+                (NodeLabel.Trigger, SearchKind.ShowInboundProceduralFlowGraph) => proceduralSearchFeature(PrismFeature.ShowInboundProceduralFlowGraph),
+                (NodeLabel.Trigger, SearchKind.ShowOutboundProceduralFlowGraph) => proceduralSearchFeature(PrismFeature.ShowOutboundProceduralFlowGraph),
                 (NodeLabel.ReturnValue, SearchKind.FindUsages) => FSharpOption<SearchFeature>.Some(new SearchFeature(PrismFeature.FindReturnUsages, null)),
-                (NodeLabel.ReturnValue, SearchKind.FindInboundFlow) => opq(PrismFeature.FindInboundFlowToReturn),
-                (NodeLabel.Field, SearchKind.FindInboundFlow) => opq(PrismFeature.FindInboundFlowToField),
+                (NodeLabel.ReturnValue, SearchKind.FindInboundFlow) => dataFlowSearchFeature(PrismFeature.FindInboundFlowToReturn),
+                (NodeLabel.Field, SearchKind.FindInboundFlow) => dataFlowSearchFeature(PrismFeature.FindInboundFlowToField),
                 _ => null,
             };
 
         /// <summary>A procedural flow search (calls between procedures, triggers and events): it needs the procedural graph.</summary>
-        internal static FSharpOption<SearchFeature> opp(PrismFeature feature) =>
+        internal static FSharpOption<SearchFeature> proceduralSearchFeature(PrismFeature feature) =>
             FSharpOption<SearchFeature>.Some(new SearchFeature(feature, FSharpOption<CodeGraphDetail>.Some(CodeGraphDetail.Procedural)));
 
         /// <summary>A data flow search (into parameters, variables, fields, returns and values): it needs the full graph.</summary>
-        internal static FSharpOption<SearchFeature> opq(PrismFeature feature) =>
+        internal static FSharpOption<SearchFeature> dataFlowSearchFeature(PrismFeature feature) =>
             FSharpOption<SearchFeature>.Some(new SearchFeature(feature, FSharpOption<CodeGraphDetail>.Some(CodeGraphDetail.Full)));
     }
 }
