@@ -18,12 +18,12 @@ namespace Vallavan.Prism
         {
             get
             {
-                return j.cqd.fdy;
+                return j.TextQueryValues.scanParallelism;
             }
         }
 
         /// <summary>
-        /// Returns the objects ordered first by kind rank and then by the second key from fdw, as a
+        /// Returns the objects ordered first by kind rank and then by the second key from objectIdSortKey, as a
         /// new F# list, so the order is fixed before the scan fans out.
         /// </summary>
         internal static FSharpList<ObjectReference> sortObjects(IEnumerable<ObjectReference> objects)
@@ -83,7 +83,7 @@ namespace Vallavan.Prism
             /// </summary>
             public override Tuple<int, int> Invoke(ObjectReference oref)
             {
-                return new Tuple<int, int>(objectKindOrder(oref), fdw(oref));
+                return new Tuple<int, int>(objectKindOrder(oref), objectIdSortKey(oref));
             }
 
             internal static readonly ObjectSortKey Instance = new ObjectSortKey();

@@ -4,15 +4,15 @@ using Vallavan.Syntax;
 namespace j
 {
     /// <summary>The text query's module values: how many objects its scan reads at once.</summary>
-    internal static class cqd
+    internal static class TextQueryValues
     {
-        internal static readonly int fdy = Environment.ProcessorCount;
+        internal static readonly int scanParallelism = Environment.ProcessorCount;
     }
 
     /// <summary>The usages query's module values: how many objects its search reads at once.</summary>
-    internal static class cqo
+    internal static class UsagesQueryValues
     {
-        internal static readonly int fed = Environment.ProcessorCount;
+        internal static readonly int searchParallelism = Environment.ProcessorCount;
     }
 }
 
@@ -24,13 +24,7 @@ namespace Vallavan.Prism
         /// The second sort key of an object within its kind: its id when it is referenced by id;
         /// objects referenced by name share 0 and keep the order they came in.
         /// </summary>
-        internal static int fdw(ObjectReference oref) =>
+        internal static int objectIdSortKey(ObjectReference oref) =>
             oref.Reference is Reference.IdReference id ? id.Item : 0;
-    }
-
-    public static partial class UsagesQuery
-    {
-        /// <summary>The second sort key of an object within its kind, as the text query's (fdw).</summary>
-        internal static int feb(ObjectReference oref) => TextQueryModule.fdw(oref);
     }
 }

@@ -19,7 +19,7 @@ namespace Vallavan.Prism
     {
         internal static int searchParallelism
         {
-            get { return j.cqo.fed; }
+            get { return j.UsagesQueryValues.searchParallelism; }
         }
 
         /// <summary>
@@ -72,11 +72,11 @@ namespace Vallavan.Prism
             }
 
             /// <summary>
-            /// Orders by kind rank, then by the value from feb within the same kind.
+            /// Orders by kind rank, then by the value from TextQueryModule.objectIdSortKey within the same kind.
             /// </summary>
             public override Tuple<int, int> Invoke(ObjectReference oref)
             {
-                return new Tuple<int, int>(objectKindOrder(oref), feb(oref));
+                return new Tuple<int, int>(objectKindOrder(oref), TextQueryModule.objectIdSortKey(oref));
             }
 
             internal static readonly ObjectSortKey Instance = new ObjectSortKey();
