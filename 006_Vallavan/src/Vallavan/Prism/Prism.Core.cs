@@ -210,7 +210,7 @@ namespace Vallavan.Prism {
             // Here num2 is zero or positive. A positive result is not returned at once but passed
             // on, together with both instances, so the helper can finish the ordering over the
             // later fields.
-            return af.inc.oml(this, obj, num2, null);
+            return af.WindowCaptureComparers.compareOptions(this, obj, num2, null);
           }
         }
       }
@@ -265,7 +265,7 @@ namespace Vallavan.Prism {
               return num2;
             }
             else {
-              return af.inc.omp(comp, this, obj1, num2, null);
+              return af.WindowCaptureComparers.compareOptionsWith(comp, this, obj1, num2, null);
             }
           }
         }
@@ -276,7 +276,7 @@ namespace Vallavan.Prism {
     /// added to equality must also be added to the hash.
     /// </summary>
     public int GetHashCode(global::System.Collections.IEqualityComparer comp) {
-      return (object) this == null ? 0 : af.inc.omq(comp, this, null);
+      return (object) this == null ? 0 : af.WindowCaptureComparers.hashOptions(comp, this, null);
     }
     /// <summary>
     /// The default hash uses F# generic equality, so lists and tuples hash by their contents.
@@ -302,7 +302,7 @@ namespace Vallavan.Prism {
         return false;
       }
       else {
-        return af.inc.oms(this, obj, comp, null);
+        return af.WindowCaptureComparers.equalsOptionsWith(this, obj, comp, null);
       }
     }
     /// <summary>
@@ -332,7 +332,7 @@ namespace Vallavan.Prism {
         return false;
       }
       else if (this.Scale == obj.Scale || (global::System.Double.IsNaN(this.Scale) && global::System.Double.IsNaN(obj.Scale))) {
-        return af.inc.omu(this, obj, null);
+        return af.WindowCaptureComparers.equalsOptions(this, obj, null);
       }
       else {
         return false;
@@ -472,7 +472,7 @@ namespace Vallavan.Prism {
     /// uses F# generic equality, so lists such as Anchors hash by content.
     /// </summary>
     public int GetHashCode(global::System.Collections.IEqualityComparer comp) {
-      return (object) this == null ? 0 : af.inc.omv(comp, this, null);
+      return (object) this == null ? 0 : af.WindowCaptureComparers.hashResult(comp, this, null);
     }
     public sealed override int GetHashCode() {
       return this.GetHashCode(global::Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer);
@@ -501,7 +501,7 @@ namespace Vallavan.Prism {
         return false;
       }
       else {
-        return af.inc.omw(this, obj, comp, null);
+        return af.WindowCaptureComparers.equalsResultWith(this, obj, comp, null);
       }
     }
     /// <summary>
@@ -539,7 +539,7 @@ namespace Vallavan.Prism {
       }
       else if (this.scale == obj.scale || (global::System.Double.IsNaN(this.scale) && global::System.Double.IsNaN(obj.scale))) {
         if (this.deviceScale == obj.deviceScale || (global::System.Double.IsNaN(this.deviceScale) && global::System.Double.IsNaN(obj.deviceScale))) {
-          return af.inc.omx(this, obj, null);
+          return af.WindowCaptureComparers.equalsResult(this, obj, null);
         }
         else {
           return false;

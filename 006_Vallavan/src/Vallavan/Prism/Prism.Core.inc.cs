@@ -10,7 +10,7 @@ namespace af
   /// (Prism.Core.cs): their records check their first fields themselves and hand on here for the
   /// fields after those, in field order.
   /// </summary>
-  internal static class inc
+  internal static class WindowCaptureComparers
   {
     /// <summary>The capture options' fields after IncludePopups.</summary>
     static object[] afterPopups(WindowCaptureOptions o) => new object[]
@@ -86,31 +86,31 @@ namespace af
     }
 
     /// <summary>CompareTo(WindowCaptureOptions), from Crop on; a positive IncludePopups order decides first.</summary>
-    internal static int oml(WindowCaptureOptions x, WindowCaptureOptions y, int popupsOrder, Unit _) =>
+    internal static int compareOptions(WindowCaptureOptions x, WindowCaptureOptions y, int popupsOrder, Unit _) =>
       popupsOrder > 0 ? popupsOrder : compareFields(GenericComparer, afterPopups(x), afterPopups(y));
 
     /// <summary>CompareTo(object, IComparer), from Crop on.</summary>
-    internal static int omp(IComparer comp, WindowCaptureOptions x, WindowCaptureOptions y, int popupsOrder, Unit _) =>
+    internal static int compareOptionsWith(IComparer comp, WindowCaptureOptions x, WindowCaptureOptions y, int popupsOrder, Unit _) =>
       popupsOrder > 0 ? popupsOrder : compareFields(comp, afterPopups(x), afterPopups(y));
 
-    internal static int omq(IEqualityComparer comp, WindowCaptureOptions x, Unit _) => hashFields(comp, allFields(x));
+    internal static int hashOptions(IEqualityComparer comp, WindowCaptureOptions x, Unit _) => hashFields(comp, allFields(x));
 
     /// <summary>Equals(WindowCaptureOptions, IEqualityComparer), from IncludePopups on.</summary>
-    internal static bool oms(WindowCaptureOptions x, WindowCaptureOptions y, IEqualityComparer comp, Unit _) =>
+    internal static bool equalsOptionsWith(WindowCaptureOptions x, WindowCaptureOptions y, IEqualityComparer comp, Unit _) =>
       x.IncludePopups == y.IncludePopups && equalFields(comp, afterPopups(x), afterPopups(y));
 
     /// <summary>Equals(WindowCaptureOptions), from IncludePopups on (NaN equals NaN).</summary>
-    internal static bool omu(WindowCaptureOptions x, WindowCaptureOptions y, Unit _) =>
+    internal static bool equalsOptions(WindowCaptureOptions x, WindowCaptureOptions y, Unit _) =>
       x.IncludePopups == y.IncludePopups && equalFieldsER(afterPopups(x), afterPopups(y));
 
-    internal static int omv(IEqualityComparer comp, WindowCaptureResult x, Unit _) => hashFields(comp, allFields(x));
+    internal static int hashResult(IEqualityComparer comp, WindowCaptureResult x, Unit _) => hashFields(comp, allFields(x));
 
     /// <summary>Equals(WindowCaptureResult, IEqualityComparer), from DeviceScale on.</summary>
-    internal static bool omw(WindowCaptureResult x, WindowCaptureResult y, IEqualityComparer comp, Unit _) =>
+    internal static bool equalsResultWith(WindowCaptureResult x, WindowCaptureResult y, IEqualityComparer comp, Unit _) =>
       x.DeviceScale == y.DeviceScale && equalFields(comp, afterDeviceScale(x), afterDeviceScale(y));
 
     /// <summary>Equals(WindowCaptureResult), from ScreenLeft on (NaN equals NaN).</summary>
-    internal static bool omx(WindowCaptureResult x, WindowCaptureResult y, Unit _) =>
+    internal static bool equalsResult(WindowCaptureResult x, WindowCaptureResult y, Unit _) =>
       equalFieldsER(afterDeviceScale(x), afterDeviceScale(y));
   }
 }
