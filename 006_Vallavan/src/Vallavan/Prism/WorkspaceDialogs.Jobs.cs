@@ -255,7 +255,7 @@ namespace Vallavan.Prism
         /// <summary>
         /// The procedural flow graph of a declaration, as an operation: the active code graph's
         /// search from the declaration (at most limit steps, 1000 without one), handed to
-        /// HandleFlowResults, which shows the graph or says that there is no flow (bzr, bzq). Telemetry as in
+        /// HandleFlowResults, which shows the graph or says that there is no flow (AwaitProceduralSearchScope, RunProceduralSearchInScope). Telemetry as in
         /// performTelemetryFeatureOperation: the start, and a cancelled search's outcome.
         /// </summary>
         internal static FSharpFunc<T, FSharpAsync<Unit>> findProceduralGraph<T>(WorkspaceDialogContext ctx, FSharpOption<int> limit, Vallavan.License.FlowDirection direction, int declNodeId, TelemetryEventKind telemetryEventKind)
@@ -264,7 +264,7 @@ namespace Vallavan.Prism
             return FuncConvert.FromFunc<T, FSharpAsync<Unit>>(_ => builder.Delay(FuncConvert.FromFunc<Unit, FSharpAsync<Unit>>(__ =>
             {
                 FeatureTelemetry.Trigger(telemetryEventKind, FSharpOption<Vallavan.Workspace.WorkspaceId>.Some(ctx.WorkspaceId), null, null);
-                return AsyncPrimitives.MakeAsync(new bzr(ctx, limit, direction, declNodeId, telemetryEventKind,
+                return AsyncPrimitives.MakeAsync(new AwaitProceduralSearchScope(ctx, limit, direction, declNodeId, telemetryEventKind,
                     FeatureTelemetry.TriggerOutcomeOnCancel(telemetryEventKind, FSharpOption<Vallavan.Workspace.WorkspaceId>.Some(ctx.WorkspaceId))));
             })));
         }

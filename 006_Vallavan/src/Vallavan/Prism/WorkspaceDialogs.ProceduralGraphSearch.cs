@@ -17,10 +17,10 @@ namespace Vallavan.Prism
 {
     public static partial class WorkspaceDialogs
     {
-        internal sealed partial class bzr : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+        internal sealed partial class AwaitProceduralSearchScope : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
         {
             [DebuggerNonUserCode]
-            internal bzr(WorkspaceDialogContext ctx, FSharpOption<int> limit, FlowDirection direction, int declNodeId, TelemetryEventKind telemetryKind, FSharpAsync<IDisposable> computation)
+            internal AwaitProceduralSearchScope(WorkspaceDialogContext ctx, FSharpOption<int> limit, FlowDirection direction, int declNodeId, TelemetryEventKind telemetryKind, FSharpAsync<IDisposable> computation)
             {
                 this.ctx = ctx;
                 this.limit = limit;
@@ -32,9 +32,9 @@ namespace Vallavan.Prism
 
             public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
             {
-                // The IDisposable from computation is passed on to bzq together with the captured
+                // The IDisposable from computation is passed on to RunProceduralSearchInScope together with the captured
                 // search settings.
-                return AsyncPrimitives.Bind<Unit, IDisposable>(ctxt, computation, new bzq(ctx, limit, direction, declNodeId, telemetryKind));
+                return AsyncPrimitives.Bind<Unit, IDisposable>(ctxt, computation, new RunProceduralSearchInScope(ctx, limit, direction, declNodeId, telemetryKind));
             }
         }
 
@@ -115,7 +115,7 @@ namespace Vallavan.Prism
         }
 
         [Serializable]
-        internal sealed class bzt : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+        internal sealed class AwaitProceduralSearchSteps : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
         {
             public WorkspaceDialogContext ctx;
 
@@ -133,7 +133,7 @@ namespace Vallavan.Prism
             public FSharpAsync<ImmutableArray<GraphSearchStep>> computation;
 
             [DebuggerNonUserCode]
-            internal bzt(WorkspaceDialogContext ctx, FlowDirection direction, int declNodeId, TelemetryEventKind telemetryKind, int limit, ICodeGraphService service, FSharpAsync<ImmutableArray<GraphSearchStep>> computation)
+            internal AwaitProceduralSearchSteps(WorkspaceDialogContext ctx, FlowDirection direction, int declNodeId, TelemetryEventKind telemetryKind, int limit, ICodeGraphService service, FSharpAsync<ImmutableArray<GraphSearchStep>> computation)
             {
                 this.ctx = ctx;
                 this.direction = direction;

@@ -7,10 +7,10 @@ using Vallavan.Services.FeatureTelemetry;
 namespace Vallavan.Prism
 {
     // The start of the procedural flow graph search (findProceduralGraph): the step that waits for
-    // the cancel-outcome scope (bzr) and the search run inside it (bzq).
+    // the cancel-outcome scope (AwaitProceduralSearchScope) and the search run inside it (RunProceduralSearchInScope).
     public static partial class WorkspaceDialogs
     {
-        internal sealed partial class bzr
+        internal sealed partial class AwaitProceduralSearchScope
         {
             internal readonly WorkspaceDialogContext ctx;
             internal readonly FSharpOption<int> limit;
@@ -24,7 +24,7 @@ namespace Vallavan.Prism
         /// Inside the scope: the active code graph's search from the declaration (at most limit
         /// steps, 1000 without one), whose steps HandleFlowResults shows.
         /// </summary>
-        internal sealed class bzq : FSharpFunc<IDisposable, FSharpAsync<Unit>>
+        internal sealed class RunProceduralSearchInScope : FSharpFunc<IDisposable, FSharpAsync<Unit>>
         {
             internal readonly WorkspaceDialogContext ctx;
             internal readonly FSharpOption<int> limit;
@@ -32,7 +32,7 @@ namespace Vallavan.Prism
             internal readonly int declNodeId;
             internal readonly TelemetryEventKind telemetryKind;
 
-            internal bzq(WorkspaceDialogContext ctx, FSharpOption<int> limit, FlowDirection direction, int declNodeId, TelemetryEventKind telemetryKind)
+            internal RunProceduralSearchInScope(WorkspaceDialogContext ctx, FSharpOption<int> limit, FlowDirection direction, int declNodeId, TelemetryEventKind telemetryKind)
             {
                 this.ctx = ctx;
                 this.limit = limit;
