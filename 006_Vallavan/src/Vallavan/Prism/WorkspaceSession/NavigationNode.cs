@@ -230,54 +230,54 @@ namespace Vallavan.Prism.WorkspaceSession
                 int line = Offset.Value;
                 switch (NodeKey.Type.Tag)
                 {
-                    case NavigationNodeType.Tags.Variable:          return Some(Link.NewVariableLink      (vx.identifier(name, line)));
-                    case NavigationNodeType.Tags.Parameter:         return Some(Link.NewParameterLink     (vx.identifier(name, line)));
+                    case NavigationNodeType.Tags.Variable:          return Some(Link.NewVariableLink      (StoredLinkIdentifiers.identifier(name, line)));
+                    case NavigationNodeType.Tags.Parameter:         return Some(Link.NewParameterLink     (StoredLinkIdentifiers.identifier(name, line)));
                     // Procedure and trigger links are created as plain references, with no second
                     // identifier. The original usage flags of the declaration are not stored in
                     // the node.
-                    case NavigationNodeType.Tags.Procedure:         return Some(Link.NewProcedureLink     (vx.identifier(name, line), FSharpValueOption<Identifier>.ValueNone, CodeUsageFlags.ReferenceBit));
-                    case NavigationNodeType.Tags.Event:             return Some(Link.NewEventLink         (vx.identifier(name, line)));
-                    case NavigationNodeType.Tags.Trigger:           return Some(Link.NewTriggerLink       (vx.identifier(name, line), FSharpValueOption<Identifier>.ValueNone, CodeUsageFlags.ReferenceBit));
-                    case NavigationNodeType.Tags.Field:             return Some(Link.NewFieldLink         (vx.identifier(name, line)));
-                    case NavigationNodeType.Tags.FieldModification: return Some(Link.NewFieldModificationLink (vx.identifier(name, line)));
-                    case NavigationNodeType.Tags.Key:               return Some(Link.NewKeyLink           (vx.identifier(name, line)));
-                    case NavigationNodeType.Tags.FieldGroup:        return Some(Link.NewFieldGroupLink    (vx.identifier(name, line)));
-                    case NavigationNodeType.Tags.FieldGroupModification: return Some(Link.NewFieldGroupModificationLink (vx.identifier(name, line)));
-                    case NavigationNodeType.Tags.Property:          return Some(Link.NewPropertyLink       (vx.identifier(name, line), FSharpValueOption<Identifier>.ValueNone));
-                    case NavigationNodeType.Tags.RequestPage:       return Some(Link.NewRequestPageLink   (vx.identifier(name, line)));
-                    case NavigationNodeType.Tags.ReportDataItem:    return Some(Link.NewReportDataItemLink(vx.identifier(name, line)));
-                    case NavigationNodeType.Tags.ReportColumn:      return Some(Link.NewReportColumnLink  (vx.identifier(name, line), FSharpValueOption<Identifier>.ValueNone));
-                    case NavigationNodeType.Tags.ReportLayout:      return Some(Link.NewReportLayoutLink  (vx.identifier(name, line)));
-                    case NavigationNodeType.Tags.ReportLabel:       return Some(Link.NewReportLabelLink  (vx.identifier(name, line)));
-                    case NavigationNodeType.Tags.ReportAddColumns:  return Some(Link.NewReportAddColumnsLink (vx.identifier(name, line)));
-                    case NavigationNodeType.Tags.ReportAddDataItems: return Some(Link.NewReportAddDataItemsLink (vx.identifier(name, line)));
+                    case NavigationNodeType.Tags.Procedure:         return Some(Link.NewProcedureLink     (StoredLinkIdentifiers.identifier(name, line), FSharpValueOption<Identifier>.ValueNone, CodeUsageFlags.ReferenceBit));
+                    case NavigationNodeType.Tags.Event:             return Some(Link.NewEventLink         (StoredLinkIdentifiers.identifier(name, line)));
+                    case NavigationNodeType.Tags.Trigger:           return Some(Link.NewTriggerLink       (StoredLinkIdentifiers.identifier(name, line), FSharpValueOption<Identifier>.ValueNone, CodeUsageFlags.ReferenceBit));
+                    case NavigationNodeType.Tags.Field:             return Some(Link.NewFieldLink         (StoredLinkIdentifiers.identifier(name, line)));
+                    case NavigationNodeType.Tags.FieldModification: return Some(Link.NewFieldModificationLink (StoredLinkIdentifiers.identifier(name, line)));
+                    case NavigationNodeType.Tags.Key:               return Some(Link.NewKeyLink           (StoredLinkIdentifiers.identifier(name, line)));
+                    case NavigationNodeType.Tags.FieldGroup:        return Some(Link.NewFieldGroupLink    (StoredLinkIdentifiers.identifier(name, line)));
+                    case NavigationNodeType.Tags.FieldGroupModification: return Some(Link.NewFieldGroupModificationLink (StoredLinkIdentifiers.identifier(name, line)));
+                    case NavigationNodeType.Tags.Property:          return Some(Link.NewPropertyLink       (StoredLinkIdentifiers.identifier(name, line), FSharpValueOption<Identifier>.ValueNone));
+                    case NavigationNodeType.Tags.RequestPage:       return Some(Link.NewRequestPageLink   (StoredLinkIdentifiers.identifier(name, line)));
+                    case NavigationNodeType.Tags.ReportDataItem:    return Some(Link.NewReportDataItemLink(StoredLinkIdentifiers.identifier(name, line)));
+                    case NavigationNodeType.Tags.ReportColumn:      return Some(Link.NewReportColumnLink  (StoredLinkIdentifiers.identifier(name, line), FSharpValueOption<Identifier>.ValueNone));
+                    case NavigationNodeType.Tags.ReportLayout:      return Some(Link.NewReportLayoutLink  (StoredLinkIdentifiers.identifier(name, line)));
+                    case NavigationNodeType.Tags.ReportLabel:       return Some(Link.NewReportLabelLink  (StoredLinkIdentifiers.identifier(name, line)));
+                    case NavigationNodeType.Tags.ReportAddColumns:  return Some(Link.NewReportAddColumnsLink (StoredLinkIdentifiers.identifier(name, line)));
+                    case NavigationNodeType.Tags.ReportAddDataItems: return Some(Link.NewReportAddDataItemsLink (StoredLinkIdentifiers.identifier(name, line)));
                     // The ReportModifyElement kind maps to a ModifyDataSet link. The names differ,
                     // but the mapping is intended as written.
-                    case NavigationNodeType.Tags.ReportModifyElement: return Some(Link.NewReportModifyDataSetLink (vx.identifier(name, line)));
-                    case NavigationNodeType.Tags.QueryDataItem:     return Some(Link.NewQueryDataItemLink (vx.identifier(name, line)));
-                    case NavigationNodeType.Tags.QueryColumn:       return Some(Link.NewQueryColumnLink (vx.identifier(name, line)));
-                    case NavigationNodeType.Tags.QueryFilter:       return Some(Link.NewQueryFilterLink    (vx.identifier(name, line)));
-                    case NavigationNodeType.Tags.XmlPortTableElement: return Some(Link.NewXmlPortTableElementLink (vx.identifier(name, line)));
-                    case NavigationNodeType.Tags.XmlPortTextElement: return Some(Link.NewXmlPortTextElementLink (vx.identifier(name, line)));
-                    case NavigationNodeType.Tags.XmlPortTextAttribute: return Some(Link.NewXmlPortTextAttributeLink (vx.identifier(name, line)));
-                    case NavigationNodeType.Tags.XmlPortFieldElement: return Some(Link.NewXmlPortFieldElementLink (vx.identifier(name, line)));
-                    case NavigationNodeType.Tags.XmlPortFieldAttribute: return Some(Link.NewXmlPortFieldAttributeLink (vx.identifier(name, line)));
-                    case NavigationNodeType.Tags.PageControl:       return Some(Link.NewPageControlLink (vx.identifier(name, line), FSharpValueOption<Identifier>.ValueNone));
-                    case NavigationNodeType.Tags.PageControlArea:   return Some(Link.NewPageControlAreaLink (vx.identifier(name, line)));
-                    case NavigationNodeType.Tags.PageControlChange: return Some(Link.NewPageControlChangeLink (vx.identifier(name, line)));
-                    case NavigationNodeType.Tags.PageAction:        return Some(Link.NewPageActionLink (vx.identifier(name, line)));
+                    case NavigationNodeType.Tags.ReportModifyElement: return Some(Link.NewReportModifyDataSetLink (StoredLinkIdentifiers.identifier(name, line)));
+                    case NavigationNodeType.Tags.QueryDataItem:     return Some(Link.NewQueryDataItemLink (StoredLinkIdentifiers.identifier(name, line)));
+                    case NavigationNodeType.Tags.QueryColumn:       return Some(Link.NewQueryColumnLink (StoredLinkIdentifiers.identifier(name, line)));
+                    case NavigationNodeType.Tags.QueryFilter:       return Some(Link.NewQueryFilterLink    (StoredLinkIdentifiers.identifier(name, line)));
+                    case NavigationNodeType.Tags.XmlPortTableElement: return Some(Link.NewXmlPortTableElementLink (StoredLinkIdentifiers.identifier(name, line)));
+                    case NavigationNodeType.Tags.XmlPortTextElement: return Some(Link.NewXmlPortTextElementLink (StoredLinkIdentifiers.identifier(name, line)));
+                    case NavigationNodeType.Tags.XmlPortTextAttribute: return Some(Link.NewXmlPortTextAttributeLink (StoredLinkIdentifiers.identifier(name, line)));
+                    case NavigationNodeType.Tags.XmlPortFieldElement: return Some(Link.NewXmlPortFieldElementLink (StoredLinkIdentifiers.identifier(name, line)));
+                    case NavigationNodeType.Tags.XmlPortFieldAttribute: return Some(Link.NewXmlPortFieldAttributeLink (StoredLinkIdentifiers.identifier(name, line)));
+                    case NavigationNodeType.Tags.PageControl:       return Some(Link.NewPageControlLink (StoredLinkIdentifiers.identifier(name, line), FSharpValueOption<Identifier>.ValueNone));
+                    case NavigationNodeType.Tags.PageControlArea:   return Some(Link.NewPageControlAreaLink (StoredLinkIdentifiers.identifier(name, line)));
+                    case NavigationNodeType.Tags.PageControlChange: return Some(Link.NewPageControlChangeLink (StoredLinkIdentifiers.identifier(name, line)));
+                    case NavigationNodeType.Tags.PageAction:        return Some(Link.NewPageActionLink (StoredLinkIdentifiers.identifier(name, line)));
                     // Action references and actions produce the same link kind, so the reference
                     // distinction is lost after conversion.
-                    case NavigationNodeType.Tags.PageActionRef:     return Some(Link.NewPageActionLink (vx.identifier(name, line)));
-                    case NavigationNodeType.Tags.PageActionArea:    return Some(Link.NewPageActionAreaLink (vx.identifier(name, line)));
-                    case NavigationNodeType.Tags.PageActionChange:  return Some(Link.NewPageActionChangeLink (vx.identifier(name, line)));
-                    case NavigationNodeType.Tags.PageView:          return Some(Link.NewPageViewLink (vx.identifier(name, line)));
-                    case NavigationNodeType.Tags.PageViewChange:    return Some(Link.NewPageViewChangeLink (vx.identifier(name, line)));
-                    case NavigationNodeType.Tags.AnalysisView:      return Some(Link.NewAnalysisViewLink (vx.identifier(name, line)));
-                    case NavigationNodeType.Tags.AnalysisViewChange: return Some(Link.NewAnalysisViewChangeLink (vx.identifier(name, line)));
-                    case NavigationNodeType.Tags.EnumValue:         return Some(Link.NewEnumValueLink (vx.identifier(name, line)));
-                    case NavigationNodeType.Tags.DotNetAssembly:    return Some(Link.NewDotNetAssemblyLink (vx.identifier(name, line)));
-                    case NavigationNodeType.Tags.DotNetType:        return Some(Link.NewDotNetTypeLink (vx.identifier(name, line), FSharpValueOption<Identifier>.ValueNone));
+                    case NavigationNodeType.Tags.PageActionRef:     return Some(Link.NewPageActionLink (StoredLinkIdentifiers.identifier(name, line)));
+                    case NavigationNodeType.Tags.PageActionArea:    return Some(Link.NewPageActionAreaLink (StoredLinkIdentifiers.identifier(name, line)));
+                    case NavigationNodeType.Tags.PageActionChange:  return Some(Link.NewPageActionChangeLink (StoredLinkIdentifiers.identifier(name, line)));
+                    case NavigationNodeType.Tags.PageView:          return Some(Link.NewPageViewLink (StoredLinkIdentifiers.identifier(name, line)));
+                    case NavigationNodeType.Tags.PageViewChange:    return Some(Link.NewPageViewChangeLink (StoredLinkIdentifiers.identifier(name, line)));
+                    case NavigationNodeType.Tags.AnalysisView:      return Some(Link.NewAnalysisViewLink (StoredLinkIdentifiers.identifier(name, line)));
+                    case NavigationNodeType.Tags.AnalysisViewChange: return Some(Link.NewAnalysisViewChangeLink (StoredLinkIdentifiers.identifier(name, line)));
+                    case NavigationNodeType.Tags.EnumValue:         return Some(Link.NewEnumValueLink (StoredLinkIdentifiers.identifier(name, line)));
+                    case NavigationNodeType.Tags.DotNetAssembly:    return Some(Link.NewDotNetAssemblyLink (StoredLinkIdentifiers.identifier(name, line)));
+                    case NavigationNodeType.Tags.DotNetType:        return Some(Link.NewDotNetTypeLink (StoredLinkIdentifiers.identifier(name, line), FSharpValueOption<Identifier>.ValueNone));
 
                     // For a CodeLine node the offset alone is the link, and the name is ignored.
                     case NavigationNodeType.Tags.CodeLine:          return Some(Link.NewCodeLineLink(line));

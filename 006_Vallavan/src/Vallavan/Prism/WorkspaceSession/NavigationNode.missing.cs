@@ -19,7 +19,7 @@ namespace Vallavan.Prism.WorkspaceSession
     }
 
     /// <summary>Builds the identifiers of links rebuilt from stored nodes.</summary>
-    internal static class vx
+    internal static class StoredLinkIdentifiers
     {
         /// <summary>
         /// An identifier with the name, starting at the start index in the object's text (a link's
