@@ -40,7 +40,7 @@ namespace Vallavan.Prism
             {
                 // A failure is wrapped as the second case of the three-way choice, so the error is
                 // kept while the compensation runs.
-                kaw(compensation, (FSharpChoice<Unit, Exception, OperationCanceledException>)FSharpChoice<Unit, Exception, OperationCanceledException>.NewChoice2Of3((Exception)exn), onNext, onError, onCancel);
+                runCompensation(compensation, (FSharpChoice<Unit, Exception, OperationCanceledException>)FSharpChoice<Unit, Exception, OperationCanceledException>.NewChoice2Of3((Exception)exn), onNext, onError, onCancel);
                 return null;
             }
         }
@@ -73,7 +73,7 @@ namespace Vallavan.Prism
             {
                 // A cancellation is wrapped as the third case, kept apart from ordinary failures
                 // so the caller's cancel continuation can still be chosen.
-                kaw(compensation, (FSharpChoice<Unit, Exception, OperationCanceledException>)FSharpChoice<Unit, Exception, OperationCanceledException>.NewChoice3Of3((OperationCanceledException)exn), onNext, onError, onCancel);
+                runCompensation(compensation, (FSharpChoice<Unit, Exception, OperationCanceledException>)FSharpChoice<Unit, Exception, OperationCanceledException>.NewChoice3Of3((OperationCanceledException)exn), onNext, onError, onCancel);
                 return null;
             }
         }
@@ -144,7 +144,7 @@ namespace Vallavan.Prism
             {
                 // FromContinuations turns the callback-style start into an async that finishes
                 // when one of the three continuations is called.
-                return FSharpAsync.FromContinuations<Unit>(kax(computation, compensation, ct));
+                return FSharpAsync.FromContinuations<Unit>(startWithCompensation(computation, compensation, ct));
             }
         }
 

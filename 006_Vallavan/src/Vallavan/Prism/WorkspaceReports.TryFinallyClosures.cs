@@ -23,9 +23,9 @@ public static partial class WorkspaceReports
     }
     public override Unit Invoke(Unit unitVar0)
     {
-      // The clean-up ended normally, so the clean-up outcome passed on is Choice1Of3; kbf pairs it
+      // The clean-up ended normally, so the clean-up outcome passed on is Choice1Of3; combineOutcomes pairs it
       // with the saved computation outcome to choose which caller continuation runs.
-      kbf<a, b, c, Exception, Exception>(compResult, FSharpChoice<Unit, Exception, Exception>.NewChoice1Of3((Unit)null), tupledArg0, tupledArg1, tupledArg2);
+      combineOutcomes<a, b, c, Exception, Exception>(compResult, FSharpChoice<Unit, Exception, Exception>.NewChoice1Of3((Unit)null), tupledArg0, tupledArg1, tupledArg2);
       return null;
     }
   }
@@ -51,10 +51,10 @@ public static partial class WorkspaceReports
     }
     public override Unit Invoke(Exception exn)
     {
-      // The clean-up itself failed; its exception goes to kbf as Choice2Of3 together with the
-      // saved computation outcome, so kbf sees both results and decides which one reaches the
+      // The clean-up itself failed; its exception goes to combineOutcomes as Choice2Of3 together with the
+      // saved computation outcome, so combineOutcomes sees both results and decides which one reaches the
       // caller.
-      kbf<TResult, TError, TCancel, Exception, Exception>(compResult, FSharpChoice<Unit, Exception, Exception>.NewChoice2Of3(exn), tupledArg0, tupledArg1, tupledArg2);
+      combineOutcomes<TResult, TError, TCancel, Exception, Exception>(compResult, FSharpChoice<Unit, Exception, Exception>.NewChoice2Of3(exn), tupledArg0, tupledArg1, tupledArg2);
       return null;
     }
   }
@@ -82,7 +82,7 @@ public static partial class WorkspaceReports
     {
       // The clean-up was cancelled; the OperationCanceledException is passed as Choice3Of3, and
       // the Exception type argument is replaced by OperationCanceledException to match that case.
-      kbf<TResult, TError, TCancel, Exception, OperationCanceledException>(compResult, FSharpChoice<Unit, Exception, OperationCanceledException>.NewChoice3Of3(exn), tupledArg0, tupledArg1, tupledArg2);
+      combineOutcomes<TResult, TError, TCancel, Exception, OperationCanceledException>(compResult, FSharpChoice<Unit, Exception, OperationCanceledException>.NewChoice3Of3(exn), tupledArg0, tupledArg1, tupledArg2);
       return null;
     }
   }
@@ -110,7 +110,7 @@ public static partial class WorkspaceReports
     {
       // The computation succeeded; its unit result is stored as Choice1Of3 so it can be passed on
       // after the clean-up has run.
-      kbg<Unit, Exception, OperationCanceledException>(compensation, FSharpChoice<Unit, Exception, OperationCanceledException>.NewChoice1Of3(x), onNext, onError, onCancel);
+      runCompensation<Unit, Exception, OperationCanceledException>(compensation, FSharpChoice<Unit, Exception, OperationCanceledException>.NewChoice1Of3(x), onNext, onError, onCancel);
       return null;
     }
   }
@@ -138,7 +138,7 @@ public static partial class WorkspaceReports
     {
       // The computation failed; the exception is kept as Choice2Of3 and is not raised yet, so the
       // clean-up still runs first.
-      kbg<Unit, Exception, OperationCanceledException>(compensation, FSharpChoice<Unit, Exception, OperationCanceledException>.NewChoice2Of3(exn), onNext, onError, onCancel);
+      runCompensation<Unit, Exception, OperationCanceledException>(compensation, FSharpChoice<Unit, Exception, OperationCanceledException>.NewChoice2Of3(exn), onNext, onError, onCancel);
       return null;
     }
   }
@@ -166,7 +166,7 @@ public static partial class WorkspaceReports
     {
       // The computation was cancelled; the cancellation is kept as Choice3Of3 so the clean-up runs
       // before the cancellation continuation is called.
-      kbg<Unit, Exception, OperationCanceledException>(compensation, FSharpChoice<Unit, Exception, OperationCanceledException>.NewChoice3Of3(exn), onNext, onError, onCancel);
+      runCompensation<Unit, Exception, OperationCanceledException>(compensation, FSharpChoice<Unit, Exception, OperationCanceledException>.NewChoice3Of3(exn), onNext, onError, onCancel);
       return null;
     }
   }
@@ -194,7 +194,7 @@ public static partial class WorkspaceReports
       FSharpFunc<OperationCanceledException, Unit> onCancel = tupledArg.Item3;
       // The computation runs under the token captured when the workflow started, so cancelling
       // that token cancels the computation. Each of its three outcomes goes to a separate
-      // continuation, and each of those runs the clean-up through kbg before the caller's
+      // continuation, and each of those runs the clean-up through runCompensation before the caller's
       // continuation is reached.
       FSharpAsync.StartWithContinuations((FSharpAsync<Unit>)computation, (FSharpFunc<Unit, Unit>)new ComputationOnNext(compensation, onNext, onError, onCancel), (FSharpFunc<Exception, Unit>)new ComputationOnError(compensation, onNext, onError, onCancel), (FSharpFunc<OperationCanceledException, Unit>)new ComputationOnCancel(compensation, onNext, onError, onCancel), (FSharpOption<CancellationToken>)FSharpOption<CancellationToken>.Some(ct));
       return null;
@@ -217,8 +217,8 @@ public static partial class WorkspaceReports
     public override FSharpAsync<Unit> Invoke(CancellationToken ct)
     {
       // FromContinuations hands the caller's success, error and cancel continuations to the
-      // function built by kbh, which starts the computation and the clean-up under ct.
-      return FSharpAsync.FromContinuations<Unit>(kbh(computation, compensation, ct));
+      // function built by startWithCompensation, which starts the computation and the clean-up under ct.
+      return FSharpAsync.FromContinuations<Unit>(startWithCompensation(computation, compensation, ct));
     }
   }
 
@@ -329,9 +329,9 @@ public static partial class WorkspaceReports
     }
     public override Unit Invoke(Unit unitVar0)
     {
-      // This is the clean-up continuation for a successful clean-up. kbc, not kbf, receives the
+      // This is the clean-up continuation for a successful clean-up. combineOutcomes receives the
       // saved outcome here, so this type serves a different composition than FinallyResultOnNext.
-      kbc<TResult, TError, TCancel, Exception, Exception>(compResult, FSharpChoice<Unit, Exception, Exception>.NewChoice1Of3((Unit)null), tupledArg0, tupledArg1, tupledArg2);
+      combineOutcomes<TResult, TError, TCancel, Exception, Exception>(compResult, FSharpChoice<Unit, Exception, Exception>.NewChoice1Of3((Unit)null), tupledArg0, tupledArg1, tupledArg2);
       return null;
     }
   }
@@ -357,9 +357,9 @@ public static partial class WorkspaceReports
     }
     public override Unit Invoke(Exception exn)
     {
-      // The clean-up failed; its exception is passed to kbc as Choice2Of3 along with the saved
+      // The clean-up failed; its exception is passed to combineOutcomes as Choice2Of3 along with the saved
       // outcome.
-      kbc<TResult, TError, TCancel, Exception, Exception>(compResult, FSharpChoice<Unit, Exception, Exception>.NewChoice2Of3(exn), tupledArg0, tupledArg1, tupledArg2);
+      combineOutcomes<TResult, TError, TCancel, Exception, Exception>(compResult, FSharpChoice<Unit, Exception, Exception>.NewChoice2Of3(exn), tupledArg0, tupledArg1, tupledArg2);
       return null;
     }
   }

@@ -47,24 +47,6 @@ namespace Vallavan.Prism
         internal static void startEventContinuation<TValue, TError, TCancel>(FSharpAsync<Unit> compensation, FSharpChoice<TValue, TError, TCancel> result, FSharpFunc<TValue, Unit> onNext, FSharpFunc<Exception, Unit> onError, FSharpFunc<TCancel, Unit> onCancel)
             where TError : Exception => runCompensation(compensation, result, onNext, onError, onCancel);
 
-        internal static void kaw(FSharpAsync<Unit> compensation, FSharpChoice<Unit, Exception, OperationCanceledException> result, FSharpFunc<Unit, Unit> onNext, FSharpFunc<Exception, Unit> onError, FSharpFunc<OperationCanceledException, Unit> onCancel) =>
-            runCompensation(compensation, result, onNext, onError, onCancel);
-
-        internal static void kbg<TValue, TError, TCancel>(FSharpAsync<Unit> compensation, FSharpChoice<TValue, TError, TCancel> result, FSharpFunc<TValue, Unit> onNext, FSharpFunc<Exception, Unit> onError, FSharpFunc<TCancel, Unit> onCancel)
-            where TError : Exception => runCompensation(compensation, result, onNext, onError, onCancel);
-
-        internal static void kbf<TValue, TError, TCancel, TCompError, TCompCancel>(FSharpChoice<TValue, TError, TCancel> result, FSharpChoice<Unit, TCompError, TCompCancel> compensationResult, FSharpFunc<TValue, Unit> onNext, FSharpFunc<Exception, Unit> onError, FSharpFunc<TCancel, Unit> onCancel)
-            where TError : Exception where TCompError : Exception where TCompCancel : Exception => combineOutcomes(result, compensationResult, onNext, onError, onCancel);
-
-        internal static void kbc<TValue, TError, TCancel, TCompError, TCompCancel>(FSharpChoice<TValue, TError, TCancel> result, FSharpChoice<Unit, TCompError, TCompCancel> compensationResult, FSharpFunc<TValue, Unit> onNext, FSharpFunc<Exception, Unit> onError, FSharpFunc<TCancel, Unit> onCancel)
-            where TError : Exception where TCompError : Exception where TCompCancel : Exception => combineOutcomes(result, compensationResult, onNext, onError, onCancel);
-
-        internal static FSharpFunc<Tuple<FSharpFunc<Unit, Unit>, FSharpFunc<Exception, Unit>, FSharpFunc<OperationCanceledException, Unit>>, Unit> kax(FSharpAsync<Unit> computation, FSharpAsync<Unit> compensation, CancellationToken ct) =>
-            startWithCompensation(computation, compensation, ct);
-
-        internal static FSharpFunc<Tuple<FSharpFunc<Unit, Unit>, FSharpFunc<Exception, Unit>, FSharpFunc<OperationCanceledException, Unit>>, Unit> kbh(FSharpAsync<Unit> computation, FSharpAsync<Unit> compensation, CancellationToken ct) =>
-            startWithCompensation(computation, compensation, ct);
-
         internal static FSharpFunc<Tuple<FSharpFunc<Unit, Unit>, FSharpFunc<Exception, Unit>, FSharpFunc<OperationCanceledException, Unit>>, Unit> withCompensation(FSharpAsync<Unit> computation, FSharpAsync<Unit> compensation, CancellationToken ct) =>
             startWithCompensation(computation, compensation, ct);
 
