@@ -817,7 +817,7 @@ namespace Prism.Core
             public override Unit Invoke(Unit unit)
             {
                 Window wnd = this.self.windowService.GetWindow(PrismWindowKind.PackagesInUse);
-                wnd.Owner = ApplicationWindowExtensions.ooo(this.self.windowService.Application);
+                wnd.Owner = ApplicationWindowExtensions.getMainWindow(this.self.windowService.Application);
                 wnd.DataContext = new PackagesInUseViewModel(this.blocked, this.retry);
                 // ShowDialog is modal. The call returns only when the in-use window closes, and
                 // the window is owned by the application's window.

@@ -38,6 +38,6 @@ namespace Vallavan.Prism
     }
 
     /// <summary>The application's main window, which owns the app's modal windows.</summary>
-    public static System.Windows.Window ooo(System.Windows.Application application) => application.MainWindow;
+    public static System.Windows.Window getMainWindow(System.Windows.Application application) => application.MainWindow;
   }
 }

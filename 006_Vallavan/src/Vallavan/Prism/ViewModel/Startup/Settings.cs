@@ -163,7 +163,7 @@ internal static partial class Settings
       IDataAndPrivacySource source = this.@this.dataAndPrivacySource;
       // Setting Owner keeps the feature-usage window above the application window and ties its
       // lifetime to that window.
-      window.Owner = ApplicationWindowExtensions.ooo(this.@this.context.WindowService.Application);
+      window.Owner = ApplicationWindowExtensions.getMainWindow(this.@this.context.WindowService.Application);
       // The feature-usage window is given its sample data once, when it opens. It does not refresh
       // if the privacy settings change while it is showing.
       window.DataContext = new FeatureUsageViewModel(source.FeatureUsageExample(), new Action(new SendFeedback(this.@this).Invoke), new Action<Uri>(new BrowseLink(this.@this).Invoke), PrismSettings.Instance);
