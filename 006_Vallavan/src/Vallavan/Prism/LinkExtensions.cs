@@ -11,7 +11,7 @@ public static class LinkExtensions
     /// Readable display name for each kind of link, chosen by Link.Tag.
     /// </summary>
     [Microsoft.FSharp.Core.CompilationArgumentCounts(new int[] { 1, 0 })]
-    public static string lkb(Link a)
+    public static string KindDisplayName(Link a)
     {
         while (true)
         {
