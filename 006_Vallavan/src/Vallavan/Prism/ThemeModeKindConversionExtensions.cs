@@ -13,7 +13,7 @@ namespace Vallavan.Prism
         /// Maps a theme mode kind to the WPF theme mode.
         /// </summary>
         [CompilationArgumentCounts(new int[] {1, 0})]
-        public static ThemeMode opo(ThemeModeKind a)
+        public static ThemeMode ToWpfThemeMode(ThemeModeKind a)
         {
             // Each named kind has exactly one WPF counterpart, and no kind falls back to another.
             switch (a)

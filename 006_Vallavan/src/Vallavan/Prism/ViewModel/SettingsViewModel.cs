@@ -939,7 +939,7 @@ public sealed partial class SettingsViewModel : WindowViewModel
 		get {
 			var themeModeKind = this.model.ThemeModeKind;
 
-			return ThemeModeKindConversionExtensions.opo(themeModeKind);
+			return ThemeModeKindConversionExtensions.ToWpfThemeMode(themeModeKind);
 		}
 	}
 
