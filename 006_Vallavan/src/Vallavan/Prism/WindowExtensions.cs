@@ -11,7 +11,7 @@ namespace Vallavan.Prism {
         /// callers must check TryGetTarget's result.
         /// </summary>
         public static System.WeakReference<TResult> FindNameWeak<TResult>(Window @this, string name) where TResult : class {
-            FSharpOption<TResult> found = llt<TResult>(@this, name);
+            FSharpOption<TResult> found = TryFindElement<TResult>(@this, name);
             TResult value;
             if (found != null)
                 value = found.Value;
@@ -53,7 +53,7 @@ namespace Vallavan.Prism {
             // Only an explicit Some(true) triggers the adjustment; None and Some(false) both skip
             // it.
             if (Equals(ensureTopLeftVisible, FSharpOption<bool>.Some(true)))
-                lly(@this);
+                MoveTopLeftOnScreen(@this);
         }
 
         /// <summary>

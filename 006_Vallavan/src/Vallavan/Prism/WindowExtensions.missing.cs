@@ -9,14 +9,14 @@ namespace Vallavan.Prism {
     // corner on the screen.
     public static partial class WindowExtensions {
         /// <summary>The element of that name in the window's name scope, when it is a TResult.</summary>
-        internal static FSharpOption<TResult> llt<TResult>(Window window, string name) where TResult : class =>
+        internal static FSharpOption<TResult> TryFindElement<TResult>(Window window, string name) where TResult : class =>
             window.FindName(name) is TResult found ? FSharpOption<TResult>.Some(found) : null;
 
         /// <summary>
         /// Moves the window right or down so that its top-left corner is inside the virtual screen
         /// bounds (anchored at 0,0 as GetVirtualScreenBounds gives them); an unset (NaN) position stays.
         /// </summary>
-        internal static void lly(Window window) {
+        internal static void MoveTopLeftOnScreen(Window window) {
             if (window.Left < 0) window.Left = 0;
             if (window.Top < 0) window.Top = 0;
         }
