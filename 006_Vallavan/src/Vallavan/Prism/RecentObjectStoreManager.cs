@@ -139,8 +139,8 @@ namespace Vallavan.Prism
                     {
                         StoreLoadSummary summary = item.summary.Value;
                         itemContent.Add(new XElement(XName.Get("Summary"),
-                            new XAttribute(XName.Get("Objects"), summary.cyy),
-                            new XAttribute(XName.Get("Errors"), summary.cyz)));
+                            new XAttribute(XName.Get("Objects"), summary.objects),
+                            new XAttribute(XName.Get("Errors"), summary.errors)));
                     }
                     itemElements.Add(new XElement(XName.Get("Item"), itemContent));
                 }

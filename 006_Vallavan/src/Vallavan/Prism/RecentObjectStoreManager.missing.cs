@@ -17,16 +17,16 @@ namespace Vallavan.Prism
         {
             public StoreLoadSummary(int objects, int errors)
             {
-                this.cyy = objects;
-                this.cyz = errors;
+                this.objects = objects;
+                this.errors = errors;
             }
 
-            internal readonly int cyy;
-            internal readonly int cyz;
+            internal readonly int objects;
+            internal readonly int errors;
 
-            public int Objects => this.cyy;
+            public int Objects => this.objects;
 
-            public int Errors => this.cyz;
+            public int Errors => this.errors;
         }
 
         /// <summary>A recently opened object store: where it is, its text encoding, when it was opened and how loading it went.</summary>
