@@ -134,7 +134,7 @@ namespace Vallavan.Prism
               nodePath = resolved.Value;
               // This runs synchronously inside the binder. The async returned afterwards only
               // hands back a list that is already built.
-              hits = Vallavan.Prism.WorkspaceDialogs.kft(this.tryMemberSearch, nodePath);
+              hits = Vallavan.Prism.WorkspaceDialogs.nodeSearches(this.tryMemberSearch, nodePath);
               return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<Microsoft.FSharp.Collections.FSharpList<Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteHit>>((Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Control.AsyncActivation<Microsoft.FSharp.Collections.FSharpList<Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteHit>>, Microsoft.FSharp.Control.AsyncReturn>) new ReturnMemberHits(hits));
             }
             hits = Microsoft.FSharp.Collections.FSharpList<Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteHit>.Empty;

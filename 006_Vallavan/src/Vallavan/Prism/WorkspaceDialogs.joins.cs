@@ -45,7 +45,4 @@ public static partial class WorkspaceDialogs
         }
         return Microsoft.FSharp.Collections.ListModule.OfSeq(hits);
     }
-
-    internal static Microsoft.FSharp.Collections.FSharpList<Vallavan.Prism.Mvvm.ViewModels.Windows.SearchPaletteHit> kft(FSharpFunc<NodePath, FSharpFunc<Vallavan.License.SearchKind, FSharpOption<FeatureCommand>>> tryMemberSearch, NodePath node) =>
-        nodeSearches(tryMemberSearch, node);
 }
