@@ -27,7 +27,4 @@ public static class FrameworkElementExtensions
         element.Style = style;
         return true;
     }
-
-    /// <summary>TrySetStyle under the name the connect window calls it by.</summary>
-    public static bool ooj(FrameworkElement element, string key) => TrySetStyle(element, key);
 }

@@ -244,7 +244,7 @@ namespace Vallavan.Prism.ViewModel
       icon.Margin = new Thickness(8, 0, 24, 0);
       link.Inlines.Add(icon);
       TextBlock text = new TextBlock();
-      FrameworkElementExtensions.ooj(text, "BodyTextBlockStyle");
+      FrameworkElementExtensions.TrySetStyle(text, "BodyTextBlockStyle");
       text.Inlines.Add(errorMessage);
       text.Inlines.Add(new LineBreak());
       text.Inlines.Add(new LineBreak());
@@ -268,7 +268,7 @@ namespace Vallavan.Prism.ViewModel
       icon.Margin = new Thickness(8, 0, 24, 0);
       link.Inlines.Add(icon);
       TextBlock text = new TextBlock();
-      FrameworkElementExtensions.ooj(text, "BodyTextBlockStyle");
+      FrameworkElementExtensions.TrySetStyle(text, "BodyTextBlockStyle");
       text.Inlines.Add(message);
       text.Inlines.Add(new LineBreak());
       text.Inlines.Add(new LineBreak());
