@@ -40,7 +40,7 @@ namespace Vallavan.Prism
             {
                 // A failure is wrapped as the second case of the three-way choice, so the error is
                 // kept while the compensation runs.
-                kaw(compensation, (FSharpChoice<Unit, Exception, OperationCanceledException>)FSharpChoice<Unit, Exception, OperationCanceledException>.NewChoice2Of3((Exception)exn), onNext, onError, onCancel);
+                runCompensation(compensation, (FSharpChoice<Unit, Exception, OperationCanceledException>)FSharpChoice<Unit, Exception, OperationCanceledException>.NewChoice2Of3((Exception)exn), onNext, onError, onCancel);
                 return null;
             }
         }
@@ -73,7 +73,7 @@ namespace Vallavan.Prism
             {
                 // A cancellation is wrapped as the third case, kept apart from ordinary failures
                 // so the caller's cancel continuation can still be chosen.
-                kaw(compensation, (FSharpChoice<Unit, Exception, OperationCanceledException>)FSharpChoice<Unit, Exception, OperationCanceledException>.NewChoice3Of3((OperationCanceledException)exn), onNext, onError, onCancel);
+                runCompensation(compensation, (FSharpChoice<Unit, Exception, OperationCanceledException>)FSharpChoice<Unit, Exception, OperationCanceledException>.NewChoice3Of3((OperationCanceledException)exn), onNext, onError, onCancel);
                 return null;
             }
         }
@@ -144,7 +144,7 @@ namespace Vallavan.Prism
             {
                 // FromContinuations turns the callback-style start into an async that finishes
                 // when one of the three continuations is called.
-                return FSharpAsync.FromContinuations<Unit>(kax(computation, compensation, ct));
+                return FSharpAsync.FromContinuations<Unit>(startWithCompensation(computation, compensation, ct));
             }
         }
 
@@ -300,7 +300,7 @@ namespace Vallavan.Prism
                 // Wrapped in Delay so the probe, including any event subscription, happens only
                 // when the async runs and not while it is being built.
                 FSharpAsync<FSharpOption<Vallavan.Graph.CodeGraphStatus>> initialStatus = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<FSharpOption<Vallavan.Graph.CodeGraphStatus>>((FSharpFunc<Unit, FSharpAsync<FSharpOption<Vallavan.Graph.CodeGraphStatus>>>)new InitialStatusProbe(ctx));
-                return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>)new bam(ctx, outputFile, initialStatus));
+                return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>)new AwaitGraphStatusForDiagnostics(ctx, outputFile, initialStatus));
             }
         }
 

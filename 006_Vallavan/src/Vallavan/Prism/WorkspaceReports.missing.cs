@@ -47,40 +47,22 @@ namespace Vallavan.Prism
         internal static void startEventContinuation<TValue, TError, TCancel>(FSharpAsync<Unit> compensation, FSharpChoice<TValue, TError, TCancel> result, FSharpFunc<TValue, Unit> onNext, FSharpFunc<Exception, Unit> onError, FSharpFunc<TCancel, Unit> onCancel)
             where TError : Exception => runCompensation(compensation, result, onNext, onError, onCancel);
 
-        internal static void kaw(FSharpAsync<Unit> compensation, FSharpChoice<Unit, Exception, OperationCanceledException> result, FSharpFunc<Unit, Unit> onNext, FSharpFunc<Exception, Unit> onError, FSharpFunc<OperationCanceledException, Unit> onCancel) =>
-            runCompensation(compensation, result, onNext, onError, onCancel);
-
-        internal static void kbg<TValue, TError, TCancel>(FSharpAsync<Unit> compensation, FSharpChoice<TValue, TError, TCancel> result, FSharpFunc<TValue, Unit> onNext, FSharpFunc<Exception, Unit> onError, FSharpFunc<TCancel, Unit> onCancel)
-            where TError : Exception => runCompensation(compensation, result, onNext, onError, onCancel);
-
-        internal static void kbf<TValue, TError, TCancel, TCompError, TCompCancel>(FSharpChoice<TValue, TError, TCancel> result, FSharpChoice<Unit, TCompError, TCompCancel> compensationResult, FSharpFunc<TValue, Unit> onNext, FSharpFunc<Exception, Unit> onError, FSharpFunc<TCancel, Unit> onCancel)
-            where TError : Exception where TCompError : Exception where TCompCancel : Exception => combineOutcomes(result, compensationResult, onNext, onError, onCancel);
-
-        internal static void kbc<TValue, TError, TCancel, TCompError, TCompCancel>(FSharpChoice<TValue, TError, TCancel> result, FSharpChoice<Unit, TCompError, TCompCancel> compensationResult, FSharpFunc<TValue, Unit> onNext, FSharpFunc<Exception, Unit> onError, FSharpFunc<TCancel, Unit> onCancel)
-            where TError : Exception where TCompError : Exception where TCompCancel : Exception => combineOutcomes(result, compensationResult, onNext, onError, onCancel);
-
-        internal static FSharpFunc<Tuple<FSharpFunc<Unit, Unit>, FSharpFunc<Exception, Unit>, FSharpFunc<OperationCanceledException, Unit>>, Unit> kax(FSharpAsync<Unit> computation, FSharpAsync<Unit> compensation, CancellationToken ct) =>
-            startWithCompensation(computation, compensation, ct);
-
-        internal static FSharpFunc<Tuple<FSharpFunc<Unit, Unit>, FSharpFunc<Exception, Unit>, FSharpFunc<OperationCanceledException, Unit>>, Unit> kbh(FSharpAsync<Unit> computation, FSharpAsync<Unit> compensation, CancellationToken ct) =>
-            startWithCompensation(computation, compensation, ct);
-
         internal static FSharpFunc<Tuple<FSharpFunc<Unit, Unit>, FSharpFunc<Exception, Unit>, FSharpFunc<OperationCanceledException, Unit>>, Unit> withCompensation(FSharpAsync<Unit> computation, FSharpAsync<Unit> compensation, CancellationToken ct) =>
             startWithCompensation(computation, compensation, ct);
 
-        internal sealed partial class bak
+        internal sealed partial class ReturnCodeGraphStatus
         {
             public FSharpOption<Vallavan.Graph.CodeGraphStatus> value;
         }
 
-        internal sealed partial class bba
+        internal sealed partial class AwaitGraphThenInsightReport
         {
             /// <summary>Runs the wait, then the report's second part.</summary>
             public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) =>
                 AsyncPrimitives.Bind<Unit, Unit>(ctxt, this.computation1, this.part2);
         }
 
-        internal sealed partial class bcp<a, b, c>
+        internal sealed partial class FinallyResultOnNext<a, b, c>
         {
             public FSharpChoice<a, b, c> compResult;
 
