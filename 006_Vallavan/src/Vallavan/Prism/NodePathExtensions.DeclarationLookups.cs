@@ -31,7 +31,7 @@ public static partial class NodePathExtensions
 			// A missing name (F# None arrives as null) means there is nothing to resolve at this
 			// level, so the lookup falls straight through to the folded result.
 			var fromIdentifier = idOpt != null
-				? ipj(localKey, idOpt.Value, ctx)
+				? PathIfIdentifierAt(localKey, idOpt.Value, ctx)
 				: NodePathResult.ValueNone;
 			var fromDefinition = tdacc.Result;
 			// Precedence rule: a hit on the type definition's own identifier wins, and only when
@@ -91,7 +91,7 @@ public static partial class NodePathExtensions
 			// Reads the key through the parent rather than this instance's own copy. Both are set
 			// from the same value at construction, so changing how one is assigned must keep them
 			// in step.
-			var fromIdentifier = ipj(parent.localKey, id, ctx);
+			var fromIdentifier = PathIfIdentifierAt(parent.localKey, id, ctx);
 			var fromAnnotations = annoacc.Result;
 			// Fallback order is identifier, then annotations, then parameters, then return type;
 			// the first IsSome wins. For a procedure whose name does not match but whose second
@@ -116,7 +116,7 @@ public static partial class NodePathExtensions
 
 		public override NodePathResult Invoke(NodePath ctx, Folded<FSharpList<Annotation>, NodePathResult> annosacc, Identifier id, Folded<ParameterDeclaration, NodePathResult> pdacc, ImmutableArray<Position> p)
 		{
-			var fromIdentifier = ipj(localKey, id, ctx);
+			var fromIdentifier = PathIfIdentifierAt(localKey, id, ctx);
 			var fromAnnotations = annosacc.Result;
 			// Same precedence as procedures minus the return-type step: the parameter's own name
 			// first, then its annotations, then the folded parameter result.
@@ -142,7 +142,7 @@ public static partial class NodePathExtensions
 			// and ValueNone is returned rather than a fallback.
 			if (ov.Identifier != null)
 			{
-				return ipj(localKey, ov.Identifier, ctx);
+				return PathIfIdentifierAt(localKey, ov.Identifier, ctx);
 			}
 			return NodePathResult.ValueNone;
 		}
@@ -164,7 +164,7 @@ public static partial class NodePathExtensions
 		/// </summary>
 		public override NodePathResult Invoke(NodePath ctx, Property node, Identifier id, string v, ImmutableArray<Position> p)
 		{
-			return ipj(localKey, id, ctx);
+			return PathIfIdentifierAt(localKey, id, ctx);
 		}
 	}
 
@@ -180,7 +180,7 @@ public static partial class NodePathExtensions
 
 		public override NodePathResult Invoke(NodePath ctx, Property node, Identifier id, string v, ImmutableArray<Position> p)
 		{
-			return ipj(localKey, id, ctx);
+			return PathIfIdentifierAt(localKey, id, ctx);
 		}
 	}
 
@@ -196,7 +196,7 @@ public static partial class NodePathExtensions
 
 		public override NodePathResult Invoke(NodePath ctx, Property node, Identifier id, FSharpList<string> v, ImmutableArray<Position> p)
 		{
-			return ipj(localKey, id, ctx);
+			return PathIfIdentifierAt(localKey, id, ctx);
 		}
 	}
 
@@ -246,7 +246,7 @@ public static partial class NodePathExtensions
 		{
 			// Only the property's identifier is resolved; the label text and attributes captured
 			// here play no part in the result.
-			return ipj(parent.localKey, id, ctx);
+			return PathIfIdentifierAt(parent.localKey, id, ctx);
 		}
 	}
 
@@ -262,7 +262,7 @@ public static partial class NodePathExtensions
 
 		public override NodePathResult Invoke(NodePath ctx, Property node, Identifier id, Folded<FSharpList<FSharpOption<Identifier>>, NodePathResult> valuesacc, ImmutableArray<Position> p)
 		{
-			var fromIdentifier = ipj(localKey, id, ctx);
+			var fromIdentifier = PathIfIdentifierAt(localKey, id, ctx);
 			var fromValues = valuesacc.Result;
 			// The property name takes precedence over any optional identifiers folded from its
 			// value list; entries that are None contribute nothing to the folded result.
@@ -282,7 +282,7 @@ public static partial class NodePathExtensions
 
 		public override NodePathResult Invoke(NodePath ctx, Property node, Identifier id, FSharpList<IdentifierEqualsString> iess, ImmutableArray<Position> p)
 		{
-			return ipj(localKey, id, ctx);
+			return PathIfIdentifierAt(localKey, id, ctx);
 		}
 	}
 
@@ -302,7 +302,7 @@ public static partial class NodePathExtensions
 		/// </summary>
 		public override NodePathResult Invoke(NodePath ctx, Property node, Identifier id, FSharpList<QualifiedNameEqualsQualifiedName> v, ImmutableArray<Position> p)
 		{
-			return ipj(localKey, id, ctx);
+			return PathIfIdentifierAt(localKey, id, ctx);
 		}
 	}
 
@@ -318,7 +318,7 @@ public static partial class NodePathExtensions
 
 		public override NodePathResult Invoke(NodePath ctx, Property node, Identifier id, int v, ImmutableArray<Position> p)
 		{
-			return ipj(localKey, id, ctx);
+			return PathIfIdentifierAt(localKey, id, ctx);
 		}
 	}
 
@@ -334,7 +334,7 @@ public static partial class NodePathExtensions
 
 		public override NodePathResult Invoke(NodePath ctx, Property node, Identifier id, bool v, ImmutableArray<Position> p)
 		{
-			return ipj(localKey, id, ctx);
+			return PathIfIdentifierAt(localKey, id, ctx);
 		}
 	}
 
@@ -352,7 +352,7 @@ public static partial class NodePathExtensions
 		{
 			// Object references in the value are not followed; only the property's own identifier
 			// is resolved.
-			return ipj(localKey, id, ctx);
+			return PathIfIdentifierAt(localKey, id, ctx);
 		}
 	}
 
@@ -368,7 +368,7 @@ public static partial class NodePathExtensions
 
 		public override NodePathResult Invoke(NodePath ctx, Property node, Identifier id, FSharpList<ObjectReference> v, ImmutableArray<Position> p)
 		{
-			return ipj(localKey, id, ctx);
+			return PathIfIdentifierAt(localKey, id, ctx);
 		}
 	}
 }

@@ -17,37 +17,37 @@ public static partial class NodePathExtensions
     {
         // The name is read from the identifier fold's source, not its result, so only the group's
         // own identifier is matched against the position here.
-        var found = FirstFound(ipj(localKey, aidacc.Source, ctx), fieldsacc.Result);
+        var found = FirstFound(PathIfIdentifierAt(localKey, aidacc.Source, ctx), fieldsacc.Result);
         return FirstFound(found, pacc.Result);
     }
 
     internal static FSharpValueOption<NodePath> nd_query_id(int localKey, NodePath ctx, Identifier id, ObjectReference tref, Folded<QueryElement, FSharpValueOption<NodePath>> qeacc, Folded<Property, FSharpValueOption<NodePath>> pracc)
     {
-        var found = FirstFound(ipj(localKey, id, ctx), qeacc.Result);
+        var found = FirstFound(PathIfIdentifierAt(localKey, id, ctx), qeacc.Result);
         return FirstFound(found, pracc.Result);
     }
 
     internal static FSharpValueOption<NodePath> nd_denominator(int localKey, NodePath ctx, Identifier id, Folded<FSharpOption<Identifier>, FSharpValueOption<NodePath>> fieldacc, Folded<Property, FSharpValueOption<NodePath>> pracc)
     {
-        var found = FirstFound(ipj(localKey, id, ctx), fieldacc.Result);
+        var found = FirstFound(PathIfIdentifierAt(localKey, id, ctx), fieldacc.Result);
         return FirstFound(found, pracc.Result);
     }
 
     internal static FSharpValueOption<NodePath> nd_require_field(int localKey, NodePath ctx, Identifier id, Folded<Identifier, FSharpValueOption<NodePath>> fieldacc, Folded<Property, FSharpValueOption<NodePath>> pracc)
     {
-        var found = FirstFound(ipj(localKey, id, ctx), fieldacc.Result);
+        var found = FirstFound(PathIfIdentifierAt(localKey, id, ctx), fieldacc.Result);
         return FirstFound(found, pracc.Result);
     }
 
     internal static FSharpValueOption<NodePath> nd_xmlport_element_table(int localKey, NodePath ctx, Identifier name, ObjectReference table, Folded<XmlPortNode, FSharpValueOption<NodePath>> nacc, Folded<Property, FSharpValueOption<NodePath>> pacc)
     {
-        var found = FirstFound(ipj(localKey, name, ctx), nacc.Result);
+        var found = FirstFound(PathIfIdentifierAt(localKey, name, ctx), nacc.Result);
         return FirstFound(found, pacc.Result);
     }
 
     internal static FSharpValueOption<NodePath> nd_xmlport_element_variable(int localKey, NodePath ctx, Identifier name, Folded<XmlPortNode, FSharpValueOption<NodePath>> nacc, Folded<Property, FSharpValueOption<NodePath>> pacc)
     {
-        var found = FirstFound(ipj(localKey, name, ctx), nacc.Result);
+        var found = FirstFound(PathIfIdentifierAt(localKey, name, ctx), nacc.Result);
         return FirstFound(found, pacc.Result);
     }
 
@@ -57,7 +57,7 @@ public static partial class NodePathExtensions
     /// </summary>
     internal static FSharpValueOption<NodePath> nd_xmlport_field(int localKey, NodePath ctx, Identifier name, Folded<Expression, FSharpValueOption<NodePath>> eacc, Folded<XmlPortNode, FSharpValueOption<NodePath>> nacc, Folded<Property, FSharpValueOption<NodePath>> pacc, Position epos)
     {
-        var found = FirstFound(ipj(localKey, name, ctx), eacc.Result);
+        var found = FirstFound(PathIfIdentifierAt(localKey, name, ctx), eacc.Result);
         found = FirstFound(found, nacc.Result);
         return FirstFound(found, pacc.Result);
     }
@@ -68,12 +68,12 @@ public static partial class NodePathExtensions
     /// </summary>
     internal static FSharpValueOption<NodePath> nd_global_access_var(int localKey, NodePath ctx, Identifier name, Folded<Property, FSharpValueOption<NodePath>> pacc)
     {
-        return FirstFound(ipj(localKey, name, ctx), pacc.Result);
+        return FirstFound(PathIfIdentifierAt(localKey, name, ctx), pacc.Result);
     }
 
     internal static FSharpValueOption<NodePath> nd_rename(int localKey, NodePath ctx, Identifier name, Folded<Expression, FSharpValueOption<NodePath>> eacc, Folded<Property, FSharpValueOption<NodePath>> pacc, Position epos)
     {
-        var found = FirstFound(ipj(localKey, name, ctx), eacc.Result);
+        var found = FirstFound(PathIfIdentifierAt(localKey, name, ctx), eacc.Result);
         return FirstFound(found, pacc.Result);
     }
 
@@ -83,6 +83,6 @@ public static partial class NodePathExtensions
     /// </summary>
     internal static FSharpValueOption<NodePath> nd_integer_with_positions(int localKey, NodePath ctx, int value, Identifier name, Folded<Property, FSharpValueOption<NodePath>> pacc, ImmutableArray<Position> p)
     {
-        return FirstFound(ipj(localKey, name, ctx), pacc.Result);
+        return FirstFound(PathIfIdentifierAt(localKey, name, ctx), pacc.Result);
     }
 }

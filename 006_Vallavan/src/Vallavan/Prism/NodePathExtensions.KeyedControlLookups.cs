@@ -30,7 +30,7 @@ namespace Vallavan.Prism
                 FSharpOption<global::Vallavan.Folder.Folded<PageExtensionLayout, FSharpValueOption<NodePath>>> layoutAcc = pelacc;
                 FSharpOption<global::Vallavan.Folder.Folded<PageExtensionActions, FSharpValueOption<NodePath>>> actionsAcc = peaacc;
                 global::Vallavan.Folder.Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<NodePath>> callAcc = cacc;
-                FSharpValueOption<NodePath> typed = global::Vallavan.Prism.NodePathExtensions.ipj(outer.localKey, keywordId, nodePath);
+                FSharpValueOption<NodePath> typed = global::Vallavan.Prism.NodePathExtensions.PathIfIdentifierAt(outer.localKey, keywordId, nodePath);
                 FSharpValueOption<NodePath> fallback = propertyAcc.Result;
                 FSharpValueOption<NodePath> found;
                 // Tag 1 is ValueSome; any other tag is ValueNone, so a failed typed lookup defers
@@ -99,7 +99,7 @@ namespace Vallavan.Prism
             /// </summary>
             public override FSharpValueOption<NodePath> Invoke(NodePath ctx, Positioning p, global::Vallavan.Folder.Folded<Identifier, FSharpValueOption<NodePath>> aidacc, global::Vallavan.Folder.Folded<PageControl, FSharpValueOption<NodePath>> pcacc)
             {
-                FSharpValueOption<NodePath> typed = global::Vallavan.Prism.NodePathExtensions.ipj(localKey, aidacc.Source, ctx);
+                FSharpValueOption<NodePath> typed = global::Vallavan.Prism.NodePathExtensions.PathIfIdentifierAt(localKey, aidacc.Source, ctx);
                 FSharpValueOption<NodePath> result = pcacc.Result;
                 if (typed.Tag != 1)
                 {
@@ -127,7 +127,7 @@ namespace Vallavan.Prism
 
             public override FSharpValueOption<NodePath> Invoke(NodePath ctx, global::Vallavan.Folder.Folded<Identifier, FSharpValueOption<NodePath>> aidacc, global::Vallavan.Folder.Folded<Property, FSharpValueOption<NodePath>> pacc)
             {
-                FSharpValueOption<NodePath> typed = global::Vallavan.Prism.NodePathExtensions.ipj(localKey, aidacc.Source, ctx);
+                FSharpValueOption<NodePath> typed = global::Vallavan.Prism.NodePathExtensions.PathIfIdentifierAt(localKey, aidacc.Source, ctx);
                 FSharpValueOption<NodePath> result = pacc.Result;
                 if (typed.Tag != 1)
                 {
@@ -155,7 +155,7 @@ namespace Vallavan.Prism
 
             public override FSharpValueOption<NodePath> Invoke(NodePath ctx, Positioning psng, global::Vallavan.Folder.Folded<Identifier, FSharpValueOption<NodePath>> aidacc, global::Vallavan.Folder.Folded<FSharpList<Identifier>, FSharpValueOption<NodePath>> cidsacc)
             {
-                FSharpValueOption<NodePath> typed = global::Vallavan.Prism.NodePathExtensions.ipj(localKey, aidacc.Source, ctx);
+                FSharpValueOption<NodePath> typed = global::Vallavan.Prism.NodePathExtensions.PathIfIdentifierAt(localKey, aidacc.Source, ctx);
                 FSharpValueOption<NodePath> result = cidsacc.Result;
                 if (typed.Tag != 1)
                 {
@@ -182,7 +182,7 @@ namespace Vallavan.Prism
 
             public override FSharpValueOption<NodePath> Invoke(NodePath ctx, Positioning p, global::Vallavan.Folder.Folded<Identifier, FSharpValueOption<NodePath>> aidacc, global::Vallavan.Folder.Folded<PageAction, FSharpValueOption<NodePath>> paacc)
             {
-                FSharpValueOption<NodePath> typed = global::Vallavan.Prism.NodePathExtensions.ipj(localKey, aidacc.Source, ctx);
+                FSharpValueOption<NodePath> typed = global::Vallavan.Prism.NodePathExtensions.PathIfIdentifierAt(localKey, aidacc.Source, ctx);
                 FSharpValueOption<NodePath> result = paacc.Result;
                 if (typed.Tag != 1)
                 {
@@ -209,7 +209,7 @@ namespace Vallavan.Prism
 
             public override FSharpValueOption<NodePath> Invoke(NodePath ctx, global::Vallavan.Folder.Folded<Identifier, FSharpValueOption<NodePath>> aidacc, global::Vallavan.Folder.Folded<Property, FSharpValueOption<NodePath>> pacc)
             {
-                FSharpValueOption<NodePath> typed = global::Vallavan.Prism.NodePathExtensions.ipj(localKey, aidacc.Source, ctx);
+                FSharpValueOption<NodePath> typed = global::Vallavan.Prism.NodePathExtensions.PathIfIdentifierAt(localKey, aidacc.Source, ctx);
                 FSharpValueOption<NodePath> result = pacc.Result;
                 if (typed.Tag != 1)
                 {
@@ -236,7 +236,7 @@ namespace Vallavan.Prism
 
             public override FSharpValueOption<NodePath> Invoke(NodePath ctx, Positioning psng, global::Vallavan.Folder.Folded<Identifier, FSharpValueOption<NodePath>> aidacc, global::Vallavan.Folder.Folded<FSharpList<Identifier>, FSharpValueOption<NodePath>> idsacc)
             {
-                FSharpValueOption<NodePath> typed = global::Vallavan.Prism.NodePathExtensions.ipj(localKey, aidacc.Source, ctx);
+                FSharpValueOption<NodePath> typed = global::Vallavan.Prism.NodePathExtensions.PathIfIdentifierAt(localKey, aidacc.Source, ctx);
                 FSharpValueOption<NodePath> result = idsacc.Result;
                 if (typed.Tag != 1)
                 {
@@ -279,7 +279,7 @@ namespace Vallavan.Prism
                     targetId = keywordId;
                 }
 
-                FSharpValueOption<NodePath> typed = global::Vallavan.Prism.NodePathExtensions.ipj(key, targetId, ctx);
+                FSharpValueOption<NodePath> typed = global::Vallavan.Prism.NodePathExtensions.PathIfIdentifierAt(key, targetId, ctx);
                 // The folded list result is the fallback, used only when neither the explicit nor
                 // the keyword identifier resolves.
                 FSharpValueOption<NodePath> result = viewacc.Result;
@@ -308,7 +308,7 @@ namespace Vallavan.Prism
 
             public override FSharpValueOption<NodePath> Invoke(NodePath ctx, global::Vallavan.Folder.Folded<Identifier, FSharpValueOption<NodePath>> idacc, global::Vallavan.Folder.Folded<Property, FSharpValueOption<NodePath>> pacc)
             {
-                FSharpValueOption<NodePath> typed = global::Vallavan.Prism.NodePathExtensions.ipj(localKey, idacc.Source, ctx);
+                FSharpValueOption<NodePath> typed = global::Vallavan.Prism.NodePathExtensions.PathIfIdentifierAt(localKey, idacc.Source, ctx);
                 FSharpValueOption<NodePath> result = pacc.Result;
                 if (typed.Tag != 1)
                 {
@@ -348,7 +348,7 @@ namespace Vallavan.Prism
                     targetId = keywordId;
                 }
 
-                FSharpValueOption<NodePath> typed = global::Vallavan.Prism.NodePathExtensions.ipj(key, targetId, ctx);
+                FSharpValueOption<NodePath> typed = global::Vallavan.Prism.NodePathExtensions.PathIfIdentifierAt(key, targetId, ctx);
                 FSharpValueOption<NodePath> result = viewacc.Result;
                 if (typed.Tag != 1)
                 {
@@ -430,7 +430,7 @@ namespace Vallavan.Prism
                 global::Vallavan.Folder.Folded<Property, FSharpValueOption<NodePath>> propertyAcc = pacc;
                 // The key is read from the parent rather than from this closure's own copy; the
                 // constructor sets both to the same value.
-                FSharpValueOption<NodePath> typed = global::Vallavan.Prism.NodePathExtensions.ipj(owner.localKey, identifier, nodePath);
+                FSharpValueOption<NodePath> typed = global::Vallavan.Prism.NodePathExtensions.PathIfIdentifierAt(owner.localKey, identifier, nodePath);
                 FSharpValueOption<NodePath> fallback = elementAcc.Result;
                 FSharpValueOption<NodePath> found;
                 if (typed.Tag != 1)
@@ -506,7 +506,7 @@ namespace Vallavan.Prism
 
             public override FSharpValueOption<NodePath> Invoke(ImmutableArray<Position> p)
             {
-                var found = NodePathExtensions.ipj(localKey, id, ctx);
+                var found = NodePathExtensions.PathIfIdentifierAt(localKey, id, ctx);
                 found = found.IsSome ? found : eacc.Result;
                 return found.IsSome ? found : pacc.Result;
             }

@@ -33,7 +33,7 @@ namespace Vallavan.Prism
       /// </summary>
       public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Identifier aid, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc)
       {
-        FSharpValueOption<Vallavan.Semantics.NodePath> k = ipj(localKey, aid, ctx);
+        FSharpValueOption<Vallavan.Semantics.NodePath> k = PathIfIdentifierAt(localKey, aid, ctx);
 
         FSharpValueOption<Vallavan.Semantics.NodePath> result = pacc.Result;
 
@@ -68,7 +68,7 @@ namespace Vallavan.Prism
       /// </summary>
       public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Identifier aid, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc)
       {
-        FSharpValueOption<Vallavan.Semantics.NodePath> k = ipj(localKey, aid, ctx);
+        FSharpValueOption<Vallavan.Semantics.NodePath> k = PathIfIdentifierAt(localKey, aid, ctx);
 
         FSharpValueOption<Vallavan.Semantics.NodePath> result = pacc.Result;
 
@@ -101,7 +101,7 @@ namespace Vallavan.Prism
       /// </summary>
       public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Identifier id, Folded<PageAction, FSharpValueOption<Vallavan.Semantics.NodePath>> paacc, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc)
       {
-        FSharpValueOption<Vallavan.Semantics.NodePath> pidOpt = ipj(localKey, id, ctx);
+        FSharpValueOption<Vallavan.Semantics.NodePath> pidOpt = PathIfIdentifierAt(localKey, id, ctx);
 
         FSharpValueOption<Vallavan.Semantics.NodePath> result = paacc.Result;
 
@@ -149,7 +149,7 @@ namespace Vallavan.Prism
       /// </summary>
       public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Identifier id, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc, FSharpOption<Folded<PageExtensionLayout, FSharpValueOption<Vallavan.Semantics.NodePath>>> laccOpt, ImmutableArray<Position> p)
       {
-        FSharpValueOption<Vallavan.Semantics.NodePath> pidOpt = ipj(localKey, id, ctx);
+        FSharpValueOption<Vallavan.Semantics.NodePath> pidOpt = PathIfIdentifierAt(localKey, id, ctx);
 
         FSharpValueOption<Vallavan.Semantics.NodePath> result = pacc.Result;
 
@@ -208,7 +208,7 @@ namespace Vallavan.Prism
       /// </summary>
       public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Identifier vid, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc, ImmutableArray<Position> p)
       {
-        FSharpValueOption<Vallavan.Semantics.NodePath> k = ipj(localKey, vid, ctx);
+        FSharpValueOption<Vallavan.Semantics.NodePath> k = PathIfIdentifierAt(localKey, vid, ctx);
 
         FSharpValueOption<Vallavan.Semantics.NodePath> result = pacc.Result;
 
@@ -288,7 +288,7 @@ namespace Vallavan.Prism
       {
         // Reads the key from outer rather than this.localKey. Both hold the same value, because
         // cab passes its own localKey and itself to this constructor.
-        FSharpValueOption<Vallavan.Semantics.NodePath> fsharpValueOption = ipj(outer.localKey, keywordId, ctx);
+        FSharpValueOption<Vallavan.Semantics.NodePath> fsharpValueOption = PathIfIdentifierAt(outer.localKey, keywordId, ctx);
 
         // Every Result is read before its branch is chosen. Each Folded value has already been
         // computed, so this only selects among finished results.

@@ -34,7 +34,7 @@ public static partial class NodePathExtensions
             // parameters, then the return type, then the body. A match on the identifier hides any
             // match further down, so reordering these calls changes which path is reported when
             // several match. The position arguments never feed the result.
-            return FirstFound(FirstFound(FirstFound(FirstFound(NodePathExtensions.ipj(obj.localKey, id, nodePath), annosacc.Result), paramacc.Result), retOpt.Result), pbacc.Result);
+            return FirstFound(FirstFound(FirstFound(FirstFound(NodePathExtensions.PathIfIdentifierAt(obj.localKey, id, nodePath), annosacc.Result), paramacc.Result), retOpt.Result), pbacc.Result);
         }
     }
 
@@ -42,7 +42,7 @@ public static partial class NodePathExtensions
     internal sealed class bzi : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         /// <summary>
-        /// The key of the local symbol being sought. It is passed unchanged to ipj for every
+        /// The key of the local symbol being sought. It is passed unchanged to PathIfIdentifierAt for every
         /// comparison, so one instance serves a single lookup target.
         /// </summary>
         public int localKey;
@@ -56,7 +56,7 @@ public static partial class NodePathExtensions
         {
             // A match on the identifier itself takes precedence over any match found among the
             // properties.
-            return FirstFound(NodePathExtensions.ipj(localKey, lid, ctx), pacc.Result);
+            return FirstFound(NodePathExtensions.PathIfIdentifierAt(localKey, lid, ctx), pacc.Result);
         }
     }
 
@@ -75,7 +75,7 @@ public static partial class NodePathExtensions
             // The field identifier is tried first, then the expression fold, then the properties.
             // A match inside the expression therefore wins over one in the field's properties. The
             // position argument is ignored.
-            return FirstFound(FirstFound(NodePathExtensions.ipj(localKey, fid, ctx), eacc.Result), pacc.Result);
+            return FirstFound(FirstFound(NodePathExtensions.PathIfIdentifierAt(localKey, fid, ctx), eacc.Result), pacc.Result);
         }
     }
 
@@ -93,7 +93,7 @@ public static partial class NodePathExtensions
         {
             // The type identifier is not searched, so a name that appears only as a type never
             // produces a match here.
-            return FirstFound(NodePathExtensions.ipj(localKey, pid, ctx), pacc.Result);
+            return FirstFound(NodePathExtensions.PathIfIdentifierAt(localKey, pid, ctx), pacc.Result);
         }
     }
 
@@ -111,7 +111,7 @@ public static partial class NodePathExtensions
         {
             // Same shape as bzk. Only the declared identifier and its properties are searched, and
             // the second identifier argument is ignored.
-            return FirstFound(NodePathExtensions.ipj(localKey, pid, ctx), pacc.Result);
+            return FirstFound(NodePathExtensions.PathIfIdentifierAt(localKey, pid, ctx), pacc.Result);
         }
     }
 
@@ -129,7 +129,7 @@ public static partial class NodePathExtensions
         {
             // The object reference is not searched; only the identifier and its properties can
             // match.
-            return FirstFound(NodePathExtensions.ipj(localKey, pid, ctx), pacc.Result);
+            return FirstFound(NodePathExtensions.PathIfIdentifierAt(localKey, pid, ctx), pacc.Result);
         }
     }
 
@@ -147,7 +147,7 @@ public static partial class NodePathExtensions
         {
             // Only uid and the properties are consulted. The object reference cid takes no part in
             // the match.
-            return FirstFound(NodePathExtensions.ipj(localKey, uid, ctx), pacc.Result);
+            return FirstFound(NodePathExtensions.PathIfIdentifierAt(localKey, uid, ctx), pacc.Result);
         }
     }
 
@@ -208,7 +208,7 @@ public static partial class NodePathExtensions
             // Order is the group identifier, then properties, then controls, then actions. The
             // page group kind is captured but never consulted, so groups of every kind resolve the
             // same way.
-            return FirstFound(FirstFound(FirstFound(NodePathExtensions.ipj(obj.localKey, id, nodePath), pacc.Result), pcacc.Result), paacc.Result);
+            return FirstFound(FirstFound(FirstFound(NodePathExtensions.PathIfIdentifierAt(obj.localKey, id, nodePath), pacc.Result), pcacc.Result), paacc.Result);
         }
     }
 
@@ -227,7 +227,7 @@ public static partial class NodePathExtensions
             // Controls are consulted before properties here, unlike bzt and bzu, where properties
             // or referenced identifiers come in their own order. Keep each order as written when
             // editing, because the first non-empty result wins.
-            return FirstFound(FirstFound(NodePathExtensions.ipj(localKey, id, ctx), pcacc.Result), pacc.Result);
+            return FirstFound(FirstFound(NodePathExtensions.PathIfIdentifierAt(localKey, id, ctx), pcacc.Result), pacc.Result);
         }
     }
 
@@ -243,7 +243,7 @@ public static partial class NodePathExtensions
 
         public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Identifier aid, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc)
         {
-            return FirstFound(NodePathExtensions.ipj(localKey, aid, ctx), pacc.Result);
+            return FirstFound(NodePathExtensions.PathIfIdentifierAt(localKey, aid, ctx), pacc.Result);
         }
     }
 
@@ -261,7 +261,7 @@ public static partial class NodePathExtensions
         {
             // Leaf case with no child folds: the result depends only on whether the identifier
             // itself is the sought local.
-            return NodePathExtensions.ipj(localKey, aid, ctx);
+            return NodePathExtensions.PathIfIdentifierAt(localKey, aid, ctx);
         }
     }
 
@@ -279,7 +279,7 @@ public static partial class NodePathExtensions
         {
             // The identifier is checked first, then the properties, then nested actions. A
             // property match shadows a match inside a child action.
-            return FirstFound(FirstFound(NodePathExtensions.ipj(localKey, aid, ctx), pacc.Result), paacc.Result);
+            return FirstFound(FirstFound(NodePathExtensions.PathIfIdentifierAt(localKey, aid, ctx), pacc.Result), paacc.Result);
         }
     }
 
@@ -297,7 +297,7 @@ public static partial class NodePathExtensions
         {
             // The action identifier wins first, then any referenced identifier found in ridacc,
             // then properties.
-            return FirstFound(FirstFound(NodePathExtensions.ipj(localKey, aid, ctx), ridacc.Result), pacc.Result);
+            return FirstFound(FirstFound(NodePathExtensions.PathIfIdentifierAt(localKey, aid, ctx), ridacc.Result), pacc.Result);
         }
     }
 
@@ -313,7 +313,7 @@ public static partial class NodePathExtensions
 
         public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Identifier aid, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc)
         {
-            return FirstFound(NodePathExtensions.ipj(localKey, aid, ctx), pacc.Result);
+            return FirstFound(NodePathExtensions.PathIfIdentifierAt(localKey, aid, ctx), pacc.Result);
         }
     }
 }

@@ -29,7 +29,7 @@ namespace Vallavan.Prism
         {
             // The identifier is looked up first; the value's accumulated result is only a
             // fallback, so a found identifier path hides any path found inside the value.
-            PathResult path = ipj(localKey, id, ctx);
+            PathResult path = PathIfIdentifierAt(localKey, id, ctx);
             // An empty lookup keeps the accumulated result unchanged, so an empty accumulated
             // result passes through as the property's result too.
             return path.IsSome ? path : accumulated;

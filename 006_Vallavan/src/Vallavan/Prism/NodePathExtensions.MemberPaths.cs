@@ -12,7 +12,7 @@ public static partial class NodePathExtensions {
 	/// then the folded type result; the first present value wins and none otherwise.
 	/// </summary>
 	internal static FSharpValueOption<NodePath> typeMemberPath(int localKey, NodePath ctx, Identifier id, Folded<Property, FSharpValueOption<NodePath>> pacc, Folded<DotNetTypeDeclaration, FSharpValueOption<NodePath>> tacc, ImmutableArray<Position> p) {
-		var ownPath = ipj(localKey, id, ctx);
+		var ownPath = PathIfIdentifierAt(localKey, id, ctx);
 		var propertyPath = pacc.Result;
 		var found = ownPath.IsSome ? ownPath : propertyPath;
 		var typePath = tacc.Result;
@@ -25,8 +25,8 @@ public static partial class NodePathExtensions {
 	/// </summary>
 	internal static FSharpFunc<ImmutableArray<Position>, FSharpValueOption<NodePath>> aliasedMemberPath(int localKey, NodePath ctx, Identifier id, Expression exp, FSharpOption<Identifier> alias, Folded<Property, FSharpValueOption<NodePath>> pacc) {
 		return FuncConvert.FromFunc<ImmutableArray<Position>, FSharpValueOption<NodePath>>(p => {
-			var ownPath = ipj(localKey, id, ctx);
-			var aliasPath = ipk(localKey, alias, ctx);
+			var ownPath = PathIfIdentifierAt(localKey, id, ctx);
+			var aliasPath = PathIfOptionalIdentifierAt(localKey, alias, ctx);
 			// Own identifier path beats the alias path, which beats the folded property result.
 			var found = ownPath.IsSome ? ownPath : aliasPath;
 			var propertyPath = pacc.Result;

@@ -44,7 +44,7 @@ namespace Vallavan.Prism
       {
         // The key comes from owner, not from this object's localKey field, so both keys must agree
         // for lookups to match the ones made through the owner.
-        PathOption byId = ipj(owner.localKey, id, ctx);
+        PathOption byId = PathIfIdentifierAt(owner.localKey, id, ctx);
         // Both folded results are read even when the identifier already matched; only the choice
         // between them is ordered.
         PathOption byExpression = eacc.Result;
@@ -65,7 +65,7 @@ namespace Vallavan.Prism
       }
 
       public override PathOption Invoke(NodePath ctx, Identifier id, string str, FSharpOption<LabelAttributes> attrs, ImmutableArray<Position> p)
-      => ipj(localKey, id, ctx);
+      => PathIfIdentifierAt(localKey, id, ctx);
     }
 
     [Serializable]
@@ -79,7 +79,7 @@ namespace Vallavan.Prism
       }
 
       public override PathOption Invoke(NodePath ctx, Identifier id, FSharpList<IdentifierEqualsString> idss, ImmutableArray<Position> p)
-      => ipj(localKey, id, ctx);
+      => PathIfIdentifierAt(localKey, id, ctx);
     }
 
     [Serializable]
@@ -94,7 +94,7 @@ namespace Vallavan.Prism
 
       public override PathOption Invoke(NodePath ctx, Folded<Identifier, PathOption> idacc, Folded<ReportColumns, PathOption> rcacc)
       {
-        PathOption byId = ipj(localKey, idacc.Source, ctx);
+        PathOption byId = PathIfIdentifierAt(localKey, idacc.Source, ctx);
         PathOption byColumns = rcacc.Result;
         return byId.IsSome ? byId : byColumns;
       }
@@ -112,7 +112,7 @@ namespace Vallavan.Prism
 
       public override PathOption Invoke(NodePath ctx, Positioning pos, Folded<Identifier, PathOption> idacc, Folded<ReportDataItems, PathOption> rdiacc)
       {
-        PathOption byId = ipj(localKey, idacc.Source, ctx);
+        PathOption byId = PathIfIdentifierAt(localKey, idacc.Source, ctx);
         PathOption byDataItems = rdiacc.Result;
         return byId.IsSome ? byId : byDataItems;
       }
@@ -130,7 +130,7 @@ namespace Vallavan.Prism
 
       public override PathOption Invoke(NodePath ctx, Folded<Identifier, PathOption> idacc, Folded<Property, PathOption> pacc)
       {
-        PathOption byId = ipj(localKey, idacc.Source, ctx);
+        PathOption byId = PathIfIdentifierAt(localKey, idacc.Source, ctx);
         PathOption byProperty = pacc.Result;
         return byId.IsSome ? byId : byProperty;
       }
@@ -179,7 +179,7 @@ namespace Vallavan.Prism
       public override PathOption Invoke(ImmutableArray<Position> p)
       {
         // The key is read through the owner factory, as with the expression resolver.
-        PathOption byId = ipj(owner.localKey, id, ctx);
+        PathOption byId = PathIfIdentifierAt(owner.localKey, id, ctx);
         PathOption byFields = fieldsacc.Result;
         PathOption found = byId.IsSome ? byId : byFields;
         PathOption byProperty = pacc.Result;
@@ -199,7 +199,7 @@ namespace Vallavan.Prism
 
       public override PathOption Invoke(NodePath ctx, Tuple<int, bool, Identifier, TypeDefinition> fh, Folded<TypeDefinition, PathOption> tdacc, Folded<Property, PathOption> pacc, ImmutableArray<Position> p)
       {
-        PathOption byId = ipj(localKey, fh.Item3, ctx);
+        PathOption byId = PathIfIdentifierAt(localKey, fh.Item3, ctx);
         PathOption byTypeDefinition = tdacc.Result;
         PathOption found = byId.IsSome ? byId : byTypeDefinition;
         PathOption byProperty = pacc.Result;
@@ -218,7 +218,7 @@ namespace Vallavan.Prism
       }
 
       public override PathOption Invoke(NodePath ctx, SystemField sf)
-      => ipj(localKey, sf.Name, ctx);
+      => PathIfIdentifierAt(localKey, sf.Name, ctx);
     }
 
     [Serializable]
@@ -301,7 +301,7 @@ namespace Vallavan.Prism
       {
         // The order is identifier, then fields, then property, with the key taken from the owner
         // factory.
-        PathOption byId = ipj(owner.localKey, id, ctx);
+        PathOption byId = PathIfIdentifierAt(owner.localKey, id, ctx);
         PathOption byFields = fieldsacc.Result;
         PathOption found = byId.IsSome ? byId : byFields;
         PathOption byProperty = pacc.Result;

@@ -15,7 +15,7 @@ public static partial class NodePathExtensions
     /// Returns ctx unchanged when the identifier starts exactly at localKey; a span that merely
     /// contains localKey does not count.
     /// </summary>
-    internal static FSharpValueOption<Vallavan.Semantics.NodePath> ipj(
+    internal static FSharpValueOption<Vallavan.Semantics.NodePath> PathIfIdentifierAt(
         int localKey,
         Identifier id,
         Vallavan.Semantics.NodePath ctx)
@@ -28,9 +28,9 @@ public static partial class NodePathExtensions
     }
 
     /// <summary>
-    /// Same start-index test as ipj, for an optional identifier.
+    /// Same start-index test as PathIfIdentifierAt, for an optional identifier.
     /// </summary>
-    internal static FSharpValueOption<Vallavan.Semantics.NodePath> ipk(
+    internal static FSharpValueOption<Vallavan.Semantics.NodePath> PathIfOptionalIdentifierAt(
         int localKey,
         FSharpOption<Identifier> idOpt,
         Vallavan.Semantics.NodePath ctx)
