@@ -12,14 +12,14 @@ namespace Vallavan.Prism;
 
 public static partial class NodePathExtensions
 {
-    internal sealed partial class bms : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Statement, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
+    internal sealed partial class StmtForRestPath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Statement, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal bms(global::Vallavan.Prism.NodePathExtensions.bmr a, global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>> e1acc, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>> e2acc, global::Vallavan.Syntax.ForDirection d, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>> e3acc)
+        internal StmtForRestPath(global::Vallavan.Prism.NodePathExtensions.StmtForPath a, global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>> e1acc, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>> e2acc, global::Vallavan.Syntax.ForDirection d, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>> e3acc)
         {
             // Captures the loop header accumulators so that Invoke can rank them ahead of the
             // body's result when it runs later.
-            this.ipz = a;
+            this.owner = a;
             this.ctx = ctx;
             this.e1acc = e1acc;
             this.e2acc = e2acc;
@@ -57,10 +57,10 @@ public static partial class NodePathExtensions
     }
     
     [global::System.Serializable]
-    internal sealed class bmt : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Statement, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
+    internal sealed class StmtForEachPath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Statement, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal bmt()
+        internal StmtForEachPath()
             
         {
         }
@@ -87,14 +87,14 @@ public static partial class NodePathExtensions
         /// <summary>
         /// Shared instance: the callback holds no state, so one object serves every call.
         /// </summary>
-        internal static readonly global::Vallavan.Prism.NodePathExtensions.bmt iqa = new global::Vallavan.Prism.NodePathExtensions.bmt();
+        internal static readonly global::Vallavan.Prism.NodePathExtensions.StmtForEachPath Instance = new global::Vallavan.Prism.NodePathExtensions.StmtForEachPath();
     }
     
     [global::System.Serializable]
-    internal sealed class bmu : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Statement, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
+    internal sealed class StmtWithPath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Statement, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal bmu()
+        internal StmtWithPath()
             
         {
         }
@@ -116,11 +116,11 @@ public static partial class NodePathExtensions
         /// <summary>
         /// Shared stateless instance reused for every call.
         /// </summary>
-        internal static readonly global::Vallavan.Prism.NodePathExtensions.bmu iqb = new global::Vallavan.Prism.NodePathExtensions.bmu();
+        internal static readonly global::Vallavan.Prism.NodePathExtensions.StmtWithPath Instance = new global::Vallavan.Prism.NodePathExtensions.StmtWithPath();
     }
     
     [global::System.Serializable]
-    internal sealed class bmv : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
+    internal sealed class StmtExitNonePath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
         /// <summary>
         /// Starting value handed back for every call. It is set once by the constructor and may be
@@ -129,7 +129,7 @@ public static partial class NodePathExtensions
         [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial;
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal bmv(global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial)
+        internal StmtExitNonePath(global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial)
         {
             this.initial = initial;
         }
@@ -146,10 +146,10 @@ public static partial class NodePathExtensions
     }
     
     [global::System.Serializable]
-    internal sealed class bmw : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
+    internal sealed class StmtExitPath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal bmw()
+        internal StmtExitPath()
             
         {
         }
@@ -164,16 +164,16 @@ public static partial class NodePathExtensions
         /// <summary>
         /// Shared stateless instance reused for every call.
         /// </summary>
-        internal static readonly global::Vallavan.Prism.NodePathExtensions.bmw iqc = new global::Vallavan.Prism.NodePathExtensions.bmw();
+        internal static readonly global::Vallavan.Prism.NodePathExtensions.StmtExitPath Instance = new global::Vallavan.Prism.NodePathExtensions.StmtExitPath();
     }
     
     [global::System.Serializable]
-    internal sealed class bmx : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
+    internal sealed class StmtBreakPath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
         [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial;
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal bmx(global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial)
+        internal StmtBreakPath(global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial)
         {
             this.initial = initial;
         }
@@ -187,10 +187,10 @@ public static partial class NodePathExtensions
     }
     
     [global::System.Serializable]
-    internal sealed class bmy : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Statement, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
+    internal sealed class StmtAssertErrorPath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Statement, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal bmy()
+        internal StmtAssertErrorPath()
             
         {
         }
@@ -205,16 +205,16 @@ public static partial class NodePathExtensions
         /// <summary>
         /// Shared stateless instance reused for every call.
         /// </summary>
-        internal static readonly global::Vallavan.Prism.NodePathExtensions.bmy iqd = new global::Vallavan.Prism.NodePathExtensions.bmy();
+        internal static readonly global::Vallavan.Prism.NodePathExtensions.StmtAssertErrorPath Instance = new global::Vallavan.Prism.NodePathExtensions.StmtAssertErrorPath();
     }
     
     [global::System.Serializable]
-    internal sealed class bmz : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
+    internal sealed class ExpressionEmptyPath : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
         [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial;
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal bmz(global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial)
+        internal ExpressionEmptyPath(global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial)
         {
             this.initial = initial;
         }
@@ -228,10 +228,10 @@ public static partial class NodePathExtensions
     }
     
     [global::System.Serializable]
-    internal sealed class bna : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Identifier, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::Vallavan.Folder.Folded<global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Syntax.Identifier>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
+    internal sealed class IdentifierSequencePath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Identifier, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::Vallavan.Folder.Folded<global::Microsoft.FSharp.Collections.FSharpList<global::Vallavan.Syntax.Identifier>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal bna()
+        internal IdentifierSequencePath()
             
         {
         }
@@ -255,14 +255,14 @@ public static partial class NodePathExtensions
         /// <summary>
         /// Shared stateless instance reused for every call.
         /// </summary>
-        internal static readonly global::Vallavan.Prism.NodePathExtensions.bna iqe = new global::Vallavan.Prism.NodePathExtensions.bna();
+        internal static readonly global::Vallavan.Prism.NodePathExtensions.IdentifierSequencePath Instance = new global::Vallavan.Prism.NodePathExtensions.IdentifierSequencePath();
     }
     
     [global::System.Serializable]
-    internal sealed class bnb : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
+    internal sealed class ExpressionTuplePath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal bnb()
+        internal ExpressionTuplePath()
             
         {
         }
@@ -283,16 +283,16 @@ public static partial class NodePathExtensions
         /// <summary>
         /// Shared stateless instance reused for every call.
         /// </summary>
-        internal static readonly global::Vallavan.Prism.NodePathExtensions.bnb iqf = new global::Vallavan.Prism.NodePathExtensions.bnb();
+        internal static readonly global::Vallavan.Prism.NodePathExtensions.ExpressionTuplePath Instance = new global::Vallavan.Prism.NodePathExtensions.ExpressionTuplePath();
     }
     
     [global::System.Serializable]
-    internal sealed class bnc : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Syntax.Identifier, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
+    internal sealed class IdentifierPath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Syntax.Identifier, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
         [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial;
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal bnc(global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial)
+        internal IdentifierPath(global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial)
         {
             this.initial = initial;
         }
@@ -307,10 +307,10 @@ public static partial class NodePathExtensions
     }
     
     [global::System.Serializable]
-    internal sealed class bnd : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Identifier, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.QualifiedName, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
+    internal sealed class QualifiedNamePath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Identifier, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.QualifiedName, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal bnd()
+        internal QualifiedNamePath()
             
         {
         }
@@ -331,16 +331,16 @@ public static partial class NodePathExtensions
         /// <summary>
         /// Shared stateless instance reused for every call.
         /// </summary>
-        internal static readonly global::Vallavan.Prism.NodePathExtensions.bnd iqg = new global::Vallavan.Prism.NodePathExtensions.bnd();
+        internal static readonly global::Vallavan.Prism.NodePathExtensions.QualifiedNamePath Instance = new global::Vallavan.Prism.NodePathExtensions.QualifiedNamePath();
     }
     
     [global::System.Serializable]
-    internal sealed class bne : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::System.String, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
+    internal sealed class BigIntegerLiteralPath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::System.String, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
         [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial;
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal bne(global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial)
+        internal BigIntegerLiteralPath(global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial)
         {
             this.initial = initial;
         }
@@ -355,10 +355,10 @@ public static partial class NodePathExtensions
     }
     
     [global::System.Serializable]
-    internal sealed class bnf : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
+    internal sealed class ParenthesizedPath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal bnf()
+        internal ParenthesizedPath()
             
         {
         }
@@ -370,14 +370,14 @@ public static partial class NodePathExtensions
         /// <summary>
         /// Shared stateless instance reused for every call.
         /// </summary>
-        internal static readonly global::Vallavan.Prism.NodePathExtensions.bnf iqh = new global::Vallavan.Prism.NodePathExtensions.bnf();
+        internal static readonly global::Vallavan.Prism.NodePathExtensions.ParenthesizedPath Instance = new global::Vallavan.Prism.NodePathExtensions.ParenthesizedPath();
     }
     
     [global::System.Serializable]
-    internal sealed class bng : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Syntax.Identifier, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
+    internal sealed class MemberCallPath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Syntax.Identifier, global::Vallavan.Folder.Folded<global::Vallavan.Syntax.Expression, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal bng()
+        internal MemberCallPath()
             
         {
         }
@@ -392,16 +392,16 @@ public static partial class NodePathExtensions
         /// <summary>
         /// Shared stateless instance reused for every call.
         /// </summary>
-        internal static readonly global::Vallavan.Prism.NodePathExtensions.bng iqi = new global::Vallavan.Prism.NodePathExtensions.bng();
+        internal static readonly global::Vallavan.Prism.NodePathExtensions.MemberCallPath Instance = new global::Vallavan.Prism.NodePathExtensions.MemberCallPath();
     }
     
     [global::System.Serializable]
-    internal sealed class bnh : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::System.String, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
+    internal sealed class DateLiteralPath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::System.String, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
         [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial;
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal bnh(global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial)
+        internal DateLiteralPath(global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial)
         {
             this.initial = initial;
         }
@@ -416,12 +416,12 @@ public static partial class NodePathExtensions
     }
     
     [global::System.Serializable]
-    internal sealed class bni : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::System.String, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
+    internal sealed class DateTimeLiteralPath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::System.String, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
         [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial;
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal bni(global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial)
+        internal DateTimeLiteralPath(global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial)
         {
             this.initial = initial;
         }
@@ -436,12 +436,12 @@ public static partial class NodePathExtensions
     }
     
     [global::System.Serializable]
-    internal sealed class bnj : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
+    internal sealed class FalsePath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
         [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial;
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal bnj(global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial)
+        internal FalsePath(global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial)
         {
             this.initial = initial;
         }
@@ -455,12 +455,12 @@ public static partial class NodePathExtensions
     }
     
     [global::System.Serializable]
-    internal sealed class bnk : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::System.Int32, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
+    internal sealed class IntegerLiteralPath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::System.Int32, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>
     {
         [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial;
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal bnk(global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial)
+        internal IntegerLiteralPath(global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial)
         {
             this.initial = initial;
         }

@@ -18,8 +18,8 @@ namespace Vallavan.Prism
         /// child results affect the outcome.
         /// </summary>
         [Serializable]
-        internal sealed class bmc : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folded, Folded, ImmutableArray<Position>, FSharpValueOption<Vallavan.Semantics.NodePath>> {
-            internal bmc()
+        internal sealed class StmtSequencePath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folded, Folded, ImmutableArray<Position>, FSharpValueOption<Vallavan.Semantics.NodePath>> {
+            internal StmtSequencePath()
             {
             }
 
@@ -41,11 +41,11 @@ namespace Vallavan.Prism
             /// <summary>
             /// The step keeps no state, so a single shared instance serves every fold.
             /// </summary>
-            internal static readonly bmc ipm = new bmc();
+            internal static readonly StmtSequencePath Instance = new StmtSequencePath();
         }
 
         [Serializable]
-        internal sealed class bmd : global::Microsoft.FSharp.Core.FSharpFunc<Vallavan.Semantics.NodePath, FSharpValueOption<Vallavan.Semantics.NodePath>> {
+        internal sealed class StmtEmptyPath : global::Microsoft.FSharp.Core.FSharpFunc<Vallavan.Semantics.NodePath, FSharpValueOption<Vallavan.Semantics.NodePath>> {
             [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public FSharpValueOption<Vallavan.Semantics.NodePath> initial;
 
@@ -53,7 +53,7 @@ namespace Vallavan.Prism
             /// The seed is stored as given and returned on every call, so one instance gives the
             /// same answer for every node it is applied to.
             /// </summary>
-            internal bmd(FSharpValueOption<Vallavan.Semantics.NodePath> initial)
+            internal StmtEmptyPath(FSharpValueOption<Vallavan.Semantics.NodePath> initial)
             {
                 this.initial = initial;
             }
@@ -69,8 +69,8 @@ namespace Vallavan.Prism
         /// any match found below surfaces unchanged.
         /// </summary>
         [Serializable]
-        internal sealed class bme : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folded, ImmutableArray<Position>, FSharpValueOption<Vallavan.Semantics.NodePath>> {
-            internal bme()
+        internal sealed class StmtBlockPath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folded, ImmutableArray<Position>, FSharpValueOption<Vallavan.Semantics.NodePath>> {
+            internal StmtBlockPath()
             {
             }
 
@@ -80,12 +80,12 @@ namespace Vallavan.Prism
                 return sacc.Result;
             }
 
-            internal static readonly bme ipn = new bme();
+            internal static readonly StmtBlockPath Instance = new StmtBlockPath();
         }
 
         [Serializable]
-        internal sealed class bmf : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, AssignOperator, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<Vallavan.Semantics.NodePath>> {
-            internal bmf()
+        internal sealed class StmtAssignPath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, AssignOperator, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<Vallavan.Semantics.NodePath>> {
+            internal StmtAssignPath()
             {
             }
 
@@ -101,12 +101,12 @@ namespace Vallavan.Prism
                 return a.IsSome ? a : b;
             }
 
-            internal static readonly bmf ipo = new bmf();
+            internal static readonly StmtAssignPath Instance = new StmtAssignPath();
         }
 
         [Serializable]
-        internal sealed class bmg : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>> {
-            internal bmg()
+        internal sealed class StmtExpPath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>> {
+            internal StmtExpPath()
             {
             }
 
@@ -116,12 +116,12 @@ namespace Vallavan.Prism
                 return eacc.Result;
             }
 
-            internal static readonly bmg ipp = new bmg();
+            internal static readonly StmtExpPath Instance = new StmtExpPath();
         }
 
         [Serializable]
-        internal sealed class bmh : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<Vallavan.Semantics.NodePath>> {
-            internal bmh()
+        internal sealed class StmtIfThenElsePath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<Vallavan.Semantics.NodePath>> {
+            internal StmtIfThenElsePath()
             {
             }
 
@@ -142,7 +142,7 @@ namespace Vallavan.Prism
                 return a.IsSome? a : b;
             }
 
-            internal static readonly bmh ipq = new bmh();
+            internal static readonly StmtIfThenElsePath Instance = new StmtIfThenElsePath();
         }
 
         /// <summary>
@@ -150,8 +150,8 @@ namespace Vallavan.Prism
         /// used only when the expression found nothing.
         /// </summary>
         [Serializable]
-        internal sealed class bmi : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<Vallavan.Semantics.NodePath>> {
-            internal bmi()
+        internal sealed class StmtIfThenPath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<Vallavan.Semantics.NodePath>> {
+            internal StmtIfThenPath()
             {
             }
 
@@ -163,12 +163,12 @@ namespace Vallavan.Prism
                 return a.IsSome ? a : b;
             }
 
-            internal static readonly bmi ipr = new bmi();
+            internal static readonly StmtIfThenPath Instance = new StmtIfThenPath();
         }
 
         [Serializable]
-        internal sealed class bmj : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Syntax.Case, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Syntax.CaseElse, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<Vallavan.Semantics.NodePath>> {
-            internal bmj()
+        internal sealed class StmtCasePath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Syntax.Case, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Syntax.CaseElse, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<Vallavan.Semantics.NodePath>> {
+            internal StmtCasePath()
             {
             }
 
@@ -188,7 +188,7 @@ namespace Vallavan.Prism
                 return a.IsSome ? a : b;
             }
 
-            internal static readonly bmj ips = new bmj();
+            internal static readonly StmtCasePath Instance = new StmtCasePath();
         }
 
         /// <summary>
@@ -196,8 +196,8 @@ namespace Vallavan.Prism
         /// matching case in source order.
         /// </summary>
         [Serializable]
-        internal sealed class bmk : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folder.Folded<Syntax.Case, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Syntax.Case, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<Vallavan.Semantics.NodePath>> {
-            internal bmk()
+        internal sealed class CaseSequencePath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folder.Folded<Syntax.Case, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Syntax.Case, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<Vallavan.Semantics.NodePath>> {
+            internal CaseSequencePath()
             {
             }
 
@@ -209,15 +209,15 @@ namespace Vallavan.Prism
                 return a.IsSome ? a : b;
             }
 
-            internal static readonly bmk ipt = new bmk();
+            internal static readonly CaseSequencePath Instance = new CaseSequencePath();
         }
 
         [Serializable]
-        internal sealed class bml : global::Microsoft.FSharp.Core.FSharpFunc<Vallavan.Semantics.NodePath, FSharpValueOption<Vallavan.Semantics.NodePath>> {
+        internal sealed class CaseEmptyPath : global::Microsoft.FSharp.Core.FSharpFunc<Vallavan.Semantics.NodePath, FSharpValueOption<Vallavan.Semantics.NodePath>> {
             [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public FSharpValueOption<Vallavan.Semantics.NodePath> initial;
 
-            internal bml(FSharpValueOption<Vallavan.Semantics.NodePath> initial)
+            internal CaseEmptyPath(FSharpValueOption<Vallavan.Semantics.NodePath> initial)
             {
                 this.initial = initial;
             }
@@ -233,8 +233,8 @@ namespace Vallavan.Prism
         /// yields ValueNone.
         /// </summary>
         [Serializable]
-        internal sealed class bmm : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<Vallavan.Semantics.NodePath>> {
-            internal bmm()
+        internal sealed class CasePath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<Vallavan.Semantics.NodePath>> {
+            internal CasePath()
             {
             }
 
@@ -247,15 +247,15 @@ namespace Vallavan.Prism
 
             }
 
-            internal static readonly bmm ipu = new bmm();
+            internal static readonly CasePath Instance = new CasePath();
         }
 
         [Serializable]
-        internal sealed class bmn : global::Microsoft.FSharp.Core.FSharpFunc<Vallavan.Semantics.NodePath, FSharpValueOption<Vallavan.Semantics.NodePath>> {
+        internal sealed class CaseElseEmptyPath : global::Microsoft.FSharp.Core.FSharpFunc<Vallavan.Semantics.NodePath, FSharpValueOption<Vallavan.Semantics.NodePath>> {
             [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public FSharpValueOption<Vallavan.Semantics.NodePath> initial;
 
-            internal bmn(FSharpValueOption<Vallavan.Semantics.NodePath> initial)
+            internal CaseElseEmptyPath(FSharpValueOption<Vallavan.Semantics.NodePath> initial)
             {
                 this.initial = initial;
             }
@@ -270,8 +270,8 @@ namespace Vallavan.Prism
         /// A single statement child is passed through. Positions are not consulted.
         /// </summary>
         [Serializable]
-        internal sealed class bmo : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<Vallavan.Semantics.NodePath>> {
-            internal bmo()
+        internal sealed class CaseElsePath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<Vallavan.Semantics.NodePath>> {
+            internal CaseElsePath()
             {
             }
 
@@ -281,7 +281,7 @@ namespace Vallavan.Prism
                 return sacc.Result;
             }
 
-            internal static readonly bmo ipv = new bmo();
+            internal static readonly CaseElsePath Instance = new CaseElsePath();
         }
 
         /// <summary>
@@ -289,8 +289,8 @@ namespace Vallavan.Prism
         /// only.
         /// </summary>
         [Serializable]
-        internal sealed class bmp : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, Folded, System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<Vallavan.Semantics.NodePath>> {
-            internal bmp()
+        internal sealed class StmtWhilePath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, Folded, System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<Vallavan.Semantics.NodePath>> {
+            internal StmtWhilePath()
             {
             }
 
@@ -301,7 +301,7 @@ namespace Vallavan.Prism
                 return a.IsSome ? a : b;
             }
 
-            internal static readonly bmp ipw = new bmp();
+            internal static readonly StmtWhilePath Instance = new StmtWhilePath();
         }
 
         /// <summary>
@@ -310,8 +310,8 @@ namespace Vallavan.Prism
         /// reported.
         /// </summary>
         [Serializable]
-        internal sealed class bmq : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<Vallavan.Semantics.NodePath>> {
-            internal bmq()
+        internal sealed class StmtRepeatPath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<Vallavan.Semantics.NodePath>> {
+            internal StmtRepeatPath()
             {
             }
 
@@ -323,12 +323,12 @@ namespace Vallavan.Prism
                 return a.IsSome ? a : b;
             }
                 
-            internal static readonly bmq ipx = new bmq();
+            internal static readonly StmtRepeatPath Instance = new StmtRepeatPath();
         }
 
         [Serializable]
-        internal sealed class bmr : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, ForDirection, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, global::Microsoft.FSharp.Core.FSharpFunc<Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, global::Microsoft.FSharp.Core.FSharpFunc<System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<Vallavan.Semantics.NodePath>>>> {
-            internal bmr()
+        internal sealed class StmtForPath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, ForDirection, Folder.Folded<Syntax.Expression, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, global::Microsoft.FSharp.Core.FSharpFunc<Folder.Folded<Syntax.Statement, Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, global::Microsoft.FSharp.Core.FSharpFunc<System.Collections.Immutable.ImmutableArray<Syntax.Position>, FSharpValueOption<Vallavan.Semantics.NodePath>>>> {
+            internal StmtForPath()
             {
             }
 
@@ -342,16 +342,16 @@ namespace Vallavan.Prism
             {
                 // A new closure is built per call because it holds per-node state. The shared
                 // instance below stays stateless and can be reused across walks.
-                return new bms(this, ctx, e1acc, e2acc, d, e3acc);
+                return new StmtForRestPath(this, ctx, e1acc, e2acc, d, e3acc);
             }
 
-            internal static readonly bmr ipy = new bmr();
+            internal static readonly StmtForPath Instance = new StmtForPath();
         }
 
         [Serializable]
-        internal sealed partial class bms : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Folded, ImmutableArray<Position>, FSharpValueOption<Vallavan.Semantics.NodePath>> {
+        internal sealed partial class StmtForRestPath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Folded, ImmutableArray<Position>, FSharpValueOption<Vallavan.Semantics.NodePath>> {
             [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public bmr ipz;
+            public StmtForPath owner;
 
             public Vallavan.Semantics.NodePath ctx;
 

@@ -2,18 +2,18 @@ namespace Vallavan.Prism
 {
   public static partial class NodePathExtensions
   {
-    internal sealed partial class bpi : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Syntax.Property, global::Vallavan.Syntax.Identifier, string, global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.LabelAttributes>, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>>
+    internal sealed partial class LabelPropertyPath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Vallavan.Semantics.NodePath, global::Vallavan.Syntax.Property, global::Vallavan.Syntax.Identifier, string, global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.LabelAttributes>, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>>>
     {
       public global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial;
 
-      internal bpi(global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial)
+      internal LabelPropertyPath(global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial)
       {
         this.initial = initial;
       }
 
       /// <summary>
       /// This takes the five visit arguments at once and defers the position list to the returned
-      /// closure. The starting result comes from bpi's initial field.
+      /// closure. The starting result comes from LabelPropertyPath's initial field.
       /// </summary>
       [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
       public override global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath>> Invoke(global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier k, string v, global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.LabelAttributes> attributes)
@@ -35,14 +35,14 @@ namespace Vallavan.Prism
       [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
       public global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial;
       [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-      public global::Vallavan.Prism.NodePathExtensions.bpi parent;
+      public global::Vallavan.Prism.NodePathExtensions.LabelPropertyPath parent;
       public global::Vallavan.Semantics.NodePath ctx;
       public global::Vallavan.Syntax.Property node;
       public global::Vallavan.Syntax.Identifier k;
       public string v;
       public global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.LabelAttributes> attributes;
       [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-      internal LabelResult(global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial, global::Vallavan.Prism.NodePathExtensions.bpi parent, global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier k, string v, global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.LabelAttributes> attributes)
+      internal LabelResult(global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> initial, global::Vallavan.Prism.NodePathExtensions.LabelPropertyPath parent, global::Vallavan.Semantics.NodePath ctx, global::Vallavan.Syntax.Property node, global::Vallavan.Syntax.Identifier k, string v, global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Syntax.LabelAttributes> attributes)
       {
         this.initial = initial;
         this.parent = parent;
@@ -58,9 +58,9 @@ namespace Vallavan.Prism
       /// </summary>
       public override global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Semantics.NodePath> Invoke(global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position> p)
       {
-        global::Vallavan.Prism.NodePathExtensions.bpi owner = this.parent;
-        // The result is read from the owning bpi when this runs, not from the copy stored in this
-        // object's own initial field. The two only match while bpi's initial is not reassigned
+        global::Vallavan.Prism.NodePathExtensions.LabelPropertyPath owner = this.parent;
+        // The result is read from the owning LabelPropertyPath when this runs, not from the copy stored in this
+        // object's own initial field. The two only match while LabelPropertyPath's initial is not reassigned
         // after construction.
         return owner.initial;
       }
