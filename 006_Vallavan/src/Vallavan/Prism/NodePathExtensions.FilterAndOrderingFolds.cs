@@ -10,7 +10,7 @@ namespace Vallavan.Prism;
 
 public static partial class NodePathExtensions
 {
-    internal sealed partial class bqq : OptimizedClosures.FSharpFunc<NodePath, Folded<FilterExpression, FSharpValueOption<NodePath>>, string, Folded<FilterExpression, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
+    internal sealed partial class CompositeBinaryFilterExpressionPath : OptimizedClosures.FSharpFunc<NodePath, Folded<FilterExpression, FSharpValueOption<NodePath>>, string, Folded<FilterExpression, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
     {
         /// <summary>
         /// Combines the two operand results of a binary filter expression. The context and operator
@@ -29,13 +29,13 @@ public static partial class NodePathExtensions
         /// <summary>
         /// Shared instance. The class holds no state, so one object serves every call.
         /// </summary>
-        internal static readonly bqq iso = new bqq();
+        internal static readonly CompositeBinaryFilterExpressionPath Instance = new CompositeBinaryFilterExpressionPath();
     }
 
     [Serializable]
-    internal sealed class bqr : OptimizedClosures.FSharpFunc<NodePath, Folded<Identifier, FSharpValueOption<NodePath>>, FSharpOption<FieldFilterExpressionExtra>, FSharpValueOption<NodePath>>
+    internal sealed class FieldConditionPath : OptimizedClosures.FSharpFunc<NodePath, Folded<Identifier, FSharpValueOption<NodePath>>, FSharpOption<FieldFilterExpressionExtra>, FSharpValueOption<NodePath>>
     {
-        internal bqr()
+        internal FieldConditionPath()
         {
         }
 
@@ -48,13 +48,13 @@ public static partial class NodePathExtensions
             return fieldacc.Result;
         }
 
-        internal static readonly bqr isp = new bqr();
+        internal static readonly FieldConditionPath Instance = new FieldConditionPath();
     }
 
     [Serializable]
-    internal sealed class bqs : OptimizedClosures.FSharpFunc<NodePath, Folded<Identifier, FSharpValueOption<NodePath>>, Folded<Identifier, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
+    internal sealed class DataItemFieldConditionPath : OptimizedClosures.FSharpFunc<NodePath, Folded<Identifier, FSharpValueOption<NodePath>>, Folded<Identifier, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
     {
-        internal bqs()
+        internal DataItemFieldConditionPath()
         {
         }
 
@@ -69,18 +69,18 @@ public static partial class NodePathExtensions
             return a.IsSome ? a : b;
         }
 
-        internal static readonly bqs isq = new bqs();
+        internal static readonly DataItemFieldConditionPath Instance = new DataItemFieldConditionPath();
     }
 
     [Serializable]
-    internal sealed class bqt : OptimizedClosures.FSharpFunc<NodePath, CalcMethod, bool, Folded<QualifiedName, FSharpValueOption<NodePath>>, Folded<FSharpList<Condition>, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
+    internal sealed class CalcFormulaPath : OptimizedClosures.FSharpFunc<NodePath, CalcMethod, bool, Folded<QualifiedName, FSharpValueOption<NodePath>>, Folded<FSharpList<Condition>, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
     {
         /// <summary>
         /// A path found before this construct was reached. It is mutable, but Invoke only reads it.
         /// </summary>
         public FSharpValueOption<NodePath> initial;
 
-        internal bqt(FSharpValueOption<NodePath> initial)
+        internal CalcFormulaPath(FSharpValueOption<NodePath> initial)
         {
             this.initial = initial;
         }
@@ -101,9 +101,9 @@ public static partial class NodePathExtensions
     }
 
     [Serializable]
-    internal sealed class bqu : OptimizedClosures.FSharpFunc<NodePath, Folded<OrderByExpression, FSharpValueOption<NodePath>>, Folded<FSharpList<OrderByExpression>, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
+    internal sealed class OrderByExpressionsPath : OptimizedClosures.FSharpFunc<NodePath, Folded<OrderByExpression, FSharpValueOption<NodePath>>, Folded<FSharpList<OrderByExpression>, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
     {
-        internal bqu()
+        internal OrderByExpressionsPath()
         {
         }
 
@@ -118,13 +118,13 @@ public static partial class NodePathExtensions
             return a.IsSome ? a : b;
         }
 
-        internal static readonly bqu isr = new bqu();
+        internal static readonly OrderByExpressionsPath Instance = new OrderByExpressionsPath();
     }
 
     [Serializable]
-    internal sealed class bqv : OptimizedClosures.FSharpFunc<NodePath, SortDirection, Folded<FSharpList<Identifier>, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
+    internal sealed class OrderByExpressionPath : OptimizedClosures.FSharpFunc<NodePath, SortDirection, Folded<FSharpList<Identifier>, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
     {
-        internal bqv()
+        internal OrderByExpressionPath()
         {
         }
 
@@ -136,13 +136,13 @@ public static partial class NodePathExtensions
             return fieldsacc.Result;
         }
 
-        internal static readonly bqv iss = new bqv();
+        internal static readonly OrderByExpressionPath Instance = new OrderByExpressionPath();
     }
 
     [Serializable]
-    internal sealed class bqw : OptimizedClosures.FSharpFunc<NodePath, Folded<FSharpList<Identifier>, FSharpValueOption<NodePath>>, FSharpOption<SortDirection>, Folded<FSharpList<Condition>, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
+    internal sealed class ViewExpressionPath : OptimizedClosures.FSharpFunc<NodePath, Folded<FSharpList<Identifier>, FSharpValueOption<NodePath>>, FSharpOption<SortDirection>, Folded<FSharpList<Condition>, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
     {
-        internal bqw()
+        internal ViewExpressionPath()
         {
         }
 
@@ -156,7 +156,7 @@ public static partial class NodePathExtensions
             return a.IsSome ? a : b;
         }
 
-        internal static readonly bqw ist = new bqw();
+        internal static readonly ViewExpressionPath Instance = new ViewExpressionPath();
     }
 
     [Serializable]
