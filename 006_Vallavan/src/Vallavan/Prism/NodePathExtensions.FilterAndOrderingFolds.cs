@@ -160,14 +160,14 @@ public static partial class NodePathExtensions
     }
 
     [Serializable]
-    internal sealed class bqx : FSharpFunc<NodePath, FSharpValueOption<NodePath>>
+    internal sealed class PageControlEmptyPath : FSharpFunc<NodePath, FSharpValueOption<NodePath>>
     {
         public FSharpValueOption<NodePath> initial;
 
         /// <summary>
         /// Captures a result computed elsewhere, so this function is constant in its context.
         /// </summary>
-        internal bqx(FSharpValueOption<NodePath> initial)
+        internal PageControlEmptyPath(FSharpValueOption<NodePath> initial)
         {
             this.initial = initial;
         }
@@ -182,9 +182,9 @@ public static partial class NodePathExtensions
     }
 
     [Serializable]
-    internal sealed class bqy : OptimizedClosures.FSharpFunc<NodePath, Folded<PageControl, FSharpValueOption<NodePath>>, Folded<PageControl, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
+    internal sealed class PageControlSequencePath : OptimizedClosures.FSharpFunc<NodePath, Folded<PageControl, FSharpValueOption<NodePath>>, Folded<PageControl, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
     {
-        internal bqy()
+        internal PageControlSequencePath()
         {
         }
 
@@ -198,13 +198,13 @@ public static partial class NodePathExtensions
             return a.IsSome ? a : b;
         }
 
-        internal static readonly bqy isu = new bqy();
+        internal static readonly PageControlSequencePath Instance = new PageControlSequencePath();
     }
 
     [Serializable]
-    internal sealed class bqz : OptimizedClosures.FSharpFunc<NodePath, Folded<ConcretePageControl, FSharpValueOption<NodePath>>, ImmutableArray<Position>, FSharpValueOption<NodePath>>
+    internal sealed class PageControlPath : OptimizedClosures.FSharpFunc<NodePath, Folded<ConcretePageControl, FSharpValueOption<NodePath>>, ImmutableArray<Position>, FSharpValueOption<NodePath>>
     {
-        internal bqz()
+        internal PageControlPath()
         {
         }
 
@@ -217,13 +217,13 @@ public static partial class NodePathExtensions
             return cpcacc.Result;
         }
 
-        internal static readonly bqz isv = new bqz();
+        internal static readonly PageControlPath Instance = new PageControlPath();
     }
 
     [Serializable]
-    internal sealed class bra : OptimizedClosures.FSharpFunc<NodePath, Folded<PageControl, FSharpValueOption<NodePath>>, ImmutableArray<Position>, FSharpValueOption<NodePath>>
+    internal sealed class PageControlItemPath : OptimizedClosures.FSharpFunc<NodePath, Folded<PageControl, FSharpValueOption<NodePath>>, ImmutableArray<Position>, FSharpValueOption<NodePath>>
     {
-        internal bra()
+        internal PageControlItemPath()
         {
         }
 
@@ -235,13 +235,13 @@ public static partial class NodePathExtensions
             return pcacc.Result;
         }
 
-        internal static readonly bra isw = new bra();
+        internal static readonly PageControlItemPath Instance = new PageControlItemPath();
     }
 
     [Serializable]
-    internal sealed class brb : OptimizedClosures.FSharpFunc<NodePath, Identifier, Folded<Property, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
+    internal sealed class PageLabelPath : OptimizedClosures.FSharpFunc<NodePath, Identifier, Folded<Property, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
     {
-        internal brb()
+        internal PageLabelPath()
         {
         }
 
@@ -253,13 +253,13 @@ public static partial class NodePathExtensions
             return pacc.Result;
         }
 
-        internal static readonly brb isx = new brb();
+        internal static readonly PageLabelPath Instance = new PageLabelPath();
     }
 
     [Serializable]
-    internal sealed class brc : OptimizedClosures.FSharpFunc<NodePath, Identifier, Folded<Expression, FSharpValueOption<NodePath>>, Folded<Property, FSharpValueOption<NodePath>>, Position, FSharpValueOption<NodePath>>
+    internal sealed class PageFieldPath : OptimizedClosures.FSharpFunc<NodePath, Identifier, Folded<Expression, FSharpValueOption<NodePath>>, Folded<Property, FSharpValueOption<NodePath>>, Position, FSharpValueOption<NodePath>>
     {
-        internal brc()
+        internal PageFieldPath()
         {
         }
 
@@ -274,13 +274,13 @@ public static partial class NodePathExtensions
             return a.IsSome ? a : b;
         }
 
-        internal static readonly brc isy = new brc();
+        internal static readonly PageFieldPath Instance = new PageFieldPath();
     }
 
     [Serializable]
-    internal sealed class brd : OptimizedClosures.FSharpFunc<NodePath, Identifier, Identifier, Folded<Property, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
+    internal sealed class PageSystemPartPath : OptimizedClosures.FSharpFunc<NodePath, Identifier, Identifier, Folded<Property, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
     {
-        internal brd()
+        internal PageSystemPartPath()
         {
         }
 
@@ -292,13 +292,13 @@ public static partial class NodePathExtensions
             return pacc.Result;
         }
 
-        internal static readonly brd isz = new brd();
+        internal static readonly PageSystemPartPath Instance = new PageSystemPartPath();
     }
 
     [Serializable]
-    internal sealed class bre : OptimizedClosures.FSharpFunc<NodePath, Identifier, Identifier, Folded<Property, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
+    internal sealed class PageChartPartPath : OptimizedClosures.FSharpFunc<NodePath, Identifier, Identifier, Folded<Property, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
     {
-        internal bre()
+        internal PageChartPartPath()
         {
         }
 
@@ -310,13 +310,13 @@ public static partial class NodePathExtensions
             return pacc.Result;
         }
 
-        internal static readonly bre ita = new bre();
+        internal static readonly PageChartPartPath Instance = new PageChartPartPath();
     }
 
     [Serializable]
-    internal sealed class brf : OptimizedClosures.FSharpFunc<NodePath, Identifier, ObjectReference, Folded<Property, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
+    internal sealed class PagePartPath : OptimizedClosures.FSharpFunc<NodePath, Identifier, ObjectReference, Folded<Property, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
     {
-        internal brf()
+        internal PagePartPath()
         {
         }
 
@@ -328,13 +328,13 @@ public static partial class NodePathExtensions
             return pacc.Result;
         }
 
-        internal static readonly brf itb = new brf();
+        internal static readonly PagePartPath Instance = new PagePartPath();
     }
 
     [Serializable]
-    internal sealed class brg : OptimizedClosures.FSharpFunc<NodePath, Identifier, ObjectReference, Folded<Property, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
+    internal sealed class PageUserControlPath : OptimizedClosures.FSharpFunc<NodePath, Identifier, ObjectReference, Folded<Property, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
     {
-        internal brg()
+        internal PageUserControlPath()
         {
         }
 
@@ -347,13 +347,13 @@ public static partial class NodePathExtensions
             return pacc.Result;
         }
 
-        internal static readonly brg itc = new brg();
+        internal static readonly PageUserControlPath Instance = new PageUserControlPath();
     }
 
     [Serializable]
-    internal sealed class brh : OptimizedClosures.FSharpFunc<NodePath, PageGroupKind, Identifier, Folded<Property, FSharpValueOption<NodePath>>, Folded<PageControl, FSharpValueOption<NodePath>>, FSharpFunc<Folded<PageAction, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>>
+    internal sealed class PageGroupPath : OptimizedClosures.FSharpFunc<NodePath, PageGroupKind, Identifier, Folded<Property, FSharpValueOption<NodePath>>, Folded<PageControl, FSharpValueOption<NodePath>>, FSharpFunc<Folded<PageAction, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>>
     {
-        internal brh()
+        internal PageGroupPath()
         {
         }
 
@@ -363,20 +363,20 @@ public static partial class NodePathExtensions
         /// </summary>
         public override FSharpFunc<Folded<PageAction, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>> Invoke(NodePath ctx, PageGroupKind kind, Identifier id, Folded<Property, FSharpValueOption<NodePath>> pacc, Folded<PageControl, FSharpValueOption<NodePath>> pcacc)
         {
-            return new bri(this, ctx, kind, id, pacc, pcacc);
+            return new PageGroupRestPath(this, ctx, kind, id, pacc, pcacc);
         }
 
-        internal static readonly brh itd = new brh();
+        internal static readonly PageGroupPath Instance = new PageGroupPath();
     }
 
     [Serializable]
-    internal sealed partial class bri : FSharpFunc<Folded<PageAction, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
+    internal sealed partial class PageGroupRestPath : FSharpFunc<Folded<PageAction, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
     {
         /// <summary>
         /// Holds the function that built this closure, together with the arguments it received. The
         /// later page-action call combines its result with these.
         /// </summary>
-        public brh ite;
+        public PageGroupPath owner;
         public NodePath ctx;
         public PageGroupKind kind;
         public Identifier id;

@@ -7,12 +7,12 @@ namespace Vallavan.Prism;
 
 public static partial class NodePathExtensions
 {
-    internal sealed partial class bri : FSharpFunc<Folder.Folded<Syntax.PageAction, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
+    internal sealed partial class PageGroupRestPath : FSharpFunc<Folder.Folded<Syntax.PageAction, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
     {
         [DebuggerNonUserCode]
-        internal bri(NodePathExtensions.brh ite, Semantics.NodePath ctx, Syntax.PageGroupKind kind, Syntax.Identifier id, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>> pacc, Folder.Folded<Syntax.PageControl, FSharpValueOption<Semantics.NodePath>> pcacc)
+        internal PageGroupRestPath(NodePathExtensions.PageGroupPath owner, Semantics.NodePath ctx, Syntax.PageGroupKind kind, Syntax.Identifier id, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>> pacc, Folder.Folded<Syntax.PageControl, FSharpValueOption<Semantics.NodePath>> pcacc)
         {
-            this.ite = ite;
+            this.owner = owner;
             this.ctx = ctx;
             this.kind = kind;
             this.id = id;
