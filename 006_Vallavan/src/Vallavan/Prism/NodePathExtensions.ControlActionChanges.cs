@@ -7,7 +7,7 @@ using Microsoft.FSharp.Collections;
 
 public static partial class NodePathExtensions
 {
-    internal sealed partial class bsk : OptimizedClosures.FSharpFunc<Syntax.Identifier, ImmutableArray<Syntax.Position>, FSharpValueOption<Semantics.NodePath>>
+    internal sealed partial class PageExtensionSectionsRestPath : OptimizedClosures.FSharpFunc<Syntax.Identifier, ImmutableArray<Syntax.Position>, FSharpValueOption<Semantics.NodePath>>
     {
         public override FSharpValueOption<Semantics.NodePath> Invoke(Syntax.Identifier keywordId, ImmutableArray<Syntax.Position> p)
         {

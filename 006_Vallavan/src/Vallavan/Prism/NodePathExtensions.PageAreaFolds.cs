@@ -49,12 +49,12 @@ public static partial class NodePathExtensions
     }
 
     [Serializable]
-    internal sealed class brj : FSharpFunc<Semantics.NodePath, FSharpValueOption<Semantics.NodePath>>
+    internal sealed class PageControlAreaEmptyPath : FSharpFunc<Semantics.NodePath, FSharpValueOption<Semantics.NodePath>>
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public FSharpValueOption<Semantics.NodePath> initial;
         [DebuggerNonUserCode]
-        internal brj(FSharpValueOption<Semantics.NodePath> initial)
+        internal PageControlAreaEmptyPath(FSharpValueOption<Semantics.NodePath> initial)
         {
             this.initial = initial;
         }
@@ -70,10 +70,10 @@ public static partial class NodePathExtensions
     }
 
     [Serializable]
-    internal sealed class brk : OptimizedClosures.FSharpFunc<Semantics.NodePath, Folder.Folded<Syntax.PageControlArea, FSharpValueOption<Semantics.NodePath>>, Folder.Folded<Syntax.PageControlArea, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
+    internal sealed class PageControlAreaSequencePath : OptimizedClosures.FSharpFunc<Semantics.NodePath, Folder.Folded<Syntax.PageControlArea, FSharpValueOption<Semantics.NodePath>>, Folder.Folded<Syntax.PageControlArea, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
     {
         [DebuggerNonUserCode]
-        internal brk()
+        internal PageControlAreaSequencePath()
         {
         }
 
@@ -96,14 +96,14 @@ public static partial class NodePathExtensions
         /// <summary>
         /// This closure holds no state, so one shared instance serves every call.
         /// </summary>
-        internal static readonly NodePathExtensions.brk itf = new NodePathExtensions.brk();
+        internal static readonly NodePathExtensions.PageControlAreaSequencePath Instance = new NodePathExtensions.PageControlAreaSequencePath();
     }
 
     [Serializable]
-    internal sealed class brl : OptimizedClosures.FSharpFunc<Semantics.NodePath, Syntax.Identifier, Folder.Folded<Syntax.PageControl, FSharpValueOption<Semantics.NodePath>>, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
+    internal sealed class PageControlAreaPath : OptimizedClosures.FSharpFunc<Semantics.NodePath, Syntax.Identifier, Folder.Folded<Syntax.PageControl, FSharpValueOption<Semantics.NodePath>>, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
     {
         [DebuggerNonUserCode]
-        internal brl()
+        internal PageControlAreaPath()
         {
         }
 
@@ -127,22 +127,22 @@ public static partial class NodePathExtensions
         /// <summary>
         /// A stateless singleton, shared across all uses.
         /// </summary>
-        internal static readonly NodePathExtensions.brl itg = new NodePathExtensions.brl();
+        internal static readonly NodePathExtensions.PageControlAreaPath Instance = new NodePathExtensions.PageControlAreaPath();
     }
 
     [Serializable]
-    internal sealed class brm : FSharpFunc<Semantics.NodePath, FSharpValueOption<Semantics.NodePath>>
+    internal sealed class PageActionEmptyPath : FSharpFunc<Semantics.NodePath, FSharpValueOption<Semantics.NodePath>>
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public FSharpValueOption<Semantics.NodePath> initial;
         [DebuggerNonUserCode]
-        internal brm(FSharpValueOption<Semantics.NodePath> initial)
+        internal PageActionEmptyPath(FSharpValueOption<Semantics.NodePath> initial)
         {
             this.initial = initial;
         }
 
         /// <summary>
-        /// Same pass-through as brj: the stored start value is returned no matter which path is
+        /// Same pass-through as PageControlAreaEmptyPath: the stored start value is returned no matter which path is
         /// given.
         /// </summary>
         public override FSharpValueOption<Semantics.NodePath> Invoke(Semantics.NodePath ctx)
@@ -152,10 +152,10 @@ public static partial class NodePathExtensions
     }
 
     [Serializable]
-    internal sealed class brn : OptimizedClosures.FSharpFunc<Semantics.NodePath, Folder.Folded<Syntax.PageAction, FSharpValueOption<Semantics.NodePath>>, Folder.Folded<Syntax.PageAction, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
+    internal sealed class PageActionSequencePath : OptimizedClosures.FSharpFunc<Semantics.NodePath, Folder.Folded<Syntax.PageAction, FSharpValueOption<Semantics.NodePath>>, Folder.Folded<Syntax.PageAction, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
     {
         [DebuggerNonUserCode]
-        internal brn()
+        internal PageActionSequencePath()
         {
         }
 
@@ -178,14 +178,14 @@ public static partial class NodePathExtensions
         /// <summary>
         /// A stateless singleton, shared across all uses.
         /// </summary>
-        internal static readonly NodePathExtensions.brn ith = new NodePathExtensions.brn();
+        internal static readonly NodePathExtensions.PageActionSequencePath Instance = new NodePathExtensions.PageActionSequencePath();
     }
 
     [Serializable]
-    internal sealed class bro : OptimizedClosures.FSharpFunc<Semantics.NodePath, Syntax.Identifier, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
+    internal sealed class PageActionPath : OptimizedClosures.FSharpFunc<Semantics.NodePath, Syntax.Identifier, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
     {
         [DebuggerNonUserCode]
-        internal bro()
+        internal PageActionPath()
         {
         }
 
@@ -201,16 +201,16 @@ public static partial class NodePathExtensions
         /// <summary>
         /// A stateless singleton, shared across all uses.
         /// </summary>
-        internal static readonly NodePathExtensions.bro iti = new NodePathExtensions.bro();
+        internal static readonly NodePathExtensions.PageActionPath Instance = new NodePathExtensions.PageActionPath();
     }
 
     [Serializable]
-    internal sealed class brp : OptimizedClosures.FSharpFunc<Semantics.NodePath, Syntax.Identifier, FSharpValueOption<Semantics.NodePath>>
+    internal sealed class PageActionSeparatorIdPath : OptimizedClosures.FSharpFunc<Semantics.NodePath, Syntax.Identifier, FSharpValueOption<Semantics.NodePath>>
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public FSharpValueOption<Semantics.NodePath> initial;
         [DebuggerNonUserCode]
-        internal brp(FSharpValueOption<Semantics.NodePath> initial)
+        internal PageActionSeparatorIdPath(FSharpValueOption<Semantics.NodePath> initial)
         {
             this.initial = initial;
         }
@@ -226,10 +226,10 @@ public static partial class NodePathExtensions
     }
 
     [Serializable]
-    internal sealed class brq : OptimizedClosures.FSharpFunc<Semantics.NodePath, Syntax.Identifier, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>>, Folder.Folded<Syntax.PageAction, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
+    internal sealed class PageActionGroupPath : OptimizedClosures.FSharpFunc<Semantics.NodePath, Syntax.Identifier, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>>, Folder.Folded<Syntax.PageAction, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
     {
         [DebuggerNonUserCode]
-        internal brq()
+        internal PageActionGroupPath()
         {
         }
 
@@ -252,14 +252,14 @@ public static partial class NodePathExtensions
         /// <summary>
         /// A stateless singleton, shared across all uses.
         /// </summary>
-        internal static readonly NodePathExtensions.brq itj = new NodePathExtensions.brq();
+        internal static readonly NodePathExtensions.PageActionGroupPath Instance = new NodePathExtensions.PageActionGroupPath();
     }
 
     [Serializable]
-    internal sealed class brr : OptimizedClosures.FSharpFunc<Semantics.NodePath, Syntax.Identifier, Folder.Folded<Syntax.Identifier, FSharpValueOption<Semantics.NodePath>>, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
+    internal sealed class PageActionRefPath : OptimizedClosures.FSharpFunc<Semantics.NodePath, Syntax.Identifier, Folder.Folded<Syntax.Identifier, FSharpValueOption<Semantics.NodePath>>, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
     {
         [DebuggerNonUserCode]
-        internal brr()
+        internal PageActionRefPath()
         {
         }
 
@@ -282,66 +282,66 @@ public static partial class NodePathExtensions
         /// <summary>
         /// A stateless singleton, shared across all uses.
         /// </summary>
-        internal static readonly NodePathExtensions.brr itk = new NodePathExtensions.brr();
+        internal static readonly NodePathExtensions.PageActionRefPath Instance = new NodePathExtensions.PageActionRefPath();
     }
 
     [Serializable]
-    internal sealed class brs : OptimizedClosures.FSharpFunc<Semantics.NodePath, Syntax.Identifier, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
+    internal sealed class PageCustomActionPath : OptimizedClosures.FSharpFunc<Semantics.NodePath, Syntax.Identifier, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
     {
         [DebuggerNonUserCode]
-        internal brs()
+        internal PageCustomActionPath()
         {
         }
 
         public override FSharpValueOption<Semantics.NodePath> Invoke(Semantics.NodePath ctx, Syntax.Identifier aid, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>> pacc)
         {
             // Forwards the property result unchanged, and the identifier has no influence. The
-            // same shape is used by brt and bru.
+            // same shape is used by PageFileUploadActionPath and PageSystemActionPath.
             return pacc.Result;
         }
 
-        internal static readonly NodePathExtensions.brs itl = new NodePathExtensions.brs();
+        internal static readonly NodePathExtensions.PageCustomActionPath Instance = new NodePathExtensions.PageCustomActionPath();
     }
 
     [Serializable]
-    internal sealed class brt : OptimizedClosures.FSharpFunc<Semantics.NodePath, Syntax.Identifier, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
+    internal sealed class PageFileUploadActionPath : OptimizedClosures.FSharpFunc<Semantics.NodePath, Syntax.Identifier, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
     {
         [DebuggerNonUserCode]
-        internal brt()
+        internal PageFileUploadActionPath()
         {
         }
 
         public override FSharpValueOption<Semantics.NodePath> Invoke(Semantics.NodePath ctx, Syntax.Identifier aid, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>> pacc)
         {
-            // Forwards the property result unchanged, as in brs.
+            // Forwards the property result unchanged, as in PageCustomActionPath.
             return pacc.Result;
         }
 
-        internal static readonly NodePathExtensions.brt itm = new NodePathExtensions.brt();
+        internal static readonly NodePathExtensions.PageFileUploadActionPath Instance = new NodePathExtensions.PageFileUploadActionPath();
     }
 
     [Serializable]
-    internal sealed class bru : OptimizedClosures.FSharpFunc<Semantics.NodePath, Syntax.Identifier, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
+    internal sealed class PageSystemActionPath : OptimizedClosures.FSharpFunc<Semantics.NodePath, Syntax.Identifier, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
     {
         [DebuggerNonUserCode]
-        internal bru()
+        internal PageSystemActionPath()
         {
         }
 
         public override FSharpValueOption<Semantics.NodePath> Invoke(Semantics.NodePath ctx, Syntax.Identifier aid, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>> pacc)
         {
-            // Forwards the property result unchanged, as in brs.
+            // Forwards the property result unchanged, as in PageCustomActionPath.
             return pacc.Result;
         }
 
-        internal static readonly NodePathExtensions.bru itn = new NodePathExtensions.bru();
+        internal static readonly NodePathExtensions.PageSystemActionPath Instance = new NodePathExtensions.PageSystemActionPath();
     }
 
     [Serializable]
-    internal sealed class brv : OptimizedClosures.FSharpFunc<Semantics.NodePath, Folder.Folded<Syntax.ConcretePageAction, FSharpValueOption<Semantics.NodePath>>, ImmutableArray<Syntax.Position>, FSharpValueOption<Semantics.NodePath>>
+    internal sealed class ConcretePageActionPath : OptimizedClosures.FSharpFunc<Semantics.NodePath, Folder.Folded<Syntax.ConcretePageAction, FSharpValueOption<Semantics.NodePath>>, ImmutableArray<Syntax.Position>, FSharpValueOption<Semantics.NodePath>>
     {
         [DebuggerNonUserCode]
-        internal brv()
+        internal ConcretePageActionPath()
         {
         }
 
@@ -352,16 +352,16 @@ public static partial class NodePathExtensions
             return cpaacc.Result;
         }
 
-        internal static readonly NodePathExtensions.brv ito = new NodePathExtensions.brv();
+        internal static readonly NodePathExtensions.ConcretePageActionPath Instance = new NodePathExtensions.ConcretePageActionPath();
     }
 
     [Serializable]
-    internal sealed class brw : FSharpFunc<Semantics.NodePath, FSharpValueOption<Semantics.NodePath>>
+    internal sealed class PageActionAreaEmptyPath : FSharpFunc<Semantics.NodePath, FSharpValueOption<Semantics.NodePath>>
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public FSharpValueOption<Semantics.NodePath> initial;
         [DebuggerNonUserCode]
-        internal brw(FSharpValueOption<Semantics.NodePath> initial)
+        internal PageActionAreaEmptyPath(FSharpValueOption<Semantics.NodePath> initial)
         {
             this.initial = initial;
         }
@@ -376,10 +376,10 @@ public static partial class NodePathExtensions
     }
 
     [Serializable]
-    internal sealed class brx : OptimizedClosures.FSharpFunc<Semantics.NodePath, Folder.Folded<Syntax.PageActionArea, FSharpValueOption<Semantics.NodePath>>, Folder.Folded<Syntax.PageActionArea, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
+    internal sealed class PageActionAreaSequencePath : OptimizedClosures.FSharpFunc<Semantics.NodePath, Folder.Folded<Syntax.PageActionArea, FSharpValueOption<Semantics.NodePath>>, Folder.Folded<Syntax.PageActionArea, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
     {
         [DebuggerNonUserCode]
-        internal brx()
+        internal PageActionAreaSequencePath()
         {
         }
 
@@ -402,20 +402,20 @@ public static partial class NodePathExtensions
         /// <summary>
         /// A stateless singleton, shared across all uses.
         /// </summary>
-        internal static readonly NodePathExtensions.brx itp = new NodePathExtensions.brx();
+        internal static readonly NodePathExtensions.PageActionAreaSequencePath Instance = new NodePathExtensions.PageActionAreaSequencePath();
     }
 
     [Serializable]
-    internal sealed class bry : OptimizedClosures.FSharpFunc<Semantics.NodePath, Syntax.Identifier, Folder.Folded<Syntax.PageAction, FSharpValueOption<Semantics.NodePath>>, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
+    internal sealed class PageActionAreaPath : OptimizedClosures.FSharpFunc<Semantics.NodePath, Syntax.Identifier, Folder.Folded<Syntax.PageAction, FSharpValueOption<Semantics.NodePath>>, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
     {
         [DebuggerNonUserCode]
-        internal bry()
+        internal PageActionAreaPath()
         {
         }
 
         /// <summary>
         /// Merges nested action results with property results. The action location takes
-        /// precedence, which is the reverse of the order used in brq.
+        /// precedence, which is the reverse of the order used in PageActionGroupPath.
         /// </summary>
         public override FSharpValueOption<Semantics.NodePath> Invoke(Semantics.NodePath ctx, Syntax.Identifier aaid, Folder.Folded<Syntax.PageAction, FSharpValueOption<Semantics.NodePath>> paacc, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>> pacc)
         {
@@ -432,14 +432,14 @@ public static partial class NodePathExtensions
         /// <summary>
         /// A stateless singleton, shared across all uses.
         /// </summary>
-        internal static readonly NodePathExtensions.bry itq = new NodePathExtensions.bry();
+        internal static readonly NodePathExtensions.PageActionAreaPath Instance = new NodePathExtensions.PageActionAreaPath();
     }
 
     [Serializable]
-    internal sealed class brz : OptimizedClosures.FSharpFunc<Semantics.NodePath, Syntax.Identifier, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>>, FSharpOption<Folder.Folded<Syntax.PageExtensionLayout, FSharpValueOption<Semantics.NodePath>>>, ImmutableArray<Syntax.Position>, FSharpValueOption<Semantics.NodePath>>
+    internal sealed class PageViewPath : OptimizedClosures.FSharpFunc<Semantics.NodePath, Syntax.Identifier, Folder.Folded<Syntax.Property, FSharpValueOption<Semantics.NodePath>>, FSharpOption<Folder.Folded<Syntax.PageExtensionLayout, FSharpValueOption<Semantics.NodePath>>>, ImmutableArray<Syntax.Position>, FSharpValueOption<Semantics.NodePath>>
     {
         [DebuggerNonUserCode]
-        internal brz()
+        internal PageViewPath()
         {
         }
 
@@ -472,14 +472,14 @@ public static partial class NodePathExtensions
         /// <summary>
         /// A stateless singleton, shared across all uses.
         /// </summary>
-        internal static readonly NodePathExtensions.brz itr = new NodePathExtensions.brz();
+        internal static readonly NodePathExtensions.PageViewPath Instance = new NodePathExtensions.PageViewPath();
     }
 
     [Serializable]
-    internal sealed partial class bsa : OptimizedClosures.FSharpFunc<Semantics.NodePath, Folder.Folded<Tuple<Syntax.Identifier, Syntax.Property, FSharpOption<Syntax.PageExtensionLayout>, ImmutableArray<Syntax.Position>>, FSharpValueOption<Semantics.NodePath>>, Folder.Folded<FSharpList<Tuple<Syntax.Identifier, Syntax.Property, FSharpOption<Syntax.PageExtensionLayout>, ImmutableArray<Syntax.Position>>>, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
+    internal sealed partial class PageViewsPath : OptimizedClosures.FSharpFunc<Semantics.NodePath, Folder.Folded<Tuple<Syntax.Identifier, Syntax.Property, FSharpOption<Syntax.PageExtensionLayout>, ImmutableArray<Syntax.Position>>, FSharpValueOption<Semantics.NodePath>>, Folder.Folded<FSharpList<Tuple<Syntax.Identifier, Syntax.Property, FSharpOption<Syntax.PageExtensionLayout>, ImmutableArray<Syntax.Position>>>, FSharpValueOption<Semantics.NodePath>>, FSharpValueOption<Semantics.NodePath>>
     {
         [DebuggerNonUserCode]
-        internal bsa()
+        internal PageViewsPath()
         {
         }
     }

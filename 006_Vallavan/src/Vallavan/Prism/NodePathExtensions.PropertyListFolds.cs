@@ -10,7 +10,7 @@ namespace Vallavan.Prism
     public static partial class NodePathExtensions
     {
 
-        internal sealed partial class bsa : OptimizedClosures.FSharpFunc<NodePath, Vallavan.Folder.Folded<Tuple<Identifier, Property, FSharpOption<PageExtensionLayout>, ImmutableArray<Position>>, FSharpValueOption<NodePath>>, Vallavan.Folder.Folded<FSharpList<Tuple<Identifier, Property, FSharpOption<PageExtensionLayout>, ImmutableArray<Position>>>, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
+        internal sealed partial class PageViewsPath : OptimizedClosures.FSharpFunc<NodePath, Vallavan.Folder.Folded<Tuple<Identifier, Property, FSharpOption<PageExtensionLayout>, ImmutableArray<Position>>, FSharpValueOption<NodePath>>, Vallavan.Folder.Folded<FSharpList<Tuple<Identifier, Property, FSharpOption<PageExtensionLayout>, ImmutableArray<Position>>>, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
         {
             /// <summary>
             /// Combines the folded head of a list of property entries with the folded tail, keeping
@@ -28,14 +28,14 @@ namespace Vallavan.Prism
             /// <summary>
             /// A shared instance is enough because the combiner keeps no state between calls.
             /// </summary>
-            internal static readonly bsa its = new bsa();
+            internal static readonly PageViewsPath Instance = new PageViewsPath();
         }
 
         [Serializable]
-        internal sealed class bsb : OptimizedClosures.FSharpFunc<NodePath, Identifier, Vallavan.Folder.Folded<Property, FSharpValueOption<NodePath>>, ImmutableArray<Position>, FSharpValueOption<NodePath>>
+        internal sealed class AnalysisViewPath : OptimizedClosures.FSharpFunc<NodePath, Identifier, Vallavan.Folder.Folded<Property, FSharpValueOption<NodePath>>, ImmutableArray<Position>, FSharpValueOption<NodePath>>
         {
             [DebuggerNonUserCode]
-            internal bsb()
+            internal AnalysisViewPath()
             {
             }
 
@@ -47,14 +47,14 @@ namespace Vallavan.Prism
             {
                 return pacc.Result;
             }
-            internal static readonly bsb itt = new bsb();
+            internal static readonly AnalysisViewPath Instance = new AnalysisViewPath();
         }
 
         [Serializable]
-        internal sealed class bsc : OptimizedClosures.FSharpFunc<NodePath, Vallavan.Folder.Folded<AnalysisView, FSharpValueOption<NodePath>>, Vallavan.Folder.Folded<FSharpList<AnalysisView>, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
+        internal sealed class AnalysisViewsPath : OptimizedClosures.FSharpFunc<NodePath, Vallavan.Folder.Folded<AnalysisView, FSharpValueOption<NodePath>>, Vallavan.Folder.Folded<FSharpList<AnalysisView>, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
         {
             [DebuggerNonUserCode]
-            internal bsc()
+            internal AnalysisViewsPath()
             {
             }
 
@@ -66,14 +66,14 @@ namespace Vallavan.Prism
                 // remaining views, and an empty result falls through.
                 return avopt.IsSome ? avopt : avlopt;
             }
-            internal static readonly bsc itu = new bsc();
+            internal static readonly AnalysisViewsPath Instance = new AnalysisViewsPath();
         }
 
         [Serializable]
-        internal sealed class bsd : OptimizedClosures.FSharpFunc<NodePath, Vallavan.Folder.Folded<PageActionArea, FSharpValueOption<NodePath>>, ImmutableArray<Position>, FSharpValueOption<NodePath>>
+        internal sealed class PageActionsSectionPath : OptimizedClosures.FSharpFunc<NodePath, Vallavan.Folder.Folded<PageActionArea, FSharpValueOption<NodePath>>, ImmutableArray<Position>, FSharpValueOption<NodePath>>
         {
             [DebuggerNonUserCode]
-            internal bsd()
+            internal PageActionsSectionPath()
             {
             }
 
@@ -84,14 +84,14 @@ namespace Vallavan.Prism
             {
                 return paaacc.Result;
             }
-            internal static readonly bsd itv = new bsd();
+            internal static readonly PageActionsSectionPath Instance = new PageActionsSectionPath();
         }
 
         [Serializable]
-        internal sealed class bse : OptimizedClosures.FSharpFunc<NodePath, Vallavan.Folder.Folded<PageControlArea, FSharpValueOption<NodePath>>, ImmutableArray<Position>, FSharpValueOption<NodePath>>
+        internal sealed class PageLayoutSectionPath : OptimizedClosures.FSharpFunc<NodePath, Vallavan.Folder.Folded<PageControlArea, FSharpValueOption<NodePath>>, ImmutableArray<Position>, FSharpValueOption<NodePath>>
         {
             [DebuggerNonUserCode]
-            internal bse()
+            internal PageLayoutSectionPath()
             {
             }
 
@@ -102,14 +102,14 @@ namespace Vallavan.Prism
             {
                 return pcaacc.Result;
             }
-            internal static readonly bse itw = new bse();
+            internal static readonly PageLayoutSectionPath Instance = new PageLayoutSectionPath();
         }
 
         [Serializable]
-        internal sealed class bsf : OptimizedClosures.FSharpFunc<NodePath, Vallavan.Folder.Folded<FSharpList<Tuple<Identifier, Property, FSharpOption<PageExtensionLayout>, ImmutableArray<Position>>>, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
+        internal sealed class PageViewsSectionPath : OptimizedClosures.FSharpFunc<NodePath, Vallavan.Folder.Folded<FSharpList<Tuple<Identifier, Property, FSharpOption<PageExtensionLayout>, ImmutableArray<Position>>>, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
         {
             [DebuggerNonUserCode]
-            internal bsf()
+            internal PageViewsSectionPath()
             {
             }
 
@@ -120,14 +120,14 @@ namespace Vallavan.Prism
             {
                 return pvlacc.Result;
             }
-            internal static readonly bsf itx = new bsf();
+            internal static readonly PageViewsSectionPath Instance = new PageViewsSectionPath();
         }
 
         [Serializable]
-        internal sealed class bsg : OptimizedClosures.FSharpFunc<NodePath, Vallavan.Folder.Folded<FSharpList<AnalysisView>, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
+        internal sealed class AnalysisViewsSectionPath : OptimizedClosures.FSharpFunc<NodePath, Vallavan.Folder.Folded<FSharpList<AnalysisView>, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
         {
             [DebuggerNonUserCode]
-            internal bsg()
+            internal AnalysisViewsSectionPath()
             {
             }
 
@@ -138,14 +138,14 @@ namespace Vallavan.Prism
             {
                 return avlacc.Result;
             }
-            internal static readonly bsg ity = new bsg();
+            internal static readonly AnalysisViewsSectionPath Instance = new AnalysisViewsSectionPath();
         }
 
         [Serializable]
-        internal sealed class bsh : OptimizedClosures.FSharpFunc<NodePath, Vallavan.Folder.Folded<Property, FSharpValueOption<NodePath>>, FSharpOption<Vallavan.Folder.Folded<PageLayout, FSharpValueOption<NodePath>>>, FSharpOption<Vallavan.Folder.Folded<PageActions, FSharpValueOption<NodePath>>>, Vallavan.Folder.Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<NodePath>>, FSharpFunc<Identifier, FSharpFunc<ImmutableArray<Position>, FSharpValueOption<NodePath>>>>
+        internal sealed class PageSectionsPath : OptimizedClosures.FSharpFunc<NodePath, Vallavan.Folder.Folded<Property, FSharpValueOption<NodePath>>, FSharpOption<Vallavan.Folder.Folded<PageLayout, FSharpValueOption<NodePath>>>, FSharpOption<Vallavan.Folder.Folded<PageActions, FSharpValueOption<NodePath>>>, Vallavan.Folder.Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<NodePath>>, FSharpFunc<Identifier, FSharpFunc<ImmutableArray<Position>, FSharpValueOption<NodePath>>>>
         {
             [DebuggerNonUserCode]
-            internal bsh()
+            internal PageSectionsPath()
             {
             }
 
@@ -159,25 +159,25 @@ namespace Vallavan.Prism
             {
                 // The parent reference and the captured parts are stored on the returned closure;
                 // nothing is evaluated at this point.
-                return new NodePathExtensions.bsi(this, ctx, pacc, placc, paacc, cacc);
+                return new NodePathExtensions.PageSectionsRestPath(this, ctx, pacc, placc, paacc, cacc);
             }
-            internal static readonly bsh itz = new bsh();
+            internal static readonly PageSectionsPath Instance = new PageSectionsPath();
         }
 
         [Serializable]
-        internal sealed class bsi : OptimizedClosures.FSharpFunc<Identifier, ImmutableArray<Position>, FSharpValueOption<NodePath>>
+        internal sealed class PageSectionsRestPath : OptimizedClosures.FSharpFunc<Identifier, ImmutableArray<Position>, FSharpValueOption<NodePath>>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public bsh iua;
+            public PageSectionsPath owner;
             public NodePath ctx;
             public Vallavan.Folder.Folded<Property, FSharpValueOption<NodePath>> pacc;
             public FSharpOption<Vallavan.Folder.Folded<PageLayout, FSharpValueOption<NodePath>>> placc;
             public FSharpOption<Vallavan.Folder.Folded<PageActions, FSharpValueOption<NodePath>>> paacc;
             public Vallavan.Folder.Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<NodePath>> cacc;
             [DebuggerNonUserCode]
-            internal bsi(bsh parent, NodePath ctx, Vallavan.Folder.Folded<Property, FSharpValueOption<NodePath>> pacc, FSharpOption<Vallavan.Folder.Folded<PageLayout, FSharpValueOption<NodePath>>> placc, FSharpOption<Vallavan.Folder.Folded<PageActions, FSharpValueOption<NodePath>>> paacc, Vallavan.Folder.Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<NodePath>> cacc)
+            internal PageSectionsRestPath(PageSectionsPath parent, NodePath ctx, Vallavan.Folder.Folded<Property, FSharpValueOption<NodePath>> pacc, FSharpOption<Vallavan.Folder.Folded<PageLayout, FSharpValueOption<NodePath>>> placc, FSharpOption<Vallavan.Folder.Folded<PageActions, FSharpValueOption<NodePath>>> paacc, Vallavan.Folder.Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<NodePath>> cacc)
             {
-                iua = parent;
+                owner = parent;
                 this.ctx = ctx;
                 this.pacc = pacc;
                 this.placc = placc;
@@ -219,10 +219,10 @@ namespace Vallavan.Prism
         }
 
         [Serializable]
-        internal sealed class bsj : OptimizedClosures.FSharpFunc<NodePath, Vallavan.Folder.Folded<Property, FSharpValueOption<NodePath>>, FSharpOption<Vallavan.Folder.Folded<PageExtensionLayout, FSharpValueOption<NodePath>>>, FSharpOption<Vallavan.Folder.Folded<PageExtensionActions, FSharpValueOption<NodePath>>>, Vallavan.Folder.Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<NodePath>>, FSharpFunc<Identifier, FSharpFunc<ImmutableArray<Position>, FSharpValueOption<NodePath>>>>
+        internal sealed class PageExtensionSectionsPath : OptimizedClosures.FSharpFunc<NodePath, Vallavan.Folder.Folded<Property, FSharpValueOption<NodePath>>, FSharpOption<Vallavan.Folder.Folded<PageExtensionLayout, FSharpValueOption<NodePath>>>, FSharpOption<Vallavan.Folder.Folded<PageExtensionActions, FSharpValueOption<NodePath>>>, Vallavan.Folder.Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<NodePath>>, FSharpFunc<Identifier, FSharpFunc<ImmutableArray<Position>, FSharpValueOption<NodePath>>>>
         {
             [DebuggerNonUserCode]
-            internal bsj()
+            internal PageExtensionSectionsPath()
             {
             }
 
@@ -235,25 +235,25 @@ namespace Vallavan.Prism
             {
                 // As with pages, the captured parts are read only when the returned function is
                 // called.
-                return new NodePathExtensions.bsk(this, ctx, pacc, pelacc, peaacc, cacc);
+                return new NodePathExtensions.PageExtensionSectionsRestPath(this, ctx, pacc, pelacc, peaacc, cacc);
             }
-            internal static readonly bsj iub = new bsj();
+            internal static readonly PageExtensionSectionsPath Instance = new PageExtensionSectionsPath();
         }
 
         [Serializable]
-        internal sealed partial class bsk : OptimizedClosures.FSharpFunc<Identifier, ImmutableArray<Position>, FSharpValueOption<NodePath>>
+        internal sealed partial class PageExtensionSectionsRestPath : OptimizedClosures.FSharpFunc<Identifier, ImmutableArray<Position>, FSharpValueOption<NodePath>>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public bsj iuc;
+            public PageExtensionSectionsPath owner;
             public NodePath ctx;
             public Vallavan.Folder.Folded<Property, FSharpValueOption<NodePath>> pacc;
             public FSharpOption<Vallavan.Folder.Folded<PageExtensionLayout, FSharpValueOption<NodePath>>> pelacc;
             public FSharpOption<Vallavan.Folder.Folded<PageExtensionActions, FSharpValueOption<NodePath>>> peaacc;
             public Vallavan.Folder.Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<NodePath>> cacc;
             [DebuggerNonUserCode]
-            internal bsk(bsj parent, NodePath ctx, Vallavan.Folder.Folded<Property, FSharpValueOption<NodePath>> pacc, FSharpOption<Vallavan.Folder.Folded<PageExtensionLayout, FSharpValueOption<NodePath>>> pelacc, FSharpOption<Vallavan.Folder.Folded<PageExtensionActions, FSharpValueOption<NodePath>>> peaacc, Vallavan.Folder.Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<NodePath>> cacc)
+            internal PageExtensionSectionsRestPath(PageExtensionSectionsPath parent, NodePath ctx, Vallavan.Folder.Folded<Property, FSharpValueOption<NodePath>> pacc, FSharpOption<Vallavan.Folder.Folded<PageExtensionLayout, FSharpValueOption<NodePath>>> pelacc, FSharpOption<Vallavan.Folder.Folded<PageExtensionActions, FSharpValueOption<NodePath>>> peaacc, Vallavan.Folder.Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<NodePath>> cacc)
             {
-                iuc = parent;
+                owner = parent;
                 this.ctx = ctx;
                 this.pacc = pacc;
                 this.pelacc = pelacc;
