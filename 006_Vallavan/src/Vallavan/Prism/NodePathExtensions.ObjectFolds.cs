@@ -5,7 +5,7 @@ namespace Vallavan.Prism
 {
     public static partial class NodePathExtensions
     {
-        internal sealed partial class bwy : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.Labels, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>>, Folder.Folded<global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>
+        internal sealed partial class ReportExtensionBodyRestPath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.Labels, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>>, Folder.Folded<global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>
         {
             /// <summary>
             /// Merges the results already folded for one object's parts and returns the first match
@@ -153,39 +153,39 @@ namespace Vallavan.Prism
         }
         /// <summary>
         /// Curried entry point for object kinds with an id, name and object reference. It only
-        /// captures its arguments in a bxa; no search happens until the position array is passed
+        /// captures its arguments in a ReportExtensionAtPositions; no search happens until the position array is passed
         /// in.
         /// </summary>
         [global::System.Serializable]
-        internal sealed class bwz : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, global::System.Int32, global::System.String, Syntax.ObjectReference, Folder.Folded<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.DataSetChanges>, global::Microsoft.FSharp.Core.FSharpOption<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionLayout>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionActions>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, Syntax.Identifier, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Rendering>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Labels>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>>
+        internal sealed class ReportExtensionPath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, global::System.Int32, global::System.String, Syntax.ObjectReference, Folder.Folded<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.DataSetChanges>, global::Microsoft.FSharp.Core.FSharpOption<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionLayout>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionActions>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, Syntax.Identifier, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Rendering>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Labels>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>>
         {
             /// <summary>
-            /// Instances hold no state, so the single shared instance ixy is enough.
+            /// Instances hold no state, so the single shared instance Instance is enough.
             /// </summary>
             [global::System.Diagnostics.DebuggerNonUserCode]
-            internal bwz() { }
+            internal ReportExtensionPath() { }
             [global::System.Diagnostics.DebuggerNonUserCode]
             public override global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> Invoke(Vallavan.Semantics.NodePath ctx, int id, string name, Syntax.ObjectReference oref, Folder.Folded<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.DataSetChanges>, global::Microsoft.FSharp.Core.FSharpOption<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionLayout>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionActions>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, Syntax.Identifier, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Rendering>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Labels>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> rebacc)
             {
                 // Captures all five arguments so the result can be produced later, when the
                 // position array is supplied.
-                return new NodePathExtensions.bxa(this, ctx, id, name, oref, rebacc);
+                return new NodePathExtensions.ReportExtensionAtPositions(this, ctx, id, name, oref, rebacc);
             }
             /// <summary>
             /// Shared instance so callers do not allocate a new closure for each object.
             /// </summary>
-            internal static readonly NodePathExtensions.bwz ixy = new NodePathExtensions.bwz();
+            internal static readonly NodePathExtensions.ReportExtensionPath Instance = new NodePathExtensions.ReportExtensionPath();
         }
         /// <summary>
-        /// Final stage of the bwz closure, waiting for the position array.
+        /// Final stage of the ReportExtensionPath closure, waiting for the position array.
         /// </summary>
         [global::System.Serializable]
-        internal sealed class bxa : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>
+        internal sealed class ReportExtensionAtPositions : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>
         {
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public NodePathExtensions.bwz ixz;
+            public NodePathExtensions.ReportExtensionPath ixz;
             /// <summary>
-            /// The captured fields keep the values passed to bwz.Invoke; only rebacc is read when
+            /// The captured fields keep the values passed to ReportExtensionPath.Invoke; only rebacc is read when
             /// the closure runs.
             /// </summary>
             public Vallavan.Semantics.NodePath ctx;
@@ -194,7 +194,7 @@ namespace Vallavan.Prism
             public Syntax.ObjectReference oref;
             public Folder.Folded<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.DataSetChanges>, global::Microsoft.FSharp.Core.FSharpOption<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionLayout>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionActions>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, Syntax.Identifier, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Rendering>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Labels>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> rebacc;
             [global::System.Diagnostics.DebuggerNonUserCode]
-            internal bxa(NodePathExtensions.bwz a, Vallavan.Semantics.NodePath ctx, int id, string name, Syntax.ObjectReference oref, Folder.Folded<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.DataSetChanges>, global::Microsoft.FSharp.Core.FSharpOption<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionLayout>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionActions>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, Syntax.Identifier, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Rendering>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Labels>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> rebacc)
+            internal ReportExtensionAtPositions(NodePathExtensions.ReportExtensionPath a, Vallavan.Semantics.NodePath ctx, int id, string name, Syntax.ObjectReference oref, Folder.Folded<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.DataSetChanges>, global::Microsoft.FSharp.Core.FSharpOption<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionLayout>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionActions>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, Syntax.Identifier, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Rendering>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Labels>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> rebacc)
             {
                 this.ixz = a;
                 this.ctx = ctx;
@@ -216,44 +216,44 @@ namespace Vallavan.Prism
         }
         /// <summary>
         /// Curried entry point for table-like objects: it takes the context and the property,
-        /// fields, keys and optional field-group accumulators, then returns a bxc that waits for
+        /// fields, keys and optional field-group accumulators, then returns a TableBodyRestPath that waits for
         /// the code-section accumulator.
         /// </summary>
         [global::System.Serializable]
-        internal sealed class bxb : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folder.Folded<Syntax.Property, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Syntax.Fields, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Syntax.Keys, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.FieldGroups, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>>, global::Microsoft.FSharp.Core.FSharpFunc<Folder.Folded<global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>>
+        internal sealed class TableBodyPath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folder.Folded<Syntax.Property, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Syntax.Fields, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Syntax.Keys, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.FieldGroups, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>>, global::Microsoft.FSharp.Core.FSharpFunc<Folder.Folded<global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>>
         {
             /// <summary>
-            /// Stateless; the shared instance iya is used instead of new allocations.
+            /// Stateless; the shared instance Instance is used instead of new allocations.
             /// </summary>
             [global::System.Diagnostics.DebuggerNonUserCode]
-            internal bxb() { }
+            internal TableBodyPath() { }
             [global::System.Diagnostics.DebuggerNonUserCode]
             public override global::Microsoft.FSharp.Core.FSharpFunc<Folder.Folded<global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> Invoke(Vallavan.Semantics.NodePath ctx, Folder.Folded<Syntax.Property, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> pacc, Folder.Folded<Syntax.Fields, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> facc, Folder.Folded<Syntax.Keys, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> kacc, global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.FieldGroups, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>> gacc)
             {
-                // Only captures the accumulators; the merge happens in bxc.Invoke.
-                return new NodePathExtensions.bxc(this, ctx, pacc, facc, kacc, gacc);
+                // Only captures the accumulators; the merge happens in TableBodyRestPath.Invoke.
+                return new NodePathExtensions.TableBodyRestPath(this, ctx, pacc, facc, kacc, gacc);
             }
             /// <summary>
             /// Shared instance so callers do not allocate a new closure for each table.
             /// </summary>
-            internal static readonly NodePathExtensions.bxb iya = new NodePathExtensions.bxb();
+            internal static readonly NodePathExtensions.TableBodyPath Instance = new NodePathExtensions.TableBodyPath();
         }
         /// <summary>
         /// Merges a table's folded parts. The first found position wins in this order: property,
         /// fields, keys, field groups, then the code section.
         /// </summary>
         [global::System.Serializable]
-        internal sealed class bxc : global::Microsoft.FSharp.Core.FSharpFunc<Folder.Folded<global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>
+        internal sealed class TableBodyRestPath : global::Microsoft.FSharp.Core.FSharpFunc<Folder.Folded<global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>
         {
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public NodePathExtensions.bxb iyb;
+            public NodePathExtensions.TableBodyPath iyb;
             public Vallavan.Semantics.NodePath ctx;
             public Folder.Folded<Syntax.Property, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> pacc;
             public Folder.Folded<Syntax.Fields, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> facc;
             public Folder.Folded<Syntax.Keys, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> kacc;
             public global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.FieldGroups, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>> gacc;
             [global::System.Diagnostics.DebuggerNonUserCode]
-            internal bxc(NodePathExtensions.bxb a, Vallavan.Semantics.NodePath ctx, Folder.Folded<Syntax.Property, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> pacc, Folder.Folded<Syntax.Fields, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> facc, Folder.Folded<Syntax.Keys, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> kacc, global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.FieldGroups, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>> gacc)
+            internal TableBodyRestPath(NodePathExtensions.TableBodyPath a, Vallavan.Semantics.NodePath ctx, Folder.Folded<Syntax.Property, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> pacc, Folder.Folded<Syntax.Fields, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> facc, Folder.Folded<Syntax.Keys, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> kacc, global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.FieldGroups, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>> gacc)
             {
                 this.iyb = a;
                 this.ctx = ctx;
@@ -340,43 +340,43 @@ namespace Vallavan.Prism
         }
         /// <summary>
         /// Curried entry point for tables that take an id, a name, a folded table body and a folded
-        /// system-field list. It only captures these in a bxe, which runs once the position array
+        /// system-field list. It only captures these in a TableAtPositions, which runs once the position array
         /// is supplied.
         /// </summary>
         [global::System.Serializable]
-        internal sealed class bxd : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, global::System.Int32, global::System.String, Folder.Folded<global::System.Tuple<Syntax.Property, Syntax.Fields, Syntax.Keys, global::Microsoft.FSharp.Core.FSharpOption<Syntax.FieldGroups>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<global::Microsoft.FSharp.Collections.FSharpList<Syntax.SystemField>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>>
+        internal sealed class TablePath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, global::System.Int32, global::System.String, Folder.Folded<global::System.Tuple<Syntax.Property, Syntax.Fields, Syntax.Keys, global::Microsoft.FSharp.Core.FSharpOption<Syntax.FieldGroups>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<global::Microsoft.FSharp.Collections.FSharpList<Syntax.SystemField>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>>
         {
             /// <summary>
-            /// Stateless, so the single shared instance iyc is used.
+            /// Stateless, so the single shared instance Instance is used.
             /// </summary>
             [global::System.Diagnostics.DebuggerNonUserCode]
-            internal bxd() { }
+            internal TablePath() { }
             [global::System.Diagnostics.DebuggerNonUserCode]
             public override global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> Invoke(Vallavan.Semantics.NodePath ctx, int id, string name, Folder.Folded<global::System.Tuple<Syntax.Property, Syntax.Fields, Syntax.Keys, global::Microsoft.FSharp.Core.FSharpOption<Syntax.FieldGroups>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> tbacc, Folder.Folded<global::Microsoft.FSharp.Collections.FSharpList<Syntax.SystemField>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> sfsacc)
             {
-                // Defers all work to bxe by passing along every argument and this instance.
-                return new NodePathExtensions.bxe(this, ctx, id, name, tbacc, sfsacc);
+                // Defers all work to TableAtPositions by passing along every argument and this instance.
+                return new NodePathExtensions.TableAtPositions(this, ctx, id, name, tbacc, sfsacc);
             }
             /// <summary>
             /// Shared instance so callers do not allocate a new closure for each table.
             /// </summary>
-            internal static readonly NodePathExtensions.bxd iyc = new NodePathExtensions.bxd();
+            internal static readonly NodePathExtensions.TablePath Instance = new NodePathExtensions.TablePath();
         }
 
         /// <summary>
-        /// The table step built by bxd, waiting for the position array.
+        /// The table step built by TablePath, waiting for the position array.
         /// </summary>
         [global::System.Serializable]
-        internal sealed class bxe : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>
+        internal sealed class TableAtPositions : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>
         {
-            public NodePathExtensions.bxd parent;
+            public NodePathExtensions.TablePath parent;
             public Vallavan.Semantics.NodePath ctx;
             public int id;
             public string name;
             public Folder.Folded<global::System.Tuple<Syntax.Property, Syntax.Fields, Syntax.Keys, global::Microsoft.FSharp.Core.FSharpOption<Syntax.FieldGroups>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> tbacc;
             public Folder.Folded<global::Microsoft.FSharp.Collections.FSharpList<Syntax.SystemField>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> sfsacc;
 
-            internal bxe(NodePathExtensions.bxd parent, Vallavan.Semantics.NodePath ctx, int id, string name, Folder.Folded<global::System.Tuple<Syntax.Property, Syntax.Fields, Syntax.Keys, global::Microsoft.FSharp.Core.FSharpOption<Syntax.FieldGroups>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> tbacc, Folder.Folded<global::Microsoft.FSharp.Collections.FSharpList<Syntax.SystemField>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> sfsacc)
+            internal TableAtPositions(NodePathExtensions.TablePath parent, Vallavan.Semantics.NodePath ctx, int id, string name, Folder.Folded<global::System.Tuple<Syntax.Property, Syntax.Fields, Syntax.Keys, global::Microsoft.FSharp.Core.FSharpOption<Syntax.FieldGroups>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> tbacc, Folder.Folded<global::Microsoft.FSharp.Collections.FSharpList<Syntax.SystemField>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> sfsacc)
             {
                 this.parent = parent;
                 this.ctx = ctx;

@@ -11,10 +11,10 @@ namespace Vallavan.Prism
 {
     public static partial class NodePathExtensions
     {
-        internal sealed partial class bwh : FSharpFunc<ImmutableArray<Position>, FSharpValueOption<NodePath>>
+        internal sealed partial class ClassBodyAtPositions : FSharpFunc<ImmutableArray<Position>, FSharpValueOption<NodePath>>
         {
             [DebuggerNonUserCode]
-            internal bwh(ClassBodyFolder parent, NodePath ctx, int id, string name, FSharpList<ObjectReference> interfaces, Folded<Tuple<Property, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>>, FSharpValueOption<NodePath>> cbacc)
+            internal ClassBodyAtPositions(ClassBodyFolder parent, NodePath ctx, int id, string name, FSharpList<ObjectReference> interfaces, Folded<Tuple<Property, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>>, FSharpValueOption<NodePath>> cbacc)
             {
                 this.owner = parent;
                 this.ctx = ctx;
@@ -35,10 +35,10 @@ namespace Vallavan.Prism
         }
 
         [Serializable]
-        internal sealed class bwi : OptimizedClosures.FSharpFunc<NodePath, Folded<Property, FSharpValueOption<NodePath>>, Folded<ProcedureDeclaration, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
+        internal sealed class InterfaceBodyPath : OptimizedClosures.FSharpFunc<NodePath, Folded<Property, FSharpValueOption<NodePath>>, Folded<ProcedureDeclaration, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
         {
             [DebuggerNonUserCode]
-            internal bwi()
+            internal InterfaceBodyPath()
             {
             }
 
@@ -67,7 +67,7 @@ namespace Vallavan.Prism
             /// <summary>
             /// Stateless, so a single shared instance serves every call.
             /// </summary>
-            internal static readonly bwi ixh = new bwi();
+            internal static readonly InterfaceBodyPath Instance = new InterfaceBodyPath();
         }
 
         /// <summary>
@@ -75,10 +75,10 @@ namespace Vallavan.Prism
         /// and only that result is returned.
         /// </summary>
         [Serializable]
-        internal sealed class bwj : OptimizedClosures.FSharpFunc<NodePath, string, FSharpList<ObjectReference>, Folded<Tuple<Property, ProcedureDeclaration>, FSharpValueOption<NodePath>>, ImmutableArray<Position>, FSharpValueOption<NodePath>>
+        internal sealed class InterfacePath : OptimizedClosures.FSharpFunc<NodePath, string, FSharpList<ObjectReference>, Folded<Tuple<Property, ProcedureDeclaration>, FSharpValueOption<NodePath>>, ImmutableArray<Position>, FSharpValueOption<NodePath>>
         {
             [DebuggerNonUserCode]
-            internal bwj()
+            internal InterfacePath()
             {
             }
 
@@ -92,14 +92,14 @@ namespace Vallavan.Prism
                 return ibacc.Result;
             }
 
-            internal static readonly bwj ixi = new bwj();
+            internal static readonly InterfacePath Instance = new InterfacePath();
         }
 
         [Serializable]
-        internal sealed class bwk : OptimizedClosures.FSharpFunc<NodePath, Folded<Property, FSharpValueOption<NodePath>>, FSharpOption<Folded<PageLayout, FSharpValueOption<NodePath>>>, FSharpOption<Folded<PageActions, FSharpValueOption<NodePath>>>, FSharpOption<Folded<PageViews, FSharpValueOption<NodePath>>>, FSharpFunc<FSharpOption<Folded<AnalysisViews, FSharpValueOption<NodePath>>>, FSharpFunc<Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>>>
+        internal sealed class PageBodyPath : OptimizedClosures.FSharpFunc<NodePath, Folded<Property, FSharpValueOption<NodePath>>, FSharpOption<Folded<PageLayout, FSharpValueOption<NodePath>>>, FSharpOption<Folded<PageActions, FSharpValueOption<NodePath>>>, FSharpOption<Folded<PageViews, FSharpValueOption<NodePath>>>, FSharpFunc<FSharpOption<Folded<AnalysisViews, FSharpValueOption<NodePath>>>, FSharpFunc<Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>>>
         {
             [DebuggerNonUserCode]
-            internal bwk()
+            internal PageBodyPath()
             {
             }
 
@@ -116,10 +116,10 @@ namespace Vallavan.Prism
                 FSharpOption<Folded<PageActions, FSharpValueOption<NodePath>>> paacc,
                 FSharpOption<Folded<PageViews, FSharpValueOption<NodePath>>> pvacc)
             {
-                return new NodePathExtensions.bwl(this, ctx, pacc, placc, paacc, pvacc);
+                return new NodePathExtensions.PageBodyRestPath(this, ctx, pacc, placc, paacc, pvacc);
             }
 
-            internal static readonly bwk ixj = new bwk();
+            internal static readonly PageBodyPath Instance = new PageBodyPath();
         }
 
         /// <summary>
@@ -127,10 +127,10 @@ namespace Vallavan.Prism
         /// can be supplied in a second call.
         /// </summary>
         [Serializable]
-        internal sealed class bwl : OptimizedClosures.FSharpFunc<FSharpOption<Folded<AnalysisViews, FSharpValueOption<NodePath>>>, Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
+        internal sealed class PageBodyRestPath : OptimizedClosures.FSharpFunc<FSharpOption<Folded<AnalysisViews, FSharpValueOption<NodePath>>>, Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public NodePathExtensions.bwk parent;
+            public NodePathExtensions.PageBodyPath parent;
 
             public NodePath ctx;
 
@@ -143,7 +143,7 @@ namespace Vallavan.Prism
             public FSharpOption<Folded<PageViews, FSharpValueOption<NodePath>>> pvacc;
 
             [DebuggerNonUserCode]
-            internal bwl(NodePathExtensions.bwk parent, NodePath ctx, Folded<Property, FSharpValueOption<NodePath>> pacc, FSharpOption<Folded<PageLayout, FSharpValueOption<NodePath>>> placc, FSharpOption<Folded<PageActions, FSharpValueOption<NodePath>>> paacc, FSharpOption<Folded<PageViews, FSharpValueOption<NodePath>>> pvacc)
+            internal PageBodyRestPath(NodePathExtensions.PageBodyPath parent, NodePath ctx, Folded<Property, FSharpValueOption<NodePath>> pacc, FSharpOption<Folded<PageLayout, FSharpValueOption<NodePath>>> placc, FSharpOption<Folded<PageActions, FSharpValueOption<NodePath>>> paacc, FSharpOption<Folded<PageViews, FSharpValueOption<NodePath>>> pvacc)
             {
                 this.parent = parent;
                 this.ctx = ctx;
@@ -280,10 +280,10 @@ namespace Vallavan.Prism
         /// applied by the page merge.
         /// </summary>
         [Serializable]
-        internal sealed class bwm : OptimizedClosures.FSharpFunc<NodePath, int, string, Folded<Tuple<Property, FSharpOption<PageLayout>, FSharpOption<PageActions>, FSharpOption<PageViews>, FSharpOption<AnalysisViews>, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>>, FSharpValueOption<NodePath>>, ImmutableArray<Position>, FSharpValueOption<NodePath>>
+        internal sealed class PagePath : OptimizedClosures.FSharpFunc<NodePath, int, string, Folded<Tuple<Property, FSharpOption<PageLayout>, FSharpOption<PageActions>, FSharpOption<PageViews>, FSharpOption<AnalysisViews>, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>>, FSharpValueOption<NodePath>>, ImmutableArray<Position>, FSharpValueOption<NodePath>>
         {
             [DebuggerNonUserCode]
-            internal bwm()
+            internal PagePath()
             {
             }
 
@@ -297,14 +297,14 @@ namespace Vallavan.Prism
                 return pbacc.Result;
             }
 
-            internal static readonly bwm ixl = new bwm();
+            internal static readonly PagePath Instance = new PagePath();
         }
 
         [Serializable]
-        internal sealed class bwn : OptimizedClosures.FSharpFunc<NodePath, Folded<Property, FSharpValueOption<NodePath>>, FSharpOption<Folded<PageExtensionLayout, FSharpValueOption<NodePath>>>, FSharpOption<Folded<PageExtensionActions, FSharpValueOption<NodePath>>>, FSharpOption<Folded<PageExtensionViews, FSharpValueOption<NodePath>>>, FSharpFunc<FSharpOption<Folded<PageExtensionAnalysisViews, FSharpValueOption<NodePath>>>, FSharpFunc<Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>>>
+        internal sealed class PageExtensionBodyPath : OptimizedClosures.FSharpFunc<NodePath, Folded<Property, FSharpValueOption<NodePath>>, FSharpOption<Folded<PageExtensionLayout, FSharpValueOption<NodePath>>>, FSharpOption<Folded<PageExtensionActions, FSharpValueOption<NodePath>>>, FSharpOption<Folded<PageExtensionViews, FSharpValueOption<NodePath>>>, FSharpFunc<FSharpOption<Folded<PageExtensionAnalysisViews, FSharpValueOption<NodePath>>>, FSharpFunc<Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>>>
         {
             [DebuggerNonUserCode]
-            internal bwn()
+            internal PageExtensionBodyPath()
             {
             }
 
@@ -320,20 +320,20 @@ namespace Vallavan.Prism
                 FSharpOption<Folded<PageExtensionActions, FSharpValueOption<NodePath>>> peaaccOpt,
                 FSharpOption<Folded<PageExtensionViews, FSharpValueOption<NodePath>>> pvaccOpt)
             {
-                return new NodePathExtensions.bwo(this, ctx, pacc, pelaccOpt, peaaccOpt, pvaccOpt);
+                return new NodePathExtensions.PageExtensionBodyRestPath(this, ctx, pacc, pelaccOpt, peaaccOpt, pvaccOpt);
             }
 
-            internal static readonly bwn ixm = new bwn();
+            internal static readonly PageExtensionBodyPath Instance = new PageExtensionBodyPath();
         }
 
         [Serializable]
-        internal sealed partial class bwo : OptimizedClosures.FSharpFunc<FSharpOption<Folded<PageExtensionAnalysisViews, FSharpValueOption<NodePath>>>, Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
+        internal sealed partial class PageExtensionBodyRestPath : OptimizedClosures.FSharpFunc<FSharpOption<Folded<PageExtensionAnalysisViews, FSharpValueOption<NodePath>>>, Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
         {
             /// <summary>
             /// Fields keep the captured arguments in the same order as the constructor parameters.
             /// </summary>
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public NodePathExtensions.bwn ixn;
+            public NodePathExtensions.PageExtensionBodyPath owner;
 
             public NodePath ctx;
 
@@ -346,9 +346,9 @@ namespace Vallavan.Prism
             public FSharpOption<Folded<PageExtensionViews, FSharpValueOption<NodePath>>> pvaccOpt;
 
             [DebuggerNonUserCode]
-            internal bwo(NodePathExtensions.bwn parent, NodePath ctx, Folded<Property, FSharpValueOption<NodePath>> pacc, FSharpOption<Folded<PageExtensionLayout, FSharpValueOption<NodePath>>> pelaccOpt, FSharpOption<Folded<PageExtensionActions, FSharpValueOption<NodePath>>> peaaccOpt, FSharpOption<Folded<PageExtensionViews, FSharpValueOption<NodePath>>> pvaccOpt)
+            internal PageExtensionBodyRestPath(NodePathExtensions.PageExtensionBodyPath parent, NodePath ctx, Folded<Property, FSharpValueOption<NodePath>> pacc, FSharpOption<Folded<PageExtensionLayout, FSharpValueOption<NodePath>>> pelaccOpt, FSharpOption<Folded<PageExtensionActions, FSharpValueOption<NodePath>>> peaaccOpt, FSharpOption<Folded<PageExtensionViews, FSharpValueOption<NodePath>>> pvaccOpt)
             {
-                this.ixn = parent;
+                this.owner = parent;
                 this.ctx = ctx;
                 this.pacc = pacc;
                 this.pelaccOpt = pelaccOpt;
@@ -358,7 +358,7 @@ namespace Vallavan.Prism
 
             /// <summary>
             /// The last two arguments (analysis views and code) complete the page-extension merge
-            /// begun by bwn.
+            /// begun by PageExtensionBodyPath.
             /// </summary>
             public override FSharpValueOption<NodePath> Invoke(FSharpOption<Folded<PageExtensionAnalysisViews, FSharpValueOption<NodePath>>> peavaccOpt, Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<NodePath>> cacc)
             {

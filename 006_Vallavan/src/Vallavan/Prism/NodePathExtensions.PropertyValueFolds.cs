@@ -10,9 +10,9 @@ namespace Vallavan.Prism;
 
 public static partial class NodePathExtensions
 {
-    internal sealed partial class bvr : OptimizedClosures.FSharpFunc<NodePath, Identifier, Folded<Expression, FSharpValueOption<NodePath>>, Folded<XmlPortNode, FSharpValueOption<NodePath>>, Folded<Property, FSharpValueOption<NodePath>>, FSharpFunc<Position, FSharpValueOption<NodePath>>>
+    internal sealed partial class XmlPortFieldElementPath : OptimizedClosures.FSharpFunc<NodePath, Identifier, Folded<Expression, FSharpValueOption<NodePath>>, Folded<XmlPortNode, FSharpValueOption<NodePath>>, Folded<Property, FSharpValueOption<NodePath>>, FSharpFunc<Position, FSharpValueOption<NodePath>>>
     {
-        internal static readonly bvr Instance = new bvr();
+        internal static readonly XmlPortFieldElementPath Instance = new XmlPortFieldElementPath();
 
         /// <summary>
         /// Captures the folded children; the result is picked once the position is applied.
@@ -29,14 +29,14 @@ public static partial class NodePathExtensions
     /// </summary>
     internal sealed class PropertyValueAtPosition : FSharpFunc<Position, FSharpValueOption<NodePath>>
     {
-        public bvr owner;
+        public XmlPortFieldElementPath owner;
         public NodePath ctx;
         public Identifier name;
         public Folded<Expression, FSharpValueOption<NodePath>> eacc;
         public Folded<XmlPortNode, FSharpValueOption<NodePath>> nacc;
         public Folded<Property, FSharpValueOption<NodePath>> pacc;
 
-        internal PropertyValueAtPosition(bvr owner, NodePath ctx, Identifier name, Folded<Expression, FSharpValueOption<NodePath>> eacc, Folded<XmlPortNode, FSharpValueOption<NodePath>> nacc, Folded<Property, FSharpValueOption<NodePath>> pacc)
+        internal PropertyValueAtPosition(XmlPortFieldElementPath owner, NodePath ctx, Identifier name, Folded<Expression, FSharpValueOption<NodePath>> eacc, Folded<XmlPortNode, FSharpValueOption<NodePath>> nacc, Folded<Property, FSharpValueOption<NodePath>> pacc)
         {
             this.owner = owner;
             this.ctx = ctx;
@@ -300,11 +300,11 @@ public static partial class NodePathExtensions
         {
             // A fresh closure is created per call because it captures this node's context, name,
             // interfaces and body result.
-            return new bwh(this, ctx, id, name, interfaces, cbacc);
+            return new ClassBodyAtPositions(this, ctx, id, name, interfaces, cbacc);
         }
     }
 
-    internal sealed partial class bwh : FSharpFunc<ImmutableArray<Position>, FSharpValueOption<NodePath>>
+    internal sealed partial class ClassBodyAtPositions : FSharpFunc<ImmutableArray<Position>, FSharpValueOption<NodePath>>
     {
         public ClassBodyFolder owner;
         public NodePath ctx;
