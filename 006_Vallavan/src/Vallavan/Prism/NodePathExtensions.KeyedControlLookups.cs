@@ -12,7 +12,7 @@ namespace Vallavan.Prism
 {
     public static partial class NodePathExtensions
     {
-        internal sealed partial class cae : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Identifier, ImmutableArray<Position>, FSharpValueOption<NodePath>>
+        internal sealed partial class KeyedPageExtensionSectionsRestPath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Identifier, ImmutableArray<Position>, FSharpValueOption<NodePath>>
         {
             /// <summary>
             /// Picks the first ValueSome in a fixed order: the node's own identifier, then the
@@ -24,7 +24,7 @@ namespace Vallavan.Prism
             {
                 // The key comes from the enclosing closure, not from this one, so it must match
                 // the key the outer fold was built with.
-                cad outer = izh;
+                KeyedPageExtensionSectionsPath outer = owner;
                 NodePath nodePath = ctx;
                 global::Vallavan.Folder.Folded<Property, FSharpValueOption<NodePath>> propertyAcc = pacc;
                 FSharpOption<global::Vallavan.Folder.Folded<PageExtensionLayout, FSharpValueOption<NodePath>>> layoutAcc = pelacc;
@@ -83,12 +83,12 @@ namespace Vallavan.Prism
         /// Positioning argument is not read.
         /// </summary>
         [global::System.Serializable]
-        internal sealed class caf : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<NodePath, Positioning, global::Vallavan.Folder.Folded<Identifier, FSharpValueOption<NodePath>>, global::Vallavan.Folder.Folded<PageControl, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
+        internal sealed class KeyedAddControlsPath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<NodePath, Positioning, global::Vallavan.Folder.Folded<Identifier, FSharpValueOption<NodePath>>, global::Vallavan.Folder.Folded<PageControl, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
         {
             public int localKey;
 
             [global::System.Diagnostics.DebuggerNonUserCode]
-            internal caf(int localKey)
+            internal KeyedAddControlsPath(int localKey)
             {
                 this.localKey = localKey;
             }
@@ -115,12 +115,12 @@ namespace Vallavan.Prism
         /// the fallback.
         /// </summary>
         [global::System.Serializable]
-        internal sealed class cag : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<NodePath, global::Vallavan.Folder.Folded<Identifier, FSharpValueOption<NodePath>>, global::Vallavan.Folder.Folded<Property, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
+        internal sealed class KeyedModifyControlPath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<NodePath, global::Vallavan.Folder.Folded<Identifier, FSharpValueOption<NodePath>>, global::Vallavan.Folder.Folded<Property, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
         {
             public int localKey;
 
             [global::System.Diagnostics.DebuggerNonUserCode]
-            internal cag(int localKey)
+            internal KeyedModifyControlPath(int localKey)
             {
                 this.localKey = localKey;
             }
@@ -143,12 +143,12 @@ namespace Vallavan.Prism
         /// is not read.
         /// </summary>
         [global::System.Serializable]
-        internal sealed class cah : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<NodePath, Positioning, global::Vallavan.Folder.Folded<Identifier, FSharpValueOption<NodePath>>, global::Vallavan.Folder.Folded<FSharpList<Identifier>, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
+        internal sealed class KeyedMoveControlsPath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<NodePath, Positioning, global::Vallavan.Folder.Folded<Identifier, FSharpValueOption<NodePath>>, global::Vallavan.Folder.Folded<FSharpList<Identifier>, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
         {
             public int localKey;
 
             [global::System.Diagnostics.DebuggerNonUserCode]
-            internal cah(int localKey)
+            internal KeyedMoveControlsPath(int localKey)
             {
                 this.localKey = localKey;
             }
@@ -170,12 +170,12 @@ namespace Vallavan.Prism
         /// The action's own identifier wins, and the folded action result is the fallback.
         /// </summary>
         [global::System.Serializable]
-        internal sealed class cai : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<NodePath, Positioning, global::Vallavan.Folder.Folded<Identifier, FSharpValueOption<NodePath>>, global::Vallavan.Folder.Folded<PageAction, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
+        internal sealed class KeyedAddActionsPath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<NodePath, Positioning, global::Vallavan.Folder.Folded<Identifier, FSharpValueOption<NodePath>>, global::Vallavan.Folder.Folded<PageAction, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
         {
             public int localKey;
 
             [global::System.Diagnostics.DebuggerNonUserCode]
-            internal cai(int localKey)
+            internal KeyedAddActionsPath(int localKey)
             {
                 this.localKey = localKey;
             }
@@ -194,15 +194,15 @@ namespace Vallavan.Prism
         }
 
         /// <summary>
-        /// Same shape as cag: identifier first, property result second.
+        /// Same shape as KeyedModifyControlPath: identifier first, property result second.
         /// </summary>
         [global::System.Serializable]
-        internal sealed class caj : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<NodePath, global::Vallavan.Folder.Folded<Identifier, FSharpValueOption<NodePath>>, global::Vallavan.Folder.Folded<Property, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
+        internal sealed class KeyedModifyActionPath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<NodePath, global::Vallavan.Folder.Folded<Identifier, FSharpValueOption<NodePath>>, global::Vallavan.Folder.Folded<Property, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
         {
             public int localKey;
 
             [global::System.Diagnostics.DebuggerNonUserCode]
-            internal caj(int localKey)
+            internal KeyedModifyActionPath(int localKey)
             {
                 this.localKey = localKey;
             }
@@ -221,15 +221,15 @@ namespace Vallavan.Prism
         }
 
         /// <summary>
-        /// Same shape as cah: identifier first, identifier-list result second.
+        /// Same shape as KeyedMoveControlsPath: identifier first, identifier-list result second.
         /// </summary>
         [global::System.Serializable]
-        internal sealed class cak : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<NodePath, Positioning, global::Vallavan.Folder.Folded<Identifier, FSharpValueOption<NodePath>>, global::Vallavan.Folder.Folded<FSharpList<Identifier>, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
+        internal sealed class KeyedMoveActionsPath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<NodePath, Positioning, global::Vallavan.Folder.Folded<Identifier, FSharpValueOption<NodePath>>, global::Vallavan.Folder.Folded<FSharpList<Identifier>, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
         {
             public int localKey;
 
             [global::System.Diagnostics.DebuggerNonUserCode]
-            internal cak(int localKey)
+            internal KeyedMoveActionsPath(int localKey)
             {
                 this.localKey = localKey;
             }
@@ -252,12 +252,12 @@ namespace Vallavan.Prism
         /// stand-by name.
         /// </summary>
         [global::System.Serializable]
-        internal sealed class cal : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<NodePath, Positioning, global::Vallavan.Folder.Folded<FSharpOption<Identifier>, FSharpValueOption<NodePath>>, global::Vallavan.Folder.Folded<FSharpList<Tuple<Identifier, Property, FSharpOption<PageExtensionLayout>, ImmutableArray<Position>>>, FSharpValueOption<NodePath>>, Identifier, FSharpValueOption<NodePath>>
+        internal sealed class KeyedAddViewsPath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<NodePath, Positioning, global::Vallavan.Folder.Folded<FSharpOption<Identifier>, FSharpValueOption<NodePath>>, global::Vallavan.Folder.Folded<FSharpList<Tuple<Identifier, Property, FSharpOption<PageExtensionLayout>, ImmutableArray<Position>>>, FSharpValueOption<NodePath>>, Identifier, FSharpValueOption<NodePath>>
         {
             public int localKey;
 
             [global::System.Diagnostics.DebuggerNonUserCode]
-            internal cal(int localKey)
+            internal KeyedAddViewsPath(int localKey)
             {
                 this.localKey = localKey;
             }
@@ -293,15 +293,15 @@ namespace Vallavan.Prism
         }
 
         /// <summary>
-        /// Identifier first, property result second, as in cag and caj.
+        /// Identifier first, property result second, as in KeyedModifyControlPath and KeyedModifyActionPath.
         /// </summary>
         [global::System.Serializable]
-        internal sealed class cam : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<NodePath, global::Vallavan.Folder.Folded<Identifier, FSharpValueOption<NodePath>>, global::Vallavan.Folder.Folded<Property, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
+        internal sealed class KeyedModifyViewPath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<NodePath, global::Vallavan.Folder.Folded<Identifier, FSharpValueOption<NodePath>>, global::Vallavan.Folder.Folded<Property, FSharpValueOption<NodePath>>, FSharpValueOption<NodePath>>
         {
             public int localKey;
 
             [global::System.Diagnostics.DebuggerNonUserCode]
-            internal cam(int localKey)
+            internal KeyedModifyViewPath(int localKey)
             {
                 this.localKey = localKey;
             }
@@ -320,15 +320,15 @@ namespace Vallavan.Prism
         }
 
         /// <summary>
-        /// Same optional-identifier rule as cal, with a plain identifier list as the fallback.
+        /// Same optional-identifier rule as KeyedAddViewsPath, with a plain identifier list as the fallback.
         /// </summary>
         [global::System.Serializable]
-        internal sealed class can : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<NodePath, Positioning, global::Vallavan.Folder.Folded<FSharpOption<Identifier>, FSharpValueOption<NodePath>>, global::Vallavan.Folder.Folded<FSharpList<Identifier>, FSharpValueOption<NodePath>>, Identifier, FSharpValueOption<NodePath>>
+        internal sealed class KeyedMoveViewsPath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<NodePath, Positioning, global::Vallavan.Folder.Folded<FSharpOption<Identifier>, FSharpValueOption<NodePath>>, global::Vallavan.Folder.Folded<FSharpList<Identifier>, FSharpValueOption<NodePath>>, Identifier, FSharpValueOption<NodePath>>
         {
             public int localKey;
 
             [global::System.Diagnostics.DebuggerNonUserCode]
-            internal can(int localKey)
+            internal KeyedMoveViewsPath(int localKey)
             {
                 this.localKey = localKey;
             }
@@ -336,7 +336,7 @@ namespace Vallavan.Prism
             public override FSharpValueOption<NodePath> Invoke(NodePath ctx, Positioning p, global::Vallavan.Folder.Folded<FSharpOption<Identifier>, FSharpValueOption<NodePath>> idOptacc, global::Vallavan.Folder.Folded<FSharpList<Identifier>, FSharpValueOption<NodePath>> viewacc, Identifier keywordId)
             {
                 int key = localKey;
-                // A null option selects the keyword identifier, matching cal.
+                // A null option selects the keyword identifier, matching KeyedAddViewsPath.
                 FSharpOption<Identifier> source = idOptacc.Source;
                 Identifier targetId;
                 if (source != null)
@@ -364,12 +364,12 @@ namespace Vallavan.Prism
         /// the positions array is supplied.
         /// </summary>
         [global::System.Serializable]
-        internal sealed class cao : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<NodePath, Identifier, ObjectReference, global::Vallavan.Folder.Folded<ReportDataItemElement, FSharpValueOption<NodePath>>, global::Vallavan.Folder.Folded<Property, FSharpValueOption<NodePath>>, global::Microsoft.FSharp.Core.FSharpFunc<ImmutableArray<Position>, FSharpValueOption<NodePath>>>
+        internal sealed class KeyedDataItemPath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<NodePath, Identifier, ObjectReference, global::Vallavan.Folder.Folded<ReportDataItemElement, FSharpValueOption<NodePath>>, global::Vallavan.Folder.Folded<Property, FSharpValueOption<NodePath>>, global::Microsoft.FSharp.Core.FSharpFunc<ImmutableArray<Position>, FSharpValueOption<NodePath>>>
         {
             public int localKey;
 
             [global::System.Diagnostics.DebuggerNonUserCode]
-            internal cao(int localKey)
+            internal KeyedDataItemPath(int localKey)
             {
                 this.localKey = localKey;
             }
@@ -379,7 +379,7 @@ namespace Vallavan.Prism
             {
                 // Captures this instance as the parent. The key used later is the parent's key, so
                 // both keys always agree.
-                return new cap(localKey, this, ctx, id, tref, eltacc, pacc);
+                return new KeyedDataItemAtPositions(localKey, this, ctx, id, tref, eltacc, pacc);
             }
         }
 
@@ -388,12 +388,12 @@ namespace Vallavan.Prism
         /// element result, property result.
         /// </summary>
         [global::System.Serializable]
-        internal sealed class cap : global::Microsoft.FSharp.Core.FSharpFunc<ImmutableArray<Position>, FSharpValueOption<NodePath>>
+        internal sealed class KeyedDataItemAtPositions : global::Microsoft.FSharp.Core.FSharpFunc<ImmutableArray<Position>, FSharpValueOption<NodePath>>
         {
             public int localKey;
 
             [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public cao parent;
+            public KeyedDataItemPath parent;
 
             public NodePath ctx;
 
@@ -406,7 +406,7 @@ namespace Vallavan.Prism
             public global::Vallavan.Folder.Folded<Property, FSharpValueOption<NodePath>> pacc;
 
             [global::System.Diagnostics.DebuggerNonUserCode]
-            internal cap(int localKey, cao parent, NodePath ctx, Identifier id, ObjectReference tref, global::Vallavan.Folder.Folded<ReportDataItemElement, FSharpValueOption<NodePath>> eltacc, global::Vallavan.Folder.Folded<Property, FSharpValueOption<NodePath>> pacc)
+            internal KeyedDataItemAtPositions(int localKey, KeyedDataItemPath parent, NodePath ctx, Identifier id, ObjectReference tref, global::Vallavan.Folder.Folded<ReportDataItemElement, FSharpValueOption<NodePath>> eltacc, global::Vallavan.Folder.Folded<Property, FSharpValueOption<NodePath>> pacc)
             {
                 this.localKey = localKey;
                 this.parent = parent;
@@ -423,7 +423,7 @@ namespace Vallavan.Prism
             /// </summary>
             public override FSharpValueOption<NodePath> Invoke(ImmutableArray<Position> p)
             {
-                cao owner = parent;
+                KeyedDataItemPath owner = parent;
                 NodePath nodePath = ctx;
                 Identifier identifier = id;
                 global::Vallavan.Folder.Folded<ReportDataItemElement, FSharpValueOption<NodePath>> elementAcc = eltacc;
@@ -455,16 +455,16 @@ namespace Vallavan.Prism
         }
 
         /// <summary>
-        /// Like cao, this returns a closure; here the expression position epos is captured as well,
+        /// Like KeyedDataItemPath, this returns a closure; here the expression position epos is captured as well,
         /// for the lookup that runs later.
         /// </summary>
         [global::System.Serializable]
-        internal sealed class caq : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<NodePath, Identifier, global::Vallavan.Folder.Folded<Expression, FSharpValueOption<NodePath>>, global::Vallavan.Folder.Folded<Property, FSharpValueOption<NodePath>>, Position, global::Microsoft.FSharp.Core.FSharpFunc<ImmutableArray<Position>, FSharpValueOption<NodePath>>>
+        internal sealed class KeyedColumnPath : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<NodePath, Identifier, global::Vallavan.Folder.Folded<Expression, FSharpValueOption<NodePath>>, global::Vallavan.Folder.Folded<Property, FSharpValueOption<NodePath>>, Position, global::Microsoft.FSharp.Core.FSharpFunc<ImmutableArray<Position>, FSharpValueOption<NodePath>>>
         {
             public int localKey;
 
             [global::System.Diagnostics.DebuggerNonUserCode]
-            internal caq(int localKey)
+            internal KeyedColumnPath(int localKey)
             {
                 this.localKey = localKey;
             }
@@ -474,26 +474,26 @@ namespace Vallavan.Prism
             {
                 // Construction only: no lookup happens until the returned closure is invoked with
                 // positions.
-                return new car(localKey, this, ctx, id, eacc, pacc, epos);
+                return new KeyedColumnAtPositions(localKey, this, ctx, id, eacc, pacc, epos);
             }
         }
 
         /// <summary>
-        /// The step built by caq, waiting for the positions: the node's own identifier first, then
+        /// The step built by KeyedColumnPath, waiting for the positions: the node's own identifier first, then
         /// the expression, then the properties.
         /// </summary>
         [global::System.Serializable]
-        internal sealed class car : global::Microsoft.FSharp.Core.FSharpFunc<ImmutableArray<Position>, FSharpValueOption<NodePath>>
+        internal sealed class KeyedColumnAtPositions : global::Microsoft.FSharp.Core.FSharpFunc<ImmutableArray<Position>, FSharpValueOption<NodePath>>
         {
             public int localKey;
-            public caq parent;
+            public KeyedColumnPath parent;
             public NodePath ctx;
             public Identifier id;
             public global::Vallavan.Folder.Folded<Expression, FSharpValueOption<NodePath>> eacc;
             public global::Vallavan.Folder.Folded<Property, FSharpValueOption<NodePath>> pacc;
             public Position epos;
 
-            internal car(int localKey, caq parent, NodePath ctx, Identifier id, global::Vallavan.Folder.Folded<Expression, FSharpValueOption<NodePath>> eacc, global::Vallavan.Folder.Folded<Property, FSharpValueOption<NodePath>> pacc, Position epos)
+            internal KeyedColumnAtPositions(int localKey, KeyedColumnPath parent, NodePath ctx, Identifier id, global::Vallavan.Folder.Folded<Expression, FSharpValueOption<NodePath>> eacc, global::Vallavan.Folder.Folded<Property, FSharpValueOption<NodePath>> pacc, Position epos)
             {
                 this.localKey = localKey;
                 this.parent = parent;

@@ -18,11 +18,11 @@ namespace Vallavan.Prism
     /// identifier over its folded properties.
     /// </summary>
     [Serializable]
-    internal sealed class bzw : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
+    internal sealed class KeyedPageFileUploadActionPath : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
       public int localKey;
 
-      internal bzw(int localKey)
+      internal KeyedPageFileUploadActionPath(int localKey)
       {
         this.localKey = localKey;
       }
@@ -53,17 +53,17 @@ namespace Vallavan.Prism
     }
 
     [Serializable]
-    internal sealed class bzx : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
+    internal sealed class KeyedPageSystemActionPath : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
       public int localKey;
 
-      internal bzx(int localKey)
+      internal KeyedPageSystemActionPath(int localKey)
       {
         this.localKey = localKey;
       }
 
       /// <summary>
-      /// Same rule as bzw: the identifier result wins, and otherwise the property accumulator's
+      /// Same rule as KeyedPageFileUploadActionPath: the identifier result wins, and otherwise the property accumulator's
       /// result is returned unchanged.
       /// </summary>
       public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Identifier aid, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc)
@@ -86,11 +86,11 @@ namespace Vallavan.Prism
     }
 
     [Serializable]
-    internal sealed class bzy : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folded<PageAction, FSharpValueOption<Vallavan.Semantics.NodePath>>, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
+    internal sealed class KeyedPageActionAreaPath : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folded<PageAction, FSharpValueOption<Vallavan.Semantics.NodePath>>, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
       public int localKey;
 
-      internal bzy(int localKey)
+      internal KeyedPageActionAreaPath(int localKey)
       {
         this.localKey = localKey;
       }
@@ -108,7 +108,7 @@ namespace Vallavan.Prism
         FSharpValueOption<Vallavan.Semantics.NodePath> k;
 
         // Identifier first, then the page action result, then properties. Actions come before
-        // properties here, the reverse of the page-level order in cac.
+        // properties here, the reverse of the page-level order in KeyedPageSectionsRestPath.
         if (pidOpt.Tag == 1)
         {
           k = pidOpt;
@@ -134,11 +134,11 @@ namespace Vallavan.Prism
     }
 
     [Serializable]
-    internal sealed class bzz : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpOption<Folded<PageExtensionLayout, FSharpValueOption<Vallavan.Semantics.NodePath>>>, ImmutableArray<Position>, FSharpValueOption<Vallavan.Semantics.NodePath>>
+    internal sealed class KeyedPageViewPath : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpOption<Folded<PageExtensionLayout, FSharpValueOption<Vallavan.Semantics.NodePath>>>, ImmutableArray<Position>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
       public int localKey;
 
-      internal bzz(int localKey)
+      internal KeyedPageViewPath(int localKey)
       {
         this.localKey = localKey;
       }
@@ -193,11 +193,11 @@ namespace Vallavan.Prism
     }
 
     [Serializable]
-    internal sealed class caa : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, ImmutableArray<Position>, FSharpValueOption<Vallavan.Semantics.NodePath>>
+    internal sealed class KeyedAnalysisViewPath : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, ImmutableArray<Position>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
       public int localKey;
 
-      internal caa(int localKey)
+      internal KeyedAnalysisViewPath(int localKey)
       {
         this.localKey = localKey;
       }
@@ -226,11 +226,11 @@ namespace Vallavan.Prism
     }
 
     [Serializable]
-    internal sealed class cab : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpOption<Folded<PageLayout, FSharpValueOption<Vallavan.Semantics.NodePath>>>, FSharpOption<Folded<PageActions, FSharpValueOption<Vallavan.Semantics.NodePath>>>, Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpFunc<Identifier, FSharpFunc<ImmutableArray<Position>, FSharpValueOption<Vallavan.Semantics.NodePath>>>>
+    internal sealed class KeyedPageSectionsPath : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpOption<Folded<PageLayout, FSharpValueOption<Vallavan.Semantics.NodePath>>>, FSharpOption<Folded<PageActions, FSharpValueOption<Vallavan.Semantics.NodePath>>>, Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpFunc<Identifier, FSharpFunc<ImmutableArray<Position>, FSharpValueOption<Vallavan.Semantics.NodePath>>>>
     {
       public int localKey;
 
-      internal cab(int localKey)
+      internal KeyedPageSectionsPath(int localKey)
       {
         this.localKey = localKey;
       }
@@ -242,21 +242,21 @@ namespace Vallavan.Prism
       public override FSharpFunc<Identifier, FSharpFunc<ImmutableArray<Position>, FSharpValueOption<Vallavan.Semantics.NodePath>>> Invoke(Vallavan.Semantics.NodePath ctx, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc, FSharpOption<Folded<PageLayout, FSharpValueOption<Vallavan.Semantics.NodePath>>> placc, FSharpOption<Folded<PageActions, FSharpValueOption<Vallavan.Semantics.NodePath>>> paacc, Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<Vallavan.Semantics.NodePath>> cacc)
       {
         // The same localKey is passed on, so both stages search for the same key.
-        return new cac(localKey, this, ctx, pacc, placc, paacc, cacc);
+        return new KeyedPageSectionsRestPath(localKey, this, ctx, pacc, placc, paacc, cacc);
       }
     }
 
     /// <summary>
-    /// Second stage of cab. It holds the page accumulators and settles a page match when it gets
+    /// Second stage of KeyedPageSectionsPath. It holds the page accumulators and settles a page match when it gets
     /// the keyword identifier.
     /// </summary>
     [Serializable]
-    internal sealed class cac : OptimizedClosures.FSharpFunc<Identifier, ImmutableArray<Position>, FSharpValueOption<Vallavan.Semantics.NodePath>>
+    internal sealed class KeyedPageSectionsRestPath : OptimizedClosures.FSharpFunc<Identifier, ImmutableArray<Position>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
       public int localKey;
 
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-      public cab outer;
+      public KeyedPageSectionsPath outer;
 
       public Vallavan.Semantics.NodePath ctx;
 
@@ -268,7 +268,7 @@ namespace Vallavan.Prism
 
       public Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<Vallavan.Semantics.NodePath>> cacc;
 
-      internal cac(int localKey, cab outer, Vallavan.Semantics.NodePath ctx, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc, FSharpOption<Folded<PageLayout, FSharpValueOption<Vallavan.Semantics.NodePath>>> placc, FSharpOption<Folded<PageActions, FSharpValueOption<Vallavan.Semantics.NodePath>>> paacc, Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<Vallavan.Semantics.NodePath>> cacc)
+      internal KeyedPageSectionsRestPath(int localKey, KeyedPageSectionsPath outer, Vallavan.Semantics.NodePath ctx, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc, FSharpOption<Folded<PageLayout, FSharpValueOption<Vallavan.Semantics.NodePath>>> placc, FSharpOption<Folded<PageActions, FSharpValueOption<Vallavan.Semantics.NodePath>>> paacc, Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<Vallavan.Semantics.NodePath>> cacc)
       {
         this.localKey = localKey;
         this.outer = outer;
@@ -287,7 +287,7 @@ namespace Vallavan.Prism
       public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Identifier keywordId, ImmutableArray<Position> p)
       {
         // Reads the key from outer rather than this.localKey. Both hold the same value, because
-        // cab passes its own localKey and itself to this constructor.
+        // KeyedPageSectionsPath passes its own localKey and itself to this constructor.
         FSharpValueOption<Vallavan.Semantics.NodePath> fsharpValueOption = PathIfIdentifierAt(outer.localKey, keywordId, ctx);
 
         // Every Result is read before its branch is chosen. Each Folded value has already been
@@ -376,33 +376,33 @@ namespace Vallavan.Prism
     }
 
     /// <summary>
-    /// Page-extension counterpart of cab. It captures the extension layout and actions accumulators
+    /// Page-extension counterpart of KeyedPageSectionsPath. It captures the extension layout and actions accumulators
     /// in place of page ones.
     /// </summary>
     [Serializable]
-    internal sealed class cad : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpOption<Folded<PageExtensionLayout, FSharpValueOption<Vallavan.Semantics.NodePath>>>, FSharpOption<Folded<PageExtensionActions, FSharpValueOption<Vallavan.Semantics.NodePath>>>, Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpFunc<Identifier, FSharpFunc<ImmutableArray<Position>, FSharpValueOption<Vallavan.Semantics.NodePath>>>>
+    internal sealed class KeyedPageExtensionSectionsPath : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpOption<Folded<PageExtensionLayout, FSharpValueOption<Vallavan.Semantics.NodePath>>>, FSharpOption<Folded<PageExtensionActions, FSharpValueOption<Vallavan.Semantics.NodePath>>>, Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpFunc<Identifier, FSharpFunc<ImmutableArray<Position>, FSharpValueOption<Vallavan.Semantics.NodePath>>>>
     {
       public int localKey;
 
-      internal cad(int localKey)
+      internal KeyedPageExtensionSectionsPath(int localKey)
       {
         this.localKey = localKey;
       }
 
       public override FSharpFunc<Identifier, FSharpFunc<ImmutableArray<Position>, FSharpValueOption<Vallavan.Semantics.NodePath>>> Invoke(Vallavan.Semantics.NodePath ctx, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc, FSharpOption<Folded<PageExtensionLayout, FSharpValueOption<Vallavan.Semantics.NodePath>>> pelacc, FSharpOption<Folded<PageExtensionActions, FSharpValueOption<Vallavan.Semantics.NodePath>>> peaacc, Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<Vallavan.Semantics.NodePath>> cacc)
       {
-        // The captured accumulators are shared with cae, not copied per call.
-        return new cae(localKey, this, ctx, pacc, pelacc, peaacc, cacc);
+        // The captured accumulators are shared with KeyedPageExtensionSectionsRestPath, not copied per call.
+        return new KeyedPageExtensionSectionsRestPath(localKey, this, ctx, pacc, pelacc, peaacc, cacc);
       }
     }
 
     [Serializable]
-    internal sealed partial class cae : OptimizedClosures.FSharpFunc<Identifier, ImmutableArray<Position>, FSharpValueOption<Vallavan.Semantics.NodePath>>
+    internal sealed partial class KeyedPageExtensionSectionsRestPath : OptimizedClosures.FSharpFunc<Identifier, ImmutableArray<Position>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
       public int localKey;
 
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-      public cad izh;
+      public KeyedPageExtensionSectionsPath owner;
 
       public Vallavan.Semantics.NodePath ctx;
 
@@ -414,11 +414,11 @@ namespace Vallavan.Prism
 
       public Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<Vallavan.Semantics.NodePath>> cacc;
 
-      internal cae(int localKey, cad outer, Vallavan.Semantics.NodePath ctx, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc, FSharpOption<Folded<PageExtensionLayout, FSharpValueOption<Vallavan.Semantics.NodePath>>> pelacc, FSharpOption<Folded<PageExtensionActions, FSharpValueOption<Vallavan.Semantics.NodePath>>> peaacc, Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<Vallavan.Semantics.NodePath>> cacc)
+      internal KeyedPageExtensionSectionsRestPath(int localKey, KeyedPageExtensionSectionsPath outer, Vallavan.Semantics.NodePath ctx, Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc, FSharpOption<Folded<PageExtensionLayout, FSharpValueOption<Vallavan.Semantics.NodePath>>> pelacc, FSharpOption<Folded<PageExtensionActions, FSharpValueOption<Vallavan.Semantics.NodePath>>> peaacc, Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, FSharpValueOption<Vallavan.Semantics.NodePath>> cacc)
       {
         this.localKey = localKey;
-        // The field is named izh but holds the creating cad, like outer in cac.
-        izh = outer;
+        // The field is named owner but holds the creating KeyedPageExtensionSectionsPath, like outer in KeyedPageSectionsRestPath.
+        owner = outer;
         this.ctx = ctx;
         this.pacc = pacc;
         this.pelacc = pelacc;

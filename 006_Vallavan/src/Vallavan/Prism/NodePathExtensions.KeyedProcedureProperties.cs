@@ -39,7 +39,7 @@ public static partial class NodePathExtensions
     }
 
     [Serializable]
-    internal sealed class bzi : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
+    internal sealed class KeyedPageLabelPath : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         /// <summary>
         /// The key of the local symbol being sought. It is passed unchanged to PathIfIdentifierAt for every
@@ -47,7 +47,7 @@ public static partial class NodePathExtensions
         /// </summary>
         public int localKey;
 
-        internal bzi(int localKey)
+        internal KeyedPageLabelPath(int localKey)
         {
             this.localKey = localKey;
         }
@@ -61,11 +61,11 @@ public static partial class NodePathExtensions
     }
 
     [Serializable]
-    internal sealed class bzj : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<Expression, FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, Position, FSharpValueOption<Vallavan.Semantics.NodePath>>
+    internal sealed class KeyedPageFieldPath : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<Expression, FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, Position, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         public int localKey;
 
-        internal bzj(int localKey)
+        internal KeyedPageFieldPath(int localKey)
         {
             this.localKey = localKey;
         }
@@ -80,11 +80,11 @@ public static partial class NodePathExtensions
     }
 
     [Serializable]
-    internal sealed class bzk : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Identifier, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
+    internal sealed class KeyedPageSystemPartPath : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Identifier, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         public int localKey;
 
-        internal bzk(int localKey)
+        internal KeyedPageSystemPartPath(int localKey)
         {
             this.localKey = localKey;
         }
@@ -98,29 +98,29 @@ public static partial class NodePathExtensions
     }
 
     [Serializable]
-    internal sealed class bzl : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Identifier, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
+    internal sealed class KeyedPageChartPartPath : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Identifier, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         public int localKey;
 
-        internal bzl(int localKey)
+        internal KeyedPageChartPartPath(int localKey)
         {
             this.localKey = localKey;
         }
 
         public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Identifier pid, Identifier typ, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc)
         {
-            // Same shape as bzk. Only the declared identifier and its properties are searched, and
+            // Same shape as KeyedPageSystemPartPath. Only the declared identifier and its properties are searched, and
             // the second identifier argument is ignored.
             return FirstFound(NodePathExtensions.PathIfIdentifierAt(localKey, pid, ctx), pacc.Result);
         }
     }
 
     [Serializable]
-    internal sealed class bzm : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, ObjectReference, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
+    internal sealed class KeyedPagePartPath : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, ObjectReference, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         public int localKey;
 
-        internal bzm(int localKey)
+        internal KeyedPagePartPath(int localKey)
         {
             this.localKey = localKey;
         }
@@ -134,11 +134,11 @@ public static partial class NodePathExtensions
     }
 
     [Serializable]
-    internal sealed class bzn : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, ObjectReference, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
+    internal sealed class KeyedPageUserControlPath : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, ObjectReference, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         public int localKey;
 
-        internal bzn(int localKey)
+        internal KeyedPageUserControlPath(int localKey)
         {
             this.localKey = localKey;
         }
@@ -152,11 +152,11 @@ public static partial class NodePathExtensions
     }
 
     [Serializable]
-    internal sealed class bzo : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, PageGroupKind, Identifier, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<PageControl, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpFunc<Folder.Folded<PageAction, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>>
+    internal sealed class KeyedPageGroupPath : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, PageGroupKind, Identifier, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<PageControl, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpFunc<Folder.Folded<PageAction, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>>
     {
         public int localKey;
 
-        internal bzo(int localKey)
+        internal KeyedPageGroupPath(int localKey)
         {
             this.localKey = localKey;
         }
@@ -164,19 +164,19 @@ public static partial class NodePathExtensions
         [DebuggerNonUserCode]
         public override FSharpFunc<Folder.Folded<PageAction, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>> Invoke(Vallavan.Semantics.NodePath ctx, PageGroupKind kind, Identifier id, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc, Folder.Folded<PageControl, FSharpValueOption<Vallavan.Semantics.NodePath>> pcacc)
         {
-            // Partial application: the first five arguments are captured in a new bzp, and the
+            // Partial application: the first five arguments are captured in a new KeyedPageGroupRestPath, and the
             // result is produced only when the action fold is supplied. Each call allocates a
-            // fresh bzp, so captured state is never shared between calls.
-            return new bzp(localKey, this, ctx, kind, id, pacc, pcacc);
+            // fresh KeyedPageGroupRestPath, so captured state is never shared between calls.
+            return new KeyedPageGroupRestPath(localKey, this, ctx, kind, id, pacc, pcacc);
         }
     }
 
     [Serializable]
-    internal sealed class bzp : FSharpFunc<Folder.Folded<PageAction, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
+    internal sealed class KeyedPageGroupRestPath : FSharpFunc<Folder.Folded<PageAction, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         public int localKey;
 
-        public bzo outer;
+        public KeyedPageGroupPath outer;
 
         public Vallavan.Semantics.NodePath ctx;
 
@@ -188,7 +188,7 @@ public static partial class NodePathExtensions
 
         public Folder.Folded<PageControl, FSharpValueOption<Vallavan.Semantics.NodePath>> pcacc;
 
-        internal bzp(int localKey, bzo outer, Vallavan.Semantics.NodePath ctx, PageGroupKind kind, Identifier id, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc, Folder.Folded<PageControl, FSharpValueOption<Vallavan.Semantics.NodePath>> pcacc)
+        internal KeyedPageGroupRestPath(int localKey, KeyedPageGroupPath outer, Vallavan.Semantics.NodePath ctx, PageGroupKind kind, Identifier id, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc, Folder.Folded<PageControl, FSharpValueOption<Vallavan.Semantics.NodePath>> pcacc)
         {
             this.localKey = localKey;
             // The outer closure is kept so the key is read from it when the result is built.
@@ -203,7 +203,7 @@ public static partial class NodePathExtensions
 
         public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Folder.Folded<PageAction, FSharpValueOption<Vallavan.Semantics.NodePath>> paacc)
         {
-            bzo obj = outer;
+            KeyedPageGroupPath obj = outer;
             Vallavan.Semantics.NodePath nodePath = ctx;
             // Order is the group identifier, then properties, then controls, then actions. The
             // page group kind is captured but never consulted, so groups of every kind resolve the
@@ -213,18 +213,18 @@ public static partial class NodePathExtensions
     }
 
     [Serializable]
-    internal sealed class bzq : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<PageControl, FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
+    internal sealed class KeyedPageControlAreaPath : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<PageControl, FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         public int localKey;
 
-        internal bzq(int localKey)
+        internal KeyedPageControlAreaPath(int localKey)
         {
             this.localKey = localKey;
         }
 
         public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Identifier id, Folder.Folded<PageControl, FSharpValueOption<Vallavan.Semantics.NodePath>> pcacc, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc)
         {
-            // Controls are consulted before properties here, unlike bzt and bzu, where properties
+            // Controls are consulted before properties here, unlike KeyedPageActionGroupPath and KeyedPageActionRefPath, where properties
             // or referenced identifiers come in their own order. Keep each order as written when
             // editing, because the first non-empty result wins.
             return FirstFound(FirstFound(NodePathExtensions.PathIfIdentifierAt(localKey, id, ctx), pcacc.Result), pacc.Result);
@@ -232,11 +232,11 @@ public static partial class NodePathExtensions
     }
 
     [Serializable]
-    internal sealed class bzr : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
+    internal sealed class KeyedPageActionPath : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         public int localKey;
 
-        internal bzr(int localKey)
+        internal KeyedPageActionPath(int localKey)
         {
             this.localKey = localKey;
         }
@@ -248,11 +248,11 @@ public static partial class NodePathExtensions
     }
 
     [Serializable]
-    internal sealed class bzs : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, FSharpValueOption<Vallavan.Semantics.NodePath>>
+    internal sealed class KeyedPageActionSeparatorIdPath : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         public int localKey;
 
-        internal bzs(int localKey)
+        internal KeyedPageActionSeparatorIdPath(int localKey)
         {
             this.localKey = localKey;
         }
@@ -266,11 +266,11 @@ public static partial class NodePathExtensions
     }
 
     [Serializable]
-    internal sealed class bzt : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<PageAction, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
+    internal sealed class KeyedPageActionGroupPath : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<PageAction, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         public int localKey;
 
-        internal bzt(int localKey)
+        internal KeyedPageActionGroupPath(int localKey)
         {
             this.localKey = localKey;
         }
@@ -284,11 +284,11 @@ public static partial class NodePathExtensions
     }
 
     [Serializable]
-    internal sealed class bzu : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<Identifier, FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
+    internal sealed class KeyedPageActionRefPath : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<Identifier, FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         public int localKey;
 
-        internal bzu(int localKey)
+        internal KeyedPageActionRefPath(int localKey)
         {
             this.localKey = localKey;
         }
@@ -302,11 +302,11 @@ public static partial class NodePathExtensions
     }
 
     [Serializable]
-    internal sealed class bzv : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
+    internal sealed class KeyedPageCustomActionPath : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         public int localKey;
 
-        internal bzv(int localKey)
+        internal KeyedPageCustomActionPath(int localKey)
         {
             this.localKey = localKey;
         }

@@ -17,14 +17,14 @@ namespace Vallavan.Prism
     internal sealed class ExpressionPathResolver : PathResolver
     {
       public int localKey;
-      public caq owner;
+      public KeyedColumnPath owner;
       public NodePath ctx;
       public Identifier id;
       public Folded<Expression, PathOption> eacc;
       public Folded<Property, PathOption> pacc;
       public Position epos;
 
-      internal ExpressionPathResolver(int localKey, caq owner, NodePath ctx, Identifier id, Folded<Expression, PathOption> eacc, Folded<Property, PathOption> pacc, Position epos)
+      internal ExpressionPathResolver(int localKey, KeyedColumnPath owner, NodePath ctx, Identifier id, Folded<Expression, PathOption> eacc, Folded<Property, PathOption> pacc, Position epos)
       {
         this.localKey = localKey;
         this.owner = owner;
