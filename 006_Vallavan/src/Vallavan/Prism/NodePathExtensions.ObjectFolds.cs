@@ -183,7 +183,7 @@ namespace Vallavan.Prism
         internal sealed class ReportExtensionAtPositions : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Immutable.ImmutableArray<Syntax.Position>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>
         {
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public NodePathExtensions.ReportExtensionPath ixz;
+            public NodePathExtensions.ReportExtensionPath owner;
             /// <summary>
             /// The captured fields keep the values passed to ReportExtensionPath.Invoke; only rebacc is read when
             /// the closure runs.
@@ -196,7 +196,7 @@ namespace Vallavan.Prism
             [global::System.Diagnostics.DebuggerNonUserCode]
             internal ReportExtensionAtPositions(NodePathExtensions.ReportExtensionPath a, Vallavan.Semantics.NodePath ctx, int id, string name, Syntax.ObjectReference oref, Folder.Folded<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.DataSetChanges>, global::Microsoft.FSharp.Core.FSharpOption<global::System.Tuple<Syntax.Property, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionLayout>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.PageExtensionActions>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, Syntax.Identifier, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Rendering>, global::Microsoft.FSharp.Core.FSharpOption<Syntax.Labels>, global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> rebacc)
             {
-                this.ixz = a;
+                this.owner = a;
                 this.ctx = ctx;
                 this.id = id;
                 this.name = name;
@@ -246,7 +246,7 @@ namespace Vallavan.Prism
         internal sealed class TableBodyRestPath : global::Microsoft.FSharp.Core.FSharpFunc<Folder.Folded<global::System.Tuple<global::Microsoft.FSharp.Collections.FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, global::System.Collections.Immutable.ImmutableArray<Syntax.Position>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>
         {
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public NodePathExtensions.TableBodyPath iyb;
+            public NodePathExtensions.TableBodyPath owner;
             public Vallavan.Semantics.NodePath ctx;
             public Folder.Folded<Syntax.Property, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> pacc;
             public Folder.Folded<Syntax.Fields, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> facc;
@@ -255,7 +255,7 @@ namespace Vallavan.Prism
             [global::System.Diagnostics.DebuggerNonUserCode]
             internal TableBodyRestPath(NodePathExtensions.TableBodyPath a, Vallavan.Semantics.NodePath ctx, Folder.Folded<Syntax.Property, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> pacc, Folder.Folded<Syntax.Fields, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> facc, Folder.Folded<Syntax.Keys, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>> kacc, global::Microsoft.FSharp.Core.FSharpOption<Folder.Folded<Syntax.FieldGroups, global::Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Semantics.NodePath>>> gacc)
             {
-                this.iyb = a;
+                this.owner = a;
                 this.ctx = ctx;
                 this.pacc = pacc;
                 this.facc = facc;
