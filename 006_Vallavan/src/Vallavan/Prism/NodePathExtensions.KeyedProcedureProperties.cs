@@ -34,20 +34,20 @@ public static partial class NodePathExtensions
             // parameters, then the return type, then the body. A match on the identifier hides any
             // match further down, so reordering these calls changes which path is reported when
             // several match. The position arguments never feed the result.
-            return FirstFound(FirstFound(FirstFound(FirstFound(NodePathExtensions.ipj(obj.localKey, id, nodePath), annosacc.Result), paramacc.Result), retOpt.Result), pbacc.Result);
+            return FirstFound(FirstFound(FirstFound(FirstFound(NodePathExtensions.PathIfIdentifierAt(obj.localKey, id, nodePath), annosacc.Result), paramacc.Result), retOpt.Result), pbacc.Result);
         }
     }
 
     [Serializable]
-    internal sealed class bzi : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
+    internal sealed class KeyedPageLabelPath : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         /// <summary>
-        /// The key of the local symbol being sought. It is passed unchanged to ipj for every
+        /// The key of the local symbol being sought. It is passed unchanged to PathIfIdentifierAt for every
         /// comparison, so one instance serves a single lookup target.
         /// </summary>
         public int localKey;
 
-        internal bzi(int localKey)
+        internal KeyedPageLabelPath(int localKey)
         {
             this.localKey = localKey;
         }
@@ -56,16 +56,16 @@ public static partial class NodePathExtensions
         {
             // A match on the identifier itself takes precedence over any match found among the
             // properties.
-            return FirstFound(NodePathExtensions.ipj(localKey, lid, ctx), pacc.Result);
+            return FirstFound(NodePathExtensions.PathIfIdentifierAt(localKey, lid, ctx), pacc.Result);
         }
     }
 
     [Serializable]
-    internal sealed class bzj : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<Expression, FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, Position, FSharpValueOption<Vallavan.Semantics.NodePath>>
+    internal sealed class KeyedPageFieldPath : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<Expression, FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, Position, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         public int localKey;
 
-        internal bzj(int localKey)
+        internal KeyedPageFieldPath(int localKey)
         {
             this.localKey = localKey;
         }
@@ -75,16 +75,16 @@ public static partial class NodePathExtensions
             // The field identifier is tried first, then the expression fold, then the properties.
             // A match inside the expression therefore wins over one in the field's properties. The
             // position argument is ignored.
-            return FirstFound(FirstFound(NodePathExtensions.ipj(localKey, fid, ctx), eacc.Result), pacc.Result);
+            return FirstFound(FirstFound(NodePathExtensions.PathIfIdentifierAt(localKey, fid, ctx), eacc.Result), pacc.Result);
         }
     }
 
     [Serializable]
-    internal sealed class bzk : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Identifier, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
+    internal sealed class KeyedPageSystemPartPath : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Identifier, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         public int localKey;
 
-        internal bzk(int localKey)
+        internal KeyedPageSystemPartPath(int localKey)
         {
             this.localKey = localKey;
         }
@@ -93,34 +93,34 @@ public static partial class NodePathExtensions
         {
             // The type identifier is not searched, so a name that appears only as a type never
             // produces a match here.
-            return FirstFound(NodePathExtensions.ipj(localKey, pid, ctx), pacc.Result);
+            return FirstFound(NodePathExtensions.PathIfIdentifierAt(localKey, pid, ctx), pacc.Result);
         }
     }
 
     [Serializable]
-    internal sealed class bzl : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Identifier, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
+    internal sealed class KeyedPageChartPartPath : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Identifier, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         public int localKey;
 
-        internal bzl(int localKey)
+        internal KeyedPageChartPartPath(int localKey)
         {
             this.localKey = localKey;
         }
 
         public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Identifier pid, Identifier typ, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc)
         {
-            // Same shape as bzk. Only the declared identifier and its properties are searched, and
+            // Same shape as KeyedPageSystemPartPath. Only the declared identifier and its properties are searched, and
             // the second identifier argument is ignored.
-            return FirstFound(NodePathExtensions.ipj(localKey, pid, ctx), pacc.Result);
+            return FirstFound(NodePathExtensions.PathIfIdentifierAt(localKey, pid, ctx), pacc.Result);
         }
     }
 
     [Serializable]
-    internal sealed class bzm : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, ObjectReference, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
+    internal sealed class KeyedPagePartPath : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, ObjectReference, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         public int localKey;
 
-        internal bzm(int localKey)
+        internal KeyedPagePartPath(int localKey)
         {
             this.localKey = localKey;
         }
@@ -129,16 +129,16 @@ public static partial class NodePathExtensions
         {
             // The object reference is not searched; only the identifier and its properties can
             // match.
-            return FirstFound(NodePathExtensions.ipj(localKey, pid, ctx), pacc.Result);
+            return FirstFound(NodePathExtensions.PathIfIdentifierAt(localKey, pid, ctx), pacc.Result);
         }
     }
 
     [Serializable]
-    internal sealed class bzn : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, ObjectReference, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
+    internal sealed class KeyedPageUserControlPath : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, ObjectReference, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         public int localKey;
 
-        internal bzn(int localKey)
+        internal KeyedPageUserControlPath(int localKey)
         {
             this.localKey = localKey;
         }
@@ -147,16 +147,16 @@ public static partial class NodePathExtensions
         {
             // Only uid and the properties are consulted. The object reference cid takes no part in
             // the match.
-            return FirstFound(NodePathExtensions.ipj(localKey, uid, ctx), pacc.Result);
+            return FirstFound(NodePathExtensions.PathIfIdentifierAt(localKey, uid, ctx), pacc.Result);
         }
     }
 
     [Serializable]
-    internal sealed class bzo : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, PageGroupKind, Identifier, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<PageControl, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpFunc<Folder.Folded<PageAction, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>>
+    internal sealed class KeyedPageGroupPath : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, PageGroupKind, Identifier, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<PageControl, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpFunc<Folder.Folded<PageAction, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>>
     {
         public int localKey;
 
-        internal bzo(int localKey)
+        internal KeyedPageGroupPath(int localKey)
         {
             this.localKey = localKey;
         }
@@ -164,19 +164,19 @@ public static partial class NodePathExtensions
         [DebuggerNonUserCode]
         public override FSharpFunc<Folder.Folded<PageAction, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>> Invoke(Vallavan.Semantics.NodePath ctx, PageGroupKind kind, Identifier id, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc, Folder.Folded<PageControl, FSharpValueOption<Vallavan.Semantics.NodePath>> pcacc)
         {
-            // Partial application: the first five arguments are captured in a new bzp, and the
+            // Partial application: the first five arguments are captured in a new KeyedPageGroupRestPath, and the
             // result is produced only when the action fold is supplied. Each call allocates a
-            // fresh bzp, so captured state is never shared between calls.
-            return new bzp(localKey, this, ctx, kind, id, pacc, pcacc);
+            // fresh KeyedPageGroupRestPath, so captured state is never shared between calls.
+            return new KeyedPageGroupRestPath(localKey, this, ctx, kind, id, pacc, pcacc);
         }
     }
 
     [Serializable]
-    internal sealed class bzp : FSharpFunc<Folder.Folded<PageAction, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
+    internal sealed class KeyedPageGroupRestPath : FSharpFunc<Folder.Folded<PageAction, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         public int localKey;
 
-        public bzo outer;
+        public KeyedPageGroupPath outer;
 
         public Vallavan.Semantics.NodePath ctx;
 
@@ -188,7 +188,7 @@ public static partial class NodePathExtensions
 
         public Folder.Folded<PageControl, FSharpValueOption<Vallavan.Semantics.NodePath>> pcacc;
 
-        internal bzp(int localKey, bzo outer, Vallavan.Semantics.NodePath ctx, PageGroupKind kind, Identifier id, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc, Folder.Folded<PageControl, FSharpValueOption<Vallavan.Semantics.NodePath>> pcacc)
+        internal KeyedPageGroupRestPath(int localKey, KeyedPageGroupPath outer, Vallavan.Semantics.NodePath ctx, PageGroupKind kind, Identifier id, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc, Folder.Folded<PageControl, FSharpValueOption<Vallavan.Semantics.NodePath>> pcacc)
         {
             this.localKey = localKey;
             // The outer closure is kept so the key is read from it when the result is built.
@@ -203,56 +203,56 @@ public static partial class NodePathExtensions
 
         public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Folder.Folded<PageAction, FSharpValueOption<Vallavan.Semantics.NodePath>> paacc)
         {
-            bzo obj = outer;
+            KeyedPageGroupPath obj = outer;
             Vallavan.Semantics.NodePath nodePath = ctx;
             // Order is the group identifier, then properties, then controls, then actions. The
             // page group kind is captured but never consulted, so groups of every kind resolve the
             // same way.
-            return FirstFound(FirstFound(FirstFound(NodePathExtensions.ipj(obj.localKey, id, nodePath), pacc.Result), pcacc.Result), paacc.Result);
+            return FirstFound(FirstFound(FirstFound(NodePathExtensions.PathIfIdentifierAt(obj.localKey, id, nodePath), pacc.Result), pcacc.Result), paacc.Result);
         }
     }
 
     [Serializable]
-    internal sealed class bzq : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<PageControl, FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
+    internal sealed class KeyedPageControlAreaPath : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<PageControl, FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         public int localKey;
 
-        internal bzq(int localKey)
+        internal KeyedPageControlAreaPath(int localKey)
         {
             this.localKey = localKey;
         }
 
         public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Identifier id, Folder.Folded<PageControl, FSharpValueOption<Vallavan.Semantics.NodePath>> pcacc, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc)
         {
-            // Controls are consulted before properties here, unlike bzt and bzu, where properties
+            // Controls are consulted before properties here, unlike KeyedPageActionGroupPath and KeyedPageActionRefPath, where properties
             // or referenced identifiers come in their own order. Keep each order as written when
             // editing, because the first non-empty result wins.
-            return FirstFound(FirstFound(NodePathExtensions.ipj(localKey, id, ctx), pcacc.Result), pacc.Result);
+            return FirstFound(FirstFound(NodePathExtensions.PathIfIdentifierAt(localKey, id, ctx), pcacc.Result), pacc.Result);
         }
     }
 
     [Serializable]
-    internal sealed class bzr : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
+    internal sealed class KeyedPageActionPath : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         public int localKey;
 
-        internal bzr(int localKey)
+        internal KeyedPageActionPath(int localKey)
         {
             this.localKey = localKey;
         }
 
         public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Identifier aid, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc)
         {
-            return FirstFound(NodePathExtensions.ipj(localKey, aid, ctx), pacc.Result);
+            return FirstFound(NodePathExtensions.PathIfIdentifierAt(localKey, aid, ctx), pacc.Result);
         }
     }
 
     [Serializable]
-    internal sealed class bzs : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, FSharpValueOption<Vallavan.Semantics.NodePath>>
+    internal sealed class KeyedPageActionSeparatorIdPath : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         public int localKey;
 
-        internal bzs(int localKey)
+        internal KeyedPageActionSeparatorIdPath(int localKey)
         {
             this.localKey = localKey;
         }
@@ -261,16 +261,16 @@ public static partial class NodePathExtensions
         {
             // Leaf case with no child folds: the result depends only on whether the identifier
             // itself is the sought local.
-            return NodePathExtensions.ipj(localKey, aid, ctx);
+            return NodePathExtensions.PathIfIdentifierAt(localKey, aid, ctx);
         }
     }
 
     [Serializable]
-    internal sealed class bzt : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<PageAction, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
+    internal sealed class KeyedPageActionGroupPath : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<PageAction, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         public int localKey;
 
-        internal bzt(int localKey)
+        internal KeyedPageActionGroupPath(int localKey)
         {
             this.localKey = localKey;
         }
@@ -279,16 +279,16 @@ public static partial class NodePathExtensions
         {
             // The identifier is checked first, then the properties, then nested actions. A
             // property match shadows a match inside a child action.
-            return FirstFound(FirstFound(NodePathExtensions.ipj(localKey, aid, ctx), pacc.Result), paacc.Result);
+            return FirstFound(FirstFound(NodePathExtensions.PathIfIdentifierAt(localKey, aid, ctx), pacc.Result), paacc.Result);
         }
     }
 
     [Serializable]
-    internal sealed class bzu : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<Identifier, FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
+    internal sealed class KeyedPageActionRefPath : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<Identifier, FSharpValueOption<Vallavan.Semantics.NodePath>>, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         public int localKey;
 
-        internal bzu(int localKey)
+        internal KeyedPageActionRefPath(int localKey)
         {
             this.localKey = localKey;
         }
@@ -297,23 +297,23 @@ public static partial class NodePathExtensions
         {
             // The action identifier wins first, then any referenced identifier found in ridacc,
             // then properties.
-            return FirstFound(FirstFound(NodePathExtensions.ipj(localKey, aid, ctx), ridacc.Result), pacc.Result);
+            return FirstFound(FirstFound(NodePathExtensions.PathIfIdentifierAt(localKey, aid, ctx), ridacc.Result), pacc.Result);
         }
     }
 
     [Serializable]
-    internal sealed class bzv : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
+    internal sealed class KeyedPageCustomActionPath : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>>, FSharpValueOption<Vallavan.Semantics.NodePath>>
     {
         public int localKey;
 
-        internal bzv(int localKey)
+        internal KeyedPageCustomActionPath(int localKey)
         {
             this.localKey = localKey;
         }
 
         public override FSharpValueOption<Vallavan.Semantics.NodePath> Invoke(Vallavan.Semantics.NodePath ctx, Identifier aid, Folder.Folded<Property, FSharpValueOption<Vallavan.Semantics.NodePath>> pacc)
         {
-            return FirstFound(NodePathExtensions.ipj(localKey, aid, ctx), pacc.Result);
+            return FirstFound(NodePathExtensions.PathIfIdentifierAt(localKey, aid, ctx), pacc.Result);
         }
     }
 }
