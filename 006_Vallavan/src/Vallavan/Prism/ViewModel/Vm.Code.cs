@@ -13,7 +13,7 @@ namespace Vallavan.Prism.ViewModel
 {
   public static partial class CodeViewModels
   {
-    internal sealed partial class evy : GeneratedSequenceBase<CodeViewModels.Container>
+    internal sealed partial class ParenthesisSequence : GeneratedSequenceBase<CodeViewModels.Container>
     {
       /// <summary>
       /// Ends enumeration early and releases any inner enumerator still held. pc 6 is the final
@@ -80,7 +80,7 @@ namespace Vallavan.Prism.ViewModel
       /// enumerations never share progress.
       /// </summary>
       [DebuggerNonUserCode]
-      public override IEnumerator<CodeViewModels.Container> GetFreshEnumerator() => (IEnumerator<CodeViewModels.Container>) new CodeViewModels.evy(this.index, this.ctx, this.id, this.eacc, this.p_T_LPAR, this.p_T_RPAR, (IEnumerator<CodeViewModels.Container>) null, 0, (CodeViewModels.Container) null);
+      public override IEnumerator<CodeViewModels.Container> GetFreshEnumerator() => (IEnumerator<CodeViewModels.Container>) new CodeViewModels.ParenthesisSequence(this.index, this.ctx, this.id, this.eacc, this.p_T_LPAR, this.p_T_RPAR, (IEnumerator<CodeViewModels.Container>) null, 0, (CodeViewModels.Container) null);
     }
 
     /// <summary>
@@ -88,12 +88,12 @@ namespace Vallavan.Prism.ViewModel
     /// the identifier and the folded inner expression.
     /// </summary>
     [Serializable]
-    internal sealed class evz : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<Expression, IEnumerable<CodeViewModels.Container>>, ImmutableArray<Position>, IEnumerable<CodeViewModels.Container>>
+    internal sealed class ParenthesisHandler : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, Identifier, Folder.Folded<Expression, IEnumerable<CodeViewModels.Container>>, ImmutableArray<Position>, IEnumerable<CodeViewModels.Container>>
     {
       public Vallavan.Index.Symbol.WorkspaceSymbolIndex index;
 
       [DebuggerNonUserCode]
-      internal evz(Vallavan.Index.Symbol.WorkspaceSymbolIndex index) => this.index = index;
+      internal ParenthesisHandler(Vallavan.Index.Symbol.WorkspaceSymbolIndex index) => this.index = index;
 
       public override IEnumerable<CodeViewModels.Container> Invoke(
         Vallavan.Semantics.NodePath ctx,
@@ -105,7 +105,7 @@ namespace Vallavan.Prism.ViewModel
         // the indexing throws.
         var position1 = p[0];
         var position2 = p[1];
-        return (IEnumerable<CodeViewModels.Container>) new CodeViewModels.evy(this.index, ctx, id, eacc, position1, position2, (IEnumerator<CodeViewModels.Container>) null, 0, (CodeViewModels.Container) null);
+        return (IEnumerable<CodeViewModels.Container>) new CodeViewModels.ParenthesisSequence(this.index, ctx, id, eacc, position1, position2, (IEnumerator<CodeViewModels.Container>) null, 0, (CodeViewModels.Container) null);
       }
     }
 
@@ -115,7 +115,7 @@ namespace Vallavan.Prism.ViewModel
     /// </summary>
     [Serializable]
     [CompilationMapping(SourceConstructFlags.Closure)]
-    internal sealed class ewa : GeneratedSequenceBase<CodeViewModels.Container>
+    internal sealed class DateLiteralSequence : GeneratedSequenceBase<CodeViewModels.Container>
     {
       public Position p_T_DATE;
 
@@ -125,7 +125,7 @@ namespace Vallavan.Prism.ViewModel
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public CodeViewModels.Container current;
 
-      public ewa(Position p_T_DATE, int pc, CodeViewModels.Container current)
+      public DateLiteralSequence(Position p_T_DATE, int pc, CodeViewModels.Container current)
       {
         this.p_T_DATE = p_T_DATE;
         this.pc = pc;
@@ -180,7 +180,7 @@ namespace Vallavan.Prism.ViewModel
       public override CodeViewModels.Container LastGenerated => this.current;
 
       [DebuggerNonUserCode]
-      public override IEnumerator<CodeViewModels.Container> GetFreshEnumerator() => (IEnumerator<CodeViewModels.Container>) new CodeViewModels.ewa(this.p_T_DATE, 0, (CodeViewModels.Container) null);
+      public override IEnumerator<CodeViewModels.Container> GetFreshEnumerator() => (IEnumerator<CodeViewModels.Container>) new CodeViewModels.DateLiteralSequence(this.p_T_DATE, 0, (CodeViewModels.Container) null);
     }
 
     /// <summary>
@@ -188,10 +188,10 @@ namespace Vallavan.Prism.ViewModel
     /// position is used.
     /// </summary>
     [Serializable]
-    internal sealed class ewb : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, string, ImmutableArray<Position>, IEnumerable<CodeViewModels.Container>>
+    internal sealed class DateLiteralHandler : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, string, ImmutableArray<Position>, IEnumerable<CodeViewModels.Container>>
     {
       [DebuggerNonUserCode]
-      internal ewb()
+      internal DateLiteralHandler()
       {
       }
 
@@ -202,21 +202,21 @@ namespace Vallavan.Prism.ViewModel
       {
         // p must not be empty.
         var position = p[0];
-        return (IEnumerable<CodeViewModels.Container>) new CodeViewModels.ewa(position, 0, (CodeViewModels.Container) null);
+        return (IEnumerable<CodeViewModels.Container>) new CodeViewModels.DateLiteralSequence(position, 0, (CodeViewModels.Container) null);
       }
 
       /// <summary>
       /// One shared instance is enough because the class holds no state.
       /// </summary>
-      internal static readonly CodeViewModels.ewb kgi = new CodeViewModels.ewb();
+      internal static readonly CodeViewModels.DateLiteralHandler Instance = new CodeViewModels.DateLiteralHandler();
     }
 
     /// <summary>
-    /// Same shape as ewa, for the T_TIMEDATE token.
+    /// Same shape as DateLiteralSequence, for the T_TIMEDATE token.
     /// </summary>
     [Serializable]
     [CompilationMapping(SourceConstructFlags.Closure)]
-    internal sealed class ewc : GeneratedSequenceBase<CodeViewModels.Container>
+    internal sealed class TimeDateLiteralSequence : GeneratedSequenceBase<CodeViewModels.Container>
     {
       public Position p_T_TIMEDATE;
 
@@ -226,7 +226,7 @@ namespace Vallavan.Prism.ViewModel
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public CodeViewModels.Container current;
 
-      public ewc(Position p_T_TIMEDATE, int pc, CodeViewModels.Container current)
+      public TimeDateLiteralSequence(Position p_T_TIMEDATE, int pc, CodeViewModels.Container current)
       {
         this.p_T_TIMEDATE = p_T_TIMEDATE;
         this.pc = pc;
@@ -274,17 +274,17 @@ namespace Vallavan.Prism.ViewModel
       public override CodeViewModels.Container LastGenerated => this.current;
 
       [DebuggerNonUserCode]
-      public override IEnumerator<CodeViewModels.Container> GetFreshEnumerator() => (IEnumerator<CodeViewModels.Container>) new CodeViewModels.ewc(this.p_T_TIMEDATE, 0, (CodeViewModels.Container) null);
+      public override IEnumerator<CodeViewModels.Container> GetFreshEnumerator() => (IEnumerator<CodeViewModels.Container>) new CodeViewModels.TimeDateLiteralSequence(this.p_T_TIMEDATE, 0, (CodeViewModels.Container) null);
     }
 
     /// <summary>
     /// Time-and-date literal handler. It reads only p[0], so p must not be empty.
     /// </summary>
     [Serializable]
-    internal sealed class ewd : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, string, ImmutableArray<Position>, IEnumerable<CodeViewModels.Container>>
+    internal sealed class TimeDateLiteralHandler : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, string, ImmutableArray<Position>, IEnumerable<CodeViewModels.Container>>
     {
       [DebuggerNonUserCode]
-      internal ewd()
+      internal TimeDateLiteralHandler()
       {
       }
 
@@ -294,10 +294,10 @@ namespace Vallavan.Prism.ViewModel
         ImmutableArray<Position> p)
       {
         var position = p[0];
-        return (IEnumerable<CodeViewModels.Container>) new CodeViewModels.ewc(position, 0, (CodeViewModels.Container) null);
+        return (IEnumerable<CodeViewModels.Container>) new CodeViewModels.TimeDateLiteralSequence(position, 0, (CodeViewModels.Container) null);
       }
 
-      internal static readonly CodeViewModels.ewd kgj = new CodeViewModels.ewd();
+      internal static readonly CodeViewModels.TimeDateLiteralHandler Instance = new CodeViewModels.TimeDateLiteralHandler();
     }
 
     /// <summary>
@@ -305,7 +305,7 @@ namespace Vallavan.Prism.ViewModel
     /// </summary>
     [Serializable]
     [CompilationMapping(SourceConstructFlags.Closure)]
-    internal sealed class ewe : GeneratedSequenceBase<CodeViewModels.Container>
+    internal sealed class FalseLiteralSequence : GeneratedSequenceBase<CodeViewModels.Container>
     {
       public Position p_T_FALSE;
 
@@ -315,7 +315,7 @@ namespace Vallavan.Prism.ViewModel
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public CodeViewModels.Container current;
 
-      public ewe(Position p_T_FALSE, int pc, CodeViewModels.Container current)
+      public FalseLiteralSequence(Position p_T_FALSE, int pc, CodeViewModels.Container current)
       {
         this.p_T_FALSE = p_T_FALSE;
         this.pc = pc;
@@ -363,17 +363,17 @@ namespace Vallavan.Prism.ViewModel
       public override CodeViewModels.Container LastGenerated => this.current;
 
       [DebuggerNonUserCode]
-      public override IEnumerator<CodeViewModels.Container> GetFreshEnumerator() => (IEnumerator<CodeViewModels.Container>) new CodeViewModels.ewe(this.p_T_FALSE, 0, (CodeViewModels.Container) null);
+      public override IEnumerator<CodeViewModels.Container> GetFreshEnumerator() => (IEnumerator<CodeViewModels.Container>) new CodeViewModels.FalseLiteralSequence(this.p_T_FALSE, 0, (CodeViewModels.Container) null);
     }
 
     /// <summary>
     /// Boolean literal handler. It ignores the node path and needs at least one position.
     /// </summary>
     [Serializable]
-    internal sealed class ewf : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, ImmutableArray<Position>, IEnumerable<CodeViewModels.Container>>
+    internal sealed class FalseLiteralHandler : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, ImmutableArray<Position>, IEnumerable<CodeViewModels.Container>>
     {
       [DebuggerNonUserCode]
-      internal ewf()
+      internal FalseLiteralHandler()
       {
       }
 
@@ -382,10 +382,10 @@ namespace Vallavan.Prism.ViewModel
         ImmutableArray<Position> p)
       {
         var position = p[0];
-        return (IEnumerable<CodeViewModels.Container>) new CodeViewModels.ewe(position, 0, (CodeViewModels.Container) null);
+        return (IEnumerable<CodeViewModels.Container>) new CodeViewModels.FalseLiteralSequence(position, 0, (CodeViewModels.Container) null);
       }
 
-      internal static readonly CodeViewModels.ewf kgk = new CodeViewModels.ewf();
+      internal static readonly CodeViewModels.FalseLiteralHandler Instance = new CodeViewModels.FalseLiteralHandler();
     }
 
     /// <summary>
@@ -394,7 +394,7 @@ namespace Vallavan.Prism.ViewModel
     /// </summary>
     [Serializable]
     [CompilationMapping(SourceConstructFlags.Closure)]
-    internal sealed class ewg : GeneratedSequenceBase<CodeViewModels.Container>
+    internal sealed class NumberLiteralSequence : GeneratedSequenceBase<CodeViewModels.Container>
     {
       public Vallavan.Index.Symbol.WorkspaceSymbolIndex index;
       public Vallavan.Semantics.NodePath ctx;
@@ -408,7 +408,7 @@ namespace Vallavan.Prism.ViewModel
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public CodeViewModels.Container current;
 
-      public ewg(
+      public NumberLiteralSequence(
         Vallavan.Index.Symbol.WorkspaceSymbolIndex index,
         Vallavan.Semantics.NodePath ctx,
         int n,
@@ -504,7 +504,7 @@ namespace Vallavan.Prism.ViewModel
       public override CodeViewModels.Container LastGenerated => this.current;
 
       [DebuggerNonUserCode]
-      public override IEnumerator<CodeViewModels.Container> GetFreshEnumerator() => (IEnumerator<CodeViewModels.Container>) new CodeViewModels.ewg(this.index, this.ctx, this.n, this.p, this.p_T_INT, 0, (CodeViewModels.Container) null);
+      public override IEnumerator<CodeViewModels.Container> GetFreshEnumerator() => (IEnumerator<CodeViewModels.Container>) new CodeViewModels.NumberLiteralSequence(this.index, this.ctx, this.n, this.p, this.p_T_INT, 0, (CodeViewModels.Container) null);
     }
 
     /// <summary>
@@ -512,18 +512,18 @@ namespace Vallavan.Prism.ViewModel
     /// not shared as a single instance.
     /// </summary>
     [Serializable]
-    internal sealed class ewh : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, int, ImmutableArray<Position>, IEnumerable<CodeViewModels.Container>>
+    internal sealed class NumberLiteralHandler : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, int, ImmutableArray<Position>, IEnumerable<CodeViewModels.Container>>
     {
       public Vallavan.Index.Symbol.WorkspaceSymbolIndex index;
 
       [DebuggerNonUserCode]
-      internal ewh(Vallavan.Index.Symbol.WorkspaceSymbolIndex index) => this.index = index;
+      internal NumberLiteralHandler(Vallavan.Index.Symbol.WorkspaceSymbolIndex index) => this.index = index;
 
       public override IEnumerable<CodeViewModels.Container> Invoke(Vallavan.Semantics.NodePath ctx, int n, ImmutableArray<Position> p)
       {
         // p must not be empty.
         var position = p[0];
-        return (IEnumerable<CodeViewModels.Container>) new CodeViewModels.ewg(this.index, ctx, n, p, position, 0, (CodeViewModels.Container) null);
+        return (IEnumerable<CodeViewModels.Container>) new CodeViewModels.NumberLiteralSequence(this.index, ctx, n, p, position, 0, (CodeViewModels.Container) null);
       }
     }
 
@@ -533,7 +533,7 @@ namespace Vallavan.Prism.ViewModel
     /// </summary>
     [Serializable]
     [CompilationMapping(SourceConstructFlags.Closure)]
-    internal sealed class ewi : GeneratedSequenceBase<CodeViewModels.Container>
+    internal sealed class UnaryExpressionSequence : GeneratedSequenceBase<CodeViewModels.Container>
     {
       public UnaryOperator op;
       public Folder.Folded<Expression, IEnumerable<CodeViewModels.Container>> eacc;
@@ -548,7 +548,7 @@ namespace Vallavan.Prism.ViewModel
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public CodeViewModels.Container current;
 
-      public ewi(
+      public UnaryExpressionSequence(
         UnaryOperator op,
         Folder.Folded<Expression, IEnumerable<CodeViewModels.Container>> eacc,
         Position p_UnaryOp,
@@ -680,7 +680,7 @@ namespace Vallavan.Prism.ViewModel
       public override CodeViewModels.Container LastGenerated => this.current;
 
       [DebuggerNonUserCode]
-      public override IEnumerator<CodeViewModels.Container> GetFreshEnumerator() => (IEnumerator<CodeViewModels.Container>) new CodeViewModels.ewi(this.op, this.eacc, this.p_UnaryOp, (IEnumerator<CodeViewModels.Container>) null, 0, (CodeViewModels.Container) null);
+      public override IEnumerator<CodeViewModels.Container> GetFreshEnumerator() => (IEnumerator<CodeViewModels.Container>) new CodeViewModels.UnaryExpressionSequence(this.op, this.eacc, this.p_UnaryOp, (IEnumerator<CodeViewModels.Container>) null, 0, (CodeViewModels.Container) null);
     }
 
     /// <summary>
@@ -688,10 +688,10 @@ namespace Vallavan.Prism.ViewModel
     /// p[0].
     /// </summary>
     [Serializable]
-    internal sealed class ewj : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, UnaryOperator, Folder.Folded<Expression, IEnumerable<CodeViewModels.Container>>, ImmutableArray<Position>, IEnumerable<CodeViewModels.Container>>
+    internal sealed class UnaryExpressionHandler : OptimizedClosures.FSharpFunc<Vallavan.Semantics.NodePath, UnaryOperator, Folder.Folded<Expression, IEnumerable<CodeViewModels.Container>>, ImmutableArray<Position>, IEnumerable<CodeViewModels.Container>>
     {
       [DebuggerNonUserCode]
-      internal ewj()
+      internal UnaryExpressionHandler()
       {
       }
 
@@ -702,18 +702,18 @@ namespace Vallavan.Prism.ViewModel
         ImmutableArray<Position> p)
       {
         var position = p[0];
-        return (IEnumerable<CodeViewModels.Container>) new CodeViewModels.ewi(op, eacc, position, (IEnumerator<CodeViewModels.Container>) null, 0, (CodeViewModels.Container) null);
+        return (IEnumerable<CodeViewModels.Container>) new CodeViewModels.UnaryExpressionSequence(op, eacc, position, (IEnumerator<CodeViewModels.Container>) null, 0, (CodeViewModels.Container) null);
       }
 
       /// <summary>
       /// Shared single instance, since no state is captured.
       /// </summary>
-      internal static readonly CodeViewModels.ewj kgl = new CodeViewModels.ewj();
+      internal static readonly CodeViewModels.UnaryExpressionHandler Instance = new CodeViewModels.UnaryExpressionHandler();
     }
 
     [Serializable]
     [CompilationMapping(SourceConstructFlags.Closure)]
-    internal sealed partial class ewk : GeneratedSequenceBase<CodeViewModels.Container>
+    internal sealed partial class BinaryExpressionSequence : GeneratedSequenceBase<CodeViewModels.Container>
     {
       /// <summary>
       /// Binary expression sequence. It holds both folded operands, the operator and its position.
@@ -739,7 +739,7 @@ namespace Vallavan.Prism.ViewModel
       /// The enumerator slots and state are passed in so that a new instance can start at pc 0 with
       /// both slots empty.
       /// </summary>
-      public ewk(
+      public BinaryExpressionSequence(
         Folder.Folded<Expression, IEnumerable<CodeViewModels.Container>> e1acc,
         BinaryOperator op,
         Folder.Folded<Expression, IEnumerable<CodeViewModels.Container>> e2acc,
