@@ -54,7 +54,7 @@ namespace Vallavan.Prism.ViewModel
     }
 
     /// <summary>
-    /// Compares field by field in the order dcq, dcr, dcs, dct, then continues through the middle
+    /// Compares field by field in the order references, client, unidentified, ocx, then continues through the middle
     /// and tail helpers; the first differing field decides. Each step yields -1, 0 or 1.
     /// </summary>
     internal static int CompareWithComparer(ScanCounts @this, ScanCounts obj, Unit unitVar)
@@ -106,7 +106,7 @@ namespace Vallavan.Prism.ViewModel
     }
 
     /// <summary>
-    /// Same field order as CompareWithComparer: dcq to dct here, then dcu to dcx, then dcy to ddb.
+    /// Same field order as CompareWithComparer: references to ocx here, then signed to nativeCom, then high to replaced.
     /// </summary>
     internal static int CompareCounts(ScanCounts @this, ScanCounts objTemp, Unit unitVar)
     {
@@ -126,7 +126,7 @@ namespace Vallavan.Prism.ViewModel
     }
 
     /// <summary>
-    /// Folds every field from ddb back to dco into one value. Each step mixes the running value by
+    /// Folds every field from replaced back to types into one value. Each step mixes the running value by
     /// shifting and adding, so swapping two field values generally changes the hash. The arithmetic
     /// wraps on overflow without raising an error.
     /// </summary>

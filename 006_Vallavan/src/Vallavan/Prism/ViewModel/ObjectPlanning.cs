@@ -451,8 +451,6 @@ namespace Vallavan.Prism.ViewModel
 			}
 		}
 
-		internal ObjectVerdict dcj => verdict;
-
 		public ObjectVerdict Verdict
 		{
 			get
@@ -742,22 +740,6 @@ namespace Vallavan.Prism.ViewModel
 				return replaced;
 			}
 		}
-
-		// The compiled record's field names, in field order, as the comparison and hashing helpers read them.
-		internal int dco => types;
-		internal int dcp => objects;
-		internal int dcq => references;
-		internal int dcr => client;
-		internal int dcs => unidentified;
-		internal int dct => ocx;
-		internal int dcu => signed;
-		internal int dcv => events;
-		internal int dcw => dotNetInterop;
-		internal int dcx => nativeCom;
-		internal int dcy => high;
-		internal int dcz => medium;
-		internal int dda => low;
-		internal int ddb => replaced;
 
 		// Objects whose availability on the client is unknown: the unidentified count.
 		public int Unknown => unidentified;
