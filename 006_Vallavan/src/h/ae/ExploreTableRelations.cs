@@ -1625,7 +1625,7 @@ namespace h.ae
         // A row without a navigation target always counts as another row. Otherwise the target
         // name is compared case-insensitively with the current card name, read through the
         // reference at call time.
-        return target == null || !StringComparer.OrdinalIgnoreCase.Equals(target.Value.ksv, this.nameText.contents);
+        return target == null || !StringComparer.OrdinalIgnoreCase.Equals(target.Value.TargetTable, this.nameText.contents);
       }
     }
 

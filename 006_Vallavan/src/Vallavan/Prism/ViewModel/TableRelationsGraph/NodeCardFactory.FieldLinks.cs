@@ -5,104 +5,80 @@ using Microsoft.FSharp.Collections;
 namespace Vallavan.Prism.ViewModel.TableRelationsGraph {
   public static partial class NodeCardFactory {
     public sealed partial class NodeCardData {
-      // The compiled record's field names (fields 0-20 in order), kept in the slots that
-      // NodeCardFactory.NodeCardData.cs declares: the selection pair, selection notifier, navigation callback,
-      // back-edge notifier and the collapse flag/toggle share the slots of the same types there.
-      internal string kte { get => this.id; set => this.id = value; }
-      internal string ktf { get => this.name; set => this.name = value; }
-      internal string ktg { get => this.kindLabel; set => this.kindLabel = value; }
-      internal string kth { get => this.subtitle; set => this.subtitle = value; }
-      internal global::System.Windows.Media.Color kti { get => this.kindAccent; set => this.kindAccent = value; }
-      internal int ktj { get => this.inUnexplored; set => this.inUnexplored = value; }
-      internal int ktk { get => this.outUnexplored; set => this.outUnexplored = value; }
-      internal bool ktl { get => this.isOrigin; set => this.isOrigin = value; }
-      internal bool ktm { get => this.isContext; set => this.isContext = value; }
-      internal bool ktn { get => this.isHistoric; set => this.isHistoric = value; }
-      internal bool kto { get => this.showCounters; set => this.showCounters = value; }
-      internal bool ktp { get => this.showKindChip; set => this.showKindChip = value; }
-      internal FSharpFunc<global::Vallavan.Prism.ViewModel.GraphControl.DirectionChoice, Unit> ktq { get => this.onExplore; set => this.onExplore = value; }
-      internal FSharpFunc<Unit, bool> ktr { get => this.tooltipsEnabled; set => this.tooltipsEnabled = value; }
-      internal FSharpFunc<bool, Unit> kts { get => this.onTooltipOpenChanged; set => this.onTooltipOpenChanged = value; }
-      internal FSharpOption<global::System.ComponentModel.INotifyPropertyChanged> ktt { get => this.changeSource; set => this.changeSource = value; }
-      internal FSharpList<global::Vallavan.Prism.ViewModel.TableRelationsGraph.NodeCardFactory.RelatedFieldRow> ktu { get => this.relatedFields; set => this.relatedFields = value; }
-      internal FSharpFunc<global::System.Tuple<string, string, FSharpOption<string>>, Unit> ktv { get => this.onFieldLinkClick; set => this.onFieldLinkClick = value; }
-      internal FSharpOption<global::Microsoft.FSharp.Control.IEvent<global::Microsoft.FSharp.Control.FSharpHandler<global::System.Tuple<string, FSharpOption<string>>>, global::System.Tuple<string, FSharpOption<string>>>> ktw { get => this.hoverTargetChanged; set => this.hoverTargetChanged = value; }
-      internal bool ktx { get => this.isMarked; set => this.isMarked = value; }
-      internal FSharpFunc<Unit, Unit> kty { get => this.onActivate; set => this.onActivate = value; }
       /// <summary>
       /// Keeps all public and non-public fields and properties of this type from being trimmed,
       /// because ToString formats the record through reflection with "%+A".
       /// </summary>
       [global::System.Diagnostics.CodeAnalysis.DynamicDependency(global::System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.PublicFields | global::System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.NonPublicFields | global::System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.PublicProperties | global::System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.NonPublicProperties, typeof(global::Vallavan.Prism.ViewModel.TableRelationsGraph.NodeCardFactory.NodeCardData) )]
       public NodeCardData(string id, string name, string kindLabel, string subtitle, global::System.Windows.Media.Color kindAccent, int inUnexplored, int outUnexplored, bool isOrigin, bool isContext, bool isHistoric, bool showCounters, bool showKindChip, FSharpFunc<global::Vallavan.Prism.ViewModel.GraphControl.DirectionChoice, Unit> onExplore, FSharpFunc<Unit, bool> isSelected, FSharpFunc<bool, Unit> toggleSelection, FSharpOption<global::System.ComponentModel.INotifyPropertyChanged> selectionNotifier, FSharpList<global::Vallavan.Prism.ViewModel.TableRelationsGraph.NodeCardFactory.RelatedFieldRow> relatedFields, FSharpFunc<global::System.Tuple<string, string, FSharpOption<string>>, Unit> onNavigateToNode, FSharpOption<global::Microsoft.FSharp.Control.IEvent<global::Microsoft.FSharp.Control.FSharpHandler<global::System.Tuple<string, FSharpOption<string>>>, global::System.Tuple<string, FSharpOption<string>>>> highlightBackEdgesNotifier, bool isCollapsed, FSharpFunc<Unit, Unit> onToggleCollapsed) {
-        this.kte = id;
-        this.ktf = name;
-        this.ktg = kindLabel;
-        this.kth = subtitle;
-        this.kti = kindAccent;
-        this.ktj = inUnexplored;
-        this.ktk = outUnexplored;
-        this.ktl = isOrigin;
-        this.ktm = isContext;
-        this.ktn = isHistoric;
-        this.kto = showCounters;
-        this.ktp = showKindChip;
-        this.ktq = onExplore;
-        this.ktr = isSelected;
-        this.kts = toggleSelection;
-        this.ktt = selectionNotifier;
-        this.ktu = relatedFields;
-        this.ktv = onNavigateToNode;
-        this.ktw = highlightBackEdgesNotifier;
-        this.ktx = isCollapsed;
-        this.kty = onToggleCollapsed;
+        this.id = id;
+        this.name = name;
+        this.kindLabel = kindLabel;
+        this.subtitle = subtitle;
+        this.kindAccent = kindAccent;
+        this.inUnexplored = inUnexplored;
+        this.outUnexplored = outUnexplored;
+        this.isOrigin = isOrigin;
+        this.isContext = isContext;
+        this.isHistoric = isHistoric;
+        this.showCounters = showCounters;
+        this.showKindChip = showKindChip;
+        this.onExplore = onExplore;
+        this.tooltipsEnabled = isSelected;
+        this.onTooltipOpenChanged = toggleSelection;
+        this.changeSource = selectionNotifier;
+        this.relatedFields = relatedFields;
+        this.onFieldLinkClick = onNavigateToNode;
+        this.hoverTargetChanged = highlightBackEdgesNotifier;
+        this.isMarked = isCollapsed;
+        this.onActivate = onToggleCollapsed;
       }
       [global::System.Diagnostics.DebuggerNonUserCode, global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Field, 13 )]
       public FSharpFunc<Unit, bool> IsSelected {
         get {
-          return ktr;
+          return tooltipsEnabled;
         }
       }
       [global::System.Diagnostics.DebuggerNonUserCode, global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Field, 14 )]
       public FSharpFunc<bool, Unit> ToggleSelection {
         get {
-          return kts;
+          return onTooltipOpenChanged;
         }
       }
       [global::System.Diagnostics.DebuggerNonUserCode, global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Field, 15 )]
       public FSharpOption<global::System.ComponentModel.INotifyPropertyChanged> SelectionNotifier {
         get {
-          return ktt;
+          return changeSource;
         }
       }
       [global::System.Diagnostics.DebuggerNonUserCode, global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Field, 16 )]
       public FSharpList<global::Vallavan.Prism.ViewModel.TableRelationsGraph.NodeCardFactory.RelatedFieldRow> RelatedFields {
         get {
-          return ktu;
+          return relatedFields;
         }
       }
       [global::System.Diagnostics.DebuggerNonUserCode, global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Field, 17 )]
       public FSharpFunc<global::System.Tuple<string, string, FSharpOption<string>>, Unit> OnNavigateToNode {
         get {
-          return ktv;
+          return onFieldLinkClick;
         }
       }
       [global::System.Diagnostics.DebuggerNonUserCode, global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Field, 18 )]
       public FSharpOption<global::Microsoft.FSharp.Control.IEvent<global::Microsoft.FSharp.Control.FSharpHandler<global::System.Tuple<string, FSharpOption<string>>>, global::System.Tuple<string, FSharpOption<string>>>> HighlightBackEdgesNotifier {
         get {
-          return ktw;
+          return hoverTargetChanged;
         }
       }
       [global::System.Diagnostics.DebuggerNonUserCode, global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Field, 19 )]
       public bool IsCollapsed { 
         get {
-          return ktx;
+          return isMarked;
         }
       }
       [global::System.Diagnostics.DebuggerNonUserCode, global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Field, 20 )]
       public FSharpFunc<Unit, Unit> OnToggleCollapsed {
         get {
-          return kty;
+          return onActivate;
         }
       }
       public override string ToString() {
@@ -289,7 +265,7 @@ namespace Vallavan.Prism.ViewModel.TableRelationsGraph {
         // Passes (target node id, this card's name, optional target field) to the navigation
         // callback; the middle item is always the card's own name, so the receiver learns which
         // card the jump started from.
-        return this.data.ktv.Invoke(new Tuple<string, string, FSharpOption<string>>(this.nav.ksv, this.data.ktf, this.nav.ksw));
+        return this.data.OnNavigateToNode.Invoke(new Tuple<string, string, FSharpOption<string>>(this.nav.TargetTable, this.data.Name, this.nav.RelatedField));
       }
     }
     

@@ -171,7 +171,7 @@ public static partial class NodeCardFactory
             {
                 // On the owning thread the highlight is redrawn at once, so the card reflects the
                 // new selection before this handler returns.
-                NodeCardFactory.ksr(data, accentBr, baseStrokeBr, root, null);
+                NodeCardFactory.ApplySelectionStroke(data, accentBr, baseStrokeBr, root, null);
                 return;
             }
 
@@ -205,7 +205,7 @@ public static partial class NodeCardFactory
 
         internal void Invoke()
         {
-            NodeCardFactory.ksr(data, accentBr, baseStrokeBr, root, null);
+            NodeCardFactory.ApplySelectionStroke(data, accentBr, baseStrokeBr, root, null);
         }
     }
 
@@ -344,7 +344,7 @@ public static partial class NodeCardFactory
             // Redraws right after subscribing so a selection change made while the card was off
             // screen is picked up. The redraw runs on the Loaded event's thread, so no dispatch is
             // needed here.
-            NodeCardFactory.ksr(data, accentBr, baseStrokeBr, root, null);
+            NodeCardFactory.ApplySelectionStroke(data, accentBr, baseStrokeBr, root, null);
             return null;
         }
     }

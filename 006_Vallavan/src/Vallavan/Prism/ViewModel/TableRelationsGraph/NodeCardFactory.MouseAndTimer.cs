@@ -28,9 +28,9 @@ namespace Vallavan.Prism.ViewModel.TableRelationsGraph
         // A null source becomes an empty key, so IsFieldMatch never gets a null source from here.
         string srcKey = source == null ? "" : source.ToLowerInvariant();
         bool flashed = false;
-        // With no rows, or when data.ktx is set, nothing is flashed, but the pulse below still
+        // With no rows, or when data.IsCollapsed is set, nothing is flashed, but the pulse below still
         // runs.
-        if (backEdgeRows.Count > 0 && !data.ktx)
+        if (backEdgeRows.Count > 0 && !data.IsCollapsed)
         {
           foreach (Tuple<Panel, string, string> row in backEdgeRows)
           {
@@ -62,7 +62,7 @@ namespace Vallavan.Prism.ViewModel.TableRelationsGraph
           }
         }
 
-        kss(root, pulseEffect, null);
+        PulseCard(root, pulseEffect, null);
         return null;
       }
     }
@@ -252,8 +252,8 @@ namespace Vallavan.Prism.ViewModel.TableRelationsGraph
 
         // Marking the event handled stops the click from going on to the card's children.
         e.Handled = true;
-        FSharpFunc<bool, Unit> func = data.kts;
-        // The Shift state is read at click time and passed on to data.kts.
+        FSharpFunc<bool, Unit> func = data.ToggleSelection;
+        // The Shift state is read at click time and passed on to data.ToggleSelection.
         return func.Invoke(Keyboard.Modifiers.HasFlag(ModifierKeys.Shift));
       }
     }

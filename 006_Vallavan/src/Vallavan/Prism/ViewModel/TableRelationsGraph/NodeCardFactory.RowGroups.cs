@@ -340,11 +340,6 @@ public static partial class NodeCardFactory {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal bool isTargetShown;
 
-        // The compiled record's field names, as the card's click handlers read them.
-        internal string ksv => targetTable;
-        internal FSharpOption<string> ksw => relatedField;
-        internal bool ksx => isTargetShown;
-
         [CompilationMapping(SourceConstructFlags.Field, 0)]
         public string TargetTable {
             [DebuggerNonUserCode]

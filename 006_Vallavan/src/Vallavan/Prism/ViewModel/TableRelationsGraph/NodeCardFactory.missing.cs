@@ -14,7 +14,7 @@ public static partial class NodeCardFactory
     /// Redraws a card's stroke for its selection state: a selected card gets the accent stroke,
     /// otherwise the base stroke it was built with (none when that is null).
     /// </summary>
-    internal static void ksr(NodeCardData data, Brush accentBr, Brush baseStrokeBr, Border root, Unit _)
+    internal static void ApplySelectionStroke(NodeCardData data, Brush accentBr, Brush baseStrokeBr, Border root, Unit _)
     {
         if (data.IsSelected.Invoke(null))
         {
@@ -32,7 +32,7 @@ public static partial class NodeCardFactory
     /// Pulses the card once with the given glow: the effect fades out, then the card's own effect
     /// comes back.
     /// </summary>
-    internal static void kss(Border root, DropShadowEffect pulseEffect, Unit _)
+    internal static void PulseCard(Border root, DropShadowEffect pulseEffect, Unit _)
     {
         Effect previous = root.Effect;
         DropShadowEffect pulse = pulseEffect.IsFrozen ? pulseEffect.Clone() : pulseEffect;
