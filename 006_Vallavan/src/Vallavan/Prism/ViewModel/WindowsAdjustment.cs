@@ -33,12 +33,6 @@ public sealed class WindowSnapshot : IEquatable<WindowSnapshot>, IStructuralEqua
 
     public double Height { get; }
 
-    // The snapshot's parts under the names the assistant's commands and comparisons read.
-    internal double ixm => this.Left;
-    internal double ixn => this.Top;
-    internal double ixo => this.Width;
-    internal double ixp => this.Height;
-
     /// <summary>
     /// Lists every property by name.
     /// </summary>
@@ -278,16 +272,13 @@ public class WindowsAdjustmentViewModel : Vallavan.Prism.Mvvm.ViewModels.ViewMod
     internal static WeakWindowsSet windowsWithDisabledToolTips;
 
     /// <summary>Set to 2 once the set of windows with disabled tool tips exists.</summary>
-    internal static int ixr;
+    internal static int windowsWithDisabledToolTipsInit;
 
     /// <summary>The assistant, on the window given (or none selected yet).</summary>
     public WindowsAdjustmentViewModel(Window selectedWindow)
     {
         this.SelectedWindow = selectedWindow;
     }
-
-    /// <summary>The selected window, as the assistant's commands read it.</summary>
-    internal Window ixq => this.window;
 
     /// <summary>
     /// Scans Application.Current.Windows on every read, so it must be read on the UI thread.

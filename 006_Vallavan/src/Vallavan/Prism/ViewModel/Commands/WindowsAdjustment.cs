@@ -13,14 +13,14 @@ namespace Vallavan.Prism.ViewModel.Commands
   static class WindowsAdjustment
   {
     /// <summary>
-    /// The set must be assigned before ixr is written as 2. The volatile write makes any reader
+    /// The set must be assigned before windowsWithDisabledToolTipsInit is written as 2. The volatile write makes any reader
     /// that sees 2 also see the set.
     /// </summary>
     static WindowsAdjustment()
     {
       WindowsAdjustmentViewModel.windowsWithDisabledToolTips = new WeakWindowsSet();
       {
-        System.Threading.Volatile.Write(ref WindowsAdjustmentViewModel.ixr,2);
+        System.Threading.Volatile.Write(ref WindowsAdjustmentViewModel.windowsWithDisabledToolTipsInit,2);
       }
     }
   
@@ -107,12 +107,12 @@ internal static int initialized;
         this.@_ = @_;
       }
       /// <summary>
-      /// Enabled only while ixq is set; the command parameter is ignored. The other Can* commands
+      /// Enabled only while SelectedWindow is set; the command parameter is ignored. The other Can* commands
       /// below follow the same rule.
       /// </summary>
       public override bool Invoke(object parameter)
       {
-        Window window = @_.ixq;
+        Window window = @_.SelectedWindow;
         int missing;
         if ((object)window==null)
         {
@@ -135,13 +135,13 @@ internal static int initialized;
         this.@_ = @_;
       }
       /// <summary>
-      /// Moves only: Left comes from ixm and Top from ixn, and the size is left alone. This relies
-      /// on CanExecute for ixq being set.
+      /// Moves only: Left comes from Left and Top from Top, and the size is left alone. This relies
+      /// on CanExecute for SelectedWindow being set.
       /// </summary>
       public override Microsoft.FSharp.Core.Unit Invoke(object parameter)
       {
-        @_.ixq.Left=@_.selectedWindowSnapshot.Value.ixm;
-        @_.ixq.Top=@_.selectedWindowSnapshot.Value.ixn;
+        @_.SelectedWindow.Left=@_.selectedWindowSnapshot.Value.Left;
+        @_.SelectedWindow.Top=@_.selectedWindowSnapshot.Value.Top;
         return null;
       }
     }
@@ -156,7 +156,7 @@ internal static int initialized;
       }
       public override bool Invoke(object parameter)
       {
-        Window window = @_.ixq;
+        Window window = @_.SelectedWindow;
         int missing;
         if ((object)window==null)
         {
@@ -179,12 +179,12 @@ internal static int initialized;
         this.@_ = @_;
       }
       /// <summary>
-      /// Resizes only: Width comes from ixo and Height from ixp, and the position is left alone.
+      /// Resizes only: Width comes from Width and Height from Height, and the position is left alone.
       /// </summary>
       public override Microsoft.FSharp.Core.Unit Invoke(object parameter)
       {
-        ((FrameworkElement)@_.ixq).Width=@_.selectedWindowSnapshot.Value.ixo;
-        ((FrameworkElement)@_.ixq).Height=@_.selectedWindowSnapshot.Value.ixp;
+        ((FrameworkElement)@_.SelectedWindow).Width=@_.selectedWindowSnapshot.Value.Width;
+        ((FrameworkElement)@_.SelectedWindow).Height=@_.selectedWindowSnapshot.Value.Height;
         return null;
       }
     }
@@ -199,7 +199,7 @@ internal static int initialized;
       }
       public override bool Invoke(object parameter)
       {
-        Window window = @_.ixq;
+        Window window = @_.SelectedWindow;
         int missing;
         if ((object)window==null)
         {
@@ -223,7 +223,7 @@ internal static int initialized;
       }
       public override Microsoft.FSharp.Core.Unit Invoke(object parameter)
       {
-        WindowHelperExtensions.CenterOnScreen(@_.ixq,Microsoft.FSharp.Core.FSharpOption<bool>.Some(true));
+        WindowHelperExtensions.CenterOnScreen(@_.SelectedWindow,Microsoft.FSharp.Core.FSharpOption<bool>.Some(true));
         return null;
       }
     }
@@ -238,7 +238,7 @@ internal static int initialized;
       }
       public override bool Invoke(object parameter)
       {
-        Window window = @_.ixq;
+        Window window = @_.SelectedWindow;
         int missing;
         if ((object)window==null)
         {
@@ -266,8 +266,8 @@ internal static int initialized;
       /// </summary>
       public override Microsoft.FSharp.Core.Unit Invoke(object parameter)
       {
-        ((FrameworkElement)@_.ixq).Width=1280.0;
-        ((FrameworkElement)@_.ixq).Height=720.0;
+        ((FrameworkElement)@_.SelectedWindow).Width=1280.0;
+        ((FrameworkElement)@_.SelectedWindow).Height=720.0;
         return null;
       }
     }
@@ -282,7 +282,7 @@ internal static int initialized;
       }
       public override bool Invoke(object parameter)
       {
-        Window window = @_.ixq;
+        Window window = @_.SelectedWindow;
         int missing;
         if ((object)window==null)
         {
@@ -306,8 +306,8 @@ internal static int initialized;
       }
       public override Microsoft.FSharp.Core.Unit Invoke(object parameter)
       {
-        ((FrameworkElement)@_.ixq).Width=1920.0;
-        ((FrameworkElement)@_.ixq).Height=1080.0;
+        ((FrameworkElement)@_.SelectedWindow).Width=1920.0;
+        ((FrameworkElement)@_.SelectedWindow).Height=1080.0;
         return null;
       }
     }
@@ -322,7 +322,7 @@ internal static int initialized;
       }
       public override bool Invoke(object parameter)
       {
-        Window window = @_.ixq;
+        Window window = @_.SelectedWindow;
         int missing;
         if ((object)window==null)
         {
@@ -350,8 +350,8 @@ internal static int initialized;
       /// </summary>
       public override Microsoft.FSharp.Core.Unit Invoke(object parameter)
       {
-        ((FrameworkElement)@_.ixq).Width=((FrameworkElement)@_.ixq).Width*1.2;
-        ((FrameworkElement)@_.ixq).Height=((FrameworkElement)@_.ixq).Height*1.2;
+        ((FrameworkElement)@_.SelectedWindow).Width=((FrameworkElement)@_.SelectedWindow).Width*1.2;
+        ((FrameworkElement)@_.SelectedWindow).Height=((FrameworkElement)@_.SelectedWindow).Height*1.2;
         return null;
       }
     }
@@ -366,7 +366,7 @@ internal static int initialized;
       }
       public override bool Invoke(object parameter)
       {
-        Window window = @_.ixq;
+        Window window = @_.SelectedWindow;
         int missing;
         if ((object)window==null)
         {
@@ -394,8 +394,8 @@ internal static int initialized;
       /// </summary>
       public override Microsoft.FSharp.Core.Unit Invoke(object parameter)
       {
-        ((FrameworkElement)@_.ixq).Width=((FrameworkElement)@_.ixq).Width*0.8;
-        ((FrameworkElement)@_.ixq).Height=((FrameworkElement)@_.ixq).Height*0.8;
+        ((FrameworkElement)@_.SelectedWindow).Width=((FrameworkElement)@_.SelectedWindow).Width*0.8;
+        ((FrameworkElement)@_.SelectedWindow).Height=((FrameworkElement)@_.SelectedWindow).Height*0.8;
         return null;
       }
     }
@@ -406,7 +406,7 @@ internal static int initialized;
       public WindowsAdjustmentViewModel @this;
       public override bool Invoke(object parameter)
       {
-        Window window = @this.ixq;
+        Window window = @this.SelectedWindow;
         if ((object)window==null)
         {
           return false;
@@ -415,13 +415,13 @@ internal static int initialized;
         {
           // A value below 2 means the static constructor has not finished, so the shared set may
           // not be assigned yet.
-          if(System.Threading.Volatile.Read(ref WindowsAdjustmentViewModel.ixr)<2)
+          if(System.Threading.Volatile.Read(ref WindowsAdjustmentViewModel.windowsWithDisabledToolTipsInit)<2)
           {
             Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
           }
           // Once a window is in the set the command disables itself for that window. The set is
           // static, so this holds for every view model instance.
-          return !WindowsAdjustmentViewModel.windowsWithDisabledToolTips.Contains(@this.ixq);
+          return !WindowsAdjustmentViewModel.windowsWithDisabledToolTips.Contains(@this.SelectedWindow);
         }
       }
     }
@@ -432,14 +432,14 @@ internal static int initialized;
       public WindowsAdjustmentViewModel @this;
       public override Microsoft.FSharp.Core.Unit Invoke(object parameter)
       {
-        WindowHelperExtensions.SetToolTipsVisible(@this.ixq,false);
-        if(System.Threading.Volatile.Read(ref WindowsAdjustmentViewModel.ixr)<2)
+        WindowHelperExtensions.SetToolTipsVisible(@this.SelectedWindow,false);
+        if(System.Threading.Volatile.Read(ref WindowsAdjustmentViewModel.windowsWithDisabledToolTipsInit)<2)
         {
           Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
         }
         // The window is added before the notification so that the re-query below already sees it
         // in the set.
-        WindowsAdjustmentViewModel.windowsWithDisabledToolTips.Add(@this.ixq);
+        WindowsAdjustmentViewModel.windowsWithDisabledToolTips.Add(@this.SelectedWindow);
         // Raising the change for the command property makes bindings re-read the command, so its
         // enabled state reflects the updated set.
         @this.OnPropertyChanged("DisableToolTipsCommand");

@@ -8,15 +8,15 @@ namespace Vallavan.Prism.ViewModel.Comparisons
   static class WindowsAdjustment
   {
     /// <summary>
-    /// Orders by ixn, then ixo, then ixp, returning at the first nonzero result; ixm takes no part
+    /// Orders by Top, then Width, then Height, returning at the first nonzero result; Left takes no part
     /// in the ordering.
     /// </summary>
     internal static int CompareSnapshots(WindowSnapshot @this, WindowSnapshot obj, Unit unitVar) 
     {
       int topComparison;
       IComparer comparer = Microsoft.FSharp.Core.LanguagePrimitives.GenericComparer;
-      double left = (@this.ixn);
-      double right = (obj.ixn);
+      double left = (@this.Top);
+      double right = (obj.Top);
       int topResult;
       if (left<right)
       {
@@ -50,10 +50,10 @@ namespace Vallavan.Prism.ViewModel.Comparisons
         }
         else
         {
-          // From here on, this branch runs only when the ixn values compare equal.
+          // From here on, this branch runs only when the Top values compare equal.
           comparer=Microsoft.FSharp.Core.LanguagePrimitives.GenericComparer;
-          left = (@this.ixo);
-          right = (obj.ixo);
+          left = (@this.Width);
+          right = (obj.Width);
           int widthResult;
           if (left<right)
           {
@@ -86,8 +86,8 @@ namespace Vallavan.Prism.ViewModel.Comparisons
             else
             {
               comparer = Microsoft.FSharp.Core.LanguagePrimitives.GenericComparer;
-              left = (@this.ixp);
-              right = (obj.ixp);
+              left = (@this.Height);
+              right = (obj.Height);
               if (left<right)
               {
                 heightComparison = -1;
@@ -119,8 +119,8 @@ namespace Vallavan.Prism.ViewModel.Comparisons
     internal static int CompareSnapshotsWithComparer(IComparer comp, WindowSnapshot @this, WindowSnapshot objTemp, Unit unitVar) 
     {
       int topComparison;
-      double left = (@this.ixn);
-      double right = (objTemp.ixn);
+      double left = (@this.Top);
+      double right = (objTemp.Top);
       int topResult;
       if (left<right)
       {
@@ -152,8 +152,8 @@ namespace Vallavan.Prism.ViewModel.Comparisons
         }
         else
         {
-          left = (@this.ixo);
-          right = (objTemp.ixo);
+          left = (@this.Width);
+          right = (objTemp.Width);
           int widthResult;
           if (left<right)
           {
@@ -185,8 +185,8 @@ namespace Vallavan.Prism.ViewModel.Comparisons
             }
             else
             {
-              left = (@this.ixp);
-              right = (objTemp.ixp);
+              left = (@this.Height);
+              right = (objTemp.Height);
               if (left<right)
               {
                 heightComparison = -1;
@@ -212,13 +212,13 @@ namespace Vallavan.Prism.ViewModel.Comparisons
     }
   
     /// <summary>
-    /// Compares all four values, ixm first. A NaN matches only another NaN: NaN vs NaN gives true,
+    /// Compares all four values, Left first. A NaN matches only another NaN: NaN vs NaN gives true,
     /// NaN vs 1.0 gives false.
     /// </summary>
     internal static bool EqualsSnapshot(WindowSnapshot @this, WindowSnapshot obj, Unit unitVar) 
     {
-      double left = (@this.ixm);
-      double right = (obj.ixm);
+      double left = (@this.Left);
+      double right = (obj.Left);
       bool leftEqual;
       if (left==right)
       {
@@ -234,8 +234,8 @@ namespace Vallavan.Prism.ViewModel.Comparisons
       }
       if (leftEqual)
       {
-        left = (@this.ixn);
-        right = (obj.ixn);
+        left = (@this.Top);
+        right = (obj.Top);
         bool topEqual;
         if (left==right)
         {
@@ -251,8 +251,8 @@ namespace Vallavan.Prism.ViewModel.Comparisons
         }
         if (topEqual)
         {
-          left = (@this.ixo);
-          right = (obj.ixo);
+          left = (@this.Width);
+          right = (obj.Width);
           bool widthEqual;
           if (left==right)
           {
@@ -268,8 +268,8 @@ namespace Vallavan.Prism.ViewModel.Comparisons
           }
           if (widthEqual)
           {
-            left = (@this.ixp);
-            right = (obj.ixp);
+            left = (@this.Height);
+            right = (obj.Height);
             if (left==right)
             {
               return true;
