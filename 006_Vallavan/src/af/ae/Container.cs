@@ -1948,11 +1948,11 @@ namespace af.ae
         internal static Vallavan.Prism.Mvvm.ViewModels.Al.Outline.OutlineFilterItemViewModel CreateFilterItem(Vallavan.Prism.ViewModel.OutlineFilterViewModel @this, Vallavan.Prism.ViewModel.OutlineFilterTypeInfo info)
         {
             return new Vallavan.Prism.Mvvm.ViewModels.Al.Outline.OutlineFilterItemViewModel(
-                info.iwr,
-                info.iws,
-                info.iwv,
-                info.iww,
-                @this.typeCounts[info.iwr],
+                info.Type,
+                info.Name,
+                info.IconKey,
+                info.AutomationId,
+                @this.typeCounts[info.Type],
                 new Func<bool>(new h.ae.Container.TypeToggleGetter { @this = @this, info = info }.Invoke),
                 new Action<bool>(new h.ae.Container.TypeToggleSetter { @this = @this, info = info }.Invoke)
             );
@@ -1974,7 +1974,7 @@ namespace af.ae
 
                 Vallavan.Prism.Mvvm.ViewModels.Al.Object.FilterOption<Vallavan.Prism.Mvvm.ViewModels.Al.Object.ObsoleteStateFilterMode> filterOption = array[i];
 
-                if (filterOption.Value == @this.state.iwz)
+                if (filterOption.Value == @this.state.ObsoleteState)
                 {
                     return array[i];
                 }
@@ -2041,7 +2041,7 @@ namespace af.ae
                 if (string.Equals(presetName, option.Value)
                     && LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<FSharpSet<Vallavan.Prism.ViewModel.OutlineFilterType>>(shownTypes, shown))
                 {
-                    matches = LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<FSharpSet<Vallavan.Prism.ViewModel.ProcedureAccess>>(shownInProcedureViewMode, @this.state.iwy);
+                    matches = LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<FSharpSet<Vallavan.Prism.ViewModel.ProcedureAccess>>(shownInProcedureViewMode, @this.state.AccessToHide);
                 }
                 else
                 {
