@@ -547,7 +547,7 @@ public sealed partial class ObjectIndexLevelViewModel : global::Vallavan.Prism.M
       }
       // Each read builds a new command, so bindings that compare command instances see a different
       // object every time.
-      return new RelayCommand<object>(global::h.ab.ObjectIndexViewSettings.ivy<object>(this), global::Microsoft.FSharp.Core.FSharpOption<global::Microsoft.FSharp.Core.FSharpFunc<object, bool>>.Some(global::h.ab.ObjectIndexViewSettings.ivx<object>()));
+      return new RelayCommand<object>(global::h.ab.ObjectIndexViewSettings.ChooseSorting<object>(this), global::Microsoft.FSharp.Core.FSharpOption<global::Microsoft.FSharp.Core.FSharpFunc<object, bool>>.Some(global::h.ab.ObjectIndexViewSettings.CanChooseSorting<object>()));
     }
   }
   /// <summary>
@@ -580,7 +580,7 @@ public sealed partial class ObjectIndexLevelViewModel : global::Vallavan.Prism.M
         global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailInit();
       } else {
       }
-      return new RelayCommand<object>(global::h.ab.ObjectIndexViewSettings.iwa<object>(this), global::Microsoft.FSharp.Core.FSharpOption<global::Microsoft.FSharp.Core.FSharpFunc<object, bool>>.Some(global::h.ab.ObjectIndexViewSettings.ivz<object>(this)));
+      return new RelayCommand<object>(global::h.ab.ObjectIndexViewSettings.MoveUp<object>(this), global::Microsoft.FSharp.Core.FSharpOption<global::Microsoft.FSharp.Core.FSharpFunc<object, bool>>.Some(global::h.ab.ObjectIndexViewSettings.CanMoveUp<object>(this)));
     }
   }
   public RelayCommand<object> CanMoveDownCommand {
@@ -589,7 +589,7 @@ public sealed partial class ObjectIndexLevelViewModel : global::Vallavan.Prism.M
         global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailInit();
       } else {
       }
-      return new RelayCommand<object>(global::h.ab.ObjectIndexViewSettings.iwc<object>(this), global::Microsoft.FSharp.Core.FSharpOption<global::Microsoft.FSharp.Core.FSharpFunc<object, bool>>.Some(global::h.ab.ObjectIndexViewSettings.iwb<object>(this)));
+      return new RelayCommand<object>(global::h.ab.ObjectIndexViewSettings.MoveDown<object>(this), global::Microsoft.FSharp.Core.FSharpOption<global::Microsoft.FSharp.Core.FSharpFunc<object, bool>>.Some(global::h.ab.ObjectIndexViewSettings.CanMoveDown<object>(this)));
     }
   }
 }

@@ -115,10 +115,10 @@ namespace h.ab
     internal static class ObjectIndexViewSettings
     {
         /// <summary>Choosing a sort is always possible.</summary>
-        internal static FSharpFunc<T, bool> ivx<T>() => FuncConvert.FromFunc<T, bool>(_ => true);
+        internal static FSharpFunc<T, bool> CanChooseSorting<T>() => FuncConvert.FromFunc<T, bool>(_ => true);
 
         /// <summary>Chooses the sort passed (anything else chooses none).</summary>
-        internal static FSharpFunc<T, Unit> ivy<T>(ObjectIndexLevelViewModel @this) =>
+        internal static FSharpFunc<T, Unit> ChooseSorting<T>(ObjectIndexLevelViewModel @this) =>
             FuncConvert.FromAction<T>(sorting =>
             {
                 @this.selectedSorting = TypeOperations.castAsOrNull<ObjectIndexSortViewModel>(sorting);
@@ -127,17 +127,17 @@ namespace h.ab
             });
 
         /// <summary>The second level can move up; the object level never moves.</summary>
-        internal static FSharpFunc<T, bool> ivz<T>(ObjectIndexLevelViewModel @this) =>
+        internal static FSharpFunc<T, bool> CanMoveUp<T>(ObjectIndexLevelViewModel @this) =>
             FuncConvert.FromFunc<T, bool>(_ => !@this.IsObjectLevel && @this.settings.Levels.IndexOf(@this) == 1);
 
-        internal static FSharpFunc<T, Unit> iwa<T>(ObjectIndexLevelViewModel @this) =>
+        internal static FSharpFunc<T, Unit> MoveUp<T>(ObjectIndexLevelViewModel @this) =>
             FuncConvert.FromAction<T>(_ => @this.Swap());
 
         /// <summary>The first level can move down; the object level never moves.</summary>
-        internal static FSharpFunc<T, bool> iwb<T>(ObjectIndexLevelViewModel @this) =>
+        internal static FSharpFunc<T, bool> CanMoveDown<T>(ObjectIndexLevelViewModel @this) =>
             FuncConvert.FromFunc<T, bool>(_ => !@this.IsObjectLevel && @this.settings.Levels.IndexOf(@this) == 0);
 
-        internal static FSharpFunc<T, Unit> iwc<T>(ObjectIndexLevelViewModel @this) =>
+        internal static FSharpFunc<T, Unit> MoveDown<T>(ObjectIndexLevelViewModel @this) =>
             FuncConvert.FromAction<T>(_ => @this.Swap());
     }
 }
