@@ -438,7 +438,7 @@ namespace h.ae
             {
                 this.@this.OnVisualNodePathShown();
                 NodePathViewModel viewModel = NodePathTranslation.toViewModel(MemoryManagement.Deref<WorkspaceViewModel>(this.@this.context.workspace).Context, this.@this.context.objectContext, false);
-                DatabaseTriggerEventStepViewModel node = NodePathStepViewModelMapExtensions.mnf(this.@this.@event, this.@this.fieldOpt);
+                DatabaseTriggerEventStepViewModel node = NodePathStepViewModelMapExtensions.databaseTriggerEventStep(this.@this.@event, this.@this.fieldOpt);
                 viewModel.Root.AddLastInChain(node);
                 return viewModel;
             }
@@ -498,7 +498,7 @@ namespace h.ae
             {
                 this.@this.OnVisualNodePathShown();
                 NodePathViewModel viewModel = NodePathTranslation.toViewModel(MemoryManagement.Deref<WorkspaceViewModel>(this.@this.context.workspace).Context, this.@this.context.objectContext, false);
-                PageTriggerEventStepViewModel node = NodePathStepViewModelMapExtensions.mng(this.@this.@event, this.@this.fieldOpt);
+                PageTriggerEventStepViewModel node = NodePathStepViewModelMapExtensions.pageTriggerEventStep(this.@this.@event, this.@this.fieldOpt);
                 viewModel.Root.AddLastInChain(node);
                 return viewModel;
             }

@@ -306,12 +306,12 @@ public static partial class NodePathViewModelTypeExtensions
             }
         }
 
-        DataTypeStepViewModel node = NodePathStepViewModelMapExtensions.mna(typeId, declarationRef);
+        DataTypeStepViewModel node = NodePathStepViewModelMapExtensions.builtInFunctionTypeStep(typeId, declarationRef);
 
         NodePathStepViewModel functionStep;
         if (scopeOpt == null)
         {
-            functionStep = NodePathStepViewModelMapExtensions.mnc(bifd);
+            functionStep = NodePathStepViewModelMapExtensions.staticBuiltInFunctionStep(bifd);
         }
         else
         {
@@ -322,11 +322,11 @@ public static partial class NodePathViewModelTypeExtensions
                 || ScopeModule.TryVariableLocalScope(s).IsSome
                 || ScopeModule.TryFieldScope(s).IsSome)
             {
-                functionStep = NodePathStepViewModelMapExtensions.mnd(bifd, scopeOpt);
+                functionStep = NodePathStepViewModelMapExtensions.instanceBuiltInFunctionStep(bifd, scopeOpt);
             }
             else if (ScopeModule.TryRecordScope(s).IsSome)
             {
-                functionStep = NodePathStepViewModelMapExtensions.mnc(bifd);
+                functionStep = NodePathStepViewModelMapExtensions.staticBuiltInFunctionStep(bifd);
             }
             else if (ScopeModule.TryObjectScope(s).IsSome)
             {

@@ -8,7 +8,7 @@ namespace Vallavan.Prism.ViewModel;
 [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Module)]
 public static class NamespaceNameViewModelMapExtensions
 {
-    public static NamespaceNameViewModel mno(IMemorySafeWorkspaceService workspaceService, global::Vallavan.Syntax.QualifiedName qname)
+    public static NamespaceNameViewModel ofQualifiedName(IMemorySafeWorkspaceService workspaceService, global::Vallavan.Syntax.QualifiedName qname)
     {
         // Identifiers are kept as a separate immutable array; fullName joins them with dots, e.g.
         // A, B, C gives "A.B.C".

@@ -22,14 +22,6 @@ public static partial class NodePathStepViewModelMapExtensions
   internal static string defaultSyntaxNameEvaluator(OutlineNodeKind nodeKind, NodePathStepViewModel node) =>
     nodeKindToSyntaxName(nodeKind);
 
-  /// <summary>The database trigger event step (its compiled name).</summary>
-  public static DatabaseTriggerEventStepViewModel mnf(DatabaseTriggerEvent dte, FSharpOption<Identifier> fieldOpt) =>
-    databaseTriggerEventStep(dte, fieldOpt);
-
-  /// <summary>The page trigger event step (its compiled name).</summary>
-  public static PageTriggerEventStepViewModel mng(PageTriggerEvent pte, FSharpOption<Identifier> fieldOpt) =>
-    pageTriggerEventStep(pte, fieldOpt);
-
   /// <summary>The property's name, when it has one.</summary>
   internal static FSharpValueOption<Identifier> propertyIdentifier(Property property) =>
     property.name() is { } id ? FSharpValueOption<Identifier>.NewValueSome(id) : FSharpValueOption<Identifier>.ValueNone;
@@ -96,7 +88,7 @@ public static partial class NodePathStepViewModelMapExtensions
   /// The data type step a built-in function's path starts from: the type, and the object the
   /// function is called on when it has one.
   /// </summary>
-  public static DataTypeStepViewModel mna(TypeId typeId, FSharpValueOption<QualifiedObjectReference> instanceObjectType) {
+  public static DataTypeStepViewModel builtInFunctionTypeStep(TypeId typeId, FSharpValueOption<QualifiedObjectReference> instanceObjectType) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.Type;
     return new DataTypeStepViewModel() {
       HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
@@ -109,11 +101,11 @@ public static partial class NodePathStepViewModelMapExtensions
   }
 
   /// <summary>A built-in function called on its type, not on a value.</summary>
-  public static NodePathStepViewModel mnc(BuiltInFunctionDefinition bifd) =>
+  public static NodePathStepViewModel staticBuiltInFunctionStep(BuiltInFunctionDefinition bifd) =>
     builtInFunctionStep(bifd, "Static method");
 
   /// <summary>A built-in function called on a value in scope (a variable, a field, the object).</summary>
-  public static NodePathStepViewModel mnd(BuiltInFunctionDefinition bifd, FSharpOption<ScopeModule.Scope> scope) =>
+  public static NodePathStepViewModel instanceBuiltInFunctionStep(BuiltInFunctionDefinition bifd, FSharpOption<ScopeModule.Scope> scope) =>
     builtInFunctionStep(bifd, "Method");
 
   internal static NodePathStepViewModel builtInFunctionStep(BuiltInFunctionDefinition bifd, string syntaxName) =>

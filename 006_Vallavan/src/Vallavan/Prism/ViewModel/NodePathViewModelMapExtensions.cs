@@ -68,19 +68,19 @@ public static class NodePathViewModelMapExtensions
       if (typeDefinition != null && typeDefinition.Value.Tag == 37)
         typeId = TypeId.Interface;
     }
-    DataTypeStepViewModel dataTypeStep = NodePathStepViewModelMapExtensions.mna(typeId, reference);
+    DataTypeStepViewModel dataTypeStep = NodePathStepViewModelMapExtensions.builtInFunctionTypeStep(typeId, reference);
     NodePathStepViewModel nodePathStepViewModel;
     if (scopeOpt == null)
-      nodePathStepViewModel = NodePathStepViewModelMapExtensions.mnc(bifd);
+      nodePathStepViewModel = NodePathStepViewModelMapExtensions.staticBuiltInFunctionStep(bifd);
     else
     {
       Scope scope = scopeOpt.Value;
       // The first three scope kinds give a step tied to the scope, the fourth gives the same step
       // as having no scope, and the fifth kind or any other throws.
       if (ScopeModule.__n5ed7c4179ea2645e91f7f32d(scope).Tag == 1 || ScopeModule.__na16188be5bb4a66ef763cf8c(scope).Tag == 1 || ScopeModule.__n3dae2c905c8337824f046698(scope).Tag == 1)
-        nodePathStepViewModel = NodePathStepViewModelMapExtensions.mnd(bifd, scopeOpt);
+        nodePathStepViewModel = NodePathStepViewModelMapExtensions.instanceBuiltInFunctionStep(bifd, scopeOpt);
       else if (ScopeModule.__n121b67b9ca1d865782ee7049(scope).Tag == 1)
-        nodePathStepViewModel = NodePathStepViewModelMapExtensions.mnc(bifd);
+        nodePathStepViewModel = NodePathStepViewModelMapExtensions.staticBuiltInFunctionStep(bifd);
       else if (ScopeModule.__nc162904b03e45d399bbea191(scope).Tag == 1)
         throw new Exception("Unexpected scope");
       else
@@ -96,7 +96,7 @@ public static class NodePathViewModelMapExtensions
       FSharpOption<QualifiedName> qualifiedName = compilationUnitInfo.Namespace;
       if (qualifiedName != null)
       {
-        namespce1 = NamespaceNameViewModelMapExtensions.mno(workspace, qualifiedName.Value);
+        namespce1 = NamespaceNameViewModelMapExtensions.ofQualifiedName(workspace, qualifiedName.Value);
         compilationUnit1 = FSharpOption<CompilationUnitInfo>.Some(compilationUnitInfo);
       }
     }
