@@ -11,9 +11,9 @@ public static partial class AsyncValueViewModelMapExtensions
   /// Wraps a typed async computation as an AsyncValueViewModel, boxing its result to object so one
   /// view model type can display any T.
   /// </summary>
-  public static AsyncValueViewModel ntw<T>(FSharpAsync<T> computation,[OptionalArgument] FSharpOption<CancellationToken> cancellationToken)
+  public static AsyncValueViewModel ofAsync<T>(FSharpAsync<T> computation,[OptionalArgument] FSharpOption<CancellationToken> cancellationToken)
   {
-    // Delay defers building the bound computation until it is run, so nothing starts when ntw
+    // Delay defers building the bound computation until it is run, so nothing starts when ofAsync
     // returns.
     FSharpRef<FSharpAsync<object>> untypedComputation =
       new FSharpRef<FSharpAsync<object>>(
@@ -23,6 +23,6 @@ public static partial class AsyncValueViewModelMapExtensions
               computation,
               FuncConvert.FromFunc<T, FSharpAsync<object>>(x => ExtraTopLevelOperators.DefaultAsyncBuilder.Return<object>(x))))));
 
-    return new AsyncValueViewModel(() => ntx(cancellationToken, untypedComputation, null));
+    return new AsyncValueViewModel(() => startAsTask(cancellationToken, untypedComputation, null));
   }
 }

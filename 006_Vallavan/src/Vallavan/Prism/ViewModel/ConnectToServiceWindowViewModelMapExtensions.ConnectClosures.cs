@@ -300,7 +300,7 @@ namespace Vallavan.Prism.ViewModel
             /// </summary>
             public override Unit Invoke(Unit _arg2)
             {
-                var tuple = MessageWindowViewModelMapExtensions.mqc(
+                var tuple = MessageWindowViewModelMapExtensions.createWindow(
                     prismService,
                     FSharpOption<string>.Some("Device code"),
                     FSharpOption<string>.Some(result.Message)

@@ -7,16 +7,9 @@ using ServiceInfo = global::Vallavan.Prism.BcService.BcServiceInfo.ServiceInfo;
 
 namespace Vallavan.Prism.ViewModel
 {
-    // The connect window module's functions under the names the open-from-service window calls them
-    // by, and the error's message (the connect view model's record words it).
+    // The error's message (the connect view model's record words it).
     public static partial class ConnectToServiceWindowViewModelMapExtensions
     {
-        public static FSharpAsync<ConnectResult> mpv(IPrismService prismService, WorkspaceSourceRef sourceRef, ServiceInfo serviceInfo, CredentialIdentifier identifier, [OptionalArgument] FSharpOption<bool> storeEntraCredentials) =>
-            ConnectToService(prismService, sourceRef, serviceInfo, identifier, storeEntraCredentials);
-
-        public static FSharpAsync<bool> mpw(IPrismService prismService, string connectionString) =>
-            CheckCosmoAlpacaApi(prismService, connectionString);
-
         public sealed partial class ConnectToServiceError
         {
             public string ErrorMessage() =>

@@ -15,7 +15,7 @@ public static partial class Map_AsyncValueViewModel
     /// <summary>
     /// Creates an AsyncValueViewModel from an FSharpAsync computation.
     /// </summary>
-    public static AsyncValueViewModel fcx<T>(
+    public static AsyncValueViewModel toAsyncValueViewModel<T>(
         FSharpAsync<T> computation,
         FSharpOption<CancellationToken>? cancellationToken = null)
     {
@@ -36,13 +36,13 @@ public static partial class Map_AsyncValueViewModel
         // The factory builds a new task on each call, so the computation starts only when the view
         // model invokes it. The optional cancellation token is passed through with it.
         return new AsyncValueViewModel(
-            new Func<System.Threading.Tasks.Task<object?>>(() => fcy(cancellationToken, untypedComputation, null)));
+            new Func<System.Threading.Tasks.Task<object?>>(() => startAsTask(cancellationToken, untypedComputation, null)));
     }
 
     /// <summary>
     /// Starts the boxed computation as a task under the given token (none: the default token).
     /// </summary>
-    internal static System.Threading.Tasks.Task<object?> fcy(
+    internal static System.Threading.Tasks.Task<object?> startAsTask(
         FSharpOption<CancellationToken>? cancellationToken,
         FSharpRef<FSharpAsync<object>> computation,
         FSharpOption<System.Threading.Tasks.TaskCreationOptions>? taskCreationOptions)
@@ -51,11 +51,11 @@ public static partial class Map_AsyncValueViewModel
     }
 
     /// <summary>
-    /// The view model of a computation whose result is shown when it completes (fcx under the name
+    /// The view model of a computation whose result is shown when it completes (toAsyncValueViewModel under the name
     /// its callers use).
     /// </summary>
     public static AsyncValueViewModel VoidReturnToUnitValueViewModel<T>(
         FSharpAsync<T> computation,
         FSharpOption<CancellationToken>? cancellationToken = null)
-        => fcx(computation, cancellationToken);
+        => toAsyncValueViewModel(computation, cancellationToken);
 }

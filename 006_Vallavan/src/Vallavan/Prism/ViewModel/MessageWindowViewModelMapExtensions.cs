@@ -17,7 +17,7 @@ public static class MessageWindowViewModelMapExtensions
     /// Returns the view model and the window together so the caller can show the window and still
     /// read or set the message afterwards.
     /// </summary>
-    public static global::System.Tuple<global::Vallavan.Prism.Mvvm.ViewModels.Windows.MessageWindowViewModel, global::System.Windows.Window> mqc(global::Vallavan.Prism.IPrismService context, [Microsoft.FSharp.Core.OptionalArgumentAttribute] global::Microsoft.FSharp.Core.FSharpOption<global::System.String> title, [Microsoft.FSharp.Core.OptionalArgumentAttribute] global::Microsoft.FSharp.Core.FSharpOption<global::System.String> message)
+    public static global::System.Tuple<global::Vallavan.Prism.Mvvm.ViewModels.Windows.MessageWindowViewModel, global::System.Windows.Window> createWindow(global::Vallavan.Prism.IPrismService context, [Microsoft.FSharp.Core.OptionalArgumentAttribute] global::Microsoft.FSharp.Core.FSharpOption<global::System.String> title, [Microsoft.FSharp.Core.OptionalArgumentAttribute] global::Microsoft.FSharp.Core.FSharpOption<global::System.String> message)
     {
         // A missing title becomes an empty string, since FSharpOption None is null here.
         string titleText = title != null ? title.Value : "";

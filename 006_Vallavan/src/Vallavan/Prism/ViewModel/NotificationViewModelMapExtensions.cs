@@ -155,18 +155,6 @@ public static partial class NotificationViewModelMapExtensions
             tag);
     }
 
-    /// <summary>The error notice under the names its callers use.</summary>
-    public static NotificationViewModel nwr(
-        NotificationCollectionViewModel @this,
-        string title,
-        [OptionalArgument] FSharpOption<string> message,
-        [OptionalArgument] FSharpOption<UIElement> messageUi,
-        [OptionalArgument] FSharpOption<bool> mouseDownCloses,
-        [OptionalArgument] FSharpOption<TimeSpan> closeAfter,
-        [OptionalArgument] FSharpOption<bool> focusWindow,
-        [OptionalArgument] FSharpOption<object> tag) =>
-        ErrorTrace(@this, title, message, messageUi, mouseDownCloses, closeAfter, focusWindow, tag);
-
     public static NotificationViewModel NotifyError(
         NotificationCollectionViewModel @this,
         string title,

@@ -79,7 +79,7 @@ namespace Vallavan.Prism.ViewModel
         FSharpResult<Credentials, MapConnectToServiceError> result = connected.Value;
         if (result.IsError)
         {
-          NotificationViewModelMapExtensions.nwr(this.@this.Notifications, "Unable to connect", null, FSharpOption<UIElement>.Some(CreateTroubleshootLink(this.prism, result.ErrorValue.ErrorMessage())), null, null, null, null);
+          NotificationViewModelMapExtensions.ErrorTrace(this.@this.Notifications, "Unable to connect", null, FSharpOption<UIElement>.Some(CreateTroubleshootLink(this.prism, result.ErrorValue.ErrorMessage())), null, null, null, null);
           return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }
 
@@ -92,7 +92,7 @@ namespace Vallavan.Prism.ViewModel
         {
           if (downloaded.IsError)
           {
-            NotificationViewModelMapExtensions.nwr(@this.Notifications, "Download failed", null, FSharpOption<UIElement>.Some(CreateTroubleshootLink(this.prism, "The symbol files could not be downloaded from the service.")), null, null, null, null);
+            NotificationViewModelMapExtensions.ErrorTrace(@this.Notifications, "Download failed", null, FSharpOption<UIElement>.Some(CreateTroubleshootLink(this.prism, "The symbol files could not be downloaded from the service.")), null, null, null, null);
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
           }
 
@@ -124,7 +124,7 @@ namespace Vallavan.Prism.ViewModel
         FSharpResult<Credentials, MapConnectToServiceError> result = connected.Value;
         if (result.IsError)
         {
-          NotificationViewModelMapExtensions.nwr(this.context.Notifications, "Unable to connect", null, FSharpOption<UIElement>.Some(CreateTroubleshootLink(this.context, result.ErrorValue.ErrorMessage())), null, null, null, null);
+          NotificationViewModelMapExtensions.ErrorTrace(this.context.Notifications, "Unable to connect", null, FSharpOption<UIElement>.Some(CreateTroubleshootLink(this.context, result.ErrorValue.ErrorMessage())), null, null, null, null);
           return AsyncPrimitives.MakeAsync<FSharpResult<Unit, Unit>>(new ReturnError(FSharpResult<Unit, Unit>.NewError(null)));
         }
 

@@ -142,7 +142,7 @@ namespace Vallavan.Prism.ViewModel
         // created or deleted.
         if (System.IO.File.Exists(targetFolder))
         {
-          NotificationViewModelMapExtensions.nwr(@this.Notifications, "Invalid path", FSharpOption<string>.Some("The target folder is a file"), null, null, null, null, null);
+          NotificationViewModelMapExtensions.ErrorTrace(@this.Notifications, "Invalid path", FSharpOption<string>.Some("The target folder is a file"), null, null, null, null, null);
           return FSharpResult<Unit, Unit>.NewError(null);
         }
 
@@ -161,7 +161,7 @@ namespace Vallavan.Prism.ViewModel
         // DownloadPath itself names a file, so no folder can be made under it.
         if (System.IO.File.Exists(@this.DownloadPath))
         {
-          NotificationViewModelMapExtensions.nwr(@this.Notifications, "Invalid path", FSharpOption<string>.Some("The download folder is a file"), null, null, null, null, null);
+          NotificationViewModelMapExtensions.ErrorTrace(@this.Notifications, "Invalid path", FSharpOption<string>.Some("The download folder is a file"), null, null, null, null, null);
           return FSharpResult<Unit, Unit>.NewError(null);
         }
 
@@ -303,7 +303,7 @@ namespace Vallavan.Prism.ViewModel
       }
       catch (Exception exception)
       {
-        NotificationViewModelMapExtensions.nwr(@this.Notifications, "Unable to create folder", FSharpOption<string>.Some(exception.Message), null, null, null, null, null);
+        NotificationViewModelMapExtensions.ErrorTrace(@this.Notifications, "Unable to create folder", FSharpOption<string>.Some(exception.Message), null, null, null, null, null);
         return FSharpResult<Unit, Unit>.NewError(null);
       }
     }
@@ -488,7 +488,7 @@ namespace Vallavan.Prism.ViewModel
       {
         // The hint derived from the connection string is awaited first. It is then passed to
         // TryParse as cosmoAlpacaHint.
-        FSharpAsync<bool> cosmoAlpacaHint = ConnectToServiceWindowViewModelMapExtensions.mpw(this.prism, this.connectionString);
+        FSharpAsync<bool> cosmoAlpacaHint = ConnectToServiceWindowViewModelMapExtensions.CheckCosmoAlpacaApi(this.prism, this.connectionString);
         return AsyncPrimitives.MakeAsync<Unit>(new BindConnectionHint(this.@this, this.connectionString, cosmoAlpacaHint));
       }
     }
@@ -844,7 +844,7 @@ namespace Vallavan.Prism.ViewModel
 
         // StoreEntraCredentials is forwarded as given. The connect result is handled in
         // BindDownloadCredentials.
-        FSharpAsync<FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>>> connect = ConnectToServiceWindowViewModelMapExtensions.mpv(this.prism, sourceRef, serviceInfo, identifier, FSharpOption<bool>.Some(this.@this.StoreEntraCredentials));
+        FSharpAsync<FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>>> connect = ConnectToServiceWindowViewModelMapExtensions.ConnectToService(this.prism, sourceRef, serviceInfo, identifier, FSharpOption<bool>.Some(this.@this.StoreEntraCredentials));
         return AsyncPrimitives.MakeAsync<Unit>(new BindDownloadCredentials(this.@this, this.prism, serviceInfo, connect));
       }
     }
@@ -985,7 +985,7 @@ namespace Vallavan.Prism.ViewModel
         if (storedIdentifier != null)
         {
           CredentialIdentifier identifier = storedIdentifier.Value;
-          return ConnectToServiceWindowViewModelMapExtensions.mpv(this.context, this.sourceRef.contents, this.serviceInfo.contents, identifier, null);
+          return ConnectToServiceWindowViewModelMapExtensions.ConnectToService(this.context, this.sourceRef.contents, this.serviceInfo.contents, identifier, null);
         }
 
         // Without a stored identifier, the user goes through the re-download window, which opens

@@ -516,7 +516,7 @@ internal static partial class Settings
       {
         Exception error = ioError.Item;
         OpenSessionLogLink link = OpenSessionLogLink.WithMessage(this.@this.context, "There was an issue performing IO operations at the location.\n\n", null);
-        NotificationViewModelMapExtensions.nwr(this.@this.context.Notifications, "IO Error", null, FSharpOption<System.Windows.UIElement>.Some(link), null, null, null, null);
+        NotificationViewModelMapExtensions.ErrorTrace(this.@this.context.Notifications, "IO Error", null, FSharpOption<System.Windows.UIElement>.Some(link), null, null, null, null);
         LoggerErrorExtensions.LogError(this.@this.context.Logger, error, "Error probing user-suggested location for package cache at: {SuggestedPath}.", new object[] { this.newPath });
         return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
       }
@@ -525,7 +525,7 @@ internal static partial class Settings
         PackageCachePathCheck.IOProbe probe = ioProbe.Item;
         if (probe.AvailableFreeSpace == null)
         {
-          NotificationViewModelMapExtensions.nwr(this.@this.context.Notifications, "Unknown available free space", FSharpOption<string>.Some("Could not determine available free space at location."), null, null, null, null, null);
+          NotificationViewModelMapExtensions.ErrorTrace(this.@this.context.Notifications, "Unknown available free space", FSharpOption<string>.Some("Could not determine available free space at location."), null, null, null, null, null);
           return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }
         // The threshold is in bytes: 3000000000 is about 3 GB (2.79 GiB). A location at or above
@@ -533,14 +533,14 @@ internal static partial class Settings
         // left unchanged.
         if (probe.AvailableFreeSpace.Value < 3000000000L)
         {
-          NotificationViewModelMapExtensions.nwr(this.@this.context.Notifications, "Low available free space", FSharpOption<string>.Some("The location appears to be somewhat low on free space, compared to what is recommended."), null, null, null, null, null);
+          NotificationViewModelMapExtensions.ErrorTrace(this.@this.context.Notifications, "Low available free space", FSharpOption<string>.Some("The location appears to be somewhat low on free space, compared to what is recommended."), null, null, null, null, null);
           return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }
         // Strictly longer than half a second fails, so a probe of exactly 0.5 s is accepted. This
         // check runs only after both free-space checks have passed.
         if (probe.Duration > TimeSpan.FromSeconds(0.5))
         {
-          NotificationViewModelMapExtensions.nwr(this.@this.context.Notifications, "Slow IO", FSharpOption<string>.Some("Test IO operations took longer than expected at the location."), null, null, null, null, null);
+          NotificationViewModelMapExtensions.ErrorTrace(this.@this.context.Notifications, "Slow IO", FSharpOption<string>.Some("Test IO operations took longer than expected at the location."), null, null, null, null, null);
           return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }
         // This is the only place that changes the path and sets changed to true; every
@@ -558,16 +558,16 @@ internal static partial class Settings
       switch (invalidLocation.Item.Tag)
       {
         case 1:
-          NotificationViewModelMapExtensions.nwr(this.@this.context.Notifications, "Temp path", FSharpOption<string>.Some("The temp directory is not a valid location."), null, null, null, null, null);
+          NotificationViewModelMapExtensions.ErrorTrace(this.@this.context.Notifications, "Temp path", FSharpOption<string>.Some("The temp directory is not a valid location."), null, null, null, null, null);
           break;
         case 2:
-          NotificationViewModelMapExtensions.nwr(this.@this.context.Notifications, "Windows path", FSharpOption<string>.Some("The Windows directory is not a valid location."), null, null, null, null, null);
+          NotificationViewModelMapExtensions.ErrorTrace(this.@this.context.Notifications, "Windows path", FSharpOption<string>.Some("The Windows directory is not a valid location."), null, null, null, null, null);
           break;
         case 3:
-          NotificationViewModelMapExtensions.nwr(this.@this.context.Notifications, "Not empty", FSharpOption<string>.Some("The directory must be empty."), null, null, null, null, null);
+          NotificationViewModelMapExtensions.ErrorTrace(this.@this.context.Notifications, "Not empty", FSharpOption<string>.Some("The directory must be empty."), null, null, null, null, null);
           break;
         default:
-          NotificationViewModelMapExtensions.nwr(this.@this.context.Notifications, "Network path", FSharpOption<string>.Some("A network path is not a valid location."), null, null, null, null, null);
+          NotificationViewModelMapExtensions.ErrorTrace(this.@this.context.Notifications, "Network path", FSharpOption<string>.Some("A network path is not a valid location."), null, null, null, null, null);
           break;
       }
       return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
@@ -898,7 +898,7 @@ internal static partial class Settings
           this.@this.CodeCmdPath = dialog.FileName;
           return null;
         }
-        NotificationViewModelMapExtensions.nwr(this.@this.context.Notifications, "Visual Studio Code settings error", FSharpOption<string>.Some("The file does not exist"), null, null, null, null, null);
+        NotificationViewModelMapExtensions.ErrorTrace(this.@this.context.Notifications, "Visual Studio Code settings error", FSharpOption<string>.Some("The file does not exist"), null, null, null, null, null);
         return null;
       }
       return null;
