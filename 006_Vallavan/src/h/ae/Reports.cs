@@ -57,8 +57,8 @@ internal static partial class Reports
       // setting the result from a command handler does not run the loop inline on the caller's
       // stack.
       @this.completion = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
-      var op = Vallavan.Prism.ViewModel.OperationsViewModelMapExtensions.ntt(@this.workspace.Operations, newCompletion, @this.workspace.Application.Logger, null, null);
-      op.Tag = Vallavan.Prism.ViewModel.DeveloperOperationTag.oyp;
+      var op = Vallavan.Prism.ViewModel.OperationsViewModelMapExtensions.StartSuspendableOperation(@this.workspace.Operations, newCompletion, @this.workspace.Application.Logger, null, null);
+      op.Tag = Vallavan.Prism.ViewModel.DeveloperOperationTag.Instance;
       op.Title = @this.newOperationTitle;
       // An indeterminate operation keeps its default progress; otherwise progress starts at zero
       // out of the configured total.

@@ -247,7 +247,7 @@ namespace h.ae
         ILogger logger = tupledArg.Item2;
         // Builds the outline from the cloned outline, so the settings are applied to the copy and
         // not to the outline it was cloned from.
-        return OutlineResultExtensions.lfk(clonedOutline, settings, logger);
+        return OutlineResultExtensions.withViewSettings(clonedOutline, settings, logger);
       }
     }
     

@@ -307,7 +307,7 @@ public static partial class ModuleRequirements
 
         public override ModuleRequirements.DependentRequirement Invoke(Guid dependentId)
         {
-            FSharpOption<Vallavan.Workspace.VersionConstraint> requirement = ModuleRequirements.lrw(requirements, dependentId);
+            FSharpOption<Vallavan.Workspace.VersionConstraint> requirement = ModuleRequirements.requiredConstraint(requirements, dependentId);
 
             // Several dependents can be deciding at once when they require the same highest
             // version. When there is no deciding version, no row is marked deciding.
@@ -332,7 +332,7 @@ public static partial class ModuleRequirements
         {
             // Compares the option versions with b and a swapped, so the order is descending. Rows
             // whose requirement is None come after every row that has a version.
-            return LanguagePrimitives.HashCompare.GenericComparisonIntrinsic<FSharpOption<System.Version>>(ModuleRequirements.lrx(b), ModuleRequirements.lrx(a));
+            return LanguagePrimitives.HashCompare.GenericComparisonIntrinsic<FSharpOption<System.Version>>(ModuleRequirements.requiredVersion(b), ModuleRequirements.requiredVersion(a));
         }
 
         internal static readonly ModuleRequirements.ByRequiredVersionDescending Instance = new ModuleRequirements.ByRequiredVersionDescending();

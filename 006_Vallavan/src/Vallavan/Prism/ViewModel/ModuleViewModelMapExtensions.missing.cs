@@ -10,7 +10,7 @@ namespace Vallavan.Prism.ViewModel
   public static partial class ModuleViewModelMapExtensions
   {
     /// <summary>The optional text converted to T (app.json's addresses to Uri); null when absent or not convertible.</summary>
-    internal static T lyq<T>(FSharpOption<string> text) where T : class
+    internal static T convertText<T>(FSharpOption<string> text) where T : class
     {
       if (text == null || string.IsNullOrWhiteSpace(text.Value))
         return null;

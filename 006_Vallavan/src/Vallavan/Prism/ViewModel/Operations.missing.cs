@@ -2,12 +2,6 @@ using Vallavan.Prism.Mvvm.ViewModels.Operation;
 
 namespace Vallavan.Prism.ViewModel
 {
-    public sealed partial class DeveloperOperationTag
-    {
-        /// <summary>The tag the developer page's test operation carries (the one instance).</summary>
-        internal static DeveloperOperationTag oyp => _unique_DeveloperOperationTag;
-    }
-
     public partial class DeveloperOperationsViewModel
     {
         public DeveloperOperationsViewModel(IMemorySafeWorkspaceService workspace)

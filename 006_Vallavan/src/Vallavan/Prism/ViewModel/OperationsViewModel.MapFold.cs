@@ -14,6 +14,6 @@ namespace Vallavan.Prism.Mvvm.ViewModels.Operation
 
         /// <summary>Starts a suspendable operation; <paramref name="createOperation"/> gets the computation that waits while it is suspended.</summary>
         public OperationViewModel MapFoldResumingAsync(FSharpFunc<System.Tuple<OperationViewModel, FSharpAsync<Unit>>, FSharpAsync<Unit>> createOperation, Serilog.ILogger logger) =>
-            OperationsViewModelMapExtensions.ntt(this, createOperation, logger, null, null);
+            OperationsViewModelMapExtensions.StartSuspendableOperation(this, createOperation, logger, null, null);
     }
 }

@@ -59,15 +59,4 @@ public static partial class OperationsViewModelMapExtensions
     [OptionalArgument] FSharpOption<CancellationTokenSource> cancellationTokenSource,
     [OptionalArgument] FSharpOption<bool> isVisible) =>
     StartOperation(@this, createOperation, logger, suspendResumeTokenSource, cancellationTokenSource, isVisible);
-
-  public static OperationViewModel nts(OperationsViewModel @this, FSharpFunc<OperationViewModel, Microsoft.FSharp.Control.FSharpAsync<Unit>> createOperation, Serilog.ILogger logger,
-    [OptionalArgument] FSharpOption<SuspendResumeTokenSource> suspendResumeTokenSource,
-    [OptionalArgument] FSharpOption<CancellationTokenSource> cancellationTokenSource,
-    [OptionalArgument] FSharpOption<bool> isVisible) =>
-    StartOperation(@this, createOperation, logger, suspendResumeTokenSource, cancellationTokenSource, isVisible);
-
-  public static OperationViewModel ntt(OperationsViewModel @this, FSharpFunc<Tuple<OperationViewModel, Microsoft.FSharp.Control.FSharpAsync<Unit>>, Microsoft.FSharp.Control.FSharpAsync<Unit>> createOperation, Serilog.ILogger logger,
-    [OptionalArgument] FSharpOption<CancellationTokenSource> cancellationTokenSource,
-    [OptionalArgument] FSharpOption<bool> isVisible) =>
-    StartSuspendableOperation(@this, createOperation, logger, cancellationTokenSource, isVisible);
 }

@@ -12,7 +12,7 @@ namespace Vallavan.Prism.ViewModel
         /// types, property values, indices...), and the result holds the same forest, kinds and flags.
         /// The outline is changed in place, so callers hand in a copy.
         /// </summary>
-        public static OutlineResult lfk(OutlineResult outline, ObjectViewSettingsViewModel settings, ILogger logger)
+        public static OutlineResult withViewSettings(OutlineResult outline, ObjectViewSettingsViewModel settings, ILogger logger)
         {
             int count = 0;
             var pending = new Stack<ObservableTreeNode>();
