@@ -37,14 +37,14 @@ public static class ObjectReferenceFormatter
             yield return TextContent.Run($"{id.Item.ToString(null, System.Globalization.CultureInfo.InvariantCulture)} ", global::Vallavan.Services.WorkspaceQuery.CodeKind.Number, accent);
         }
 
-        // The qualifier and member runs come from mvx, which gives them only when there is a qualified name.
-        foreach (TextContent item in SeqModule.Delay<TextContent>(FSharpFunc<Unit, IEnumerable<TextContent>>.FromConverter(_ => mvx(symbols, qualifiedNameFormat, node, formattable, accent, null))))
+        // The qualifier and member runs come from qualifiedNameRunsIfAny, which gives them only when there is a qualified name.
+        foreach (TextContent item in SeqModule.Delay<TextContent>(FSharpFunc<Unit, IEnumerable<TextContent>>.FromConverter(_ => qualifiedNameRunsIfAny(symbols, qualifiedNameFormat, node, formattable, accent, null))))
         {
             yield return item;
         }
     }
 
-    internal static IEnumerable<TextContent> mvv(IFormattableObjectReference formattable, TextColorContext accent, Unit unitVar0)
+    internal static IEnumerable<TextContent> idRuns(IFormattableObjectReference formattable, TextColorContext accent, Unit unitVar0)
     {
         FSharpValueOption<int> id = formattable.Id;
         if (id.Tag == 1)
@@ -53,7 +53,7 @@ public static class ObjectReferenceFormatter
         }
     }
 
-    internal static IEnumerable<TextContent> mvw(
+    internal static IEnumerable<TextContent> qualifiedNameRuns(
         WorkspaceSymbolIndex symbols,
         QualifiedNameFormat qualifiedNameFormat,
         ObjectGraphNode node,
@@ -147,12 +147,12 @@ public static class ObjectReferenceFormatter
     /// Produces the qualifier and member runs only when a qualified name is present, and an empty
     /// sequence when it is not.
     /// </summary>
-    internal static IEnumerable<TextContent> mvx(WorkspaceSymbolIndex symbols, QualifiedNameFormat qualifiedNameFormat, ObjectGraphNode node, IFormattableObjectReference formattable, TextColorContext accent, Unit unitVar0)
+    internal static IEnumerable<TextContent> qualifiedNameRunsIfAny(WorkspaceSymbolIndex symbols, QualifiedNameFormat qualifiedNameFormat, ObjectGraphNode node, IFormattableObjectReference formattable, TextColorContext accent, Unit unitVar0)
     {
         FSharpValueOption<QualifiedName> qnameOpt = formattable.QualifiedName;
         if (qnameOpt.Tag == 1)
         {
-            foreach (TextContent item in mvw(symbols, qualifiedNameFormat, node, accent, qnameOpt, null))
+            foreach (TextContent item in qualifiedNameRuns(symbols, qualifiedNameFormat, node, accent, qnameOpt, null))
             {
                 yield return item;
             }
