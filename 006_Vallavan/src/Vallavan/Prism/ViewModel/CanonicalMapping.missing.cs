@@ -53,7 +53,7 @@ public static partial class HeaderVisualStyleMapExtensions
 	/// request page whatever else it carries), then the kind's own family; anything else is
 	/// uncategorized.
 	/// </summary>
-	public static HeaderVisualStyle nyj(OutlineNodeKind kind)
+	public static HeaderVisualStyle ofNodeKind(OutlineNodeKind kind)
 	{
 		bool any(params OutlineNodeKind[] kinds) => kinds.Any(k => (kind & k).value != UInt128.Zero);
 		if (any(OutlineNodeKind.RequestPage, OutlineNodeKind.ReportExtensionRequestPage)) return HeaderVisualStyle.RequestPage;

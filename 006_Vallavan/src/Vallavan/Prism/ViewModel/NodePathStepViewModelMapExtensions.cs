@@ -79,7 +79,7 @@ public static partial class NodePathStepViewModelMapExtensions {
     OutlineNodeKind descriptorKind = OutlineNodeKind.Module;
     ModuleStepViewModel viewModel = new ModuleStepViewModel() {
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.ModuleStepSyntaxName(descriptorKind).Invoke),
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind)
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind)
     };
     viewModel.Id = moduleId;
     // Each optional argument maps to null when omitted, so a module step can have only its id.
@@ -118,7 +118,7 @@ public static partial class NodePathStepViewModelMapExtensions {
     OutlineNodeKind descriptorKind = OutlineNodeKind.CompilationUnit;
     CompilationUnitStepViewModel viewModel = new CompilationUnitStepViewModel() {
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.CompilationUnitStepSyntaxName(descriptorKind).Invoke),
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind)
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind)
     };
     // The same file path feeds both the full and the compact view; only the compact one passes
     // true.
@@ -142,7 +142,7 @@ public static partial class NodePathStepViewModelMapExtensions {
     FSharpOption<Identifier> declarationId = nodePath.TryDeclarationIdentifier;
     VariableStepViewModel viewModel = new VariableStepViewModel() {
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.VariableStepSyntaxName(variableIsTextConstant).Invoke),
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       Name = declarationId != null ? declarationId.Value.Name : null,
       IsTextConstant = variableIsTextConstant,
       IsLocal = !(scope is VariableScope.Global),
@@ -157,7 +157,7 @@ public static partial class NodePathStepViewModelMapExtensions {
     OutlineNodeKind descriptorKind = OutlineNodeKind.Parameter;
     FSharpOption<Identifier> declarationId = nodePath.TryDeclarationIdentifier;
     ParameterStepViewModel viewModel = new ParameterStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.ParameterStepSyntaxName(descriptorKind).Invoke),
       Name = declarationId != null ? declarationId.Value.Name : null,
       TypeUI = workspace.GetTypeDefinitionUi(nodePath, typedId.Type),
@@ -171,7 +171,7 @@ public static partial class NodePathStepViewModelMapExtensions {
     // A self-reference has no outline kind of its own, so the header style is taken for None.
     OutlineNodeKind descriptorKind = OutlineNodeKind.None;
     ThisStepViewModel viewModel = new ThisStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.ThisStepSyntaxName(requestPageId).Invoke),
       Name = "this"
     };
@@ -182,7 +182,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static ProcedureStepViewModel procedureStep(IMemorySafeWorkspaceService workspace, NodePath nodePath, Identifier id, ProcedureScope scope, [global::Microsoft.FSharp.Core.OptionalArgument] FSharpOption<ReturnType> returnType) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.Procedure;
     ProcedureStepViewModel viewModel = new ProcedureStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.ProcedureStepSyntaxName(scope).Invoke),
       Name = id.Name
     };
@@ -203,7 +203,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static EventStepViewModel eventStep(Identifier id) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.Event;
     EventStepViewModel viewModel = new EventStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.EventStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name
     };
@@ -214,7 +214,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static TypeDefinitionStepViewModel typeDefinitionStep(IMemorySafeWorkspaceService workspace, NodePath nodePath, TypeDefinition typeDef) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.Type;
     TypeDefinitionStepViewModel viewModel = new TypeDefinitionStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.TypeDefinitionStepSyntaxName(descriptorKind).Invoke),
       IsDeveloperCentric = true,
       TypeUI = workspace.GetTypeDefinitionUi(nodePath, typeDef)
@@ -227,7 +227,7 @@ public static partial class NodePathStepViewModelMapExtensions {
     // A dot expression has no outline kind of its own, so the header style is taken for None.
     OutlineNodeKind descriptorKind = OutlineNodeKind.None;
     DotStepViewModel viewModel = new DotStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.DotStepSyntaxName(workspace).Invoke)
     };
     // The left-hand UI needs a source position; when the left side has none, LhsUI stays null
@@ -242,7 +242,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static TriggerStepViewModel triggerStep(Identifier id) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.Trigger;
     TriggerStepViewModel viewModel = new TriggerStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.TriggerStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name
     };
@@ -253,7 +253,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static FieldStepViewModel fieldStep(IMemorySafeWorkspaceService workspace, NodePath nodePath, int fieldNumber, Identifier id, TypeDefinition typeDef) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.TableField;
     FieldStepViewModel viewModel = new FieldStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.FieldStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name,
       Number = fieldNumber,
@@ -266,7 +266,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static SystemFieldStepViewModel systemFieldStep(IMemorySafeWorkspaceService workspace, NodePath nodePath, int fieldNumber, string name, TypeDefinition typeDef) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.SystemField;
     SystemFieldStepViewModel viewModel = new SystemFieldStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.SystemFieldStepSyntaxName(descriptorKind).Invoke),
       Name = name,
       Number = fieldNumber,
@@ -279,7 +279,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static FieldModificationStepViewModel fieldModificationStep(Identifier id) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.TableFieldModification;
     FieldModificationStepViewModel viewModel = new FieldModificationStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.FieldModificationStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name
     };
@@ -290,7 +290,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static KeyStepViewModel keyStep(Identifier id, FSharpList<Identifier> fields) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.TableKey;
     KeyStepViewModel viewModel = new KeyStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.KeyStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name,
       FieldNames = ImmutableArray.CreateRange<string>(SeqModule.Map<Identifier, string>(NodePathStepViewModelMapExtensions.KeyFieldName.Instance, (IEnumerable<Identifier>)fields))
@@ -302,7 +302,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static FieldGroupStepViewModel fieldGroupStep(Identifier id, FSharpList<Identifier> fields) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.TableFieldGroup;
     FieldGroupStepViewModel viewModel = new FieldGroupStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.FieldGroupStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name,
       FieldNames = ImmutableArray.CreateRange<string>(SeqModule.Map<Identifier, string>(NodePathStepViewModelMapExtensions.FieldGroupFieldName.Instance, (IEnumerable<Identifier>)fields))
@@ -314,7 +314,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static FieldGroupModificationStepViewModel fieldGroupModificationStep(Identifier id, FSharpList<Identifier> fields) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.TableFieldGroupModification;
     FieldGroupModificationStepViewModel viewModel = new FieldGroupModificationStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.FieldGroupModificationStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name,
       FieldNames = ImmutableArray.CreateRange<string>(SeqModule.Map<Identifier, string>(NodePathStepViewModelMapExtensions.FieldGroupModificationFieldName.Instance, (IEnumerable<Identifier>)fields))
@@ -326,7 +326,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static RootPropertyStepViewModel rootPropertyStep(IMemorySafeWorkspaceService workspace, Property property) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.Property;
     RootPropertyStepViewModel viewModel = new RootPropertyStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.RootPropertyStepSyntaxName(workspace, descriptorKind).Invoke),
       IsDeveloperCentric = true
     };
@@ -337,7 +337,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static PropertyStepViewModel propertyStep(Property property) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.Property;
     PropertyStepViewModel viewModel = new PropertyStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.PropertyStepSyntaxName(descriptorKind).Invoke),
       Name = NodePathStepViewModelMapExtensions.getPropertyName(property)
     };
@@ -348,7 +348,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static LinkPropertyStepViewModel linkPropertyStep(IMemorySafeWorkspaceService workspace, Property property) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.Property;
     LinkPropertyStepViewModel viewModel = new LinkPropertyStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.LinkPropertyStepSyntaxName(workspace, descriptorKind).Invoke),
       Name = NodePathStepViewModelMapExtensions.getPropertyName(property)
     };
@@ -359,7 +359,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static CalcFormulaPropertyStepViewModel calcFormulaPropertyStep(IMemorySafeWorkspaceService workspace, Property property) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.Property;
     CalcFormulaPropertyStepViewModel viewModel = new CalcFormulaPropertyStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.CalcFormulaPropertyStepSyntaxName(workspace, descriptorKind).Invoke)
     };
     return viewModel;
@@ -369,7 +369,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static ExpressionPropertyStepViewModel expressionPropertyStep(IMemorySafeWorkspaceService workspace, NodePath nodePath, Property property) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.Property;
     ExpressionPropertyStepViewModel viewModel = new ExpressionPropertyStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.ExpressionPropertyStepSyntaxName(workspace, descriptorKind).Invoke),
       Name = NodePathStepViewModelMapExtensions.getPropertyName(property)
     };
@@ -390,7 +390,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static EnumLiteralPropertyStepViewModel enumLiteralPropertyStep(IMemorySafeWorkspaceService workspace, Property property, Reference reference) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.Property;
     EnumLiteralPropertyStepViewModel viewModel = new EnumLiteralPropertyStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.EnumLiteralPropertyStepSyntaxName(workspace, descriptorKind).Invoke),
       Name = NodePathStepViewModelMapExtensions.getPropertyName(property)
     };
@@ -411,7 +411,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static PageFieldReferencePropertyStepViewModel pageFieldReferencePropertyStep(IMemorySafeWorkspaceService workspace, Property property) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.Property;
     PageFieldReferencePropertyStepViewModel viewModel = new PageFieldReferencePropertyStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.PageFieldReferencePropertyStepSyntaxName(workspace, descriptorKind).Invoke),
       Name = NodePathStepViewModelMapExtensions.getPropertyName(property)
     };
@@ -422,7 +422,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static OrderByPropertyStepViewModel orderByPropertyStep(IMemorySafeWorkspaceService workspace, Property property) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.Property;
     OrderByPropertyStepViewModel viewModel = new OrderByPropertyStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.OrderByPropertyStepSyntaxName(workspace, descriptorKind).Invoke),
       Name = NodePathStepViewModelMapExtensions.getPropertyName(property)
     };
@@ -433,7 +433,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static ViewPropertyStepViewModel viewPropertyStep(IMemorySafeWorkspaceService workspace, Property property) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.Property;
     ViewPropertyStepViewModel viewModel = new ViewPropertyStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.ViewPropertyStepSyntaxName(workspace, descriptorKind).Invoke),
       Name = NodePathStepViewModelMapExtensions.getPropertyName(property)
     };
@@ -444,7 +444,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static FieldListPropertyStepViewModel fieldListPropertyStep(IMemorySafeWorkspaceService workspace, Property property) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.Property;
     FieldListPropertyStepViewModel viewModel = new FieldListPropertyStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.FieldListPropertyStepSyntaxName(workspace, descriptorKind).Invoke),
       Name = NodePathStepViewModelMapExtensions.getPropertyName(property)
     };
@@ -458,7 +458,7 @@ public static partial class NodePathStepViewModelMapExtensions {
     OutlineNodeKind descriptorKind = OutlineNodeKind.TableRelation;
     ImmutableArray<Identifier> identifiers = tr.RelatedTableField.Identifiers;
     TableRelationStepViewModel viewModel = new TableRelationStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.TableRelationStepSyntaxName(descriptorKind).Invoke),
       TableName = identifiers[0].Name,
       FieldName = identifiers.Length >= 2 ? identifiers[1].Name : null
@@ -470,7 +470,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static RequestPageStepViewModel requestPageStep(Identifier keyword) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.RequestPage;
     RequestPageStepViewModel viewModel = new RequestPageStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.RequestPageStepSyntaxName(descriptorKind).Invoke),
       Keyword = keyword.Name
     };
@@ -481,7 +481,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static ReportDataItemStepViewModel reportDataItemStep(IMemorySafeWorkspaceService workspace, Identifier dataItem, NodePath nodePath, TypeDefinition td) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.ReportDataItem;
     ReportDataItemStepViewModel viewModel = new ReportDataItemStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.ReportDataItemStepSyntaxName(descriptorKind).Invoke),
       DataItemName = dataItem.Name,
       TypeUI = workspace.GetTypeDefinitionUi(nodePath, td)
@@ -493,7 +493,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static ReportColumnStepViewModel reportColumnStep(Identifier id) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.ReportColumn;
     ReportColumnStepViewModel viewModel = new ReportColumnStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.ReportColumnStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name
     };
@@ -504,7 +504,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static ReportLayoutStepViewModel reportLayoutStep(Identifier id) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.ReportLayout;
     ReportLayoutStepViewModel viewModel = new ReportLayoutStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.ReportLayoutStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name
     };
@@ -515,7 +515,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static ReportLabelStepViewModel reportLabelStep(Identifier id) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.ReportLabel;
     ReportLabelStepViewModel viewModel = new ReportLabelStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.ReportLabelStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name
     };
@@ -526,7 +526,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static ReportAddColumnsStepViewModel reportAddColumnsStep(Identifier anchor, FSharpValueOption<ObjectReference> tableReference) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.ReportAddColumns;
     ReportAddColumnsStepViewModel viewModel = new ReportAddColumnsStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.ReportAddColumnsStepSyntaxName(descriptorKind).Invoke),
       AnchorName = anchor.Name,
       TableName = "____________________TODO____________________"
@@ -538,7 +538,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static ReportAddDataItemsStepViewModel reportAddDataItemsStep(Vallavan.Semantics.ReportAddDataItemsStep step) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.ReportAddDataItems;
     ReportAddDataItemsStepViewModel viewModel = new ReportAddDataItemsStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.ReportAddDataItemsStepSyntaxName(step).Invoke),
       AnchorName = step.Anchor.Name
     };
@@ -549,7 +549,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static ReportModifyDataItemStepViewModel reportModifyDataItemStep(Identifier anchor) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.ReportModifyDataItem;
     ReportModifyDataItemStepViewModel viewModel = new ReportModifyDataItemStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.ReportModifyDataItemStepSyntaxName(descriptorKind).Invoke),
       AnchorName = anchor.Name
     };
@@ -560,7 +560,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static QueryDataItemStepViewModel queryDataItemStep(Identifier id, ObjectReference tableReference) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.QueryDataItem;
     QueryDataItemStepViewModel viewModel = new QueryDataItemStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.QueryDataItemStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name
     };
@@ -576,7 +576,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static QueryColumnStepViewModel queryColumnStep(QueryColumnStep step) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.QueryColumn;
     QueryColumnStepViewModel viewModel = new QueryColumnStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.QueryColumnStepSyntaxName(descriptorKind).Invoke),
       Name = step.Name.Name
     };
@@ -605,7 +605,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static QueryFilterStepViewModel queryFilterStep(Identifier id) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.QueryFilter;
     QueryFilterStepViewModel viewModel = new QueryFilterStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.QueryFilterStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name
     };
@@ -616,7 +616,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static XmlPortTableElementStepViewModel xmlPortTableElementStep(IMemorySafeWorkspaceService workspace, Identifier tableElement, NodePath nodePath, TypeDefinition td) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.XmlPortTableElement;
     XmlPortTableElementStepViewModel viewModel = new XmlPortTableElementStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.XmlPortTableElementStepSyntaxName(descriptorKind).Invoke),
       TableElementName = tableElement.Name,
       TypeUI = workspace.GetTypeDefinitionUi(nodePath, td)
@@ -628,7 +628,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static XmlPortTextElementStepViewModel xmlPortTextElementStep(Identifier id) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.XmlPortTextElement;
     XmlPortTextElementStepViewModel viewModel = new XmlPortTextElementStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.XmlPortTextElementStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name
     };
@@ -639,7 +639,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static XmlPortTextAttributeStepViewModel xmlPortTextAttributeStep(IMemorySafeWorkspaceService workspace, Identifier id) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.XmlPortTextAttribute;
     XmlPortTextAttributeStepViewModel viewModel = new XmlPortTextAttributeStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.XmlPortTextAttributeStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name
     };
@@ -650,7 +650,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static XmlPortFieldElementStepViewModel xmlPortFieldElementStep(IMemorySafeWorkspaceService workspace, Identifier id) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.XmlPortFieldElement;
     XmlPortFieldElementStepViewModel viewModel = new XmlPortFieldElementStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.XmlPortFieldElementStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name
     };
@@ -661,7 +661,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static XmlPortFieldAttributeStepViewModel xmlPortFieldAttributeStep(Identifier id) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.XmlPortFieldAttribute;
     XmlPortFieldAttributeStepViewModel viewModel = new XmlPortFieldAttributeStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.XmlPortFieldAttributeStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name
     };
@@ -674,7 +674,7 @@ public static partial class NodePathStepViewModelMapExtensions {
     // control's own kind rather than a fixed one.
     OutlineNodeDescriptor descriptor = new OutlineNodeDescriptor(step.SubObjectReference != null ? OutlineNodeKind.PagePart : OutlineNodeKind.PageField);
     PageControlStepViewModel viewModel = new PageControlStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptor.kind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptor.kind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.PageControlStepSyntaxName(descriptor).Invoke),
       Name = step.Control.Name
     };
@@ -704,7 +704,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static PageControlAreaStepViewModel pageControlAreaStep(Identifier id) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.PageControlArea;
     PageControlAreaStepViewModel viewModel = new PageControlAreaStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.PageControlAreaStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name
     };
@@ -717,7 +717,7 @@ public static partial class NodePathStepViewModelMapExtensions {
     // descriptor so its attributes appear in the text, not only its kind.
     OutlineNodeDescriptor descriptor = new OutlineNodeDescriptor(OutlineNodeKind.PageControlChange);
     PageControlChangeStepViewModel viewModel = new PageControlChangeStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptor.kind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptor.kind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.PageControlChangeStepSyntaxName(descriptor).Invoke),
       AnchorName = step.Change.Name
     };
@@ -731,7 +731,7 @@ public static partial class NodePathStepViewModelMapExtensions {
     // Header style and label follow the kind derived from the action.
     OutlineNodeDescriptor descriptor = new OutlineNodeDescriptor(OutlineNodeKind.PageAction);
     PageActionStepViewModel viewModel = new PageActionStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptor.kind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptor.kind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.PageActionStepSyntaxName(descriptor).Invoke),
       Name = step.Action.Name
     };
@@ -761,7 +761,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static PageActionRefStepViewModel pageActionRefStep(PageActionRefStep step) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.PageActionRef;
     PageActionRefStepViewModel viewModel = new PageActionRefStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.PageActionRefStepSyntaxName(descriptorKind).Invoke),
       Name = step.Action.Name,
       ActionName = step.ActionReference.Name
@@ -773,7 +773,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static PageActionAreaStepViewModel pageActionAreaStep(Identifier id) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.PageActionArea;
     PageActionAreaStepViewModel viewModel = new PageActionAreaStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.PageActionAreaStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name
     };
@@ -785,7 +785,7 @@ public static partial class NodePathStepViewModelMapExtensions {
     // The whole descriptor is kept for the label so its attributes are shown.
     OutlineNodeDescriptor descriptor = new OutlineNodeDescriptor(OutlineNodeKind.PageActionChange);
     PageActionChangeStepViewModel viewModel = new PageActionChangeStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptor.kind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptor.kind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.PageActionChangeStepSyntaxName(descriptor).Invoke),
       AnchorName = step.Change.Name
     };
@@ -798,7 +798,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static PageViewStepViewModel pageViewStep(Identifier id) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.PageView;
     PageViewStepViewModel viewModel = new PageViewStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.PageViewStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name
     };
@@ -810,7 +810,7 @@ public static partial class NodePathStepViewModelMapExtensions {
     // The whole descriptor is kept for the label so its attributes are shown.
     OutlineNodeDescriptor descriptor = new OutlineNodeDescriptor(OutlineNodeKind.PageViewChange);
     PageViewChangeStepViewModel viewModel = new PageViewChangeStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptor.kind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptor.kind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.PageViewChangeStepSyntaxName(descriptor).Invoke)
     };
     {
@@ -830,7 +830,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static AnalysisViewStepViewModel analysisViewStep(Identifier id) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.AnalysisView;
     AnalysisViewStepViewModel viewModel = new AnalysisViewStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.AnalysisViewStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name
     };
@@ -842,7 +842,7 @@ public static partial class NodePathStepViewModelMapExtensions {
     // The whole descriptor is kept for the label so its attributes are shown.
     OutlineNodeDescriptor descriptor = new OutlineNodeDescriptor(OutlineNodeKind.AnalysisViewChange);
     AnalysisViewChangeStepViewModel viewModel = new AnalysisViewChangeStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptor.kind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptor.kind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.AnalysisViewChangeStepSyntaxName(descriptor).Invoke)
     };
     {
@@ -860,7 +860,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static EnumValueStepViewModel enumValueStep(Identifier id) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.EnumValue;
     EnumValueStepViewModel viewModel = new EnumValueStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.EnumValueStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name
     };
@@ -871,7 +871,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static OptionValueStepViewModel optionValueStep(Vallavan.Syntax.OptionValue ov) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.OptionValue;
     OptionValueStepViewModel viewModel = new OptionValueStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.OptionValueStepSyntaxName(descriptorKind).Invoke)
     };
     {
@@ -888,7 +888,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static DotNetAssemblyStepViewModel dotNetAssemblyStep(Identifier id) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.DotNetAssembly;
     DotNetAssemblyStepViewModel viewModel = new DotNetAssemblyStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.DotNetAssemblyStepSyntaxName(descriptorKind).Invoke),
       Name = id.Name
     };
@@ -899,7 +899,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static DotNetTypeStepViewModel dotNetTypeStep(DotNetTypeStep step) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.DotNetType;
     DotNetTypeStepViewModel viewModel = new DotNetTypeStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.DotNetTypeStepSyntaxName(descriptorKind).Invoke),
       Name = step.Identifier.Name
     };
@@ -915,7 +915,7 @@ public static partial class NodePathStepViewModelMapExtensions {
     OutlineNodeKind descriptorKind = OutlineNodeKind.EventSubscriber;
     FSharpOption<Identifier> field = step.Field;
     EventSubscriberStepViewModel viewModel = new EventSubscriberStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.EventSubscriberStepSyntaxName(descriptorKind).Invoke),
       FieldName = field != null ? field.Value.Name : null,
       ObjectType = step.ObjectReference.Type
@@ -932,7 +932,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static NamespaceStepViewModel namespaceStep(NamespaceNameViewModel namespce) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.NamespaceDeclaration;
     NamespaceStepViewModel viewModel = new NamespaceStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.NamespaceStepSyntaxName(descriptorKind).Invoke),
       Namespace = namespce
     };
@@ -943,7 +943,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static DatabaseTriggerEventStepViewModel databaseTriggerEventStep(DatabaseTriggerEvent dte, FSharpOption<Identifier> fieldOpt) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.TriggerEvent;
     DatabaseTriggerEventStepViewModel viewModel = new DatabaseTriggerEventStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.DatabaseTriggerEventStepSyntaxName(descriptorKind).Invoke),
       Name = dte.getText()
     };
@@ -954,7 +954,7 @@ public static partial class NodePathStepViewModelMapExtensions {
   public static PageTriggerEventStepViewModel pageTriggerEventStep(PageTriggerEvent pte, FSharpOption<Identifier> fieldOpt) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.TriggerEvent;
     PageTriggerEventStepViewModel viewModel = new PageTriggerEventStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = new global::System.Func<global::Vallavan.Prism.Mvvm.ViewModels.Al.NodePath.NodePathStepViewModel, string?>(new NodePathStepViewModelMapExtensions.PageTriggerEventStepSyntaxName(descriptorKind).Invoke),
       Name = pte.getText()
     };

@@ -91,7 +91,7 @@ public static partial class NodePathStepViewModelMapExtensions
   public static DataTypeStepViewModel builtInFunctionTypeStep(TypeId typeId, FSharpValueOption<QualifiedObjectReference> instanceObjectType) {
     OutlineNodeKind descriptorKind = OutlineNodeKind.Type;
     return new DataTypeStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(descriptorKind),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(descriptorKind),
       SyntaxNameEvaluator = step => defaultSyntaxNameEvaluator(descriptorKind, step),
       TypeId = typeId,
       InstanceObjectTypeName = instanceObjectType.IsSome
@@ -110,7 +110,7 @@ public static partial class NodePathStepViewModelMapExtensions
 
   internal static NodePathStepViewModel builtInFunctionStep(BuiltInFunctionDefinition bifd, string syntaxName) =>
     new SystemFunctionStepViewModel() {
-      HeaderVisualStyle = HeaderVisualStyleMapExtensions.nyj(OutlineNodeKind.Procedure),
+      HeaderVisualStyle = HeaderVisualStyleMapExtensions.ofNodeKind(OutlineNodeKind.Procedure),
       SyntaxName = syntaxName,
       Name = bifd.Name,
     };

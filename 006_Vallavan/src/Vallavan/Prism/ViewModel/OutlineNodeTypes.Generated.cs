@@ -25,7 +25,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     /// Every static property compares this against its own fixed rank and calls FailStaticInit when
     /// it is lower. Each accessor reads its value only after the check.
     /// </summary>
-    internal static int hrn = 141;
+    internal static int initRank = 141;
 
     /// <summary>
     /// None is the empty vector. Contains(None) and HasFlag(None) are true for every value, because
@@ -524,7 +524,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
             // The rank of each property roughly follows its field's place in the initialization
             // order. A property called before its field is set fails here instead of returning the
             // empty default.
-            if (hrn < 4) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 4) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _None;
         }
     }
@@ -533,7 +533,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 26) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 26) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _Type;
         }
     }
@@ -542,7 +542,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 27) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 27) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _ScopeGlobal;
         }
     }
@@ -551,7 +551,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 28) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 28) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _ScopeLocal;
         }
     }
@@ -560,7 +560,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 29) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 29) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _ScopeProtected;
         }
     }
@@ -569,7 +569,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 30) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 30) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _ScopeInternal;
         }
     }
@@ -578,7 +578,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 31) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 31) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _PositioningBefore;
         }
     }
@@ -587,7 +587,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 32) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 32) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _PositioningAfter;
         }
     }
@@ -596,7 +596,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 33) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 33) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _PositioningFirst;
         }
     }
@@ -605,7 +605,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 34) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 34) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _PositioningLast;
         }
     }
@@ -614,7 +614,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 5) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 5) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _TableObject;
         }
     }
@@ -623,7 +623,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 6) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 6) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _TableExtensionObject;
         }
     }
@@ -632,7 +632,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 7) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 7) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _PageObject;
         }
     }
@@ -641,7 +641,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 8) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 8) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _PageExtensionObject;
         }
     }
@@ -650,7 +650,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 9) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 9) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _PageCustomizationObject;
         }
     }
@@ -659,7 +659,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 10) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 10) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _EnumObject;
         }
     }
@@ -668,7 +668,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 11) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 11) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _EnumExtensionObject;
         }
     }
@@ -677,7 +677,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 12) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 12) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _CodeunitObject;
         }
     }
@@ -686,7 +686,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 13) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 13) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _InterfaceObject;
         }
     }
@@ -695,7 +695,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 14) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 14) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _QueryObject;
         }
     }
@@ -704,7 +704,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 15) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 15) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _ReportObject;
         }
     }
@@ -713,7 +713,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 16) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 16) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _ReportExtensionObject;
         }
     }
@@ -722,7 +722,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 17) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 17) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _XmlPortObject;
         }
     }
@@ -731,7 +731,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 18) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 18) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _ControlAddInObject;
         }
     }
@@ -740,7 +740,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 19) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 19) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _DotNetObject;
         }
     }
@@ -749,7 +749,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 20) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 20) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _ProfileObject;
         }
     }
@@ -758,7 +758,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 21) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 21) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _ProfileExtensionObject;
         }
     }
@@ -767,7 +767,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 22) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 22) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _PermissionSetObject;
         }
     }
@@ -776,7 +776,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 23) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 23) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _PermissionSetExtensionObject;
         }
     }
@@ -785,7 +785,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 24) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 24) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _EntitlementObject;
         }
     }
@@ -794,7 +794,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 35) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 35) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _RequestPage;
         }
     }
@@ -803,7 +803,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 107) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 107) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _ReportExtensionRequestPage;
         }
     }
@@ -812,7 +812,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 36) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 36) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _TextConstant;
         }
     }
@@ -821,7 +821,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 37) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 37) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _Enum;
         }
     }
@@ -830,7 +830,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 38) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 38) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _EnumExtension;
         }
     }
@@ -839,7 +839,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 39) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 39) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _EnumValue;
         }
     }
@@ -848,7 +848,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 40) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 40) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _OptionValue;
         }
     }
@@ -857,7 +857,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 41) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 41) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _DotNetAssembly;
         }
     }
@@ -866,7 +866,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 42) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 42) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _DotNetType;
         }
     }
@@ -875,7 +875,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 43) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 43) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _TableField;
         }
     }
@@ -884,7 +884,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 44) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 44) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _SystemField;
         }
     }
@@ -893,7 +893,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 45) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 45) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _TableFieldModification;
         }
     }
@@ -902,7 +902,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 46) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 46) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _TableFieldGroup;
         }
     }
@@ -911,7 +911,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 47) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 47) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _TableFieldGroupModification;
         }
     }
@@ -920,7 +920,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 48) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 48) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _TableKey;
         }
     }
@@ -929,7 +929,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 49) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 49) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _Procedure;
         }
     }
@@ -938,7 +938,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 50) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 50) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _EventPublisher;
         }
     }
@@ -947,7 +947,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 51) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 51) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _EventSubscriber;
         }
     }
@@ -956,7 +956,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 52) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 52) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _Module;
         }
     }
@@ -965,7 +965,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 53) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 53) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _CompilationUnit;
         }
     }
@@ -974,7 +974,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 54) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 54) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _PageView;
         }
     }
@@ -983,7 +983,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 55) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 55) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _PageViewChange;
         }
     }
@@ -992,7 +992,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 56) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 56) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _AddViews;
         }
     }
@@ -1001,7 +1001,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 57) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 57) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _ModifyView;
         }
     }
@@ -1010,7 +1010,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 58) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 58) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _MoveViews;
         }
     }
@@ -1019,7 +1019,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 59) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 59) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _AnalysisView;
         }
     }
@@ -1028,7 +1028,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 60) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 60) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _AnalysisViewChange;
         }
     }
@@ -1037,7 +1037,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 61) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 61) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _AddAnalysisViews;
         }
     }
@@ -1046,7 +1046,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 62) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 62) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _ModifyAnalysisView;
         }
     }
@@ -1055,7 +1055,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 63) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 63) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _MoveAnalysisViews;
         }
     }
@@ -1064,7 +1064,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 64) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 64) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _Parameter;
         }
     }
@@ -1073,7 +1073,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 65) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 65) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _Property;
         }
     }
@@ -1082,7 +1082,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 66) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 66) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _TableRelation;
         }
     }
@@ -1091,7 +1091,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 67) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 67) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _Annotation;
         }
     }
@@ -1100,7 +1100,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 68) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 68) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _PageControlGroup;
         }
     }
@@ -1109,7 +1109,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 69) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 69) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _CueGroup;
         }
     }
@@ -1118,7 +1118,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 70) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 70) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _Fixed;
         }
     }
@@ -1127,7 +1127,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 71) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 71) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _Grid;
         }
     }
@@ -1136,7 +1136,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 72) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 72) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _Group;
         }
     }
@@ -1145,7 +1145,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 73) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 73) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _Repeater;
         }
     }
@@ -1154,7 +1154,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 74) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 74) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _PageControlArea;
         }
     }
@@ -1163,7 +1163,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 75) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 75) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _PageLabel;
         }
     }
@@ -1172,7 +1172,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 76) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 76) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _PagePart;
         }
     }
@@ -1181,7 +1181,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 77) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 77) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _PageField;
         }
     }
@@ -1190,7 +1190,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 78) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 78) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _PageChartPart;
         }
     }
@@ -1199,7 +1199,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 79) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 79) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _PageSystemPart;
         }
     }
@@ -1212,7 +1212,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 81) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 81) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _PageControlChange;
         }
     }
@@ -1221,7 +1221,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 82) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 82) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _AddControls;
         }
     }
@@ -1230,7 +1230,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 83) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 83) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _ModifyControl;
         }
     }
@@ -1239,7 +1239,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 84) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 84) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _MoveControls;
         }
     }
@@ -1248,7 +1248,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 80) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 80) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _PageUserControl;
         }
     }
@@ -1257,7 +1257,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 85) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 85) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _PageActionArea;
         }
     }
@@ -1266,7 +1266,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 86) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 86) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _PageActionGroup;
         }
     }
@@ -1275,7 +1275,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 87) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 87) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _PageAction;
         }
     }
@@ -1284,7 +1284,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 88) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 88) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _PageActionRef;
         }
     }
@@ -1293,7 +1293,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 89) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 89) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _PageCustomAction;
         }
     }
@@ -1302,7 +1302,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 90) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 90) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _PageSystemAction;
         }
     }
@@ -1311,7 +1311,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 91) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 91) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _PageFileUploadAction;
         }
     }
@@ -1320,7 +1320,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 92) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 92) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _PageActionSeparator;
         }
     }
@@ -1329,7 +1329,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 93) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 93) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _PageActionChange;
         }
     }
@@ -1338,7 +1338,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 94) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 94) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _AddActions;
         }
     }
@@ -1347,7 +1347,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 95) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 95) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _ModifyAction;
         }
     }
@@ -1356,7 +1356,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 96) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 96) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _MoveActions;
         }
     }
@@ -1365,7 +1365,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 97) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 97) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _ReportDataItem;
         }
     }
@@ -1374,7 +1374,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 98) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 98) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _ReportColumn;
         }
     }
@@ -1383,7 +1383,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 99) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 99) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _ReportLayout;
         }
     }
@@ -1392,7 +1392,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 100) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 100) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _ReportLabel;
         }
     }
@@ -1401,7 +1401,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 101) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 101) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _ReportSection;
         }
     }
@@ -1410,7 +1410,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 102) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 102) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _ReportSectionControl;
         }
     }
@@ -1419,7 +1419,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 103) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 103) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _ReportDataItemChange;
         }
     }
@@ -1428,7 +1428,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 104) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 104) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _ReportModifyDataItem;
         }
     }
@@ -1437,7 +1437,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 105) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 105) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _ReportAddColumns;
         }
     }
@@ -1446,7 +1446,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 106) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 106) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _ReportAddDataItems;
         }
     }
@@ -1455,7 +1455,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 108) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 108) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _XmlPortNode;
         }
     }
@@ -1464,7 +1464,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 109) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 109) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _XmlPortTableElement;
         }
     }
@@ -1473,7 +1473,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 110) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 110) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _XmlPortFieldAttribute;
         }
     }
@@ -1482,7 +1482,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 111) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 111) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _XmlPortTextAttribute;
         }
     }
@@ -1491,7 +1491,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 112) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 112) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _XmlPortFieldElement;
         }
     }
@@ -1500,7 +1500,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 113) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 113) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _XmlPortTextElement;
         }
     }
@@ -1509,7 +1509,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 114) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 114) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _Variable;
         }
     }
@@ -1518,7 +1518,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 115) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 115) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _Trigger;
         }
     }
@@ -1527,7 +1527,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 116) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 116) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _TriggerEvent;
         }
     }
@@ -1536,7 +1536,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 117) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 117) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _Event;
         }
     }
@@ -1545,7 +1545,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 118) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 118) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _QueryDataItem;
         }
     }
@@ -1554,7 +1554,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 119) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 119) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _QueryColumn;
         }
     }
@@ -1563,7 +1563,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 120) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 120) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _QueryFilter;
         }
     }
@@ -1572,7 +1572,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 121) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 121) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _Generic;
         }
     }
@@ -1581,7 +1581,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 122) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 122) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _Virtual;
         }
     }
@@ -1590,7 +1590,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 138) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 138) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _PageControlDeclaration;
         }
     }
@@ -1599,7 +1599,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 139) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 139) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _PageActionDeclaration;
         }
     }
@@ -1608,7 +1608,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 123) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 123) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _Disabled;
         }
     }
@@ -1617,7 +1617,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 124) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 124) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _ObsoletePending;
         }
     }
@@ -1626,7 +1626,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 125) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 125) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _ObsoleteRemoved;
         }
     }
@@ -1635,7 +1635,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 126) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 126) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _NamespaceDeclaration;
         }
     }
@@ -1644,7 +1644,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 127) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 127) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _UsingDirective;
         }
     }
@@ -1653,7 +1653,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 128) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 128) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _ExtensionImport;
         }
     }
@@ -1662,7 +1662,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 129) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 129) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _ObjectExtension;
         }
     }
@@ -1671,7 +1671,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 130) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 130) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _ObjectCustomization;
         }
     }
@@ -1680,7 +1680,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 131) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 131) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _ImplementsInterface;
         }
     }
@@ -1689,7 +1689,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 132) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 132) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _ExtendsObject;
         }
     }
@@ -1698,7 +1698,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 133) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 133) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _CustomizesObject;
         }
     }
@@ -1707,7 +1707,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 134) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 134) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _InterfaceImplementation;
         }
     }
@@ -1719,7 +1719,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 135) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 135) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _Object;
         }
     }
@@ -1728,7 +1728,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 137) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 137) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _All;
         }
     }
@@ -1740,7 +1740,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     {
         get
         {
-            if (hrn < 140) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 140) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _Abstract;
         }
     }
@@ -1763,7 +1763,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
         get
         {
             ref readonly OutlineNodeTypes @this = ref this;
-            if (hrn < 140) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 140) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return @this.Except(_Abstract);
         }
     }
@@ -2078,7 +2078,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
         get
         {
             // The guard rank 25 matches _AnyObject, the field this property reads.
-            if (hrn < 25) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+            if (initRank < 25) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
             return _AnyObject.Contains(this);
         }
     }
@@ -2509,12 +2509,12 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>, IStructu
     /// </summary>
     internal static OutlineNodeTypes nextBit()
     {
-        if (hrn < 1) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
-        if (hrn < 1) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+        if (initRank < 1) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+        if (initRank < 1) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
         // Pre-increment: the first call returns bit 1. With 192 bits, indices above 191 have no
         // room, so the number of nextBit fields must stay below that.
         ++highestBit;
-        if (hrn < 1) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
+        if (initRank < 1) { global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit(); }
         return createWithBit(highestBit);
     }
 
