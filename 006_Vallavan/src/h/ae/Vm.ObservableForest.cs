@@ -20,7 +20,7 @@ namespace h.ae
     {
       Vallavan.Prism.ViewModel.ObservableForest.trace = new Vallavan.Basis.Trace<Vallavan.Prism.ViewModel.ObservableForest>(Vallavan.Basis.PrismActivitySources.activitySource);
       // Marks static setup as complete. The async bodies check this value before using trace.
-      System.Threading.Volatile.Write(ref Vallavan.Prism.ViewModel.ObservableForest.ixb, 2);
+      System.Threading.Volatile.Write(ref Vallavan.Prism.ViewModel.ObservableForest.traceInit, 2);
     }
 
     [System.Serializable]
@@ -253,7 +253,7 @@ namespace h.ae
       {
         Microsoft.FSharp.Control.FSharpAsyncBuilder builder = Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder;
         // Guards against use of trace before the static constructor has finished.
-        if (System.Threading.Volatile.Read(ref Vallavan.Prism.ViewModel.ObservableForest.ixb) < 2)
+        if (System.Threading.Volatile.Read(ref Vallavan.Prism.ViewModel.ObservableForest.traceInit) < 2)
         {
           Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
         }
@@ -709,7 +709,7 @@ namespace h.ae
       public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> Invoke(Microsoft.FSharp.Core.Unit unitVar)
       {
         Microsoft.FSharp.Control.FSharpAsyncBuilder builder = Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder;
-        if (System.Threading.Volatile.Read(ref Vallavan.Prism.ViewModel.ObservableForest.ixb) < 2)
+        if (System.Threading.Volatile.Read(ref Vallavan.Prism.ViewModel.ObservableForest.traceInit) < 2)
         {
           Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
         }

@@ -11,12 +11,12 @@ public sealed partial class ObservableForest
     /// Set to 2 once the trace is made; the forest's search and refresh closures refuse to run
     /// before that.
     /// </summary>
-    internal static int ixb;
+    internal static int traceInit;
 
     static ObservableForest()
     {
         trace = new Trace<ObservableForest>(PrismActivitySources.activitySource);
-        Volatile.Write(ref ixb, 2);
+        Volatile.Write(ref traceInit, 2);
     }
 
     /// <summary>An empty forest: no roots, no pinned nodes, nothing selected.</summary>

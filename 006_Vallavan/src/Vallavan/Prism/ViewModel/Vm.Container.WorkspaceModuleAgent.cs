@@ -32,7 +32,7 @@ public sealed partial class WorkspaceModuleAgentViewModel : Vallavan.Prism.Mvvm.
 
     internal FSharpOption<FileName> physicalFileNameOpt;
 
-    internal string hxp;
+    internal string path;
 
     internal Module moduleDef;
 
@@ -636,7 +636,7 @@ public sealed partial class WorkspaceModuleAgentViewModel : Vallavan.Prism.Mvvm.
 
     public string Path {
         get {
-            return this.hxp;
+            return this.path;
         }
     }
 
