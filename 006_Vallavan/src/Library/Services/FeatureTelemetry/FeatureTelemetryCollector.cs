@@ -352,12 +352,12 @@ namespace h.gyr
 
     /// <summary>CollectAsync's body: asks the agent for a collection, waiting at most the timeout; None when it timed out.</summary>
     [Serializable]
-    internal sealed class hbs : FSharpFunc<Unit, FSharpAsync<FSharpOption<TimeSpan>>>
+    internal sealed class CollectBody : FSharpFunc<Unit, FSharpAsync<FSharpOption<TimeSpan>>>
     {
         internal readonly FeatureTelemetryCollector @this;
         internal readonly TimeSpan timeout;
 
-        internal hbs(FeatureTelemetryCollector @this, TimeSpan timeout)
+        internal CollectBody(FeatureTelemetryCollector @this, TimeSpan timeout)
         {
             this.@this = @this;
             this.timeout = timeout;
@@ -377,13 +377,13 @@ namespace h.gyr
     /// for) and collects again, until the collector is disposed or the workflow is cancelled.
     /// </summary>
     [Serializable]
-    internal sealed class hcj : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed class CollectPeriodicBody : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
         internal readonly FeatureTelemetryCollector @this;
         internal readonly TimeSpan interval;
         internal readonly TimeSpan timeout;
 
-        internal hcj(FeatureTelemetryCollector @this, TimeSpan interval, TimeSpan timeout)
+        internal CollectPeriodicBody(FeatureTelemetryCollector @this, TimeSpan interval, TimeSpan timeout)
         {
             this.@this = @this;
             this.interval = interval;
@@ -408,12 +408,12 @@ namespace h.gyr
 
     /// <summary>ShutdownAsync's body: records the exit and runs a last collection, waiting at most the timeout; nothing once disposed.</summary>
     [Serializable]
-    internal sealed class hcs : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed class ShutdownBody : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
         internal readonly FeatureTelemetryCollector @this;
         internal readonly TimeSpan timeout;
 
-        internal hcs(FeatureTelemetryCollector @this, TimeSpan timeout)
+        internal ShutdownBody(FeatureTelemetryCollector @this, TimeSpan timeout)
         {
             this.@this = @this;
             this.timeout = timeout;

@@ -288,14 +288,14 @@ public sealed partial class FeatureTelemetryCollector : IAsyncDisposable, IDispo
     {
         // Delay defers the work until the async is started. Each start posts its own collection
         // request.
-        return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(new h.gyr.hbs(this, timeout));
+        return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(new h.gyr.CollectBody(this, timeout));
     }
 
     public FSharpAsync<Unit> CollectPeriodicAsync(TimeSpan interval, TimeSpan timeout)
     {
         // Nothing runs until the returned async is started. It then repeats on the given interval,
         // and each collection gets its own timeout.
-        return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(new h.gyr.hcj(this, interval, timeout));
+        return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(new h.gyr.CollectPeriodicBody(this, interval, timeout));
     }
 
     public void Shutdown(TimeSpan timeout)
@@ -330,7 +330,7 @@ public sealed partial class FeatureTelemetryCollector : IAsyncDisposable, IDispo
     {
         // The non-blocking counterpart of Shutdown. It also does nothing until the async is
         // started.
-        return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(new h.gyr.hcs(this, timeout));
+        return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(new h.gyr.ShutdownBody(this, timeout));
     }
 
     void IDisposable.Dispose()

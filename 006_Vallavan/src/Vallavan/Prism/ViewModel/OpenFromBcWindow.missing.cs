@@ -53,7 +53,7 @@ namespace Vallavan.Prism.ViewModel
     /// sign-in is shown with the troubleshooting link; none (the sign-in was left) does nothing.
     /// </summary>
     [Serializable]
-    internal sealed class gfb : FSharpFunc<FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>>, FSharpAsync<Unit>>
+    internal sealed class AfterSignIn : FSharpFunc<FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>>, FSharpAsync<Unit>>
     {
       public Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.OpenFromServiceWindowViewModel @this;
 
@@ -62,7 +62,7 @@ namespace Vallavan.Prism.ViewModel
       public ServiceInfo serviceInfo;
 
       [DebuggerNonUserCode]
-      internal gfb(Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.OpenFromServiceWindowViewModel @this, IPrismService prism, ServiceInfo serviceInfo)
+      internal AfterSignIn(Vallavan.Prism.Mvvm.ViewModels.Services.BusinessCentral.OpenFromServiceWindowViewModel @this, IPrismService prism, ServiceInfo serviceInfo)
       {
         this.@this = @this;
         this.prism = prism;

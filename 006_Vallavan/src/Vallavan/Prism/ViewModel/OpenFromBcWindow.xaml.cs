@@ -863,7 +863,7 @@ namespace Vallavan.Prism.ViewModel
 
       public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
       {
-        return AsyncPrimitives.Bind<Unit, FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>>>(ctxt, this.computation, new gfb(this.@this, this.prism, this.serviceInfo));
+        return AsyncPrimitives.Bind<Unit, FSharpOption<FSharpResult<Credentials, MapConnectToServiceError>>>(ctxt, this.computation, new AfterSignIn(this.@this, this.prism, this.serviceInfo));
       }
     }
 
