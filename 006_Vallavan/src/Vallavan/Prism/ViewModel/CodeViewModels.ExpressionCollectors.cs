@@ -41,10 +41,10 @@ namespace Vallavan.Prism.ViewModel
             internal static readonly ConditionalCollector Instance = new ConditionalCollector();
         }
 
-        internal sealed partial class ejm : OptimizedClosures.FSharpFunc<Vallavan.Folder.Folded<Vallavan.Syntax.Statement, IEnumerable<Container>>, ImmutableArray<Position>, IEnumerable<Container>>
+        internal sealed partial class ForLoopBodyCollector : OptimizedClosures.FSharpFunc<Vallavan.Folder.Folded<Vallavan.Syntax.Statement, IEnumerable<Container>>, ImmutableArray<Position>, IEnumerable<Container>>
         {
             [DebuggerNonUserCode]
-            internal ejm(ejl a, Vallavan.Semantics.NodePath ctx, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> e1acc, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> e2acc, Vallavan.Syntax.ForDirection d, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> e3acc)
+            internal ForLoopBodyCollector(ejl a, Vallavan.Semantics.NodePath ctx, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> e1acc, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> e2acc, Vallavan.Syntax.ForDirection d, Vallavan.Folder.Folded<Vallavan.Syntax.Expression, IEnumerable<Container>> e3acc)
             {
                 this.ctx = ctx;
                 this.e1acc = e1acc;

@@ -244,13 +244,13 @@ namespace Vallavan.Prism.ViewModel
             /// Telemetry triple made from the service's auth type, the error kind and the service
             /// type, in that order; whatever consumes it depends on this position order.
             /// </summary>
-            public global::itq<string, string, string> TelemetryArgs
+            public global::TelemetryEventArgs<string, string, string> TelemetryArgs
             {
                 get
                 {
                     var telemetryArgs = service.TelemetryArgs;
                     var serviceType = telemetryArgs.ServiceType;
-                    return new global::itq<string, string, string>(telemetryArgs.AuthType, this.error.Kind, serviceType);
+                    return new global::TelemetryEventArgs<string, string, string>(telemetryArgs.AuthType, this.error.Kind, serviceType);
                 }
             }
 

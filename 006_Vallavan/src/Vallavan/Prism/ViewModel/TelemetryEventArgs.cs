@@ -3,9 +3,9 @@ using System;
 // The three values a telemetry event is sent with (the connect error's: auth type, error kind,
 // service type), in that order.
 [Serializable]
-public sealed class itq<T1, T2, T3>
+public sealed class TelemetryEventArgs<T1, T2, T3>
 {
-    public itq(T1 item1, T2 item2, T3 item3)
+    public TelemetryEventArgs(T1 item1, T2 item2, T3 item3)
     {
         this.Item1 = item1;
         this.Item2 = item2;
