@@ -99,17 +99,17 @@ public static class ArchiveFormats
     /// </summary>
     private sealed class NonClosingOutput(Stream inner) : Stream
     {
-        private readonly Stream hq = inner;
+        private readonly Stream innerStream = inner;
         public override bool CanRead => false;
-        public override bool CanWrite => hq.CanWrite;
-        public override bool CanSeek { get => hq.CanSeek; }
-        public override long Length => hq.Length;
-        public override long Position { get => hq.Position; set => hq.Position = value; }
-        public override void Flush() => hq.Flush();
-        public override void Write(byte[] buffer, int offset, int count) => hq.Write(buffer, offset, count);
-        public override void Write(ReadOnlySpan<byte> buffer) => hq.Write(buffer);
-        public override long Seek(long offset, SeekOrigin origin) => hq.Seek(offset, origin);
-        public override void SetLength(long length) => hq.SetLength(length);
+        public override bool CanWrite => innerStream.CanWrite;
+        public override bool CanSeek { get => innerStream.CanSeek; }
+        public override long Length => innerStream.Length;
+        public override long Position { get => innerStream.Position; set => innerStream.Position = value; }
+        public override void Flush() => innerStream.Flush();
+        public override void Write(byte[] buffer, int offset, int count) => innerStream.Write(buffer, offset, count);
+        public override void Write(ReadOnlySpan<byte> buffer) => innerStream.Write(buffer);
+        public override long Seek(long offset, SeekOrigin origin) => innerStream.Seek(offset, origin);
+        public override void SetLength(long length) => innerStream.SetLength(length);
         public override int Read(byte[] buffer, int offset, int count) => throw new NotSupportedException();
     }
 }

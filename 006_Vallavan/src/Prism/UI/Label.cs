@@ -387,8 +387,8 @@ public class Label : Panel
 	{
 		if (style == TextDecorationStyle.Double)
 		{
-			gv(dl, new UiRect(x0, y, x1 - x0, t), color, transform);
-			gv(dl, new UiRect(x0, y + away * t * 2, x1 - x0, t), color, transform);
+			AddBox(dl, new UiRect(x0, y, x1 - x0, t), color, transform);
+			AddBox(dl, new UiRect(x0, y + away * t * 2, x1 - x0, t), color, transform);
 			return;
 		}
 		if (style is TextDecorationStyle.Dotted or TextDecorationStyle.Dashed)
@@ -402,7 +402,7 @@ public class Label : Panel
 			int count = Math.Max(1, (int)MathF.Round((x1 - x0 + dash) / cycle));
 			float stride = (x1 - x0 + dash) / count;
 			for (int i = 0; i < count; i++)
-				gv(dl, new UiRect(x0 + i * stride, y, MathF.Min(dash, x1 - x0 - i * stride), t),
+				AddBox(dl, new UiRect(x0 + i * stride, y, MathF.Min(dash, x1 - x0 - i * stride), t),
 					color, transform, dotted ? t * 0.5f : 0f);   // dotted tiles round into dots
 			return;
 		}
@@ -431,7 +431,7 @@ public class Label : Panel
 			}
 			return;
 		}
-		gv(dl, new UiRect(x0, y, x1 - x0, t), color, transform);   // Solid and any other style
+		AddBox(dl, new UiRect(x0, y, x1 - x0, t), color, transform);   // Solid and any other style
 	}
 
 	/// <summary>Adds glyph quads for a laid-out text.</summary>
@@ -457,7 +457,7 @@ public class Label : Panel
 	protected override string DumpExtra() => $" \"{_text}\"";
 
 	// Adds a filled box quad with optional corner radius; empty boxes are skipped.
-	internal static void gv(UiDrawList dl, UiRect r, UiColor color, Matrix3x2 transform, float radius = 0f)
+	internal static void AddBox(UiDrawList dl, UiRect r, UiColor color, Matrix3x2 transform, float radius = 0f)
 	{
 		// Zero or negative widths add no quad, which also keeps clipped dashes out of the list.
 		if (r.Width <= 0) return;

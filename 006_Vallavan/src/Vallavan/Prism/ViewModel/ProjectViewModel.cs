@@ -525,11 +525,11 @@ namespace Vallavan.Prism.ViewModel
 			{
 				// A non-blank resolved name takes precedence over the declared name in the
 				// explorer.
-				if (string.IsNullOrWhiteSpace(this.resolvedName.dbf))
+				if (string.IsNullOrWhiteSpace(this.resolvedName.value))
 				{
 					return Vallavan.Basis.Text.NewExplorerItemName(this.Name, this.level);
 				}
-				return Vallavan.Basis.Text.NewExplorerItemName(this.resolvedName.dbf, this.level);
+				return Vallavan.Basis.Text.NewExplorerItemName(this.resolvedName.value, this.level);
 			}
 		}
 
@@ -539,7 +539,7 @@ namespace Vallavan.Prism.ViewModel
 			{
 				// Unlike Name, this falls back to the raw declared name when it is blank, so a
 				// whitespace-only name can be shown as is.
-				if (string.IsNullOrWhiteSpace(this.resolvedName.dbf))
+				if (string.IsNullOrWhiteSpace(this.resolvedName.value))
 				{
 					if (this.name == null)
 					{
@@ -547,7 +547,7 @@ namespace Vallavan.Prism.ViewModel
 					}
 					return this.name.Value;
 				}
-				return this.resolvedName.dbf;
+				return this.resolvedName.value;
 			}
 		}
 

@@ -11,8 +11,8 @@ namespace Vallavan.Prism.ViewModel
     [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public struct ResolvedName : IEquatable<ResolvedName>, IStructuralEquatable, IComparable<ResolvedName>, IComparable, IStructuralComparable
     {
-        internal ResolvedNameKind dbe;
-        internal string dbf;
+        internal ResolvedNameKind kind;
+        internal string value;
 
         [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Field, 0)]
         public readonly ResolvedNameKind Kind
@@ -20,7 +20,7 @@ namespace Vallavan.Prism.ViewModel
             [global::System.Diagnostics.DebuggerNonUserCode]
             get
             {
-                return this.dbe;
+                return this.kind;
             }
         }
 
@@ -30,7 +30,7 @@ namespace Vallavan.Prism.ViewModel
             [global::System.Diagnostics.DebuggerNonUserCode]
             get
             {
-                return this.dbf;
+                return this.value;
             }
         }
 
@@ -39,14 +39,14 @@ namespace Vallavan.Prism.ViewModel
             global::System.Collections.IComparer comparer = LanguagePrimitives.GenericComparer;
             // Kind is compared first, so every name of one kind sorts ahead of any name of a later
             // kind, whatever the text.
-            int num = this.dbe.CompareTo((object)obj.dbe, comparer);
+            int num = this.kind.CompareTo((object)obj.kind, comparer);
             if (num != 0)
             {
                 return num;
             }
             // Text is compared ordinally, by UTF-16 code units with no culture, so "B" sorts
             // before "a" and the order stays the same on every machine.
-            return string.CompareOrdinal(this.dbf, obj.dbf);
+            return string.CompareOrdinal(this.value, obj.value);
         }
 
         public int CompareTo(object obj)
@@ -60,12 +60,12 @@ namespace Vallavan.Prism.ViewModel
             // A non-ResolvedName argument throws InvalidCastException, and a null one throws
             // NullReferenceException on unboxing, rather than returning a result.
             ResolvedName anon = (ResolvedName)obj;
-            int num = this.dbe.CompareTo((object)anon.dbe, comp);
+            int num = this.kind.CompareTo((object)anon.kind, comp);
             if (num != 0)
             {
                 return num;
             }
-            return string.CompareOrdinal(this.dbf, anon.dbf);
+            return string.CompareOrdinal(this.value, anon.value);
         }
 
         public int GetHashCode(global::System.Collections.IEqualityComparer comp)
@@ -75,8 +75,8 @@ namespace Vallavan.Prism.ViewModel
             // (written as -1640531527) plus the part's hash plus (acc << 6) + (acc >> 2). A null
             // Value hashes as 0, so a null text and an empty text differ only through the string
             // hash of "".
-            num = -1640531527 + (((this.dbf == null) ? 0 : this.dbf.GetHashCode()) + ((num << 6) + (num >> 2)));
-            ResolvedNameKind resolvedNameKind = this.dbe;
+            num = -1640531527 + (((this.value == null) ? 0 : this.value.GetHashCode()) + ((num << 6) + (num >> 2)));
+            ResolvedNameKind resolvedNameKind = this.kind;
             num = -1640531527 + (resolvedNameKind.GetHashCode(comp) + ((num << 6) + (num >> 2)));
             return num;
         }
@@ -89,10 +89,10 @@ namespace Vallavan.Prism.ViewModel
 
         public bool Equals(ResolvedName obj, global::System.Collections.IEqualityComparer comp)
         {
-            ResolvedNameKind resolvedNameKind = this.dbe;
+            ResolvedNameKind resolvedNameKind = this.kind;
             // Text equality is ordinal and case-sensitive, matching the ordinal ordering in
             // CompareTo, so values that compare as 0 are also equal.
-            return resolvedNameKind.Equals(obj.dbe, comp) && string.Equals(this.dbf, obj.dbf);
+            return resolvedNameKind.Equals(obj.kind, comp) && string.Equals(this.value, obj.value);
         }
 
         public bool Equals(object obj, global::System.Collections.IEqualityComparer comp)
@@ -110,8 +110,8 @@ namespace Vallavan.Prism.ViewModel
         /// </summary>
         public ResolvedName(global::Vallavan.Prism.ViewModel.ResolvedNameKind kind, string value)
         {
-            this.dbe = kind;
-            this.dbf = value;
+            this.kind = kind;
+            this.value = value;
         }
 
         public static global::Vallavan.Prism.ViewModel.ResolvedName NamedOf(string s)
@@ -155,7 +155,7 @@ namespace Vallavan.Prism.ViewModel
             {
                 // Null, empty and whitespace-only text all count as having no value, whatever the
                 // kind.
-                return !string.IsNullOrWhiteSpace(this.dbf);
+                return !string.IsNullOrWhiteSpace(this.value);
             }
         }
 
@@ -163,7 +163,7 @@ namespace Vallavan.Prism.ViewModel
         {
             get
             {
-                ResolvedNameKind resolvedNameKind = this.dbe;
+                ResolvedNameKind resolvedNameKind = this.kind;
                 // Tags 1 to 5 map to their labels; tag 0 and any unlisted tag fall through to
                 // "Named".
                 switch (resolvedNameKind.Tag)
@@ -186,8 +186,8 @@ namespace Vallavan.Prism.ViewModel
 
         public bool Equals(ResolvedName obj)
         {
-            ResolvedNameKind resolvedNameKind = this.dbe;
-            return resolvedNameKind.Equals(obj.dbe) && string.Equals(this.dbf, obj.dbf);
+            ResolvedNameKind resolvedNameKind = this.kind;
+            return resolvedNameKind.Equals(obj.kind) && string.Equals(this.value, obj.value);
         }
 
         [global::System.Diagnostics.DebuggerStepThrough]
