@@ -79,7 +79,7 @@ namespace Vallavan.Prism.ViewModel
         /// <summary>
         /// Passes the wrapped filter expression's items through unchanged.
         /// </summary>
-        static FSharpFunc<NodePath, FSharpFunc<Folded<Vallavan.Syntax.FilterExpression, IEnumerable<Container>>, IEnumerable<Container>>> fe()
+        static FSharpFunc<NodePath, FSharpFunc<Folded<Vallavan.Syntax.FilterExpression, IEnumerable<Container>>, IEnumerable<Container>>> WrappedFilterExpression()
         {
             return FuncConvert.FromFunc<NodePath, Folded<Vallavan.Syntax.FilterExpression, IEnumerable<Container>>, IEnumerable<Container>>((NodePath ctx, Folded<Vallavan.Syntax.FilterExpression, IEnumerable<Container>> feacc) => feacc.Result);
         }
