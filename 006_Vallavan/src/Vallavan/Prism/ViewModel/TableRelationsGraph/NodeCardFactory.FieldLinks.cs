@@ -24,31 +24,31 @@ namespace Vallavan.Prism.ViewModel.TableRelationsGraph {
         this.showCounters = showCounters;
         this.showKindChip = showKindChip;
         this.onExplore = onExplore;
-        this.tooltipsEnabled = isSelected;
-        this.onTooltipOpenChanged = toggleSelection;
-        this.changeSource = selectionNotifier;
+        this.isSelected = isSelected;
+        this.toggleSelection = toggleSelection;
+        this.selectionNotifier = selectionNotifier;
         this.relatedFields = relatedFields;
-        this.onFieldLinkClick = onNavigateToNode;
-        this.hoverTargetChanged = highlightBackEdgesNotifier;
-        this.isMarked = isCollapsed;
-        this.onActivate = onToggleCollapsed;
+        this.onNavigateToNode = onNavigateToNode;
+        this.highlightBackEdgesNotifier = highlightBackEdgesNotifier;
+        this.isCollapsed = isCollapsed;
+        this.onToggleCollapsed = onToggleCollapsed;
       }
       [global::System.Diagnostics.DebuggerNonUserCode, global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Field, 13 )]
       public FSharpFunc<Unit, bool> IsSelected {
         get {
-          return tooltipsEnabled;
+          return isSelected;
         }
       }
       [global::System.Diagnostics.DebuggerNonUserCode, global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Field, 14 )]
       public FSharpFunc<bool, Unit> ToggleSelection {
         get {
-          return onTooltipOpenChanged;
+          return toggleSelection;
         }
       }
       [global::System.Diagnostics.DebuggerNonUserCode, global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Field, 15 )]
       public FSharpOption<global::System.ComponentModel.INotifyPropertyChanged> SelectionNotifier {
         get {
-          return changeSource;
+          return selectionNotifier;
         }
       }
       [global::System.Diagnostics.DebuggerNonUserCode, global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Field, 16 )]
@@ -60,25 +60,25 @@ namespace Vallavan.Prism.ViewModel.TableRelationsGraph {
       [global::System.Diagnostics.DebuggerNonUserCode, global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Field, 17 )]
       public FSharpFunc<global::System.Tuple<string, string, FSharpOption<string>>, Unit> OnNavigateToNode {
         get {
-          return onFieldLinkClick;
+          return onNavigateToNode;
         }
       }
       [global::System.Diagnostics.DebuggerNonUserCode, global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Field, 18 )]
       public FSharpOption<global::Microsoft.FSharp.Control.IEvent<global::Microsoft.FSharp.Control.FSharpHandler<global::System.Tuple<string, FSharpOption<string>>>, global::System.Tuple<string, FSharpOption<string>>>> HighlightBackEdgesNotifier {
         get {
-          return hoverTargetChanged;
+          return highlightBackEdgesNotifier;
         }
       }
       [global::System.Diagnostics.DebuggerNonUserCode, global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Field, 19 )]
       public bool IsCollapsed { 
         get {
-          return isMarked;
+          return isCollapsed;
         }
       }
       [global::System.Diagnostics.DebuggerNonUserCode, global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Field, 20 )]
       public FSharpFunc<Unit, Unit> OnToggleCollapsed {
         get {
-          return onActivate;
+          return onToggleCollapsed;
         }
       }
       public override string ToString() {

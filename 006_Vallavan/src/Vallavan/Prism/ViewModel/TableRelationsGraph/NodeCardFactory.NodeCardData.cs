@@ -397,17 +397,17 @@ namespace Vallavan.Prism.ViewModel.TableRelationsGraph {
             [global::System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)] internal Microsoft.FSharp.Core.FSharpFunc<Vallavan.Prism.ViewModel.GraphControl.DirectionChoice, Microsoft.FSharp.Core.Unit> onExplore;
 
             /// <summary>
-            /// Enabling tooltips is read through a function each time, so a change takes effect
+            /// Whether the card is selected is read through a function each time, so a change takes effect
             /// without rebuilding the card.
             /// </summary>
-            [global::System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)] internal Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, bool> tooltipsEnabled;
+            [global::System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)] internal Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, bool> isSelected;
 
-            [global::System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)] internal Microsoft.FSharp.Core.FSharpFunc<bool, Microsoft.FSharp.Core.Unit> onTooltipOpenChanged;
+            [global::System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)] internal Microsoft.FSharp.Core.FSharpFunc<bool, Microsoft.FSharp.Core.Unit> toggleSelection;
 
             /// <summary>
             /// None means the card has no source to listen to for property changes.
             /// </summary>
-            [global::System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)] internal Microsoft.FSharp.Core.FSharpOption<global::System.ComponentModel.INotifyPropertyChanged> changeSource;
+            [global::System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)] internal Microsoft.FSharp.Core.FSharpOption<global::System.ComponentModel.INotifyPropertyChanged> selectionNotifier;
 
             /// <summary>
             /// This is an immutable F# list. An empty list means the card has no related-fields
@@ -419,16 +419,16 @@ namespace Vallavan.Prism.ViewModel.TableRelationsGraph {
             /// This callback receives a tuple of two strings and an optional string; the optional
             /// part may be None.
             /// </summary>
-            [global::System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)] internal Microsoft.FSharp.Core.FSharpFunc<global::System.Tuple<string, string, Microsoft.FSharp.Core.FSharpOption<string>>, Microsoft.FSharp.Core.Unit> onFieldLinkClick;
+            [global::System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)] internal Microsoft.FSharp.Core.FSharpFunc<global::System.Tuple<string, string, Microsoft.FSharp.Core.FSharpOption<string>>, Microsoft.FSharp.Core.Unit> onNavigateToNode;
 
             /// <summary>
             /// None means the card does not react to hover changes coming from elsewhere.
             /// </summary>
-            [global::System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)] internal Microsoft.FSharp.Core.FSharpOption<Microsoft.FSharp.Control.IEvent<Microsoft.FSharp.Control.FSharpHandler<global::System.Tuple<string, Microsoft.FSharp.Core.FSharpOption<string>>>, global::System.Tuple<string, Microsoft.FSharp.Core.FSharpOption<string>>>> hoverTargetChanged;
+            [global::System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)] internal Microsoft.FSharp.Core.FSharpOption<Microsoft.FSharp.Control.IEvent<Microsoft.FSharp.Control.FSharpHandler<global::System.Tuple<string, Microsoft.FSharp.Core.FSharpOption<string>>>, global::System.Tuple<string, Microsoft.FSharp.Core.FSharpOption<string>>>> highlightBackEdgesNotifier;
 
-            [global::System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)] internal bool isMarked;
+            [global::System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)] internal bool isCollapsed;
 
-            [global::System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)] internal Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Core.Unit> onActivate;
+            [global::System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)] internal Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Core.Unit> onToggleCollapsed;
 
             [global::System.Diagnostics.DebuggerNonUserCode]
             [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Field, 0)]
