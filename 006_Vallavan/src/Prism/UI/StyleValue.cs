@@ -13,7 +13,7 @@ public struct StyleValue : IEquatable<StyleValue>
     /// expressions that compare equal. Any other distinct objects, even
     /// equal ones, compare unequal.
     /// </summary>
-    static bool SameBoundCalcReference(object? left, object? right) =>
+    static bool SameObjectOrEqualCalc(object? left, object? right) =>
         ReferenceEquals(left, right)
         || left is CalcExpression leftCalc
         && leftCalc.Equals(right);
@@ -58,7 +58,7 @@ public struct StyleValue : IEquatable<StyleValue>
         // Number uses float.Equals, so NaN equals NaN and the struct stays usable as a key.
         return IsSet == o.IsSet && Unit == o.Unit && Number.Equals(o.Number) &&
                Number2.Equals(o.Number2) && Color.Equals(o.Color) &&
-               SameBoundCalcReference(Object, o.Object);
+               SameObjectOrEqualCalc(Object, o.Object);
     }
 
     /// <summary>Returns whether the supplied object is an equal style value.</summary>
