@@ -28,7 +28,7 @@ namespace h.ae
 {
   internal static partial class Container
   {
-    internal sealed partial class drw : FSharpFunc<ObjectLookupResult, FSharpAsync<Unit>>
+    internal sealed partial class AddInheritedInterfaceMetadata : FSharpFunc<ObjectLookupResult, FSharpAsync<Unit>>
     {
       /// <summary>
       /// Adds one inherited-interface entry for the looked-up object, tagged with
@@ -60,12 +60,12 @@ namespace h.ae
       internal BindInheritedInterfaceLookup(ObjectContextViewModel @this, List<InheritedInterfaceMetadata> metadata, int declaringInterface, FSharpAsync<ObjectLookupResult> computation) { this.@this = @this; this.metadata = metadata; this.declaringInterface = declaringInterface; this.computation = computation; }
 
       /// <summary>
-      /// Runs the lookup computation and continues into drw with the same view model, list and
+      /// Runs the lookup computation and continues into AddInheritedInterfaceMetadata with the same view model, list and
       /// interface number, so every entry from one lookup lands in the shared metadata list.
       /// </summary>
       public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
       {
-        return AsyncPrimitives.Bind<Unit, ObjectLookupResult>(ctxt, computation, new drw(@this, metadata, declaringInterface));
+        return AsyncPrimitives.Bind<Unit, ObjectLookupResult>(ctxt, computation, new AddInheritedInterfaceMetadata(@this, metadata, declaringInterface));
       }
     }
 

@@ -178,12 +178,12 @@ namespace h.ae
         }
 
         [Serializable]
-        internal sealed partial class drw : FSharpFunc<ObjectLookupResult, FSharpAsync<Unit>>
+        internal sealed partial class AddInheritedInterfaceMetadata : FSharpFunc<ObjectLookupResult, FSharpAsync<Unit>>
         {
             public ObjectContextViewModel @this;
             public List<InheritedInterfaceMetadata> metadata;
             public int declaringInterface;
-        internal drw(ObjectContextViewModel @this, List<InheritedInterfaceMetadata> metadata, int declaringInterface) { this.@this = @this; this.metadata = metadata; this.declaringInterface = declaringInterface; }
+        internal AddInheritedInterfaceMetadata(ObjectContextViewModel @this, List<InheritedInterfaceMetadata> metadata, int declaringInterface) { this.@this = @this; this.metadata = metadata; this.declaringInterface = declaringInterface; }
         }
     }
 }
