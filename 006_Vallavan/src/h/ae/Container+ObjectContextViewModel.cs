@@ -596,21 +596,21 @@ namespace h.ae
         FilePath filePath = ctu.FilePath;
         // The file's whole path is printed.
         sb4.AppendLine("FilePath = " + filePath.Name);
-        this.sb.Scope("File", new dtc(this.sb, ctu));
+        this.sb.Scope("File", new DumpTranslationUnitFile(this.sb, ctu));
         this.sb.Scope("TranslationUnit", new DumpTranslationUnit(this.sb, ctu));
         return null;
       }
     }
 
     [Serializable]
-    internal sealed partial class dtc : FSharpFunc<Unit, Unit>
+    internal sealed partial class DumpTranslationUnitFile : FSharpFunc<Unit, Unit>
     {
       public PrettyTextBuilder sb;
 
       public ContextualizedXliffTranslationUnit ctu;
 
       [DebuggerNonUserCode]
-      internal dtc(PrettyTextBuilder sb, ContextualizedXliffTranslationUnit ctu)
+      internal DumpTranslationUnitFile(PrettyTextBuilder sb, ContextualizedXliffTranslationUnit ctu)
       {
         this.sb = sb;
         this.ctu = ctu;

@@ -16,7 +16,7 @@ namespace h.ae
             public override string Invoke(char c) => c.ToString();
         }
 
-        internal sealed partial class dtc
+        internal sealed partial class DumpTranslationUnitFile
         {
             /// <summary>The file the unit was read from, and the file its trans-unit names.</summary>
             public override Unit Invoke(Unit unitVar0)
