@@ -34,7 +34,7 @@ namespace h.ae
 
   static partial class Container
   {
-    internal sealed partial class eek : _Microsoft.FSharp.Core.FSharpFunc<_Microsoft.FSharp.Core.Unit, _System.Windows.UIElement>
+    internal sealed partial class BuildAnnotationDisplay : _Microsoft.FSharp.Core.FSharpFunc<_Microsoft.FSharp.Core.Unit, _System.Windows.UIElement>
     {
       /// <summary>
       /// Builds the display of one annotation in a fixed order: an opening bracket, the identifier,

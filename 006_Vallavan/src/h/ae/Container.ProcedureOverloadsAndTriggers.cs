@@ -571,7 +571,7 @@ namespace h.ae
         }
 
         [Serializable]
-        internal sealed partial class eek : FSharpFunc<Unit, UIElement>
+        internal sealed partial class BuildAnnotationDisplay : FSharpFunc<Unit, UIElement>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public AnnotationViewModel @this;
