@@ -19,7 +19,7 @@ namespace h.ae
 {
   internal static partial class Container
   {
-    internal sealed partial class ehy : FSharpFunc<Tuple<string, FSharpOption<LabelAttributes>>, TextContent>
+    internal sealed partial class FormatTypeDefinitionLabel : FSharpFunc<Tuple<string, FSharpOption<LabelAttributes>>, TextContent>
     {
       public override TextContent Invoke(Tuple<string, FSharpOption<LabelAttributes>> tupledArg)
       {

@@ -593,7 +593,7 @@ internal static partial class Container
         }
     }
     [Serializable]
-    internal sealed partial class ehy : FSharpFunc<Tuple<string, FSharpOption<LabelAttributes>>, TextContent>
+    internal sealed partial class FormatTypeDefinitionLabel : FSharpFunc<Tuple<string, FSharpOption<LabelAttributes>>, TextContent>
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public TypeDefinitionViewModel @this;
