@@ -554,7 +554,7 @@ namespace h.ae
       }
     }
 
-    internal sealed partial class eip : FSharpFunc<object, Unit>
+    internal sealed partial class ClearMarksAction : FSharpFunc<object, Unit>
     {
       public CodeLineViewModel @this;
     }

@@ -12,7 +12,7 @@ using Vallavan.Prism.ViewModel;
 
 internal static partial class Container
 {
-    internal sealed partial class eip : Microsoft.FSharp.Core.FSharpFunc<object, Microsoft.FSharp.Core.Unit>
+    internal sealed partial class ClearMarksAction : Microsoft.FSharp.Core.FSharpFunc<object, Microsoft.FSharp.Core.Unit>
     {
         public override Microsoft.FSharp.Core.Unit Invoke(object argument)
         {

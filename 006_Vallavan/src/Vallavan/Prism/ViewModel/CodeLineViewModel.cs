@@ -213,7 +213,7 @@ public sealed class CodeLineViewModel : ObjectElementViewModel
     public IRelayCommand<object> ToggleMarkedCommand =>
         Command.Sync<object>(new LineClosures.ToggleMarkedAction { @this = this }, FSharpOption<FSharpFunc<object, bool>>.Some(new LineClosures.ToggleMarkedCanExecute { @this = this }));
 
-    public IRelayCommand<object> ClearMarksCommand => Command.Sync<object>(new LineClosures.eip { @this = this }, null);
+    public IRelayCommand<object> ClearMarksCommand => Command.Sync<object>(new LineClosures.ClearMarksAction { @this = this }, null);
 
     public IRelayCommand<object> CopyToClipboardCommand => Command.Sync<object>(new LineClosures.CopyCodeLinesAction { @this = this }, null);
 
