@@ -475,9 +475,9 @@ internal static partial class Container {
   }
 
   [Serializable]
-  internal sealed partial class dpw : FSharpFunc<Tuple<string, string, FSharpSet<OutlineFilterType>, FSharpSet<ProcedureAccess>>, bool> {
+  internal sealed partial class PresetMatchesOption : FSharpFunc<Tuple<string, string, FSharpSet<OutlineFilterType>, FSharpSet<ProcedureAccess>>, bool> {
     public FilterOption<string> value;
-    internal dpw(FilterOption<string> value) {
+    internal PresetMatchesOption(FilterOption<string> value) {
       this.value = value;
     }
   }

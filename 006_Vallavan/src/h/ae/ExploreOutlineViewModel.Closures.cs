@@ -15,7 +15,7 @@ using FeatureTelemetry = Vallavan.Services.FeatureTelemetry;
 
 namespace h.ae {
   internal static partial class Container {
-      internal sealed partial class dpw : FSharpFunc<Tuple<string, string, FSharpSet<OutlineFilterType>, FSharpSet<ProcedureAccess>>, bool> {
+      internal sealed partial class PresetMatchesOption : FSharpFunc<Tuple<string, string, FSharpSet<OutlineFilterType>, FSharpSet<ProcedureAccess>>, bool> {
         /// <summary>
         /// Only the first tuple item is compared; the second item and both exclusion sets play no
         /// part in the result.
