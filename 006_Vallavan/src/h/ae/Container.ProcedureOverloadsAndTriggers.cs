@@ -28,7 +28,7 @@ namespace h.ae
 {
     internal static partial class Container
     {
-        internal sealed partial class edh : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+        internal sealed partial class BindProcedureSourceToClipboard : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
         {
             /// <summary>
             /// Binds the string computation to continuation CopyProcedureSourceToClipboard for this view model.

@@ -469,7 +469,7 @@ namespace h.ae {
                 global::Vallavan.Services.FeatureTelemetry.FeatureTelemetry.Trigger(global::Vallavan.Services.FeatureTelemetry.TelemetryEventKind.ProcedureCopyToClipboard, global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Workspace.WorkspaceId>.Some(ws.Context.Id), null, null);
                 // The source is fetched with a trailing semicolon added.
                 global::Microsoft.FSharp.Control.FSharpAsync<global::System.String> computation = this.@this.GetSourceAsync(true);
-                return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Microsoft.FSharp.Core.Unit>(((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::Microsoft.FSharp.Core.Unit>, global::Microsoft.FSharp.Control.AsyncReturn>)(new global::h.ae.Container.edh(this.@this, computation))));
+                return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Microsoft.FSharp.Core.Unit>(((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::Microsoft.FSharp.Core.Unit>, global::Microsoft.FSharp.Control.AsyncReturn>)(new global::h.ae.Container.BindProcedureSourceToClipboard(this.@this, computation))));
             }
         }
 
@@ -497,11 +497,11 @@ namespace h.ae {
         }
 
         [global::System.Serializable]
-        internal sealed partial class edh : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::Microsoft.FSharp.Core.Unit>, global::Microsoft.FSharp.Control.AsyncReturn> {
+        internal sealed partial class BindProcedureSourceToClipboard : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::Microsoft.FSharp.Core.Unit>, global::Microsoft.FSharp.Control.AsyncReturn> {
             public global::Vallavan.Prism.ViewModel.ProcedureViewModel @this;
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public global::Microsoft.FSharp.Control.FSharpAsync<global::System.String> computation;
-        internal edh(global::Vallavan.Prism.ViewModel.ProcedureViewModel @this, global::Microsoft.FSharp.Control.FSharpAsync<global::System.String> computation) { this.@this = @this; this.computation = computation; }
+        internal BindProcedureSourceToClipboard(global::Vallavan.Prism.ViewModel.ProcedureViewModel @this, global::Microsoft.FSharp.Control.FSharpAsync<global::System.String> computation) { this.@this = @this; this.computation = computation; }
         }
     }
 }
