@@ -400,7 +400,7 @@ namespace h.ae
         }
 
         [Serializable]
-        internal sealed class eea : FSharpFunc<object, CommandArgumentStatus>
+        internal sealed class TriggerReturnUsagesCondition : FSharpFunc<object, CommandArgumentStatus>
         {
             public ObjectTriggerViewModel @this;
 
@@ -411,7 +411,7 @@ namespace h.ae
         }
 
         [Serializable]
-        internal sealed class eeb : FSharpFunc<object, CommandArgumentStatus>
+        internal sealed class TriggerReturnFlowsToCondition : FSharpFunc<object, CommandArgumentStatus>
         {
             public ObjectTriggerViewModel @this;
 
