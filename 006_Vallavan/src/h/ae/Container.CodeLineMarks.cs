@@ -19,7 +19,7 @@ namespace h.ae
 {
   internal static partial class Container
   {
-    internal sealed partial class ehy : FSharpFunc<Tuple<string, FSharpOption<LabelAttributes>>, TextContent>
+    internal sealed partial class FormatTypeDefinitionLabel : FSharpFunc<Tuple<string, FSharpOption<LabelAttributes>>, TextContent>
     {
       public override TextContent Invoke(Tuple<string, FSharpOption<LabelAttributes>> tupledArg)
       {
@@ -554,7 +554,7 @@ namespace h.ae
       }
     }
 
-    internal sealed partial class eip : FSharpFunc<object, Unit>
+    internal sealed partial class ClearMarksAction : FSharpFunc<object, Unit>
     {
       public CodeLineViewModel @this;
     }

@@ -28,7 +28,7 @@ namespace h.ae
 {
     internal static partial class Container
     {
-        internal sealed partial class edh : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+        internal sealed partial class BindProcedureSourceToClipboard : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
         {
             /// <summary>
             /// Binds the string computation to continuation CopyProcedureSourceToClipboard for this view model.
@@ -400,7 +400,7 @@ namespace h.ae
         }
 
         [Serializable]
-        internal sealed class eea : FSharpFunc<object, CommandArgumentStatus>
+        internal sealed class TriggerReturnUsagesCondition : FSharpFunc<object, CommandArgumentStatus>
         {
             public ObjectTriggerViewModel @this;
 
@@ -411,7 +411,7 @@ namespace h.ae
         }
 
         [Serializable]
-        internal sealed class eeb : FSharpFunc<object, CommandArgumentStatus>
+        internal sealed class TriggerReturnFlowsToCondition : FSharpFunc<object, CommandArgumentStatus>
         {
             public ObjectTriggerViewModel @this;
 
@@ -571,7 +571,7 @@ namespace h.ae
         }
 
         [Serializable]
-        internal sealed partial class eek : FSharpFunc<Unit, UIElement>
+        internal sealed partial class BuildAnnotationDisplay : FSharpFunc<Unit, UIElement>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public AnnotationViewModel @this;
