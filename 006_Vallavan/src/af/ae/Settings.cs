@@ -24,7 +24,7 @@ internal static class Settings
     /// Returns a handler for a changed property name, or null, the F# None, when the name is not a
     /// string or needs no reaction.
     /// </summary>
-    internal static FSharpOption<FSharpFunc<Unit, Unit>> moa(global::Vallavan.Prism.ViewModel.SettingsViewModel viewModel, object arg)
+    internal static FSharpOption<FSharpFunc<Unit, Unit>> ResetActionFor(global::Vallavan.Prism.ViewModel.SettingsViewModel viewModel, object arg)
     {
         if (arg is string)
         {
@@ -76,7 +76,7 @@ internal static class Settings
     /// Opens the application settings page, but only when the main window context is a navigation
     /// window; any other window is just activated.
     /// </summary>
-    internal static void mob(global::Vallavan.Prism.ViewModel.SettingsViewModel viewModel, Unit unitVar0)
+    internal static void OpenAppSettingsPage(global::Vallavan.Prism.ViewModel.SettingsViewModel viewModel, Unit unitVar0)
     {
         var win = viewModel.mainWindowContext;
         if (win is global::Vallavan.Prism.Mvvm.ViewModels.Windows.NavigationWindowViewModel navwin)

@@ -182,7 +182,7 @@ internal static partial class Settings
     public SettingsViewModel @this;
     internal void Invoke()
     {
-      global::af.ae.Settings.mob(this.@this, null);
+      global::af.ae.Settings.OpenAppSettingsPage(this.@this, null);
     }
   }
 
@@ -1160,9 +1160,9 @@ internal static partial class Settings
     public SettingsViewModel @this;
     public override bool Invoke(object arg)
     {
-      // The command is enabled only when moa resolves the argument to an action, so Execute and
+      // The command is enabled only when ResetActionFor resolves the argument to an action, so Execute and
       // CanExecute stay consistent.
-      return global::af.ae.Settings.moa(this.@this, arg) != null;
+      return global::af.ae.Settings.ResetActionFor(this.@this, arg) != null;
     }
   }
 
@@ -1172,7 +1172,7 @@ internal static partial class Settings
     public SettingsViewModel @this;
     public override Unit Invoke(object arg)
     {
-      FSharpOption<FSharpFunc<Unit, Unit>> command = global::af.ae.Settings.moa(this.@this, arg);
+      FSharpOption<FSharpFunc<Unit, Unit>> command = global::af.ae.Settings.ResetActionFor(this.@this, arg);
       // An argument that no longer resolves is ignored, so execution does not fail if the state
       // changed after CanExecute was evaluated.
       if (command == null)
