@@ -35,7 +35,7 @@ namespace af.ae {
         /// Reports whether the diagnostics list already holds an item matching o under the goo
         /// predicate. An empty list gives false.
         /// </summary>
-        internal static bool msb(WorkspaceStartupViewModel @this, object o) {
+        internal static bool HasMatchingDiagnostic(WorkspaceStartupViewModel @this, object o) {
             WorkspaceStartupViewModel @this2 = @this;
             ObservableCollection<object> this2 = @this2.diagnostics;
             return SeqModule.Exists<object>(new h.ae.WorkspaceStartup.goo(o), this2);
@@ -45,9 +45,9 @@ namespace af.ae {
         /// Adds o only when no matching diagnostic is present, so repeated reports of the same
         /// diagnostic appear once.
         /// </summary>
-        internal static void msc<T>(WorkspaceStartupViewModel @this, T o) {
+        internal static void AddDiagnosticOnce<T>(WorkspaceStartupViewModel @this, T o) {
             WorkspaceStartupViewModel @this2 = @this;
-            if (msb(@this, o)) {
+            if (HasMatchingDiagnostic(@this, o)) {
                 return;
             } else {
                 ((Collection<object>)@this2.diagnostics).Add((object)o);
@@ -58,7 +58,7 @@ namespace af.ae {
         /// Walks the F# list until it finds an entry that criticalError is EquivalentTo. An empty
         /// list, or reaching the end without a match, gives false.
         /// </summary>
-        internal static bool msd(CriticalModuleError criticalError, FSharpList<CriticalModuleError> list) {
+        internal static bool ContainsEquivalentError(CriticalModuleError criticalError, FSharpList<CriticalModuleError> list) {
             while (true) {
                 // In an F# list only the empty list has a null TailOrNull, so the head is read
                 // only when the list is not empty.
@@ -86,7 +86,7 @@ namespace af.ae {
         /// Precondition: matchValue must be Some. FSharpOption represents None as null, so reading
         /// Value on None throws.
         /// </summary>
-        internal static string msf(FSharpOption<IPackageCacheModuleAgent> matchValue, Unit unitVar) {
+        internal static string PackageCacheAgentStatusText(FSharpOption<IPackageCacheModuleAgent> matchValue, Unit unitVar) {
             FSharpOption<IPackageCacheModuleAgent> matchValue2 = matchValue;
             IPackageCacheModuleAgent value = matchValue2.Value;
             PackageCacheModuleAgentState workState = value.WorkState;
