@@ -96,7 +96,7 @@ internal static class Data
 #if OTHER_VERSION // comparison, hashing and equality of another version of TelemetryEventKindMetric (a seven-field record); the built class (Vallavan.Library, FeatureTelemetryValues.cs) holds Usage and Dismissed, and nothing calls these
     /// <summary>
     /// Continues a comparison whose earlier fields gave n. A positive n is returned unchanged;
-    /// otherwise hex, hey, hez and hfa are compared in that order, and the first nonzero result
+    /// otherwise hex, hey, hez and Dismissed are compared in that order, and the first nonzero result
     /// wins.
     /// </summary>
     internal static int CompareMetricTail(TelemetryEventKindMetric @this, TelemetryEventKindMetric obj, int n, Unit unitVar)
@@ -155,10 +155,10 @@ internal static class Data
             return result3;
         }
 
-        bool thisDismissed = @this.hfa;
-        bool otherDismissed = obj.hfa;
+        bool thisDismissed = @this.Dismissed;
+        bool otherDismissed = obj.Dismissed;
 
-        // Gives -1, 0 or 1, and a record with hfa set sorts after one without it.
+        // Gives -1, 0 or 1, and a record with Dismissed set sorts after one without it.
         return (thisDismissed ? 1 : 0) - (otherDismissed ? 1 : 0);
     }
 
@@ -215,49 +215,49 @@ internal static class Data
             return result3;
         }
 
-        bool thisDismissed = @this.hfa;
-        bool otherDismissed = objTemp.hfa;
+        bool thisDismissed = @this.Dismissed;
+        bool otherDismissed = objTemp.Dismissed;
 
         return (thisDismissed ? 1 : 0) - (otherDismissed ? 1 : 0);
     }
 
     /// <summary>
-    /// Covers all seven fields heu through hfa, so records that EqualsMetric calls equal with the
+    /// Covers all seven fields Kind through Dismissed, so records that EqualsMetric calls equal with the
     /// same comparer hash alike.
     /// </summary>
     internal static int HashMetric(IEqualityComparer comp, TelemetryEventKindMetric @this, Unit unitVar)
     {
         // Each step adds the field hash and a fixed constant to the previous hash shifted left 6
-        // and right 2. Arithmetic wraps on overflow rather than throwing. With hfa true, the first
+        // and right 2. Arithmetic wraps on overflow rather than throwing. With Dismissed true, the first
         // step gives -1640531527 + 1 + 0 = -1640531526.
         int hash = 0;
-        // Fields are mixed from hfa back to heu. Changing this order changes every hash value,
+        // Fields are mixed from Dismissed back to Kind. Changing this order changes every hash value,
         // even though equality stays the same.
-        hash = -1640531527 + ((@this.hfa ? 1 : 0) + ((hash << 6) + (hash >> 2)));
+        hash = -1640531527 + ((@this.Dismissed ? 1 : 0) + ((hash << 6) + (hash >> 2)));
         hash = -1640531527 + (@this.hez.GetHashCode(comp) + ((hash << 6) + (hash >> 2)));
         hash = -1640531527 + (@this.hey.GetHashCode(comp) + ((hash << 6) + (hash >> 2)));
         hash = -1640531527 + (@this.hex.GetHashCode(comp) + ((hash << 6) + (hash >> 2)));
         hash = -1640531527 + (@this.hew.GetHashCode(comp) + ((hash << 6) + (hash >> 2)));
-        // hev is an int and is added as-is, with no comparer call.
-        hash = -1640531527 + (@this.hev + ((hash << 6) + (hash >> 2)));
-        hash = -1640531527 + (@this.heu.GetHashCode(comp) + ((hash << 6) + (hash >> 2)));
+        // Usage is an int and is added as-is, with no comparer call.
+        hash = -1640531527 + (@this.Usage + ((hash << 6) + (hash >> 2)));
+        hash = -1640531527 + (@this.Kind.GetHashCode(comp) + ((hash << 6) + (hash >> 2)));
 
         return hash;
     }
 
     /// <summary>
     /// Compares all seven fields and stops at the first mismatch. This checks more than the
-    /// comparison tail does, which covers only hex, hey, hez and hfa.
+    /// comparison tail does, which covers only hex, hey, hez and Dismissed.
     /// </summary>
     internal static bool EqualsMetric(TelemetryEventKindMetric @this, TelemetryEventKindMetric obj, IEqualityComparer comp, Unit unitVar)
     {
-        FSharpValueOption<FeatureEventKind> thisKind = @this.heu;
-        FSharpValueOption<FeatureEventKind> otherKind = obj.heu;
+        FSharpValueOption<FeatureEventKind> thisKind = @this.Kind;
+        FSharpValueOption<FeatureEventKind> otherKind = obj.Kind;
         // Passes the comparer through so that value options of feature kinds, dates and strings
         // follow the caller's equality rules.
         if (thisKind.Equals((object) otherKind, comp))
         {
-            if (@this.hev == obj.hev)
+            if (@this.Usage == obj.Usage)
             {
                 FSharpValueOption<DateTimeOffset> thisAt = @this.hew;
                 FSharpValueOption<DateTimeOffset> otherAt = obj.hew;
@@ -275,9 +275,9 @@ internal static class Data
                             otherVersion = obj.hez;
                             if (thisVersion.Equals((object) otherVersion, comp))
                             {
-                                // Reached only when every earlier field matched, so hfa decides
+                                // Reached only when every earlier field matched, so Dismissed decides
                                 // the result.
-                                return @this.hfa == obj.hfa;
+                                return @this.Dismissed == obj.Dismissed;
                             }
 
                             return false;
