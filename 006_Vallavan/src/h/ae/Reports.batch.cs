@@ -15,7 +15,7 @@ using FilePath=Vallavan.FileSystem.FilePath;
 namespace h.ae;
 
 /// <summary>One row of the report batch's results: how its operation ended, the file it wrote and a note.</summary>
-internal sealed record itm<TCanceled, TFaulted, TReport, TStatus>(TCanceled IsCanceled, TFaulted IsFaulted, TReport Report, TStatus Status);
+internal sealed record ReportBatchResult<TCanceled, TFaulted, TReport, TStatus>(TCanceled IsCanceled, TFaulted IsFaulted, TReport Report, TStatus Status);
 
 // The report batch: the usable targets run into a folder the user picks, then the results table.
 internal static partial class Reports

@@ -1061,7 +1061,7 @@ internal static partial class Reports
     public Vallavan.Prism.ViewModel.ReportsViewModel @this;
     public ImmutableArray<Tuple<ReportKind,FSharpResult<ReportOutputSpec,string>>> unusableTargets;
     public override FSharpAsync<Unit> Invoke(FSharpMap<Tuple<ReportKind,ReportOutputKind>,OperationViewModel> rawResults) {
-      ImmutableArray<itm<bool, bool, string, string>> results = ImmutableArray.CreateRange<itm<bool, bool, string, string>>(SeqModule.Map<KeyValuePair<Tuple<ReportKind,ReportOutputKind>,OperationViewModel>,itm<bool, bool, string, string>>(ToBatchResult.Instance, rawResults));
+      ImmutableArray<ReportBatchResult<bool, bool, string, string>> results = ImmutableArray.CreateRange<ReportBatchResult<bool, bool, string, string>>(SeqModule.Map<KeyValuePair<Tuple<ReportKind,ReportOutputKind>,OperationViewModel>,ReportBatchResult<bool, bool, string, string>>(ToBatchResult.Instance, rawResults));
       // The switch happens before the Grid is built, because WPF elements must be created on the
       // thread that will display them.
       var computation = UIThreadExtensions.switchToUI();
@@ -1080,12 +1080,12 @@ internal static partial class Reports
     }
   }
   [Serializable]
-  internal sealed class ToBatchResult : FSharpFunc<KeyValuePair<Tuple<ReportKind,ReportOutputKind>,OperationViewModel>,itm<bool, bool, string, string>>
+  internal sealed class ToBatchResult : FSharpFunc<KeyValuePair<Tuple<ReportKind,ReportOutputKind>,OperationViewModel>,ReportBatchResult<bool, bool, string, string>>
   {
     [DebuggerNonUserCode]
     internal ToBatchResult() {
     }
-    public override itm<bool, bool, string, string> Invoke(KeyValuePair<Tuple<ReportKind,ReportOutputKind>,OperationViewModel> kv) {
+    public override ReportBatchResult<bool, bool, string, string> Invoke(KeyValuePair<Tuple<ReportKind,ReportOutputKind>,OperationViewModel> kv) {
       Tuple<ReportKind,ReportOutputKind> patternInput = kv.Key;
       ReportOutputKind output = patternInput.Item2;
       ReportKind report = patternInput.Item1;
@@ -1113,7 +1113,7 @@ internal static partial class Reports
       // for example "Summary" plus ".csv" gives "Summary.csv".
       string outputFileName = string.Concat(report.FileName, output.Extension);
       bool hasOperationFaulted = op.Completion.IsFaulted;
-      return new itm<bool, bool, string, string>(op.Completion.IsCanceled, hasOperationFaulted, outputFileName, note);
+      return new ReportBatchResult<bool, bool, string, string>(op.Completion.IsCanceled, hasOperationFaulted, outputFileName, note);
     }
     internal static readonly ToBatchResult Instance = new ToBatchResult();
   }
@@ -1122,17 +1122,17 @@ internal static partial class Reports
   {
     public Vallavan.Prism.ViewModel.ReportsViewModel @this;
     public ImmutableArray<Tuple<ReportKind,FSharpResult<ReportOutputSpec,string>>> unusableTargets;
-    public ImmutableArray<itm<bool, bool, string, string>> results;
+    public ImmutableArray<ReportBatchResult<bool, bool, string, string>> results;
     public override FSharpAsync<Unit> Invoke(Unit _) {
       Grid resultsTable = new Grid();
       // Two columns: the output file name and its status note.
       resultsTable.ColumnDefinitions.Add(new ColumnDefinition());
       resultsTable.ColumnDefinitions.Add(new ColumnDefinition());
       FSharpAsync<Unit> computation1;
-      IEnumerable<itm<bool, bool, string, string>> other = (IEnumerable<itm<bool, bool, string, string>>)results;
+      IEnumerable<ReportBatchResult<bool, bool, string, string>> other = (IEnumerable<ReportBatchResult<bool, bool, string, string>>)results;
       // One row definition is added per batch result and another per unusable target, so the grid
       // has exactly as many rows as rows filled later.
-      computation1 = ExtraTopLevelOperators.DefaultAsyncBuilder.For<itm<bool, bool, string, string>>(other, new AddResultRow(resultsTable));
+      computation1 = ExtraTopLevelOperators.DefaultAsyncBuilder.For<ReportBatchResult<bool, bool, string, string>>(other, new AddResultRow(resultsTable));
       var computation = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new AddUnusableTargetRows(this.@this, unusableTargets, results, resultsTable));
       var part2 = new AfterResultRows(computation);
       return AsyncPrimitives.MakeAsync<Unit>(new BindAfterResultRows(computation1, part2));
@@ -1143,7 +1143,7 @@ internal static partial class Reports
   {
     public Vallavan.Prism.ViewModel.ReportsViewModel @this;
     public ImmutableArray<Tuple<ReportKind,FSharpResult<ReportOutputSpec,string>>> unusableTargets;
-    public ImmutableArray<itm<bool, bool, string, string>> results;
+    public ImmutableArray<ReportBatchResult<bool, bool, string, string>> results;
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     public FSharpAsync<Unit> computation;
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) {
@@ -1151,14 +1151,14 @@ internal static partial class Reports
     }
   }
   [Serializable]
-  internal sealed class AddResultRow : FSharpFunc<itm<bool, bool, string, string>,FSharpAsync<Unit>>
+  internal sealed class AddResultRow : FSharpFunc<ReportBatchResult<bool, bool, string, string>,FSharpAsync<Unit>>
   {
     public Grid resultsTable;
     [DebuggerNonUserCode]
     internal AddResultRow(Grid resultsTable) {
       this.resultsTable = resultsTable;
     }
-    public override FSharpAsync<Unit> Invoke(itm<bool, bool, string, string> _) {
+    public override FSharpAsync<Unit> Invoke(ReportBatchResult<bool, bool, string, string> _) {
       resultsTable.RowDefinitions.Add(new RowDefinition());
       return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
     }
@@ -1239,7 +1239,7 @@ internal static partial class Reports
   {
     public Vallavan.Prism.ViewModel.ReportsViewModel @this;
     public ImmutableArray<Tuple<ReportKind,FSharpResult<ReportOutputSpec,string>>> unusableTargets;
-    public ImmutableArray<itm<bool, bool, string, string>> results;
+    public ImmutableArray<ReportBatchResult<bool, bool, string, string>> results;
     public Grid resultsTable;
     public override FSharpAsync<Unit> Invoke(Unit unitVar) {
       FSharpAsync<Unit> computation;
@@ -1255,7 +1255,7 @@ internal static partial class Reports
   {
     public Vallavan.Prism.ViewModel.ReportsViewModel @this;
     public ImmutableArray<Tuple<ReportKind,FSharpResult<ReportOutputSpec,string>>> unusableTargets;
-    public ImmutableArray<itm<bool, bool, string, string>> results;
+    public ImmutableArray<ReportBatchResult<bool, bool, string, string>> results;
     public Grid resultsTable;
     public override FSharpAsync<Unit> Invoke(Unit unitVar) {
       // The row counter is shared by batch results and unusable targets, so unusable targets are
@@ -1264,15 +1264,15 @@ internal static partial class Reports
       FSharpRef<bool> hasErrors = new FSharpRef<bool>(false);
       FSharpRef<bool> hasCancelations = new FSharpRef<bool>(false);
       FSharpAsync<Unit> computation1;
-      IEnumerable<itm<bool, bool, string, string>> other = (IEnumerable<itm<bool, bool, string, string>>)results;
-      computation1 = ExtraTopLevelOperators.DefaultAsyncBuilder.For<itm<bool, bool, string, string>>(other, new AddResultCells(resultsTable, row, hasErrors, hasCancelations));
+      IEnumerable<ReportBatchResult<bool, bool, string, string>> other = (IEnumerable<ReportBatchResult<bool, bool, string, string>>)results;
+      computation1 = ExtraTopLevelOperators.DefaultAsyncBuilder.For<ReportBatchResult<bool, bool, string, string>>(other, new AddResultCells(resultsTable, row, hasErrors, hasCancelations));
       var computation = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new FillUnusableTargets(this.@this, this.unusableTargets, resultsTable, row, hasErrors, hasCancelations));
       var part2 = new AfterResultCells(computation);
       return AsyncPrimitives.MakeAsync<Unit>(new BindAfterResultCells(computation1, part2));
     }
   }
   [Serializable]
-  internal sealed class AddResultCells : FSharpFunc<itm<bool, bool, string, string>,FSharpAsync<Unit>>
+  internal sealed class AddResultCells : FSharpFunc<ReportBatchResult<bool, bool, string, string>,FSharpAsync<Unit>>
   {
     public Grid resultsTable;
     public FSharpRef<int> row;
@@ -1285,7 +1285,7 @@ internal static partial class Reports
       this.hasErrors = hasErrors;
       this.hasCancelations = hasCancelations;
     }
-    public override FSharpAsync<Unit> Invoke(itm<bool, bool, string, string> result) {
+    public override FSharpAsync<Unit> Invoke(ReportBatchResult<bool, bool, string, string> result) {
       TextBlock col1 = new TextBlock();
       string value = result.Report;
       // A null report name or status is shown as empty text.

@@ -104,7 +104,7 @@ internal static partial class Reports
   internal sealed partial class BindAfterThreadSwitch
   {
     [DebuggerNonUserCode]
-    internal BindAfterThreadSwitch(Vallavan.Prism.ViewModel.ReportsViewModel @this, ImmutableArray<Tuple<ReportKind,FSharpResult<ReportOutputSpec,string>>> unusableTargets, ImmutableArray<itm<bool, bool, string, string>> results, FSharpAsync<Unit> computation) {
+    internal BindAfterThreadSwitch(Vallavan.Prism.ViewModel.ReportsViewModel @this, ImmutableArray<Tuple<ReportKind,FSharpResult<ReportOutputSpec,string>>> unusableTargets, ImmutableArray<ReportBatchResult<bool, bool, string, string>> results, FSharpAsync<Unit> computation) {
       this.@this = @this; this.unusableTargets = unusableTargets; this.results = results; this.computation = computation;
     }
   }
@@ -120,7 +120,7 @@ internal static partial class Reports
   internal sealed partial class AddUnusableTargetRows
   {
     [DebuggerNonUserCode]
-    internal AddUnusableTargetRows(Vallavan.Prism.ViewModel.ReportsViewModel @this, ImmutableArray<Tuple<ReportKind,FSharpResult<ReportOutputSpec,string>>> unusableTargets, ImmutableArray<itm<bool, bool, string, string>> results, Grid resultsTable) {
+    internal AddUnusableTargetRows(Vallavan.Prism.ViewModel.ReportsViewModel @this, ImmutableArray<Tuple<ReportKind,FSharpResult<ReportOutputSpec,string>>> unusableTargets, ImmutableArray<ReportBatchResult<bool, bool, string, string>> results, Grid resultsTable) {
       this.@this = @this; this.unusableTargets = unusableTargets; this.results = results; this.resultsTable = resultsTable;
     }
   }
@@ -128,7 +128,7 @@ internal static partial class Reports
   internal sealed partial class BuildResultsTable
   {
     [DebuggerNonUserCode]
-    internal BuildResultsTable(Vallavan.Prism.ViewModel.ReportsViewModel @this, ImmutableArray<Tuple<ReportKind,FSharpResult<ReportOutputSpec,string>>> unusableTargets, ImmutableArray<itm<bool, bool, string, string>> results) {
+    internal BuildResultsTable(Vallavan.Prism.ViewModel.ReportsViewModel @this, ImmutableArray<Tuple<ReportKind,FSharpResult<ReportOutputSpec,string>>> unusableTargets, ImmutableArray<ReportBatchResult<bool, bool, string, string>> results) {
       this.@this = @this; this.unusableTargets = unusableTargets; this.results = results;
     }
   }
@@ -136,7 +136,7 @@ internal static partial class Reports
   internal sealed partial class FillResultsTable
   {
     [DebuggerNonUserCode]
-    internal FillResultsTable(Vallavan.Prism.ViewModel.ReportsViewModel @this, ImmutableArray<Tuple<ReportKind,FSharpResult<ReportOutputSpec,string>>> unusableTargets, ImmutableArray<itm<bool, bool, string, string>> results, Grid resultsTable) {
+    internal FillResultsTable(Vallavan.Prism.ViewModel.ReportsViewModel @this, ImmutableArray<Tuple<ReportKind,FSharpResult<ReportOutputSpec,string>>> unusableTargets, ImmutableArray<ReportBatchResult<bool, bool, string, string>> results, Grid resultsTable) {
       this.@this = @this; this.unusableTargets = unusableTargets; this.results = results; this.resultsTable = resultsTable;
     }
   }
