@@ -15,19 +15,19 @@ public static partial class CodeViewModels
     {
         public StringRange FragmentRange
         {
-            get { return kgw; }
+            get { return region; }
         }
 
         public int FragmentStartLineNo
         {
-            get { return kgx; }
+            get { return codeline; }
         }
 
         public CodeFragment(string source, StringRange fragmentRange, int fragmentStartLineNo)
         {
-            kgv = source;
-            kgw = fragmentRange;
-            kgx = fragmentStartLineNo;
+            this.source = source;
+            region = fragmentRange;
+            codeline = fragmentStartLineNo;
         }
 
         public override string ToString()
@@ -49,21 +49,21 @@ public static partial class CodeViewModels
             }
 
             IComparer comp = LanguagePrimitives.GenericComparer;
-            int tupledArg = string.CompareOrdinal(kgv, obj.kgv);
+            int tupledArg = string.CompareOrdinal(source, obj.source);
 
             if (tupledArg < 0)
                 return tupledArg;
             else if (tupledArg > 0)
                 return tupledArg;
 
-            int tupledArg_1 = kgw.CompareTo((object)obj.kgw, comp);
+            int tupledArg_1 = region.CompareTo((object)obj.region, comp);
 
             if (tupledArg_1 < 0)
                 return tupledArg_1;
             else if (tupledArg_1 > 0)
                 return tupledArg_1;
 
-            return kgx.CompareTo(obj.kgx);
+            return codeline.CompareTo(obj.codeline);
         }
 
         public int CompareTo(object obj)
@@ -80,21 +80,21 @@ public static partial class CodeViewModels
                 return 1;
             }
 
-            int tupledArg = string.CompareOrdinal(kgv, x.kgv);
+            int tupledArg = string.CompareOrdinal(source, x.source);
 
             if (tupledArg < 0)
                 return tupledArg;
             else if (tupledArg > 0)
                 return tupledArg;
 
-            int tupledArg_1 = kgw.CompareTo((object)x.kgw, comp);
+            int tupledArg_1 = region.CompareTo((object)x.region, comp);
 
             if (tupledArg_1 < 0)
                 return tupledArg_1;
             else if (tupledArg_1 > 0)
                 return tupledArg_1;
 
-            return kgx.CompareTo(x.kgx);
+            return codeline.CompareTo(x.codeline);
         }
 
         /// <summary>
@@ -105,9 +105,9 @@ public static partial class CodeViewModels
         {
             int hc = 0;
             // The shifts mix in the previous hash, so the order of these steps affects the result.
-            hc = -1640531527 + (kgx + ((hc << 6) + (hc >> 2)));
-            hc = -1640531527 + (kgw.GetHashCode(comp) + ((hc << 6) + (hc >> 2)));
-            int i1 = kgv == null ? 0 : kgv.GetHashCode();
+            hc = -1640531527 + (codeline + ((hc << 6) + (hc >> 2)));
+            hc = -1640531527 + (region.GetHashCode(comp) + ((hc << 6) + (hc >> 2)));
+            int i1 = source == null ? 0 : source.GetHashCode();
             hc = -1640531527 + (i1 + ((hc << 6) + (hc >> 2)));
             return hc;
         }
@@ -121,10 +121,10 @@ public static partial class CodeViewModels
         {
             if (obj != null)
             {
-                if (string.Equals(kgv, obj.kgv))
+                if (string.Equals(source, obj.source))
                 {
-                    if (kgw.Equals((object)obj.kgw, comp))
-                        return kgx == obj.kgx;
+                    if (region.Equals((object)obj.region, comp))
+                        return codeline == obj.codeline;
                     else
                         return false;
                 }
@@ -147,14 +147,14 @@ public static partial class CodeViewModels
         {
             get
             {
-                int startIndex = kgw.StartIndex;
-                int stopIndex = kgw.StopIndex;
+                int startIndex = region.StartIndex;
+                int stopIndex = region.StopIndex;
                 // StopIndex is exclusive, so the length is stop minus start. An inverted range
                 // yields an empty string instead of throwing.
                 if (stopIndex < startIndex)
                     return "";
                 else
-                    return kgv.Substring(startIndex, stopIndex - startIndex);
+                    return source.Substring(startIndex, stopIndex - startIndex);
             }
         }
 
@@ -169,7 +169,7 @@ public static partial class CodeViewModels
             FSharpOption<int> ret = null;
             while (i < count && ret == null)
             {
-                char c = kgv[startIndex + i];
+                char c = source[startIndex + i];
                 if (predicate.Invoke(c))
                     ret = FSharpOption<int>.Some(i);
                 i = i + 1;
@@ -226,10 +226,10 @@ public static partial class CodeViewModels
         {
             if (obj != null)
             {
-                if (string.Equals(kgv, obj.kgv))
+                if (string.Equals(source, obj.source))
                 {
-                    if (kgw.Equals(obj.kgw))
-                        return kgx == obj.kgx;
+                    if (region.Equals(obj.region))
+                        return codeline == obj.codeline;
                     else
                         return false;
                 }
