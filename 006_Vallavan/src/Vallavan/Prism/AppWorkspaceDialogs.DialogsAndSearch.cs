@@ -30,7 +30,7 @@ public static partial class AppWorkspaceDialogs
 {
     public static void saveUsagesDialog(AppWorkspaceDialogContext ctx)
     {
-        FSharpOption<FileInfo> fileInfoOption = ctx.ddo.Application.SaveFileDialog("Save Usages", ".xml", "XML file (*.xml)|*.xml");
+        FSharpOption<FileInfo> fileInfoOption = ctx.workspace.Application.SaveFileDialog("Save Usages", ".xml", "XML file (*.xml)|*.xml");
         // A cancelled dialog yields None, which is null here, and nothing is saved.
         if (fileInfoOption == null)
         {
@@ -41,12 +41,12 @@ public static partial class AppWorkspaceDialogs
         var fileInfo = fileInfoOption2.Value;
         // The search runs as a monitored operation and writes its results to fileInfo. This method
         // returns without waiting for it.
-        var operation = ctx.ddo.Application.Operations.StartAndMonitor(op => UsagesSearchHelpers.execute(ctx.ddo.Application.Logger, op, ctx.ddr, ctx.ddo.CurrentNavObject, ctx.ddq.SourceSearchSettings, ctx.ddq.SearchExpressionSettings, ctx.ddq.IcoHashSearchSettings, ctx.ddq.Control, ctx.ddq.UsagesVM, fileInfo), null, null, null);
+        var operation = ctx.workspace.Application.Operations.StartAndMonitor(op => UsagesSearchHelpers.execute(ctx.workspace.Application.Logger, op, ctx.objectStore, ctx.workspace.CurrentNavObject, ctx.windowService.SourceSearchSettings, ctx.windowService.SearchExpressionSettings, ctx.windowService.IcoHashSearchSettings, ctx.windowService.Control, ctx.windowService.UsagesVM, fileInfo), null, null, null);
     }
 
     public static void saveObjectAstDialog(AppWorkspaceDialogContext ctx, FSharpOption<ObjectReference> target)
     {
-        FSharpOption<FileInfo> fileInfoOption = ctx.ddo.Application.SaveFileDialog("Save Object AST", ".xml", "XML file (*.xml)|*.xml");
+        FSharpOption<FileInfo> fileInfoOption = ctx.workspace.Application.SaveFileDialog("Save Object AST", ".xml", "XML file (*.xml)|*.xml");
         if (fileInfoOption == null)
         {
             return;
@@ -56,30 +56,30 @@ public static partial class AppWorkspaceDialogs
         var fileInfo = fileInfoOption2.Value;
         // An explicit target takes precedence over the current object. If neither is present,
         // nothing is written.
-        FSharpOption<ObjectReference> oreference = target ?? ctx.ddo.CurrentObjectReference;
+        FSharpOption<ObjectReference> oreference = target ?? ctx.workspace.CurrentObjectReference;
         if (oreference == null)
         {
             return;
         }
 
         ObjectReference o = oreference.Value;
-        NavObject obj = ctx.ddr.Load(o);
-        var app = ctx.ddo.Application;
+        NavObject obj = ctx.objectStore.Load(o);
+        var app = ctx.workspace.Application;
         XmlXform.xformObject(obj).Save(fileInfo);
     }
 
     public static void goToPositionDialog(AppWorkspaceDialogContext ctx, FSharpFunc<int, bool> goToPosition)
     {
-        var window = ctx.ddq.GetWindow(WindowKind.GoToPositionWindow, null);
-        window.Owner = ctx.ddp;
+        var window = ctx.windowService.GetWindow(WindowKind.GoToPositionWindow, null);
+        window.Owner = ctx.window;
         window.DataContext = new GoToPositionViewModel(0, caret => goToPosition.Invoke(caret), PrismSettings.Instance, "Go to position");
         var result = window.ShowDialog();
     }
 
     public static void goToPrismPathDialog(AppWorkspaceDialogContext ctx, FSharpFunc<FSharpResult<PrismPath, Exception>, bool> goToPrismPath)
     {
-        var window = ctx.ddq.GetWindow(WindowKind.GoToPrismPathWindow, null);
-        window.Owner = ctx.ddp;
+        var window = ctx.windowService.GetWindow(WindowKind.GoToPrismPathWindow, null);
+        window.Owner = ctx.window;
 
         window.DataContext = new GoToPrismPathViewModel(path => goToPrismPath.Invoke(path), PrismSettings.Instance, "Go to Prism Path");
         var result = window.ShowDialog();
@@ -102,7 +102,7 @@ public static partial class AppWorkspaceDialogs
         // Invoke runs markFailed on the dispatcher thread and waits for it, so op is marked failed
         // before the error is logged.
         dispatcher.Invoke(() => markFailed(op));
-        ctx.ddo.Application.Logger.Error(error, "Find usages error");
+        ctx.workspace.Application.Logger.Error(error, "Find usages error");
         return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
     }
 

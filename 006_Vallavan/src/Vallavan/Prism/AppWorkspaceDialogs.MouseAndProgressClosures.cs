@@ -131,11 +131,11 @@ namespace Vallavan.Prism
             void System.IProgress<ProgressInfo>.Report(ProgressInfo info)
             {
                 // Report can be called from whatever thread the save runs on, so the view-model
-                // update is queued onto the dispatcher that owns ddp rather than applied here.
+                // update is queued onto the dispatcher that owns window rather than applied here.
                 // BeginInvoke does not wait, so the save is never held up by the UI thread. The
                 // returned operation is dropped. Reports queued at the same priority run in the
                 // order they were made, so the last report shown is the last one sent.
-                DispatcherOperation dispatcherOperation = ((DispatcherObject)ctx.ddp).Dispatcher.BeginInvoke(new Action(new ProgressUpdate(op, info).Invoke), Array.Empty<object>());
+                DispatcherOperation dispatcherOperation = ((DispatcherObject)ctx.window).Dispatcher.BeginInvoke(new Action(new ProgressUpdate(op, info).Invoke), Array.Empty<object>());
             }
         }
         [Serializable]
@@ -241,8 +241,8 @@ namespace Vallavan.Prism
             public override FSharpAsync<Unit> Invoke(Unit unitVar)
             {
                 // The arguments go to save as one 5-tuple in this fixed order: application, target
-                // file, ddr, symbol index and the progress sink.
-                TSequence arg00 = this.save.Invoke(Tuple.Create<IApp, FileInfo, ObjectStore, WorkspaceSymbolIndex, IProgress<ProgressInfo>>(ctx.ddo.Application, fileInfo, ctx.ddr, ctx.ddo.SymbolIndex, progress));
+                // file, objectStore, symbol index and the progress sink.
+                TSequence arg00 = this.save.Invoke(Tuple.Create<IApp, FileInfo, ObjectStore, WorkspaceSymbolIndex, IProgress<ProgressInfo>>(ctx.workspace.Application, fileInfo, ctx.objectStore, ctx.workspace.SymbolIndex, progress));
                 // The sequence returned by save is what does the work, and it only advances while
                 // enumerated. iter pulls every item to the end and discards each one through
                 // IgnoreItem. If the sequence is never drained, nothing is written. The cast goes
@@ -273,7 +273,7 @@ namespace Vallavan.Prism
                 // The three %P() holes are filled in order from the array: subject, full file
                 // path, then the exception message. For a subject "index" and a message "Disk
                 // full", the text reads "index could not be saved to file <path>: Disk full".
-                ctx.ddo.Application.Toast($"Save {subject} failed", PrintfModule.PrintFormatToStringThen<string>(new PrintfFormat<string, Unit, string, string, Tuple<string, string, string>>("%P() could not be saved to file %P(): %P()", new object[] { subject, fileInfo.FullName, ex.Message }, null)), MessageBoxImage.Hand);
+                ctx.workspace.Application.Toast($"Save {subject} failed", PrintfModule.PrintFormatToStringThen<string>(new PrintfFormat<string, Unit, string, string, Tuple<string, string, string>>("%P() could not be saved to file %P(): %P()", new object[] { subject, fileInfo.FullName, ex.Message }, null)), MessageBoxImage.Hand);
                 return null!;
             }
         }
@@ -388,7 +388,7 @@ namespace Vallavan.Prism
             {
                 // For a subject "index", the title is "Save index" and the body is "index saved to
                 // file " followed by the full path.
-                ctx.ddo.Application.Toast("Save " + subject!, subject + " saved to file " + fileInfo.FullName, MessageBoxImage.Asterisk);
+                ctx.workspace.Application.Toast("Save " + subject!, subject + " saved to file " + fileInfo.FullName, MessageBoxImage.Asterisk);
                 return null!;
             }
         }

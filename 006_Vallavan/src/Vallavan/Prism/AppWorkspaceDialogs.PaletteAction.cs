@@ -157,7 +157,7 @@ public static partial class AppWorkspaceDialogs
         {
             // The reference is wrapped as an external object link, and null is passed as the
             // second argument to GoTo.
-            ctx.ddo.Navigator.GoTo(Semantics.Link.NewExternalObjectLink(oref), null);
+            ctx.workspace.Navigator.GoTo(Semantics.Link.NewExternalObjectLink(oref), null);
         }
     }
 
@@ -238,7 +238,7 @@ public static partial class AppWorkspaceDialogs
             // method returns.
             if (usages.Count == 0)
             {
-                ctx.ddo.Application.Toast("Find Usages", "No usages found", MessageBoxImage.Information);
+                ctx.workspace.Application.Toast("Find Usages", "No usages found", MessageBoxImage.Information);
                 return;
             }
 

@@ -203,7 +203,7 @@ public static partial class AppWorkspaceDialogs
 				closeAllLooks (ctx, null);
 				// The object reference is first mapped through the id index. If it does not
 				// resolve there, it is used as given.
-				ctx.ddo.Navigator.GoTo (
+				ctx.workspace.Navigator.GoTo (
 					Vallavan.Semantics.Link.NewExternalObjectLink (symbols.IdReference (obj)?.Value ?? obj), null);
 				break;
 
@@ -214,13 +214,13 @@ public static partial class AppWorkspaceDialogs
 
 			case SearchPaletteRecent recent:
 				closeAllLooks (ctx, null);
-				ctx.ddo.Navigator.GoToId (recent.Item);
+				ctx.workspace.Navigator.GoToId (recent.Item);
 				break;
 
 			case PrismPageKind page:
 				FSharpOption<PageNavigationItemViewModel> item = SeqModule.TryFind (
 					FSharpFunc<PageNavigationItemViewModel, bool>.FromConverter (it => it.PageKind.Equals (page)),
-					ctx.dds.Pages);
+					ctx.viewModel.Pages);
 				if (item is { } found)
 					found.Value.IsSelected = true;
 				break;
@@ -252,7 +252,7 @@ public static partial class AppWorkspaceDialogs
 
 					case PaletteAction.GoToLine goToLine:
 						var line = goToLine.line;
-						var source = ctx.ddo.Source;
+						var source = ctx.workspace.Source;
 						// Line numbers are 1-based, while offsetOfLine takes a 0-based index. A
 						// line outside the range 1 to the line count is ignored. For example, line
 						// 1 maps to offsetOfLine(source, 0).
@@ -285,7 +285,7 @@ public static partial class AppWorkspaceDialogs
 			// The shared menu template's DataContext is set to this object before its items are
 			// read. This means the entries reflect this object only.
 			menuTemplate.DataContext = new ObjectReferenceViewModel (
-				ctx.ddo, resolved, resolvedNode.Value.Name);
+				ctx.workspace, resolved, resolvedNode.Value.Name);
 			// The items are read on the menu's dispatcher at Loaded priority. This lets the
 			// bindings set up by the new DataContext update before itemsOfMenu collects the
 			// entries.

@@ -233,12 +233,12 @@ public static partial class AppWorkspaceDialogs
 
         /// <summary>
         /// Called from the job's background thread; the view-model update is posted to the
-        /// dispatcher owning ctx.ddp, so op is only touched on that UI thread. BeginInvoke does not
+        /// dispatcher owning ctx.window, so op is only touched on that UI thread. BeginInvoke does not
         /// wait, so reports may land after the job has moved on.
         /// </summary>
         void IProgress<ProgressInfo>.Report(ProgressInfo info)
         {
-            ((DispatcherObject)ctx.ddp).Dispatcher.BeginInvoke(
+            ((DispatcherObject)ctx.window).Dispatcher.BeginInvoke(
                 new Action(new ApplyStoreNamesProgress(op, info).Invoke),
                 Array.Empty<object>()
             );
@@ -329,7 +329,7 @@ public static partial class AppWorkspaceDialogs
             // and dropped, so nothing is saved until this async is run to the end.
             FSharpAsync<Unit> saving = AsyncSeq.iter<Unit>(
                 IgnoreStoreName.Instance,
-                Developer.resolveStoreNamesAsync(ctx.ddo.Application, fileInfo, ctx.ddr, ctx.ddo.SymbolIndex, progress)
+                Developer.resolveStoreNamesAsync(ctx.workspace.Application, fileInfo, ctx.objectStore, ctx.workspace.SymbolIndex, progress)
             );
             FSharpFunc<Unit, FSharpAsync<Unit>> finish = StoreNamesReturnUnitAsync.Instance;
             // Binds the walk to a unit return, so the job completes only after every item is
@@ -390,12 +390,12 @@ public static partial class AppWorkspaceDialogs
 
         /// <summary>
         /// Called from the job's background thread; the view-model update is posted to the
-        /// dispatcher owning ctx.ddp, so op is only touched on that UI thread. BeginInvoke does not
+        /// dispatcher owning ctx.window, so op is only touched on that UI thread. BeginInvoke does not
         /// wait, so reports may land after the job has moved on.
         /// </summary>
         void IProgress<ProgressInfo>.Report(ProgressInfo info)
         {
-            ((DispatcherObject)ctx.ddp).Dispatcher.BeginInvoke(
+            ((DispatcherObject)ctx.window).Dispatcher.BeginInvoke(
                 new Action(new ApplyStoreUsagesProgress(op, info).Invoke),
                 Array.Empty<object>()
             );
@@ -486,7 +486,7 @@ public static partial class AppWorkspaceDialogs
             // and dropped, so nothing is saved until this async is run to the end.
             FSharpAsync<Unit> saving = AsyncSeq.iter<Unit>(
                 IgnoreStoreUsage.Instance,
-                Developer.findStoreUsagesAsync(ctx.ddo.Application, fileInfo, ctx.ddr, ctx.ddo.SymbolIndex, progress)
+                Developer.findStoreUsagesAsync(ctx.workspace.Application, fileInfo, ctx.objectStore, ctx.workspace.SymbolIndex, progress)
             );
             FSharpFunc<Unit, FSharpAsync<Unit>> finish = StoreUsagesReturnUnitAsync.Instance;
             // Binds the walk to a unit return, so the job completes only after every item is
