@@ -30,33 +30,33 @@ using Vallavan.Index.Symbol;
     [Serializable]
     [Sealed]
     public sealed partial class CompilationUnitViewModel : ViewModel {
-        public CompilationUnitViewModel(IMemorySafeWorkspaceService workspaceService, WeakReference<WorkspaceViewModel> workspace, CompilationUnitFile cuf) {
+        public CompilationUnitViewModel(IMemorySafeWorkspaceService workspaceService, WeakReference<WorkspaceViewModel> workspace, CompilationUnitFile compilationUnitFile) {
             this.workspaceService = workspaceService;
             this.workspace = workspace;
-            this.cuf = cuf;
+            this.compilationUnitFile = compilationUnitFile;
             // The unit's source, read from its file in the workspace when it is first shown.
-            this.sourceCode = new Lazy<string>(() => IFileProvider.ReadAllText(workspaceService.Symbols.FileProvider, cuf.Filestamp.Path));
+            this.sourceCode = new Lazy<string>(() => IFileProvider.ReadAllText(workspaceService.Symbols.FileProvider, compilationUnitFile.Filestamp.Path));
         }
 
         internal IMemorySafeWorkspaceService workspaceService;
         internal WeakReference<WorkspaceViewModel> workspace;
-        internal CompilationUnitFile cuf;
+        internal CompilationUnitFile compilationUnitFile;
         internal Lazy<string> sourceCode;
 
         /// <summary>
         /// Null when the unit failed to parse or declares no namespace; otherwise the name is
         /// wrapped for display.
         /// </summary>
-        public NamespaceNameViewModel Namespace => cuf.CompilationUnit.IsOk ? cuf.CompilationUnit.ResultValue.Namespace is not null ? NamespaceNameViewModel.Of(workspaceService, cuf.CompilationUnit.ResultValue.Namespace.Value) : null : null;
+        public NamespaceNameViewModel Namespace => compilationUnitFile.CompilationUnit.IsOk ? compilationUnitFile.CompilationUnit.ResultValue.Namespace is not null ? NamespaceNameViewModel.Of(workspaceService, compilationUnitFile.CompilationUnit.ResultValue.Namespace.Value) : null : null;
         /// <summary>
         /// A unit that failed to parse shows an empty list of usings, not an error.
         /// </summary>
-        public ImmutableArray<NamespaceNameViewModel> Usings => cuf.CompilationUnit.IsOk ? cuf.CompilationUnit.ResultValue.Usings.Select(@using => NamespaceNameViewModel.Of(workspaceService, @using)).ToImmutableArray() : [];
-        public string GroupName => cuf.Filestamp.Path.LastName.ToString();
-        public string Path => cuf.Filestamp.Path.Name;
-        public FilePath FilePath => cuf.Filestamp.Path;
-        public Uri FileUri => (workspaceService.Symbols.FileProvider.GetWorkspaceDirectory() is { } directory ? directory.Value.Combine(cuf.Filestamp.Path.Value) : cuf.Filestamp.Path).FileUri;
-        public bool IsSymbolSource => cuf.Type.Equals(CompilationUnitType.SymbolReference) || cuf.Type.Equals(CompilationUnitType.SymbolReferenceObject);
+        public ImmutableArray<NamespaceNameViewModel> Usings => compilationUnitFile.CompilationUnit.IsOk ? compilationUnitFile.CompilationUnit.ResultValue.Usings.Select(@using => NamespaceNameViewModel.Of(workspaceService, @using)).ToImmutableArray() : [];
+        public string GroupName => compilationUnitFile.Filestamp.Path.LastName.ToString();
+        public string Path => compilationUnitFile.Filestamp.Path.Name;
+        public FilePath FilePath => compilationUnitFile.Filestamp.Path;
+        public Uri FileUri => (workspaceService.Symbols.FileProvider.GetWorkspaceDirectory() is { } directory ? directory.Value.Combine(compilationUnitFile.Filestamp.Path.Value) : compilationUnitFile.Filestamp.Path).FileUri;
+        public bool IsSymbolSource => compilationUnitFile.Type.Equals(CompilationUnitType.SymbolReference) || compilationUnitFile.Type.Equals(CompilationUnitType.SymbolReferenceObject);
         /// <summary>
         /// A parse failure lists every parse error's message joined by "; ". No exception gives an
         /// empty string, and any other exception gives its own message.
@@ -72,7 +72,7 @@ using Vallavan.Index.Symbol;
         /// A parse error on the unit itself wins over an index error for the same file. "Ok" is
         /// shown only when neither exists.
         /// </summary>
-        public string Message => this.cuf.CompilationUnit switch
+        public string Message => this.compilationUnitFile.CompilationUnit switch
         {
             { IsError: true, ErrorValue: var err } => err switch
             {
@@ -85,7 +85,7 @@ using Vallavan.Index.Symbol;
         /// Error source, in order: the unit's own parse error, then any error the symbol index
         /// recorded for this file path, else null.
         /// </summary>
-        public Exception Exception => this.cuf.CompilationUnit switch
+        public Exception Exception => this.compilationUnitFile.CompilationUnit switch
         {
             { IsError: true, ErrorValue: var err } => err,
             { ResultValue: var info } => this.workspaceService.Symbols.TryGetIndexFileError(info.Filestamp.Path) is { } error ? error.Value : null
@@ -94,7 +94,7 @@ using Vallavan.Index.Symbol;
         /// Follows the same rule as Exception but only tests for presence, so the index error value
         /// is never unwrapped.
         /// </summary>
-        public bool HasException => this.cuf.CompilationUnit switch
+        public bool HasException => this.compilationUnitFile.CompilationUnit switch
         {
             { IsError: true, ErrorValue: _ } => true,
             { ResultValue: var info } => this.workspaceService.Symbols.TryGetIndexFileError(info.Filestamp.Path) is not null
@@ -104,7 +104,7 @@ using Vallavan.Index.Symbol;
         {
             get
             {
-                var moduleId = this.workspaceService.Symbols.TryGetCompilationUnitModule(this.cuf.Filestamp.Path);
+                var moduleId = this.workspaceService.Symbols.TryGetCompilationUnitModule(this.compilationUnitFile.Filestamp.Path);
                 // Null when the symbol index has no module for this file path.
                 return moduleId == null ? null : this.workspace.Value.GetModuleDefinitionOrDefault(moduleId.Value);
             }
@@ -124,7 +124,7 @@ using Vallavan.Index.Symbol;
         /// Only the unit's own parse result sets the colour, so a file with only an index error
         /// still uses the primary text brush.
         /// </summary>
-        public SolidColorBrush DiagnosticColor => (this.cuf.CompilationUnit.IsOk
+        public SolidColorBrush DiagnosticColor => (this.compilationUnitFile.CompilationUnit.IsOk
                                                        ? SkinResources.LookupAs<SolidColorBrush>("TextFillColorPrimaryBrush")
                                                        : SkinResources.LookupAs<SolidColorBrush>("SystemFillColorCriticalBrush"));
         public string SourceCode => this.sourceCode.Value;
