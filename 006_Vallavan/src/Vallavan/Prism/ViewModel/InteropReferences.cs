@@ -285,8 +285,6 @@ namespace Vallavan.Prism.ViewModel
     }
 
     /// <summary>The procedure or trigger the variable is declared in ("" for a global).</summary>
-    internal ExternalDependencyRow dep => this;
-
     internal string dependency => this.declaredIn;
 
     internal bool includeSuppressDispose => this.suppressDispose;

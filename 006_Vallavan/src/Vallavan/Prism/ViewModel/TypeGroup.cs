@@ -151,7 +151,7 @@ namespace Vallavan.Prism.ViewModel
                 Converter<ExternalDependencyRow, string> nameOfObjectDependency =
                     (dep) => dep switch
                     {
-                        ExternalDependencyRow row => row.dep.dependency,
+                        ExternalDependencyRow row => row.dependency,
                         _ => ""
                     };
 
