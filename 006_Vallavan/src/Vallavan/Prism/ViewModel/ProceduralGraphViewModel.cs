@@ -15,9 +15,9 @@ namespace Vallavan.Prism.ViewModel
     {
         public static FSharpValueOption<ProceduralGraphNodeViewModel> TryGetNodeViewModel(Microsoft.Msagl.Drawing.IViewerObject viewerObject)
         {
-            // Returns ValueNone both when onp yields nothing and when the object behind it is some
+            // Returns ValueNone both when tryViewerUserData yields nothing and when the object behind it is some
             // other view-model type.
-            FSharpValueOption<object> msaglObject = Vallavan.Prism.Msagl.MsaglActivePatterns.onp(viewerObject);
+            FSharpValueOption<object> msaglObject = Vallavan.Prism.Msagl.MsaglActivePatterns.tryViewerUserData(viewerObject);
             if (msaglObject.IsSome && msaglObject.Item is ProceduralGraphNodeViewModel node)
             {
                 return FSharpValueOption<ProceduralGraphNodeViewModel>.NewValueSome(node);
@@ -27,7 +27,7 @@ namespace Vallavan.Prism.ViewModel
 
         public static FSharpValueOption<ProceduralGraphEdgeViewModel> TryGetEdgeViewModel(Microsoft.Msagl.Drawing.IViewerObject viewerObject)
         {
-            FSharpValueOption<object> msaglObject = Vallavan.Prism.Msagl.MsaglActivePatterns.onp(viewerObject);
+            FSharpValueOption<object> msaglObject = Vallavan.Prism.Msagl.MsaglActivePatterns.tryViewerUserData(viewerObject);
             if (msaglObject.IsSome && msaglObject.Item is ProceduralGraphEdgeViewModel edge)
             {
                 return FSharpValueOption<ProceduralGraphEdgeViewModel>.NewValueSome(edge);
@@ -37,7 +37,7 @@ namespace Vallavan.Prism.ViewModel
 
         public static FSharpValueOption<ProceduralGraphEntityViewModel> TryGetEntityViewModel(Microsoft.Msagl.Drawing.IViewerObject viewerObject)
         {
-            FSharpValueOption<object> msaglObject = Vallavan.Prism.Msagl.MsaglActivePatterns.onp(viewerObject);
+            FSharpValueOption<object> msaglObject = Vallavan.Prism.Msagl.MsaglActivePatterns.tryViewerUserData(viewerObject);
             if (msaglObject.IsSome && msaglObject.Item is ProceduralGraphEntityViewModel entity)
             {
                 return FSharpValueOption<ProceduralGraphEntityViewModel>.NewValueSome(entity);
