@@ -126,7 +126,7 @@ public static partial class CodeViewModels
             var context = this.context;
             // The module guid is always passed as Some. rhs goes before lhs, in the same order as
             // the constructor takes them.
-            context.hmd.OpenTransferFieldsDialog(rhs, lhs, 
+            context.workspace.OpenTransferFieldsDialog(rhs, lhs, 
                 FSharpOption<Guid>.Some(owner.Module));
             // F# represents unit as null, so null is the expected result here.
             return null;
