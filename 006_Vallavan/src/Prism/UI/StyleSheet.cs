@@ -117,7 +117,7 @@ public sealed partial class StyleSheet
 			$"Variable expansion longer than {MaxValueLength} characters");
 		return subbed;
 	}
-	[GeneratedRegex(@"\$[A-Za-z_][A-Za-z0-9_-]*")] private static partial Regex VariableRegex();
+	[GeneratedRegex(@"\$[A-Za-z_][A-Za-z0-9_-]*")] internal static partial Regex VariableRegex();
 
     public static StyleSheet Parse(string text, string fileName = "none", Func<string, string?>? import = null, bool recover = true) =>
         StyleSheetParser.ParseSheet(text, fileName, import, recover);

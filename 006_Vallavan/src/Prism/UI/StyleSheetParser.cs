@@ -712,7 +712,7 @@ public static class StyleSheetParser
 			throw new FormatException( $"More than {MaxExpansions} @include expansions {fileAndLine}" );
 		
 		var result = mixin.Body;
-		var replacements = new List<(string, string)>();
+		var replacements = new Dictionary<string, string>();
 		for ( var index = 0; index < mixin.Parameters.Count; index++ )
 		{
 			var (parameter, optionalDefault) = mixin.Parameters[index];
@@ -724,13 +724,12 @@ public static class StyleSheetParser
 
 			// Argument values have their variables replaced at the include site, before they go
 			// into the body.
-			replacements.Add( (parameter, sheet.ReplaceVariables( value )) );
+			replacements.TryAdd( parameter, sheet.ReplaceVariables( value ) );
 		}
 
-		// longest first so a parameter that is a prefix of another isn't replaced early
-		// ex: $modal-background-color and $modal-background
-		foreach ( var (parameter, value) in replacements.OrderByDescending( v => v.Item1.Length ) )
-			result = ReplaceParameter( result, parameter, value );
+		// whole variable names only, read as the sheet reads them, so a parameter that is a prefix
+		// of another name ($modal-background in $modal-background-color) leaves that name alone
+		result = StyleSheet.VariableRegex().Replace( result, m => replacements.TryGetValue( m.Value, out var value ) ? value : m.Value );
 
 		if ( contentBlock != null )
 			result = result.Replace( "@content;", contentBlock, StringComparison.Ordinal ).Replace( "@content", contentBlock, StringComparison.Ordinal );
@@ -741,32 +740,6 @@ public static class StyleSheetParser
 		return result;
 	}
 	
-	// replaces the parameter only where it is not followed by more of a longer name
-	static string ReplaceParameter( string text, string parameter, string value )
-	{
-		if ( parameter.Length == 0 )
-			return text;
-
-		var sb = new StringBuilder( text.Length );
-		int i = 0;
-		while ( true )
-		{
-			var at = text.IndexOf( parameter, i, StringComparison.Ordinal );
-			if ( at < 0 )
-				break;
-
-			var end = at + parameter.Length;
-			sb.Append( text, i, at - i );
-			if ( end < text.Length && ( char.IsAsciiLetterOrDigit( text[end] ) || text[end] is '-' or '_' ) )
-				sb.Append( parameter );
-			else
-				sb.Append( value );
-			i = end;
-		}
-		sb.Append( text, i, text.Length - i );
-		return sb.ToString();
-	}
-
 	static void ReadStyleBlock( ref Parse p, string selectors, StyleSheet sheet, StyleBlock parent )
 	{
 		EnterNesting( p.FileAndLine );
