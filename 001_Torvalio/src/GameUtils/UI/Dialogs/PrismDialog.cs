@@ -169,16 +169,10 @@ public class PrismDialog : PanelComponent
             {
                 case PrismInstallResult.Installed:
                     // Re-check against the new installed version so Outdated turns false and the
-                    // badge and button label change to "Up to date" and "Reinstall".
-                    try
-                    {
-                        _check = await Prism.CheckAsync(_installed, Game);
-                    }
-                    catch (Exception ex) when (ex is HttpRequestException or SoftwareUpdateException
-                                               or TaskCanceledException or System.Text.Json.JsonException)
-                    {
-                        Log.Write("Prism: checking failed: " + ex.Message);
-                    }
+                    // badge and button label change to "Up to date" and "Reinstall". The dialog's
+                    // own check logs a failed check and keeps the button disabled while it runs;
+                    // Finish then gives the install's result.
+                    await CheckAsync();
                     Finish(true, "Prism " + release.Version + " installed",
                            "Start Garry's Mod (or restart it) and join a Torvalio server.");
                     break;
