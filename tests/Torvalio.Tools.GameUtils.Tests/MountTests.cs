@@ -77,4 +77,23 @@ public sealed class MountTests
         Assert.Equal("The specified game: hl3 cannot be found", unknown.Message);
         Assert.Equal(201, nothing.Code);
     }
+
+    [Fact]
+    public async Task mountGames_tells_the_page_when_a_mount_fails()
+    {
+        torvalio bridge = new torvalio();
+        // Steam is not installed here, so there is no game folder and the mount cannot write its
+        // mount.cfg.
+        Assert.Null(bridge.getGamePath());
+
+        Assert.Equal(200, bridge.mountGames(new List<dynamic> { "css" }).Code);
+
+        DateTime until = DateTime.Now.AddMinutes(1);
+        while (!Main.Scripts.Any(s => s.StartsWith("Events.OnMountProgress(0, \"Mount failed: ")) && DateTime.Now < until)
+        {
+            await Task.Delay(100);
+        }
+        Assert.Contains(Main.Scripts, s => s.StartsWith("Events.OnMountProgress(0, \"Mount failed: "));
+        Assert.DoesNotContain("Events.OnAllMountsFinished();", Main.Scripts);
+    }
 }

@@ -119,33 +119,42 @@ namespace Torvalio.Tools.GameUtils.js
                 // once; progress reaches the page only through the Events callbacks.
                 Thread thread = new Thread(() =>
                 {
-                    // Counter is 1-based for the page, e.g. the second of three games reports
-                    // OnMountStart(2, 3, name).
-                    int cur = 1;
-                    Main.RunJavascript("Events.OnStartAllMounts();");
-                    foreach (KeyValuePair<string, GameMount> mount in imounts)
+                    try
                     {
-                        Main.ConsoleLog("Starting install of game: " + mount.Key);
-                        // The name goes through JsonConvert.ToString so quotes in it cannot break
-                        // the script string.
-                        Main.RunJavascript($"Events.OnMountStart({cur}, {imounts.Count}, {JsonConvert.ToString(mount.Value.Name)});");
-
-                        GameMounter gm = new GameMounter();
-                        gm.StatusUpdated += (sender, perc, msg) =>
+                        // Counter is 1-based for the page, e.g. the second of three games reports
+                        // OnMountStart(2, 3, name).
+                        int cur = 1;
+                        Main.RunJavascript("Events.OnStartAllMounts();");
+                        foreach (KeyValuePair<string, GameMount> mount in imounts)
                         {
-                            Main.RunJavascript("Events.OnMountProgress(" + perc + ", " + JsonConvert.ToString(msg) + ");");
-                        };
-                        // The install is waited on synchronously, so each game finishes before the
-                        // next one starts; an exception here is not caught by the outer try, which
-                        // only covers starting the thread.
-                        gm.StartInstall(getGamePath(), mount.Value).GetAwaiter().GetResult();
+                            Main.ConsoleLog("Starting install of game: " + mount.Key);
+                            // The name goes through JsonConvert.ToString so quotes in it cannot break
+                            // the script string.
+                            Main.RunJavascript($"Events.OnMountStart({cur}, {imounts.Count}, {JsonConvert.ToString(mount.Value.Name)});");
 
-                        Main.RunJavascript("Events.OnMountFinished();");
-                        Main.ConsoleLog("Install of " + mount.Key + " has finished.");
-                        cur++;
+                            GameMounter gm = new GameMounter();
+                            gm.StatusUpdated += (sender, perc, msg) =>
+                            {
+                                Main.RunJavascript("Events.OnMountProgress(" + perc + ", " + JsonConvert.ToString(msg) + ");");
+                            };
+                            // The install is waited on synchronously, so each game finishes before the
+                            // next one starts; an exception here ends the remaining mounts and reaches
+                            // the page as a progress message, since the outer try only covers starting
+                            // the thread.
+                            gm.StartInstall(getGamePath(), mount.Value).GetAwaiter().GetResult();
+
+                            Main.RunJavascript("Events.OnMountFinished();");
+                            Main.ConsoleLog("Install of " + mount.Key + " has finished.");
+                            cur++;
+                        }
+
+                        Main.RunJavascript("Events.OnAllMountsFinished();");
                     }
-
-                    Main.RunJavascript("Events.OnAllMountsFinished();");
+                    catch (Exception e)
+                    {
+                        Main.ConsoleLog("Failed to mount games: " + e.Message);
+                        Main.RunJavascript("Events.OnMountProgress(0, " + JsonConvert.ToString("Mount failed: " + e.Message) + ");");
+                    }
                 });
                 thread.Start();
 
