@@ -218,23 +218,30 @@ namespace Torvalio.Tools.GameUtils.js
 
                 Thread thread = new Thread(() =>
                 {
-                    Main.RunJavascript("Events.OnAddonFixStart();");
-
-                    AddonFixer fixer = new AddonFixer();
-                    // Init runs before the handler is attached.
-                    fixer.Init(addons, getWorkshopPath());
-                    fixer.StatusUpdated += (sender, perc, name, cur, total) =>
+                    try
                     {
-                        Main.RunJavascript(
-                            $"Events.AddonFixProgress({perc}, {JsonConvert.ToString(name)}, {cur}, {total});"
-                        );
-                    };
-                    fixer.Start().GetAwaiter().GetResult();
+                        Main.RunJavascript("Events.OnAddonFixStart();");
 
-                    Main.RunJavascript("Events.OnAddonFixEnd();");
-                    // Steam is asked to validate the game's files after the add-ons are removed,
-                    // using the same app ID that getAppID returns.
-                    Process.Start(new ProcessStartInfo("steam://validate/4000") { UseShellExecute = true });
+                        AddonFixer fixer = new AddonFixer();
+                        // Init runs before the handler is attached.
+                        fixer.Init(addons, getWorkshopPath());
+                        fixer.StatusUpdated += (sender, perc, name, cur, total) =>
+                        {
+                            Main.RunJavascript(
+                                $"Events.AddonFixProgress({perc}, {JsonConvert.ToString(name)}, {cur}, {total});"
+                            );
+                        };
+                        fixer.Start().GetAwaiter().GetResult();
+
+                        Main.RunJavascript("Events.OnAddonFixEnd();");
+                        // Steam is asked to validate the game's files after the add-ons are removed,
+                        // using the same app ID that getAppID returns.
+                        Process.Start(new ProcessStartInfo("steam://validate/4000") { UseShellExecute = true });
+                    }
+                    catch (Exception e)
+                    {
+                        Main.ConsoleLog("Failed deleting addons: " + e.Message);
+                    }
                 });
                 thread.Start();
 
