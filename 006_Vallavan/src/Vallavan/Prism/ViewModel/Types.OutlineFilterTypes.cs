@@ -204,14 +204,14 @@ public static class OutlineFilterTypes {
     new OutlineFilterTypeInfo(OutlineFilterType.EventSubscribers, "Subscribers",
                               OutlineFilterCategory.Events,
                               OutlineFilterFlags.Default,
-                              eventPublishersKind
+                              eventSubscribersKind
     ),
 
 
     new OutlineFilterTypeInfo(OutlineFilterType.EventPublishers, "Publishers",
                               OutlineFilterCategory.Events,
                               OutlineFilterFlags.Default,
-                              eventSubscribersKind
+                              eventPublishersKind
     ),
 
     new OutlineFilterTypeInfo(OutlineFilterType.GlobalVariables, "Globals",
