@@ -81,6 +81,7 @@ public static class OutlineFilterTypes {
   internal static OutlineNodeKind dotNetKind => OutlineFilterType.DotNET.OK;
   internal static OutlineNodeKind pageVariableGlobalKind => OutlineFilterType.PageVariableGlobal.OK;
   internal static OutlineNodeKind pageVariableLocalKind => OutlineFilterType.PageVariableLocal.OK;
+  internal static OutlineNodeKind pageLayoutsKind => OutlineFilterType.PageLayouts.OK;
   internal static OutlineNodeKind pageExtensionKind => OutlineFilterType.PageExtension.OK;
   internal static OutlineNodeKind tableExtensionFieldKind => OutlineFilterType.TableExtensionField.OK;
   internal static OutlineNodeKind tableExtensionKeyKind => OutlineFilterType.TableExtensionKey.OK;
@@ -327,10 +328,10 @@ public static class OutlineFilterTypes {
                               OutlineFilterFlags.Default,
                               pageVariableLocalKind),
 
-    new OutlineFilterTypeInfo(OutlineFilterType.Folds, "PageLayouts",
+    new OutlineFilterTypeInfo(OutlineFilterType.PageLayouts, "PageLayouts",
                               OutlineFilterCategory.ChildNodes,
                               OutlineFilterFlags.Default,
-                              foldsKind),
+                              pageLayoutsKind),
 
     new OutlineFilterTypeInfo(OutlineFilterType.PageExtension, "PageExtension",
                               OutlineFilterCategory.ChildNodes,
