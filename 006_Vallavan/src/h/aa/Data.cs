@@ -95,13 +95,13 @@ internal static class Data
 
 #if OTHER_VERSION // comparison, hashing and equality of another version of TelemetryEventKindMetric (a seven-field record); the built class (Vallavan.Library, FeatureTelemetryValues.cs) holds Usage and Dismissed, and nothing calls these
     /// <summary>
-    /// Continues a comparison whose earlier fields gave n. A positive n is returned unchanged;
+    /// Continues a comparison whose earlier fields gave n. A nonzero n is returned unchanged;
     /// otherwise hex, hey, hez and Dismissed are compared in that order, and the first nonzero result
     /// wins.
     /// </summary>
     internal static int CompareMetricTail(TelemetryEventKindMetric @this, TelemetryEventKindMetric obj, int n, Unit unitVar)
     {
-        if (n > 0)
+        if (n != 0)
         {
             return n;
         }
@@ -168,7 +168,7 @@ internal static class Data
     /// </summary>
     internal static int CompareMetricTailWith(IComparer comp, TelemetryEventKindMetric @this, TelemetryEventKindMetric objTemp, int n, Unit unitVar)
     {
-        if (n > 0)
+        if (n != 0)
         {
             return n;
         }
