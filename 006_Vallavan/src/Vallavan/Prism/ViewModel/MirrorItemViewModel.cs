@@ -66,11 +66,10 @@ namespace Vallavan.Prism.ViewModel {
     public void Save() {
       if (this.deleted) {
         // A deleted mirror with an empty Guid was never added, so nothing is removed from the
-        // manager or the master list.
-        if (this.mirror.Guid != Guid.Empty) {
+        // manager; it still leaves the master list.
+        if (this.mirror.Guid != Guid.Empty)
           this.context.MirrorManager.Delete(this.mirror);
-          this.master.RemoveMirrorViewModel(this);
-        }
+        this.master.RemoveMirrorViewModel(this);
         return;
       }
       // New or importing mirrors are added rather than updated. The copy passed to Add has
