@@ -132,9 +132,9 @@ namespace Vallavan.Prism.ViewModel
                 FSharpOption<StringRange> usedIn = this.usedIn;
                 bool sourceFilter(Link link) => IsLocalUsage(usedIn, link);
                 FSharpFunc<Link, bool> sourceDirection = FuncConvert.FromFunc<Link, bool>(sourceFilter);
-                // The Value is read as soon as the getter runs, so a missing DeclarationReference
-                // fails here rather than only when the command runs.
-                DeclarationReferenceSearchOptions options = new DeclarationReferenceSearchOptions(DeclarationTarget.NewSingle(declarationReference.Value), FSharpValueOption<int>.ValueNone,
+                // Without a DeclarationReference there are no options, and the argument status
+                // below keeps the command from running.
+                DeclarationReferenceSearchOptions options = declarationReference == null ? null : new DeclarationReferenceSearchOptions(DeclarationTarget.NewSingle(declarationReference.Value), FSharpValueOption<int>.ValueNone,
                     SearchObjectFilter.All, FSharpValueOption<bool>.ValueNone, sourceDirection);
                 Unit commandAction(object item)
                 {
