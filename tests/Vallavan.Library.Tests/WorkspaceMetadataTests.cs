@@ -167,4 +167,20 @@ public sealed class WorkspaceMetadataTests
             root.Delete(recursive: true);
         }
     }
+
+    [Fact]
+    public void AnUpdatedLocationIsFoundAndRemovedByItsId()
+    {
+        var tree = new WorkspaceMetadataLocation.LocationTree(Serilog.Core.Logger.None);
+        var rootId = tree.GetOrCreateModule(Guid.NewGuid()).Item2.RootNodeId;
+        NavigationNode post(int offset) => new(new NavigationNodeKey(NavigationNodeType.Procedure, "Post"), FSharpValueOption<int>.NewValueSome(offset));
+        var node = tree.GetOrCreateNode(rootId, post(3)).Item2;
+
+        Assert.True(tree.UpdateNode(node, post(40)));
+        var found = Assert.IsType<WorkspaceMetadataLocation.Location.LocationNode>(tree.TryGet(node.Id).Value);
+        Assert.Equal(40, found.Item.NavigationNode.Offset.Item);
+        Assert.True(tree.Remove(node.Id));
+        Assert.Null(tree.TryGet(node.Id));
+        Assert.Empty(tree.GetChildNodes(rootId));
+    }
 }

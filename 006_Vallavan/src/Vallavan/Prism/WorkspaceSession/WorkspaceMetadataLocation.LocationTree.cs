@@ -84,8 +84,8 @@ public static partial class WorkspaceMetadataLocation
             {
                 if (map.TryGetValue(node.NavigationNode.NodeKey, out var olds))
                 {
-                    // The id-to-location map is left unchanged here; only the parent bucket
-                    // receives the rebuilt nodes.
+                    // The parent bucket receives the rebuilt nodes, and the id-to-location map
+                    // the updated node, so lookups and removal by id find it.
                     var news = ListModule.Map(
                         FuncConvert.FromFunc<LocationNode, LocationNode>(n =>
                             valueMatch(n.NavigationNode, node.NavigationNode)
@@ -93,6 +93,7 @@ public static partial class WorkspaceMetadataLocation
                                 : n),
                         olds);
                     map[node.NavigationNode.NodeKey] = news;
+                    locations[node.Id] = Location.NewLocationNode(new LocationNode(value, node.ParentId, node.Id));
                     return true;
                 }
 
