@@ -109,7 +109,7 @@ using Vallavan.Index.Symbol;
                 return moduleId == null ? null : this.workspace.Value.GetModuleDefinitionOrDefault(moduleId.Value);
             }
         }
-        public ModuleSourceType ModuleSourceType => this.Module.SourceType;
+        public ModuleSourceType? ModuleSourceType => this.Module?.SourceType;
         public string ModulePublisher => this.Module == null ? "Not associated with a module" : this.Module.Publisher;
         public string ModuleName => this.Module == null ? "Not associated with a module" : this.Module.Name;
         public string DiagnosticMessage => this.Exception is { } err ? err.Message : null!;
