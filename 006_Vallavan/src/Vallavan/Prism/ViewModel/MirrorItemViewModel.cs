@@ -67,8 +67,9 @@ namespace Vallavan.Prism.ViewModel {
       if (this.deleted) {
         // A deleted mirror with an empty Guid was never added, so nothing is removed from the
         // manager; it still leaves the master list.
-        if (this.mirror.Guid != Guid.Empty)
+        if (this.mirror.Guid != Guid.Empty) {
           this.context.MirrorManager.Delete(this.mirror);
+        }
         this.master.RemoveMirrorViewModel(this);
         return;
       }
