@@ -69,7 +69,8 @@ public static class GraphHostSwap
 
                 graphViewer.Graph = graph;
 
-                if (swapOptions.UseTransitionOverlay)
+                // A null graph starts no layout, so no LayoutComplete comes to end the transition.
+                if (swapOptions.UseTransitionOverlay && graph is null)
                 {
                     control.EndGraphTransition();
                 }
