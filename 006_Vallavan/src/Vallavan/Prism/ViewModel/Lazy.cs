@@ -70,14 +70,19 @@ public sealed class ScheduledTaskViewModel<T> : ViewModel
                 return null;
             }
 
-            // Starts awaiting the task on the current thread before blocking on it below.
+            // A running task reads as null; Value is raised again once the task has ended, so a
+            // binding re-reads it then instead of blocking the reading thread.
             if (!this.task.IsCompleted)
             {
-                FSharpAsync.StartImmediate(FSharpAsync.Ignore(FSharpAsync.Catch(FSharpAsync.AwaitTask((System.Threading.Tasks.Task)this.task))), null);
+                FSharpAsync.StartImmediate(ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(FSharpAsync.Catch(FSharpAsync.AwaitTask((System.Threading.Tasks.Task)this.task)), FuncConvert.FromFunc<FSharpChoice<Unit, Exception>, FSharpAsync<Unit>>(_ =>
+                {
+                    this.RaisePropertyChanged(nameof(this.Value));
+                    return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
+                })), null);
+                return null;
             }
 
-            // Blocks the reading thread until the task completes, and rethrows the task's
-            // exception if it faulted.
+            // The task has ended: its result, or its exception rethrown if it faulted.
             return this.task.GetAwaiter().GetResult();
         }
     }
