@@ -149,8 +149,8 @@ namespace Vallavan.Prism.ViewModel
 		}
 		
 		/// <summary>
-		/// Checks run in a fixed order: licence, developer rights, graph presence, then graph
-		/// detail. Only the first failing check's message is returned. A report lacking both the
+		/// Checks run in a fixed order: licence, developer rights, graph presence, graph kind,
+		/// then graph detail. Only the first failing check's message is returned. A report lacking both the
 		/// licence and a graph reports only the licence. On success the spec is returned unchanged.
 		/// </summary>
 		internal global::Microsoft.FSharp.Core.FSharpResult<global::Vallavan.Prism.Reporting.ReportOutputSpec, global::System.String> checkSpec(global::Vallavan.Prism.Reporting.ReportKind report, global::Vallavan.Prism.Reporting.ReportOutputSpec spec)
@@ -160,7 +160,8 @@ namespace Vallavan.Prism.ViewModel
 			// Developer rights matter only when the spec asks for them.
 			var meetsDevelopment = (spec.RequiresDeveloperFeature == false || profile.IsEnabled(global::Vallavan.License.PrismFeature.Developer));
 			var meetsGraph = spec.RequiresGraph == null || (workspace.ActiveGraphService != null);
-			var meetsFeaturedGraph = spec.RequiresGraph == null || (workspace.ActiveGraphService != null);
+			// A specialized graph kind needs the fully featured (specialized) graph service.
+			var meetsFeaturedGraph = spec.RequiresGraph == null || !spec.RequiresGraph.Value.IsSpecializedGraphService || (workspace.ActiveGraphService != null && workspace.ActiveGraphService.Value is global::Vallavan.Graph.ISpecializedCodeGraphService);
 			// Stays true when the spec needs no graph.
 			var meetsFullGraph = true;
 			if (spec.RequiresGraph != null)
