@@ -664,7 +664,7 @@ namespace Vallavan.Prism.ViewModel
                 }
                 else
                 {
-                    return FSharpOption<Tuple<FilePath, bool>>.Some(new Tuple<FilePath, bool>(__.WriteToTempTextFilePath(), true));
+                    return FSharpOption<Tuple<FilePath, bool>>.Some(new Tuple<FilePath, bool>(__.WriteToTempFilePath(), true));
                 }
                 return null;
             }
