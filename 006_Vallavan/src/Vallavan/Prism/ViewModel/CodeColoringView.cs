@@ -187,10 +187,10 @@ public static partial class CodeColoringView
          string source, Position p, DeclarationReference functionDeclRef, DeclarationReference secondary,
          string header, FSharpValueOption<int> lineNo, FSharpFunc<string, string> shownLine)
     {
-        // Both references are globalized against the owner for the tooltip. The left-click
-        // navigation, however, links the function reference as it stands.
+        // Both references are globalized against the owner, for the tooltip as for the left-click
+        // navigation and the secondary link, so a local reference resolves in the owner's object.
         DeclarationReferenceUI declarationReferenceUI = new DeclarationReferenceUI (options.workspace, functionDeclRef.Globalize (owner), FSharpOption<DeclarationReference>.Some (secondary.Globalize (owner)));
-        FSharpFunc<Unit, Unit> goToFunction = FSharpFunc<Unit, Unit>.FromConverter (_ => { options.workspace.NavigateToLink(new LinkNavigationOptions(DeclarationReferenceLinkExtensions.ToLink(functionDeclRef, options.workspace.Symbols), null, null)); return null; });
+        FSharpFunc<Unit, Unit> goToFunction = FSharpFunc<Unit, Unit>.FromConverter (_ => { options.workspace.NavigateToLink(new LinkNavigationOptions(DeclarationReferenceLinkExtensions.ToLink(functionDeclRef.Globalize (owner), options.workspace.Symbols), null, null)); return null; });
         FSharpFunc<Unit, Unit> goToSecondary = FSharpFunc<Unit, Unit>.FromConverter (_ => {
             // The text from the token's start index to the end of the source is passed through
             // shownLine, and the result is stored as the link's source line. This lets the target
