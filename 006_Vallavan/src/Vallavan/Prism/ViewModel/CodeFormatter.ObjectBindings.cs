@@ -31,20 +31,20 @@ namespace Vallavan.Prism.ViewModel {
       /// </summary>
       public override IEnumerable<CodeFormatter.Container> Invoke(global::Microsoft.FSharp.Core.FSharpOption<Folded<PageExtensionAnalysisViews, IEnumerable<CodeFormatter.Container>>> peavaccOpt, Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, IEnumerable<CodeFormatter.Container>> cacc) {
         IEnumerable<CodeFormatter.Container> acc = this.pacc.Result;
-        // The pieces are appended in a fixed order: properties, layout, views, actions, analysis
-        // views, then code members. Views come before actions here. Changing the order changes the
-        // formatted output.
+        // The pieces are appended in a fixed order: properties, layout, actions, views, analysis
+        // views, then code members, as a page's are. Changing the order changes the formatted
+        // output.
         if (this.pelaccOpt != null) {
           // SeqModule.Append builds a lazy concatenation. No element of either sequence is read
           // until the returned sequence is enumerated, and enumerating it again walks every piece
           // again.
           acc = Microsoft.FSharp.Collections.SeqModule.Append<CodeFormatter.Container>(acc, this.pelaccOpt.Value.Result);
         }
-        if (this.pvaccOpt != null) {
-          acc = Microsoft.FSharp.Collections.SeqModule.Append<CodeFormatter.Container>(acc, this.pvaccOpt.Value.Result);
-        }
         if (this.peaaccOpt != null) {
           acc = Microsoft.FSharp.Collections.SeqModule.Append<CodeFormatter.Container>(acc, this.peaaccOpt.Value.Result);
+        }
+        if (this.pvaccOpt != null) {
+          acc = Microsoft.FSharp.Collections.SeqModule.Append<CodeFormatter.Container>(acc, this.pvaccOpt.Value.Result);
         }
         // An absent analysis-views section arrives as null, which is how an F# None option is
         // represented, so the null check is what skips it.
@@ -156,8 +156,7 @@ namespace Vallavan.Prism.ViewModel {
       }
       /// <summary>
       /// The appended pieces come in this order: properties, layout, actions, views, then analysis
-      /// views. Actions come before views here, the reverse of the order in ContainerCombiner.
-      /// Callers that compare the two outputs see that difference.
+      /// views, the same order as in ContainerCombiner.
       /// </summary>
       public override IEnumerable<CodeFormatter.Container> Invoke(FSharpOption<Folded<PageExtensionAnalysisViews, IEnumerable<CodeFormatter.Container>>> avsaccOpt) {
         // The properties fold is required and non-optional, so it seeds the accumulator. The

@@ -43,7 +43,7 @@ using RequestPageSection = System.Tuple<
 public static partial class CodeViewModels
 {
     // Page extension sections followed by the code section:
-    // properties, layout, views, actions, code.
+    // properties, layout, actions, views, code.
     internal sealed class PageExtensionContent : FSharpFunc<Folded<CodeSection, Containers>, Containers>
     {
         public PageExtensionContentFolder parent;
@@ -81,18 +81,17 @@ public static partial class CodeViewModels
             Containers withLayout = pelaccOpt is null
                 ? properties
                 : SeqModule.Append(properties, pelaccOpt.Value.Result);
-            // Views are appended before actions even though the actions argument comes first. The
-            // output follows the fixed section order, not the parameter order, so swapping these
-            // steps would reorder the generated text.
-            Containers withViews = pvaccOpt is null
-                ? withLayout
-                : SeqModule.Append(withLayout, pvaccOpt.Value.Result);
+            // Actions are appended before views, as a page's are. The output follows the fixed
+            // section order, so swapping these steps would reorder the generated text.
             Containers withActions = peaaccOpt is null
-                ? withViews
-                : SeqModule.Append(withViews, peaaccOpt.Value.Result);
+                ? withLayout
+                : SeqModule.Append(withLayout, peaaccOpt.Value.Result);
+            Containers withViews = pvaccOpt is null
+                ? withActions
+                : SeqModule.Append(withActions, pvaccOpt.Value.Result);
             // SeqModule.Append is lazy, so no section output is enumerated until the caller walks
             // the result. The code section always comes last and is never optional here.
-            return SeqModule.Append(withActions, cacc.Result);
+            return SeqModule.Append(withViews, cacc.Result);
         }
     }
 
@@ -163,7 +162,7 @@ public static partial class CodeViewModels
     }
 
     // Page extension sections without a code section:
-    // properties, layout, views, actions.
+    // properties, layout, actions, views.
     internal sealed class PageExtensionBody : OptimizedClosures.FSharpFunc<
         NodePath,
         Folded<Property, Containers>,
@@ -191,14 +190,14 @@ public static partial class CodeViewModels
             Containers withLayout = pelaccOpt is null
                 ? properties
                 : SeqModule.Append(properties, pelaccOpt.Value.Result);
-            Containers withViews = pvaccOpt is null
+            Containers withActions = peaaccOpt is null
                 ? withLayout
-                : SeqModule.Append(withLayout, pvaccOpt.Value.Result);
+                : SeqModule.Append(withLayout, peaaccOpt.Value.Result);
             // Same order as PageExtensionContent minus the code section, so both kinds of page
             // extension list their shared sections identically.
-            return peaaccOpt is null
-                ? withViews
-                : SeqModule.Append(withViews, peaaccOpt.Value.Result);
+            return pvaccOpt is null
+                ? withActions
+                : SeqModule.Append(withActions, pvaccOpt.Value.Result);
         }
 
         internal static readonly PageExtensionBody Instance = new PageExtensionBody();
