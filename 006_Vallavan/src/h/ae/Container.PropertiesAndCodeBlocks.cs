@@ -64,8 +64,8 @@ namespace h.ae
                 tcc.textBlock.Inlines.Add(item);
                 global::System.Windows.Documents.Run spacer = new global::System.Windows.Documents.Run();
                 global::Vallavan.Prism.SkinExtensions.ApplySkin(spacer, global::Vallavan.Prism.Skin.Code.Run.SingleSpace);
-                // A default-styled empty run is added after the direction keyword and before the
-                // field names.
+                // A run in the skin's single-space style, which gives it its " ", is added after
+                // the direction keyword and before the field names.
                 tcc.Append(global::Vallavan.Prism.ViewModel.TextContent.NewInline(spacer));
                 // Fields are joined by ", " placed before every field except the first, so one
                 // field gives "Ascending Name" and two give "Ascending Name, No".
