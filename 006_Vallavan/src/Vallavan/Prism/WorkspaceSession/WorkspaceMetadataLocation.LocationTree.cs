@@ -86,14 +86,15 @@ public static partial class WorkspaceMetadataLocation
                 {
                     // The parent bucket receives the rebuilt nodes, and the id-to-location map
                     // the updated node, so lookups and removal by id find it.
+                    var updated = new LocationNode(value, node.ParentId, node.Id);
                     var news = ListModule.Map(
                         FuncConvert.FromFunc<LocationNode, LocationNode>(n =>
                             valueMatch(n.NavigationNode, node.NavigationNode)
-                                ? new LocationNode(value, node.ParentId, node.Id)
+                                ? updated
                                 : n),
                         olds);
                     map[node.NavigationNode.NodeKey] = news;
-                    locations[node.Id] = Location.NewLocationNode(new LocationNode(value, node.ParentId, node.Id));
+                    locations[node.Id] = Location.NewLocationNode(updated);
                     return true;
                 }
 

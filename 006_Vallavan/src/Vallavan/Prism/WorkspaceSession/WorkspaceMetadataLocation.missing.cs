@@ -156,7 +156,6 @@ public static partial class WorkspaceMetadataLocation
                     if (!locationTree.valueMatch(location.NavigationNode, node) && locationTree.UpdateNode(location, node))
                     {
                         location = new LocationNode(node, location.ParentId, location.Id);
-                        locationTree.locations[location.Id] = Location.NewLocationNode(location);
                         _actualized = true;
                     }
                     parentId = location.Id;
