@@ -1,4 +1,7 @@
+using System.Dynamic;
 using Torvalio.Tools.GameUtils;
+using Torvalio.Tools.GameUtils.js;
+using Torvalio.Tools.GameUtils.models;
 
 namespace Torvalio.Tools.GameUtils.Tests;
 
@@ -28,5 +31,20 @@ public sealed class AddonFixerTests
         Assert.True(Directory.Exists(Folder("222")));
         Assert.False(Directory.Exists(Folder("333")));
         Assert.Equal(new[] { "33 Maps 1/3", "67 Models 2/3", "100 Gone 3/3" }, reports);
+    }
+
+    [Fact]
+    public void deleteAddons_answers_an_error_when_the_game_is_not_found()
+    {
+        torvalio bridge = new torvalio();
+        // Steam is not installed here, so there is no workshop folder to delete from.
+        Assert.Null(bridge.getWorkshopPath());
+        IDictionary<string, object> chosen = new ExpandoObject();
+        chosen["111"] = "Maps";
+
+        StandardResponse response = bridge.deleteAddons((ExpandoObject)chosen);
+
+        Assert.Equal(500, response.Code);
+        Assert.Equal("Garry's Mod cannot be found", response.Message);
     }
 }

@@ -216,6 +216,17 @@ namespace Torvalio.Tools.GameUtils.js
                     addons.Add(name, wsid);
                 }
 
+                string workshopPath = getWorkshopPath();
+                // Without Steam or the game there is no workshop folder to delete from.
+                if (workshopPath == null)
+                {
+                    return new StandardResponse(
+                        500,
+                        getGameName() + " cannot be found",
+                        null
+                    );
+                }
+
                 Thread thread = new Thread(() =>
                 {
                     try
@@ -224,7 +235,7 @@ namespace Torvalio.Tools.GameUtils.js
 
                         AddonFixer fixer = new AddonFixer();
                         // Init runs before the handler is attached.
-                        fixer.Init(addons, getWorkshopPath());
+                        fixer.Init(addons, workshopPath);
                         fixer.StatusUpdated += (sender, perc, name, cur, total) =>
                         {
                             Main.RunJavascript(
@@ -295,8 +306,16 @@ namespace Torvalio.Tools.GameUtils.js
                     );
                 }
 
-                // A null path gives paths like "\discord-rpc.dll" here instead of an exception.
                 string gmodPath = getGamePath();
+                // Without Steam or the game there is no folder to install into.
+                if (gmodPath == null)
+                {
+                    return new StandardResponse(
+                        500,
+                        getGameName() + " cannot be found",
+                        null
+                    );
+                }
 
                 //copy dll to gmod dir
                 string dllPath = gmodPath + "\\discord-rpc.dll";
