@@ -747,9 +747,9 @@ namespace Vallavan.Prism.ViewModel
         {
             get
             {
-                // This edits the same TextBlock that FieldsUI returns, so each read of LabelUI
-                // adds another bracketed run to it.
-                TextBlock result = (TextBlock)this.fieldsUI.Value;
+                // Each read builds its own fields text, so the bracketed run is added once and
+                // FieldsUI's text stays without it.
+                TextBlock result = (TextBlock)this.fieldsUI.build.Invoke(null);
                 Identifier keyIdentifier = this.keyIdentifier;
                 string name = keyIdentifier.Name;
                 string trimmedName = name.Trim();
