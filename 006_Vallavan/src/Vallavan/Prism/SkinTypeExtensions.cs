@@ -142,7 +142,7 @@ public static class SkinTypeExtensions
   /// from one named resource.
   /// </summary>
   public static Microsoft.Msagl.Drawing.Color LookupMsaglColor(Skin.Graph.Color color) =>
-    SkinColors.LookupMsaglColor($"Graph{color}");
+    SkinColors.lookupMsaglColor($"Graph{color}");
 
   /// <summary>
   /// Keys get the ProceduralGraph prefix, which keeps procedural colours apart from same-named
@@ -152,7 +152,7 @@ public static class SkinTypeExtensions
     SkinResources.LookupAs<System.Windows.Media.SolidColorBrush>($"ProceduralGraph{color}");
 
   public static Microsoft.Msagl.Drawing.Color LookupMsaglColor(Skin.Graph.Procedural.Color color) =>
-    SkinColors.LookupMsaglColor($"ProceduralGraph{color}");
+    SkinColors.lookupMsaglColor($"ProceduralGraph{color}");
 
   /// <summary>
   /// Keys get the ModuleGraph prefix, so a member named Node reads ModuleGraphNode.
@@ -161,7 +161,7 @@ public static class SkinTypeExtensions
     SkinResources.LookupAs<System.Windows.Media.SolidColorBrush>($"ModuleGraph{color}");
 
   public static Microsoft.Msagl.Drawing.Color LookupMsaglColor(Skin.Graph.Module.Color color) =>
-    SkinColors.LookupMsaglColor($"ModuleGraph{color}");
+    SkinColors.lookupMsaglColor($"ModuleGraph{color}");
 
   /// <summary>
   /// Keys get the TableGraph prefix; the matching LookupMsaglColor below must use the same prefix
@@ -171,5 +171,5 @@ public static class SkinTypeExtensions
     SkinResources.LookupAs<System.Windows.Media.SolidColorBrush>($"TableGraph{color}");
 
   public static Microsoft.Msagl.Drawing.Color LookupMsaglColor(Skin.Graph.Table.Color color) =>
-    SkinColors.LookupMsaglColor($"TableGraph{color}");
+    SkinColors.lookupMsaglColor($"TableGraph{color}");
 }
